@@ -1,0 +1,10 @@
+namespace BRASANO.GalbeNor.Defines
+{
+    /// <summary>
+    /// Property name for the model theme.
+    /// </summary>
+    public static class ModelPropertyKey
+    {
+        public const string Theme = "Theme";
+    }
+}

@@ -1,0 +1,13 @@
+using Bellero.DomainLayer.Interface.Models.Alarm;
+using Caliburn.Micro;
+using Microsoft.Practices.Prism.PubSubEvents;
+using Runtime.Utilities.Mvvm;
+
+namespace Bellero.Infrastructure.Events
+{
+    /// <summary>
+    /// Forwards a data grid property change from the alarm grid.
+    /// </summary>
+    public class AlarmPropertyChanged : PubSubEvent<DataGridItemPropertyChangeEventArgs> { }
+
+}

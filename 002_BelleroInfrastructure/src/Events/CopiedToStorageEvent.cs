@@ -1,0 +1,11 @@
+using Microsoft.Practices.Prism.PubSubEvents;
+
+namespace Bellero.Infrastructure.Events
+{
+    /// <summary>
+    /// The payload is untyped.
+    /// </summary>
+    public class CopiedToStorageEvent : PubSubEvent<object>
+    {
+    }
+}

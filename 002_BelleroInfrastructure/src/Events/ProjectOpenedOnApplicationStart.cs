@@ -1,0 +1,11 @@
+using Microsoft.Practices.Prism.PubSubEvents;
+
+namespace Bellero.Infrastructure.Events
+{ 
+    /// <summary>
+    /// The payload is a string supplied by the publisher.
+    /// </summary>
+    public class ProjectOpenedOnApplicationStart : PubSubEvent<string>
+    {
+    }
+}

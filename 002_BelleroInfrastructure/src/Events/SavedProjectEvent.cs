@@ -1,0 +1,12 @@
+using Bellero.DomainLayer.Interface.Services;
+using Microsoft.Practices.Prism.PubSubEvents;
+
+namespace Bellero.Infrastructure.Events
+{
+    /// <summary>
+    /// Published with the environment service of the saved project.
+    /// </summary>
+    public class SavedProjectEvent : PubSubEvent<IApplicationEnvService>
+    {
+    }
+}

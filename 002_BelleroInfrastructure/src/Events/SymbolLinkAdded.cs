@@ -1,0 +1,12 @@
+using System;
+using Microsoft.Practices.Prism.PubSubEvents;
+
+namespace Bellero.Infrastructure.Events
+{
+    /// <summary>
+    /// The payload is untyped.
+    /// </summary>
+    public class SymbolLinkAdded : PubSubEvent<Object>
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using Microsoft.Practices.Prism.PubSubEvents;
+
+namespace Bellero.Infrastructure.Events
+{
+    /// <summary>
+    /// The payload is untyped.
+    /// </summary>
+    public class UpdateScreenFolderCount : PubSubEvent<object> { }
+}

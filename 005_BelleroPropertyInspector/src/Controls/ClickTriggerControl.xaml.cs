@@ -1,0 +1,31 @@
+using Bellero.SharedInterfaces.Interfaces;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Bellero.PropertyInspector.Controls
+{
+    /// <summary>
+    /// Interaction logic for ClickTriggerControl.xaml
+    /// </summary>
+    public partial class ClickTriggerControl : UserControl
+    {
+        /// <summary>
+        /// Defaults to an empty string rather than null, so bindings and consumers reading
+        /// PropertyName before it is set get a non-null string.
+        /// </summary>
+        public static readonly DependencyProperty PropertyNameProperty =
+            DependencyProperty.Register(nameof(PropertyName), typeof(string), typeof(ClickTriggerControl),
+                new PropertyMetadata(string.Empty));
+
+        public string PropertyName
+        {
+            get { return (string)GetValue(PropertyNameProperty); }
+            set { SetValue(PropertyNameProperty, value); }
+        }
+
+        public ClickTriggerControl()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Bellero.PropertyInspector.Defines
+{
+    /// <summary>
+    /// Direction in which text flows.
+    /// </summary>
+    public enum FontVerticalEnum
+    {
+        Horizontal,
+        Vertical
+    }
+}

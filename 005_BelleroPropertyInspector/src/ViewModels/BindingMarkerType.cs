@@ -1,0 +1,21 @@
+namespace Bellero.PropertyInspector.ViewModels
+{
+    /// <summary>
+    /// Kind of value a property is bound to, used to pick a binding selector.
+    /// </summary>
+    public enum BindingMarkerType
+    {
+        Constant,
+        Reset,
+        LanguageFontType,
+        LanguageFontSize,
+        LanguageTableId,
+        LanguageTable,
+        GraphicObject,
+        CrossReferenceGraphicObject,
+        Alarm,
+        Recipe,
+        Target,
+        Variable
+    }
+}

@@ -1,0 +1,28 @@
+using Bellero.DomainLayer.Interface.Services;
+using Bellero.DomainLayer.Interface.Services.PropertyMarker;
+using Bellero.SharedInterfaces.Interfaces;
+using Microsoft.Practices.Unity;
+using BRASANO.BRASANOCore.Interfaces.Internal;
+
+namespace Bellero.PropertyInspector.ViewModels
+{
+    /// <summary>
+    /// Column selector bound to the plain "IsShowDefaultColumns" flag for default-column filling.
+    /// </summary>
+    public sealed class ColumnsSelectorViewModel : ColumnsSelectorViewModelBase
+    {
+        public ColumnsSelectorViewModel(
+            IProperty property,
+            IUndoRedoGroup undoGroup,
+            IPropertyObject graphicObj,
+            IScreenFocusManager focusManager,
+            IFactoryAggregator factoryAggregator,
+            ITargetService targetService,
+            IPropertyMarkerContainer propertyMarkerContainer,
+            IUnityContainer unityContainer,
+            PropertyInspectorMetadata rootMetadata) :
+            base(property, undoGroup, graphicObj, focusManager, factoryAggregator, targetService, propertyMarkerContainer, unityContainer, rootMetadata, "IsShowDefaultColumns")
+        {
+        }
+    }
+}

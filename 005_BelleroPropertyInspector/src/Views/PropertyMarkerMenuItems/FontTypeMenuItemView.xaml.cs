@@ -1,0 +1,19 @@
+using Microsoft.Practices.Prism.Mvvm;
+using System.Windows.Controls;
+
+namespace Bellero.PropertyInspector.Views.PropertyMarkerMenuItems
+{
+    public partial class FontTypeMenuItemView : UserControl, IView
+    {
+        #region CTOR
+
+        /// <summary>
+        /// Constructor only loads the XAML layout.
+        /// </summary>
+        public FontTypeMenuItemView()
+        {
+            InitializeComponent();
+        }
+        #endregion 
+    }
+}

@@ -1,0 +1,24 @@
+namespace Bellero.PropertyInspector.Views.PropertyMarkerMenuItems
+{
+    using Microsoft.Practices.Prism.Mvvm;
+    using System.Windows.Controls;
+
+    /// <summary>
+    /// Interaction logic for VariableMenuItemView
+    /// </summary>
+    public partial class VariableMenuItemView : UserControl, IView
+    {
+        #region Constructors
+
+        /// <summary>
+        /// Implements Prism IView so the view can be resolved and placed in a property-marker menu
+        /// region.
+        /// </summary>
+        public VariableMenuItemView()
+        {
+            InitializeComponent();
+        }
+
+        #endregion Constructors
+    }
+}

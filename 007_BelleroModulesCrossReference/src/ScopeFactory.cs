@@ -1,0 +1,119 @@
+using System.Collections.Generic;
+using Bellero.DomainLayer.Interface;
+
+namespace Bellero.Modules.CrossReference
+{
+    /// <summary>
+    /// Gets displayable scope type per source type
+    /// </summary>
+    public class ScopeFactory
+    {
+        /// <summary>
+        /// Mapping of displayable target scope type for given sourceType
+        /// </summary>
+        public Dictionary<string, List<TargetScope>> SourceToScopeTypeMapper = new Dictionary<string, List<TargetScope>>
+        {
+            {
+                "Variable", new List<TargetScope>()
+                {
+                    TargetScope.Project,
+                    TargetScope.AllScreens,
+                    TargetScope.AllScripts,
+                    TargetScope.AllContents,
+                    TargetScope.AllAlarms,
+                    TargetScope.AllConverters,
+                    TargetScope.AllRecipes,
+                }
+            },
+            {
+                "GraphicObject", new List<TargetScope>
+                {
+                    TargetScope.Project
+                }
+            },
+            {
+                "Converter", new List<TargetScope>
+                {
+                    TargetScope.AllScreens,
+                    TargetScope.AllConverters,
+                    TargetScope.AllContents,
+                    TargetScope.AllRecipes,
+                    TargetScope.AllAlarms
+                }
+            },
+            {
+                "Recipe", new List<TargetScope>()
+                {
+                    TargetScope.Project,
+                    TargetScope.AllScreens,
+                    TargetScope.AllConverters,
+                    TargetScope.AllAlarms,
+                    TargetScope.AllScripts
+                }
+            },
+            {
+                "LanguageTable", new List<TargetScope>()
+                {
+                    TargetScope.AllContents,
+                    TargetScope.AllScripts,
+                    TargetScope.AllLanguageTables
+                }
+            },
+            {
+                "LanguageID", new List<TargetScope>()
+                {
+                    TargetScope.AllScripts
+                }
+            },
+            {
+                "SecurityLevel", new List<TargetScope>
+                {
+                    TargetScope.AllConverters,
+                    TargetScope.AllProjectViewLevels
+                }
+            },
+            {
+                "DirectText", new List<TargetScope>
+                {
+                    TargetScope.Project,
+                    TargetScope.AllScreens,
+                    TargetScope.AllScripts,
+                    TargetScope.AllContents,
+                    TargetScope.AllStateTexts,
+                    TargetScope.AllAlarms,
+                    TargetScope.AllLanguageTables,
+                    TargetScope.AllRecipes
+                }
+            },
+            {
+                "Alarm", new List<TargetScope>()
+                {
+                    TargetScope.Project,
+                    TargetScope.AllScreens,
+                    TargetScope.AllConverters,
+                    TargetScope.AllScripts,
+                    TargetScope.AllAlarms
+                }
+            },
+            {
+                "Target", new List<TargetScope>()
+                {
+                    TargetScope.Project,
+                    TargetScope.AllScreens,
+                    TargetScope.AllConverters,
+                    TargetScope.AllAlarms,
+                    TargetScope.AllScripts
+                }
+            }
+        };
+
+        /// <summary>
+        /// Returns null when sourceType has no mapping; a null sourceType throws from TryGetValue.
+        /// </summary>
+        public IList<TargetScope> GetSupportedScope(string sourceType)
+        {
+            SourceToScopeTypeMapper.TryGetValue(sourceType, out var value);
+            return value;
+        }
+    }
+}

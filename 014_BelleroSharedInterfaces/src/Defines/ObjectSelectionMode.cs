@@ -1,0 +1,13 @@
+namespace Bellero.SharedInterfaces.Defines
+{
+    /// <summary>
+    /// Selection modes handed to IScreenFocusManager.SetSelectionMode.
+    /// </summary>
+    public enum ObjectSelectionMode
+    {
+        PlaceParts,
+        FirstSelection,
+        SecondSelection,
+        GroupObjectSelection
+    }
+}

@@ -1,0 +1,60 @@
+using Bellero.SharedInterfaces.Defines;
+using System;
+using System.Globalization;
+using System.Windows;
+using System.Windows.Data;
+
+namespace Bellero.Modules.Recipe.Views.Converters
+{
+    /// <summary>
+    /// Converter used to give a label to the start of the DataGrid that dispays data for ingredients or recipes
+    /// </summary>
+    public class RecipeTypesToStringConverter : IValueConverter
+    {
+        /// <summary>
+        /// Method to convert either RecipeTypes.INGREDIENTS or RecipeTypes.RECIPES to a string to act as a DataGrid label
+        /// </summary>
+        /// <param name="value">RecipeTypes.INGREDIENTS or RecipeType.RECIPES</param>
+        /// <param name="targetType"></param>
+        /// <param name="parameter"></param>
+        /// <param name="culture"></param>
+        /// <returns>Localization key of the label</returns>
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            // Returns a localization key, not display text; the binding must look the key up.
+            if (value is RecipeTypes)
+            {
+                // A RecipeTypes value outside INGREDIENTS and RECIPES leaves the switch and gets
+                // UnsetValue.
+                switch ((RecipeTypes)value)
+                {
+                    case RecipeTypes.INGREDIENTS:
+                        {
+                            return "TBL_TOOLBAR_LABEL_INGREDIENT";
+                        }
+                    case RecipeTypes.RECIPES:
+                        {
+                            return "TBL_TOOLBAR_LABEL_RECIPE";
+                        }
+                }
+            }
+            // UnsetValue, not null, so the binding falls back to its FallbackValue or the default
+            // instead of showing an empty label.
+            return DependencyProperty.UnsetValue;
+        }
+
+        /// <summary>
+        /// Not supported
+        /// </summary>
+        /// <param name="value"></param>
+        /// <param name="targetType"></param>
+        /// <param name="parameter"></param>
+        /// <param name="culture"></param>
+        /// <returns></returns>
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            // One-way only; a TwoWay binding on this converter throws when it writes back.
+            throw new NotSupportedException();
+        }
+    }
+}

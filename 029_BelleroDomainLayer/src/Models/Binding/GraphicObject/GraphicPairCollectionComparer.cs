@@ -1,0 +1,39 @@
+using Bellero.DomainLayer.Interface;
+using Bellero.DomainLayer.Interface.Services.Binding;
+using System.Collections.Generic;
+
+namespace Bellero.DomainLayer.Models.Binding.GraphicObject
+{
+  /// <summary>
+  /// Keys match only when their ids are equal and both names parse to the same ScreenDesignItemType
+  /// other than None.
+  /// </summary>
+  public class GraphicPairCollectionComparer : IEqualityComparer<BindingSourceKeyValuePair>
+  {
+    public bool Equals(BindingSourceKeyValuePair x, BindingSourceKeyValuePair y)
+    {
+      if (x != null && y != null && x.Id == y.Id)
+      {
+        ScreenDesignItemType enumX;
+        ScreenDesignItemType enumY;
+        System.Enum.TryParse(x.Name, out enumX);
+        System.Enum.TryParse(y.Name, out enumY);
+        // A name that does not parse leaves the value at its default, and such keys never compare
+        // equal.
+        if (enumX == enumY && enumX != ScreenDesignItemType.None && enumY != ScreenDesignItemType.None)
+        {
+          return true;
+        }
+      }
+      return false;
+    }
+
+    public int GetHashCode(BindingSourceKeyValuePair obj)
+    {
+      // Name must not be null. Names that parse to the same enum value but differ in text give
+      // different hashes, so dictionary lookups can miss them.
+      return obj.Id ^ obj.Name.GetHashCode();
+    }
+
+  }
+}

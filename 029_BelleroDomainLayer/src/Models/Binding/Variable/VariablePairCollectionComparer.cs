@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using Bellero.DomainLayer.Interface.Services.Binding;
+
+namespace Bellero.DomainLayer.Models.Binding.Variable
+{
+    /// <summary>
+    /// Compares binding source pairs by Id. An Id of -1 on either side also requires the names to
+    /// match, ignoring case.
+    /// </summary>
+    public class VariablePairCollectionComparer : IEqualityComparer<BindingSourceKeyValuePair>
+    {
+        public bool Equals(BindingSourceKeyValuePair x, BindingSourceKeyValuePair y)
+        {
+            // A null on either side is never equal, even when both are null.
+            if (x != null && y != null)
+            {
+                if (x.Id == -1 || y.Id == -1)
+                {
+                    return x.Id == y.Id && string.Equals(x.Name, y.Name, StringComparison.CurrentCultureIgnoreCase);
+                }
+
+                return x.Id == y.Id;
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// The hash mixes in the case-sensitive name hash, so two pairs that Equals treats as equal
+        /// can hash differently.
+        /// </summary>
+        public int GetHashCode(BindingSourceKeyValuePair obj)
+        {
+            if (obj.Name != null)
+            {
+                return obj.Id ^ obj.Name.GetHashCode();
+            }
+
+            return obj.Id;
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using Bellero.DomainLayer.Interface;
+using Bellero.DomainLayer.Interface.Services;
+using Bellero.DomainLayer.Interfaces.CrossReference;
+using Bellero.DomainLayer.Interfaces.Models.CrossReference;
+
+using System.Collections.Generic;
+using System.Threading;
+
+using ScreenDesignItemType = Bellero.DomainLayer.Interface.ScreenDesignItemType;
+
+namespace Bellero.DomainLayer.Models.CrossReference.NonbindingSourceFinder.SecurityLevelSourceFinder
+{
+    /// <summary>
+    /// Runs the shared security level search against the visible screen design identified by
+    /// TargetId.
+    /// </summary>
+    public class SecurityLevelInScreenIdSourceFinder : BaseSecurityLevelScreenContentSourceFinder
+    {
+        internal SecurityLevelInScreenIdSourceFinder(ITargetService targetService, IEventPublisher eventHandler) : base(targetService, eventHandler) { }
+
+        public override void FindSource(SourceParameterItem sourceParameterItem, IReadOnlyCollection<IScopeItem> scopeItems, CancellationToken token)
+        {
+            FindSecurityLevelSource(sourceParameterItem, scopeItems, token, ScreenDesignItemType.VisibleScreenDesign);
+        }
+    }
+}

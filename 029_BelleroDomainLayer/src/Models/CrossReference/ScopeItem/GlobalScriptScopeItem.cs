@@ -1,0 +1,23 @@
+using Bellero.DomainLayer.Interface;
+using Bellero.DomainLayer.Interfaces.CrossReference;
+
+namespace Bellero.DomainLayer.Models.CrossReference.ScopeItem
+{
+    /// <summary>
+    /// Limits matching to the single clipboard-data screen with the given Id.
+    /// </summary>
+    public class GlobalScriptScopeItem : BaseScreenContentId
+    {
+        
+        public GlobalScriptScopeItem(IReferenceItemFactory referenceItemFactory, int id,
+            TargetScope scopeType)
+            : base(referenceItemFactory, id, scopeType)
+        {
+        }
+
+        protected override string ScreenType
+        {
+            get { return ScreenDesignItemType.ClipboardData.ToString(); }
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
+using Bellero.DomainLayer.Interface.Services;
+using Bellero.SharedInterfaces.Interfaces;
+using Microsoft.CodeAnalysis;
+using System.Collections.Generic;
+
+namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
+{
+    /// <summary>
+    /// Greater-than-or-equal node; only the symbol is overridden, so the base class decides how it
+    /// is rendered.
+    /// </summary>
+    internal class GreaterThanOrEqualExpressionNode : BinaryOperatorExpression
+    {
+        public GreaterThanOrEqualExpressionNode(ITargetService service, IPropertyObject rootNode, IDictionary<string, object> data, IExpressionParser parser)
+            : base(service, rootNode, data, parser)
+        {
+        }
+
+        /// <summary>
+        /// Builds the node from a parsed syntax node, while the other constructor builds it from
+        /// stored data.
+        /// </summary>
+        public GreaterThanOrEqualExpressionNode(ITargetService service, IPropertyObject rootNode, SyntaxNode node, IExpressionParser parser)
+            : base(service, rootNode, node, parser)
+        {
+        }
+
+        public override string Operator
+        {
+            get
+            {
+                return ">=";
+            }
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
+using Bellero.DomainLayer.Interface.Services;
+using Bellero.SharedInterfaces.Interfaces;
+using Microsoft.CodeAnalysis;
+using System.Collections.Generic;
+
+namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
+{
+    /// <summary>
+    /// Less-than-or-equal node; only the symbol is overridden, so the base class renders it.
+    /// </summary>
+    internal class LessThanOrEqualExpressionNode : BinaryOperatorExpression
+    {
+        public LessThanOrEqualExpressionNode(ITargetService service, IPropertyObject rootNode, IDictionary<string, object> data, IExpressionParser parser)
+            : base(service, rootNode, data, parser)
+        {
+        }
+
+        /// <summary>
+        /// Builds the node from a parsed syntax node, while the other constructor builds it from
+        /// stored data.
+        /// </summary>
+        public LessThanOrEqualExpressionNode(ITargetService service, IPropertyObject rootNode, SyntaxNode node, IExpressionParser parser)
+            : base(service, rootNode, node, parser)
+        {
+        }
+
+        public override string Operator
+        {
+            get
+            {
+                return "<=";
+            }
+        }
+    }
+}

@@ -1,0 +1,320 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using Bellero.DomainLayer.Helpers.ScreenDesign;
+using Bellero.DomainLayer.Interface.Helpers;
+using Bellero.DomainLayer.Interface.Models.Binding;
+using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
+using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
+using Bellero.DomainLayer.Interface.Models.Variable;
+using Bellero.DomainLayer.Interface.Services;
+using Bellero.DomainLayer.Interface.Services.ScreenDesign.CodeGenerator;
+using Bellero.DomainLayer.Models.Binding.Expression;
+using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions;
+using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Names;
+using Bellero.DomainLayer.Services;
+using Bellero.DomainLayer.Services.ScreenDesign;
+using Bellero.DomainLayer.Services.ScreenDesign.Generator;
+using Bellero.SharedInterfaces.Interfaces;
+using Microsoft.CodeAnalysis;
+
+namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
+{
+    internal class SimpleMemberAccessExpressionNode : BinaryOperatorExpression
+    {
+        private ITargetService _targetService;
+        public SimpleMemberAccessExpressionNode(ITargetService service, IPropertyObject rootNode, IDictionary<string, object> data, IExpressionParser parser)
+          : base(service, rootNode, data, parser)
+        {
+            this._targetService = service;
+        }
+
+        public SimpleMemberAccessExpressionNode(ITargetService service, IPropertyObject rootNode, SyntaxNode node, IExpressionParser parser)
+          : base(service, rootNode, node, parser)
+        {
+            this._targetService = service;
+            // The expression text is kept so CreateLuaDictionary can test it for array-indirect
+            // form.
+            this.Expression = node.ToString();
+        }
+
+        public override string Operator => ".";
+
+        public override IDictionary<string, object> GetArrayIndirectSourceDictionary()
+        {
+            IDictionary<string, object> dictionary1 = this.Children.First().As<ScriptNode>().GetArrayIndirectSourceDictionary();
+            IDictionary<string, object> dictionary2 = this.Children.Last().As<ScriptNode>().GetArrayIndirectSourceDictionary();
+            string @string1 = dictionary1.GetString("ObjectType", "");
+            string @string2 = dictionary1.GetString("ObjectName", "");
+            IList<object> source1 = dictionary1.GetValue("TargetProperty", (IList<object>)new List<object>());
+            IList<object> source2 = dictionary1.GetValue("ElementAccess", (IList<object>)new List<object>());
+            IList<object> value = dictionary1.GetValue("TargetProperty", (IList<object>)new List<object>());
+            IdentifierNameNode identifierNameNode = this.Children.First().Flatten<ScriptNode>().OfType<IdentifierNameNode>().FirstOrDefault();
+            if (identifierNameNode != null)
+            {
+                bool flag = TOAHelper.IsIndirectVariable(this);
+                // Spaces are removed so the dotted text matches stored variable names; indirect
+                // variables use their default name instead.
+                string str1 = flag ? TOAHelper.GetDefaultNameIndirect(this) : this.ToString().Replace(" ", string.Empty);
+                IVariable variable = this.ExternalResource.VariableService.FindByName(str1);
+                if (variable != null)
+                {
+                    if (flag)
+                    {
+                        this.ExternalResource?.ScreenService?.VariablesGeneratorService.SetVarProperties(@string2, variable);
+                    }
+                    else
+                    {
+                        @string1 = ((ScriptNode)identifierNameNode).GetSourceDictionary().GetString("ObjectType", "");
+                        @string2 = str1;
+                        // A found direct variable becomes the object itself, so its property path
+                        // starts empty.
+                        value = (IList<object>)new List<object>();
+                    }
+                }
+                else
+                    value.Add((object)dictionary2.GetString("ObjectName", ""));
+            }
+            else
+            {
+                // Without any identifier the object name is cleared and the path is built from
+                // element access plus the member name.
+                @string2 = string.Empty;
+                IEnumerable<object> collection = dictionary1.GetValue("ElementAccess", (IEnumerable<object>)new List<object>());
+                (value as List<object>)?.AddRange(collection);
+                value.Add((object)dictionary2.GetString("ObjectName", ""));
+            }
+            return (IDictionary<string, object>)new Dictionary<string, object>()
+      {
+        {
+          "ObjectType",
+          (object) @string1
+        },
+        {
+          "ObjectName",
+          (object) @string2
+        },
+        {
+          "TargetProperty",
+          (object) value
+        }
+      };
+        }
+
+        public Bellero.DomainLayer.Interface.Models.Binding.IBinding BindingNode { get; set; }
+
+        public override IDictionary<string, object> GetExpressionSourceDictionary()
+        {
+            // With a binding set, the source comes from the binding (or array-indirect lookup);
+            // otherwise from the child nodes.
+            return BindingNode != null ? this.CreateLuaDictionary() : this.GetSourceDictionary();
+        }
+        public override IDictionary<string, object> GetSingleLevelExpressionDictionary()
+        {
+            var expresserv = this.ExternalResource?.ScreenService?.ExpressionGeneratorService;
+            Dictionary<string, object> dictionary = new Dictionary<string, object>();
+            dictionary["Type"] = (object)"Formula";
+            List<object> valueList = new List<object>();
+            // Values found in the target data are collected into valueList, and the formula text
+            // is wrapped in parentheses.
+            string data = TOAHelper.CheckAndRegisterValues(TOAHelper.GetTargetData(this.CreateLuaDictionary()), ref valueList);
+            dictionary["Formula"] = (object)string.Format((IFormatProvider)CultureInfo.InvariantCulture, "({0})", (object)data);
+            dictionary["Values"] = (object)valueList;
+            // Without an expression generator service the unique name is empty, so the reference
+            // points at an unnamed expression.
+            string uniqueName = expresserv?.RegisterExpression(dictionary) ?? string.Empty;
+            // The result refers to the registered expression's ResultValue rather than to the
+            // source itself.
+            return (IDictionary<string, object>)new Dictionary<string, object>()
+      {
+        {
+          "Object",
+          (object) new List<object>() {
+            (object) "Expressions",
+            (object) uniqueName
+          }
+        },
+        {
+          "Property",
+          (object) new List<object>()
+          {
+            (object) "ResultValue"
+          }
+        }
+      };
+        }
+
+        public override IDictionary<string, object> GetSourceDictionary()
+        {
+            // A leading "@" identifier makes the right child's dictionary the base for the result
+            // instead of the left child's.
+            bool flag = this.Children.First() is IdentifierNameNode firstNode && firstNode.ToString()?.StartsWith("@", StringComparison.Ordinal) == true;
+            IDictionary<string, object> dictionary1 = this.Children.Last().As<ScriptNode>().GetSourceDictionary();
+            IDictionary<string, object> dictionary2 = flag ? dictionary1 : (IDictionary<string, object>)this.Children.First().As<ScriptNode>().GetSourceDictionary();
+            string @string1 = dictionary2.GetString("ObjectType", "");
+            string @string2 = dictionary2.GetString("ObjectName", "");
+            IList<object> source1 = dictionary2.GetValue("TargetProperty", (IList<object>)new List<object>());
+            IList<object> source2 = dictionary2.GetValue("ElementAccess", (IList<object>)new List<object>());
+            IList<object> value = dictionary2.GetValue("TargetProperty", (IList<object>)new List<object>());
+            // Identifiers starting with "@" are skipped when looking for the identifier that
+            // decides the object type.
+            IdentifierNameNode identifierNameNode = this.Children.First().Flatten<ScriptNode>().OfType<IdentifierNameNode>().Where<IdentifierNameNode>((Func<IdentifierNameNode, bool>)(x => !(x.ToString()?.StartsWith("@", StringComparison.Ordinal) ?? false))).FirstOrDefault<IdentifierNameNode>();
+            if (identifierNameNode != null)
+            {
+                if (identifierNameNode.IdentifierType == ObjectTypeHelper.ObjectType.Variable)
+                {
+                    bool flag1 = TOAHelper.IsIndirectVariable(this);
+                    string str1 = flag1 ? TOAHelper.GetDefaultNameIndirect(this) : this.ToString().Replace(" ", string.Empty);
+                    // Drops "@" segments from the dotted name before lookup; example:
+                    // "@p.Motor.Speed" is looked up as "Motor.Speed".
+                    string str2 = string.Join(".", ((IEnumerable<string>)str1.Split(new char[1] { '.' })).Where<string>((Func<string, bool>)(x => !x.StartsWith("@", StringComparison.Ordinal))));
+                    IVariable variable = this.ExternalResource.VariableService.FindByName(str2);
+                    if (variable != null)
+                    {
+                        // For indirect variables the found variable's properties are applied under
+                        // the base object name, and the base dictionary is returned with its name
+                        // and property list kept.
+                        if (flag1)
+                        {
+                            this.ExternalResource?.ScreenService?.VariablesGeneratorService?.SetVarProperties(@string2, variable);
+                        }
+                        else
+                        {
+                            @string1 = ((ScriptNode)identifierNameNode).GetSourceDictionary().GetString("ObjectType", "");
+                            @string2 = str2;
+                            value = (IList<object>)new List<object>();
+                        }
+                    }
+                    else
+                        value.Add((object)dictionary1.GetString("ObjectName", ""));
+                }
+                else
+                {
+                    // For non-variable identifiers, element-access entries are appended before the
+                    // member name, so indexes stay in path order.
+                    if (identifierNameNode.HideObjectName)
+                        @string2 = string.Empty;
+                    IEnumerable<object> collection = dictionary2.GetValue("ElementAccess", (IEnumerable<object>)new List<object>());
+                    (value as List<object>)?.AddRange(collection);
+                    value.Add((object)dictionary1.GetString("ObjectName", ""));
+                }
+            }
+            return (IDictionary<string, object>)new Dictionary<string, object>()
+      {
+        {
+          "ObjectType",
+          (object) @string1
+        },
+        {
+          "ObjectName",
+          (object) @string2
+        },
+        {
+          "TargetProperty",
+          (object) value
+        }
+      };
+        }
+
+        /// <summary>
+        /// Only recipe expressions, decided by the first identifier in the tree, get the
+        /// recipe-specific string.
+        /// </summary>
+        public override string ToExpressionString()
+        {
+            IdentifierNameNode identifierNameNode = this.Flatten<ScriptNode>()?.OfType<IdentifierNameNode>()?.FirstOrDefault<IdentifierNameNode>();
+            if (identifierNameNode == null)
+                return base.ToExpressionString();
+            return identifierNameNode.IdentifierType != ObjectTypeHelper.ObjectType.Recipe ? base.ToExpressionString() : this._ToExpressionString();
+        }
+
+        /// <summary>
+        /// Builds the recipe access string only at the outermost member access; nested
+        /// member-access nodes return empty so the chain is written once.
+        /// </summary>
+        private string _ToExpressionString()
+        {
+            if (this.Parent is SimpleMemberAccessExpressionNode)
+                return string.Empty;
+            // The second identifier in the flattened tree picks the recipe form, so a lone
+            // identifier yields no recipe string.
+            IdentifierNameNode identifierNameNode = this.Flatten<ScriptNode>()?.OfType<IdentifierNameNode>()?.ElementAtOrDefault<IdentifierNameNode>(1);
+            if (identifierNameNode == null)
+                return string.Empty;
+            StringBuilder stringBuilder = new StringBuilder();
+            if (identifierNameNode.ToString().StartsWith("Family", StringComparison.OrdinalIgnoreCase))
+            {
+                // Keeps the identifiers from "Ingredient" onward; the match is case-sensitive,
+                // unlike the "Family" and "RecipeControls" checks.
+                IEnumerable<IdentifierNameNode> identifierNameNodes = this.Flatten<ScriptNode>()?.OfType<IdentifierNameNode>().SkipWhile<IdentifierNameNode>((Func<IdentifierNameNode, bool>)(a => !string.Equals(a.ToString(), "Ingredient")))?.ToArray<IdentifierNameNode>();
+                if (identifierNameNodes == null)
+                    return string.Empty;
+                // Keeps only argument lists that are not nested inside another argument list, so
+                // an index expression such as [a[1]] counts once.
+                BracketedArgumentListNode[] argumentListNodeArray = this.Flatten<ScriptNode>().OfType<BracketedArgumentListNode>().Where<BracketedArgumentListNode>((Func<BracketedArgumentListNode, bool>)(x =>
+                {
+                    bool flag = true;
+                    for (ScriptNode parent = x.As<ScriptNode>(); !(parent.Parent == this) && parent.Parent != null; parent = parent.Parent.As<ScriptNode>())
+                    {
+                        if (parent.Parent is BracketedArgumentListNode)
+                            return false;
+                    }
+                    return flag;
+                })).ToArray<BracketedArgumentListNode>();
+                // A family ingredient reference needs at least three identifiers from "Ingredient"
+                // on and two top-level argument lists; otherwise an empty string is returned.
+                if (identifierNameNodes.Count<IdentifierNameNode>() < 3 || ((IEnumerable<BracketedArgumentListNode>)argumentListNodeArray).Count<BracketedArgumentListNode>() < 2)
+                    return string.Empty;
+                stringBuilder.Append("RecipeService.Object");
+                stringBuilder.Append(((ScriptNode)((IEnumerable<BracketedArgumentListNode>)argumentListNodeArray).ElementAt<BracketedArgumentListNode>(0)).ToExpressionString());
+                stringBuilder.Append(((ScriptNode)((IEnumerable<BracketedArgumentListNode>)argumentListNodeArray).ElementAt<BracketedArgumentListNode>(1)).ToExpressionString());
+                stringBuilder.Append(".Ingredient");
+                // A third argument list indexes the ingredient directly; without it the ingredient
+                // is named by the identifier after "Ingredient".
+                if (argumentListNodeArray.Length == 3)
+                {
+                    stringBuilder.Append(((ScriptNode)((IEnumerable<BracketedArgumentListNode>)argumentListNodeArray).ElementAt<BracketedArgumentListNode>(2)).ToExpressionString());
+                }
+                else
+                {
+                    stringBuilder.Append(".");
+                    stringBuilder.Append(((IEnumerable<IdentifierNameNode>)identifierNameNodes).ElementAt<IdentifierNameNode>(1).ToString());
+                }
+                stringBuilder.Append(".");
+                stringBuilder.Append(((IEnumerable<IdentifierNameNode>)identifierNameNodes).Last<IdentifierNameNode>().ToString());
+                return stringBuilder.ToString();
+            }
+            // Any recipe identifier that is neither a family nor a recipe-control reference falls
+            // back to the default expression string.
+            if (!identifierNameNode.ToString().StartsWith("RecipeControls", StringComparison.OrdinalIgnoreCase))
+                return base.ToExpressionString();
+            // Example: RecipeControls[x].Value becomes "RecipeControls" + the first argument
+            // list's string + ".Value".
+            BracketedArgumentListNode argumentListNode = this.Flatten<ScriptNode>().OfType<BracketedArgumentListNode>().FirstOrDefault<BracketedArgumentListNode>();
+            if (argumentListNode == null)
+                return string.Empty;
+            stringBuilder.Append("RecipeControls");
+            stringBuilder.Append(((ScriptNode)argumentListNode).ToExpressionString());
+            stringBuilder.Append(".");
+            stringBuilder.Append(this.Flatten<ScriptNode>().OfType<IdentifierNameNode>().Last<IdentifierNameNode>().ToString());
+            return stringBuilder.ToString();
+        }
+
+        public override string ToIndirectString()
+        {
+            // Only a node with exactly two children gives an indirect string, taken from the left
+            // child; any other count gives empty.
+            return !(this.Children.Count != 2) ? this.Children.OfType<ScriptNode>().First<ScriptNode>().ToIndirectString() : string.Empty;
+        }
+
+        private IDictionary<string, object> CreateLuaDictionary()
+        {
+            // Array-indirect expression text takes the child-based array dictionary; any other
+            // expression is resolved through the binding.
+            IDictionary<string, object> dictionary = !BindingHelper.IsArrayIndirect(this.Expression) ? ExpressionHelper.GetLuaDictionaryforBindSource(this.BindingNode, this._targetService) : this.GetArrayIndirectSourceDictionary();
+            return dictionary;
+        }
+    }
+}

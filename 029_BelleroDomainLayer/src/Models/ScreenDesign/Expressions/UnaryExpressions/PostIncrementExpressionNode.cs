@@ -1,0 +1,53 @@
+using Bellero.DomainLayer.Helpers.ScreenDesign;
+using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
+using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
+using Bellero.DomainLayer.Interface.Services;
+using Bellero.DomainLayer.Interface.Services.ScreenDesign.CodeGenerator;
+using Bellero.SharedInterfaces.Interfaces;
+using Microsoft.CodeAnalysis;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.UnaryExpressions
+{
+  /// <summary>
+  /// Postfix increment; only text places "++" after the operand, Lua and formula output match the
+  /// prefix form.
+  /// </summary>
+  internal class PostIncrementExpressionNode : IncrementDecrementExpressionNode
+  {
+    public PostIncrementExpressionNode(ITargetService service, IPropertyObject rootNode, IDictionary<string, object> data, IExpressionParser parser)
+      : base(service, rootNode, data, parser)
+    {
+    }
+
+    public PostIncrementExpressionNode(ITargetService service, IPropertyObject rootNode, SyntaxNode node, IExpressionParser parser)
+      : base(service, rootNode, node, parser)
+    {
+    }
+
+    /// <summary>
+    /// Selects addition in the assignment built by the base ToLuaString.
+    /// </summary>
+    protected override string LuaOperator
+    {
+      get
+      {
+        return "Add";
+      }
+    }
+
+    public override string ToNormalizedString()
+    {
+      return this.Children.First().As<ScriptNode>().ToNormalizedString() + "++";
+    }
+
+    /// <summary>
+    /// The cast to object makes this call the operand's plain ToString.
+    /// </summary>
+    protected override string ToStringInternal()
+    {
+      return ((object) this.Children.First().As<ScriptNode>()).ToString() + "++";
+    }
+  }
+}

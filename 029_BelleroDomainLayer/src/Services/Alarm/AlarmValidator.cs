@@ -1,0 +1,792 @@
+using Bellero.DomainLayer;
+using Bellero.DomainLayer.Helpers;
+using Bellero.DomainLayer.Interface;
+using Bellero.DomainLayer.Interface.Managers;
+using Bellero.DomainLayer.Interface.Models.Alarm;
+using Bellero.DomainLayer.Interface.Models.Page;
+using Bellero.DomainLayer.Interface.Models.Validations;
+using Bellero.DomainLayer.Interface.Models.Variable;
+using Bellero.DomainLayer.Interface.Services;
+using Bellero.DomainLayer.Interface.Services.Alarm;
+using Bellero.DomainLayer.Interface.Services.Variable;
+using Bellero.SharedInterfaces.Interfaces;
+using Bellero.Utilities;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+namespace Bellero.DomainLayer.Services.Alarm
+{
+  /// <summary>
+  /// Validates alarm properties in the project editor. Each check is looked up by property name in
+  /// validationFunctions and returns ErrorIdentifier entries. In the shown code, a failed check
+  /// adds its key at ErrorLevels.NoError, and a passed check adds the same key at
+  /// ErrorLevels.BuildError, so every key the check owns is returned on each call.
+  /// </summary>
+  public class AlarmValidator
+  {
+    /// <summary>
+    /// These are added to Path.GetInvalidFileNameChars() when checking a file name.
+    /// </summary>
+    private static readonly char[] invalidFileNameChars = new char[2]
+    {
+      ';',
+      ','
+    };
+    /// <summary>
+    /// These are added to Path.GetInvalidPathChars() when checking a folder name.
+    /// </summary>
+    private static readonly char[] invalidPathChars = new char[5]
+    {
+      '?',
+      '*',
+      ':',
+      ';',
+      ','
+    };
+    /// <summary>
+    /// These may separate folder segments but may not end a name, and may not sit next to a segment
+    /// that is blank or ends with a space.
+    /// </summary>
+    private static readonly char[] validPathChars = new char[3]
+    {
+      '\\',
+      '/',
+      '.'
+    };
+    /// <summary>
+    /// Filled on first use by GetInvalidCharacters, then returned on every later call whatever name
+    /// is passed.
+    /// </summary>
+    private static char[] invalidChars = (char[]) null;
+    private static IDictionary<string, Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>> validationFunctions;
+
+    /// <summary>
+    /// The table is filled once, when the type is first used, so GetValidationFunction never sees a
+    /// null dictionary.
+    /// </summary>
+    static AlarmValidator()
+    {
+      AlarmValidator.SetValidatorFunctions();
+    }
+
+    /// <summary>
+    /// Adds every name-related key at BuildError level, so a name check always reports all four
+    /// keys together with whatever failures follow.
+    /// </summary>
+    private static void ClearNameErrors(ICollection<ErrorIdentifier> errors)
+    {
+      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_VALIDATE_FILENAME_EMPTY"));
+      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_VALIDATE_FOLDERNAME_EMPTY"));
+      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_INVALIDCHARACTERS"));
+      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_STRINGLENGTHOVER"));
+    }
+
+    /// <summary>
+    /// Only the first call decides which set is built, "FolderName" or file name. Later calls
+    /// return the cached array.
+    /// </summary>
+    private static char[] GetInvalidCharacters(string name)
+    {
+      char[] invalidCharacters = AlarmValidator.invalidChars;
+      if (invalidCharacters == null)
+      {
+        invalidCharacters = name.Equals("FolderName") ? ((IEnumerable<char>) Path.GetInvalidPathChars()).Concat<char>((IEnumerable<char>) AlarmValidator.invalidPathChars).ToArray<char>() : ((IEnumerable<char>) Path.GetInvalidFileNameChars()).Concat<char>((IEnumerable<char>) AlarmValidator.invalidFileNameChars).ToArray<char>();
+        AlarmValidator.invalidChars = invalidCharacters;
+      }
+      return invalidCharacters;
+    }
+
+    /// <summary>
+    /// Keys are property paths. Both export name properties share one handler, which uses the
+    /// "PropertyName" parameter to tell them apart.
+    /// </summary>
+    private static void SetValidatorFunctions()
+    {
+      AlarmValidator.validationFunctions = (IDictionary<string, Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>>) new Dictionary<string, Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>>();
+      AlarmValidator.validationFunctions.Add("Deadband", new Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>(AlarmValidator.ValidateDeadBand));
+      AlarmValidator.validationFunctions.Add("Severity", new Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>(AlarmValidator.ValidateSeverity));
+      AlarmValidator.validationFunctions.Add("Level", new Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>(AlarmValidator.ValidateLevel));
+      AlarmValidator.validationFunctions.Add("Parameter", new Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>(AlarmValidator.ValidateParameter));
+      AlarmValidator.validationFunctions.Add("Type", new Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>(AlarmValidator.ValidateForAlarmTypeDuplicate));
+      AlarmValidator.validationFunctions.Add("VariableName", new Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>(AlarmValidator.ValidateForVariableNameDuplicate));
+      AlarmValidator.validationFunctions.Add("ExportData.FolderName", new Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>(AlarmValidator.ValidateFolderName));
+      AlarmValidator.validationFunctions.Add("ExportData.OutputFileName", new Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>(AlarmValidator.ValidateFolderName));
+      AlarmValidator.validationFunctions.Add("DataLocation", new Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>(AlarmValidator.ValidateDataLocation));
+      AlarmValidator.validationFunctions.Add("ExportData.WriteDataTo", new Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>(AlarmValidator.ValidateDataStorage));
+    }
+
+    /// <summary>
+    /// Checks the chosen data location against the target device. A value of 2 fails when the
+    /// device has no USB ports, and a value of 1 fails when it has no SD card. Any other value, an
+    /// unparsable value or a missing target adds only the BuildError entry.
+    /// </summary>
+    private static IEnumerable<ErrorIdentifier> ValidateDataLocation(object arg1, IReadOnlyDictionary<string, object> arg2)
+    {
+      List<ErrorIdentifier> source = new List<ErrorIdentifier>();
+      ITargetService service = (ITargetService) null;
+      if (arg2.TryGetValue<ITargetService>("TargetService", out service) && service.Target != null && service.Target.TargetDeviceInfo != null)
+      {
+        bool flag1 = service.Target.TargetDeviceInfo.SDCard > 0;
+        bool flag2 = service.Target.TargetDeviceInfo.UsbPortCount > 0;
+        int result = -1;
+        // Parsing uses the invariant culture, so a boxed int and its string form give the same
+        // result.
+        if (ValidationHelper.ConvertValue<int>(Convert.ToString(arg1, (IFormatProvider) CultureInfo.InvariantCulture), out result) && (result == 2 && !flag2 || result == 1 && !flag1))
+          source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALID_STORAGE", new object[1]
+          {
+            (object) string.Empty
+          }));
+      }
+      // Guarantees the key is always present, at BuildError level, when no failure was found.
+      if (!source.Any<ErrorIdentifier>())
+        source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_INVALID_STORAGE", (object[]) null));
+      return (IEnumerable<ErrorIdentifier>) source;
+    }
+
+    /// <summary>
+    /// Checks where export data is written, and only when "ExportData;Enabled" is true. A value of
+    /// 2 fails unless the series is "HMIST6" or "ST6000", 1 fails without USB ports, and 0 fails
+    /// without an SD card.
+    /// </summary>
+    private static IEnumerable<ErrorIdentifier> ValidateDataStorage(object arg1, IReadOnlyDictionary<string, object> arg2)
+    {
+      List<ErrorIdentifier> source = new List<ErrorIdentifier>();
+      ITargetService service1 = (ITargetService) null;
+      IPropertyCollection propertyCollection;
+      if (arg2.TryGetValue<ITargetService>("TargetService", out service1) && arg2.TryGetValue<IPropertyCollection>("Properties", out propertyCollection) && service1.Target != null && service1.Target.TargetDeviceInfo != null)
+      {
+        // A direct cast, so the property must hold a bool. Both TryGetValue calls must succeed
+        // before this line runs.
+        bool flag1 = (bool) ((IPropertyCollectionCore) propertyCollection)["ExportData;Enabled"];
+        bool flag2 = service1.Target.TargetDeviceInfo.SDCard > 0;
+        bool flag3 = service1.Target.TargetDeviceInfo.UsbPortCount > 0;
+        string seriesName = service1.Target.TargetDeviceInfo.SeriesName;
+        // num is 1 only for the two named series.
+        int num = seriesName == "HMIST6" ? 1 : (seriesName == "ST6000" ? 1 : 0);
+        int result = -1;
+        if (ValidationHelper.ConvertValue<int>(Convert.ToString(arg1, (IFormatProvider) CultureInfo.InvariantCulture), out result) && ((result == 2 && num == 0 || result == 1 && !flag3 || result == 0 && !flag2) && flag1))
+          source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALID_STORAGE", new object[1]
+          {
+            (object) string.Empty
+          }));
+      }
+      if (!source.Any<ErrorIdentifier>())
+        source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_INVALID_STORAGE", (object[]) null));
+      return (IEnumerable<ErrorIdentifier>) source;
+    }
+
+    /// <summary>
+    /// Rejects a folder name that ends in a space or in '\\', '/' or '.', that contains a character
+    /// from the folder set, or that has a segment which is whitespace-only or ends with a space.
+    /// For example, "logs\\day" passes, "logs \\day" fails and "logs\\" fails.
+    /// </summary>
+    private static bool ValidateFolderName(string folderName)
+    {
+      if (folderName.EndsWith(" ", StringComparison.OrdinalIgnoreCase) || folderName.IndexOfAny(AlarmValidator.GetInvalidCharacters("FolderName")) >= 0)
+        return false;
+      foreach (char ch in AlarmValidator.validPathChars)
+      {
+        if (folderName.EndsWith(ch.ToString(), StringComparison.OrdinalIgnoreCase))
+          return false;
+        string[] source = folderName.Split(new char[1]{ ch });
+        // Empty segments such as those from "a\\\\b" are allowed here. Only non-empty blank
+        // segments are rejected.
+        if (((IEnumerable<string>) source).Any<string>((Func<string, bool>) (x => string.IsNullOrWhiteSpace(x) && x != string.Empty)) || ((IEnumerable<string>) source).Any<string>((Func<string, bool>) (x => x.EndsWith(" ", StringComparison.OrdinalIgnoreCase))))
+          return false;
+      }
+      return true;
+    }
+
+    /// <summary>
+    /// Counts alarms on the variable whose type string matches and whose AlarmType equals
+    /// alarmType.
+    /// </summary>
+    private static int GetAlarmCount(IAlarmService service, string variableName, string type, AlarmType alarmType)
+    {
+      return AlarmValidator.GetAlarmCount(service, variableName, type).Where<IAlarm>((Func<IAlarm, bool>) (x => x.AlarmType == alarmType)).Count<IAlarm>();
+    }
+
+    /// <summary>
+    /// Prefers the cached dictionary, keyed by variable name and then type string. Without a cache
+    /// it scans every group, skipping null groups. It returns null when AlarmGroups is null.
+    /// </summary>
+    private static IEnumerable<IAlarm> GetAlarmCount(IAlarmService service, string variableName, string type)
+    {
+      Dictionary<string, Dictionary<string, List<IAlarm>>> alarmDictionary = service.GetCachedAlarmDictionary();
+      if (alarmDictionary != null)
+      {
+        List<IAlarm> collection = new List<IAlarm>();
+        if (alarmDictionary == null)
+          return (IEnumerable<IAlarm>) collection;
+        Dictionary<string, List<IAlarm>> dictionary;
+        return alarmDictionary.TryGetValue(variableName, out dictionary) && dictionary.TryGetValue(type, out collection) ? (IEnumerable<IAlarm>) collection : (IEnumerable<IAlarm>) new List<IAlarm>();
+      }
+      return service.AlarmGroups?.SelectMany<IAlarmGroup, IAlarm>((Func<IAlarmGroup, IEnumerable<IAlarm>>) (group =>
+      {
+        if (group == null)
+          return (IEnumerable<IAlarm>) null;
+        return group.Alarms;
+      })).Where<IAlarm>((Func<IAlarm, bool>) (x => x.AlarmTypeString == type && x.VariableName == variableName));
+    }
+
+    /// <summary>
+    /// Adds the binding-related keys at BuildError level so they are reported as passing while
+    /// export is disabled.
+    /// </summary>
+    private static void GetGenericErrors(List<ErrorIdentifier> errors)
+    {
+      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_SOURCE_BINDABLE", new object[1]
+      {
+        (object) string.Empty
+      }));
+      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_SOURCE_TWOWAYBINDING", new object[1]
+      {
+        (object) string.Empty
+      }));
+      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_TARGET_BINDABLE", new object[1]
+      {
+        (object) string.Empty
+      }));
+      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_UNDEFINED", new object[1]
+      {
+        (object) string.Empty
+      }));
+      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_TYPE_MISMATCH", new object[1]
+      {
+        (object) string.Empty
+      }));
+      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "FEEDBACKZONE_INVALID_CONVERTERMODE", new object[1]
+      {
+        (object) string.Empty
+      }));
+    }
+
+    /// <summary>
+    /// Only bound values are checked. Plain values and a null property are ignored.
+    /// </summary>
+    private static void OnValidateBindingValue(IProperty newProperty)
+    {
+      if (newProperty == null || !ValidationHelper.IsBinding(newProperty.Value))
+        return;
+      ValidationHelper.ValidateBinding(newProperty.Value);
+    }
+
+    /// <summary>
+    /// Makes the three level keys appear together. Whichever of sequence, range or format is
+    /// already present, the others are filled in. With an empty list, all are added as passing.
+    /// </summary>
+    private static void UpdateErrorsForLevelProperty(List<ErrorIdentifier> errors)
+    {
+      if (errors.Any<ErrorIdentifier>((Func<ErrorIdentifier, bool>) (err => err.ErrorMessageKey == "ERROR_ALARM_LEVEL_SEQUENCES")))
+        ValidationHelper.UpdateErrorsForRange(ref errors);
+      else if (errors.Any<ErrorIdentifier>((Func<ErrorIdentifier, bool>) (err => err.ErrorMessageKey == "ERROR_MESSAGE_RANGE")))
+      {
+        errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_LEVEL_SEQUENCES", new object[1]
+        {
+          (object) string.Empty
+        }));
+        errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_INVALID_FORMAT", new object[1]
+        {
+          (object) string.Empty
+        }));
+      }
+      else if (errors.Any<ErrorIdentifier>((Func<ErrorIdentifier, bool>) (err => err.ErrorMessageKey == "ERROR_MESSAGE_INVALID_FORMAT")))
+      {
+        errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", new object[1]
+        {
+          (object) string.Empty
+        }));
+        errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_LEVEL_SEQUENCES", new object[1]
+        {
+          (object) string.Empty
+        }));
+      }
+      // Runs only when nothing was recorded, for example when there is no level alarm or the
+      // variable type is not handled.
+      if (errors.Any<ErrorIdentifier>())
+        return;
+      ValidationHelper.UpdateErrorsForRange(ref errors);
+      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_LEVEL_SEQUENCES", new object[1]
+      {
+        (object) string.Empty
+      }));
+    }
+
+    private static IEnumerable<ErrorIdentifier> ValidateDeadBand(object value, IReadOnlyDictionary<string, object> parameter)
+    {
+      return AlarmValidator.ValidateDeadBandProperty(value, parameter, "Deadband");
+    }
+
+    /// <summary>
+    /// The allowed deadband range follows the variable's type. For example, cmlInteger allows
+    /// -32768 to 32767. An unknown variable or type records nothing before the cleanup call.
+    /// </summary>
+    private static IEnumerable<ErrorIdentifier> ValidateDeadBandProperty(object value, IReadOnlyDictionary<string, object> parameter, string propertyName)
+    {
+      List<ErrorIdentifier> errors = new List<ErrorIdentifier>();
+      ILevelAlarm levelAlarm = (ILevelAlarm) null;
+      string propertyObjectValue = value is IValueContainer ? Convert.ToString((value as IValueContainer).Data, (IFormatProvider) CultureInfo.InvariantCulture) : Convert.ToString(value, (IFormatProvider) CultureInfo.InvariantCulture);
+      parameter.TryGetValue<ILevelAlarm>("Alarm", out levelAlarm);
+      IVariable variable = DomainServiceLocator.Default.Resolve<IVariableService>().FindByName(levelAlarm != null ? AlarmRecordHelper.GetAlarmVariableName(levelAlarm) : (string) null);
+      if (variable != null)
+      {
+        switch (variable.VariableType)
+        {
+          case VariableTypes.cmlSByte:
+            AlarmValidator.ValidateDeadbandValue<long>(errors, propertyObjectValue, propertyName, (long) sbyte.MinValue, (long) sbyte.MaxValue);
+            break;
+          case VariableTypes.cmlByte:
+          // Byte and word share the byte range, 0 to 255.
+          case VariableTypes.cmlWord:
+            AlarmValidator.ValidateDeadbandValue<int>(errors, propertyObjectValue, propertyName, 0, (int) byte.MaxValue);
+            break;
+          case VariableTypes.cmlInteger:
+            AlarmValidator.ValidateDeadbandValue<int>(errors, propertyObjectValue, propertyName, (int) short.MinValue, (int) short.MaxValue);
+            break;
+          case VariableTypes.cmlUInteger:
+          case VariableTypes.cmlDate:
+            AlarmValidator.ValidateDeadbandValue<ulong>(errors, propertyObjectValue, propertyName, 0UL, (ulong) ushort.MaxValue);
+            break;
+          case VariableTypes.cmlDInteger:
+            AlarmValidator.ValidateDeadbandValue<long>(errors, propertyObjectValue, propertyName, (long) int.MinValue, (long) int.MaxValue);
+            break;
+          case VariableTypes.cmlDWord:
+          case VariableTypes.cmlTime:
+            AlarmValidator.ValidateDeadbandValue<ulong>(errors, propertyObjectValue, propertyName, 0UL, (ulong) uint.MaxValue);
+            break;
+          case VariableTypes.cmlLInteger:
+            AlarmValidator.ValidateDeadbandValue<long>(errors, propertyObjectValue, propertyName, long.MinValue, long.MaxValue);
+            break;
+          case VariableTypes.cmlLWord:
+          case VariableTypes.cmlStringPointer:
+            AlarmValidator.ValidateDeadbandValue<ulong>(errors, propertyObjectValue, propertyName, 0UL, ulong.MaxValue);
+            break;
+          case VariableTypes.cmlReal:
+            // Real uses the float limits, held as double.
+            AlarmValidator.ValidateDeadbandValue<double>(errors, propertyObjectValue, propertyName, (double) float.MinValue, (double) float.MaxValue);
+            break;
+          case VariableTypes.cmlLReal:
+            AlarmValidator.ValidateDeadbandValue<double>(errors, propertyObjectValue, propertyName, double.MinValue, double.MaxValue);
+            break;
+        }
+      }
+      return ValidationHelper.ClearRangeAndInvalidFormatError(ref errors);
+    }
+
+    /// <summary>
+    /// Values from minRange to maxRange inclusive pass. A value that cannot be converted to T goes
+    /// to GetError, which picks between a range key and a format key.
+    /// </summary>
+    private static void ValidateDeadbandValue<T>(List<ErrorIdentifier> errors, string propertyObjectValue, string propertyName, T minRange, T maxRange) where T : IComparable
+    {
+      T result;
+      if (ValidationHelper.ConvertValue<T>(propertyObjectValue, out result))
+      {
+        if (result.CompareTo((object) maxRange) <= 0 && result.CompareTo((object) minRange) >= 0)
+          return;
+        errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_RANGE", new object[3]
+        {
+          (object) propertyName,
+          (object) minRange,
+          (object) maxRange
+        }));
+      }
+      else
+        errors.Add(AlarmValidator.GetError(propertyObjectValue, ErrorLevels.NoError, "ERROR_MESSAGE_RANGE", (object) propertyName, (object) minRange, (object) maxRange));
+    }
+
+    /// <summary>
+    /// Shared check for the export folder name and the output file name. It only validates while
+    /// ExportData.Enabled holds a text "true". Otherwise every related key is returned as passing.
+    /// </summary>
+    private static IEnumerable<ErrorIdentifier> ValidateFolderName(object arg1, IReadOnlyDictionary<string, object> arg2)
+    {
+      List<ErrorIdentifier> errors = new List<ErrorIdentifier>();
+      string folderName = Convert.ToString(arg1, (IFormatProvider) CultureInfo.InvariantCulture);
+      string str1;
+      arg2.TryGetValue<string>("PropertyName", out str1);
+      IPropertyCollection properties;
+      arg2.TryGetValue<IPropertyCollection>("Properties", out properties);
+      bool result1;
+      // Enabled must be an IValueContainer whose data parses as a bool. Anything else leaves
+      // result1 false.
+      bool.TryParse(properties?.GetProperty("ExportData", "Enabled")?.Value is IValueContainer ? (properties.GetProperty("ExportData", "Enabled")?.Value as IValueContainer)?.Data?.ToString() : (string) null, out result1);
+      IProperty property1 = properties?.GetProperty("ExportData", "OutputFileName");
+      IProperty property2 = properties?.GetProperty("ExportData", "FolderName");
+      if (result1)
+      {
+        AlarmValidator.ClearNameErrors(errors);
+        if (!string.IsNullOrEmpty(folderName) && !string.IsNullOrWhiteSpace(folderName))
+        {
+          // The limit is 256 characters. A name of exactly 256 passes, and 257 fails.
+          if (folderName.Length > 256)
+            errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_STRINGLENGTHOVER"));
+          else
+            errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_STRINGLENGTHOVER"));
+          if (str1 == "ExportData.FolderName")
+          {
+            if (!AlarmValidator.ValidateFolderName(folderName))
+              errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALIDCHARACTERS"));
+            else
+              errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_INVALIDCHARACTERS"));
+          }
+          else if (folderName.IndexOfAny(AlarmValidator.GetInvalidCharacters(str1)) >= 0)
+            errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALIDCHARACTERS"));
+          else
+            errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_INVALIDCHARACTERS"));
+        }
+        else
+        {
+          // An empty name is reported only when the property is not a binding, since a bound value
+          // is resolved elsewhere.
+          if (str1 == "ExportData.OutputFileName" && string.IsNullOrWhiteSpace(folderName) && property1 != null && !ValidationHelper.IsBinding(property1.Value))
+            errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_VALIDATE_FILENAME_EMPTY"));
+          if (str1 == "ExportData.FolderName" && string.IsNullOrWhiteSpace(folderName) && property2 != null && !ValidationHelper.IsBinding(property2.Value))
+            errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_VALIDATE_FOLDERNAME_EMPTY"));
+        }
+        AlarmValidator.OnValidateBindingValue(property1);
+        AlarmValidator.OnValidateBindingValue(property2);
+      }
+      else
+      {
+        AlarmValidator.GetGenericErrors(errors);
+        AlarmValidator.ClearNameErrors(errors);
+      }
+      return (IEnumerable<ErrorIdentifier>) errors;
+    }
+
+    /// <summary>
+    /// Flags a level alarm when more than one level alarm of the same AlarmType exists on its
+    /// variable. The count includes the alarm itself, so one alarm alone gives a count of 1 and
+    /// passes.
+    /// </summary>
+    private static IEnumerable<ErrorIdentifier> ValidateForAlarmTypeDuplicate(object arg1, IReadOnlyDictionary<string, object> parameter)
+    {
+      List<ErrorIdentifier> source = new List<ErrorIdentifier>();
+      IAlarm alarm;
+      parameter.TryGetValue<IAlarm>("Alarm", out alarm);
+      if (alarm != null && !string.IsNullOrEmpty(alarm.VariableName) && alarm.AlarmTypeString == "Level")
+      {
+        IAlarmService service = DomainServiceLocator.Default.Resolve<IAlarmService>();
+        // The return value is unused here. GetAlarmCount reads the cache again.
+        service.GetCachedAlarmDictionary();
+        if (AlarmValidator.GetAlarmCount(service, alarm.VariableName, "Level", alarm.AlarmType) > 1)
+          source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
+          {
+            (object) "Type"
+          }));
+      }
+      if (!source.Any<ErrorIdentifier>())
+        source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
+        {
+          (object) string.Empty
+        }));
+      return (IEnumerable<ErrorIdentifier>) source;
+    }
+
+    /// <summary>
+    /// An empty variable name fails ERROR_ALARM_EMPTY_VARIABLE and clears both duplicate keys. A
+    /// bool alarm fails when two or more bool alarms share the variable. A level alarm fails when
+    /// two or more share both variable and AlarmType.
+    /// </summary>
+    private static IEnumerable<ErrorIdentifier> ValidateForVariableNameDuplicate(object arg1, IReadOnlyDictionary<string, object> parameter)
+    {
+      List<ErrorIdentifier> source = new List<ErrorIdentifier>();
+      IAlarm alarm;
+      parameter.TryGetValue<IAlarm>("Alarm", out alarm);
+      if (alarm != null)
+      {
+        IAlarmService service = DomainServiceLocator.Default.Resolve<IAlarmService>();
+        string variableName = alarm.VariableName;
+        if (string.IsNullOrEmpty(variableName))
+        {
+          source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
+          {
+            (object) string.Empty
+          }));
+          source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_ALREADY_ASSIGN_BOOL", new object[1]
+          {
+            (object) string.Empty
+          }));
+          source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_EMPTY_VARIABLE", new object[1]
+          {
+            (object) "Type"
+          }));
+        }
+        else if (!string.IsNullOrEmpty(variableName) && alarm.AlarmTypeString == "Bool")
+        {
+          source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_EMPTY_VARIABLE", new object[1]
+          {
+            (object) "Type"
+          }));
+          if (AlarmValidator.GetAlarmCount(service, variableName, "Bool").Count<IAlarm>() > 1)
+            source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_ALREADY_ASSIGN_BOOL", new object[1]
+            {
+              (object) "Type"
+            }));
+          else
+            source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_ALREADY_ASSIGN_BOOL", new object[1]
+            {
+              (object) "Type"
+            }));
+        }
+        else if (alarm.AlarmTypeString == "Level")
+        {
+          source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_EMPTY_VARIABLE", new object[1]
+          {
+            (object) "Type"
+          }));
+          if (AlarmValidator.GetAlarmCount(service, variableName, "Level", alarm.AlarmType) > 1)
+            source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
+            {
+              (object) "Type"
+            }));
+          else
+            source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
+            {
+              (object) "Type"
+            }));
+        }
+      }
+      // Reached for a null alarm, or a type other than "Bool" and "Level".
+      if (!source.Any<ErrorIdentifier>())
+      {
+        source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
+        {
+          (object) string.Empty
+        }));
+        source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_ALREADY_ASSIGN_BOOL", new object[1]
+        {
+          (object) string.Empty
+        }));
+      }
+      return (IEnumerable<ErrorIdentifier>) source;
+    }
+
+    private static IEnumerable<ErrorIdentifier> ValidateLevel(object value, IReadOnlyDictionary<string, object> parameter)
+    {
+      return AlarmValidator.ValidateLevelProperty(value, parameter, "Level");
+    }
+
+    /// <summary>
+    /// Checks that the level fits the variable type, then that the levels on the variable are
+    /// ordered. Without a level alarm, only the key set from UpdateErrorsForLevelProperty is
+    /// returned.
+    /// </summary>
+    private static IEnumerable<ErrorIdentifier> ValidateLevelProperty(object value, IReadOnlyDictionary<string, object> parameter, string propertyName)
+    {
+      List<ErrorIdentifier> errors = new List<ErrorIdentifier>();
+      ILevelAlarm levelAlarm = (ILevelAlarm) null;
+      string propertyObjectValue = value is IValueContainer ? Convert.ToString((value as IValueContainer).Data, (IFormatProvider) CultureInfo.InvariantCulture) : Convert.ToString(value, (IFormatProvider) CultureInfo.InvariantCulture);
+      parameter.TryGetValue<ILevelAlarm>("Alarm", out levelAlarm);
+      if (levelAlarm == null)
+      {
+        AlarmValidator.UpdateErrorsForLevelProperty(errors);
+        return (IEnumerable<ErrorIdentifier>) errors;
+      }
+      IVariable variable = DomainServiceLocator.Default.Resolve<IVariableService>().FindByName(AlarmRecordHelper.GetAlarmVariableName(levelAlarm));
+      if (variable != null)
+      {
+        switch (variable.VariableType)
+        {
+          case VariableTypes.cmlSByte:
+            // The last two values bound this level. The two before them are the starting limits
+            // for the order check in AddLevelErrors.
+            AlarmValidator.ValidateLevelValue<long>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, long.MinValue, long.MaxValue, (long) sbyte.MinValue, (long) sbyte.MaxValue);
+            break;
+          case VariableTypes.cmlByte:
+          case VariableTypes.cmlWord:
+            AlarmValidator.ValidateLevelValue<int>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, 0, int.MaxValue, 0, (int) byte.MaxValue);
+            break;
+          case VariableTypes.cmlInteger:
+            AlarmValidator.ValidateLevelValue<int>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, int.MinValue, int.MaxValue, (int) short.MinValue, (int) short.MaxValue);
+            break;
+          case VariableTypes.cmlUInteger:
+          case VariableTypes.cmlDate:
+            AlarmValidator.ValidateLevelValue<ulong>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, 0UL, ulong.MaxValue, 0UL, (ulong) ushort.MaxValue);
+            break;
+          case VariableTypes.cmlDInteger:
+            AlarmValidator.ValidateLevelValue<long>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, long.MinValue, long.MaxValue, (long) int.MinValue, (long) int.MaxValue);
+            break;
+          case VariableTypes.cmlDWord:
+          case VariableTypes.cmlTime:
+            AlarmValidator.ValidateLevelValue<ulong>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, 0UL, ulong.MaxValue, 0UL, (ulong) uint.MaxValue);
+            break;
+          case VariableTypes.cmlLInteger:
+            AlarmValidator.ValidateLevelValue<long>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, long.MinValue, long.MaxValue, long.MinValue, long.MaxValue);
+            break;
+          case VariableTypes.cmlLWord:
+          case VariableTypes.cmlStringPointer:
+            AlarmValidator.ValidateLevelValue<ulong>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, 0UL, ulong.MaxValue, 0UL, ulong.MaxValue);
+            break;
+          case VariableTypes.cmlReal:
+            AlarmValidator.ValidateLevelValue<double>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, double.MinValue, double.MaxValue, (double) float.MinValue, (double) float.MaxValue);
+            break;
+          case VariableTypes.cmlLReal:
+            AlarmValidator.ValidateLevelValue<double>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, double.MinValue, double.MaxValue, double.MinValue, double.MaxValue);
+            break;
+        }
+      }
+      AlarmValidator.UpdateErrorsForLevelProperty(errors);
+      return (IEnumerable<ErrorIdentifier>) errors;
+    }
+
+    /// <summary>
+    /// The order check runs only once the value is in range, so an out-of-range value reports the
+    /// range key alone.
+    /// </summary>
+    private static void ValidateLevelValue<T>(List<ErrorIdentifier> errors, string propertyObjectValue, string propertyName, string variable, T minValue, T maxValue, T minRange, T maxRange) where T : IComparable
+    {
+      T result;
+      if (ValidationHelper.ConvertValue<T>(propertyObjectValue, out result))
+      {
+        if (result.CompareTo((object) maxRange) <= 0 && result.CompareTo((object) minRange) >= 0)
+        {
+          AlarmValidator.AddLevelErrors<T>(errors, propertyName, variable, minValue, maxValue);
+          return;
+        }
+        errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_RANGE", new object[3]
+        {
+          (object) propertyName,
+          (object) minRange,
+          (object) maxRange
+        }));
+      }
+      else
+        errors.Add(AlarmValidator.GetError(propertyObjectValue, ErrorLevels.NoError, "ERROR_MESSAGE_RANGE", (object) propertyName, (object) minRange, (object) maxRange));
+    }
+
+    /// <summary>
+    /// The parameter must be a whole number from 0 to 65535. Negative or decimal input fails ulong
+    /// parsing and goes to GetError.
+    /// </summary>
+    private static IEnumerable<ErrorIdentifier> ValidateParameter(object value, IReadOnlyDictionary<string, object> parameter)
+    {
+      List<ErrorIdentifier> errors = new List<ErrorIdentifier>();
+      IAlarm alarm = (IAlarm) null;
+      string input = value is IValueContainer ? Convert.ToString((value as IValueContainer).Data, (IFormatProvider) CultureInfo.InvariantCulture) : Convert.ToString(value, (IFormatProvider) CultureInfo.InvariantCulture);
+      parameter.TryGetValue<IAlarm>("Alarm", out alarm);
+      if (alarm != null)
+      {
+        ulong result;
+        if (ulong.TryParse(input, out result))
+        {
+          if (result > (ulong) ushort.MaxValue || result < 0UL)
+            errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_RANGE", new object[3]
+            {
+              (object) "Parameter",
+              (object) 0UL,
+              (object) (ulong) ushort.MaxValue
+            }));
+        }
+        else
+          errors.Add(AlarmValidator.GetError(input, ErrorLevels.NoError, "ERROR_MESSAGE_RANGE", (object) "Parameter", (object) 0UL, (object) (ulong) ushort.MaxValue));
+      }
+      return ValidationHelper.ClearRangeAndInvalidFormatError(ref errors);
+    }
+
+    /// <summary>
+    /// Severity must be a whole number from 0 to 999. For example, 1000 gives the range key.
+    /// </summary>
+    private static IEnumerable<ErrorIdentifier> ValidateSeverity(object value, IReadOnlyDictionary<string, object> parameter)
+    {
+      List<ErrorIdentifier> errors = new List<ErrorIdentifier>();
+      IAlarm alarm = (IAlarm) null;
+      string input = value is IValueContainer ? Convert.ToString((value as IValueContainer).Data, (IFormatProvider) CultureInfo.InvariantCulture) : Convert.ToString(value, (IFormatProvider) CultureInfo.InvariantCulture);
+      parameter.TryGetValue<IAlarm>("Alarm", out alarm);
+      if (alarm != null)
+      {
+        int result;
+        if (int.TryParse(input, out result))
+        {
+          if (result > 999 || result < 0)
+            errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_RANGE", new object[3]
+            {
+              (object) "Severity",
+              (object) 0,
+              (object) 999
+            }));
+        }
+        else
+          errors.Add(AlarmValidator.GetError(input, ErrorLevels.NoError, "ERROR_MESSAGE_RANGE", (object) "Severity", (object) 0, (object) 999));
+      }
+      return ValidationHelper.ClearRangeAndInvalidFormatError(ref errors);
+    }
+
+    /// <summary>
+    /// Input of digits with an optional decimal part, such as "70000" or "1.5", gets the given key.
+    /// Anything else, including "-5" or "abc", gets ERROR_MESSAGE_INVALID_FORMAT. A null value
+    /// throws in Regex.Match.
+    /// </summary>
+    public static ErrorIdentifier GetError(string value, ErrorLevels errorlevel, string ERROR_KEY, params object[] parameter)
+    {
+      if (!Regex.Match(value, "^[0-9]\\d*(\\.\\d+)?$").Success)
+        return new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_INVALID_FORMAT");
+      return new ErrorIdentifier(errorlevel, ERROR_KEY, parameter);
+    }
+
+    internal static IDictionary<string, Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>> GetAllValidationFunctions()
+    {
+      return AlarmValidator.validationFunctions;
+    }
+
+    /// <summary>
+    /// Walks the variable's level alarms in AlarmType order, and each new type's level must be
+    /// strictly below the one before. For example, 80, 60, 40 pass, while 80, 90 fail. Consecutive
+    /// alarms with the same AlarmType are compared only once.
+    /// </summary>
+    private static void AddLevelErrors<T>(List<ErrorIdentifier> errors, string propertyName, string variable, T minValue, T maxValue) where T : IComparable
+    {
+      IOrderedEnumerable<IAlarm> source = AlarmValidator.GetAlarmCount(DomainServiceLocator.Default.Resolve<IAlarmService>(), variable, "Level").OrderBy<IAlarm, AlarmType>((Func<IAlarm, AlarmType>) (x => x.AlarmType));
+      T left = maxValue;
+      bool flag = false;
+      int num1 = 0;
+      int num2 = 0;
+      if (source != null)
+      {
+        foreach (ILevelAlarm levelAlarm in source.OfType<ILevelAlarm>())
+        {
+          int num3 = (int) levelAlarm.AlarmType;
+          if (num2 != num3)
+          {
+            T result;
+            // The conversion result is not checked. A level that does not convert is compared as
+            // default(T).
+            ValidationHelper.ConvertValue<T>(levelAlarm.Level, out result);
+            // The first level starts against maxValue. Reaching or passing it fails unless that
+            // level equals minValue.
+            if (result.CompareTo((object) left) >= 0 && (result.CompareTo((object) minValue) != 0 || num1 != 0))
+            {
+              flag = true;
+              break;
+            }
+            left = result;
+            flag = false;
+            ++num1;
+          }
+          num2 = num3;
+        }
+      }
+      if (!flag)
+        return;
+      errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_LEVEL_SEQUENCES", new object[1]
+      {
+        (object) propertyName
+      }));
+    }
+
+    /// <summary>
+    /// Returns null for a property with no registered check.
+    /// </summary>
+    public static Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>> GetValidationFunction(string propertyName)
+    {
+      Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>> func;
+      AlarmValidator.validationFunctions.TryGetValue(propertyName, out func);
+      return func;
+    }
+  }
+}

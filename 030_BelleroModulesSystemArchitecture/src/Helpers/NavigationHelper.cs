@@ -1,0 +1,31 @@
+using System;
+using Bellero.Core.Events;
+using Domain.Core.Common;
+
+namespace Bellero.Modules.SystemArchitecture.Helpers
+{
+public static class NavigationHelper
+    {
+        /// <summary>
+        /// Without an id to select, the arguments only open the view; the parent id is used only
+        /// together with an id.
+        /// </summary>
+        public static NavigateToViewEventArgs GetNavigationArgs(string viewKey, ObjectType type, Guid? idToSelect = default, string subType = null, string propertyFullName = null, Guid? parentId = default)
+        {
+             NavigateToViewEventArgs navigationArgs = new(viewKey);
+
+            if (idToSelect is not null)
+            {
+                NavigationObjectIdentifier navigationObject = new(type, subType, idToSelect.Value, propertyFullName: propertyFullName);
+                if (parentId is not null)
+                {
+                    navigationObject.ParentIds.Add(parentId.Value);
+                }
+
+                navigationArgs.ObjectsToNavigate.Add(navigationObject);
+             }
+
+            return navigationArgs;
+        }
+    }
+}

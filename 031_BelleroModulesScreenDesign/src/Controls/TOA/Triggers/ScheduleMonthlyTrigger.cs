@@ -1,0 +1,28 @@
+using System.Windows;
+
+using Bellero.Modules.ScreenDesign.Controls.TOA.Models;
+
+namespace Bellero.Modules.ScreenDesign.Controls.TOA.Triggers
+{
+    /// <summary>
+    /// Monthly schedule start block. It is 60 high, taller than the daily and hourly blocks.
+    /// </summary>
+    public sealed class ScheduleMonthlyTrigger : AbstractTriggerBlock
+    {
+        static ScheduleMonthlyTrigger()
+        {
+            FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(ScheduleMonthlyTrigger), new FrameworkPropertyMetadata(typeof(ScheduleMonthlyTrigger)));
+        }
+
+        public ScheduleMonthlyTrigger()
+        {
+            // The connector y must equal Height (60), or chained blocks will overlap or leave a
+            // gap.
+            AddConnector(new Connector(ConnectAreaId.Bottom, true, new Point(20.0, 60.0)));
+            Width = 320;
+            Height = 60;
+            Fill = BackgroundBrush;
+            Foreground = ForegroundBrush;
+        }
+    }
+}

@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using Bellero.Core.PropertyInspector;
+using Bellero.Modules.ScreenDesign.Scripting.ViewModels;
+using Bellero.UI.Shared.Helpers;
+using Caliburn.Micro;
+using Domain.Core.Common;
+
+namespace Bellero.Modules.ScreenDesign.Scripting.Views
+{
+    public sealed class PropertyEditorTemplateSelector : DataTemplateSelector
+    {
+        /// <summary>
+        /// Pack URI to the shared template dictionary inside this assembly, used to look up custom
+        /// templates.
+        /// </summary>
+        private static readonly Uri TemplateUriShared = new Uri($"/{typeof(PropertyEditorTemplateSelector).Assembly.FullName};component/Scripting/Views/Resources/TemplatesResources.xaml", UriKind.Relative);
+
+        private readonly Dictionary<PrimitiveType, DataTemplate> _defaultTemplateMap = new Dictionary<PrimitiveType,DataTemplate>();
+
+        private DefaultTypeEditors _defaultTypeEditors;
+        public DefaultTypeEditors DefaultTypeEditors
+        {
+            get => _defaultTypeEditors;
+            set
+            {
+                // Setting the same instance again is ignored, which avoids re-subscribing and
+                // rebuilding the map.
+                if (Equals(value, _defaultTypeEditors))
+                {
+                    return;
+                }
+
+                if (_defaultTypeEditors != null)
+                {
+                    _defaultTypeEditors.TemplateChanged -= OnDefaultTypeEditorsTemplateChanged;
+                }
+
+                _defaultTypeEditors = value;
+
+                if (_defaultTypeEditors != null)
+                {
+                    _defaultTypeEditors.TemplateChanged += OnDefaultTypeEditorsTemplateChanged;
+                }
+
+                // The map is rebuilt each time the editor set changes or reports a template
+                // change, so the cached templates stay current.
+                BuildPrimitiveTypeTemplateMap();
+            }
+        }
+
+
+        private void OnDefaultTypeEditorsTemplateChanged(object sender, EventArgs e)
+        {
+            BuildPrimitiveTypeTemplateMap();
+        }
+
+        private void BuildPrimitiveTypeTemplateMap()
+        {
+            _defaultTemplateMap.Clear();
+
+            var textEditors = DefaultTypeEditors;
+
+            if (textEditors == null)
+            {
+                return;
+            }
+
+            _defaultTemplateMap[PrimitiveType.Boolean] = textEditors.BooleanEditor;
+            // Several primitive types share one editor. For example SByte, Short and Integer all
+            // map to IntegerEditor.
+            _defaultTemplateMap[PrimitiveType.SByte] = _defaultTemplateMap[PrimitiveType.Short] = _defaultTemplateMap[PrimitiveType.Integer] = textEditors.IntegerEditor;
+            _defaultTemplateMap[PrimitiveType.Long] = _defaultTemplateMap[PrimitiveType.Timestamp] = textEditors.LongEditor;
+            _defaultTemplateMap[PrimitiveType.Byte] = _defaultTemplateMap[PrimitiveType.UShort] = _defaultTemplateMap[PrimitiveType.UInteger] = textEditors.UIntegerEditor;
+            _defaultTemplateMap[PrimitiveType.ULong] = textEditors.UInteger64Editor;
+            _defaultTemplateMap[PrimitiveType.Float] = _defaultTemplateMap[PrimitiveType.Double] = textEditors.DoubleEditor;
+            _defaultTemplateMap[PrimitiveType.Decimal] = textEditors.DecimalEditor;
+            _defaultTemplateMap[PrimitiveType.Date] = textEditors.DateEditor;
+            _defaultTemplateMap[PrimitiveType.DateTime] = textEditors.DateTimeEditor;
+            _defaultTemplateMap[PrimitiveType.TimeSpan] = textEditors.TimeSpanEditor;
+            _defaultTemplateMap[PrimitiveType.String] = textEditors.StringEditor;
+        }
+
+        public override DataTemplate SelectTemplate(object item, DependencyObject container)
+        {
+            if (!(item is BlockPropertyItem propertyItem))
+            {
+                return null;
+            }
+
+            return SelectTemplate(propertyItem);
+        }
+
+        private DataTemplate SelectTemplate(BlockPropertyItem editor)
+        {
+            // A custom template takes priority. The default for the editor kind or the primitive
+            // type is used only when there is no custom one.
+            var d = GetCustomTemplate(editor) ?? GetDefaultTemplate(editor);
+            return d;
+        }
+
+        private static DataTemplate GetCustomTemplate(BlockPropertyItem editor)
+        {
+            var key = GetKey(editor);
+            // A null or empty key means there is no custom template.
+            if (!(key?.Length > 0))
+            {
+                return null;
+            }
+
+            return GetTemplate(key);
+        }
+
+        private static DataTemplate GetTemplate(string templateKey)
+        {
+            return CustomTemplateHelper.GetTemplate(templateKey, TemplateUriShared);
+        }
+
+        private DataTemplate GetDefaultTemplate(BlockPropertyItem editor)
+        {
+            if (DefaultTypeEditors == null)
+            {
+                return null;
+            }
+
+            var d = editor switch
+            {
+                BlockEnumPropertyItem _ => DefaultTypeEditors.EnumEditor,
+                BlockBindingPropertyItem _ => GetTemplate("BlockBindingEditor"),
+                BlockTextBlockEditorPropertyItem _ => GetTemplate("TextBlockEditor"),
+                _ => Enum.TryParse<PrimitiveType>(editor.Property.Type, out var type) ? _defaultTemplateMap.GetValueOrDefault(type) : null,
+            };
+
+            return d;
+        }
+
+        private static string GetKey(BlockPropertyItem editor)
+        {
+            // Properties of type ScriptBlock always use the connector template, whatever
+            // presentation type they declare.
+            return editor.PropertyDefinition.PropertyType == "ScriptBlock" ? "ScriptObjectConnector" : editor.PropertyDefinition.PresentationType;
+        }
+    }
+}

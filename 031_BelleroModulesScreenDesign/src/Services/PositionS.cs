@@ -1,0 +1,9 @@
+namespace Bellero.Modules.ScreenDesign.Services
+{
+    public class PositionS
+    {
+        public PositionS()
+        {
+        }
+    }
+}

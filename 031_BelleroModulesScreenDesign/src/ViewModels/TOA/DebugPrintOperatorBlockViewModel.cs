@@ -1,0 +1,20 @@
+using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
+using Bellero.ScreenDesign.Services.ViewModel;
+using Microsoft.Practices.Prism.Mvvm; 
+
+using Bellero.DomainLayer.Interface;
+using Bellero.SharedInterfaces.Models.TOA.Blocks;
+
+namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
+{
+    /// <summary>    
+    /// DebugPrint view
+    /// </summary>
+    public class DebugPrintOperatorBlockViewModel : AbstractActionBlockViewModel
+    {
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public DebugPrintOperatorBlockViewModel(AbstractToken token) : base(token) { }
+    }
+}

@@ -1,0 +1,18 @@
+using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
+using Bellero.ScreenDesign.Services.ViewModel; 
+
+using Bellero.SharedInterfaces.Models.TOA.Blocks;
+
+namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
+{
+    /// <summary>    
+    /// Delay ViewModel    
+    /// </summary>    
+    public class DelayOperatorBlockViewModel : AbstractActionBlockViewModel
+    {
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public DelayOperatorBlockViewModel(AbstractToken token) : base(token) { }
+    }
+}

@@ -1,0 +1,17 @@
+using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
+
+using Bellero.SharedInterfaces.Models.TOA.Blocks;
+
+namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
+{
+    /// <summary>
+    /// View Model of globalActionContainer Block object
+    /// </summary>
+    public sealed class GlobalActionContainerBlockViewModel : AbstractBlockViewModel
+    {
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public GlobalActionContainerBlockViewModel(AbstractToken token) : base(token) { }
+    }
+}

@@ -1,0 +1,18 @@
+using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
+using Bellero.ScreenDesign.Services.ViewModel; 
+
+using Bellero.SharedInterfaces.Models.TOA.Blocks;
+
+namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
+{
+    /// <summary>    
+    /// If ViewModel    
+    /// </summary>
+    public class IfBlockViewModel : AbstractActionBlockViewModel
+    {
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public IfBlockViewModel(AbstractToken token) : base(token) { }
+    }
+}

@@ -1,0 +1,18 @@
+using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
+using Bellero.ScreenDesign.Services.ViewModel; 
+
+using Bellero.SharedInterfaces.Models.TOA.Blocks;
+
+namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
+{
+    /// <summary>    
+    /// IfDo ViewModel    
+    /// </summary>
+    public sealed class IfDoBlockViewModel : AbstractActionBlockViewModel
+    {
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public IfDoBlockViewModel(AbstractToken token) : base(token) { }
+    }
+}

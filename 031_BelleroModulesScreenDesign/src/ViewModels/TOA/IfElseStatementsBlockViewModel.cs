@@ -1,0 +1,18 @@
+using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
+using Bellero.ScreenDesign.Services.ViewModel; 
+
+using Bellero.SharedInterfaces.Models.TOA.Blocks;
+
+namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
+{
+    /// <summary>    
+    /// IfElseStatements ViewModel    
+    /// </summary>
+    public sealed class IfElseStatementsBlockViewModel : AbstractActionBlockViewModel
+    {
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public IfElseStatementsBlockViewModel(AbstractToken token) : base(token) { }
+    }
+}

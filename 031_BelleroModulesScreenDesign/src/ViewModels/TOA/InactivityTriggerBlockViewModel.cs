@@ -1,0 +1,36 @@
+using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
+using Bellero.ScreenDesign.Services.ViewModel; 
+
+using Bellero.DomainLayer.Interface;
+using Bellero.SharedInterfaces.Models.TOA.Blocks;
+
+namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
+{
+    /// <summary>    
+    /// Inactivity ViewModel    
+    /// </summary>
+    public class InactivityTriggerBlockViewModel : AbstractTriggerBlockViewModel
+    {
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public InactivityTriggerBlockViewModel(AbstractToken token) : base(token) { }
+
+        /// <summary>
+        /// activate observation interval
+        /// </summary>
+        public int Time
+        {
+            get { return Model.Time; }
+            set { Model.Time = value; }
+        }
+
+        /// <summary>
+        /// Model
+        /// </summary>        
+        private InactivityTriggerToken Model
+        {
+            get { return this.GetModel<InactivityTriggerToken>(); }
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
+using Bellero.ScreenDesign.Services.ViewModel; 
+
+using Bellero.SharedInterfaces.Models.TOA.Blocks;
+
+namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
+{
+    /// <summary>    
+    /// InitializeVariable ViewModel    
+    /// </summary>
+    public class InitializeVariableOperatorBlockViewModel : AbstractActionBlockViewModel
+    {
+        /// <summary>
+        /// Constructor 
+        /// </summary>
+        public InitializeVariableOperatorBlockViewModel(AbstractToken token) : base(token) { }
+    }
+}

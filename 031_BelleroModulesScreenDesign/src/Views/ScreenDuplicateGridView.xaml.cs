@@ -1,0 +1,28 @@
+using System.Windows.Controls;
+using Bellero.Modules.ScreenDesign.ViewModels;
+using Bellero.ThemesShared.Controls;
+using BelleRo.ScreenDesigner.Core.Contracts;
+using BelleRo.ScreenDesigner.Core.Controls;
+using Domain.Core.ScreenDesign;
+using Domain.Core.Test;
+using BRASANO.Core.GraphicObjects;
+
+namespace Bellero.Modules.ScreenDesign.Views
+{
+	/// <summary>
+	/// Interaction logic for ScreenDuplicateGridView.xaml
+	/// </summary>
+	public partial class ScreenDuplicateGridView : UserControl
+	{
+        #region ---- Constructors
+
+        /// <summary>
+        /// Only loads the XAML markup; grid duplication settings come entirely from the bound data
+        /// context.
+        /// </summary>
+        public ScreenDuplicateGridView(){
+            InitializeComponent();
+        }
+        #endregion
+    }
+}

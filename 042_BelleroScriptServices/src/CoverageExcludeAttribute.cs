@@ -1,0 +1,23 @@
+using System;
+
+namespace Bellero.ScriptServices
+{
+    /// <summary>
+    /// Marks a member to be left out of coverage; the parameterless form records an empty reason.
+    /// </summary>
+    public class CoverageExcludeAttribute : Attribute
+    {
+        public CoverageExcludeAttribute()
+            : this(String.Empty)
+        { }
+
+        public CoverageExcludeAttribute(string reason)
+        {
+            this.Reason = reason;
+        }
+
+        public string Reason { get; private set; }
+    }
+
+
+}

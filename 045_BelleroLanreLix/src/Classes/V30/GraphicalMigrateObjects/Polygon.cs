@@ -1,0 +1,35 @@
+#region
+
+using System.Collections.Generic;
+using Bellero.LanreLix.Interfaces.V30;
+using Bellero.SharedInterfaces.Interfaces;
+
+#endregion
+
+namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects
+{
+    /// <summary>
+    /// Migrates a polygon, adding Fill and the Path points on top of the common properties.
+    /// </summary>
+    internal class Polygon : BaseGraphicObject
+    {
+        public Polygon(System.Xml.XPath.XPathNavigator objectNavigator, IScreen currentScreen)
+            : base(objectNavigator, currentScreen)
+        {
+        }
+
+        #region Public Methods
+
+        public override IDictionary<string, object> Migrate()
+        {
+            var x = base.Migrate();
+            x["Type"] = "Polygon";
+            var properties = x["Properties"] as List<object>;
+            properties.AddIfNotNull(PropertyFactory.GetProperty("Fill").Migrate());
+            properties.AddIfNotNull(PropertyFactory.GetProperty("Path").Migrate());
+            return x;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,133 @@
+using Bellero.LanreLix.Common;
+using Bellero.LanreLix.Interfaces.V30;
+using System.Collections.Generic;
+using System.Xml.XPath;
+using static Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties.Extensions;
+
+namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
+{
+    /// <summary>
+    /// Migrates a scale's label settings into a single "LabelAttribute" struct, and only for
+    /// properties flagged as scale labels.
+    /// </summary>
+    internal class LabelAttribute : BaseProperty, IMigrateProperty
+    {
+        public LabelAttribute(XPathNavigator propertyNavigator)
+            : base(propertyNavigator)
+        {
+        }
+
+        public IDictionary<string, object> Migrate()
+        {
+            // A property that is not a scale label yields null, so the caller gets no
+            // LabelAttribute entry at all.
+            if (!GetBooleanValueFromProperty(PropertyNavigator, "IsScaleLabel"))
+                return null;
+
+            // The scale type is read before the navigator is moved, because the path is relative
+            // to the original property node.
+            var scaleType = GetIntValueFromProperty(PropertyNavigator, "{Scale}/ScaleAttribute/{ScaleType}");
+            // From here on PropertyNavigator points at the ScaleLabel node. If that node is
+            // missing, the result is null.
+            if (!AssignNavigator("{ScaleLabel}/ScaleLabel"))
+                return null;
+
+            var list = new List<object>();
+            list.AddIfNotNull(MigrateProperty("{Min}", "Min", PropertyValueType.Int));
+            list.AddIfNotNull(MigrateProperty("{Max}", "Max", PropertyValueType.Int));
+
+            string text;
+            // The target position enum depends on the scale type: 1 maps to the V type, 2 to the
+            // plain position, and any other value to the H type.
+            switch (scaleType)
+            {
+                case 1:
+                    text = "LabelPositionVtype";
+                    break;
+
+                case 2:
+                    text = "LabelPosition";
+                    break;
+
+                default:
+                    text = "LabelPositionHtype";
+                    break;
+            }
+
+            list.AddIfNotNull(MigrateProperty("{LabelPosition}", text, PropertyValueType.Enum));
+            list.AddIfNotNull(MigrateHorizontalAlignment());
+            list.AddIfNotNull(MigrateFormat());
+
+            // The factory uses the already moved navigator, so these sub-properties are read from
+            // inside ScaleLabel.
+            var propertyFactory = new MigratePropertyFactory(PropertyNavigator, CurrentScreen);
+            list.AddIfNotNull(propertyFactory.GetProperty("TextColor").Migrate());
+            list.AddIfNotNull(propertyFactory.GetProperty("IntegerDigits").Migrate());
+            list.AddIfNotNull(propertyFactory.GetProperty("FloatDigits").Migrate());
+            list.AddIfNotNull(propertyFactory.GetProperty("DigitGrouping").Migrate());
+            list.AddIfNotNull(propertyFactory.GetProperty("Font").Migrate());
+            list.AddIfNotNull(propertyFactory.GetProperty("ZeroSuppress").Migrate());
+
+            return Utility.GetDictionary("LabelAttribute", PropertyValueType.Struct, list);
+        }
+
+        private IDictionary<string, object> MigrateFormat()
+        {
+            // A missing or empty Format produces no entry. Any text not listed below falls through
+            // to 5.
+            var format = GetStringValueFromProperty(PropertyNavigator, "Format");
+            if (string.IsNullOrEmpty(format))
+                return null;
+
+            int value;
+            switch (format)
+            {
+                case "BCD":
+                    value = 4;
+                    break;
+
+                case "Binary":
+                    value = 3;
+                    break;
+
+                case "Hex":
+                    value = 1;
+                    break;
+
+                case "Octal":
+                    value = 2;
+                    break;
+
+                default:
+                    value = 5;
+                    break;
+            }
+
+            return Utility.GetDictionary("Format", PropertyValueType.Enum, value);
+        }
+
+        private IDictionary<string, object> MigrateHorizontalAlignment()
+        {
+            // The old alignment code maps as 0 to 1, 2 to 2, and anything else to 4. This matches
+            // MapHorizontalAlignment in Columns.
+            var horizontalAlignment = GetNullableIntValueFromProperty(PropertyNavigator, "{HorizontalAlignment}");
+            if (horizontalAlignment == null)
+                return null;
+
+            switch (horizontalAlignment.Value)
+            {
+                case 0:
+                    horizontalAlignment = 1;
+                    break;
+                case 2:
+                    horizontalAlignment = 2;
+                    break;
+                default:
+                    horizontalAlignment = 4;
+                    break;
+            }
+
+            return Utility.GetDictionary("HorizontalAlignment", PropertyValueType.Struct, horizontalAlignment.Value);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace BRASANO.MiviTia.GraphicsDrawing
+{
+    /// <summary>
+    /// Order used when objects are laid out horizontally.
+    /// </summary>
+    public enum HorizontalDirection
+    {
+        LeftToRight, RightToLeft
+    }
+}

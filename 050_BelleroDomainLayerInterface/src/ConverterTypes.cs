@@ -1,0 +1,35 @@
+using System.ComponentModel;
+
+namespace Bellero.DomainLayer.Interface
+{
+    /// <summary>
+    /// the Converter Types
+    /// </summary>
+    public enum ConverterTypes
+    {
+        /// <summary>
+        /// The unit
+        /// </summary>
+        [Description("PI_UNIT")]Unit = 0,
+
+        /// <summary>
+        /// The scale
+        /// </summary>
+        [Description("PI_SCALE")]Scale = 1,
+
+        /// <summary>
+        /// The range
+        /// </summary>
+        [Description("PI_RANGE")]Range = 2,
+
+        /// <summary>
+        /// The expression
+        /// </summary>
+        [Description("PI_EXPRESSION")]Expression = 3,
+
+        /// <summary>
+        /// The noneconverter
+        /// </summary>
+        [Description("PI_NONE")]NONE = 4
+    }
+}

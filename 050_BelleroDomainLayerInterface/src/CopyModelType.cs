@@ -1,0 +1,64 @@
+namespace Bellero.DomainLayer.Interface
+{
+    /// <summary>
+    /// Specifies the different types of copyable objects.
+    /// </summary>
+    public enum CopyModelType
+    {
+        /// <summary>
+        /// The values are implicit, in declaration order starting at 0. Inserting a member shifts
+        /// every later value, which matters if the numbers are stored.
+        /// </summary>
+        None,
+
+        Alarm,
+
+        AlarmGroup,
+
+        DataLoggingGroup,
+
+        DataLoggingRecord,
+
+        Variable,
+
+        LanguageText,
+
+        LanguageRegion,
+
+        ScreenObject,
+
+        ContentObject,
+
+        Screen,
+
+        Content,
+
+        Block,
+
+        VariableFolder,
+
+        StructureElement,
+
+        Structure,
+
+        Array,
+
+        Converter,
+
+        LoggingGroup,
+
+        RecipeFamily,
+
+        RecipeGroup,
+
+        Recipe,
+
+        Ingredient,
+
+        UserGroup,
+
+        User,
+
+        PipeBranch,
+    }
+}

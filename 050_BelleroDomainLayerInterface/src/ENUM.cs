@@ -1,0 +1,688 @@
+using System.ComponentModel;
+
+namespace Bellero.DomainLayer.Interface
+{
+    /// <summary>
+    /// The order of these enum members sets their integer values. Inserting or reordering members
+    /// changes any value that has been stored as a number.
+    /// </summary>
+    public enum PhysicalKeyGestureTypes
+    {
+        Press,
+        Release
+    }
+
+    /// <summary>
+    /// Members alternate minus and plus for each axis from 1st to 6th, so Minus_n is 2*(n-1) and
+    /// Plus_n is 2*(n-1)+1. For example, Plus_3rd is 5. Adding a member in the middle shifts every
+    /// value after it.
+    /// </summary>
+    public enum PhysicalKeyTypes
+    {
+        Minus_1st,
+        Plus_1st,
+        Minus_2nd,
+        Plus_2nd,
+        Minus_3rd,
+        Plus_3rd,
+        Minus_4th,
+        Plus_4th,
+        Minus_5th,
+        Plus_5th,
+        Minus_6th,
+        Plus_6th,
+        Servo,
+        Go_to_point,
+        Play,
+        Pause,
+        Jog_mode,
+        Slow,
+        Fast,
+        Smart_Frame
+    }
+
+    public enum PhysicalLedOperations
+    {
+        On,
+        Off
+    }
+
+    public enum PhysicalLedTypes
+    {
+        POWER,
+        SERVO,
+        ERROR
+    }
+
+    /// <summary>
+    /// The member order here differs from Storages, where SDCard comes first. Numeric values
+    /// therefore do not carry over between the two enums.
+    /// </summary>
+    public enum PictureDisplayDataLocation {
+        [Description("PI_SAVEIN_USB")]
+        USBStorage,
+        [Description("PI_SAVEIN_SDCARD")]
+        SDCard,
+        [Description("PI_DATALOCATION_INTERNAL")]
+        Internal
+    }
+
+    public enum PictureDisplayOperations
+    {
+        Next,
+        Previous
+    }
+    public enum PlatformTypes
+    {
+        Windows,
+        ZenzaiPower
+    }
+
+    /// <summary>
+    /// The value of Loading is 0, so it is also the default of an unset field of this type.
+    /// </summary>
+    public enum ProjectStates {
+        Loading,
+        Loaded,
+        Closed,
+        Converting
+    }
+
+    public enum ProjectType
+    {
+        Legacy,
+        Current,
+        Unsupported,
+        /// <summary>
+        /// ProjectType has the extra member Later that ProjectVersion lacks, so the two enums
+        /// cannot be cast into each other past Unsupported.
+        /// </summary>
+        Later,
+        Unknown
+    }
+
+    public enum ProjectVersion
+    {
+        Legacy,
+        Current,
+        Unsupported,
+        Unknown
+    }
+
+    /// <summary>
+    /// A CategoryId of -1 marks the favourite category. Key is the setting name, and its spelling
+    /// is "Favourite" while the tab below uses "Favorite".
+    /// </summary>
+    public static class PropertyInspectorFavoriteDisable
+    {
+        public const int CategoryId = -1;
+
+        public const string Key = "FavouriteTabEnabled";
+    }
+
+    /// <summary>
+    /// Descriptions give the displayed tab captions. Member order sets the numeric value of each
+    /// tab.
+    /// </summary>
+    public enum PropertyInspectorTabs
+    {
+        [Description("Function")]
+        TAB_FUNCTION,
+
+        [Description("Shape")]
+        TAB_SHAPE,
+
+        [Description("Basic")]
+        TAB_BASIC,
+
+        [Description("Touch")]
+        TAB_TOUCH,
+
+        [Description("Detail")]
+        TAB_DETAIL,
+
+        [Description("Text")]
+        TAB_TEXT,
+
+        [Description("Size/Location")]
+        TAB_SIZELOCATION,
+
+        [Description("Advanced")]
+        TAB_ADVANCED,
+
+        [Description("Options")]
+        TAB_OPTIONS,
+
+        [Description("Settings")]
+        TAB_SETTINGS,
+
+        [Description("Data Access")]
+        TAB_DATAACCESS,
+
+        [Description("Favorite")]
+        TAB_FAVORITE
+    }
+
+    /// <summary>
+    /// The "PI_" descriptions are resource keys, not display text. "PI_NUMRIC" is spelled this way
+    /// and must match the resource name exactly.
+    /// </summary>
+    public enum RangeFromFields
+    {
+        [Description("PI_BOOLEAN")]
+        Boolean,
+
+        [Description("PI_NUMRIC")]
+        Numeric,
+
+        [Description("PI_STRING")]
+        String,
+
+        [Description("PI_DATETIME")]
+        Date_time
+    }
+
+    /// <summary>
+    /// The first four members match RangeFromFields in order and value. The last member name
+    /// differs in case: Date_Time here, Date_time there.
+    /// </summary>
+    public enum RangeToFields
+    {
+        [Description("PI_BOOLEAN")]
+        Boolean,
+
+        [Description("PI_NUMRIC")]
+        Numeric,
+
+        [Description("PI_STRING")]
+        String,
+
+        [Description("PI_DATETIME")]
+        Date_Time,
+
+        [Description("PI_RANGE_COLORID")]
+        ColorID,
+
+        [Description("PI_RANGE_COLORCODE")]
+        ColorCode,
+
+        [Description("PI_RANGE_LANGTEXT")]
+        LanguageText
+    }
+
+    public static class Recipe
+    {
+        /// <summary>
+        /// The leading underscore is part of the key.
+        /// </summary>
+        public const string Key = "_Recipe";
+        public const string RecipeControl = "RecipeControls";
+    }
+
+    public static class RecipeBindingKey
+    {
+        public const string FamilyId = "FamilyId";
+        public const string FamilyName = "FamilyName";
+        public const string FamilyType = "FamilyType";
+        public const string GroupId = "GroupId";
+        public const string GroupName = "GroupName";
+        public const string GroupType = "GroupType";
+        public const string Ingredient = "Ingredient";
+        public const string IngredientName = "IngredientName";
+        public const string IngredientType = "IngredientType";
+        public const string RecipeControlId = "RecipeControlId";
+        public const string RecipeTarget = "RecipeTarget";
+        public const string Source = "Source";
+        public const string SourceProperty = "SourceProperty";
+        public const string TypeValue = "Recipe";
+    }
+
+    public enum RecipeBindingType
+    {
+        RecipeControl,
+        Ingredient
+    }
+
+    public enum RecipeContents
+    {
+        All,
+        Family,
+        Group,
+        Recipe
+    }
+
+    public static class RecipeControlFields
+    {
+        public const string FamilyID = "FamilyID";
+        public const string GroupID = "GroupID";
+        public const string RecipeID = "RecipeID";
+        public const string Status = "Status";
+    }
+
+    public enum RecipeIdTypes
+    {
+        Number,
+        RecipeControl
+    }
+
+    public enum RecipeOperations
+    {
+        Create,
+        Delete,
+        Save,
+        Load,
+        Send,
+        Snapshot,
+        Compare,
+        Export,
+        Import
+    }
+
+    public static class RecipeProperty
+    {
+        public static class Family
+        {
+            public const string Description = "Description";
+            public const string Groups = "Groups";
+            public const string ID = "ID";
+            public const string Label = "Label";
+            public const string Name = "Name";
+        }
+
+        public static class Group
+        {
+            public const string Description = "Description";
+            public const string ID = "ID";
+            public const string Ingredients = "Ingredients";
+            public const string Label = "Label";
+            public const string Name = "Name";
+            public const string Recipes = "Recipes";
+        }
+
+        public static class Ingredient
+        {
+            public const string InputMax = "InputMax";
+            public const string InputMin = "InputMin";
+            public const string InputMode = "InputMode";
+            public const string OverwriteInputRange = "OverwriteInputRange";
+            public const string Description = "Description";
+            public const string Label = "Label";
+            public const string Name = "Name";
+            public const string Order = "Order";
+            public const string Value = "Value";
+        }
+
+        public static class Recipe
+        {
+            public const string Description = "Description";
+            public const string ID = "ID";
+            public const string Label = "Label";
+            public const string Name = "Name";
+        }
+
+        public static class RecipeControl
+        {
+            public const string DataLocation = "DataLocation";
+            public const string EncryptDatabase = "EncryptDatabase";
+            public const string ExportImportDataLocation = "ExportImportDataLocation";
+            public const string ExportImportFolderName = "ExportImportFolderName";
+            /// <summary>
+            /// The Family, Group and Recipe members store their keys with an "ID" suffix:
+            /// "FamilyID", "GroupID" and "RecipeID".
+            /// </summary>
+            public const string Family = "FamilyID";
+            public const string FamilyLabel = "FamilyLabel";
+            public const string Group = "GroupID";
+            public const string GroupLabel = "GroupLabel";
+            public const string ID = "ID";
+            public const string Name = "Name";
+            public const string NumberOfMismatchedData = "NumberOfMismatchedData";
+            public const string Recipe = "RecipeID";
+            public const string RecipeDataDirection = "RecipeDataDirection";
+            public const string RecipeLabel = "RecipeLabel";
+            public const string Status = "Status";
+        }
+
+        public static class RecipeValues
+        {
+            public const string FamilyID = "FamilyID";
+            public const string GroupID = "GroupID";
+            public const string ID = "ID";
+            public const string Value = "Value";
+        }
+    }
+
+    public static class RecipeTarget
+    {
+        public const string Family = "Family";
+        public const string Group = "Group";
+        public const string Ingredient = "Ingredient";
+        public const string Recipe = "Recipe";
+        public const string RecipeControl = "RecipeControl";
+        /// <summary>
+        /// This is the only target with a "t_" prefix, which keeps it separate from the plain
+        /// "Ingredient".
+        /// </summary>
+        public const string TargetIngredient = "t_Ingredient";
+    }
+
+    public static class ResourceBindTypeNames
+    {
+        public const string FontSize = "FontSize";
+        public const string FontType = "FontType";
+        public const string StringTable = "StringTable";
+    }
+
+    /// <summary>
+    /// The underlying type is uint, so values are never negative. Ok = 0 is also the default of an
+    /// unset field.
+    /// </summary>
+    public enum ResultCode : uint
+    {
+        Ok = 0,
+        ParameterError = 1,
+        FormatError = 2,
+        OverRangeError = 3,
+        InvalidDataTypeError = 4,
+        UnsupportedDataTypeError = 5,
+        MismatchDataTypeError = 6
+    }
+
+    public enum Rounding
+    {
+        [Description("PI_ROUNDOFF")]
+        Round_off,
+
+        [Description("PI_ROUNDUP")]
+        Round_up,
+
+        [Description("PI_ROUNDDOWN")]
+        Round_down
+    }
+
+    public enum RowType
+    {
+        Variable, ChildVariable, StructureElement, VariableType
+    }
+
+    public enum RuntimeAppConditions
+    {
+        Start,
+        Stop,
+    }
+
+    public enum RuntimeOperationType
+    {
+        Shutdown,
+        Reboot
+    }
+
+    public static class RuntimePathConfig
+    {
+        public const string FileName = "RuntimePathConfig.config";
+    }
+
+    public static class ScaleConverterPropertyNames
+    {
+        public const string From = "From";
+        public const string IsKeepRange = "IsKeepRange";
+        public const string IsUnitDisplayOn = "IsUnitDisplayOn";
+        public const string Name = "Name";
+        public const string RoundingOption = "RoundingOption";
+        public const string SelectedConverterType = "SelectedConverterType";
+        public const string SelectedMaximumValueFrom = "SelectedMaximumValueFrom";
+        public const string SelectedMaximumValueTo = "SelectedMaximumValueTo";
+        public const string SelectedMinimumValueFrom = "SelectedMinimumValueFrom";
+        public const string SelectedMinimumValueTo = "SelectedMinimumValueTo";
+        public const string SelectedStartingPoint = "SelectedStartingPoint";
+    }
+
+    /// <summary>
+    /// Numbering starts at 1, so a default value of 0 is not any defined format.
+    /// </summary>
+    public enum ScaleLabelFormat
+    {
+        Hex = 1,
+        Octal = 2,
+        Binary = 3,
+        BCD = 4,
+        Decimal = 5
+    }
+
+    public enum ScreenChangeClickTriggerOperation
+    {
+        [Description("CLICKTRIGGEROPERATION_PREVIOUS")]
+        Previous,
+        [Description("CLICKTRIGGEROPERATION_SPECIFICID")]
+        SpecificID
+    }
+
+    public enum ScreenDesignItemType
+    {
+        ScreensFolder,
+        ContentsFolder,
+        MasterScreen,
+        Screen,
+        Content,
+        FirstLevelFolder,
+        Folder,
+        Invalid,
+        ScriptsFolder,
+        GlobalScripts,
+        Keypad,
+        KeypadFolder,
+        SystemNumericKeypad,
+        SystemStringKeypad
+    }
+
+    public static class ScreenPropertyNames
+    {
+        public const string ContentId = "ContentID";
+        public const string IconPath = "IconPath";
+        public const string IconPathInfo = "IconPathInfo";
+        public const string Id = "Id";
+        public const string InitialScreenId = "InitialScreenID";
+        public const string Label = "Label";
+        public const string NavigationSwitch = "NavigationSwitch";
+        public const string NavigationType = "NavigationType";
+        public const string ScreenId = "ScreenID";
+        public const string SecurityLevel = "SecurityLevel";
+    }
+
+    public static class SearchKey
+    {
+        public const string AllScripts = "AllScripts";
+        public const string BindingSourceValue = "BindingSourceValue";
+        public const string ContentId = "ContentId";
+        public const string ScreenId = "ScreenId";
+        public const string Source = "Source";
+    }
+
+    public enum SearchType
+    {
+        Contains,
+        ExactMatch,
+        OR,
+        AND
+    }
+
+    public enum SecurityOperationType
+    {
+        Login,
+        Logout,
+        PopupSystemLoginDialog,
+        Export,
+        Import
+    }
+
+    public enum SelectionType
+    {
+        RefreshItem,
+        ParentItem,
+        LastItem
+    }
+
+    public enum SelfDownloadMode
+    {
+        Active,
+        PASV
+    }
+
+    public enum ServiceType
+    {
+        ProjectService,
+        DeviceInformation,
+        DriverService,
+        ResourceService,
+        TargetService,
+        VariableService,
+        AlarmService,
+        LanguageService,
+        ScreenService,
+        VariableTypeService,
+        SymbolLinkService,
+        BindingService,
+        UserService,
+        ConverterService,
+        RecipeService,
+        DataLoggingService,
+        CompatibilityService,
+        BlocklyService,
+        CrossReferenceService
+    }
+
+    public static class SlideContentDisplayStrings
+    {
+        public const string NumberOfContent = "NumberOfContent";
+        public const string SlideNumber = "SlideNumber";
+    }
+
+    public enum SlideFrameOperations
+    {
+        Next,
+        Previous
+    }
+
+    public enum SourceType
+    {
+        Variable,
+        GraphicObject,
+        Converter,
+        Target,
+        Alarm,
+        Recipe,
+        LanguageTable,
+        LanguageID,
+        SecurityLevel,
+        DirectText
+    }
+
+    /// <summary>
+    /// SDCard is 0 here but 1 in PictureDisplayDataLocation. Convert between the two by name, not
+    /// by number.
+    /// </summary>
+    public enum Storages
+    {
+        [Description("PI_SAVEIN_SDCARD")]
+        SDCard,
+
+        [Description("PI_SAVEIN_USB")]
+        USBStorage,
+
+        [Description("PI_DATALOCATION_LOCALSTORAGE")]
+        LocalStorage
+    }
+
+    public enum StringClickTriggerOperation
+    {
+        [Description("Set")]
+        Set,
+        /// <summary>
+        /// The display text spells the name "ConCatenate", which differs from the member name.
+        /// </summary>
+        [Description("ConCatenate")]
+        Concatenate
+    }
+
+    /// <summary>
+    /// Numbering starts at 1, so 0 is not a defined level.
+    /// </summary>
+    public enum SystemErrorLevel
+    {
+        Error = 1,
+        Warning = 2
+    }
+
+    public enum SystemErrorType
+    {
+        Communication = 1,
+        Application = 2,
+        System = 3,
+        CommunicationPrivate = 4
+    }
+
+    /// <summary>
+    /// The descriptions are resource keys for scope labels. The numeric values follow the member
+    /// order.
+    /// </summary>
+    public enum TargetScope
+    {
+        [Description("SCOPE_SELECTALL")]
+        SelectAll,
+        [Description("SCOPE_ALLSCREEN")]
+        AllScreens,
+        [Description("SCOPE_SCREENID")]
+        ScreenId,
+        [Description("SCOPE_ALLCONTENT")]
+        AllContents,
+        [Description("SCOPE_CONTENTID")]
+        ContentId,
+        [Description("SCOPE_ALLSCRIPTS")]
+        AllScripts,
+        [Description("SCOPE_GLOBALSCRIPTS")]
+        GlobalScript,
+        [Description("SCOPE_SCRIPTSCREENID")]
+        ScriptScreenId,
+        [Description("SCOPE_SCRIPTCONTENTID")]
+        ScriptContentId,
+        [Description("SCOPE_VARIABLE")]
+        Variables,
+        [Description("SCOPE_CONVERTER")]
+        Converters,
+        [Description("SCOPE_ALARM")]
+        Alarm,
+        [Description("SCOPE_LANGUAGE")]
+        Language,
+        [Description("SCOPE_TARGET")]
+        Target,
+        [Description("SCOPE_LOGGING")]
+        Logging,
+        [Description("SCOPE_RECIPE")]
+        Recipe,
+        [Description("SCOPE_SECURITY")]
+        Security,
+        [Description("SCOPE_SCRIPTS")]
+        Scripts,
+        [Description("SCOPE_SYSTEMKEYPAD")]
+        SystemKeypad
+    }
+
+    /// <summary>
+    /// Each value is a separate bit (1, 2, 4), and the vertical values use bits 0x20 to 0x80. This
+    /// means one horizontal flag and one vertical flag can be combined into a single value without
+    /// overlapping, for example Center|Center = 0x84.
+    /// </summary>
+    public enum TextHorizontalAlignment
+    {
+        Left = 0x0001,
+        Right = 0x0002,
+        Center = 0x0004
+    }
+
+    public enum TextVerticalAlignment
+    {
+        Top = 0x0020,
+        Bottom = 0x0040,
+        Center = 0x0080
+    }
+}

@@ -1,0 +1,28 @@
+namespace Bellero.DomainLayer.Interface
+{
+    /// <summary>
+    /// the Error Level
+    /// </summary>
+    public enum ErrorLevels
+    {
+        /// <summary>
+        /// Error Level
+        /// </summary>
+        Error,
+
+        /// <summary>
+        /// Warning Level
+        /// </summary>
+        Warning,
+
+        /// <summary>
+        /// Information Level
+        /// </summary>
+        Information,
+
+        /// <summary>
+        /// None
+        /// </summary>
+        None
+    }
+}

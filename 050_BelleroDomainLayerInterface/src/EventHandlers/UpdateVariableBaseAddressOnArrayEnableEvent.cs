@@ -1,0 +1,11 @@
+namespace Bellero.DomainLayer.Interface.EventHandlers
+{
+    /// <summary>
+    /// Only a boolean travels.
+    /// </summary>
+    public class UpdateVariableBaseAddressOnArrayEnableEvent : EventSubscriber<bool>
+    {
+        public UpdateVariableBaseAddressOnArrayEnableEvent(bool value) : base(value)
+        { }
+    }
+}

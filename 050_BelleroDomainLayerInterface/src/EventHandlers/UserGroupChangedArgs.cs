@@ -1,0 +1,11 @@
+using Bellero.DomainLayer.Interface.Models.UserManagement;
+
+namespace Bellero.DomainLayer.Interface.EventHandlers
+{
+    /// <summary>
+    /// Marker event with no payload.
+    /// </summary>
+    public class UserGroupChangedArgs : IEventSubscribeBase
+    {
+    }
+}

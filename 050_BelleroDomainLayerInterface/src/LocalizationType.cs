@@ -1,0 +1,20 @@
+#region
+
+using System;
+
+#endregion
+
+namespace Bellero.DomainLayer.Interface
+{
+    using Description = System.ComponentModel.DescriptionAttribute;
+
+    /// <summary>
+    /// Serializable lets values of this type pass through binary serialization.
+    /// </summary>
+    [Serializable]
+    public enum LocalizationType
+    {
+        [Description("Device XML")] DeviceXml,
+        [Description("Resource File")] ResourceFile
+    }
+}

@@ -1,0 +1,32 @@
+namespace Bellero.DomainLayer.Interface
+{
+    /// <summary>
+    /// Variable data types. NONE is explicitly 0 so that a default value means no type. The rest
+    /// follow in order from BOOL = 1 to DATE_AND_TIME = 21.
+    /// </summary>
+    public enum VariableTypes : int
+    {
+        NONE = 0,
+        BOOL,
+        SINT,
+        USINT,
+        BYTE,
+        INT,
+        UINT,
+        WORD,
+        DINT,
+        UDINT,
+        DWORD,
+        LINT,
+        ULINT,
+        LWORD,
+        REAL,
+        LREAL,
+        STRING,
+        WSTRING,
+        TIME,
+        DATE,
+        TIME_OF_DAY,
+        DATE_AND_TIME        
+    }
+}

@@ -1,0 +1,13 @@
+namespace Bellero.DomainLayer.Interface
+{
+    /// <summary>
+    /// Navigation operations for the web browser object.
+    /// </summary>
+    public enum WebBrowserOperationType
+    {
+        Forward,
+        Back,
+        Refresh,
+        Home
+    }
+}

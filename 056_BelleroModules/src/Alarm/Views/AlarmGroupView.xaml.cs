@@ -1,0 +1,17 @@
+using System.Windows;
+using Microsoft.Practices.Prism.Mvvm;
+
+
+namespace Bellero.Modules.Alarm.Views
+{
+    public partial class AlarmGroupView : IView
+    {
+        /// <summary>
+        /// Code-behind only; the layout is defined in XAML.
+        /// </summary>
+        public AlarmGroupView()
+        {
+            InitializeComponent();
+        }
+    }
+}
