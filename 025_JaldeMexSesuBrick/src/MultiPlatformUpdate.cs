@@ -416,7 +416,7 @@ namespace JaldeMex.SesuBrick
             }
 
 
-            var stageToReport = stage;
+            var stageToReport = (DownloadStage)stage;
             var eventArgs = new DownloadProgressEventArgs(stageToReport, currentSize, totalSize, exc);
             if (DownloadProgress != null)
             {

@@ -323,7 +323,7 @@ namespace JaldeMex.SesuBrick
                 // registry server address regardless of the server requested.
                 if ((Int32)pe.ErrorCode == 0x73000093)
                 {
-                    Logger.ErrorLogger("This device is not supported because there is no MAC address available");
+                    Logger.Error("This device is not supported because there is no MAC address available");
                     throw new NoConnectionException(GetServerUrl(NotificationServer.FromRegistry), pe);
                 }
                 throw new UnknownSesuException(pe);
