@@ -1,4 +1,4 @@
-namespace JaldeMex.SoftwareUpdate
+namespace JaldeMex.IdManager
 {
 	using System;
 	using System.Collections.Generic;
