@@ -28,6 +28,7 @@ namespace JaldeMex.SesuBrick
         public string ProductName { get; private set; }
         public string ProductVersion { get; private set; }
         public UpdateType UpdateType { get { return UpdateType.Virtual; } }
+        public long DownloadSize { get { return 0; } }
 
         public static Collection<ISesuUpdate> GetUpdates(Guid productCode, string productVersion)
         {

@@ -63,11 +63,14 @@ namespace JaldeMex.SesuBrick
         Signed,
     }
 
+    /// <summary>
+    /// High is the update windows' name for Critical: both stand for the same severity.
+    /// </summary>
     public enum SeverityType
     {
         Normal,
-        High,
         Critical,
+        High = Critical,
     }
 
     /// <summary>
@@ -94,5 +97,6 @@ namespace JaldeMex.SesuBrick
         string ProductName { get; }
         string ProductVersion { get; }
         UpdateType UpdateType { get; }
+        long DownloadSize { get; }
     }
 }
