@@ -30,6 +30,21 @@ namespace JaldeMex.SoftwareUpdate.ViewModels.TabUpdates
         public CheckForUpdatesResult LastResult { get; private set; }
 
         /// <summary>
+        /// Set when the user chose to download although the download location breaks the disk
+        /// space rule.
+        /// </summary>
+        public bool StartDownloadAnyway { get; set; }
+
+        /// <summary>
+        /// Downloads the updates the tab shows into the download location.
+        /// </summary>
+        public bool AddUpdatesToQueueAndStartDownload()
+        {
+            return DownloadManager.StartDownloads(Updates,
+                TabSettings.TabSettingsViewModel.Instance.DownloadSettings.DownloadLocation.FullName);
+        }
+
+        /// <summary>
         /// Shows the updates the UpdateManager holds now and the result that caused the refresh.
         /// </summary>
         public void RefreshGui(CheckForUpdatesResult result)
