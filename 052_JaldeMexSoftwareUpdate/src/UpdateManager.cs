@@ -109,13 +109,13 @@ namespace JaldeMex.SoftwareUpdate
             var last = LastSuccessfulCheckForUpdatesEndTime;
             if (!last.HasValue || DateTime.Now - last.Value >= maxTime)
             {
-                CheckForUpdates();
+                UpdateManagerStatistic.CountCyclicCheck(CheckForUpdates());
             }
         }
 
         public static void ForceCyclicCheck()
         {
-            CheckForUpdates();
+            UpdateManagerStatistic.CountCyclicCheck(CheckForUpdates());
         }
 
         public static void ResetLastSuccessfulCheckForUpdatesEndTime()
