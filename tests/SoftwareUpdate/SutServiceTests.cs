@@ -2,7 +2,11 @@ namespace Bellero.Tests.SoftwareUpdate
 {
     using System;
     using System.IO;
+    using System.Net;
+    using System.Net.Sockets;
+    using System.ServiceModel;
     using System.Runtime.Serialization.Formatters.Binary;
+    using JaldeMex.SutBrick;
     using JaldeMex.SutContracts;
     using JaldeMex.SutService;
     using Xunit;
@@ -39,6 +43,33 @@ namespace Bellero.Tests.SoftwareUpdate
             after.LoadPersistentData();
             Assert.True(new SutServiceImpl(after).GetProductCounter(Group, "FilterButtonPressedCounter", out counter));
             Assert.Equal(3.5, counter);
+        }
+
+        [Fact]
+        public void TheUpdateWindowsClientReachesTheService()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var address = "net.tcp://127.0.0.1:" + port + "/SutService";
+            var service = new SutServiceImpl(new DataManager(_dataFolder));
+            var host = new ServiceHost(service);
+            host.AddServiceEndpoint(typeof(ISutService), new NetTcpBinding(SecurityMode.None), address);
+            host.Open();
+            try
+            {
+                var client = new SutConnect(new NetTcpBinding(SecurityMode.None), new EndpointAddress(address));
+
+                Assert.True(client.IncreaseProductCounter(Group, "FilterButtonPressedCounter", 2.0));
+            }
+            finally
+            {
+                host.Close();
+            }
+            double counter;
+            Assert.True(service.GetProductCounter(Group, "FilterButtonPressedCounter", out counter));
+            Assert.Equal(2.0, counter);
         }
 
         [Fact]

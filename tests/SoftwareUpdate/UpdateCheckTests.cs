@@ -4,6 +4,7 @@ namespace Bellero.Tests.SoftwareUpdate
     using System.IO;
     using JaldeMex.SesuBrick;
     using JaldeMex.SesuDataCollectorBrick;
+    using JaldeMex.SoftwareUpdate;
     using Xunit;
 
     public class UpdateCheckTests : IDisposable
@@ -19,14 +20,14 @@ namespace Bellero.Tests.SoftwareUpdate
         }
 
         [Fact]
-        public void TheRefusingServerGivesNoUpdate()
+        public void TheRefusingServerGivesASuccessfulCheckWithoutUpdates()
         {
-            using (var connect = new SesuConnect(new DirectoryInfo(_storage)))
-            {
-                var updates = connect.GetUpdates(Constants.ProductCodeUnitTestProduct1, Constants.ProductVersion_1_0);
+            var result = UpdateManager.CheckForUpdates();
 
-                Assert.Empty(updates);
-            }
+            Assert.Equal(CheckForUpdatesResult.Success, result);
+            Assert.Equal(CheckForUpdatesResult.Success, UpdateManager.LastCheckForUpdatesResult);
+            Assert.Empty(UpdateManager.AvailableUpdates);
+            Assert.False(UpdateManager.HasCriticalUpdates);
         }
 
         [Fact]
