@@ -6,6 +6,7 @@ namespace Bellero.ScriptServices.ScriptHost
   public enum ScriptLanguages
   {
     Lua,
-    JavaScript
+    JavaScript,
+    None
   }
 }

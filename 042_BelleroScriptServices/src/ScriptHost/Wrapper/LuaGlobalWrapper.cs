@@ -48,6 +48,14 @@ namespace Bellero.ScriptServices.ScriptHost.Wrapper
         {
         }
 
+        /// <summary>
+        /// Folder that expanded scripts are read from; a plain global expands none.
+        /// </summary>
+        public virtual string GetCurrentTempPath()
+        {
+            return null;
+        }
+
         /// <inheritdoc/>
         public IScriptTable Execute(string script)
         {
