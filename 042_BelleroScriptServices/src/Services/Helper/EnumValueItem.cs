@@ -28,6 +28,13 @@ namespace Bellero.ScriptServices.Services.Helper
 
         public string LocalizationKey { get; private set; }
 
+        public string DefaultDisplayText => defaultDisplayText;
+
+        /// <summary>
+        /// Where the localization key is looked up.
+        /// </summary>
+        public string ResourcePath => Constants.StringConstants.PropertyInspectorLocalizationAssembly;
+
         public string DisplayText
         {
             get => displayText;
