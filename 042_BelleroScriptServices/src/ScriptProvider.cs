@@ -1,5 +1,6 @@
-using Bellero.ScriptServices.Core;
 using Bellero.ScriptServices.Interfaces;
+using Bellero.ScriptServices.Interfaces.ScriptHost;
+using Bellero.ScriptServices.ScriptHost;
 using Domain;
 using Neo.IronLua;
 using System;
@@ -9,6 +10,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading.Tasks;
+using ScriptTableFactory = Bellero.ScriptServices.ScriptHost.ScriptService;
 
 namespace Bellero.ScriptServices
 {
