@@ -250,8 +250,8 @@ namespace Neo.IronLua
         private static FieldInfo symbolList;
 
         /// <summary>
-        /// Reads the declared parameters of a Lua function from the interpreter's compiled code (the
-        /// "Args" instruction that opens each function body); MoonSharp has no public call for it.
+        /// Reads the declared parameters of a Lua function from the interpreter's compiled code;
+        /// MoonSharp has no public call for it.
         /// </summary>
         private static void GetParameters(Closure closure, out int fixedCount, out bool varArgs)
         {
@@ -266,18 +266,24 @@ namespace Neo.IronLua
                 var byteCode = rootChunk.GetValue(processor);
                 code = code ?? byteCode.GetType().GetField("Code", flags);
                 var instructions = (System.Collections.IList)code.GetValue(byteCode);
-                for (int i = closure.EntryPointByteCodeLocation; i < instructions.Count && i < closure.EntryPointByteCodeLocation + 4; i++)
+                // The body opens with BEGINFN, followed by ARGS only when the function declares
+                // parameters.
+                for (int i = closure.EntryPointByteCodeLocation; i < instructions.Count - 1 && i < closure.EntryPointByteCodeLocation + 4; i++)
                 {
-                    var instruction = instructions[i];
-                    opCode = opCode ?? instruction.GetType().GetField("OpCode", flags);
-                    if (opCode.GetValue(instruction).ToString() != "Args")
+                    opCode = opCode ?? instructions[i].GetType().GetField("OpCode", flags);
+                    if (opCode.GetValue(instructions[i]).ToString() != "BeginFn")
                     {
                         continue;
                     }
-                    symbolList = symbolList ?? instruction.GetType().GetField("SymbolList", flags);
-                    var symbols = (SymbolRef[])symbolList.GetValue(instruction);
-                    varArgs = symbols.Length > 0 && symbols[symbols.Length - 1].Name == "...";
-                    fixedCount = varArgs ? symbols.Length - 1 : symbols.Length;
+                    var args = instructions[i + 1];
+                    varArgs = false;
+                    if (opCode.GetValue(args).ToString() == "Args")
+                    {
+                        symbolList = symbolList ?? args.GetType().GetField("SymbolList", flags);
+                        var symbols = (SymbolRef[])symbolList.GetValue(args);
+                        varArgs = symbols.Length > 0 && symbols[symbols.Length - 1].Name == "...";
+                        fixedCount = varArgs ? symbols.Length - 1 : symbols.Length;
+                    }
                     return;
                 }
             }
