@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Concurrent;
+using System.Globalization;
+using System.Reflection;
+using System.Resources;
+using Domain.Core.Common;
+
+namespace Bellero.Core.Localization
+{
+    /// <summary>
+    /// Texts of the localization assemblies (each holds its strings in the resource "LocalizedStrings") in the current UI
+    /// culture. A key that no resource holds comes back as the key itself, so a missing text shows its name.
+    /// </summary>
+    public class LocalizationTextProvider : ILocalizationProvider
+    {
+        private const string DictionaryName = "LocalizedStrings";
+        private readonly ConcurrentDictionary<string, ResourceManager> _resourceManagers = new ConcurrentDictionary<string, ResourceManager>(StringComparer.OrdinalIgnoreCase);
+
+        public static LocalizationTextProvider Default { get; } = new LocalizationTextProvider();
+
+        /// <summary>The key in the form the localize extension looks it up: assembly, dictionary, key.</summary>
+        public static string ComposeFullPath(string assemblyName, string key) => $"{assemblyName}:{DictionaryName}:{key}";
+
+        public string GetLocalizedText(string assemblyName, string key)
+        {
+            if (string.IsNullOrEmpty(assemblyName) || string.IsNullOrEmpty(key))
+            {
+                return key;
+            }
+
+            var resourceManager = _resourceManagers.GetOrAdd(assemblyName, CreateResourceManager);
+            try
+            {
+                return resourceManager?.GetString(key, CultureInfo.CurrentUICulture) ?? key;
+            }
+            catch (MissingManifestResourceException)
+            {
+                return key;
+            }
+        }
+
+        private static ResourceManager CreateResourceManager(string assemblyName)
+        {
+            try
+            {
+                return new ResourceManager($"{assemblyName}.{DictionaryName}", Assembly.Load(assemblyName));
+            }
+            catch (System.IO.IOException)
+            {
+                // The localization assembly is not shipped: its keys are shown as they are.
+                return null;
+            }
+        }
+    }
+}

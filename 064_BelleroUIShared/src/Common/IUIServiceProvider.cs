@@ -1,0 +1,43 @@
+using System;
+
+namespace Bellero.UI.Shared.Common
+{
+    /// <summary>
+    /// The UI side's registrations and resolutions: views, view models and UI services.
+    /// </summary>
+    public interface IUIServiceProvider
+    {
+        T Resolve<T>();
+
+        T Resolve<T>(string name);
+
+        object Resolve(Type type);
+
+        /// <summary>A service of the domain provider that is registered in this container.</summary>
+        T GetDomainService<T>();
+
+        void RegisterInstance<T>(T instance);
+
+        void RegisterInstance<T>(string name, T instance);
+
+        void RegisterSingleton<T>();
+
+        void RegisterSingleton<TFrom, TTo>() where TTo : TFrom;
+
+        void RegisterSingleton<TFrom, TTo>(string name) where TTo : TFrom;
+
+        void RegisterSingleton<T>(Func<T> factory);
+
+        void RegisterSingleton<T>(Func<IUIServiceProvider, T> factory);
+
+        void Register<TFrom, TTo>() where TTo : TFrom;
+
+        void Register<T>(Func<T> factory);
+
+        /// <summary>One singleton of <typeparamref name="T"/> serves every type given.</summary>
+        void RegisterManySingleton<T>(params Type[] serviceTypes);
+
+        /// <summary>Adds the registrations listed in a section of the application config file.</summary>
+        void LoadConfiguration(string sectionName);
+    }
+}

@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Xml;
+using Unity;
+using Unity.Lifetime;
+
+namespace Bellero.UI.Shared.Common
+{
+    /// <summary>
+    /// A config section of container registrations:
+    /// <c>&lt;register type="IService, Assembly" mapTo="Service, Assembly" name="" lifetime="singleton|transient" /&gt;</c>.
+    /// A later registration of the same type and name replaces an earlier one.
+    /// </summary>
+    public class TypeRegistrationSection : ConfigurationSection
+    {
+        private readonly List<(string Type, string MapTo, string Name, string Lifetime)> _registrations = new List<(string, string, string, string)>();
+
+        public IReadOnlyList<(string Type, string MapTo, string Name, string Lifetime)> Registrations => _registrations;
+
+        protected override void DeserializeSection(XmlReader reader)
+        {
+            var document = new XmlDocument();
+            document.Load(reader);
+            foreach (XmlElement element in document.DocumentElement.GetElementsByTagName("register"))
+            {
+                var type = element.GetAttribute("type");
+                if (string.IsNullOrEmpty(type))
+                {
+                    throw new ConfigurationErrorsException("A register element has no type.");
+                }
+
+                var mapTo = element.GetAttribute("mapTo");
+                _registrations.Add((type, string.IsNullOrEmpty(mapTo) ? type : mapTo, NullIfEmpty(element.GetAttribute("name")), element.GetAttribute("lifetime")));
+            }
+        }
+
+        internal void Apply(IUnityContainer container)
+        {
+            foreach (var (typeName, mapToName, name, lifetime) in _registrations)
+            {
+                var from = Type.GetType(typeName, true);
+                var to = Type.GetType(mapToName, true);
+                if (string.Equals(lifetime, "singleton", StringComparison.OrdinalIgnoreCase))
+                {
+                    container.RegisterType(from, to, name, new ContainerControlledLifetimeManager());
+                }
+                else
+                {
+                    container.RegisterType(from, to, name, new TransientLifetimeManager());
+                }
+            }
+        }
+
+        private static string NullIfEmpty(string value) => string.IsNullOrEmpty(value) ? null : value;
+    }
+}

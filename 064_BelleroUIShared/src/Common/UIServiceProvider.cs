@@ -1,0 +1,85 @@
+using System;
+using System.Configuration;
+using Domain.Core.Common;
+using Unity;
+using Unity.Lifetime;
+
+namespace Bellero.UI.Shared.Common
+{
+    /// <summary>
+    /// The UI service provider over the Unity container that Prism built; one instance per application.
+    /// </summary>
+    public sealed class UIServiceProvider : IUIServiceProvider
+    {
+        private readonly IUnityContainer _container;
+
+        private UIServiceProvider(IUnityContainer container)
+        {
+            _container = container;
+        }
+
+        /// <summary>The provider, or null before <see cref="Initialize"/>.</summary>
+        public static IUIServiceProvider Instance { get; private set; }
+
+        /// <summary>Wraps the container and registers the provider in it, so constructors can ask for it.</summary>
+        public static void Initialize(IUnityContainer container)
+        {
+            var provider = new UIServiceProvider(container ?? throw new ArgumentNullException(nameof(container)));
+            container.RegisterInstance<IUIServiceProvider>(provider);
+            Instance = provider;
+        }
+
+        public T Resolve<T>() => _container.Resolve<T>();
+
+        public T Resolve<T>(string name) => _container.Resolve<T>(name);
+
+        public object Resolve(Type type) => _container.Resolve(type);
+
+        public T GetDomainService<T>() => _container.Resolve<IDomainServiceProvider>().GetService<T>();
+
+        public void RegisterInstance<T>(T instance) => _container.RegisterInstance(instance);
+
+        public void RegisterInstance<T>(string name, T instance) => _container.RegisterInstance(name, instance);
+
+        public void RegisterSingleton<T>() => _container.RegisterSingleton<T>();
+
+        public void RegisterSingleton<TFrom, TTo>() where TTo : TFrom => _container.RegisterSingleton<TFrom, TTo>();
+
+        public void RegisterSingleton<TFrom, TTo>(string name) where TTo : TFrom => _container.RegisterSingleton<TFrom, TTo>(name);
+
+        public void RegisterSingleton<T>(Func<T> factory) => _container.RegisterFactory<T>(_ => factory(), new ContainerControlledLifetimeManager());
+
+        public void RegisterSingleton<T>(Func<IUIServiceProvider, T> factory) => _container.RegisterFactory<T>(_ => factory(this), new ContainerControlledLifetimeManager());
+
+        public void Register<TFrom, TTo>() where TTo : TFrom => _container.RegisterType<TFrom, TTo>();
+
+        public void Register<T>(Func<T> factory) => _container.RegisterFactory<T>(_ => factory());
+
+        public void RegisterManySingleton<T>(params Type[] serviceTypes)
+        {
+            _container.RegisterSingleton<T>();
+            foreach (var serviceType in serviceTypes)
+            {
+                // Each service type hands out the one registered singleton of T.
+                _container.RegisterFactory(serviceType, c => c.Resolve<T>());
+            }
+        }
+
+        public void LoadConfiguration(string sectionName)
+        {
+            if (ConfigurationManager.GetSection(sectionName) is TypeRegistrationSection section)
+            {
+                section.Apply(_container);
+            }
+        }
+
+        /// <summary>Adds the registrations of a section of another config file, such as a module's type register.</summary>
+        public void LoadConfiguration(System.Configuration.Configuration configuration, string sectionName)
+        {
+            if (configuration?.GetSection(sectionName) is TypeRegistrationSection section)
+            {
+                section.Apply(_container);
+            }
+        }
+    }
+}

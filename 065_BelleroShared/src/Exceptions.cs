@@ -1,0 +1,14 @@
+using System;
+
+namespace Bellero.Shared
+{
+    /// <summary>
+    /// Builds the exceptions that guard clauses throw, so callers write <c>?? throw Exceptions.ArgumentNull(nameof(x))</c>.
+    /// </summary>
+    public static class Exceptions
+    {
+        public static ArgumentNullException ArgumentNull(string parameterName) => new ArgumentNullException(parameterName);
+
+        public static ArgumentException Argument(string message, string parameterName) => new ArgumentException(message, parameterName);
+    }
+}

@@ -1,0 +1,119 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace Domain.Core.Common
+{
+    /// <summary>
+    /// A small service container for the domain layer: transient and singleton registrations by service type,
+    /// constructor injection from the registered services. A later registration of a type replaces the earlier one.
+    /// </summary>
+    public sealed class DomainServiceProvider : IDomainServiceProvider
+    {
+        private sealed class Registration
+        {
+            private readonly Func<object> _create;
+            private readonly bool _isSingleton;
+            private readonly object _sync = new object();
+            private object _instance;
+            private bool _created;
+
+            public Registration(Func<object> create, bool isSingleton)
+            {
+                _create = create;
+                _isSingleton = isSingleton;
+            }
+
+            public object Get()
+            {
+                if (!_isSingleton)
+                {
+                    return _create();
+                }
+
+                lock (_sync)
+                {
+                    if (!_created)
+                    {
+                        _instance = _create();
+                        _created = true;
+                    }
+
+                    return _instance;
+                }
+            }
+        }
+
+        private readonly Dictionary<Type, Registration> _registrations = new Dictionary<Type, Registration>();
+
+        private DomainServiceProvider()
+        {
+        }
+
+        public static IDomainServiceProvider Instance { get; } = new DomainServiceProvider();
+
+        public void RegisterServices()
+        {
+            AddSingleton<IDomainServiceProvider>(this);
+        }
+
+        public void AddTransient<TService, TImplementation>() where TImplementation : TService =>
+            Add(typeof(TService), new Registration(() => Build(typeof(TImplementation)), false));
+
+        public void AddSingleton<TService, TImplementation>() where TImplementation : TService =>
+            Add(typeof(TService), new Registration(() => Build(typeof(TImplementation)), true));
+
+        public void AddSingleton<TService>(TService instance) =>
+            Add(typeof(TService), new Registration(() => instance, true));
+
+        public void AddSingleton<TService, TImplementation>(Func<IDomainServiceProvider, TImplementation> factory) where TImplementation : TService =>
+            Add(typeof(TService), new Registration(() => factory(this), true));
+
+        public T GetService<T>() => (T)(GetService(typeof(T)) ?? default(T));
+
+        public object GetService(Type serviceType)
+        {
+            Registration registration;
+            lock (_registrations)
+            {
+                _registrations.TryGetValue(serviceType, out registration);
+            }
+
+            return registration?.Get();
+        }
+
+        public T CreateInstance<T>() => (T)Build(typeof(T));
+
+        private void Add(Type serviceType, Registration registration)
+        {
+            lock (_registrations)
+            {
+                _registrations[serviceType] = registration;
+            }
+        }
+
+        private bool IsRegistered(Type type)
+        {
+            lock (_registrations)
+            {
+                return _registrations.ContainsKey(type);
+            }
+        }
+
+        /// <summary>Uses the public constructor with the most parameters that are all registered services.</summary>
+        private object Build(Type type)
+        {
+            var constructor = type.GetConstructors(BindingFlags.Public | BindingFlags.Instance)
+                .OrderByDescending(c => c.GetParameters().Length)
+                .FirstOrDefault(c => c.GetParameters().All(p => IsRegistered(p.ParameterType)));
+            if (constructor == null)
+            {
+                throw new InvalidOperationException($"{type.FullName} has no public constructor whose parameters are all registered services.");
+            }
+
+            var arguments = constructor.GetParameters().Select(p => GetService(p.ParameterType)).ToArray();
+            return constructor.Invoke(arguments);
+        }
+    }
+}
