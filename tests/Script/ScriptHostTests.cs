@@ -59,6 +59,16 @@ namespace Bellero.Tests.Script
         }
 
         [Fact]
+        public void TheDesignersScriptProviderRunsAResource()
+        {
+            var path = WriteScript("Lamp.lua", "return { Name = 'Lamp' }");
+            Bellero.ScriptServices.IScriptProvider provider = Bellero.ScriptServices.ScriptProvider.Instance;
+
+            Assert.Equal("Lamp", provider.Get(path, false, false)["Name"].ToValue<string>());
+            Assert.True(provider.GetGlobal(string.Empty).IsTable());
+        }
+
+        [Fact]
         public void ExecuteDefinesGlobalsThatInvokeCalls()
         {
             var global = ScriptService.CreateGlobal(ScriptLanguages.Lua);
