@@ -11,14 +11,18 @@ namespace Bellero.Main
     class ArgumentParser
     {
         [CoverageExclude]
-        public ArgumentParser(StartupEventArgs args)
+        public ArgumentParser(StartupEventArgs args) : this(args?.Args)
         {
-            if (args?.Args == null)
+        }
+
+        public ArgumentParser(string[] args)
+        {
+            if (args == null)
             {
                 return;
             }
 
-            foreach (string argument in args.Args)
+            foreach (string argument in args)
             {
                 // Any argument other than "NoSplash" is taken as the project path, so when several
                 // are given the last one wins.

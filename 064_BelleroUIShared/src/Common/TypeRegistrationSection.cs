@@ -8,12 +8,15 @@ using Unity.Lifetime;
 namespace Bellero.UI.Shared.Common
 {
     /// <summary>
-    /// A config section of container registrations:
-    /// <c>&lt;register type="IService, Assembly" mapTo="Service, Assembly" name="" lifetime="singleton|transient" /&gt;</c>.
+    /// A config section of container registrations, in the shape of a Unity "unity" section:
+    /// <c>&lt;register type="IService, Assembly" mapTo="Service, Assembly" name=""&gt;&lt;lifetime type="singleton" /&gt;&lt;/register&gt;</c>
+    /// (the lifetime may also stand as an attribute).
     /// A later registration of the same type and name replaces an earlier one.
     /// </summary>
     public class TypeRegistrationSection : ConfigurationSection
     {
+        public const string SectionName = "unity";
+
         private readonly List<(string Type, string MapTo, string Name, string Lifetime)> _registrations = new List<(string, string, string, string)>();
 
         public IReadOnlyList<(string Type, string MapTo, string Name, string Lifetime)> Registrations => _registrations;
@@ -31,7 +34,13 @@ namespace Bellero.UI.Shared.Common
                 }
 
                 var mapTo = element.GetAttribute("mapTo");
-                _registrations.Add((type, string.IsNullOrEmpty(mapTo) ? type : mapTo, NullIfEmpty(element.GetAttribute("name")), element.GetAttribute("lifetime")));
+                var lifetime = element.GetAttribute("lifetime");
+                if (element["lifetime"] is XmlElement lifetimeElement)
+                {
+                    lifetime = lifetimeElement.GetAttribute("type");
+                }
+
+                _registrations.Add((type, string.IsNullOrEmpty(mapTo) ? type : mapTo, NullIfEmpty(element.GetAttribute("name")), lifetime));
             }
         }
 
@@ -41,7 +50,7 @@ namespace Bellero.UI.Shared.Common
             {
                 var from = Type.GetType(typeName, true);
                 var to = Type.GetType(mapToName, true);
-                if (string.Equals(lifetime, "singleton", StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(lifetime, "singleton", StringComparison.OrdinalIgnoreCase) || string.Equals(lifetime, nameof(ContainerControlledLifetimeManager), StringComparison.Ordinal))
                 {
                     container.RegisterType(from, to, name, new ContainerControlledLifetimeManager());
                 }

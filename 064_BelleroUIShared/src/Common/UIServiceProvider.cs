@@ -65,21 +65,18 @@ namespace Bellero.UI.Shared.Common
             }
         }
 
+        /// <summary>
+        /// When an app setting of that name exists, it names a config file whose "unity" section is read (a module's
+        /// type register); otherwise the section of that name in the application config file is read.
+        /// </summary>
         public void LoadConfiguration(string sectionName)
         {
-            if (ConfigurationManager.GetSection(sectionName) is TypeRegistrationSection section)
-            {
-                section.Apply(_container);
-            }
-        }
-
-        /// <summary>Adds the registrations of a section of another config file, such as a module's type register.</summary>
-        public void LoadConfiguration(System.Configuration.Configuration configuration, string sectionName)
-        {
-            if (configuration?.GetSection(sectionName) is TypeRegistrationSection section)
-            {
-                section.Apply(_container);
-            }
+            var configFile = ConfigurationManager.AppSettings[sectionName];
+            var section = string.IsNullOrEmpty(configFile)
+                ? ConfigurationManager.GetSection(sectionName)
+                : ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = configFile }, ConfigurationUserLevel.None)
+                    .GetSection(TypeRegistrationSection.SectionName);
+            (section as TypeRegistrationSection)?.Apply(_container);
         }
     }
 }
