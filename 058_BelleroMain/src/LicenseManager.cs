@@ -153,7 +153,7 @@ namespace Bellero.Main
         {
             var installedAppNameWithVersion = $"{ConfigurationManager.AppSettings["InstalledAppName"]} {ConfigurationManager.AppSettings["DisplayAppVersion"]}";
             // A missing value or key falls back to false, so the reminder is shown.
-            var hideReminder = Registry.GetValue($"HKEY_CURRENT_USER\\SOFTWARE\\Zallanex Electric\\{installedAppNameWithVersion}\\{_versionManager.VersionDeterminant}\\License", "HideReminder", string.Empty);
+            var hideReminder = Registry.GetValue($"HKEY_CURRENT_USER\\SOFTWARE\\JaldeMex\\{installedAppNameWithVersion}\\{_versionManager.VersionDeterminant}\\License", "HideReminder", string.Empty);
             StringExtensions.TryParseToBoolean(hideReminder != null ? hideReminder.ToString() : bool.FalseString, out var hideOrDoNotShowReminder);
 
             if (hideOrDoNotShowReminder)

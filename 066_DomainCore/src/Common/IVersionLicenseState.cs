@@ -1,3 +1,5 @@
+using Bellero.Shared;
+
 namespace Domain.Core.Common
 {
     /// <summary>
@@ -14,13 +16,5 @@ namespace Domain.Core.Common
         bool IsProfessional();
 
         bool IsValid(string targetType);
-    }
-
-    /// <summary>
-    /// Implemented by the holder of the licence level that the licence check may change.
-    /// </summary>
-    public interface ILicenseStageChangeHandler
-    {
-        LicenseState ApplicationLicenseState { get; set; }
     }
 }

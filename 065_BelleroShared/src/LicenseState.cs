@@ -1,4 +1,4 @@
-namespace Domain.Core.Common
+namespace Bellero.Shared
 {
     /// <summary>
     /// The licence level the licence check found; None means no valid licence.

@@ -1,4 +1,4 @@
-namespace Domain.Core.Common
+namespace Bellero.Shared
 {
     /// <summary>
     /// The licence data of the running application, filled by the licence check, and the restrictions it implies.

@@ -1,0 +1,110 @@
+using System;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Input;
+using Prism.Commands;
+
+namespace Bellero.Core.ApplicationServices
+{
+    /// <summary>What a dialog hands back when it closes.</summary>
+    public class DialogContext
+    {
+        public bool? DialogResult { get; set; }
+    }
+
+    /// <summary>How a dialog window looks: title, size limits, resizing and which buttons it shows.</summary>
+    public class DialogOptions
+    {
+        public string DialogTitle { get; set; }
+
+        public ResizeMode ResizeMode { get; set; } = ResizeMode.CanResize;
+
+        public System.Windows.SizeToContent SizeToContent { get; set; } = System.Windows.SizeToContent.WidthAndHeight;
+
+        public double MinWidth { get; set; }
+
+        public double MinHeight { get; set; }
+
+        public double MaxWidth { get; set; } = double.PositiveInfinity;
+
+        public double MaxHeight { get; set; } = double.PositiveInfinity;
+
+        public double? Width { get; set; }
+
+        public double? Height { get; set; }
+
+        public bool ShowOkButton { get; set; } = true;
+
+        public bool ShowCancelButton { get; set; } = true;
+    }
+
+    /// <summary>
+    /// Base of a dialog's view model: the OK command runs <see cref="ExecuteOkAsync"/> and closes the dialog when it
+    /// returns true; the view model can also ask its window to close.
+    /// </summary>
+    public abstract class DialogViewModelBase : BindableBase
+    {
+        protected DialogViewModelBase()
+        {
+            OkCommand = new DelegateCommand<object>(async parameter =>
+            {
+                if (await ExecuteOkAsync(parameter))
+                {
+                    RequestClose();
+                }
+            }, CanExecuteOkCommand);
+        }
+
+        public event EventHandler RequestCloseDialog;
+
+        public abstract DialogContext DialogContext { get; protected set; }
+
+        public ICommand OkCommand { get; }
+
+        /// <summary>Called while the window closes; false means the view model did not agree.</summary>
+        public virtual bool OnClosing() => true;
+
+        protected virtual Task<bool> ExecuteOkAsync(object obj) => Task.FromResult(true);
+
+        protected virtual bool CanExecuteOkCommand(object obj) => true;
+
+        protected void RequestClose() => RequestCloseDialog?.Invoke(this, EventArgs.Empty);
+    }
+
+    /// <summary>A dialog to show: its view, view model and options.</summary>
+    public class DialogViewInfo
+    {
+        public DialogViewInfo(object view, DialogViewModelBase viewModel, DialogOptions dialogOptions)
+        {
+            View = view;
+            ViewModel = viewModel ?? throw new ArgumentNullException(nameof(viewModel));
+            DialogOptions = dialogOptions ?? new DialogOptions();
+            if (view is FrameworkElement element)
+            {
+                element.DataContext = viewModel;
+            }
+        }
+
+        public object View { get; }
+
+        public DialogViewModelBase ViewModel { get; }
+
+        public DialogOptions DialogOptions { get; }
+    }
+
+    public interface IDialogService
+    {
+        DialogContext Show(DialogViewInfo dialogViewInfo);
+
+        /// <summary>Shows the dialog modally over its owner and returns what it handed back.</summary>
+        DialogContext ShowDialog(DialogViewInfo dialogViewInfo, Window ownerWindow);
+    }
+
+    /// <summary>The application's UI services in one place.</summary>
+    public interface IApplicationService
+    {
+        IDialogService DialogService { get; }
+
+        IMessageDialogService MessageDialogService { get; }
+    }
+}

@@ -1,0 +1,76 @@
+using System.Windows;
+
+namespace Bellero.Core.ApplicationServices
+{
+    public enum MessageDialogButtonGroup
+    {
+        OK,
+        OkCancel,
+        YesNo,
+        YesNoCancel
+    }
+
+    public enum MessageDialogImage
+    {
+        None,
+        Information,
+        Question,
+        Warning,
+        Error,
+        Stop
+    }
+
+    public enum MessageDialogResult
+    {
+        None,
+        OK,
+        Cancel,
+        Yes,
+        No
+    }
+
+    /// <summary>What a message dialog shows: its title, caption, message, buttons and image.</summary>
+    public class MessageDialogInfo
+    {
+        public string Title { get; set; }
+
+        public string Caption { get; set; }
+
+        public string Message { get; set; }
+
+        public MessageDialogButtonGroup DialogButtons { get; set; } = MessageDialogButtonGroup.OK;
+
+        public MessageDialogImage Image { get; set; } = MessageDialogImage.None;
+
+        public MessageDialogResult DefaultButton { get; set; } = MessageDialogResult.None;
+    }
+
+    /// <summary>How a message dialog is placed.</summary>
+    public class MessageDialogOptions
+    {
+        public WindowStartupLocation StartupLocation { get; set; } = WindowStartupLocation.CenterOwner;
+    }
+
+    public interface IMessageDialogService
+    {
+        MessageDialogResult ShowMessageDialog(MessageDialogInfo messageDialogInfo, MessageDialogOptions messageDialogOptions = null, Window ownerWindow = null);
+    }
+
+    public static class MessageDialogHelper
+    {
+        /// <summary>OK and Yes give true, No gives false, Cancel and a closed dialog give null.</summary>
+        public static bool? GetConvertedMessageDialogResult(MessageDialogResult result)
+        {
+            switch (result)
+            {
+                case MessageDialogResult.OK:
+                case MessageDialogResult.Yes:
+                    return true;
+                case MessageDialogResult.No:
+                    return false;
+                default:
+                    return null;
+            }
+        }
+    }
+}

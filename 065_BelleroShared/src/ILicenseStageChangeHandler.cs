@@ -1,0 +1,10 @@
+namespace Bellero.Shared
+{
+    /// <summary>
+    /// Implemented by the holder of the licence level that the licence check may change.
+    /// </summary>
+    public interface ILicenseStageChangeHandler
+    {
+        LicenseState ApplicationLicenseState { get; set; }
+    }
+}
