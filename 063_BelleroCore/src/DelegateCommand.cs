@@ -1,0 +1,32 @@
+using System;
+
+namespace Bellero.Core
+{
+    /// <summary>
+    /// The designer's command over delegates that take the command parameter as an object.
+    /// </summary>
+    public class DelegateCommand : Prism.Commands.DelegateCommand<object>
+    {
+        public DelegateCommand(Action<object> executeMethod) : base(executeMethod)
+        {
+        }
+
+        public DelegateCommand(Action<object> executeMethod, Func<object, bool> canExecuteMethod) : base(executeMethod, canExecuteMethod)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The designer's command over delegates taking a typed parameter.
+    /// </summary>
+    public class DelegateCommand<T> : Prism.Commands.DelegateCommand<T>
+    {
+        public DelegateCommand(Action<T> executeMethod) : base(executeMethod)
+        {
+        }
+
+        public DelegateCommand(Action<T> executeMethod, Func<T, bool> canExecuteMethod) : base(executeMethod, canExecuteMethod)
+        {
+        }
+    }
+}
