@@ -103,8 +103,20 @@ namespace Bellero.Core.ApplicationServices
     /// <summary>The application's UI services in one place.</summary>
     public interface IApplicationService
     {
+        IApplicationInfo ApplicationInfo { get; }
+
+        IAboutBoxService AboutBoxService { get; }
+
+        IStatusNotificationService StatusNotificationService { get; }
+
+        CutCopyPaste.IClipboardService ClipboardService { get; }
+
         IDialogService DialogService { get; }
 
         IMessageDialogService MessageDialogService { get; }
+
+        IProgressService ProgressService { get; }
+
+        IAppSettings AppSettings { get; }
     }
 }
