@@ -1,0 +1,12 @@
+namespace Bellero.Core.ViewManagement
+{
+    /// <summary>A view that is shown, with its view model and the key it was built from.</summary>
+    public class ViewInfo
+    {
+        public virtual object View { get; set; }
+
+        public virtual object ViewModel { get; set; }
+
+        public virtual ViewCompositionKey ViewCompositionKey { get; set; }
+    }
+}
