@@ -36,6 +36,8 @@ namespace Bellero.Core.ApplicationServices
         public bool ShowOkButton { get; set; } = true;
 
         public bool ShowCancelButton { get; set; } = true;
+
+        public WindowStartupLocation StartupLocation { get; set; } = WindowStartupLocation.CenterOwner;
     }
 
     /// <summary>
@@ -74,18 +76,14 @@ namespace Bellero.Core.ApplicationServices
     /// <summary>A dialog to show: its view, view model and options.</summary>
     public class DialogViewInfo
     {
-        public DialogViewInfo(object view, DialogViewModelBase viewModel, DialogOptions dialogOptions)
+        public DialogViewInfo(FrameworkElement view, DialogViewModelBase viewModel, DialogOptions dialogOptions)
         {
-            View = view;
+            View = view ?? throw new ArgumentNullException(nameof(view));
             ViewModel = viewModel ?? throw new ArgumentNullException(nameof(viewModel));
             DialogOptions = dialogOptions ?? new DialogOptions();
-            if (view is FrameworkElement element)
-            {
-                element.DataContext = viewModel;
-            }
         }
 
-        public object View { get; }
+        public FrameworkElement View { get; }
 
         public DialogViewModelBase ViewModel { get; }
 

@@ -2,9 +2,11 @@ using System.Windows;
 
 namespace Bellero.Core.ApplicationServices
 {
+    /// <summary>The buttons of a message dialog; callers write the OK group either way.</summary>
     public enum MessageDialogButtonGroup
     {
         OK,
+        Ok = OK,
         OkCancel,
         YesNo,
         YesNoCancel
@@ -20,10 +22,12 @@ namespace Bellero.Core.ApplicationServices
         Stop
     }
 
+    /// <summary>The button that closed a message dialog; callers write OK either way.</summary>
     public enum MessageDialogResult
     {
         None,
         OK,
+        Ok = OK,
         Cancel,
         Yes,
         No
