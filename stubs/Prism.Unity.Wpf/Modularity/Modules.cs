@@ -267,12 +267,11 @@ namespace Prism.Modularity
         {
             try
             {
-                if (!string.IsNullOrEmpty(moduleInfo.Ref))
-                {
-                    Assembly.LoadFrom(new Uri(moduleInfo.Ref).LocalPath);
-                }
-
-                var moduleType = Type.GetType(moduleInfo.ModuleType, true);
+                // A module assembly outside the application folder is not found by name, so its type is taken
+                // from the assembly loaded from the module's file.
+                var moduleType = string.IsNullOrEmpty(moduleInfo.Ref)
+                    ? Type.GetType(moduleInfo.ModuleType, true)
+                    : Assembly.LoadFrom(new Uri(moduleInfo.Ref).LocalPath).GetType(moduleInfo.ModuleType.Split(',')[0].Trim(), true);
                 var module = (IModule)_container.Resolve(moduleType);
                 module.RegisterTypes(_container);
                 module.OnInitialized(_container);
