@@ -99,7 +99,7 @@ namespace Prism.Modularity
             set => base["startupLoaded"] = value;
         }
 
-        [ConfigurationProperty("dependencies", IsDefaultCollection = true, IsKey = false)]
+        [ConfigurationProperty("dependencies", IsDefaultCollection = false, IsKey = false)]
         public ModuleDependencyCollection Dependencies
         {
             get => (ModuleDependencyCollection)base["dependencies"];
