@@ -16,17 +16,4 @@ namespace Bellero.Core
         }
     }
 
-    /// <summary>
-    /// The designer's command over delegates taking a typed parameter.
-    /// </summary>
-    public class DelegateCommand<T> : Prism.Commands.DelegateCommand<T>
-    {
-        public DelegateCommand(Action<T> executeMethod) : base(executeMethod)
-        {
-        }
-
-        public DelegateCommand(Action<T> executeMethod, Func<T, bool> canExecuteMethod) : base(executeMethod, canExecuteMethod)
-        {
-        }
-    }
 }
