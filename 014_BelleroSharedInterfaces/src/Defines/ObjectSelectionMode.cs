@@ -8,6 +8,16 @@ namespace Bellero.SharedInterfaces.Defines
         PlaceParts,
         FirstSelection,
         SecondSelection,
-        GroupObjectSelection
+        GroupObjectSelection,
+        Single,
+        HigherArea,
+        HigherAreaOnly,
+        Multiple,
+        Group,
+        Selected,
+        Parent,
+        Marquee,
+        MouseJustMovesComponent,
+        Resizing
     }
 }

@@ -25,7 +25,7 @@ namespace BRASANO.MiviTia.Converters
             {
                 // The grid is shown only when isShow is true. isStandard then picks between the
                 // two styles.
-                return isStandard ? GridMode.Standard : GridMode.Alternate;
+                return isStandard ? GridMode.Line : GridMode.Dot;
             }
 
             return GridMode.None;

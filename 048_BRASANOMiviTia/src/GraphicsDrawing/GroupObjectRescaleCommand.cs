@@ -61,9 +61,9 @@ namespace BRASANO.MiviTia.GraphicsDrawing
             if (internalCommand != null)
             {
                 // redo previous rescale
-                previousCommand?.Redo(modifyTimestamp: false);
+                previousCommand?.Redo(false);
                 // redo current rescale
-                internalCommand.Redo(modifyTimestamp: false);
+                internalCommand.Redo(false);
             }
             else
             {
@@ -82,10 +82,10 @@ namespace BRASANO.MiviTia.GraphicsDrawing
         protected override void ConcreteUndo()
         {
             SetRescalingState(true);
-            internalCommand?.Undo(modifyTimestamp: false);
+            internalCommand?.Undo(false);
             // Undo runs in reverse order of redo: this command's changes first, then the merged
             // earlier one.
-            previousCommand?.Undo(modifyTimestamp: false);
+            previousCommand?.Undo(false);
             SetRescalingState(false);
         }
 
@@ -203,7 +203,7 @@ namespace BRASANO.MiviTia.GraphicsDrawing
                 property,
                 oldValue,
                 newPropVal);
-            command.Redo(modifyTimestamp: false);
+            command.Redo(false);
             commands.Add(command);
         }
 
@@ -221,7 +221,7 @@ namespace BRASANO.MiviTia.GraphicsDrawing
                 property,
                 null,
                 newPropVal);
-            command.Redo(modifyTimestamp: false);
+            command.Redo(false);
             commands.Add(command);
         }
 
@@ -260,7 +260,7 @@ namespace BRASANO.MiviTia.GraphicsDrawing
                 newVal);
             // Redo is applied immediately, so later steps in the same pass read the updated value;
             // the recorded command is replayed only when the outer command is redone.
-            command.Redo(modifyTimestamp: false);
+            command.Redo(false);
             commands.Add(command);
         }
 

@@ -2438,7 +2438,7 @@ namespace BRASANO.MiviTia.GraphicsDrawing
         /// <param name="groupViewModel">The group view model.</param>
         private static void RemoveGroupChildren(IList<IGraphicObjectViewModel> selectObjs, IGraphicObjectViewModel groupViewModel)
         {
-            if (groupViewModel.Model.BaseType == ModelType.Group.ToString())
+            if (groupViewModel.Model.BaseType == ModelType.GroupObject.ToString())
             {
                 if (groupViewModel is ContainerVisual container)
                 {

@@ -2,7 +2,6 @@ using BRASANO.MiviTia.Helpers;
 using BRASANO.MiviTia.Interfaces.Internal;
 using System.Windows;
 using System.Windows.Media;
-using BRASANO.MiviTia.Graph.Interfaces;
 
 namespace BRASANO.MiviTia.GraphicsDrawing
 {

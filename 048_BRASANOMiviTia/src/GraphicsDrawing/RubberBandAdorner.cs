@@ -203,7 +203,7 @@ namespace BRASANO.MiviTia.GraphicsDrawing
 
       if (_objectPositionInfo.Direction == Defines.DuplicateDirection.BottomToLeft ||
           _objectPositionInfo.Direction == Defines.DuplicateDirection.BottomToRight ||
-          _objectPositionInfo.Direction == Defines.DuplicateDirection.LeftToRight ||
+          _objectPositionInfo.Direction == Defines.DuplicateDirection.RightToBottom ||
           _objectPositionInfo.Direction == Defines.DuplicateDirection.LeftToBottom)
       {
         _verticalDirection = VerticalDirection.TopToBottom;

@@ -38,7 +38,7 @@ namespace BRASANO.MiviTia.GraphicsDrawing
         /// <param name="oldValue">変更前のプロパティ値</param>
         /// <param name="newValue">変更後のプロパティ値</param>
         /// <param name="manager">画面のフォーカスマネージャ検索要素</param>
-        public UpdateGroupObjectPropertyCommand(IPropertyObject obj, string target, IPropertyValue oldValue, IPropertyValue newValue, IScreenFocusManager manager)
+        public UpdateGroupObjectPropertyCommand(IPropertyObject obj, string target, IPropertyValue oldValue, IPropertyValue newValue, IScreenFocusManager manager = null)
             : base(manager)
         {
             propertyObj = obj;

@@ -34,7 +34,7 @@ namespace BRASANO.MiviTia.GraphicsDrawing
         /// <param name="oldValue">変更前のプロパティ値</param>
         /// <param name="newValue">変更後のプロパティ値</param>
         /// <param name="manager">画面のフォーカスマネージャ検索要素</param>
-        public UpdatePropertyCommand(IPropertyObject obj, IProperty target, IPropertyValue oldValue, IPropertyValue newValue, IScreenFocusManager manager)
+        public UpdatePropertyCommand(IPropertyObject obj, IProperty target, IPropertyValue oldValue, IPropertyValue newValue, IScreenFocusManager manager = null)
             : base(manager)
         {
             propertyObj = obj;

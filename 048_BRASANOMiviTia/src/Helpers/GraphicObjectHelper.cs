@@ -35,7 +35,7 @@ namespace BRASANO.MiviTia.Helpers
         /// </summary>
         /// <param name="obj">オブジェクト</param>
         /// <returns>最も近い祖先のグループオブジェクト または 該当なしで null</returns>
-        public static IGraphicObjectViewModel GetAncestorGroupObject(IGraphicObjectViewModel obj)
+        public static IGraphicObjectViewModel GetAncestorGroupObject(this IGraphicObjectViewModel obj)
         {
             // Starts with no candidate; the recursion climbs to the root and returns the last
             // group it met, which is the outermost one, not the nearest.
@@ -47,7 +47,7 @@ namespace BRASANO.MiviTia.Helpers
         /// </summary>
         /// <param name="obj">オブジェクト</param>
         /// <returns>座標情報</returns>
-        public static TopLeft GetAncestriesTopLeft(IGraphicObjectViewModel obj)
+        public static TopLeft GetAncestriesTopLeft(this IGraphicObjectViewModel obj)
         {
             TopLeft topLeft = default(TopLeft);
 
@@ -124,7 +124,7 @@ namespace BRASANO.MiviTia.Helpers
                     topLeft: default(TopLeft),
                     margin: default(Margin),
                     angle: 0,
-                    handles: new List<Handle>());
+                    additionalLocations: new List<Handle>());
             }
 
             int? left = 0;
@@ -208,7 +208,7 @@ namespace BRASANO.MiviTia.Helpers
         /// </summary>
         /// <param name="obj">オブジェクト</param>
         /// <returns>トップレベルの祖先のグループオブジェクト または 該当なしで null</returns>
-        public static IGraphicObjectViewModel GetTopGroupObject(IGraphicObjectViewModel obj)
+        public static IGraphicObjectViewModel GetTopGroupObject(this IGraphicObjectViewModel obj)
         {
             IGraphicObjectViewModel result = null;
 
@@ -231,7 +231,7 @@ namespace BRASANO.MiviTia.Helpers
         /// </summary>
         /// <param name="objects">配置物のコレクション</param>
         /// <param name="rescaling">要素の再配置を行う場合は true そうでない場合は false</param>
-        public static void SetRescalingState(IEnumerable<IGraphicObjectViewModel> objects, bool rescaling)
+        public static void SetRescalingState(this IEnumerable<IGraphicObjectViewModel> objects, bool rescaling)
         {
             if (objects == null)
             {

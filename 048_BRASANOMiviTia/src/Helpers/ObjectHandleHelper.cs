@@ -109,7 +109,7 @@ namespace BRASANO.MiviTia.Helpers
 		/// </summary>
 		/// <param name="rect">矩形情報</param>
 		/// <returns>中央の座標</returns>
-		public static Point GetCenterPoint(Rect rect)
+		public static Point GetCenterPoint(this Rect rect)
 		{
 			return new Point((rect.Left + rect.Right) / 2, (rect.Top + rect.Bottom) / 2);
 		}
@@ -120,7 +120,7 @@ namespace BRASANO.MiviTia.Helpers
 		/// <param name="handles">ハンドルリスト</param>
 		/// <param name="parentId">親ハンドルID</param>
 		/// <returns>子ハンドルリスト</returns>
-		public static IList<Handle> GetChildHandles(IList<Handle> handles, int parentId)
+		public static IList<Handle> GetChildHandles(this IList<Handle> handles, int parentId)
 		{
 			// Returns null rather than an empty list when no handle has this parent, so callers
 			// must check for null.
@@ -137,7 +137,7 @@ namespace BRASANO.MiviTia.Helpers
 		/// <param name="withRotateHandle">回転ハンドルを取得するかどうか</param>
 		/// <param name="scale">拡大率</param>
 		/// <returns>標準ハンドル</returns>
-		public static IList<Handle> GetCommonHandles(ObjectHandleHelperParameters parameters, bool withRotateHandle, double scale)
+		public static IList<Handle> GetCommonHandles(this ObjectHandleHelperParameters parameters, bool withRotateHandle, double scale)
 		{
 			// Handles are placed relative to the object's own top-left, so X and Y are zeroed and
 			// only the size is kept.
@@ -216,7 +216,7 @@ namespace BRASANO.MiviTia.Helpers
 		/// </summary>
 		/// <param name="parameters">パラメータ</param>
 		/// <returns>矩形情報</returns>
-		public static Rect GetObjectRect(ObjectHandleHelperParameters parameters)
+		public static Rect GetObjectRect(this ObjectHandleHelperParameters parameters)
 		{
 			var screen = parameters.Screen;
 			var obj = parameters.TargetObject;
@@ -258,7 +258,7 @@ namespace BRASANO.MiviTia.Helpers
 		/// </summary>
 		/// <param name="obj">オブジェクト</param>
 		/// <returns>回転角度</returns>
-		public static int GetRotationAngle(IGraphicObjectViewModel obj)
+		public static int GetRotationAngle(this IGraphicObjectViewModel obj)
 		{
 			var angle = 0;
 			if (obj == null)

@@ -341,7 +341,7 @@ namespace BRASANO.MiviTia.ViewModels
 
         public bool IsScreenSelected
         {
-            get { return currentScreenType == ScreenTypes.GUI; }
+            get { return currentScreenType == ScreenTypes.Screen; }
         }
 
         public bool IsScriptSelected
@@ -646,7 +646,7 @@ namespace BRASANO.MiviTia.ViewModels
             }
 
             ScreenObjectLimitResult result = this._screenObjectLimit.CanAddObject(1, requiredPopupTotalCount, this.targetScreen, requiredFileManagerTotalCount);
-            if (result != ScreenObjectLimitResult.Ok)
+            if (result != ScreenObjectLimitResult.None)
             {
                 this._screenObjectLimit.CreateScreenObjectMaxInfo(result);
                 return null;
@@ -1466,7 +1466,7 @@ namespace BRASANO.MiviTia.ViewModels
             this.selectedObjVM.CategoryInfo = null;
             switch (type)
             {
-                case ScreenTypes.GUI:
+                case ScreenTypes.Screen:
                     if (selectedObjects?.Count == 0)
                     {
                         this.selectedObjVM.SelectedObjectModels =
@@ -2382,7 +2382,7 @@ namespace BRASANO.MiviTia.ViewModels
                 }
 
                 ScreenObjectLimitResult result = this._screenObjectLimit.CanAddObject(copiedObjects.Count, requiredPopupCount, this.targetScreen, requiredFileManagerTotalCount);
-                if (result != ScreenObjectLimitResult.Ok)
+                if (result != ScreenObjectLimitResult.None)
                 {
                     this._screenObjectLimit.CreateScreenObjectMaxInfo(result);
                     return;

@@ -89,12 +89,13 @@ namespace Xceed.Wpf.Toolkit.Primitives
 
         private static ControlTemplate CreateDefaultTemplate()
         {
-            var textBox = new FrameworkElementFactory(typeof(TextBox), "PART_TextBox");
-            textBox.SetBinding(TextBox.TextProperty, new Binding(nameof(Text)) { RelativeSource = RelativeSource.TemplatedParent, Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
-            textBox.SetBinding(TextBox.IsReadOnlyProperty, new Binding(nameof(IsReadOnly)) { RelativeSource = RelativeSource.TemplatedParent });
-            textBox.SetBinding(TextBox.TextAlignmentProperty, new Binding(nameof(TextAlignment)) { RelativeSource = RelativeSource.TemplatedParent });
+            var textBox = new FrameworkElementFactory(typeof(WatermarkTextBox), "PART_TextBox");
+            textBox.SetBinding(System.Windows.Controls.TextBox.TextProperty, new Binding(nameof(Text)) { RelativeSource = RelativeSource.TemplatedParent, Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged });
+            textBox.SetBinding(System.Windows.Controls.Primitives.TextBoxBase.IsReadOnlyProperty, new Binding(nameof(IsReadOnly)) { RelativeSource = RelativeSource.TemplatedParent });
+            textBox.SetBinding(System.Windows.Controls.TextBox.TextAlignmentProperty, new Binding(nameof(TextAlignment)) { RelativeSource = RelativeSource.TemplatedParent });
             textBox.SetBinding(Control.BackgroundProperty, new Binding(nameof(Background)) { RelativeSource = RelativeSource.TemplatedParent });
             textBox.SetBinding(Control.ForegroundProperty, new Binding(nameof(Foreground)) { RelativeSource = RelativeSource.TemplatedParent });
+            textBox.SetBinding(WatermarkTextBox.WatermarkProperty, new Binding(nameof(Watermark)) { RelativeSource = RelativeSource.TemplatedParent });
             return new ControlTemplate(typeof(InputBase)) { VisualTree = textBox };
         }
     }

@@ -37,12 +37,12 @@ namespace Xceed.Wpf.Toolkit.Primitives
         private bool isSyncingTextAndValue;
 
         /// <summary>The text box of the template (part "PART_TextBox"), once the template is applied.</summary>
-        protected System.Windows.Controls.TextBox TextBox { get; private set; }
+        protected WatermarkTextBox TextBox { get; private set; }
 
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
-            TextBox = GetTemplateChild("PART_TextBox") as System.Windows.Controls.TextBox;
+            TextBox = GetTemplateChild("PART_TextBox") as WatermarkTextBox;
         }
 
         /// <summary>Applies the text typed to Value; false when it does not parse.</summary>

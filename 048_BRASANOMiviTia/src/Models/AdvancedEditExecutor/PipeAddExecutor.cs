@@ -5,6 +5,7 @@ using Bellero.SharedInterfaces.Interfaces;
 using BRASANO.MiviTia.GraphicsDrawing;
 using BRASANO.MiviTia.Interfaces;
 using BRASANO.MiviTia.Interfaces.AdvancedEditExecutor;
+using BRASANO.MiviTia.Interfaces.Internal;
 using BRASANO.MiviTia.Models.MouseBehavior;
 
 #pragma warning disable 1591
@@ -198,7 +199,7 @@ namespace BRASANO.MiviTia.Models.AdvancedEditExecutor
 
                 // A scaled clone is written to the model, so Value stays in display units between
                 // updates.
-                if (Value.Clone() is IPipePointsValue value)
+                if ((Value as IPropertyValue)?.Clone() is IPipePointsValue value)
                 {
                     value.Scale(xFactor, yFactor);
                     Model.Properties["Path;Commands"] = value.Commands;

@@ -7,6 +7,7 @@ using Bellero.SharedInterfaces.Models;
 using BRASANO.MiviTia.GraphicsDrawing;
 using BRASANO.MiviTia.Interfaces;
 using BRASANO.MiviTia.Interfaces.AdvancedEditExecutor;
+using BRASANO.MiviTia.Interfaces.Internal;
 using BRASANO.MiviTia.Models.MouseBehavior;
 
 #pragma warning disable 1591
@@ -269,7 +270,7 @@ namespace BRASANO.MiviTia.Models.AdvancedEditExecutor
                 double xFactor = objWidth != 0 ? width / objWidth : 0;
                 double yFactor = objHeight != 0 ? height / objHeight : 0;
 
-                if (Value.Clone() is IPipePointsValue value)
+                if ((Value as IPropertyValue)?.Clone() is IPipePointsValue value)
                 {
                     value.Scale(xFactor, yFactor);
                     Model.Properties["Path;Commands"] = value.Commands;
