@@ -14,10 +14,10 @@ namespace Xceed.Wpf.Toolkit.Primitives
             new FrameworkPropertyMetadata(default(T), FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnValueChanged, OnCoerceValue, false, System.Windows.Data.UpdateSourceTrigger.PropertyChanged));
 
         public static readonly DependencyProperty MinimumProperty = DependencyProperty.Register(
-            "Minimum", typeof(T), typeof(UpDownBase<T>), new UIPropertyMetadata(default(T), OnMinMaxChanged));
+            "Minimum", typeof(T), typeof(UpDownBase<T>), new UIPropertyMetadata(default(T), OnMinMaxChanged, OnCoerceMinimum));
 
         public static readonly DependencyProperty MaximumProperty = DependencyProperty.Register(
-            "Maximum", typeof(T), typeof(UpDownBase<T>), new UIPropertyMetadata(default(T), OnMinMaxChanged));
+            "Maximum", typeof(T), typeof(UpDownBase<T>), new UIPropertyMetadata(default(T), OnMinMaxChanged, OnCoerceMaximum));
 
         public static readonly DependencyProperty DefaultValueProperty = DependencyProperty.Register(
             "DefaultValue", typeof(T), typeof(UpDownBase<T>), new UIPropertyMetadata(default(T)));
@@ -108,6 +108,10 @@ namespace Xceed.Wpf.Toolkit.Primitives
         protected abstract string ConvertValueToText();
 
         protected virtual T OnCoerceValue(T baseValue) => baseValue;
+
+        protected virtual T OnCoerceMinimum(T baseValue) => baseValue;
+
+        protected virtual T OnCoerceMaximum(T baseValue) => baseValue;
 
         protected virtual void OnMinimumChanged(T oldValue, T newValue)
         {
@@ -248,6 +252,16 @@ namespace Xceed.Wpf.Toolkit.Primitives
         private static object OnCoerceValue(DependencyObject d, object baseValue)
         {
             return ((UpDownBase<T>)d).OnCoerceValue((T)baseValue);
+        }
+
+        private static object OnCoerceMinimum(DependencyObject d, object baseValue)
+        {
+            return ((UpDownBase<T>)d).OnCoerceMinimum((T)baseValue);
+        }
+
+        private static object OnCoerceMaximum(DependencyObject d, object baseValue)
+        {
+            return ((UpDownBase<T>)d).OnCoerceMaximum((T)baseValue);
         }
 
         private static void OnValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
