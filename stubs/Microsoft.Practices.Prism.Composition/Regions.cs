@@ -15,6 +15,18 @@ using Microsoft.Practices.ServiceLocation;
 
 namespace Microsoft.Practices.Prism.Regions
 {
+    /// <summary>Orders the views of a region: views with a hint come first, in the hints' ordinal order.</summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+    public sealed class ViewSortHintAttribute : Attribute
+    {
+        public ViewSortHintAttribute(string hint)
+        {
+            Hint = hint;
+        }
+
+        public string Hint { get; }
+    }
+
     public interface IViewsCollection : IEnumerable<object>, INotifyCollectionChanged
     {
         bool Contains(object value);
@@ -114,7 +126,7 @@ namespace Microsoft.Practices.Prism.Regions
                 throw new InvalidOperationException("The view is already in the region.");
             }
 
-            views.Items.Add(view);
+            views.Items.Insert(SortedIndexOf(view), view);
             if (view is DependencyObject element && RegionManager != null && Regions.RegionManager.GetRegionManager(element) == null)
             {
                 Regions.RegionManager.SetRegionManager(element, RegionManager);
@@ -182,6 +194,35 @@ namespace Microsoft.Practices.Prism.Regions
             {
                 Activate(target);
             }
+        }
+
+        /// <summary>Where <paramref name="view"/> goes: after every view whose sort hint does not come after its own.</summary>
+        private int SortedIndexOf(object view)
+        {
+            var hint = SortHintOf(view);
+            var index = 0;
+            while (index < views.Items.Count && CompareHints(SortHintOf(views.Items[index]), hint) <= 0)
+            {
+                index++;
+            }
+
+            return index;
+        }
+
+        private static string SortHintOf(object view)
+        {
+            var attribute = (ViewSortHintAttribute)Attribute.GetCustomAttribute(view.GetType(), typeof(ViewSortHintAttribute));
+            return attribute?.Hint;
+        }
+
+        private static int CompareHints(string x, string y)
+        {
+            if (x == null)
+            {
+                return y == null ? 0 : 1;
+            }
+
+            return y == null ? -1 : string.CompareOrdinal(x, y);
         }
 
         private static bool Matches(object view, string source)

@@ -74,3 +74,12 @@ namespace Microsoft.Practices.Prism.Mvvm
         }
     }
 }
+
+namespace Microsoft.Practices.Prism.Mvvm
+{
+    /// <summary>Stand-in for Prism 5's IView: a view, whose DataContext holds its view model.</summary>
+    public interface IView
+    {
+        object DataContext { get; set; }
+    }
+}
