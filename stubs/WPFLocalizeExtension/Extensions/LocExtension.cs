@@ -4,6 +4,7 @@ using System;
 using System.ComponentModel;
 using System.Globalization;
 using System.Windows;
+using System.Windows.Data;
 using System.Windows.Markup;
 using WPFLocalizeExtension.Engine;
 
@@ -34,12 +35,22 @@ namespace WPFLocalizeExtension.Extensions
         /// <summary>The value of <paramref name="key"/> in the current culture, converted to <typeparamref name="T"/>.</summary>
         public static T GetLocalizedValue<T>(string key)
         {
-            return GetLocalizedValue<T>(key, LocalizeDictionary.Instance.Culture);
+            return GetLocalizedValue<T>(key, null, null);
         }
 
-        public static T GetLocalizedValue<T>(string key, CultureInfo culture)
+        /// <summary>
+        /// The value of <paramref name="key"/> in the current culture, passed through <paramref name="converter"/>
+        /// (with <paramref name="converterParameter"/>) when one is given, then converted to <typeparamref name="T"/>.
+        /// </summary>
+        public static T GetLocalizedValue<T>(string key, IValueConverter converter, object converterParameter)
         {
+            var culture = LocalizeDictionary.Instance.Culture;
             var value = LocalizeDictionary.Instance.GetLocalizedObject(key, culture);
+            if (converter != null)
+            {
+                value = converter.Convert(value, typeof(T), converterParameter, culture);
+            }
+
             if (value == null)
             {
                 return default(T);
@@ -55,8 +66,8 @@ namespace WPFLocalizeExtension.Extensions
                 return (T)(object)Convert.ToString(value, culture);
             }
 
-            var converter = TypeDescriptor.GetConverter(typeof(T));
-            return converter.CanConvertFrom(value.GetType()) ? (T)converter.ConvertFrom(null, culture, value) : default(T);
+            var typeConverter = TypeDescriptor.GetConverter(typeof(T));
+            return typeConverter.CanConvertFrom(value.GetType()) ? (T)typeConverter.ConvertFrom(null, culture, value) : default(T);
         }
     }
 }
