@@ -12,9 +12,9 @@ using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
-using BRASANO.BRASANOCore.Helpers;
-using BRASANO.BRASANOCore.Interfaces;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Helpers;
+using BRASANO.MiviTia.Interfaces;
+using BRASANO.MiviTia.Interfaces.Internal;
 using BRASANO.GalbeNor.Interfaces.Models;
 using BRASANO.GalbeNor.Models;
 using Brushes = System.Windows.Media.Brushes;
@@ -26,11 +26,11 @@ using Size = System.Windows.Size;
 
 namespace BRASANO.GalbeNor.ViewModels
 {
-    public abstract class AbstractContentDisplayViewModel : AbstractGraphicObjectViewModel, BRASANO.BRASANOCore.Interfaces.IFrameGraphic
+    public abstract class AbstractContentDisplayViewModel : AbstractGraphicObjectViewModel, BRASANO.MiviTia.Interfaces.IFrameGraphic
     {
         #region Fields
 
-        protected BRASANO.BRASANOCore.Interfaces.IObjectSelectLayer selectLayer;
+        protected BRASANO.MiviTia.Interfaces.IObjectSelectLayer selectLayer;
 
         #endregion
 
@@ -182,7 +182,7 @@ namespace BRASANO.GalbeNor.ViewModels
         /// only when it is a screen view model. Otherwise it returns 0 with an empty type, as for a
         /// null root.
         /// </summary>
-        protected int GetParentScreenId(BRASANO.BRASANOCore.Interfaces.IGraphicObjectViewModel root, out string type)
+        protected int GetParentScreenId(BRASANO.MiviTia.Interfaces.IGraphicObjectViewModel root, out string type)
         {
             int result = 0;
             type = string.Empty;
@@ -304,7 +304,7 @@ namespace BRASANO.GalbeNor.ViewModels
             screen.ActualWidth = ActualWidth;
             screen.ActualHeight = ActualHeight;
 
-            BRASANO.BRASANOCore.Interfaces.IGraphicObjectViewModel graphicObjectViewModel = this;
+            BRASANO.MiviTia.Interfaces.IGraphicObjectViewModel graphicObjectViewModel = this;
             // Walk to the top of the parent chain. A ViewBox root takes the size of the outermost
             // designer object, not this element.
             while (graphicObjectViewModel?.Parent != null)
@@ -470,7 +470,7 @@ namespace BRASANO.GalbeNor.ViewModels
 
                 // Only the first property object becomes the root. It is locked against moving and
                 // removal so the embedded content cannot be edited through this frame.
-                BRASANO.BRASANOCore.Interfaces.IGraphicObjectViewModel gomv = graphicObjectViewModelFactory.GetObject(data.PropertyObjects[0]);
+                BRASANO.MiviTia.Interfaces.IGraphicObjectViewModel gomv = graphicObjectViewModelFactory.GetObject(data.PropertyObjects[0]);
                 gomv.IsMovable = false;
                 gomv.IsRemovable = false;
                 gomv.Parent = screen;

@@ -1,7 +1,7 @@
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.ScriptServices.Interfaces;
-using BRASANO.BRASANOCore.Helpers;
-using BRASANO.BRASANOCore.Interfaces;
+using BRASANO.MiviTia.Helpers;
+using BRASANO.MiviTia.Interfaces;
 using BRASANO.GalbeNor.Interfaces.Models;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

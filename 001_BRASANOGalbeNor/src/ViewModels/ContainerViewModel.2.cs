@@ -1,10 +1,10 @@
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.SharedInterfaces.Interfaces;
-using BRASANO.BRASANOCore.Defines;
-using BRASANO.BRASANOCore.Extensions;
-using BRASANO.BRASANOCore.Helpers;
-using BRASANO.BRASANOCore.Interfaces;
-using BRASANO.BRASANOCore.Models;
+using BRASANO.MiviTia.Defines;
+using BRASANO.MiviTia.Extensions;
+using BRASANO.MiviTia.Helpers;
+using BRASANO.MiviTia.Interfaces;
+using BRASANO.MiviTia.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;

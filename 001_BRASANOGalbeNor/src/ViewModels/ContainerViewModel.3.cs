@@ -5,10 +5,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.SharedInterfaces.Interfaces;
-using BRASANO.BRASANOCore.Defines;
-using BRASANO.BRASANOCore.Helpers;
-using BRASANO.BRASANOCore.Interfaces;
-using BRASANO.BRASANOCore.Models;
+using BRASANO.MiviTia.Defines;
+using BRASANO.MiviTia.Helpers;
+using BRASANO.MiviTia.Interfaces;
+using BRASANO.MiviTia.Models;
 
 #endregion
 

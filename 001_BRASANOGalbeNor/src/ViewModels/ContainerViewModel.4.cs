@@ -1,6 +1,6 @@
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.SharedInterfaces.Interfaces;
-using BRASANO.BRASANOCore.Interfaces;
+using BRASANO.MiviTia.Interfaces;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

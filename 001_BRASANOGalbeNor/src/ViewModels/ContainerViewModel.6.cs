@@ -1,8 +1,8 @@
 using Bellero.Logging;
-using BRASANO.BRASANOCore;
-using BRASANO.BRASANOCore.GraphicsDrawing;
-using BRASANO.BRASANOCore.Interfaces;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia;
+using BRASANO.MiviTia.GraphicsDrawing;
+using BRASANO.MiviTia.Interfaces;
+using BRASANO.MiviTia.Interfaces.Internal;
 using BRASANO.GalbeNor.Interfaces.Models;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.SharedInterfaces.DTOs;
@@ -10,7 +10,7 @@ using Bellero.SharedInterfaces.Interfaces;
 using System;
 using System.Linq;
 using System.Reactive.Disposables;
-using IGraphicObjectViewModel = BRASANO.BRASANOCore.Interfaces.IGraphicObjectViewModel;
+using IGraphicObjectViewModel = BRASANO.MiviTia.Interfaces.IGraphicObjectViewModel;
 
 namespace BRASANO.GalbeNor.ViewModels
 {

@@ -6,7 +6,7 @@ using Bellero.Logging;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.SharedInterfaces.Interfaces.Entities;
-using BRASANO.BRASANOCore.Interfaces;
+using BRASANO.MiviTia.Interfaces;
 using BRASANO.GalbeNor.Interfaces.Models;
 using System;
 using System.Linq;

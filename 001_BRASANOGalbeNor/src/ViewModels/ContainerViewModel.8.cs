@@ -6,9 +6,9 @@ using System.Windows;
 using System.Windows.Media;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.SharedInterfaces.Interfaces;
-using BRASANO.BRASANOCore.Helpers;
-using BRASANO.BRASANOCore.Interfaces;
-using BRASANO.BRASANOCore.Translation.Interfaces;
+using BRASANO.MiviTia.Helpers;
+using BRASANO.MiviTia.Interfaces;
+using BRASANO.MiviTia.Translation.Interfaces;
 using BRASANO.GalbeNor.Models;
 
 namespace BRASANO.GalbeNor.ViewModels

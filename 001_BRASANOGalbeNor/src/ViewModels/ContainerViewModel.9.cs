@@ -5,9 +5,9 @@ using System.Windows;
 using System.Windows.Media;
 using Bellero.Logging;
 using Bellero.SharedInterfaces.Interfaces;
-using BRASANO.BRASANOCore.Helpers;
-using BRASANO.BRASANOCore.Interfaces;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Helpers;
+using BRASANO.MiviTia.Interfaces;
+using BRASANO.MiviTia.Interfaces.Internal;
 using BRASANO.GalbeNor.Interfaces.Models;
 
 namespace BRASANO.GalbeNor.ViewModels

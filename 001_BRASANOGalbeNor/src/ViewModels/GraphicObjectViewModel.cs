@@ -11,13 +11,13 @@ namespace BRASANO.GalbeNor.ViewModels
     using Bellero.ScriptServices.Interfaces.ScriptHost;
     using Bellero.SharedInterfaces.Interfaces;
 
-    using BRASANO.BRASANOCore;
-    using BRASANO.BRASANOCore.Helpers;
-    using BRASANO.BRASANOCore.Interfaces;
-    using BRASANO.BRASANOCore.Interfaces.AdvancedEditExecutor;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
-    using BRASANO.BRASANOCore.Interfaces.ViewModels;
-    using BRASANO.BRASANOCore.Models;
+    using BRASANO.MiviTia;
+    using BRASANO.MiviTia.Helpers;
+    using BRASANO.MiviTia.Interfaces;
+    using BRASANO.MiviTia.Interfaces.AdvancedEditExecutor;
+    using BRASANO.MiviTia.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.ViewModels;
+    using BRASANO.MiviTia.Models;
     using BRASANO.GalbeNor.Interfaces.Models;
     using BRASANO.GalbeNor.Models;
 

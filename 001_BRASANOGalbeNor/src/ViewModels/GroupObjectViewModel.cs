@@ -13,10 +13,10 @@ namespace BRASANO.GalbeNor.ViewModels
 	using BRASANO.GalbeNor.Interfaces.Models;
 
 	using Bellero.DomainLayer.Interface.Helpers;
-	using BRASANO.BRASANOCore.Helpers;
-	using BRASANO.BRASANOCore.Interfaces;
-	using BRASANO.BRASANOCore.Interfaces.Internal;
-	using BRASANO.BRASANOCore.Models.MouseBehavior;
+	using BRASANO.MiviTia.Helpers;
+	using BRASANO.MiviTia.Interfaces;
+	using BRASANO.MiviTia.Interfaces.Internal;
+	using BRASANO.MiviTia.Models.MouseBehavior;
 
 	/// <summary>
 	/// Container whose layout and rescaling are driven by optional script functions.

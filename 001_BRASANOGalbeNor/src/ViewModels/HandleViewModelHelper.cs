@@ -5,7 +5,7 @@ namespace BRASANO.GalbeNor.ViewModels
 
     using Bellero.ScriptServices.Interfaces.ScriptHost;
 
-    using BRASANO.BRASANOCore.Models;
+    using BRASANO.MiviTia.Models;
 
     public static class HandleViewModelHelper
     {

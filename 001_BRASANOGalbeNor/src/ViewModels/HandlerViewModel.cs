@@ -2,9 +2,9 @@ using System.Collections.Generic;
 
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 
-using BRASANO.BRASANOCore.Events;
-using BRASANO.BRASANOCore.Interfaces.ViewModels;
-using BRASANO.BRASANOCore.Models;
+using BRASANO.MiviTia.Events;
+using BRASANO.MiviTia.Interfaces.ViewModels;
+using BRASANO.MiviTia.Models;
 
 namespace BRASANO.GalbeNor.ViewModels
 {

@@ -1,5 +1,5 @@
-using BRASANO.BRASANOCore.Interfaces;
-using BRASANO.BRASANOCore.Models;
+using BRASANO.MiviTia.Interfaces;
+using BRASANO.MiviTia.Models;
 
 namespace BRASANO.GalbeNor.ViewModels
 {

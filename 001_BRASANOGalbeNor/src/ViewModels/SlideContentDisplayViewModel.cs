@@ -6,10 +6,10 @@ using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.SharedInterfaces.Interfaces;
-using BRASANO.BRASANOCore.Defines;
-using BRASANO.BRASANOCore.GraphicsDrawing;
-using BRASANO.BRASANOCore.Interfaces;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Defines;
+using BRASANO.MiviTia.GraphicsDrawing;
+using BRASANO.MiviTia.Interfaces;
+using BRASANO.MiviTia.Interfaces.Internal;
 using BRASANO.GalbeNor.Interfaces.Models;
 
 namespace BRASANO.GalbeNor.ViewModels

@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Bellero.Infrastructure.Interfaces.Screens;
-using BRASANO.BRASANOCore.Helpers;
+using BRASANO.MiviTia.Helpers;
 
 namespace Bellero.Infrastructure.Controls
 {

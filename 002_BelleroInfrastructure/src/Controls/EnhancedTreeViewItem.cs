@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using BRASANO.BRASANOCore.Helpers;
+using BRASANO.MiviTia.Helpers;
 
 namespace Bellero.Infrastructure.Controls
 {

@@ -1,7 +1,7 @@
 namespace Bellero.Infrastructure.Helpers
 {
     using Bellero.Infrastructure.Interfaces;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
 
     /// <summary>
     ///   Configuration that holds the Groups

@@ -99,7 +99,7 @@ namespace Bellero.Infrastructure.Helpers
         /// <returns>
         ///   <c>true</c> if the specified command is equals; otherwise, <c>false</c>.
         /// </returns>
-        public override bool IsEquals(BRASANO.BRASANOCore.Interfaces.Internal.UndoableCommand cmd)
+        public override bool IsEquals(BRASANO.MiviTia.Interfaces.Internal.UndoableCommand cmd)
         {
             if (cmd is CommonUpdatePropertyCommand command)
             {
@@ -116,7 +116,7 @@ namespace Bellero.Infrastructure.Helpers
         /// </summary>
         /// <param name="cmd">The command.</param>
         /// <returns>Returns true if merged, otherwise false</returns>
-        public override bool MergeWith(BRASANO.BRASANOCore.Interfaces.Internal.UndoableCommand cmd)
+        public override bool MergeWith(BRASANO.MiviTia.Interfaces.Internal.UndoableCommand cmd)
         {
             if (cmd is CommonUpdatePropertyCommand cInst)
             {

@@ -2,8 +2,8 @@ namespace Bellero.Infrastructure.Helpers
 {
     using System.Collections.Generic;
     using Bellero.SharedInterfaces.Interfaces;
-    using BRASANO.BRASANOCore.GraphicsDrawing;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.GraphicsDrawing;
+    using BRASANO.MiviTia.Interfaces.Internal;
 
     /// <summary>
     /// Extended UndoableCommand compositeCommand class for intermediate type of CompositeCommand

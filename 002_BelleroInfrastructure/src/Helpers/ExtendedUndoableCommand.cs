@@ -7,7 +7,7 @@ namespace Bellero.Infrastructure.Helpers
     using Bellero.SharedInterfaces.Extensions;
     using Bellero.SharedInterfaces.Interfaces;
     using Microsoft.Practices.Unity;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
 
     /// <summary>
     /// Extended UndoableCommand abstract class

@@ -1,6 +1,6 @@
 using Bellero.SharedInterfaces.Defines;
 using Microsoft.Practices.Prism.Mvvm;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.Infrastructure.Helpers
 {

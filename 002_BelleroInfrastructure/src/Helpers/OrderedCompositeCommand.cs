@@ -3,8 +3,8 @@ namespace Bellero.Infrastructure.Helpers
     using System.Collections.Generic;
     using System.Linq;
     using Bellero.SharedInterfaces.Interfaces;
-    using BRASANO.BRASANOCore.GraphicsDrawing;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.GraphicsDrawing;
+    using BRASANO.MiviTia.Interfaces.Internal;
 
     /// <summary>
     /// Ordered command for undo and redo

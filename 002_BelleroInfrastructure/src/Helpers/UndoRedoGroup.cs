@@ -2,7 +2,7 @@ using System.Collections.Specialized;
 
 using Microsoft.Practices.Prism.Mvvm;
 
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.Infrastructure.Helpers
 {

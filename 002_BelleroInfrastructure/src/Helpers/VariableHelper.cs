@@ -9,7 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Bellero.DomainLayer.Interface;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.Infrastructure.Helpers
 {

@@ -1,7 +1,7 @@
 #region Using Directives
 
 using System.Collections.Generic;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 #endregion
 

@@ -2,7 +2,7 @@
 
 using System.Collections.ObjectModel;
 using Bellero.DomainLayer.Interface.Models.Universe;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 #endregion
 

@@ -8,7 +8,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
     using Bellero.Infrastructure.Universe;
     using Bellero.SharedInterfaces.Interfaces;
 
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
 
     #endregion
 

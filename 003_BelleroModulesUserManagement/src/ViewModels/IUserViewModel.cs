@@ -7,7 +7,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
 
     using Bellero.DomainLayer.Interface.Models.UserManagement;
 
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
 
     #endregion
 

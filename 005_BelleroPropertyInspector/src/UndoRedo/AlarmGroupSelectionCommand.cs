@@ -4,7 +4,7 @@ using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.Infrastructure;
 using Bellero.PropertyInspector.Views.SelectorLibrary.Controls.ViewModel;
 using Bellero.SharedInterfaces.Interfaces;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using WPFLocalizeExtension.Extensions;
 
 namespace Bellero.PropertyInspector.UndoRedo

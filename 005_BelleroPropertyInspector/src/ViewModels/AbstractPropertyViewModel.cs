@@ -26,8 +26,8 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Helpers;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Helpers;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -1118,7 +1118,7 @@ namespace Bellero.PropertyInspector.ViewModels
                     {
                         UndoGroup.ActiveUndoStack.Pop();
                         undoableCommands.Add(extendedUndoableCommand);
-                        var compositeCommand = new BRASANO.BRASANOCore.GraphicsDrawing.CompositeCommand(undoableCommands, FocusManager);
+                        var compositeCommand = new BRASANO.MiviTia.GraphicsDrawing.CompositeCommand(undoableCommands, FocusManager);
                         compositeCommand.Description = extendedUndoableCommand.Description;
                         UndoGroup.Push(compositeCommand, false, true);
                     }

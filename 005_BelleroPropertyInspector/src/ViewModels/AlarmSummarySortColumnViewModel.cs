@@ -24,7 +24,7 @@ namespace Bellero.PropertyInspector.ViewModels
 
     using WPFLocalizeExtension.Extensions;
 
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
 
     #endregion
 

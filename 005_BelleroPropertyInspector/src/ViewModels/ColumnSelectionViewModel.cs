@@ -23,7 +23,7 @@ namespace Bellero.PropertyInspector.ViewModels
     using Bellero.Utilities;
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Unity;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
     using IProperty = Bellero.SharedInterfaces.Interfaces.IProperty;
     using IPropertyValue = Bellero.SharedInterfaces.Interfaces.IPropertyValue;
 

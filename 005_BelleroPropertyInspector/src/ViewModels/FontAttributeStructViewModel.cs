@@ -68,7 +68,7 @@ namespace Bellero.PropertyInspector.ViewModels
         /// <param name="propertyMarkerContainer">The property marker container.</param>
         /// <param name="unityContainer">The unity container.</param>
         /// <param name="metadata">The metadata.</param>
-        public FontAttributeStructViewModel(IProperty property, BRASANO.BRASANOCore.Interfaces.Internal.IUndoRedoGroup undoGroup, IPropertyObject graphicObj, IScreenFocusManager focusManager, DomainLayer.Interface.Services.IFactoryAggregator factoryAggregator, DomainLayer.Interface.Services.ITargetService targetService, DomainLayer.Interface.Services.PropertyMarker.IPropertyMarkerContainer propertyMarkerContainer, Microsoft.Practices.Unity.IUnityContainer unityContainer, PropertyInspectorMetadata metadata)
+        public FontAttributeStructViewModel(IProperty property, BRASANO.MiviTia.Interfaces.Internal.IUndoRedoGroup undoGroup, IPropertyObject graphicObj, IScreenFocusManager focusManager, DomainLayer.Interface.Services.IFactoryAggregator factoryAggregator, DomainLayer.Interface.Services.ITargetService targetService, DomainLayer.Interface.Services.PropertyMarker.IPropertyMarkerContainer propertyMarkerContainer, Microsoft.Practices.Unity.IUnityContainer unityContainer, PropertyInspectorMetadata metadata)
             : base(property, undoGroup, graphicObj, focusManager, factoryAggregator, targetService, propertyMarkerContainer, unityContainer, metadata)
         {
             this.FontItems = new List<AbstractPropertyViewModel>();

@@ -43,7 +43,7 @@ namespace Bellero.PropertyInspector.ViewModels
 
         #region Constructor
 
-        public StorageTypeToEnumViewModel(IProperty property, BRASANO.BRASANOCore.Interfaces.Internal.IUndoRedoGroup undoGroup,
+        public StorageTypeToEnumViewModel(IProperty property, BRASANO.MiviTia.Interfaces.Internal.IUndoRedoGroup undoGroup,
             IPropertyObject graphicObj, IScreenFocusManager focusManager, IFactoryAggregator factoryAggregator, ITargetService targetService,
             IPropertyMarkerContainer propertyMarkerContainer, IUnityContainer unityContainer)
             : base(property, undoGroup, graphicObj, focusManager, factoryAggregator, targetService, propertyMarkerContainer, unityContainer)

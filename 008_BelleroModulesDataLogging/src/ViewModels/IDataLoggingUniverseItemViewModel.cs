@@ -1,7 +1,7 @@
 using System;
 using Bellero.Infrastructure.Universe;
 using Bellero.SharedInterfaces.Interfaces;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.Modules.DataLogging.ViewModels
 {

@@ -2,7 +2,7 @@ using System;
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Interfaces;
 using Bellero.Infrastructure.Interfaces.Variables;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.Modules.Variables.Interfaces
 {

@@ -31,7 +31,7 @@ using Bellero.Utilities;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.Modules.Variables.ViewModels
 {
@@ -1525,7 +1525,7 @@ namespace Bellero.Modules.Variables.ViewModels
         /// <param name="oldValue">The old value.</param>
         /// <param name="newValue">The new value.</param>
         /// <returns>The <see cref="UndoableCommand"/>.</returns>
-        private BRASANO.BRASANOCore.Interfaces.Internal.UndoableCommand CreateUndoableCommand(IVariable variable, string propertyName,
+        private BRASANO.MiviTia.Interfaces.Internal.UndoableCommand CreateUndoableCommand(IVariable variable, string propertyName,
             object oldValue, object newValue)
         {
             return OnCreateVariableUndoableCommand(variable, propertyName,

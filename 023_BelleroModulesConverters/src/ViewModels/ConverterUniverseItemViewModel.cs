@@ -21,7 +21,7 @@ namespace Bellero.Modules.Converters.ViewModels
     using Microsoft.Practices.Unity;
     using Microsoft.Practices.Prism.Mvvm;
     using Microsoft.Practices.Prism.PubSubEvents;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
     using WPFLocalizeExtension.Engine;
 
     /// <summary>

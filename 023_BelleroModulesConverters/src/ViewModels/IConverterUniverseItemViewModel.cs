@@ -3,7 +3,7 @@ namespace Bellero.Modules.Converters.ViewModels
     using System;
     using System.Diagnostics.CodeAnalysis;
     using Bellero.Infrastructure.Universe;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
 
     /// <summary>
     /// Converter tree provider contract; PrepareUniverseData rebuilds the node and can be called

@@ -8,7 +8,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
 
     using Microsoft.Practices.Prism.Mvvm;
 
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
 
     /// <summary>
     /// A DependencyObject that also raises INotifyPropertyChanged, for plain CLR properties on

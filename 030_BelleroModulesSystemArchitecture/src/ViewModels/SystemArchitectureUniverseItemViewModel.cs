@@ -34,7 +34,7 @@ using Bellero.Utilities;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using WPFLocalizeExtension.Engine;
 using WPFLocalizeExtension.Extensions;
 

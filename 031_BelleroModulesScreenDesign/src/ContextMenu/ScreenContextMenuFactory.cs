@@ -1,5 +1,5 @@
 using System.Reflection;
-using BRASANO.BRASANOCore.ContextMenu;
+using BRASANO.MiviTia.ContextMenu;
 using Bellero.Infrastructure.ContextMenu;
 using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Helpers;

@@ -2,7 +2,7 @@ using Bellero.Infrastructure.Interfaces.TOA;
 using Bellero.SharedInterfaces.Defines;
 using Microsoft.Practices.Prism.PubSubEvents;
 using System;
-using BRASANO.BRASANOCore.Interfaces;
+using BRASANO.MiviTia.Interfaces;
 
 namespace Bellero.Modules.ScreenDesign.Events
 {

@@ -1,4 +1,4 @@
-using BRASANO.BRASANOCore.Interfaces.ViewModels;
+using BRASANO.MiviTia.Interfaces.ViewModels;
 using System;
 
 namespace Bellero.Modules.ScreenDesign.Interfaces

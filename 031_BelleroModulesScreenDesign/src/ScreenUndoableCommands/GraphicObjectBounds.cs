@@ -1,5 +1,5 @@
 using System.Windows;
-using BRASANO.BRASANOCore.Interfaces;
+using BRASANO.MiviTia.Interfaces;
 
 namespace Bellero.Modules.ScreenDesign.ScreenUndoableCommands
 {

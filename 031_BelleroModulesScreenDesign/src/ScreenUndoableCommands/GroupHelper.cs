@@ -7,7 +7,7 @@ namespace Bellero.Modules.ScreenDesign.ScreenUndoableCommands
 
     using global::Bellero.Infrastructure.Interfaces;
     using global::Bellero.SharedInterfaces.Interfaces;
-    using global::BRASANO.BRASANOCore.Interfaces;
+    using global::BRASANO.MiviTia.Interfaces;
 
     public static class GroupHelper
     {

@@ -16,7 +16,7 @@ using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
 using Bellero.DomainLayer.Helpers.ScreenDesign;
 using Bellero.Modules.ScreenDesign.ViewModels;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.Modules.ScreenDesign.ScreenUndoableCommands
 {
@@ -85,7 +85,7 @@ namespace Bellero.Modules.ScreenDesign.ScreenUndoableCommands
             if (e == null) return;
             while (e.MoveNext())
             {
-                (e.Current as BRASANO.BRASANOCore.Interfaces.Internal.UndoableCommand)?.UpdatePropertyObject(propObject);
+                (e.Current as BRASANO.MiviTia.Interfaces.Internal.UndoableCommand)?.UpdatePropertyObject(propObject);
             }
         }
 

@@ -12,7 +12,7 @@ namespace Bellero.Modules.ScreenDesign.ScreenUndoableCommands
     using Bellero.Infrastructure.Constants;
     using Bellero.Utilities;
     using Bellero.SharedInterfaces.Interfaces;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
 
     using WPFLocalizeExtension.Extensions;
 

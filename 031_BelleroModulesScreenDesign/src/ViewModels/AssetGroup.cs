@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using Bellero.Modules.ScreenDesign.Interfaces;
-using BRASANO.BRASANOCore.Interfaces.ViewModels;
+using BRASANO.MiviTia.Interfaces.ViewModels;
 using WPFLocalizeExtension.Extensions;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels

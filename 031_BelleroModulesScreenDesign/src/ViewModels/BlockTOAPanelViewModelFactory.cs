@@ -21,9 +21,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
       private ITargetService externalAccessor;
       private readonly ISelectedObjectViewModel _selectedObjectViewModel;
 
-      private BRASANO.BRASANOCore.Interfaces.Internal.IUndoRedoGroup undoGroup;
+      private BRASANO.MiviTia.Interfaces.Internal.IUndoRedoGroup undoGroup;
 
-      public BlockTOAPanelViewModelFactory(IEventAggregator eventAggregator, ICopyPasteGroup copyPasteGroup, BRASANO.BRASANOCore.Interfaces.Internal.IUndoRedoGroup undoGroup, IDeleteGroup deleteGroup, ITargetService externalAccessor, ISelectedObjectViewModel selectedObjectViewModel)
+      public BlockTOAPanelViewModelFactory(IEventAggregator eventAggregator, ICopyPasteGroup copyPasteGroup, BRASANO.MiviTia.Interfaces.Internal.IUndoRedoGroup undoGroup, IDeleteGroup deleteGroup, ITargetService externalAccessor, ISelectedObjectViewModel selectedObjectViewModel)
       {
          this.eventAggregator = eventAggregator;
          this.copyPasteGroup = copyPasteGroup;

@@ -5,7 +5,7 @@ using Bellero.DomainLayer.Models.ScreenDesign.Properties;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Mvvm;
-using BRASANO.BRASANOCoreExtension.Interfaces.Models;
+using BRASANO.GalbeNor.Interfaces.Models;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {

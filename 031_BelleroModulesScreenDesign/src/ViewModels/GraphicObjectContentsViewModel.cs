@@ -7,7 +7,7 @@ using Bellero.Modules.ScreenDesign.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.ScriptServices.Interfaces;
 using Microsoft.Practices.Prism.PubSubEvents;
-using BRASANO.BRASANOCoreExtension.Models;
+using BRASANO.GalbeNor.Models;
 using Bellero.SharedInterfaces.Defines;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels

@@ -31,10 +31,10 @@ using Bellero.DomainLayer.Services;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Helpers.ScreenDesign;
 using Microsoft.Practices.Prism.PubSubEvents;
-using BRASANO.BRASANOCore.Tools;
+using BRASANO.MiviTia.Tools;
 using WPFLocalizeExtension.Extensions;
-using BRASANO.BRASANOCore.Helpers.ScreenDesign.Utility;
-using BRASANO.BRASANOCore.Helpers;
+using BRASANO.MiviTia.Helpers.ScreenDesign.Utility;
+using BRASANO.MiviTia.Helpers;
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {
     /// <summary>

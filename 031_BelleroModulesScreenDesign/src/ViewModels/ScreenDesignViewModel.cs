@@ -38,12 +38,12 @@ using Bellero.Utilities;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Defines;
-using BRASANO.BRASANOCore.Interfaces;
-using BRASANO.BRASANOCore.Interfaces.AdvancedEditExecutor;
-using BRASANO.BRASANOCore.Interfaces.Internal;
-using BRASANO.BRASANOCore.ViewModels;
-using BRASANO.BRASANOCoreExtension.ViewModels;
+using BRASANO.MiviTia.Defines;
+using BRASANO.MiviTia.Interfaces;
+using BRASANO.MiviTia.Interfaces.AdvancedEditExecutor;
+using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.MiviTia.ViewModels;
+using BRASANO.GalbeNor.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -206,7 +206,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         {
             // This editor factory shares the global undo group with the command aggregator. Each
             // tab's editor still gets its own UndoRedoStack in CreateScreenTabViewModel.
-            this.graphicObjectVMFactory = new BRASANO.BRASANOCoreExtension.ViewModels.GraphicObjectViewModelFactory(dataAccessService, compoundAccessor, targetService.LanguageService, commandAggregator.UndoGroup);
+            this.graphicObjectVMFactory = new BRASANO.GalbeNor.ViewModels.GraphicObjectViewModelFactory(dataAccessService, compoundAccessor, targetService.LanguageService, commandAggregator.UndoGroup);
             this._graphicalTargetManager = _graphicalTargetManager;
             this.selectedObjVM = selectedObjVM;
             this.graphicObjectModelFactory = factoryAggregator.GraphicObjectModelFactory;

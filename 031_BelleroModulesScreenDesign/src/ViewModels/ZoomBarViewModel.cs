@@ -6,7 +6,7 @@ using Bellero.Infrastructure.Interfaces.Screens;
 using Bellero.SharedInterfaces.Defines;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
-using BRASANO.BRASANOCore.Models;
+using BRASANO.MiviTia.Models;
 using Bellero.Utilities;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels

@@ -1,7 +1,7 @@
 namespace Bellero.Modules.ScreenDesign.Views
 {
 	using Infrastructure.Interfaces.Screens;
-	using BRASANO.BRASANOCore.Interfaces.ViewModels;
+	using BRASANO.MiviTia.Interfaces.ViewModels;
 	using System.Windows;
 	using System.Windows.Controls;
 	using System.Windows.Media;

@@ -1,6 +1,6 @@
 namespace Bellero.Modules.ScreenDesign.Views
 {
-	using BRASANO.BRASANOCore.Interfaces.ViewModels;
+	using BRASANO.MiviTia.Interfaces.ViewModels;
 	using System;
 	using System.Windows.Media;
 

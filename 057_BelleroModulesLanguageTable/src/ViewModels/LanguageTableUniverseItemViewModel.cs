@@ -9,7 +9,7 @@ using Bellero.Infrastructure.Universe;
 using Bellero.Modules.LanguageTable.Constants;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.PubSubEvents;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

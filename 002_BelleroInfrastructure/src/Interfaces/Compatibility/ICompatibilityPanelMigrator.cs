@@ -1,4 +1,4 @@
-using BRASANO.BRASANOCore.Interfaces;
+using BRASANO.MiviTia.Interfaces;
 
 namespace Bellero.Infrastructure.Interfaces.Compatibility
 {

@@ -1,7 +1,7 @@
 #region Using Directives
 
 using System.Windows.Input;
-using BRASANO.BRASANOCore.Interfaces;
+using BRASANO.MiviTia.Interfaces;
 
 #endregion
 

@@ -2,7 +2,7 @@
 
 using System.Collections.Generic;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
-using BRASANO.BRASANOCore.Interfaces;
+using BRASANO.MiviTia.Interfaces;
 
 #endregion
 

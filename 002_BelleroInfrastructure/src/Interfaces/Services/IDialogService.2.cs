@@ -1,7 +1,7 @@
 using Bellero.Infrastructure.Services;
 using Bellero.Utilities.Attributes;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System.Timers;
 using System.Windows;
 

@@ -1,4 +1,4 @@
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System.Threading.Tasks;
 using System.Windows;
 using Bellero.Infrastructure.Defines;

@@ -3,7 +3,7 @@ using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
 using Bellero.Utilities;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.Infrastructure.Interfaces.UndoRedo
 {

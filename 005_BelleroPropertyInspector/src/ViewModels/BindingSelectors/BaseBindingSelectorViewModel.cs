@@ -10,8 +10,8 @@ using Bellero.DomainLayer.Services.Intellisense;
 using Bellero.SharedInterfaces.Defines;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Mvvm;
-using BRASANO.BRASANOCore.GraphicsDrawing;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.GraphicsDrawing;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
 {

@@ -2,7 +2,7 @@ using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Interfaces;
 using Bellero.Infrastructure.Interfaces.Recipes;
 using Bellero.SharedInterfaces.Defines;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System;
 using System.Windows.Controls;
 

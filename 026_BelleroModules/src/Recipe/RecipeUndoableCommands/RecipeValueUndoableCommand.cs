@@ -1,5 +1,5 @@
 using Bellero.DomainLayer.Interface.Services.Recipe;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System.Collections.Generic;
 
 namespace Bellero.Modules.Recipe.RecipeUndoableCommands

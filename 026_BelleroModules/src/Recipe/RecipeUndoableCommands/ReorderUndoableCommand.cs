@@ -1,6 +1,6 @@
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.Infrastructure.Constants;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System.Collections.Generic;
 using WPFLocalizeExtension.Extensions;
 

@@ -1,5 +1,5 @@
 using Bellero.DomainLayer.Interface;
-using BRASANO.BRASANOCore.Interfaces.ViewModels;
+using BRASANO.MiviTia.Interfaces.ViewModels;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.Factory;
 public interface IBlockObjectFactory

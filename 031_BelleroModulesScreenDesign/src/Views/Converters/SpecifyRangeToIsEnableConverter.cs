@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using BRASANO.BRASANOCore.Defines;
+using BRASANO.MiviTia.Defines;
 
 namespace Bellero.Modules.ScreenDesign.Views.Converters
 {

@@ -4,7 +4,7 @@ namespace Bellero.Modules.Alarm.UndoableCommands
     using Bellero.DomainLayer.Interface.Services.Alarm;
     using Bellero.Infrastructure.Helpers;
     using Bellero.SharedInterfaces.Interfaces;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
 
     /// <summary>
     /// Undoable change of one alarm group property. The group is found again by id on every undo

@@ -9,7 +9,7 @@ namespace Bellero.Modules.Alarm.ViewModels
     using Bellero.Modules.Alarm.UndoableCommands;
     using Bellero.SharedInterfaces.Interfaces;
     using Microsoft.Practices.Prism.Mvvm;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
 
     /// <summary>
     /// One row of switchable operation-log options. Writing a new value pushes an undo command

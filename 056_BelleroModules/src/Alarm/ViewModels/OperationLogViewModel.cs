@@ -20,7 +20,7 @@ namespace Bellero.Modules.Alarm.ViewModels
     using Microsoft.Practices.Prism.Mvvm;
     using Microsoft.Practices.Prism.PubSubEvents;
     using Microsoft.Practices.Unity;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
     using WPFLocalizeExtension.Engine;
     using WPFLocalizeExtension.Extensions;
 

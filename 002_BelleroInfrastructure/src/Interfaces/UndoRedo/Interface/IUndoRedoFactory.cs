@@ -1,5 +1,5 @@
 using Bellero.Infrastructure.Defines;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.Infrastructure.Interfaces.UndoRedo.Interface
 {
