@@ -16,7 +16,7 @@ using Bellero.Utilities;
 using Caliburn.Micro;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Prism.Regions;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Xceed.Wpf.AvalonDock;
 using Xceed.Wpf.AvalonDock.Themes;
 
