@@ -1,0 +1,318 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace JaldeMex.SymbolSharing
+{
+    public delegate void LinkEventHandler(object Sender, ISymbolsLink TheLink);
+
+    /// <summary>An error met while reading or writing the symbols of a link.</summary>
+    public class DataExchangeError
+    {
+        public DataExchangeError(DataExchangeErrorCode TheCode, string TheMessage)
+        {
+            ErrorCode = TheCode;
+            Message = TheMessage;
+        }
+
+        public DataExchangeErrorCode ErrorCode { get; }
+        public string Message { get; }
+
+        public override string ToString() => ErrorCode + " : " + Message;
+    }
+
+    /// <summary>Identification properties that a format keeps beside the link ("Software Version").</summary>
+    public class LinkSpecificProperties
+    {
+        private readonly Dictionary<string, string> _Properties = new Dictionary<string, string>();
+
+        public string GetIdentificationProperties(string Name)
+        {
+            string Value;
+            return _Properties.TryGetValue(Name, out Value) ? Value : null;
+        }
+
+        /// <summary>Takes "Name=Value" pairs separated by ';'.</summary>
+        public void SetIdentificationProperties(string NameValuePairs)
+        {
+            if (NameValuePairs == null) return;
+            foreach (string Pair in NameValuePairs.Split(';'))
+            {
+                int Pos = Pair.IndexOf('=');
+                if (Pos > 0) _Properties[Pair.Substring(0, Pos).Trim()] = Pair.Substring(Pos + 1).Trim();
+            }
+        }
+
+        public void SetIdentificationProperty(string Name, string Value)
+        {
+            _Properties[Name] = Value;
+        }
+    }
+
+    /// <summary>A source place of symbols inside a project (a block, a task, a file).</summary>
+    public class SymbolsContainerIdentifier
+    {
+        public string Name { get; set; }
+        public string Path { get; set; }
+    }
+
+    public class SymbolsContainerIdentifierList : List<SymbolsContainerIdentifier>
+    {
+    }
+
+    /// <summary>A link between the panel and a symbol source, as the applications see it.</summary>
+    public interface ISymbolsLink
+    {
+        string ID { get; }
+        string Name { get; set; }
+        string Comment { get; set; }
+        string Manufacturer { get; set; }
+        string EngineeringTool { get; set; }
+        string ApplicativeID { get; set; }
+        string ApplicativeVersion { get; set; }
+        SymbolsLinkSourceApplicativeStatus SymbolsLinkSourceApplicativeStatus { get; set; }
+        DateTime SourceFileDate { get; set; }
+        DateTime LastUpdateDate { get; }
+        bool ReadOnly { get; }
+        LinkFormat Format { get; }
+        IConnectionTo Connection { get; }
+        SymbolList Symbols { get; }
+        DataTypeList DataTypes { get; }
+        IList<DataExchangeError> DataErrors { get; }
+        LinkSpecificProperties SpecificLinkProperties { get; }
+        bool Publish();
+        event LinkEventHandler OnNameChanged;
+        event LinkEventHandler OnLinkInformationChanged;
+        event LinkEventHandler OnSymbolsLinkSourceApplicativeStatusChanged;
+    }
+
+    /// <summary>The link as the format modules see it.</summary>
+    public interface IInternalSymbolsLink : ISymbolsLink
+    {
+        bool EnsureUniqueSymbolNames { get; set; }
+        bool EnsureUniqueDataTypeNames { get; set; }
+        void AddDataErrorInfo(DataExchangeErrorCode TheCode, string TheMessage);
+        void ResetAllModifiedFlag();
+        void ResetSymbolsListItemModifiedFlag(SymbolsListItem TheItem);
+        void ResetDataTypeListItemModifiedFlag(DataTypeListItem TheItem);
+        SymbolsGroup GetSymbolsGroupByName(string Name);
+        DataTypeBase GetDataTypeByID(string ID);
+        string GetNewUniqueID(string Prefix);
+    }
+
+    /// <summary>
+    /// A link: the symbols and data types read from a source through a format module, and
+    /// written to a destination through the same or another module.
+    /// </summary>
+    public partial class SymbolsLink : IInternalSymbolsLink, IDisposable
+    {
+        private readonly string _ID;
+        private string _Name = string.Empty;
+        private string _Comment = string.Empty;
+        private string _Manufacturer = string.Empty;
+        private string _EngineeringTool = string.Empty;
+        private string _ApplicativeID = string.Empty;
+        private string _ApplicativeVersion = string.Empty;
+        private SymbolsLinkSourceApplicativeStatus _Status;
+        private readonly SymbolList _Symbols;
+        private readonly DataTypeList _DataTypes;
+        private readonly List<DataExchangeError> _DataErrors = new List<DataExchangeError>();
+        private readonly LinkSpecificProperties _SpecificLinkProperties = new LinkSpecificProperties();
+        private readonly HashSet<string> _UsedIDs = new HashSet<string>();
+        private int _NextID;
+        private LinkFormat _Format;
+        private IConnectionTo _Connection;
+        private IModuleExtension _Module;
+
+        public SymbolsLink(LinkFormat TheFormat, IConnectionTo TheConnection)
+        {
+            _ID = Guid.NewGuid().ToString("N");
+            _Symbols = new SymbolList(this, null);
+            _DataTypes = new DataTypeList(this, null);
+            _Format = TheFormat;
+            _Connection = TheConnection;
+            LastUpdateDate = DateTime.Now;
+        }
+
+        public string ID => _ID;
+
+        public string Name
+        {
+            get { return _Name; }
+            set { if (_Name != value) { _Name = value; OnNameChanged?.Invoke(this, this); } }
+        }
+
+        public string Comment
+        {
+            get { return _Comment; }
+            set { if (_Comment != value) { _Comment = value; InformationChanged(); } }
+        }
+
+        public string Manufacturer
+        {
+            get { return _Manufacturer; }
+            set { if (_Manufacturer != value) { _Manufacturer = value; InformationChanged(); } }
+        }
+
+        public string EngineeringTool
+        {
+            get { return _EngineeringTool; }
+            set { if (_EngineeringTool != value) { _EngineeringTool = value; InformationChanged(); } }
+        }
+
+        public string ApplicativeID
+        {
+            get { return _ApplicativeID; }
+            set { if (_ApplicativeID != value) { _ApplicativeID = value; InformationChanged(); } }
+        }
+
+        public string ApplicativeVersion
+        {
+            get { return _ApplicativeVersion; }
+            set { if (_ApplicativeVersion != value) { _ApplicativeVersion = value; InformationChanged(); } }
+        }
+
+        public SymbolsLinkSourceApplicativeStatus SymbolsLinkSourceApplicativeStatus
+        {
+            get { return _Status; }
+            set
+            {
+                if (_Status == value) return;
+                _Status = value;
+                OnSymbolsLinkSourceApplicativeStatusChanged?.Invoke(this, this);
+            }
+        }
+
+        public DateTime SourceFileDate { get; set; }
+
+        public DateTime LastUpdateDate { get; private set; }
+
+        public bool ReadOnly { get; set; }
+
+        public bool EnsureUniqueSymbolNames { get; set; }
+
+        public bool EnsureUniqueDataTypeNames { get; set; }
+
+        public LinkFormat Format => _Format;
+
+        public IConnectionTo Connection => _Connection;
+
+        /// <summary>The module that reads and writes this link's format.</summary>
+        public IModuleExtension Module => _Module;
+
+        public SymbolList Symbols => _Symbols;
+
+        public DataTypeList DataTypes => _DataTypes;
+
+        public IList<DataExchangeError> DataErrors => _DataErrors;
+
+        public LinkSpecificProperties SpecificLinkProperties => _SpecificLinkProperties;
+
+        public event LinkEventHandler OnNameChanged;
+        public event LinkEventHandler OnLinkInformationChanged;
+        public event LinkEventHandler OnSymbolsLinkSourceApplicativeStatusChanged;
+
+        private void InformationChanged()
+        {
+            OnLinkInformationChanged?.Invoke(this, this);
+        }
+
+        public void AddDataErrorInfo(DataExchangeErrorCode TheCode, string TheMessage)
+        {
+            _DataErrors.Add(new DataExchangeError(TheCode, TheMessage));
+        }
+
+        public void ResetAllModifiedFlag()
+        {
+            foreach (SymbolsListItem Item in AllSymbolsListItems(_Symbols)) Item.ResetModifiedFlag();
+            foreach (DataTypeListItem Item in AllDataTypeListItems(_DataTypes)) Item.ResetModifiedFlag();
+        }
+
+        public void ResetSymbolsListItemModifiedFlag(SymbolsListItem TheItem)
+        {
+            TheItem?.ResetModifiedFlag();
+        }
+
+        public void ResetDataTypeListItemModifiedFlag(DataTypeListItem TheItem)
+        {
+            TheItem?.ResetModifiedFlag();
+        }
+
+        private static IEnumerable<SymbolsListItem> AllSymbolsListItems(SymbolList TheList)
+        {
+            foreach (SymbolsListItem Item in TheList)
+            {
+                yield return Item;
+                SymbolsGroup G = Item as SymbolsGroup;
+                if (G != null) foreach (SymbolsListItem Sub in AllSymbolsListItems(G.Symbols)) yield return Sub;
+            }
+        }
+
+        private static IEnumerable<DataTypeListItem> AllDataTypeListItems(DataTypeList TheList)
+        {
+            foreach (DataTypeListItem Item in TheList)
+            {
+                yield return Item;
+                DataTypesGroup G = Item as DataTypesGroup;
+                if (G != null) foreach (DataTypeListItem Sub in AllDataTypeListItems(G.DataTypes)) yield return Sub;
+            }
+        }
+
+        /// <summary>The first group of that name, searched through every level.</summary>
+        public SymbolsGroup GetSymbolsGroupByName(string Name)
+        {
+            return AllSymbolsListItems(_Symbols).OfType<SymbolsGroup>().FirstOrDefault(g => g.Name == Name);
+        }
+
+        public DataTypeBase GetDataTypeByID(string ID)
+        {
+            return _DataTypes.FindByID(ID);
+        }
+
+        public string GetNewUniqueID(string Prefix)
+        {
+            string NewID;
+            do { NewID = Prefix + "_" + (++_NextID); } while (_UsedIDs.Contains(NewID));
+            _UsedIDs.Add(NewID);
+            return NewID;
+        }
+
+        /// <summary>Gives the link its module: the module reads and writes through the link's connection.</summary>
+        internal void AttachModule(IModuleExtension TheModule)
+        {
+            _Module = TheModule;
+            if (_Module != null)
+            {
+                _Module.AssociatedLink = this;
+                _Module.ListOfSymbols = _Symbols;
+                _Module.ListOfDataTypes = _DataTypes;
+                _Module.ConnectionInfo = _Connection;
+            }
+        }
+
+        /// <summary>Reads the source through the module.</summary>
+        public SubscribeResult Read()
+        {
+            if (_Module == null) return SubscribeResult.NotSubscribed;
+            SubscribeResult Result = _Module.Read();
+            LastUpdateDate = DateTime.Now;
+            return Result;
+        }
+
+        /// <summary>Writes the symbols to the link's connection through the module.</summary>
+        public bool Publish()
+        {
+            if (_Module == null) return false;
+            return _Module.Publish(_Format, _Connection) == PublishResult.Success;
+        }
+
+        public void Dispose()
+        {
+            _Symbols.Clear();
+            _DataTypes.Clear();
+            _Module?.Dispose();
+            _Module = null;
+        }
+    }
+}

@@ -1,0 +1,385 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace JaldeMex.SymbolSharing
+{
+    /// <summary>How a symbol reaches its value through a pointer.</summary>
+    public enum IndirectAccessMode
+    {
+        NoIndirectAccess = 0,
+        IndirectBeginsDirect,
+    }
+
+    /// <summary>The name by which the controller finds a symbol that has no fixed location.</summary>
+    public class UnlocatedAddress
+    {
+        private string _Name = string.Empty;
+        private int _OffSet;
+
+        public string Name
+        {
+            get { return _Name; }
+            set { _Name = value ?? string.Empty; }
+        }
+
+        public void SetOffSetForInternalAddressing(int OffSet) { _OffSet = OffSet; }
+
+        public int GetOffSetForInternalAddressing() => _OffSet;
+
+        public override string ToString() => _Name;
+    }
+
+    /// <summary>
+    /// Where a symbol, a sub-symbol or a field lives in the controller: a fixed location
+    /// (LocatedType, NetworkAddress) or a name (UnlocatedAddress), reached directly or through a
+    /// pointer.
+    /// </summary>
+    public class SymbolAddress
+    {
+        private readonly UnlocatedAddress _UnlocatedAddress = new UnlocatedAddress();
+
+        public event SymbolAddressEventHandler OnAddressChanged;
+
+        public bool IsLocated { get; set; }
+
+        public string LocatedType { get; set; }
+
+        public string NetworkAddress { get; set; }
+
+        public IndirectAccessMode Indirect { get; set; }
+
+        public UnlocatedAddress UnlocatedAddress => _UnlocatedAddress;
+
+        public void CopyFrom(SymbolAddress From)
+        {
+            IsLocated = From.IsLocated;
+            LocatedType = From.LocatedType;
+            NetworkAddress = From.NetworkAddress;
+            Indirect = From.Indirect;
+            _UnlocatedAddress.Name = From._UnlocatedAddress.Name;
+            _UnlocatedAddress.SetOffSetForInternalAddressing(From._UnlocatedAddress.GetOffSetForInternalAddressing());
+            OnAddressChanged?.Invoke(this);
+        }
+
+        public override string ToString()
+        {
+            if (IsLocated) return (NetworkAddress ?? string.Empty) + (LocatedType ?? string.Empty);
+            return _UnlocatedAddress.Name;
+        }
+    }
+
+    /// <summary>An item of a symbol list: a symbol or a group of symbols.</summary>
+    public abstract class SymbolsListItem : ItemBase
+    {
+        protected SymbolsGroup _GroupOwner;
+
+        protected SymbolsListItem(IInternalSymbolsLink TheLink, SymbolsGroup TheOwner, string TheID, string TheName)
+            : base(TheLink, TheID, TheName)
+        {
+            _GroupOwner = TheOwner;
+        }
+
+        /// <summary>The group that holds the item, null at the top of the link.</summary>
+        public SymbolsGroup GroupOwner => _GroupOwner;
+
+        /// <summary>The names of the groups above and the item's own, joined by dots.</summary>
+        public string FullName => _GroupOwner == null ? Name : _GroupOwner.FullName + "." + Name;
+
+        /// <summary>The list that holds this item.</summary>
+        public SymbolList OwnerList => _GroupOwner != null ? _GroupOwner.Symbols : _AttachedToLink?.Symbols;
+
+        protected void Register()
+        {
+            OwnerList?.AddItem(this);
+        }
+
+        protected override void DetachFromOwner()
+        {
+            OwnerList?.RemoveItem(this);
+        }
+    }
+
+    /// <summary>A group of symbols, holding symbols and other groups.</summary>
+    public class SymbolsGroup : SymbolsListItem
+    {
+        private readonly SymbolList _Symbols;
+
+        /// <summary>A group that stands in no list, used to collect symbols apart.</summary>
+        public SymbolsGroup(IInternalSymbolsLink TheLink) : base(TheLink, null, null, null)
+        {
+            _Symbols = new SymbolList(TheLink, this);
+        }
+
+        public SymbolsGroup(IInternalSymbolsLink TheLink, SymbolsGroup TheOwner, string TheID, string TheName)
+            : base(TheLink, TheOwner, TheID, TheName)
+        {
+            _Symbols = new SymbolList(TheLink, this);
+            Register();
+        }
+
+        public SymbolList Symbols => _Symbols;
+
+        protected override void OnDispose()
+        {
+            _Symbols.Clear();
+        }
+    }
+
+    /// <summary>
+    /// What a symbol and a sub-symbol share: a kind or an attached data type, an access, a
+    /// range, an address and, for a structure or an array, sub-symbols.
+    /// </summary>
+    public abstract class SymbolBase : SymbolsListItem
+    {
+        protected DataTypeKind _DataTypeKind;
+        protected DataTypeBase _AttachedType;
+        protected int _StringLength;
+        protected string _UserVisibleTypeName;
+        protected AccessMode _Access = AccessMode.Default;
+        protected readonly SymbolAddress _Address = new SymbolAddress();
+        protected RangeDefinition _Limits;
+        private List<SubSymbol> _SubSymbols;
+
+        protected SymbolBase(IInternalSymbolsLink TheLink, SymbolsGroup TheOwner, string TheID, string TheName)
+            : base(TheLink, TheOwner, TheID, TheName)
+        {
+            _Limits = new RangeDefinition(this);
+        }
+
+        public event ItemChangedEventHandler OnUserVisibleTypeNameChanged;
+        public event ItemChangedEventHandler OnValueModificationRateChanged;
+        public event ItemChangedEventHandler OnAccessChanged;
+        public event ItemChangedEventHandler OnDataTypeChanged;
+
+        /// <summary>The kind of the symbol; the attached type's kind when it has one.</summary>
+        public DataTypeKind DataTypeKind
+        {
+            get { return _AttachedType != null ? DataTypeBase.ConvertAsDataTypeKind(_AttachedType.Kind) : _DataTypeKind; }
+            set
+            {
+                if (_AttachedType == null && _DataTypeKind == value) return;
+                _AttachedType = null;
+                _DataTypeKind = value;
+                _SubSymbols = null;
+                RaiseChanged(OnDataTypeChanged);
+            }
+        }
+
+        public DataTypeKind SymbolTypeKind
+        {
+            get { return DataTypeKind; }
+            set { DataTypeKind = value; }
+        }
+
+        /// <summary>The data type of a symbol of structure, array, enumeration or named type.</summary>
+        public DataTypeBase AttachedType
+        {
+            get { return _AttachedType; }
+            set
+            {
+                if (_AttachedType == value) return;
+                _AttachedType = value;
+                _SubSymbols = null;
+                if (value == null) _DataTypeKind = DataTypeKind.Unknown;
+                RaiseChanged(OnDataTypeChanged);
+            }
+        }
+
+        public int StringLength
+        {
+            get { return _StringLength; }
+            set { if (_StringLength != value) { _StringLength = value; SetModified(); } }
+        }
+
+        /// <summary>The type name as the engineering tool shows it.</summary>
+        public string UserVisibleTypeName
+        {
+            get { return _UserVisibleTypeName ?? (_AttachedType != null ? _AttachedType.Name : _DataTypeKind.ToString()); }
+            set
+            {
+                if (_UserVisibleTypeName == value) return;
+                _UserVisibleTypeName = value;
+                RaiseChanged(OnUserVisibleTypeNameChanged);
+            }
+        }
+
+        public AccessMode Access
+        {
+            get { return _Access; }
+            set
+            {
+                if (_Access == value) return;
+                _Access = value;
+                RaiseChanged(OnAccessChanged);
+            }
+        }
+
+        private int _ValueModificationRate;
+
+        public int ValueModificationRate
+        {
+            get { return _ValueModificationRate; }
+            set
+            {
+                if (_ValueModificationRate == value) return;
+                _ValueModificationRate = value;
+                RaiseChanged(OnValueModificationRateChanged);
+            }
+        }
+
+        public SymbolAddress Address => _Address;
+
+        public SymbolAddress SymbolAddress => _Address;
+
+        public RangeDefinition Limits => _Limits;
+
+        public RangeDefinition RangeDefinition => _Limits;
+
+        /// <summary>True when the symbol is of a structure or an array, so it has sub-symbols.</summary>
+        public bool ManageSubElements => _AttachedType is StructureDataType || _AttachedType is ArrayDataType;
+
+        /// <summary>
+        /// A structure gives one sub-symbol per field, an array one per element; they are built on
+        /// first use and rebuilt when the type changes.
+        /// </summary>
+        public IList<SubSymbol> SubSymbols
+        {
+            get
+            {
+                if (_SubSymbols == null) _SubSymbols = BuildSubSymbols();
+                return _SubSymbols;
+            }
+        }
+
+        private List<SubSymbol> BuildSubSymbols()
+        {
+            List<SubSymbol> Result = new List<SubSymbol>();
+            StructureDataType Structure = _AttachedType as StructureDataType;
+            if (Structure != null)
+            {
+                foreach (Field AField in Structure.AllFields)
+                    Result.Add(new FieldSubSymbol(this, AField));
+            }
+            ArrayDataType Array = _AttachedType as ArrayDataType;
+            if (Array != null)
+            {
+                foreach (int[] Indexes in Array.AllIndexes())
+                    Result.Add(new ArraySubSymbol(this, Array, Indexes));
+            }
+            return Result;
+        }
+    }
+
+    /// <summary>A symbol of the link.</summary>
+    public class Symbol : SymbolBase
+    {
+        public Symbol(IInternalSymbolsLink TheLink, SymbolsGroup TheOwner, DataTypeKind TheKind, string TheName)
+            : this(TheLink, TheOwner, null, TheKind, TheName)
+        {
+        }
+
+        public Symbol(IInternalSymbolsLink TheLink, SymbolsGroup TheOwner, DataTypeBase TheType, string TheName)
+            : base(TheLink, TheOwner, null, TheName)
+        {
+            _AttachedType = TheType;
+            if (TheType != null) _DataTypeKind = DataTypeBase.ConvertAsDataTypeKind(TheType.Kind);
+            Register();
+        }
+
+        public Symbol(IInternalSymbolsLink TheLink, SymbolsGroup TheOwner, string TheID, DataTypeKind TheKind, string TheName)
+            : base(TheLink, TheOwner, TheID, TheName)
+        {
+            _DataTypeKind = TheKind;
+            Register();
+        }
+
+        /// <summary>Signature of the symbol's definition, as the engineering tool gave it.</summary>
+        public string Signature { get; set; }
+    }
+
+    /// <summary>A part of a symbol: a field of a structure or an element of an array.</summary>
+    public abstract class SubSymbol : SymbolBase
+    {
+        private readonly SymbolBase _Parent;
+
+        protected SubSymbol(SymbolBase TheParent, string TheName)
+            : base(TheParent.AttachedToLink, null, TheParent.ID + "." + TheName, TheName)
+        {
+            _Parent = TheParent;
+        }
+
+        public SymbolBase ParentSymbol => _Parent;
+
+        protected override void DetachFromOwner()
+        {
+        }
+    }
+
+    /// <summary>The sub-symbol of one field of a structure.</summary>
+    public class FieldSubSymbol : SubSymbol
+    {
+        private readonly Field _Field;
+
+        public FieldSubSymbol(SymbolBase TheParent, Field TheField) : base(TheParent, TheField.Name)
+        {
+            _Field = TheField;
+            _DataTypeKind = TheField.FieldTypeKind;
+            _AttachedType = TheField.AttachedType;
+            _StringLength = TheField.StringLength;
+            _Access = TheField.Access;
+            _Address.CopyFrom(TheField.Address);
+        }
+
+        public Field AttachedToField => _Field;
+    }
+
+    /// <summary>The sub-symbol of one element of an array.</summary>
+    public class ArraySubSymbol : SubSymbol
+    {
+        private readonly int[] _Indexes;
+
+        public ArraySubSymbol(SymbolBase TheParent, ArrayDataType TheArray, int[] TheIndexes)
+            : base(TheParent, "[" + string.Join(",", TheIndexes) + "]")
+        {
+            _Indexes = TheIndexes;
+            _DataTypeKind = TheArray.DimensionTypeKind;
+            _AttachedType = TheArray.DimensionAttachedType;
+            _StringLength = TheArray.StringLength;
+            _Access = TheParent.Access;
+        }
+
+        public int[] Indexes => _Indexes;
+    }
+
+    /// <summary>The symbols and groups of a link or of a group.</summary>
+    public class SymbolList : ItemList<SymbolsListItem, SymbolList>
+    {
+        private readonly IInternalSymbolsLink _Link;
+        private readonly SymbolsGroup _Owner;
+
+        public SymbolList(IInternalSymbolsLink TheLink, SymbolsGroup TheOwner)
+        {
+            _Link = TheLink;
+            _Owner = TheOwner;
+        }
+
+        public SymbolsGroup Owner => _Owner;
+
+        /// <summary>Every symbol of the list and of its groups, depth first.</summary>
+        public IEnumerable<Symbol> AllSymbols()
+        {
+            foreach (SymbolsListItem Item in _Items.ToList())
+            {
+                Symbol S = Item as Symbol;
+                if (S != null) yield return S;
+                SymbolsGroup G = Item as SymbolsGroup;
+                if (G != null)
+                    foreach (Symbol Sub in G.Symbols.AllSymbols()) yield return Sub;
+            }
+        }
+
+        public SymbolsGroup FindGroupByName(string Name) => _Items.OfType<SymbolsGroup>().FirstOrDefault(x => x.Name == Name);
+    }
+}
