@@ -1,7 +1,6 @@
 using System;
 using System.Xml;
 using JaldeMex.SymbolSharing;
-using JaldeMex.SymbolSharing.UAFormat;
 using System.Diagnostics;
 using System.Collections;
 using Microsoft.Win32;

@@ -12,13 +12,24 @@ namespace JaldeMex.SymbolSharing
     /// <summary>Raised by an item when one of its common properties changed.</summary>
     public delegate void ItemChangedEventHandler(IItemCommonProperties TheItem);
 
+    /// <summary>Where an item of a link comes from.</summary>
+    public enum OriginType
+    {
+        FromLinkSource = 0,
+        FromOriginalLink,
+        Imported,
+        Library,
+        PredefinedLibrary,
+        UserEditor,
+    }
+
     /// <summary>Properties shared by every item of a link: symbols, groups, data types, fields.</summary>
     public interface IItemCommonProperties
     {
         string ID { get; }
         string Name { get; set; }
         MultiLanguageString Comment { get; }
-        string Origin { get; set; }
+        OriginType Origin { get; set; }
         bool Modified { get; }
         IInternalSymbolsLink AttachedToLink { get; }
         event ItemChangedEventHandler OnNameChanged;
@@ -127,7 +138,7 @@ namespace JaldeMex.SymbolSharing
         protected IInternalSymbolsLink _AttachedToLink;
         protected string _ID;
         protected string _Name;
-        protected string _Origin;
+        protected OriginType _Origin;
         protected readonly MultiLanguageString _Comment = new MultiLanguageString();
         protected bool _Modified = true;
         protected bool _Disposed;
@@ -157,7 +168,7 @@ namespace JaldeMex.SymbolSharing
 
         public MultiLanguageString Comment => _Comment;
 
-        public string Origin
+        public OriginType Origin
         {
             get { return _Origin; }
             set

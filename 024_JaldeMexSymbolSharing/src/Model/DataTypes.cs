@@ -166,7 +166,7 @@ namespace JaldeMex.SymbolSharing
             DataTypesGroup Owner = _GroupOwner;
             MultiLanguageString OldComment = new MultiLanguageString();
             OldComment.CloneFrom(_Comment);
-            string OldOrigin = Origin;
+            OriginType OldOrigin = Origin;
             Dispose();
             DataTypeBase NewType;
             switch (NewKind)

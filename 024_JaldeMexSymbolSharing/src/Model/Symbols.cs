@@ -82,10 +82,47 @@ namespace JaldeMex.SymbolSharing
         }
 
         /// <summary>The group that holds the item, null at the top of the link.</summary>
-        public SymbolsGroup GroupOwner => _GroupOwner;
+        public SymbolsGroup GroupOwner
+        {
+            get { return _GroupOwner; }
+            set
+            {
+                if (_GroupOwner == value) return;
+                DetachFromOwner();
+                _GroupOwner = value;
+                Register();
+                SetModified();
+            }
+        }
 
         /// <summary>The names of the groups above and the item's own, joined by dots.</summary>
         public string FullName => _GroupOwner == null ? Name : _GroupOwner.FullName + "." + Name;
+
+        /// <summary>The kind of a symbol; a group has none.</summary>
+        public virtual DataTypeKind DataTypeKind
+        {
+            get { return DataTypeKind.Unknown; }
+            set { throw new InvalidOperationException("A group of symbols has no data type"); }
+        }
+
+        /// <summary>The data type of a symbol; a group has none.</summary>
+        public virtual DataTypeBase AttachedType
+        {
+            get { return null; }
+            set { throw new InvalidOperationException("A group of symbols has no data type"); }
+        }
+
+        public virtual int StringLength
+        {
+            get { return 0; }
+            set { throw new InvalidOperationException("A group of symbols has no data type"); }
+        }
+
+        public virtual AccessMode Access
+        {
+            get { return AccessMode.Default; }
+            set { throw new InvalidOperationException("A group of symbols has no access"); }
+        }
 
         /// <summary>The list that holds this item.</summary>
         public SymbolList OwnerList => _GroupOwner != null ? _GroupOwner.Symbols : _AttachedToLink?.Symbols;
@@ -154,7 +191,7 @@ namespace JaldeMex.SymbolSharing
         public event ItemChangedEventHandler OnDataTypeChanged;
 
         /// <summary>The kind of the symbol; the attached type's kind when it has one.</summary>
-        public DataTypeKind DataTypeKind
+        public override DataTypeKind DataTypeKind
         {
             get { return _AttachedType != null ? DataTypeBase.ConvertAsDataTypeKind(_AttachedType.Kind) : _DataTypeKind; }
             set
@@ -174,7 +211,7 @@ namespace JaldeMex.SymbolSharing
         }
 
         /// <summary>The data type of a symbol of structure, array, enumeration or named type.</summary>
-        public DataTypeBase AttachedType
+        public override DataTypeBase AttachedType
         {
             get { return _AttachedType; }
             set
@@ -187,7 +224,7 @@ namespace JaldeMex.SymbolSharing
             }
         }
 
-        public int StringLength
+        public override int StringLength
         {
             get { return _StringLength; }
             set { if (_StringLength != value) { _StringLength = value; SetModified(); } }
@@ -205,7 +242,7 @@ namespace JaldeMex.SymbolSharing
             }
         }
 
-        public AccessMode Access
+        public override AccessMode Access
         {
             get { return _Access; }
             set
