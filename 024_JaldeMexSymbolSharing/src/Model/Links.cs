@@ -300,6 +300,15 @@ namespace JaldeMex.SymbolSharing
             return Result;
         }
 
+        /// <summary>Updates the link from its source through the module: kept items stay, gone ones are removed.</summary>
+        public bool UpdateNow()
+        {
+            if (_Module == null || _Connection == null) return false;
+            bool Result = _Module.UpdateWithCachedFile(_Connection.IdentifierName);
+            LastUpdateDate = DateTime.Now;
+            return Result;
+        }
+
         /// <summary>Writes the symbols to the link's connection through the module.</summary>
         public bool Publish()
         {
