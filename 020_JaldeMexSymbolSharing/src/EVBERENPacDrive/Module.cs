@@ -7,7 +7,7 @@ using System.Xml;
 
 namespace JaldeMex.SymbolSharing.EVBERENPacDrive
 {
-	public class Module : ModuleCommonBase
+	public partial class Module : ModuleCommonBase
 	{
 		public Module() : base()
 		{

@@ -13,6 +13,11 @@ namespace JaldeMex.SymbolSharing
         Undefined_Array,
         Undefined_Enumeration,
         Undefined_FunctionBlock,
+        NamedBasicType = Undefined_NamedBasicType,
+        Structure = Undefined_Structure,
+        Array = Undefined_Array,
+        Enumeration = Undefined_Enumeration,
+        FunctionBlock = Undefined_FunctionBlock,
     }
 
     /// <summary>An item of a data type list: a data type or a group of data types.</summary>
@@ -350,6 +355,18 @@ namespace JaldeMex.SymbolSharing
             }
         }
 
+        public DataTypeKind DataTypeKind
+        {
+            get { return DimensionTypeKind; }
+            set { DimensionTypeKind = value; }
+        }
+
+        public DataTypeBase AttachedType
+        {
+            get { return DimensionAttachedType; }
+            set { DimensionAttachedType = value; }
+        }
+
         /// <summary>The data type of the elements.</summary>
         public DataTypeBase DimensionAttachedType
         {
@@ -462,6 +479,18 @@ namespace JaldeMex.SymbolSharing
         {
             get { return _Count; }
             set { if (_Count != value) { _Count = value; _Owner?.DimensionChanged(); } }
+        }
+
+        public int StartIndex
+        {
+            get { return FirstIndex; }
+            set { FirstIndex = value; }
+        }
+
+        public int Size
+        {
+            get { return Count; }
+            set { Count = value; }
         }
 
         public int LastIndex

@@ -8,11 +8,10 @@ namespace JaldeMex.SymbolSharing
     /// </summary>
     public enum DataTypeKind
     {
-        Unknown = 0,
-        UNKNOWN = Unknown,
-        Undefined = Unknown,
-        UNDEF = Unknown,
-        NotDefined = Unknown,
+        /// <summary>No kind: a name that is not a known type.</summary>
+        Undefined = 0,
+        UNDEF = Undefined,
+        NotDefined = Undefined,
 
         Bit = 1,
         BOOL = Bit,
@@ -52,8 +51,11 @@ namespace JaldeMex.SymbolSharing
         Ptr = 21,
         ANY = 22,
         ALIAS_TO_ONLINE_CONSTRAINT = 23,
+        /// <summary>A basic kind that the format does not tell; the last of the basic kinds.</summary>
+        Unknown = 24,
+        UNKNOWN = Unknown,
         /// <summary>Last of the basic kinds: a kind above it needs a data type of its own.</summary>
-        LastDatatype = ALIAS_TO_ONLINE_CONSTRAINT,
+        LastDatatype = Unknown,
 
         NamedBasicType = 40,
         Enumeration = 41,

@@ -39,6 +39,9 @@ namespace JaldeMex.SymbolSharing
 
         public FieldList Owner => _Owner;
 
+        /// <summary>The owner type's name and the field's, joined by a dot.</summary>
+        public string FullName => OwnerType == null ? Name : OwnerType.Name + "." + Name;
+
         /// <summary>The data type that holds the field.</summary>
         public DataTypeBase OwnerType => _Owner?.Owner;
 

@@ -61,10 +61,9 @@ namespace JaldeMex.SymbolSharing
     {
     }
 
-    /// <summary>A link between the panel and a symbol source, as the applications see it.</summary>
-    public interface ISymbolsLink
+    /// <summary>What a link tells of its source: name, maker, tool, application and status.</summary>
+    public interface ISymbolsLinkInformation
     {
-        string ID { get; }
         string Name { get; set; }
         string Comment { get; set; }
         string Manufacturer { get; set; }
@@ -72,6 +71,12 @@ namespace JaldeMex.SymbolSharing
         string ApplicativeID { get; set; }
         string ApplicativeVersion { get; set; }
         SymbolsLinkSourceApplicativeStatus SymbolsLinkSourceApplicativeStatus { get; set; }
+    }
+
+    /// <summary>A link between the panel and a symbol source, as the applications see it.</summary>
+    public interface ISymbolsLink : ISymbolsLinkInformation
+    {
+        string ID { get; }
         DateTime SourceFileDate { get; set; }
         DateTime LastUpdateDate { get; }
         bool ReadOnly { get; }

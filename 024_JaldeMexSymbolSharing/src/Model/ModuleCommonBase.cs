@@ -17,6 +17,7 @@ namespace JaldeMex.SymbolSharing
         public string Name;
         public string UserName;
         public string ResolvingKey;
+        public bool IsSimple;
         public XmlNode SourceLocation;
         public bool Processed;
         public DataTypeBase CorrespondingLoadedType;
@@ -51,6 +52,8 @@ namespace JaldeMex.SymbolSharing
         public XmlNode SourceLocation;
         public string ResolvingKey;
         public string AddressPath;
+        public string SymbolName;
+        public XmlNode TheSymbolDefinition;
     }
 
     /// <summary>
@@ -243,6 +246,24 @@ namespace JaldeMex.SymbolSharing
         protected void RaiseError(ErrorCodes TheError, string Info)
         {
             OnError?.Invoke(this, TheError, Info);
+        }
+
+        /// <summary>
+        /// True when the exception comes from the framework, from this module's assembly or an
+        /// assembly of its format, rather than from the application's code.
+        /// </summary>
+        protected bool IsInternalException(Exception TheException)
+        {
+            if (TheException.TargetSite == null) return true;
+            string Name = TheException.TargetSite.Module.Name;
+            if (Name == "mscorlib.dll" || Name == "<In Memory Module>" || Name == GetType().Assembly.ManifestModule.Name) return true;
+            return _AssociatedLinkFormat != null && _AssociatedLinkFormat.IsAssemblyIsThisFormat(Name);
+        }
+
+        /// <summary>True when the exception comes from the engine's assembly.</summary>
+        protected bool IsEngineException(Exception TheException)
+        {
+            return TheException.TargetSite != null && TheException.TargetSite.Module.Name == typeof(ModuleCommonBase).Assembly.ManifestModule.Name;
         }
 
         protected void ManageReadInteruptedOnReadError(string ErrorMessage, ErrorCodes TheErrorCode, DataExchangeErrorCode TheErrorInformation)

@@ -9,7 +9,9 @@ namespace JaldeMex.SymbolSharing
     public enum IndirectAccessMode
     {
         NoIndirectAccess = 0,
+        DirectMode = NoIndirectAccess,
         IndirectBeginsDirect,
+        PointerBasedMode = IndirectBeginsDirect,
     }
 
     /// <summary>The name by which the controller finds a symbol that has no fixed location.</summary>
@@ -101,7 +103,7 @@ namespace JaldeMex.SymbolSharing
         /// <summary>The kind of a symbol; a group has none.</summary>
         public virtual DataTypeKind DataTypeKind
         {
-            get { return DataTypeKind.Unknown; }
+            get { return DataTypeKind.Undefined; }
             set { throw new InvalidOperationException("A group of symbols has no data type"); }
         }
 
@@ -219,7 +221,7 @@ namespace JaldeMex.SymbolSharing
                 if (_AttachedType == value) return;
                 _AttachedType = value;
                 _SubSymbols = null;
-                if (value == null) _DataTypeKind = DataTypeKind.Unknown;
+                if (value == null) _DataTypeKind = DataTypeKind.Undefined;
                 RaiseChanged(OnDataTypeChanged);
             }
         }
