@@ -1,8 +1,5 @@
 using System.Linq;
 
-using JaldeMex.SymbolSharing.Descriptions;
-using LogixCommManager;
-
 namespace JaldeMex.SymbolSharing
 {
     /// <summary>
@@ -10,6 +7,11 @@ namespace JaldeMex.SymbolSharing
     /// </summary>
     public enum OriginOfDataType
     {
+        /// <summary>
+        /// The origin is not known yet.
+        /// </summary>
+        Unknown,
+
         /// <summary>
         /// The structure is pre-defined.
         /// </summary>

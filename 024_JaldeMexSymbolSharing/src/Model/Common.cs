@@ -84,6 +84,14 @@ namespace JaldeMex.SymbolSharing
             return null;
         }
 
+        /// <summary>The text of the language; with Fallback, the text that ToString gives when the language has none.</summary>
+        public string ToString(string Language, bool Fallback)
+        {
+            string Text = GetString(Language);
+            if (Text == null && Fallback) Text = ToString();
+            return Text ?? string.Empty;
+        }
+
         public bool HasLanguage(string Language) => Language != null && _Strings.ContainsKey(Language);
 
         public void RemoveLanguage(string Language)

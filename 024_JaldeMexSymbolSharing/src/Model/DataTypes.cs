@@ -14,6 +14,7 @@ namespace JaldeMex.SymbolSharing
         Undefined_Enumeration,
         Undefined_FunctionBlock,
         NamedBasicType = Undefined_NamedBasicType,
+        Integer = Undefined_NamedBasicType,
         Structure = Undefined_Structure,
         Array = Undefined_Array,
         Enumeration = Undefined_Enumeration,
@@ -142,6 +143,9 @@ namespace JaldeMex.SymbolSharing
         public RangeDefinition Limits => _Limits;
 
         public RangeDefinition RangeDefinition => _Limits;
+
+        /// <summary>Signature of the type's definition, as the engineering tool gave it.</summary>
+        public string Signature { get; set; }
 
         /// <summary>Size of the type in the controller's memory, in bytes; 0 when unknown.</summary>
         public int ExternDataSize { get; set; }
@@ -400,6 +404,8 @@ namespace JaldeMex.SymbolSharing
                 RaiseChanged(OnElementUserVisibleTypeNameChanged);
             }
         }
+
+        public int NumberOfDimensions => _Dimensions.Count;
 
         /// <summary>Number of elements: the product of the dimensions' counts.</summary>
         public int NumberOfElements => _Dimensions.Count == 0 ? 0 : _Dimensions.Aggregate(1, (n, d) => n * d.Count);

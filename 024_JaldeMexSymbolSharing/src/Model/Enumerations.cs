@@ -11,7 +11,6 @@ namespace JaldeMex.SymbolSharing
         /// <summary>No kind: a name that is not a known type.</summary>
         Undefined = 0,
         UNDEF = Undefined,
-        NotDefined = Undefined,
 
         Bit = 1,
         BOOL = Bit,
@@ -54,6 +53,7 @@ namespace JaldeMex.SymbolSharing
         /// <summary>A basic kind that the format does not tell; the last of the basic kinds.</summary>
         Unknown = 24,
         UNKNOWN = Unknown,
+        NotDefined = Unknown,
         /// <summary>Last of the basic kinds: a kind above it needs a data type of its own.</summary>
         LastDatatype = Unknown,
 

@@ -166,6 +166,9 @@ namespace JaldeMex.SymbolSharing
 
         public IEnumerator GetEnumerator() => _Fields.ToList().GetEnumerator();
 
+        /// <summary>The fields as they are now, safe to walk while the list changes.</summary>
+        public Field[] ToArraySnapshoot() => _Fields.ToArray();
+
         public Field FindFieldByName(string Name) => _Fields.FirstOrDefault(f => f.Name == Name);
 
         public Field FindFieldByID(string ID) => _Fields.FirstOrDefault(f => f.ID == ID);

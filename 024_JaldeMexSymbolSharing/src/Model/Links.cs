@@ -65,7 +65,7 @@ namespace JaldeMex.SymbolSharing
     public interface ISymbolsLinkInformation
     {
         string Name { get; set; }
-        string Comment { get; set; }
+        MultiLanguageString Comment { get; }
         string Manufacturer { get; set; }
         string EngineeringTool { get; set; }
         string ApplicativeID { get; set; }
@@ -114,7 +114,7 @@ namespace JaldeMex.SymbolSharing
     {
         private readonly string _ID;
         private string _Name = string.Empty;
-        private string _Comment = string.Empty;
+        private readonly MultiLanguageString _Comment = new MultiLanguageString();
         private string _Manufacturer = string.Empty;
         private string _EngineeringTool = string.Empty;
         private string _ApplicativeID = string.Empty;
@@ -135,6 +135,7 @@ namespace JaldeMex.SymbolSharing
             _ID = Guid.NewGuid().ToString("N");
             _Symbols = new SymbolList(this, null);
             _DataTypes = new DataTypeList(this, null);
+            _Comment.OnChanged += InformationChanged;
             _Format = TheFormat;
             _Connection = TheConnection;
             LastUpdateDate = DateTime.Now;
@@ -148,11 +149,7 @@ namespace JaldeMex.SymbolSharing
             set { if (_Name != value) { _Name = value; OnNameChanged?.Invoke(this, this); } }
         }
 
-        public string Comment
-        {
-            get { return _Comment; }
-            set { if (_Comment != value) { _Comment = value; InformationChanged(); } }
-        }
+        public MultiLanguageString Comment => _Comment;
 
         public string Manufacturer
         {

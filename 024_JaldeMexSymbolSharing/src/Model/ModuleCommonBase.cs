@@ -9,53 +9,6 @@ using JaldeMex.SymbolSharing.Logging;
 
 namespace JaldeMex.SymbolSharing
 {
-    /// <summary>A data type of the source, collected before it is loaded into the link.</summary>
-    [DebuggerDisplay("Name :{Name}, {Kind} , Done :{Processed}")]
-    public class SourceDataTypeElement
-    {
-        public string ID;
-        public string Name;
-        public string UserName;
-        public string ResolvingKey;
-        public bool IsSimple;
-        public XmlNode SourceLocation;
-        public bool Processed;
-        public DataTypeBase CorrespondingLoadedType;
-        public DataTypeKind Kind;
-        public int StringLength;
-        public bool IsPointer;
-        public bool AsRange;
-        public object MinRange;
-        public object MaxRange;
-    }
-
-    /// <summary>A data type already in the link when the source is read again.</summary>
-    [DebuggerDisplay("DataType = {TheDataType} , Done :{HasBeenUpdated}")]
-    public class ExistingDataType
-    {
-        public DataTypeBase TheDataType;
-        public bool HasBeenUpdated;
-    }
-
-    /// <summary>A symbol or a group already in the link when the source is read again.</summary>
-    [DebuggerDisplay("ID = {TheSymbol.ID}, Name :{TheSymbol.Name} , UpDate :{HasBeenUpdated}")]
-    public class ExistingSymbolListItem
-    {
-        public SymbolsListItem TheSymbol;
-        public bool HasBeenUpdated;
-    }
-
-    /// <summary>A symbol of the source, collected before the link's symbols are updated.</summary>
-    [DebuggerDisplay("Key = {ResolvingKey}")]
-    public class FutureSymbol
-    {
-        public XmlNode SourceLocation;
-        public string ResolvingKey;
-        public string AddressPath;
-        public string SymbolName;
-        public XmlNode TheSymbolDefinition;
-    }
-
     /// <summary>
     /// Base of the file format modules: it opens the connection's file, then reads it into the
     /// link step by step (link information, data types, symbols) or updates the link from it,
@@ -487,8 +440,9 @@ namespace JaldeMex.SymbolSharing
                     CollectExistingSymbols(G.Symbols);
                     if (!_ExistingSymbolGroups.ContainsKey(G.FullName)) _ExistingSymbolGroups.Add(G.FullName, G);
                 }
-                if (!_ExistingSymbols.ContainsKey(Item.FullName))
-                    _ExistingSymbols.Add(Item.FullName, new ExistingSymbolListItem { TheSymbol = Item });
+                ExistingSymbolListItem Entry = ExistingSymbolListItem.For(Item);
+                if (Entry != null && !_ExistingSymbols.ContainsKey(Item.FullName))
+                    _ExistingSymbols.Add(Item.FullName, Entry);
             }
         }
 

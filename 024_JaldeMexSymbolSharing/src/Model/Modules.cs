@@ -320,7 +320,7 @@ namespace JaldeMex.SymbolSharing
             SymbolsLink TheLink = new SymbolsLink(_Format, _Connection);
             TheLink.AttachModule(_Module);
             if (!string.IsNullOrEmpty(LinkName)) TheLink.Name = LinkName;
-            if (!string.IsNullOrEmpty(LinkComment)) TheLink.Comment = LinkComment;
+            if (!string.IsNullOrEmpty(LinkComment)) TheLink.Comment.SetMonolanguageString(LinkComment, System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
             if (ReadSource)
             {
                 SubscribeResult Result = TheLink.Read();
@@ -343,7 +343,7 @@ namespace JaldeMex.SymbolSharing
             IInternalSymbolsLink Dest = Destination as IInternalSymbolsLink;
             if (Source == null || Dest == null) return;
             Dest.Name = Source.Name;
-            Dest.Comment = Source.Comment;
+            Dest.Comment.CloneFrom(Source.Comment);
             Dest.Manufacturer = Source.Manufacturer;
             Dest.EngineeringTool = Source.EngineeringTool;
             Dest.ApplicativeID = Source.ApplicativeID;

@@ -419,6 +419,9 @@ namespace JaldeMex.SymbolSharing
             }
         }
 
+        /// <summary>The item of that name in this list (not in its groups); null when none.</summary>
+        public SymbolsListItem GetByName(string Name) => _Items.FirstOrDefault(x => x.Name == Name);
+
         public SymbolsGroup FindGroupByName(string Name) => _Items.OfType<SymbolsGroup>().FirstOrDefault(x => x.Name == Name);
     }
 }

@@ -1,8 +1,6 @@
 using System.Security.Cryptography;
 
-using LogixCommManager;
 using JaldeMex.SymbolSharing;
-using JaldeMex.SymbolSharing.Descriptions;
 
 namespace JaldeMex.SymbolSharing.L5XFormat
 {

@@ -4,14 +4,13 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using JaldeMex.SymbolSharing.Logging;
-using JaldeMex.SymbolSharing.SDKSupport;
 using JaldeMex.SymbolSharing.Utility;
 
 namespace JaldeMex.SymbolSharing.L5XFormat {
 	/// <summary>
 	/// The Rockwell Automation Module class.
 	/// </summary>
-	public class Module : ModuleCommonBase {
+	public partial class Module : ModuleCommonBase {
 
 		/// <summary>
 		/// The dictionary storing all the configuration information about the different data type definition file.
