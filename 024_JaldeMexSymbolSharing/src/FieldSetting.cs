@@ -13,6 +13,8 @@ namespace JaldeMex.SymbolSharing
             public uint Order ;
             public Field ExistingField ;
             public XmlNode FutureFieldInfo ;
+            /// <summary>The field's comment as the source gives it; null when it has none.</summary>
+            public string Comment ;
         
             #region IComparable<FieldSetting> Members
 

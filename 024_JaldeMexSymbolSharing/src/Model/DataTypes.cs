@@ -15,6 +15,10 @@ namespace JaldeMex.SymbolSharing
         Undefined_FunctionBlock,
         NamedBasicType = Undefined_NamedBasicType,
         Integer = Undefined_NamedBasicType,
+        __STRUCT = Undefined_Structure,
+        ARRAY = Undefined_Array,
+        ENUMERATION = Undefined_Enumeration,
+        FUNCTION_BLOCK = Undefined_FunctionBlock,
         Structure = Undefined_Structure,
         Array = Undefined_Array,
         Enumeration = Undefined_Enumeration,
@@ -576,6 +580,8 @@ namespace JaldeMex.SymbolSharing
         public object Value => _Value;
 
         public MultiLanguageString Comment => _Comment;
+
+        public MultiLanguageString Description => _Comment;
 
         internal ValueOfEnumerationDataType Clone(EnumerationDataType TheOwner)
         {

@@ -10,15 +10,26 @@ namespace JaldeMex.SymbolSharing
     {
         NoIndirectAccess = 0,
         DirectMode = NoIndirectAccess,
+        NotIndirect = NoIndirectAccess,
         IndirectBeginsDirect,
         PointerBasedMode = IndirectBeginsDirect,
+        /// <summary>The value is reached through a 32-bit pointer.</summary>
+        DWordAccess,
+    }
+
+    /// <summary>Whether a symbol has a fixed location in the controller.</summary>
+    public enum LocatingType
+    {
+        NoLocatingSet = 0,
+        Unlocated,
+        Located,
     }
 
     /// <summary>The name by which the controller finds a symbol that has no fixed location.</summary>
     public class UnlocatedAddress
     {
         private string _Name = string.Empty;
-        private int _OffSet;
+        private uint _OffSet;
 
         public string Name
         {
@@ -26,9 +37,12 @@ namespace JaldeMex.SymbolSharing
             set { _Name = value ?? string.Empty; }
         }
 
-        public void SetOffSetForInternalAddressing(int OffSet) { _OffSet = OffSet; }
+        /// <summary>The offset inside the parent is used to reach the value.</summary>
+        public bool InternalAddressing { get; set; }
 
-        public int GetOffSetForInternalAddressing() => _OffSet;
+        public void SetOffSetForInternalAddressing(uint OffSet) { _OffSet = OffSet; InternalAddressing = true; }
+
+        public uint GetOffSetForInternalAddressing() => _OffSet;
 
         public override string ToString() => _Name;
     }
@@ -46,7 +60,7 @@ namespace JaldeMex.SymbolSharing
 
         public bool IsLocated { get; set; }
 
-        public string LocatedType { get; set; }
+        public LocatingType LocatedType { get; set; }
 
         public string NetworkAddress { get; set; }
 
@@ -62,12 +76,13 @@ namespace JaldeMex.SymbolSharing
             Indirect = From.Indirect;
             _UnlocatedAddress.Name = From._UnlocatedAddress.Name;
             _UnlocatedAddress.SetOffSetForInternalAddressing(From._UnlocatedAddress.GetOffSetForInternalAddressing());
+            _UnlocatedAddress.InternalAddressing = From._UnlocatedAddress.InternalAddressing;
             OnAddressChanged?.Invoke(this);
         }
 
         public override string ToString()
         {
-            if (IsLocated) return (NetworkAddress ?? string.Empty) + (LocatedType ?? string.Empty);
+            if (IsLocated) return NetworkAddress ?? string.Empty;
             return _UnlocatedAddress.Name;
         }
     }
@@ -421,6 +436,18 @@ namespace JaldeMex.SymbolSharing
 
         /// <summary>The item of that name in this list (not in its groups); null when none.</summary>
         public SymbolsListItem GetByName(string Name) => _Items.FirstOrDefault(x => x.Name == Name);
+
+        /// <summary>The group of that ID, searched through every level; null when none.</summary>
+        public SymbolsGroup GetSymbolsGroupByID(string ID)
+        {
+            foreach (SymbolsGroup G in _Items.OfType<SymbolsGroup>())
+            {
+                if (G.ID == ID) return G;
+                SymbolsGroup Found = G.Symbols.GetSymbolsGroupByID(ID);
+                if (Found != null) return Found;
+            }
+            return null;
+        }
 
         public SymbolsGroup FindGroupByName(string Name) => _Items.OfType<SymbolsGroup>().FirstOrDefault(x => x.Name == Name);
     }

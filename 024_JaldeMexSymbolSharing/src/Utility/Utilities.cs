@@ -12,7 +12,7 @@ namespace JaldeMex.SymbolSharing.Utility
         /// The kind of an IEC 61131 elementary type name ("INT", "REAL", "STRING"); Undefined when
         /// the name is not an elementary type. IgnoreCase accepts "Int" or "int" as well.
         /// </summary>
-        public static DataTypeKind ConvertIEC61131SimpleDataTypeToBrickDataType(string TypeName, bool IgnoreCase)
+        public static DataTypeKind ConvertIEC61131SimpleDataTypeToBrickDataType(string TypeName, bool IgnoreCase = false)
         {
             if (TypeName == null) return DataTypeKind.Undefined;
             string Name = TypeName.Trim();
