@@ -78,7 +78,7 @@ namespace JaldeMex.SymbolSharing.TextEventPublisher
 		public IConnectionTo CreatesNewConnection( SymbolsFormatAccess WhishedAccess )
 		{
 
-            return new TextEventPublisherConnection(WhishedAccess);
+            return new TextEventPublisherFileConnection(WhishedAccess);
 
 		}
 
@@ -91,12 +91,12 @@ namespace JaldeMex.SymbolSharing.TextEventPublisher
 		{
 
             // Only connections created by this module can be copied.
-            if (!(BasedOnThisConnection is TextEventPublisherConnection))
+            if (!(BasedOnThisConnection is TextEventPublisherFileConnection))
             {
                 throw new InvalidOperationException("Connection is not an TextEventPublisherFileConnection ");
             }
-            TextEventPublisherConnection theConnection =
-                     new TextEventPublisherConnection(BasedOnThisConnection.Direction);
+            TextEventPublisherFileConnection theConnection =
+                     new TextEventPublisherFileConnection(BasedOnThisConnection.Direction);
             // Parameters are copied by name, so each source parameter name must exist on the new
             // connection.
             foreach (ConnectionParameter aParameter in BasedOnThisConnection.Parameters)

@@ -12,6 +12,18 @@ namespace JaldeMex.SymbolSharing
     /// <summary>Raised by an item when one of its common properties changed.</summary>
     public delegate void ItemChangedEventHandler(IItemCommonProperties TheItem);
 
+    /// <summary>Raised by a data type when one of its properties changed.</summary>
+    public delegate void DataTypeEventHandler(DataTypeBase TheDataType);
+
+    /// <summary>Raised when a data type is replaced by a new one of another kind.</summary>
+    public delegate void DataTypeReplacedEventHandler(DataTypeBase CurrentDataType, DataTypeBase ByNewDataType);
+
+    /// <summary>Raised by a field, or by a field list about one of its fields.</summary>
+    public delegate void FieldEventHandler(Field TheField);
+
+    /// <summary>Raised by a group of symbols when it moved to another parent group.</summary>
+    public delegate void SymbolsGroupEventHandler(SymbolsGroup TheGroup);
+
     /// <summary>Where an item of a link comes from.</summary>
     public enum OriginType
     {
@@ -28,13 +40,22 @@ namespace JaldeMex.SymbolSharing
     {
         string ID { get; }
         string Name { get; set; }
+        string FullName { get; }
         MultiLanguageString Comment { get; }
         OriginType Origin { get; set; }
+        /// <summary>A value that the engineering tool computes from the item's definition.</summary>
+        object Signature { get; set; }
+        /// <summary>Data that an application attaches to the item.</summary>
+        object ItemExtension { get; set; }
+        /// <summary>True while the item moves to another owner: it is removed, then added again.</summary>
+        bool OwnerIsChanging { get; }
         bool Modified { get; }
         IInternalSymbolsLink AttachedToLink { get; }
         event ItemChangedEventHandler OnNameChanged;
         event ItemChangedEventHandler OnCommentChanged;
         event ItemChangedEventHandler OnOriginChanged;
+        event ItemChangedEventHandler OnSignatureChanged;
+        event ItemChangedEventHandler OnItemExtensionChanged;
     }
 
     /// <summary>
@@ -188,6 +209,36 @@ namespace JaldeMex.SymbolSharing
             }
         }
 
+        public abstract string FullName { get; }
+
+        private object _Signature;
+
+        public object Signature
+        {
+            get { return _Signature; }
+            set
+            {
+                if (Equals(_Signature, value)) return;
+                _Signature = value;
+                RaiseChanged(OnSignatureChanged);
+            }
+        }
+
+        private object _ItemExtension;
+
+        public object ItemExtension
+        {
+            get { return _ItemExtension; }
+            set
+            {
+                if (Equals(_ItemExtension, value)) return;
+                _ItemExtension = value;
+                RaiseChanged(OnItemExtensionChanged);
+            }
+        }
+
+        public bool OwnerIsChanging { get; protected set; }
+
         public bool Modified => _Modified;
 
         public bool IsDisposed => _Disposed;
@@ -197,6 +248,8 @@ namespace JaldeMex.SymbolSharing
         public event ItemChangedEventHandler OnNameChanged;
         public event ItemChangedEventHandler OnCommentChanged;
         public event ItemChangedEventHandler OnOriginChanged;
+        public event ItemChangedEventHandler OnSignatureChanged;
+        public event ItemChangedEventHandler OnItemExtensionChanged;
         public event ItemChangedEventHandler OnDisposing;
 
         internal event InternalSubElementEventHandler OnElementChanged;

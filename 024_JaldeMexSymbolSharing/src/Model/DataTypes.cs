@@ -8,11 +8,16 @@ namespace JaldeMex.SymbolSharing
     /// <summary>The kind of a data type object.</summary>
     public enum ComplexDataTypeKind
     {
-        Undefined_NamedBasicType = 0,
-        Undefined_Structure,
-        Undefined_Array,
-        Undefined_Enumeration,
-        Undefined_FunctionBlock,
+        Undefined_NamedBasicType = 23,
+        Undefined_Enumeration = 24,
+        Undefined_Array = 25,
+        Undefined_Structure = 26,
+        Undefined_FunctionBlock = 27,
+        Basic = Undefined_NamedBasicType,
+        EnumerationType = Undefined_Enumeration,
+        ArrayType = Undefined_Array,
+        StructureType = Undefined_Structure,
+        FunctionBlockType = Undefined_FunctionBlock,
         NamedBasicType = Undefined_NamedBasicType,
         Integer = Undefined_NamedBasicType,
         __STRUCT = Undefined_Structure,
@@ -38,7 +43,7 @@ namespace JaldeMex.SymbolSharing
 
         public DataTypesGroup GroupOwner => _GroupOwner;
 
-        public string FullName => _GroupOwner == null ? Name : _GroupOwner.FullName + "." + Name;
+        public override string FullName => _GroupOwner == null ? Name : _GroupOwner.FullName + "." + Name;
 
         public DataTypeList OwnerList => _GroupOwner != null ? _GroupOwner.DataTypes : _AttachedToLink?.DataTypes;
 
@@ -66,6 +71,11 @@ namespace JaldeMex.SymbolSharing
         }
 
         public DataTypeList DataTypes => _DataTypes;
+
+        /// <summary>The group that holds this one; null at the top of the link.</summary>
+        public DataTypesGroup ParentGroup => _GroupOwner;
+
+        public event ItemChangedEventHandler OnParentGroupChanged;
 
         protected override void OnDispose()
         {
@@ -116,8 +126,54 @@ namespace JaldeMex.SymbolSharing
             _Limits = new RangeDefinition(this);
         }
 
-        public event ItemChangedEventHandler OnUserVisibleTypeNameChanged;
-        public event ItemChangedEventHandler OnBlockModeChanged;
+        public event DataTypeEventHandler OnUserVisibleTypeNameChanged;
+        public event DataTypeEventHandler OnBlockModeChanged;
+        public event DataTypeEventHandler OnUnitChanged;
+        public event DataTypeEventHandler OnSynchronousChanged;
+        public event DataTypeEventHandler OnGroupOwnerChanged;
+        public event DataTypeEventHandler OnAccessModeChanged;
+        public event DataTypeEventHandler OnExternDataSizeChanged;
+        public event DataTypeEventHandler OnBitsDefinitionChanged;
+        public event DataTypeReplacedEventHandler OnDataTypeReplaced;
+
+        protected void RaiseDataType(DataTypeEventHandler Handler)
+        {
+            SetModified();
+            Handler?.Invoke(this);
+        }
+
+        private MultiLanguageString _Unit;
+        private bool _Synchronous;
+        private AccessMode _Access = AccessMode.Default;
+        private string _BitsDefinition;
+        private int _ExternDataSize;
+
+        /// <summary>The unit of the values of the type; null when it has none.</summary>
+        public MultiLanguageString Unit
+        {
+            get { return _Unit; }
+            set { if (_Unit != value) { _Unit = value; RaiseDataType(OnUnitChanged); } }
+        }
+
+        /// <summary>Values of the type are exchanged at each cycle of the controller.</summary>
+        public bool Synchronous
+        {
+            get { return _Synchronous; }
+            set { if (_Synchronous != value) { _Synchronous = value; RaiseDataType(OnSynchronousChanged); } }
+        }
+
+        public AccessMode Access
+        {
+            get { return _Access; }
+            set { if (_Access != value) { _Access = value; RaiseDataType(OnAccessModeChanged); } }
+        }
+
+        /// <summary>The names of the bits of the values, as the engineering tool gives them.</summary>
+        public string BitsDefinition
+        {
+            get { return _BitsDefinition; }
+            set { if (_BitsDefinition != value) { _BitsDefinition = value; RaiseDataType(OnBitsDefinitionChanged); } }
+        }
 
         public abstract ComplexDataTypeKind Kind { get; }
 
@@ -128,7 +184,7 @@ namespace JaldeMex.SymbolSharing
             {
                 if (_UserVisibleTypeName == value) return;
                 _UserVisibleTypeName = value;
-                RaiseChanged(OnUserVisibleTypeNameChanged);
+                RaiseDataType(OnUserVisibleTypeNameChanged);
             }
         }
 
@@ -140,7 +196,7 @@ namespace JaldeMex.SymbolSharing
             {
                 if (_IsBlockMode == value) return;
                 _IsBlockMode = value;
-                RaiseChanged(OnBlockModeChanged);
+                RaiseDataType(OnBlockModeChanged);
             }
         }
 
@@ -148,11 +204,12 @@ namespace JaldeMex.SymbolSharing
 
         public RangeDefinition RangeDefinition => _Limits;
 
-        /// <summary>Signature of the type's definition, as the engineering tool gave it.</summary>
-        public string Signature { get; set; }
-
         /// <summary>Size of the type in the controller's memory, in bytes; 0 when unknown.</summary>
-        public int ExternDataSize { get; set; }
+        public int ExternDataSize
+        {
+            get { return _ExternDataSize; }
+            set { if (_ExternDataSize != value) { _ExternDataSize = value; RaiseDataType(OnExternDataSizeChanged); } }
+        }
 
         /// <summary>The kind of symbol that a data type of this kind gives.</summary>
         public static DataTypeKind ConvertAsDataTypeKind(ComplexDataTypeKind TheKind)
@@ -192,6 +249,7 @@ namespace JaldeMex.SymbolSharing
             }
             NewType.Comment.CloneFrom(OldComment);
             NewType.Origin = OldOrigin;
+            OnDataTypeReplaced?.Invoke(this, NewType);
             if (Link != null)
             {
                 foreach (Symbol S in Link.Symbols.AllSymbols())
@@ -217,17 +275,20 @@ namespace JaldeMex.SymbolSharing
             : base(TheLink, TheOwner, null, TheKind.ToString())
         {
             _OverridenType = TheKind;
+            _Limits.OnChanged += () => RaiseDataType(OnRangeDefinitionChanged);
             Register();
         }
 
         public NamedBasicDataType(IInternalSymbolsLink TheLink, DataTypesGroup TheOwner, string TheID, string TheName)
             : base(TheLink, TheOwner, TheID, TheName)
         {
+            _Limits.OnChanged += () => RaiseDataType(OnRangeDefinitionChanged);
             Register();
         }
 
-        public event ItemChangedEventHandler OnDataTypeKindChanged;
-        public event ItemChangedEventHandler OnStringLengthChanged;
+        public event DataTypeEventHandler OnOverridenTypeChanged;
+        public event DataTypeEventHandler OnStringLengthChanged;
+        public event DataTypeEventHandler OnRangeDefinitionChanged;
 
         public override ComplexDataTypeKind Kind => ComplexDataTypeKind.Undefined_NamedBasicType;
 
@@ -239,7 +300,7 @@ namespace JaldeMex.SymbolSharing
             {
                 if (_OverridenType == value) return;
                 _OverridenType = value;
-                RaiseChanged(OnDataTypeKindChanged);
+                RaiseDataType(OnOverridenTypeChanged);
             }
         }
 
@@ -252,7 +313,7 @@ namespace JaldeMex.SymbolSharing
             {
                 if (_StringLength == value) return;
                 _StringLength = value;
-                RaiseChanged(OnStringLengthChanged);
+                RaiseDataType(OnStringLengthChanged);
             }
         }
     }
@@ -339,12 +400,12 @@ namespace JaldeMex.SymbolSharing
             Register();
         }
 
-        public event ItemChangedEventHandler OnNumberOfDimensionsChanged;
-        public event ItemChangedEventHandler OnDimensionChanged;
-        public event ItemChangedEventHandler OnDataTypeKindChanged;
-        public event ItemChangedEventHandler OnAttachedTypeChanged;
-        public event ItemChangedEventHandler OnStringLengthChanged;
-        public event ItemChangedEventHandler OnElementUserVisibleTypeNameChanged;
+        public event DataTypeEventHandler OnNumberOfDimensionsChanged;
+        public event DataTypeEventHandler OnDimensionChanged;
+        public event DataTypeEventHandler OnDataTypeKindChanged;
+        public event DataTypeEventHandler OnAttachedTypeChanged;
+        public event DataTypeEventHandler OnStringLengthChanged;
+        public event DataTypeEventHandler OnElementUserVisibleTypeNameChanged;
 
         public override ComplexDataTypeKind Kind => ComplexDataTypeKind.Undefined_Array;
 
@@ -359,7 +420,7 @@ namespace JaldeMex.SymbolSharing
                 if (_DimensionAttachedType == null && _DimensionTypeKind == value) return;
                 _DimensionAttachedType = null;
                 _DimensionTypeKind = value;
-                RaiseChanged(OnDataTypeKindChanged);
+                RaiseDataType(OnDataTypeKindChanged);
             }
         }
 
@@ -383,7 +444,7 @@ namespace JaldeMex.SymbolSharing
             {
                 if (_DimensionAttachedType == value) return;
                 _DimensionAttachedType = value;
-                RaiseChanged(OnAttachedTypeChanged);
+                RaiseDataType(OnAttachedTypeChanged);
             }
         }
 
@@ -394,7 +455,7 @@ namespace JaldeMex.SymbolSharing
             {
                 if (_StringLength == value) return;
                 _StringLength = value;
-                RaiseChanged(OnStringLengthChanged);
+                RaiseDataType(OnStringLengthChanged);
             }
         }
 
@@ -405,7 +466,7 @@ namespace JaldeMex.SymbolSharing
             {
                 if (_ElementUserVisibleTypeName == value) return;
                 _ElementUserVisibleTypeName = value;
-                RaiseChanged(OnElementUserVisibleTypeNameChanged);
+                RaiseDataType(OnElementUserVisibleTypeNameChanged);
             }
         }
 
@@ -417,17 +478,17 @@ namespace JaldeMex.SymbolSharing
         internal void AddDimension(ArrayDimension TheDimension)
         {
             _Dimensions.Add(TheDimension);
-            RaiseChanged(OnNumberOfDimensionsChanged);
+            RaiseDataType(OnNumberOfDimensionsChanged);
         }
 
         internal void RemoveDimension(ArrayDimension TheDimension)
         {
-            if (_Dimensions.Remove(TheDimension)) RaiseChanged(OnNumberOfDimensionsChanged);
+            if (_Dimensions.Remove(TheDimension)) RaiseDataType(OnNumberOfDimensionsChanged);
         }
 
         internal void DimensionChanged()
         {
-            RaiseChanged(OnDimensionChanged);
+            RaiseDataType(OnDimensionChanged);
         }
 
         /// <summary>The indexes of every element, the last dimension running fastest.</summary>
@@ -527,11 +588,22 @@ namespace JaldeMex.SymbolSharing
             : base(TheLink, TheOwner, TheID, TheName)
         {
             _Values = new EnumerationValuesList(this);
-            _Values.OnElementChanged += SetModified;
+            _Values.OnElementChanged += () => RaiseDataType(OnEnumerationChanged);
             Register();
         }
 
-        public event ItemChangedEventHandler OnDataTypeKindChanged;
+        public event DataTypeEventHandler OnBaseTypeChanged;
+        public event DataTypeEventHandler OnSizeChanged;
+        public event DataTypeEventHandler OnEnumerationChanged;
+
+        private int _Size;
+
+        /// <summary>Size of a value in the controller, in bytes; 0 when the base kind tells it.</summary>
+        public int Size
+        {
+            get { return _Size; }
+            set { if (_Size != value) { _Size = value; RaiseDataType(OnSizeChanged); } }
+        }
 
         public override ComplexDataTypeKind Kind => ComplexDataTypeKind.Undefined_Enumeration;
 
@@ -543,7 +615,7 @@ namespace JaldeMex.SymbolSharing
             {
                 if (_BaseOfType == value) return;
                 _BaseOfType = value;
-                RaiseChanged(OnDataTypeKindChanged);
+                RaiseDataType(OnBaseTypeChanged);
             }
         }
 

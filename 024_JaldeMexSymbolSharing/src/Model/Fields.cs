@@ -31,16 +31,37 @@ namespace JaldeMex.SymbolSharing
             _Owner = TheOwner;
             _FieldOrder = TheOrder;
             _Limits = new RangeDefinition(this);
+            _Address.OnAddressChanged += a => RaiseField(OnAddressChanged);
             _Owner?.AddField(this);
         }
 
-        public event ItemChangedEventHandler OnDataTypeChanged;
-        public event ItemChangedEventHandler OnAccessModeChanged;
+        public event FieldEventHandler OnDataTypeChanged;
+        public event FieldEventHandler OnDataTypeKindChanged;
+        public event FieldEventHandler OnAccessModeChanged;
+        public event FieldEventHandler OnAddressChanged;
+        public event FieldEventHandler OnBitsDefinitionChanged;
+        public event FieldEventHandler OnStringLengthChanged;
 
-        public FieldList Owner => _Owner;
+        private void RaiseField(FieldEventHandler Handler)
+        {
+            SetModified();
+            Handler?.Invoke(this);
+            _Owner?.FieldChanged(this);
+        }
+
+        private string _BitsDefinition;
+
+        /// <summary>The names of the bits of the field, as the engineering tool gives them.</summary>
+        public string BitsDefinition
+        {
+            get { return _BitsDefinition; }
+            set { if (_BitsDefinition != value) { _BitsDefinition = value; RaiseField(OnBitsDefinitionChanged); } }
+        }
 
         /// <summary>The owner type's name and the field's, joined by a dot.</summary>
-        public string FullName => OwnerType == null ? Name : OwnerType.Name + "." + Name;
+        public override string FullName => OwnerType == null ? Name : OwnerType.Name + "." + Name;
+
+        public FieldList Owner => _Owner;
 
         /// <summary>The data type that holds the field.</summary>
         public DataTypeBase OwnerType => _Owner?.Owner;
@@ -72,7 +93,7 @@ namespace JaldeMex.SymbolSharing
                 if (_AttachedType == null && _FieldTypeKind == value) return;
                 _AttachedType = null;
                 _FieldTypeKind = value;
-                RaiseChanged(OnDataTypeChanged);
+                RaiseField(OnDataTypeKindChanged);
             }
         }
 
@@ -89,14 +110,14 @@ namespace JaldeMex.SymbolSharing
             {
                 if (_AttachedType == value) return;
                 _AttachedType = value;
-                RaiseChanged(OnDataTypeChanged);
+                RaiseField(OnDataTypeChanged);
             }
         }
 
         public int StringLength
         {
             get { return _StringLength; }
-            set { if (_StringLength != value) { _StringLength = value; SetModified(); } }
+            set { if (_StringLength != value) { _StringLength = value; RaiseField(OnStringLengthChanged); } }
         }
 
         public string UserVisibleTypeName
@@ -112,7 +133,7 @@ namespace JaldeMex.SymbolSharing
             {
                 if (_Access == value) return;
                 _Access = value;
-                RaiseChanged(OnAccessModeChanged);
+                RaiseField(OnAccessModeChanged);
             }
         }
 
@@ -158,6 +179,15 @@ namespace JaldeMex.SymbolSharing
 
         public DataTypeBase Owner => _Owner;
 
+        public event FieldEventHandler OnElementAdded;
+        public event FieldEventHandler OnElementRemoving;
+        public event FieldEventHandler OnElementChanged;
+
+        internal void FieldChanged(Field TheField)
+        {
+            OnElementChanged?.Invoke(TheField);
+        }
+
         public FieldListDirection Direction => _Direction;
 
         public int Count => _Fields.Count;
@@ -178,11 +208,15 @@ namespace JaldeMex.SymbolSharing
             _Fields.Add(TheField);
             Reorder();
             _Owner?.SetModified();
+            OnElementAdded?.Invoke(TheField);
         }
 
         internal void RemoveField(Field TheField)
         {
-            if (_Fields.Remove(TheField)) _Owner?.SetModified();
+            if (!_Fields.Contains(TheField)) return;
+            OnElementRemoving?.Invoke(TheField);
+            _Fields.Remove(TheField);
+            _Owner?.SetModified();
         }
 
         internal void Reorder()
@@ -216,6 +250,8 @@ namespace JaldeMex.SymbolSharing
 
         public object Owner => _Owner;
 
+        internal event InternalSubElementEventHandler OnChanged;
+
         public int Count => _Ranges.Count;
 
         public AllowedValues this[int Index] => _Ranges[Index];
@@ -224,17 +260,19 @@ namespace JaldeMex.SymbolSharing
 
         public void Add(AllowedValues TheRange)
         {
-            if (TheRange != null && !_Ranges.Contains(TheRange)) _Ranges.Add(TheRange);
+            if (TheRange != null && !_Ranges.Contains(TheRange)) { _Ranges.Add(TheRange); OnChanged?.Invoke(); }
         }
 
         public void Remove(AllowedValues TheRange)
         {
-            _Ranges.Remove(TheRange);
+            if (_Ranges.Remove(TheRange)) OnChanged?.Invoke();
         }
 
         public void Clear()
         {
+            if (_Ranges.Count == 0) return;
             _Ranges.Clear();
+            OnChanged?.Invoke();
         }
 
         /// <summary>Sets the bounds of the first simple range, adding one when there is none.</summary>
@@ -246,7 +284,11 @@ namespace JaldeMex.SymbolSharing
                 Range = new SimpleRange(this, RangeSetType.Allowed, 1, null, Lower, null, Upper, null);
                 Add(Range);
             }
-            else Range.SetBothLowerAndUpperValues(Lower, Upper);
+            else
+            {
+                Range.SetBothLowerAndUpperValues(Lower, Upper);
+                OnChanged?.Invoke();
+            }
         }
 
         public override string ToString() => string.Join(";", _Ranges.Select(r => r.ToString()));

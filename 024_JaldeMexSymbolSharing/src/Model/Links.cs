@@ -99,8 +99,8 @@ namespace JaldeMex.SymbolSharing
         bool EnsureUniqueDataTypeNames { get; set; }
         void AddDataErrorInfo(DataExchangeErrorCode TheCode, string TheMessage);
         void ResetAllModifiedFlag();
-        void ResetSymbolsListItemModifiedFlag(SymbolsListItem TheItem);
-        void ResetDataTypeListItemModifiedFlag(DataTypeListItem TheItem);
+        void ResetSymbolsListItemModifiedFlag(IItemCommonProperties TheItem);
+        void ResetDataTypeListItemModifiedFlag(IItemCommonProperties TheItem);
         SymbolsGroup GetSymbolsGroupByName(string Name);
         DataTypeBase GetDataTypeByID(string ID);
         string GetNewUniqueID(string Prefix);
@@ -231,14 +231,14 @@ namespace JaldeMex.SymbolSharing
             foreach (DataTypeListItem Item in AllDataTypeListItems(_DataTypes)) Item.ResetModifiedFlag();
         }
 
-        public void ResetSymbolsListItemModifiedFlag(SymbolsListItem TheItem)
+        public void ResetSymbolsListItemModifiedFlag(IItemCommonProperties TheItem)
         {
-            TheItem?.ResetModifiedFlag();
+            (TheItem as ItemBase)?.ResetModifiedFlag();
         }
 
-        public void ResetDataTypeListItemModifiedFlag(DataTypeListItem TheItem)
+        public void ResetDataTypeListItemModifiedFlag(IItemCommonProperties TheItem)
         {
-            TheItem?.ResetModifiedFlag();
+            (TheItem as ItemBase)?.ResetModifiedFlag();
         }
 
         private static IEnumerable<SymbolsListItem> AllSymbolsListItems(SymbolList TheList)

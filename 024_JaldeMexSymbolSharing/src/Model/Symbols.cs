@@ -31,10 +31,17 @@ namespace JaldeMex.SymbolSharing
         private string _Name = string.Empty;
         private uint _OffSet;
 
+        internal event InternalSubElementEventHandler OnChanged;
+
         public string Name
         {
             get { return _Name; }
-            set { _Name = value ?? string.Empty; }
+            set
+            {
+                if (_Name == (value ?? string.Empty)) return;
+                _Name = value ?? string.Empty;
+                OnChanged?.Invoke();
+            }
         }
 
         /// <summary>The offset inside the parent is used to reach the value.</summary>
@@ -55,25 +62,55 @@ namespace JaldeMex.SymbolSharing
     public class SymbolAddress
     {
         private readonly UnlocatedAddress _UnlocatedAddress = new UnlocatedAddress();
+        private bool _IsLocated;
+        private LocatingType _LocatedType;
+        private string _NetworkAddress;
+        private IndirectAccessMode _Indirect;
+
+        public SymbolAddress()
+        {
+            _UnlocatedAddress.OnChanged += Changed;
+        }
 
         public event SymbolAddressEventHandler OnAddressChanged;
 
-        public bool IsLocated { get; set; }
+        private void Changed()
+        {
+            OnAddressChanged?.Invoke(this);
+        }
 
-        public LocatingType LocatedType { get; set; }
+        public bool IsLocated
+        {
+            get { return _IsLocated; }
+            set { if (_IsLocated != value) { _IsLocated = value; Changed(); } }
+        }
 
-        public string NetworkAddress { get; set; }
+        public LocatingType LocatedType
+        {
+            get { return _LocatedType; }
+            set { if (_LocatedType != value) { _LocatedType = value; Changed(); } }
+        }
 
-        public IndirectAccessMode Indirect { get; set; }
+        public string NetworkAddress
+        {
+            get { return _NetworkAddress; }
+            set { if (_NetworkAddress != value) { _NetworkAddress = value; Changed(); } }
+        }
+
+        public IndirectAccessMode Indirect
+        {
+            get { return _Indirect; }
+            set { if (_Indirect != value) { _Indirect = value; Changed(); } }
+        }
 
         public UnlocatedAddress UnlocatedAddress => _UnlocatedAddress;
 
         public void CopyFrom(SymbolAddress From)
         {
-            IsLocated = From.IsLocated;
-            LocatedType = From.LocatedType;
-            NetworkAddress = From.NetworkAddress;
-            Indirect = From.Indirect;
+            _IsLocated = From._IsLocated;
+            _LocatedType = From._LocatedType;
+            _NetworkAddress = From._NetworkAddress;
+            _Indirect = From._Indirect;
             _UnlocatedAddress.Name = From._UnlocatedAddress.Name;
             _UnlocatedAddress.SetOffSetForInternalAddressing(From._UnlocatedAddress.GetOffSetForInternalAddressing());
             _UnlocatedAddress.InternalAddressing = From._UnlocatedAddress.InternalAddressing;
@@ -105,15 +142,30 @@ namespace JaldeMex.SymbolSharing
             set
             {
                 if (_GroupOwner == value) return;
-                DetachFromOwner();
-                _GroupOwner = value;
-                Register();
-                SetModified();
+                OwnerIsChanging = true;
+                try
+                {
+                    DetachFromOwner();
+                    _GroupOwner = value;
+                    Register();
+                }
+                finally
+                {
+                    OwnerIsChanging = false;
+                }
+                RaiseChanged(OnGroupOwnerChanged);
+                OnOwnerChanged();
             }
         }
 
         /// <summary>The names of the groups above and the item's own, joined by dots.</summary>
-        public string FullName => _GroupOwner == null ? Name : _GroupOwner.FullName + "." + Name;
+        public override string FullName => _GroupOwner == null ? Name : _GroupOwner.FullName + "." + Name;
+
+        public event ItemChangedEventHandler OnGroupOwnerChanged;
+
+        protected virtual void OnOwnerChanged()
+        {
+        }
 
         /// <summary>The kind of a symbol; a group has none.</summary>
         public virtual DataTypeKind DataTypeKind
@@ -175,6 +227,20 @@ namespace JaldeMex.SymbolSharing
 
         public SymbolList Symbols => _Symbols;
 
+        /// <summary>The group that holds this one; null at the top of the link.</summary>
+        public SymbolsGroup ParentGroup
+        {
+            get { return GroupOwner; }
+            set { GroupOwner = value; }
+        }
+
+        public event SymbolsGroupEventHandler OnParentGroupChanged;
+
+        protected override void OnOwnerChanged()
+        {
+            OnParentGroupChanged?.Invoke(this);
+        }
+
         protected override void OnDispose()
         {
             _Symbols.Clear();
@@ -200,12 +266,46 @@ namespace JaldeMex.SymbolSharing
             : base(TheLink, TheOwner, TheID, TheName)
         {
             _Limits = new RangeDefinition(this);
+            _Limits.OnChanged += () => RaiseChanged(OnSymbolRangeDefinitionChanged);
+            _Address.OnAddressChanged += a => RaiseChanged(OnAddressChanged);
         }
 
         public event ItemChangedEventHandler OnUserVisibleTypeNameChanged;
         public event ItemChangedEventHandler OnValueModificationRateChanged;
-        public event ItemChangedEventHandler OnAccessChanged;
-        public event ItemChangedEventHandler OnDataTypeChanged;
+        public event ItemChangedEventHandler OnAccessModeChanged;
+        public event ItemChangedEventHandler OnSymbolDataTypeChanged;
+        public event ItemChangedEventHandler OnDataTypeKindChanged;
+        public event ItemChangedEventHandler OnStringLengthChanged;
+        public event ItemChangedEventHandler OnAddressChanged;
+        public event ItemChangedEventHandler OnSymbolRangeDefinitionChanged;
+        public event ItemChangedEventHandler OnBitsDefinitionChanged;
+        public event ItemChangedEventHandler OnSynchronousChanged;
+        public event ItemChangedEventHandler OnUnitChanged;
+
+        private MultiLanguageString _Unit;
+        private bool _Synchronous;
+        private string _BitsDefinition;
+
+        /// <summary>The unit of the value ("mm", "°C"), in several languages; null when it has none.</summary>
+        public MultiLanguageString Unit
+        {
+            get { return _Unit; }
+            set { if (_Unit != value) { _Unit = value; RaiseChanged(OnUnitChanged); } }
+        }
+
+        /// <summary>The value is exchanged at each cycle of the controller.</summary>
+        public bool Synchronous
+        {
+            get { return _Synchronous; }
+            set { if (_Synchronous != value) { _Synchronous = value; RaiseChanged(OnSynchronousChanged); } }
+        }
+
+        /// <summary>The names of the bits of the value, as the engineering tool gives them.</summary>
+        public string BitsDefinition
+        {
+            get { return _BitsDefinition; }
+            set { if (_BitsDefinition != value) { _BitsDefinition = value; RaiseChanged(OnBitsDefinitionChanged); } }
+        }
 
         /// <summary>The kind of the symbol; the attached type's kind when it has one.</summary>
         public override DataTypeKind DataTypeKind
@@ -217,7 +317,7 @@ namespace JaldeMex.SymbolSharing
                 _AttachedType = null;
                 _DataTypeKind = value;
                 _SubSymbols = null;
-                RaiseChanged(OnDataTypeChanged);
+                RaiseChanged(OnDataTypeKindChanged);
             }
         }
 
@@ -237,14 +337,14 @@ namespace JaldeMex.SymbolSharing
                 _AttachedType = value;
                 _SubSymbols = null;
                 if (value == null) _DataTypeKind = DataTypeKind.Undefined;
-                RaiseChanged(OnDataTypeChanged);
+                RaiseChanged(OnSymbolDataTypeChanged);
             }
         }
 
         public override int StringLength
         {
             get { return _StringLength; }
-            set { if (_StringLength != value) { _StringLength = value; SetModified(); } }
+            set { if (_StringLength != value) { _StringLength = value; RaiseChanged(OnStringLengthChanged); } }
         }
 
         /// <summary>The type name as the engineering tool shows it.</summary>
@@ -266,7 +366,7 @@ namespace JaldeMex.SymbolSharing
             {
                 if (_Access == value) return;
                 _Access = value;
-                RaiseChanged(OnAccessChanged);
+                RaiseChanged(OnAccessModeChanged);
             }
         }
 
@@ -349,8 +449,6 @@ namespace JaldeMex.SymbolSharing
             Register();
         }
 
-        /// <summary>Signature of the symbol's definition, as the engineering tool gave it.</summary>
-        public string Signature { get; set; }
     }
 
     /// <summary>A part of a symbol: a field of a structure or an element of an array.</summary>
