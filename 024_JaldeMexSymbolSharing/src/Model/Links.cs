@@ -33,14 +33,19 @@ namespace JaldeMex.SymbolSharing
             return _Properties.TryGetValue(Name, out Value) ? Value : null;
         }
 
-        /// <summary>Takes "Name=Value" pairs separated by ';'.</summary>
-        public void SetIdentificationProperties(string NameValuePairs)
+        /// <summary>Takes one or more &lt;Property Name="..." Value="..." /&gt; elements.</summary>
+        public void SetIdentificationProperties(string PropertiesXml)
         {
-            if (NameValuePairs == null) return;
-            foreach (string Pair in NameValuePairs.Split(';'))
+            if (string.IsNullOrEmpty(PropertiesXml)) return;
+            System.Xml.XmlReaderSettings Settings = new System.Xml.XmlReaderSettings { ConformanceLevel = System.Xml.ConformanceLevel.Fragment, DtdProcessing = System.Xml.DtdProcessing.Prohibit };
+            using (System.Xml.XmlReader Reader = System.Xml.XmlReader.Create(new System.IO.StringReader(PropertiesXml), Settings))
             {
-                int Pos = Pair.IndexOf('=');
-                if (Pos > 0) _Properties[Pair.Substring(0, Pos).Trim()] = Pair.Substring(Pos + 1).Trim();
+                while (Reader.Read())
+                {
+                    if (Reader.NodeType != System.Xml.XmlNodeType.Element || Reader.Name != "Property") continue;
+                    string Name = Reader.GetAttribute("Name");
+                    if (!string.IsNullOrEmpty(Name)) _Properties[Name] = Reader.GetAttribute("Value");
+                }
             }
         }
 
