@@ -20,6 +20,7 @@ namespace Bellero.Tests.SymbolSharing
                 "<Format ID='PD' Name='PacDrive' Assembly='JaldeMex.SymbolSharing.EVBERENPacDrive' Type='JaldeMex.SymbolSharing.EVBERENPacDrive.Module' Access='ReadSource' />" +
                 "<Format ID='SOM' Name='SoMachine' Manufacturer='JaldeMex' Assembly='JaldeMex.SymbolSharing.SoMachineFormat' Type='JaldeMex.SymbolSharing.SoMachineFormat.Module' Access='ReadSource'>" +
                 "<Parameters><Tool Alias='4' /><Compatibility MinVersion='30503' MaxVersion='99999999' /></Parameters></Format>" +
+                "<Format ID='TEP' Name='Text event publisher' Assembly='JaldeMex.SymbolSharing.TextEventPublisher' Type='JaldeMex.SymbolSharing.TextEventPublisher.Module' Access='ReadTarget' />" +
                 "<Format ID='L5X' Name='L5X' Manufacturer='Rockwell' Assembly='JaldeMex.SymbolSharing.L5XFormat' Type='JaldeMex.SymbolSharing.L5XFormat.Module' Access='ReadWriteTarget' />" +
                 "</Formats>");
             SymbolsSharingManager.ModuleFolder = Folder;

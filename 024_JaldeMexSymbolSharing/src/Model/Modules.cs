@@ -335,7 +335,7 @@ namespace JaldeMex.SymbolSharing
         }
     }
 
-    /// <summary>Copies the symbols and data types of a link into another.</summary>
+    /// <summary>Copies the information, symbols and data types of a link into another.</summary>
     public static class LinkCloner
     {
         public static void Clone(ISymbolsLink Source, ISymbolsLink Destination)
@@ -361,10 +361,14 @@ namespace JaldeMex.SymbolSharing
             return T != null && Types.TryGetValue(T, out R) ? R : null;
         }
 
+        /// <summary>
+        /// The copies belong to the destination link, as if made in the application's editor,
+        /// so that the destination's format writes them.
+        /// </summary>
         private static void CopyCommon(ItemBase From, ItemBase To)
         {
             To.Comment.CloneFrom(From.Comment);
-            To.Origin = From.Origin;
+            To.Origin = OriginType.UserEditor;
         }
 
         private static void CloneDataTypes(DataTypeList From, IInternalSymbolsLink Dest, DataTypesGroup Owner, Dictionary<DataTypeBase, DataTypeBase> Types)

@@ -1,0 +1,33 @@
+namespace Bellero.Tests.SymbolSharing
+{
+    using System.Linq;
+    using System.Windows.Forms;
+    using JaldeMex.SymbolSharing;
+    using Xunit;
+
+    public class TextEventPublisherTests : SymbolSharingTestBase
+    {
+        [Fact]
+        public void ChangesOfTheWatchedLinkAreWrittenInItsWindow()
+        {
+            ISymbolsLink Link = SymbolsSharingManager.CreatesInternalSourceLink("Plant", "TEP", "events.txt", new ConnectionParameterSettingList());
+            Form Window = Application.OpenForms.Cast<Form>().Last(f => f.GetType().Name == "DisplayOutput");
+            try
+            {
+                SymbolsGroup Group = new SymbolsGroup((IInternalSymbolsLink)Link, null, "G1", "Line");
+                Symbol Counter = new Symbol((IInternalSymbolsLink)Link, Group, DataTypeKind.INT, "Counter");
+                Counter.Name = "Pieces";
+
+                ListBox Output = Window.Controls.OfType<ListBox>().Single();
+                string[] Lines = Output.Items.Cast<string>().Select(l => l.Substring(l.IndexOf(' ') + 1)).ToArray();
+                Assert.Contains("G1 SymbolsGroup Added (Line) in Root", Lines);
+                Assert.Contains(Counter.ID + " Symbol Added (Counter) in G1:Line", Lines);
+                Assert.Contains(Counter.ID + " Symbol Renamed (Line.Pieces) - ", Lines);
+            }
+            finally
+            {
+                SymbolsSharingManager.LinkList.Remove(Link);
+            }
+        }
+    }
+}
