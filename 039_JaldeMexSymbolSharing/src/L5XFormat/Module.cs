@@ -1844,12 +1844,11 @@ namespace JaldeMex.SymbolSharing.L5XFormat {
 
 				string FieldType = SymbolTypeKindToUserType(TheField.DataTypeKind);
 
-				if (string.IsNullOrWhiteSpace(FieldType) && TheField.AttachedType != null) {
-					// In the file as shown, FieldType is whitespace only when the field is not
-					// basic, and such fields are written with an empty DataType. Any basic field
-					// leaves MemberNumber short of Fields.Count, which stops the whole structure
-					// from being written below.
-					if (TheField.AttachedType.Kind != ComplexDataTypeKind.Array || ((ArrayDataType)TheField.AttachedType).NumberOfDimensions <= 0) {
+				if (!string.IsNullOrWhiteSpace(FieldType)) {
+					// Only basic fields are written; a field of another type leaves MemberNumber
+					// short of Fields.Count, which stops the whole structure from being written
+					// below.
+					if (TheField.AttachedType == null || TheField.AttachedType.Kind != ComplexDataTypeKind.Array || ((ArrayDataType)TheField.AttachedType).NumberOfDimensions <= 0) {
 						++MemberNumber;
 						// source/structure/member descripteurs
 						AddAttribute(FieldNode, "Name", TheField.Name);

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The converter's test drives Converter.Convert.
+[assembly: InternalsVisibleTo("Bellero.Tests")]
