@@ -6,6 +6,8 @@ namespace Bellero.Tests.SymbolSharing
     using JaldeMex.SymbolSharing;
     using Xunit;
 
+    // The engine's module folder and links are shared: these tests run one after the other.
+    [Collection("SymbolSharing")]
     public class L5XFormatTests : SymbolSharingTestBase
     {
         // An RSLogix 5000 export as the L5X module reads it: a user structure and controller

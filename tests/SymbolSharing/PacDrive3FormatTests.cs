@@ -4,6 +4,8 @@ namespace Bellero.Tests.SymbolSharing
     using JaldeMex.SymbolSharing;
     using Xunit;
 
+    // The engine's module folder and links are shared: these tests run one after the other.
+    [Collection("SymbolSharing")]
     public class PacDrive3FormatTests : SymbolSharingTestBase
     {
         // A Symbolconfiguration export as the PacDrive 3 module reads it: simple types, a

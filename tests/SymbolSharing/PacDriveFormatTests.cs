@@ -4,6 +4,8 @@ namespace Bellero.Tests.SymbolSharing
     using JaldeMex.SymbolSharing;
     using Xunit;
 
+    // The engine's module folder and links are shared: these tests run one after the other.
+    [Collection("SymbolSharing")]
     public class PacDriveFormatTests : SymbolSharingTestBase
     {
         // A CoDeSys symbol table as the PacDrive module reads it: simple types, a string, a

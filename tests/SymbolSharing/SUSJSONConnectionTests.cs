@@ -5,6 +5,8 @@ namespace Bellero.Tests.SymbolSharing
     using JaldeMex.SymbolSharing.SUSJSON;
     using Xunit;
 
+    // The engine's module folder and links are shared: these tests run one after the other.
+    [Collection("SymbolSharing")]
     public class SUSJSONConnectionTests
     {
         /// <summary>A module with no labels of its own, as the connection's owner.</summary>

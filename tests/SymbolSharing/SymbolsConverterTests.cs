@@ -7,6 +7,8 @@ namespace Bellero.Tests.SymbolSharing
     using JaldeMex.SymbolSharing;
     using Xunit;
 
+    // The engine's module folder and links are shared: these tests run one after the other.
+    [Collection("SymbolSharing")]
     public class SymbolsConverterTests : IDisposable
     {
         private readonly string Folder = Path.Combine(Path.GetTempPath(), "symconv_" + Guid.NewGuid().ToString("N"));

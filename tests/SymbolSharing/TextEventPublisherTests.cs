@@ -5,6 +5,8 @@ namespace Bellero.Tests.SymbolSharing
     using JaldeMex.SymbolSharing;
     using Xunit;
 
+    // The engine's module folder and links are shared: these tests run one after the other.
+    [Collection("SymbolSharing")]
     public class TextEventPublisherTests : SymbolSharingTestBase
     {
         [Fact]

@@ -46,7 +46,7 @@ namespace JaldeMex.SymbolSharing
         /// <summary>A value that the engineering tool computes from the item's definition.</summary>
         object Signature { get; set; }
         /// <summary>Data that an application attaches to the item.</summary>
-        object ItemExtension { get; set; }
+        DataExtension.IItemExtension ItemExtension { get; set; }
         /// <summary>True while the item moves to another owner: it is removed, then added again.</summary>
         bool OwnerIsChanging { get; }
         bool Modified { get; }
@@ -224,9 +224,9 @@ namespace JaldeMex.SymbolSharing
             }
         }
 
-        private object _ItemExtension;
+        private DataExtension.IItemExtension _ItemExtension;
 
-        public object ItemExtension
+        public DataExtension.IItemExtension ItemExtension
         {
             get { return _ItemExtension; }
             set

@@ -16,7 +16,7 @@ namespace JaldeMex.SymbolSharing
         string IdentifierName { get; set; }
         SymbolsFormatAccess Direction { get; }
         ConnectionStatus Status { get; }
-        ConnectionParameterList Parameters { get; }
+        ConnectionParametersList Parameters { get; }
         bool Exist();
         void Connect();
         void Disconnect();
@@ -66,7 +66,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>The parameters of a connection, by position or by name.</summary>
-    public class ConnectionParameterList : IEnumerable
+    public class ConnectionParametersList : IEnumerable
     {
         private readonly List<ConnectionParameter> _Parameters = new List<ConnectionParameter>();
 
@@ -115,7 +115,7 @@ namespace JaldeMex.SymbolSharing
         protected ConnectionManagementState _InternalState = ConnectionManagementState.NotConfigured;
         private ConnectionStatus _Status = ConnectionStatus.NoConnection;
         private readonly SymbolsFormatAccess _Direction;
-        private readonly ConnectionParameterList _Parameters = new ConnectionParameterList();
+        private readonly ConnectionParametersList _Parameters = new ConnectionParametersList();
         private bool _SystemError;
 
         protected ConnectionBase(SymbolsFormatAccess WhishedAccess)
@@ -132,7 +132,7 @@ namespace JaldeMex.SymbolSharing
 
         public SymbolsFormatAccess Direction => _Direction;
 
-        public ConnectionParameterList Parameters => _Parameters;
+        public ConnectionParametersList Parameters => _Parameters;
 
         public string IdentifierName
         {

@@ -378,7 +378,7 @@ namespace JaldeMex.SymbolSharing
     /// <summary>An array: its dimensions and the type of its elements.</summary>
     public class ArrayDataType : DataTypeBase
     {
-        private readonly List<ArrayDimension> _Dimensions = new List<ArrayDimension>();
+        private readonly ArrayDimensionList _Dimensions;
         private DataTypeKind _DimensionTypeKind;
         private DataTypeBase _DimensionAttachedType;
         private int _StringLength;
@@ -397,6 +397,7 @@ namespace JaldeMex.SymbolSharing
         public ArrayDataType(IInternalSymbolsLink TheLink, DataTypesGroup TheOwner, string TheID, string TheName)
             : base(TheLink, TheOwner, TheID, TheName)
         {
+            _Dimensions = new ArrayDimensionList(this);
             Register();
         }
 
@@ -409,7 +410,7 @@ namespace JaldeMex.SymbolSharing
 
         public override ComplexDataTypeKind Kind => ComplexDataTypeKind.Undefined_Array;
 
-        public IList<ArrayDimension> Dimensions => _Dimensions.AsReadOnly();
+        public ArrayDimensionList Dimensions => _Dimensions;
 
         /// <summary>The basic kind of the elements, when they have no data type of their own.</summary>
         public DataTypeKind DimensionTypeKind
@@ -477,13 +478,13 @@ namespace JaldeMex.SymbolSharing
 
         internal void AddDimension(ArrayDimension TheDimension)
         {
-            _Dimensions.Add(TheDimension);
+            _Dimensions.AddDimension(TheDimension);
             RaiseDataType(OnNumberOfDimensionsChanged);
         }
 
         internal void RemoveDimension(ArrayDimension TheDimension)
         {
-            if (_Dimensions.Remove(TheDimension)) RaiseDataType(OnNumberOfDimensionsChanged);
+            if (_Dimensions.RemoveDimension(TheDimension)) RaiseDataType(OnNumberOfDimensionsChanged);
         }
 
         internal void DimensionChanged()
@@ -518,6 +519,61 @@ namespace JaldeMex.SymbolSharing
         }
     }
 
+    public delegate void ArrayDimensionEventHandler(ArrayDimensionList TheList, ArrayDimension TheDimension);
+
+    /// <summary>The dimensions of an array, in order.</summary>
+    public class ArrayDimensionList : IEnumerable<ArrayDimension>
+    {
+        private readonly ArrayDataType _Owner;
+        private readonly List<ArrayDimension> _Items = new List<ArrayDimension>();
+
+        internal ArrayDimensionList(ArrayDataType TheOwner)
+        {
+            _Owner = TheOwner;
+        }
+
+        public event ArrayDimensionEventHandler OnDimensionAdded;
+        public event ArrayDimensionEventHandler OnDimensionRemoving;
+
+        public ArrayDataType Owner => _Owner;
+
+        public int Count => _Items.Count;
+
+        public ArrayDimension this[int Index] => _Items[Index];
+
+        public int IndexOf(ArrayDimension TheDimension) => _Items.IndexOf(TheDimension);
+
+        internal void AddDimension(ArrayDimension TheDimension)
+        {
+            _Items.Add(TheDimension);
+            OnDimensionAdded?.Invoke(this, TheDimension);
+        }
+
+        internal bool RemoveDimension(ArrayDimension TheDimension)
+        {
+            if (!_Items.Contains(TheDimension)) return false;
+            OnDimensionRemoving?.Invoke(this, TheDimension);
+            return _Items.Remove(TheDimension);
+        }
+
+        /// <summary>Removes the dimension from the array.</summary>
+        public void Remove(ArrayDimension TheDimension)
+        {
+            if (TheDimension != null && _Items.Contains(TheDimension)) TheDimension.Dispose();
+        }
+
+        /// <summary>Moves the dimension to the position NewOrder (0 to Count - 1).</summary>
+        public void ChangeDimensionOrderTo(int NewOrder, ArrayDimension TheDimension)
+        {
+            if (NewOrder < 0 || NewOrder >= _Items.Count || !_Items.Remove(TheDimension)) return;
+            _Items.Insert(NewOrder, TheDimension);
+            _Owner.DimensionChanged();
+        }
+
+        public IEnumerator<ArrayDimension> GetEnumerator() => _Items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => _Items.GetEnumerator();
+    }
+
     /// <summary>One dimension of an array: its first index and its number of elements.</summary>
     public class ArrayDimension
     {
@@ -539,6 +595,12 @@ namespace JaldeMex.SymbolSharing
         }
 
         public ArrayDataType Owner => _Owner;
+
+        /// <summary>The array the dimension belongs to.</summary>
+        public ArrayDataType BelongsTo => _Owner;
+
+        /// <summary>The position of the dimension in its array, from 0.</summary>
+        public int Order => _Owner == null ? 0 : _Owner.Dimensions.IndexOf(this);
 
         public int FirstIndex
         {

@@ -260,7 +260,7 @@ namespace JaldeMex.SymbolSharing
         protected AccessMode _Access = AccessMode.Default;
         protected readonly SymbolAddress _Address = new SymbolAddress();
         protected RangeDefinition _Limits;
-        private List<SubSymbol> _SubSymbols;
+        private SubSymbolList _SubSymbols;
 
         protected SymbolBase(IInternalSymbolsLink TheLink, SymbolsGroup TheOwner, string TheID, string TheName)
             : base(TheLink, TheOwner, TheID, TheName)
@@ -398,7 +398,7 @@ namespace JaldeMex.SymbolSharing
         /// A structure gives one sub-symbol per field, an array one per element; they are built on
         /// first use and rebuilt when the type changes.
         /// </summary>
-        public IList<SubSymbol> SubSymbols
+        public SubSymbolList SubSymbols
         {
             get
             {
@@ -407,9 +407,9 @@ namespace JaldeMex.SymbolSharing
             }
         }
 
-        private List<SubSymbol> BuildSubSymbols()
+        private SubSymbolList BuildSubSymbols()
         {
-            List<SubSymbol> Result = new List<SubSymbol>();
+            SubSymbolList Result = new SubSymbolList();
             StructureDataType Structure = _AttachedType as StructureDataType;
             if (Structure != null)
             {
@@ -503,6 +503,45 @@ namespace JaldeMex.SymbolSharing
         }
 
         public int[] Indexes => _Indexes;
+    }
+
+    public delegate void SubSymbolEventHandler(SubSymbol Element);
+
+    /// <summary>The sub-symbols of a symbol, in the order of the fields or of the elements.</summary>
+    public class SubSymbolList : IEnumerable<SubSymbol>
+    {
+        private readonly List<SubSymbol> _Items = new List<SubSymbol>();
+
+        public event SubSymbolEventHandler OnSubSymbolAdded;
+        public event SubSymbolEventHandler OnSubSymbolMoved;
+        public event SubSymbolEventHandler OnSubSymbolRemoving;
+
+        public int Count => _Items.Count;
+
+        public SubSymbol this[int Index] => _Items[Index];
+
+        internal void Add(SubSymbol Item)
+        {
+            _Items.Add(Item);
+            OnSubSymbolAdded?.Invoke(Item);
+        }
+
+        internal void Move(SubSymbol Item, int NewIndex)
+        {
+            if (!_Items.Remove(Item)) return;
+            _Items.Insert(Math.Max(0, Math.Min(NewIndex, _Items.Count)), Item);
+            OnSubSymbolMoved?.Invoke(Item);
+        }
+
+        internal void Remove(SubSymbol Item)
+        {
+            if (!_Items.Contains(Item)) return;
+            OnSubSymbolRemoving?.Invoke(Item);
+            _Items.Remove(Item);
+        }
+
+        public IEnumerator<SubSymbol> GetEnumerator() => _Items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => _Items.GetEnumerator();
     }
 
     /// <summary>The symbols and groups of a link or of a group.</summary>
