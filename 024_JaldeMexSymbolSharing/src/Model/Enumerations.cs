@@ -154,10 +154,42 @@ namespace JaldeMex.SymbolSharing
     {
         /// <summary>The format is read: the panel subscribes to its symbols.</summary>
         ReadSource = 0,
+        ToSubscriber = ReadSource,
         /// <summary>The format is written: symbols are published to it.</summary>
         ReadTarget = 1,
+        Write = ReadTarget,
+        Output = ReadTarget,
+        DIRECTION_WRITE_TO = ReadTarget,
         /// <summary>The format is read and written.</summary>
         ReadWriteTarget = 2,
+        READ_AND_WRITE = ReadWriteTarget,
+        /// <summary>Any of them, when formats are listed.</summary>
+        Any = 3,
+    }
+
+    /// <summary>Where a link stands: opening, loading its source, connected to it, or closed.</summary>
+    public enum SymbolsLinkState
+    {
+        sslsOpening = 0,
+        Loading,
+        CONNECTED,
+        TARGET_CONNECTED,
+        DISCONNECTED,
+        slsClosed,
+    }
+
+    /// <summary>When a link reads its source again.</summary>
+    public enum SymbolsLinkUpdateMode
+    {
+        /// <summary>Only when asked (UpdateNow).</summary>
+        ON_DEMAND = 0,
+        OnDemand = ON_DEMAND,
+        /// <summary>As soon as the source changes.</summary>
+        AUTOMATIC,
+        Dynamic = AUTOMATIC,
+        /// <summary>Never.</summary>
+        DISABLE,
+        None = DISABLE,
     }
 
     /// <summary>Result of checking that a connection points at a source of the format.</summary>

@@ -91,7 +91,19 @@ namespace JaldeMex.SymbolSharing
         DataTypeList DataTypes { get; }
         IList<DataExchangeError> DataErrors { get; }
         LinkSpecificProperties SpecificLinkProperties { get; }
+        SymbolsLinkState State { get; }
+        SymbolsLinkUpdateMode UpdateMode { get; set; }
         bool Publish();
+        bool UpdateNow();
+        /// <summary>A new connection of the format, not yet pointed anywhere.</summary>
+        IConnectionTo GetVirginConnection(LinkFormat WithFormat, SymbolsFormatAccess WhishedAccess);
+        /// <summary>Writes the link's symbols through the format to the connection; with KeepAsLinkTarget the link then uses them as its own.</summary>
+        bool PublishAs(LinkFormat WithFormat, IConnectionTo WithConnection, bool KeepAsLinkTarget);
+        /// <summary>Points the link at another source of its format and reads it.</summary>
+        bool ChangeConnection(IConnectionTo NewConnection);
+        event LinkEventHandler OnStateChanged;
+        event LinkEventHandler OnUpdateModeChanged;
+        event LinkEventHandler OnLinkClosing;
         event LinkEventHandler OnNameChanged;
         event LinkEventHandler OnLinkInformationChanged;
         event LinkEventHandler OnSymbolsLinkSourceApplicativeStatusChanged;
@@ -219,6 +231,83 @@ namespace JaldeMex.SymbolSharing
         public event LinkEventHandler OnNameChanged;
         public event LinkEventHandler OnLinkInformationChanged;
         public event LinkEventHandler OnSymbolsLinkSourceApplicativeStatusChanged;
+        public event LinkEventHandler OnStateChanged;
+        public event LinkEventHandler OnUpdateModeChanged;
+        public event LinkEventHandler OnLinkClosing;
+
+        private SymbolsLinkState _State = SymbolsLinkState.sslsOpening;
+        private SymbolsLinkUpdateMode _UpdateMode = SymbolsLinkUpdateMode.ON_DEMAND;
+
+        public SymbolsLinkState State
+        {
+            get { return _State; }
+            private set
+            {
+                if (_State == value) return;
+                _State = value;
+                OnStateChanged?.Invoke(this, this);
+            }
+        }
+
+        public SymbolsLinkUpdateMode UpdateMode
+        {
+            get { return _UpdateMode; }
+            set
+            {
+                if (_UpdateMode == value) return;
+                _UpdateMode = value;
+                OnUpdateModeChanged?.Invoke(this, this);
+            }
+        }
+
+        /// <summary>Connected to a source that it reads, or to a target that it writes.</summary>
+        private SymbolsLinkState ConnectedState => _Format != null && _Format.FormatAccess == SymbolsFormatAccess.ReadSource ? SymbolsLinkState.CONNECTED : SymbolsLinkState.TARGET_CONNECTED;
+
+        public IConnectionTo GetVirginConnection(LinkFormat WithFormat, SymbolsFormatAccess WhishedAccess)
+        {
+            IModuleExtension TheModule = WithFormat.CreatesModule();
+            try
+            {
+                return TheModule.CreatesNewConnection(WhishedAccess);
+            }
+            finally
+            {
+                TheModule.Dispose();
+            }
+        }
+
+        public bool PublishAs(LinkFormat WithFormat, IConnectionTo WithConnection, bool KeepAsLinkTarget)
+        {
+            if (WithFormat == null || WithConnection == null) return false;
+            IModuleExtension TheModule = WithFormat == _Format && _Module != null ? _Module : WithFormat.CreatesModule();
+            if (TheModule != _Module)
+            {
+                LinkFactory.InitializeModule(TheModule, WithFormat);
+                TheModule.AssociatedLink = this;
+                TheModule.ListOfSymbols = _Symbols;
+                TheModule.ListOfDataTypes = _DataTypes;
+                TheModule.ConnectionInfo = WithConnection;
+            }
+            bool Done = TheModule.Publish(WithFormat, WithConnection) == PublishResult.Success;
+            if (KeepAsLinkTarget && Done)
+            {
+                if (TheModule != _Module) _Module?.Dispose();
+                _Module = TheModule;
+                _Format = WithFormat;
+                _Connection = WithConnection;
+                State = SymbolsLinkState.TARGET_CONNECTED;
+            }
+            else if (TheModule != _Module) TheModule.Dispose();
+            return Done;
+        }
+
+        public bool ChangeConnection(IConnectionTo NewConnection)
+        {
+            if (NewConnection == null || _Module == null) return false;
+            _Connection = NewConnection;
+            _Module.ConnectionInfo = NewConnection;
+            return UpdateNow();
+        }
 
         private void InformationChanged()
         {
@@ -289,6 +378,7 @@ namespace JaldeMex.SymbolSharing
         internal void AttachModule(IModuleExtension TheModule)
         {
             _Module = TheModule;
+            if (_Format != null && _Format.FormatAccess != SymbolsFormatAccess.ReadSource) State = SymbolsLinkState.TARGET_CONNECTED;
             if (_Module != null)
             {
                 _Module.AssociatedLink = this;
@@ -302,17 +392,21 @@ namespace JaldeMex.SymbolSharing
         public SubscribeResult Read()
         {
             if (_Module == null) return SubscribeResult.NotSubscribed;
+            State = SymbolsLinkState.Loading;
             SubscribeResult Result = _Module.Read();
             LastUpdateDate = DateTime.Now;
+            State = Result == SubscribeResult.Success ? ConnectedState : SymbolsLinkState.DISCONNECTED;
             return Result;
         }
 
         /// <summary>Updates the link from its source through the module: kept items stay, gone ones are removed.</summary>
         public bool UpdateNow()
         {
-            if (_Module == null || _Connection == null) return false;
+            if (_Module == null || _Connection == null || _UpdateMode == SymbolsLinkUpdateMode.DISABLE) return false;
+            State = SymbolsLinkState.Loading;
             bool Result = _Module.UpdateWithCachedFile(_Connection.IdentifierName);
             LastUpdateDate = DateTime.Now;
+            State = Result ? ConnectedState : SymbolsLinkState.DISCONNECTED;
             return Result;
         }
 
@@ -325,6 +419,8 @@ namespace JaldeMex.SymbolSharing
 
         public void Dispose()
         {
+            OnLinkClosing?.Invoke(this, this);
+            State = SymbolsLinkState.slsClosed;
             _Symbols.Clear();
             _DataTypes.Clear();
             _Module?.Dispose();

@@ -300,7 +300,7 @@ namespace JaldeMex.SymbolSharing
         }
 
         /// <summary>Hands the module its format: by its Initialize method or its AssociatedLinkFormat property.</summary>
-        private static void InitializeModule(IModuleExtension TheModule, LinkFormat TheFormat)
+        internal static void InitializeModule(IModuleExtension TheModule, LinkFormat TheFormat)
         {
             MethodInfo Init = TheModule.GetType().GetMethod("Initialize", new[] { typeof(LinkFormat) });
             if (Init != null) { Init.Invoke(TheModule, new object[] { TheFormat }); return; }
