@@ -36,7 +36,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>Properties shared by every item of a link: symbols, groups, data types, fields.</summary>
-    public interface IItemCommonProperties
+    public partial interface IItemCommonProperties
     {
         string ID { get; }
         string Name { get; set; }
@@ -61,7 +61,7 @@ namespace JaldeMex.SymbolSharing
     /// <summary>
     /// A text in several languages, keyed by two-letter language name ("en", "fr").
     /// </summary>
-    public class MultiLanguageString : IEnumerable<KeyValuePair<string, string>>
+    public partial class MultiLanguageString : IEnumerable<KeyValuePair<string, string>>
     {
         private readonly SortedDictionary<string, string> _Strings = new SortedDictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
@@ -162,7 +162,7 @@ namespace JaldeMex.SymbolSharing
     /// Base of every item held by a link: it carries the ID, the name, the comment and the
     /// modified flag, and tells its owner list when it is disposed.
     /// </summary>
-    public abstract class ItemBase : IItemCommonProperties, IDisposable
+    public abstract partial class ItemBase : IItemCommonProperties, IDisposable
     {
         protected IInternalSymbolsLink _AttachedToLink;
         protected string _ID;
@@ -299,7 +299,7 @@ namespace JaldeMex.SymbolSharing
     /// <summary>
     /// An ordered list of items, raising events when an item is added or removed.
     /// </summary>
-    public abstract class ItemList<TItem, TList> : IEnumerable where TItem : ItemBase where TList : ItemList<TItem, TList>
+    public abstract partial class ItemList<TItem, TList> : IEnumerable where TItem : ItemBase where TList : ItemList<TItem, TList>
     {
         protected readonly List<TItem> _Items = new List<TItem>();
 

@@ -11,7 +11,7 @@ namespace JaldeMex.SymbolSharing
     public delegate void ConnectionParameterEventHandler(ConnectionParameter Sender);
 
     /// <summary>Where a link reads or writes its symbols: a file, a project, a device.</summary>
-    public interface IConnectionTo : IDisposable
+    public partial interface IConnectionTo : IDisposable
     {
         string IdentifierName { get; set; }
         SymbolsFormatAccess Direction { get; }
@@ -25,7 +25,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>One named setting of a connection, as shown in the connection panel.</summary>
-    public class ConnectionParameter
+    public partial class ConnectionParameter
     {
         protected bool _ImpactConnectionStatus = true;
         private string _Value;
@@ -66,7 +66,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>The parameters of a connection, by position or by name.</summary>
-    public class ConnectionParametersList : IEnumerable
+    public partial class ConnectionParametersList : IEnumerable
     {
         private readonly List<ConnectionParameter> _Parameters = new List<ConnectionParameter>();
 
@@ -91,7 +91,7 @@ namespace JaldeMex.SymbolSharing
     /// Base of the connections: it holds the identifier, the parameters and the state, and
     /// moves from state to state on the transitions the connection reports.
     /// </summary>
-    public abstract class ConnectionBase : IConnectionTo
+    public abstract partial class ConnectionBase : IConnectionTo
     {
         public enum ConnectionManagementState
         {
@@ -257,7 +257,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>A connection to one file, named by IdentifierName.</summary>
-    public class SimpleFileConnection : ConnectionBase
+    public partial class SimpleFileConnection : ConnectionBase
     {
         public SimpleFileConnection(SymbolsFormatAccess WhishedAccess) : base(WhishedAccess)
         {
@@ -278,7 +278,7 @@ namespace JaldeMex.SymbolSharing
 namespace JaldeMex.SymbolSharing.SymbolsAbstractLayer
 {
     /// <summary>A connection whose source is not a file that must exist beforehand.</summary>
-    public abstract class DynamicConnection : ConnectionBase
+    public abstract partial class DynamicConnection : ConnectionBase
     {
         protected DynamicConnection(SymbolsFormatAccess WhishedAccess) : base(WhishedAccess)
         {
@@ -289,7 +289,7 @@ namespace JaldeMex.SymbolSharing.SymbolsAbstractLayer
 namespace JaldeMex.SymbolSharing.ConnectController
 {
     /// <summary>The connection parameter, as the controller side names it.</summary>
-    public class ConnectionParameter : JaldeMex.SymbolSharing.ConnectionParameter
+    public partial class ConnectionParameter : JaldeMex.SymbolSharing.ConnectionParameter
     {
     }
 }
@@ -297,7 +297,7 @@ namespace JaldeMex.SymbolSharing.ConnectController
 namespace JaldeMex.SymbolSharing.ConnectController
 {
     /// <summary>The connection base, as the controller side names it.</summary>
-    public abstract class ConnectionBase : JaldeMex.SymbolSharing.ConnectionBase
+    public abstract partial class ConnectionBase : JaldeMex.SymbolSharing.ConnectionBase
     {
         protected ConnectionBase(SymbolsFormatAccess WhishedAccess) : base(WhishedAccess)
         {

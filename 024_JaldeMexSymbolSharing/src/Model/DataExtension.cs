@@ -37,7 +37,7 @@ namespace JaldeMex.SymbolSharing.DataExtension
     }
 
     /// <summary>Data and services that a format attaches to an item of a link.</summary>
-    public interface IItemExtension
+    public partial interface IItemExtension
     {
         DataExtensionType SupportedExtension { get; }
 
@@ -46,14 +46,14 @@ namespace JaldeMex.SymbolSharing.DataExtension
     }
 
     /// <summary>An extension that tells, and lets the user set, the state of the item's data.</summary>
-    public interface IDataStateProvider : IItemExtension
+    public partial interface IDataStateProvider : IItemExtension
     {
         DataStateQuality DataQuality { get; set; }
         event ItemChangedEventHandler OnDataQualityChanged;
     }
 
     /// <summary>An extension that drives the engineering tool from the item.</summary>
-    public interface IRemoteControlExtension : IItemExtension
+    public partial interface IRemoteControlExtension : IItemExtension
     {
         RemoteControlExtensionActionResult GoToSourceDefinition();
         string LastActionErrorMessage { get; }

@@ -31,7 +31,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>An item of a data type list: a data type or a group of data types.</summary>
-    public abstract class DataTypeListItem : ItemBase
+    public abstract partial class DataTypeListItem : ItemBase
     {
         protected DataTypesGroup _GroupOwner;
 
@@ -59,7 +59,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>A group of data types.</summary>
-    public class DataTypesGroup : DataTypeListItem
+    public partial class DataTypesGroup : DataTypeListItem
     {
         private readonly DataTypeList _DataTypes;
 
@@ -84,7 +84,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>The data types and groups of a link or of a group.</summary>
-    public class DataTypeList : ItemList<DataTypeListItem, DataTypeList>
+    public partial class DataTypeList : ItemList<DataTypeListItem, DataTypeList>
     {
         private readonly IInternalSymbolsLink _Link;
         private readonly DataTypesGroup _Owner;
@@ -114,7 +114,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>Base of the data types of a link.</summary>
-    public abstract class DataTypeBase : DataTypeListItem
+    public abstract partial class DataTypeBase : DataTypeListItem
     {
         protected string _UserVisibleTypeName;
         protected bool _IsBlockMode;
@@ -267,7 +267,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>A basic kind under a name of its own, possibly with a range.</summary>
-    public class NamedBasicDataType : DataTypeBase
+    public partial class NamedBasicDataType : DataTypeBase
     {
         private DataTypeKind _OverridenType;
 
@@ -319,7 +319,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>A structure: an ordered list of fields.</summary>
-    public class StructureDataType : DataTypeBase
+    public partial class StructureDataType : DataTypeBase
     {
         protected readonly FieldList _Fields;
 
@@ -350,7 +350,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>A function block: input, output and in-out fields beside its own.</summary>
-    public class FunctionBlockDataType : StructureDataType
+    public partial class FunctionBlockDataType : StructureDataType
     {
         private readonly FieldList _InputFields;
         private readonly FieldList _OutputFields;
@@ -376,7 +376,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>An array: its dimensions and the type of its elements.</summary>
-    public class ArrayDataType : DataTypeBase
+    public partial class ArrayDataType : DataTypeBase
     {
         private readonly ArrayDimensionList _Dimensions;
         private DataTypeKind _DimensionTypeKind;
@@ -522,7 +522,7 @@ namespace JaldeMex.SymbolSharing
     public delegate void ArrayDimensionEventHandler(ArrayDimensionList TheList, ArrayDimension TheDimension);
 
     /// <summary>The dimensions of an array, in order.</summary>
-    public class ArrayDimensionList : IEnumerable<ArrayDimension>
+    public partial class ArrayDimensionList : IEnumerable<ArrayDimension>
     {
         private readonly ArrayDataType _Owner;
         private readonly List<ArrayDimension> _Items = new List<ArrayDimension>();
@@ -575,7 +575,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>One dimension of an array: its first index and its number of elements.</summary>
-    public class ArrayDimension
+    public partial class ArrayDimension
     {
         private readonly ArrayDataType _Owner;
         private int _FirstIndex;
@@ -641,7 +641,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>An enumeration: a base kind and a sorted list of named values.</summary>
-    public class EnumerationDataType : DataTypeBase
+    public partial class EnumerationDataType : DataTypeBase
     {
         private DataTypeKind _BaseOfType = DataTypeKind.Int16;
         private readonly EnumerationValuesList _Values;
@@ -690,7 +690,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>One named value of an enumeration.</summary>
-    public class ValueOfEnumerationDataType : IDisposable
+    public partial class ValueOfEnumerationDataType : IDisposable
     {
         private string _Name;
         private object _Value;

@@ -6,7 +6,7 @@ using System.Linq;
 namespace JaldeMex.SymbolSharing
 {
     /// <summary>One field of a structure or a function block.</summary>
-    public class Field : ItemBase
+    public partial class Field : ItemBase
     {
         private readonly FieldList _Owner;
         private uint _FieldOrder;
@@ -165,7 +165,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>The fields of a data type, kept sorted by FieldOrder.</summary>
-    public class FieldList : IEnumerable
+    public partial class FieldList : IEnumerable
     {
         private readonly DataTypeBase _Owner;
         private readonly FieldListDirection _Direction;
@@ -238,7 +238,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>The allowed values of a symbol, a field or a data type.</summary>
-    public class RangeDefinition : IEnumerable
+    public partial class RangeDefinition : IEnumerable
     {
         private readonly object _Owner;
         private readonly List<AllowedValues> _Ranges = new List<AllowedValues>();
@@ -295,7 +295,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>A set of allowed values.</summary>
-    public abstract class AllowedValues
+    public abstract partial class AllowedValues
     {
         protected readonly RangeDefinition _Owner;
 
@@ -313,7 +313,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>The values from a lower to an upper bound, each with a comment.</summary>
-    public class SimpleRange : AllowedValues
+    public partial class SimpleRange : AllowedValues
     {
         private object _LowerValue;
         private object _UpperValue;

@@ -8,7 +8,7 @@ namespace JaldeMex.SymbolSharing
     public delegate void LinkEventHandler(object Sender, ISymbolsLink TheLink);
 
     /// <summary>An error met while reading or writing the symbols of a link.</summary>
-    public class DataExchangeError
+    public partial class DataExchangeError
     {
         public DataExchangeError(DataExchangeErrorCode TheCode, string TheMessage)
         {
@@ -23,7 +23,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>Identification properties that a format keeps beside the link ("Software Version").</summary>
-    public class LinkSpecificProperties
+    public partial class LinkSpecificProperties
     {
         private readonly Dictionary<string, string> _Properties = new Dictionary<string, string>();
 
@@ -56,18 +56,18 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>A source place of symbols inside a project (a block, a task, a file).</summary>
-    public class SymbolsContainerIdentifier
+    public partial class SymbolsContainerIdentifier
     {
         public string Name { get; set; }
         public string Path { get; set; }
     }
 
-    public class SymbolsContainerIdentifierList : List<SymbolsContainerIdentifier>
+    public partial class SymbolsContainerIdentifierList : List<SymbolsContainerIdentifier>
     {
     }
 
     /// <summary>What a link tells of its source: name, maker, tool, application and status.</summary>
-    public interface ISymbolsLinkInformation
+    public partial interface ISymbolsLinkInformation
     {
         string Name { get; set; }
         MultiLanguageString Comment { get; }
@@ -79,7 +79,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>A link between the panel and a symbol source, as the applications see it.</summary>
-    public interface ISymbolsLink : ISymbolsLinkInformation
+    public partial interface ISymbolsLink : ISymbolsLinkInformation
     {
         string ID { get; }
         DateTime SourceFileDate { get; set; }
@@ -110,7 +110,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>The link as the format modules see it.</summary>
-    public interface IInternalSymbolsLink : ISymbolsLink
+    public partial interface IInternalSymbolsLink : ISymbolsLink
     {
         bool EnsureUniqueSymbolNames { get; set; }
         bool EnsureUniqueDataTypeNames { get; set; }

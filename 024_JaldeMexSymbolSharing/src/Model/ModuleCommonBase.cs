@@ -14,7 +14,7 @@ namespace JaldeMex.SymbolSharing
     /// link step by step (link information, data types, symbols) or updates the link from it,
     /// and writes the link to a file through OnPublish.
     /// </summary>
-    public abstract class ModuleCommonBase : IModuleExtension, IDisposable
+    public abstract partial class ModuleCommonBase : IModuleExtension, IDisposable
     {
         protected string _ModuleName;
         protected bool _EnsureUniqueSymbolNames;

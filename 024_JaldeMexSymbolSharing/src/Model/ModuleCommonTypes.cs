@@ -5,7 +5,7 @@ namespace JaldeMex.SymbolSharing
 {
     /// <summary>A data type of the source, collected before it is loaded into the link.</summary>
     [DebuggerDisplay("Name :{Name}, {Kind} , Done :{Processed}")]
-    public class SourceDataTypeElement
+    public partial class SourceDataTypeElement
     {
         public string ID;
         public string Name;
@@ -25,7 +25,7 @@ namespace JaldeMex.SymbolSharing
 
     /// <summary>A data type already in the link when the source is read again.</summary>
     [DebuggerDisplay("DataType = {TheDataType} , Done :{HasBeenUpdated}")]
-    public class ExistingDataType
+    public partial class ExistingDataType
     {
         public DataTypeBase TheDataType;
         public bool HasBeenUpdated;
@@ -33,7 +33,7 @@ namespace JaldeMex.SymbolSharing
 
     /// <summary>A symbol or a group already in the link when the source is read again.</summary>
     [DebuggerDisplay("ID = {TheSymbol.ID}, Name :{TheSymbol.Name} , UpDate :{HasBeenUpdated}")]
-    public class ExistingSymbolListItem
+    public partial class ExistingSymbolListItem
     {
         public SymbolsListItem TheSymbol;
         public bool HasBeenUpdated;
@@ -47,7 +47,7 @@ namespace JaldeMex.SymbolSharing
 
     /// <summary>A symbol of the source, collected before the link's symbols are updated.</summary>
     [DebuggerDisplay("Key = {ResolvingKey}")]
-    public class FutureSymbol
+    public partial class FutureSymbol
     {
         private string _ResolvingKey;
         public XmlNode SourceLocation;

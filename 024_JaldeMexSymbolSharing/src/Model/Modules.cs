@@ -16,7 +16,7 @@ namespace JaldeMex.SymbolSharing
     public delegate void ManagerErrorHandler(ErrorCodes TheError, string Info);
 
     /// <summary>An exception thrown by the application's code while a module was working.</summary>
-    public class UserCodeException : Exception
+    public partial class UserCodeException : Exception
     {
         public UserCodeException(Exception Inner) : base(Inner?.Message, Inner)
         {
@@ -24,7 +24,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>A format module: it reads a source into a link and writes a link to a destination.</summary>
-    public interface IModuleExtension : IDisposable
+    public partial interface IModuleExtension : IDisposable
     {
         IInternalSymbolsLink AssociatedLink { get; set; }
         IConnectionTo ConnectionInfo { get; set; }
@@ -101,7 +101,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>The formats the engine knows.</summary>
-    public class LinkFormatList : IEnumerable
+    public partial class LinkFormatList : IEnumerable
     {
         private readonly List<LinkFormat> _Formats = new List<LinkFormat>();
 
@@ -121,12 +121,12 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>Name/value pairs set on a new connection's parameters.</summary>
-    public class ConnectionParameterSettingList : Dictionary<string, string>
+    public partial class ConnectionParameterSettingList : Dictionary<string, string>
     {
     }
 
     /// <summary>The links that the engine holds.</summary>
-    public class SymbolsLinkList : IEnumerable
+    public partial class SymbolsLinkList : IEnumerable
     {
         private readonly List<ISymbolsLink> _Links = new List<ISymbolsLink>();
 
@@ -336,7 +336,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>Copies the information, symbols and data types of a link into another.</summary>
-    public static class LinkCloner
+    public static partial class LinkCloner
     {
         public static void Clone(ISymbolsLink Source, ISymbolsLink Destination)
         {

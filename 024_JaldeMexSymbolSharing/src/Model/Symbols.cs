@@ -26,7 +26,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>The name by which the controller finds a symbol that has no fixed location.</summary>
-    public class UnlocatedAddress
+    public partial class UnlocatedAddress
     {
         private string _Name = string.Empty;
         private uint _OffSet;
@@ -59,7 +59,7 @@ namespace JaldeMex.SymbolSharing
     /// (LocatedType, NetworkAddress) or a name (UnlocatedAddress), reached directly or through a
     /// pointer.
     /// </summary>
-    public class SymbolAddress
+    public partial class SymbolAddress
     {
         private readonly UnlocatedAddress _UnlocatedAddress = new UnlocatedAddress();
         private bool _IsLocated;
@@ -125,7 +125,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>An item of a symbol list: a symbol or a group of symbols.</summary>
-    public abstract class SymbolsListItem : ItemBase
+    public abstract partial class SymbolsListItem : ItemBase
     {
         protected SymbolsGroup _GroupOwner;
 
@@ -208,7 +208,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>A group of symbols, holding symbols and other groups.</summary>
-    public class SymbolsGroup : SymbolsListItem
+    public partial class SymbolsGroup : SymbolsListItem
     {
         private readonly SymbolList _Symbols;
 
@@ -251,7 +251,7 @@ namespace JaldeMex.SymbolSharing
     /// What a symbol and a sub-symbol share: a kind or an attached data type, an access, a
     /// range, an address and, for a structure or an array, sub-symbols.
     /// </summary>
-    public abstract class SymbolBase : SymbolsListItem
+    public abstract partial class SymbolBase : SymbolsListItem
     {
         protected DataTypeKind _DataTypeKind;
         protected DataTypeBase _AttachedType;
@@ -427,7 +427,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>A symbol of the link.</summary>
-    public class Symbol : SymbolBase
+    public partial class Symbol : SymbolBase
     {
         public Symbol(IInternalSymbolsLink TheLink, SymbolsGroup TheOwner, DataTypeKind TheKind, string TheName)
             : this(TheLink, TheOwner, null, TheKind, TheName)
@@ -452,7 +452,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>A part of a symbol: a field of a structure or an element of an array.</summary>
-    public abstract class SubSymbol : SymbolBase
+    public abstract partial class SubSymbol : SymbolBase
     {
         private readonly SymbolBase _Parent;
 
@@ -470,7 +470,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>The sub-symbol of one field of a structure.</summary>
-    public class FieldSubSymbol : SubSymbol
+    public partial class FieldSubSymbol : SubSymbol
     {
         private readonly Field _Field;
 
@@ -488,7 +488,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>The sub-symbol of one element of an array.</summary>
-    public class ArraySubSymbol : SubSymbol
+    public partial class ArraySubSymbol : SubSymbol
     {
         private readonly int[] _Indexes;
 
@@ -508,7 +508,7 @@ namespace JaldeMex.SymbolSharing
     public delegate void SubSymbolEventHandler(SubSymbol Element);
 
     /// <summary>The sub-symbols of a symbol, in the order of the fields or of the elements.</summary>
-    public class SubSymbolList : IEnumerable<SubSymbol>
+    public partial class SubSymbolList : IEnumerable<SubSymbol>
     {
         private readonly List<SubSymbol> _Items = new List<SubSymbol>();
 
@@ -545,7 +545,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>The symbols and groups of a link or of a group.</summary>
-    public class SymbolList : ItemList<SymbolsListItem, SymbolList>
+    public partial class SymbolList : ItemList<SymbolsListItem, SymbolList>
     {
         private readonly IInternalSymbolsLink _Link;
         private readonly SymbolsGroup _Owner;
