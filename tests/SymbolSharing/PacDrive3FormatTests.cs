@@ -70,6 +70,23 @@ namespace Bellero.Tests.SymbolSharing
         }
 
         [Fact]
+        public void AnUpdateKeepsTheSymbolsStillExportedAndRemovesTheOthers()
+        {
+            string FileName = WriteFile("plc.xml", Source);
+            bool Ready;
+            SymbolsLink Link = (SymbolsLink)CreateLink("PD3", FileName, out Ready);
+            Assert.True(Link.UpdateNow());
+            Symbol Counter = Link.Symbols.AllSymbols().Single(s => s.Name == "Counter");
+
+            System.IO.File.WriteAllText(FileName, Source.Replace("<Node name='Label' type='T_STRING' access='ReadWrite' />", ""));
+            Assert.True(Link.UpdateNow());
+
+            Assert.Same(Counter, Link.Symbols.AllSymbols().Single(s => s.Name == "Counter"));
+            Assert.DoesNotContain(Link.Symbols.AllSymbols(), s => s.Name == "Label");
+            Assert.Equal(new[] { "Counter", "M1", "Table" }, Link.Symbols.AllSymbols().Select(s => s.Name).OrderBy(n => n));
+        }
+
+        [Fact]
         public void ReadRefusesACallerWithoutTheExpectedSignature()
         {
             string FileName = WriteFile("plc.xml", Source);
