@@ -134,12 +134,21 @@ namespace JaldeMex.SymbolSharing
 
         public ISymbolsLink this[int Index] => _Links[Index];
 
-        internal void Add(ISymbolsLink TheLink) => _Links.Add(TheLink);
+        internal void Add(ISymbolsLink TheLink)
+        {
+            _Links.Add(TheLink);
+            SymbolsSharingManager.RaiseLinkAdded(TheLink);
+        }
 
         /// <summary>Removes the link and releases its module.</summary>
         public void Remove(ISymbolsLink TheLink)
         {
-            if (TheLink != null && _Links.Remove(TheLink)) (TheLink as IDisposable)?.Dispose();
+            if (TheLink == null || !_Links.Contains(TheLink)) return;
+            SymbolsSharingManager.RaiseLinkRemoving(TheLink);
+            _Links.Remove(TheLink);
+            _Groups.Remove(TheLink);
+            (TheLink as IDisposable)?.Dispose();
+            SymbolsSharingManager.RaiseLinkRemoved(TheLink);
         }
 
         public IEnumerator GetEnumerator() => _Links.GetEnumerator();
@@ -174,7 +183,11 @@ namespace JaldeMex.SymbolSharing
         {
             get
             {
-                if (_ListOfSupportedFormat == null) _ListOfSupportedFormat = LoadFormats(Path.Combine(ModuleFolder, FormatsFileName));
+                if (_ListOfSupportedFormat == null)
+                {
+                    _ListOfSupportedFormat = LoadFormats(Path.Combine(ModuleFolder, FormatsFileName));
+                    RaiseFormatsLoaded(_ListOfSupportedFormat);
+                }
                 return _ListOfSupportedFormat;
             }
         }
@@ -318,6 +331,7 @@ namespace JaldeMex.SymbolSharing
         {
             if (_Format == null || _Module == null) return null;
             SymbolsLink TheLink = new SymbolsLink(_Format, _Connection);
+            TheLink.UpdateMode = SymbolsSharingManager.DefaultLinkUpdateMode;
             TheLink.AttachModule(_Module);
             if (!string.IsNullOrEmpty(LinkName)) TheLink.Name = LinkName;
             if (!string.IsNullOrEmpty(LinkComment)) TheLink.Comment.SetMonolanguageString(LinkComment, System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
