@@ -1,0 +1,44 @@
+using System;
+using Bellero.UI.Shared.Common;
+using Domain.Core.Common;
+
+namespace Bellero.Core.ViewManagement
+{
+    /// <summary>
+    /// A module's controller of its views: started once by its module, it creates its commands, subscribes to the
+    /// application events and keeps the view keys it shares with the other parts.
+    /// </summary>
+    public abstract class ScreenControllerBase
+    {
+        protected ScreenControllerBase(IUIServiceProvider uiServiceProvider, IViewManager viewManager)
+        {
+            UiServiceProvider = uiServiceProvider ?? throw new ArgumentNullException(nameof(uiServiceProvider));
+            ViewManager = viewManager;
+            EventManager = uiServiceProvider.Resolve<IEventManager>();
+        }
+
+        protected IUIServiceProvider UiServiceProvider { get; }
+
+        protected IViewManager ViewManager { get; }
+
+        protected IEventManager EventManager { get; }
+
+        /// <summary>Called by the module once its dependencies are resolved.</summary>
+        public void Initialize()
+        {
+            InitializeCommands();
+            SubscribeEvents();
+            StoreViewCompositionKeysForSharing();
+        }
+
+        public abstract void StoreViewCompositionKeysForSharing();
+
+        protected virtual void InitializeCommands()
+        {
+        }
+
+        protected virtual void SubscribeEvents()
+        {
+        }
+    }
+}
