@@ -101,6 +101,11 @@ namespace Prism.Regions
 
         internal void AttachHost(DependencyObject host)
         {
+            if (!(host is ContentControl || host is ItemsControl))
+            {
+                throw new Behaviors.RegionCreationException($"The region '{Name}' cannot be shown by a {host.GetType().Name}: its host must be a ContentControl or an ItemsControl.");
+            }
+
             Host = host;
             foreach (var view in _views.ToList())
             {
