@@ -99,9 +99,14 @@ namespace Xceed.Wpf.AvalonDock
             var manager = (DockingManager)d;
             if (manager.Layout != null)
             {
+                manager.Layout.ActiveContent = null;
                 foreach (var content in manager.Layout.Descendents().OfType<LayoutContent>())
                 {
                     content.IsActive = e.NewValue != null && ReferenceEquals(content.Content, e.NewValue);
+                    if (content.IsActive)
+                    {
+                        manager.Layout.ActiveContent = content;
+                    }
                 }
             }
 

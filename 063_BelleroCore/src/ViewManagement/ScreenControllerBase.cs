@@ -33,6 +33,20 @@ namespace Bellero.Core.ViewManagement
 
         public abstract void StoreViewCompositionKeysForSharing();
 
+        /// <summary>Disposes the view model and the view of a closed view, the view model first.</summary>
+        public static void DisposeViewInfo(ViewInfo viewInfo)
+        {
+            if (viewInfo == null)
+            {
+                return;
+            }
+
+            (viewInfo.ViewModel as IDisposable)?.Dispose();
+            (viewInfo.View as IDisposable)?.Dispose();
+            viewInfo.ViewModel = null;
+            viewInfo.View = null;
+        }
+
         protected virtual void InitializeCommands()
         {
         }

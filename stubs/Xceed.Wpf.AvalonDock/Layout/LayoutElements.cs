@@ -74,6 +74,8 @@ namespace Xceed.Wpf.AvalonDock.Layout
 
         public void InsertChildAt(int index, T element) => Children.Insert(index, element);
 
+        public void MoveChild(int oldIndex, int newIndex) => Children.Move(oldIndex, newIndex);
+
         public void RemoveChild(ILayoutElement element)
         {
             if (element is T child)
@@ -131,6 +133,9 @@ namespace Xceed.Wpf.AvalonDock.Layout
     public class LayoutDocumentPane : LayoutGroup<LayoutContent>
     {
         public string Name { get; set; }
+
+        /// <summary>Whether the user may drag the pane's tabs into another order.</summary>
+        public bool CanRepositionItems { get; set; } = true;
     }
 
     /// <summary>The tools hidden at one side of the window.</summary>
@@ -195,6 +200,9 @@ namespace Xceed.Wpf.AvalonDock.Layout
         }
 
         public DockingManager Manager { get; internal set; }
+
+        /// <summary>The document or tool of this layout that is active, or null.</summary>
+        public LayoutContent ActiveContent { get; internal set; }
 
         public IEnumerable<ILayoutElement> Children
         {

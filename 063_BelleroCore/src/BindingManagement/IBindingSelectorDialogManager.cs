@@ -1,0 +1,8 @@
+namespace Bellero.Core.BindingManagement
+{
+    /// <summary>Opens the dialog in which a property is bound to a variable; while it is open, views hold their state.</summary>
+    public interface IBindingSelectorDialogManager
+    {
+        bool IsDialogOpen { get; }
+    }
+}

@@ -1,0 +1,129 @@
+using System;
+using System.Collections.ObjectModel;
+using Bellero.Core.Events;
+using Bellero.Core.ViewManagement;
+using Bellero.UI.Shared.Common;
+using Domain.Core.Common;
+
+namespace Bellero.Core.TabManagement
+{
+    /// <summary>A view that lists the global tools (properties, toolbox, ...) shown while it is active.</summary>
+    public interface IRequiresGlobalTools
+    {
+        ObservableCollection<GlobalView> ApplicableGlobalTools { get; }
+    }
+
+    /// <summary>A document that may refuse to close, for example while it holds unsaved data.</summary>
+    public interface ICanCloseDocument
+    {
+        bool CanClose { get; }
+    }
+
+    /// <summary>The view models shown in the shell's docking area: whether they are active, selected and open.</summary>
+    public abstract class DockedViewModelBase : BindableBase
+    {
+        private bool _isActive;
+        private bool _isSelected;
+
+        protected DockedViewModelBase(IUIServiceProvider uiServiceProvider)
+        {
+            UiServiceProvider = uiServiceProvider ?? throw new ArgumentNullException(nameof(uiServiceProvider));
+        }
+
+        protected IUIServiceProvider UiServiceProvider { get; }
+
+        public virtual string DisplayName => GetType().Name;
+
+        public bool IsActive
+        {
+            get => _isActive;
+            set => SetProperty(ref _isActive, value);
+        }
+
+        public bool IsSelected
+        {
+            get => _isSelected;
+            set => SetProperty(ref _isSelected, value);
+        }
+
+        /// <summary>Set once the view was closed (not only hidden); a later activation opens it again.</summary>
+        public bool IsClosed { get; private set; }
+
+        public void Deactivate(bool close)
+        {
+            IsActive = false;
+            IsSelected = false;
+            IsClosed = close;
+            OnDeactivated(close);
+        }
+
+        protected virtual void OnDeactivated(bool close)
+        {
+        }
+    }
+
+    /// <summary>A document tab of the shell: it edits one store and names the global tools that go with it.</summary>
+    public abstract class DocumentViewModelBase : DockedViewModelBase, IDocument, IRequiresGlobalTools
+    {
+        protected DocumentViewModelBase(IUIServiceProvider uiServiceProvider)
+            : base(uiServiceProvider)
+        {
+        }
+
+        public ObservableCollection<GlobalView> ApplicableGlobalTools { get; } = new ObservableCollection<GlobalView>();
+
+        public StoreInfo StoreInfo { get; private set; }
+
+        /// <summary>The document became the active tab of the given store.</summary>
+        public void Activate(StoreInfo storeInfo)
+        {
+            StoreInfo = storeInfo;
+            IsActive = true;
+            IsSelected = true;
+        }
+
+        public virtual void OnUserActivatedNotification()
+        {
+        }
+
+        /// <summary>Whether a change of project objects concerns what this document shows.</summary>
+        public abstract bool IsViewImpactedByChange(ObjectModifiedEventArgs objectModifiedEventArgs);
+    }
+
+    /// <summary>A tool pane of the shell, shown at its preferred side.</summary>
+    public abstract class ToolViewModelBase : DockedViewModelBase, ITool
+    {
+        private bool _isVisible;
+
+        protected ToolViewModelBase(IUIServiceProvider uiServiceProvider)
+            : base(uiServiceProvider)
+        {
+        }
+
+        public virtual string Id => GetType().FullName;
+
+        public virtual ToolPaneLocation PreferredLocation { get; protected set; } = ToolPaneLocation.Left;
+
+        public bool IsVisible
+        {
+            get => _isVisible;
+            set => SetProperty(ref _isVisible, value);
+        }
+
+        public void Activate()
+        {
+            IsVisible = true;
+        }
+    }
+
+    /// <summary>A tool that several documents share (properties, toolbox, ...): the active document decides whether it shows.</summary>
+    public abstract class GlobalToolViewModelBase : ToolViewModelBase
+    {
+        protected GlobalToolViewModelBase(IUIServiceProvider uiServiceProvider)
+            : base(uiServiceProvider)
+        {
+        }
+
+        public GlobalView ToolViewType { get; protected set; }
+    }
+}
