@@ -28,6 +28,6 @@ namespace Bellero.Core
     /// <summary>A view that refreshes itself when objects of the project change.</summary>
     public interface IRequiresObjectModifiedNotification
     {
-        System.Threading.Tasks.Task OnObjectModifiedAsync(Events.ObjectModifiedEventArgs objectModifiedEventArgs);
+        System.Threading.Tasks.Task OnObjectModifiedAsync(ObjectModifiedEventArgs objectModifiedEventArgs);
     }
 }

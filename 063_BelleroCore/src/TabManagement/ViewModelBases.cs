@@ -1,9 +1,9 @@
 using System;
 using System.Collections.ObjectModel;
-using Bellero.Core.Events;
 using Bellero.Core.ViewManagement;
 using Bellero.UI.Shared.Common;
 using Domain.Core.Common;
+using Domain.Core.PropertySystem;
 
 namespace Bellero.Core.TabManagement
 {
@@ -88,6 +88,9 @@ namespace Bellero.Core.TabManagement
 
         /// <summary>Whether a change of project objects concerns what this document shows.</summary>
         public abstract bool IsViewImpactedByChange(ObjectModifiedEventArgs objectModifiedEventArgs);
+
+        /// <summary>Whether this document is the one that shows and edits the given object.</summary>
+        public abstract bool IsObjectHandled(PropertyObject currentObject);
     }
 
     /// <summary>A tool pane of the shell, shown at its preferred side.</summary>

@@ -1,10 +1,5 @@
 namespace Bellero.Core.Events
 {
-    /// <summary>Published when objects of the project were added, changed or removed.</summary>
-    public class ObjectModifiedEventArgs
-    {
-    }
-
     /// <summary>Published when the active document or tool of the shell has changed (it carries no data).</summary>
     public class ActiveContentChangedEventArgs
     {
