@@ -34,3 +34,12 @@ namespace Bellero.Core.ApplicationServices
     {
     }
 }
+
+namespace Bellero.Core.ApplicationServices
+{
+    /// <summary>Shows the open project's name in the shell's title.</summary>
+    public interface IProjectTitleService
+    {
+        void SetProjectTitle(string projectTitleName);
+    }
+}

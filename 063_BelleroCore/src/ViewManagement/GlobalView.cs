@@ -49,3 +49,17 @@ namespace Bellero.Core.ViewManagement
         public string TitleKey { get; }
     }
 }
+
+namespace Bellero.Core.ViewManagement
+{
+    /// <summary>The shell's views menu: the modules register the tool views it opens.</summary>
+    public interface IGlobalViewNavigationService
+    {
+        void RegisterGlobalNavigationView(GlobalView globalView, GlobalViewNavigationInfo globalViewNavigationInfo);
+
+        /// <summary>Empties the menu, the given view excepted.</summary>
+        void RemoveAllGlobalViewNavigation(GlobalView defaultView);
+
+        void ShowGlobalView(GlobalView view);
+    }
+}

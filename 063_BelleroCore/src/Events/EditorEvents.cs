@@ -1,0 +1,26 @@
+using Domain.Core.Common;
+
+namespace Bellero.Core.Events
+{
+    /// <summary>Published when another view became the application's current editor.</summary>
+    public class CurrentEditorChangedEventArgs
+    {
+        public CurrentEditorChangedEventArgs(IEditable currentEditor)
+        {
+            CurrentEditor = currentEditor;
+        }
+
+        public IEditable CurrentEditor { get; }
+    }
+
+    /// <summary>Published when the current editor edits another store than the one before (undo/redo follow the store).</summary>
+    public class ActiveStoreChangedEventArgs
+    {
+        public ActiveStoreChangedEventArgs(StoreInfo storeInfo)
+        {
+            StoreInfo = storeInfo;
+        }
+
+        public StoreInfo StoreInfo { get; }
+    }
+}
