@@ -10,6 +10,7 @@ namespace Bellero.Tests.Start
     /// <summary>
     /// The licence check at start runs against the licence server's stand-in, which refuses every licence.
     /// </summary>
+    [Collection("UIServiceProvider")]
     public class LicenceCheckTests
     {
         [Fact]

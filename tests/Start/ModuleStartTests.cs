@@ -11,6 +11,7 @@ namespace Bellero.Tests.Start
     /// A designer module starts when the module catalog initializes it: it resolves its screen controller, which then
     /// creates its commands, subscribes to the application events and shares its view keys, in that order.
     /// </summary>
+    [Collection("UIServiceProvider")]
     public class ModuleStartTests
     {
         [Fact]
@@ -18,14 +19,15 @@ namespace Bellero.Tests.Start
         {
             var container = new UnityContainer();
             UIServiceProvider.Initialize(container);
+            var provider = container.Resolve<IUIServiceProvider>();
             var events = new EventManagerImpl(new Prism.Events.EventAggregator());
-            UIServiceProvider.Instance.RegisterInstance<IEventManager>(events);
-            UIServiceProvider.Instance.RegisterSingleton<RecordingController>();
+            provider.RegisterInstance<IEventManager>(events);
+            provider.RegisterSingleton<RecordingController>();
 
-            var module = new RecordingModule(UIServiceProvider.Instance);
+            var module = new RecordingModule(provider);
             module.OnInitialized(null);
 
-            var controller = UIServiceProvider.Instance.Resolve<RecordingController>();
+            var controller = provider.Resolve<RecordingController>();
             Assert.Equal(new[] { "commands", "events", "keys" }, controller.Steps);
             events.Publish(new ProjectOpened());
             Assert.Equal(1, controller.ProjectsOpened);

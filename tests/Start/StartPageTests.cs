@@ -9,13 +9,15 @@ namespace Bellero.Tests.Start
     using Xunit;
 
     /// <summary>The modules give the welcome page its entries through providers that the start page manager creates.</summary>
+    [Collection("UIServiceProvider")]
     public class StartPageTests
     {
         [Fact]
         public void RegisteredProviderIsCreatedFromTheContainerAndOtherTypesAreRefused()
         {
-            UIServiceProvider.Initialize(new UnityContainer());
-            var manager = new StartPageManager(UIServiceProvider.Instance);
+            var container = new UnityContainer();
+            UIServiceProvider.Initialize(container);
+            var manager = new StartPageManager(container.Resolve<IUIServiceProvider>());
 
             manager.RegisterItemProvider(typeof(OneItemProvider));
             manager.RegisterItemProvider(typeof(OneItemProvider));
