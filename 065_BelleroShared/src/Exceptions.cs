@@ -10,5 +10,7 @@ namespace Bellero.Shared
         public static ArgumentNullException ArgumentNull(string parameterName) => new ArgumentNullException(parameterName);
 
         public static ArgumentException Argument(string message, string parameterName) => new ArgumentException(message, parameterName);
+
+        public static InvalidOperationException InvalidOperation(string message, Exception innerException) => new InvalidOperationException(message, innerException);
     }
 }

@@ -96,6 +96,15 @@ namespace Bellero.Core.ApplicationServices
 
         /// <summary>Shows the dialog modally over its owner and returns what it handed back.</summary>
         DialogContext ShowDialog(DialogViewInfo dialogViewInfo, Window ownerWindow);
+
+        /// <summary>The files chosen, or none when the user cancelled.</summary>
+        string[] ShowOpenFileDialog(OpenFileDialogOptions openFileDialogOptions);
+
+        /// <summary>The file chosen, or an empty string when the user cancelled.</summary>
+        string ShowSaveFileDialog(FileDialogOptions fileDialogOptions);
+
+        /// <summary>The folder chosen, or null when the user cancelled.</summary>
+        string ShowFolderDialog(FileDialogOptions fileDialogOptions);
     }
 
     /// <summary>The application's UI services in one place.</summary>

@@ -33,6 +33,27 @@ namespace Bellero.Core.ViewManagement
 
         public abstract void StoreViewCompositionKeysForSharing();
 
+        /// <summary>
+        /// Builds the view and view model that a key names: both are resolved from the container by the names they were
+        /// registered under, and the view model becomes the view's data context.
+        /// </summary>
+        public static ViewInfo CreateViewInfo(ViewCompositionKey viewCompositionKey, IUIServiceProvider uiServiceProvider)
+        {
+            if (viewCompositionKey == null)
+            {
+                throw new ArgumentNullException(nameof(viewCompositionKey));
+            }
+
+            var view = uiServiceProvider.Resolve<object>(viewCompositionKey.ViewKey);
+            var viewModel = uiServiceProvider.Resolve<object>(viewCompositionKey.ViewModelKey);
+            if (view is System.Windows.FrameworkElement element)
+            {
+                element.DataContext = viewModel;
+            }
+
+            return new ViewInfo { View = view, ViewModel = viewModel, ViewCompositionKey = viewCompositionKey };
+        }
+
         /// <summary>Disposes the view model and the view of a closed view, the view model first.</summary>
         public static void DisposeViewInfo(ViewInfo viewInfo)
         {
