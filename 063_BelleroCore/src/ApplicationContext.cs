@@ -14,6 +14,7 @@ namespace Bellero.Core
         public ApplicationContext(IEventManager eventManager)
         {
             _eventManager = eventManager ?? throw new ArgumentNullException(nameof(eventManager));
+            AppContextProvider.CurrentContext = this;
         }
 
         public IEditable CurrentEditor { get; private set; }
