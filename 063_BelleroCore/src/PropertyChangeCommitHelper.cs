@@ -7,12 +7,21 @@ namespace Bellero.Core
     /// <summary>Writes an edit still pending in the focused text box back to its source before the view changes.</summary>
     public static class PropertyChangeCommitHelper
     {
-        public static void CommitChanges()
+        /// <param name="explicitOnly">Only a binding that waits for an explicit update is written; otherwise also one that waits for the focus to leave.</param>
+        public static void CommitChanges(bool explicitOnly = false)
         {
-            if (Keyboard.FocusedElement is TextBox textBox)
+            if (!(Keyboard.FocusedElement is TextBox textBox))
             {
-                BindingOperations.GetBindingExpression(textBox, TextBox.TextProperty)?.UpdateSource();
+                return;
             }
+
+            var expression = BindingOperations.GetBindingExpression(textBox, TextBox.TextProperty);
+            if (expression == null || (explicitOnly && expression.ParentBinding.UpdateSourceTrigger != UpdateSourceTrigger.Explicit))
+            {
+                return;
+            }
+
+            expression.UpdateSource();
         }
     }
 }
