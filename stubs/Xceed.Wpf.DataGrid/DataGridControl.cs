@@ -25,7 +25,7 @@ namespace Xceed.Wpf.DataGrid
         LargeSchemaScroll,
     }
 
-    public class DataGridSelectionChangedEventArgs : EventArgs
+    public partial class DataGridSelectionChangedEventArgs : EventArgs
     {
         public DataGridSelectionChangedEventArgs(IList addedItems, IList removedItems)
         {
@@ -39,7 +39,7 @@ namespace Xceed.Wpf.DataGrid
     }
 
     /// <summary>A level of a grid: the grid itself (master) with its columns, details, selection and current item.</summary>
-    public class DataGridContext
+    public partial class DataGridContext
     {
         internal DataGridContext(DataGridControl dataGridControl)
         {
@@ -71,7 +71,7 @@ namespace Xceed.Wpf.DataGrid
         public DependencyObject GetContainerFromItem(object item) => DataGridControl.GetContainerFromItem(item);
     }
 
-    public class DataGridControl : ItemsControl
+    public partial class DataGridControl : ItemsControl
     {
         public static readonly DependencyProperty CurrentItemProperty = DependencyProperty.Register(
             "CurrentItem", typeof(object), typeof(DataGridControl), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
@@ -277,7 +277,7 @@ namespace Xceed.Wpf.DataGrid
     }
 
     /// <summary>The cells of a row, by column index or field name.</summary>
-    public class CellCollection : ReadOnlyCollection<DataCell>
+    public partial class CellCollection : ReadOnlyCollection<DataCell>
     {
         internal CellCollection(IList<DataCell> cells)
             : base(cells)

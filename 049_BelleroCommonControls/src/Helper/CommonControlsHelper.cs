@@ -13,7 +13,7 @@ namespace Bellero.CommonControls.Helper
         /// <param name="child"></param>
         /// <returns></returns>
         [CoverageExclude]
-        public static T FindParent<T>(DependencyObject child) where T : DependencyObject
+        public static T FindParent<T>(this DependencyObject child) where T : DependencyObject
         {
             //get parent item
             var parentObject = VisualTreeHelper.GetParent(child);
