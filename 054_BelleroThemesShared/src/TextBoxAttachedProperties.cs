@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Microsoft.Xaml.Behaviors.Core;
 using Prism.Commands;
 
 namespace Bellero.ThemesShared {

@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Bellero.ThemesShared.Primitives;
 
 namespace Bellero.ThemesShared.Controls;
 

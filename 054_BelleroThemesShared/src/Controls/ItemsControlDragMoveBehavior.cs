@@ -18,11 +18,11 @@ namespace Bellero.ThemesShared.Controls
 
         public static readonly RoutedEvent ItemMovingCompletedEvent =
 
-            EventManager.RegisterRoutedEvent(nameof(ItemMovingCompleted), RoutingStrategy.Bubble, typeof(ItemMovingEventHandler), typeof(ItemsControlDragMoveBehavior));
+            EventManager.RegisterRoutedEvent("ItemMovingCompleted", RoutingStrategy.Bubble, typeof(ItemMovingEventHandler), typeof(ItemsControlDragMoveBehavior));
 
         public static readonly RoutedEvent ItemMovingStartedEvent =
 
-            EventManager.RegisterRoutedEvent(nameof(ItemMovingStarted), RoutingStrategy.Bubble, typeof(ItemMovingEventHandler), typeof(ItemsControlDragMoveBehavior));
+            EventManager.RegisterRoutedEvent("ItemMovingStarted", RoutingStrategy.Bubble, typeof(ItemMovingEventHandler), typeof(ItemsControlDragMoveBehavior));
 
         public static void AddItemMovingCompletedHandler(UIElement uiElement, ItemMovingEventHandler handler)
 

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using Bellero.Shared;
-using Bellero.Shared.Helper;
 
 namespace Bellero.ThemesShared.Controls
 {

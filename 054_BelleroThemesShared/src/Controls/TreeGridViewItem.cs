@@ -9,7 +9,6 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using Bellero.ThemesShared.Extensions;
 using Bellero.ThemesShared.Helpers;
 using Microsoft.Xaml.Behaviors;
 

@@ -3,7 +3,6 @@ using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using Bellero.ThemesShared.Extensions;
 
 namespace Bellero.ThemesShared.Controls
 {

@@ -118,7 +118,7 @@ namespace Bellero.ThemesShared.Controls
                     _refreshOperation = null;
                 }
 
-                _refreshOperation = TreeGridView.RefreshInternal(() =>
+                _refreshOperation = TreeGridView.RefreshInternal(null, () =>
                 {
                     SuspendArrange = false;
                 });

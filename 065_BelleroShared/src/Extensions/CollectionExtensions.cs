@@ -1,0 +1,45 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace Bellero.Shared.Extensions
+{
+    /// <summary>
+    /// Helpers on untyped and typed collections.
+    /// </summary>
+    public static class CollectionExtensions
+    {
+        /// <summary>Adds each item of items to list, in order.</summary>
+        public static void AddRange(this IList list, IEnumerable items)
+        {
+            if (list == null)
+            {
+                throw new ArgumentNullException(nameof(list));
+            }
+
+            if (items == null)
+            {
+                return;
+            }
+
+            foreach (var item in items)
+            {
+                list.Add(item);
+            }
+        }
+
+        /// <summary>Runs action on each item of a list. The items are copied first, so the action may change the list.</summary>
+        public static void ForEach<T>(this IList<T> items, Action<T> action)
+        {
+            if (items == null)
+            {
+                return;
+            }
+
+            foreach (var item in new List<T>(items))
+            {
+                action(item);
+            }
+        }
+    }
+}
