@@ -1,5 +1,4 @@
 using System;
-using Bellero.DomainLayer.Interface.Factories;
 using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.DomainLayer.Interface.Models

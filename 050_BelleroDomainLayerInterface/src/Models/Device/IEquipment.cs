@@ -1,4 +1,3 @@
-using Bellero.Utilities.Collections;
 using Bellero.SharedInterfaces.Interfaces;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -8,7 +8,7 @@ namespace Bellero.DomainLayer.Interface.Models.Variable
     public interface IVariableArrayType
     {
         IEnumerable<IDimension> Dimensions { get; set; }
-        Models.UserDefinedTypes.VariableTypes ElementType { get; set; }
+        VariableTypes ElementType { get; set; }
         string Name { get; set; }
     }
 }

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using Bellero.DomainLayer.Interface.Core;
 using Bellero.DomainLayer.Interface.Models.Converter;
-using Bellero.DomainLayer.Interface.Services.LimitationService;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Bellero.DomainLayer.Interface.Models.DataLogging;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
-using Bellero.DomainLayer.Interface.Services.Symbol;
 using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.DomainLayer.Interface.Services.DataLogging

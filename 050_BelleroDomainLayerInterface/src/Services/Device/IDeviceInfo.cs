@@ -1,4 +1,3 @@
-using Bellero.DomainLayer.Interface.Services.LimitationService;
 using System.Collections.Generic;
 
 namespace Bellero.DomainLayer.Interface.Services.Device

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Bellero.DomainLayer.Interface.Models.Device;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
-using Bellero.DomainLayer.Interface.Services.Symbol;
 using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.DomainLayer.Interface.Services.Device

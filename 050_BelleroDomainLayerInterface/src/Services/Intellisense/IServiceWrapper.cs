@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Bellero.DomainLayer.Interface.Models.Intellisense;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 
 namespace Bellero.DomainLayer.Interface.Services.Intellisense

@@ -18,14 +18,14 @@ namespace Bellero.DomainLayer.Interface.Services.ScreenDesign
         /// <param name="type">screen type</param>
         /// <param name="id">screen id</param>
         /// <returns>Whether the screen is present or not</returns>
-        bool ContainsScreen(Interface.Models.ScreenDesign.ScreenDesignItemType type, int id);
+        bool ContainsScreen(Interface.ScreenDesignItemType type, int id);
 
         /// <summary>
         /// Gets count of candidate for the specific type
         /// </summary>
         /// <param name="type">type of candidate</param>
         /// <returns>count of candidate</returns>
-        int CountOfCandidate(Interface.Models.ScreenDesign.ScreenDesignItemType type);
+        int CountOfCandidate(Interface.ScreenDesignItemType type);
 
         /// <summary>
         /// Saves the screen even if the selected panel is disabled to save the unloaded screen
@@ -45,7 +45,7 @@ namespace Bellero.DomainLayer.Interface.Services.ScreenDesign
         /// </summary>
         /// <param name="type">candidate type</param>
         /// <returns>key of candidate</returns>
-        System.Collections.Generic.IEnumerable<int> KeysOfCandidate(Interface.Models.ScreenDesign.ScreenDesignItemType type);
+        System.Collections.Generic.IEnumerable<int> KeysOfCandidate(Interface.ScreenDesignItemType type);
 
         /// <summary>
         /// Registers the given screen for firing screen dispose event
@@ -65,6 +65,6 @@ namespace Bellero.DomainLayer.Interface.Services.ScreenDesign
         /// <param name="type">screen type</param>
         /// <param name="id">screen id</param>
         /// <returns>screen model</returns>
-        IScreenModel TryRemoveScreen(Interface.Models.ScreenDesign.ScreenDesignItemType type, int id);
+        IScreenModel TryRemoveScreen(Interface.ScreenDesignItemType type, int id);
     }
 }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
-using Common.Enums.Visualization;
 
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.Binding;
@@ -11,7 +10,6 @@ using Bellero.DomainLayer.Interface.Models.Device;
 using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Models.Variable;
-using Bellero.DomainLayer.Interface.Services.SymbolSharing;
 using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.DomainLayer.Interface.Services.Variable
