@@ -335,7 +335,7 @@ namespace Bellero.DomainLayer.Services.Multilanguage
                 }
                 catch
                 {
-                    return FileOpenStatus.Failned;
+                    return FileOpenStatus.OpenFailed;
                 }
             }
             else
