@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 using Bellero.DomainLayer.Interface.Models.Recipe;
-using Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
+using static Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
 using Bellero.DomainLayer.Interface.Models.Recipe.RecipeImportModels;
 
 namespace Bellero.DomainLayer.Services.Recipe.ApplicationLimit
