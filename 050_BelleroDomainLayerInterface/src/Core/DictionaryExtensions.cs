@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 
@@ -42,6 +43,55 @@ namespace Bellero.DomainLayer.Interface
             }
 
             return false;
+        }
+            /// <summary>
+        /// Gets the value saved under the key as an int, or the default when it is missing or is
+        /// not a number.
+        /// </summary>
+        public static int GetInt(this IDictionary<string, object> data, string key, int defaultValue = 0)
+        {
+            return data.TryGetValue<int>(key, out var value) ? value : defaultValue;
+        }
+
+        /// <summary>
+        /// Gets the value saved under the key as a string, or the default when it is missing.
+        /// </summary>
+        public static string GetString(this IDictionary<string, object> data, string key, string defaultValue = null)
+        {
+            return data.TryGetValue<string>(key, out var value) ? value : defaultValue;
+        }
+
+        /// <summary>
+        /// Gets the value saved under the key as a T, or the default when it is missing or is not
+        /// a T. A saved list is handed back as a sequence of the element type that T names when
+        /// every item is of that type.
+        /// </summary>
+        public static T GetValue<T>(this IDictionary<string, object> data, string key, T defaultValue)
+        {
+            if (data.TryGetValue<T>(key, out var value))
+            {
+                return value;
+            }
+
+            if (data != null && key != null && data.TryGetValue(key, out var stored) && stored is IEnumerable items && !(stored is string)
+                && typeof(T).IsInterface && typeof(T).IsGenericType && typeof(T).GetGenericTypeDefinition() == typeof(IEnumerable<>))
+            {
+                var elementType = typeof(T).GetGenericArguments()[0];
+                var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(elementType));
+                foreach (var item in items)
+                {
+                    if (item != null && !elementType.IsInstanceOfType(item))
+                    {
+                        return defaultValue;
+                    }
+
+                    list.Add(item);
+                }
+
+                return (T)list;
+            }
+
+            return defaultValue;
         }
     }
 }

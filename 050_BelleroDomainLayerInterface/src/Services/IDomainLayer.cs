@@ -5,7 +5,6 @@ namespace Bellero.DomainLayer.Interface.Services
     using Bellero.DomainLayer.Interface.Services.Download;
     using Bellero.DomainLayer.Interface.Services.Intellisense;
     using Bellero.DomainLayer.Interface.Services.Resource;
-    using Bellero.DomainLayer.Interface.Services.ProjectManagement;
     using Bellero.DomainLayer.Interface.Services.ScreenDesign;
     using Bellero.DomainLayer.Interface.Services.Simulation;
     using Bellero.DomainLayer.Interface.Services.SymbolLink;
