@@ -1,5 +1,4 @@
 using Bellero.Infrastructure.ProgressBar;
-using Bellero.Infrastructure.Resources.Localize;
 using System;
 using System.Windows;
 using System.Windows.Controls;

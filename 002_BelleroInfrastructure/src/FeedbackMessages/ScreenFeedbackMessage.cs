@@ -5,7 +5,6 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services;
-using Bellero.Infrastructure.Resources.Localize;
 using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.Infrastructure.FeedbackMessages

@@ -1,6 +1,5 @@
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services;
-using Bellero.Infrastructure.Resources.Localize;
 using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.Infrastructure.FeedbackMessages

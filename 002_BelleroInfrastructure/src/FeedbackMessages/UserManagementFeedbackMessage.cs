@@ -4,7 +4,6 @@ using System.Text;
 using Bellero.DomainLayer.Interface.Models.UserManagement;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services;
-using Bellero.Infrastructure.Resources.Localize;
 using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.Infrastructure.FeedbackMessages

@@ -4,7 +4,6 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services;
-using Bellero.Infrastructure.Resources.Localize;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.ServiceLocation;
 

@@ -1,0 +1,11 @@
+namespace Bellero.Infrastructure.Controls
+{
+    /// <summary>
+    /// The edge of a PixelRuler on which its marks are drawn.
+    /// </summary>
+    public enum MarksLocation
+    {
+        Up,
+        Down,
+    }
+}

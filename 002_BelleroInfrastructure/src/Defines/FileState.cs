@@ -1,0 +1,12 @@
+namespace Bellero.Infrastructure.Defines
+{
+    /// <summary>
+    /// Whether a file can be opened.
+    /// </summary>
+    public enum FileState
+    {
+        CanAccess,
+        CannotAccess,
+        FileNotFound,
+    }
+}
