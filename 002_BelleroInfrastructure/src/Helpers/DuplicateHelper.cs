@@ -49,7 +49,7 @@ namespace Bellero.Infrastructure.Helpers
 
                 // A step of 1 between the variable's address and the default series address must
                 // be computable, otherwise increment is refused.
-                if (!variableService.CalculateAddressOffset(equipment, variable.Address, defaultAddress, 1, out offset, firstVariable.VariableType))
+                if (!variableService.CalculateAddressOffset(equipment, variable.Address, defaultAddress, 1, ref offset, firstVariable.VariableType))
                 {
                     return false;
                 }
@@ -276,7 +276,7 @@ namespace Bellero.Infrastructure.Helpers
                 return offset;
             }
 
-            if (!variableService.CalculateAddressOffset(equipment, variable.Address, defaultAddress, 1, out offset, variable.VariableType))
+            if (!variableService.CalculateAddressOffset(equipment, variable.Address, defaultAddress, 1, ref offset, variable.VariableType))
             {
                 offset = -1;
             }
