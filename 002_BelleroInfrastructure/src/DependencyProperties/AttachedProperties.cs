@@ -20,7 +20,7 @@ namespace Bellero.Infrastructure.DependencyProperties
         /// </summary>
         public static readonly DependencyProperty ContextProperty =
             DependencyProperty.RegisterAttached(
-                nameof(Context),
+                "Context",
                 typeof(object),
                 typeof(AttachedProperties),
                 new PropertyMetadata(
@@ -32,7 +32,7 @@ namespace Bellero.Infrastructure.DependencyProperties
         /// </summary>
         public static readonly DependencyProperty VirtualSelectionItemsCountProperty =
             DependencyProperty.RegisterAttached(
-                nameof(VirtualSelectionItemsCount),
+                "VirtualSelectionItemsCount",
                 typeof(int),
                 typeof(AttachedProperties),
                 new FrameworkPropertyMetadata(

@@ -1,9 +1,7 @@
-using Bellero.Resources;
 using Bellero.DomainLayer.Interface.Models.Variable;
 using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
 using Bellero.DomainLayer.Interface.Services.Variable;
 using Bellero.Infrastructure.Interfaces.Variables;
-using Bellero.Infrastructure.Providers.LocalizedEnumProvider;
 using Bellero.Utilities;
 using System;
 using System.Collections.Generic;
