@@ -20,7 +20,7 @@ namespace Bellero.Infrastructure.PropertyInspectorLocalization
             // relies on its shared static cache instead.
             switch (instanceType)
             {
-                case LocalizationType.Xml:
+                case LocalizationType.DeviceXml:
                     // The given path replaces the default assembly prefix and is used as the XML
                     // file path for the device lookup.
                     return new DeviceXmlLocalizationFactory
@@ -28,7 +28,7 @@ namespace Bellero.Infrastructure.PropertyInspectorLocalization
                         ResourcePath = resourcePath
                     }.GetLocalizedValue<string>(resourceKey);
 
-                case LocalizationType.Resx:
+                case LocalizationType.ResourceFile:
                     // The resource path argument is ignored here; the lookup always uses the
                     // default assembly prefix.
                     return new PropertyInspectorLocalizationFactory()
