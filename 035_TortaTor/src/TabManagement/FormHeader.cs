@@ -1,8 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using SymbolSharingEngine;
-using SymbolSharingExtension;
+using JaldeMex;
 
 namespace TortaTor.TabManagement
 {
