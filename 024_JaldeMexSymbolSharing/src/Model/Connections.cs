@@ -11,7 +11,7 @@ namespace JaldeMex.SymbolSharing
     public delegate void ConnectionParameterEventHandler(ConnectionParameter Sender);
 
     /// <summary>Where a link reads or writes its symbols: a file, a project, a device.</summary>
-    public interface IConnectionTo : IDisposable
+    public partial interface IConnectionTo : IDisposable
     {
         string IdentifierName { get; set; }
         SymbolsFormatAccess Direction { get; }
@@ -25,7 +25,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>One named setting of a connection, as shown in the connection panel.</summary>
-    public class ConnectionParameter
+    public partial class ConnectionParameter
     {
         protected bool _ImpactConnectionStatus = true;
         private string _Value;
@@ -91,7 +91,7 @@ namespace JaldeMex.SymbolSharing
     /// Base of the connections: it holds the identifier, the parameters and the state, and
     /// moves from state to state on the transitions the connection reports.
     /// </summary>
-    public abstract class ConnectionBase : IConnectionTo
+    public abstract partial class ConnectionBase : IConnectionTo
     {
         public enum ConnectionManagementState
         {
@@ -142,6 +142,7 @@ namespace JaldeMex.SymbolSharing
                 if (_IdentifierName == value) return;
                 _IdentifierName = value;
                 WhenIdentifierSet();
+                OnIdentifierNameChanged?.Invoke(this);
             }
         }
 

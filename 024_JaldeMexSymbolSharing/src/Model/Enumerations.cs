@@ -156,6 +156,13 @@ namespace JaldeMex.SymbolSharing
         ReadTarget = 1,
         /// <summary>The format is read and written.</summary>
         ReadWriteTarget = 2,
+        // The names the editors use.
+        ToSubscriber = ReadSource,
+        Output = ReadTarget,
+        Write = ReadTarget,
+        DIRECTION_WRITE_TO = ReadTarget,
+        READ_AND_WRITE = ReadWriteTarget,
+        Any = ReadWriteTarget,
     }
 
     /// <summary>Result of checking that a connection points at a source of the format.</summary>
@@ -178,6 +185,14 @@ namespace JaldeMex.SymbolSharing
         AccessDenied,
         Failure,
         SystemError,
+        // The states the connection panels tell apart, and the editors' names.
+        EmptyString,
+        InvalidString,
+        InvalidLink,
+        NeedCredentials,
+        UNKNOWN = NoConnection,
+        ERROR = Failure,
+        FATAL_ERROR = SystemError,
     }
 
     /// <summary>Status that the engineering tool gave its symbols.</summary>

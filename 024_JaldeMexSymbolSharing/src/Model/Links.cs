@@ -51,7 +51,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>A source place of symbols inside a project (a block, a task, a file).</summary>
-    public class SymbolsContainerIdentifier
+    public partial class SymbolsContainerIdentifier
     {
         public string Name { get; set; }
         public string Path { get; set; }
@@ -62,7 +62,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>A link between the panel and a symbol source, as the applications see it.</summary>
-    public interface ISymbolsLink
+    public partial interface ISymbolsLink
     {
         string ID { get; }
         string Name { get; set; }

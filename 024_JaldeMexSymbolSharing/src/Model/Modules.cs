@@ -126,7 +126,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>The links that the engine holds.</summary>
-    public class SymbolsLinkList : IEnumerable
+    public partial class SymbolsLinkList : IEnumerable
     {
         private readonly List<ISymbolsLink> _Links = new List<ISymbolsLink>();
 
@@ -134,12 +134,20 @@ namespace JaldeMex.SymbolSharing
 
         public ISymbolsLink this[int Index] => _Links[Index];
 
-        internal void Add(ISymbolsLink TheLink) => _Links.Add(TheLink);
+        internal void Add(ISymbolsLink TheLink)
+        {
+            _Links.Add(TheLink);
+            SymbolsSharingManager.RaiseLinkAdded(TheLink);
+        }
 
         /// <summary>Removes the link and releases its module.</summary>
         public void Remove(ISymbolsLink TheLink)
         {
-            if (TheLink != null && _Links.Remove(TheLink)) (TheLink as IDisposable)?.Dispose();
+            if (TheLink != null && _Links.Remove(TheLink))
+            {
+                SymbolsSharingManager.RaiseLinkRemoved(TheLink);
+                (TheLink as IDisposable)?.Dispose();
+            }
         }
 
         public IEnumerator GetEnumerator() => _Links.GetEnumerator();
@@ -296,6 +304,7 @@ namespace JaldeMex.SymbolSharing
             _Connection = _Module.CreatesNewConnection(_Format.FormatAccess);
             InitializeModule(_Module, _Format);
             _Module.ConnectionInfo = _Connection;
+            WhenFormatSelected();
             return true;
         }
 

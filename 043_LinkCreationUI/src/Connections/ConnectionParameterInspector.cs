@@ -12,7 +12,7 @@ namespace LinkCreationUI.Connections
   /// </summary>
   public class ConnectionParameterInspector : ContainerControl
   {
-    private ConnectionParametersList _ParameterList;
+    private ConnectionParameterList _ParameterList;
     private int _RowHeight = 26;
     private InspectorRowList _Rows;
     private InspectorHeadersColumn _RowHeaderColumn;
@@ -32,7 +32,7 @@ namespace LinkCreationUI.Connections
     }
 
     [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-    public ConnectionParametersList ParameterList
+    public ConnectionParameterList ParameterList
     {
       get { return _ParameterList; }
       set
