@@ -5,25 +5,23 @@ using JaldeMex.SymbolSharing;
 namespace TortaTor
 {
     /// <summary>
-    /// Ties one link of the project to its editor: the EditorPage that shows and edits it and the
-    /// tab page the main window holds it in. The editor goes away with its link.
+    /// Ties one link of the project to its editor: the tab page the main window holds it in and
+    /// the EditorPage that shows and edits it (LinkEditorControler.Page.cs). The editor goes away
+    /// with its link.
     /// </summary>
-    public class LinkEditorControler : IDisposable
+    public partial class LinkEditorControler : IDisposable
     {
         private ISymbolsLink _Link;
-        private EditorPage _Page;
         private TabPage _Tab;
+        private string _TargetInfoDisplayLanguage;
         private bool _Disposed;
 
         public LinkEditorControler(ISymbolsLink ForLink)
         {
             _Link = ForLink;
-            _Page = new EditorPage(this);
-            _Page.Dock = DockStyle.Fill;
             _Tab = new TabPage();
-            _Tab.Controls.Add(_Page);
-            _Page.Link = ForLink;
-            _Page.TargetInfoDisplayLanguage = ProjectManager.CurrentTargetInfoDisplayLanguage;
+            _TargetInfoDisplayLanguage = ProjectManager.CurrentTargetInfoDisplayLanguage;
+            CreatesEditor();
             _Link.OnStateChanged += Link_OnChanged;
             _Link.OnLinkUpdated += Link_OnChanged;
             SymbolsSharingManager.OnLinkRemoved += SymbolsSharingManager_OnLinkRemoved;
@@ -34,11 +32,6 @@ namespace TortaTor
             get { return _Link; }
         }
 
-        public EditorPage Page
-        {
-            get { return _Page; }
-        }
-
         /// <summary>
         /// The tab page that holds the editor; the main window adds it to its tabs.
         /// </summary>
@@ -47,11 +40,25 @@ namespace TortaTor
             get { return _Tab; }
         }
 
+        /// <summary>
+        /// The language the editor shows the target information in.
+        /// </summary>
         public string TargetInfoDisplayLanguage
         {
-            get { return _Page.TargetInfoDisplayLanguage; }
-            set { _Page.TargetInfoDisplayLanguage = value; }
+            get { return _TargetInfoDisplayLanguage; }
+            set
+            {
+                _TargetInfoDisplayLanguage = value;
+                EditorLanguageChanged();
+            }
         }
+
+        /// <summary>
+        /// Puts the editor of the link in the tab.
+        /// </summary>
+        partial void CreatesEditor();
+
+        partial void EditorLanguageChanged();
 
         /// <summary>
         /// Shows the link name and state on the tab.

@@ -13,7 +13,7 @@ namespace SymbolsDisplay.Connections
     /// </summary>
     public class ConnectionParameterInspector : ContainerControl
     {
-        ConnectionParametersList _ParameterList;
+        ConnectionParameterList _ParameterList;
         int _RowHeight = 26;
         InspectorRowList _Rows;
 
@@ -52,7 +52,7 @@ namespace SymbolsDisplay.Connections
 
         [Browsable(false),
         DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public ConnectionParametersList ParameterList
+        public ConnectionParameterList ParameterList
         {
             get { return _ParameterList; }
             set
