@@ -120,6 +120,19 @@ namespace JaldeMex.SymbolSharing
 
         public override int GetHashCode() => Count;
 
+        /// <summary>A plain text is a multi-language text with no language named.</summary>
+        public static implicit operator MultiLanguageString(string Text)
+        {
+            MultiLanguageString Result = new MultiLanguageString();
+            if (Text != null) Result._Strings[string.Empty] = Text;
+            return Result;
+        }
+
+        public static implicit operator string(MultiLanguageString Text)
+        {
+            return Text?.ToString();
+        }
+
         /// <summary>The text of the current UI language, else of English, else the first one.</summary>
         public override string ToString()
         {

@@ -65,7 +65,7 @@ namespace JaldeMex.SymbolSharing
     public interface ISymbolsLinkInformation
     {
         string Name { get; set; }
-        string Comment { get; set; }
+        MultiLanguageString Comment { get; set; }
         string Manufacturer { get; set; }
         string EngineeringTool { get; set; }
         string ApplicativeID { get; set; }
@@ -114,7 +114,7 @@ namespace JaldeMex.SymbolSharing
     {
         private readonly string _ID;
         private string _Name = string.Empty;
-        private string _Comment = string.Empty;
+        private readonly MultiLanguageString _Comment = new MultiLanguageString();
         private string _Manufacturer = string.Empty;
         private string _EngineeringTool = string.Empty;
         private string _ApplicativeID = string.Empty;
@@ -138,6 +138,7 @@ namespace JaldeMex.SymbolSharing
             _Format = TheFormat;
             _Connection = TheConnection;
             LastUpdateDate = DateTime.Now;
+            _Comment.OnChanged += InformationChanged;
         }
 
         public string ID => _ID;
@@ -148,10 +149,11 @@ namespace JaldeMex.SymbolSharing
             set { if (_Name != value) { _Name = value; OnNameChanged?.Invoke(this, this); } }
         }
 
-        public string Comment
+        /// <summary>Setting copies the texts in; AddString on the comment also tells of the change.</summary>
+        public MultiLanguageString Comment
         {
             get { return _Comment; }
-            set { if (_Comment != value) { _Comment = value; InformationChanged(); } }
+            set { if (!_Comment.Equals(value)) _Comment.CloneFrom(value); }
         }
 
         public string Manufacturer

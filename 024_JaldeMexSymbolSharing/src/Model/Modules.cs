@@ -74,7 +74,7 @@ namespace JaldeMex.SymbolSharing
         public string ModuleTypeName { get; }
         public SymbolsFormatAccess FormatAccess { get; set; }
         public string Manufacturer { get; set; }
-        public string ModuleDescription { get; set; }
+        public MultiLanguageString ModuleDescription { get; set; }
         public string FileExtension { get; set; }
         /// <summary>The module's settings, an XML document ("CreatesGroups", "ChangeResolution").</summary>
         public string ModuleParameters { get; set; }
