@@ -204,6 +204,10 @@ namespace JaldeMex.SymbolSharing
         PublishedForClients,
         Uncompiled,
         Validated,
+        // The statuses the editors give the links they make.
+        SymbolsConsumed,
+        Test,
+        Professional,
     }
 
     /// <summary>Whether a range lists allowed values or nothing.</summary>

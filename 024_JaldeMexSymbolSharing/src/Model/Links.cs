@@ -139,6 +139,7 @@ namespace JaldeMex.SymbolSharing
             _Connection = TheConnection;
             LastUpdateDate = DateTime.Now;
             _Comment.OnChanged += InformationChanged;
+            WhenCreated();
         }
 
         public string ID => _ID;

@@ -19,13 +19,13 @@ namespace JaldeMex.SymbolSharing
     /// <summary>One kind of file that a format reads or writes, as an open-file dialog filter.</summary>
     public class FileSupportInformation
     {
-        public FileSupportInformation(string TheFilterText, string TheExtension)
+        public FileSupportInformation(MultiLanguageString TheFilterText, string TheExtension)
         {
             FileOpenFilterText = TheFilterText;
             FileExtension = TheExtension;
         }
 
-        public string FileOpenFilterText { get; }
+        public MultiLanguageString FileOpenFilterText { get; }
         /// <summary>The pattern of the files ("*.xml").</summary>
         public string FileExtension { get; }
     }
@@ -47,6 +47,29 @@ namespace JaldeMex.SymbolSharing
                 }
                 return Result;
             }
+        }
+
+        /// <summary>The version of the format's module.</summary>
+        public string Version
+        {
+            get
+            {
+                try { return CreatesModuleType().Assembly.GetName().Version.ToString(); }
+                catch (Exception) { return "1.0"; }
+            }
+        }
+
+        private Type CreatesModuleType()
+        {
+            string FilePath = Path.Combine(SymbolsSharingManager.ModuleFolder ?? string.Empty, AssemblyName + ".dll");
+            System.Reflection.Assembly TheAssembly = File.Exists(FilePath) ? System.Reflection.Assembly.LoadFrom(FilePath) : System.Reflection.Assembly.Load(AssemblyName);
+            return TheAssembly.GetType(ModuleTypeName, true);
+        }
+
+        /// <summary>The kind of equipment the format stands for: a format is made for one family of controllers.</summary>
+        public string EquipmentKind
+        {
+            get { return Name; }
         }
 
         /// <summary>A format without file kinds connects to a device or a project.</summary>
@@ -116,6 +139,30 @@ namespace JaldeMex.SymbolSharing
         }
 
         /// <summary>A factory that offers the formats that give the wished access.</summary>
+        public static LinkFactory GetNewLinkFactory(SymbolsFormatAccess WishedAccess)
+        {
+            return GetNewLinkFactory(WishedAccess, FormatVisibility.HOST_APPLICATION);
+        }
+
+        /// <summary>
+        /// A link of the application's own: no format and no source, its content is made in the
+        /// editor. It is added to the links.
+        /// </summary>
+        public static ISymbolsLink CreatesInternalSourceLink(string LinkName)
+        {
+            SymbolsLink TheLink = new SymbolsLink(null, null);
+            if (!string.IsNullOrEmpty(LinkName)) TheLink.Name = LinkName;
+            AddLink(TheLink);
+            return TheLink;
+        }
+
+        /// <summary>Removes and closes every link.</summary>
+        public static void Clear()
+        {
+            LinkList.Clear(null);
+        }
+
+        /// <summary>A factory that offers the formats that give the wished access.</summary>
         public static LinkFactory GetNewLinkFactory(SymbolsFormatAccess WishedAccess, FormatVisibility Visibility)
         {
             LinkFactory Factory = new LinkFactory();
@@ -157,6 +204,20 @@ namespace JaldeMex.SymbolSharing
         {
             get { return _ForFileLinkOnly; }
             set { if (_ForFileLinkOnly != value) { _ForFileLinkOnly = value; SupportedFormatsChanged(); } }
+        }
+
+        private bool _ForDynamicLinkOnly;
+
+        /// <summary>Only formats that connect to a device or a project (no file) are offered.</summary>
+        public bool ForDynamicLinkOnly
+        {
+            get { return _ForDynamicLinkOnly; }
+            set { if (_ForDynamicLinkOnly != value) { _ForDynamicLinkOnly = value; SupportedFormatsChanged(); } }
+        }
+
+        internal static void InitializeModuleOf(IModuleExtension TheModule, LinkFormat TheFormat)
+        {
+            InitializeModule(TheModule, TheFormat);
         }
 
         /// <summary>Only formats of this manufacturer are offered; empty for all.</summary>
@@ -217,6 +278,8 @@ namespace JaldeMex.SymbolSharing
             }
             if (!AccessOK) return false;
             if (_ForFileLinkOnly && !F.SupportsFileConnection) return false;
+            if (_ForDynamicLinkOnly && !F.SupportsDynamicConnection) return false;
+            if (!string.IsNullOrEmpty(_ForEquipmentOnly) && !string.Equals(F.EquipmentKind, _ForEquipmentOnly, StringComparison.OrdinalIgnoreCase)) return false;
             bool Generic = string.IsNullOrEmpty(F.Manufacturer) || F.Manufacturer == "Generic";
             if (!string.IsNullOrEmpty(_ForManufacturer) && !string.Equals(F.Manufacturer, _ForManufacturer, StringComparison.OrdinalIgnoreCase))
                 if (!(Generic && _AllowGenericFormats)) return false;
@@ -354,6 +417,38 @@ namespace JaldeMex.SymbolSharing
         public string Label
         {
             get { return string.IsNullOrEmpty(Path) ? Name : Path; }
+        }
+    }
+}
+
+namespace JaldeMex.SymbolSharing
+{
+    public static class MultiLanguageStringExtensions
+    {
+        /// <summary>The text in the language; when it has none and UseDefault is set, the default text.</summary>
+        public static string ToString(this MultiLanguageString Text, string Language, bool UseDefault)
+        {
+            if (Text == null) return string.Empty;
+            string Result = Text.GetString(Language);
+            if (Result == null && Language != null && Language.Length > 2) Result = Text.GetString(Language.Substring(0, 2));
+            if (Result == null && UseDefault) Result = Text.ToString();
+            return Result ?? string.Empty;
+        }
+    }
+
+    /// <summary>What the format list tells of the manufacturers and their equipment.</summary>
+    public static class FormatUtility
+    {
+        /// <summary>The kinds of equipment that the known formats of the manufacturer stand for.</summary>
+        public static object[] GetListOfEquipmentPerManufacturer(string Manufacturer)
+        {
+            List<object> Result = new List<object>();
+            foreach (LinkFormat F in SymbolsSharingManager.ListOfSupportedFormat)
+            {
+                if (!string.Equals(F.Manufacturer, Manufacturer, StringComparison.OrdinalIgnoreCase)) continue;
+                if (!Result.Contains(F.EquipmentKind)) Result.Add(F.EquipmentKind);
+            }
+            return Result.ToArray();
         }
     }
 }

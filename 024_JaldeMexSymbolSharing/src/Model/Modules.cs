@@ -145,6 +145,7 @@ namespace JaldeMex.SymbolSharing
         {
             if (TheLink != null && _Links.Remove(TheLink))
             {
+                (TheLink as SymbolsLink)?.Close();
                 SymbolsSharingManager.RaiseLinkRemoved(TheLink);
                 (TheLink as IDisposable)?.Dispose();
             }
@@ -165,7 +166,7 @@ namespace JaldeMex.SymbolSharing
         private static LinkFormatList _ListOfSupportedFormat;
         private static readonly SymbolsLinkList _LinkList = new SymbolsLinkList();
 
-        public static event ManagerErrorHandler OnError;
+        public static event SymbolSharingManagerErrorHandler OnError;
 
         /// <summary>The folder of the format modules and of the formats file; the program's folder by default.</summary>
         public static string ModuleFolder
