@@ -135,10 +135,10 @@ namespace JaldeMex.SymbolSharing
             _ID = Guid.NewGuid().ToString("N");
             _Symbols = new SymbolList(this, null);
             _DataTypes = new DataTypeList(this, null);
+            _Comment.OnChanged += InformationChanged;
             _Format = TheFormat;
             _Connection = TheConnection;
             LastUpdateDate = DateTime.Now;
-            _Comment.OnChanged += InformationChanged;
             WhenCreated();
         }
 
