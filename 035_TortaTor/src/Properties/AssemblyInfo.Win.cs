@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The tests follow the editor's jobs through its ProjectManager.
+[assembly: InternalsVisibleTo("Bellero.Tests")]
