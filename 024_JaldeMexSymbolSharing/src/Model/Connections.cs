@@ -66,7 +66,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>The parameters of a connection, by position or by name.</summary>
-    public class ConnectionParameterList : IEnumerable
+    public partial class ConnectionParameterList : IEnumerable
     {
         private readonly List<ConnectionParameter> _Parameters = new List<ConnectionParameter>();
 
@@ -258,7 +258,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>A connection to one file, named by IdentifierName.</summary>
-    public class SimpleFileConnection : ConnectionBase
+    public partial class SimpleFileConnection : ConnectionBase
     {
         public SimpleFileConnection(SymbolsFormatAccess WhishedAccess) : base(WhishedAccess)
         {
@@ -279,7 +279,7 @@ namespace JaldeMex.SymbolSharing
 namespace JaldeMex.SymbolSharing.SymbolsAbstractLayer
 {
     /// <summary>A connection whose source is not a file that must exist beforehand.</summary>
-    public abstract class DynamicConnection : ConnectionBase
+    public abstract partial class DynamicConnection : ConnectionBase
     {
         protected DynamicConnection(SymbolsFormatAccess WhishedAccess) : base(WhishedAccess)
         {
@@ -290,7 +290,7 @@ namespace JaldeMex.SymbolSharing.SymbolsAbstractLayer
 namespace JaldeMex.SymbolSharing.ConnectController
 {
     /// <summary>The connection parameter, as the controller side names it.</summary>
-    public class ConnectionParameter : JaldeMex.SymbolSharing.ConnectionParameter
+    public partial class ConnectionParameter : JaldeMex.SymbolSharing.ConnectionParameter
     {
     }
 }
@@ -298,7 +298,7 @@ namespace JaldeMex.SymbolSharing.ConnectController
 namespace JaldeMex.SymbolSharing.ConnectController
 {
     /// <summary>The connection base, as the controller side names it.</summary>
-    public abstract class ConnectionBase : JaldeMex.SymbolSharing.ConnectionBase
+    public abstract partial class ConnectionBase : JaldeMex.SymbolSharing.ConnectionBase
     {
         protected ConnectionBase(SymbolsFormatAccess WhishedAccess) : base(WhishedAccess)
         {

@@ -6,7 +6,7 @@ using System.Linq;
 namespace JaldeMex.SymbolSharing
 {
     /// <summary>One field of a structure or a function block.</summary>
-    public class Field : ItemBase
+    public partial class Field : ItemBase
     {
         private readonly FieldList _Owner;
         private uint _FieldOrder;
@@ -31,16 +31,37 @@ namespace JaldeMex.SymbolSharing
             _Owner = TheOwner;
             _FieldOrder = TheOrder;
             _Limits = new RangeDefinition(this);
+            _Address.OnAddressChanged += a => RaiseField(OnAddressChanged);
             _Owner?.AddField(this);
         }
 
-        public event ItemChangedEventHandler OnDataTypeChanged;
-        public event ItemChangedEventHandler OnAccessModeChanged;
+        public event FieldEventHandler OnDataTypeChanged;
+        public event FieldEventHandler OnDataTypeKindChanged;
+        public event FieldEventHandler OnAccessModeChanged;
+        public event FieldEventHandler OnAddressChanged;
+        public event FieldEventHandler OnBitsDefinitionChanged;
+        public event FieldEventHandler OnStringLengthChanged;
 
-        public FieldList Owner => _Owner;
+        private void RaiseField(FieldEventHandler Handler)
+        {
+            SetModified();
+            Handler?.Invoke(this);
+            _Owner?.FieldChanged(this);
+        }
+
+        private string _BitsDefinition;
+
+        /// <summary>The names of the bits of the field, as the engineering tool gives them.</summary>
+        public string BitsDefinition
+        {
+            get { return _BitsDefinition; }
+            set { if (_BitsDefinition != value) { _BitsDefinition = value; RaiseField(OnBitsDefinitionChanged); } }
+        }
 
         /// <summary>The owner type's name and the field's, joined by a dot.</summary>
-        public string FullName => OwnerType == null ? Name : OwnerType.Name + "." + Name;
+        public override string FullName => OwnerType == null ? Name : OwnerType.Name + "." + Name;
+
+        public FieldList Owner => _Owner;
 
         /// <summary>The data type that holds the field.</summary>
         public DataTypeBase OwnerType => _Owner?.Owner;
@@ -72,7 +93,7 @@ namespace JaldeMex.SymbolSharing
                 if (_AttachedType == null && _FieldTypeKind == value) return;
                 _AttachedType = null;
                 _FieldTypeKind = value;
-                RaiseChanged(OnDataTypeChanged);
+                RaiseField(OnDataTypeKindChanged);
             }
         }
 
@@ -89,14 +110,14 @@ namespace JaldeMex.SymbolSharing
             {
                 if (_AttachedType == value) return;
                 _AttachedType = value;
-                RaiseChanged(OnDataTypeChanged);
+                RaiseField(OnDataTypeChanged);
             }
         }
 
         public int StringLength
         {
             get { return _StringLength; }
-            set { if (_StringLength != value) { _StringLength = value; SetModified(); } }
+            set { if (_StringLength != value) { _StringLength = value; RaiseField(OnStringLengthChanged); } }
         }
 
         public string UserVisibleTypeName
@@ -112,7 +133,7 @@ namespace JaldeMex.SymbolSharing
             {
                 if (_Access == value) return;
                 _Access = value;
-                RaiseChanged(OnAccessModeChanged);
+                RaiseField(OnAccessModeChanged);
             }
         }
 
@@ -144,7 +165,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>The fields of a data type, kept sorted by FieldOrder.</summary>
-    public class FieldList : IEnumerable
+    public partial class FieldList : IEnumerable
     {
         private readonly DataTypeBase _Owner;
         private readonly FieldListDirection _Direction;
@@ -157,6 +178,15 @@ namespace JaldeMex.SymbolSharing
         }
 
         public DataTypeBase Owner => _Owner;
+
+        public event FieldEventHandler OnElementAdded;
+        public event FieldEventHandler OnElementRemoving;
+        public event FieldEventHandler OnElementChanged;
+
+        internal void FieldChanged(Field TheField)
+        {
+            OnElementChanged?.Invoke(TheField);
+        }
 
         public FieldListDirection Direction => _Direction;
 
@@ -178,11 +208,15 @@ namespace JaldeMex.SymbolSharing
             _Fields.Add(TheField);
             Reorder();
             _Owner?.SetModified();
+            OnElementAdded?.Invoke(TheField);
         }
 
         internal void RemoveField(Field TheField)
         {
-            if (_Fields.Remove(TheField)) _Owner?.SetModified();
+            if (!_Fields.Contains(TheField)) return;
+            OnElementRemoving?.Invoke(TheField);
+            _Fields.Remove(TheField);
+            _Owner?.SetModified();
         }
 
         internal void Reorder()
@@ -204,7 +238,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>The allowed values of a symbol, a field or a data type.</summary>
-    public class RangeDefinition : IEnumerable
+    public partial class RangeDefinition : IEnumerable
     {
         private readonly object _Owner;
         private readonly List<AllowedValues> _Ranges = new List<AllowedValues>();
@@ -216,6 +250,8 @@ namespace JaldeMex.SymbolSharing
 
         public object Owner => _Owner;
 
+        internal event InternalSubElementEventHandler OnChanged;
+
         public int Count => _Ranges.Count;
 
         public AllowedValues this[int Index] => _Ranges[Index];
@@ -224,17 +260,19 @@ namespace JaldeMex.SymbolSharing
 
         public void Add(AllowedValues TheRange)
         {
-            if (TheRange != null && !_Ranges.Contains(TheRange)) _Ranges.Add(TheRange);
+            if (TheRange != null && !_Ranges.Contains(TheRange)) { _Ranges.Add(TheRange); OnChanged?.Invoke(); }
         }
 
         public void Remove(AllowedValues TheRange)
         {
-            _Ranges.Remove(TheRange);
+            if (_Ranges.Remove(TheRange)) OnChanged?.Invoke();
         }
 
         public void Clear()
         {
+            if (_Ranges.Count == 0) return;
             _Ranges.Clear();
+            OnChanged?.Invoke();
         }
 
         /// <summary>Sets the bounds of the first simple range, adding one when there is none.</summary>
@@ -246,14 +284,18 @@ namespace JaldeMex.SymbolSharing
                 Range = new SimpleRange(this, RangeSetType.Allowed, 1, null, Lower, null, Upper, null);
                 Add(Range);
             }
-            else Range.SetBothLowerAndUpperValues(Lower, Upper);
+            else
+            {
+                Range.SetBothLowerAndUpperValues(Lower, Upper);
+                OnChanged?.Invoke();
+            }
         }
 
         public override string ToString() => string.Join(";", _Ranges.Select(r => r.ToString()));
     }
 
     /// <summary>A set of allowed values.</summary>
-    public abstract class AllowedValues
+    public abstract partial class AllowedValues
     {
         protected readonly RangeDefinition _Owner;
 
@@ -271,7 +313,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>The values from a lower to an upper bound, each with a comment.</summary>
-    public class SimpleRange : AllowedValues
+    public partial class SimpleRange : AllowedValues
     {
         private object _LowerValue;
         private object _UpperValue;

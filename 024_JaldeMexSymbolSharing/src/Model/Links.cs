@@ -8,7 +8,7 @@ namespace JaldeMex.SymbolSharing
     public delegate void LinkEventHandler(object Sender, ISymbolsLink TheLink);
 
     /// <summary>An error met while reading or writing the symbols of a link.</summary>
-    public class DataExchangeError
+    public partial class DataExchangeError
     {
         public DataExchangeError(DataExchangeErrorCode TheCode, string TheMessage)
         {
@@ -23,7 +23,7 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>Identification properties that a format keeps beside the link ("Software Version").</summary>
-    public class LinkSpecificProperties
+    public partial class LinkSpecificProperties
     {
         private readonly Dictionary<string, string> _Properties = new Dictionary<string, string>();
 
@@ -33,14 +33,19 @@ namespace JaldeMex.SymbolSharing
             return _Properties.TryGetValue(Name, out Value) ? Value : null;
         }
 
-        /// <summary>Takes "Name=Value" pairs separated by ';'.</summary>
-        public void SetIdentificationProperties(string NameValuePairs)
+        /// <summary>Takes one or more &lt;Property Name="..." Value="..." /&gt; elements.</summary>
+        public void SetIdentificationProperties(string PropertiesXml)
         {
-            if (NameValuePairs == null) return;
-            foreach (string Pair in NameValuePairs.Split(';'))
+            if (string.IsNullOrEmpty(PropertiesXml)) return;
+            System.Xml.XmlReaderSettings Settings = new System.Xml.XmlReaderSettings { ConformanceLevel = System.Xml.ConformanceLevel.Fragment, DtdProcessing = System.Xml.DtdProcessing.Prohibit };
+            using (System.Xml.XmlReader Reader = System.Xml.XmlReader.Create(new System.IO.StringReader(PropertiesXml), Settings))
             {
-                int Pos = Pair.IndexOf('=');
-                if (Pos > 0) _Properties[Pair.Substring(0, Pos).Trim()] = Pair.Substring(Pos + 1).Trim();
+                while (Reader.Read())
+                {
+                    if (Reader.NodeType != System.Xml.XmlNodeType.Element || Reader.Name != "Property") continue;
+                    string Name = Reader.GetAttribute("Name");
+                    if (!string.IsNullOrEmpty(Name)) _Properties[Name] = Reader.GetAttribute("Value");
+                }
             }
         }
 
@@ -57,12 +62,12 @@ namespace JaldeMex.SymbolSharing
         public string Path { get; set; }
     }
 
-    public class SymbolsContainerIdentifierList : List<SymbolsContainerIdentifier>
+    public partial class SymbolsContainerIdentifierList : List<SymbolsContainerIdentifier>
     {
     }
 
     /// <summary>What a link tells of its source: name, maker, tool, application and status.</summary>
-    public interface ISymbolsLinkInformation
+    public partial interface ISymbolsLinkInformation
     {
         string Name { get; set; }
         MultiLanguageString Comment { get; set; }
@@ -93,14 +98,14 @@ namespace JaldeMex.SymbolSharing
     }
 
     /// <summary>The link as the format modules see it.</summary>
-    public interface IInternalSymbolsLink : ISymbolsLink
+    public partial interface IInternalSymbolsLink : ISymbolsLink
     {
         bool EnsureUniqueSymbolNames { get; set; }
         bool EnsureUniqueDataTypeNames { get; set; }
         void AddDataErrorInfo(DataExchangeErrorCode TheCode, string TheMessage);
         void ResetAllModifiedFlag();
-        void ResetSymbolsListItemModifiedFlag(SymbolsListItem TheItem);
-        void ResetDataTypeListItemModifiedFlag(DataTypeListItem TheItem);
+        void ResetSymbolsListItemModifiedFlag(IItemCommonProperties TheItem);
+        void ResetDataTypeListItemModifiedFlag(IItemCommonProperties TheItem);
         SymbolsGroup GetSymbolsGroupByName(string Name);
         DataTypeBase GetDataTypeByID(string ID);
         string GetNewUniqueID(string Prefix);
@@ -237,14 +242,14 @@ namespace JaldeMex.SymbolSharing
             foreach (DataTypeListItem Item in AllDataTypeListItems(_DataTypes)) Item.ResetModifiedFlag();
         }
 
-        public void ResetSymbolsListItemModifiedFlag(SymbolsListItem TheItem)
+        public void ResetSymbolsListItemModifiedFlag(IItemCommonProperties TheItem)
         {
-            TheItem?.ResetModifiedFlag();
+            (TheItem as ItemBase)?.ResetModifiedFlag();
         }
 
-        public void ResetDataTypeListItemModifiedFlag(DataTypeListItem TheItem)
+        public void ResetDataTypeListItemModifiedFlag(IItemCommonProperties TheItem)
         {
-            TheItem?.ResetModifiedFlag();
+            (TheItem as ItemBase)?.ResetModifiedFlag();
         }
 
         private static IEnumerable<SymbolsListItem> AllSymbolsListItems(SymbolList TheList)

@@ -325,9 +325,33 @@ namespace JaldeMex.SymbolSharing
             return SelectLinkFormat(Formats[FilterIndex].ID);
         }
 
+        /// <summary>The containers of the source, asked of the module the first time they are read after the source changed.</summary>
         public SymbolsContainerIdentifierList AvailableSymbolContainer
         {
-            get { return _AvailableSymbolContainer; }
+            get
+            {
+                if (!_ContainersKnown) FindSymbolContainers();
+                return _AvailableSymbolContainer;
+            }
+        }
+
+        private bool _ContainersKnown;
+
+        private void FindSymbolContainers()
+        {
+            _ContainersKnown = true;
+            _AvailableSymbolContainer = new SymbolsContainerIdentifierList();
+            if (_Module == null || _Connection == null || !_Connection.Exist()) return;
+            try
+            {
+                SymbolsContainerIdentifierList Found = _Module.GetSymbolsContainerInformation();
+                if (Found != null) _AvailableSymbolContainer = Found;
+            }
+            catch (Exception Ex)
+            {
+                SymbolsSharingManager.RaiseError(ErrorCodes.SYS_SourceLoadError, Ex.Message);
+            }
+            if (_AvailableSymbolContainer.Count == 1) _SelectedSymbolsContainer = _AvailableSymbolContainer[0];
         }
 
         public SymbolsContainerIdentifier SelectedSymbolsContainer
@@ -338,7 +362,7 @@ namespace JaldeMex.SymbolSharing
         /// <summary>A source with several containers needs one chosen before the link is created.</summary>
         public bool NeedToSelectLinkContainer
         {
-            get { return _AvailableSymbolContainer.Count > 1 && _SelectedSymbolsContainer == null; }
+            get { return _ContainersKnown && _AvailableSymbolContainer.Count > 1 && _SelectedSymbolsContainer == null; }
         }
 
         public void SelectSymbolsContainer(SymbolsContainerIdentifier TheContainer)
@@ -372,6 +396,7 @@ namespace JaldeMex.SymbolSharing
         partial void WhenFormatSelected()
         {
             _AvailableSymbolContainer = new SymbolsContainerIdentifierList();
+            _ContainersKnown = false;
             _SelectedSymbolsContainer = null;
             _LastReady = false;
             if (_Connection != null) _Connection.OnStatusChange += Connection_OnStatusChange;
@@ -380,28 +405,18 @@ namespace JaldeMex.SymbolSharing
 
         private void Connection_OnStatusChange(IConnectionTo TheConnection)
         {
-            // A new source may hold several containers: they are listed once the file is known.
+            // A new source may hold other containers: they are asked for again when read.
+            _ContainersKnown = false;
             _AvailableSymbolContainer = new SymbolsContainerIdentifierList();
             _SelectedSymbolsContainer = null;
-            if (_Module != null && _Connection.Exist())
-            {
-                try
-                {
-                    SymbolsContainerIdentifierList Found = _Module.GetSymbolsContainerInformation();
-                    if (Found != null) _AvailableSymbolContainer = Found;
-                }
-                catch (Exception Ex)
-                {
-                    SymbolsSharingManager.RaiseError(ErrorCodes.SYS_SourceLoadError, Ex.Message);
-                }
-                if (_AvailableSymbolContainer.Count == 1) SelectSymbolsContainer(_AvailableSymbolContainer[0]);
-            }
             OnNeedToSelectLinkContainerChanged?.Invoke(this, null);
             CheckReadyToAccessSymbols();
         }
 
         private void CheckReadyToAccessSymbols()
         {
+            // Checking asks the module to validate the source: only done for a listener.
+            if (OnReadyToAccessSymbolsChanged == null) return;
             bool Ready = ReadyToAccessSymbols && !NeedToSelectLinkContainer;
             if (Ready != _LastReady)
             {
