@@ -1,39 +1,19 @@
-using System;
 using System.Globalization;
+using System.Linq;
 
 namespace JaldeMex.SymbolSharing
 {
-    /// <summary>
-    /// A language in a language list: its code ("fr-FR", the key of the multi-language texts)
-    /// and the name shown for it.
-    /// </summary>
-    public class LanguageListEntry
+    public partial class MultiLanguageString
     {
-        private readonly bool _WithLanguageName;
-
-        public LanguageListEntry(string TheSSBCode) : this(TheSSBCode, true)
+        /// <summary>The language of the text ToString gives: the UI language, else English, else the first one; null when empty.</summary>
+        public string DefaultUsedLanguage
         {
-        }
-
-        /// <summary>WithLanguageName: shown by the name of the language, else by its code.</summary>
-        public LanguageListEntry(string TheSSBCode, bool WithLanguageName)
-        {
-            SSBCode = TheSSBCode ?? string.Empty;
-            _WithLanguageName = WithLanguageName;
-        }
-
-        public string SSBCode { get; }
-
-        public override string ToString()
-        {
-            if (!_WithLanguageName || SSBCode.Length == 0) return SSBCode;
-            try
+            get
             {
-                return new CultureInfo(SSBCode).NativeName + " (" + SSBCode + ")";
-            }
-            catch (CultureNotFoundException)
-            {
-                return SSBCode;
+                string Language = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+                if (HasLanguage(Language)) return Language;
+                if (HasLanguage("en")) return "en";
+                return Languages.FirstOrDefault();
             }
         }
     }

@@ -33,6 +33,10 @@ namespace JaldeMex.SymbolSharing
         Library,
         PredefinedLibrary,
         UserEditor,
+        // The names the symbol screens use.
+        UDEF = UserEditor,
+        DEFINED_BY_SYSTEM = PredefinedLibrary,
+        GENERATED = FromLinkSource,
     }
 
     /// <summary>Properties shared by every item of a link: symbols, groups, data types, fields.</summary>

@@ -440,6 +440,12 @@ namespace JaldeMex.SymbolSharing
 {
     public static class MultiLanguageStringExtensions
     {
+        /// <summary>The text in the language, empty when it has none.</summary>
+        public static string ToString(this MultiLanguageString Text, string Language)
+        {
+            return ToString(Text, Language, false);
+        }
+
         /// <summary>The text in the language; when it has none and UseDefault is set, the default text.</summary>
         public static string ToString(this MultiLanguageString Text, string Language, bool UseDefault)
         {
