@@ -37,6 +37,12 @@ namespace JaldeMex.SymbolSharing
         UDEF = UserEditor,
         DEFINED_BY_SYSTEM = PredefinedLibrary,
         GENERATED = FromLinkSource,
+        // The names the symbol screens use.
+        Local = UserEditor,
+        Shared = Library,
+        External = Imported,
+        Embedded = FromOriginalLink,
+        Secured = PredefinedLibrary,
     }
 
     /// <summary>Properties shared by every item of a link: symbols, groups, data types, fields.</summary>
@@ -280,6 +286,7 @@ namespace JaldeMex.SymbolSharing
         {
             _Modified = true;
             OnElementChanged?.Invoke();
+            OnItemModified?.Invoke(this);
         }
 
         protected void RaiseChanged(ItemChangedEventHandler Handler)

@@ -28,6 +28,17 @@ namespace JaldeMex.SymbolSharing
         Array = Undefined_Array,
         Enumeration = Undefined_Enumeration,
         FunctionBlock = Undefined_FunctionBlock,
+        // The names the symbol screens use.
+        cdtkNamedType = Undefined_NamedBasicType,
+        cdtkEnumeration = Undefined_Enumeration,
+        cdtkArray = Undefined_Array,
+        cdtkStructure = Undefined_Structure,
+        cdtkFunctionBlock = Undefined_FunctionBlock,
+        NamedType = Undefined_NamedBasicType,
+        UserNamedBasicType = Undefined_NamedBasicType,
+        STRUCTURE = Undefined_Structure,
+        SystemNamedBasicType = 28,
+        Structure32 = 29,
     }
 
     /// <summary>An item of a data type list: a data type or a group of data types.</summary>
@@ -73,7 +84,11 @@ namespace JaldeMex.SymbolSharing
         public DataTypeList DataTypes => _DataTypes;
 
         /// <summary>The group that holds this one; null at the top of the link.</summary>
-        public DataTypesGroup ParentGroup => _GroupOwner;
+        public DataTypesGroup ParentGroup
+        {
+            get { return _GroupOwner; }
+            set { MoveToGroup(value); }
+        }
 
         public event ItemChangedEventHandler OnParentGroupChanged;
 
@@ -378,7 +393,7 @@ namespace JaldeMex.SymbolSharing
     /// <summary>An array: its dimensions and the type of its elements.</summary>
     public partial class ArrayDataType : DataTypeBase
     {
-        private readonly List<ArrayDimension> _Dimensions = new List<ArrayDimension>();
+        private readonly ArrayDimensionList _Dimensions = new ArrayDimensionList();
         private DataTypeKind _DimensionTypeKind;
         private DataTypeBase _DimensionAttachedType;
         private int _StringLength;
@@ -409,7 +424,7 @@ namespace JaldeMex.SymbolSharing
 
         public override ComplexDataTypeKind Kind => ComplexDataTypeKind.Undefined_Array;
 
-        public IList<ArrayDimension> Dimensions => _Dimensions.AsReadOnly();
+        public ArrayDimensionList Dimensions => _Dimensions;
 
         /// <summary>The basic kind of the elements, when they have no data type of their own.</summary>
         public DataTypeKind DimensionTypeKind

@@ -70,6 +70,22 @@ namespace JaldeMex.SymbolSharing
         Undefined_Enumeration = 50,
         Undefined_Structure = 51,
         Undefined_Array = 52,
+        // The names the symbol screens use.
+        None = Undefined,
+        Boolean = Bit,
+        DInt = Int32,
+        LastBasicType = Unknown,
+        dtkNamedType = NamedBasicType,
+        dkEnum = Enumeration,
+        dkString = StringChar,
+        dkWString = StringWide,
+        ArrayOfByte = 45,
+        McSymbol = 46,
+        DerivedType = 47,
+        dkBitstring = 48,
+        dkUnion = 49,
+        UnspecifiedDataTypeKind = Unknown,
+        NamedBasic = NamedBasicType,
     }
 
     /// <summary>Access that a symbol, a field or a data type grants to the panel.</summary>
@@ -208,6 +224,13 @@ namespace JaldeMex.SymbolSharing
         SymbolsConsumed,
         Test,
         Professional,
+        // The names the symbol screens use.
+        NotSetted = 20,
+        NotFound,
+        Uninitialized,
+        WriteAvailableWhenDesignerApplicationAbsent,
+        WriteAvailableWhenDesignerApplicationOff,
+        WriteAvailableWhenDesignerApplicationReadyToSend,
     }
 
     /// <summary>Whether a range lists allowed values or nothing.</summary>
@@ -227,5 +250,10 @@ namespace JaldeMex.SymbolSharing
         Output,
         Out = Output,
         InOut,
+        // The names the symbol screens use.
+        InParameter = Input,
+        OutParameter = Output,
+        InOutParameter = InOut,
+        StaticParameter = 10,
     }
 }

@@ -260,7 +260,7 @@ namespace JaldeMex.SymbolSharing
         protected AccessMode _Access = AccessMode.Default;
         protected readonly SymbolAddress _Address = new SymbolAddress();
         protected RangeDefinition _Limits;
-        private List<SubSymbol> _SubSymbols;
+        private SubSymbolList _SubSymbols;
 
         protected SymbolBase(IInternalSymbolsLink TheLink, SymbolsGroup TheOwner, string TheID, string TheName)
             : base(TheLink, TheOwner, TheID, TheName)
@@ -398,7 +398,7 @@ namespace JaldeMex.SymbolSharing
         /// A structure gives one sub-symbol per field, an array one per element; they are built on
         /// first use and rebuilt when the type changes.
         /// </summary>
-        public IList<SubSymbol> SubSymbols
+        public SubSymbolList SubSymbols
         {
             get
             {
@@ -407,9 +407,9 @@ namespace JaldeMex.SymbolSharing
             }
         }
 
-        private List<SubSymbol> BuildSubSymbols()
+        private SubSymbolList BuildSubSymbols()
         {
-            List<SubSymbol> Result = new List<SubSymbol>();
+            SubSymbolList Result = new SubSymbolList(this);
             StructureDataType Structure = _AttachedType as StructureDataType;
             if (Structure != null)
             {

@@ -178,5 +178,17 @@ namespace SymbolsDisplay.Properties {
                 return ResourceManager.GetString("UserDefinedItem", resourceCulture);
             }
         }
+        
+        internal static string CollapseTree {
+            get {
+                return ResourceManager.GetString("CollapseTree", resourceCulture);
+            }
+        }
+        
+        internal static string ExpendTree {
+            get {
+                return ResourceManager.GetString("ExpendTree", resourceCulture);
+            }
+        }
     }
 }

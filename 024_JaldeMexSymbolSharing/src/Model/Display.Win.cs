@@ -1,0 +1,366 @@
+using System;
+using System.Collections.Generic;
+
+namespace JaldeMex.SymbolSharing
+{
+    public delegate void SubSymbolListEventHandler(SubSymbol TheSubSymbol);
+    public delegate void ArrayDimensionListEventHandler(ArrayDimensionList TheList, ArrayDimension TheDimension);
+    public delegate void ArrayDimentionEventHandler(ArrayDimension TheDimension);
+    public delegate void DataTypesGroupEventHandler(DataTypesGroup TheGroup);
+    public delegate void FieldListMoveEventHandler(FieldList TheList, uint PreviousOrder, uint NewOrder);
+
+    /// <summary>The sub-symbols of a symbol of structure or array type, in field or element order.</summary>
+    public class SubSymbolList : List<SubSymbol>
+    {
+        private readonly SymbolBase _Owner;
+
+        public SubSymbolList(SymbolBase TheOwner)
+        {
+            _Owner = TheOwner;
+        }
+
+        /// <summary>The type the sub-symbols come from: the owner's structure or array type.</summary>
+        public DataTypeBase AttachedType
+        {
+            get { return _Owner?.AttachedType; }
+        }
+
+        public event SubSymbolListEventHandler OnSubSymbolAdded;
+        public event SubSymbolListEventHandler OnSubSymbolRemoving;
+        public event SubSymbolListEventHandler OnSubSymbolMoved;
+
+        public new void Add(SubSymbol TheSubSymbol)
+        {
+            base.Add(TheSubSymbol);
+            OnSubSymbolAdded?.Invoke(TheSubSymbol);
+        }
+
+        public new bool Remove(SubSymbol TheSubSymbol)
+        {
+            if (!Contains(TheSubSymbol)) return false;
+            OnSubSymbolRemoving?.Invoke(TheSubSymbol);
+            return base.Remove(TheSubSymbol);
+        }
+
+        /// <summary>Moves a sub-symbol to another position.</summary>
+        public void Move(uint PreviousOrder, uint NewOrder)
+        {
+            if (PreviousOrder >= Count || NewOrder >= Count || PreviousOrder == NewOrder) return;
+            SubSymbol Moved = this[(int)PreviousOrder];
+            RemoveAt((int)PreviousOrder);
+            Insert((int)NewOrder, Moved);
+            OnSubSymbolMoved?.Invoke(Moved);
+        }
+    }
+
+    /// <summary>The dimensions of an array type, first one first.</summary>
+    public class ArrayDimensionList : List<ArrayDimension>
+    {
+        public event ArrayDimensionListEventHandler OnDimensionAdded;
+        public event ArrayDimensionListEventHandler OnDimensionRemoving;
+
+        public new void Add(ArrayDimension TheDimension)
+        {
+            base.Add(TheDimension);
+            OnDimensionAdded?.Invoke(this, TheDimension);
+        }
+
+        public new bool Remove(ArrayDimension TheDimension)
+        {
+            if (!Contains(TheDimension)) return false;
+            OnDimensionRemoving?.Invoke(this, TheDimension);
+            return base.Remove(TheDimension);
+        }
+
+        /// <summary>Moves the dimension to the position; the dimensions whose position changed tell it.</summary>
+        public void ChangeDimensionOrderTo(int NewOrder, ArrayDimension TheDimension)
+        {
+            int OldOrder = IndexOf(TheDimension);
+            if (OldOrder < 0 || NewOrder < 0 || NewOrder >= Count || NewOrder == OldOrder) return;
+            RemoveAt(OldOrder);
+            Insert(NewOrder, TheDimension);
+            for (int i = Math.Min(OldOrder, NewOrder); i <= Math.Max(OldOrder, NewOrder); i++) this[i].RaiseOrderChanged();
+        }
+    }
+}
+
+namespace JaldeMex.SymbolSharing
+{
+    /// <summary>What the symbols tree reads and follows of the items.</summary>
+    public partial interface IItemCommonProperties
+    {
+        bool ModifiedFlag { get; }
+    }
+
+    public abstract partial class ItemBase
+    {
+        /// <summary>Same as Modified: changed since read or published.</summary>
+        public bool ModifiedFlag => Modified;
+
+        /// <summary>What the application ties to the item (the tree node that shows it).</summary>
+        public object ReferenceTag { get; set; }
+
+        /// <summary>Raised each time the item changes.</summary>
+        public event ItemChangedEventHandler OnItemModified;
+
+        /// <summary>Removes the item from its link.</summary>
+        public void Remove()
+        {
+            CheckWritable();
+            Dispose();
+        }
+    }
+
+    public abstract partial class SymbolsListItem
+    {
+        /// <summary>Raised when the item is about to leave its list.</summary>
+        public event ItemChangedEventHandler OnSymbolRemoving
+        {
+            add { OnDisposing += value; }
+            remove { OnDisposing -= value; }
+        }
+    }
+
+    public partial class SymbolsGroup
+    {
+        public SymbolsGroup(ISymbolsLink TheLink, SymbolsGroup TheOwner)
+            : this((IInternalSymbolsLink)TheLink, TheOwner, ((IInternalSymbolsLink)TheLink).GetNewUniqueID("G"), null)
+        {
+            Name = "Group " + ID;
+        }
+
+        public event ItemChangedEventHandler OnGroupRemoving
+        {
+            add { OnDisposing += value; }
+            remove { OnDisposing -= value; }
+        }
+    }
+
+    public abstract partial class SymbolBase
+    {
+        /// <summary>Raised when the symbol starts or stops having sub-symbols: its type changed.</summary>
+        public event ItemChangedEventHandler OnManageSubElementsChanged
+        {
+            add { OnSymbolDataTypeChanged += value; }
+            remove { OnSymbolDataTypeChanged -= value; }
+        }
+    }
+
+    public partial class Symbol
+    {
+        public Symbol(ISymbolsLink TheLink, SymbolsGroup TheOwner)
+            : this(TheLink, TheOwner, DataTypeKind.Bit)
+        {
+        }
+
+        public Symbol(ISymbolsLink TheLink, SymbolsGroup TheOwner, DataTypeKind TheKind)
+            : this((IInternalSymbolsLink)TheLink, TheOwner, ((IInternalSymbolsLink)TheLink).GetNewUniqueID("S"), TheKind, null)
+        {
+            Name = "Symbol " + ID;
+            Origin = OriginType.UserEditor;
+        }
+
+        public Symbol(ISymbolsLink TheLink, SymbolsGroup TheOwner, DataTypeBase TheType)
+            : this((IInternalSymbolsLink)TheLink, TheOwner, TheType, null)
+        {
+            Name = "Symbol " + ID;
+            Origin = OriginType.UserEditor;
+        }
+    }
+
+    public abstract partial class SubSymbol
+    {
+        /// <summary>The position of the sub-symbol among those of its parent.</summary>
+        public uint Order
+        {
+            get
+            {
+                int Index = ParentSymbol.SubSymbols.IndexOf(this);
+                return Index < 0 ? 0 : (uint)Index;
+            }
+        }
+    }
+
+    public partial class ArraySubSymbol
+    {
+        /// <summary>The first dimension of the array the element belongs to.</summary>
+        public ArrayDimension AttachedToDimension
+        {
+            get
+            {
+                ArrayDataType Array = ParentSymbol.AttachedType as ArrayDataType;
+                return Array != null && Array.Dimensions.Count > 0 ? Array.Dimensions[0] : null;
+            }
+        }
+    }
+
+    public partial class SymbolList
+    {
+        public IInternalSymbolsLink AttachedToLink => _Link;
+
+        public object ReferenceTag { get; set; }
+    }
+
+    public partial class DataTypeList
+    {
+        public IInternalSymbolsLink AttachedToLink => _Link;
+
+        public object ReferenceTag { get; set; }
+    }
+
+    public abstract partial class DataTypeListItem
+    {
+        /// <summary>Moves the item into another group (null: the top of the link).</summary>
+        protected void MoveToGroup(DataTypesGroup NewGroup)
+        {
+            if (NewGroup == _GroupOwner) return;
+            CheckWritable();
+            DetachFromOwner();
+            _GroupOwner = NewGroup;
+            Register();
+            SetModified();
+        }
+    }
+
+    public partial class DataTypesGroup
+    {
+        private DataTypesGroupEventHandler _GroupRemoving;
+
+        public DataTypesGroup(ISymbolsLink TheLink, DataTypesGroup TheOwner)
+            : this((IInternalSymbolsLink)TheLink, TheOwner, ((IInternalSymbolsLink)TheLink).GetNewUniqueID("TG"), null)
+        {
+            Name = "Group " + ID;
+        }
+
+        /// <summary>Raised when the group is about to leave its list.</summary>
+        public event DataTypesGroupEventHandler OnGroupRemoving
+        {
+            add
+            {
+                if (_GroupRemoving == null) OnDisposing += RaiseGroupRemoving;
+                _GroupRemoving += value;
+            }
+            remove
+            {
+                _GroupRemoving -= value;
+                if (_GroupRemoving == null) OnDisposing -= RaiseGroupRemoving;
+            }
+        }
+
+        private void RaiseGroupRemoving(IItemCommonProperties TheItem)
+        {
+            _GroupRemoving?.Invoke(this);
+        }
+    }
+
+    public partial class ArrayDataType
+    {
+        public ArrayDataType(ISymbolsLink TheLink, DataTypesGroup TheOwner, DataTypeKind ElementKind, DataTypeBase ElementType)
+            : this(TheLink, TheOwner, ElementKind)
+        {
+            if (ElementType != null) DimensionAttachedType = ElementType;
+        }
+
+        public ArrayDataType(ISymbolsLink TheLink, DataTypesGroup TheOwner, DataTypeKind ElementKind)
+            : this((IInternalSymbolsLink)TheLink, TheOwner)
+        {
+            DimensionTypeKind = ElementKind;
+        }
+    }
+
+    public partial class EnumerationDataType
+    {
+        public EnumerationDataType(ISymbolsLink TheLink, DataTypesGroup TheOwner, DataTypeKind ValueKind)
+            : this((IInternalSymbolsLink)TheLink, TheOwner, ((IInternalSymbolsLink)TheLink).GetNewUniqueID("E"), null)
+        {
+            Name = "Enumeration " + ID;
+        }
+    }
+
+    public abstract partial class DataTypeBase
+    {
+        /// <summary>A new data type of the kind in the group, with a generated ID and name.</summary>
+        public static dynamic Creates(ComplexDataTypeKind Kind, ISymbolsLink TheLink, DataTypesGroup TheOwner)
+        {
+            IInternalSymbolsLink Link = (IInternalSymbolsLink)TheLink;
+            switch (Kind)
+            {
+                case ComplexDataTypeKind.Undefined_Structure:
+                    return new StructureDataType(Link, TheOwner, Link.GetNewUniqueID("ST"), "Structure");
+                case ComplexDataTypeKind.Undefined_FunctionBlock:
+                    return new FunctionBlockDataType(Link, TheOwner, Link.GetNewUniqueID("FB"), "FunctionBlock");
+                case ComplexDataTypeKind.Undefined_Array:
+                    return new ArrayDataType(Link, TheOwner, Link.GetNewUniqueID("AR"), "Array");
+                case ComplexDataTypeKind.Undefined_Enumeration:
+                    return new EnumerationDataType(Link, TheOwner, Link.GetNewUniqueID("E"), "Enumeration");
+                default:
+                    return new NamedBasicDataType(Link, TheOwner, Link.GetNewUniqueID("NT"), "NamedType");
+            }
+        }
+    }
+
+    public partial class FunctionBlockDataType
+    {
+        /// <summary>The static parameters of the block: its own fields.</summary>
+        public FieldList Parameters => Fields;
+    }
+
+    public partial class Field
+    {
+        /// <summary>The list that holds the field.</summary>
+        public FieldList OwnerList => _Owner;
+    }
+
+    public partial class FieldList
+    {
+        public FieldListDirection ListDirection => Direction;
+
+        public event FieldListMoveEventHandler OnFieldMoved;
+
+        /// <summary>Moves a field to another position.</summary>
+        public void MoveField(uint PreviousOrder, uint NewOrder)
+        {
+            if (PreviousOrder >= _Fields.Count || NewOrder >= _Fields.Count || PreviousOrder == NewOrder) return;
+            Field Moved = _Fields[(int)PreviousOrder];
+            _Fields.RemoveAt((int)PreviousOrder);
+            _Fields.Insert((int)NewOrder, Moved);
+            OnFieldMoved?.Invoke(this, PreviousOrder, NewOrder);
+        }
+    }
+
+    public partial class ArrayDimension
+    {
+        /// <summary>A dimension of one element at index 0, put at the position in the array.</summary>
+        public ArrayDimension(ArrayDataType TheOwner, int AtOrder) : this(TheOwner)
+        {
+            TheOwner?.Dimensions.ChangeDimensionOrderTo(AtOrder, this);
+        }
+
+        /// <summary>The array the dimension belongs to.</summary>
+        public ArrayDataType BelongsTo => Owner;
+
+        /// <summary>The position of the dimension in its array, first one 0.</summary>
+        public int Order
+        {
+            get
+            {
+                int Index = Owner != null ? Owner.Dimensions.IndexOf(this) : -1;
+                return Index < 0 ? 0 : Index;
+            }
+        }
+
+        internal void RaiseOrderChanged()
+        {
+            OnOrderChanged?.Invoke(this);
+        }
+
+        public bool ModifiedFlag => Owner != null && Owner.Modified;
+
+        public object ReferenceTag { get; set; }
+
+        public event ItemChangedEventHandler OnItemModified;
+        public event ArrayDimentionEventHandler OnOrderChanged;
+        public event ArrayDimentionEventHandler OnStartIndexChanged;
+        public event ArrayDimentionEventHandler OnSizeChanged;
+    }
+}
