@@ -60,6 +60,7 @@ namespace TortaTor
         protected override void OnActivated(EventArgs e)
         {
             UIHeader.ParentFocussed = true;
+            UIHeader.Invalidate(true);
             base.OnActivated(e);
         }
 

@@ -42,6 +42,7 @@ namespace JaldeMex.SymbolSharing
                     Con.SetAttribute("Identifier", Identifier);
                     Con.SetAttribute("Relative", C.IsRelativeConnection ? "true" : "false");
                     Con.SetAttribute("Direction", C.Direction.ToString());
+                    Con.SetAttribute("Source", IsReadFromSource(TheLink) ? "true" : "false");
                     foreach (ConnectionParameter P in C.Parameters)
                     {
                         XmlElement Prm = Doc.CreateElement("Parameter");
@@ -109,7 +110,7 @@ namespace JaldeMex.SymbolSharing
             string Identifier = Con.GetAttribute("Identifier");
             bool Relative = Con.GetAttribute("Relative") == "true";
             if (Relative && !Path.IsPathRooted(Identifier)) Identifier = Path.GetFullPath(Path.Combine(Folder, Identifier));
-            bool FromSource = Direction == SymbolsFormatAccess.ReadSource;
+            bool FromSource = Con.GetAttribute("Source") == "true";
             if (FromSource)
             {
                 LinkFactory Factory = new LinkFactory();
@@ -130,9 +131,11 @@ namespace JaldeMex.SymbolSharing
             return Target;
         }
 
+        /// <summary>A link read from its source is read again; one written to a target keeps its symbols in the file.</summary>
         private static bool IsReadFromSource(ISymbolsLink TheLink)
         {
-            return TheLink.Format != null && TheLink.Connection != null && TheLink.Connection.Direction == SymbolsFormatAccess.ReadSource;
+            return TheLink.Format != null && TheLink.Connection != null && TheLink.Format.CanSubscribe
+                && TheLink.State != SymbolsLinkState.TARGET_CONNECTED;
         }
 
         private static void SetParameters(IConnectionTo TheConnection, XmlElement Con)

@@ -23,7 +23,7 @@ namespace TortaTor.TabManagement
         }
 
         /// <summary>
-        /// Shows the caption in the active caption colour when true, in the inactive one otherwise.
+        /// Shows the caption in the active caption colour when true, in the panel's text colour otherwise.
         /// </summary>
         public bool DisplayActive
         {
@@ -73,7 +73,7 @@ namespace TortaTor.TabManagement
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            Color TextColor = _DisplayActive ? SystemColors.ActiveCaptionText : SystemColors.InactiveCaptionText;
+            Color TextColor = _DisplayActive ? SystemColors.ActiveCaptionText : this.ForeColor;
             TextRenderer.DrawText(e.Graphics, Caption, this.Font, new Rectangle(4, 0, Width - 8, Height), TextColor,
                 TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
         }
