@@ -39,6 +39,7 @@ namespace JaldeMex.SymbolSharing
         STRUCTURE = Undefined_Structure,
         SystemNamedBasicType = 28,
         Structure32 = 29,
+        NamedBasic = Undefined_NamedBasicType,
     }
 
     /// <summary>An item of a data type list: a data type or a group of data types.</summary>

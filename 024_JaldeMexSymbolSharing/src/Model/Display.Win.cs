@@ -356,11 +356,63 @@ namespace JaldeMex.SymbolSharing
 
         public bool ModifiedFlag => Owner != null && Owner.Modified;
 
+        /// <summary>The last index of the dimension.</summary>
+        public int EndIndex
+        {
+            get { return LastIndex; }
+            set { LastIndex = value; }
+        }
+
+        /// <summary>The type of the elements, as the user reads it.</summary>
+        public string UserVisibleTypeName
+        {
+            get
+            {
+                if (Owner == null) return string.Empty;
+                if (Owner.DimensionAttachedType != null) return Owner.DimensionAttachedType.Name;
+                return Owner.DimensionTypeKind.ToString();
+            }
+        }
+
         public object ReferenceTag { get; set; }
 
         public event ItemChangedEventHandler OnItemModified;
         public event ArrayDimentionEventHandler OnOrderChanged;
         public event ArrayDimentionEventHandler OnStartIndexChanged;
         public event ArrayDimentionEventHandler OnSizeChanged;
+    }
+}
+
+namespace JaldeMex.SymbolSharing
+{
+    public partial class DataTypeList
+    {
+        /// <summary>The data type of that ID, searched through every group.</summary>
+        public DataTypeBase GetByID(string ID) => FindByID(ID);
+    }
+
+    public partial interface ISymbolsLink
+    {
+        /// <summary>The symbol, group, data type or field of that ID, or null.</summary>
+        IItemCommonProperties GetItemByID(string ID);
+    }
+
+    public partial class SymbolsLink
+    {
+        public IItemCommonProperties GetItemByID(string ID)
+        {
+            if (string.IsNullOrEmpty(ID)) return null;
+            foreach (SymbolsListItem Item in AllSymbolsListItems(_Symbols))
+                if (Item.ID == ID) return Item;
+            foreach (DataTypeListItem Item in AllDataTypeListItems(_DataTypes))
+            {
+                if (Item.ID == ID) return Item;
+                StructureDataType Structure = Item as StructureDataType;
+                if (Structure != null)
+                    foreach (Field F in Structure.AllFields)
+                        if (F.ID == ID) return F;
+            }
+            return null;
+        }
     }
 }
