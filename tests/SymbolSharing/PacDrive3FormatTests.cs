@@ -4,6 +4,8 @@ namespace Bellero.Tests.SymbolSharing
     using JaldeMex.SymbolSharing;
     using Xunit;
 
+    // The engine's module folder and links are shared: these tests run one after the other.
+    [Collection("SymbolSharing")]
     public class PacDrive3FormatTests : SymbolSharingTestBase
     {
         // A Symbolconfiguration export as the PacDrive 3 module reads it: simple types, a
@@ -65,6 +67,23 @@ namespace Bellero.Tests.SymbolSharing
             Assert.Equal(DataTypeKind.INT, Table.DimensionTypeKind);
             Assert.Equal(1, Table.Dimensions.Single().FirstIndex);
             Assert.Equal(3, Table.Dimensions.Single().Count);
+        }
+
+        [Fact]
+        public void AnUpdateKeepsTheSymbolsStillExportedAndRemovesTheOthers()
+        {
+            string FileName = WriteFile("plc.xml", Source);
+            bool Ready;
+            SymbolsLink Link = (SymbolsLink)CreateLink("PD3", FileName, out Ready);
+            Assert.True(Link.UpdateNow());
+            Symbol Counter = Link.Symbols.AllSymbols().Single(s => s.Name == "Counter");
+
+            System.IO.File.WriteAllText(FileName, Source.Replace("<Node name='Label' type='T_STRING' access='ReadWrite' />", ""));
+            Assert.True(Link.UpdateNow());
+
+            Assert.Same(Counter, Link.Symbols.AllSymbols().Single(s => s.Name == "Counter"));
+            Assert.DoesNotContain(Link.Symbols.AllSymbols(), s => s.Name == "Label");
+            Assert.Equal(new[] { "Counter", "M1", "Table" }, Link.Symbols.AllSymbols().Select(s => s.Name).OrderBy(n => n));
         }
 
         [Fact]

@@ -15,8 +15,12 @@ namespace Bellero.Tests.WinForms
         {
             Folder = Path.Combine(Path.GetTempPath(), "winforms_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
-            foreach (string Data in new[] { SymbolsSharingManager.FormatsFileName, "RSLogix5000Definitions.xml" })
-                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Data), Path.Combine(Folder, Data));
+            File.WriteAllText(Path.Combine(Folder, SymbolsSharingManager.FormatsFileName),
+                "<Formats><Format ID='EM060' Name='Rockwell L5X' Manufacturer='Rockwell' Extension='*.L5X' " +
+                "Assembly='JaldeMex.SymbolSharing.L5XFormat' Type='JaldeMex.SymbolSharing.L5XFormat.Module' Access='ReadWriteTarget'>" +
+                "<Parameters><IncludesDefinition ForVersion='18' File='RSLogix5000Definitions.xml' /></Parameters></Format></Formats>");
+            // The L5X definitions the editor ships with.
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RSLogix5000Definitions.xml"), Path.Combine(Folder, "RSLogix5000Definitions.xml"));
             SymbolsSharingManager.ModuleFolder = Folder;
         }
 

@@ -3,85 +3,9 @@ using System.Collections.Generic;
 
 namespace JaldeMex.SymbolSharing
 {
-    public delegate void SubSymbolListEventHandler(SubSymbol TheSubSymbol);
-    public delegate void ArrayDimensionListEventHandler(ArrayDimensionList TheList, ArrayDimension TheDimension);
     public delegate void ArrayDimentionEventHandler(ArrayDimension TheDimension);
     public delegate void DataTypesGroupEventHandler(DataTypesGroup TheGroup);
     public delegate void FieldListMoveEventHandler(FieldList TheList, uint PreviousOrder, uint NewOrder);
-
-    /// <summary>The sub-symbols of a symbol of structure or array type, in field or element order.</summary>
-    public class SubSymbolList : List<SubSymbol>
-    {
-        private readonly SymbolBase _Owner;
-
-        public SubSymbolList(SymbolBase TheOwner)
-        {
-            _Owner = TheOwner;
-        }
-
-        /// <summary>The type the sub-symbols come from: the owner's structure or array type.</summary>
-        public DataTypeBase AttachedType
-        {
-            get { return _Owner?.AttachedType; }
-        }
-
-        public event SubSymbolListEventHandler OnSubSymbolAdded;
-        public event SubSymbolListEventHandler OnSubSymbolRemoving;
-        public event SubSymbolListEventHandler OnSubSymbolMoved;
-
-        public new void Add(SubSymbol TheSubSymbol)
-        {
-            base.Add(TheSubSymbol);
-            OnSubSymbolAdded?.Invoke(TheSubSymbol);
-        }
-
-        public new bool Remove(SubSymbol TheSubSymbol)
-        {
-            if (!Contains(TheSubSymbol)) return false;
-            OnSubSymbolRemoving?.Invoke(TheSubSymbol);
-            return base.Remove(TheSubSymbol);
-        }
-
-        /// <summary>Moves a sub-symbol to another position.</summary>
-        public void Move(uint PreviousOrder, uint NewOrder)
-        {
-            if (PreviousOrder >= Count || NewOrder >= Count || PreviousOrder == NewOrder) return;
-            SubSymbol Moved = this[(int)PreviousOrder];
-            RemoveAt((int)PreviousOrder);
-            Insert((int)NewOrder, Moved);
-            OnSubSymbolMoved?.Invoke(Moved);
-        }
-    }
-
-    /// <summary>The dimensions of an array type, first one first.</summary>
-    public class ArrayDimensionList : List<ArrayDimension>
-    {
-        public event ArrayDimensionListEventHandler OnDimensionAdded;
-        public event ArrayDimensionListEventHandler OnDimensionRemoving;
-
-        public new void Add(ArrayDimension TheDimension)
-        {
-            base.Add(TheDimension);
-            OnDimensionAdded?.Invoke(this, TheDimension);
-        }
-
-        public new bool Remove(ArrayDimension TheDimension)
-        {
-            if (!Contains(TheDimension)) return false;
-            OnDimensionRemoving?.Invoke(this, TheDimension);
-            return base.Remove(TheDimension);
-        }
-
-        /// <summary>Moves the dimension to the position; the dimensions whose position changed tell it.</summary>
-        public void ChangeDimensionOrderTo(int NewOrder, ArrayDimension TheDimension)
-        {
-            int OldOrder = IndexOf(TheDimension);
-            if (OldOrder < 0 || NewOrder < 0 || NewOrder >= Count || NewOrder == OldOrder) return;
-            RemoveAt(OldOrder);
-            Insert(NewOrder, TheDimension);
-            for (int i = Math.Min(OldOrder, NewOrder); i <= Math.Max(OldOrder, NewOrder); i++) this[i].RaiseOrderChanged();
-        }
-    }
 }
 
 namespace JaldeMex.SymbolSharing
@@ -175,8 +99,13 @@ namespace JaldeMex.SymbolSharing
         {
             get
             {
-                int Index = ParentSymbol.SubSymbols.IndexOf(this);
-                return Index < 0 ? 0 : (uint)Index;
+                uint Index = 0;
+                foreach (SubSymbol Item in ParentSymbol.SubSymbols)
+                {
+                    if (Item == this) return Index;
+                    Index++;
+                }
+                return 0;
             }
         }
     }
@@ -336,18 +265,6 @@ namespace JaldeMex.SymbolSharing
             TheOwner?.Dimensions.ChangeDimensionOrderTo(AtOrder, this);
         }
 
-        /// <summary>The array the dimension belongs to.</summary>
-        public ArrayDataType BelongsTo => Owner;
-
-        /// <summary>The position of the dimension in its array, first one 0.</summary>
-        public int Order
-        {
-            get
-            {
-                int Index = Owner != null ? Owner.Dimensions.IndexOf(this) : -1;
-                return Index < 0 ? 0 : Index;
-            }
-        }
 
         internal void RaiseOrderChanged()
         {
@@ -413,6 +330,18 @@ namespace JaldeMex.SymbolSharing
                         if (F.ID == ID) return F;
             }
             return null;
+        }
+    }
+}
+
+namespace JaldeMex.SymbolSharing
+{
+    public partial class SubSymbolList
+    {
+        /// <summary>The structure or array type the sub-symbols come from: their parent's type.</summary>
+        public DataTypeBase AttachedType
+        {
+            get { return _Items.Count > 0 ? _Items[0].ParentSymbol.AttachedType : null; }
         }
     }
 }

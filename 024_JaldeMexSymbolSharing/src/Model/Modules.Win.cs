@@ -7,7 +7,6 @@ using System.Linq;
 namespace JaldeMex.SymbolSharing
 {
     public delegate void SymbolSharingManagerErrorHandler(ErrorCodes TheError, string Info);
-    public delegate void LinkFormatEventHandler(object Obj, LinkFormat TheFormat);
 
     /// <summary>Which formats an application is offered: those of the host application, or all those that give a link object.</summary>
     public enum FormatVisibility
@@ -98,46 +97,6 @@ namespace JaldeMex.SymbolSharing
 
     public static partial class SymbolsSharingManager
     {
-        private static int _EventsSuspended;
-
-        public static event LinkEventHandler OnLinkAdded;
-        public static event LinkEventHandler OnLinkRemoved;
-        public static event LinkFormatEventHandler OnAvailableFormatAdded;
-        public static event LinkFormatEventHandler OnAvailableFormatRemoved;
-
-        /// <summary>The mode a new link follows its source with.</summary>
-        public static SymbolsLinkUpdateMode DefaultLinkUpdateMode { get; set; } = SymbolsLinkUpdateMode.OnDemand;
-
-        /// <summary>The log of the engine, beside the program unless a path is given.</summary>
-        public static string LogFileName { get; set; }
-
-        /// <summary>The engine found its formats file and may be used.</summary>
-        public static bool SecurityPassed
-        {
-            get { return File.Exists(Path.Combine(ModuleFolder, FormatsFileName)); }
-        }
-
-        internal static void RaiseLinkAdded(ISymbolsLink TheLink)
-        {
-            if (_EventsSuspended == 0) OnLinkAdded?.Invoke(null, TheLink);
-        }
-
-        internal static void RaiseLinkRemoved(ISymbolsLink TheLink)
-        {
-            OnLinkRemoved?.Invoke(null, TheLink);
-        }
-
-        /// <summary>Stops the link-added notifications while a caller builds many items.</summary>
-        public static void SuspendEvents()
-        {
-            _EventsSuspended++;
-        }
-
-        public static void ResumeEvents()
-        {
-            if (_EventsSuspended > 0) _EventsSuspended--;
-        }
-
         /// <summary>A factory that offers the formats that give the wished access.</summary>
         public static LinkFactory GetNewLinkFactory(SymbolsFormatAccess WishedAccess)
         {
@@ -154,12 +113,6 @@ namespace JaldeMex.SymbolSharing
             if (!string.IsNullOrEmpty(LinkName)) TheLink.Name = LinkName;
             AddLink(TheLink);
             return TheLink;
-        }
-
-        /// <summary>Removes and closes every link.</summary>
-        public static void Clear()
-        {
-            LinkList.Clear(null);
         }
 
         /// <summary>A factory that offers the formats that give the wished access.</summary>

@@ -143,12 +143,12 @@ namespace JaldeMex.SymbolSharing
         /// <summary>Removes the link and releases its module.</summary>
         public void Remove(ISymbolsLink TheLink)
         {
-            if (TheLink != null && _Links.Remove(TheLink))
-            {
-                (TheLink as SymbolsLink)?.Close();
-                SymbolsSharingManager.RaiseLinkRemoved(TheLink);
-                (TheLink as IDisposable)?.Dispose();
-            }
+            if (TheLink == null || !_Links.Contains(TheLink)) return;
+            SymbolsSharingManager.RaiseLinkRemoving(TheLink);
+            _Links.Remove(TheLink);
+            _Groups.Remove(TheLink);
+            (TheLink as IDisposable)?.Dispose();
+            SymbolsSharingManager.RaiseLinkRemoved(TheLink);
         }
 
         public IEnumerator GetEnumerator() => _Links.GetEnumerator();
@@ -183,7 +183,11 @@ namespace JaldeMex.SymbolSharing
         {
             get
             {
-                if (_ListOfSupportedFormat == null) _ListOfSupportedFormat = LoadFormats(Path.Combine(ModuleFolder, FormatsFileName));
+                if (_ListOfSupportedFormat == null)
+                {
+                    _ListOfSupportedFormat = LoadFormats(Path.Combine(ModuleFolder, FormatsFileName));
+                    RaiseFormatsLoaded(_ListOfSupportedFormat);
+                }
                 return _ListOfSupportedFormat;
             }
         }
@@ -242,7 +246,7 @@ namespace JaldeMex.SymbolSharing
                     ConnectionParameter Prm = Factory.Connection.Parameters[P.Key];
                     if (Prm != null) Prm.Value = P.Value;
                 }
-            return Factory.CreatesTheLink(LinkName, null, Factory.Format.FormatAccess == SymbolsFormatAccess.ReadSource);
+            return Factory.CreatesTheLink(LinkName, null, Factory.Format.FormatAccess != SymbolsFormatAccess.ReadTarget);
         }
 
         internal static void AddLink(ISymbolsLink TheLink)
@@ -310,7 +314,7 @@ namespace JaldeMex.SymbolSharing
         }
 
         /// <summary>Hands the module its format: by its Initialize method or its AssociatedLinkFormat property.</summary>
-        private static void InitializeModule(IModuleExtension TheModule, LinkFormat TheFormat)
+        internal static void InitializeModule(IModuleExtension TheModule, LinkFormat TheFormat)
         {
             MethodInfo Init = TheModule.GetType().GetMethod("Initialize", new[] { typeof(LinkFormat) });
             if (Init != null) { Init.Invoke(TheModule, new object[] { TheFormat }); return; }
@@ -328,6 +332,7 @@ namespace JaldeMex.SymbolSharing
         {
             if (_Format == null || _Module == null) return null;
             SymbolsLink TheLink = new SymbolsLink(_Format, _Connection);
+            TheLink.UpdateMode = SymbolsSharingManager.DefaultLinkUpdateMode;
             TheLink.AttachModule(_Module);
             if (!string.IsNullOrEmpty(LinkName)) TheLink.Name = LinkName;
             if (!string.IsNullOrEmpty(LinkComment)) TheLink.Comment.SetMonolanguageString(LinkComment, System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
@@ -345,7 +350,7 @@ namespace JaldeMex.SymbolSharing
         }
     }
 
-    /// <summary>Copies the symbols and data types of a link into another.</summary>
+    /// <summary>Copies the information, symbols and data types of a link into another.</summary>
     public static partial class LinkCloner
     {
         public static void Clone(ISymbolsLink Source, ISymbolsLink Destination)
@@ -371,10 +376,14 @@ namespace JaldeMex.SymbolSharing
             return T != null && Types.TryGetValue(T, out R) ? R : null;
         }
 
+        /// <summary>
+        /// The copies belong to the destination link, as if made in the application's editor,
+        /// so that the destination's format writes them.
+        /// </summary>
         private static void CopyCommon(ItemBase From, ItemBase To)
         {
             To.Comment.CloneFrom(From.Comment);
-            To.Origin = From.Origin;
+            To.Origin = OriginType.UserEditor;
         }
 
         private static void CloneDataTypes(DataTypeList From, IInternalSymbolsLink Dest, DataTypesGroup Owner, Dictionary<DataTypeBase, DataTypeBase> Types)

@@ -409,7 +409,7 @@ namespace JaldeMex.SymbolSharing
 
         private SubSymbolList BuildSubSymbols()
         {
-            SubSymbolList Result = new SubSymbolList(this);
+            SubSymbolList Result = new SubSymbolList();
             StructureDataType Structure = _AttachedType as StructureDataType;
             if (Structure != null)
             {
@@ -503,6 +503,45 @@ namespace JaldeMex.SymbolSharing
         }
 
         public int[] Indexes => _Indexes;
+    }
+
+    public delegate void SubSymbolEventHandler(SubSymbol Element);
+
+    /// <summary>The sub-symbols of a symbol, in the order of the fields or of the elements.</summary>
+    public partial class SubSymbolList : IEnumerable<SubSymbol>
+    {
+        private readonly List<SubSymbol> _Items = new List<SubSymbol>();
+
+        public event SubSymbolEventHandler OnSubSymbolAdded;
+        public event SubSymbolEventHandler OnSubSymbolMoved;
+        public event SubSymbolEventHandler OnSubSymbolRemoving;
+
+        public int Count => _Items.Count;
+
+        public SubSymbol this[int Index] => _Items[Index];
+
+        internal void Add(SubSymbol Item)
+        {
+            _Items.Add(Item);
+            OnSubSymbolAdded?.Invoke(Item);
+        }
+
+        internal void Move(SubSymbol Item, int NewIndex)
+        {
+            if (!_Items.Remove(Item)) return;
+            _Items.Insert(Math.Max(0, Math.Min(NewIndex, _Items.Count)), Item);
+            OnSubSymbolMoved?.Invoke(Item);
+        }
+
+        internal void Remove(SubSymbol Item)
+        {
+            if (!_Items.Contains(Item)) return;
+            OnSubSymbolRemoving?.Invoke(Item);
+            _Items.Remove(Item);
+        }
+
+        public IEnumerator<SubSymbol> GetEnumerator() => _Items.GetEnumerator();
+        IEnumerator IEnumerable.GetEnumerator() => _Items.GetEnumerator();
     }
 
     /// <summary>The symbols and groups of a link or of a group.</summary>

@@ -13,7 +13,7 @@ namespace SymbolsDisplay.Connections
     /// </summary>
     public class ConnectionParameterInspector : ContainerControl
     {
-        ConnectionParameterList _ParameterList;
+        ConnectionParametersList _ParameterList;
         int _RowHeight = 26;
         InspectorRowList _Rows;
 
@@ -52,7 +52,7 @@ namespace SymbolsDisplay.Connections
 
         [Browsable(false),
         DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public ConnectionParameterList ParameterList
+        public ConnectionParametersList ParameterList
         {
             get { return _ParameterList; }
             set
