@@ -21,7 +21,7 @@ namespace Bellero.Tests.TortaTor
             Directory.CreateDirectory(Folder);
             File.WriteAllText(Path.Combine(Folder, SymbolsSharingManager.FormatsFileName),
                 "<Formats><Format ID='EM060' Name='Rockwell L5X' Manufacturer='Rockwell' Extension='*.L5X' " +
-                "Assembly='JaldeMex.SymbolSharing.L5XFormat' Type='JaldeMex.SymbolSharing.L5XFormat.Module' Access='ReadWriteTarget'>" +
+                "Assembly='JaldeMex.SymbolSharing.L5XFormat' Type='JaldeMex.SymbolSharing.L5XFormat.Module' Access='Any'>" +
                 "<Parameters><IncludesDefinition ForVersion='18' File='RSLogix5000Definitions.xml' /></Parameters></Format></Formats>");
             // The L5X definitions the editor ships with.
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RSLogix5000Definitions.xml"), Path.Combine(Folder, "RSLogix5000Definitions.xml"));

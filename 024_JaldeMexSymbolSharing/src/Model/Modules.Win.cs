@@ -85,13 +85,13 @@ namespace JaldeMex.SymbolSharing
         /// <summary>True when a link can be written in this format.</summary>
         public bool CanPublish
         {
-            get { return FormatAccess == SymbolsFormatAccess.ReadTarget || FormatAccess == SymbolsFormatAccess.ReadWriteTarget; }
+            get { return FormatAccess == SymbolsFormatAccess.ReadTarget || FormatAccess == SymbolsFormatAccess.ReadWriteTarget || FormatAccess == SymbolsFormatAccess.Any; }
         }
 
         /// <summary>True when a link can be read from this format.</summary>
         public bool CanSubscribe
         {
-            get { return FormatAccess == SymbolsFormatAccess.ReadSource || FormatAccess == SymbolsFormatAccess.ReadWriteTarget; }
+            get { return FormatAccess == SymbolsFormatAccess.ReadSource || FormatAccess == SymbolsFormatAccess.ReadWriteTarget || FormatAccess == SymbolsFormatAccess.Any; }
         }
     }
 
