@@ -6,7 +6,7 @@ using System.Xml;
 namespace JaldeMex.SymbolSharing.Utility
 {
     /// <summary>Conversions between IEC 61131 names and values and the kinds of the model.</summary>
-    public static class Utilities
+    public static partial class Utilities
     {
         /// <summary>
         /// The kind of an IEC 61131 elementary type name ("INT", "REAL", "STRING"); Undefined when
