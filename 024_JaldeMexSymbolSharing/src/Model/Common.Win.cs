@@ -5,6 +5,15 @@ namespace JaldeMex.SymbolSharing
 {
     public partial class MultiLanguageString
     {
+        public MultiLanguageString()
+        {
+        }
+
+        /// <summary>An empty text; the count of languages expected does not limit it.</summary>
+        public MultiLanguageString(int ExpectedLanguages) : this()
+        {
+        }
+
         /// <summary>The language of the text ToString gives: the UI language, else English, else the first one; null when empty.</summary>
         public string DefaultUsedLanguage
         {
