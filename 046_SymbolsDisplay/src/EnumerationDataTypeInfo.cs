@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 using JaldeMex.SymbolSharing;
+using Utility = JaldeMex.SymbolSharing.Utility;
 using SymbolsDisplay.SpecificControls;
 using JaldeMex;
 

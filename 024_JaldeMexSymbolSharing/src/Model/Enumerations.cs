@@ -84,6 +84,7 @@ namespace JaldeMex.SymbolSharing
         DerivedType = 47,
         dkBitstring = 48,
         dkUnion = 49,
+        BitField = dkBitstring,
         UnspecifiedDataTypeKind = Unknown,
         NamedBasic = NamedBasicType,
     }
@@ -101,6 +102,12 @@ namespace JaldeMex.SymbolSharing
         Hidden = 5,
         Protected = 6,
         OutOfDateAccess = 7,
+        // The names the symbol screens use.
+        NO_ACCESS = None,
+        READ_ONLY = Read,
+        WriteOnly = Write,
+        WRITE_ONLY = Write,
+        READ_WRITE = ReadWrite,
     }
 
     /// <summary>Result of reading a symbol source.</summary>

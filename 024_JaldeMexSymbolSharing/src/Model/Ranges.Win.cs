@@ -70,3 +70,46 @@ namespace JaldeMex.SymbolSharing
         public override string ToString() => Convert.ToString(_Value, System.Globalization.CultureInfo.InvariantCulture);
     }
 }
+
+namespace JaldeMex.SymbolSharing
+{
+    /// <summary>
+    /// The bits a bit-string or union item takes in its container: the first bit and the count,
+    /// written "StartBit:Length" in the item's BitsDefinition text.
+    /// </summary>
+    public partial class BitsManagement
+    {
+        public BitsManagement(int TheStartBit, int TheLength)
+        {
+            StartBit = TheStartBit;
+            Length = TheLength;
+        }
+
+        public int StartBit { get; set; }
+
+        public int Length { get; set; }
+
+        /// <summary>Reads "StartBit:Length"; a text without the two numbers gives no definition (null).</summary>
+        public static implicit operator BitsManagement(string Definition)
+        {
+            if (string.IsNullOrEmpty(Definition)) return null;
+            string[] Parts = Definition.Split(':');
+            int Start, Count;
+            if (Parts.Length != 2
+                || !int.TryParse(Parts[0].Trim(), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out Start)
+                || !int.TryParse(Parts[1].Trim(), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out Count))
+                return null;
+            return new BitsManagement(Start, Count);
+        }
+
+        public static implicit operator string(BitsManagement Bits)
+        {
+            return Bits?.ToString();
+        }
+
+        public override string ToString()
+        {
+            return StartBit.ToString(System.Globalization.CultureInfo.InvariantCulture) + ":" + Length.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
+    }
+}
