@@ -257,8 +257,75 @@ namespace JaldeMex.SymbolSharing
         }
     }
 
-    public partial class ArrayDimension
+    /// <summary>A dimension is an item of its array: it has an ID, a name and a comment of its own.</summary>
+    public partial class ArrayDimension : IItemCommonProperties
     {
+        private readonly MultiLanguageString _Comment = new MultiLanguageString();
+        private string _DimensionID;
+        private OriginType _Origin = OriginType.UserEditor;
+        private object _Signature;
+        private DataExtension.IItemExtension _ItemExtension;
+
+        /// <summary>The ID of the array followed by the position of the dimension.</summary>
+        public string ID
+        {
+            get
+            {
+                if (_DimensionID == null) _DimensionID = (Owner != null ? Owner.ID : string.Empty) + ".D" + Guid.NewGuid().ToString("N").Substring(0, 8);
+                return _DimensionID;
+            }
+        }
+
+        /// <summary>The name is the range of the dimension ("0..9"); it follows the indexes.</summary>
+        public string Name
+        {
+            get { return ToString(); }
+            set { }
+        }
+
+        public string FullName => (Owner != null ? Owner.FullName : string.Empty) + "[" + ToString() + "]";
+
+        public MultiLanguageString Comment
+        {
+            get
+            {
+                if (!_CommentFollowed) { _CommentFollowed = true; _Comment.OnChanged += () => OnCommentChanged?.Invoke(this); }
+                return _Comment;
+            }
+        }
+
+        private bool _CommentFollowed;
+
+        public OriginType Origin
+        {
+            get { return _Origin; }
+            set { if (_Origin != value) { _Origin = value; OnOriginChanged?.Invoke(this); } }
+        }
+
+        public object Signature
+        {
+            get { return _Signature; }
+            set { _Signature = value; OnSignatureChanged?.Invoke(this); }
+        }
+
+        public DataExtension.IItemExtension ItemExtension
+        {
+            get { return _ItemExtension; }
+            set { _ItemExtension = value; OnItemExtensionChanged?.Invoke(this); }
+        }
+
+        public bool OwnerIsChanging => false;
+
+        public bool Modified => Owner != null && Owner.Modified;
+
+        public IInternalSymbolsLink AttachedToLink => Owner?.AttachedToLink;
+
+        public event ItemChangedEventHandler OnNameChanged;
+        public event ItemChangedEventHandler OnCommentChanged;
+        public event ItemChangedEventHandler OnOriginChanged;
+        public event ItemChangedEventHandler OnSignatureChanged;
+        public event ItemChangedEventHandler OnItemExtensionChanged;
+
         /// <summary>A dimension of one element at index 0, put at the position in the array.</summary>
         public ArrayDimension(ArrayDataType TheOwner, int AtOrder) : this(TheOwner)
         {

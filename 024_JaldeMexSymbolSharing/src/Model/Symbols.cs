@@ -15,6 +15,12 @@ namespace JaldeMex.SymbolSharing
         PointerBasedMode = IndirectBeginsDirect,
         /// <summary>The value is reached through a 32-bit pointer.</summary>
         DWordAccess,
+        // The names the symbol screens use.
+        Direct = NoIndirectAccess,
+        IndirectAddress = IndirectBeginsDirect,
+        Pointer = DWordAccess,
+        ParentIndirectAddress = 3,
+        ParentIndirectAddressPlusIndirectAddress = 4,
     }
 
     /// <summary>Whether a symbol has a fixed location in the controller.</summary>
@@ -23,6 +29,10 @@ namespace JaldeMex.SymbolSharing
         NoLocatingSet = 0,
         Unlocated,
         Located,
+        // The names the symbol screens use.
+        UnlocatedOnly = Unlocated,
+        LocatedOnly = Located,
+        LocatedAndUnlocated = 3,
     }
 
     /// <summary>The name by which the controller finds a symbol that has no fixed location.</summary>

@@ -408,7 +408,7 @@ namespace SymbolsDisplay.SpecificControls
             this.UIIndirectModeIcons = new System.Windows.Forms.ImageList(this.components);
             this.UIIndirectToolTip = new System.Windows.Forms.ToolTip(this.components);
             this.UIEditContainer = new System.Windows.Forms.Panel();
-            this.MenuSelector = new SymbolsDisplay.SpecificControls.DropDownButton();
+            this.MenuSelector = new SymbolsDisplay.DropDownButton();
             this.UIMenu.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.UIIndirectMode)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.UIUnlocatedIndicator)).BeginInit();
