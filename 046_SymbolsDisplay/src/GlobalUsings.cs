@@ -1,5 +1,4 @@
 // The symbol screens name the model's event handler types by the roles they play; these are the
 // same types as the model's own.
-global using ItemCommonPropertiesEventHandler = JaldeMex.SymbolSharing.ItemChangedEventHandler;
-global using SymbolsListItemEventHandler = JaldeMex.SymbolSharing.ItemChangedEventHandler;
+global using SymbolsListItemEventHandler = JaldeMex.SymbolSharing.ItemCommonPropertiesEventHandler;
 global using DataTypesListEventHandler = JaldeMex.SymbolSharing.ItemList<JaldeMex.SymbolSharing.DataTypeListItem, JaldeMex.SymbolSharing.DataTypeList>.ListElementEventHandler;

@@ -10,7 +10,7 @@ namespace JaldeMex.SymbolSharing
     public delegate void InternalSubElementEventHandler();
 
     /// <summary>Raised by an item when one of its common properties changed.</summary>
-    public delegate void ItemChangedEventHandler(IItemCommonProperties TheItem);
+    public delegate void ItemCommonPropertiesEventHandler(IItemCommonProperties TheItem);
 
     /// <summary>Raised by a data type when one of its properties changed.</summary>
     public delegate void DataTypeEventHandler(DataTypeBase TheDataType);
