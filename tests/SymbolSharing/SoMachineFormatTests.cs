@@ -61,7 +61,7 @@ namespace Bellero.Tests.SymbolSharing
         public void AConfigurationOlderThanTheSupportedVersionIsReported()
         {
             System.Collections.Generic.List<string> Errors = new System.Collections.Generic.List<string>();
-            ManagerErrorHandler Handler = (Code, Info) => Errors.Add(Code + ":" + Info);
+            SymbolSharingManagerErrorHandler Handler = (Code, Info) => Errors.Add(Code + ":" + Info);
             SymbolsSharingManager.OnError += Handler;
             try
             {

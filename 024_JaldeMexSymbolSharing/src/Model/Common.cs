@@ -10,7 +10,7 @@ namespace JaldeMex.SymbolSharing
     public delegate void InternalSubElementEventHandler();
 
     /// <summary>Raised by an item when one of its common properties changed.</summary>
-    public delegate void ItemChangedEventHandler(IItemCommonProperties TheItem);
+    public delegate void ItemCommonPropertiesEventHandler(IItemCommonProperties TheItem);
 
     /// <summary>Raised by a data type when one of its properties changed.</summary>
     public delegate void DataTypeEventHandler(DataTypeBase TheDataType);
@@ -33,6 +33,16 @@ namespace JaldeMex.SymbolSharing
         Library,
         PredefinedLibrary,
         UserEditor,
+        // The names the symbol screens use.
+        UDEF = UserEditor,
+        DEFINED_BY_SYSTEM = PredefinedLibrary,
+        GENERATED = FromLinkSource,
+        // The names the symbol screens use.
+        Local = UserEditor,
+        Shared = Library,
+        External = Imported,
+        Embedded = FromOriginalLink,
+        Secured = PredefinedLibrary,
     }
 
     /// <summary>Properties shared by every item of a link: symbols, groups, data types, fields.</summary>
@@ -149,6 +159,19 @@ namespace JaldeMex.SymbolSharing
 
         public override int GetHashCode() => Count;
 
+        /// <summary>A plain text is a multi-language text with no language named.</summary>
+        public static implicit operator MultiLanguageString(string Text)
+        {
+            MultiLanguageString Result = new MultiLanguageString();
+            if (Text != null) Result._Strings[string.Empty] = Text;
+            return Result;
+        }
+
+        public static implicit operator string(MultiLanguageString Text)
+        {
+            return Text?.ToString();
+        }
+
         /// <summary>The text of the current UI language, else of English, else the first one.</summary>
         public override string ToString()
         {
@@ -263,6 +286,7 @@ namespace JaldeMex.SymbolSharing
         {
             _Modified = true;
             OnElementChanged?.Invoke();
+            OnItemModified?.Invoke(this);
         }
 
         protected void RaiseChanged(ItemChangedEventHandler Handler)

@@ -142,6 +142,7 @@ namespace JaldeMex.SymbolSharing
                 if (_IdentifierName == value) return;
                 _IdentifierName = value;
                 WhenIdentifierSet();
+                OnIdentifierNameChanged?.Invoke(this);
             }
         }
 

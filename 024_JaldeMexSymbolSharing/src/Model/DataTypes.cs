@@ -28,6 +28,18 @@ namespace JaldeMex.SymbolSharing
         Array = Undefined_Array,
         Enumeration = Undefined_Enumeration,
         FunctionBlock = Undefined_FunctionBlock,
+        // The names the symbol screens use.
+        cdtkNamedType = Undefined_NamedBasicType,
+        cdtkEnumeration = Undefined_Enumeration,
+        cdtkArray = Undefined_Array,
+        cdtkStructure = Undefined_Structure,
+        cdtkFunctionBlock = Undefined_FunctionBlock,
+        NamedType = Undefined_NamedBasicType,
+        UserNamedBasicType = Undefined_NamedBasicType,
+        STRUCTURE = Undefined_Structure,
+        SystemNamedBasicType = 28,
+        Structure32 = 29,
+        NamedBasic = Undefined_NamedBasicType,
     }
 
     /// <summary>An item of a data type list: a data type or a group of data types.</summary>
@@ -73,7 +85,11 @@ namespace JaldeMex.SymbolSharing
         public DataTypeList DataTypes => _DataTypes;
 
         /// <summary>The group that holds this one; null at the top of the link.</summary>
-        public DataTypesGroup ParentGroup => _GroupOwner;
+        public DataTypesGroup ParentGroup
+        {
+            get { return _GroupOwner; }
+            set { MoveToGroup(value); }
+        }
 
         public event ItemChangedEventHandler OnParentGroupChanged;
 

@@ -70,6 +70,23 @@ namespace JaldeMex.SymbolSharing
         Undefined_Enumeration = 50,
         Undefined_Structure = 51,
         Undefined_Array = 52,
+        // The names the symbol screens use.
+        None = Undefined,
+        Boolean = Bit,
+        DInt = Int32,
+        LastBasicType = Unknown,
+        dtkNamedType = NamedBasicType,
+        dkEnum = Enumeration,
+        dkString = StringChar,
+        dkWString = StringWide,
+        ArrayOfByte = 45,
+        McSymbol = 46,
+        DerivedType = 47,
+        dkBitstring = 48,
+        dkUnion = 49,
+        BitField = dkBitstring,
+        UnspecifiedDataTypeKind = Unknown,
+        NamedBasic = NamedBasicType,
     }
 
     /// <summary>Access that a symbol, a field or a data type grants to the panel.</summary>
@@ -85,6 +102,12 @@ namespace JaldeMex.SymbolSharing
         Hidden = 5,
         Protected = 6,
         OutOfDateAccess = 7,
+        // The names the symbol screens use.
+        NO_ACCESS = None,
+        READ_ONLY = Read,
+        WriteOnly = Write,
+        WRITE_ONLY = Write,
+        READ_WRITE = ReadWrite,
     }
 
     /// <summary>Result of reading a symbol source.</summary>
@@ -212,6 +235,14 @@ namespace JaldeMex.SymbolSharing
         AccessDenied,
         Failure,
         SystemError,
+        // The states the connection panels tell apart, and the editors' names.
+        EmptyString,
+        InvalidString,
+        InvalidLink,
+        NeedCredentials,
+        UNKNOWN = NoConnection,
+        ERROR = Failure,
+        FATAL_ERROR = SystemError,
     }
 
     /// <summary>Status that the engineering tool gave its symbols.</summary>
@@ -221,6 +252,17 @@ namespace JaldeMex.SymbolSharing
         PublishedForClients,
         Uncompiled,
         Validated,
+        // The statuses the editors give the links they make.
+        SymbolsConsumed,
+        Test,
+        Professional,
+        // The names the symbol screens use.
+        NotSetted = 20,
+        NotFound,
+        Uninitialized,
+        WriteAvailableWhenDesignerApplicationAbsent,
+        WriteAvailableWhenDesignerApplicationOff,
+        WriteAvailableWhenDesignerApplicationReadyToSend,
     }
 
     /// <summary>Whether a range lists allowed values or nothing.</summary>
@@ -240,5 +282,10 @@ namespace JaldeMex.SymbolSharing
         Output,
         Out = Output,
         InOut,
+        // The names the symbol screens use.
+        InParameter = Input,
+        OutParameter = Output,
+        InOutParameter = InOut,
+        StaticParameter = 10,
     }
 }

@@ -70,7 +70,7 @@ namespace JaldeMex.SymbolSharing
     public partial interface ISymbolsLinkInformation
     {
         string Name { get; set; }
-        MultiLanguageString Comment { get; }
+        MultiLanguageString Comment { get; set; }
         string Manufacturer { get; set; }
         string EngineeringTool { get; set; }
         string ApplicativeID { get; set; }
@@ -156,6 +156,7 @@ namespace JaldeMex.SymbolSharing
             _Format = TheFormat;
             _Connection = TheConnection;
             LastUpdateDate = DateTime.Now;
+            WhenCreated();
         }
 
         public string ID => _ID;
@@ -166,7 +167,12 @@ namespace JaldeMex.SymbolSharing
             set { if (_Name != value) { _Name = value; OnNameChanged?.Invoke(this, this); } }
         }
 
-        public MultiLanguageString Comment => _Comment;
+        /// <summary>Setting copies the texts in; AddString on the comment also tells of the change.</summary>
+        public MultiLanguageString Comment
+        {
+            get { return _Comment; }
+            set { if (!_Comment.Equals(value)) _Comment.CloneFrom(value); }
+        }
 
         public string Manufacturer
         {

@@ -74,7 +74,7 @@ namespace JaldeMex.SymbolSharing
         public string ModuleTypeName { get; }
         public SymbolsFormatAccess FormatAccess { get; set; }
         public string Manufacturer { get; set; }
-        public string ModuleDescription { get; set; }
+        public MultiLanguageString ModuleDescription { get; set; }
         public string FileExtension { get; set; }
         /// <summary>The module's settings, an XML document ("CreatesGroups", "ChangeResolution").</summary>
         public string ModuleParameters { get; set; }
@@ -166,7 +166,7 @@ namespace JaldeMex.SymbolSharing
         private static LinkFormatList _ListOfSupportedFormat;
         private static readonly SymbolsLinkList _LinkList = new SymbolsLinkList();
 
-        public static event ManagerErrorHandler OnError;
+        public static event SymbolSharingManagerErrorHandler OnError;
 
         /// <summary>The folder of the format modules and of the formats file; the program's folder by default.</summary>
         public static string ModuleFolder
@@ -246,7 +246,7 @@ namespace JaldeMex.SymbolSharing
                     ConnectionParameter Prm = Factory.Connection.Parameters[P.Key];
                     if (Prm != null) Prm.Value = P.Value;
                 }
-            return Factory.CreatesTheLink(LinkName, null, Factory.Format.FormatAccess == SymbolsFormatAccess.ReadSource);
+            return Factory.CreatesTheLink(LinkName, null, Factory.Format.FormatAccess != SymbolsFormatAccess.ReadTarget);
         }
 
         internal static void AddLink(ISymbolsLink TheLink)
@@ -309,6 +309,7 @@ namespace JaldeMex.SymbolSharing
             _Connection = _Module.CreatesNewConnection(_Format.FormatAccess);
             InitializeModule(_Module, _Format);
             _Module.ConnectionInfo = _Connection;
+            WhenFormatSelected();
             return true;
         }
 

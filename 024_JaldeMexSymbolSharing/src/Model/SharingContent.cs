@@ -184,6 +184,8 @@ namespace JaldeMex.SymbolSharing
                 foreach (XmlElement P in L.SelectNodes("Parameter")) Parameters[P.GetAttribute("Name")] = P.GetAttribute("Value");
                 ISymbolsLink Link = CreatesInternalSourceLink(L.GetAttribute("Name"), FormatID, L.GetAttribute("Identifier"), Parameters);
                 if (Link == null) continue;
+                // The name the project gave the link wins over the one its source tells.
+                if (L.GetAttribute("Name").Length > 0) Link.Name = L.GetAttribute("Name");
                 SymbolsLinkUpdateMode Mode;
                 if (Enum.TryParse(L.GetAttribute("UpdateMode"), out Mode)) Link.UpdateMode = Mode;
                 string GroupName = L.GetAttribute("Group");

@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using SymbolSharingEngine;
-using SymbolSharingExtension;
 
 namespace TortaTor.TabManagement
 {
