@@ -7,7 +7,7 @@ namespace Bellero.SharedInterfaces.Models
     /// The context menu commands read from a module's XML configuration file.
     /// </summary>
     [XmlRoot("ContextMenuConfiguration")]
-    public class ContextMenuConfiguration
+    public partial class ContextMenuConfiguration
     {
         [XmlArray("Commands")]
         [XmlArrayItem("Command")]
