@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using Bellero.DomainLayer.Interfaces.Device;
-using Bellero.Infrastructure.Helpers;
 using Bellero.Utilities;
 
 namespace Bellero.DomainLayer.Services.Device

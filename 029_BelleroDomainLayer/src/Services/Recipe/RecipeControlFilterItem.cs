@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using Bellero.DomainLayer.Extensions;
-using Bellero.DomainLayer.Interface.Extensions;
 using Bellero.DomainLayer.Interface.Models.Recipe;
 using Bellero.DomainLayer.Interface.Services.Intellisense;
 using Bellero.DomainLayer.Interface.Services.Recipe;
-using Bellero.DomainLayer.Models.Data;
-using Bellero.DomainLayer.Models.ExportModels;
 using System;
 using Bellero.DomainLayer.Interface.Services;
 

@@ -1,4 +1,3 @@
-using Bellero.DomainLayer.Models.ScreenDesign.Contents;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.Constants
 {
