@@ -1,17 +1,29 @@
+using System;
+using System.Collections.Generic;
+
 namespace Bellero.Utilities
 {
-    using System;
-    using System.Collections.Generic;
-
     /// <summary>
-    /// Helpers on sequences.
+    /// Extension methods for sequences.
     /// </summary>
     public static class EnumerableExtensions
     {
-        /// <summary>Runs action on each item of the sequence, in order.</summary>
-        public static void ForEach<T>(this IEnumerable<T> items, Action<T> action)
+        /// <summary>
+        /// Runs the action on each item of the sequence, in order.
+        /// </summary>
+        public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
         {
-            foreach (var item in items)
+            if (source == null)
+            {
+                throw new ArgumentNullException(nameof(source));
+            }
+
+            if (action == null)
+            {
+                throw new ArgumentNullException(nameof(action));
+            }
+
+            foreach (var item in source)
             {
                 action(item);
             }
