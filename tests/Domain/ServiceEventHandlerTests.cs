@@ -5,7 +5,7 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Xunit;
 
-namespace Bellero.Tests.Domain
+namespace Bellero.Tests.DomainLayer
 {
     public class ServiceEventHandlerTests
     {
