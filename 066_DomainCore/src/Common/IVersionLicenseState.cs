@@ -3,9 +3,9 @@ using Bellero.Shared;
 namespace Domain.Core.Common
 {
     /// <summary>
-    /// What the domain asks about the licence: its level and the licensed options.
+    /// What the domain asks about the licence: its level and the licensed options. The licence state is also the version manager.
     /// </summary>
-    public interface IVersionLicenseState
+    public interface IVersionLicenseState : IVersionManager
     {
         LicenseState ApplicationLicenseState { get; }
 

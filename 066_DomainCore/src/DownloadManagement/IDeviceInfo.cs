@@ -1,0 +1,10 @@
+namespace Domain.Core.DownloadManagement
+{
+    /// <summary>
+    /// The panel a project is downloaded to (a domain service the UI container forwards to).
+    /// </summary>
+    public interface IDeviceInfo
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace Domain.Core.Serialization
+{
+    /// <summary>
+    /// Creates the writers of the project database.
+    /// </summary>
+    public interface IDbWriterFactory
+    {
+
+    }
+}
