@@ -7,7 +7,7 @@ namespace Bellero.Core
     /// <summary>
     /// Holds the current editor: a change is published to the application, and so is a change of the store it edits.
     /// </summary>
-    public class ApplicationContext : IApplicationContext
+    public partial class ApplicationContext : IApplicationContext
     {
         private readonly IEventManager _eventManager;
 

@@ -1,3 +1,7 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Bellero.Core.CutCopyPaste;
+using Bellero.Core.UndoRedo;
 using Domain.Core.Common;
 
 namespace Bellero.Core
@@ -9,6 +13,27 @@ namespace Bellero.Core
 
         /// <summary>Told when the user has made this view the current editor.</summary>
         void OnUserActivatedNotification();
+
+        /// <summary>True while the user is still dragging a selection.</summary>
+        bool IsSelectionInProgress { get; }
+
+        bool CanCopy();
+
+        bool CanCut();
+
+        bool CanDelete();
+
+        bool CanPaste(ClipboardInfo clipboardInfo);
+
+        /// <summary>Copies the selection; null when nothing was copied.</summary>
+        Task<BackupData> Copy(UndoableAction undoableAction);
+
+        Task Delete(UndoableAction undoableAction);
+
+        /// <summary>False when the editor refuses the paste before it starts.</summary>
+        bool BeforePaste(ClipboardInfo clipboardInfo);
+
+        Task Paste(ClipboardInfo clipboardInfo);
     }
 
     /// <summary>The application's state that views share: which editor is current.</summary>
@@ -17,6 +42,21 @@ namespace Bellero.Core
         IEditable CurrentEditor { get; }
 
         void SetCurrentEditor(IEditable editor);
+
+        /// <summary>The undo history of the current editor's store, the latest step first.</summary>
+        IEnumerable<UndoCommand> UndoStackItems { get; }
+
+        IEnumerable<UndoCommand> RedoStackItems { get; }
+
+        bool CanUndo();
+
+        bool CanRedo();
+
+        Task Undo();
+
+        Task Redo();
+
+        void ClearUndoRedoStack(StoreInfo storeInfo);
     }
 
     /// <summary>A view that shows localized texts and must refresh them when the application language changes.</summary>

@@ -1,8 +1,11 @@
 namespace Bellero.Tests.Start
 {
     using System;
+    using System.Threading.Tasks;
     using Bellero.Core;
+    using Bellero.Core.CutCopyPaste;
     using Bellero.Core.Events;
+    using Bellero.Core.UndoRedo;
     using Bellero.UI.Shared.Common;
     using Domain.Core.Common;
     using Xunit;
@@ -42,6 +45,24 @@ namespace Bellero.Tests.Start
             public void OnUserActivatedNotification()
             {
             }
+
+            public bool IsSelectionInProgress => false;
+
+            public bool CanCopy() => false;
+
+            public bool CanCut() => false;
+
+            public bool CanDelete() => false;
+
+            public bool CanPaste(ClipboardInfo clipboardInfo) => false;
+
+            public Task<BackupData> Copy(UndoableAction undoableAction) => Task.FromResult<BackupData>(null);
+
+            public Task Delete(UndoableAction undoableAction) => Task.CompletedTask;
+
+            public bool BeforePaste(ClipboardInfo clipboardInfo) => false;
+
+            public Task Paste(ClipboardInfo clipboardInfo) => Task.CompletedTask;
         }
     }
 }

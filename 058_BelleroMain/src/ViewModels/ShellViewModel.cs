@@ -1,6 +1,8 @@
 using Bellero.Main.Signature;
+using HelperFile = Bellero.Infrastructure.Helpers.HelperFile;
 using Bellero.Logging.Services;
 using Bellero.Shared.Extensions;
+using BindableBase = Bellero.Core.BindableBase;
 using Bellero.UI.Shared.Common;
 using Bellero.UI.Shared.Events;
 using Bellero.UI.Shared.Helpers;

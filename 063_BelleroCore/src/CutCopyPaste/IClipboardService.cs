@@ -1,7 +1,14 @@
+using System.Threading.Tasks;
+
 namespace Bellero.Core.CutCopyPaste
 {
-    /// <summary>The designer's clipboard for copied objects.</summary>
     public interface IClipboardService
     {
+        /// <summary>What the clipboard holds, or null when it holds nothing the editors know.</summary>
+        ClipboardInfo GetClipboardInfo();
+
+        Task Copy(BackupData backupData);
+
+        Task Copy(IManifoldBackupData backupData);
     }
 }

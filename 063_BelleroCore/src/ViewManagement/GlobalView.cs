@@ -30,23 +30,29 @@ namespace Bellero.Core.ViewManagement
     }
 
     /// <summary>An entry of the views menu: the command that opens the view, and its title in a resource assembly.</summary>
-    public class GlobalViewNavigationInfo
+    public class GlobalViewNavigationInfo : BindableBase
     {
         public GlobalViewNavigationInfo(ICommand command, GlobalView globalView, string resourceAssembly, string titleKey)
         {
-            Command = command ?? throw new ArgumentNullException(nameof(command));
+            NavigateToGlobalViewCommand = command ?? throw new ArgumentNullException(nameof(command));
             GlobalView = globalView;
             ResourceAssembly = resourceAssembly;
             TitleKey = titleKey;
         }
 
-        public ICommand Command { get; }
+        public ICommand NavigateToGlobalViewCommand { get; }
 
         public GlobalView GlobalView { get; }
 
         public string ResourceAssembly { get; }
 
         public string TitleKey { get; }
+
+        /// <summary>The entry's caption in the current application language.</summary>
+        public string Title => Localization.LocalizationTextProvider.Default.GetLocalizedText(ResourceAssembly, TitleKey);
+
+        /// <summary>Tells the menu to show <see cref="Title"/> again, after the application language changed.</summary>
+        public void OnLanguageChanged() => RaisePropertyChanged(nameof(Title));
     }
 }
 

@@ -18,7 +18,7 @@ namespace Bellero.UI.Shared.Common
             _eventAggregator = eventAggregator ?? throw new ArgumentNullException(nameof(eventAggregator));
         }
 
-        public void Subscribe<TEventArgs>(Action<TEventArgs> handler) =>
+        public IDisposable Subscribe<TEventArgs>(Action<TEventArgs> handler) =>
             _eventAggregator.GetEvent<PubSubEvent<TEventArgs>>().Subscribe(handler, ThreadOption.PublisherThread, true);
 
         public void Unsubscribe<TEventArgs>(Action<TEventArgs> handler) =>

@@ -20,6 +20,9 @@ namespace Bellero.UI.Shared.Helpers
     /// </summary>
     public static class ResourceHelper
     {
+        /// <summary>The culture name the designer's texts are looked up in (the parent culture for Chinese).</summary>
+        public static string ApplicationLanguage { get; set; } = "en-US";
+
         /// <summary>The folder of this brand, application and version in the local application data; it may not exist yet.</summary>
         public static string GetLocalApplicationDataFolder()
         {

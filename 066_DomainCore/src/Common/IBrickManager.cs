@@ -1,4 +1,3 @@
-using Bellero.Shared;
 
 namespace Domain.Core.Common
 {

@@ -7,7 +7,8 @@ namespace Domain.Core.Common
     /// </summary>
     public interface IEventManager
     {
-        void Subscribe<TEventArgs>(Action<TEventArgs> handler);
+        /// <summary>Subscribes <paramref name="handler"/>; disposing the result ends the subscription.</summary>
+        IDisposable Subscribe<TEventArgs>(Action<TEventArgs> handler);
 
         void Unsubscribe<TEventArgs>(Action<TEventArgs> handler);
 

@@ -1,5 +1,6 @@
 using Bellero.Shared;
 
+
 namespace Domain.Core.Common
 {
     /// <summary>

@@ -1,3 +1,5 @@
+using Domain.Core.Common;
+
 namespace Bellero.Shared
 {
     /// <summary>
@@ -12,6 +14,8 @@ namespace Bellero.Shared
         string Issuer { get; set; }
 
         string PartNumber { get; set; }
+
+        string SerialNumber { get; set; }
 
         string UserName { get; set; }
 

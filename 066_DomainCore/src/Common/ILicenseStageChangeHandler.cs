@@ -1,3 +1,5 @@
+using Domain.Core.Common;
+
 namespace Bellero.Shared
 {
     /// <summary>

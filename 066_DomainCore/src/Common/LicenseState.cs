@@ -1,4 +1,4 @@
-namespace Bellero.Shared
+namespace Domain.Core.Common
 {
     /// <summary>
     /// The licence level the licence check found; None means no valid licence.
@@ -11,7 +11,8 @@ namespace Bellero.Shared
         Purchase,
         Ozon,
         Professional,
-        Unlicensed
+        Unlicensed,
+        FullyFunctional
     }
 
 }

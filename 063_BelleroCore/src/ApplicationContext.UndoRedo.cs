@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Bellero.Core.UndoRedo;
+using Domain.Core.Common;
+
+namespace Bellero.Core
+{
+    /// <summary>
+    /// The undo history, kept per store: the current editor's store decides which history undo and redo work on.
+    /// Commands run one at a time under the command lock.
+    /// </summary>
+    public partial class ApplicationContext
+    {
+        private sealed class History
+        {
+            public readonly Stack<UndoCommand> Undo = new Stack<UndoCommand>();
+            public readonly Stack<UndoCommand> Redo = new Stack<UndoCommand>();
+        }
+
+        private sealed class CommandLock : IDisposable
+        {
+            private int _released;
+
+            public void Dispose()
+            {
+                if (Interlocked.Exchange(ref _released, 1) == 0)
+                {
+                    CommandSemaphore.Release();
+                }
+            }
+        }
+
+        private static readonly SemaphoreSlim CommandSemaphore = new SemaphoreSlim(1, 1);
+        private readonly Dictionary<StoreInfo, History> _histories = new Dictionary<StoreInfo, History>();
+
+        /// <summary>True while a command holds the command lock.</summary>
+        public static bool IsExecutingCommand => CommandSemaphore.CurrentCount == 0;
+
+        /// <summary>
+        /// Takes the command lock; disposing the result releases it. With <paramref name="preventRecursion"/> a command
+        /// started while another holds the lock is rejected, otherwise it waits for the lock.
+        /// </summary>
+        public static async Task<IDisposable> GetCommandLock(bool preventRecursion = true)
+        {
+            if (preventRecursion)
+            {
+                if (!CommandSemaphore.Wait(0))
+                {
+                    throw new InvalidOperationException("Another command is being executed.");
+                }
+            }
+            else
+            {
+                await CommandSemaphore.WaitAsync().ConfigureAwait(false);
+            }
+
+            return new CommandLock();
+        }
+
+        public IEnumerable<UndoCommand> UndoStackItems => CurrentHistory()?.Undo.ToArray() ?? Enumerable.Empty<UndoCommand>();
+
+        public IEnumerable<UndoCommand> RedoStackItems => CurrentHistory()?.Redo.ToArray() ?? Enumerable.Empty<UndoCommand>();
+
+        public bool CanUndo() => CurrentHistory()?.Undo.Count > 0;
+
+        public bool CanRedo() => CurrentHistory()?.Redo.Count > 0;
+
+        public async Task Undo()
+        {
+            var history = CurrentHistory();
+            if (history == null || history.Undo.Count == 0)
+            {
+                return;
+            }
+
+            var command = history.Undo.Pop();
+            // A step that could not be undone stays where it was.
+            if (await command.UndoAsync().ConfigureAwait(true))
+            {
+                history.Redo.Push(command);
+            }
+            else
+            {
+                history.Undo.Push(command);
+            }
+
+            _eventManager.Publish(new UndoRedoStackChangedEventArgs(false));
+        }
+
+        public async Task Redo()
+        {
+            var history = CurrentHistory();
+            if (history == null || history.Redo.Count == 0)
+            {
+                return;
+            }
+
+            var command = history.Redo.Pop();
+            if (await command.RedoAsync().ConfigureAwait(true))
+            {
+                history.Undo.Push(command);
+            }
+            else
+            {
+                history.Redo.Push(command);
+            }
+
+            _eventManager.Publish(new UndoRedoStackChangedEventArgs(false));
+        }
+
+        public void ClearUndoRedoStack(StoreInfo storeInfo)
+        {
+            if (storeInfo == null || !_histories.Remove(storeInfo))
+            {
+                return;
+            }
+
+            _eventManager.Publish(new UndoRedoStackChangedEventArgs(true));
+        }
+
+        private History CurrentHistory()
+        {
+            var storeInfo = CurrentEditor?.StoreInfo;
+            if (storeInfo == null)
+            {
+                return null;
+            }
+
+            if (!_histories.TryGetValue(storeInfo, out var history))
+            {
+                history = new History();
+                _histories[storeInfo] = history;
+            }
+
+            return history;
+        }
+    }
+}

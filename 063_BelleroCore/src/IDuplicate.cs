@@ -1,0 +1,12 @@
+using System.Threading.Tasks;
+
+namespace Bellero.Core
+{
+    /// <summary>An editor that can duplicate its selection.</summary>
+    public interface IDuplicate
+    {
+        bool CanDuplicate();
+
+        Task Duplicate();
+    }
+}
