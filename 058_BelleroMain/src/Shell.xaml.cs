@@ -20,7 +20,7 @@ using Domain.Core.TextScripting;
 using Prism.Regions;
 using JaldeMex.BrandIdentity.Controls.Extensions;
 using DragEventHandler = System.Windows.DragEventHandler;
-using WindowPlacement = Bellero.Core.WindowPlacement;
+using WindowPlacement = Bellero.Main.WindowPlacement;
 
 namespace Bellero.Main
 {

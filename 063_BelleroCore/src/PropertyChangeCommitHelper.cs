@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
@@ -22,6 +23,23 @@ namespace Bellero.Core
             }
 
             expression.UpdateSource();
+        }
+
+        private static bool _isGlobalMouseDownHooked;
+
+        /// <summary>
+        /// From now on a mouse press in any window commits the pending edit of the focused text box first, so a click
+        /// elsewhere never loses what was typed. Hooking twice has no further effect.
+        /// </summary>
+        public static void HookGlobalMouseDown()
+        {
+            if (_isGlobalMouseDownHooked)
+            {
+                return;
+            }
+
+            _isGlobalMouseDownHooked = true;
+            EventManager.RegisterClassHandler(typeof(Window), UIElement.PreviewMouseDownEvent, new MouseButtonEventHandler((_, __) => CommitChanges()), true);
         }
     }
 }

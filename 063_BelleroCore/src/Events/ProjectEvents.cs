@@ -10,3 +10,11 @@ namespace Bellero.Core.Events
     {
     }
 }
+
+namespace Bellero.Core.Events
+{
+    /// <summary>Published (without a payload) when the explorer of compound objects is shown.</summary>
+    public class ShowCompoundObjectExplorerEventArgs
+    {
+    }
+}

@@ -34,3 +34,12 @@ namespace Bellero.Core.TextScripting
         IWebViewWrapper GetSilentView();
     }
 }
+
+namespace Bellero.Core.TextScripting
+{
+    /// <summary>The editor of a text script, as the shell sees it: whether its code editor has the keyboard focus.</summary>
+    public interface ITextScriptEditor
+    {
+        bool IsEditorFocused();
+    }
+}
