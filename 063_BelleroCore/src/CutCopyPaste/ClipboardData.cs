@@ -13,6 +13,13 @@ namespace Bellero.Core.CutCopyPaste
     /// <summary>What the clipboard holds, as the editors are asked whether they can paste it.</summary>
     public class ClipboardInfo
     {
+        public ClipboardInfo(object data)
+        {
+            Data = data;
+        }
+
+        /// <summary>The copied data: a <see cref="BackupData"/> or an <see cref="IManifoldBackupData"/>.</summary>
+        public object Data { get; }
     }
 
     /// <summary>An editor whose insert commands also depend on the clipboard.</summary>
