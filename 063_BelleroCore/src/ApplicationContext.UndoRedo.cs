@@ -64,6 +64,25 @@ namespace Bellero.Core
 
         public IEnumerable<UndoCommand> RedoStackItems => CurrentHistory()?.Redo.ToArray() ?? Enumerable.Empty<UndoCommand>();
 
+        public async Task AddToUndoStack(UndoCommand command)
+        {
+            if (command == null)
+            {
+                throw new ArgumentNullException(nameof(command));
+            }
+
+            var history = CurrentHistory() ?? throw new InvalidOperationException("No editor is active.");
+            if (!await command.RedoAsync().ConfigureAwait(true))
+            {
+                return;
+            }
+
+            history.Undo.Push(command);
+            // A new step ends the redo history: what was undone before can no longer be redone.
+            history.Redo.Clear();
+            _eventManager.Publish(new UndoRedoStackChangedEventArgs(false));
+        }
+
         public bool CanUndo() => CurrentHistory()?.Undo.Count > 0;
 
         public bool CanRedo() => CurrentHistory()?.Redo.Count > 0;

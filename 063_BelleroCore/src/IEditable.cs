@@ -48,6 +48,9 @@ namespace Bellero.Core
 
         IEnumerable<UndoCommand> RedoStackItems { get; }
 
+        /// <summary>Runs <paramref name="command"/> and, when it succeeded, makes it the latest step of the current store's history.</summary>
+        Task AddToUndoStack(UndoCommand command);
+
         bool CanUndo();
 
         bool CanRedo();

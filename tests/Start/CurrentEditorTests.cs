@@ -36,7 +36,7 @@ namespace Bellero.Tests.Start
             Assert.Same(second, AppContextProvider.CurrentEditor);
         }
 
-        private sealed class Editor : IEditable
+        internal sealed class Editor : IEditable
         {
             public Editor(StoreInfo storeInfo) => StoreInfo = storeInfo;
 
