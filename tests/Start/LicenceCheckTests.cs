@@ -3,7 +3,7 @@ namespace Bellero.Tests.Start
     using Bellero.Main;
     using Bellero.Main.License;
     using Bellero.Shared;
-    using Domain.Core.Common;
+    using global::Domain.Core.Common;
     using Bellero.UI.Shared.Common;
     using Unity;
     using Xunit;

@@ -9,7 +9,7 @@ namespace Bellero.Tests.Start
     using Bellero.Core.CutCopyPaste;
     using Bellero.Core.UndoRedo;
     using Bellero.UI.Shared.Common;
-    using Domain.Core.Common;
+    using global::Domain.Core.Common;
     using Xunit;
 
     /// <summary>
