@@ -1,0 +1,30 @@
+namespace Bellero.Core.CutCopyPaste
+{
+    /// <summary>What an editor copies: the data it can paste back later.</summary>
+    public class BackupData
+    {
+    }
+
+    /// <summary>Copied data made of several kinds of objects at once; the clipboard keeps it apart from plain backup data.</summary>
+    public interface IManifoldBackupData
+    {
+    }
+
+    /// <summary>What the clipboard holds, as the editors are asked whether they can paste it.</summary>
+    public class ClipboardInfo
+    {
+        public ClipboardInfo(object data)
+        {
+            Data = data;
+        }
+
+        /// <summary>The copied data: a <see cref="BackupData"/> or an <see cref="IManifoldBackupData"/>.</summary>
+        public object Data { get; }
+    }
+
+    /// <summary>An editor whose insert commands also depend on the clipboard.</summary>
+    public interface ISupportsInsertAsPaste
+    {
+        void RaiseCanExecuteChanged();
+    }
+}
