@@ -1,0 +1,46 @@
+using System;
+
+namespace Bellero.Core.Events
+{
+    /// <summary>Published when a project starts being created or opened, before its data is loaded.</summary>
+    public class ProjectCreatingEventArgs
+    {
+    }
+
+    /// <summary>Published once a project is created or opened: the modules show their project views.</summary>
+    public class ProjectCreatedEventArgs
+    {
+    }
+
+    /// <summary>Published when the open project starts closing.</summary>
+    public class ProjectClosingEventArgs
+    {
+    }
+
+    /// <summary>Published after the project is closed: the modules drop their project views.</summary>
+    public class ProjectClosedEventArgs
+    {
+    }
+
+    /// <summary>
+    /// Asks for the view that a view key names, optionally for one screen; the screen controller that supports the key
+    /// shows it.
+    /// </summary>
+    public class NavigateToViewEventArgs
+    {
+        public NavigateToViewEventArgs(string viewKey)
+        {
+            ViewKey = viewKey;
+        }
+
+        public NavigateToViewEventArgs(string viewKey, Guid? screenUniqueId)
+            : this(viewKey)
+        {
+            ScreenUniqueId = screenUniqueId;
+        }
+
+        public string ViewKey { get; }
+
+        public Guid? ScreenUniqueId { get; }
+    }
+}
