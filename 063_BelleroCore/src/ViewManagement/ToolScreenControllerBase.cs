@@ -27,7 +27,7 @@ namespace Bellero.Core.ViewManagement
         public IList<ViewCompositionKey> ProjectLoadViewCompositionKeys { get; } = new List<ViewCompositionKey>();
 
         /// <summary>The views placed in the shell's regions.</summary>
-        public IList<ViewCompositionKey> RegionLoadViewCompositionKeys { get; } = new List<ViewCompositionKey>();
+        public IList<RegionViewCompositionKey> RegionLoadViewCompositionKeys { get; } = new List<RegionViewCompositionKey>();
 
         /// <summary>The views shown only when asked for.</summary>
         public IList<ViewCompositionKey> OnDemandLoadViewCompositionKeys { get; } = new List<ViewCompositionKey>();
