@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Bellero.Core.Annotations;
 using Bellero.Core.ApplicationServices;
 using Bellero.UI.Shared.Common;
-using Bellero.UI.Shared.Constants;
 using Domain.Core.Common;
 
 namespace Bellero.Modules.Project
