@@ -1,46 +1,20 @@
-using System;
-
 namespace Bellero.Core.Events
 {
-    /// <summary>Published when a project starts being created or opened, before its data is loaded.</summary>
+    /// <summary>Published (without a payload) when a project is being created or opened.</summary>
     public class ProjectCreatingEventArgs
     {
     }
 
-    /// <summary>Published once a project is created or opened: the modules show their project views.</summary>
-    public class ProjectCreatedEventArgs
-    {
-    }
-
-    /// <summary>Published when the open project starts closing.</summary>
+    /// <summary>Published (without a payload) when the open project is being closed.</summary>
     public class ProjectClosingEventArgs
     {
     }
+}
 
-    /// <summary>Published after the project is closed: the modules drop their project views.</summary>
-    public class ProjectClosedEventArgs
+namespace Bellero.Core.Events
+{
+    /// <summary>Published (without a payload) when the explorer of compound objects is shown.</summary>
+    public class ShowCompoundObjectExplorerEventArgs
     {
-    }
-
-    /// <summary>
-    /// Asks for the view that a view key names, optionally for one screen; the screen controller that supports the key
-    /// shows it.
-    /// </summary>
-    public class NavigateToViewEventArgs
-    {
-        public NavigateToViewEventArgs(string viewKey)
-        {
-            ViewKey = viewKey;
-        }
-
-        public NavigateToViewEventArgs(string viewKey, Guid? screenUniqueId)
-            : this(viewKey)
-        {
-            ScreenUniqueId = screenUniqueId;
-        }
-
-        public string ViewKey { get; }
-
-        public Guid? ScreenUniqueId { get; }
     }
 }
