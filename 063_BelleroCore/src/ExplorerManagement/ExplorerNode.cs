@@ -1,0 +1,39 @@
+using System;
+using Bellero.UI.Shared.Common;
+
+namespace Bellero.Core.ExplorerManagement
+{
+    /// <summary>A node of an explorer tree: the text and the icon (by name, see <see cref="IIconProvider"/>) it shows.</summary>
+    public abstract class ExplorerNode : BindableBase
+    {
+        public abstract string DisplayName { get; }
+
+        public abstract string IconName { get; }
+    }
+
+    /// <summary>An item of an explorer tree, below the explorer view model that roots it.</summary>
+    public abstract class ExplorerItemBase : ExplorerNode
+    {
+        protected ExplorerItemBase(ExplorerItemViewModelBase root, ExplorerNode parent)
+        {
+            Root = root;
+            Parent = parent;
+        }
+
+        /// <summary>The explorer view model whose tree holds this item.</summary>
+        public ExplorerItemViewModelBase Root { get; }
+
+        public ExplorerNode Parent { get; }
+    }
+
+    /// <summary>The view model of one module's part of the project explorer: the root of its items.</summary>
+    public abstract class ExplorerItemViewModelBase : ExplorerNode
+    {
+        protected ExplorerItemViewModelBase(IUIServiceProvider uiServiceProvider)
+        {
+            UiServiceProvider = uiServiceProvider ?? throw new ArgumentNullException(nameof(uiServiceProvider));
+        }
+
+        protected IUIServiceProvider UiServiceProvider { get; }
+    }
+}
