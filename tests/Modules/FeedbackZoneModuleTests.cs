@@ -39,7 +39,7 @@ namespace Bellero.Tests.Modules
             Assert.Equal(new[] { "tool FeedbackZoneView/FeedbackZoneViewModel False" }, views.Calls);
             var entry = menu.Entries[GlobalView.FeedbackZone];
             Assert.Equal("TAB_FEEDBACKZONE_ERROR_LABEL", entry.TitleKey);
-            entry.Command.Execute(null);
+            entry.NavigateToGlobalViewCommand.Execute(null);
             events.Publish(new ProjectClosedEventArgs());
 
             Assert.Equal(new[]
