@@ -23,6 +23,11 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>
         /// None
         /// </summary>
-        None
+        None,
+
+        /// <summary>
+        /// Critical Level: shown even for hidden properties
+        /// </summary>
+        Critical
     }
 }
