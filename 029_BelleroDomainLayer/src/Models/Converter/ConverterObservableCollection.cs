@@ -1,4 +1,3 @@
-using Bellero.DomainLayer.Internal;
 using Bellero.DomainLayer.Interface.Models.Converter;
 using Bellero.DomainLayer.Interface.Models.Validations;
 
