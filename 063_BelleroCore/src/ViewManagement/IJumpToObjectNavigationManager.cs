@@ -1,0 +1,7 @@
+namespace Bellero.Core.ViewManagement
+{
+    /// <summary>Opens the view of an object that a list (cross references, feedback zone) points at.</summary>
+    public interface IJumpToObjectNavigationManager
+    {
+    }
+}

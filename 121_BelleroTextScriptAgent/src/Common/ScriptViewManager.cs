@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using Bellero.Core.TextScripting;
+using Microsoft.Web.WebView2.Wpf;
+
+namespace Bellero.TextScriptAgent.Common
+{
+    /// <summary>
+    /// Holds the web views of the script agent. The silent view has no window of its own: it is
+    /// created on first use and lives as long as the main window.
+    /// </summary>
+    public class ScriptViewManager : IScriptViewManager
+    {
+        private readonly List<WebViewWrapper> _views = new List<WebViewWrapper>();
+        private WebViewWrapper _silentView;
+        private Window _mainWindow;
+
+        public void ConfigureMainWindow(Window mainWindow)
+        {
+            _mainWindow = mainWindow ?? throw new ArgumentNullException(nameof(mainWindow));
+            // The views go with the main window: closing it releases their browsers.
+            _mainWindow.Closed += (_, __) => Dispose();
+        }
+
+        public IWebViewWrapper GetSilentView()
+        {
+            if (_silentView == null)
+            {
+                _silentView = new WebViewWrapper(new WebView2 { Visibility = Visibility.Collapsed });
+                _views.Add(_silentView);
+            }
+
+            return _silentView;
+        }
+
+        /// <summary>The views that are open now, the silent view among them.</summary>
+        public IReadOnlyList<WebViewWrapper> OpenViews => _views;
+
+        public void Dispose()
+        {
+            foreach (var view in _views)
+            {
+                view.Dispose();
+            }
+
+            _views.Clear();
+            _silentView = null;
+        }
+    }
+}
