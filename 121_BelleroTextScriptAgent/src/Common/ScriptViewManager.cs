@@ -14,13 +14,13 @@ namespace Bellero.TextScriptAgent.Common
     {
         private readonly List<WebViewWrapper> _views = new List<WebViewWrapper>();
         private WebViewWrapper _silentView;
-        private Window _mainWindow;
+
+        /// <summary>The window the script views belong to; the shell disposes this manager when it closes.</summary>
+        public Window MainWindow { get; private set; }
 
         public void ConfigureMainWindow(Window mainWindow)
         {
-            _mainWindow = mainWindow ?? throw new ArgumentNullException(nameof(mainWindow));
-            // The views go with the main window: closing it releases their browsers.
-            _mainWindow.Closed += (_, __) => Dispose();
+            MainWindow = mainWindow ?? throw new ArgumentNullException(nameof(mainWindow));
         }
 
         public IWebViewWrapper GetSilentView()
