@@ -151,14 +151,14 @@ namespace SymbolsDisplay
 				_DisplayedItem.OnNameChanged +=new JaldeMex.SymbolSharing.ItemCommonPropertiesEventHandler(WhenNameChanged);
 				_DisplayedItem.OnCommentChanged +=new JaldeMex.SymbolSharing.ItemCommonPropertiesEventHandler(WhenCommentChanged);
 				_DisplayedItem.OnOriginChanged +=new JaldeMex.SymbolSharing.ItemCommonPropertiesEventHandler(WhenOriginChanged);
-				_DisplayedItem.OnSymbolDataTypeChanged +=new JaldeMex.SymbolSharing.SymbolsListItemEventHandler(WhenTypeNameChanged);
-				_DisplayedItem.OnUserVisibleTypeNameChanged +=new JaldeMex.SymbolSharing.SymbolsListItemEventHandler(WhenUserVisibleTypeNameChanged);
-				_DisplayedItem.OnDataTypeKindChanged +=new JaldeMex.SymbolSharing.SymbolsListItemEventHandler(WhenTypeNameChanged);
-				_DisplayedItem.OnAccessModeChanged +=new JaldeMex.SymbolSharing.SymbolsListItemEventHandler(WhenAccessChanged);
-				_DisplayedItem.OnUnitChanged +=new JaldeMex.SymbolSharing.SymbolsListItemEventHandler(WhenUnitChanged);
-				_DisplayedItem.OnBitsDefinitionChanged +=new JaldeMex.SymbolSharing.SymbolsListItemEventHandler(WhenBitsDefinitionChanged);
-				_DisplayedItem.OnStringLengthChanged +=new JaldeMex.SymbolSharing.SymbolsListItemEventHandler(WhenStringLengthChanged);
-				_DisplayedItem.OnSymbolRangeDefinitionChanged +=new JaldeMex.SymbolSharing.SymbolsListItemEventHandler(WhenRangeDefinitionChanged);
+				_DisplayedItem.OnSymbolDataTypeChanged +=new SymbolsListItemEventHandler(WhenTypeNameChanged);
+				_DisplayedItem.OnUserVisibleTypeNameChanged +=new SymbolsListItemEventHandler(WhenUserVisibleTypeNameChanged);
+				_DisplayedItem.OnDataTypeKindChanged +=new SymbolsListItemEventHandler(WhenTypeNameChanged);
+				_DisplayedItem.OnAccessModeChanged +=new SymbolsListItemEventHandler(WhenAccessChanged);
+				_DisplayedItem.OnUnitChanged +=new SymbolsListItemEventHandler(WhenUnitChanged);
+				_DisplayedItem.OnBitsDefinitionChanged +=new SymbolsListItemEventHandler(WhenBitsDefinitionChanged);
+				_DisplayedItem.OnStringLengthChanged +=new SymbolsListItemEventHandler(WhenStringLengthChanged);
+				_DisplayedItem.OnSymbolRangeDefinitionChanged +=new SymbolsListItemEventHandler(WhenRangeDefinitionChanged);
 			}
 		}
 
@@ -173,14 +173,14 @@ namespace SymbolsDisplay
 				_DisplayedItem.OnNameChanged -=new JaldeMex.SymbolSharing.ItemCommonPropertiesEventHandler(WhenNameChanged);
 				_DisplayedItem.OnCommentChanged -=new JaldeMex.SymbolSharing.ItemCommonPropertiesEventHandler(WhenCommentChanged);
 				_DisplayedItem.OnOriginChanged -=new JaldeMex.SymbolSharing.ItemCommonPropertiesEventHandler(WhenOriginChanged);
-				_DisplayedItem.OnSymbolDataTypeChanged -=new JaldeMex.SymbolSharing.SymbolsListItemEventHandler(WhenTypeNameChanged);
-				_DisplayedItem.OnDataTypeKindChanged -=new JaldeMex.SymbolSharing.SymbolsListItemEventHandler(WhenTypeNameChanged);
-				_DisplayedItem.OnUserVisibleTypeNameChanged -=new JaldeMex.SymbolSharing.SymbolsListItemEventHandler(WhenUserVisibleTypeNameChanged);
-				_DisplayedItem.OnAccessModeChanged -=new JaldeMex.SymbolSharing.SymbolsListItemEventHandler(WhenAccessChanged);
-				_DisplayedItem.OnUnitChanged -=new JaldeMex.SymbolSharing.SymbolsListItemEventHandler(WhenUnitChanged);
-				_DisplayedItem.OnBitsDefinitionChanged -=new JaldeMex.SymbolSharing.SymbolsListItemEventHandler(WhenBitsDefinitionChanged);
-				_DisplayedItem.OnStringLengthChanged -=new JaldeMex.SymbolSharing.SymbolsListItemEventHandler(WhenStringLengthChanged);
-				_DisplayedItem.OnSymbolRangeDefinitionChanged -=new JaldeMex.SymbolSharing.SymbolsListItemEventHandler(WhenRangeDefinitionChanged);
+				_DisplayedItem.OnSymbolDataTypeChanged -=new SymbolsListItemEventHandler(WhenTypeNameChanged);
+				_DisplayedItem.OnDataTypeKindChanged -=new SymbolsListItemEventHandler(WhenTypeNameChanged);
+				_DisplayedItem.OnUserVisibleTypeNameChanged -=new SymbolsListItemEventHandler(WhenUserVisibleTypeNameChanged);
+				_DisplayedItem.OnAccessModeChanged -=new SymbolsListItemEventHandler(WhenAccessChanged);
+				_DisplayedItem.OnUnitChanged -=new SymbolsListItemEventHandler(WhenUnitChanged);
+				_DisplayedItem.OnBitsDefinitionChanged -=new SymbolsListItemEventHandler(WhenBitsDefinitionChanged);
+				_DisplayedItem.OnStringLengthChanged -=new SymbolsListItemEventHandler(WhenStringLengthChanged);
+				_DisplayedItem.OnSymbolRangeDefinitionChanged -=new SymbolsListItemEventHandler(WhenRangeDefinitionChanged);
 				// Clears the address selector so it stops showing the item being detached.
 				UIAddress.Address = null;
 			}
@@ -319,8 +319,9 @@ namespace SymbolsDisplay
 		private void WhenBitsDefinitionChanged(IItemCommonProperties TheItem)
 		{
 			string SomeText ;
-			if( _DisplayedItem.BitsDefinition != null)
-				SomeText = "StartBit: " + _DisplayedItem.BitsDefinition.StartBit.ToString() + " Length:" + _DisplayedItem.BitsDefinition.Length.ToString() ;
+			BitsManagement Bits = _DisplayedItem.BitsDefinition;
+			if( Bits != null)
+				SomeText = "StartBit: " + Bits.StartBit.ToString() + " Length:" + Bits.Length.ToString() ;
 			else
 				SomeText = "" ;
 			if( _DisplayedItem.DataTypeKind == DataTypeKind.dkBitstring || _DisplayedItem.DataTypeKind == DataTypeKind.dkUnion)

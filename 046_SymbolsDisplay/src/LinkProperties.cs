@@ -1,5 +1,6 @@
 using JaldeMex.SEDesign;
 using JaldeMex.SymbolSharing;
+using LinkSpecificProperties = JaldeMex.SEDesign.LinkSpecificProperties;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

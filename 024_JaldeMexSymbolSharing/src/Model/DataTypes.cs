@@ -727,7 +727,11 @@ namespace JaldeMex.SymbolSharing
             set { if (_Name != value) { _Name = value; OnElementChanged?.Invoke(); } }
         }
 
-        public object Value => _Value;
+        public object Value
+        {
+            get { return _Value; }
+            set { if (!Equals(_Value, value)) { _Value = value; OnElementChanged?.Invoke(); } }
+        }
 
         public MultiLanguageString Comment => _Comment;
 

@@ -31,6 +31,7 @@ namespace JaldeMex.SymbolSharing
             _Owner = TheOwner;
             _FieldOrder = TheOrder;
             _Limits = new RangeDefinition(this);
+            _Limits.OnChanged += () => RaiseField(OnRangeDefinitionChanged);
             _Address.OnAddressChanged += a => RaiseField(OnAddressChanged);
             _Owner?.AddField(this);
         }
@@ -72,9 +73,11 @@ namespace JaldeMex.SymbolSharing
             set
             {
                 if (_FieldOrder == value) return;
+                uint PreviousOrder = _FieldOrder;
                 _FieldOrder = value;
                 SetModified();
                 _Owner?.Reorder();
+                OnFieldOrderChanged?.Invoke(this, PreviousOrder);
             }
         }
 

@@ -211,7 +211,11 @@ namespace JaldeMex.SymbolSharing
 
         public DateTime SourceFileDate { get; set; }
 
-        public DateTime LastUpdateDate { get; private set; }
+        public DateTime LastUpdateDate
+        {
+            get { return _LastUpdateDate; }
+            private set { if (_LastUpdateDate != value) { _LastUpdateDate = value; OnLastUpdateDateChanged?.Invoke(this, this); } }
+        }
 
         public bool ReadOnly { get; set; }
 
@@ -301,6 +305,7 @@ namespace JaldeMex.SymbolSharing
                 _Module = TheModule;
                 _Format = WithFormat;
                 _Connection = WithConnection;
+                OnSourceChanged?.Invoke(this, this);
                 State = SymbolsLinkState.TARGET_CONNECTED;
             }
             else if (TheModule != _Module) TheModule.Dispose();
@@ -311,6 +316,7 @@ namespace JaldeMex.SymbolSharing
         {
             if (NewConnection == null || _Module == null) return false;
             _Connection = NewConnection;
+            OnSourceChanged?.Invoke(this, this);
             _Module.ConnectionInfo = NewConnection;
             return UpdateNow();
         }

@@ -137,6 +137,7 @@ namespace SymbolsDisplay.SpecificControls
       None,
       StringLength,
       BitsDefinition,
+      NoDisplay = None,
     }
 
     [Browsable(false)]

@@ -11,7 +11,7 @@ namespace SymbolsDisplay.SpecificControls
     /// </summary>
     public class ValueModificationRateEditor : SETextBox
     {
-        private int _ModificationRate;
+        private int? _ModificationRate;
 
         public ValueModificationRateEditor()
         {
@@ -19,7 +19,7 @@ namespace SymbolsDisplay.SpecificControls
             OnEditCancelled += new EventHandler(WhenEditCancelled);
         }
 
-        public int ModificationRate
+        public int? ModificationRate
         {
             get { return _ModificationRate; }
             set { _ModificationRate = value; UpdateValue(); }
@@ -30,7 +30,7 @@ namespace SymbolsDisplay.SpecificControls
         /// <summary>Shows the rate as it is now.</summary>
         public void UpdateValue()
         {
-            Text = _ModificationRate.ToString(CultureInfo.InvariantCulture);
+            Text = _ModificationRate.HasValue ? _ModificationRate.Value.ToString(CultureInfo.InvariantCulture) : string.Empty;
         }
 
         private void WhenValueChanged(object sender, EventArgs e)

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace JaldeMex.SymbolSharing
+{
+    public partial class LinkSpecificProperties
+    {
+        /// <summary>Every identification property, for the screens that list them.</summary>
+        public IEnumerable<KeyValuePair<string, string>> IdentificationProperties => _Properties;
+    }
+}
