@@ -52,7 +52,7 @@ namespace TortaTor
 			string Pattern = "*" + Path.GetExtension(FileName).ToLowerInvariant();
 			foreach (LinkFormat F in SymbolsSharingManager.ListOfSupportedFormat)
 			{
-				if (F.FormatAccess != SymbolsFormatAccess.ReadSource) continue;
+				if (F.FormatAccess == SymbolsFormatAccess.ReadTarget) continue;
 				foreach (FileSupportInformation I in F.ListOfFileSupportInformation)
 				{
 					if (string.Equals(I.FileExtension, Pattern, StringComparison.OrdinalIgnoreCase)) return F;
@@ -68,7 +68,7 @@ namespace TortaTor
 				string Filter = string.Empty;
 				foreach (LinkFormat F in SymbolsSharingManager.ListOfSupportedFormat)
 				{
-					if (F.FormatAccess != SymbolsFormatAccess.ReadSource) continue;
+					if (F.FormatAccess == SymbolsFormatAccess.ReadTarget) continue;
 					foreach (FileSupportInformation I in F.ListOfFileSupportInformation)
 					{
 						Filter += (Filter.Length > 0 ? "|" : string.Empty) + I.FileOpenFilterText + "|" + I.FileExtension;
