@@ -272,12 +272,16 @@ namespace JaldeMex.SymbolSharing
         /// <summary>True when the selected format needs a connection (a file, a project) to be set.</summary>
         public bool NeedToDefineConnection => _Connection != null;
 
-        /// <summary>True when the connection points at an existing source that the module accepts.</summary>
+        /// <summary>True when the connection points at an existing source that the module accepts, or at a new file to be written.</summary>
         public bool ReadyToAccessSymbols
         {
             get
             {
                 if (_Connection == null || !_Connection.Exist()) return false;
+                // A file to be written need not exist yet: when a destination is wished and the
+                // format writes, a new file in an existing folder is ready.
+                if (_WishedAccess != SymbolsFormatAccess.ReadSource && _Format != null && _Format.FormatAccess != SymbolsFormatAccess.ReadSource
+                    && _Connection is SimpleFileConnection && !File.Exists(_Connection.IdentifierName)) return true;
                 SourceValidateConnectionStatus Status = _Connection.Validate();
                 return Status == SourceValidateConnectionStatus.OK;
             }
