@@ -242,7 +242,7 @@ namespace Bellero.PropertyInspector.ViewModels
             // pushes another entry onto the undo stack.
             if (!isCallFromUndoRedo)
             {
-                var command = new ColumnSelectionUndoableCommand(new ColumnSelectionUndoableCommandArgs(UndoableActionColumnSelection.IsSelectAllChecked, this, oldValue, newValue));
+                var command = new ColumnSelectionUndoableCommand(new ColumnSelectionUndoableCommandArgs(UndoableActionColumnSelection.SelectAll, this, oldValue, newValue));
                 this.UndoGroup.Push(command, false, true);
             }
         }
@@ -290,7 +290,7 @@ namespace Bellero.PropertyInspector.ViewModels
                 // Setting this flag makes the next UndoSelectAllMethod call return at once and
                 // clear the flag, so that call is consumed without restoring anything.
                 this.isUndoRedo = true;
-                var command = new ColumnSelectionUndoableCommand(new ColumnSelectionUndoableCommandArgs(UndoableActionColumnSelection.IsSelectAllUnchecked, this, oldValue, newValue));
+                var command = new ColumnSelectionUndoableCommand(new ColumnSelectionUndoableCommandArgs(UndoableActionColumnSelection.UnSelectAll, this, oldValue, newValue));
                 this.UndoGroup.Push(command, false, true);
             }
         }
