@@ -20,7 +20,6 @@ using Bellero.SharedInterfaces;
 using Bellero.SharedInterfaces.Defines;
 using Bellero.SharedInterfaces.Events;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Localization;
 using Bellero.Utilities.AutoCompleteHelper;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
