@@ -1,5 +1,4 @@
 using Bellero.DomainLayer.Interface.Services;
-using Bellero.LanreLix.Helpers;
 using Bellero.LanreLix.Interfaces.V24;
 using System;
 using System.IO;

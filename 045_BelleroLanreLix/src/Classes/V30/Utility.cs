@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Xml.XPath;
-using Bellero.Common.Helper;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models;
 using Bellero.DomainLayer.Interface.Models.Binding;
