@@ -56,6 +56,23 @@ namespace Bellero.LanreLix.Common
         public string CurrentTransferPath =>
             Path.Combine(GetTopLevelProjectCachePath(), "BuildFiles", "Transfer");
 
+        /// <summary>
+        /// Data stored on an SD card or a USB stick is transferred from its own external folder;
+        /// any other location uses the application folder of the transfer path.
+        /// </summary>
+        public string ExternalTransferPath(DataLocation dataLocation)
+        {
+            switch (dataLocation)
+            {
+                case DataLocation.SDCard:
+                    return Path.Combine(CurrentTransferPath, "external", "sd", "application");
+                case DataLocation.USBStorage:
+                    return Path.Combine(CurrentTransferPath, "external", "usb", "application");
+                default:
+                    return Path.Combine(CurrentTransferPath, "application");
+            }
+        }
+
         public string GetProjectCacheLocation()
         {
             // An empty GUID would make every project share one cache folder, so it is rejected
