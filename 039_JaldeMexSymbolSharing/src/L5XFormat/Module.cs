@@ -4,14 +4,13 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using JaldeMex.SymbolSharing.Logging;
-using JaldeMex.SymbolSharing.SDKSupport;
 using JaldeMex.SymbolSharing.Utility;
 
 namespace JaldeMex.SymbolSharing.L5XFormat {
 	/// <summary>
 	/// The Rockwell Automation Module class.
 	/// </summary>
-	public class Module : ModuleCommonBase {
+	public partial class Module : ModuleCommonBase {
 
 		/// <summary>
 		/// The dictionary storing all the configuration information about the different data type definition file.
@@ -1845,12 +1844,11 @@ namespace JaldeMex.SymbolSharing.L5XFormat {
 
 				string FieldType = SymbolTypeKindToUserType(TheField.DataTypeKind);
 
-				if (string.IsNullOrWhiteSpace(FieldType) && TheField.AttachedType != null) {
-					// In the file as shown, FieldType is whitespace only when the field is not
-					// basic, and such fields are written with an empty DataType. Any basic field
-					// leaves MemberNumber short of Fields.Count, which stops the whole structure
-					// from being written below.
-					if (TheField.AttachedType.Kind != ComplexDataTypeKind.Array || ((ArrayDataType)TheField.AttachedType).NumberOfDimensions <= 0) {
+				if (!string.IsNullOrWhiteSpace(FieldType)) {
+					// Only basic fields are written; a field of another type leaves MemberNumber
+					// short of Fields.Count, which stops the whole structure from being written
+					// below.
+					if (TheField.AttachedType == null || TheField.AttachedType.Kind != ComplexDataTypeKind.Array || ((ArrayDataType)TheField.AttachedType).NumberOfDimensions <= 0) {
 						++MemberNumber;
 						// source/structure/member descripteurs
 						AddAttribute(FieldNode, "Name", TheField.Name);
