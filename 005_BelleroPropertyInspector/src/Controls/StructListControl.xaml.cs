@@ -1,8 +1,5 @@
-using Bellero.SharedInterfaces.Enums;
 using Bellero.SharedInterfaces.Interfaces;
 using Xceed.Wpf.Toolkit;
-using Xceed.Wpf.Toolkit.PropertyGrid;
-using Xceed.Wpf.Toolkit.PropertyGrid.Editors;
 using System.Windows;
 using System.Windows.Controls;
 using Xceed.Wpf.Toolkit.Primitives;
