@@ -4,7 +4,7 @@
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "15.8.0.0")]
-    [global::System.Configuration.SettingsProviderAttribute(typeof(global::Bellero.Infrastructure.CustomSettingsProvider))]
+    [global::System.Configuration.SettingsProviderAttribute(typeof(global::Bellero.UI.Shared.CustomSettingsProvider.CustomSettingsProvider))]
     internal sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase {
         private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
         
