@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 
-using Bellero.DomainLayer.Interface.Ambience;
 
 namespace Bellero.PropertyInspector.Views
 {
