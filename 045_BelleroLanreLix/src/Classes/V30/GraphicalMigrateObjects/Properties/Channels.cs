@@ -2,7 +2,7 @@ using Bellero.LanreLix.Common;
 using Bellero.LanreLix.Interfaces.V30;
 using System.Collections.Generic;
 using System.Xml.XPath;
-using static Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties.Extensions;
+using static Bellero.LanreLix.Classes.V30.Extensions;
 
 namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
 {
@@ -38,7 +38,7 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
 
                 // Per-channel Min and Max are emitted only when the channel does not use the
                 // global data scale.
-                if (!GetBooleanValueFromProperty(channelNavigator, "UseGlobalDataScale"))
+                if (!channelNavigator.GetBooleanValueFromProperty("UseGlobalDataScale"))
                 {
                     channelList.AddIfNotNull(MigrateMin(channelNavigator));
                     channelList.AddIfNotNull(MigrateMax(channelNavigator));

@@ -2,7 +2,7 @@ using Bellero.LanreLix.Common;
 using Bellero.LanreLix.Interfaces.V30;
 using System.Collections.Generic;
 using System.Xml.XPath;
-using static Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties.Extensions;
+using static Bellero.LanreLix.Classes.V30.Extensions;
 
 namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
 {
@@ -21,12 +21,12 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
         {
             // A property that is not a scale label yields null, so the caller gets no
             // LabelAttribute entry at all.
-            if (!GetBooleanValueFromProperty(PropertyNavigator, "IsScaleLabel"))
+            if (!PropertyNavigator.GetBooleanValueFromProperty("IsScaleLabel"))
                 return null;
 
             // The scale type is read before the navigator is moved, because the path is relative
             // to the original property node.
-            var scaleType = GetIntValueFromProperty(PropertyNavigator, "{Scale}/ScaleAttribute/{ScaleType}");
+            var scaleType = PropertyNavigator.GetIntValueFromProperty("{Scale}/ScaleAttribute/{ScaleType}");
             // From here on PropertyNavigator points at the ScaleLabel node. If that node is
             // missing, the result is null.
             if (!AssignNavigator("{ScaleLabel}/ScaleLabel"))
@@ -75,7 +75,7 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
         {
             // A missing or empty Format produces no entry. Any text not listed below falls through
             // to 5.
-            var format = GetStringValueFromProperty(PropertyNavigator, "Format");
+            var format = PropertyNavigator.GetStringValueFromProperty("Format");
             if (string.IsNullOrEmpty(format))
                 return null;
 
@@ -110,7 +110,7 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
         {
             // The old alignment code maps as 0 to 1, 2 to 2, and anything else to 4. This matches
             // MapHorizontalAlignment in Columns.
-            var horizontalAlignment = GetNullableIntValueFromProperty(PropertyNavigator, "{HorizontalAlignment}");
+            var horizontalAlignment = PropertyNavigator.GetNullableIntValueFromProperty("{HorizontalAlignment}");
             if (horizontalAlignment == null)
                 return null;
 

@@ -2,7 +2,7 @@ using Bellero.LanreLix.Common;
 using Bellero.LanreLix.Interfaces.V30;
 using System.Collections.Generic;
 using System.Xml.XPath;
-using static Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties.Extensions;
+using static Bellero.LanreLix.Classes.V30.Extensions;
 
 namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
 {
@@ -19,7 +19,7 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
 
         public IDictionary<string, object> Migrate()
         {
-            var pressState = GetNullableIntValueFromProperty(PropertyNavigator, "{PressState}");
+            var pressState = PropertyNavigator.GetNullableIntValueFromProperty("{PressState}");
             if (pressState.HasValue)
             {
                 var list = new List<object>

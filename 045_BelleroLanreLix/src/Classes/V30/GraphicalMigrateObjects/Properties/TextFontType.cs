@@ -2,7 +2,7 @@ using Bellero.LanreLix.Common;
 using Bellero.LanreLix.Interfaces.V30;
 using System.Collections.Generic;
 using System.Xml.XPath;
-using static Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties.Extensions;
+using static Bellero.LanreLix.Classes.V30.Extensions;
 
 namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
 {
@@ -20,7 +20,7 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
         public IDictionary<string, object> Migrate()
         {
             // A missing Type value would make Equals throw here.
-            if (GetStringValueFromProperty(PropertyNavigator, "Type").Equals("SpreadSheet"))
+            if (PropertyNavigator.GetStringValueFromProperty("Type").Equals("SpreadSheet"))
             {
                 var textNode=PropertyNavigator.SelectSingleNode(Utility.CreatePropertyQuery("TextFontType"));
                 var dict= new Dictionary<string, object>();
