@@ -2,7 +2,6 @@ using System.Diagnostics;
 using System;
 
 using Bellero.Utilities;
-using static Bellero.Utilities.ExceptionFormatter;
 using Bellero.Utilities.Interfaces;
 
 namespace Bellero.LanreLix.Common
