@@ -3,6 +3,7 @@ using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Helpers;
 using System.Windows.Data;
 using WPFLocalizeExtension.Extensions;
+using BindingMode = Bellero.DomainLayer.Interface.BindingMode;
 
 namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
 {
