@@ -3,7 +3,7 @@ namespace Bellero.Tests.Start
     using System.Collections.Generic;
     using Bellero.Core.ViewManagement;
     using Bellero.UI.Shared.Common;
-    using Domain.Core.Common;
+    using global::Domain.Core.Common;
     using Unity;
     using Xunit;
 
