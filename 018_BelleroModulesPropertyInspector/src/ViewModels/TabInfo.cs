@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using Bellero.Core;
-using Bellero.Core.Controls;
-using Bellero.Core.Helpers;
-using Bellero.UI.Shared.PropertySystem.Interfaces;
 using Domain.Core.PropertySystem;
 
 namespace Bellero.Modules.PropertyInspector.ViewModels
