@@ -128,7 +128,7 @@ namespace Bellero.PropertyInspector.Views.Converters
         {
             return new TextBlock
             {
-                Text = LocExtension.GetLocalizedValue<string>(Constants.Localization.PropertyInspectorLocalizationAssembly + "NONE", null, null),
+                Text = LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.PropertyInspectorLocalizationAssembly + "NONE", null, null),
                 Height = 14,
                 VerticalAlignment = VerticalAlignment.Center
             };
