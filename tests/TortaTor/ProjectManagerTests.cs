@@ -81,6 +81,10 @@ namespace Bellero.Tests.TortaTor
                 ProjectManager.Close();
                 ProjectManager.ClearEditors();
             }
+            // The editor's ProjectManager listens to the engine's static link events for as long as the
+            // program runs: drop it here, so that links of later tests get no editor page.
+            foreach (string Name in new[] { "OnLinkAdded", "OnLinkRemoved" })
+                typeof(SymbolsSharingManager).GetField(Name, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
             SymbolsSharingManager.ModuleFolder = null;
             try { Directory.Delete(Folder, true); } catch (IOException) { }
         }

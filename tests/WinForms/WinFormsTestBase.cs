@@ -22,6 +22,8 @@ namespace Bellero.Tests.WinForms
             // The L5X definitions the editor ships with.
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RSLogix5000Definitions.xml"), Path.Combine(Folder, "RSLogix5000Definitions.xml"));
             SymbolsSharingManager.ModuleFolder = Folder;
+            // Links that earlier tests left in the engine's static list are no part of this one.
+            SymbolsSharingManager.LinkList.Clear((SymbolsLinkGroup)null);
         }
 
         /// <summary>An L5X export with a structure type, a tag of it and two tags of basic types.</summary>
