@@ -1,5 +1,4 @@
 using System.Reflection;
-using BRASANO.MiviTia.ContextMenu;
 using Bellero.Infrastructure.ContextMenu;
 using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Helpers;

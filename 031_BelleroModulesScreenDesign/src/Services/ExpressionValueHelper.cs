@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
-using Bellero.ScriptServices.Interfaces.Extension.Wrapper;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.ScriptServices.ScriptHost;
 

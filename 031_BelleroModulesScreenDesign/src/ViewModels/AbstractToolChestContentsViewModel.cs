@@ -10,7 +10,6 @@ using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using BRASANO.MiviTia.Interfaces;
 using BRASANO.MiviTia.Interfaces.Internal;
-using BRASANO.MiviTia.Interfaces.Models;
 using BRASANO.MiviTia.Interfaces.ViewModels;
 using System;
 using System.Collections.Generic;

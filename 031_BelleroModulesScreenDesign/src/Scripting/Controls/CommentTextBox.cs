@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
-using Bellero.Modules.ScreenDesign.Utilities;
 
 namespace Bellero.Modules.ScreenDesign.Scripting.Controls
 {
