@@ -1,3 +1,5 @@
+using BRASANO.GalbeNor.Interfaces.Models;
+
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {
     /// <summary>
