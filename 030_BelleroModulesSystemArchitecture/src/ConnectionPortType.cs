@@ -1,0 +1,18 @@
+namespace Bellero.Modules.SystemArchitecture
+{
+    /// <summary>
+    /// Port through which a device on the system architecture canvas is connected.
+    /// </summary>
+    public enum ConnectionPortType
+    {
+        None,
+        Undefined,
+        COM,
+        Ethernet,
+        LAN,
+        USB,
+        Opc,
+        Additional,
+        AdditionalPort
+    }
+}
