@@ -4,7 +4,6 @@ namespace Bellero.Modules.Alarm.ViewModels
     using System.Collections.Generic;
     using System.Linq;
     using Bellero.DomainLayer.Interface.Services.Multilanguage;
-    using Bellero.Infrastructure.Comparers;
 
     /// <summary>
     /// Supplies the callbacks that a message picker uses to list, filter and accept translated

@@ -5,7 +5,6 @@ namespace Bellero.Modules.Alarm.ViewModels
     using Bellero.DomainLayer.Interface.Models;
     using Bellero.DomainLayer.Interface.Models.Alarm;
     using Bellero.Infrastructure.Constants;
-    using Bellero.Infrastructure.Defines.UndoCommands.Events;
     using Bellero.Modules.Alarm.UndoableCommands;
     using Bellero.SharedInterfaces.Interfaces;
     using Microsoft.Practices.Prism.Mvvm;
