@@ -2,7 +2,6 @@ namespace Bellero.Modules.Alarm.ViewModels
 {
     using System.Collections;
 
-    using Bellero.Infrastructure.Comparers;
 
     /// <summary>
     /// Item comparer for AlarmType.
