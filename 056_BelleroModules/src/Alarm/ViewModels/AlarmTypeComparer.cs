@@ -2,6 +2,7 @@ namespace Bellero.Modules.Alarm.ViewModels
 {
     using System.Collections;
 
+    using Bellero.Infrastructure.Comparers;
 
     /// <summary>
     /// Item comparer for AlarmType.

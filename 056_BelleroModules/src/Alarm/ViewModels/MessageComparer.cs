@@ -1,6 +1,7 @@
 namespace Bellero.Modules.Alarm.ViewModels
 {
     using System.Collections;
+    using Bellero.Infrastructure.Comparers;
 
     /// <summary>
     /// Orders message cells: non-message values first, then direct messages, then string-table

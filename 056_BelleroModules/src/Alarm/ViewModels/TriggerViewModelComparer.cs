@@ -1,6 +1,7 @@
 namespace Bellero.Modules.Alarm.ViewModels
 {
     using System.Collections;
+    using Bellero.Infrastructure.Comparers;
 
     /// <summary>
     /// Orders triggers alphanumerically by variable name. Non-trigger values sort first.
