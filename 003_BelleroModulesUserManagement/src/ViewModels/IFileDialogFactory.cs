@@ -2,7 +2,6 @@ namespace Bellero.Modules.UserManagement.ViewModels
 {
     #region
 
-    using Bellero.Infrastructure.Types;
     using Bellero.Modules.UserManagement.FileDialog;
 
     #endregion
