@@ -1,5 +1,4 @@
 using System;
-using Bellero.Modules.SystemArchitecture.Service.Models;
 namespace Bellero.Modules.SystemArchitecture.ViewModels
 {
     /// <summary>
