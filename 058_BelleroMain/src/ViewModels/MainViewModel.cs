@@ -19,6 +19,7 @@ using Microsoft.Practices.Prism.Regions;
 using BRASANO.MiviTia.Interfaces.Internal;
 using Xceed.Wpf.AvalonDock;
 using Xceed.Wpf.AvalonDock.Themes;
+using IEventAggregator = Microsoft.Practices.Prism.PubSubEvents.IEventAggregator;
 
 namespace Bellero.Main.ViewModels
 {
