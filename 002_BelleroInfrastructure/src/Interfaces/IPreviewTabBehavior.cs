@@ -12,5 +12,9 @@ namespace Bellero.Infrastructure.Interfaces
         IList<ViewInfo> GetAllPreviewViewInfo();
 
         void MakePreviewViewPermanent(ViewInfo viewInfo);
+
+        void BeforeRemoveView(ViewInfo viewInfo);
+
+        void Clear();
     }
 }

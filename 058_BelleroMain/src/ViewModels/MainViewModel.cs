@@ -452,8 +452,8 @@ namespace Bellero.Main.ViewModels
             {
                 //send activation call
                 activatableViewModel.NotifyOfPropertyChange("IsActive");
-                ActivateItem(activatableViewModel);
-                activatableViewModel.Activate();
+                ActivateItemAsync(activatableViewModel);
+                activatableViewModel.ActivateAsync();
                 //save the last activated view
                 activatedViewModel = viewModel;
             }
@@ -618,7 +618,7 @@ namespace Bellero.Main.ViewModels
 
             if (viewInfo.ViewModel is Screen activatableViewModel)
             {
-                DeactivateItem(activatableViewModel, true);
+                DeactivateItemAsync(activatableViewModel, true);
             }
             if (Documents != null && Documents.Contains(viewInfo))
             {
