@@ -53,14 +53,4 @@ namespace Bellero.Infrastructure.Interfaces.Services
         /// </summary>
         Window GetDialogWindow(UIElement content, object dataContext, INotification notification = null);
     }
-
-    /// <summary>
-    /// Button captions for yes/no dialogs.
-    /// </summary>
-    public class DialogButtonTexts
-    {
-        public string NoButtonText { get; set; }
-
-        public string YesButtonText { get; set; }
-    }
 }
