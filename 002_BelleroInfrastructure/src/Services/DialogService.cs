@@ -22,7 +22,7 @@ namespace Bellero.Infrastructure.Services
     /// trying to parent new windows to the loaded main shell.
     /// </summary>
     [CoverageExcludeAttribute]
-    public class DialogService : IDialogService, IMessageBoxService
+    public partial class DialogService : IDialogService, IMessageBoxService
     {
         public enum SaveRequestDialogReturnValue
         {

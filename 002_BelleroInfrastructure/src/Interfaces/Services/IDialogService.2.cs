@@ -1,5 +1,4 @@
 using Bellero.Infrastructure.Services;
-using Bellero.Utilities.Attributes;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using BRASANO.MiviTia.Interfaces.Internal;
 using System.Timers;
@@ -10,7 +9,7 @@ namespace Bellero.Infrastructure.Interfaces.Services
     /// <summary>
     /// Opens the application's dialogs and windows with a given view and view model.
     /// </summary>
-    public interface IDialogService
+    public partial interface IDialogService
     {
         #region Methods
 

@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Windows;
+using Bellero.Infrastructure.Dialogs;
 using Bellero.Infrastructure.Interfaces.UserNotification;
 using Bellero.Infrastructure.Interfaces.ViewModels;
 using Bellero.Infrastructure.Notification;
@@ -11,7 +12,7 @@ namespace Bellero.Infrastructure.Interfaces.Services
     /// <summary>
     /// Window and dialog operations for the UI; implementations decide ownership and threading.
     /// </summary>
-    public interface IDialogService
+    public partial interface IDialogService
     {
         void CancelClose(object sender, CancelEventArgs args);
 
@@ -26,7 +27,7 @@ namespace Bellero.Infrastructure.Interfaces.Services
         void ShowCloseWindow(object dataContext);
 
         void ShowCrossReferenceNotification(ISelectionService selectionService, CrossReferenceNotification context,
-            IPugpAndReferencesViewModel viewModel, Notification.Action<IConfirmation, WindowLocation> location = null);
+            IPugpAndReferencesViewModel viewModel, System.Action<IConfirmation, WindowLocation> location = null);
 
         void ShowCrossReferenceNotification(CrossReferenceNotification context, int multibinding,
             int panelId, ISelectionService selectionService);
