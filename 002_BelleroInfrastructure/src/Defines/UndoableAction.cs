@@ -1,0 +1,56 @@
+namespace Bellero.Infrastructure.Defines
+{
+    /// <summary>
+    /// What an undoable command did; each module's undo/redo arguments read it to know how to undo
+    /// and redo the change. Modules name the same kind of change in their own words (Add, Added,
+    /// ADDED, AddRecord, ...), so every name they use stands here.
+    /// </summary>
+    public enum UndoableAction
+    {
+        Add,
+        Added,
+        ADDED,
+        AddItem,
+        AddRecord,
+        Create,
+        New,
+        UserGroupCreated,
+        Paste,
+        Pasted,
+        PasteItem,
+        PasteRecord,
+        UserGroupPasted,
+        Copy,
+        Cut,
+        Delete,
+        Deleted,
+        DeleteItem,
+        Remove,
+        REMOVED,
+        RemoveRecord,
+        UserGroupRemoved,
+        VariableRemoved,
+        Update,
+        UPDATE,
+        UpdateProperty,
+        Edit,
+        EditProperty,
+        Modify,
+        Modified,
+        Change,
+        ChangeData,
+        ChangeFont,
+        ChangePropertyValue,
+        ChangeUdtArrayLowerBound,
+        Set,
+        Property,
+        PropertyChange,
+        PropertyChangedUpdateModel,
+        IngredientPropertyChanged,
+        MemberValueChanged,
+        UserGroupChanged,
+        VariableModification,
+        VariablePropertyChanged,
+        Redo
+    }
+}
