@@ -14,7 +14,7 @@ namespace BRASANO.GalbeNor.Models
     using System.Windows;
     using System.Windows.Media;
 
-    public sealed class Font : IFont
+    public sealed partial class Font : IFont
     {
         private static FontFileInfo[] FontList;
         /// <summary>

@@ -9,7 +9,7 @@ namespace BRASANO.GalbeNor.Models
     /// Text layout options that also act as a read-only property collection. The collection methods
     /// do nothing, and enumeration always yields an empty list shared by all instances.
     /// </summary>
-    public sealed class TextLayout : ITextLayout
+    public sealed partial class TextLayout : ITextLayout
     {
         #region - public member -
 

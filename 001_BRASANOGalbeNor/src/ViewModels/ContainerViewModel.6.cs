@@ -14,11 +14,8 @@ using IGraphicObjectViewModel = BRASANO.MiviTia.Interfaces.IGraphicObjectViewMod
 
 namespace BRASANO.GalbeNor.ViewModels
 {
-    public class ContainerViewModel : AbstractGraphicObjectViewModel
+    public partial class ContainerViewModel : AbstractGraphicObjectViewModel
     {
-        readonly IUndoRedoGroup undoRedoGroup;
-        IDisposable collectionHandler;
-
         public override void MoveTo(IPropertyObject obj, IObjectLocation location, int positionX, int positionY, int deltaX, int deltaY)
         {
             // Only objects already held by this container's model are handed to the script. Moves
