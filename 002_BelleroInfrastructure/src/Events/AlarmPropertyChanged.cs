@@ -1,7 +1,6 @@
 using Bellero.DomainLayer.Interface.Models.Alarm;
 using Caliburn.Micro;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Runtime.Utilities.Mvvm;
 
 namespace Bellero.Infrastructure.Events
 {
