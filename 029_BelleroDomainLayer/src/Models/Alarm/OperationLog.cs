@@ -12,7 +12,6 @@ using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Services;
 using Bellero.DomainLayer.Services.Alarm;
 using Bellero.ScriptServices.Interfaces;
-using Bellero.SharedInterfaces.Enums;
 using Bellero.SharedInterfaces.Events;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;

@@ -1,5 +1,4 @@
 using Bellero.DomainLayer.Helpers;
-using Bellero.DomainLayer.Implementations.Models.RuntimeData;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.DataLogging;

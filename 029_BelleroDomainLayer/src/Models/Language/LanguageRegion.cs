@@ -6,7 +6,6 @@ using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.Validations;
-using Bellero.DomainLayer.Models.Validations;
 using Bellero.DomainLayer.Services;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.SharedInterfaces.Defines;

@@ -11,12 +11,10 @@ using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.Universe;
 using Bellero.DomainLayer.Models.ScreenDesign.Constants;
-using Bellero.DomainLayer.Models.Universe;
 using Bellero.Infrastructure;
 using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Universe;
 using WPFLocalizeExtension.Extensions;
-using Bellero.Utilities.CultureSettings;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign
 {

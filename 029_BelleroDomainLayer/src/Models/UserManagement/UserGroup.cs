@@ -15,7 +15,6 @@ using Bellero.DomainLayer.Interface.Models;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.DomainLayer.Services;
-using Bellero.DomainLayer.Models.Validations;
 using Bellero.Utilities;
 using JetBrains.Annotations;
 

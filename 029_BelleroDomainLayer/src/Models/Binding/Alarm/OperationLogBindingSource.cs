@@ -2,7 +2,6 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.Alarm;
 using Bellero.DomainLayer.Interface.Models.Binding;
-using Bellero.DomainLayer.Interface.Models.GraphicObject;
 using Bellero.DomainLayer.Services.Binding;
 using Bellero.SharedInterfaces.Interfaces;
 using System;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.Converter;
 using Bellero.DomainLayer.Interface.Services.Binding;
-using Bellero.SharedInterfaces.Attributes;
 using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.DomainLayer.Models.Binding.Expression

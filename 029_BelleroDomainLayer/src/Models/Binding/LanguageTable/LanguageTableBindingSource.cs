@@ -5,7 +5,6 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.Language;
 using Bellero.DomainLayer.Interface.Models.Validations;
-using Bellero.DomainLayer.Services.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.DomainLayer.Models.Binding.LanguageTable

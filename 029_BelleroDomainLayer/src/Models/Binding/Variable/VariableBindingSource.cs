@@ -11,7 +11,6 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
     using Bellero.DomainLayer.Interface.Models.Variable;
     using Bellero.DomainLayer.Interface.Services;
     using Bellero.DomainLayer.Services;
-    using Bellero.DomainLayer.Services.Target.Variable;
     using Bellero.Logging;
     using Bellero.SharedInterfaces.Interfaces;
     #endregion

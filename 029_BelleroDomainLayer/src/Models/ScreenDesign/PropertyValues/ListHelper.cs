@@ -9,7 +9,6 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
     using Bellero.DomainLayer.Interface.Services;
     using Bellero.DomainLayer.Models.ScreenDesign.Properties;
     using Bellero.DomainLayer.Services;
-    using Bellero.SharedInterfaces.Dto.ScreenDesign.Properties;
     using Bellero.SharedInterfaces.Events;
     using Bellero.SharedInterfaces.Interfaces;
 

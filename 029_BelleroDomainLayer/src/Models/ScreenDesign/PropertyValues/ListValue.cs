@@ -17,7 +17,6 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
     using Bellero.DomainLayer.Interface.Services.ScreenDesign;
     using Bellero.DomainLayer.Models.ScreenDesign.Properties;
     using Bellero.DomainLayer.Services;
-    using Bellero.SharedInterfaces.Dto.ScreenDesign.Properties;
     using Bellero.SharedInterfaces.Interfaces;
 
     using ErrorIdentifierArgs = Bellero.SharedInterfaces.Events.ErrorIdentifierArgs;

@@ -10,7 +10,6 @@ using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Names;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Statements;
 using System.Text;
-using OperatorKind = Bellero.DomainLayer.Interface.OperatorNames;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 {
