@@ -33,6 +33,16 @@ namespace Bellero.DomainLayer.Interface
         ///     The none.
         /// </summary>
         None = 5,
+
+        /// <summary>
+        ///     The state is not defined yet.
+        /// </summary>
+        NotDefined = 6,
+
+        /// <summary>
+        ///     The state is invalid.
+        /// </summary>
+        Invalid = 7,
     }
 
     /// <summary>

@@ -85,7 +85,9 @@ namespace Bellero.DomainLayer.Interface
         Loading,
         Loaded,
         Closed,
-        Converting
+        Converting,
+        Opened,
+        NotLoaded
     }
 
     public enum ProjectType
@@ -574,7 +576,8 @@ namespace Bellero.DomainLayer.Interface
         LanguageTable,
         LanguageID,
         SecurityLevel,
-        DirectText
+        DirectText,
+        ConstantValue
     }
 
     /// <summary>
@@ -610,7 +613,10 @@ namespace Bellero.DomainLayer.Interface
     public enum SystemErrorLevel
     {
         Error = 1,
-        Warning = 2
+        Warning = 2,
+        Notification,
+        Suppress,
+        Ignore
     }
 
     public enum SystemErrorType
@@ -618,7 +624,9 @@ namespace Bellero.DomainLayer.Interface
         Communication = 1,
         Application = 2,
         System = 3,
-        CommunicationPrivate = 4
+        CommunicationPrivate = 4,
+        Connection,
+        HumanMachineInterface
     }
 
     /// <summary>

@@ -28,6 +28,16 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>
         /// Critical Level: shown even for hidden properties
         /// </summary>
-        Critical
+        Critical,
+
+        /// <summary>
+        /// No error: an entry at this level is not counted as an error
+        /// </summary>
+        NoError,
+
+        /// <summary>
+        /// The property has left its binding and is not configured yet
+        /// </summary>
+        UnConfigured
     }
 }

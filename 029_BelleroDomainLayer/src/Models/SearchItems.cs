@@ -6,7 +6,7 @@ namespace Bellero.DomainLayer.Models
     {
         internal string _searchKey;
         internal bool CaseSensitive;
-        internal SearchType _searchType = SearchType.All;
+        internal SearchType _searchType = SearchType.OR;
 
         public SearchItems(ISearchParams searchItem)
         {
@@ -23,13 +23,13 @@ namespace Bellero.DomainLayer.Models
         }
 
         /// <summary>
-        /// Any needs a non-blank key and looks for it as one substring. Exact only passes when the
+        /// Contains needs a non-blank key and looks for it as one substring. Exact only passes when the
         /// whole string equals the key. Otherwise the key is split on single spaces and each word
         /// is tested on its own.
         /// </summary>
         public bool DoesStringMatch(string searchString)
         {
-            if (_searchType == SearchType.Any)
+            if (_searchType == SearchType.Contains)
             {
                 if (string.IsNullOrWhiteSpace(_searchKey))
                 {
@@ -38,7 +38,7 @@ namespace Bellero.DomainLayer.Models
                 return searchString.IndexOf(_searchKey, CaseSensitive ? System.StringComparison.CurrentCulture : System.StringComparison.CurrentCultureIgnoreCase) >= 0;
             }
 
-            if (_searchType == SearchType.Exact)
+            if (_searchType == SearchType.ExactMatch)
             {
                 // Equal length together with containment means the key covers the whole string, so
                 // "abc" matches "ABC" but not "abcd" unless CaseSensitive is set.
@@ -54,19 +54,19 @@ namespace Bellero.DomainLayer.Models
             foreach (string source in this._searchKey.Split(new char[1] { ' ' }))
             {
                 var containsCurrentSearchItem = searchString.IndexOf(source, CaseSensitive ? System.StringComparison.CurrentCulture : System.StringComparison.CurrentCultureIgnoreCase) >= 0;
-                if (containsCurrentSearchItem && _searchType == SearchType.All)
+                if (containsCurrentSearchItem && _searchType == SearchType.OR)
                 {
                     return true;
                 }
-                if (!containsCurrentSearchItem && _searchType == SearchType.None)
+                if (!containsCurrentSearchItem && _searchType == SearchType.AND)
                 {
                     return false;
                 }
             }
 
-            // Reached only when no word returned early. For None that means every word was found,
-            // and for All it means none was.
-            return _searchType == SearchType.None;
+            // Reached only when no word returned early. For AND that means every word was found,
+            // and for OR it means none was.
+            return _searchType == SearchType.AND;
         }
 
     }

@@ -15,8 +15,8 @@ namespace Bellero.DomainLayer.Models.Alarm
         private static readonly IDictionary<AlarmGroupType, string> Grouptypes =
             new Dictionary<AlarmGroupType, string>
                 {
-                    { AlarmGroupType.AlarmSummaryGroup, "ActiveAlarmGroup" },
-                    { AlarmGroupType.SystemErrorGroup, "ActiveSystemError" }
+                    { AlarmGroupType.Alarm, "ActiveAlarmGroup" },
+                    { AlarmGroupType.SystemError, "ActiveSystemError" }
                 };
 
         /// <summary>
@@ -27,7 +27,7 @@ namespace Bellero.DomainLayer.Models.Alarm
                                                                              {
                                                                                  { AlarmState.Active, "ActiveLabel" },
                                                                                  { AlarmState.Ack, "ACKLabel" },
-                                                                                 { AlarmState.Rtn, "RTNLabel" },
+                                                                                 { AlarmState.Return, "RTNLabel" },
                                                                                  {
                                                                                      AlarmState.NotDefined,
                                                                                      string.Empty

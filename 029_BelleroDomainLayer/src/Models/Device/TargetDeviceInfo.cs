@@ -82,7 +82,7 @@ namespace Bellero.DomainLayer.Models.Device
         public IEnumerable<string> GetPorts(Interface.Models.Device.PortType portType)
         {
             var portList = new List<string>();
-            if (portType.HasFlag(Interface.Models.Device.PortType.Serial))
+            if (portType.HasFlag(Interface.Models.Device.PortType.COM))
             {
                 // Matching is a case-insensitive substring test. SupportedPorts must not be null.
                 portList.AddRange(this.SupportedPorts.Where(x => x.ToUpper(CultureInfo.InvariantCulture).Contains(StringConstants.SerialPort)));
@@ -93,7 +93,7 @@ namespace Bellero.DomainLayer.Models.Device
                 portList.AddRange(this.SupportedPorts.Where(x => x.ToUpper(CultureInfo.InvariantCulture).Contains(StringConstants.EthernetPort)));
             }
 
-            if (portType.HasFlag(Interface.Models.Device.PortType.Usb))
+            if (portType.HasFlag(Interface.Models.Device.PortType.USB))
             {
                 portList.AddRange(this.SupportedPorts.Where(x => x.ToUpper(CultureInfo.InvariantCulture).Contains(StringConstants.UsbPort)));
             }

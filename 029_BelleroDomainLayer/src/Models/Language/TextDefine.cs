@@ -35,7 +35,7 @@ namespace Bellero.DomainLayer.Models.Language
             {
                 // Gives a key such as "Language_Text_2_15" for region 2, text 15, if the enum
                 // prints by name; it is unique only while the pair (RegionId, TextId) is.
-                return string.Format(CultureInfo.InvariantCulture, "{0}_{1}_{2}", FeedbackItemType.Language_Text, RegionId, TextId);
+                return string.Format(CultureInfo.InvariantCulture, "{0}_{1}_{2}", FeedbackItemType.LanguageText, RegionId, TextId);
             }
         }
 
@@ -101,7 +101,7 @@ namespace Bellero.DomainLayer.Models.Language
         {
             // Matches stored errors by region, text id and property; falls back to the base only
             // when there is no target service or it returns null.
-            return TargetService?.GetFeedbackItemsByType(FeedbackItemType.Language_Text)
+            return TargetService?.GetFeedbackItemsByType(FeedbackItemType.LanguageText)
                 ?.OfType<LanguageTextFeedbackItem>()
                 .Where(item => item.RegionID == RegionId && item.TextID == TextId && item.PropertyName == propertyName)
                 ?? base.GetExistingErrors(propertyName);

@@ -1,10 +1,11 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
-using Interface = Bellero.DomainLayer.Interface.Models.ScreenDesign;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign
 {
+    using Interface = Bellero.DomainLayer.Interface.Models.ScreenDesign;
+
     public class ColorSet : Interface.IColorSet, INotifyPropertyChanged
     {
         private string _displayName;

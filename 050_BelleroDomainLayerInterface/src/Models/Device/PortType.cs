@@ -36,7 +36,17 @@ namespace Bellero.DomainLayer.Interface.Models.Device
         /// <summary>
         ///     The can open serialPort type.
         /// </summary>
-        CanOpen = 16
+        CanOpen = 16,
+
+        /// <summary>
+        ///     The CompactFlash card slot.
+        /// </summary>
+        CF = 32,
+
+        /// <summary>
+        ///     The SD card slot.
+        /// </summary>
+        SD = 64
     }
 
 }

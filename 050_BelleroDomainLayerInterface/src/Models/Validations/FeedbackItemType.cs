@@ -27,5 +27,7 @@ namespace Bellero.DomainLayer.Interface.Models.Validations
         User = 17,
         VariableType = 18,
         Keypad = 19,
+        Default = 20,
+        SystemArchitecture = 21,
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.Converter;
 using Bellero.DomainLayer.Interface.Services.Binding;

@@ -10,6 +10,7 @@ using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Names;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Statements;
 using System.Text;
+using OperatorKind = Bellero.DomainLayer.Interface.OperatorNames;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 {
