@@ -51,7 +51,6 @@ using Bellero.SharedInterfaces.Models;
 using Bellero.SharedInterfaces.PreciseValue;
 using Bellero.SharedInterfaces.SharedEnums;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
-using Mvp.Xml.Common.Xsl;
 using Sqlite3CipherIF;
 using System;
 using System.Collections.Generic;

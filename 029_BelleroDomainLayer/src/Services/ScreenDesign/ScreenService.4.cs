@@ -42,8 +42,6 @@ using Bellero.Infrastructure.Services.ScreenDesign;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using DbExecutor;
-using Mvp.Xml.Common;
-using Mvp.Xml.Xsl;
 using Sqlite3CipherIF;
 using System;
 using System.Collections.Generic;
