@@ -550,7 +550,29 @@ namespace Bellero.DomainLayer.Interface
         DataLoggingService,
         CompatibilityService,
         BlocklyService,
-        CrossReferenceService
+        CrossReferenceService,
+        ArchiveConverterService,
+        BlockScriptService,
+        FrameGraphicService,
+        LoggingManagementService,
+        RecipeControl,
+        SystemArchitectureService,
+        UDTTypeService,
+        UserManagementService,
+        // The feedback zone names the source of a message with these.
+        SCREEN,
+        LOCAL_VARIABLE,
+        NET_VARIABLE,
+        SYMBOLIC_VARIABLE,
+        PROJECT,
+        TARGET,
+        LANGUAGE,
+        CONVERTER,
+        UNIVERSE,
+        SCRIPT,
+        RECIPE,
+        ALARM,
+        LOGGING
     }
 
     public static class SlideContentDisplayStrings

@@ -38,6 +38,12 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>
         /// The property has left its binding and is not configured yet
         /// </summary>
-        UnConfigured
+        UnConfigured,
+
+        /// <summary>
+        /// A value check that failed (out of range, too long, invalid characters); the number of
+        /// its identifier tells which
+        /// </summary>
+        ERROR_CODE
     }
 }
