@@ -474,7 +474,8 @@ namespace Bellero.DomainLayer.Interface
         Keypad,
         KeypadFolder,
         SystemNumericKeypad,
-        SystemStringKeypad
+        SystemStringKeypad,
+        ChildScreen
     }
 
     public static class ScreenPropertyNames

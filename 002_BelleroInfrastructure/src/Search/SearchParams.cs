@@ -23,7 +23,7 @@ namespace Bellero.Infrastructure.Search
         /// <summary>
         /// Defaults to searching in all areas.
         /// </summary>
-        internal SearchType _searchType = SearchType.SearchInAll;
+        internal SearchType _searchType = SearchType.OR;
         public SearchType SearchType
         {
             get
