@@ -23,11 +23,11 @@ namespace Bellero.Infrastructure.Helpers
         if (previousViewModel != null)
         {
           // Passing true closes the old screen rather than only deactivating it.
-          conductor.DeactivateItem(previousViewModel, true);
+          conductor.DeactivateItemAsync(previousViewModel, true);
         }
         previousViewModel = screen;
-        conductor.ActivateItem(screen);
-        screen.Activate();
+        conductor.ActivateItemAsync(screen);
+        screen.ActivateAsync();
       }
     }
   }
