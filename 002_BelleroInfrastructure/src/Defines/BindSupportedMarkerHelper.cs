@@ -3,6 +3,7 @@ namespace Bellero.Infrastructure.Defines
     using System;
     using System.Linq;
     using System.Text;
+    using Bellero.PropertyInspector.ViewModels;
 
     /// <summary>
     /// Define the <see cref="BindSupportedMarkerHelper" /> class.

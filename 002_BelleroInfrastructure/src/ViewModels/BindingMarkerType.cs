@@ -16,6 +16,14 @@ namespace Bellero.PropertyInspector.ViewModels
         Alarm,
         Recipe,
         Target,
-        Variable
+        Variable,
+        LoggingGroup,
+        External,
+        Language,
+        VariableType,
+        VariableForOtherPurpose,
+        Common,
+        Binding,
+        All
     }
 }
