@@ -6,7 +6,6 @@ using System.Linq;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Services;
-using Bellero.Logging.Common.Exceptions;
 using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Bellero.Utilities.Shared;
 using Bellero.DomainLayer.Interface;
 using SharedInterfaces;
 

@@ -1,9 +1,7 @@
 using Bellero.DomainLayer;
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Interface;
-using Bellero.DomainLayer.Interface.Managers;
 using Bellero.DomainLayer.Interface.Models.Alarm;
-using Bellero.DomainLayer.Interface.Models.Page;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Models.Variable;
 using Bellero.DomainLayer.Interface.Services;

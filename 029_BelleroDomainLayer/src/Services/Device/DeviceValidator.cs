@@ -1,9 +1,7 @@
 using Bellero.DomainLayer.Interface;
-using Bellero.DomainLayer.Interface.Exceptions;
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Interface.Models.Device;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
-using Bellero.DomainLayer.Interface.Models.Source;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Device;

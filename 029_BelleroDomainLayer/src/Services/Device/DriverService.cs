@@ -1,7 +1,5 @@
 namespace Bellero.DomainLayer.Services.Device
 {
-    using Bellero.ChangeJournal;
-    using Bellero.DomainLayer.Base;
     using Bellero.DomainLayer.Helpers;
     using Bellero.DomainLayer.Interface;
     using Bellero.DomainLayer.Interface.EventHandlers;

@@ -14,7 +14,6 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.SharedInterfaces;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Localization;
 
 namespace Bellero.DomainLayer.Services.Recipe
 {

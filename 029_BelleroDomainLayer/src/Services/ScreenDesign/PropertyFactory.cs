@@ -16,7 +16,6 @@ using Bellero.SharedInterfaces.Interfaces.PropertyInspectorMetadataInfo;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.Infrastructure.Defines;
 using Bellero.DomainLayer.Services.Resource;
-using Bellero.DomainLayer.Models.ScreenDesign.Properties.BindingProperties;
 using Bellero.DomainLayer.Interface.Services.Binding;
 using Bellero.DomainLayer.Interface.Services.Resource;
 using Bellero.DomainLayer.Helpers.Extensions;

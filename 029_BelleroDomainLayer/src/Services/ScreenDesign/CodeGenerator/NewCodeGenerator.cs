@@ -1,4 +1,3 @@
-using Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.CompoundObjectModification;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.Utilities;
 using Bellero.DomainLayer.Interface.Services;
@@ -14,8 +13,6 @@ using System.Linq;
 using System.Text;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Helpers;
-using Bellero.Utilities.Logging;
-using Bellero.Utilities.Logging.Interfaces;
 
 namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator
 {

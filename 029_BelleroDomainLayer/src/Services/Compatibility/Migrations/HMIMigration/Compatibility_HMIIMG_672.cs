@@ -1,13 +1,9 @@
-using Bellero.DomainLayer.Events;
 using Bellero.DomainLayer.Interface.Models.Device;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Device;
 using Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigrations;
 using Bellero.Infrastructure.Interfaces.Compatibility;
-using Bellero.Infrastructure.Interfaces.Events;
 using Bellero.Infrastructure.Interfaces.Services;
-using Bellero.Infrastructure.Interfaces.Services.Communication;
-using Bellero.Infrastructure.Interfaces.Services.Settings;
 using Bellero.SharedInterfaces.Interfaces;
 using System.Diagnostics.CodeAnalysis;
 

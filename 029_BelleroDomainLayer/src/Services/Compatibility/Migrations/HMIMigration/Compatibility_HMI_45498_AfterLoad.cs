@@ -2,8 +2,6 @@ using Bellero.Infrastructure.Interfaces.Compatibility;
 using Bellero.DomainLayer.Interface.Services.Binding;
 using Bellero.DomainLayer.Interface.Services.Variable;
 using Bellero.DomainLayer.Interfaces.Binding;
-using Bellero.DomainLayer.Interface.Services.RenameService;
-using Bellero.DomainLayer.Interface.Services.HMIProxyService;
 using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration

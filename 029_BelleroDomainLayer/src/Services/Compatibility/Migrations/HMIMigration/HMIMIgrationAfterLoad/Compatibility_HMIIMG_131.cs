@@ -11,8 +11,6 @@ using Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigrations;
 using Bellero.Infrastructure.Interfaces.Compatibility;
 using Bellero.SharedInterfaces.Helper;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Interfaces.Models;
-using Bellero.SharedInterfaces.Interfaces.PropertyValues;
 
 namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration.HMIMIgrationAfterLoad
 {
