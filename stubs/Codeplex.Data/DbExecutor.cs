@@ -1,8 +1,9 @@
 // Stand-in for Codeplex.Data's DbExecutor (a small micro-ORM over any IDbConnection), only the members
 // that the domain layer calls. It runs the given SQL on the given connection: the properties of a parameter
 // object become command parameters by name (prefixed by the parameter symbol, '@' unless told otherwise),
-// Insert/Update build their statement from the property names, and a DbExecutor made with an isolation level
-// works inside one transaction that TransactionComplete commits (Dispose without it rolls back).
+// Insert/Update build their statement from the property names. An executor made with new works inside one
+// transaction (at the isolation level given, else the connection's default) that TransactionComplete commits;
+// Dispose without it rolls the work back. The static members run one statement each, outside a transaction.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -20,7 +21,7 @@ namespace Codeplex.Data
         private bool disposed;
 
         public DbExecutor(IDbConnection connection)
-            : this(connection, null, '@')
+            : this(connection, IsolationLevel.Unspecified, '@')
         {
         }
 
@@ -44,7 +45,11 @@ namespace Codeplex.Data
                 connection.Open();
                 openedHere = true;
             }
-            if (isolationLevel.HasValue)
+            if (isolationLevel == IsolationLevel.Unspecified)
+            {
+                transaction = connection.BeginTransaction();
+            }
+            else if (isolationLevel.HasValue)
             {
                 transaction = connection.BeginTransaction(isolationLevel.Value);
             }
@@ -134,7 +139,7 @@ namespace Codeplex.Data
 
         public static int ExecuteNonQuery(IDbConnection connection, string query, object parameter = null, CommandType commandType = CommandType.Text)
         {
-            using (var exec = new DbExecutor(connection))
+            using (var exec = new DbExecutor(connection, null, '@'))
             {
                 return exec.ExecuteNonQuery(query, parameter, commandType);
             }
@@ -142,7 +147,7 @@ namespace Codeplex.Data
 
         public static IEnumerable<IDataRecord> ExecuteReader(IDbConnection connection, string query, object parameter = null, CommandType commandType = CommandType.Text, CommandBehavior commandBehavior = CommandBehavior.Default)
         {
-            using (var exec = new DbExecutor(connection))
+            using (var exec = new DbExecutor(connection, null, '@'))
             {
                 foreach (var record in exec.ExecuteReader(query, parameter, commandType, commandBehavior))
                 {
@@ -153,7 +158,7 @@ namespace Codeplex.Data
 
         public static T ExecuteScalar<T>(IDbConnection connection, string query, object parameter = null, CommandType commandType = CommandType.Text)
         {
-            using (var exec = new DbExecutor(connection))
+            using (var exec = new DbExecutor(connection, null, '@'))
             {
                 return exec.ExecuteScalar<T>(query, parameter, commandType);
             }

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
-using Bellero.CommonControls.Interfaces;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Helpers.ScreenDesign;
 using Bellero.DomainLayer.Interface;

@@ -364,6 +364,7 @@ namespace Bellero.DomainLayer.Services.Language
                         exec.ExecuteNonQuery("DROP TABLE IF EXISTS languageTemp" + regionId.ToString(CultureInfo.InvariantCulture), null);
                     }
                 }
+                exec.TransactionComplete();
             }
         }
 

@@ -20,7 +20,6 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
     using Bellero.DomainLayer.Services.Binding;
     using Bellero.DomainLayer.Services.Intellisense;
     using Bellero.Utilities;
-    using Bellero.CommonControls.Dialog;
     using Bellero.DomainLayer.Helpers;
     using Bellero.DomainLayer.Interface.Models.Validations;
     using Bellero.DomainLayer.Models.ScreenDesign.TOA;
