@@ -25,6 +25,7 @@ using Bellero.SharedInterfaces.Interfaces;
 using System.Reflection;
 using System.Windows;
 using System.ComponentModel;
+using Bellero.SharedInterfaces.Extensions;
 
 namespace Bellero.DomainLayer.Models
 {

@@ -63,10 +63,10 @@ namespace Bellero.DomainLayer.Interface
 
         /// <summary>
         /// Gets the value saved under the key as a T, or the default when it is missing or is not
-        /// a T. A saved list is handed back as a sequence of the element type that T names when
+        /// a T (without a default given, default(T)). A saved list is handed back as a sequence of the element type that T names when
         /// every item is of that type.
         /// </summary>
-        public static T GetValue<T>(this IDictionary<string, object> data, string key, T defaultValue)
+        public static T GetValue<T>(this IDictionary<string, object> data, string key, T defaultValue = default(T))
         {
             if (data.TryGetValue<T>(key, out var value))
             {

@@ -12,6 +12,7 @@ using Bellero.ScriptServices.Interfaces;
 using Bellero.SharedInterfaces.Events;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
+using Bellero.SharedInterfaces.Extensions;
 
 namespace Bellero.DomainLayer.Models.DataLogging
 {

@@ -18,6 +18,7 @@ using Bellero.DomainLayer.Models.Events;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.Utilities;
 using Bellero.DomainLayer.Interface.Models.Binding;
+using Bellero.SharedInterfaces.Extensions;
 using ErrorIdentifier = Bellero.DomainLayer.Interface.Models.Validations.ErrorIdentifier;
 
 namespace Bellero.DomainLayer.Models.Device

@@ -12,6 +12,7 @@ using Bellero.DomainLayer.Services.Recipe;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
+using Bellero.SharedInterfaces.Extensions;
 
 
 namespace Bellero.DomainLayer.Models.Recipe

@@ -37,7 +37,6 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Helpers.Extensions;
-using Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers.Binding;
 using Bellero.DomainLayer.Services.ScreenDesign.TOA;
 using Bellero.DomainLayer.Services.Binding;
 

@@ -32,6 +32,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using WPFLocalizeExtension.Extensions;
+using Bellero.SharedInterfaces.Extensions;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign
 {

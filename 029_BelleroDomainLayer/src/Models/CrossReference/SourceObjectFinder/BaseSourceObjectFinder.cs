@@ -1,6 +1,7 @@
 using Bellero.DomainLayer.Interfaces.CrossReference;
 using Bellero.DomainLayer.Interfaces.Models.CrossReference;
 using System.Collections.Generic;
+using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Models.CrossReference.SourceObjectFinder
 {

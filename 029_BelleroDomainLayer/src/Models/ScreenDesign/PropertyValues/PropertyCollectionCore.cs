@@ -10,6 +10,7 @@ using System.Collections.Specialized;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
+using Bellero.SharedInterfaces.Extensions;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 {
@@ -294,7 +295,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 
 				var r = new Dictionary<string, object>();
 
-				if (p.Bindable != SharedInterfaces.Defines.Bindable.Undefined)
+				if (p.Bindable != SharedInterfaces.Defines.Bindable.None)
 					r.Add("Bindable", p.Bindable);
 
 				if (p.Hidden)

@@ -96,7 +96,7 @@ namespace Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression
             return new Dictionary<string, object>();
         }
 
-        public abstract string ToLuaString(int tabCount);
+        public abstract string ToLuaString(int tabCount = 0);
 
         public abstract string ToNormalizedString();
 

@@ -18,6 +18,7 @@ using Bellero.DomainLayer.Services;
 using Bellero.DomainLayer.Services.ScreenDesign;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.CodeAnalysis;
+using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
 {
