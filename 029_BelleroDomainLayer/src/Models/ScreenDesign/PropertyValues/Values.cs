@@ -10,7 +10,6 @@ using Bellero.DomainLayer.Interface.Models.Device;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
-using Bellero.ScriptServices.Services.Helper;
 namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 {
 	/// <summary>
