@@ -314,7 +314,7 @@ namespace Bellero.DomainLayer.Services
         /// </summary>
         public string ExternalTransferPath(DataLocation dataLocation)
         {
-            if (dataLocation == DataLocation.HMI)
+            if (dataLocation == DataLocation.Internal)
             {
                 return Path.Combine(this.CurrentTransferPath, "application");
             }
@@ -324,7 +324,7 @@ namespace Bellero.DomainLayer.Services
                 return Path.Combine(this.CurrentTransferPath, "external", "sd", "application");
             }
 
-            if (dataLocation == DataLocation.USB)
+            if (dataLocation == DataLocation.USBStorage)
             {
                 return Path.Combine(this.CurrentTransferPath, "external", "usb", "application");
             }
@@ -424,7 +424,7 @@ namespace Bellero.DomainLayer.Services
             var zpPath = @"..\..\..\RuntimeZP\";
             var absolutePathFn = new Func<string, string>(s => Path.GetFullPath(s));
             var doc = this.LoadPrototypeConfig();
-            if (platform == PlatformTypes.Box)
+            if (platform == PlatformTypes.Windows)
             {
                 if (doc != null)
                 {
@@ -435,7 +435,7 @@ namespace Bellero.DomainLayer.Services
                 return absolutePathFn(path);
             }
 
-            if (platform == PlatformTypes.ZenPad)
+            if (platform == PlatformTypes.ZenzaiPower)
             {
                 if (doc != null)
                 {

@@ -21,8 +21,8 @@ namespace Bellero.DomainLayer.Services
                 return Brand.Zallanex;
             }
 
-            // Any value other than exactly "Zallanex", compared case-sensitively, maps to Imagine.
-            return this._appsettings["BrandName"] == "Zallanex" ? Brand.Zallanex : Brand.Imagine;
+            // Any value other than exactly "Zallanex", compared case-sensitively, maps to Peltetro.
+            return this._appsettings["BrandName"] == "Zallanex" ? Brand.Zallanex : Brand.Peltetro;
         }
     }
 }
