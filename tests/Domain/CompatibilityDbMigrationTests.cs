@@ -1,0 +1,57 @@
+using System;
+using System.Data.SQLite;
+using System.IO;
+using Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration;
+using Xunit;
+
+namespace Bellero.Tests.DomainLayer
+{
+    public class CompatibilityDbMigrationTests : IDisposable
+    {
+        private readonly string cache = Path.Combine(Path.GetTempPath(), "domA-compat-" + Guid.NewGuid().ToString("N"));
+
+        public CompatibilityDbMigrationTests()
+        {
+            Directory.CreateDirectory(cache);
+        }
+
+        public void Dispose()
+        {
+            SQLiteConnection.ClearAllPools();
+            Directory.Delete(cache, true);
+        }
+
+        private string Sql(string db, string query)
+        {
+            using (var connection = new SQLiteConnection("Data Source=" + Path.Combine(cache, db)))
+            using (var command = connection.CreateCommand())
+            {
+                connection.Open();
+                command.CommandText = query;
+                return Convert.ToString(command.ExecuteScalar());
+            }
+        }
+
+        [Fact]
+        public void LanguageNameMigrationRenamesTheMisspelledRegionInTheProjectLanguageDb()
+        {
+            Sql("Language.db", "CREATE TABLE region_table (id INTEGER, languagename TEXT)");
+            Sql("Language.db", "INSERT INTO region_table VALUES (1, 'Hungaraian_Gothic'), (2, 'English')");
+
+            new Compatibility_HMI_46319(cache).Migrate();
+
+            Assert.Equal("1", Sql("Language.db", "SELECT id FROM region_table WHERE languagename = 'Hungarian_Gothic'"));
+            Assert.Equal("0", Sql("Language.db", "SELECT COUNT(*) FROM region_table WHERE languagename = 'Hungaraian_Gothic'"));
+        }
+
+        [Fact]
+        public void LanguageNameMigrationLeavesAProjectWithoutRegionTableAlone()
+        {
+            Sql("Language.db", "CREATE TABLE other (a TEXT)");
+
+            new Compatibility_HMI_46319(cache).Migrate();
+
+            Assert.Equal("0", Sql("Language.db", "SELECT COUNT(*) FROM sqlite_master WHERE name = 'region_table'"));
+        }
+    }
+}
