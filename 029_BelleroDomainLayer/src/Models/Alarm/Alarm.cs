@@ -95,16 +95,16 @@ namespace Bellero.DomainLayer.Models.Alarm
         {
             get
             {
-                // Key shape is ActiveAlarm_group_type_id, for example "ActiveAlarm_3_<Type>_12"
+                // Key shape is Alarm_group_type_id, for example "Alarm_3_<Type>_12"
                 // for group 3 and alarm 12; it must stay unique per alarm to match feedback
                 // entries.
-                return string.Format(CultureInfo.InvariantCulture, "{0}_{1}_{2}_{3}", FeedbackItemType.ActiveAlarm, AlarmGroupId, Type, Id);
+                return string.Format(CultureInfo.InvariantCulture, "{0}_{1}_{2}_{3}", FeedbackItemType.Alarm, AlarmGroupId, Type, Id);
             }
         }
 
         public override FeedbackItemType FeedbackItemType
         {
-            get { return FeedbackItemType.ActiveAlarm; }
+            get { return FeedbackItemType.Alarm; }
         }
 
         public int Id
@@ -472,7 +472,7 @@ namespace Bellero.DomainLayer.Models.Alarm
                 return null;
             }
 
-            var results = TargetService?.GetFeedbackItemsByType(FeedbackItemType.ActiveAlarm)
+            var results = TargetService?.GetFeedbackItemsByType(FeedbackItemType.Alarm)
                                 .Cast<AlarmFeedbackItem>()
                                 .Where(alarmFeedbackItem => alarmFeedbackItem.AlarmID == this.Id &&
                                                             alarmFeedbackItem.AlarmGroupID == this.AlarmGroupId &&

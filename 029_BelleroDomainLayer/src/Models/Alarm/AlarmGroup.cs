@@ -76,13 +76,13 @@ namespace Bellero.DomainLayer.Models.Alarm
             get
             {
                 return string.Format(CultureInfo.InvariantCulture, "{0}_{1}_{2}_{3}",
-                    FeedbackItemType.AlarmGroup, Id, "AlarmGroup", 0);
+                    FeedbackItemType.Alarm, Id, "AlarmGroup", 0);
             }
         }
 
         public override FeedbackItemType FeedbackItemType
         {
-            get { return FeedbackItemType.AlarmGroup; }
+            get { return FeedbackItemType.Alarm; }
         }
 
         public int GroupId
@@ -467,7 +467,7 @@ namespace Bellero.DomainLayer.Models.Alarm
 
         protected override IEnumerable<IFeedbackItem> GetExistingErrors(string propertyName)
         {
-            var cached = TargetService?.GetFeedbackItemsByType(FeedbackItemType.AlarmGroup)?.Cast<AlarmFeedbackItem>()?
+            var cached = TargetService?.GetFeedbackItemsByType(FeedbackItemType.Alarm)?.Cast<AlarmFeedbackItem>()?
                 .Where(item => item.AlarmGroupID == Id && item.PropertyName == propertyName && item.AlarmType == "AlarmGroup");
             // Falls back to the base lookup only when the target service or its result is null,
             // not when the filtered list is empty.

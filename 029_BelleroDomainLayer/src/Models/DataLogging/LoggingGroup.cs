@@ -175,7 +175,7 @@ namespace Bellero.DomainLayer.Models.DataLogging
                 return string.Format(
                     CultureInfo.InvariantCulture,
                     "{0}_{1}",
-                    FeedbackItemType.LoggingGroupFeedbackItem,
+                    FeedbackItemType.LoggingGroup,
                     Id);
             }
         }
@@ -187,7 +187,7 @@ namespace Bellero.DomainLayer.Models.DataLogging
         {
             get
             {
-                return FeedbackItemType.LoggingGroupFeedbackItem;
+                return FeedbackItemType.LoggingGroup;
             }
         }
 
@@ -755,7 +755,7 @@ namespace Bellero.DomainLayer.Models.DataLogging
             }
 
             // Only feedback for this group's Id and the same property name is returned.
-            var results = TargetService?.GetFeedbackItemsByType(FeedbackItemType.LoggingGroupFeedbackItem)?
+            var results = TargetService?.GetFeedbackItemsByType(FeedbackItemType.LoggingGroup)?
                                         .Cast<LoggingGroupFeedbackItem>()
                                         .Where(item => item.LoggingGroupID == Id && item.PropertyName == propertyName);
 

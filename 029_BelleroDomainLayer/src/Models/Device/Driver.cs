@@ -108,7 +108,7 @@ namespace Bellero.DomainLayer.Models.Device
         /// <value>
         /// The type of the feedback item.
         /// </value>
-        public override FeedbackItemType FeedbackItemType { get { return FeedbackItemType.Driver; } }
+        public override FeedbackItemType FeedbackItemType { get { return FeedbackItemType.Sav; } }
 
         /// <summary>
         /// Gets or sets the driver id.
@@ -365,7 +365,7 @@ namespace Bellero.DomainLayer.Models.Device
             // Only driver-level feedback is matched: EquipmentID 0 excludes items that belong to
             // attached equipment, and the Type and PropertyName checks keep items for other
             // drivers of the same ID apart.
-            var errors = TargetService?.GetFeedbackItemsByType(FeedbackItemType.Driver)?.OfType<SystemArchitectureFeedbackItem>().Where(feedback => feedback.DriverID == ID &&
+            var errors = TargetService?.GetFeedbackItemsByType(FeedbackItemType.Sav)?.OfType<SystemArchitectureFeedbackItem>().Where(feedback => feedback.DriverID == ID &&
                     feedback.EquipmentID == 0 && feedback.Type == Type && feedback.PropertyName == propertyName);
 
             // Falls back to the base lookup only when there is no target service or it returns

@@ -114,12 +114,12 @@ namespace Bellero.DomainLayer.Models.Device
         {
             get
             {
-                // This produces values like "SystemArchitecture_Equipment_3_7" for driver 3 and
+                // This produces values like "Sav_Equipment_3_7" for driver 3 and
                 // equipment 7. Driver 0 is used when the parent is not a Driver.
                 return string.Format(
                     CultureInfo.InvariantCulture,
                     "{0}_{1}_{2}_{3}",
-                    FeedbackItemType.SystemArchitecture,
+                    FeedbackItemType.Sav,
                     "Equipment",
                     (Parent as Driver)?.ID ?? 0,
                     ID);
@@ -131,7 +131,7 @@ namespace Bellero.DomainLayer.Models.Device
         /// </summary>
         public override FeedbackItemType FeedbackItemType
         {
-            get { return FeedbackItemType.SystemArchitecture; }
+            get { return FeedbackItemType.Sav; }
         }
 
         /// <summary>
@@ -314,7 +314,7 @@ namespace Bellero.DomainLayer.Models.Device
             // Matching needs driver, equipment ID, type and property name to all agree.
             return ID <= 0 || driverID == null
                 ? null
-                : TargetService?.GetFeedbackItemsByType(FeedbackItemType.SystemArchitecture)?
+                : TargetService?.GetFeedbackItemsByType(FeedbackItemType.Sav)?
                     .Cast<SystemArchitectureFeedbackItem>()
                     .Where(
                         feedback =>

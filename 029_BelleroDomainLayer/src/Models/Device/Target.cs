@@ -90,7 +90,7 @@ namespace Bellero.DomainLayer.Models.Device
         /// <summary>
         ///     Gets the feedback item type
         /// </summary>
-        public override FeedbackItemType FeedbackItemType => FeedbackItemType.Target;
+        public override FeedbackItemType FeedbackItemType => FeedbackItemType.Sav;
 
         /// <summary>
         ///     Property for ID
@@ -401,7 +401,7 @@ namespace Bellero.DomainLayer.Models.Device
         {
             // Only target feedback items for this Type with driver and equipment ID 0 and the
             // exact property name count. With no target service, the base lookup is used.
-            var errors = this.TargetService?.GetFeedbackItemsByType(FeedbackItemType.Target)
+            var errors = this.TargetService?.GetFeedbackItemsByType(FeedbackItemType.Sav)
                 ?.Cast<SystemArchitectureFeedbackItem>()?.Where(
                     feedback => feedback.DriverID == 0 && feedback.EquipmentID == 0 && feedback.Type == this.Type
                                                        && ((FeedbackItem)feedback).PropertyName == propertyName);

@@ -61,7 +61,7 @@ namespace Bellero.DomainLayer.Models.Recipe
         public override string FeedbackItemIdentifier => string.Format(CultureInfo.InvariantCulture, "{0}_{1}_{2}_{3}_{4}", FeedbackItemType, GroupID, FamilyID, 0, Name);
 
         ///<inheritdoc/>
-        public override FeedbackItemType FeedbackItemType => FeedbackItemType.Ingredient;
+        public override FeedbackItemType FeedbackItemType => FeedbackItemType.Recipe;
 
         /// <summary>
         /// The group ID of the ingredient.
@@ -725,7 +725,7 @@ namespace Bellero.DomainLayer.Models.Recipe
             // Existing errors are looked up by family, group, ingredient name, recipe ID 0 and
             // property name. The base lookup is used only when no target service or feedback list
             // is available.
-            var feedback = TargetService?.GetFeedbackItemsByType(FeedbackItemType.Ingredient)?.Cast<RecipeFeedbackItem>()
+            var feedback = TargetService?.GetFeedbackItemsByType(FeedbackItemType.Recipe)?.Cast<RecipeFeedbackItem>()
                 .Where(item => item.FamilyID == FamilyID
                                 && item.GroupID == GroupID
                                 && item.IngredientName == Name

@@ -369,11 +369,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
             return ++availableTokenId;
         }
         /// <summary>
-        /// Example: a "Screen" with Id 12 gives "Panel_Screen_12_". The last slot is always empty.
+        /// Example: a "Screen" with Id 12 gives "Screen_Screen_12_". The last slot is always empty.
         /// </summary>
-        public override string FeedbackItemIdentifier => string.Format(CultureInfo.InvariantCulture, "{0}_{1}_{2}_{3}", FeedbackItemType.Panel, Type, Id, string.Empty);
+        public override string FeedbackItemIdentifier => string.Format(CultureInfo.InvariantCulture, "{0}_{1}_{2}_{3}", FeedbackItemType.Screen, Type, Id, string.Empty);
 
-        public override FeedbackItemType FeedbackItemType => FeedbackItemType.Panel;
+        public override FeedbackItemType FeedbackItemType => FeedbackItemType.Screen;
         bool IsSimulationValidation { get; set; }
 
         public void Add(IPropertyObject model)
@@ -704,7 +704,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
             }
 
             (convertedProperties as IDisposable)?.Dispose();
-            AddErrorOnModel(FeedbackItemType.Panel);
+            AddErrorOnModel(FeedbackItemType.Screen);
         }
 
         protected override List<string> GetDependentProperties(string propertyName)
@@ -734,7 +734,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
             }
 
             // When no target service is available, the base lookup is used instead.
-            return TargetService?.GetFeedbackItemsByType(FeedbackItemType.Panel)
+            return TargetService?.GetFeedbackItemsByType(FeedbackItemType.Screen)
                 ?.Cast<ScreenFeedbackItem>()
                 .Where(item => item.ScreenId == this.Id && item.PropertyName == propertyName && item.PanelType == this.Type && item.ModelName == string.Empty) ?? base.GetExistingErrors(propertyName);
         }
@@ -1050,7 +1050,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
                             ScreenGeneratorHelper.Instance.PropertyObjectAddForScreenContent(id, this.RootScreen()?.Type, propObj.Type);
                         }
                     }
-                    x.AddErrorOnModel(FeedbackItemType.Panel);
+                    x.AddErrorOnModel(FeedbackItemType.Screen);
                 });
             }
         }

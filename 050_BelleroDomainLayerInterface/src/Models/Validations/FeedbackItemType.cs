@@ -28,6 +28,6 @@ namespace Bellero.DomainLayer.Interface.Models.Validations
         VariableType = 18,
         Keypad = 19,
         Default = 20,
-        SystemArchitecture = 21,
+        ProjectDataLogging = 21,
     }
 }

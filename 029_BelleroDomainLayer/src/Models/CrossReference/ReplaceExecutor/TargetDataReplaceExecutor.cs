@@ -24,7 +24,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ReplaceExecutor
         /// </summary>
         public override IProperty GetProperty( IReferenceItem referenceItem)
         {
-            if ( referenceItem?.TargetItem?.ItemType == FeedbackItemType.SystemArchitecture
+            if ( referenceItem?.TargetItem?.ItemType == FeedbackItemType.Sav
                 && referenceItem.TargetItem is SystemArchitectureFeedbackItem systemArchitectureFeedbackItem)
             {
                 var target = _targetService.Target as ITarget;
