@@ -1,0 +1,55 @@
+using System.Linq;
+using Bellero.DomainLayer.Interface;
+using Bellero.DomainLayer.Models;
+using Bellero.DomainLayer.Models.Alarm;
+using Xunit;
+
+namespace Bellero.Tests.DomainLayer
+{
+    public class ModelsSearchAndAlarmTests
+    {
+        private sealed class Params : ISearchParams
+        {
+            public string SearchKey { get; set; }
+
+            public SearchType SearchType { get; set; }
+        }
+
+        private static bool Match(SearchType type, string key, string text) =>
+            new SearchItems(new Params { SearchKey = key, SearchType = type }).DoesStringMatch(text);
+
+        [Fact]
+        public void OrMatchesOnAnyWordAndAndNeedsEveryWord()
+        {
+            Assert.True(Match(SearchType.OR, "pump valve", "Main Valve"));
+            Assert.False(Match(SearchType.AND, "pump valve", "Main Valve"));
+            Assert.True(Match(SearchType.AND, "pump valve", "valve of the pump"));
+        }
+
+        [Fact]
+        public void ExactMatchNeedsTheWholeTextAndContainsASubstring()
+        {
+            Assert.True(Match(SearchType.ExactMatch, "Pump", "pump"));
+            Assert.False(Match(SearchType.ExactMatch, "Pump", "pump1"));
+            Assert.True(Match(SearchType.Contains, "mp v", "pump valve"));
+            Assert.False(Match(SearchType.Contains, " ", "pump valve"));
+        }
+
+        [Fact]
+        public void AlarmStatesAndGroupTypesNameTheirLabelProperties()
+        {
+            Assert.Equal(AlarmGroupPropertyNames.RTNLabel, AlarmState.Return.ToPropertyName());
+            Assert.Equal(string.Empty, AlarmState.Invalid.ToPropertyName());
+            Assert.Equal(AlarmGroupPropertyNames.ActiveSystemError, AlarmGroupType.SystemError.ToPropertyName());
+            Assert.Equal(AlarmGroupPropertyNames.ActiveAlarmGroup, AlarmGroupType.Alarm.ToPropertyName());
+        }
+
+        [Fact]
+        public void SystemErrorTableKeepsTypeAndLevelOfItsEntries()
+        {
+            var a2132 = SystemError.Defaults.Single(e => e.ErrorCode == "A2132");
+            Assert.Equal(SystemErrorLevel.Suppress, a2132.Level);
+            Assert.Equal(SystemErrorType.Connection, SystemError.Defaults.Single(e => e.ErrorCode == "COM00001").SystemErrorType);
+        }
+    }
+}
