@@ -12,7 +12,7 @@ namespace Bellero.DomainLayer.Models.CrossReference
     /// Base for finders that check live binding sources against each scope and publish the first
     /// match.
     /// </summary>
-    public abstract class BaseBindingSourceFinder : BaseSearchItemFoundPublisher, IBindingSourceFinder
+    public abstract class BaseBindingSourceFinder : BaseSearchItemFoundPublisher, ISourceFinder
     {
         #region Public Methods
 

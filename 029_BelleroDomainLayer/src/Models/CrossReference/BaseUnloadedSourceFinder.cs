@@ -18,7 +18,7 @@ namespace Bellero.DomainLayer.Models.CrossReference
     /// Base for finders that search screens that are not currently loaded, reading their bindings
     /// from the panel's unloaded binding data instead of live screen objects.
     /// </summary>
-    public abstract class BaseUnloadedSourceFinder : BaseSearchItemFoundPublisher, IBindingSourceFinder
+    public abstract class BaseUnloadedSourceFinder : BaseSearchItemFoundPublisher, ISourceFinder
     {
         #region Private Fields
 

@@ -15,7 +15,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.NonbindingSourceFinder
     /// Base for finders that locate text references not held in bindings. It shares the
     /// reference-item factory, the direct-text data and screen release.
     /// </summary>
-    public abstract class BaseNonbindingSourceFinder : BaseSearchItemFoundPublisher, INonbindingSourceFinder
+    public abstract class BaseNonbindingSourceFinder : BaseSearchItemFoundPublisher, ISourceFinder
     {
         protected IReferenceItemFactory NonReferenceItemFactory;
         private readonly ITargetService _targetService;

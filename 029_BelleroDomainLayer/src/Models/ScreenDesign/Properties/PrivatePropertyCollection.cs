@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.SharedInterfaces.Interfaces;
 using System.Linq;
+using Bellero.SharedInterfaces.Extensions;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.Properties
 {

@@ -5,6 +5,7 @@ using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.SharedInterfaces.Events;
 using Bellero.SharedInterfaces.Interfaces;
+using Bellero.SharedInterfaces.Extensions;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.Properties
 {
