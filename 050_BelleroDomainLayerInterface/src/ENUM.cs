@@ -85,7 +85,9 @@ namespace Bellero.DomainLayer.Interface
         Loading,
         Loaded,
         Closed,
-        Converting
+        Converting,
+        Opened,
+        NotLoaded
     }
 
     public enum ProjectType
@@ -472,7 +474,8 @@ namespace Bellero.DomainLayer.Interface
         Keypad,
         KeypadFolder,
         SystemNumericKeypad,
-        SystemStringKeypad
+        SystemStringKeypad,
+        ChildScreen
     }
 
     public static class ScreenPropertyNames
@@ -548,7 +551,29 @@ namespace Bellero.DomainLayer.Interface
         DataLoggingService,
         CompatibilityService,
         BlocklyService,
-        CrossReferenceService
+        CrossReferenceService,
+        ArchiveConverterService,
+        BlockScriptService,
+        FrameGraphicService,
+        LoggingManagementService,
+        RecipeControl,
+        SystemArchitectureService,
+        UDTTypeService,
+        UserManagementService,
+        // The feedback zone names the source of a message with these.
+        SCREEN,
+        LOCAL_VARIABLE,
+        NET_VARIABLE,
+        SYMBOLIC_VARIABLE,
+        PROJECT,
+        TARGET,
+        LANGUAGE,
+        CONVERTER,
+        UNIVERSE,
+        SCRIPT,
+        RECIPE,
+        ALARM,
+        LOGGING
     }
 
     public static class SlideContentDisplayStrings
@@ -574,7 +599,8 @@ namespace Bellero.DomainLayer.Interface
         LanguageTable,
         LanguageID,
         SecurityLevel,
-        DirectText
+        DirectText,
+        ConstantValue
     }
 
     /// <summary>
@@ -610,7 +636,10 @@ namespace Bellero.DomainLayer.Interface
     public enum SystemErrorLevel
     {
         Error = 1,
-        Warning = 2
+        Warning = 2,
+        Notification,
+        Suppress,
+        Ignore
     }
 
     public enum SystemErrorType
@@ -618,7 +647,9 @@ namespace Bellero.DomainLayer.Interface
         Communication = 1,
         Application = 2,
         System = 3,
-        CommunicationPrivate = 4
+        CommunicationPrivate = 4,
+        Connection,
+        HumanMachineInterface
     }
 
     /// <summary>

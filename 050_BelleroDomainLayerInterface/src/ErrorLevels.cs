@@ -28,6 +28,22 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>
         /// Critical Level: shown even for hidden properties
         /// </summary>
-        Critical
+        Critical,
+
+        /// <summary>
+        /// No error: an entry at this level is not counted as an error
+        /// </summary>
+        NoError,
+
+        /// <summary>
+        /// The property has left its binding and is not configured yet
+        /// </summary>
+        UnConfigured,
+
+        /// <summary>
+        /// A value check that failed (out of range, too long, invalid characters); the number of
+        /// its identifier tells which
+        /// </summary>
+        ERROR_CODE
     }
 }

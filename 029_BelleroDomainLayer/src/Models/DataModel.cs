@@ -9,28 +9,23 @@ using System.Security.Cryptography;
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface;
-using Bellero.DomainLayer.Interface.DataAccess;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Models.Binding;
-using Bellero.DomainLayer.Models.BindingExpression;
-using Bellero.DomainLayer.Models.BindingExpression.Exceptions;
 using Bellero.DomainLayer.Models.Events;
 using Bellero.DomainLayer.Models.ScreenDesign;
-using Bellero.DomainLayer.Models.ScreenDesign.Details;
 using Bellero.DomainLayer.Models.ScreenDesign.Properties;
 using Bellero.Logging;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.SharedInterfaces.Events;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Interfaces.SystemTypes;
-using Bellero.Utilities.Extensions;
 using System.Reflection;
 using System.Windows;
 using System.ComponentModel;
+using Bellero.SharedInterfaces.Extensions;
 
 namespace Bellero.DomainLayer.Models
 {

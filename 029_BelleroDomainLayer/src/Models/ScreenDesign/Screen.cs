@@ -1,5 +1,4 @@
 using Bellero.DomainLayer.Helpers;
-using Bellero.DomainLayer.Helpers.CopyingEventHandlers;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Helpers.ScreenDesign;
 using Bellero.DomainLayer.Interface;
@@ -7,7 +6,6 @@ using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Models.Validations;
-using Bellero.DomainLayer.Interface.Models.Validations.Feedbacks;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.DomainLayer.Interface.Services.Validation;
@@ -19,7 +17,6 @@ using Bellero.DomainLayer.Services;
 using Bellero.DomainLayer.Services.ScreenDesign;
 using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Interfaces.BasicTypes;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.Utilities;
@@ -30,28 +27,18 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using Bellero.DomainLayer.Interface.EventHandlers.ScreenDesignEvents;
 using System.Globalization;
 using Bellero.SharedInterfaces.Defines;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
-using Bellero.SharedInterfaces.Helpers;
 using System.IO;
 using Bellero.DomainLayer.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.Binding;
-using Bellero.ScriptServices.Interfaces.BasicTypes;
-using Bellero.DomainLayer.Helpers.Extensions.PropertyExtensions;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA;
-using Bellero.DomainLayer.Helpers.ScreenDesign.TOA;
-using Bellero.DomainLayer.Interface.Models.Binding.BindingCache;
 using Bellero.DomainLayer.Helpers.Extensions;
-using Bellero.DomainLayer.Helpers.Binding;
-using Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers.Binding;
 using Bellero.DomainLayer.Services.ScreenDesign.TOA;
 using Bellero.DomainLayer.Services.Binding;
-using Bellero.DomainLayer.Interface.EventHandlers.BindingEvents;
-using Bellero.DomainLayer.Interface.Models.Validations.Feedbacks.Collection;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign
 {
@@ -382,11 +369,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
             return ++availableTokenId;
         }
         /// <summary>
-        /// Example: a "Screen" with Id 12 gives "Panel_Screen_12_". The last slot is always empty.
+        /// Example: a "Screen" with Id 12 gives "Screen_Screen_12_". The last slot is always empty.
         /// </summary>
-        public override string FeedbackItemIdentifier => string.Format(CultureInfo.InvariantCulture, "{0}_{1}_{2}_{3}", FeedbackItemType.Panel, Type, Id, string.Empty);
+        public override string FeedbackItemIdentifier => string.Format(CultureInfo.InvariantCulture, "{0}_{1}_{2}_{3}", FeedbackItemType.Screen, Type, Id, string.Empty);
 
-        public override FeedbackItemType FeedbackItemType => FeedbackItemType.Panel;
+        public override FeedbackItemType FeedbackItemType => FeedbackItemType.Screen;
         bool IsSimulationValidation { get; set; }
 
         public void Add(IPropertyObject model)
@@ -717,7 +704,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
             }
 
             (convertedProperties as IDisposable)?.Dispose();
-            AddErrorOnModel(FeedbackItemType.Panel);
+            AddErrorOnModel(FeedbackItemType.Screen);
         }
 
         protected override List<string> GetDependentProperties(string propertyName)
@@ -747,7 +734,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
             }
 
             // When no target service is available, the base lookup is used instead.
-            return TargetService?.GetFeedbackItemsByType(FeedbackItemType.Panel)
+            return TargetService?.GetFeedbackItemsByType(FeedbackItemType.Screen)
                 ?.Cast<ScreenFeedbackItem>()
                 .Where(item => item.ScreenId == this.Id && item.PropertyName == propertyName && item.PanelType == this.Type && item.ModelName == string.Empty) ?? base.GetExistingErrors(propertyName);
         }
@@ -1063,7 +1050,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
                             ScreenGeneratorHelper.Instance.PropertyObjectAddForScreenContent(id, this.RootScreen()?.Type, propObj.Type);
                         }
                     }
-                    x.AddErrorOnModel(FeedbackItemType.Panel);
+                    x.AddErrorOnModel(FeedbackItemType.Screen);
                 });
             }
         }

@@ -5,6 +5,7 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interfaces.Models.CrossReference;
 using Bellero.SharedInterfaces.Interfaces;
 using System;
+using Bellero.SharedInterfaces.Extensions;
 
 namespace Bellero.DomainLayer.Models.CrossReference.ReplaceExecutor
 {
@@ -23,7 +24,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ReplaceExecutor
         /// </summary>
         public override IProperty GetProperty( IReferenceItem referenceItem)
         {
-            if ( referenceItem?.TargetItem?.ItemType == FeedbackItemType.SystemArchitecture
+            if ( referenceItem?.TargetItem?.ItemType == FeedbackItemType.Sav
                 && referenceItem.TargetItem is SystemArchitectureFeedbackItem systemArchitectureFeedbackItem)
             {
                 var target = _targetService.Target as ITarget;
