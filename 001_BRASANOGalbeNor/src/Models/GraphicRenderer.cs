@@ -1,7 +1,6 @@
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.ScriptServices.ScriptHost.Helper;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Interfaces.Common;
 using BRASANO.GalbeNor.Interfaces.Models;
 using BRASANO.GalbeNor.Models.DrawingUtilities;
 using System;

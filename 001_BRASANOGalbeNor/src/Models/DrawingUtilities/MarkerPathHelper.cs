@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BRASANO.GalbeNor.Interfaces.Models;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
-using BRASANO.GalbeNor.Utilities;
 
 namespace BRASANO.GalbeNor.Models.DrawingUtilities
 {

@@ -55,7 +55,7 @@ namespace BRASANO.GalbeNor.Models.DrawingUtilities
         /// A null path gives an empty Rect instead of throwing; note Bounds is the drawn extent,
         /// not the hull of the control points.
         /// </summary>
-        public static Rect ControlPointRect(PathGeometry path)
+        public static Rect ControlPointRect(this PathGeometry path)
         {
             if (path == null)
             {

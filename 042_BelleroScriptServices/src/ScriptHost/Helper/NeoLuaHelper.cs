@@ -177,7 +177,7 @@ namespace Bellero.ScriptServices.ScriptHost.Helper
       return (int)Math.Round(result);
     }
 
-    public static IScriptTable Wrap(object table)
+    public static IScriptTable Wrap(this object table)
     {
       return new LuaTableWrapper(table);
     }
