@@ -478,7 +478,7 @@ namespace BRASANO.GalbeNor.ViewModels
                 // again.
                 if (this._script == null)
                 {
-                    this._script = this.Model.Script;
+                    this._script = (IScriptTable)this.Model.Script;
 
                     if (this._script != null)
                     {

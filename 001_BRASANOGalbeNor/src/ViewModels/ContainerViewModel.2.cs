@@ -1,7 +1,6 @@
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.SharedInterfaces.Interfaces;
 using BRASANO.MiviTia.Defines;
-using BRASANO.MiviTia.Extensions;
 using BRASANO.MiviTia.Helpers;
 using BRASANO.MiviTia.Interfaces;
 using BRASANO.MiviTia.Models;
@@ -36,11 +35,11 @@ namespace BRASANO.GalbeNor.ViewModels
             {
                 // Left, center and right alignment move along X; every other mode is treated as a
                 // Y alignment.
-                var orientation = mode == AlignMode.AlignLeft ||
-                                  mode == AlignMode.AlignCenter ||
-                                  mode == AlignMode.AlignRight
-                    ? PlacementOrientation.X
-                    : PlacementOrientation.Y;
+                var orientation = mode == AlignMode.Left ||
+                                  mode == AlignMode.Center ||
+                                  mode == AlignMode.Right
+                    ? PlacementOrientation.Horizontal
+                    : PlacementOrientation.Vertical;
 
                 var transitions = PlacementHelper.Align(mode, orientation, targets);
 

@@ -80,12 +80,12 @@ namespace BRASANO.GalbeNor.ViewModels
             if (state == null || !ObjectHandleHelper.IsAdditionalHandle(state.HandleIndex) &&
                 !ObjectHandleHelper.IsAdditionalHandle(state.EndHandleIndex)) return;
 
-            if (obj.Script != null && obj.Script.ContainsKey("DropHandle"))
+            if (obj.Script != null && ((IScriptTable)obj.Script).ContainsKey("DropHandle"))
             {
                 try
                 {
                     // ReSharper disable once PossibleNullReferenceException
-                    if (obj.Script.Invoke("DropHandle", obj, location, state) is IScriptTable result &&
+                    if (((IScriptTable)obj.Script).Invoke("DropHandle", obj, location, state) is IScriptTable result &&
                         result.GetWrappedTable() != null)
                     {
                         // The flag is set before the interrupter runs and the properties are

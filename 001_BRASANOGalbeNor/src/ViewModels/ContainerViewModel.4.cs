@@ -30,13 +30,13 @@ namespace BRASANO.GalbeNor.ViewModels
         {
             // Returns without touching properties when the shape has no script or the script
             // defines no MoveHandle entry.
-            if (obj.Script == null || !obj.Script.ContainsKey("MoveHandle")) return;
+            if (obj.Script == null || !((IScriptTable)obj.Script).ContainsKey("MoveHandle")) return;
             try
             {
                 // The two zero arguments are passed ahead of the drag deltas; only deltaX and
                 // deltaY carry the mouse movement.
                 IMoveParams value = PreMoveHandle(obj, location, handle, 0, 0, deltaX, deltaY, firstTime, stateParameter);
-                IScriptTable result = obj.Script.Invoke("MoveHandle", obj, handle, value) as IScriptTable;
+                IScriptTable result = ((IScriptTable)obj.Script).Invoke("MoveHandle", obj, handle, value) as IScriptTable;
                 if (result != null)
                 {
                     // The flag stays set while the interrupter and UpdateProperties run, so both

@@ -7,19 +7,12 @@ using System.Reactive.Disposables;
 using System.Windows;
 using Bellero.Logging;
 using System.Reactive.Linq;
-using Bellero.DomainLayer.Componenets;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using System.Dynamic;
 using System.Reactive.Subjects;
-using BRASANO.GalbeNor.ScriptWrappers;
 using BRASANO.MiviTia.Interfaces.ViewModels;
-using Bellero.SharedInterfaces.ScriptHost.Interfaces.Wrappers;
-using BRASANO.MiviTia.Specific;
 using System.Linq.Expressions;
 using BRASANO.GalbeNor.ViewModels;
-using Bellero.SharedInterfaces.ScriptHost.Interfaces.ServiceObjects;
-using BRASANO.GalbeNor.Extras;
-using BRASANO.GalbeNor.Extras.ScriptServices.Interfaces.ScriptHost;
 using Microsoft.Practices.Prism.Mvvm;
 
 namespace BRASANO.GalbeNor.ViewModels

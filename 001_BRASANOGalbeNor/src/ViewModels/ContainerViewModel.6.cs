@@ -5,7 +5,7 @@ using BRASANO.MiviTia.Interfaces;
 using BRASANO.MiviTia.Interfaces.Internal;
 using BRASANO.GalbeNor.Interfaces.Models;
 using Bellero.ScriptServices.Interfaces;
-using Bellero.SharedInterfaces.DTOs;
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 using System;
 using System.Linq;

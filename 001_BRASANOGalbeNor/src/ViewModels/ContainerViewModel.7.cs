@@ -1,11 +1,7 @@
 using Bellero.DomainLayer;
-using Bellero.DomainLayer.Apis;
-using Bellero.Interface;
-using Bellero.LanguageHelper;
 using Bellero.Logging;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Interfaces.Entities;
 using BRASANO.MiviTia.Interfaces;
 using BRASANO.GalbeNor.Interfaces.Models;
 using System;

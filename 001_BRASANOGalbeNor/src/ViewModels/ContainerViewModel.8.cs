@@ -8,7 +8,6 @@ using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.SharedInterfaces.Interfaces;
 using BRASANO.MiviTia.Helpers;
 using BRASANO.MiviTia.Interfaces;
-using BRASANO.MiviTia.Translation.Interfaces;
 using BRASANO.GalbeNor.Models;
 
 namespace BRASANO.GalbeNor.ViewModels

@@ -8,22 +8,12 @@ using BRASANO.MiviTia.Interfaces;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Interfaces.Dao;
-using Bellero.SharedInterfaces.Interfaces.Dao.MetaTypes;
-using Bellero.SharedInterfaces.Interfaces.Dao.MetaTypes.Enums;
 using System.Windows;
-using BRASANO.MiviTia.Extensions.ScriptAccessServices;
 using BRASANO.MiviTia.Interfaces.Internal;
 using System.Reactive.Subjects;
 using System.Reactive.Linq;
 using Bellero.Logging;
-using BRASANO.MiviTia.Shared;
-using BRASANO.MiviTia.Shared.Utils;
-using BRASANO.MiviTia.Shared.Constants;
-using BRASANO.MiviTia.Extensions.ScriptAccessServices.Attributes;
 using BRASANO.GalbeNor.Interfaces.Models;
-using BRASANO.GalbeNor.ScriptAccess;
-using BRASANO.GalbeNor.Utils;
 
 namespace BRASANO.GalbeNor.ViewModels
 {

@@ -504,7 +504,7 @@ namespace BRASANO.GalbeNor.ViewModels
 			var INamingServiceScreen = Screen as INamingService;
 			// Only the "Content" screen type uses content naming rules; every other type is
 			// treated as a slide.
-			var copyModelType = Screen.Type == "Content" ? CopyModelType.ContentObject : CopyModelType.SlideObject;
+			var copyModelType = Screen.Type == "Content" ? CopyModelType.ContentObject : CopyModelType.ScreenObject;
 
 			foreach (var copiedObject in copiedObjects)
 			{
@@ -554,8 +554,8 @@ namespace BRASANO.GalbeNor.ViewModels
 			// The change is pushed as an undo command and executed immediately, so the script hook
 			// runs after the model value is updated.
 			undoRedoGroup.Push(
-				new PrimitiveValueUpdateCommand<T>(child.Model, prop, oldValue, newValue, screenFocusManager: null),
-				suppressExecute: false, forceClearRedo: false);
+				new PrimitiveValueUpdateCommand<T>(child.Model, prop, oldValue, newValue, manager: null),
+				merge: false, redoOnPushed: true);
 			property = propertyList.LastOrDefault();
 			SetIndicatorValue(child, property, newValue);
 		}
