@@ -56,7 +56,7 @@ namespace BRASANOUtility.Classes.Commands
 			ConsoleLogger.Log(EventLogEntryType.Information, "Finished creating domain layer.");
 			// The brand is decided only by extension: "vxdz" means Vision and anything else means
 			// Operator; it must match the domain layer's brand.
-			Brand projectBrand = (paramStrings[0].ToLowerInvariant().EndsWith("vxdz")) ? Brand.Vision : Brand.Operator;
+			Brand projectBrand = (paramStrings[0].ToLowerInvariant().EndsWith("vxdz")) ? Brand.Zallanex : Brand.Peltetro;
 			if (Program.DomainLayer.Brand != projectBrand)
 			{
 				ConsoleLogger.Log(EventLogEntryType.Error, string.Format("Project is of wrong brand. Cannot load {0} file with {1} BRASANOUtility.",Path.GetExtension(paramStrings[0].ToLowerInvariant()), Program.DomainLayer.Brand));
