@@ -26,6 +26,7 @@ using System.Reflection;
 using System.Windows;
 using System.ComponentModel;
 using Bellero.SharedInterfaces.Extensions;
+using Bellero.Utilities;
 
 namespace Bellero.DomainLayer.Models
 {

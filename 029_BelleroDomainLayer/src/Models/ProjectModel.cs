@@ -151,6 +151,14 @@ namespace Bellero.DomainLayer.Models
         {
             return new List<IFeedbackItem>();
         }
+
+        /// <summary>
+        /// No feedback items are produced for the project model: it validates nothing.
+        /// </summary>
+        protected override IFeedbackItem CreateFeedbackItem(string propertyName, ErrorIdentifier errorIdentifier)
+        {
+            return null;
+        }
     }
 
 }

@@ -105,5 +105,13 @@ namespace Bellero.DomainLayer.Models.Project
             };
         }
 
+        /// <summary>
+        /// Errors of the project settings are shown as settings feedback, like the other settings.
+        /// </summary>
+        protected override IFeedbackItem CreateFeedbackItem(string propertyName, ErrorIdentifier errorIdentifier)
+        {
+            return new SettingsFeedbackItem(errorIdentifier, propertyName);
+        }
+
     }
 }

@@ -4,8 +4,8 @@ using Bellero.SharedInterfaces.Interfaces;
 namespace Bellero.DomainLayer.Interface.Models.Binding
 {
     /// <summary>
-    /// A property that can hold one binding. Synchronize needs a target accessor and the root
-    /// object.
+    /// A property that can hold one binding. Synchronize takes a target accessor and the root
+    /// object; callers that have neither call it without them.
     /// </summary>
     public interface IBindableBaseProperty
     {
@@ -17,7 +17,7 @@ namespace Bellero.DomainLayer.Interface.Models.Binding
 
         void SetBinding(IBinding binding);
 
-        void Synchronize(ITargetService accessor, IPropertyObject root);
+        void Synchronize(ITargetService accessor = null, IPropertyObject root = null);
 
         void UpdateSource();
     }
