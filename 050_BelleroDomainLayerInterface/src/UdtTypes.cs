@@ -12,6 +12,8 @@ namespace Bellero.DomainLayer.Interface
         Primitive,
         StructureElement,
         IsArray,
-        None
+        None,
+        StructList,
+        Variable
     }
 }

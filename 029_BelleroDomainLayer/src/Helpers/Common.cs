@@ -337,7 +337,7 @@ namespace Bellero.DomainLayer.Helpers
         {
             IDictionary<string, object> property = null;
             if (source?.SourceValue != null &&
-                source.SourceValue.TryGetValue("Property", out property)) // Verify if it's Valid Property Type
+                source.SourceValue.TryGetValue("Property", out var propertyValue) && (property = propertyValue as IDictionary<string, object>) != null) // Verify if it's Valid Property Type
             {
                 property.TryGetValue("Name", out object pName);
                 if (pName?.ToString() == "Message")

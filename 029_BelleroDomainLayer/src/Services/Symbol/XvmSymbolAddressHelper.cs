@@ -5,6 +5,7 @@ using Bellero.DomainLayer.Interface.Models;
 using Bellero.DomainLayer.Interface.Models.Variable;
 using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
 using JaldeMex.SymbolSharing;
+using static Bellero.Utilities.VariableDataTypeMapper;
 
 namespace Bellero.DomainLayer.Services.Symbol
 {
