@@ -21,6 +21,7 @@ namespace Bellero.DomainLayer.Models.DataLogging
     using Bellero.ScriptServices.Interfaces;
     using Bellero.SharedInterfaces.Interfaces;
     using Bellero.Utilities;
+    using Bellero.SharedInterfaces.Extensions;
 
     #endregion Usings
 

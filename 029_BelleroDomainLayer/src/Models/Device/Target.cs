@@ -17,6 +17,7 @@ namespace Bellero.DomainLayer.Models.Device
     using Bellero.SharedInterfaces.Defines;
     using Bellero.SharedInterfaces.Interfaces;
     using Bellero.Utilities;
+    using Bellero.SharedInterfaces.Extensions;
 
     /// <summary>
     /// Target model for one controller. It publishes rename and data-changed events, holds a

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows;
-using Bellero.CommonControls.Wpf;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;

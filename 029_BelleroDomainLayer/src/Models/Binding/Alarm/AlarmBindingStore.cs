@@ -15,6 +15,7 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
     using Bellero.DomainLayer.Services;
     using Bellero.SharedInterfaces.Interfaces;
     using Bellero.Utilities;
+    using Bellero.DomainLayer.Interface;
 
     #endregion
 

@@ -13,6 +13,7 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
     using Bellero.DomainLayer.Services;
     using Bellero.Logging;
     using Bellero.SharedInterfaces.Interfaces;
+    using Bellero.DomainLayer.Interface;
     #endregion
 
     /// <summary>

@@ -21,6 +21,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
     using Bellero.Utilities;
 
     using Microsoft.CodeAnalysis;
+    using Bellero.DomainLayer.Interface;
 
     /// <summary>
     /// The <see cref="ElementAccessExpressionNode"/> represents element access expression
