@@ -1,53 +1,94 @@
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using Bellero.SharedInterfaces.Interfaces;
+
 namespace Bellero.DomainLayer.Interface.Helpers
 {
-    using System.Collections.Generic;
-    using System.Runtime.CompilerServices;
-
     /// <summary>
-    /// Named values attached to an object (a property, a property object) beside its own data,
-    /// such as a group's "Rescaling" flag or a device property's "XPathValue". They live as long
-    /// as the object does and are not saved with it.
+    /// Additional properties: named values that a factory or a view model attaches to one property
+    /// or property object (for example "BaseType", "XPathValue", "DisplayType", "Rescaling") without
+    /// a member of its own. They stay with that instance for its lifetime; a clone copies them over.
     /// </summary>
     public static class AdditionalPropertyExtensions
     {
-        private static readonly ConditionalWeakTable<object, Dictionary<string, object>> Table = new ConditionalWeakTable<object, Dictionary<string, object>>();
+        private static readonly ConditionalWeakTable<object, Dictionary<string, object>> Store =
+            new ConditionalWeakTable<object, Dictionary<string, object>>();
 
-        public static void AddOrUpdateAdditionalProperty(this object target, string key, object value)
+        public static void AddOrUpdateAdditionalProperty(this IProperty property, string key, object value)
         {
-            var values = Table.GetValue(target, _ => new Dictionary<string, object>());
-            lock (values)
-            {
-                values[key] = value;
-            }
+            Set(property, key, value);
         }
 
-        public static void AddOrUpdateAdditionalPropertyRange(this object target, IDictionary<string, object> range)
+        public static void AddOrUpdateAdditionalProperty(this IPropertyObject propertyObject, string key, object value)
         {
-            foreach (var pair in range)
+            Set(propertyObject, key, value);
+        }
+
+        /// <summary>
+        /// Adds or replaces every entry of the given values.
+        /// </summary>
+        public static void AddOrUpdateAdditionalPropertyRange(this IProperty property, IDictionary<string, object> values)
+        {
+            if (values == null)
             {
-                target.AddOrUpdateAdditionalProperty(pair.Key, pair.Value);
+                return;
+            }
+
+            foreach (var pair in values)
+            {
+                Set(property, pair.Key, pair.Value);
             }
         }
 
         /// <summary>
-        /// A copy of the attached values, or null when the object has none.
+        /// The additional properties of the property, or null when it has none.
         /// </summary>
-        public static IDictionary<string, object> GetAdditionalProperties(this object target)
+        public static IDictionary<string, object> GetAdditionalProperties(this IProperty property)
         {
-            if (!Table.TryGetValue(target, out var values))
+            return Get(property);
+        }
+
+        /// <summary>
+        /// The additional properties of the property object, or null when it has none.
+        /// </summary>
+        public static IDictionary<string, object> GetAdditionalProperties(this IPropertyObject propertyObject)
+        {
+            return Get(propertyObject);
+        }
+
+        /// <summary>
+        /// The additional property under the key, or null when the property has none under it.
+        /// </summary>
+        public static object GetValueOrDefault(this IProperty property, string key)
+        {
+            var values = Get(property);
+            return values != null && key != null && values.TryGetValue(key, out var value) ? value : null;
+        }
+
+        private static void Set(object owner, string key, object value)
+        {
+            if (owner == null || key == null)
+            {
+                return;
+            }
+
+            lock (Store)
+            {
+                Store.GetOrCreateValue(owner)[key] = value;
+            }
+        }
+
+        private static IDictionary<string, object> Get(object owner)
+        {
+            if (owner == null)
             {
                 return null;
             }
 
-            lock (values)
+            lock (Store)
             {
-                return new Dictionary<string, object>(values);
+                return Store.TryGetValue(owner, out var values) && values.Count > 0 ? new Dictionary<string, object>(values) : null;
             }
-        }
-
-        public static void RemoveAdditionalProperties(this object target)
-        {
-            Table.Remove(target);
         }
     }
 }
