@@ -1,5 +1,10 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Bellero.Core.Events;
+using Domain.Core.Common;
 
 namespace Bellero.Core.UndoRedo
 {
@@ -8,10 +13,49 @@ namespace Bellero.Core.UndoRedo
     /// </summary>
     public abstract class UndoCommand : IApplicationLanguageChangeImpacted
     {
+        private IReadOnlyCollection<Guid> _selectedObjectIds = new Guid[0];
+
+        protected UndoCommand()
+        {
+            StoreInfo = AppContextProvider.CurrentEditor?.StoreInfo;
+        }
+
+        /// <summary>A step done through <paramref name="serviceBase"/>, the domain service of the objects it changes.</summary>
+        protected UndoCommand(IServiceBase serviceBase, UndoableAction undoActionType)
+            : this()
+        {
+            ServiceBase = serviceBase;
+            UndoActionType = undoActionType;
+        }
+
+        /// <summary>The store the editor edited when the step was made.</summary>
+        public StoreInfo StoreInfo { get; protected set; }
+
+        public UndoableAction UndoActionType { get; }
+
+        /// <summary>The text the undo and redo lists show.</summary>
+        public virtual string CommandDescription => string.Empty;
+
+        /// <summary>The objects the last undo or redo changed, for the editor to select.</summary>
+        public IReadOnlyCollection<Guid> SelectedObjectIds => _selectedObjectIds;
+
+        protected IServiceBase ServiceBase { get; }
+
+        protected virtual ObjectType ObjectType => default(ObjectType);
+
+        /// <summary>The ids of the objects the step changes.</summary>
+        protected virtual ICollection<Guid> ChangedIds => new Guid[0];
+
         /// <summary>Refreshes the texts the command shows, after the application language changed.</summary>
         public virtual void OnApplicationLanguageChanged()
         {
         }
+
+        /// <summary>Frees what the step keeps (its backups) when it leaves the history.</summary>
+        public virtual void CleanUp() => InternalCleanUp();
+
+        /// <summary>The view that shows the changed objects after an undo or a redo.</summary>
+        public NavigateToViewEventArgs GetViewToNavigate() => GetViewToNavigateOverride();
 
         internal Task<bool> UndoAsync() => UndoOverrideAsync();
 
@@ -20,14 +64,52 @@ namespace Bellero.Core.UndoRedo
         protected abstract Task<bool> UndoOverrideAsync(CancellationToken cancellationToken = default);
 
         protected abstract Task<bool> RedoOverrideAsync(CancellationToken cancellationToken = default);
+
+        protected virtual NavigateToViewEventArgs GetViewToNavigateOverride() => null;
+
+        protected virtual void InternalCleanUp()
+        {
+        }
+
+        /// <summary>
+        /// Takes as selection the objects of this step's kind that <paramref name="changes"/> reports with <paramref name="changeType"/>;
+        /// a deletion selects nothing.
+        /// </summary>
+        protected virtual Task PerformObjectSelectionAsync(ChangeType changeType, ChangeInfoCollection changes, CancellationToken cancellationToken = default)
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            _selectedObjectIds = changeType == ChangeType.Delete || changes == null
+                ? new Guid[0]
+                : changes.GetChanges(changeType).Where(c => c.ObjectType == ObjectType).Select(c => c.ObjectId).Distinct().ToList();
+            return Task.CompletedTask;
+        }
     }
 
-    /// <summary>Why an editor copies or deletes: the user's own delete, a copy, or a cut (a copy and then a delete).</summary>
+    /// <summary>Why an editor copies, deletes or changes objects; the undo texts name it.</summary>
     public enum UndoableAction
     {
         UserAction,
         Copy,
-        Cut
+        Cut,
+        NotSet,
+        Add,
+        New,
+        Paste,
+        Delete,
+        Remove,
+        Edit,
+        EditPropertyGrid,
+        Update,
+        UpdateByPatch,
+        Rename,
+        Command,
+        ExecuteAndCommit,
+        ForceFulReload,
+        SaveUnmodifiedUniverse,
+        ActionAdd,
+        ActionCut,
+        ActionPaste,
+        ActionPatch
     }
 
     /// <summary>Published when the undo or redo history changed; <see cref="Reset"/> when whole stack contents were replaced.</summary>

@@ -56,6 +56,7 @@ namespace Domain.Core.Common
         public void RegisterServices()
         {
             AddSingleton<IDomainServiceProvider>(this);
+            AddSingleton<IPatchFactory, PatchFactory>();
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using Domain.Core.Common;
+using Domain.Core.PropertySystem;
+
+namespace Bellero.Core.CutCopyPaste
+{
+    /// <summary>Names the property objects a backup (copy, cut, delete) holds and reads them from their service.</summary>
+    public abstract class PropertyObjectBackupData : BackupData
+    {
+        public IList<Guid> Ids { get; set; }
+
+        public abstract ObjectType ObjectType { get; set; }
+
+        public abstract Dictionary<string, string> Metadata { get; set; }
+
+        /// <summary>The objects with <see cref="Ids"/>, complete enough to be added again.</summary>
+        public abstract IAsyncEnumerable<PropertyObject> GetPropertyObjectsAsync(CancellationToken cancellationToken = default);
+    }
+}

@@ -1,0 +1,236 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Bellero.Core.CutCopyPaste;
+using Bellero.Core.Localization;
+using Domain.Core.Common;
+using Domain.Core.PropertySystem;
+
+namespace Bellero.Core.UndoRedo
+{
+    /// <summary>
+    /// An add or a delete of property objects whose undo brings the objects back from a backup:
+    /// "Add Variable Motor1" for one object, "Add 3 Variables" for several.
+    /// </summary>
+    public abstract class PropertyObjectUndoCommandByBackup<T> : UndoCommand where T : PropertyObject
+    {
+        private readonly BackupProvider _backupProvider;
+
+        protected PropertyObjectUndoCommandByBackup(IServiceBase serviceBase, PropertyObjectBackupData backupData, UndoableAction undoActionType)
+            : base(serviceBase, undoActionType)
+        {
+            PropertyObjectBackupData = backupData ?? throw new ArgumentNullException(nameof(backupData));
+            _backupProvider = new BackupProvider(backupData);
+        }
+
+        public override string CommandDescription
+        {
+            get
+            {
+                var action = LocalizationTextProvider.Default.GetLocalizedText("Bellero.Main.Localization", ActionLabelKey);
+                return Count == 1
+                    ? string.Join(" ", new[] { action, ModuleDescriptionSingular, ItemDescription }.Where(s => !string.IsNullOrEmpty(s)))
+                    : string.Format(CultureInfo.InvariantCulture, "{0} {1} {2}", action, Count, ModuleDescriptionPlural);
+            }
+        }
+
+        protected PropertyObjectBackupData PropertyObjectBackupData { get; }
+
+        protected virtual int Count => PropertyObjectBackupData.Ids?.Count ?? 0;
+
+        protected virtual string ModuleDescriptionSingular => string.Empty;
+
+        protected virtual string ModuleDescriptionPlural => string.Empty;
+
+        /// <summary>The name of the object when the step has one.</summary>
+        protected virtual string ObjectName => string.Empty;
+
+        protected virtual string ItemDescription => ObjectName;
+
+        protected override ICollection<Guid> ChangedIds => PropertyObjectBackupData.Ids ?? new List<Guid>();
+
+        protected BackupProvider BackupProvider => _backupProvider;
+
+        private string ActionLabelKey
+        {
+            get
+            {
+                switch (UndoActionType)
+                {
+                    case UndoableAction.Paste:
+                    case UndoableAction.ActionPaste:
+                        return "BTN_PASTE_LABEL";
+                    case UndoableAction.Cut:
+                    case UndoableAction.ActionCut:
+                        return "BTN_CUT_LABEL";
+                    case UndoableAction.Delete:
+                    case UndoableAction.Remove:
+                        return "BTN_REMOVE_LABEL";
+                    default:
+                        return "BTN_ADD_LABEL";
+                }
+            }
+        }
+
+        public override void CleanUp()
+        {
+            _backupProvider.CleanUp();
+            base.CleanUp();
+        }
+
+        /// <summary>Adds <paramref name="models"/> through the service.</summary>
+        protected virtual Task<ChangeInfoCollection> AddAsync(IList<T> models, CancellationToken cancellationToken = default) =>
+            ServiceBase.AddRangeAsync(models, new AddOperationOptions(AddOperationOption.BackupAndKeepIds) { IgnoreLimits = true }, cancellationToken);
+
+        /// <summary>Deletes the objects with <paramref name="ids"/> through the service.</summary>
+        protected virtual Task<ChangeInfoCollection> DeleteAsync(ICollection<Guid> ids, CancellationToken cancellationToken = default) =>
+            ServiceBase.DeleteRangeAsync(ids, cancellationToken);
+
+        /// <summary>Backs the objects up, then deletes them.</summary>
+        protected async Task<bool> BackupAndDeleteAsync(CancellationToken cancellationToken)
+        {
+            await _backupProvider.CreateBackup(cancellationToken).ConfigureAwait(true);
+            var changes = await DeleteAsync(PropertyObjectBackupData.Ids, cancellationToken).ConfigureAwait(true);
+            await PerformObjectSelectionAsync(ChangeType.Delete, changes, cancellationToken).ConfigureAwait(true);
+            return true;
+        }
+
+        /// <summary>Adds the objects of the backup again, with their ids.</summary>
+        protected async Task<bool> RestoreAsync(CancellationToken cancellationToken)
+        {
+            var models = await _backupProvider.DeserializePropertyObjectsAsync<T>(cancellationToken).ToListAsync(cancellationToken).ConfigureAwait(true);
+            var changes = await AddAsync(models, cancellationToken).ConfigureAwait(true);
+            await PerformObjectSelectionAsync(ChangeType.New, changes, cancellationToken).ConfigureAwait(true);
+            return true;
+        }
+    }
+
+    /// <summary>
+    /// Adds new objects; the first redo adds the given models and learns their ids from the service, the undo backs them up and
+    /// deletes them, and a later redo adds the backup again.
+    /// </summary>
+    public abstract class AddPropertyObjectUndoCommandByBackup<T> : PropertyObjectUndoCommandByBackup<T> where T : PropertyObject
+    {
+        private IList<T> _models;
+
+        protected AddPropertyObjectUndoCommandByBackup(IServiceBase serviceBase, IList<T> models, PropertyObjectBackupData backupData, UndoableAction undoActionType)
+            : base(serviceBase, backupData, undoActionType)
+        {
+            _models = models ?? throw new ArgumentNullException(nameof(models));
+        }
+
+        protected override int Count => _models?.Count ?? base.Count;
+
+        protected override string ObjectName => _models?.Count == 1 ? _models[0].Name : base.ObjectName;
+
+        /// <summary>The ids of the objects of this step's kind that the service reports as new.</summary>
+        protected virtual IList<Guid> GetAddedIdsFromChangeCollection(ChangeInfoCollection changes) =>
+            changes?.GetChanges(ChangeType.New).Where(c => c.ObjectType == ObjectType).Select(c => c.ObjectId).ToList();
+
+        protected override Task<bool> RedoOverrideAsync(CancellationToken cancellationToken = default) => RedoCoreAsync(cancellationToken);
+
+        protected virtual async Task<bool> RedoCoreAsync(CancellationToken cancellationToken = default)
+        {
+            if (_models == null)
+            {
+                return await RestoreAsync(cancellationToken).ConfigureAwait(true);
+            }
+
+            var changes = await AddAsync(_models, cancellationToken).ConfigureAwait(true);
+            var ids = GetAddedIdsFromChangeCollection(changes);
+            if (ids != null && ids.Count > 0)
+            {
+                PropertyObjectBackupData.Ids = ids;
+            }
+            else if (PropertyObjectBackupData.Ids == null || PropertyObjectBackupData.Ids.Count == 0)
+            {
+                PropertyObjectBackupData.Ids = _models.Select(m => m.UniqueId).ToList();
+            }
+
+            // From now on the objects come back from the backup the undo takes.
+            _models = null;
+            await PerformObjectSelectionAsync(ChangeType.New, changes, cancellationToken).ConfigureAwait(true);
+            return true;
+        }
+
+        protected override Task<bool> UndoOverrideAsync(CancellationToken cancellationToken = default) => BackupAndDeleteAsync(cancellationToken);
+    }
+
+    /// <summary>Deletes objects; the redo backs them up and deletes them, the undo adds the backup again.</summary>
+    public abstract class DeletePropertyObjectUndoCommandByBackup<T> : PropertyObjectUndoCommandByBackup<T> where T : PropertyObject
+    {
+        protected DeletePropertyObjectUndoCommandByBackup(IServiceBase serviceBase, PropertyObjectBackupData backupData, UndoableAction undoActionType)
+            : base(serviceBase, backupData, undoActionType)
+        {
+        }
+
+        protected override Task<bool> RedoOverrideAsync(CancellationToken cancellationToken = default) => RedoCoreAsync(cancellationToken);
+
+        protected virtual Task<bool> RedoCoreAsync(CancellationToken cancellationToken = default) => BackupAndDeleteAsync(cancellationToken);
+
+        protected override Task<bool> UndoOverrideAsync(CancellationToken cancellationToken = default) => RestoreAsync(cancellationToken);
+    }
+
+    /// <summary>The object and property an update by patch names in its description.</summary>
+    public class UpdateByPatchDescriptionInfo
+    {
+        public UpdateByPatchDescriptionInfo(string objectName, string propertyName)
+        {
+            ObjectName = objectName;
+            PropertyName = propertyName;
+        }
+
+        public string ObjectName { get; }
+
+        public string PropertyName { get; }
+    }
+
+    /// <summary>Changes properties of objects by patches: the redo sets the new values, the undo the old ones.</summary>
+    public abstract class UpdateByPatchUndoCommand<T> : UndoCommand where T : class
+    {
+        private readonly UpdateByPatchDescriptionInfo _descriptionInfo;
+
+        protected UpdateByPatchUndoCommand(IServiceBase serviceBase, IList<PatchInfo> patchesInfo, UpdateByPatchDescriptionInfo descriptionInfo, UndoableAction undoActionType)
+            : base(serviceBase, undoActionType)
+        {
+            PatchesInfo = patchesInfo ?? throw new ArgumentNullException(nameof(patchesInfo));
+            _descriptionInfo = descriptionInfo;
+        }
+
+        /// <summary>"Motor1: Data type" (the format is the localized UNDO_REDO_MSGFORMAT).</summary>
+        public override string CommandDescription =>
+            string.Format(
+                CultureInfo.InvariantCulture,
+                LocalizationTextProvider.Default.GetLocalizedText("Bellero.Main.Localization", "UNDO_REDO_MSGFORMAT"),
+                ObjectName,
+                _descriptionInfo?.PropertyName);
+
+        protected IList<PatchInfo> PatchesInfo { get; }
+
+        protected abstract IPatchFactory PatchFactory { get; }
+
+        protected virtual string ObjectName => _descriptionInfo?.ObjectName;
+
+        protected override ICollection<Guid> ChangedIds => PatchesInfo.Select(p => p.ObjectInfo.UniqueId).ToList();
+
+        protected virtual IList<IPatch<T>> GetPatchesToApplyForUndo(IList<PatchInfo> patchInfos) => PatchInfo.ConvertToReversePatches<T>(patchInfos, PatchFactory);
+
+        protected virtual IList<IPatch<T>> GetPatchesToApplyForRedo(IList<PatchInfo> patchInfos) => PatchInfo.ConvertToPatches<T>(patchInfos, PatchFactory);
+
+        protected override Task<bool> UndoOverrideAsync(CancellationToken cancellationToken = default) =>
+            ApplyAsync(GetPatchesToApplyForUndo(PatchesInfo), cancellationToken);
+
+        protected override Task<bool> RedoOverrideAsync(CancellationToken cancellationToken = default) =>
+            ApplyAsync(GetPatchesToApplyForRedo(PatchesInfo), cancellationToken);
+
+        private async Task<bool> ApplyAsync(IList<IPatch<T>> patches, CancellationToken cancellationToken)
+        {
+            var changes = await ServiceBase.ApplyPatchesAsync(patches, cancellationToken).ConfigureAwait(true);
+            await PerformObjectSelectionAsync(ChangeType.Update, changes, cancellationToken).ConfigureAwait(true);
+            return true;
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Domain.Core.Common
+{
+    /// <summary>What a service did to an object.</summary>
+    public enum ChangeType
+    {
+        New,
+        Update,
+        Delete
+    }
+
+    /// <summary>One object a service added, changed or deleted.</summary>
+    public class ChangeInfo
+    {
+        public ChangeInfo(ChangeType changeType, ObjectType objectType, Guid objectId)
+        {
+            ChangeType = changeType;
+            ObjectType = objectType;
+            ObjectId = objectId;
+        }
+
+        public ChangeType ChangeType { get; }
+
+        public ObjectType ObjectType { get; }
+
+        public Guid ObjectId { get; }
+    }
+
+    /// <summary>The changes one service call made, in the order it made them.</summary>
+    public class ChangeInfoCollection : IEnumerable<ChangeInfo>
+    {
+        private readonly List<ChangeInfo> _changes;
+
+        public ChangeInfoCollection()
+            : this(Enumerable.Empty<ChangeInfo>())
+        {
+        }
+
+        public ChangeInfoCollection(IEnumerable<ChangeInfo> changes)
+        {
+            _changes = new List<ChangeInfo>(changes ?? throw new ArgumentNullException(nameof(changes)));
+        }
+
+        public static ChangeInfoCollection Empty => new ChangeInfoCollection();
+
+        public void Add(ChangeInfo change) => _changes.Add(change ?? throw new ArgumentNullException(nameof(change)));
+
+        /// <summary>The changes of one kind.</summary>
+        public IReadOnlyCollection<ChangeInfo> GetChanges(ChangeType changeType) =>
+            _changes.Where(c => c.ChangeType == changeType).ToList();
+
+        public IEnumerator<ChangeInfo> GetEnumerator() => _changes.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+}

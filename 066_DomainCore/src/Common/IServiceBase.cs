@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Domain.Core.Common
+{
+    /// <summary>How a service adds objects.</summary>
+    public enum AddOperationOption
+    {
+        None,
+        IgnoreTranslationNotUpdate,
+        BackupAndKeepIds
+    }
+
+    public class AddOperationOptions
+    {
+        public AddOperationOptions()
+            : this(AddOperationOption.None)
+        {
+        }
+
+        public AddOperationOptions(AddOperationOption option)
+        {
+            Option = option;
+        }
+
+        public AddOperationOption Option { get; }
+
+        /// <summary>Adds even past the application's count limits (an undo restores what was there before).</summary>
+        public bool IgnoreLimits { get; set; }
+    }
+
+    /// <summary>How a service updates objects; null for the defaults.</summary>
+    public class UpdateOperationOptions
+    {
+    }
+
+    /// <summary>What a service reads with the objects.</summary>
+    public class GetOptions
+    {
+        public bool IncludeChildren { get; set; }
+
+        public bool IncludeAdditionalData { get; set; }
+
+        /// <summary>Everything needed to add the objects again as they were (undo of a delete).</summary>
+        public static GetOptions Backup() => new GetOptions { IncludeChildren = true, IncludeAdditionalData = true };
+    }
+
+    /// <summary>
+    /// What every domain service of a store does with its objects: the editors' undo and redo go through it.
+    /// </summary>
+    public interface IServiceBase
+    {
+        Task<ChangeInfoCollection> AddRangeAsync<T>(IList<T> models, AddOperationOptions options, CancellationToken cancellationToken = default) where T : class;
+
+        Task<ChangeInfoCollection> UpdateRangeAsync<T>(IList<T> models, UpdateOperationOptions options, CancellationToken cancellationToken = default) where T : class;
+
+        Task<ChangeInfoCollection> DeleteRangeAsync(ICollection<Guid> ids, CancellationToken cancellationToken = default);
+
+        Task<ChangeInfoCollection> ApplyPatchesAsync<T>(IList<IPatch<T>> patches, CancellationToken cancellationToken = default) where T : class;
+
+        IAsyncEnumerable<T> GetByIdsAsync<T>(IEnumerable<Guid> ids, GetOptions options, CancellationToken cancellationToken = default) where T : class;
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+
+namespace Domain.Core.Common
+{
+    /// <summary>Names one object of a store: its kind, its variant and its id.</summary>
+    public class ObjectInfo
+    {
+        public ObjectInfo(ObjectType type, Guid uniqueId)
+            : this(type, null, uniqueId)
+        {
+        }
+
+        public ObjectInfo(ObjectType type, string subType, Guid uniqueId)
+        {
+            Type = type;
+            SubType = subType;
+            UniqueId = uniqueId;
+        }
+
+        public ObjectType Type { get; }
+
+        public string SubType { get; }
+
+        public Guid UniqueId { get; }
+    }
+}
