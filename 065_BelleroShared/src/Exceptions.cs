@@ -11,6 +11,8 @@ namespace Bellero.Shared
 
         public static ArgumentException Argument(string message, string parameterName) => new ArgumentException(message, parameterName);
 
+        public static InvalidOperationException InvalidOperation(string message) => new InvalidOperationException(message);
+
         public static InvalidOperationException InvalidOperation(string message, Exception innerException) => new InvalidOperationException(message, innerException);
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using Bellero.Core.ViewManagement;
 
 namespace Bellero.Core.Events
 {
@@ -32,5 +34,8 @@ namespace Bellero.Core.Events
         public string ViewKey { get; }
 
         public Guid? ScreenUniqueId { get; }
+
+        /// <summary>The objects the view selects once it is open.</summary>
+        public IList<NavigationObjectIdentifier> ObjectsToNavigate { get; } = new List<NavigationObjectIdentifier>();
     }
 }

@@ -1,8 +1,35 @@
+using System;
+using System.Collections.Generic;
+using Domain.Core.Common;
+
 namespace Bellero.Core.ViewManagement
 {
     /// <summary>Names the object that a view opened by navigation shows first (handed on to the view untouched).</summary>
     public class NavigationObjectIdentifier
     {
+        /// <param name="containerId">The object the target stands in (a screen, a control group), when it stands in one.</param>
+        public NavigationObjectIdentifier(ObjectType objectType, string subType = null, Guid uniqueId = default(Guid), Guid? containerId = null, string propertyFullName = null)
+        {
+            ObjectType = objectType;
+            SubType = subType;
+            UniqueId = uniqueId;
+            ContainerId = containerId;
+            PropertyFullName = propertyFullName;
+        }
+
+        public ObjectType ObjectType { get; }
+
+        public string SubType { get; }
+
+        public Guid UniqueId { get; }
+
+        public Guid? ContainerId { get; }
+
+        /// <summary>The property to show in the property inspector; null for none.</summary>
+        public string PropertyFullName { get; }
+
+        /// <summary>The objects above the target (its folder, its group), the nearest first, for views that show a tree.</summary>
+        public IList<Guid> ParentIds { get; } = new List<Guid>();
     }
 
     /// <summary>The key of a view created on demand for one object; its view and view model are disposed when it closes.</summary>

@@ -1,0 +1,37 @@
+using Domain.Core.Common;
+using Domain.Core.PropertySystem;
+
+namespace Domain.Core.DataLoggingManagement
+{
+    /// <summary>A group of logged values of the project: when and where its records are logged.</summary>
+    public class LoggingGroup : PropertyObject
+    {
+        public LoggingGroup()
+        {
+            Type = ObjectType.LoggingGroup;
+        }
+    }
+
+    /// <summary>One logged value of a logging group.</summary>
+    public class LoggingRecord : PropertyObject
+    {
+        public LoggingRecord()
+        {
+            Type = ObjectType.LoggingRecord;
+        }
+    }
+
+    /// <summary>The settings all logging groups of the project share.</summary>
+    public class AllDataLogging : PropertyObject
+    {
+        public AllDataLogging()
+        {
+            Type = ObjectType.AllLogging;
+        }
+    }
+
+    /// <summary>The domain service of the logging groups and records of a store.</summary>
+    public interface ILoggingService : IServiceBase
+    {
+    }
+}
