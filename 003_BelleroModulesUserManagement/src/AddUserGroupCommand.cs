@@ -3,7 +3,6 @@ using Bellero.Core.Events;
 using Bellero.Core.Localization;
 using Bellero.Core.UndoRedo;
 using Domain.Core.Common;
-using Domain.Core.Queries;
 using Domain.Core.UserManagement;
 using System.Collections.Generic;
 

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Bellero.Core.ApplicationServices;
 using Bellero.Core.UndoRedo;
+using Bellero.UI.Shared.Common;
 using Domain.Core.Common;
 
 namespace Bellero.Core
@@ -81,6 +83,15 @@ namespace Bellero.Core
             // A new step ends the redo history: what was undone before can no longer be redone.
             history.Redo.Clear();
             _eventManager.Publish(new UndoRedoStackChangedEventArgs(false));
+        }
+
+        public async Task AddToUndoStack(UndoCommand command, bool showProgress, string progressMessage)
+        {
+            var progressService = showProgress ? UIServiceProvider.Instance?.Resolve<IProgressService>() : null;
+            using (progressService?.StartProgress(progressMessage, true))
+            {
+                await AddToUndoStack(command).ConfigureAwait(true);
+            }
         }
 
         public bool CanUndo() => CurrentHistory()?.Undo.Count > 0;

@@ -1,6 +1,5 @@
 using System;
 using Bellero.Core.Events;
-using Bellero.Core.ViewManagement;
 using Domain.Core.Common;
 
 namespace Bellero.Modules.DataLogging.Helpers;

@@ -6,7 +6,11 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using Domain.Core.PropertySystem;
+using System.Reflection;
+using Domain.Core.Serialization;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
 
 namespace Bellero.Core.CutCopyPaste
 {
@@ -16,18 +20,19 @@ namespace Bellero.Core.CutCopyPaste
     /// </summary>
     public class BackupProvider
     {
-        private static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
-        {
-            TypeNameHandling = TypeNameHandling.Objects,
-            ObjectCreationHandling = ObjectCreationHandling.Replace,
-        };
-
         private readonly PropertyObjectBackupData _backupData;
+        private readonly JsonSerializerSettings _settings;
 
         public BackupProvider(BackupData backupData)
         {
             _backupData = backupData as PropertyObjectBackupData
                 ?? throw new ArgumentException("The backup of property objects needs their backup data.", nameof(backupData));
+            _settings = new JsonSerializerSettings
+            {
+                TypeNameHandling = TypeNameHandling.Auto,
+                ObjectCreationHandling = ObjectCreationHandling.Replace,
+                ContractResolver = new TransformingContractResolver(_backupData.PropertyTransformer),
+            };
             BackupFolderPath = Path.Combine(Path.GetTempPath(), "Bellero", "Backup", Guid.NewGuid().ToString("N"));
         }
 
@@ -41,7 +46,7 @@ namespace Bellero.Core.CutCopyPaste
         {
             var objects = await _backupData.GetPropertyObjectsAsync(cancellationToken).ToListAsync(cancellationToken).ConfigureAwait(false);
             Directory.CreateDirectory(BackupFolderPath);
-            File.WriteAllText(BackupFilePath, JsonConvert.SerializeObject(objects, Settings));
+            File.WriteAllText(BackupFilePath, JsonConvert.SerializeObject(objects, typeof(List<PropertyObject>), _settings));
         }
 
         /// <summary>New copies of the objects of the snapshot; none when no snapshot was taken.</summary>
@@ -53,7 +58,7 @@ namespace Bellero.Core.CutCopyPaste
                 yield break;
             }
 
-            var objects = JsonConvert.DeserializeObject<List<PropertyObject>>(File.ReadAllText(BackupFilePath), Settings);
+            var objects = JsonConvert.DeserializeObject<List<PropertyObject>>(File.ReadAllText(BackupFilePath), _settings);
             foreach (var item in objects.OfType<T>())
             {
                 cancellationToken.ThrowIfCancellationRequested();
@@ -61,6 +66,60 @@ namespace Bellero.Core.CutCopyPaste
             }
 
             await Task.CompletedTask.ConfigureAwait(false);
+        }
+
+        /// <summary>Writes the properties of property objects as the backup's transformer says.</summary>
+        private sealed class TransformingContractResolver : DefaultContractResolver
+        {
+            private readonly IPropertyValueTransformer _transformer;
+
+            public TransformingContractResolver(IPropertyValueTransformer transformer)
+            {
+                _transformer = transformer;
+            }
+
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                var property = base.CreateProperty(member, memberSerialization);
+                if (_transformer == null || !typeof(PropertyObject).IsAssignableFrom(property.DeclaringType))
+                {
+                    return property;
+                }
+
+                var valueProvider = property.ValueProvider;
+                var propertyName = property.PropertyName;
+                var propertyType = property.PropertyType.Name;
+                property.ShouldSerialize = target =>
+                    _transformer.Transform((PropertyObject)target, propertyName, propertyType, valueProvider.GetValue(target))?.IsIgnored != true;
+                property.ValueProvider = new TransformingValueProvider(valueProvider, _transformer, propertyName, propertyType);
+                return property;
+            }
+        }
+
+        private sealed class TransformingValueProvider : IValueProvider
+        {
+            private readonly IValueProvider _inner;
+            private readonly IPropertyValueTransformer _transformer;
+            private readonly string _propertyName;
+            private readonly string _propertyType;
+
+            public TransformingValueProvider(IValueProvider inner, IPropertyValueTransformer transformer, string propertyName, string propertyType)
+            {
+                _inner = inner;
+                _transformer = transformer;
+                _propertyName = propertyName;
+                _propertyType = propertyType;
+            }
+
+            public void SetValue(object target, object value) => _inner.SetValue(target, value);
+
+            /// <summary>A replaced value is written as plain JSON, without type names, so that it reads back into the property.</summary>
+            public object GetValue(object target)
+            {
+                var value = _inner.GetValue(target);
+                var result = _transformer.Transform((PropertyObject)target, _propertyName, _propertyType, value);
+                return result == null || result.IsIgnored ? value : (result.Value == null ? null : JToken.FromObject(result.Value));
+            }
         }
 
         /// <summary>Deletes the snapshot.</summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Threading;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
+using Domain.Core.Serialization;
 
 namespace Bellero.Core.CutCopyPaste
 {
@@ -12,6 +13,9 @@ namespace Bellero.Core.CutCopyPaste
         public IList<Guid> Ids { get; set; }
 
         public abstract ObjectType ObjectType { get; set; }
+
+        /// <summary>Changes how properties of the objects are written to the backup (a password left out); null for none.</summary>
+        public IPropertyValueTransformer PropertyTransformer { get; set; }
 
         public abstract Dictionary<string, string> Metadata { get; set; }
 

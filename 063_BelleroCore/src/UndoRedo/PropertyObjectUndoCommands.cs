@@ -89,6 +89,10 @@ namespace Bellero.Core.UndoRedo
         protected virtual Task<ChangeInfoCollection> DeleteAsync(ICollection<Guid> ids, CancellationToken cancellationToken = default) =>
             ServiceBase.DeleteRangeAsync(ids, cancellationToken);
 
+        /// <summary>New copies of the objects of the backup.</summary>
+        protected IAsyncEnumerable<TObject> DeserializePropertyObjectsAsync<TObject>(CancellationToken cancellationToken = default) where TObject : PropertyObject =>
+            _backupProvider.DeserializePropertyObjectsAsync<TObject>(cancellationToken);
+
         /// <summary>Backs the objects up, then deletes them.</summary>
         protected async Task<bool> BackupAndDeleteAsync(CancellationToken cancellationToken)
         {
@@ -101,7 +105,7 @@ namespace Bellero.Core.UndoRedo
         /// <summary>Adds the objects of the backup again, with their ids.</summary>
         protected async Task<bool> RestoreAsync(CancellationToken cancellationToken)
         {
-            var models = await _backupProvider.DeserializePropertyObjectsAsync<T>(cancellationToken).ToListAsync(cancellationToken).ConfigureAwait(true);
+            var models = await DeserializePropertyObjectsAsync<T>(cancellationToken).ToListAsync(cancellationToken).ConfigureAwait(true);
             var changes = await AddAsync(models, cancellationToken).ConfigureAwait(true);
             await PerformObjectSelectionAsync(ChangeType.New, changes, cancellationToken).ConfigureAwait(true);
             return true;
@@ -171,7 +175,10 @@ namespace Bellero.Core.UndoRedo
 
         protected virtual Task<bool> RedoCoreAsync(CancellationToken cancellationToken = default) => BackupAndDeleteAsync(cancellationToken);
 
-        protected override Task<bool> UndoOverrideAsync(CancellationToken cancellationToken = default) => RestoreAsync(cancellationToken);
+        protected override Task<bool> UndoOverrideAsync(CancellationToken cancellationToken = default) => Add(cancellationToken);
+
+        /// <summary>The undo: adds the deleted objects again from the backup.</summary>
+        protected virtual Task<bool> Add(CancellationToken cancellationToken) => RestoreAsync(cancellationToken);
     }
 
     /// <summary>The object and property an update by patch names in its description.</summary>
@@ -210,7 +217,8 @@ namespace Bellero.Core.UndoRedo
 
         protected IList<PatchInfo> PatchesInfo { get; }
 
-        protected abstract IPatchFactory PatchFactory { get; }
+        /// <summary>Builds the patches; a command that builds its own patches needs none.</summary>
+        protected virtual IPatchFactory PatchFactory => null;
 
         protected virtual string ObjectName => _descriptionInfo?.ObjectName;
 

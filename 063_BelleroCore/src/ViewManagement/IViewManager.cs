@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Bellero.Core.Events;
 
 namespace Bellero.Core.ViewManagement
 {

@@ -10,7 +10,12 @@ namespace Domain.Core.Common
     {
         New,
         Update,
-        Delete
+        Delete,
+        Add = New,
+        Added = New,
+        Updated = Update,
+        Deleted = Delete,
+        Remove = Delete
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>

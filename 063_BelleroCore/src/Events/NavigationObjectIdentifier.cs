@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using Domain.Core.Common;
 
-namespace Bellero.Core.ViewManagement
+namespace Bellero.Core.Events
 {
-    /// <summary>Names the object that a view opened by navigation shows first (handed on to the view untouched).</summary>
+    /// <summary>An object a view selects after navigation (and the property the property inspector shows).</summary>
     public class NavigationObjectIdentifier
     {
         /// <param name="containerId">The object the target stands in (a screen, a control group), when it stands in one.</param>
@@ -33,11 +33,4 @@ namespace Bellero.Core.ViewManagement
     }
 
     /// <summary>The key of a view created on demand for one object; its view and view model are disposed when it closes.</summary>
-    public class DynamicViewCompositionKey : ViewCompositionKey
-    {
-        public DynamicViewCompositionKey(string viewKey, string viewModelKey)
-            : base(viewKey, viewModelKey)
-        {
-        }
-    }
 }

@@ -1,0 +1,10 @@
+namespace Bellero.Core.ViewManagement
+{
+    public class DynamicViewCompositionKey : ViewCompositionKey
+    {
+        public DynamicViewCompositionKey(string viewKey, string viewModelKey)
+            : base(viewKey, viewModelKey)
+        {
+        }
+    }
+}

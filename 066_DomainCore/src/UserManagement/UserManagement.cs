@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using Domain.Core.Common;
+using Domain.Core.PropertySystem;
+
+namespace Domain.Core.UserManagement
+{
+    /// <summary>A user of the panel runtime, member of one user group.</summary>
+    public class User : PropertyObject
+    {
+        public User()
+        {
+            Type = ObjectType.User;
+        }
+
+        public string Password { get; set; }
+
+        public Guid GroupId { get; set; }
+
+        /// <summary>The place of the user in its group's list.</summary>
+        public int Order { get; set; }
+
+        public DateTime LastUpdate { get; set; }
+    }
+
+    /// <summary>A group of users that shares their access rights.</summary>
+    public class UserGroup : PropertyObject
+    {
+        public UserGroup()
+        {
+            Type = ObjectType.UserGroup;
+        }
+
+        public IList<User> Users { get; set; } = new List<User>();
+    }
+
+    /// <summary>The user settings of the project (password rules, automatic logout).</summary>
+    public class UserSettings : PropertyObject
+    {
+        public UserSettings()
+        {
+            Type = ObjectType.UserSettings;
+        }
+    }
+
+    /// <summary>The domain service of the users, user groups and user settings of a store.</summary>
+    public interface IUserManagementService : IServiceBase
+    {
+    }
+}
