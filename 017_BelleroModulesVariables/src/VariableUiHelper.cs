@@ -182,7 +182,7 @@ namespace Bellero.Modules.Variables
         }
 
         // returns navigation arg for scanrate editor view model
-        public static NavigateToViewEventArgs GetScanRateNavigationArgs(ICollection<Guid> scanRateIds, string propertyFullName = null)
+        public static NavigateToViewEventArgs GetScanRateNavigationArgs(ICollection<Guid> scanRateIds = null, string propertyFullName = null)
         {
             var navigationArg = new NavigateToViewEventArgs("ScanRateEditor");
 
@@ -190,7 +190,7 @@ namespace Bellero.Modules.Variables
         }
 
         // returns navigation arg for UDT View which is MainView. Since there is no UDT Editor
-        public static NavigateToViewEventArgs GetUdtNavigationArgs(string viewKey, ICollection<Guid> typeIds, string propertyFullName = null)
+        public static NavigateToViewEventArgs GetUdtNavigationArgs(string viewKey, ICollection<Guid> typeIds = null, string propertyFullName = null)
         {
             var navigationArg = new NavigateToViewEventArgs(viewKey);
 

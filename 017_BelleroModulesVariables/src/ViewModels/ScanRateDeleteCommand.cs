@@ -6,8 +6,6 @@ using Bellero.Core.Events;
 using Bellero.Core.UndoRedo;
 using Domain.Core.Common;
 using Domain.Core.VariableManagement;
-using Bellero.Localization;
-using Bellero.Modules.Variables.Core;
 using Bellero.UI.Shared;
 
 namespace Bellero.Modules.Variables.ViewModels

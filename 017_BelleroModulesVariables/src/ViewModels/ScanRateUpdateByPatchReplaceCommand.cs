@@ -4,7 +4,6 @@ using Bellero.Core.Events;
 using Bellero.Core.UndoRedo;
 using Domain.Core.Common;
 using Domain.Core.VariableManagement;
-using Bellero.Modules.Variables.Core;
 using static Bellero.Shared.Exceptions;
 
 namespace Bellero.Modules.Variables.ViewModels

@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using Bellero.Core.CutCopyPaste;
-using Bellero.Core.Serialization;
 using Bellero.Shared;
 using Bellero.Shared.Extensions;
 using Domain.Core.BindingSystem;

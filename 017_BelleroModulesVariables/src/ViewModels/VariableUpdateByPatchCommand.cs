@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Bellero.Core.Events;
 using Bellero.Core.UndoRedo;
-using Bellero.Modules.Variables.Views.VariableManagement;
 using Bellero.Shared.Extensions;
 using Domain.Core.Common;
 using Domain.Core.VariableManagement;

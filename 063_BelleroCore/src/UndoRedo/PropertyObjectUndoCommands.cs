@@ -39,6 +39,9 @@ namespace Bellero.Core.UndoRedo
 
         protected PropertyObjectBackupData PropertyObjectBackupData { get; }
 
+        /// <summary>The same backup data as <see cref="PropertyObjectBackupData"/>.</summary>
+        protected PropertyObjectBackupData BackupData => PropertyObjectBackupData;
+
         protected virtual int Count => PropertyObjectBackupData.Ids?.Count ?? 0;
 
         protected virtual string ModuleDescriptionSingular => string.Empty;

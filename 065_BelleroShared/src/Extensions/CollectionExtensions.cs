@@ -41,5 +41,21 @@ namespace Bellero.Shared.Extensions
                 action(item);
             }
         }
+
+        /// <summary>Removes the items that match; returns how many it removed.</summary>
+        public static int RemoveAll<T>(this IList<T> items, Func<T, bool> match)
+        {
+            var removed = 0;
+            for (var i = items.Count - 1; i >= 0; i--)
+            {
+                if (match(items[i]))
+                {
+                    items.RemoveAt(i);
+                    removed++;
+                }
+            }
+
+            return removed;
+        }
     }
 }

@@ -18,5 +18,8 @@ namespace Bellero.Shared.Extensions
                 action(item);
             }
         }
+
+        /// <summary>The items, or no items for null.</summary>
+        public static IEnumerable<T> EmptyIfNull<T>(this IEnumerable<T> items) => items ?? new T[0];
     }
 }

@@ -33,6 +33,9 @@ namespace Domain.Core.Common
         public ObjectType ObjectType { get; }
 
         public Guid ObjectId { get; }
+
+        /// <summary>The full name of the object ("Motor.Speed"), when the service reports it.</summary>
+        public string ObjectFullName { get; set; }
     }
 
     /// <summary>The changes one service call made, in the order it made them.</summary>

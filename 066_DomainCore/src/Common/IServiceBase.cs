@@ -21,9 +21,9 @@ namespace Domain.Core.Common
         {
         }
 
-        public AddOperationOptions(AddOperationOption option)
+        public AddOperationOptions(AddOperationOption options)
         {
-            Option = option;
+            Option = options;
         }
 
         public AddOperationOption Option { get; }

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
+using Bellero.Core.CutCopyPaste;
 using Domain.Core.PropertySystem;
 using System.Reflection;
 using Domain.Core.Serialization;
@@ -12,7 +13,7 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 
-namespace Bellero.Core.CutCopyPaste
+namespace Bellero.Core.UndoRedo
 {
     /// <summary>
     /// A snapshot of the objects a backup names, written to a file of its own folder so that later changes of the objects

@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Domain.Core.Common;
+using Domain.Core.PropertySystem;
+
+namespace Domain.Core.VariableManagement
+{
+    /// <summary>The elementary data types of variables (IEC 61131-3), and the panel's own color type.</summary>
+    public enum VariableTypes
+    {
+        None = 0,
+        BOOL,
+        SINT,
+        USINT,
+        BYTE,
+        INT,
+        UINT,
+        WORD,
+        DINT,
+        UDINT,
+        DWORD,
+        LINT,
+        ULINT,
+        LWORD,
+        REAL,
+        LREAL,
+        STRING,
+        WSTRING,
+        TIME,
+        DATE,
+        TIME_OF_DAY,
+        DATE_AND_TIME,
+        Color
+    }
+
+    /// <summary>A variable of the project: an elementary value, an array, or a structure of a user-defined type.</summary>
+    public class Variable : PropertyObject
+    {
+        public Variable()
+        {
+            Type = ObjectType.Variable;
+        }
+
+        /// <summary>The name of an elementary type or of a user-defined type.</summary>
+        public string DataType { get; set; }
+
+        /// <summary>The bounds of an array ("0..9" or "1..3,1..4"); empty for a single value.</summary>
+        public string Dimension { get; set; }
+
+        public bool IsArray { get; set; }
+
+        /// <summary>The folder that holds the variable; null for the root.</summary>
+        public Guid? FolderId { get; set; }
+
+        /// <summary>The structure or array variable this one is a member of; null for a variable of its own.</summary>
+        public Guid? ParentId { get; set; }
+
+        /// <summary>The topmost variable this one is a member of; null for a variable of its own.</summary>
+        public Guid? RootParentId { get; set; }
+
+        /// <summary>The name with those of the variables it is a member of ("Motor.Speed").</summary>
+        public string FullName { get; set; }
+
+        /// <summary>The members of a structure or the elements of an array.</summary>
+        public IList<Variable> Children { get; set; } = new List<Variable>();
+
+        /// <summary>Where the value comes from: "Internal", or the binding to a device (equipment).</summary>
+        public object Source { get; set; }
+
+        public string DeviceAddress { get; set; }
+
+        public string ScanRate { get; set; }
+
+        public object InitialValue { get; set; }
+
+        public string Description { get; set; }
+    }
+
+    /// <summary>A data type of the project: a user-defined structure, a member of one, or an array type.</summary>
+    public class VariableType : PropertyObject
+    {
+        public VariableType()
+        {
+            Type = ObjectType.VariableType;
+        }
+
+        /// <summary>The names of the elementary types.</summary>
+        public static IReadOnlyCollection<string> PrimitiveTypeNames { get; } =
+            Enum.GetNames(typeof(VariableTypes)).Where(n => n != nameof(VariableTypes.None)).ToList();
+
+        public static bool IsPrimitiveType(string dataType) => dataType != null && PrimitiveTypeNames.Contains(dataType);
+
+        /// <summary>The structure this type is a member of; null for a type of its own.</summary>
+        public Guid? ParentId { get; set; }
+
+        public string DataType { get; set; }
+
+        public string Dimension { get; set; }
+
+        public bool IsArray { get; set; }
+    }
+
+    /// <summary>A folder of variables.</summary>
+    public class VariableFolder : PropertyObject
+    {
+        public VariableFolder()
+        {
+            Type = ObjectType.VariableFolder;
+        }
+
+        /// <summary>The folder above; null for a folder at the root.</summary>
+        public Guid? ParentId { get; set; }
+
+        /// <summary>A folder that holds the variables of an imported symbol file.</summary>
+        public bool IsSymbol { get; set; }
+    }
+
+    /// <summary>How often the variables bound to a device are read.</summary>
+    public class ScanRate : PropertyObject
+    {
+        public ScanRate()
+        {
+            Type = ObjectType.ScanRate;
+        }
+    }
+
+    /// <summary>The domain service of the variables, data types and variable folders of a store.</summary>
+    public interface IVariableService : IServiceBase
+    {
+    }
+
+    /// <summary>The domain service of the scan rates of a store.</summary>
+    public interface IScanRateService : IServiceBase
+    {
+    }
+
+    /// <summary>A data type refers to itself through its members.</summary>
+    public class CyclicReferenceException : Exception
+    {
+        public CyclicReferenceException(string message)
+            : base(message)
+        {
+        }
+    }
+
+    /// <summary>A data type that variables still use cannot be deleted.</summary>
+    public class VariableTypeDeleteException : Exception
+    {
+        public VariableTypeDeleteException(string message)
+            : base(message)
+        {
+        }
+    }
+
+    /// <summary>A name breaks the naming rules of variables.</summary>
+    public class InvalidNameException : Exception
+    {
+        public InvalidNameException(string message)
+            : base(message)
+        {
+        }
+    }
+
+    /// <summary>An array bound lies outside what the data type allows.</summary>
+    public class ArrayLimitOutOfRangeException : Exception
+    {
+        public ArrayLimitOutOfRangeException(string message)
+            : base(message)
+        {
+        }
+    }
+}
