@@ -5,5 +5,7 @@ namespace Bellero.Core
     /// </summary>
     public abstract class BindableBase : Prism.Mvvm.BindableBase
     {
+        /// <summary>Tells the bindings that <paramref name="propertyName"/> changed.</summary>
+        protected void OnPropertyChanged(string propertyName) => RaisePropertyChanged(propertyName);
     }
 }

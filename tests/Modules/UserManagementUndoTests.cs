@@ -74,6 +74,13 @@ namespace Bellero.Tests.Modules
             public IAsyncEnumerable<TResult> GetByFilterAsync<T, TResult>(Expression<Func<T, bool>> filter = null, Expression<Func<T, TResult>> selector = null, CancellationToken cancellationToken = default) where T : class =>
                 Yield(Items.OfType<T>().Where(filter?.Compile() ?? (_ => true)).Select(selector.Compile()).ToList());
 
+            public Task<int> GetAllCountAsync<T>(CancellationToken cancellationToken = default) where T : class => Task.FromResult(Items.OfType<T>().Count());
+
+            public Task<int> GetCountAsync<T>(Expression<Func<T, bool>> filter, CancellationToken cancellationToken) where T : class => GetCountAsync(filter, null, cancellationToken);
+
+            public Task<int> GetCountAsync<T>(Expression<Func<T, bool>> filter, GetCountOptions options = null, CancellationToken cancellationToken = default) where T : class =>
+                Task.FromResult(Items.OfType<T>().Count(filter.Compile()));
+
             public IAsyncEnumerable<T> GetByIdsAsync<T>(IEnumerable<Guid> ids, GetOptions options, CancellationToken cancellationToken = default) where T : class =>
                 Yield(Items.Where(u => ids.Contains(u.UniqueId)).OfType<T>().ToList());
 

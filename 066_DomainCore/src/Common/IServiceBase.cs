@@ -48,6 +48,15 @@ namespace Domain.Core.Common
         public static GetOptions Backup() => new GetOptions { IncludeChildren = true, IncludeAdditionalData = true };
     }
 
+    /// <summary>How a service counts objects.</summary>
+    public class GetCountOptions
+    {
+        /// <summary>Counts in the store without loading the objects.</summary>
+        public bool CountInStore { get; set; }
+
+        public static GetCountOptions Optimized() => new GetCountOptions { CountInStore = true };
+    }
+
     /// <summary>
     /// What every domain service of a store does with its objects: the editors' undo and redo go through it.
     /// </summary>
@@ -66,6 +75,14 @@ namespace Domain.Core.Common
 
         /// <summary>What <paramref name="selector"/> takes from the objects that match <paramref name="filter"/>.</summary>
         IAsyncEnumerable<TResult> GetByFilterAsync<T, TResult>(Expression<Func<T, bool>> filter = null, Expression<Func<T, TResult>> selector = null, CancellationToken cancellationToken = default) where T : class;
+
+        /// <summary>How many objects of type <typeparamref name="T"/> the store holds.</summary>
+        Task<int> GetAllCountAsync<T>(CancellationToken cancellationToken = default) where T : class;
+
+        Task<int> GetCountAsync<T>(Expression<Func<T, bool>> filter, CancellationToken cancellationToken) where T : class;
+
+        /// <summary>How many objects of type <typeparamref name="T"/> match <paramref name="filter"/>.</summary>
+        Task<int> GetCountAsync<T>(Expression<Func<T, bool>> filter, GetCountOptions options = null, CancellationToken cancellationToken = default) where T : class;
 
         IAsyncEnumerable<T> GetByIdsAsync<T>(IEnumerable<Guid> ids, GetOptions options, CancellationToken cancellationToken = default) where T : class;
     }

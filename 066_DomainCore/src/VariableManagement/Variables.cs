@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
 
@@ -128,6 +130,15 @@ namespace Domain.Core.VariableManagement
     /// <summary>The domain service of the variables, data types and variable folders of a store.</summary>
     public interface IVariableService : IServiceBase
     {
+        /// <summary>How many variables the store holds, members of structures and elements of arrays left out.</summary>
+        Task<int> GetAllVariableCountAsync(CancellationToken cancellationToken = default);
+
+        /// <summary>How many user-defined types (structures and arrays) the store holds.</summary>
+        Task<int> GetAllUdtCountAsync(CancellationToken cancellationToken = default);
+
+        Task<int> GetUdtStructureCountAsync(CancellationToken cancellationToken = default);
+
+        Task<int> GetUdtArrayCountAsync(CancellationToken cancellationToken = default);
     }
 
     /// <summary>The domain service of the scan rates of a store.</summary>
