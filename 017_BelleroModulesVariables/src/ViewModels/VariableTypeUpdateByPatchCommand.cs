@@ -8,7 +8,6 @@ using Bellero.Core.CutCopyPaste;
 using Bellero.Core.Events;
 using Bellero.Core.Localization;
 using Bellero.Core.UndoRedo;
-using Bellero.Modules.Variables.Views.VariableManagement;
 using Bellero.Shared.Extensions;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;

@@ -94,13 +94,9 @@ namespace Bellero.Core.UndoRedo
             return new PatchInfo(new ObjectInfo(model.Type, model.SubType, model.UniqueId), patchPropertyInfos);
         }
 
-        /// <summary>The patches that set the new values (a redo).</summary>
-        public static IList<IPatch<T>> ConvertToPatches<T>(IEnumerable<PatchInfo> patchInfos, IPatchFactory patchFactory) where T : class =>
-            ConvertToPatches<T>(patchInfos, patchFactory, p => p.NewValue);
-
-        /// <summary>The patches that set back the old values (an undo).</summary>
-        public static IList<IPatch<T>> ConvertToReversePatches<T>(IEnumerable<PatchInfo> patchInfos, IPatchFactory patchFactory) where T : class =>
-            ConvertToPatches<T>(patchInfos, patchFactory, p => p.OldValue);
+        /// <summary>The patches that set the new values (a redo), or with <paramref name="reverse"/> the old ones (an undo).</summary>
+        public static IList<IPatch<T>> ConvertToPatches<T>(IEnumerable<PatchInfo> patchInfos, IPatchFactory patchFactory, bool reverse = false) where T : class =>
+            ConvertToPatches<T>(patchInfos, patchFactory, reverse ? (Func<PatchPropertyInfo, object>)(p => p.OldValue) : p => p.NewValue);
 
         private static IList<IPatch<T>> ConvertToPatches<T>(IEnumerable<PatchInfo> patchInfos, IPatchFactory patchFactory, Func<PatchPropertyInfo, object> value) where T : class
         {

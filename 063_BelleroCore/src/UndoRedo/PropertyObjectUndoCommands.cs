@@ -131,7 +131,13 @@ namespace Bellero.Core.UndoRedo
 
         protected override int Count => _models?.Count ?? base.Count;
 
-        protected override string ObjectName => _models?.Count == 1 ? _models[0].Name : base.ObjectName;
+        protected override string ObjectName => _models?.Count == 1 ? GetObjectName(_models[0]) : base.ObjectName;
+
+        /// <summary>True until the first redo (the step done for the first time) has finished.</summary>
+        protected bool IsInitialExecution => _models != null;
+
+        /// <summary>The name the description shows for <paramref name="model"/>.</summary>
+        protected virtual string GetObjectName(T model) => model?.Name;
 
         /// <summary>The ids of the objects of this step's kind that the service reports as new.</summary>
         protected virtual IList<Guid> GetAddedIdsFromChangeCollection(ChangeInfoCollection changes) =>
@@ -227,7 +233,7 @@ namespace Bellero.Core.UndoRedo
 
         protected override ICollection<Guid> ChangedIds => PatchesInfo.Select(p => p.ObjectInfo.UniqueId).ToList();
 
-        protected virtual IList<IPatch<T>> GetPatchesToApplyForUndo(IList<PatchInfo> patchInfos) => PatchInfo.ConvertToReversePatches<T>(patchInfos, PatchFactory);
+        protected virtual IList<IPatch<T>> GetPatchesToApplyForUndo(IList<PatchInfo> patchInfos) => PatchInfo.ConvertToPatches<T>(patchInfos, PatchFactory, true);
 
         protected virtual IList<IPatch<T>> GetPatchesToApplyForRedo(IList<PatchInfo> patchInfos) => PatchInfo.ConvertToPatches<T>(patchInfos, PatchFactory);
 

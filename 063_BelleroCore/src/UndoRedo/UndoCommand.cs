@@ -80,9 +80,32 @@ namespace Bellero.Core.UndoRedo
             cancellationToken.ThrowIfCancellationRequested();
             _selectedObjectIds = changeType == ChangeType.Delete || changes == null
                 ? new Guid[0]
-                : changes.GetChanges(changeType).Where(c => c.ObjectType == ObjectType).Select(c => c.ObjectId).Distinct().ToList();
+                : PrepareSelectionArgs(changeType, changes).ChangedIds.Distinct().ToList();
             return Task.CompletedTask;
         }
+
+        /// <summary>The objects of this step's kind that <paramref name="changes"/> reports with <paramref name="changeType"/>, and their parents.</summary>
+        protected virtual ObjectSelectionArg PrepareSelectionArgs(ChangeType changeType, ChangeInfoCollection changes)
+        {
+            var selected = changes?.GetChanges(changeType).Where(c => c.ObjectType == ObjectType).ToList() ?? new List<ChangeInfo>();
+            return new ObjectSelectionArg(
+                selected.Select(c => c.ObjectId),
+                selected.SelectMany(c => c.ParentIds ?? (IEnumerable<Guid>)new Guid[0]).Distinct());
+        }
+    }
+
+    /// <summary>The objects an undo or a redo selects, and the objects above them.</summary>
+    public class ObjectSelectionArg
+    {
+        public ObjectSelectionArg(IEnumerable<Guid> changedIds, IEnumerable<Guid> parentIds)
+        {
+            ChangedIds = changedIds.ToList();
+            ParentIds = parentIds.ToList();
+        }
+
+        public List<Guid> ChangedIds { get; }
+
+        public List<Guid> ParentIds { get; }
     }
 
     /// <summary>Why an editor copies, deletes or changes objects; the undo texts name it.</summary>

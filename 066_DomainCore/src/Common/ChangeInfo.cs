@@ -34,6 +34,9 @@ namespace Domain.Core.Common
 
         public Guid ObjectId { get; }
 
+        /// <summary>The objects above the changed one (its structure, its folder), the nearest first.</summary>
+        public IList<Guid> ParentIds { get; set; } = new List<Guid>();
+
         /// <summary>The full name of the object ("Motor.Speed"), when the service reports it.</summary>
         public string ObjectFullName { get; set; }
     }

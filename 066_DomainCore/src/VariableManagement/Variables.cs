@@ -101,6 +101,9 @@ namespace Domain.Core.VariableManagement
         public string Dimension { get; set; }
 
         public bool IsArray { get; set; }
+
+        /// <summary>An array type (a user-defined type that is an array) rather than a structure.</summary>
+        public bool IsUdtArray { get; set; }
     }
 
     /// <summary>A folder of variables.</summary>

@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using Domain.Core.Common;
+
+namespace Domain.Core.PropertySystem
+{
+    /// <summary>What the property system knows of one property of a kind of object.</summary>
+    public class PropertyDefinition
+    {
+        public string PropertyName { get; set; }
+
+        /// <summary>The key of the property's shown name; empty to show <see cref="PropertyName"/>.</summary>
+        public string LocalizationKey { get; set; }
+    }
+
+    /// <summary>The property definitions of the kinds of objects of a store.</summary>
+    public interface IPropertyDefinitionStore
+    {
+        /// <summary>The definition of <paramref name="propertyName"/> of objects of <paramref name="objectType"/>; null when there is none.</summary>
+        PropertyDefinition GetPropertyDefinition(ObjectType objectType, string subType, string propertyName, StoreInfo storeInfo);
+
+        /// <summary>The definitions of the properties of objects of <paramref name="objectType"/>, by property name.</summary>
+        IReadOnlyDictionary<string, PropertyDefinition> GetPropertyDefinitions(ObjectType objectType, string subType, StoreInfo storeInfo);
+    }
+}
