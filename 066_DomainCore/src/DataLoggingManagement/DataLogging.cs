@@ -19,6 +19,19 @@ namespace Domain.Core.DataLoggingManagement
         {
             Type = ObjectType.LoggingRecord;
         }
+
+        /// <summary>The variable logged: its name, or a binding to it.</summary>
+        public object VariableName { get; set; }
+
+        /// <summary>Where the variable's value comes from.</summary>
+        public string Source { get; set; }
+
+        public string DeviceAddress { get; set; }
+
+        public string Comments { get; set; }
+
+        /// <summary>The name of the logging group the record belongs to.</summary>
+        public string LoggingGroupName { get; set; }
     }
 
     /// <summary>The settings all logging groups of the project share.</summary>

@@ -128,6 +128,9 @@ namespace Domain.Core.VariableManagement
         {
             Type = ObjectType.ScanRate;
         }
+
+        /// <summary>The time between two reads, in milliseconds.</summary>
+        public int Interval { get; set; }
     }
 
     /// <summary>The domain service of the variables, data types and variable folders of a store.</summary>

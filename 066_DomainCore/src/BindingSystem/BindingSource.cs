@@ -1,0 +1,13 @@
+using Domain.Core.Common;
+
+namespace Domain.Core.BindingSystem
+{
+    /// <summary>A project object a binding reads from.</summary>
+    public class BindingSource
+    {
+        public ObjectType ObjectType { get; set; }
+
+        /// <summary>The variant of the object (an equipment's model, for instance).</summary>
+        public string SubType { get; set; }
+    }
+}
