@@ -51,6 +51,7 @@ namespace Domain.Core.Common
         VariableMessage,
         VariableRecord,
         VariableType,
-        ViewVariable
+        ViewVariable,
+        Driver
     }
 }

@@ -1,0 +1,34 @@
+using System;
+using Domain.Core.Common;
+using Domain.Core.PropertySystem;
+
+namespace Domain.Core.SystemArchitecture
+{
+    /// <summary>What drivers and the equipments (devices) under them share in the system architecture.</summary>
+    public abstract partial class DriverEquipmentBase : PropertyObject
+    {
+        /// <summary>The name the runtime knows the object by; it does not change when the user renames it.</summary>
+        public string InternalName { get; set; }
+    }
+
+    /// <summary>A communication driver of the panel.</summary>
+    public partial class Driver : DriverEquipmentBase
+    {
+        public Driver()
+        {
+            Type = ObjectType.Driver;
+        }
+    }
+
+    /// <summary>A device (a controller) the panel talks to through a driver.</summary>
+    public partial class Equipment : DriverEquipmentBase
+    {
+        public Equipment()
+        {
+            Type = ObjectType.Equipment;
+        }
+
+        /// <summary>The driver the equipment is connected through.</summary>
+        public Guid? ParentId { get; set; }
+    }
+}
