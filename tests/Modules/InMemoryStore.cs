@@ -59,6 +59,9 @@ namespace Bellero.Tests.Modules
         public Task<int> GetCountAsync<T>(Expression<Func<T, bool>> filter, GetCountOptions options = null, CancellationToken cancellationToken = default) where T : class =>
             Task.FromResult(Items.OfType<T>().Count(filter.Compile()));
 
+        public IAsyncEnumerable<NameIdPair> GetNamesAndIdsAsync<T>(Expression<Func<T, bool>> filter = null, CancellationToken cancellationToken = default) where T : class =>
+            Yield(Items.OfType<T>().Where(filter?.Compile() ?? (_ => true)).Cast<PropertyObject>().Select(o => new NameIdPair(o.UniqueId, o.Name)).ToList());
+
         public IAsyncEnumerable<T> GetByIdsAsync<T>(IEnumerable<Guid> ids, GetOptions options, CancellationToken cancellationToken = default) where T : class =>
             Yield(Items.Where(u => ids.Contains(u.UniqueId)).OfType<T>().ToList());
 

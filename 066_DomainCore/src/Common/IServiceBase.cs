@@ -76,6 +76,9 @@ namespace Domain.Core.Common
         /// <summary>What <paramref name="selector"/> takes from the objects that match <paramref name="filter"/>.</summary>
         IAsyncEnumerable<TResult> GetByFilterAsync<T, TResult>(Expression<Func<T, bool>> filter = null, Expression<Func<T, TResult>> selector = null, CancellationToken cancellationToken = default) where T : class;
 
+        /// <summary>The ids and names of the objects of type <typeparamref name="T"/> that match <paramref name="filter"/>.</summary>
+        IAsyncEnumerable<NameIdPair> GetNamesAndIdsAsync<T>(Expression<Func<T, bool>> filter = null, CancellationToken cancellationToken = default) where T : class;
+
         /// <summary>How many objects of type <typeparamref name="T"/> the store holds.</summary>
         Task<int> GetAllCountAsync<T>(CancellationToken cancellationToken = default) where T : class;
 

@@ -1,0 +1,31 @@
+namespace Bellero.Tests.Modules
+{
+    using System;
+    using System.Threading.Tasks;
+    using Bellero.Modules.UserManagement;
+    using global::Domain.Core.Common;
+    using global::Domain.Core.UserManagement;
+    using Xunit;
+
+    /// <summary>
+    /// A user's new name must follow the naming rules and must not be taken: a leading digit, a special character, a
+    /// keyword or a data type's name is refused, and so is the name of another user.
+    /// </summary>
+    public class UserNameValidationTests
+    {
+        [Theory]
+        [InlineData("Operator_2", true)]
+        [InlineData("Ann", false)]
+        [InlineData("2nd", false)]
+        [InlineData("a.b", false)]
+        [InlineData("int", false)]
+        [InlineData("real", false)]
+        [InlineData(" ", false)]
+        public async Task ANewUserNameIsAcceptedOnlyWhenValidAndFree(string name, bool accepted)
+        {
+            var store = new InMemoryStore(new User { UniqueId = Guid.NewGuid(), Name = "Ann" });
+
+            Assert.Equal(accepted, await ValidationHelper.ValidateAsync<User>(ObjectType.User, "Name", name, store));
+        }
+    }
+}
