@@ -11,6 +11,7 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Alarm;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Services;
+using Bellero.DomainLayer.Interface.Services.Intellisense;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.DomainLayer.Services.Alarm;
 using Bellero.DomainLayer.Services.Binding;

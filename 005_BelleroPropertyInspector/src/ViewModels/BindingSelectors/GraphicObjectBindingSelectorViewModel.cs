@@ -14,6 +14,7 @@ using Bellero.DomainLayer.Services.Binding;
 using Bellero.Utilities;
 using Microsoft.Practices.Unity;
 using Bellero.DomainLayer.Interface.Services;
+using Bellero.DomainLayer.Interface.Services.Intellisense;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 
 namespace Bellero.PropertyInspector.ViewModels.BindingSelectors

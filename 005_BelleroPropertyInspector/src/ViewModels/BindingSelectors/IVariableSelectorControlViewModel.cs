@@ -1,4 +1,3 @@
-using Bellero.DomainLayer.Interface.Models.Graphic;
 using Bellero.Infrastructure.Dialogs;
 using Bellero.Utilities;
 

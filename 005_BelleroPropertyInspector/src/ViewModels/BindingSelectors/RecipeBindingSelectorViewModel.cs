@@ -7,6 +7,7 @@ using Bellero.DomainLayer.Interface.Exception;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.Recipe;
 using Bellero.DomainLayer.Interface.Services;
+using Bellero.DomainLayer.Interface.Services.Intellisense;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.PropertyInspector.Controls;
 using Bellero.SharedInterfaces.Interfaces;

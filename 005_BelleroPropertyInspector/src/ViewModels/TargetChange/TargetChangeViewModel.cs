@@ -9,6 +9,7 @@ using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.DomainLayer.Models.Device;
 using Bellero.Infrastructure;
 using Bellero.Infrastructure.Constants;
+using Constants = Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Events;
 using Bellero.PropertyInspector.Defines;
 using Bellero.SharedInterfaces.Interfaces;
