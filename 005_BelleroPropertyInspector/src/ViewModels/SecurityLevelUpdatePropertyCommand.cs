@@ -9,6 +9,7 @@ using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
 using System.Windows;
 using Bellero.Infrastructure.Constants;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 using WPFLocalizeExtension.Extensions;
 
 namespace Bellero.PropertyInspector.ViewModels

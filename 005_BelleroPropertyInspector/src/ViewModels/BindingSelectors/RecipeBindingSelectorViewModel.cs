@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface;
-using Bellero.DomainLayer.Interface.Exception;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.Recipe;
 using Bellero.DomainLayer.Interface.Services;

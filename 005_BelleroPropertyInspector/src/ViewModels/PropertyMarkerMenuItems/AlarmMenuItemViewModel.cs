@@ -4,6 +4,7 @@ using System.Windows.Media;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.Infrastructure.Constants;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 using Bellero.Infrastructure.Interfaces;
 using Bellero.Infrastructure.Interfaces.Services;
 using Microsoft.Practices.Prism.Commands;

@@ -51,7 +51,7 @@ namespace Bellero.PropertyInspector.ViewModels.PropertyMarkerMenuItems
                 // The source name is fixed as "FontSize", while SourceProperty marks it as a
                 // variable marker.
                 parameters["Source"] = "FontSize";
-                parameters["SourceProperty"] = PropertyMarkerType.Variable;
+                parameters["SourceProperty"] = BindingMarkerType.Variable;
 
                 IBinding binding = bindingService.Create(Type, parameters);
                 // Any earlier binding on the target is handled by SetBinding. This code does no

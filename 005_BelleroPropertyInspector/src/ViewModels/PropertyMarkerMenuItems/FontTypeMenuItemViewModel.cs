@@ -48,7 +48,7 @@ namespace Bellero.PropertyInspector.ViewModels.PropertyMarkerMenuItems
                 parameters["BindingType"] = Type;
                 // The source is fixed as "FontType" and is marked as a variable property.
                 parameters["Source"] = "FontType";
-                parameters["SourceProperty"] = PropertyMarkerType.Variable;
+                parameters["SourceProperty"] = BindingMarkerType.Variable;
 
                 IBinding binding = bindingService.Create(Type, parameters);
                 // The new binding is applied straight to the property that was passed as the
