@@ -15,6 +15,11 @@ namespace Bellero.DomainLayer.Interface
     public enum LocalizationType
     {
         [Description("Device XML")] DeviceXml,
-        [Description("Resource File")] ResourceFile
+        [Description("Resource File")] ResourceFile,
+
+        /// <summary>
+        /// The designer's own texts, which stand in its resource file.
+        /// </summary>
+        [Description("Design Time")] DesignTime = ResourceFile
     }
 }
