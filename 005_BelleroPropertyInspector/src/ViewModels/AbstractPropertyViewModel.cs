@@ -1,3 +1,4 @@
+extern alias PropertyInspectorLocalization;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Helpers;
@@ -14,7 +15,7 @@ using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Events;
 using Bellero.Infrastructure.Helpers;
 using Constants = Bellero.Infrastructure.Constants;
-using DomainConstants = Bellero.PropertyInspector.Localization.LocalizedStrings;
+using DomainConstants = PropertyInspectorLocalization::Bellero.PropertyInspector.Localization.LocalizedStrings;
 using LocalizationFactory = Bellero.Infrastructure.PropertyInspectorLocalization.PropertyInspectorLocalizationProvider;
 using LocalizationType = Bellero.DomainLayer.Interface.LocalizationType;
 using ArrayPropertyViewModel = Bellero.PropertyInspector.ViewModels.StructListPropertyViewModel;
