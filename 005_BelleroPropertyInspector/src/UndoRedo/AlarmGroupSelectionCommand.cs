@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Globalization;
+using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.Infrastructure;
+using Constants = Bellero.Infrastructure.Constants;
 using Bellero.PropertyInspector.Views.SelectorLibrary.Controls.ViewModel;
 using Bellero.SharedInterfaces.Interfaces;
 using BRASANO.MiviTia.Interfaces.Internal;
