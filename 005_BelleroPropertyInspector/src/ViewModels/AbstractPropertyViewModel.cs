@@ -1,3 +1,4 @@
+extern alias PropertyInspectorLocalization;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Helpers;
@@ -13,6 +14,11 @@ using Bellero.DomainLayer.Services.Intellisense;
 using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Events;
 using Bellero.Infrastructure.Helpers;
+using Constants = Bellero.Infrastructure.Constants;
+using DomainConstants = PropertyInspectorLocalization::Bellero.PropertyInspector.Localization.LocalizedStrings;
+using LocalizationFactory = Bellero.Infrastructure.PropertyInspectorLocalization.PropertyInspectorLocalizationProvider;
+using LocalizationType = Bellero.DomainLayer.Interface.LocalizationType;
+using ArrayPropertyViewModel = Bellero.PropertyInspector.ViewModels.StructListPropertyViewModel;
 using Bellero.PropertyInspector.Defines;
 using Bellero.PropertyInspector.Interface;
 using Bellero.PropertyInspector.ViewModels.PropertyMarkerMenuItems;
