@@ -550,7 +550,20 @@ namespace Bellero.DomainLayer.Interface
         DataLoggingService,
         CompatibilityService,
         BlocklyService,
-        CrossReferenceService
+        CrossReferenceService,
+        SCREEN,
+        TAG,
+        VARIABLE,
+        SCREENDESIGN,
+        MAINNAVIGATION,
+        LANGUAGE,
+        CONVERTER,
+        USERMANAGEMENT,
+        BLOCK,
+        RECIPE,
+        SCREENSYMBOL,
+        ALARM,
+        DATALOGGING
     }
 
     public static class SlideContentDisplayStrings

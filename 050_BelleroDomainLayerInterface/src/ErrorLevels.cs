@@ -38,6 +38,11 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>
         /// The property has left its binding and is not configured yet
         /// </summary>
-        UnConfigured
+        UnConfigured,
+
+        /// <summary>
+        /// Error Level, under the name the feedback messages use
+        /// </summary>
+        ERROR
     }
 }
