@@ -10,7 +10,6 @@ using Bellero.Infrastructure.Dialogs;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Modules.Project.Constants;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.Utilities.Helpers;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
 using Bellero.DomainLayer.Interface.Services;
