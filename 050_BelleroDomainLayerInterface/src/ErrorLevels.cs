@@ -41,6 +41,12 @@ namespace Bellero.DomainLayer.Interface
         UnConfigured,
 
         /// <summary>
+        /// A value check that failed (out of range, too long, invalid characters); the number of
+        /// its identifier tells which
+        /// </summary>
+        ERROR_CODE,
+
+        /// <summary>
         /// Error Level, under the name the feedback messages use
         /// </summary>
         ERROR
