@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Bellero.Core.Events
 {
@@ -32,5 +33,8 @@ namespace Bellero.Core.Events
         public string ViewKey { get; }
 
         public Guid? ScreenUniqueId { get; }
+
+        /// <summary>The objects the view selects once it is open.</summary>
+        public IList<NavigationObjectIdentifier> ObjectsToNavigate { get; } = new List<NavigationObjectIdentifier>();
     }
 }

@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using Bellero.Shared.Helpers;
+
+namespace Domain.Core.Common
+{
+    /// <summary>Replacements of property values of one object of type <typeparamref name="T"/>.</summary>
+    public interface IPatch<in T> where T : class
+    {
+        Guid ObjectId { get; }
+
+        /// <summary>Sets <paramref name="propertyFullName"/> to <paramref name="value"/> when the patch is applied.</summary>
+        void Replace(string propertyFullName, object value);
+
+        /// <summary>Applies the replacements, in the order they were given, to <paramref name="target"/>.</summary>
+        void ApplyTo(T target);
+    }
+
+    public interface IPatchFactory
+    {
+        IPatch<T> CreatePatch<T>(Guid objectId) where T : class;
+    }
+
+    /// <summary>A patch as a list of property replacements.</summary>
+    public sealed class Patch<T> : IPatch<T> where T : class
+    {
+        private readonly List<KeyValuePair<string, object>> _replacements = new List<KeyValuePair<string, object>>();
+
+        public Patch(Guid objectId)
+        {
+            ObjectId = objectId;
+        }
+
+        public Guid ObjectId { get; }
+
+        public void Replace(string propertyFullName, object value) =>
+            _replacements.Add(new KeyValuePair<string, object>(propertyFullName ?? throw new ArgumentNullException(nameof(propertyFullName)), value));
+
+        public void ApplyTo(T target)
+        {
+            if (target == null)
+            {
+                throw new ArgumentNullException(nameof(target));
+            }
+
+            foreach (var replacement in _replacements)
+            {
+                PropertyPath.SetValue(target, replacement.Key, replacement.Value);
+            }
+        }
+    }
+
+    public sealed class PatchFactory : IPatchFactory
+    {
+        public IPatch<T> CreatePatch<T>(Guid objectId) where T : class => new Patch<T>(objectId);
+    }
+
+    /// <summary>Writes a property by its dotted full name ("Alarm.Limit.High").</summary>
+    internal static class PropertyPath
+    {
+        public static void SetValue(object target, string propertyFullName, object value)
+        {
+            var names = Split(propertyFullName);
+            var owner = target;
+            for (var i = 0; i < names.Length - 1; i++)
+            {
+                owner = ClrPropertyAccessor.CreateAccessor(owner.GetType()).GetValue(owner, names[i], true)
+                    ?? throw new InvalidOperationException($"'{names[i]}' of '{propertyFullName}' is null.");
+            }
+
+            ClrPropertyAccessor.CreateAccessor(owner.GetType()).SetValue(owner, names[names.Length - 1], value, true);
+        }
+
+        private static string[] Split(string propertyFullName)
+        {
+            if (string.IsNullOrEmpty(propertyFullName))
+            {
+                throw new ArgumentException("A property name is needed.", nameof(propertyFullName));
+            }
+
+            return propertyFullName.Split('.');
+        }
+    }
+}
