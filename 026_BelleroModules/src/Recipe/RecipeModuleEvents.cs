@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using Bellero.DomainLayer.Interface.Models.Recipe;
 using Microsoft.Practices.Prism.PubSubEvents;
-using Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
+using static Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
 
 namespace Bellero.Modules.Recipe
 {

@@ -6,7 +6,7 @@ using Bellero.CommonControls.Interfaces;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.Recipe;
-using Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
+using static Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Events;

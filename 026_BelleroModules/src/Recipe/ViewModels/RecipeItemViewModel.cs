@@ -7,7 +7,7 @@ namespace Bellero.Modules.Recipe.ViewModels
     using Bellero.DomainLayer.Interface.Helpers;
     using Bellero.DomainLayer.Interface.Models;
     using Bellero.DomainLayer.Interface.Models.Recipe;
-    using Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
+    using static Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
     using Bellero.DomainLayer.Interface.Services.Recipe;
     using Bellero.Infrastructure.Defines;
     using Bellero.Infrastructure.Helpers;
