@@ -13,7 +13,7 @@ namespace Bellero.Modules.Recipe.ViewModels
 	/// <summary>
 	/// Applies recipe specific conditions on property inspector entries.
 	/// </summary>
-	public class RecipeConditionExecutor : PropertyInspectorMetadataInfo.IConditionExecutor
+	public class RecipeConditionExecutor : SharedInterfaces.Interfaces.PropertyInspectorMetadataInfo.IConditionExecutor
 	{
 		#region Attributes
 

@@ -8,7 +8,7 @@ namespace Bellero.Modules.Recipe.ViewModels
     using Bellero.DomainLayer.Interface.Services.Recipe;
     using Bellero.Infrastructure.Defines;
     using Bellero.SharedInterfaces.Interfaces;
-    using Bellero.SharedInterfaces.PropertyInspectorMetadataInfo;
+    using Bellero.SharedInterfaces.Interfaces.PropertyInspectorMetadataInfo;
 
     public class RecipePropertyInspectorMetadataFactory : IPropertyInspectorMetadataFactory
     {

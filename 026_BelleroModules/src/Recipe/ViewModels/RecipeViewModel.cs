@@ -4,6 +4,7 @@ using Bellero.CommonControls.Interfaces;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.Recipe;
+using static Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Defines;
