@@ -7,7 +7,8 @@ namespace Bellero.Modules.SystemArchitecture
     {
         None,
         Undefined,
-        COM,
+        COM1,
+        COM2,
         Ethernet,
         LAN,
         USB,

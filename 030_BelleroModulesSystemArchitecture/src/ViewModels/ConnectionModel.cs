@@ -1,5 +1,4 @@
 using System.Windows.Media;
-using Bellero.Modules.SystemArchitecture.Service.Models;
 
 namespace Bellero.Modules.SystemArchitecture.ViewModels
 {
