@@ -7,7 +7,7 @@ using System.Windows;
 
 namespace Prism.Mvvm
 {
-    public abstract class BindableBase : INotifyPropertyChanged
+    public abstract partial class BindableBase : INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler PropertyChanged;
 
