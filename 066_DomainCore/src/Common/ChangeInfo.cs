@@ -33,6 +33,12 @@ namespace Domain.Core.Common
         public ObjectType ObjectType { get; }
 
         public Guid ObjectId { get; }
+
+        /// <summary>The objects above the changed one (its structure, its folder), the nearest first.</summary>
+        public IList<Guid> ParentIds { get; set; } = new List<Guid>();
+
+        /// <summary>The full name of the object ("Motor.Speed"), when the service reports it.</summary>
+        public string ObjectFullName { get; set; }
     }
 
     /// <summary>The changes one service call made, in the order it made them.</summary>
