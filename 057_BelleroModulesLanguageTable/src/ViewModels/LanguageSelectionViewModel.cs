@@ -4,6 +4,7 @@ using Bellero.DomainLayer.Interface.Services.Multilanguage;
 using Bellero.Infrastructure;
 using Bellero.Infrastructure.Events;
 using Bellero.Infrastructure.Universe;
+using Bellero.Utilities;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using System;
