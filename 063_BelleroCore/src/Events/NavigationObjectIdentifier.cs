@@ -4,17 +4,14 @@ using Domain.Core.Common;
 
 namespace Bellero.Core.Events
 {
-    /// <summary>An object a view selects after navigation (and the property the property inspector shows).</summary>
-    public class NavigationObjectIdentifier
+    /// <summary>Names one object of the project: its kind, its variant, its id and the objects above it.</summary>
+    public class ObjectIdentifier
     {
-        /// <param name="containerId">The object the target stands in (a screen, a control group), when it stands in one.</param>
-        public NavigationObjectIdentifier(ObjectType objectType, string subType = null, Guid uniqueId = default(Guid), Guid? containerId = null, string propertyFullName = null)
+        public ObjectIdentifier(ObjectType objectType, string subType = null, Guid uniqueId = default(Guid))
         {
             ObjectType = objectType;
             SubType = subType;
             UniqueId = uniqueId;
-            ContainerId = containerId;
-            PropertyFullName = propertyFullName;
         }
 
         public ObjectType ObjectType { get; }
@@ -23,14 +20,24 @@ namespace Bellero.Core.Events
 
         public Guid UniqueId { get; }
 
-        public Guid? ContainerId { get; }
-
-        /// <summary>The property to show in the property inspector; null for none.</summary>
-        public string PropertyFullName { get; }
-
         /// <summary>The objects above the target (its folder, its group), the nearest first, for views that show a tree.</summary>
         public IList<Guid> ParentIds { get; } = new List<Guid>();
     }
 
-    /// <summary>The key of a view created on demand for one object; its view and view model are disposed when it closes.</summary>
+    /// <summary>An object a view selects after navigation (and the property the property inspector shows).</summary>
+    public class NavigationObjectIdentifier : ObjectIdentifier
+    {
+        /// <param name="containerId">The object the target stands in (a screen, a control group), when it stands in one.</param>
+        public NavigationObjectIdentifier(ObjectType objectType, string subType = null, Guid uniqueId = default(Guid), Guid? containerId = null, string propertyFullName = null)
+            : base(objectType, subType, uniqueId)
+        {
+            ContainerId = containerId;
+            PropertyFullName = propertyFullName;
+        }
+
+        public Guid? ContainerId { get; }
+
+        /// <summary>The property to show in the property inspector; null for none.</summary>
+        public string PropertyFullName { get; }
+    }
 }
