@@ -13,7 +13,7 @@ namespace Bellero.Core.ApplicationServices
 
         public string MessageKey { get; }
 
-        public object[] MessageParameters { get; }
+        public object[] MessageParameters { get; set; }
     }
 
     /// <summary>Shows a message in the shell's status banner.</summary>

@@ -4,8 +4,10 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Bellero.Core.ApplicationServices;
 using Bellero.Core.CutCopyPaste;
 using Bellero.Core.Localization;
+using Bellero.UI.Shared.Common;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
 
@@ -138,6 +140,24 @@ namespace Bellero.Core.UndoRedo
 
         /// <summary>The name the description shows for <paramref name="model"/>.</summary>
         protected virtual string GetObjectName(T model) => model?.Name;
+
+        /// <summary>Adds <paramref name="models"/> through the service, which reports its progress to <see cref="OnProgressChanged"/>.</summary>
+        protected override Task<ChangeInfoCollection> AddAsync(IList<T> models, CancellationToken cancellationToken = default) =>
+            ServiceBase.AddRangeAsync(
+                models,
+                new AddOperationOptions(IsInitialExecution ? AddOperationOption.None : AddOperationOption.BackupAndKeepIds)
+                {
+                    IgnoreLimits = !IsInitialExecution,
+                    ProgressReporter = new ProgressReporter(OnProgressChanged),
+                },
+                cancellationToken);
+
+        /// <summary>Shows the progress of the add in the application's progress window.</summary>
+        protected virtual void OnProgressChanged(ProgressEventArgs progressEventArgs)
+        {
+            var progressService = UIServiceProvider.Instance?.Resolve<IApplicationService>()?.ProgressService;
+            progressService?.UpdateProgress(progressEventArgs.Value, progressEventArgs.Message);
+        }
 
         /// <summary>The ids of the objects of this step's kind that the service reports as new.</summary>
         protected virtual IList<Guid> GetAddedIdsFromChangeCollection(ChangeInfoCollection changes) =>

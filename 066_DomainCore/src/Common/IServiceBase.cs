@@ -30,6 +30,9 @@ namespace Domain.Core.Common
 
         /// <summary>Adds even past the application's count limits (an undo restores what was there before).</summary>
         public bool IgnoreLimits { get; set; }
+
+        /// <summary>Receives the progress of the add; null for none.</summary>
+        public ProgressReporter ProgressReporter { get; set; }
     }
 
     /// <summary>How a service updates objects; null for the defaults.</summary>

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using Domain.Core.Common;
 
 namespace Domain.Core.VariableManagement
 {
@@ -8,6 +10,28 @@ namespace Domain.Core.VariableManagement
     public static class VariableHelper
     {
         private const string RangeSeparator = "..";
+
+        /// <summary>
+        /// The top objects of <paramref name="objectType"/> that <paramref name="changes"/> added: a change of a nested
+        /// object (a member of a structure, a variable in a pasted folder) counts for the topmost added object of that kind
+        /// above it.
+        /// </summary>
+        public static IList<Guid> GetParentIdsFromChanges(IEnumerable<ChangeInfo> changes, ObjectType objectType)
+        {
+            var changeList = changes?.ToList() ?? new List<ChangeInfo>();
+            var addedOfType = new HashSet<Guid>(changeList.Where(c => c.ObjectType == objectType).Select(c => c.ObjectId));
+            var result = new List<Guid>();
+            foreach (var change in changeList)
+            {
+                var top = new[] { change.ObjectId }.Concat(change.ParentIds ?? new List<Guid>()).Where(addedOfType.Contains).LastOrDefault();
+                if (top != Guid.Empty && !result.Contains(top))
+                {
+                    result.Add(top);
+                }
+            }
+
+            return result;
+        }
 
         /// <summary>
         /// The dimension with the index range of each axis: an element count becomes the range from 0 ("10" gives "0..9"),
