@@ -1,5 +1,6 @@
 using System;
 using Bellero.UI.Shared.Common;
+using Domain.Core.Common;
 
 namespace Bellero.Core
 {
@@ -7,6 +8,9 @@ namespace Bellero.Core
     public interface IServiceClientFactory
     {
         T GetInstance<T>();
+
+        /// <summary>The domain service <typeparamref name="T"/> for the data of the store <paramref name="storeInfo"/>.</summary>
+        T GetInstance<T>(StoreInfo storeInfo);
     }
 
     /// <summary>Takes each service from the domain service provider that the UI container holds.</summary>
@@ -20,5 +24,9 @@ namespace Bellero.Core
         }
 
         public T GetInstance<T>() => _uiServiceProvider.GetDomainService<T>();
+
+        /// <summary>The domain layer's services serve every open store (the project and its documents) by the store's id.</summary>
+        public T GetInstance<T>(StoreInfo storeInfo) =>
+            storeInfo == null ? throw new ArgumentNullException(nameof(storeInfo)) : _uiServiceProvider.GetDomainService<T>();
     }
 }
