@@ -111,6 +111,7 @@ namespace Bellero.Core
             if (await command.UndoAsync().ConfigureAwait(true))
             {
                 history.Redo.Push(command);
+                NavigateToChangedObjects(command);
             }
             else
             {
@@ -132,6 +133,7 @@ namespace Bellero.Core
             if (await command.RedoAsync().ConfigureAwait(true))
             {
                 history.Undo.Push(command);
+                NavigateToChangedObjects(command);
             }
             else
             {
@@ -149,6 +151,16 @@ namespace Bellero.Core
             }
 
             _eventManager.Publish(new UndoRedoStackChangedEventArgs(true));
+        }
+
+        /// <summary>After an undo or a redo, opens the view that shows what the step changed (the screen controllers navigate).</summary>
+        private void NavigateToChangedObjects(UndoCommand command)
+        {
+            var navigation = command.GetViewToNavigate();
+            if (navigation != null)
+            {
+                _eventManager.Publish(navigation);
+            }
         }
 
         private History CurrentHistory()

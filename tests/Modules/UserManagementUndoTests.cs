@@ -6,6 +6,7 @@ namespace Bellero.Tests.Modules
     using System.Linq;
     using System.Threading.Tasks;
     using Bellero.Core;
+    using Bellero.Core.Events;
     using Bellero.Modules.UserManagement;
     using Bellero.Tests.Start;
     using Bellero.UI.Shared.Common;
@@ -14,8 +15,8 @@ namespace Bellero.Tests.Modules
     using Xunit;
 
     /// <summary>
-    /// Deleting a user is undoable: the user comes back from the backup with its id, name and password, and the password
-    /// is never written to the backup on disk.
+    /// Deleting a user is undoable: the user comes back from the backup with its id, name and password, the password is
+    /// never written to the backup on disk, and the undo opens the user's group in the group editor.
     /// </summary>
     public class UserManagementUndoTests
     {
@@ -26,7 +27,10 @@ namespace Bellero.Tests.Modules
             var groupId = Guid.NewGuid();
             var ann = new User { UniqueId = Guid.NewGuid(), Name = "Ann", Password = password, GroupId = groupId };
             var service = new InMemoryStore(ann);
-            var context = new ApplicationContext(new EventManagerImpl(new Prism.Events.EventAggregator()));
+            var events = new EventManagerImpl(new Prism.Events.EventAggregator());
+            var navigations = new List<NavigateToViewEventArgs>();
+            events.Subscribe<NavigateToViewEventArgs>(navigations.Add);
+            var context = new ApplicationContext(events);
             context.SetCurrentEditor(new CurrentEditorTests.Editor(new StoreInfo { StoreId = Guid.NewGuid(), StoreType = StoreType.Project }));
 
             await context.AddToUndoStack(new DeleteUserCommand(service, "Ann", groupId, new UserBackupData(service, new List<Guid> { ann.UniqueId }), "UserGroupEditor"));
@@ -40,6 +44,9 @@ namespace Bellero.Tests.Modules
             var restored = Assert.IsType<User>(Assert.Single(service.Items));
             Assert.NotSame(ann, restored);
             Assert.Equal(new object[] { ann.UniqueId, "Ann", password, groupId }, new object[] { restored.UniqueId, restored.Name, restored.Password, restored.GroupId });
+            var navigation = Assert.Single(navigations);
+            Assert.Equal("UserGroupEditor", navigation.ViewKey);
+            Assert.Equal(groupId, Assert.Single(navigation.ObjectsToNavigate).UniqueId);
         }
     }
 }
