@@ -81,7 +81,7 @@ namespace Bellero.Core
 
             history.Undo.Push(command);
             // A new step ends the redo history: what was undone before can no longer be redone.
-            history.Redo.Clear();
+            CleanUp(history.Redo);
             _eventManager.Publish(new UndoRedoStackChangedEventArgs(false));
         }
 
@@ -145,12 +145,25 @@ namespace Bellero.Core
 
         public void ClearUndoRedoStack(StoreInfo storeInfo)
         {
-            if (storeInfo == null || !_histories.Remove(storeInfo))
+            if (storeInfo == null || !_histories.TryGetValue(storeInfo, out var history))
             {
                 return;
             }
 
+            _histories.Remove(storeInfo);
+            CleanUp(history.Undo);
+            CleanUp(history.Redo);
+
             _eventManager.Publish(new UndoRedoStackChangedEventArgs(true));
+        }
+
+        /// <summary>Frees what the steps that leave the history keep (their backups).</summary>
+        private static void CleanUp(Stack<UndoCommand> steps)
+        {
+            while (steps.Count > 0)
+            {
+                steps.Pop().CleanUp();
+            }
         }
 
         /// <summary>After an undo or a redo, opens the view that shows what the step changed (the screen controllers navigate).</summary>

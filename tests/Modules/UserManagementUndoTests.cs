@@ -16,7 +16,8 @@ namespace Bellero.Tests.Modules
 
     /// <summary>
     /// Deleting a user is undoable: the user comes back from the backup with its id, name and password, the password is
-    /// never written to the backup on disk, and the undo opens the user's group in the group editor.
+    /// never written to the backup on disk, the undo opens the user's group in the group editor, and the backup goes
+    /// with the history.
     /// </summary>
     public class UserManagementUndoTests
     {
@@ -31,12 +32,13 @@ namespace Bellero.Tests.Modules
             var navigations = new List<NavigateToViewEventArgs>();
             events.Subscribe<NavigateToViewEventArgs>(navigations.Add);
             var context = new ApplicationContext(events);
-            context.SetCurrentEditor(new CurrentEditorTests.Editor(new StoreInfo { StoreId = Guid.NewGuid(), StoreType = StoreType.Project }));
+            var store = new StoreInfo { StoreId = Guid.NewGuid(), StoreType = StoreType.Project };
+            context.SetCurrentEditor(new CurrentEditorTests.Editor(store));
 
             await context.AddToUndoStack(new DeleteUserCommand(service, "Ann", groupId, new UserBackupData(service, new List<Guid> { ann.UniqueId }), "UserGroupEditor"));
             Assert.Empty(service.Items);
             var backups = Directory.GetFiles(Path.Combine(Path.GetTempPath(), "Bellero", "Backup"), "*.json", SearchOption.AllDirectories);
-            Assert.Contains(backups, f => File.ReadAllText(f).Contains(ann.UniqueId.ToString()));
+            var backup = Assert.Single(backups, f => File.ReadAllText(f).Contains(ann.UniqueId.ToString()));
             Assert.DoesNotContain(backups, f => File.ReadAllText(f).Contains(password));
 
             await context.Undo();
@@ -47,6 +49,9 @@ namespace Bellero.Tests.Modules
             var navigation = Assert.Single(navigations);
             Assert.Equal("UserGroupEditor", navigation.ViewKey);
             Assert.Equal(groupId, Assert.Single(navigation.ObjectsToNavigate).UniqueId);
+
+            context.ClearUndoRedoStack(store);
+            Assert.False(File.Exists(backup));
         }
     }
 }
