@@ -573,7 +573,15 @@ namespace Bellero.DomainLayer.Interface
         SCRIPT,
         RECIPE,
         ALARM,
-        LOGGING
+        LOGGING,
+        TAG,
+        VARIABLE,
+        SCREENDESIGN,
+        MAINNAVIGATION,
+        USERMANAGEMENT,
+        BLOCK,
+        SCREENSYMBOL,
+        DATALOGGING
     }
 
     public static class SlideContentDisplayStrings

@@ -44,6 +44,11 @@ namespace Bellero.DomainLayer.Interface
         /// A value check that failed (out of range, too long, invalid characters); the number of
         /// its identifier tells which
         /// </summary>
-        ERROR_CODE
+        ERROR_CODE,
+
+        /// <summary>
+        /// Error Level, under the name the feedback messages use
+        /// </summary>
+        ERROR
     }
 }
