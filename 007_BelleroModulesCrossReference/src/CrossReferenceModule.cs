@@ -1,10 +1,7 @@
 using Domain.Core.Common;
-using Domain.Core.Interfaces.MultiTaskMessageManagement;
 using Bellero.Core;
 using Bellero.Core.TabManagement;
-using Bellero.Core.Utils;
 using Bellero.Core.ViewManagement;
-using Bellero.Resources;
 using Bellero.UI.Shared.Common;
 
 namespace Bellero.Modules.CrossReference

@@ -6,9 +6,7 @@ using Prism.Commands;
 using Bellero.Core.Events;
 using Bellero.Core.TabManagement;
 using Bellero.Core.ViewManagement;
-using Bellero.Modules.CrossReference.Constants;
 using Bellero.UI.Shared.Common;
-using Bellero.UI.Shared.Utils;
 
 namespace Bellero.Modules.CrossReference
 {
