@@ -5,7 +5,6 @@ namespace Bellero.Modules.Download
 	using Bellero.Core.ViewManagement;
 	using Bellero.UI.Shared;
 	using Bellero.UI.Shared.Common;
-	using Bellero.UI.Shared.Views;
 
 	/// <summary>
 	///  Module to handle the download step

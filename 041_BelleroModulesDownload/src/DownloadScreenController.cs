@@ -6,11 +6,12 @@ namespace Bellero.Modules.Download
 	using Bellero.Core;
 	using Bellero.Core.Events;
 	using Bellero.Core.ViewManagement;
+	using Bellero.UI.Shared.Common;
 
 	/// <summary>
 	/// Common download screen controller
 	/// </summary>
-	public class DownloadScreenController : ScreenControllerBase
+	public class DownloadScreenController : ToolScreenControllerBase
 	{
 		#region [Properties]
 
