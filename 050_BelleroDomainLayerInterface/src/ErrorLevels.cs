@@ -38,6 +38,26 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>
         /// The property has left its binding and is not configured yet
         /// </summary>
-        UnConfigured
+        UnConfigured,
+
+        /// <summary>
+        /// A check that passed, e.g. a source type that may be bound to a target type
+        /// </summary>
+        Success,
+
+        /// <summary>
+        /// Reported at normal level, between information and error
+        /// </summary>
+        Normal,
+
+        /// <summary>
+        /// The same level as Error, under the name some validators use
+        /// </summary>
+        ERROR = Error,
+
+        /// <summary>
+        /// The same level as Information, under the name some validators use
+        /// </summary>
+        Info = Information
     }
 }

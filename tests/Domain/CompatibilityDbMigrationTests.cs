@@ -1,6 +1,7 @@
 using System;
 using System.Data.SQLite;
 using System.IO;
+using System.Transactions;
 using Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration;
 using Xunit;
 
@@ -21,6 +22,10 @@ namespace Bellero.Tests.DomainLayer
             Directory.Delete(cache, true);
         }
 
+        // Under Mono a test thread may carry an ambient transaction left by other code; an SQLite
+        // connection opened in it enlists and keeps the file locked until that transaction ends.
+        private static TransactionScope NoAmbientTransaction() => new TransactionScope(TransactionScopeOption.Suppress);
+
         private string Sql(string db, string query)
         {
             using (var connection = new SQLiteConnection("Data Source=" + Path.Combine(cache, db)))
@@ -35,23 +40,29 @@ namespace Bellero.Tests.DomainLayer
         [Fact]
         public void LanguageNameMigrationRenamesTheMisspelledRegionInTheProjectLanguageDb()
         {
-            Sql("Language.db", "CREATE TABLE region_table (id INTEGER, languagename TEXT)");
-            Sql("Language.db", "INSERT INTO region_table VALUES (1, 'Hungaraian_Gothic'), (2, 'English')");
+            using (NoAmbientTransaction())
+            {
+                Sql("Language.db", "CREATE TABLE region_table (id INTEGER, languagename TEXT)");
+                Sql("Language.db", "INSERT INTO region_table VALUES (1, 'Hungaraian_Gothic'), (2, 'English')");
 
-            new Compatibility_HMI_46319(cache).Migrate();
+                new Compatibility_HMI_46319(cache).Migrate();
 
-            Assert.Equal("1", Sql("Language.db", "SELECT id FROM region_table WHERE languagename = 'Hungarian_Gothic'"));
-            Assert.Equal("0", Sql("Language.db", "SELECT COUNT(*) FROM region_table WHERE languagename = 'Hungaraian_Gothic'"));
+                Assert.Equal("1", Sql("Language.db", "SELECT id FROM region_table WHERE languagename = 'Hungarian_Gothic'"));
+                Assert.Equal("0", Sql("Language.db", "SELECT COUNT(*) FROM region_table WHERE languagename = 'Hungaraian_Gothic'"));
+            }
         }
 
         [Fact]
         public void LanguageNameMigrationLeavesAProjectWithoutRegionTableAlone()
         {
-            Sql("Language.db", "CREATE TABLE other (a TEXT)");
+            using (NoAmbientTransaction())
+            {
+                Sql("Language.db", "CREATE TABLE other (a TEXT)");
 
-            new Compatibility_HMI_46319(cache).Migrate();
+                new Compatibility_HMI_46319(cache).Migrate();
 
-            Assert.Equal("0", Sql("Language.db", "SELECT COUNT(*) FROM sqlite_master WHERE name = 'region_table'"));
+                Assert.Equal("0", Sql("Language.db", "SELECT COUNT(*) FROM sqlite_master WHERE name = 'region_table'"));
+            }
         }
     }
 }

@@ -27,6 +27,7 @@ using Bellero.DomainLayer.Services.Device;
 using Bellero.DomainLayer.Services.Resource;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
+using Bellero.SharedInterfaces.Extensions;
 
 namespace Bellero.DomainLayer.Helpers
 {

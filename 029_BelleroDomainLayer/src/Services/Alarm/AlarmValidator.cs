@@ -8,6 +8,7 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Alarm;
 using Bellero.DomainLayer.Interface.Services.Variable;
 using Bellero.SharedInterfaces.Interfaces;
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.Utilities;
 using System;
 using System.Collections.Generic;

@@ -22,6 +22,7 @@ using Bellero.DomainLayer.Models.Recipe;
 using Bellero.DomainLayer.Services;
 using Bellero.DomainLayer.Services.Alarm;
 using Bellero.SharedInterfaces.Interfaces;
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.Utilities;
 using VariableType = Bellero.DomainLayer.Interface.VariableTypes;
 using System.IO;

@@ -11,6 +11,7 @@ namespace Bellero.DomainLayer.Services.UserManagement
     using Bellero.DomainLayer.Interface.Services.UserManagement;
     using Bellero.DomainLayer.Models.ScreenDesign.Properties;
     using Bellero.SharedInterfaces.Interfaces;
+using Bellero.SharedInterfaces.Extensions;
 
     /// <summary>
     /// Defines the <see cref="UserManagementPropertyFactory" />.

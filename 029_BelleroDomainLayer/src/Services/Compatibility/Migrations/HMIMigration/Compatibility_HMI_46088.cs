@@ -5,6 +5,7 @@ using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigrations;
 using Bellero.Infrastructure.Interfaces.Compatibility;
 using Bellero.SharedInterfaces.Interfaces;
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.Utilities;
 using System;
 using System.Collections.Generic;
