@@ -64,5 +64,20 @@ namespace Bellero.Tests.DomainLayer
                 Assert.Equal("0", Sql("Language.db", "SELECT COUNT(*) FROM sqlite_master WHERE name = 'region_table'"));
             }
         }
+
+        [Fact]
+        public void SystemErrorMigrationCommitsTheMessageFixOfTheCommunicationErrorsInTheAlarmDb()
+        {
+            using (NoAmbientTransaction())
+            {
+                Sql("Alarm.db", "CREATE TABLE syserr_definition (error_code TEXT, detail_msg TEXT)");
+                Sql("Alarm.db", "INSERT INTO syserr_definition VALUES ('COM00085', '%s: timeout'), ('COM00090', '%s: other')");
+
+                new Compatibility_HMI_47362(cache).Migrate();
+
+                Assert.Equal(" timeout", Sql("Alarm.db", "SELECT detail_msg FROM syserr_definition WHERE error_code = 'COM00085'"));
+                Assert.Equal("%s: other", Sql("Alarm.db", "SELECT detail_msg FROM syserr_definition WHERE error_code = 'COM00090'"));
+            }
+        }
     }
 }
