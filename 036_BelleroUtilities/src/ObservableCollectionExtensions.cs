@@ -4,12 +4,12 @@ using System.Collections.ObjectModel;
 namespace Bellero.Utilities
 {
     /// <summary>
-    /// Copies of a sequence into the collection type that views bind to.
+    /// Extension methods that hand a sequence to a view as an observable collection.
     /// </summary>
     public static class ObservableCollectionExtensions
     {
         /// <summary>
-        /// A new observable collection holding the items of the sequence in order.
+        /// A new observable collection holding the items of the sequence, in order.
         /// </summary>
         public static ObservableCollection<T> ToObservableCollection<T>(this IEnumerable<T> source)
         {

@@ -47,8 +47,23 @@ namespace Bellero.DomainLayer.Interface
         ERROR_CODE,
 
         /// <summary>
-        /// Error Level, under the name the feedback messages use
+        /// A check that passed, e.g. a source type that may be bound to a target type
         /// </summary>
-        ERROR
+        Success,
+
+        /// <summary>
+        /// Reported at normal level, between information and error
+        /// </summary>
+        Normal,
+
+        /// <summary>
+        /// The same level as Error, under the name some validators use
+        /// </summary>
+        ERROR = Error,
+
+        /// <summary>
+        /// The same level as Information, under the name some validators use
+        /// </summary>
+        Info = Information
     }
 }
