@@ -20,6 +20,11 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>
         /// The data location is USB storage.
         /// </summary>
-        [Description("PI_SAVEIN_USB")] USBStorage = 2
+        [Description("PI_SAVEIN_USB")] USBStorage = 2,
+
+        /// <summary>
+        /// The data is kept in memory only.
+        /// </summary>
+        MemoryOnly = 3
     }
 }

@@ -38,6 +38,16 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>
         /// The property has left its binding and is not configured yet
         /// </summary>
-        UnConfigured
+        UnConfigured,
+
+        /// <summary>
+        /// An error that validation skips when it gathers the errors of a model
+        /// </summary>
+        Skiped,
+
+        /// <summary>
+        /// An error posted when a binding is replaced
+        /// </summary>
+        Uncatchable
     }
 }

@@ -10,6 +10,7 @@ namespace Bellero.DomainLayer.Interface
         [Description("PI_WHENEXCEED_OVERWRITE")]
         OverwriteOldData,
         [Description("PI_WHENEXCEED_STOPLOGGING")]
-        StopLogging
+        StopLogging,
+        None
     }
 }

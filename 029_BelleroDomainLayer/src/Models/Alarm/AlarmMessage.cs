@@ -18,7 +18,7 @@ namespace Bellero.DomainLayer.Models.Alarm
   /// PropertyChanged and replacing a binding raises NotifyError.
   /// </summary>
   [Serializable]
-  public sealed class AlarmMessage : IMessage
+  public sealed class AlarmMessage : IMessage, IBindableProperty
   {
     private string name_;
 
@@ -153,7 +153,7 @@ namespace Bellero.DomainLayer.Models.Alarm
 
     public static IMessage CreateDefault()
     {
-      return new AlarmMessage(string.Empty, null, Bindable.Disable);
+      return new AlarmMessage(string.Empty, null, Bindable.None);
     }
 
     public void Add(IProperty item)
@@ -215,8 +215,8 @@ namespace Bellero.DomainLayer.Models.Alarm
     public IDictionary<string, object> GetSaveDictionary()
     {
       Dictionary<string, object> dictionary = new Dictionary<string, object>();
-      // Disable is treated as the default and left out, so an empty dictionary means Disable.
-      if (Bindable != Bindable.Disable)
+      // None is treated as the default and left out, so an empty dictionary means None.
+      if (Bindable != Bindable.None)
         dictionary.Add("Bindable", Bindable);
       return dictionary;
     }

@@ -81,8 +81,8 @@ namespace Bellero.DomainLayer.Models.Alarm
                 // entry.
                 var dataLocationProperty = Properties.GetProperty(new[] { "DataLocation" });
 #pragma warning restore CC0022 // Should dispose object.
-                // When no DataLocation property exists, Local is the fallback value.
-                return dataLocationProperty != null ? (DataLocation)Properties["DataLocation"] : DataLocation.Local;            
+                // When no DataLocation property exists, Internal is the fallback value.
+                return dataLocationProperty != null ? (DataLocation)Properties["DataLocation"] : DataLocation.Internal;            
             }
         }
 

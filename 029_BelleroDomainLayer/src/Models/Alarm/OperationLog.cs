@@ -57,7 +57,7 @@ namespace Bellero.DomainLayer.Models.Alarm
 #pragma warning disable CC0022 // Should dispose object.
                 var dataLocationProperty = Properties.GetProperty(new[] { "DataLocation" });
 #pragma warning restore CC0022 // Should dispose object.
-                return dataLocationProperty != null ? (DataLocation)Properties["DataLocation"] : DataLocation.Local;
+                return dataLocationProperty != null ? (DataLocation)Properties["DataLocation"] : DataLocation.Internal;
             }
         }
 

@@ -72,7 +72,7 @@ namespace Bellero.DomainLayer.Models.DataLogging
 			{
 				if (Properties.GetProperty("WhenExceedLimit") != null) return (WhenExceedLimit) Properties["WhenExceedLimit"];
 
-				return WhenExceedLimit.RollToStart;
+				return WhenExceedLimit.OverwriteOldData;
 			}
 		}
 

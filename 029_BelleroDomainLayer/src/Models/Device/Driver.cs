@@ -344,7 +344,7 @@ namespace Bellero.DomainLayer.Models.Device
         /// <returns></returns>
         protected override IFeedbackItem CreateFeedbackItem(string propertyName, ErrorIdentifier errorIdentifier)
         {
-            return new SystemArchitectureFeedbackItem(errorIdentifier, ServiceType.Driver, Type, ID, 0, propertyName);
+            return new SystemArchitectureFeedbackItem(errorIdentifier, ServiceType.DriverService, Type, ID, 0, propertyName);
         }
 
 

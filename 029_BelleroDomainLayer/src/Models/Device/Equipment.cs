@@ -294,7 +294,7 @@ namespace Bellero.DomainLayer.Models.Device
             var driverID = (this.Parent as Driver)?.ID ?? 0;
             return new SystemArchitectureFeedbackItem(
                 errorIdentifier,
-                ServiceType.SystemArchitecture,
+                ServiceType.DriverService,
                 this.Type,
                 driverID,
                 this.ID,

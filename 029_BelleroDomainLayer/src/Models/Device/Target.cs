@@ -310,7 +310,7 @@ namespace Bellero.DomainLayer.Models.Device
             // zeros plus Type, so the two must stay in step.
             return new SystemArchitectureFeedbackItem(
                 errorIdentifier,
-                Interface.ServiceType.Target,
+                Interface.ServiceType.TargetService,
                 this.Type,
                 0,
                 0,

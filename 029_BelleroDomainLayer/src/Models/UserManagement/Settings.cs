@@ -117,8 +117,8 @@ namespace Bellero.DomainLayer.Models.UserManagement
 
         protected override IEnumerable<IFeedbackItem> GetExistingErrors(string propertyName)
         {
-            // Cast throws if an item of type Setting is not a SettingsFeedbackItem.
-            return TargetService?.GetFeedbackItemsByType(FeedbackItemType.Setting)
+            // Cast throws if an item of type Settings is not a SettingsFeedbackItem.
+            return TargetService?.GetFeedbackItemsByType(FeedbackItemType.Settings)
                 ?.Cast<SettingsFeedbackItem>()
                 .Where(item => item.PropertyName == propertyName)
                 ?? base.GetExistingErrors(propertyName);

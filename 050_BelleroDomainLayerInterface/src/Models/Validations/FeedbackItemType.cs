@@ -29,5 +29,6 @@ namespace Bellero.DomainLayer.Interface.Models.Validations
         Keypad = 19,
         Default = 20,
         ProjectDataLogging = 21,
+        VariableFolder = 22,
     }
 }

@@ -25,7 +25,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
     /// Represents a value of a brush property.
     /// </summary>
     [Serializable]
-    public class BrushValue : IBrushValue, IGradientBrush, IEquatable<BrushValue>, INotifyPropertyChanged, IDisposable
+    public class BrushValue : IBrushValue, IGradientBrush, IEquatable<BrushValue>, INotifyPropertyChanged, IDisposable, IEnumerable<IProperty>
     {
         /// <summary>
         /// Raised when an error occurs while processing input from a UI component.
