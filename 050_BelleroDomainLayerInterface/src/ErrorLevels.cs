@@ -48,6 +48,26 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>
         /// An error posted when a binding is replaced
         /// </summary>
-        Uncatchable
+        Uncatchable,
+
+        /// <summary>
+        /// A check that passed, e.g. a source type that may be bound to a target type
+        /// </summary>
+        Success,
+
+        /// <summary>
+        /// Reported at normal level, between information and error
+        /// </summary>
+        Normal,
+
+        /// <summary>
+        /// The same level as Error, under the name some validators use
+        /// </summary>
+        ERROR = Error,
+
+        /// <summary>
+        /// The same level as Information, under the name some validators use
+        /// </summary>
+        Info = Information
     }
 }
