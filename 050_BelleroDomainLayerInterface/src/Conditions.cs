@@ -35,6 +35,16 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>
         /// Less Than Equal
         /// </summary>
-        [Description("PI_CONDITION_LTE")] LTE = 5
+        [Description("PI_CONDITION_LTE")] LTE = 5,
+
+        /// <summary>
+        /// Equal, under the name a criteria value writes into the runtime's condition
+        /// </summary>
+        Equal = 6,
+
+        /// <summary>
+        /// Not equal, under the name a criteria value writes into the runtime's condition
+        /// </summary>
+        NotEqual = 7
     }
 }

@@ -155,7 +155,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 
                 // With no Type stored, the brush is treated as solid, whereas a new instance
                 // created from null contents starts as no brush.
-                return BrushFactory.BRUSH_TYPE_SOLID;
+                return BrushTypes.Solid;
             }
         }
 
@@ -263,22 +263,22 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
             var brushTypeNameDic = new Dictionary<int, IList<string>>()
                                        {
                                            {
-                                               BrushFactory.BRUSH_TYPE_NOBRUSH, new List<string>() { "Type" }
+                                               BrushTypes.NoBrush, new List<string>() { "Type" }
                                            },
                                            {
-                                               BrushFactory.BRUSH_TYPE_SOLID, new List<string>() { "Type", "Color" }
+                                               BrushTypes.Solid, new List<string>() { "Type", "Color" }
                                            },
                                            {
-                                               BrushFactory.BRUSH_TYPE_LOGO, new List<string>() { "Type", "Speed", "Color1", "Color2" }
+                                               BrushTypes.Blink, new List<string>() { "Type", "Speed", "Color1", "Color2" }
                                            },
                                            {
-                                               BrushFactory.BRUSH_TYPE_HATCH, new List<string>() { "Type", "Pattern", "ForeColor", "BackColor" }
+                                               BrushTypes.FillPattern, new List<string>() { "Type", "Pattern", "ForeColor", "BackColor" }
                                            },
                                            {
-                                               BrushFactory.BRUSH_TYPE_STRAIGHTGRADIENT, new List<string>() { "Type", "ColorStops", "Angle", "Left", "Top", "Width", "Height", "IsLogicalMode", "StartPointX", "StartPointY", "EndPointX", "EndPointY" }
+                                               BrushTypes.LinearGradient, new List<string>() { "Type", "ColorStops", "Angle", "Left", "Top", "Width", "Height", "IsLogicalMode", "StartPointX", "StartPointY", "EndPointX", "EndPointY" }
                                            },
                                            {
-                                               BrushFactory.BRUSH_TYPE_ROUNDGRADIENT, new List<string>() { "Type", "ColorStops", "HorizontalCenter", "VerticalCenter", "Left", "Top", "Width", "Height", "IsLogicalMode", "StartPointX", "StartPointY", "EndPointX", "EndPointY" }
+                                               BrushTypes.RadialGradient, new List<string>() { "Type", "ColorStops", "HorizontalCenter", "VerticalCenter", "Left", "Top", "Width", "Height", "IsLogicalMode", "StartPointX", "StartPointY", "EndPointX", "EndPointY" }
                                            }
                                        };
 
@@ -315,8 +315,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
             {
                 switch ((int)brushType)
                 {
-                    case BrushFactory.BRUSH_TYPE_SOLID:
-                    case BrushFactory.BRUSH_TYPE_HATCH:
+                    case BrushTypes.Solid:
+                    case BrushTypes.FillPattern:
                     // Type 6 is treated like solid and hatch: the colour is the one given by a
                     // solid fore brush.
                     case 6:
@@ -329,8 +329,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
                         targetColor = Colors.Black;
                         break;
 
-                    case BrushFactory.BRUSH_TYPE_ROUNDGRADIENT:
-                    case BrushFactory.BRUSH_TYPE_STRAIGHTGRADIENT:
+                    case BrushTypes.RadialGradient:
+                    case BrushTypes.LinearGradient:
                         // Assumes the factory returns a GradientBrush for both gradient types; any
                         // other brush type throws a null reference here.
                         GradientStop gradientStop = (this.ForeBrush as GradientBrush).GradientStops.FirstOrDefault();
@@ -759,8 +759,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
                 {
                     switch ((int)brushType)
                     {
-                        case BrushFactory.BRUSH_TYPE_ROUNDGRADIENT:
-                        case BrushFactory.BRUSH_TYPE_STRAIGHTGRADIENT:
+                        case BrushTypes.RadialGradient:
+                        case BrushTypes.LinearGradient:
                             isGradientResult = true;
                             break;
                     }
@@ -784,7 +784,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
                 {
                     // A missing or non-integer old value counts as no brush, so a first assignment
                     // of the Type still goes through the switch.
-                    this.UpdateType(typeProperty, (args.OldValue as IntValue)?.Value ?? BrushFactory.BRUSH_TYPE_NOBRUSH);
+                    this.UpdateType(typeProperty, (args.OldValue as IntValue)?.Value ?? BrushTypes.NoBrush);
                 }
 
                 // Property changes carrying the extended arguments report the inner property name,
@@ -808,9 +808,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
         /// <param name="oldType">Value of old type.</param>
         private void UpdateType(IProperty typeProperty, int oldType)
         {
-            var newType = (typeProperty.Value as IntValue)?.Value ?? BrushFactory.BRUSH_TYPE_SOLID;
+            var newType = (typeProperty.Value as IntValue)?.Value ?? BrushTypes.Solid;
             // Type values below no brush are ignored and leave the current contents as they are.
-            if (newType < BrushFactory.BRUSH_TYPE_NOBRUSH)
+            if (newType < BrushTypes.NoBrush)
             {
                 return;
             }
@@ -911,10 +911,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
                     // overwritten.
                     switch ((int)brushType)
                     {
-                        case BrushFactory.BRUSH_TYPE_ROUNDGRADIENT when propertyName == "HorizontalCenter" || propertyName == "VerticalCenter":
+                        case BrushTypes.RadialGradient when propertyName == "HorizontalCenter" || propertyName == "VerticalCenter":
                             points = this.GetRadialPointsValue();
                             break;
-                        case BrushFactory.BRUSH_TYPE_STRAIGHTGRADIENT when propertyName == "Angle":
+                        case BrushTypes.LinearGradient when propertyName == "Angle":
                             points = this.GetLinearPointsValue();
                             break;
                         default:
@@ -953,7 +953,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
                 // Only solid and no-brush keep a direct Color property; for every other type it is
                 // removed both from contents and from that type's cache, so the colour comes from
                 // the type's own colour properties.
-                if (type != BrushFactory.BRUSH_TYPE_SOLID && type != BrushFactory.BRUSH_TYPE_NOBRUSH)
+                if (type != BrushTypes.Solid && type != BrushTypes.NoBrush)
                 {
                     if (this.contents["Color"] != null)
                     {
@@ -1026,7 +1026,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
             // indexers used throughout never see null contents.
             if (this.contents == null)
             {
-                var type = new Bellero.DomainLayer.Models.ScreenDesign.Properties.Property(nameof(Type)) { Type = "Int", Value = new IntValue(BrushFactory.BRUSH_TYPE_NOBRUSH) };
+                var type = new Bellero.DomainLayer.Models.ScreenDesign.Properties.Property(nameof(Type)) { Type = "Int", Value = new IntValue(BrushTypes.NoBrush) };
                 this.contents = new PropertyCollectionCore(new List<IProperty>() { type }, false);
             }
 
