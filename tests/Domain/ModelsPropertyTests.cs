@@ -1,0 +1,56 @@
+using System.Collections.Generic;
+using Bellero.DomainLayer.Interface.Helpers;
+using Bellero.DomainLayer.Models.Alarm;
+using Bellero.DomainLayer.Models.ScreenDesign.Properties;
+using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
+using Bellero.SharedInterfaces.Defines;
+using Bellero.SharedInterfaces.Interfaces;
+using Xunit;
+
+namespace Bellero.Tests.DomainLayer
+{
+    public class ModelsPropertyTests
+    {
+        private static Property IntProperty(string name, int value) =>
+            new Property(name) { Type = "Int", Value = new IntValue(value) };
+
+        [Fact]
+        public void SavedCollectionSkipsDefaultPropertiesAndKeepsBaseTypeAndBindable()
+        {
+            var changed = IntProperty("Speed", 5);
+            changed.AddOrUpdateAdditionalProperty("BaseType", "INT");
+            var untouched = IntProperty("Unused", 0);
+            untouched.IsDefault = true;
+            var bound = IntProperty("Level", 1);
+            bound.Bindable = Bindable.ReadWrite;
+
+            var saved = (IList<object>)new PropertyCollectionCore(new IProperty[] { changed, untouched, bound }).GetSaveDictionary()["Value"];
+
+            Assert.Equal(2, saved.Count);
+            var first = (IDictionary<string, object>)saved[0];
+            Assert.Equal("Speed", first["Name"]);
+            Assert.Equal("INT", first["BaseType"]);
+            Assert.False(first.ContainsKey("Bindable"));
+            Assert.Equal(Bindable.ReadWrite, ((IDictionary<string, object>)saved[1])["Bindable"]);
+        }
+
+        [Fact]
+        public void CloneCarriesTheAdditionalProperties()
+        {
+            var property = IntProperty("Address", 3);
+            property.AddOrUpdateAdditionalProperty("XPathValue", "/Device/Port");
+
+            var clone = property.Clone();
+
+            Assert.Equal("/Device/Port", clone.GetValueOrDefault("XPathValue"));
+            Assert.True(property.Value.IsSame(clone.Value));
+        }
+
+        [Fact]
+        public void AlarmMessageSavesBindableOnlyWhenItIsNotNone()
+        {
+            Assert.Empty(AlarmMessage.CreateDefault() is AlarmMessage m ? m.GetSaveDictionary() : null);
+            Assert.Equal(Bindable.ReadOnly, new AlarmMessage("Hot", 1, Bindable.ReadOnly).GetSaveDictionary()["Bindable"]);
+        }
+    }
+}
