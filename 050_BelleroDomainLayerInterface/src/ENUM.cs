@@ -87,7 +87,8 @@ namespace Bellero.DomainLayer.Interface
         Closed,
         Converting,
         Opened,
-        NotLoaded
+        NotLoaded,
+        Saving
     }
 
     public enum ProjectType

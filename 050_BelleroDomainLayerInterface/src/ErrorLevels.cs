@@ -51,6 +51,16 @@ namespace Bellero.DomainLayer.Interface
         Uncatchable,
 
         /// <summary>
+        /// A notice that clears the validation errors of a property being disposed
+        /// </summary>
+        TemporaryConsistency,
+
+        /// <summary>
+        /// A low-level notice, e.g. that a property was unsubscribed from its errors
+        /// </summary>
+        Low,
+
+        /// <summary>
         /// A check that passed, e.g. a source type that may be bound to a target type
         /// </summary>
         Success,
