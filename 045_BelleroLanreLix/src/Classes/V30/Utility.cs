@@ -13,7 +13,6 @@ using Bellero.DomainLayer.Interface.Models.Converter;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.Variable;
 using Bellero.DomainLayer.Interface.Services;
-using Bellero.DomainLayer.Interface.Services.ColorService;
 using Bellero.DomainLayer.Interface.Services.Converter;
 using Bellero.DomainLayer.Interface.Services.Variable;
 using Bellero.DomainLayer.Models.ScreenDesign.Properties;
