@@ -44,6 +44,26 @@ namespace Bellero.DomainLayer.Interface
         /// A value check that failed (out of range, too long, invalid characters); the number of
         /// its identifier tells which
         /// </summary>
-        ERROR_CODE
+        ERROR_CODE,
+
+        /// <summary>
+        /// A check that passed, e.g. a source type that may be bound to a target type
+        /// </summary>
+        Success,
+
+        /// <summary>
+        /// Reported at normal level, between information and error
+        /// </summary>
+        Normal,
+
+        /// <summary>
+        /// The same level as Error, under the name some validators use
+        /// </summary>
+        ERROR = Error,
+
+        /// <summary>
+        /// The same level as Information, under the name some validators use
+        /// </summary>
+        Info = Information
     }
 }
