@@ -18,6 +18,7 @@ using Bellero.Modules.SystemArchitecture.Events;
 using Bellero.Modules.SystemArchitecture.Interfaces;
 using Bellero.Modules.SystemArchitecture.SystemArchitectureUndoableCommands;
 using Bellero.SharedInterfaces.Interfaces;
+using ILocalizationFactory = Bellero.SharedInterfaces.Interfaces.ILocalizationFactory;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;

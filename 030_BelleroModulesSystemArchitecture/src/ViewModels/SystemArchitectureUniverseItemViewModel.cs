@@ -30,6 +30,7 @@ using Bellero.Modules.SystemArchitecture.Events;
 using Bellero.Modules.SystemArchitecture.Interfaces;
 using Bellero.Modules.SystemArchitecture.SystemArchitectureUndoableCommands;
 using Bellero.SharedInterfaces.Interfaces;
+using ILocalizationFactory = Bellero.SharedInterfaces.Interfaces.ILocalizationFactory;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;

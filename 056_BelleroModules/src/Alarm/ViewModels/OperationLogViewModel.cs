@@ -17,6 +17,7 @@ namespace Bellero.Modules.Alarm.ViewModels
     using Bellero.Infrastructure.Interfaces.Services;
     using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
     using Bellero.SharedInterfaces.Interfaces;
+    using ILocalizationFactory = Bellero.SharedInterfaces.Interfaces.ILocalizationFactory;
     using Microsoft.Practices.Prism.Mvvm;
     using Microsoft.Practices.Prism.PubSubEvents;
     using Microsoft.Practices.Unity;
