@@ -1,4 +1,3 @@
-using Bellero.Utilities.Helpers;
 
 namespace Bellero.Modules.Download.Controllers
 {

@@ -89,7 +89,7 @@ namespace Bellero.Modules.Download.Extensions
         {
             // The raw "Transfer;IPAddress" value passes through Utilities.PrepareIP before use; a
             // non-string value arrives there as null.
-            return Utilities.PrepareIP(target.Properties["Transfer;IPAddress"] as string);
+            return Helpers.Utilities.PrepareIP(target.Properties["Transfer;IPAddress"] as string);
         }
 
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Net;
 using Bellero.Modules.Download.Defines;
 using Bellero.Modules.Download.Events;
-using TransferManagerInterface;
 
 namespace Bellero.Modules.Download.Interfaces
 {

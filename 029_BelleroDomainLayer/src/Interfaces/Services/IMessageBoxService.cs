@@ -21,7 +21,7 @@ namespace Bellero.Infrastructure.Interfaces.Services
         /// <summary>
         /// Sets buttons, which one is the default, and extra controls shown in the box.
         /// </summary>
-        bool? ShowMessage(string caption, string title, MessageType type, DialogButtons dialogButtons, DefaultMessageActionButton defaultMessageActionButton, FrameworkElement extendedCommands, string detailMessage = null);
+        bool? ShowMessage(string caption, string title, MessageType type, DialogButtons dialogButtons, DefaultMessageActionButton defaultMessageActionButton, FrameworkElement extendedCommands = null, string detailMessage = null);
 
         bool? ShowMessage(string caption, string title, MessageType type, FrameworkElement extendedCommand, string detailMessage = null);
 
