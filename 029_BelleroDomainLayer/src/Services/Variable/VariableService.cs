@@ -34,7 +34,6 @@ namespace Bellero.DomainLayer.Services.Variable {
 	using System.Windows.Documents;
 	using System.Windows.Threading;
 
-	using PropertyChangedCancelEventHandler = System.Collections.Generic.IList<Bellero.Utilities.Events.PropertyChangedNonCancelEventHandler>;
 
 	/// <summary> The Variable service maintains the collection of Variables that are created by the user </summary>
 	internal partial class VariableService : CoreServiceBase,
