@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Windows;
+using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Helpers.ScreenDesign
 {

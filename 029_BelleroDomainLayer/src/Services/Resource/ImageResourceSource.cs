@@ -5,6 +5,7 @@ using System.Globalization;
 using Bellero.DomainLayer.Interface.Models.Resource;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.SharedInterfaces.Interfaces;
+using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Services.Resource
 {

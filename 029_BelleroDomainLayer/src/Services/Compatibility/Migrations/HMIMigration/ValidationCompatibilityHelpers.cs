@@ -5,6 +5,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
     using System;
     using System.Collections.Generic;
     using System.IO;
+using Bellero.DomainLayer.Interface;
 
     /// <summary>
     /// Helpers shared by migrations that walk the feedback items stored in a project's
