@@ -69,6 +69,17 @@ namespace Bellero.DomainLayer.Models.Binding
             return SourceValue.ToDictionary();
         }
 
+        /// <summary>
+        /// The save dictionary with the source ("Source") replaced by the new binding value, as a
+        /// reference to a renamed source is saved.
+        /// </summary>
+        public virtual Dictionary<string, object> GetSaveDictionary(string newBindingValue)
+        {
+            var dictionary = SourceValue.ToDictionary();
+            dictionary["Source"] = newBindingValue;
+            return dictionary;
+        }
+
         public virtual TSource GetSourceClass<TSource>() where TSource: class
         {
             return default(TSource);
