@@ -3,7 +3,6 @@ using System.Linq;
 using Bellero.DomainLayer.Interface.Models.Variable;
 using Bellero.DomainLayer.Interface.Services.Variable;
 using Bellero.Infrastructure.Defines;
-using SizeToContent = System.Windows.SizeToContent;
 using Bellero.Infrastructure.Dialogs;
 using Bellero.Infrastructure.Interfaces.Services;
 using Bellero.PropertyInspector.Defines;

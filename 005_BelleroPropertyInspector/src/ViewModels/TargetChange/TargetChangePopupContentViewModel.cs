@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SizeToContent = System.Windows.SizeToContent;
 using Bellero.DomainLayer.Interface.Models.Device;
 using Bellero.DomainLayer.Interface.Services.Device;
 using Bellero.DomainLayer.Models.Device;

@@ -340,7 +340,7 @@ namespace Bellero.LanreLix.Classes.V30
                 bindingData.Add("Converter", converterData);
             }
 
-            return Utility.DomainLayer.ProjectService.TargetService.BindingService.Create(bindingType: "Target", data: bindingData);
+            return Utility.DomainLayer.ProjectService.TargetService.BindingService.Create(type: "Target", data: bindingData);
         }
     }
 }
