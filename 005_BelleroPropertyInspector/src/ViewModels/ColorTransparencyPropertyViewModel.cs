@@ -10,7 +10,6 @@ using Bellero.DomainLayer.Converters.Property;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Services;
-using Bellero.DomainLayer.Interface.Services.Interface;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.DomainLayer.Models.ScreenDesign;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;

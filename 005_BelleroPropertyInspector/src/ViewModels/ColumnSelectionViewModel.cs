@@ -6,12 +6,10 @@ namespace Bellero.PropertyInspector.ViewModels
     using System.ComponentModel;
     using System.Globalization;
     using System.Linq;
-    using Bellero.CommonControls.State;
     using Bellero.DomainLayer.Helpers.Extensions;
     using Bellero.DomainLayer.Interface.Models.Binding;
     using Bellero.DomainLayer.Interface.Services;
     using Bellero.DomainLayer.Interface.Services.PropertyMarker;
-    using Bellero.DomainLayer.Models.ScreenDesign.ControlLayout;
     using Bellero.DomainLayer.Models.ScreenDesign.Properties;
     using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
     using Bellero.DomainLayer.Services.Binding;

@@ -16,7 +16,6 @@ using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.DomainLayer.Services.Alarm;
 using Bellero.DomainLayer.Services.Binding;
 using Bellero.Infrastructure;
-using Bellero.PropertyInspector.Behaviors;
 using Bellero.PropertyInspector.Controls;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;

@@ -14,6 +14,7 @@ using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.DomainLayer.Services.Binding;
 using Bellero.DomainLayer.Services.Intellisense;
 using Bellero.Infrastructure;
+using Constants = Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Events;
 using Bellero.PropertyInspector.Controls;
 using Bellero.PropertyInspector.Defines;
@@ -26,7 +27,6 @@ using Microsoft.Practices.Unity;
 using WPFLocalizeExtension.Engine;
 using WPFLocalizeExtension.Extensions;
 using Bellero.SharedInterfaces.Extensions;
-using Bellero.SharedInterfaces.ScreenDesignInterface;
 
 namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
 {
