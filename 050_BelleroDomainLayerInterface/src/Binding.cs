@@ -95,6 +95,11 @@ namespace Bellero.DomainLayer.Interface
         public const string Alarm = nameof(Alarm);
 
         /// <summary>
+        ///     Graphic object binding type.
+        /// </summary>
+        public const string GraphicObject = nameof(GraphicObject);
+
+        /// <summary>
         ///     Language table binding type.
         /// </summary>
         public const string LanguageTable = nameof(LanguageTable);
