@@ -10,7 +10,7 @@ using BRASANO.MiviTia.Interfaces.Internal;
 using BRASANO.MiviTia.GraphicsDrawing;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Constants;
-using DomainInterfaceHelpersNameValidationHelper = Bellero.DomainLayer.Interface.Helpers.NameValidationHelper;
+using DomainInterfaceHelpersNameValidationHelper = Bellero.DomainLayer.Helpers.NameValidationHelper;
 using WPFLocalizeExtension.Extensions;
 
 namespace Bellero.PropertyInspector.ViewModels
