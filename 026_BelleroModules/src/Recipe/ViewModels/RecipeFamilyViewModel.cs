@@ -24,6 +24,7 @@ using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
 using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.Infrastructure.Constants;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 using Bellero.Modules.Recipe.Dialog;
 using System;
 using System.Collections;

@@ -7,6 +7,7 @@ using System.Linq.Expressions;
 using Bellero.DomainLayer.Interface.Models.Recipe;
 using Bellero.DomainLayer.Interface.Models.Universe;
 using Bellero.Infrastructure.Constants;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Interfaces.Recipes;
 using Bellero.Logging;
