@@ -5,6 +5,8 @@ using Bellero.Modules.AlarmManagement.Helpers;
 using Bellero.Modules.AlarmManagement.Interfaces;
 using Prism.Commands;
 using Prism.Mvvm;
+using BindableBase = Prism.Mvvm.BindableBase;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 
 namespace Bellero.Modules.AlarmManagement.ViewModels.Editors
 {
