@@ -1,0 +1,12 @@
+namespace Bellero.Shared.Extensions
+{
+    /// <summary>
+    /// Parsing that falls back to a given value.
+    /// </summary>
+    public static partial class StringExtensions
+    {
+        /// <summary>The number the text holds (invariant), or <paramref name="defaultValue"/> when it holds none.</summary>
+        public static long TryParseToInt64OrDefault(this string value, long defaultValue) =>
+            value.TryParseToInt64(out var result) ? result : defaultValue;
+    }
+}
