@@ -81,7 +81,7 @@ namespace Bellero.Core
 
             history.Undo.Push(command);
             // A new step ends the redo history: what was undone before can no longer be redone.
-            history.Redo.Clear();
+            CleanUp(history.Redo);
             _eventManager.Publish(new UndoRedoStackChangedEventArgs(false));
         }
 
@@ -111,6 +111,7 @@ namespace Bellero.Core
             if (await command.UndoAsync().ConfigureAwait(true))
             {
                 history.Redo.Push(command);
+                NavigateToChangedObjects(command);
             }
             else
             {
@@ -132,6 +133,7 @@ namespace Bellero.Core
             if (await command.RedoAsync().ConfigureAwait(true))
             {
                 history.Undo.Push(command);
+                NavigateToChangedObjects(command);
             }
             else
             {
@@ -143,12 +145,35 @@ namespace Bellero.Core
 
         public void ClearUndoRedoStack(StoreInfo storeInfo)
         {
-            if (storeInfo == null || !_histories.Remove(storeInfo))
+            if (storeInfo == null || !_histories.TryGetValue(storeInfo, out var history))
             {
                 return;
             }
 
+            _histories.Remove(storeInfo);
+            CleanUp(history.Undo);
+            CleanUp(history.Redo);
+
             _eventManager.Publish(new UndoRedoStackChangedEventArgs(true));
+        }
+
+        /// <summary>Frees what the steps that leave the history keep (their backups).</summary>
+        private static void CleanUp(Stack<UndoCommand> steps)
+        {
+            while (steps.Count > 0)
+            {
+                steps.Pop().CleanUp();
+            }
+        }
+
+        /// <summary>After an undo or a redo, opens the view that shows what the step changed (the screen controllers navigate).</summary>
+        private void NavigateToChangedObjects(UndoCommand command)
+        {
+            var navigation = command.GetViewToNavigate();
+            if (navigation != null)
+            {
+                _eventManager.Publish(navigation);
+            }
         }
 
         private History CurrentHistory()
