@@ -572,7 +572,7 @@ namespace Bellero.DomainLayer.Interface.Helpers
         /// </summary>
         /// <param name="value">The source value.</param>
         /// <returns>trimmed value</returns>
-        public static string TrimValueSuffix(string value)
+        public static string TrimValueSuffix(this string value)
         {
             var result = value;
             if (!string.IsNullOrEmpty(value))

@@ -70,7 +70,7 @@ namespace Bellero.DomainLayer.Helpers.Extensions
         /// </summary>
         /// <param name="source">変換対象の文字列。</param>
         /// <returns>Lua形式の文字列</returns>
-        internal static string ConvertToStringForLuaCode(string source)
+        internal static string ConvertToStringForLuaCode(this string source)
         {
             if (source == null)
             {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Bellero.DomainLayer.Interface.Services.Intellisense;
 using Bellero.DomainLayer.Services.Alarm;
 using Bellero.SharedInterfaces.Interfaces;
+using Bellero.SharedInterfaces.Defines;
 
 namespace Bellero.DomainLayer.Services.Intellisense
 {
