@@ -41,6 +41,26 @@ namespace Bellero.DomainLayer.Interface
         UnConfigured,
 
         /// <summary>
+        /// An error that validation skips when it gathers the errors of a model
+        /// </summary>
+        Skiped,
+
+        /// <summary>
+        /// An error posted when a binding is replaced
+        /// </summary>
+        Uncatchable,
+
+        /// <summary>
+        /// A notice that clears the validation errors of a property being disposed
+        /// </summary>
+        TemporaryConsistency,
+
+        /// <summary>
+        /// A low-level notice, e.g. that a property was unsubscribed from its errors
+        /// </summary>
+        Low,
+
+        /// <summary>
         /// A check that passed, e.g. a source type that may be bound to a target type
         /// </summary>
         Success,
