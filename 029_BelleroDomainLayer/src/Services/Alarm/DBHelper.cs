@@ -139,7 +139,7 @@ namespace Bellero.DomainLayer.Services.Alarm
             {
                 // Only the alarm id is meant to fill the row; all other columns take their schema
                 // defaults, for example state_id 3 and event_type_id 1.
-                exec.Insert("alarm_active_org", new { alarm_id = alarm.alarm_id, alarm_id2 = alarm.alarm_id});
+                exec.Insert("alarm_active_org", new { alarm_id = alarm.alarm_id });
             }
         }
 
