@@ -12,7 +12,6 @@ using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Services;
 using Bellero.Logging;
 using Bellero.SharedInterfaces.Interfaces;
-using DbExecutor;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -32,6 +32,7 @@ using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 
 using WPFLocalizeExtension.Extensions;
+using Bellero.DomainLayer.Interface.Models.Validations;
 
 #endregion Using Directives
 

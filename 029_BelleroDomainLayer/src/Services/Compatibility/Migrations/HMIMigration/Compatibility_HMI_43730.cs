@@ -10,6 +10,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
     using Bellero.DomainLayer.Interfaces.ScreenDesign;
     using Bellero.Infrastructure.Interfaces.Compatibility;
     using Bellero.SharedInterfaces.Interfaces;
+using Bellero.SharedInterfaces.Extensions;
 
     /// <summary>
     /// Ensures that screens that failed to load due to DLL referencing issue creating correct Graphical Object instances are loaded/validated properly.
