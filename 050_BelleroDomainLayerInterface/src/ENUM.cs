@@ -475,7 +475,39 @@ namespace Bellero.DomainLayer.Interface
         Keypad,
         KeypadFolder,
         SystemNumericKeypad,
-        SystemStringKeypad
+        SystemStringKeypad,
+        ChildScreen,
+
+        // The item types below are the names the screen models and their validation read and
+        // store as text (Type == X.ToString()); they follow the ones above so no number moves.
+        ClipboardData,
+        CommonKeypad,
+        CommonScreen,
+        CommonScreenFolder,
+        ConfiguredContent,
+        ConfiguredScreen,
+        ContentFolder,
+        FileManager,
+        GlobalFolder,
+        GlobalObject,
+        GlobalScript,
+        NavigationFolder,
+        NumBox,
+        ObjectScripts,
+        Panel,
+        Popup,
+        Root,
+        ScreenContent,
+        ScreenFolder,
+        ScreenScripts,
+        Script,
+        SourceFolder,
+        StringBox,
+        SystemFolder,
+        SystemKeypadShared,
+        Template,
+        UserFolder,
+        VisibleScreenDesign
     }
 
     public static class ScreenPropertyNames
