@@ -9,6 +9,23 @@ namespace Bellero.SharedInterfaces.Interfaces
     public static class TreeExtensions
     {
         /// <summary>
+        /// All nodes below the node (not the node itself), each node before its children.
+        /// </summary>
+        public static IEnumerable<T> Descendants<T>(this T origin, Func<T, IEnumerable<T>> children)
+        {
+            var first = true;
+            foreach (var node in origin.DescendantsAndSelf(children))
+            {
+                if (!first)
+                {
+                    yield return node;
+                }
+
+                first = false;
+            }
+        }
+
+        /// <summary>
         /// The node and all nodes below it, each node before its children, children in their order.
         /// A null node gives nothing; null children lists and null children are skipped.
         /// </summary>

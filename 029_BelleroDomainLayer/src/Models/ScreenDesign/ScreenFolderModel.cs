@@ -300,7 +300,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
                 if (DisplayLabelDictionary.ContainsKey(CommonHelper.Parse(Type)) && MasterScreen != null)
                 {
                     var masterScreenType = LocExtension.GetLocalizedValue<string>(
-                                               Constants.Localization.ScreenDesignLocalizationAssembly +
+                                               Bellero.Infrastructure.Constants.Localization.ScreenDesignLocalizationAssembly +
                                                MasterScreen.MasterScreenType) ?? MasterScreen.MasterScreenType;
                     // The master screen type is shown localised, falling back to the raw type when
                     // no translation exists.
@@ -1146,29 +1146,29 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
             {
                 case ScreenDesignItemType.ScreenContent:
                     label = LocExtension.GetLocalizedValue<string>(
-                               Constants.Localization.ScreenDesignLocalizationAssembly +
+                               Bellero.Infrastructure.Constants.Localization.ScreenDesignLocalizationAssembly +
                                "FOLDER_SCREENS") + GetCount(type);
                     break;
                 case ScreenDesignItemType.ContentFolder:
                     label = LocExtension.GetLocalizedValue<string>(
-                               Constants.Localization.ScreenDesignLocalizationAssembly +
+                               Bellero.Infrastructure.Constants.Localization.ScreenDesignLocalizationAssembly +
                                "FOLDER_CONTENTS") + GetCount(type);
                     break;
                 case ScreenDesignItemType.SourceFolder:
                     label = LocExtension.GetLocalizedValue<string>(
-                               Constants.Localization.ScreenDesignLocalizationAssembly + "FOLDER_SCRIPTS");
+                               Bellero.Infrastructure.Constants.Localization.ScreenDesignLocalizationAssembly + "FOLDER_SCRIPTS");
                     break;
                 case ScreenDesignItemType.GlobalFolder:
                     label = LocExtension.GetLocalizedValue<string>(
-                               Constants.Localization.ScreenDesignLocalizationAssembly + "GLOBAL_SCRIPTS");
+                               Bellero.Infrastructure.Constants.Localization.ScreenDesignLocalizationAssembly + "GLOBAL_SCRIPTS");
                     break;
                 case ScreenDesignItemType.MasterScreen:
                     label = LocExtension.GetLocalizedValue<string>(
-                               Constants.Localization.ScreenDesignLocalizationAssembly + "MASTER_SCREEN");
+                               Bellero.Infrastructure.Constants.Localization.ScreenDesignLocalizationAssembly + "MASTER_SCREEN");
                     break;
                 case ScreenDesignItemType.KeypadFolder:
                     label = LocExtension.GetLocalizedValue<string>(
-                                Constants.Localization.ScreenDesignLocalizationAssembly + "TBL_BLOCKLY_LABEL_KEYPAD");
+                                Bellero.Infrastructure.Constants.Localization.ScreenDesignLocalizationAssembly + "TBL_BLOCKLY_LABEL_KEYPAD");
                     break;
                 default:
                     label = name;
