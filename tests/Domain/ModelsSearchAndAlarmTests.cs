@@ -2,6 +2,7 @@ using System.Linq;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Models;
 using Bellero.DomainLayer.Models.Alarm;
+using Bellero.DomainLayer.Models.ScreenDesign;
 using Xunit;
 
 namespace Bellero.Tests.DomainLayer
@@ -42,6 +43,13 @@ namespace Bellero.Tests.DomainLayer
             Assert.Equal(string.Empty, AlarmState.Invalid.ToPropertyName());
             Assert.Equal(AlarmGroupPropertyNames.ActiveSystemError, AlarmGroupType.SystemError.ToPropertyName());
             Assert.Equal(AlarmGroupPropertyNames.ActiveAlarmGroup, AlarmGroupType.Alarm.ToPropertyName());
+        }
+
+        [Fact]
+        public void PanelLabelsNumberScreensByTheirTypeAndFallBackToTheDescription()
+        {
+            Assert.Equal("C00042 : Top", new PanelTreeModel(42, "Top") { Type = "CommonScreen" }.DisplayLabel);
+            Assert.Equal("S00007 : Alarms", new PanelTreeModel(7, null) { Type = "Screen", Description = "Alarms" }.DisplayLabel);
         }
 
         [Fact]
