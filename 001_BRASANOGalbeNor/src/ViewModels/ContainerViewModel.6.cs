@@ -5,7 +5,7 @@ using BRASANO.MiviTia.Interfaces;
 using BRASANO.MiviTia.Interfaces.Internal;
 using BRASANO.GalbeNor.Interfaces.Models;
 using Bellero.ScriptServices.Interfaces;
-using Bellero.SharedInterfaces.DTOs;
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 using System;
 using System.Linq;
@@ -14,11 +14,8 @@ using IGraphicObjectViewModel = BRASANO.MiviTia.Interfaces.IGraphicObjectViewMod
 
 namespace BRASANO.GalbeNor.ViewModels
 {
-    public class ContainerViewModel : AbstractGraphicObjectViewModel
+    public partial class ContainerViewModel : AbstractGraphicObjectViewModel
     {
-        readonly IUndoRedoGroup undoRedoGroup;
-        IDisposable collectionHandler;
-
         public override void MoveTo(IPropertyObject obj, IObjectLocation location, int positionX, int positionY, int deltaX, int deltaY)
         {
             // Only objects already held by this container's model are handed to the script. Moves

@@ -19,6 +19,7 @@ using Microsoft.Practices.Prism.Regions;
 using BRASANO.MiviTia.Interfaces.Internal;
 using Xceed.Wpf.AvalonDock;
 using Xceed.Wpf.AvalonDock.Themes;
+using IEventAggregator = Microsoft.Practices.Prism.PubSubEvents.IEventAggregator;
 
 namespace Bellero.Main.ViewModels
 {
@@ -451,8 +452,8 @@ namespace Bellero.Main.ViewModels
             {
                 //send activation call
                 activatableViewModel.NotifyOfPropertyChange("IsActive");
-                ActivateItem(activatableViewModel);
-                activatableViewModel.Activate();
+                ActivateItemAsync(activatableViewModel);
+                activatableViewModel.ActivateAsync();
                 //save the last activated view
                 activatedViewModel = viewModel;
             }
@@ -617,7 +618,7 @@ namespace Bellero.Main.ViewModels
 
             if (viewInfo.ViewModel is Screen activatableViewModel)
             {
-                DeactivateItem(activatableViewModel, true);
+                DeactivateItemAsync(activatableViewModel, true);
             }
             if (Documents != null && Documents.Contains(viewInfo))
             {
