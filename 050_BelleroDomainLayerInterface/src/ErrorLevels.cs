@@ -77,6 +77,12 @@ namespace Bellero.DomainLayer.Interface
         Normal,
 
         /// <summary>
+        /// A value check that failed (out of range, too long, invalid characters); the number of
+        /// its identifier tells which
+        /// </summary>
+        ERROR_CODE,
+
+        /// <summary>
         /// The same level as Error, under the name some validators use
         /// </summary>
         ERROR = Error,
