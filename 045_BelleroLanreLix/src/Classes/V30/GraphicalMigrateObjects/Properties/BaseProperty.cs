@@ -56,7 +56,7 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
         {
             // Moves the navigator down only on a match. On a miss, or when there is no navigator,
             // the current position is kept and false is returned.
-            var newPropertyNavigator = PropertyNavigator?.SelectSingleNode(xmlPath.ConvertToXmlQuery());
+            var newPropertyNavigator = PropertyNavigator?.SelectSingleNode(Utility.ConvertToXmlQuery(xmlPath));
             if (newPropertyNavigator == null)
             {
                 return false;
@@ -80,7 +80,7 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
 
         protected IDictionary<string, object> MigrateProperty(XPathNavigator propertyNavigator, string xmlPath, string name, PropertyValueType type)
         {
-            var property = propertyNavigator?.SelectSingleNode(xmlPath.ConvertToXmlQuery());
+            var property = propertyNavigator?.SelectSingleNode(Utility.ConvertToXmlQuery(xmlPath));
             // A node whose inner XML contains "Binding" is migrated as a binding dictionary.
             // Otherwise its text is converted to the target type.
             return property != null ?
@@ -90,7 +90,7 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
 
         protected IDictionary<string, object> MigrateProperty(string xmlPath, string name, PropertyValueType type, object defaultValue = null)
         {
-            var property = PropertyNavigator?.SelectSingleNode(xmlPath.ConvertToXmlQuery());
+            var property = PropertyNavigator?.SelectSingleNode(Utility.ConvertToXmlQuery(xmlPath));
             // When the node is missing, a non-null defaultValue still produces an entry. A null
             // default yields no entry at all.
             return property != null ?
@@ -201,7 +201,7 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
 
             // A property without a Binding child, or whose binding has no PropertyBinding source,
             // produces no binding.
-            var bindingNode = propertyNavigator.SelectSingleNode(xmlPath.ConvertToXmlQuery() + "/Binding");
+            var bindingNode = propertyNavigator.SelectSingleNode(Utility.ConvertToXmlQuery(xmlPath) + "/Binding");
             var sourceNode = bindingNode?.SelectNode("{Source}/PropertyBinding");
             if (sourceNode == null)
             {
@@ -336,7 +336,7 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
                 case "Target":
                     // Target bindings reuse the general migration extension and take only its
                     // Value.Source part. A missing part yields a null source.
-                    onUi = (((IDictionary<string, object>)((IDictionarySerializer)propertyNavigator.MigratePropertyBinding(xmlPath.ConvertToXmlQuery())).GetSaveDictionary())["Value"] as Dictionary<string, object>)?["Source"] as Dictionary<string, object>;
+                    onUi = (((IDictionary<string, object>)((IDictionarySerializer)propertyNavigator.MigratePropertyBinding(Utility.ConvertToXmlQuery(xmlPath))).GetSaveDictionary())["Value"] as Dictionary<string, object>)?["Source"] as Dictionary<string, object>;
                     break;
 
                 #endregion Target
