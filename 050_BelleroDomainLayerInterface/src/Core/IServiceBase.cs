@@ -9,6 +9,11 @@ namespace Bellero.DomainLayer.Interface
 
         bool IsModified { get; set; }
 
+        /// <summary>
+        /// Posts an information message to the feedback zone; messageKey names its text.
+        /// </summary>
+        void CreateFeedbackInformation(string messageKey);
+
         void Validate();
     }
 }
