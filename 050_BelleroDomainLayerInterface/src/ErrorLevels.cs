@@ -41,12 +41,6 @@ namespace Bellero.DomainLayer.Interface
         UnConfigured,
 
         /// <summary>
-        /// A value check that failed (out of range, too long, invalid characters); the number of
-        /// its identifier tells which
-        /// </summary>
-        ERROR_CODE,
-
-        /// <summary>
         /// An error that validation skips when it gathers the errors of a model
         /// </summary>
         Skiped,
