@@ -41,14 +41,49 @@ namespace Bellero.DomainLayer.Interface
         UnConfigured,
 
         /// <summary>
+        /// An error that validation skips when it gathers the errors of a model
+        /// </summary>
+        Skiped,
+
+        /// <summary>
+        /// An error posted when a binding is replaced
+        /// </summary>
+        Uncatchable,
+
+        /// <summary>
+        /// A notice that clears the validation errors of a property being disposed
+        /// </summary>
+        TemporaryConsistency,
+
+        /// <summary>
+        /// A low-level notice, e.g. that a property was unsubscribed from its errors
+        /// </summary>
+        Low,
+
+        /// <summary>
+        /// A check that passed, e.g. a source type that may be bound to a target type
+        /// </summary>
+        Success,
+
+        /// <summary>
+        /// Reported at normal level, between information and error
+        /// </summary>
+        Normal,
+
+        /// <summary>
         /// A value check that failed (out of range, too long, invalid characters); the number of
         /// its identifier tells which
         /// </summary>
         ERROR_CODE,
 
         /// <summary>
-        /// Error Level, under the name the feedback messages use
+        /// The same level as Error, under the name some validators use
         /// </summary>
-        ERROR
+        ERROR = Error,
+
+        /// <summary>
+        /// The same level as Information, under the name some validators use
+        /// </summary>
+        Info = Information
     }
 }
