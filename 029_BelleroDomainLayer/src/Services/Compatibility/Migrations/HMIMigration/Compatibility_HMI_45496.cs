@@ -5,6 +5,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
     using System.Data;
     using System.Globalization;
     using System.Linq;
+    using Bellero.DomainLayer.Helpers;
     using Bellero.DomainLayer.Interface.Helpers;
     using Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigrations;
     using Bellero.Infrastructure.Interfaces.Compatibility;
