@@ -1,0 +1,39 @@
+using System;
+
+namespace BelleRo.ScreenDesigner.Core.Contracts
+{
+    public static class ElementExtensions
+    {
+        /// <summary>The element as the type that implements it (a visual class), or null.</summary>
+        public static T To<T>(this IElement element) where T : class
+        {
+            return element as T;
+        }
+
+        /// <summary>
+        /// The property value converted to <typeparamref name="T"/>; default(T) when the element has
+        /// no such value or it does not convert.
+        /// </summary>
+        public static T GetValueOrDefault<T>(this IElement element, string propertyName)
+        {
+            var value = element.GetValue(propertyName);
+            if (value is T typed)
+            {
+                return typed;
+            }
+            if (value == null)
+            {
+                return default;
+            }
+            try
+            {
+                var target = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
+                return (T)Convert.ChangeType(value, target, System.Globalization.CultureInfo.InvariantCulture);
+            }
+            catch (Exception ex) when (ex is InvalidCastException || ex is FormatException || ex is OverflowException)
+            {
+                return default;
+            }
+        }
+    }
+}

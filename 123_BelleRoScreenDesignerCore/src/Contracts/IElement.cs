@@ -1,0 +1,37 @@
+using System;
+using System.Windows.Media;
+
+namespace BelleRo.ScreenDesigner.Core.Contracts
+{
+    /// <summary>
+    /// One object placed on a screen of the editor: its identity, its place in the parent's
+    /// z-ordered collection, its position and size, and its property values by name.
+    /// </summary>
+    public interface IElement
+    {
+        Guid Id { get; }
+
+        /// <summary>Position in <see cref="ParentCollection"/>; 0 is the bottom of the z-order.</summary>
+        int Index { get; }
+
+        ElementCollection ParentCollection { get; }
+
+        int? Left { get; set; }
+        int? Top { get; set; }
+        int? Width { get; set; }
+        int? Height { get; set; }
+        int? MinWidth { get; set; }
+        int? MaxWidth { get; set; }
+
+        double ActualWidth { get; }
+        double ActualHeight { get; }
+        double Angle { get; }
+
+        IContainerElement GetParent();
+
+        /// <summary>The value of a property by its (dotted) name, or null when it has none.</summary>
+        object GetValue(string propertyName);
+
+        Visual ToVisual();
+    }
+}
