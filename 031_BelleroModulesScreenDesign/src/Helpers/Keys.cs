@@ -2,11 +2,9 @@
 
 using System.Windows;
 using System.Windows.Controls;
-using Bellero.Core.Extensions;
 using Bellero.Main.Localization;
 using Domain.Core.PropertySystem;
 using Domain.Core.ScreenDesign;
-using Xceed.Wpf.Toolkit.PropertyGrid.Attributes;
 
 #endregion
 
