@@ -27,7 +27,7 @@ namespace Bellero.Core.ExplorerManagement
     }
 
     /// <summary>The view model of one module's part of the project explorer: the root of its items.</summary>
-    public abstract class ExplorerItemViewModelBase : ExplorerNode
+    public abstract partial class ExplorerItemViewModelBase : ExplorerNode
     {
         protected ExplorerItemViewModelBase(IUIServiceProvider uiServiceProvider)
         {
