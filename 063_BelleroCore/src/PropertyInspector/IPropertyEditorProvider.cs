@@ -1,0 +1,7 @@
+namespace Bellero.Core.PropertyInspector
+{
+    /// <summary>Gives the property inspector the editors of a module's own properties (a module's editor or explorer hands it over).</summary>
+    public interface IPropertyEditorProvider
+    {
+    }
+}
