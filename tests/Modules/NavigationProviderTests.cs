@@ -13,7 +13,7 @@ namespace Bellero.Tests.Modules
     /// <summary>
     /// A navigation request, as the screen controllers of the modules answer it (find the matching explorer item,
     /// prepare the container view, show it): the explorer shows first, then the document opens on the
-    /// object the request names; an editor opens for good, an explorer as a preview; a key no module supports opens nothing.
+    /// object the request names; an editor opens for good with the focus, an explorer as a preview without it; a key no module supports opens nothing.
     /// </summary>
     [Collection("UIServiceProvider")]
     public class NavigationProviderTests
@@ -42,7 +42,7 @@ namespace Bellero.Tests.Modules
                 "tool Explorer/ExplorerViewModel True",
                 "document ThingView/ThingViewModel preview=False activate=True",
                 "tool Explorer/ExplorerViewModel True",
-                "document ThingView/ThingViewModel preview=True activate=True"
+                "document ThingView/ThingViewModel preview=True activate=False"
             }, dock.Calls);
             Assert.Same(thing, dock.Navigated[0]);
         }

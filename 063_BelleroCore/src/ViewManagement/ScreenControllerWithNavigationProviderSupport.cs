@@ -37,7 +37,8 @@ namespace Bellero.Core.ViewManagement
 
         /// <summary>
         /// Opens the document of a navigation (when there is one) on the last object the request names. A navigation to
-        /// an editor opens the document for good and activates it; a navigation to an explorer opens it as a preview.
+        /// an editor opens the document for good and gives it the focus (it becomes the current editor); a navigation to
+        /// an explorer opens it as a preview and leaves the focus where it is.
         /// </summary>
         /// <param name="explorerItems">The explorer items that match the request (the module checked there is one).</param>
         protected void ShowViews(IList<ExplorerItemBase> explorerItems, ViewInfo documentViewInfo, bool isEditor, NavigateToViewEventArgs arg)
@@ -47,7 +48,7 @@ namespace Bellero.Core.ViewManagement
                 return;
             }
 
-            ViewManager.AddDocumentToDock(documentViewInfo, !isEditor, true, arg?.ObjectsToNavigate.LastOrDefault());
+            ViewManager.AddDocumentToDock(documentViewInfo, !isEditor, isEditor, arg?.ObjectsToNavigate.LastOrDefault());
         }
     }
 }
