@@ -29,6 +29,8 @@ namespace Bellero.Tests.Modules
             var dock = new Dock();
             var controller = new ThingScreenController(provider, dock);
             controller.Initialize();
+            var explorer = new Explorer(provider);
+            explorer.ExplorerItemViewModels.Add(controller.Things);
 
             var toEditor = new NavigateToViewEventArgs("ThingEditor");
             var thing = new NavigationObjectIdentifier(ObjectType.User);
@@ -45,17 +47,42 @@ namespace Bellero.Tests.Modules
                 "document ThingView/ThingViewModel preview=True activate=False"
             }, dock.Calls);
             Assert.Same(thing, dock.Navigated[0]);
+            Assert.Same(controller.Things.Children[0], Assert.Single(explorer.SelectedItems));
+            Assert.Same(controller.Things, explorer.SelectedExplorerItemViewModel);
+        }
+
+        [Fact]
+        public void AChangedItemIsSelectedAndOpensItsViewOnceUnlessForced()
+        {
+            var container = new UnityContainer();
+            UIServiceProvider.Initialize(container);
+            var provider = container.Resolve<IUIServiceProvider>();
+            var events = new EventManagerImpl(new Prism.Events.EventAggregator());
+            provider.RegisterInstance<IEventManager>(events);
+            var navigations = new List<string>();
+            events.Subscribe<NavigateToViewEventArgs>(arg => navigations.Add(arg.ViewKey));
+            var things = new ThingExplorer(provider);
+            var explorer = new Explorer(provider);
+            explorer.ExplorerItemViewModels.Add(things);
+
+            explorer.NavigateToExplorerItemOnObjectModified(things.Children[0]);
+            explorer.NavigateToExplorerItemOnObjectModified(things.Children[0]);
+            explorer.NavigateToExplorerItemOnObjectModified(things.Children[0], true);
+
+            Assert.Equal(new[] { "ThingExplorer", "ThingExplorer" }, navigations);
+            Assert.Same(things.Children[0], Assert.Single(explorer.SelectedItems));
         }
 
         private sealed class ThingScreenController : ScreenControllerWithNavigationProviderSupport
         {
-            private readonly ThingExplorer _explorer;
 
             public ThingScreenController(IUIServiceProvider uiServiceProvider, IViewManager viewManager)
                 : base(uiServiceProvider, viewManager)
             {
-                _explorer = new ThingExplorer(uiServiceProvider);
+                Things = new ThingExplorer(uiServiceProvider);
             }
+
+            public ThingExplorer Things { get; }
 
             public override void StoreViewCompositionKeysForSharing() =>
                 OnDemandLoadViewCompositionKeys.Add(new ViewCompositionKey("ThingView", "ThingViewModel"));
@@ -68,7 +95,7 @@ namespace Bellero.Tests.Modules
 
             protected override async Task NavigateToViewAsync(NavigateToViewEventArgs arg)
             {
-                var items = await _explorer.GetMatchingExplorerItems(arg).ConfigureAwait(true);
+                var items = await Things.GetMatchingExplorerItems(arg).ConfigureAwait(true);
                 var view = PrepareViewInfo(OnDemandLoadViewCompositionKeys[0]);
                 ShowViews(items, view, arg.ViewKey == "ThingEditor", arg);
             }
@@ -94,6 +121,8 @@ namespace Bellero.Tests.Modules
 
             public override Task LoadData() => Task.CompletedTask;
 
+            protected override NavigateToViewEventArgs CreateNavigationEventArgsOverride(ExplorerItemBase explorerItem) => new NavigateToViewEventArgs("ThingExplorer");
+
             protected override Task<IList<ExplorerItemBase>> GetMatchingExplorerItemsOverride(NavigateToViewEventArgs arg) =>
                 Task.FromResult<IList<ExplorerItemBase>>(new List<ExplorerItemBase> { _children[0] });
 
@@ -111,6 +140,18 @@ namespace Bellero.Tests.Modules
             public override bool BeforePaste(Core.CutCopyPaste.ClipboardInfo clipboardInfo) => false;
 
             public override Task Paste(Core.CutCopyPaste.ClipboardInfo clipboardInfo, System.Threading.CancellationToken cancellationToken = default) => Task.CompletedTask;
+        }
+
+        private sealed class Explorer : ExplorerItemViewModelManagerBase
+        {
+            public Explorer(IUIServiceProvider uiServiceProvider)
+                : base(uiServiceProvider)
+            {
+            }
+
+            public override ViewCompositionKey ExplorerViewCompositionKey => null;
+
+            public override StoreInfo StoreInfo => null;
         }
 
         private sealed class Thing : ExplorerItemBase

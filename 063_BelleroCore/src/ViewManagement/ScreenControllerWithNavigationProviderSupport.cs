@@ -36,14 +36,21 @@ namespace Bellero.Core.ViewManagement
         }
 
         /// <summary>
-        /// Opens the document of a navigation (when there is one) on the last object the request names. A navigation to
+        /// Selects the matching items in the explorer, then opens the document of a navigation (when there is one) on
+        /// the last object the request names. A navigation to
         /// an editor opens the document for good and gives it the focus (it becomes the current editor); a navigation to
         /// an explorer opens it as a preview and leaves the focus where it is.
         /// </summary>
         /// <param name="explorerItems">The explorer items that match the request (the module checked there is one).</param>
         protected void ShowViews(IList<ExplorerItemBase> explorerItems, ViewInfo documentViewInfo, bool isEditor, NavigateToViewEventArgs arg)
         {
-            if (documentViewInfo == null || explorerItems == null || explorerItems.Count == 0)
+            if (explorerItems == null || explorerItems.Count == 0)
+            {
+                return;
+            }
+
+            explorerItems.Last().Root?.Parent?.SelectItems(explorerItems);
+            if (documentViewInfo == null)
             {
                 return;
             }
