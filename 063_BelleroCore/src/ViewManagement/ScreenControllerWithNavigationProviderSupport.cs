@@ -8,8 +8,8 @@ namespace Bellero.Core.ViewManagement
 {
     /// <summary>
     /// A screen controller that also provides the navigation to the objects it shows: for a navigation request it
-    /// prepares the document that shows the object (the one already open, else a new one) and opens it, on the object
-    /// that the request names.
+    /// selects the matching explorer items, prepares the document that shows them (the one already open, else a new
+    /// one) and opens it on the object that the request names.
     /// </summary>
     public abstract class ScreenControllerWithNavigationProviderSupport : ToolScreenControllerBase
     {
@@ -37,9 +37,9 @@ namespace Bellero.Core.ViewManagement
 
         /// <summary>
         /// Selects the matching items in the explorer, then opens the document of a navigation (when there is one) on
-        /// the last object the request names. A navigation to
-        /// an editor opens the document for good and gives it the focus (it becomes the current editor); a navigation to
-        /// an explorer opens it as a preview and leaves the focus where it is.
+        /// the last object the request names. A navigation to an editor opens the document for good and gives it the
+        /// focus (it becomes the current editor); a navigation to an explorer opens it as a preview and leaves the focus
+        /// where it is.
         /// </summary>
         /// <param name="explorerItems">The explorer items that match the request (the module checked there is one).</param>
         protected void ShowViews(IList<ExplorerItemBase> explorerItems, ViewInfo documentViewInfo, bool isEditor, NavigateToViewEventArgs arg)
