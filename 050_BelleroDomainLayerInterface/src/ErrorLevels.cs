@@ -41,12 +41,6 @@ namespace Bellero.DomainLayer.Interface
         UnConfigured,
 
         /// <summary>
-        /// A value check that failed (out of range, too long, invalid characters); the number of
-        /// its identifier tells which
-        /// </summary>
-        ERROR_CODE,
-
-        /// <summary>
         /// An error that validation skips when it gathers the errors of a model
         /// </summary>
         Skiped,
@@ -75,6 +69,12 @@ namespace Bellero.DomainLayer.Interface
         /// Reported at normal level, between information and error
         /// </summary>
         Normal,
+
+        /// <summary>
+        /// A value check that failed (out of range, too long, invalid characters); the number of
+        /// its identifier tells which
+        /// </summary>
+        ERROR_CODE,
 
         /// <summary>
         /// The same level as Error, under the name some validators use
