@@ -68,7 +68,7 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
             // null.
             if (this.SourceValue.ContainsKey("Expression") && int.TryParse(this.SourceValue["Expression"].ToString(), out int id) && id != -1)
             {
-                var groupRecord = this.BindingSource.TargetService.AlarmService.FindGroupById(id);
+                var groupRecord = BindingSource.TargetService.AlarmService.FindGroupById(id);
                 dict["Name"] = groupRecord?.Name;
                 dict["Expression"] = -1;
             }

@@ -220,10 +220,10 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
             // ModelId.
             if (alarmGroupId == -1)
             {
-                return this.BindingSource.TargetService?.AlarmService?.AlarmGroups.FirstOrDefault(x => x.Name == this.SourceValue["AlarmGroupName"].ToString());
+                return BindingSource.TargetService?.AlarmService?.AlarmGroups.FirstOrDefault(x => x.Name == this.SourceValue["AlarmGroupName"].ToString());
             }
 
-            return this.BindingSource.TargetService?.AlarmService?.AlarmGroups.FirstOrDefault(x => x.ModelId == alarmGroupId);
+            return BindingSource.TargetService?.AlarmService?.AlarmGroups.FirstOrDefault(x => x.ModelId == alarmGroupId);
         }
 
         /// <summary>

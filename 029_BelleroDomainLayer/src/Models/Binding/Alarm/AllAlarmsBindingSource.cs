@@ -159,8 +159,8 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
 			// With empty source data nothing is resolved and the previous SourceObject is returned
 			// unchanged.
 			if (this.SourceValue != null && this.SourceValue.Count > 0) {
-				if (this.BindingSource.TargetService?.AlarmService != null) {
-					allAlarm = this.BindingSource.TargetService.AlarmService.AllAlarmConfig;
+				if (BindingSource.TargetService?.AlarmService != null) {
+					allAlarm = BindingSource.TargetService.AlarmService.AllAlarmConfig;
 				}
 
 				// When the alarm service is unavailable, both object and property are cleared so

@@ -121,9 +121,9 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
                 {
                     // A shared link saved as -1 matches the current group by name, ignoring case,
                     // because the saved data holds no id for it.
-                    if (this.BindingSource.TargetService != null && this.BindingSource.TargetService?.AlarmService != null && this.BindingSource.TargetService.AlarmService.OperationLogGroup != null && this.BindingSource.TargetService.AlarmService.OperationLogGroup.Name.Equals(this.SourceValue["Name"].ToString(), StringComparison.CurrentCultureIgnoreCase))
+                    if (BindingSource.TargetService != null && BindingSource.TargetService?.AlarmService != null && BindingSource.TargetService.AlarmService.OperationLogGroup != null && BindingSource.TargetService.AlarmService.OperationLogGroup.Name.Equals(this.SourceValue["Name"].ToString(), StringComparison.CurrentCultureIgnoreCase))
                     {
-                        operationLogGroup = this.BindingSource.TargetService?.AlarmService?.OperationLogGroup;
+                        operationLogGroup = BindingSource.TargetService?.AlarmService?.OperationLogGroup;
                     }
 					if (operationLogGroup != null) {
 						Dictionary<string, object> dictionary = this.SourceValue.ToDictionary();
@@ -133,12 +133,12 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
 						this.SetSourceValue(dictionary);
 					}
                 }
-				else if (this.BindingSource.TargetService != null && this.BindingSource.TargetService?.AlarmService != null && this.BindingSource.TargetService.AlarmService.OperationLogGroup != null)
+				else if (BindingSource.TargetService != null && BindingSource.TargetService?.AlarmService != null && BindingSource.TargetService.AlarmService.OperationLogGroup != null)
                 {
                     // Older files store the group id itself, so those links must match the current
                     // group's id exactly.
-                    if (this.BindingSource.TargetService.AlarmService.OperationLogGroup.GroupId.Equals(Convert.ToInt32(this.SourceValue["Expression"], System.Globalization.CultureInfo.InvariantCulture))) {
-						operationLogGroup = this.BindingSource.TargetService?.AlarmService?.OperationLogGroup;
+                    if (BindingSource.TargetService.AlarmService.OperationLogGroup.GroupId.Equals(Convert.ToInt32(this.SourceValue["Expression"], System.Globalization.CultureInfo.InvariantCulture))) {
+						operationLogGroup = BindingSource.TargetService?.AlarmService?.OperationLogGroup;
 					}
 				}
 				// If no group matches, both object and property are cleared so that the link is
