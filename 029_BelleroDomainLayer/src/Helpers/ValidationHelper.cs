@@ -28,6 +28,7 @@ using Bellero.DomainLayer.Services.Resource;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.SharedInterfaces.Extensions;
+using BRASANO.GalbeNor.Defines.Drawing;
 
 namespace Bellero.DomainLayer.Helpers
 {
@@ -726,7 +727,7 @@ namespace Bellero.DomainLayer.Helpers
                 var isUsbSupported = IsUsbSupported(target);
 
                 if ((dataLocationEnum == PictureDisplayDataLocation.SDCard && !isSDcardSupported) ||
-                    (dataLocationEnum == PictureDisplayDataLocation.USB && !isUsbSupported))
+                    (dataLocationEnum == PictureDisplayDataLocation.USBStorage && !isUsbSupported))
                 {
                     showError = true;
                 }
@@ -1047,7 +1048,7 @@ namespace Bellero.DomainLayer.Helpers
         /// </summary>
         /// <param name="folder">Screen folder</param>
         /// <returns>Navigation type value as string</returns>
-        private static string GetFolderNavigationType(ScreenFolderModel folder)
+        private static string GetFolderNavigationType(IPropertyObject folder)
         {
             if (folder == null)
             {
@@ -1124,7 +1125,7 @@ namespace Bellero.DomainLayer.Helpers
                 return false;
             }
 
-            var folderType = GetFolderNavigationType(folder as ScreenFolderModel);
+            var folderType = GetFolderNavigationType(folder as IPropertyObject);
             var folderModel = DomainServiceLocator.Default.Resolve<IScreenService>()?.GetRootScreen();
 
             // Only "Left" and "Icon" navigation types read the root screen's switch. Any other
@@ -1132,7 +1133,7 @@ namespace Bellero.DomainLayer.Helpers
             switch (folderType)
             {
                 case "Left":
-                    var valueLeft = (folderModel as ScreenFolderModel)?.Properties["Left;Switches;ShowIcon"];
+                    var valueLeft = (folderModel as IPropertyObject)?.Properties["Left;Switches;ShowIcon"];
                     if (valueLeft != null)
                     {
                         // The stored value is unboxed to bool, so a non-bool value throws.
@@ -1141,7 +1142,7 @@ namespace Bellero.DomainLayer.Helpers
 
                     break;
                 case "Icon":
-                    var value = (folderModel as ScreenFolderModel)?.Properties["Icon;Switches;ShowIcon"];
+                    var value = (folderModel as IPropertyObject)?.Properties["Icon;Switches;ShowIcon"];
                     if (value != null)
                     {
                         return (bool)value;

@@ -94,7 +94,7 @@ namespace Bellero.DomainLayer.Services.Binding
         /// List items are written as "[index]" with no dot, e.g. Items[3].Color; other levels are
         /// joined with a dot.
         /// </summary>
-        public static string FullNameOf(IProperty property)
+        public static string FullNameOf(this IProperty property)
         {
             string result = string.Empty;
             if (property.Parent is not null)
