@@ -84,6 +84,11 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>
         /// The same level as Information, under the name some validators use
         /// </summary>
-        Info = Information
+        Info = Information,
+
+        /// <summary>
+        /// Information Level (the name the screen and alarm validators use)
+        /// </summary>
+        INFO = Information
     }
 }

@@ -34,7 +34,7 @@ namespace Bellero.DomainLayer.Helpers
         /// </summary>
         /// <param name="timeStamp">The Unix time.</param>
         /// <returns><see cref="DateTime"/> of local time based on Unix time.</returns>
-        public static DateTime FromUnixUtcTime(uint timeStamp)
+        public static DateTime FromUnixUtcTime(this uint timeStamp)
         {
             // Seconds are added to the UTC epoch and the result then converted to the machine's
             // local zone.
@@ -55,7 +55,7 @@ namespace Bellero.DomainLayer.Helpers
         /// </summary>
         /// <param name="date">A <see cref="DateTime"/> instance.</param>
         /// <returns>A Unix time, expressed in Coordinated Universal Time (UTC).</returns>
-        public static uint ToUtcUnixTime(DateTime date) => (uint)new DateTimeOffset(date.ToUniversalTime()).ToUnixTimeSeconds();
+        public static uint ToUtcUnixTime(this DateTime date) => (uint)new DateTimeOffset(date.ToUniversalTime()).ToUnixTimeSeconds();
     }
 
     /// <summary>
