@@ -89,6 +89,12 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>
         /// Information Level (the name the screen and alarm validators use)
         /// </summary>
-        INFO = Information
+        INFO = Information,
+
+        /// <summary>
+        /// A passing result (the same as NoError, not Normal): the settings validator reports it so that an
+        /// earlier error of the same key is cleared
+        /// </summary>
+        NORMAL = NoError
     }
 }
