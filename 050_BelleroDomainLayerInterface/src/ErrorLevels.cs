@@ -95,6 +95,16 @@ namespace Bellero.DomainLayer.Interface
         /// A passing result (the same as NoError, not Normal): the settings validator reports it so that an
         /// earlier error of the same key is cleared
         /// </summary>
-        NORMAL = NoError
+        NORMAL = NoError,
+
+        /// <summary>
+        /// An error that keeps a recipe from being saved (the recipe validators' error level)
+        /// </summary>
+        CanNotSave = Error,
+
+        /// <summary>
+        /// A passing result in the recipe validators: clears an earlier error of the same key
+        /// </summary>
+        LeaveSaveDialog = NoError
     }
 }

@@ -16,6 +16,7 @@ using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Services.Recipe;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
+using Bellero.SharedInterfaces.Extensions;
 using System.ComponentModel;
 
 namespace Bellero.DomainLayer.Models.Recipe
@@ -394,7 +395,7 @@ namespace Bellero.DomainLayer.Models.Recipe
 
             // Errors are collected directly only while the project is open. In any other state
             // they are routed through UpdateValidationResults.
-            if (AppService.ProjectState == ProjectStates.Open)
+            if (AppService.ProjectState == ProjectStates.Opened)
             {
 
                 // Feedback is merged into an existing key when there is one. Otherwise, a property

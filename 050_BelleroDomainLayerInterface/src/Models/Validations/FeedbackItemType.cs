@@ -30,5 +30,6 @@ namespace Bellero.DomainLayer.Interface.Models.Validations
         Default = 20,
         ProjectDataLogging = 21,
         VariableFolder = 22,
+        RecipeFamily = 23,
     }
 }
