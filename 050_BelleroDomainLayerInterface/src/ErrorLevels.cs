@@ -84,6 +84,27 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>
         /// The same level as Information, under the name some validators use
         /// </summary>
-        Info = Information
+        Info = Information,
+
+        /// <summary>
+        /// Information Level (the name the screen and alarm validators use)
+        /// </summary>
+        INFO = Information,
+
+        /// <summary>
+        /// A passing result (the same as NoError, not Normal): the settings validator reports it so that an
+        /// earlier error of the same key is cleared
+        /// </summary>
+        NORMAL = NoError,
+
+        /// <summary>
+        /// An error that keeps a recipe from being saved (the recipe validators' error level)
+        /// </summary>
+        CanNotSave = Error,
+
+        /// <summary>
+        /// A passing result in the recipe validators: clears an earlier error of the same key
+        /// </summary>
+        LeaveSaveDialog = NoError
     }
 }
