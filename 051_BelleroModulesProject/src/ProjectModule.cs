@@ -1,5 +1,4 @@
 using Bellero.Core.ApplicationServices;
-using Bellero.Core.Constants;
 using Bellero.Core.Events;
 using Bellero.Core.ViewManagement;
 using Bellero.Modules.Project.ViewModels;

@@ -5,7 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using Bellero.Core;
-using Bellero.Core.AppContextProvider;
+using static Bellero.Core.AppContextProvider;
 using Bellero.Core.CutCopyPaste;
 using Bellero.Core.ExplorerManagement;
 using Bellero.Core.ImportExport;
@@ -70,7 +70,7 @@ namespace Bellero.Modules.Project.ViewModels
                 {
                     return new StoreInfo
                     {
-                        StoreType = StoreType.ProjectStore,
+                        StoreType = StoreType.Project,
                         StoreId = projectId.Value
                     };
                 }

@@ -1,6 +1,5 @@
 using Bellero.Core;
 using Bellero.Core.Annotations;
-using Bellero.Core.BusyStateManagement;
 using Bellero.Core.CutCopyPaste;
 using Bellero.Core.ExplorerManagement;
 using Bellero.Core.Events;
@@ -11,7 +10,6 @@ using Bellero.Modules.Project.UndoRedoCommand;
 using Bellero.Shared;
 using Bellero.UI.Shared.Common;
 using Bellero.UI.Shared.Interfaces;
-using Bellero.UI.Shared.Wizards.TransferProject.Services.PackageProvider;
 using Domain.Core.Common;
 using Domain.Core.ProjectManagement;
 using Domain.Core.PropertySystem;
@@ -21,7 +19,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Bellero.UI.Shared.ExplorerManagement;
 
 namespace Bellero.Modules.Project.ViewModels
 {

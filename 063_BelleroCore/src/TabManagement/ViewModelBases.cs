@@ -1,5 +1,5 @@
 using System;
-using System.Collections.ObjectModel;
+using System.Collections.Generic;
 using Bellero.Core.ViewManagement;
 using Bellero.UI.Shared.Common;
 using Domain.Core.Common;
@@ -10,7 +10,7 @@ namespace Bellero.Core.TabManagement
     /// <summary>A view that lists the global tools (properties, toolbox, ...) shown while it is active.</summary>
     public interface IRequiresGlobalTools
     {
-        ObservableCollection<GlobalView> ApplicableGlobalTools { get; }
+        HashSet<GlobalView> ApplicableGlobalTools { get; }
     }
 
     /// <summary>A document that may refuse to close, for example while it holds unsaved data.</summary>
@@ -70,7 +70,7 @@ namespace Bellero.Core.TabManagement
         {
         }
 
-        public ObservableCollection<GlobalView> ApplicableGlobalTools { get; } = new ObservableCollection<GlobalView>();
+        public virtual HashSet<GlobalView> ApplicableGlobalTools { get; } = new HashSet<GlobalView>();
 
         public StoreInfo StoreInfo { get; private set; }
 

@@ -225,7 +225,7 @@ namespace Bellero.Core.UndoRedo
     }
 
     /// <summary>Changes properties of objects by patches: the redo sets the new values, the undo the old ones.</summary>
-    public abstract class UpdateByPatchUndoCommand<T> : UndoCommand where T : class
+    public abstract partial class UpdateByPatchUndoCommand<T> : UndoCommand where T : class
     {
         private readonly UpdateByPatchDescriptionInfo _descriptionInfo;
 
@@ -258,10 +258,10 @@ namespace Bellero.Core.UndoRedo
         protected virtual IList<IPatch<T>> GetPatchesToApplyForRedo(IList<PatchInfo> patchInfos) => PatchInfo.ConvertToPatches<T>(patchInfos, PatchFactory);
 
         protected override Task<bool> UndoOverrideAsync(CancellationToken cancellationToken = default) =>
-            ApplyAsync(GetPatchesToApplyForUndo(PatchesInfo), cancellationToken);
+            ConcreteUndoAsync(cancellationToken);
 
         protected override Task<bool> RedoOverrideAsync(CancellationToken cancellationToken = default) =>
-            ApplyAsync(GetPatchesToApplyForRedo(PatchesInfo), cancellationToken);
+            ConcreteRedoAsync(cancellationToken);
 
         private async Task<bool> ApplyAsync(IList<IPatch<T>> patches, CancellationToken cancellationToken)
         {

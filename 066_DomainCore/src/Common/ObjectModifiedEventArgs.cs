@@ -1,7 +1,7 @@
 namespace Domain.Core.Common
 {
     /// <summary>Published when objects of the project were added, changed or removed.</summary>
-    public class ObjectModifiedEventArgs
+    public partial class ObjectModifiedEventArgs
     {
     }
 }

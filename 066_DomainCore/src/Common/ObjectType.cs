@@ -52,6 +52,8 @@ namespace Domain.Core.Common
         VariableRecord,
         VariableType,
         ViewVariable,
-        Driver
+        Driver,
+        Project,
+        T2TProject
     }
 }

@@ -5,7 +5,7 @@ using Domain.Core.Common;
 namespace Domain.Core.PropertySystem
 {
     /// <summary>An object of the project as the property system shows it (in the property inspector and the editors).</summary>
-    public class PropertyObject
+    public partial class PropertyObject
     {
         /// <summary>The identity of the object in its store; it stays the same across undo and redo.</summary>
         public Guid UniqueId { get; set; }

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace Domain.Core.Common
+{
+    public partial class ObjectModifiedEventArgs
+    {
+        /// <summary>The kinds of the objects that were modified; a view refreshes only when one of its kinds is among them.</summary>
+        public IList<ObjectType> ObjectTypes { get; set; } = new List<ObjectType>();
+    }
+}
