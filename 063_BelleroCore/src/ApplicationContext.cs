@@ -19,6 +19,8 @@ namespace Bellero.Core
 
         public IEditable CurrentEditor { get; private set; }
 
+        public StoreInfo CurrentStoreInfo => CurrentEditor?.StoreInfo;
+
         public void SetCurrentEditor(IEditable editor)
         {
             if (ReferenceEquals(CurrentEditor, editor))

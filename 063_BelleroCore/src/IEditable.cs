@@ -41,6 +41,9 @@ namespace Bellero.Core
     {
         IEditable CurrentEditor { get; }
 
+        /// <summary>The store of the current editor; null while no editor is current.</summary>
+        StoreInfo CurrentStoreInfo { get; }
+
         void SetCurrentEditor(IEditable editor);
 
         /// <summary>The undo history of the current editor's store, the latest step first.</summary>

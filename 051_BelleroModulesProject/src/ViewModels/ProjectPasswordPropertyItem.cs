@@ -9,7 +9,6 @@ using Bellero.Core.PropertyInspector;
 using Bellero.Shared;
 using Bellero.UI.Shared.Common;
 using Domain.Core.Common;
-using Domain.Core.PropertySystem.PropertyItems;
 using Domain.Core.ProjectManagement;
 
 namespace Bellero.Modules.Project.ViewModels

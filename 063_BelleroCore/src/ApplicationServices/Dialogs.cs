@@ -105,6 +105,9 @@ namespace Bellero.Core.ApplicationServices
 
         /// <summary>The folder chosen, or null when the user cancelled.</summary>
         string ShowFolderDialog(FileDialogOptions fileDialogOptions);
+
+        /// <summary>Shows the password dialog the options ask for and returns what the user entered.</summary>
+        Password.PasswordDialogContext ShowPasswordDialog(Password.PasswordDialogOptions passwordDialogOptions);
     }
 
     /// <summary>The application's UI services in one place.</summary>

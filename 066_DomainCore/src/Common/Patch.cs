@@ -10,7 +10,7 @@ namespace Domain.Core.Common
         Guid ObjectId { get; }
 
         /// <summary>Sets <paramref name="propertyFullName"/> to <paramref name="value"/> when the patch is applied.</summary>
-        void Replace(string propertyFullName, object value);
+        IPatch<T> Replace(string propertyFullName, object value);
 
         /// <summary>Applies the replacements, in the order they were given, to <paramref name="target"/>.</summary>
         void ApplyTo(T target);
@@ -33,8 +33,11 @@ namespace Domain.Core.Common
 
         public Guid ObjectId { get; }
 
-        public void Replace(string propertyFullName, object value) =>
+        public IPatch<T> Replace(string propertyFullName, object value)
+        {
             _replacements.Add(new KeyValuePair<string, object>(propertyFullName ?? throw new ArgumentNullException(nameof(propertyFullName)), value));
+            return this;
+        }
 
         public void ApplyTo(T target)
         {

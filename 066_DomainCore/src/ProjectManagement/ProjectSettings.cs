@@ -1,3 +1,4 @@
+using System.Security;
 using Domain.Core.PropertySystem;
 
 namespace Domain.Core.ProjectManagement
@@ -5,5 +6,17 @@ namespace Domain.Core.ProjectManagement
     /// <summary>The settings of the open project, as the property inspector shows and edits them.</summary>
     public class ProjectSettings : PropertyObject
     {
+        /// <summary>Whether the project is protected by <see cref="Password"/>.</summary>
+        public bool EnablePassword { get; set; }
+
+        public SecureString Password { get; set; }
+
+        public string PasswordHint { get; set; }
+
+        /// <summary>Whether saving an unprotected project asks for a password first.</summary>
+        public bool ShowMissingPasswordDialogOnSave { get; set; } = true;
+
+        /// <summary>Whether downloading an unprotected project asks for a password first.</summary>
+        public bool ShowMissingPasswordDialogOnDownload { get; set; } = true;
     }
 }

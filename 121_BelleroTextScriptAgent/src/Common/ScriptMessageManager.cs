@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 namespace Bellero.TextScriptAgent.Common
 {
     /// <summary>Sends the designer's messages to the pages of every open script view.</summary>
-    public class ScriptMessageManager : IScriptMessageManager
+    public partial class ScriptMessageManager : IScriptMessageManager
     {
         private readonly IScriptViewManager _scriptViewManager;
 

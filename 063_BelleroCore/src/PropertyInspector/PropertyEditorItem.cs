@@ -1,0 +1,120 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Bellero.Shared.Helpers;
+using Domain.Core.PropertySystem;
+
+namespace Bellero.Core.PropertyInspector
+{
+    /// <summary>
+    /// An editor of one property in the property inspector: it shows the property's value in the selected objects and
+    /// hands a value the user enters to <see cref="SetValueOverrideAsync"/>, which commits it (or, in an editor that
+    /// asks first, reverts it to <see cref="PreviousValue"/>).
+    /// </summary>
+    public abstract class PropertyEditorItem : BindableBase
+    {
+        private object _value;
+
+        protected PropertyEditorItem(PropertyEditorItemContext editorContext)
+        {
+            Context = editorContext ?? throw new ArgumentNullException(nameof(editorContext));
+            _value = ReadValue();
+        }
+
+        public PropertyEditorItemContext Context { get; }
+
+        /// <summary>The value the editor shows; setting it is the user's edit.</summary>
+        public object Value
+        {
+            get => _value;
+            set
+            {
+                if (Equals(_value, value))
+                {
+                    return;
+                }
+
+                PreviousValue = _value;
+                SetProperty(ref _value, value);
+                _ = SetValueOverrideAsync(value);
+            }
+        }
+
+        /// <summary>The value before the user's last edit.</summary>
+        public object PreviousValue { get; protected set; }
+
+        public virtual bool CanShowResetToConstant => true;
+
+        public virtual bool CanShowResetToDefault => true;
+
+        /// <summary>Whether the editor shows the marker (binding) button.</summary>
+        public virtual bool IsMarkerVisible => true;
+
+        /// <summary>Handles the user's edit; by default commits it.</summary>
+        protected virtual Task SetValueOverrideAsync(object value) => SetValueAsync(value);
+
+        /// <summary>Commits <paramref name="value"/> through the context.</summary>
+        protected Task SetValueAsync(object value) => Context.CommitValueAsync?.Invoke(value) ?? Task.CompletedTask;
+
+        /// <summary>Shows <see cref="PreviousValue"/> again: the edit was not made.</summary>
+        protected void RevertValue()
+        {
+            _value = PreviousValue;
+            RaisePropertyChanged(nameof(Value));
+        }
+
+        /// <summary>Reads the value from the objects again (after they changed).</summary>
+        public virtual void RefreshValue()
+        {
+            _value = ReadValue();
+            RaisePropertyChanged(nameof(Value));
+        }
+
+        /// <summary>The property's value in the selected objects; null when they differ.</summary>
+        private object ReadValue()
+        {
+            var values = Context.PropertyObjects.Select(o => GetValue(o, Context.FullName)).Distinct().ToList();
+            return values.Count == 1 ? values[0] : null;
+        }
+
+        private static object GetValue(PropertyObject propertyObject, string fullName)
+        {
+            object owner = propertyObject;
+            foreach (var name in fullName.Split('.'))
+            {
+                if (owner == null || owner.GetType().GetProperty(name) == null)
+                {
+                    return null;
+                }
+
+                owner = ClrPropertyAccessor.CreateAccessor(owner.GetType()).GetValue(owner, name, true);
+            }
+
+            return owner;
+        }
+    }
+
+    /// <summary>An editor of a property with one value.</summary>
+    public class SingleValuePropertyEditorItem : PropertyEditorItem
+    {
+        public SingleValuePropertyEditorItem(PropertyEditorItemContext editorContext)
+            : base(editorContext)
+        {
+        }
+    }
+
+    /// <summary>An editor that offers the values of the property's enum type.</summary>
+    public class EnumPropertyEditorItem : SingleValuePropertyEditorItem
+    {
+        public EnumPropertyEditorItem(PropertyEditorItemContext editorContext, bool sortValues)
+            : base(editorContext)
+        {
+            var type = Value?.GetType();
+            var values = type != null && type.IsEnum ? Enum.GetValues(type).Cast<object>() : Enumerable.Empty<object>();
+            Values = (sortValues ? values.OrderBy(v => v.ToString(), StringComparer.CurrentCulture) : values).ToList();
+        }
+
+        /// <summary>The values the editor offers.</summary>
+        public System.Collections.Generic.IList<object> Values { get; }
+    }
+}

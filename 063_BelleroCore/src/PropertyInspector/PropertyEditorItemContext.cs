@@ -1,0 +1,36 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Domain.Core.PropertySystem;
+
+namespace Bellero.Core.PropertyInspector
+{
+    /// <summary>
+    /// What an editor of the property inspector edits: one property (by its dotted full name) of the selected objects,
+    /// and how a new value is committed (the property inspector that shows the editor sets <see cref="CommitValueAsync"/>).
+    /// </summary>
+    public class PropertyEditorItemContext
+    {
+        public PropertyEditorItemContext(string name, string fullName, string type, IList<PropertyObject> propertyObjects)
+        {
+            Name = name;
+            FullName = fullName ?? throw new ArgumentNullException(nameof(fullName));
+            Type = type;
+            PropertyObjects = propertyObjects ?? new List<PropertyObject>();
+        }
+
+        public string Name { get; }
+
+        /// <summary>The dotted path of the property in its object ("Scripts.ScriptMode").</summary>
+        public string FullName { get; }
+
+        /// <summary>The type name of the property's value.</summary>
+        public string Type { get; }
+
+        /// <summary>The objects whose property the editor edits.</summary>
+        public IList<PropertyObject> PropertyObjects { get; }
+
+        /// <summary>Commits a new value of the property (a value, or a patch of the object).</summary>
+        public Func<object, Task> CommitValueAsync { get; set; }
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Concurrent;
+
+namespace Bellero.Core.PropertyInspector
+{
+    /// <summary>An editor to show, and the template (a key in the provider's resource dictionary) that shows it.</summary>
+    public class PropertyEditorInfo
+    {
+        public PropertyEditorInfo(PropertyEditorItem item, string templateKey, Uri templateUri)
+        {
+            Item = item ?? throw new ArgumentNullException(nameof(item));
+            TemplateKey = templateKey;
+            TemplateUri = templateUri;
+        }
+
+        public PropertyEditorItem Item { get; }
+
+        /// <summary>The template's key; null for the default template of the editor's kind.</summary>
+        public string TemplateKey { get; }
+
+        /// <summary>The resource dictionary that holds the template.</summary>
+        public Uri TemplateUri { get; }
+    }
+
+    /// <summary>
+    /// Gives the property inspector the editors of a module's own properties: for a property it names its own editor,
+    /// or none (the default editor).
+    /// </summary>
+    public abstract class PropertyEditorProvider : IPropertyEditorProvider
+    {
+        private static readonly ConcurrentDictionary<Type, PropertyEditorProvider> Defaults = new ConcurrentDictionary<Type, PropertyEditorProvider>();
+
+        /// <summary>The one shared instance of a provider type.</summary>
+        public static T Default<T>() where T : PropertyEditorProvider, new() => (T)Defaults.GetOrAdd(typeof(T), _ => new T());
+
+        /// <summary>The resource dictionary of the provider's templates.</summary>
+        protected virtual Uri TemplateUri => null;
+
+        /// <summary>The editor of the property in <paramref name="editorItemContext"/>; null for the default one.</summary>
+        public PropertyEditorInfo GetPropertyEditorInfo(PropertyEditorItemContext editorItemContext) =>
+            GetPropertyEditorInfoOverride(editorItemContext ?? throw new ArgumentNullException(nameof(editorItemContext)));
+
+        protected virtual PropertyEditorInfo GetPropertyEditorInfoOverride(PropertyEditorItemContext editorItemContext) => null;
+
+        protected PropertyEditorInfo CreateEditorInfo(PropertyEditorItem item, string templateKey = null) =>
+            new PropertyEditorInfo(item, templateKey, TemplateUri);
+    }
+}
