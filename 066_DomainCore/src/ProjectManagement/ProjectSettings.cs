@@ -18,5 +18,7 @@ namespace Domain.Core.ProjectManagement
 
         /// <summary>Whether downloading an unprotected project asks for a password first.</summary>
         public bool ShowMissingPasswordDialogOnDownload { get; set; } = true;
+
+        public ProjectScriptSettings Scripts { get; set; } = new ProjectScriptSettings();
     }
 }
