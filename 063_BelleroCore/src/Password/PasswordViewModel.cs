@@ -1,8 +1,8 @@
 using System;
-using System.Runtime.InteropServices;
 using System.Security;
 using System.Threading.Tasks;
 using Bellero.Core.ApplicationServices;
+using Bellero.Shared;
 
 namespace Bellero.Core.Password
 {
@@ -112,48 +112,11 @@ namespace Bellero.Core.Password
                 return LocalizedText("MSG_PASSWORD_COMPLEXITY");
             }
 
-            return AreEqual(NewPassword, ConfirmPassword) ? null : LocalizedText("MSG_PASSWORD_MISSMATCH");
+            return NewPassword.IsEqual(ConfirmPassword) ? null : LocalizedText("MSG_PASSWORD_MISSMATCH");
         }
 
         /// <summary>The password dialog's texts are those of the project's localization.</summary>
         internal static string LocalizedText(string key) =>
             Localization.LocalizationTextProvider.Default.GetLocalizedText("Bellero.Project.Localization", key) ?? key;
-
-        private static bool AreEqual(SecureString first, SecureString second)
-        {
-            if (first == null || second == null || first.Length != second.Length)
-            {
-                return false;
-            }
-
-            var firstPointer = IntPtr.Zero;
-            var secondPointer = IntPtr.Zero;
-            try
-            {
-                firstPointer = Marshal.SecureStringToBSTR(first);
-                secondPointer = Marshal.SecureStringToBSTR(second);
-                for (var i = 0; i < first.Length; i++)
-                {
-                    if (Marshal.ReadInt16(firstPointer, i * 2) != Marshal.ReadInt16(secondPointer, i * 2))
-                    {
-                        return false;
-                    }
-                }
-
-                return true;
-            }
-            finally
-            {
-                if (firstPointer != IntPtr.Zero)
-                {
-                    Marshal.ZeroFreeBSTR(firstPointer);
-                }
-
-                if (secondPointer != IntPtr.Zero)
-                {
-                    Marshal.ZeroFreeBSTR(secondPointer);
-                }
-            }
-        }
     }
 }
