@@ -28,7 +28,7 @@ namespace Bellero.DomainLayer.Services.Device
     /// Wraps the loader so that every consumer waits on initialization before touching the
     /// catalogue data.
     /// </summary>
-    internal class BaseDeviceInfo : IAsyncInitialization
+    internal partial class BaseDeviceInfo : IAsyncInitialization
     {
         /// <summary>
         /// string used for file names
@@ -78,7 +78,7 @@ namespace Bellero.DomainLayer.Services.Device
         /// <summary>
         /// Inner class containing actual implementation.
         /// </summary>
-        protected class InternalAsyncLoader : IDeviceInfoInternal, IDeviceInfo
+        protected partial class InternalAsyncLoader : IDeviceInfoInternal, IDeviceInfo
         {
             /// <summary>
             /// target info device dictionary

@@ -14,7 +14,7 @@ namespace Bellero.DomainLayer.Services.Device
     /// Represents an information of device.
     /// </summary>
     [CoverageExclude]
-    internal class DeviceInfo : BaseDeviceInfo, IDeviceInfoInternal
+    internal partial class DeviceInfo : BaseDeviceInfo, IDeviceInfoInternal
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="DeviceInfo" /> class.

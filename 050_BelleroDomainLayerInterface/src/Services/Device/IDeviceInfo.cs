@@ -45,6 +45,11 @@ namespace Bellero.DomainLayer.Interface.Services.Device
 
         IEnumerable<IDisplayInfo> GetTargetSeries();
 
+        /// <summary>
+        /// The localized strings (string id to text) of the device description files in the given folder.
+        /// </summary>
+        Dictionary<string, string> GetLocalizedValue(string resourcePath);
+
         #endregion #Device_Manager
     }
 }
