@@ -6,6 +6,7 @@ using Bellero.ScriptServices.Interfaces;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.SharedInterfaces.Defines;
 using System.Linq;
+using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Models.ScreenDesign.Properties;
 using System.Globalization;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
@@ -139,7 +140,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 property.Value = new StringList(fallbackValue.ToString());
                 string bindingType = "";
                 dict.TryGetValue("BindingType", out bindingType);
-                (property as Property)?.SetBinding(bindingService.Create(bindingType, dict));
+                (property as Models.ScreenDesign.Properties.Property)?.SetBinding(bindingService.Create(bindingType, dict));
             }
             else
             {
@@ -166,7 +167,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 property.Value = new VariableDataTypeList(fallbackValue.ToString());
                 string bindingType = "";
                 dict.TryGetValue("BindingType", out bindingType);
-                (property as Property)?.SetBinding(bindingService.Create(bindingType, dict));
+                (property as Models.ScreenDesign.Properties.Property)?.SetBinding(bindingService.Create(bindingType, dict));
             }
             else
             {
@@ -203,7 +204,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         {
             if (parent == null)
             {
-                parent = new Property("") { Type = "Brush" };
+                parent = new Models.ScreenDesign.Properties.Property("") { Type = "Brush" };
                 parent.Value = new BrushValue(new PropertyCollectionCore());
             }
 
@@ -245,7 +246,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         public IProperty CreateProperty(IDictionary<string, object> data)
         {
             string name = null;
-            if (!data.TryGetValue("Name", out name)) return new Property("NoProperty");
+            if (!data.TryGetValue("Name", out name)) return new Models.ScreenDesign.Properties.Property("NoProperty");
             //Bindable
             object objReadOnly;
             // Defaults to 0 when neither "ReadOnly" nor "Bindable" is present. ReadOnly true maps
@@ -264,7 +265,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             // A "Hidden" key that is present but null counts as hidden.
             if (data.TryGetValue("Hidden", out objHidden))
                 hidden = objHidden == null ? true : Convert.ToBoolean(objHidden, CultureInfo.InvariantCulture);
-            Property property = new Property(name) { Bindable = bindable, Hidden = hidden };
+            Models.ScreenDesign.Properties.Property property = new Models.ScreenDesign.Properties.Property(name) { Bindable = bindable, Hidden = hidden };
             string type = null;
             data.TryGetValue("Type", out type);
             //Value
@@ -277,7 +278,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 // return drops the Bindable and Hidden settings read above.
                 if (value is IPropertyValue currentValue)
                 {
-                    Property prop = new Property(name) { Type = type, Value = currentValue };
+                    Models.ScreenDesign.Properties.Property prop = new Models.ScreenDesign.Properties.Property(name) { Type = type, Value = currentValue };
                     currentValue.Children.ForEach(child => { prop.Add(child); });
                     return prop;
                 }
@@ -322,7 +323,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
 
             // Reached when there is no value or the type is unknown. The result carries the type
             // but not Bindable or Hidden.
-            return new Property(name) { Type = type };
+            return new Models.ScreenDesign.Properties.Property(name) { Type = type };
         }
 
         public IPropertyValue GetBoolValue(bool value)
@@ -442,7 +443,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
 
             if (createPropertyFunc.TryGetValue(type, out createPropertyDelegate))
             {
-                var property = new Property(name) { Type = type, Bindable = bindable, Hidden = hidden };
+                var property = new Models.ScreenDesign.Properties.Property(name) { Type = type, Bindable = bindable, Hidden = hidden };
 
                 return createPropertyDelegate(value, property);
             }
@@ -452,7 +453,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
 
         public IProperty GetProperty(string name, string type, int value, IEnumerable<IEnumValueItem> enumList)
         {
-            return new Property(name)
+            return new Models.ScreenDesign.Properties.Property(name)
             {
                 Type = type,
                 Value = new EnumValue(value, enumList)
@@ -489,7 +490,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
 
         public IProperty GetStructProperty(string name, IEnumerable<IProperty> children = null)
         {
-            var property = new Property(name) { Type = "Struct", Value = new PropertyCollectionCore() };
+            var property = new Models.ScreenDesign.Properties.Property(name) { Type = "Struct", Value = new PropertyCollectionCore() };
             if (children != null)
                 foreach (IProperty child in children)
                     property.Add(child);
@@ -945,7 +946,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                     SetPropertyValue(property, newValue);
                     string bindingType = "";
                     dict.TryGetValue("BindingType", out bindingType);
-                    (property as Property)?.SetBinding(bindingService.Create(bindingType, dict));
+                    (property as Models.ScreenDesign.Properties.Property)?.SetBinding(bindingService.Create(bindingType, dict));
                 }
 
             }
@@ -1050,7 +1051,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                     dataList = objDic["Value"] as IList<object>;
                 }
 
-                IProperty child = new Property(item.index.ToString(CultureInfo.InvariantCulture));
+                IProperty child = new Models.ScreenDesign.Properties.Property(item.index.ToString(CultureInfo.InvariantCulture));
                 child = CreateStructProperty(dataList, child);
                 property.Add(child);
                 IDictionary<string, object> objDictionary = item.value;
@@ -1282,7 +1283,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                                       : item.index.ToString(CultureInfo.InvariantCulture);
                 }
 
-                IProperty child = new Property(name);
+                IProperty child = new Models.ScreenDesign.Properties.Property(name);
                 
                 child = CreateStructProperty(item.value, child);
                 property.Add(child);
@@ -1336,7 +1337,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                         if (val != null)
                         {
                             // Raw values in the list are wrapped as unnamed Brush children.
-                            property.Add(new Property("") { Type = "Brush", Value = val });
+                            property.Add(new Models.ScreenDesign.Properties.Property("") { Type = "Brush", Value = val });
                         }
                     }
 
@@ -1577,7 +1578,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         {
             if (bindingType != null)
             {
-                (property as Property)?.SetBinding(bindingService?.Create(bindingType, dict));
+                (property as Models.ScreenDesign.Properties.Property)?.SetBinding(bindingService?.Create(bindingType, dict));
             }
             else
             {

@@ -1,3 +1,4 @@
+using Bellero.DomainLayer.Interface;
 using Bellero.Infrastructure;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.ScriptServices;
