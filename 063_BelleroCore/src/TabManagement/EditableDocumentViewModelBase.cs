@@ -1,0 +1,101 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using Bellero.Core.CutCopyPaste;
+using Bellero.Core.PropertyInspector;
+using Bellero.Core.UndoRedo;
+using Bellero.UI.Shared.Common;
+
+namespace Bellero.Core.TabManagement
+{
+    /// <summary>
+    /// A document that edits the objects of its store: by default it allows no edit; an editor overrides the edits it
+    /// supports. Its copy, delete and paste can be cancelled.
+    /// </summary>
+    public abstract class EditableDocumentViewModelBase : DocumentViewModelBase, IEditable, IApplicationLanguageChangeImpacted, IDisposable
+    {
+        protected EditableDocumentViewModelBase(IUIServiceProvider uiServiceProvider)
+            : base(uiServiceProvider)
+        {
+        }
+
+        public virtual bool IsSelectionInProgress => false;
+
+        public virtual bool CanCopy() => false;
+
+        public virtual bool CanCut() => CanCopy() && CanDelete();
+
+        public virtual bool CanDelete() => false;
+
+        public virtual bool CanPaste(ClipboardInfo clipboardInfo) => false;
+
+        public virtual bool BeforePaste(ClipboardInfo clipboardInfo) => true;
+
+        public virtual Task<BackupData> Copy(UndoableAction undoableAction, CancellationToken cancellationToken = default) => Task.FromResult<BackupData>(null);
+
+        public virtual Task Delete(UndoableAction undoableAction, CancellationToken cancellationToken = default) => Task.CompletedTask;
+
+        public virtual Task Paste(ClipboardInfo clipboardInfo, CancellationToken cancellationToken = default) => Task.CompletedTask;
+
+        Task<BackupData> IEditable.Copy(UndoableAction undoableAction) => Copy(undoableAction);
+
+        Task IEditable.Delete(UndoableAction undoableAction) => Delete(undoableAction);
+
+        Task IEditable.Paste(ClipboardInfo clipboardInfo) => Paste(clipboardInfo);
+
+        /// <summary>The editors of the selection's own properties; <see langword="null"/> for the default editors.</summary>
+        public virtual IPropertyEditorProvider GetPropertyEditorProvider() => null;
+
+        /// <summary>The undoable step that applies an edit of the property inspector; <see langword="null"/> when there is none.</summary>
+        public Task<UndoCommand> CreatePatchCommandAsync(ApplyPatchParamsBase patchParams) =>
+            CreatePatchCommandOverrideAsync(patchParams ?? throw new ArgumentNullException(nameof(patchParams)));
+
+        protected virtual Task<UndoCommand> CreatePatchCommandOverrideAsync(ApplyPatchParamsBase patchParams) => Task.FromResult<UndoCommand>(null);
+
+        /// <summary>The localized texts changed: the name shown on the tab is read again.</summary>
+        public virtual void OnApplicationLanguageChanged() => OnPropertyChanged(nameof(DisplayName));
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+        }
+    }
+}
+
+namespace Bellero.Core
+{
+    using Bellero.Core.TabManagement;
+
+    /// <summary>The cancellable edits and the property hooks of any editor: the documents' own, else the plain edits.</summary>
+    public static class EditableExtensions
+    {
+        public static Task<BackupData> Copy(this IEditable editable, UndoableAction undoableAction, CancellationToken cancellationToken)
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            return editable is EditableDocumentViewModelBase document ? document.Copy(undoableAction, cancellationToken) : editable.Copy(undoableAction);
+        }
+
+        public static Task Delete(this IEditable editable, UndoableAction undoableAction, CancellationToken cancellationToken)
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            return editable is EditableDocumentViewModelBase document ? document.Delete(undoableAction, cancellationToken) : editable.Delete(undoableAction);
+        }
+
+        public static Task Paste(this IEditable editable, ClipboardInfo clipboardInfo, CancellationToken cancellationToken)
+        {
+            cancellationToken.ThrowIfCancellationRequested();
+            return editable is EditableDocumentViewModelBase document ? document.Paste(clipboardInfo, cancellationToken) : editable.Paste(clipboardInfo);
+        }
+
+        public static Task<UndoCommand> CreatePatchCommandAsync(this IEditable editable, ApplyPatchParamsBase patchParams) =>
+            (editable as EditableDocumentViewModelBase)?.CreatePatchCommandAsync(patchParams) ?? Task.FromResult<UndoCommand>(null);
+
+        public static IPropertyEditorProvider GetPropertyEditorProvider(this IEditable editable) =>
+            (editable as EditableDocumentViewModelBase)?.GetPropertyEditorProvider();
+    }
+}
