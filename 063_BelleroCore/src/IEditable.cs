@@ -74,9 +74,13 @@ namespace Bellero.Core
         void OnApplicationLanguageChanged();
     }
 
+}
+
+namespace Bellero.Core.TabManagement
+{
     /// <summary>A view that refreshes itself when objects of the project change.</summary>
     public interface IRequiresObjectModifiedNotification
     {
-        System.Threading.Tasks.Task OnObjectModifiedAsync(ObjectModifiedEventArgs objectModifiedEventArgs);
+        System.Threading.Tasks.Task OnObjectModifiedAsync(Domain.Core.Common.ObjectModifiedEventArgs objectModifiedEventArgs);
     }
 }
