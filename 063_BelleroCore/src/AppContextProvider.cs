@@ -1,3 +1,5 @@
+using Bellero.Core.TabManagement;
+
 namespace Bellero.Core
 {
     /// <summary>The application context for code that cannot have it injected: the one the container created.</summary>

@@ -1,3 +1,4 @@
+using Bellero.Core.TabManagement;
 using System;
 using Bellero.Core.Events;
 using Domain.Core.Common;

@@ -1,41 +1,12 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Bellero.Core.CutCopyPaste;
+using Bellero.Core.TabManagement;
 using Bellero.Core.UndoRedo;
 using Domain.Core.Common;
 
 namespace Bellero.Core
 {
-    /// <summary>A view model that edits the objects of a store; the one the user last activated is the application's current editor.</summary>
-    public interface IEditable
-    {
-        StoreInfo StoreInfo { get; }
-
-        /// <summary>Told when the user has made this view the current editor.</summary>
-        void OnUserActivatedNotification();
-
-        /// <summary>True while the user is still dragging a selection.</summary>
-        bool IsSelectionInProgress { get; }
-
-        bool CanCopy();
-
-        bool CanCut();
-
-        bool CanDelete();
-
-        bool CanPaste(ClipboardInfo clipboardInfo);
-
-        /// <summary>Copies the selection; null when nothing was copied.</summary>
-        Task<BackupData> Copy(UndoableAction undoableAction);
-
-        Task Delete(UndoableAction undoableAction);
-
-        /// <summary>False when the editor refuses the paste before it starts.</summary>
-        bool BeforePaste(ClipboardInfo clipboardInfo);
-
-        Task Paste(ClipboardInfo clipboardInfo);
-    }
-
     /// <summary>The application's state that views share: which editor is current.</summary>
     public interface IApplicationContext
     {
@@ -67,6 +38,39 @@ namespace Bellero.Core
 
         void ClearUndoRedoStack(StoreInfo storeInfo);
     }
+}
+
+namespace Bellero.Core.TabManagement
+{
+    /// <summary>A view model that edits the objects of a store; the one the user last activated is the application's current editor.</summary>
+    public interface IEditable
+    {
+        StoreInfo StoreInfo { get; }
+
+        /// <summary>Told when the user has made this view the current editor.</summary>
+        void OnUserActivatedNotification();
+
+        /// <summary>True while the user is still dragging a selection.</summary>
+        bool IsSelectionInProgress { get; }
+
+        bool CanCopy();
+
+        bool CanCut();
+
+        bool CanDelete();
+
+        bool CanPaste(ClipboardInfo clipboardInfo);
+
+        /// <summary>Copies the selection; null when nothing was copied.</summary>
+        Task<BackupData> Copy(UndoableAction undoableAction);
+
+        Task Delete(UndoableAction undoableAction);
+
+        /// <summary>False when the editor refuses the paste before it starts.</summary>
+        bool BeforePaste(ClipboardInfo clipboardInfo);
+
+        Task Paste(ClipboardInfo clipboardInfo);
+    }
 
     /// <summary>A view that shows localized texts and must refresh them when the application language changes.</summary>
     public interface IApplicationLanguageChangeImpacted
@@ -74,10 +78,6 @@ namespace Bellero.Core
         void OnApplicationLanguageChanged();
     }
 
-}
-
-namespace Bellero.Core.TabManagement
-{
     /// <summary>A view that refreshes itself when objects of the project change.</summary>
     public interface IRequiresObjectModifiedNotification
     {

@@ -1,3 +1,5 @@
+using Bellero.Core.TabManagement;
+
 namespace Bellero.Tests.Start
 {
     using System;

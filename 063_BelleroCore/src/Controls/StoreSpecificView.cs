@@ -1,3 +1,4 @@
+using Bellero.Core.TabManagement;
 using System.Windows.Controls;
 using System.Windows.Input;
 

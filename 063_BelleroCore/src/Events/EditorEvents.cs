@@ -1,3 +1,4 @@
+using Bellero.Core.TabManagement;
 using Domain.Core.Common;
 
 namespace Bellero.Core.Events

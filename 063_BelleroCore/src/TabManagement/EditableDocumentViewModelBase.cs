@@ -65,11 +65,6 @@ namespace Bellero.Core.TabManagement
         {
         }
     }
-}
-
-namespace Bellero.Core
-{
-    using Bellero.Core.TabManagement;
 
     /// <summary>The cancellable edits and the property hooks of any editor: the documents' own, else the plain edits.</summary>
     public static class EditableExtensions

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Bellero.Core.Events;
+using Bellero.Core.TabManagement;
 using Domain.Core.Common;
 
 namespace Bellero.Core.UndoRedo
