@@ -15,6 +15,12 @@ namespace Bellero.Core.TabManagement
     {
         private ViewInfo _selectedViewInfo;
 
+        /// <summary>A container that the container creates without arguments works with the application's service provider.</summary>
+        protected ContainerViewModelBase()
+            : this(UIServiceProvider.Instance)
+        {
+        }
+
         protected ContainerViewModelBase(IUIServiceProvider uiServiceProvider)
             : base(uiServiceProvider)
         {
