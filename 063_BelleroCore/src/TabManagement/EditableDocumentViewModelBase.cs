@@ -12,7 +12,7 @@ namespace Bellero.Core.TabManagement
     /// A document that edits the objects of its store: by default it allows no edit; an editor overrides the edits it
     /// supports. Its copy, delete and paste can be cancelled.
     /// </summary>
-    public abstract class EditableDocumentViewModelBase : DocumentViewModelBase, IEditable, IApplicationLanguageChangeImpacted, IDisposable
+    public abstract class EditableDocumentViewModelBase : DocumentViewModelBase, IEditable, ICutCopyPaste, IDelete, IApplicationLanguageChangeImpacted, IDisposable
     {
         protected EditableDocumentViewModelBase(IUIServiceProvider uiServiceProvider)
             : base(uiServiceProvider)
