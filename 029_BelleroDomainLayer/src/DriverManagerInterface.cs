@@ -4,7 +4,6 @@ using Bellero.DomainLayer.Interface.Models.Device;
 using Bellero.DomainLayer.Interfaces;
 using Bellero.DomainLayer.Interfaces.Device;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Extensions;
 using Bellero.Utilities;
 using System;
 using System.Collections.Generic;

@@ -2,8 +2,8 @@ using System.Reactive.Disposables;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
-using BRASANO.MiviTia.Interfaces;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.Interfaces;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using BRASANO.GalbeNor.Interfaces.Models;
 using BRASANO.GalbeNor.Models;
 

@@ -5,7 +5,7 @@ namespace BRASANO.GalbeNor.ViewModels
 	using Bellero.ScriptServices.Interfaces.ScriptHost;
 	using Bellero.SharedInterfaces.Interfaces;
 
-	using BRASANO.MiviTia.Interfaces;
+	using BRASANO.BRASANOCore.Interfaces;
 	using BRASANO.GalbeNor.Interfaces.Models;
 	using BRASANO.GalbeNor.Models;
 

@@ -9,11 +9,11 @@ using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.Regions;
-using BRASANO.MiviTia.Defines;
-using BRASANO.MiviTia.GraphicsDrawing;
-using BRASANO.MiviTia.Interfaces;
-using BRASANO.MiviTia.Models.Animation;
-using BRASANO.MiviTia.Models.MouseBehavior;
+using BRASANO.BRASANOCore.Defines;
+using BRASANO.BRASANOCore.GraphicsDrawing;
+using BRASANO.BRASANOCore.Interfaces;
+using BRASANO.BRASANOCore.Models.Animation;
+using BRASANO.BRASANOCore.Models.MouseBehavior;
 using BRASANO.GalbeNor.Interfaces.Models;
 using BRASANO.GalbeNor.Models;
 

@@ -1,4 +1,5 @@
 using Bellero.DomainLayer.Interface;
+using Bellero.Resources;
 using Bellero.Infrastructure.Interfaces.Variables;
 using Bellero.Utilities;
 using System;

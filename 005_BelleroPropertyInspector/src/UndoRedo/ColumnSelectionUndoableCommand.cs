@@ -1,7 +1,7 @@
 using Bellero.Infrastructure.Defines;
 using Bellero.PropertyInspector.ViewModels;
 using Bellero.SharedInterfaces.Interfaces;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using System.Collections.Generic;
 
 namespace Bellero.PropertyInspector.UndoRedo

@@ -24,7 +24,7 @@ namespace Bellero.PropertyInspector.ViewModels
 
     using WPFLocalizeExtension.Extensions;
 
-    using BRASANO.MiviTia.Interfaces.Internal;
+    using BRASANO.BRASANOCore.Interfaces.Internal;
 
     #endregion
 

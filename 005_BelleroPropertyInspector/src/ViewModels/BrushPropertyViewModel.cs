@@ -27,9 +27,9 @@ using Bellero.SharedInterfaces.Defines;
 using Bellero.SharedInterfaces.Events;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Unity;
-using BRASANO.MiviTia.GraphicsDrawing;
-using BRASANO.MiviTia.Helpers;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.GraphicsDrawing;
+using BRASANO.BRASANOCore.Helpers;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using WPFLocalizeExtension.Extensions;
 using Rect = System.Windows.Rect;
 

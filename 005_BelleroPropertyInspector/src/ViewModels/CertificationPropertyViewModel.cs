@@ -1,4 +1,4 @@
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using Bellero.CommonControls.Controls;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface.Services;
@@ -23,7 +23,7 @@ using System.Linq;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Services.Binding;
-using BRASANO.MiviTia.Interfaces.Internal.Common;
+using BRASANO.BRASANOCore.Interfaces.Internal.Common;
 using Bellero.Infrastructure.Constants;
 using WPFLocalizeExtension.Extensions;
 

@@ -10,6 +10,7 @@ using Bellero.DomainLayer.Converters.Property;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Services;
+using Bellero.DomainLayer.Interface.Services.Interface;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.DomainLayer.Models.ScreenDesign;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
@@ -20,7 +21,7 @@ using Bellero.PropertyInspector.Interface;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.SharedInterfaces.Interfaces.PropertyInspectorMetadataInfo;
 using Bellero.Utilities.Helpers.Exceptions;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using Microsoft.Practices.Unity;
 using IExternalResourcesAccessorService = Bellero.DomainLayer.Interface.Services.Interface.IExternalResourcesAccessorService;
 

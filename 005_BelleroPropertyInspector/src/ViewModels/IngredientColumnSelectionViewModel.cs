@@ -11,7 +11,7 @@ using Bellero.SharedInterfaces.Defines;
 using Bellero.SharedInterfaces.Helper;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Unity;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -13,7 +13,7 @@ using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.PropertyInspector.Defines;
 using Bellero.Utilities;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.DomainLayer.Interface.Helpers;
 

@@ -13,8 +13,8 @@ using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Helpers;
 using Bellero.SharedInterfaces.Helper;
 using Bellero.SharedInterfaces.Interfaces;
-using BRASANO.MiviTia.GraphicsDrawing;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.GraphicsDrawing;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using Microsoft.Practices.Unity;
 using WPFLocalizeExtension.Extensions;
 

@@ -11,7 +11,7 @@ using Bellero.SharedInterfaces.Interfaces;
 
 using Microsoft.Practices.Unity;
 
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 
 using WPFLocalizeExtension.Extensions;
 

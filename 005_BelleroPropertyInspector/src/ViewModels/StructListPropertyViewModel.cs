@@ -12,7 +12,7 @@ using Bellero.PropertyInspector.Interface;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Unity;
-using BRASANO.MiviTia.Helpers;
+using BRASANO.BRASANOCore.Helpers;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,7 +21,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 
 using WPFLocalizeExtension.Extensions;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using System.Globalization;
 
 namespace Bellero.PropertyInspector.ViewModels

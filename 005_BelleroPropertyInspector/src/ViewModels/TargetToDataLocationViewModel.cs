@@ -1,4 +1,4 @@
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using Bellero.DomainLayer.Services.Signals;
 using System;
 using System.Collections.Generic;

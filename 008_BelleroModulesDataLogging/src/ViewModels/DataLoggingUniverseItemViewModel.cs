@@ -26,8 +26,8 @@ namespace Bellero.Modules.DataLogging.ViewModels
     using Microsoft.Practices.Prism.Mvvm;
     using Microsoft.Practices.Prism.PubSubEvents;
     using Microsoft.Practices.Unity;
-    using BRASANO.MiviTia.Helpers;
-    using BRASANO.MiviTia.Interfaces.Internal;
+    using BRASANO.BRASANOCore.Helpers;
+    using BRASANO.BRASANOCore.Interfaces.Internal;
     using WPFLocalizeExtension.Engine;
     using WPFLocalizeExtension.Extensions;
     using MessageType = Bellero.Infrastructure.Defines.MessageType;

@@ -9,7 +9,7 @@ using System.Runtime.CompilerServices;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using Bellero.CommonControls.Helpers;
 using Bellero.CommonControls.Interfaces;
 using Bellero.DomainLayer.Interface;

@@ -50,8 +50,8 @@ namespace Bellero.Modules.Variables.ViewModels
     using Microsoft.Practices.Prism.PubSubEvents;
     using Microsoft.Practices.Unity;
 
-    using BRASANO.MiviTia.External.Interfaces;
-    using BRASANO.MiviTia.Interfaces.Internal;
+    using BRASANO.BRASANOCore.External.Interfaces;
+    using BRASANO.BRASANOCore.Interfaces.Internal;
 
     using Bellero.Infrastructure.Constants;
     using Bellero.Infrastructure.Interfaces.Services;

@@ -5,6 +5,7 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Alarm;
 using Bellero.DomainLayer.Interface.Services.Binding;
 using Bellero.DomainLayer.Interface.Services.Converter;
+using Bellero.DomainLayer.Interface.Services.CrossReference;
 using Bellero.DomainLayer.Interface.Services.DataLogging;
 using Bellero.DomainLayer.Interface.Services.Device;
 using Bellero.DomainLayer.Interface.Services.Language;

@@ -1,6 +1,6 @@
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.Modules.SystemArchitecture.ViewModels;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using System.Collections.Generic;
 
 namespace Bellero.Modules.SystemArchitecture.Interfaces

@@ -14,7 +14,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
     using Caliburn.Micro;
     using DomainLayer.Interface.Models.Universe;
     using Microsoft.Practices.Prism.PubSubEvents;
-    using BRASANO.MiviTia.Interfaces.Internal;
+    using BRASANO.BRASANOCore.Interfaces.Internal;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

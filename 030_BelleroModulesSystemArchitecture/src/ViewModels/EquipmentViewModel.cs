@@ -32,7 +32,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
     using Microsoft.Practices.Unity;
 
 
-    using BRASANO.MiviTia.Interfaces.Internal;
+    using BRASANO.BRASANOCore.Interfaces.Internal;
 
     /// <summary>
     /// Row view model for one equipment under a driver; property edits are pushed to the shared

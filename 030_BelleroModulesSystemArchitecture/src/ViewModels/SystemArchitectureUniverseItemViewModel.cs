@@ -30,12 +30,11 @@ using Bellero.Modules.SystemArchitecture.Events;
 using Bellero.Modules.SystemArchitecture.Interfaces;
 using Bellero.Modules.SystemArchitecture.SystemArchitectureUndoableCommands;
 using Bellero.SharedInterfaces.Interfaces;
-using ILocalizationFactory = Bellero.SharedInterfaces.Interfaces.ILocalizationFactory;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using WPFLocalizeExtension.Engine;
 using WPFLocalizeExtension.Extensions;
 

@@ -8,11 +8,11 @@ using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
-using BRASANO.MiviTia;
-using BRASANO.MiviTia.GraphicsDrawing;
-using BRASANO.MiviTia.Helpers;
-using BRASANO.MiviTia.Interfaces;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore;
+using BRASANO.BRASANOCore.GraphicsDrawing;
+using BRASANO.BRASANOCore.Helpers;
+using BRASANO.BRASANOCore.Interfaces;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using Microsoft.Practices.Unity;
 using WPFLocalizeExtension.Extensions;
 

@@ -3,8 +3,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
     using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
     using Bellero.Infrastructure.Interfaces.TOA;
     using Microsoft.Practices.Prism.Mvvm;
-    using BRASANO.MiviTia.GraphicsDrawing;
-    using BRASANO.MiviTia.Interfaces.Internal;
+    using BRASANO.BRASANOCore.GraphicsDrawing;
+    using BRASANO.BRASANOCore.Interfaces.Internal;
     using System;
     using System.Collections;
     using static System.FormattableString;

@@ -1,6 +1,6 @@
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.PubSubEvents;
-using BRASANO.MiviTia.Interfaces.ViewModels;
+using BRASANO.BRASANOCore.Interfaces.ViewModels;
 using Bellero.Modules.ScreenDesign.Interfaces;
 using Bellero.SharedInterfaces.Defines;
 using Bellero.ScriptServices.Interfaces;

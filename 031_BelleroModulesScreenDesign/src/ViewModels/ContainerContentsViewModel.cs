@@ -10,7 +10,7 @@ using Bellero.Modules.ScreenDesign.Interfaces;
 using Microsoft.Practices.Prism.PubSubEvents;
 using System;
 using System.Windows;
-using BRASANO.MiviTia.Interfaces.ViewModels;
+using BRASANO.BRASANOCore.Interfaces.ViewModels;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.SharedInterfaces.Interfaces;

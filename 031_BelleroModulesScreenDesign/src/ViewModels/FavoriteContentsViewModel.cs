@@ -15,9 +15,9 @@ using Bellero.SharedInterfaces.Interfaces;
 
 using Microsoft.Practices.Prism.PubSubEvents;
 
-using BRASANO.MiviTia.Interfaces.ViewModels;
-using BRASANO.GalbeNor.Interfaces.Models;
-using BRASANO.GalbeNor.Models;
+using BRASANO.BRASANOCore.Interfaces.ViewModels;
+using BRASANO.BRASANOCoreExtension.Interfaces.Models;
+using BRASANO.BRASANOCoreExtension.Models;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {

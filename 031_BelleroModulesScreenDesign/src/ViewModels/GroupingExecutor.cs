@@ -1,9 +1,9 @@
 using Bellero.Infrastructure.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
-using BRASANO.MiviTia.GraphicsDrawing;
-using BRASANO.MiviTia.Helpers;
-using BRASANO.MiviTia.Interfaces;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.GraphicsDrawing;
+using BRASANO.BRASANOCore.Helpers;
+using BRASANO.BRASANOCore.Interfaces;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using System.Collections.Generic;
 using System.Linq;
 using Bellero.DomainLayer.Helpers.Extensions;

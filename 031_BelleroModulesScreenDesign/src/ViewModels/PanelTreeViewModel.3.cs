@@ -22,13 +22,13 @@ using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using BRASANO.BrandIdentity.Resources.Constant;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using System.Globalization;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;
 using System.Linq;
 using WPFLocalizeExtension.Extensions;
-using BRASANO.MiviTia.Logging;
+using BRASANO.BRASANOCore.Logging;
 using System;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels

@@ -25,8 +25,8 @@ using Bellero.DomainLayer.Model;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.Universe;
 using Bellero.Infrastructure.Events;
-using BRASANO.MiviTia.Interfaces.Internal;
-using BRASANO.MiviTia.GraphicsDrawing;
+using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.BRASANOCore.GraphicsDrawing;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {

@@ -34,13 +34,13 @@ using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using Bellero.DomainLayer.Interface.Services.ContentResourcesManager;
-using BRASANO.MiviTia.Dialogs.Models;
+using BRASANO.BRASANOCore.Dialogs.Models;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign.Panel;
 using Bellero.Infrastructure.Properties;
 using IPropertyModel = Bellero.SharedInterfaces.Interfaces.IPropertyModel;
-using BRASANO.MiviTia.ModuleManagement;
+using BRASANO.BRASANOCore.ModuleManagement;
 using Bellero.DomainLayer.Data.Interfaces.DataAccess;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.Infrastructure.Extensions;
@@ -49,8 +49,8 @@ using Bellero.DomainLayer.Data.DataAccess.Department.Interfaces;
 using Bellero.Modules.ScreenDesign.ViewModels.CodeGeneration;
 using Microsoft.CodeAnalysis;
 using Bellero.DomainLayer.Enums;
-using BRASANO.MiviTia.UndoRedo;
-using BRASANO.MiviTia.UndoRedo.DependencyInjection;
+using BRASANO.BRASANOCore.UndoRedo;
+using BRASANO.BRASANOCore.UndoRedo.DependencyInjection;
 using PropertyChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels

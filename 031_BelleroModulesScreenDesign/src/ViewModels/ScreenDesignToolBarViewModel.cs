@@ -31,10 +31,10 @@ using Bellero.DomainLayer.Services;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Helpers.ScreenDesign;
 using Microsoft.Practices.Prism.PubSubEvents;
-using BRASANO.MiviTia.Tools;
+using BRASANO.BRASANOCore.Tools;
 using WPFLocalizeExtension.Extensions;
-using BRASANO.MiviTia.Helpers.ScreenDesign.Utility;
-using BRASANO.MiviTia.Helpers;
+using BRASANO.BRASANOCore.Helpers.ScreenDesign.Utility;
+using BRASANO.BRASANOCore.Helpers;
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {
     /// <summary>

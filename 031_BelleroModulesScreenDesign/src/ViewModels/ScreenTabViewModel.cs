@@ -36,11 +36,11 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
     using Microsoft.Practices.Prism.PubSubEvents;
     using Microsoft.Practices.Unity;
 
-    using BRASANO.MiviTia.Enums;
-    using BRASANO.MiviTia.Events;
-    using BRASANO.MiviTia.Interfaces;
-    using BRASANO.MiviTia.Interfaces.Internal;
-    using BRASANO.MiviTia.ViewModels;
+    using BRASANO.BRASANOCore.Enums;
+    using BRASANO.BRASANOCore.Events;
+    using BRASANO.BRASANOCore.Interfaces;
+    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.BRASANOCore.ViewModels;
 
     using WPFLocalizeExtension.Engine;
     using WPFLocalizeExtension.Extensions;

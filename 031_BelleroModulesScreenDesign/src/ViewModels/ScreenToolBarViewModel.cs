@@ -30,9 +30,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 	using Microsoft.Practices.Prism.Mvvm;
 	using Microsoft.Practices.Prism.PubSubEvents;
 	using Microsoft.Practices.Unity;
-	using BRASANO.MiviTia.Defines;
-	using BRASANO.MiviTia.Interfaces;
-	using BRASANO.MiviTia.Interfaces.Internal;
+	using BRASANO.BRASANOCore.Defines;
+	using BRASANO.BRASANOCore.Interfaces;
+	using BRASANO.BRASANOCore.Interfaces.Internal;
 	using WPFLocalizeExtension.Extensions;
 	using Expression = System.Linq.Expressions.Expression;
 

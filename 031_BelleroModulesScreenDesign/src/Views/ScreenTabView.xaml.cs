@@ -5,14 +5,14 @@ namespace Bellero.Modules.ScreenDesign.Views
 	using System.Windows.Controls;
 	using Infrastructure.Events;
 	using Infrastructure.Helpers;
-	using BRASANO.MiviTia;
-	using BRASANO.MiviTia.Events;
+	using BRASANO.BRASANOCore;
+	using BRASANO.BRASANOCore.Events;
 	using Events;
 	using ViewModels;
 	using ViewModels.Dialogs;
 	using Microsoft.Practices.Prism.PubSubEvents;
-	using BRASANO.MiviTia.Interfaces;
-	using BRASANO.MiviTia.Interfaces.Internal;
+	using BRASANO.BRASANOCore.Interfaces;
+	using BRASANO.BRASANOCore.Interfaces.Internal;
 	using SharedInterfaces.Interfaces;
 	using Microsoft.Practices.Unity;
 

@@ -11,6 +11,7 @@ using System.Windows.Threading;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Download;
+using Bellero.DomainLayer.Interface.Services.Project;
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Events;
 using Bellero.Infrastructure.Interfaces.Services;

@@ -12,7 +12,7 @@ namespace Bellero.Modules.Project.ViewModels
     using Microsoft.Practices.Prism.Regions;
     using Microsoft.Practices.Prism.Commands;
 
-    using BRASANO.MiviTia.Interfaces.Internal;
+    using BRASANO.BRASANOCore.Interfaces.Internal;
     using WPFLocalizeExtension.Extensions;
 
     using DomainLayer.Interface.Models.Universe;

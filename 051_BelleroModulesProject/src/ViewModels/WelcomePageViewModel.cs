@@ -21,7 +21,7 @@ namespace Bellero.Modules.Project.ViewModels
     using Bellero.SharedInterfaces.Services;
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Unity;
-    using BRASANO.MiviTia.Helpers;
+    using BRASANO.BRASANOCore.Helpers;
     using WPFLocalizeExtension.Engine;
     using WPFLocalizeExtension.Extensions;
 

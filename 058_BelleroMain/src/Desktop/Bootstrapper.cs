@@ -28,8 +28,8 @@ using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Prism.UnityExtensions;
 using Microsoft.Practices.Unity;
 using Microsoft.Practices.Unity.Configuration;
-using BRASANO.MiviTia.Interfaces.AdvancedEditExecutor;
-using BRASANO.MiviTia.Models.AdvancedEditExecutor;
+using BRASANO.BRASANOCore.Interfaces.AdvancedEditExecutor;
+using BRASANO.BRASANOCore.Models.AdvancedEditExecutor;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 
 namespace Bellero.Main.Desktop

@@ -13,7 +13,6 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
     using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
     using Bellero.DomainLayer.Interface.Models.Variable;
     using Bellero.DomainLayer.Interface.Services;
-    using Bellero.DomainLayer.Interface.Services.Intellisense;
     using Bellero.DomainLayer.Interface.Services.Variable;
     using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parsers;
     using Bellero.DomainLayer.Services.Variable;

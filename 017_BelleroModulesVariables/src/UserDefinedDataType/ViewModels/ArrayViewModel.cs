@@ -36,8 +36,8 @@ using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.MiviTia.Interfaces.Internal;
-using BRASANO.MiviTia.Internal;
+using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.BRASANOCore.Internal;
 using WPFLocalizeExtension.Extensions;
 
 namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels

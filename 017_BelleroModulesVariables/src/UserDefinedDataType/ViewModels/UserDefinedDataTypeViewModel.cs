@@ -29,8 +29,8 @@ using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
 
-using BRASANO.MiviTia;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 
 namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
 {

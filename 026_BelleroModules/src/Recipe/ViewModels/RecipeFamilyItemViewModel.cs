@@ -14,7 +14,7 @@ namespace Bellero.Modules.Recipe.ViewModels
     using Bellero.Modules.Recipe.RecipeUndoableCommands;
     using Bellero.Modules.Recipe.RecipeUndoableCommands.UndoRedoModels;
     using Microsoft.Practices.Prism.PubSubEvents;
-    using BRASANO.MiviTia.Interfaces.Internal;
+    using BRASANO.BRASANOCore.Interfaces.Internal;
     using WPFLocalizeExtension.Extensions;
 
 		/// <summary>

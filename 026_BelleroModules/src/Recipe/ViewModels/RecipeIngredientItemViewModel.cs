@@ -25,7 +25,7 @@ using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using WPFLocalizeExtension.Extensions;
 
 namespace Bellero.Modules.Recipe.ViewModels

@@ -4,11 +4,11 @@ namespace Bellero.Modules.Recipe.ViewModels
     using Bellero.DomainLayer.Interface;
     using Bellero.DomainLayer.Interface.Models;
     using Bellero.DomainLayer.Interface.Models.Recipe;
-    using static Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
+    using Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
     using Bellero.DomainLayer.Interface.Services.Recipe;
     using Bellero.Infrastructure.Defines;
     using Bellero.SharedInterfaces.Interfaces;
-    using Bellero.SharedInterfaces.Interfaces.PropertyInspectorMetadataInfo;
+    using Bellero.SharedInterfaces.PropertyInspectorMetadataInfo;
 
     public class RecipePropertyInspectorMetadataFactory : IPropertyInspectorMetadataFactory
     {

@@ -20,7 +20,7 @@ using Bellero.Utilities;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Windows;
-using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Helpers.ScreenDesign
 {

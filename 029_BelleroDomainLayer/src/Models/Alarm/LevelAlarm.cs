@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using Bellero.DomainLayer.Interface.Models.Alarm;
 using Bellero.DomainLayer.Interface.Services.Alarm;
+using Bellero.DomainLayer.Properties.Core;
+using Bellero.ExceptionServices;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
 

@@ -19,7 +19,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
-using Bellero.SharedInterfaces.Extensions;
 
 namespace Bellero.DomainLayer.Models.Converter
 {

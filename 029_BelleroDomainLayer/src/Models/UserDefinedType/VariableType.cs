@@ -17,12 +17,14 @@ namespace Bellero.DomainLayer.Models.UserDefinedType
     using Bellero.DomainLayer.Interface.EventHandlers;
     using Bellero.DomainLayer.Interface.Models;
     using Bellero.DomainLayer.Interface.Models.Binding;
+    using Bellero.DomainLayer.Interface.Models.Database;
     using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
     using Bellero.DomainLayer.Interface.Models.Validations;
     using Bellero.DomainLayer.Interface.Services.ScreenDesign;
     using Bellero.DomainLayer.Interface.Services.UserDefinedTypes;
     using Bellero.DomainLayer.Interfaces.UserDefinedTypes;
     using Bellero.DomainLayer.Services;
+    using Bellero.DomainLayer.Services.DataAnalysis;
     using Bellero.DomainLayer.Services.UserDefinedType;
     using Bellero.DomainLayer.Services.Validation;
     using Bellero.DomainLayer.Services.Variable;

@@ -12,6 +12,7 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Models;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
+using Bellero.DomainLayer.Models.Common;
 using Bellero.DomainLayer.Interface.Models.Alarm;
 using Bellero.SharedInterfaces.Defines;
 

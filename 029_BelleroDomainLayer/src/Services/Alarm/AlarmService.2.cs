@@ -12,15 +12,20 @@ using Bellero.DomainLayer.Interface.Models;
 using Bellero.DomainLayer.Interface.Models.Alarm;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
+using Bellero.DomainLayer.Interface.Models.Security;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Models.Variable;
+using Bellero.DomainLayer.Interface.Properties;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Alarm;
 using Bellero.DomainLayer.Interface.Services.Binding;
 using Bellero.DomainLayer.Interface.Services.Intellisense;
 using Bellero.DomainLayer.Interface.Services.Variable;
+using Bellero.DomainLayer.Interface.Models.DataFields;
 using Bellero.DomainLayer.Models.Events;
 using Bellero.DomainLayer.Services.Binding;
+using Bellero.DomainLayer.Utilities;
+using Bellero.DomainLayer.Services.DataFields.ProviderV2;
 using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.DomainLayer.Services.Alarm

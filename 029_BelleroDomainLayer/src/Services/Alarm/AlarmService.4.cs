@@ -26,7 +26,11 @@ namespace Bellero.DomainLayer.Services.Alarm
     using Bellero.DomainLayer.Interface.Services.Variable;
     using Bellero.DomainLayer.Interfaces;
     using Bellero.DomainLayer.Models.Events;
+    using Bellero.DomainLayer.Models.Importer;
+    using Bellero.DomainLayer.Models.Validations;
     using Bellero.DomainLayer.Services.Intellisense;
+    using Bellero.DomainLayer.Services.Localization;
+    using Bellero.DomainLayer.Services.Tags;
     using Bellero.DomainLayer.Services.Variable;
     using Bellero.Infrastructure.Helpers;
     using Bellero.ScriptServices.ScriptHost.Helper;

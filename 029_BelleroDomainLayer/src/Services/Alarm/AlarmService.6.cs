@@ -1,10 +1,16 @@
 namespace Bellero.DomainLayer.Services.Alarm
 {
     using Interface;
+    using Interface.Logger;
     using Interface.Models;
     using Interface.Models.Binding;
     using Interface.Models.Device;
+    using Interface.Models.File;
+    using Interface.Models.FileRecipe;
+    using Interface.Models.InputOutput;
     using Interface.Models.Recipe;
+    using Interface.Models.Translation;
+    using Interface.Models.UI;
     using Interface.Models.Validations;
     using Interface.Services.Alarm;
     using SharedInterfaces.Interfaces;

@@ -1,14 +1,15 @@
 using Bellero.DomainLayer;
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Interface;
+using Bellero.DomainLayer.Interface.Managers;
 using Bellero.DomainLayer.Interface.Models.Alarm;
+using Bellero.DomainLayer.Interface.Models.Page;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Models.Variable;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Alarm;
 using Bellero.DomainLayer.Interface.Services.Variable;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Extensions;
 using Bellero.Utilities;
 using System;
 using System.Collections.Generic;

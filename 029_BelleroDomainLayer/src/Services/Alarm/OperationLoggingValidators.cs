@@ -1,7 +1,9 @@
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Interface;
+using Bellero.DomainLayer.Interface.Models.Binding.Validator;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services;
+using Bellero.DomainLayer.Resources.Alarm;
 using Bellero.DomainLayer.Services.DataLogging;
 using Bellero.SharedInterfaces.Interfaces;
 using System;

@@ -8,12 +8,15 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Binding;
+using Bellero.DomainLayer.Models.Binding.Property;
 using Bellero.Logging;
 using Bellero.SharedInterfaces.Extensions;
 using Bellero.Utilities;
+using Bellero.DomainLayer.Interface.Models.Binding.Variable;
 using Bellero.DomainLayer.Interfaces.Binding;
 using Bellero.DomainLayer.Models.Binding;
 using Bellero.DomainLayer.Models.Binding.Variable;
+using Bellero.DomainLayer.Services.Binding.BindingImplementors.BindingSources;
 
 namespace Bellero.DomainLayer.Services.Binding
 {

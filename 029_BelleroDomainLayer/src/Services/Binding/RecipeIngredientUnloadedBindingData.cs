@@ -1,4 +1,6 @@
 using Bellero.DomainLayer.Interface;
+using Bellero.DomainLayer.Interface.DocumentManagement;
+using Bellero.DomainLayer.Interface.DocumentManagement.TargetOutput;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Services;
@@ -9,6 +11,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Bellero.DomainLayer.Interface.Models.Recipe;
 using Bellero.DomainLayer.Interfaces.Recipe;
+using Bellero.DomainLayer.Models.Binding.Document;
 using Bellero.DomainLayer.Models.Binding.Recipe;
 
 namespace Bellero.DomainLayer.Services.Binding

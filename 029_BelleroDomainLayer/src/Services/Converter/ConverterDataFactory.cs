@@ -11,7 +11,6 @@ using Bellero.DomainLayer.Interface.Models.Converter;
 using DomainLayerInterfaceServicesConverter = Bellero.DomainLayer.Interface.Services.Converter;
 
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Extensions;
 using Bellero.Utilities;
 using Bellero.ScriptServices.Interfaces;
 

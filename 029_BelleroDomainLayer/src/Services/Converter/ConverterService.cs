@@ -28,7 +28,6 @@ using Bellero.DomainLayer.Models.ScreenDesign.Properties;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Services.Binding;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Extensions;
 using Bellero.Utilities;
 
 using static Bellero.DomainLayer.Helpers.DomainLayerUtilities;

@@ -12,7 +12,6 @@ namespace Bellero.DomainLayer.Services.DataLogging
     using Bellero.DomainLayer.Models.DataLogging;
     using Bellero.ScriptServices.Interfaces;
     using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Extensions;
 
     /// <summary>
     /// Logging factory class to create instances of logging group and record

@@ -5,7 +5,6 @@ using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.SharedInterfaces;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

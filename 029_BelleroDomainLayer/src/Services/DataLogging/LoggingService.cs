@@ -30,6 +30,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
     using Bellero.DomainLayer.Models.Events;
     using Bellero.DomainLayer.Models.ScreenDesign.Properties;
     using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
+    using Bellero.DomainLayer.Models.Validations;
     using Bellero.Infrastructure.Helpers;
     using Bellero.SharedInterfaces.Helper;
     using Bellero.SharedInterfaces.Interfaces;

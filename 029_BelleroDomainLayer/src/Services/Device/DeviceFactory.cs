@@ -2,6 +2,7 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.Device;
+using Bellero.DomainLayer.Interface.Models.SystemConfiguration;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.DomainLayer.Interfaces.Device;
 using Bellero.DomainLayer.Models;

@@ -2,8 +2,10 @@ using System.Globalization;
 using System.Linq;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Device;
+using Bellero.Utilities.Services;
 using Bellero.Infrastructure;
 using WPFLocalizeExtension.Extensions;
+using Bellero.Utilities.Wpf;
 
 namespace Bellero.DomainLayer.Services.Device
 {

@@ -1,5 +1,7 @@
 namespace Bellero.DomainLayer.Services.Device
 {
+    using Bellero.ChangeJournal;
+    using Bellero.DomainLayer.Base;
     using Bellero.DomainLayer.Helpers;
     using Bellero.DomainLayer.Interface;
     using Bellero.DomainLayer.Interface.EventHandlers;

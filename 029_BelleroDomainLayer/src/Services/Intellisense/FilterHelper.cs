@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Bellero.DomainLayer.Interface.Services.Intellisense;
 using Bellero.DomainLayer.Services.Alarm;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Defines;
 
 namespace Bellero.DomainLayer.Services.Intellisense
 {

@@ -15,6 +15,7 @@ namespace Bellero.DomainLayer.Services.Language
     using System.Threading.Tasks;
     using Bellero.DomainLayer.Interface;
     using Bellero.DomainLayer.Interface.EventHandlers;
+    using Bellero.DomainLayer.Interface.Models.Base;
     using Bellero.DomainLayer.Interface.Models.Language;
     using Bellero.DomainLayer.Interface.Models.Validations;
     using Bellero.DomainLayer.Interface.Services;

@@ -1,3 +1,4 @@
+using Bellero.CommonControls.Common;
 using System.Windows;
 
 namespace Bellero.DomainLayer.Services.Multilanguage

@@ -1,5 +1,5 @@
 using Bellero.DomainLayer.Interface.Models.Recipe;
-using static Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
+using Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.DomainLayer.Models.Recipe;

@@ -8,6 +8,7 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.Recipe;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Models.Variable;
+using Bellero.DomainLayer.Interface.Properties;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Intellisense;
 using Bellero.DomainLayer.Interface.Services.Recipe;

@@ -16,17 +16,26 @@ namespace Bellero.DomainLayer.Services.Recipe
     using Bellero.DomainLayer.Interface.Models;
     using Bellero.DomainLayer.Interface.Models.Binding;
     using Bellero.DomainLayer.Interface.Models.Device;
+    using Bellero.DomainLayer.Interface.Models.Events;
+    using Bellero.DomainLayer.Interface.Models.Interfaces;
+    using Bellero.DomainLayer.Interface.Models.Project.ProjectEvents;
     using Bellero.DomainLayer.Interface.Models.Recipe;
     using Bellero.DomainLayer.Interface.Models.Recipe.RecipeImportModels;
+    using Bellero.DomainLayer.Interface.Models.Recipe.RecipeSimulationModels;
     using Bellero.DomainLayer.Interface.Models.ScreenDesign;
+    using Bellero.DomainLayer.Interface.Models.ScreenDesign.PropertyValues;
     using Bellero.DomainLayer.Interface.Models.Validations;
     using Bellero.DomainLayer.Interface.Services;
     using Bellero.DomainLayer.Interface.Services.Recipe;
+    using Bellero.DomainLayer.Interface.Services.Recipe.SimulationServices;
     using Bellero.DomainLayer.Interfaces;
     using Bellero.DomainLayer.Interfaces.Recipe;
     using Bellero.DomainLayer.Models.Events;
     using Bellero.DomainLayer.Models.Recipe;
+    using Bellero.DomainLayer.Models.Recipe.RecipeSimulationModels;
     using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
+    using Bellero.DomainLayer.Models.Screens.Controls;
+    using Bellero.DomainLayer.Models.ScreenView;
     using Bellero.Logging;
     using Bellero.SharedInterfaces.Interfaces;
 

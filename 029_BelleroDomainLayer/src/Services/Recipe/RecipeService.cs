@@ -12,6 +12,8 @@ using Bellero.DomainLayer.Interface.Services.Recipe;
 using System.Linq;
 using System.Windows;
 using Bellero.ScriptServices.Interfaces;
+using Bellero.ScriptServices.Models;
+using Bellero.Utilities.Helper;
 using Bellero.SharedInterfaces.Helper;
 using Bellero.DomainLayer.Interfaces;
 using Bellero.DomainLayer.Interfaces.Recipe;
@@ -20,6 +22,7 @@ using Bellero.Utilities;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Services.Recipe.ApplicationLimit;
+using Bellero.Infrastructure.ServiceLocator;
 
 namespace Bellero.DomainLayer.Services.Recipe
 {

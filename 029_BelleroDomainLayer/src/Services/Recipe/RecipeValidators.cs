@@ -14,7 +14,7 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.SharedInterfaces;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Extensions;
+using Bellero.SharedInterfaces.Localization;
 
 namespace Bellero.DomainLayer.Services.Recipe
 {

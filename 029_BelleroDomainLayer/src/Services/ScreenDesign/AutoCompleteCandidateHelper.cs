@@ -15,6 +15,7 @@ using Bellero.DomainLayer.Interface.Services.Variable;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Names;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parsers;
+using Bellero.DomainLayer.Models.ScreenDesign.ScreenObjectExtensions;
 using Bellero.SharedInterfaces.Defines;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;

@@ -4,8 +4,8 @@ using System.Linq;
 using Bellero.DomainLayer.Interface.Models;
 using Bellero.DomainLayer.Interface.Models.Variable;
 using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
+using Bellero.Utilities.VariableDataTypeMapper;
 using JaldeMex.SymbolSharing;
-using static Bellero.Utilities.VariableDataTypeMapper;
 
 namespace Bellero.DomainLayer.Services.Symbol
 {

@@ -15,6 +15,7 @@ using System.Windows;
 using Bellero.DomainLayer;
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Helpers.Extensions;
+using Bellero.DomainLayer.Helpers.ScriptHost;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.Device;
@@ -32,7 +33,6 @@ using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 
 using WPFLocalizeExtension.Extensions;
-using Bellero.DomainLayer.Interface.Models.Validations;
 
 #endregion Using Directives
 

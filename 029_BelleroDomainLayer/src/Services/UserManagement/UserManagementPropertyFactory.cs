@@ -11,7 +11,6 @@ namespace Bellero.DomainLayer.Services.UserManagement
     using Bellero.DomainLayer.Interface.Services.UserManagement;
     using Bellero.DomainLayer.Models.ScreenDesign.Properties;
     using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Extensions;
 
     /// <summary>
     /// Defines the <see cref="UserManagementPropertyFactory" />.

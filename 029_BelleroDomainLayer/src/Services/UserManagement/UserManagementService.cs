@@ -22,8 +22,10 @@ namespace Bellero.DomainLayer.Services.UserManagement
     using Bellero.DomainLayer.Interfaces;
     using Bellero.DomainLayer.Models.Events;
     using Bellero.DomainLayer.Models.UserManagement;
+    using Bellero.DomainLayer.Models.Validations;
     using Bellero.DomainLayer.Services.UserManagement.ImportExport;
     using Bellero.DomainLayer.Services.UserManagement.Repository;
+    using Bellero.DomainLayer.Validations;
     using Bellero.Infrastructure.Constants;
     using Bellero.SharedInterfaces.Interfaces;
     using Bellero.Utilities;       

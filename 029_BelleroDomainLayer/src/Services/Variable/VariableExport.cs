@@ -12,6 +12,7 @@ using Bellero.DomainLayer.Interface.Models.Alarm;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.DataLogging;
 using Bellero.DomainLayer.Interface.Models.Device;
+using Bellero.DomainLayer.Interface.Models.Operation;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
 using Bellero.DomainLayer.Interface.Models.Variable;

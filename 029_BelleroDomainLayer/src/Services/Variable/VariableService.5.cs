@@ -6,6 +6,7 @@ using System.Globalization;
 using System.Linq;
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Helpers.Extensions;
+using Bellero.DomainLayer.Helpers.Logger;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Helpers;

@@ -7,9 +7,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
     using System.Linq;
     using System.Windows;
     using Microsoft.Practices.Prism.Mvvm;
-    using BRASANO.MiviTia.Defines;
-    using BRASANO.MiviTia.Interfaces;
-    using BRASANO.GalbeNor.Interfaces.Models;
+    using BRASANO.BRASANOCore.Defines;
+    using BRASANO.BRASANOCore.Interfaces;
+    using BRASANO.BRASANOCoreExtension.Interfaces.Models;
 
     /// <summary>
     /// Defines the <see cref="ObjectPositionInfo" />

@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using Bellero.Modules.ScreenDesign.Interfaces;
 using Bellero.Modules.ScreenDesign.ViewModels;
-using BRASANO.MiviTia.Interfaces.ViewModels;
+using BRASANO.BRASANOCore.Interfaces.ViewModels;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.Factory
 {

@@ -17,7 +17,7 @@ using Bellero.SharedInterfaces.Analytics;
 using Bellero.SharedInterfaces.Events;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Mvvm;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
 {

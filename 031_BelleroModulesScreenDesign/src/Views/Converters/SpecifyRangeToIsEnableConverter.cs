@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using BRASANO.MiviTia.Defines;
+using BRASANO.BRASANOCore.Defines;
 
 namespace Bellero.Modules.ScreenDesign.Views.Converters
 {

@@ -1,4 +1,4 @@
-using BRASANO.MiviTia.Defines;
+using BRASANO.BRASANOCore.Defines;
 using System.Windows;
 using System.Windows.Controls;
 using Bellero.Modules.ScreenDesign.ViewModels.Dialogs;

@@ -1,3 +1,4 @@
+using Bellero.DomainLayer.Classes.BindingTarget;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.DataLogging;

@@ -1,4 +1,5 @@
 using Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects;
+using Bellero.LanreLix.Interfaces.Generic;
 using Bellero.LanreLix.Interfaces.V30;
 using Bellero.SharedInterfaces.Interfaces;
 using System;

@@ -12,7 +12,7 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.ScriptServices.Services;
 using Bellero.LanreLix.Classes.V24;
-using static Bellero.LanreLix.Classes.V24.NavigationServiceReader;
+using Bellero.LanreLix.Classes.V24.NavigationServiceReader;
 using Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects;
 using Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties;
 using Bellero.LanreLix.Classes.V30.Model;

@@ -6,6 +6,7 @@ using Bellero.LanreLix.Common;
 using Bellero.LanreLix.Interfaces;
 using Bellero.LanreLix.Interfaces.V30;
 using Bellero.LanreLix.Interfaces.V24;
+using Bellero.DomainLayer.Interface.Models.Screen;
 using Bellero.SharedInterfaces.Interfaces;
 using System.Xml.XPath;
 using Bellero.DomainLayer.Interface.Services;

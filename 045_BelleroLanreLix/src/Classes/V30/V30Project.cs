@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Bellero.DomainLayer.Interface.Services;
+using Bellero.DomainLayer.Interface.Services.Runtime;
 using Bellero.LanreLix.Interfaces;
 using Bellero.LanreLix.Interfaces.V30;
 

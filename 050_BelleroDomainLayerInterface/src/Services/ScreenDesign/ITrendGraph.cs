@@ -1,4 +1,5 @@
 using Bellero.DomainLayer.Interface.Defines;
+using Bellero.DomainLayer.Interface.Factories;
 using Bellero.DomainLayer.Interface.Models;
 using Bellero.SharedInterfaces.Interfaces;
 

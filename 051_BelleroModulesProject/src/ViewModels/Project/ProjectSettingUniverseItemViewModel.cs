@@ -15,7 +15,7 @@ namespace Bellero.Modules.Project.ViewModels.Project
     using Bellero.SharedInterfaces.Interfaces;
     using Microsoft.Practices.Prism.Mvvm;
     using Microsoft.Practices.Unity;
-    using BRASANO.MiviTia.Interfaces.Internal;
+    using BRASANO.BRASANOCore.Interfaces.Internal;
     using WPFLocalizeExtension.Engine;
     using WPFLocalizeExtension.Extensions;
 

@@ -8,7 +8,6 @@ using System.Security;
 using System.Text;
 using System.Windows;
 using Bellero.Infrastructure.Constants;
-using Localization = Bellero.Infrastructure.Constants.Localization;
 using Bellero.Infrastructure.Dialogs;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Modules.Project.Constants;

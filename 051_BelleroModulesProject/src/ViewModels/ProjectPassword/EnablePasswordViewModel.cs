@@ -3,7 +3,7 @@ using Bellero.PropertyInspector.Views;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Unity;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using Bellero.Infrastructure.Interfaces.Services;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Dialogs;

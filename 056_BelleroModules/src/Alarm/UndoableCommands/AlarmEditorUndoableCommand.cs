@@ -5,7 +5,7 @@ using System.IO;
 using Bellero.DomainLayer.Interface.Models.Alarm;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Services.Alarm;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Helpers;

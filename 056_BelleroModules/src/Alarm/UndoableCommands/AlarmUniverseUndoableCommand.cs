@@ -4,7 +4,7 @@ using System.Windows;
 using Bellero.DomainLayer.Interface.Models;
 using Bellero.DomainLayer.Interface.Models.Alarm;
 using Bellero.DomainLayer.Interface.Services.Alarm;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Helpers;

@@ -10,7 +10,7 @@ namespace Bellero.Modules.Alarm.ViewModels
     using Microsoft.Practices.Prism.PubSubEvents;
     using Microsoft.Practices.Unity;
 
-    using BRASANO.MiviTia.Interfaces.Internal;
+    using BRASANO.BRASANOCore.Interfaces.Internal;
 
     /// <summary>
     /// Builds alarm grid view models by condition type, and item view models for bool and level

@@ -31,7 +31,7 @@ using IEventAggregator = Microsoft.Practices.Prism.PubSubEvents.IEventAggregator
 using IEventHandler = Bellero.DomainLayer.Interface.IEventHandler;
 using IEventSubscriptionToken = Bellero.DomainLayer.Interface.IEventSubscriptionToken;
 using IUniverseItem = Bellero.DomainLayer.Interface.Models.Universe.IUniverseItem;
-using IUndoRedoStack = BRASANO.MiviTia.Interfaces.Internal.IUndoRedoStack;
+using IUndoRedoStack = BRASANO.BRASANOCore.Interfaces.Internal.IUndoRedoStack;
 
 namespace Bellero.Modules.Alarm.ViewModels
 {

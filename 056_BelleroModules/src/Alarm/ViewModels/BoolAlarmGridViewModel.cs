@@ -4,6 +4,7 @@ using Bellero.DomainLayer.Interface.Models;
 using Bellero.DomainLayer.Interface.Models.Alarm;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services;
+using Bellero.Infrastructure.Dispatcher;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
 using Bellero.SharedInterfaces;

@@ -8,7 +8,7 @@ namespace Bellero.Modules.Alarm.ViewModels
     using Microsoft.Practices.Prism.PubSubEvents;
     using Microsoft.Practices.Unity;
 
-    using BRASANO.MiviTia.Interfaces.Internal;
+    using BRASANO.BRASANOCore.Interfaces.Internal;
 
     /// <summary>
     /// Creates alarm grid view models for a condition type, and the item view models for bool and

@@ -6,7 +6,7 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.PubSubEvents;
-using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.BRASANOCore.Interfaces.Internal;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -17,11 +17,10 @@ namespace Bellero.Modules.Alarm.ViewModels
     using Bellero.Infrastructure.Interfaces.Services;
     using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
     using Bellero.SharedInterfaces.Interfaces;
-    using ILocalizationFactory = Bellero.SharedInterfaces.Interfaces.ILocalizationFactory;
     using Microsoft.Practices.Prism.Mvvm;
     using Microsoft.Practices.Prism.PubSubEvents;
     using Microsoft.Practices.Unity;
-    using BRASANO.MiviTia.Interfaces.Internal;
+    using BRASANO.BRASANOCore.Interfaces.Internal;
     using WPFLocalizeExtension.Engine;
     using WPFLocalizeExtension.Extensions;
 

@@ -15,7 +15,6 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
     using Bellero.DomainLayer.Services;
     using Bellero.SharedInterfaces.Interfaces;
     using Bellero.Utilities;
-    using Bellero.DomainLayer.Interface;
 
     #endregion
 

@@ -6,7 +6,6 @@ namespace Bellero.DomainLayer.Models.Binding.Driver
 
     using Bellero.DomainLayer.Interface.Models.Binding;
     using Bellero.SharedInterfaces.Interfaces;
-    using Bellero.DomainLayer.Interface;
 
     [Serializable]
     internal sealed class DriverBinding : Binding, IBinding, INotifyPropertyChanged

@@ -10,7 +10,6 @@ using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Services.Binding;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Models.Binding.GraphicObject
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Bellero.DomainLayer.Interface.Services.Binding;
+using Bellero.DomainLayer.Interface.Services.ScreenGeneratorServices;
 using Bellero.Utilities;
 using Bellero.DomainLayer.Models.Binding.Variable;
 using Bellero.DomainLayer.Services;

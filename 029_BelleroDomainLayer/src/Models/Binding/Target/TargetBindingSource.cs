@@ -7,7 +7,6 @@ using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Services;
 using Bellero.DomainLayer.Services.Binding;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Models.Binding.Target
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.Language;
 using Bellero.DomainLayer.Interface.Services;
-using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
 {

@@ -4,7 +4,6 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interfaces.Models.CrossReference;
 using Bellero.SharedInterfaces.Interfaces;
 using System.Collections.Generic;
-using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Models.CrossReference.PropertyValueWithBindingReplacer
 {

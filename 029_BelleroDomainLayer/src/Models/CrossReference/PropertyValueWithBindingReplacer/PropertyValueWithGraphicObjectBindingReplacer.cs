@@ -6,7 +6,6 @@ using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
 using Bellero.SharedInterfaces.Interfaces;
 using System.Collections.Generic;
 using System.Linq;
-using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Models.CrossReference.PropertyValueWithBindingReplacer
 {

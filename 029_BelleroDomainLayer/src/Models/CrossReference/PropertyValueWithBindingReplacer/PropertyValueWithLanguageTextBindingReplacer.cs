@@ -5,7 +5,6 @@ using Bellero.DomainLayer.Interfaces.Models.CrossReference;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.SharedInterfaces.Interfaces;
 using System.Collections.Generic;
-using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Models.CrossReference.PropertyValueWithBindingReplacer
 {

@@ -9,7 +9,6 @@ namespace Bellero.DomainLayer.Models.CrossReference.PropertyValueWithBindingRepl
     using Bellero.DomainLayer.Models.Binding.Expression;
     using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
     using Bellero.SharedInterfaces.Interfaces;
-    using Bellero.DomainLayer.Interface;
 
     /// <summary>
     /// Replaces property value with target binding

@@ -6,7 +6,6 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interfaces.Models.CrossReference;
 using Bellero.DomainLayer.Models.ScreenDesign;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Extensions;
 
 namespace Bellero.DomainLayer.Models.CrossReference.ReplaceExecutor
 {

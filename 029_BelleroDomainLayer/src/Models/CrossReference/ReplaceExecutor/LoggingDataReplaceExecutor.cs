@@ -5,7 +5,6 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interfaces.Models.CrossReference;
 using Bellero.SharedInterfaces.Interfaces;
 using System;
-using Bellero.SharedInterfaces.Extensions;
 
 namespace Bellero.DomainLayer.Models.CrossReference.ReplaceExecutor
 {

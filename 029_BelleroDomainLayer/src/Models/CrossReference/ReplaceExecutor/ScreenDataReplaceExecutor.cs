@@ -9,7 +9,6 @@ using Bellero.SharedInterfaces.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Bellero.SharedInterfaces.Extensions;
 
 namespace Bellero.DomainLayer.Models.CrossReference.ReplaceExecutor
 {

@@ -1,3 +1,4 @@
+using Bellero.DomainLayer.Extensions;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Binding;

@@ -2,7 +2,6 @@ using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interfaces.Models.CrossReference;
 using System.Collections.Generic;
-using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Models.CrossReference.SourceObjectFinder
 {

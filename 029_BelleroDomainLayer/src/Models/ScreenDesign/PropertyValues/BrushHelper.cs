@@ -4,6 +4,7 @@ using Bellero.DomainLayer.Models.ScreenDesign.Properties;
 using Bellero.DomainLayer.Services;
 using Bellero.DomainLayer.Services.ScreenDesign;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
+using Bellero.SharedInterfaces.Enums;
 using Bellero.SharedInterfaces.Helper;
 using Bellero.SharedInterfaces.Interfaces;
 using System.Collections.Generic;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using Bellero.DomainLayer.Interface;
+using Bellero.DomainLayer.Interface.Converter;
 using Bellero.DomainLayer.Interface.Services.Converter;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Models.Binding;

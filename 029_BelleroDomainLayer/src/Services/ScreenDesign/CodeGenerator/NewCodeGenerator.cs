@@ -1,3 +1,4 @@
+using Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.CompoundObjectModification;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.Utilities;
 using Bellero.DomainLayer.Interface.Services;
@@ -13,6 +14,8 @@ using System.Linq;
 using System.Text;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Helpers;
+using Bellero.Utilities.Logging;
+using Bellero.Utilities.Logging.Interfaces;
 
 namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator
 {

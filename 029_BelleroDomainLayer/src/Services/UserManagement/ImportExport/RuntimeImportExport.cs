@@ -6,7 +6,6 @@ using Bellero.DomainLayer.Interface.Services.UserManagement.ImportExport;
 using Bellero.DomainLayer.Services.UserManagement.Repository;
 using System.IO;
 using Bellero.DomainLayer.Helpers;
-using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Services.UserManagement.ImportExport
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Bellero.DomainLayer.Interface.Models.DesignEvent;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.SharedInterfaces.Interfaces;

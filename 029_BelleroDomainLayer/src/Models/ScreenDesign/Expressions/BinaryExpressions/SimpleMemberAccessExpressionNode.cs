@@ -16,9 +16,9 @@ using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Names;
 using Bellero.DomainLayer.Services;
 using Bellero.DomainLayer.Services.ScreenDesign;
+using Bellero.DomainLayer.Services.ScreenDesign.Generator;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.CodeAnalysis;
-using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
 {

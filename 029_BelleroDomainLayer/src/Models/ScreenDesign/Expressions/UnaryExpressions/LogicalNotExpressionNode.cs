@@ -1,4 +1,3 @@
-using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.CodeAnalysis;

@@ -2,6 +2,7 @@ using Bellero.DomainLayer.Helpers.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Statements;
+using Bellero.DomainLayer.Resources;
 using Bellero;
 using Microsoft.CodeAnalysis;
 using System.Collections.Generic;

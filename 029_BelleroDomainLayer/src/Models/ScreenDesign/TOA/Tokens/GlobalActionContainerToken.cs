@@ -4,6 +4,8 @@ using Bellero.SharedInterfaces.Interfaces;
 using Bellero.DomainLayer;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
+using Bellero.DomainLayer.Resources;
+using Bellero.DomainLayer.Utility;
 using Bellero.DomainLayer.Helpers.ScreenDesign;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens

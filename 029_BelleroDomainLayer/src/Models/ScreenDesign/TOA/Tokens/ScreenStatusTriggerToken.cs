@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
+using Bellero.DomainLayer.Interface.Properties;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 {

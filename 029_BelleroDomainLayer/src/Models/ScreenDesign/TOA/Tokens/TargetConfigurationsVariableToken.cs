@@ -4,10 +4,12 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
     using System.Collections.Generic;
     using System.Linq;
     using Interface;
+    using Interface.DomainLayer.EventHandlers;
     using Interface.Models.Device;
     using Interface.Models.ScreenDesign;
     using Interface.Models.ScreenDesign.Expression;
     using Interface.Models.ScreenDesign.TOA;
+    using Interface.DomainLayer;
     using Services.Binding;
     using SharedInterfaces.Extensions;
     using Interface.EventHandlers;

@@ -9,6 +9,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
     using Bellero.DomainLayer.Helpers.ScreenDesign;
     using Bellero.DomainLayer.Interface;
     using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
+    using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expressions.Statements;
     using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
     using Bellero.DomainLayer.Interface.Models.Validations;
     using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Statements;

@@ -9,6 +9,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
     using Interface.Models.ScreenDesign;
     using Interface.Models.ScreenDesign.Expression;
     using Interface.Models.ScreenDesign.TOA;
+    using Interface.DomainLayer;
     using Expressions.Statements;
     using Helpers;
     using Helpers.Extensions;

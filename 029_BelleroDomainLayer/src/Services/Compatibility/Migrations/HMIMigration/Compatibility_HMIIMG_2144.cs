@@ -4,6 +4,7 @@ using System.Linq;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigrations;
+using Bellero.DomainLayer.Services.ProjectState;
 using Bellero.DomainLayer.Services.Target;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces.Compatibility;

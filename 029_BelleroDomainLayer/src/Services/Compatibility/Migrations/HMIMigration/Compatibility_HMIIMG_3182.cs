@@ -1,5 +1,6 @@
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Interface;
+using Bellero.DomainLayer.Interface.Enums;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigrations;
 using Bellero.Infrastructure.Interfaces.Compatibility;

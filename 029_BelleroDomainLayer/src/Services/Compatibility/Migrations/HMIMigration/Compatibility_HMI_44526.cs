@@ -12,7 +12,6 @@ using Bellero.DomainLayer.Interface.Services.DataLogging;
 using Bellero.DomainLayer.Interface.Services.Validation;
 using Bellero.Infrastructure.Interfaces.Compatibility;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Extensions;
 using Bellero.Utilities;
 
 namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration

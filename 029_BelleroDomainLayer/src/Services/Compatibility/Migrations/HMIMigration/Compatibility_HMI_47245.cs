@@ -12,7 +12,6 @@ using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.DomainLayer.Interface.Services.Variable;
 using Bellero.Infrastructure.Interfaces.Compatibility;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface;
+using Bellero.DomainLayer.Interface.Constants.Keys;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Services;

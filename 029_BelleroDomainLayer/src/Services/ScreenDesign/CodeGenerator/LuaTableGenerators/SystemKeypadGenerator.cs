@@ -6,6 +6,8 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Models.Binding.LanguageTable;
 using Bellero.DomainLayer.Models.ScreenDesign.Properties;
 using Bellero.SharedInterfaces.Interfaces;
+using Bellero.Utilities.Logging;
+using Bellero.Utilities.Logging.Interfaces;
 
 namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenerators
 {

@@ -8,7 +8,6 @@ using Bellero.DomainLayer.Interface.Models.Device;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Extensions;
 
 namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenerators
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
+using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA.TokenTags;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
 using Bellero.SharedInterfaces.Interfaces;
 

@@ -6,10 +6,14 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Services.Variable;
+using Bellero.DomainLayer.Interface.Services.Variable.SymbolProvider;
 using Bellero.DomainLayer.Interfaces.Variable;
 using Bellero.DomainLayer.Interfaces.Variable.ImportExport;
 using Bellero.DomainLayer.Models.Binding.Expression;
+using Bellero.DomainLayer.Models.Binding.QualifiedSymbol;
+using Bellero.DomainLayer.Models.Variable.SymbolProvider;
 using Bellero.DomainLayer.Services.Variable.ImportExport.Model;
+using Bellero.ScriptServices.Services.Binding.ValueClasses;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 
