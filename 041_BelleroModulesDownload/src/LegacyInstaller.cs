@@ -8,7 +8,6 @@ using System.Security;
 using System.Threading;
 using System.Xml;
 using Bellero.Logging.Services;
-using Bellero.Shared.Exceptions;
 using Bellero.UI.Shared.Helpers;
 using TransferCoreDotNETInterface;
 using TransferManagerInterface;

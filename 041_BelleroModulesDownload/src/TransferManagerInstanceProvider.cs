@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Bellero.UI.Shared.Helpers;
-using TargetModelsHelper;
+using TargetOS = Bellero.Modules.Download.TargetModelsHelper.TargetOS;
 using TransferCoreDotNETInterface;
 using TransferManagerInterface;
 

@@ -235,7 +235,7 @@ namespace Bellero.Modules.Download
                 throw new InvalidOperationException("TransferManager is not initialized");
             }
 
-            return tmInstance.CheckSecurityVersion(targetName);
+            return (SecurityVersions)tmInstance.CheckSecurityVersion(targetName);
         }
 
         /// <inheritdoc/>
@@ -268,7 +268,7 @@ namespace Bellero.Modules.Download
             var returnValue = new CommunicationInformation(CommunicationReturnStatus.Failure, null);
 
             uint targetModel = TargetModelsHelper.GetTargetModel(targetName);
-            TargetOS targetOs = TargetModelsHelper.GetTargetOs(targetModel);
+            TargetOS targetOs = (TargetOS)TargetModelsHelper.GetTargetOs(targetModel);
             uint targetMemoryBlockSize = TargetModelsHelper.GetTargetMemoryBlockSize(targetModel);
 
             var directoryInfo = new DirectoryInfo(targetBuildPath);
@@ -342,7 +342,7 @@ namespace Bellero.Modules.Download
 
                     // For network transfers, a successful connect can still be downgraded by the
                     // version check in UpdateStatus.
-                    CommunicationInformation communicationInformation = tmInstance.CheckSystemVersion(targetName);
+                    TransferManagerInterface.CommunicationInformation communicationInformation = tmInstance.CheckSystemVersion(targetName);
                     this.UpdateStatus(targetName, communicationInformation, ref returnValue);
                     break;
                 case CommunicationStatus.CommunicationMemoryFailed:
@@ -373,7 +373,7 @@ namespace Bellero.Modules.Download
                     }
 
                     returnValue.Status = CommunicationReturnStatus.ConnectReady;
-                    CommunicationInformation communicationInformation2 = tmInstance.CheckSystemVersion(targetName);
+                    TransferManagerInterface.CommunicationInformation communicationInformation2 = tmInstance.CheckSystemVersion(targetName);
                     this.UpdateStatus(targetName, communicationInformation2, ref returnValue);
                     break;
                 // Any other connect result returns Failure with the polling timer still running.
@@ -390,7 +390,7 @@ namespace Bellero.Modules.Download
         /// <param name="targetName">Target name.</param>
         /// <param name="connectInfo">Connection information.</param>
         /// <param name="returnValue">Connection status.</param>
-        private void UpdateStatus(string targetName, CommunicationInformation connectInfo, ref CommunicationInformation returnValue)
+        private void UpdateStatus(string targetName, TransferManagerInterface.CommunicationInformation connectInfo, ref CommunicationInformation returnValue)
         {
             // Version mismatches that the user can act on keep the returned Informations for
             // display. Unequal or unknown results disconnect the target and report Failure.
@@ -544,7 +544,7 @@ namespace Bellero.Modules.Download
 
             if (tmInstance != null)
             {
-                foreach (CommunicationInformation resultInfo in tmInstance.ExportRuntimeData(targetName))
+                foreach (TransferManagerInterface.CommunicationInformation resultInfo in tmInstance.ExportRuntimeData(targetName))
                 {
                     // Only export notifications are returned; other results from the manager are
                     // dropped.
@@ -598,7 +598,7 @@ namespace Bellero.Modules.Download
 
             if (tmInstance != null)
             {
-                foreach (CommunicationInformation resultInfo in tmInstance.PrepareUpdate(targetName, updateSystem))
+                foreach (TransferManagerInterface.CommunicationInformation resultInfo in tmInstance.PrepareUpdate(targetName, updateSystem))
                 {
                     // The manager status is mapped to the return status by its name. Names with no
                     // match give the enum default.

@@ -23,7 +23,7 @@ namespace Bellero.Modules.Download.ViewModels
 
         public DelegateCommand CancelCommand { get; set; }
         public DelegateCommand CloseCommand { get; set; }
-        public string ContentWidthHeight { get; set; } = SizeToContent.Both.ToString();
+        public string ContentWidthHeight { get; set; } = SizeToContent.WidthAndHeight.ToString();
         public bool? DialogResult { get; set; }
         public string DialogTitle { get; set; } = LocalizationTextProvider.Default.GetLocalizedText("Bellero.Download.Localization", "DOWNLOAD_MANAGER");
         public bool IsUserNameRequired { get; set; }

@@ -19,7 +19,8 @@ namespace Bellero.Core.ApplicationServices
         Question,
         Warning,
         Error,
-        Stop
+        Stop,
+        Certificate
     }
 
     /// <summary>The button that closed a message dialog; callers write OK either way.</summary>

@@ -16,6 +16,12 @@ namespace Domain.Core.Common
 
         /// <summary>The localization key of the text to show.</summary>
         public string Message { get; }
+
+        /// <summary>Whether the operation cannot tell how far it is (the value means nothing then).</summary>
+        public bool IsIndeterminate { get; private set; }
+
+        /// <summary>A report that only tells what is being done.</summary>
+        public static ProgressEventArgs CreateIndeterminate(string message) => new ProgressEventArgs(0, message) { IsIndeterminate = true };
     }
 
     /// <summary>A progress report that also tells the user something (the names a paste had to change).</summary>
@@ -42,5 +48,7 @@ namespace Domain.Core.Common
         }
 
         public void Report(ProgressEventArgs value) => _report(value);
+
+        public void ReportProgress(ProgressEventArgs value) => Report(value);
     }
 }

@@ -20,5 +20,8 @@ namespace Domain.Core.ProjectManagement
         public bool ShowMissingPasswordDialogOnDownload { get; set; } = true;
 
         public ProjectScriptSettings Scripts { get; set; } = new ProjectScriptSettings();
+
+        /// <summary>The id a panel knows the project by; a download tells it to the panel.</summary>
+        public System.Guid RuntimeProjectId { get; set; }
     }
 }
