@@ -1,6 +1,6 @@
 // Stand-in for the panel-transfer library's transfer manager (TransferManager.dll, which implements
 // TransferManagerInterface). No panel is reached: the folder named by the appSetting
-// "PanelTransferFolder" plays the panels, one subfolder per panel name. A panel answers only when
+// "PanelTransferFolder" (relative to the application folder) plays the panels, one subfolder per panel name. A panel answers only when
 // that folder exists; an update copies what the code sends into the panel's subfolder (a file
 // transfer into the transfer path the code gives), and the transfer events follow on CheckEvents.
 using System;
@@ -49,8 +49,8 @@ namespace TransferManagerInterface
 
         public CommunicationStatus Connect(ConnectionInformation connectionInformation, bool isInstall)
         {
-            string panelFolder = ConfigurationManager.AppSettings[PanelFolderSetting];
-            if (string.IsNullOrEmpty(panelFolder) || !Directory.Exists(panelFolder))
+            string panelFolder = PanelFolder;
+            if (panelFolder == null || !Directory.Exists(panelFolder))
             {
                 _pendingEvents.Enqueue(() => SocketErrorEvent?.Invoke(this, new SocketErrorEventArgs { TargetName = connectionInformation.TargetName, Error = "No answer" }));
                 return CommunicationStatus.Error;
@@ -103,7 +103,7 @@ namespace TransferManagerInterface
 
             string destination = connection.TransferType == TransferTypes.File
                 ? connection.TransferPath
-                : Path.Combine(ConfigurationManager.AppSettings[PanelFolderSetting], targetName);
+                : Path.Combine(PanelFolder, targetName);
             try
             {
                 Copy(applicationPath, destination);
@@ -130,6 +130,16 @@ namespace TransferManagerInterface
         }
 
         public bool CancelDownload(string targetName) => IsConnected(targetName);
+
+        /// <summary>The folder the setting names, relative to the application folder; null when the setting is missing.</summary>
+        private static string PanelFolder
+        {
+            get
+            {
+                string setting = ConfigurationManager.AppSettings[PanelFolderSetting];
+                return string.IsNullOrEmpty(setting) ? null : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, setting);
+            }
+        }
 
         private static void Copy(string source, string destination)
         {
