@@ -399,7 +399,7 @@ namespace Bellero.Modules.Download.ViewModels
 
         private static void NavigateToHelp(object sender, RoutedEventArgs e)
         {
-            HelperFile.LaunchTransferHelpPath();
+            Bellero.Infrastructure.Helpers.HelperFile.LaunchTransferHelpPath();
         }
 
         /// <summary>
@@ -622,8 +622,8 @@ namespace Bellero.Modules.Download.ViewModels
             DialogContext result = _dialogService.ShowDialog(DownloadScreenController.Instance.AuthenticationViewModelCompositionKey, Application.Current.MainWindow, options);
             // The parse results are ignored; if parsing fails, both flags stay false. NewValue
             // carries the login-required flag and OldValue the legacy flag.
-            TryParseToBoolean(e.NewValue, out bool logOnRequired);
-            TryParseToBoolean(e.OldValue, out bool runningLegacy);
+            e.NewValue.TryParseToBoolean(out bool logOnRequired);
+            e.OldValue.TryParseToBoolean(out bool runningLegacy);
 
             // result is dereferenced without a null check, so the dialog service must return a
             // context here.
@@ -647,7 +647,7 @@ namespace Bellero.Modules.Download.ViewModels
         {
             // The login dialog is shown only when NewValue parses as a boolean; that same value
             // decides whether a user name is asked for.
-            if (TryParseToBoolean(e.NewValue, out bool isUserNameRequired))
+            if (e.NewValue.TryParseToBoolean(out bool isUserNameRequired))
             {
                 var options = new DialogOptions
                 {
@@ -665,8 +665,8 @@ namespace Bellero.Modules.Download.ViewModels
                 Application.Current.MainWindow.SetEnableBlur(true);
                 // This reparses NewValue, which already gave isUserNameRequired, so logOnRequired
                 // always equals it.
-                TryParseToBoolean(e.NewValue, out bool logOnRequired);
-                TryParseToBoolean(e.OldValue, out bool runningLegacy);
+                e.NewValue.TryParseToBoolean(out bool logOnRequired);
+                e.OldValue.TryParseToBoolean(out bool runningLegacy);
 
                 if (result.DialogResult.HasValue)
                 {

@@ -108,6 +108,9 @@ namespace Bellero.Core.ApplicationServices
 
         /// <summary>Shows the password dialog the options ask for and returns what the user entered.</summary>
         Password.PasswordDialogContext ShowPasswordDialog(Password.PasswordDialogOptions passwordDialogOptions);
+
+        /// <summary>Shows the dialog whose view and view model are registered under the key.</summary>
+        DialogContext ShowDialog(ViewManagement.ViewCompositionKey viewCompositionKey, Window ownerWindow, DialogOptions dialogOptions = null);
     }
 
     /// <summary>The application's UI services in one place.</summary>

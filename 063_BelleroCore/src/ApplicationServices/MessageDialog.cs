@@ -48,12 +48,25 @@ namespace Bellero.Core.ApplicationServices
         public MessageDialogImage Image { get; set; } = MessageDialogImage.None;
 
         public MessageDialogResult DefaultButton { get; set; } = MessageDialogResult.None;
+
+        /// <summary>A message dialog whose message and title are the localized texts of the given keys.</summary>
+        public static MessageDialogInfo CreateWithLocalization(string messageKey, string titleKey, MessageDialogImage image, MessageDialogButtonGroup dialogButtons, string localizationAssembly) =>
+            new MessageDialogInfo
+            {
+                Message = Localization.LocalizationTextProvider.Default.GetLocalizedText(localizationAssembly, messageKey),
+                Title = Localization.LocalizationTextProvider.Default.GetLocalizedText(localizationAssembly, titleKey),
+                Image = image,
+                DialogButtons = dialogButtons
+            };
     }
 
     /// <summary>How a message dialog is placed.</summary>
     public class MessageDialogOptions
     {
         public WindowStartupLocation StartupLocation { get; set; } = WindowStartupLocation.CenterOwner;
+
+        /// <summary>A control shown beside the dialog's buttons (a help button, for instance).</summary>
+        public object ExtendedCommands { get; set; }
     }
 
     public interface IMessageDialogService

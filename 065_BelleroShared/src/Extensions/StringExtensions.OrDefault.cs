@@ -8,5 +8,9 @@ namespace Bellero.Shared.Extensions
         /// <summary>The number the text holds (invariant), or <paramref name="defaultValue"/> when it holds none.</summary>
         public static long TryParseToInt64OrDefault(this string value, long defaultValue) =>
             value.TryParseToInt64(out var result) ? result : defaultValue;
+
+        /// <summary>The member of <typeparamref name="T"/> the text names (case ignored), or <paramref name="defaultValue"/> when it names none.</summary>
+        public static T TryParseToEnumOrDefault<T>(this string value, T defaultValue) where T : struct =>
+            System.Enum.TryParse(value, true, out T result) ? result : defaultValue;
     }
 }

@@ -11,5 +11,11 @@ namespace Domain.Core.Common
         Guid? CurrentProjectId { get; }
 
         bool IsPelteTro { get; }
+
+        /// <summary>The folder the open project is built into (what a download sends).</summary>
+        string CurrentBuildFilesPath { get; }
+
+        /// <summary>Whether the store (the project or one of its documents) is open.</summary>
+        bool IsStoreOpened(StoreInfo storeInfo);
     }
 }
