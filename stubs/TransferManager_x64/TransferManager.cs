@@ -1,6 +1,7 @@
-// Stand-in for the panel-transfer library's transfer manager (TransferManager.dll, which implements
-// TransferManagerInterface). No panel is reached: the folder named by the appSetting
-// "PanelTransferFolder" (relative to the application folder) plays the panels, one subfolder per panel name. A panel answers only when
+// Stand-in for the panel-transfer library's transfer manager (TransferManager_x64.dll, which the
+// download module loads from the application folder; it implements TransferManagerInterface).
+// No panel is reached: the folder named by the appSetting "PanelTransferFolder" (relative to the
+// application folder) plays the panels, one subfolder per panel name. A panel answers only when
 // that folder exists; an update copies what the code sends into the panel's subfolder (a file
 // transfer into the transfer path the code gives), and the transfer events follow on CheckEvents.
 using System;

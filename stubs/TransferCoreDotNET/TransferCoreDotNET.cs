@@ -1,5 +1,5 @@
-// Stand-in for the panel-transfer library's core (TransferCoreDotNET.dll, which implements
-// TransferCoreDotNETInterface). No legacy panel is reached: logging in fails with NoAnswer, so
+// Stand-in for the panel-transfer library's core (TransferCoreDotNET.dll, which the download module
+// loads from the application folder; it implements TransferCoreDotNETInterface). No legacy panel is reached: logging in fails with NoAnswer, so
 // the legacy installer takes its own error path; without a login nothing else can be done.
 using System.Collections.Generic;
 
