@@ -77,8 +77,9 @@ namespace TransferManagerInterface
         public CommunicationInformation CheckSystemVersion(string targetName) =>
             new CommunicationInformation(IsConnected(targetName) ? CommunicationStatus.CommunicationSystemVersionsEqual : CommunicationStatus.Error, new List<string>());
 
+        /// <summary>The panel holds no protected project: the check passes once connected.</summary>
         public CommunicationStatus CheckProjectProtection(string targetName) =>
-            IsConnected(targetName) ? CommunicationStatus.CommunicationProjectNotProtected : CommunicationStatus.Error;
+            IsConnected(targetName) ? CommunicationStatus.Success : CommunicationStatus.Error;
 
         /// <summary>The panel holds no security data: the lowest version.</summary>
         public int CheckSecurityVersion(string targetName) => 0;

@@ -46,7 +46,6 @@ namespace Domain.Core.DownloadManagement
         KEEP_ALL_DATA,
         KEEP_RUNTIME_DATA,
         LEGACY_TARGET_SWITCH_CANCELLED,
-        PROJECT_PROTECTION,
         RECONNECT_REQUIRED,
         RUNNING_APPLICATIONS_CHECK_ERROR,
         RUNTIME_VERSION_TARGET_HIGHER,
@@ -61,5 +60,8 @@ namespace Domain.Core.DownloadManagement
 
         /// <summary>The controller's name of <see cref="MaximumProjectSizeExceeded"/> (it shows the project-size message for it).</summary>
         INVALID_RUNTIME_VERSION = MaximumProjectSizeExceeded,
+
+        /// <summary>The controller's name of <see cref="TargetProtectionFeatureNotAllowed"/>, a protected panel (it asks for the user's credentials then).</summary>
+        PROJECT_PROTECTION = TargetProtectionFeatureNotAllowed,
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Domain.Core.Common;
 using Domain.Core.PropertySystem;
 
 namespace Domain.Core.TargetManagement
@@ -21,8 +22,8 @@ namespace Domain.Core.TargetManagement
         /// <summary>The value of a setting; null when the target has none of that name.</summary>
         public object GetValue(string propertyName) => _values.TryGetValue(propertyName, out object value) ? value : null;
 
-        /// <summary>The value of a setting, or the given default when it is missing or of another type.</summary>
-        public T GetValueOrDefault<T>(string propertyName, T defaultValue) => GetValue(propertyName) is T value ? value : defaultValue;
+        /// <summary>The value of a setting converted to <typeparamref name="T"/> (an enum to its name, for instance), or the given default when it is missing or does not convert.</summary>
+        public T GetValueOrDefault<T>(string propertyName, T defaultValue) => PrimitiveValueConverter.TryConvert(GetValue(propertyName), out T value) ? value : defaultValue;
     }
 
     /// <summary>What the device description says of a panel.</summary>
