@@ -30,7 +30,7 @@ namespace Bellero.Infrastructure.Helpers
             }
         }
 
-        public static object GetValueData(object oldValue)
+        public static object GetValueData(this object oldValue)
         {
             if (oldValue is IBinding oldBind)
             {

@@ -1,7 +1,7 @@
 using Bellero.Infrastructure.Defines;
 using Bellero.PropertyInspector.ViewModels;
 using Bellero.SharedInterfaces.Interfaces;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System.Collections.Generic;
 
 namespace Bellero.PropertyInspector.UndoRedo

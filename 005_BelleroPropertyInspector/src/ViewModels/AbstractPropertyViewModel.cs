@@ -26,6 +26,7 @@ using Bellero.SharedInterfaces;
 using Bellero.SharedInterfaces.Defines;
 using Bellero.SharedInterfaces.Events;
 using Bellero.SharedInterfaces.Interfaces;
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.Utilities.AutoCompleteHelper;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
@@ -804,7 +805,7 @@ namespace Bellero.PropertyInspector.ViewModels
             TargetObject?.Properties.RefreshDefaults();
         }
 
-        protected virtual void UpdatePropertyAndValue(IPropertyValue newValue)
+        protected virtual void UpdatePropertyAndValue(IPropertyValue newValue = null)
         {
             UpdatePropertyAndParent(newValue);
         }

@@ -9,8 +9,8 @@ using Bellero.PropertyInspector.Events;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.GraphicsDrawing;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.GraphicsDrawing;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System;
 using System.ComponentModel;
 

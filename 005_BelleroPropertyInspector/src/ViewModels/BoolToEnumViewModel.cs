@@ -7,6 +7,7 @@ namespace Bellero.PropertyInspector.ViewModels
     using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
     using Bellero.DomainLayer.Services.ScreenDesign.Property;
     using Bellero.Infrastructure;
+    using Constants = Bellero.Infrastructure.Constants;
     using Bellero.Infrastructure.Helpers;
     using Bellero.SharedInterfaces.Interfaces;
 
@@ -23,7 +24,7 @@ namespace Bellero.PropertyInspector.ViewModels
 
     using WPFLocalizeExtension.Extensions;
 
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
 
     #endregion
 
@@ -55,7 +56,7 @@ namespace Bellero.PropertyInspector.ViewModels
         IScreenFocusManager focusManager,
         IFactoryAggregator factoryAggregator,
         ITargetService targetService,
-        PropertyMarker.IPropertyMarkerContainer propertyMarkerContainer,
+        Bellero.DomainLayer.Interface.Services.PropertyMarker.IPropertyMarkerContainer propertyMarkerContainer,
         IUnityContainer unityContainer)
         : base(property, undoGroup, graphicObj, focusManager, factoryAggregator, targetService, propertyMarkerContainer, unityContainer)
         {

@@ -11,7 +11,7 @@ namespace Bellero.PropertyInspector.ViewModels
     using Bellero.SharedInterfaces.Interfaces;
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Unity;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
     using Bellero.Infrastructure;
     using System.Linq;
 
@@ -28,7 +28,7 @@ namespace Bellero.PropertyInspector.ViewModels
             IScreenFocusManager focusManager, 
             IFactoryAggregator factoryAggregator, 
             ITargetService targetService, 
-            PropertyMarker.IPropertyMarkerContainer propertyMarkerContainer, 
+            Bellero.DomainLayer.Interface.Services.PropertyMarker.IPropertyMarkerContainer propertyMarkerContainer, 
             IUnityContainer unityContainer)
             : base(property, undoGroup, graphicObj, focusManager, factoryAggregator, targetService, propertyMarkerContainer, unityContainer)
         {

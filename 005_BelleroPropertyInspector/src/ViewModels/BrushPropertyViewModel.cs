@@ -27,9 +27,9 @@ using Bellero.SharedInterfaces.Defines;
 using Bellero.SharedInterfaces.Events;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.GraphicsDrawing;
-using BRASANO.BRASANOCore.Helpers;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.GraphicsDrawing;
+using BRASANO.MiviTia.Helpers;
+using BRASANO.MiviTia.Interfaces.Internal;
 using WPFLocalizeExtension.Extensions;
 using Rect = System.Windows.Rect;
 
@@ -1037,7 +1037,7 @@ namespace Bellero.PropertyInspector.ViewModels
                     //Color index should always be enabled for bindable property even if parent properties are not enabled.
                     if (item.Name == "ColorIndexEnabled")
                     {
-                        item.Bindable = Bindable.All;
+                        item.Bindable = Bindable.ReadWrite;
                         continue;
                     }
 

@@ -1,5 +1,5 @@
-using BRASANO.BRASANOCore.Interfaces.Internal;
 using Bellero.CommonControls.Controls;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;

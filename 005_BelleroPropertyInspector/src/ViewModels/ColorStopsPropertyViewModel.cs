@@ -31,7 +31,7 @@ using Bellero.PropertyInspector.Events;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 
 // ReSharper disable once CheckNamespace

@@ -21,7 +21,7 @@ using Bellero.PropertyInspector.Interface;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.SharedInterfaces.Interfaces.PropertyInspectorMetadataInfo;
 using Bellero.Utilities.Helpers.Exceptions;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Microsoft.Practices.Unity;
 using IExternalResourcesAccessorService = Bellero.DomainLayer.Interface.Services.Interface.IExternalResourcesAccessorService;
 

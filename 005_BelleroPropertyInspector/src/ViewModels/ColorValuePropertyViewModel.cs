@@ -26,7 +26,7 @@ using Bellero.PropertyInspector.Views.Converters;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.SharedInterfaces.Interfaces.PropertyInspectorMetadataInfo;
 using Bellero.Utilities.Helpers.Exceptions;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Unity;
 using IExternalResourcesAccessorService = Bellero.DomainLayer.Interface.Services.Interface.IExternalResourcesAccessorService;

@@ -3,7 +3,7 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.SharedInterfaces.Interfaces;
 using System.Text.RegularExpressions;
 

@@ -9,7 +9,7 @@ using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;

@@ -10,7 +10,7 @@ using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.ViewModels.Service;
 using Bellero.SharedInterfaces.Interfaces.PropertyInspectorMetadataInfo;
 using Bellero.Utilities.Helpers.Exceptions;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Unity;
 using IExternalResourcesAccessorService = Bellero.DomainLayer.Interface.Services.Interface.IExternalResourcesAccessorService;

@@ -13,6 +13,7 @@ using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.Infrastructure.Constants;
+using Constants = Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Helpers;
 using Bellero.PropertyInspector.Events;
 using Bellero.SharedInterfaces.Interfaces;
@@ -22,7 +23,7 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
 
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 using WPFLocalizeExtension.Extensions;
 

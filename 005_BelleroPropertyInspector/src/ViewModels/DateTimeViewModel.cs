@@ -6,7 +6,7 @@ using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.Infrastructure.Helpers;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System;
 using System.ComponentModel;
 

@@ -14,8 +14,8 @@ using Bellero.SharedInterfaces;
 using Bellero.SharedInterfaces.Helper;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.GraphicsDrawing;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.GraphicsDrawing;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.PropertyInspector.ViewModels
 {

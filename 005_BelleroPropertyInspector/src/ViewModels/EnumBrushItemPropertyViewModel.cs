@@ -1,4 +1,4 @@
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Unity;

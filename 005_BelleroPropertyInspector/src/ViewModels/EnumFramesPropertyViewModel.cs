@@ -17,8 +17,8 @@ using Bellero.SharedInterfaces.Helper;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Helpers;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Helpers;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.PropertyInspector.ViewModels
 {

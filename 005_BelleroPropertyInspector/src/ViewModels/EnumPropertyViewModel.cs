@@ -12,8 +12,8 @@ using Bellero.ScriptServices.Services.Helper;
 using Bellero.SharedInterfaces.Events;
 using Bellero.SharedInterfaces.Helper;
 using Bellero.SharedInterfaces.Interfaces;
-using BRASANO.BRASANOCore.Helpers;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Helpers;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Microsoft.Practices.Unity;
 
 namespace Bellero.PropertyInspector.ViewModels

@@ -11,7 +11,7 @@ using Bellero.SharedInterfaces.Helper;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using RecipeExportImportDataLocation = Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums.RecipeExportImportDataLocation;
 
 namespace Bellero.PropertyInspector.ViewModels

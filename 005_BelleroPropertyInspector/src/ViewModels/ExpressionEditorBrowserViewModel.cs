@@ -11,7 +11,7 @@ using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 
 namespace Bellero.PropertyInspector.ViewModels

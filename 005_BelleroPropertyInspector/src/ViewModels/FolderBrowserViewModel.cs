@@ -12,7 +12,7 @@ namespace Bellero.PropertyInspector.ViewModels
     using Bellero.SharedInterfaces.Interfaces;
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Unity;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
 
     /// <summary>
     /// Folder Browser View Model

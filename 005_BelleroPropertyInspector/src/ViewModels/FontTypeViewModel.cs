@@ -20,7 +20,7 @@ namespace Bellero.PropertyInspector.ViewModels
     using Bellero.Utilities;
     using Microsoft.CSharp.RuntimeBinder;
     using Microsoft.Practices.Unity;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
 
     using WPFLocalizeExtension.Extensions;
 

@@ -18,7 +18,7 @@ namespace Bellero.PropertyInspector.ViewModels
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.PubSubEvents;
     using Microsoft.Practices.Unity;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
     using DomainLayer.Services.ScreenDesign;
 
     #endregion

@@ -12,7 +12,7 @@ using Bellero.Infrastructure.Helpers;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using DomainStringValue = Bellero.DomainLayer.Models.ScreenDesign.PropertyValues.StringValue;
 using DomainIntValue = Bellero.DomainLayer.Models.ScreenDesign.PropertyValues.IntValue;
 using DomainEnumValue = Bellero.DomainLayer.Models.ScreenDesign.PropertyValues.EnumValue;

@@ -17,8 +17,8 @@ namespace Bellero.PropertyInspector.ViewModels
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.Mvvm;
     using Microsoft.Practices.Unity;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
-    using BRASANO.BRASANOCore.GraphicsDrawing;
+    using BRASANO.MiviTia.Interfaces.Internal;
+    using BRASANO.MiviTia.GraphicsDrawing;
 
     #endregion
 

@@ -19,7 +19,7 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.DomainLayer.Interface.Services.Resource;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Microsoft.Practices.Prism.PubSubEvents;
 
 namespace Bellero.PropertyInspector.ViewModels

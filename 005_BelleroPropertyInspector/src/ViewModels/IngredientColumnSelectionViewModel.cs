@@ -11,7 +11,7 @@ using Bellero.SharedInterfaces.Defines;
 using Bellero.SharedInterfaces.Helper;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -182,7 +182,7 @@ namespace Bellero.PropertyInspector.ViewModels
                 CreateProperty("Title",
                     ingredientColumn.Equals(IngredientColumn.ComparedValue)
                         ? ColumnHeaderValues[IngredientColumn.ComparedValue.ToString()]
-                        : ColumnHeaderValues[IngredientColumn.Different.ToString()], Bindable.localizable),
+                        : ColumnHeaderValues[IngredientColumn.Different.ToString()], Bindable.WriteOnly),
                 CreateProperty("Width", "*"),
                 CreateProperty(NameIdentifier, ingredientColumn.ToString()),
                 CreateProperty("TitleLayoutOverride",             false),
@@ -355,7 +355,7 @@ namespace Bellero.PropertyInspector.ViewModels
             };
         }
 
-        private IProperty CreateProperty(string name, string value, Bindable bindable = Bindable.input)
+        private IProperty CreateProperty(string name, string value, Bindable bindable = Bindable.WriteOnly)
         {
             return new Property(name)
             {

@@ -6,7 +6,7 @@ using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.Infrastructure.Helpers;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;

@@ -16,7 +16,7 @@ namespace Bellero.PropertyInspector.ViewModels
     using Bellero.SharedInterfaces.Interfaces;
     using Microsoft.Practices.Unity;
     using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
 
     /// <summary>
     /// View model for an integer value.

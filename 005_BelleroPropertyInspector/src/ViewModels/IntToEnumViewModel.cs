@@ -8,7 +8,7 @@ using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.PropertyInspector.Helper;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.PropertyInspector.ViewModels
 {

@@ -18,7 +18,7 @@ using Bellero.SharedInterfaces.Interfaces;
 using Bellero.SharedInterfaces.Interfaces.EventComposition;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.PropertyInspector.ViewModels
 {

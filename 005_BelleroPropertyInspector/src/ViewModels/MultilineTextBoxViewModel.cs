@@ -10,7 +10,7 @@ using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.Infrastructure.Helpers;
 using Bellero.SharedInterfaces.Interfaces;
 
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Microsoft.Practices.Unity;
 
 namespace Bellero.PropertyInspector.ViewModels

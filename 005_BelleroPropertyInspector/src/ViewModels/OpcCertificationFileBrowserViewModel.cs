@@ -9,7 +9,7 @@ using Bellero.Infrastructure.Interfaces.Services;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System;
 
 namespace Bellero.PropertyInspector.ViewModels

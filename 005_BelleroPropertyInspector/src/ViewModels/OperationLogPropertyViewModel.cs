@@ -7,7 +7,7 @@ using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Unity;
 using System.ComponentModel;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.DomainLayer.Interface.Services.Alarm;
 using Bellero.Infrastructure.Helpers;
 using Bellero.DomainLayer.Helpers.Extensions;

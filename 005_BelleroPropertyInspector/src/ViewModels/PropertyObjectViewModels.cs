@@ -6,11 +6,11 @@ using System.ComponentModel;
 using System.Windows.Data;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Mvvm;
-using BRASANO.BRASANOCore.Interfaces.Internal;
-using BRASANO.BRASANOCore.GraphicsDrawing;
+using BRASANO.MiviTia.Interfaces.Internal;
+using BRASANO.MiviTia.GraphicsDrawing;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Constants;
-using DomainInterfaceHelpersNameValidationHelper = Bellero.DomainLayer.Interface.Helpers.NameValidationHelper;
+using DomainInterfaceHelpersNameValidationHelper = Bellero.DomainLayer.Helpers.NameValidationHelper;
 using WPFLocalizeExtension.Extensions;
 
 namespace Bellero.PropertyInspector.ViewModels

@@ -13,11 +13,11 @@ using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.PropertyInspector.Defines;
 using Bellero.Utilities;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.DomainLayer.Interface.Helpers;
 
-using PropertyExtensions = Bellero.DomainLayer.Interface.Helpers.PropertyExtensions;
+using PropertyExtensions = Bellero.DomainLayer.Helpers.Extensions.PropertyExtensions;
 
 namespace Bellero.PropertyInspector.ViewModels
 {

@@ -9,8 +9,8 @@ using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Infrastructure.Helpers;
 using Bellero.PropertyInspector.ViewModels.TargetChange;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Helpers;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Helpers;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System.Windows;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.PropertyInspector.ViewModels.ImageBrowser;
@@ -609,12 +609,12 @@ namespace Bellero.PropertyInspector.ViewModels
 			{
 				// "ColorID" and "ColorCode" share one editor. The ColorSelectorType argument picks
 				// whether the selector works with color IDs or color codes.
-				return new CustomColorValueViewModel(property, undoGroup, graphicObj, focusManager, factoryAggregator, targetService, propertyMarkerContainer, unityContainer, ColorSelectorType.ColorId);
+				return new CustomColorValueViewModel(property, undoGroup, graphicObj, focusManager, factoryAggregator, targetService, propertyMarkerContainer, unityContainer, ColorSelectorType.ID);
 			}
 			//Create Viewmodel based on PresentationType
 			if (rootMetadata.PresentationType == "ColorCode")
 			{
-				return new CustomColorValueViewModel(property, undoGroup, graphicObj, focusManager, factoryAggregator, targetService, propertyMarkerContainer, unityContainer, ColorSelectorType.ColorCode);
+				return new CustomColorValueViewModel(property, undoGroup, graphicObj, focusManager, factoryAggregator, targetService, propertyMarkerContainer, unityContainer, ColorSelectorType.RGB);
 			}
 
 			//Create Viewmodel based on Root PresentationType

@@ -10,7 +10,7 @@ using Bellero.SharedInterfaces.Interfaces;
 
 using Microsoft.Practices.Unity;
 
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.PropertyInspector.ViewModels
 {

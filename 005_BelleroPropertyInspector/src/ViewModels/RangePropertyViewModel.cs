@@ -7,7 +7,7 @@ using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.PropertyInspector.ViewModels

@@ -4,7 +4,7 @@ using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.SharedInterfaces.Constants;
 using Bellero.SharedInterfaces.Events;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System;
 using System.Windows;
 using System.ComponentModel;

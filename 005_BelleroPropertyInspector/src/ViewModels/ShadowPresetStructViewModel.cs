@@ -4,7 +4,7 @@ using Bellero.Infrastructure.Defines;
 using Bellero.PropertyInspector.ViewModels.PropertyViewModels;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -6,12 +6,13 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.Infrastructure.Constants;
+using Constants = Bellero.Infrastructure.Constants;
 using Bellero.PropertyInspector.Events;
 using Bellero.SharedInterfaces.Interfaces;
 
 using Microsoft.Practices.Unity;
 
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 using WPFLocalizeExtension.Extensions;
 

@@ -11,7 +11,7 @@ using Bellero.PropertyInspector.Events;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.PropertyInspector.ViewModels

@@ -7,7 +7,7 @@ using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -12,7 +12,7 @@ using Bellero.PropertyInspector.Interface;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Helpers;
+using BRASANO.MiviTia.Helpers;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -21,7 +21,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 
 using WPFLocalizeExtension.Extensions;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System.Globalization;
 
 namespace Bellero.PropertyInspector.ViewModels
@@ -62,8 +62,8 @@ namespace Bellero.PropertyInspector.ViewModels
 							ITargetService targetService,
 							IPropertyMarkerContainer propertyMarkerContainer,
 							IUnityContainer unityContainer,
-							PropertyInspectorMetadata rootMetadata,
-							Dictionary<string, object> initializationParameters
+							PropertyInspectorMetadata rootMetadata = null,
+							Dictionary<string, object> initializationParameters = null
 							)
 					: this(property, undoGroup, graphicObj, focusManager, factoryAggregator, targetService, propertyMarkerContainer, unityContainer, rootMetadata, null, initializationParameters, true)
 		{ }
@@ -598,7 +598,7 @@ namespace Bellero.PropertyInspector.ViewModels
 				}
 			}
 		}
-		protected override void UpdatePropertyAndValue(IPropertyValue newValue)
+		protected override void UpdatePropertyAndValue(IPropertyValue newValue = null)
 		{
 
 			var property = Property;

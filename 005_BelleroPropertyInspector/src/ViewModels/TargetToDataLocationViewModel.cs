@@ -1,5 +1,5 @@
-using BRASANO.BRASANOCore.Interfaces.Internal;
 using Bellero.DomainLayer.Services.Signals;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

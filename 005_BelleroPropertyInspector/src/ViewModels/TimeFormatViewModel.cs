@@ -9,7 +9,7 @@ using Bellero.Infrastructure.Helpers;
 using Bellero.PropertyInspector.Defines;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.PropertyInspector.ViewModels
 {

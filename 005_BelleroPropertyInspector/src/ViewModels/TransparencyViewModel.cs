@@ -8,7 +8,7 @@ using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.SharedInterfaces.Interfaces.EventComposition;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.PropertyInspector.ViewModels
 {

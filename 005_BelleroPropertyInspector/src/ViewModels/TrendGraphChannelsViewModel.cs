@@ -1,4 +1,4 @@
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.Infrastructure.Constants;
 using System;
 using System.Collections.Generic;

@@ -9,7 +9,7 @@ using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Unity;
 using Bellero.DomainLayer.Interface.Models.Variable;

@@ -11,7 +11,7 @@ using Bellero.SharedInterfaces.Interfaces;
 using Bellero.SharedInterfaces.Interfaces.EventComposition;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.PropertyInspector.ViewModels
 {

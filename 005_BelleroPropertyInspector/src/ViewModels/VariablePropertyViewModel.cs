@@ -9,7 +9,7 @@ using Bellero.PropertyInspector.Defines;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities.AutoCompleteHelper;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface.Helpers;
 

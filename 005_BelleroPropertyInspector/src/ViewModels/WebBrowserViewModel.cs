@@ -3,7 +3,7 @@ using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.Infrastructure.Helpers;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Mvvm;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System.ComponentModel;
 using Microsoft.Practices.Unity;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;

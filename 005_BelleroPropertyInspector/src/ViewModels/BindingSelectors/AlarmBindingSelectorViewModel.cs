@@ -1,4 +1,5 @@
 using System;
+using Bellero.DomainLayer.Interface.Services.Intellisense;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -26,6 +27,7 @@ using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Models.ScreenDesign.Properties;
 using Bellero.Infrastructure.Constants;
+using Constants = Bellero.Infrastructure.Constants;
 using Bellero.DomainLayer.Helpers.Extensions;
 
 namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
@@ -408,7 +410,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
 
 			// LogCount is an Int Value that we bind to c# backend. It won't be persisted
 			var logCount = CreateIntProperty("LogCount");
-			logCount.Bindable = Bindable.Server;
+			logCount.Bindable = Bindable.ReadOnly;
 			alarmGroupObj.Properties.Add(logCount);
 
 			// Create root node on tree

@@ -1,4 +1,5 @@
 using Bellero.DomainLayer.Interface;
+using Bellero.DomainLayer.Interface.Services.Intellisense;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.Target;
 using Bellero.DomainLayer.Interface.Services;

@@ -1,6 +1,7 @@
 namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
 {
     using System;
+    using Bellero.DomainLayer.Interface.Services.Intellisense;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.ComponentModel;
@@ -17,6 +18,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
     using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parsers;
     using Bellero.DomainLayer.Services.Variable;
     using Bellero.Infrastructure;
+    using Constants = Bellero.Infrastructure.Constants;
     using Bellero.Infrastructure.Events;
     using Bellero.Infrastructure.Helpers;
     using Bellero.Infrastructure.Interfaces.Variables;

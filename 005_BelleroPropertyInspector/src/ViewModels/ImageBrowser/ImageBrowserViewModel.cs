@@ -12,7 +12,7 @@ namespace Bellero.PropertyInspector.ViewModels.ImageBrowser
     using Bellero.DomainLayer.Interface.Services;
     using Bellero.DomainLayer.Interface.Services.Resource;
     using Bellero.Infrastructure.Helpers;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
     using Bellero.DomainLayer.Interface.Services.PropertyMarker;
     using Bellero.DomainLayer.Interface.Models.Resource;
 
