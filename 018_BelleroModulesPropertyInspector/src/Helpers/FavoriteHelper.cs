@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Bellero.Core.ApplicationServices;
 using Bellero.Core.PropertyInspector;
-using Bellero.Core.PropertySystem;
-using Bellero.Core.PropertySystem.Utilities;
 using Bellero.Shared.Extensions;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -20,12 +21,14 @@ namespace Bellero.Core.ApplicationServices
 
     /// <summary>
     /// Keeps the user settings as XML in the user's local application data; each value is stored in its XML serialized
-    /// form, so any public type with a parameterless constructor can be kept.
+    /// form, so any public type with a parameterless constructor can be kept. A settings part that tells its changes
+    /// (INotifyPropertyChanged) is handed out as one instance, and stored and saved each time it changes.
     /// </summary>
     public class AppSettings : IAppSettings
     {
         private readonly string _filePath;
         private readonly Dictionary<string, string> _values = new Dictionary<string, string>(StringComparer.Ordinal);
+        private readonly Dictionary<string, object> _parts = new Dictionary<string, object>(StringComparer.Ordinal);
 
         public AppSettings() : this(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Bellero", "AppSettings.xml"))
         {
@@ -49,6 +52,30 @@ namespace Bellero.Core.ApplicationServices
 
         public T GetValue<T>(string key)
         {
+            if (_parts.TryGetValue(key, out var part) && part is T kept)
+            {
+                return kept;
+            }
+
+            var value = ReadValue<T>(key);
+            if (value is INotifyPropertyChanged changing)
+            {
+                _parts[key] = value;
+                changing.PropertyChanged += (sender, e) =>
+                {
+                    if (_parts.TryGetValue(key, out var current) && ReferenceEquals(current, sender))
+                    {
+                        SetValue(key, sender);
+                        Save();
+                    }
+                };
+            }
+
+            return value;
+        }
+
+        private T ReadValue<T>(string key)
+        {
             if (_values.TryGetValue(key, out var text))
             {
                 using (var reader = new StringReader(text))
@@ -62,6 +89,11 @@ namespace Bellero.Core.ApplicationServices
 
         public void SetValue(string key, object value)
         {
+            if (_parts.TryGetValue(key, out var part) && !ReferenceEquals(part, value))
+            {
+                _parts.Remove(key);
+            }
+
             if (value == null)
             {
                 _values.Remove(key);

@@ -92,6 +92,21 @@ namespace Bellero.Core.PropertyInspector
 
             return owner;
         }
+
+        private bool _isFavorite;
+
+        /// <summary>The editor this one is a member of (a struct's or a list's); null for a top-level editor.</summary>
+        public PropertyEditorItem Parent { get; internal set; }
+
+        /// <summary>The full name of the edited property ("Font.Size").</summary>
+        public string FullName => Context.FullName;
+
+        /// <summary>Whether the user marked the property as a favourite of its kind of object.</summary>
+        public bool IsFavorite
+        {
+            get => _isFavorite;
+            set => SetProperty(ref _isFavorite, value);
+        }
     }
 
     /// <summary>An editor of a property with one value.</summary>

@@ -32,5 +32,11 @@ namespace Bellero.Core.PropertyInspector
 
         /// <summary>Commits a new value of the property (a value, or a patch of the object).</summary>
         public Func<object, Task> CommitValueAsync { get; set; }
+
+        /// <summary>The definitions of the property in the selected objects, in the order of <see cref="PropertyObjects"/>.</summary>
+        public IList<PropertyDefinition> PropertyDefinitions { get; set; } = new List<PropertyDefinition>();
+
+        /// <summary>The property's definition in the first selected object; null when it has none.</summary>
+        public PropertyDefinition GetPrimaryPropertyDefinition() => PropertyDefinitions.Count > 0 ? PropertyDefinitions[0] : null;
     }
 }

@@ -10,6 +10,9 @@ namespace Domain.Core.PropertySystem
 
         /// <summary>The key of the property's shown name; empty to show <see cref="PropertyName"/>.</summary>
         public string LocalizationKey { get; set; }
+
+        /// <summary>For a list property: the index its first element is named by (0 or 1).</summary>
+        public int ListStartIndex { get; set; }
     }
 
     /// <summary>The property definitions of the kinds of objects of a store.</summary>

@@ -1,0 +1,24 @@
+using System;
+
+namespace Domain.Core.PropertySystem
+{
+    /// <summary>
+    /// The full name of a property is the path of property names from the object down to it, joined by dots
+    /// ("Items.2.Color"); an element of a list property is named by its index.
+    /// </summary>
+    public static class PropertyExtensions
+    {
+        public const char PropertyNameSeparator = '.';
+
+        /// <summary>The property names of a full name, from the object down.</summary>
+        public static string[] SplitPropertyNames(this string propertyFullName) =>
+            string.IsNullOrEmpty(propertyFullName) ? Array.Empty<string>() : propertyFullName.Split(PropertyNameSeparator);
+
+        /// <summary>The full name of a path of property names.</summary>
+        public static string JoinPropertyNames(params string[] propertyNames) =>
+            string.Join(PropertyNameSeparator.ToString(), propertyNames ?? throw new ArgumentNullException(nameof(propertyNames)));
+
+        /// <summary>The full name of a path of property names (as <see cref="JoinPropertyNames"/>).</summary>
+        public static string CombinePropertyNames(params string[] propertyNames) => JoinPropertyNames(propertyNames);
+    }
+}
