@@ -12,7 +12,7 @@ namespace Bellero.PropertyInspector.Defines
         /// </summary>
         public static List<VariableTypes> UnsupportedLevelVariables = new List<VariableTypes>
                                                               {
-                                                                   VariableTypes.Boolean, VariableTypes.Block, VariableTypes.RandomAccess, VariableTypes.FiFo, VariableTypes.LiFo, VariableTypes.Array, VariableTypes.Frames, VariableTypes.None
+                                                                   VariableTypes.BOOL, VariableTypes.Block, VariableTypes.RandomAccess, VariableTypes.FiFo, VariableTypes.LiFo, VariableTypes.Array, VariableTypes.Frames, VariableTypes.NONE
                                                               };
     }
 }

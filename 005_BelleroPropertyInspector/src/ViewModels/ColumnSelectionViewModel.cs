@@ -37,6 +37,10 @@ namespace Bellero.PropertyInspector.ViewModels
         /// </summary>
         private readonly IPropertyObject graphicObject;
 
+        private readonly IUnityContainer _unityContainer;
+
+        private System.Collections.ObjectModel.ObservableCollection<AbstractPropertyViewModel> items;
+
         /// <summary>
         /// Stores the current list of IPropertyCollectionValue
         /// </summary>

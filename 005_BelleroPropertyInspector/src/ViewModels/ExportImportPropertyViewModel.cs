@@ -240,16 +240,16 @@ namespace Bellero.PropertyInspector.ViewModels
 
             if (TargetService?.Target?.TargetDeviceInfo?.SeriesName == "HMIST6" || TargetService?.Target?.TargetDeviceInfo?.SeriesName == "ST6000")
             {
-                Items.Add(new EnumValueItem((int)RecipeExportImportDataLocation.LocalDrive, RecipeExportImportDataLocation.LocalDrive.ToString(), "PI_DATALOCATION_LOCALSTORAGE"));
+                Items.Add(new EnumValueItem((int)RecipeExportImportDataLocation.LocalStorage, RecipeExportImportDataLocation.LocalStorage.ToString(), "PI_DATALOCATION_LOCALSTORAGE"));
                 // Show USB option for ST6000 only if atleast 1 USB port is available
                 if (TargetService?.Target?.TargetDeviceInfo?.UsbPortCount > 0)
-                    Items.Add(new EnumValueItem((int)RecipeExportImportDataLocation.UsbStorage, RecipeExportImportDataLocation.UsbStorage.ToString(), "PI_SAVEIN_USB"));
+                    Items.Add(new EnumValueItem((int)RecipeExportImportDataLocation.USBStorage, RecipeExportImportDataLocation.USBStorage.ToString(), "PI_SAVEIN_USB"));
             }
             else
             {
                 // Show USB option for all others only if atleast 1 USB port is available
                 if (TargetService?.Target?.TargetDeviceInfo?.UsbPortCount > 0)
-                    Items.Add(new EnumValueItem((int)RecipeExportImportDataLocation.UsbStorage, RecipeExportImportDataLocation.UsbStorage.ToString(), "PI_SAVEIN_USB"));
+                    Items.Add(new EnumValueItem((int)RecipeExportImportDataLocation.USBStorage, RecipeExportImportDataLocation.USBStorage.ToString(), "PI_SAVEIN_USB"));
                 // Show SD Card option for all others only if SD Card is available
                 if (TargetService?.Target?.TargetDeviceInfo?.SDCard > 0)
                     Items.Add(new EnumValueItem((int)RecipeExportImportDataLocation.SDCard, RecipeExportImportDataLocation.SDCard.ToString(), "PI_SAVEIN_SDCARD"));

@@ -103,7 +103,7 @@ namespace Bellero.PropertyInspector.ViewModels
 
             set
             {
-                this.SetProperty(ref this.isBindingChildren, value, () => this.IsBindingChildren);
+                this.SetProperty(ref this.isBindingChildren, value);
             }
         }
 
@@ -130,7 +130,7 @@ namespace Bellero.PropertyInspector.ViewModels
 
             set
             {
-                this.SetProperty(ref this.items, value, () => this.Items);
+                this.SetProperty(ref this.items, value);
             }
         }
 

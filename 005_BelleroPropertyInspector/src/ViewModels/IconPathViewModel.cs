@@ -6,6 +6,7 @@ using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces.Services;
 using Bellero.PropertyInspector.ViewModels.ImageBrowser;
 using Bellero.SharedInterfaces.Interfaces;
+using Bellero.SharedInterfaces.Extensions;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Unity;

@@ -7,6 +7,7 @@ using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces.ScreenDesign;
 using Bellero.SharedInterfaces.Interfaces;
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces.EventComposition;
 using Microsoft.Practices.Unity;
 using BRASANO.MiviTia.Interfaces.Internal;

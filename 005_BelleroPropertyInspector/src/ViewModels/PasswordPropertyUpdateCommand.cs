@@ -1,3 +1,4 @@
+using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.Infrastructure.Helpers;
 using Bellero.SharedInterfaces.Interfaces;
 

@@ -57,7 +57,7 @@ namespace Bellero.PropertyInspector.ViewModels
 		/// <param name="targetService">Target service</param>	 
 		/// <param name="rootMetadata">Property inspector meta object</param>	
 		/// <returns>Created instance for PropertyViewModel or its derived class</returns>
-		public static AbstractPropertyViewModel CreateViewModel(IProperty property,
+		public static AbstractPropertyViewModel CreateViewModel(this IProperty property,
 		                                                        IUndoRedoGroup undoGroup,
 		                                                        IPropertyObject graphicObj,
 		                                                        IScreenFocusManager focusManager,

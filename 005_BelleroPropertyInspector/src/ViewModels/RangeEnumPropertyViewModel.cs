@@ -45,7 +45,7 @@ namespace Bellero.PropertyInspector.ViewModels
             // name then sets the final error state.
             this.OnPropertyChanged(Property, new PropertyChangedEventArgs(Property.Name));
 
-            (Property as IBindableProperty)?.AddError(new ErrorIdentifier(ErrorLevels.Fatal, string.Empty));
+            (Property as IBindableProperty)?.AddError(new ErrorIdentifier(ErrorLevels.Critical, string.Empty));
             (TargetObject as IModelValidate)?.Validate(Property.GetFullName());
         }
     }

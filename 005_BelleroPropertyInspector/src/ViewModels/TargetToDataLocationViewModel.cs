@@ -203,7 +203,7 @@ namespace Bellero.PropertyInspector.ViewModels
       }
       if (TargetService?.Target?.TargetDeviceInfo?.UsbPortCount > 0)
       {
-        Items.Add(new EnumValueItem((int)DataLocation.USB, DataLocation.USB.ToString(), "PI_SAVEIN_USB"));
+        Items.Add(new EnumValueItem((int)DataLocation.USBStorage, DataLocation.USBStorage.ToString(), "PI_SAVEIN_USB"));
       }
       UpdateSelectedItem();
     }

@@ -37,16 +37,16 @@ namespace Bellero.PropertyInspector.ViewModels
       {
         switch (viewModel.VariableType)
         {
-          case VariableTypes.Byte:
-          case VariableTypes.Int16:
-          case VariableTypes.Int32:
-          case VariableTypes.Int64:
-          case VariableTypes.SByte:
-          case VariableTypes.UInt16:
-          case VariableTypes.UInt32:
-          case VariableTypes.UInt64:
-          case VariableTypes.Float32:
-          case VariableTypes.Float64:
+          case VariableTypes.USINT:
+          case VariableTypes.INT:
+          case VariableTypes.DINT:
+          case VariableTypes.LINT:
+          case VariableTypes.SINT:
+          case VariableTypes.UINT:
+          case VariableTypes.UDINT:
+          case VariableTypes.ULINT:
+          case VariableTypes.REAL:
+          case VariableTypes.LREAL:
           case VariableTypes.BCD:
           case VariableTypes.BCDHi:
           case VariableTypes.BCDLo:
@@ -57,11 +57,11 @@ namespace Bellero.PropertyInspector.ViewModels
           case VariableTypes.COctetsH1L2:
             viewModel.InitialValue = "0";
             break;
-          case VariableTypes.MBCSString:
-          case VariableTypes.UCS2String:
+          case VariableTypes.STRING:
+          case VariableTypes.WSTRING:
             viewModel.InitialValue = string.Empty;
             break;
-          case VariableTypes.Boolean:
+          case VariableTypes.BOOL:
             // Lower-casing bool.FalseString gives "false", matching the lower-case text stored for
             // initial values.
             viewModel.InitialValue = bool.FalseString.ToLower();

@@ -494,7 +494,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
                 // A type name that parses to a built-in type other than None is created as a
                 // built-in variable. Any other name is passed to the service as it is.
                 Enum.TryParse(selectedType.Name, out VariableTypes variableType);
-                if (variableType != VariableTypes.None)
+                if (variableType != VariableTypes.NONE)
                 {
                     variable = this._variableService.Create(variableType.ToString(), 0, null, true);
                 }
@@ -597,7 +597,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
             }
 
             // Containers come first, followed by every Boolean variable.
-            return containers.Concat(this.TargetService.VariableService.Variables.Where(x => x.VariableType == VariableTypes.Boolean));
+            return containers.Concat(this.TargetService.VariableService.Variables.Where(x => x.VariableType == VariableTypes.BOOL));
         }
 
         /// <summary>
@@ -668,7 +668,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
         {
             if (string.IsNullOrWhiteSpace(variable.VariableParent))
             {
-                return variable.FlattenChildren().FirstOrDefault(v => v.VariableType == VariableTypes.Boolean) != null;
+                return variable.FlattenChildren().FirstOrDefault(v => v.VariableType == VariableTypes.BOOL) != null;
             }
 
             return false;

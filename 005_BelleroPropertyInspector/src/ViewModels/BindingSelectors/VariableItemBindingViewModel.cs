@@ -190,7 +190,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
 				// fall back to the plain VariableType name.
 				if (Model.VariableType == VariableTypes.UDT && Model.UdtType != null && string.IsNullOrEmpty(Model.VariableParent))
 				{
-                    if (Model.UdtType.VarTypeName.Equals(UdtTypes.TYPE_ARRAY))
+                    if (Model.UdtType.VarTypeName.Equals(UdtTypes.Array))
 	                {
 		                // Builds e.g. "INT[0...9,1...3]" from dimensions 0..9 and 1..3; the
 		                // trailing comma is removed below, so an empty dimension list would remove
@@ -265,7 +265,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
 					{
                         // None accepts every leaf, Bool only BOOLEAN leaves, Level every type not
                         // listed in UnsupportedLevelVariables.
-                        if (selectorType == VariableSelectorType.None || (selectorType == VariableSelectorType.Bool && item.VariableType == VariableTypes.BOOLEAN) || (selectorType == VariableSelectorType.Level && !VariableSelectorConstants.UnsupportedLevelVariables.Contains(item.VariableType)))
+                        if (selectorType == VariableSelectorType.None || (selectorType == VariableSelectorType.Bool && item.VariableType == VariableTypes.BOOL) || (selectorType == VariableSelectorType.Level && !VariableSelectorConstants.UnsupportedLevelVariables.Contains(item.VariableType)))
 						{
 							variableList.Add(item);
 							// Child rows are created without a selector type, so their own nested
@@ -281,7 +281,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
                 // plain variable gets no child row of itself.
                 if (variable.VariableParent != null)
 				{
-                   if (selectorType == VariableSelectorType.None || (selectorType == VariableSelectorType.Bool && variable.VariableType == VariableTypes.BOOLEAN) || (selectorType == VariableSelectorType.Level && !VariableSelectorConstants.UnsupportedLevelVariables.Contains(variable.VariableType)))
+                   if (selectorType == VariableSelectorType.None || (selectorType == VariableSelectorType.Bool && variable.VariableType == VariableTypes.BOOL) || (selectorType == VariableSelectorType.Level && !VariableSelectorConstants.UnsupportedLevelVariables.Contains(variable.VariableType)))
 					{
 						_children.Add(new VariableItemBindingViewModel(variable, isVariableSelected));
 					}
