@@ -83,7 +83,7 @@ namespace Bellero.PropertyInspector.ViewModels
 
             _isColorIdInitially = colorElement.UseColorId;
 
-            _colorSelectorType = colorElement.UseColorId ? ColorSelectorType.ColorId : ColorSelectorType.Rgb;
+            _colorSelectorType = colorElement.UseColorId ? ColorSelectorType.ID : ColorSelectorType.RGB;
 
             _selectedColor = colorElement;
 
@@ -252,11 +252,11 @@ namespace Bellero.PropertyInspector.ViewModels
             // change fires.
             if (_isColorIdInitially)
             {
-                ColorSelectorType = ColorSelectorType.ColorId;
+                ColorSelectorType = ColorSelectorType.ID;
             }
             else
             {
-                ColorSelectorType = ColorSelectorType.Rgb;
+                ColorSelectorType = ColorSelectorType.RGB;
             }
 
             // With no default from either source, this resolves colour ID mode with value 0.
@@ -269,7 +269,7 @@ namespace Bellero.PropertyInspector.ViewModels
             UpdatePropertyAndValue(binding);
             // The selector mode travels with the binding so the receiver knows whether the bound
             // value is an index or RGB.
-            ColorChangedEventHandler?.Invoke(this, new ColorValueChangedEventArgs(Name) { Value = (Object)binding, ColorIndexEnabled = ColorSelectorType.Equals(ColorSelectorType.ColorId) });
+            ColorChangedEventHandler?.Invoke(this, new ColorValueChangedEventArgs(Name) { Value = (Object)binding, ColorIndexEnabled = ColorSelectorType.Equals(ColorSelectorType.ID) });
         }
 
         #endregion
