@@ -18,7 +18,7 @@ namespace Bellero.PropertyInspector.ViewModels
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.PubSubEvents;
     using Microsoft.Practices.Unity;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
     using DomainLayer.Services.ScreenDesign;
 
     #endregion
@@ -103,7 +103,7 @@ namespace Bellero.PropertyInspector.ViewModels
 
             set
             {
-                this.SetProperty(ref this.isBindingChildren, value, () => this.IsBindingChildren);
+                this.SetProperty(ref this.isBindingChildren, value);
             }
         }
 
@@ -130,7 +130,7 @@ namespace Bellero.PropertyInspector.ViewModels
 
             set
             {
-                this.SetProperty(ref this.items, value, () => this.Items);
+                this.SetProperty(ref this.items, value);
             }
         }
 

@@ -6,6 +6,7 @@ using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces.Services;
 using Bellero.PropertyInspector.ViewModels.ImageBrowser;
 using Bellero.SharedInterfaces.Interfaces;
+using Bellero.SharedInterfaces.Extensions;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Unity;
@@ -19,7 +20,7 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.DomainLayer.Interface.Services.Resource;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Microsoft.Practices.Prism.PubSubEvents;
 
 namespace Bellero.PropertyInspector.ViewModels

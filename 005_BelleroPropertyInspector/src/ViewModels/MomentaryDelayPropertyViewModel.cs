@@ -7,9 +7,10 @@ using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces.ScreenDesign;
 using Bellero.SharedInterfaces.Interfaces;
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces.EventComposition;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.PropertyInspector.ViewModels
 {

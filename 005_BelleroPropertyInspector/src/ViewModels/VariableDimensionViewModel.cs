@@ -1,5 +1,6 @@
 using System;
 using System.Linq.Expressions;
+using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
@@ -11,7 +12,7 @@ using Bellero.SharedInterfaces.Interfaces;
 using Bellero.SharedInterfaces.Interfaces.EventComposition;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.PropertyInspector.ViewModels
 {

@@ -1,6 +1,7 @@
 namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
 {
     using System;
+    using Bellero.DomainLayer.Interface.Services.Intellisense;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.ComponentModel;
@@ -17,6 +18,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
     using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parsers;
     using Bellero.DomainLayer.Services.Variable;
     using Bellero.Infrastructure;
+    using Constants = Bellero.Infrastructure.Constants;
     using Bellero.Infrastructure.Events;
     using Bellero.Infrastructure.Helpers;
     using Bellero.Infrastructure.Interfaces.Variables;
@@ -492,7 +494,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
                 // A type name that parses to a built-in type other than None is created as a
                 // built-in variable. Any other name is passed to the service as it is.
                 Enum.TryParse(selectedType.Name, out VariableTypes variableType);
-                if (variableType != VariableTypes.None)
+                if (variableType != VariableTypes.NONE)
                 {
                     variable = this._variableService.Create(variableType.ToString(), 0, null, true);
                 }
@@ -595,7 +597,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
             }
 
             // Containers come first, followed by every Boolean variable.
-            return containers.Concat(this.TargetService.VariableService.Variables.Where(x => x.VariableType == VariableTypes.Boolean));
+            return containers.Concat(this.TargetService.VariableService.Variables.Where(x => x.VariableType == VariableTypes.BOOL));
         }
 
         /// <summary>
@@ -666,7 +668,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
         {
             if (string.IsNullOrWhiteSpace(variable.VariableParent))
             {
-                return variable.FlattenChildren().FirstOrDefault(v => v.VariableType == VariableTypes.Boolean) != null;
+                return variable.FlattenChildren().FirstOrDefault(v => v.VariableType == VariableTypes.BOOL) != null;
             }
 
             return false;
