@@ -278,14 +278,18 @@ namespace JaldeMex.SymbolSharing
             get
             {
                 if (_Connection == null || !_Connection.Exist()) return false;
-                // A file to be written need not exist yet: when a destination is wished and the
-                // format writes, a new file in an existing folder is ready.
-                if (_WishedAccess != SymbolsFormatAccess.ReadSource && _Format != null && _Format.FormatAccess != SymbolsFormatAccess.ReadSource
-                    && _Connection is SimpleFileConnection && !File.Exists(_Connection.IdentifierName)) return true;
+                if (IsNewFile) return true;
                 SourceValidateConnectionStatus Status = _Connection.Validate();
                 return Status == SourceValidateConnectionStatus.OK;
             }
         }
+
+        /// <summary>
+        /// A file to be written need not exist yet: when a destination is wished and the format
+        /// writes, a missing file is a new one, with nothing to read.
+        /// </summary>
+        private bool IsNewFile => _WishedAccess != SymbolsFormatAccess.ReadSource && _Format != null && _Format.FormatAccess != SymbolsFormatAccess.ReadSource
+            && _Connection is SimpleFileConnection && !File.Exists(_Connection.IdentifierName);
 
         /// <summary>Selects the format by ID and creates its module and a connection of it.</summary>
         public bool SelectLinkFormat(string FormatID)
@@ -331,7 +335,7 @@ namespace JaldeMex.SymbolSharing
             return CreatesTheLink(LinkName, LinkComment, _Format != null && _Format.FormatAccess != SymbolsFormatAccess.ReadTarget);
         }
 
-        /// <summary>Creates the link; when ReadSource is set, the module reads the source into it.</summary>
+        /// <summary>Creates the link; when ReadSource is set, the module reads the source into it, unless it is a new file.</summary>
         public ISymbolsLink CreatesTheLink(string LinkName, string LinkComment, bool ReadSource)
         {
             if (_Format == null || _Module == null) return null;
@@ -340,7 +344,7 @@ namespace JaldeMex.SymbolSharing
             TheLink.AttachModule(_Module);
             if (!string.IsNullOrEmpty(LinkName)) TheLink.Name = LinkName;
             if (!string.IsNullOrEmpty(LinkComment)) TheLink.Comment.SetMonolanguageString(LinkComment, System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
-            if (ReadSource)
+            if (ReadSource && !IsNewFile)
             {
                 SubscribeResult Result = TheLink.Read();
                 if (Result != SubscribeResult.Success && TheLink.DataErrors.Count == 0)
