@@ -31,15 +31,15 @@ namespace Bellero.Modules.FeedbackZone.ViewModels
                 // If the locator yields no type service, Path is never assigned.
                 if ( variableTypeService != null )
                 {
-                    // A Type equal to the UDT_STRUCT name resolves the ID as a structure element;
+                    // A Type equal to the Structure name resolves the ID as a structure element;
                     // any other value resolves it as a variable type.
-                    var variableType = item.Type == UdtTypes.UDT_STRUCT.ToString() ? ( IVariableType ) variableTypeService.GetStructureElementById( item.VariableID ) :
+                    var variableType = item.Type == UdtTypes.Structure.ToString() ? ( IVariableType ) variableTypeService.GetStructureElementById( item.VariableID ) :
                          ( IVariableType ) variableTypeService.GetVariableTypeById( item.VariableID );
 
                     var path = new StringBuilder();
 
                     // The type prefix is added even when the lookup fails, which gives a path such
-                    // as "UDT_STRUCT.".
+                    // as "Structure.".
                     if ( !string.IsNullOrEmpty( item.Type ) )
                     {
                         path.Append( item.Type + "." );
