@@ -27,6 +27,10 @@ namespace Bellero.DomainLayer.Interface
         TIME,
         DATE,
         TIME_OF_DAY,
-        DATE_AND_TIME        
+        DATE_AND_TIME,
+        String,
+        Array,
+        Unknown,
+        Undeclared
     }
 }

@@ -1,15 +1,13 @@
-using Bellero.Resources;
 using Bellero.DomainLayer.Interface.Models.Variable;
 using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
 using Bellero.DomainLayer.Interface.Services.Variable;
 using Bellero.Infrastructure.Interfaces.Variables;
-using Bellero.Infrastructure.Providers.LocalizedEnumProvider;
 using Bellero.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Bellero.DomainLayer.Interface;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.Infrastructure.Helpers
 {

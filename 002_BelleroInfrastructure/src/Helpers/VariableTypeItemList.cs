@@ -1,5 +1,4 @@
 using Bellero.DomainLayer.Interface;
-using Bellero.Resources;
 using Bellero.Infrastructure.Interfaces.Variables;
 using Bellero.Utilities;
 using System;
