@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
-using Bellero.Infrastructure.Common;
 using Bellero.PropertyInspector.ViewModels.PropertyMarkerMenuItems;
 
 namespace Bellero.Modules.CrossReference

@@ -1,5 +1,4 @@
 using Bellero.Core.Localization;
-using Bellero.Resources;
 
 namespace Bellero.Modules.CrossReference.ViewModels
 {
