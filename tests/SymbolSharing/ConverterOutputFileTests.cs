@@ -42,6 +42,15 @@ namespace Bellero.Tests.SymbolSharing
             Assert.Empty(Errors);
         }
 
+        [Fact]
+        public void ConvertingAnInputFileThatDoesNotExistFails()
+        {
+            SymbolsConverter.Converter Cvt = new SymbolsConverter.Converter { SourceFormat = "EX001", InputFileName = Path.Combine(Folder, "none.sym"), OutputFileName = Path.Combine(Folder, "none.L5X") };
+
+            Assert.False(Cvt.Convert());
+            Assert.False(File.Exists(Path.Combine(Folder, "none.L5X")));
+        }
+
         public void Dispose()
         {
             SymbolsSharingManager.OnError -= Collect;
