@@ -9,6 +9,7 @@ namespace Bellero.Infrastructure.Helpers
     using System.Linq;
     using System.Xml.Linq;
     using System.Xml.XPath;
+    using Bellero.DomainLayer.Interface.Models.Device;
     using Bellero.SharedInterfaces.Helper;
     using Bellero.SharedInterfaces.Interfaces;
     using Bellero.Utilities;
@@ -2991,21 +2992,21 @@ namespace Bellero.Infrastructure.Helpers
                     // The port kinds are combined as flags. For example, COMPort plus Ethernet
                     // sets both the Serial and Ethernet bits.
                     case "COMPort":
-                        ret = ret | (int)AvailablePorts.Serial;
+                        ret = ret | (int)PortType.COM;
                         break;
                     case "Ethernet":
-                        ret = ret | (int)AvailablePorts.Ethernet;
+                        ret = ret | (int)PortType.Ethernet;
                         break;
                     case "USBPort":
-                        ret = ret | (int)AvailablePorts.USB;
+                        ret = ret | (int)PortType.USB;
                         break;
                     case "Profibus":
-                        ret = ret | (int)AvailablePorts.DPV1;
+                        ret = ret | (int)PortType.Profibus;
                         break;
                     case "CanOpen":
                     // CanOpen and SupportsCopla set the same COPLA flag.
                     case "SupportsCopla":
-                        ret = ret | (int)AvailablePorts.COPLA;
+                        ret = ret | (int)PortType.CanOpen;
                         break;
                 }
             }

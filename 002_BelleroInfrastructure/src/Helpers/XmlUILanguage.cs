@@ -135,6 +135,11 @@ namespace Bellero.Infrastructure.Helpers
 
         [XmlElement(ElementName = "Property")]
         public List<XmlProperty> Property { get; set; }
+
+        /// <summary>The keys under which a driver's description lists its properties, its equipment and its conditions.</summary>
+        public const string Properties = "Properties";
+        public const string Children = "Children";
+        public const string Conditions = "Conditions";
     }
 
     [XmlRoot(ElementName = "TypeDefinition")]
