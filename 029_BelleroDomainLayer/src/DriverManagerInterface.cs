@@ -458,7 +458,7 @@ namespace Bellero.DomainLayer
             List<IProperty> listOfProperties = new List<IProperty>();
             // Nested properties are flattened into one list; only the first occurrence of a name
             // is kept, so descendants never overwrite an earlier entry.
-            equipment.Properties.PropertiesDescendantsAndSelf(listOfProperties);
+            CommonHelper.PropertiesDescendantsAndSelf(equipment.Properties, listOfProperties);
             foreach (var property in listOfProperties)
             {
                 if (!properties.ContainsKey(property.Name))

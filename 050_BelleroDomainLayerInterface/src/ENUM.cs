@@ -388,7 +388,8 @@ namespace Bellero.DomainLayer.Interface
         OverRangeError = 3,
         InvalidDataTypeError = 4,
         UnsupportedDataTypeError = 5,
-        MismatchDataTypeError = 6
+        MismatchDataTypeError = 6,
+        ModuleNotFound = 7
     }
 
     public enum Rounding
