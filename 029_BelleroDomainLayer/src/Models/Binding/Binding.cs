@@ -162,7 +162,7 @@ namespace Bellero.DomainLayer.Models.Binding
         /// </summary>
         public virtual bool ValidatePropertyBindableProperty(IProperty targetProperty, IProperty sourceProperty, BindingMode mode, string sourceName = "")
         {
-            if (targetProperty.Bindable == Bellero.SharedInterfaces.Defines.Bindable.None || targetProperty.Bindable == Bellero.SharedInterfaces.Defines.Bindable.Source)
+            if (targetProperty.Bindable == Bellero.SharedInterfaces.Defines.Bindable.None || targetProperty.Bindable == Bellero.SharedInterfaces.Defines.Bindable.ReadOnly)
             {
                 (targetProperty as IBindableProperty)?.AddError(new ErrorIdentifier(ErrorLevels.Error, TargetBindabeError,
                     targetProperty.Name));
@@ -173,7 +173,7 @@ namespace Bellero.DomainLayer.Models.Binding
                 targetProperty.Name));
 
             // A missing source property is treated as Source, which can be bound one way only.
-            Bindable binding = sourceProperty?.Bindable ?? Bellero.SharedInterfaces.Defines.Bindable.Source;
+            Bindable binding = sourceProperty?.Bindable ?? Bellero.SharedInterfaces.Defines.Bindable.ReadOnly;
 
             if (binding == Bellero.SharedInterfaces.Defines.Bindable.None)
             {
@@ -186,7 +186,7 @@ namespace Bellero.DomainLayer.Models.Binding
                 sourceProperty?.Name ?? sourceName));
 
             // A two-way binding needs a source that can be bound in both directions.
-            if (mode == BindingMode.TwoWay && binding != Bellero.SharedInterfaces.Defines.Bindable.Both)
+            if (mode == BindingMode.TwoWay && binding != Bellero.SharedInterfaces.Defines.Bindable.ReadWrite)
             {
                 (targetProperty as IBindableProperty)?.AddError(new ErrorIdentifier(ErrorLevels.Error, SourceTwoBindabeError,
                     sourceProperty?.Name ?? sourceName));
@@ -463,7 +463,7 @@ namespace Bellero.DomainLayer.Models.Binding
 
         private static HashSet<string> GetAllowedTypeList()
         {
-            var noneVariableType = VariableTypes.None.ToString();
+            var noneVariableType = VariableTypes.NONE.ToString();
             var allowedTypes = new HashSet<string>(
                                     Enum.GetNames(typeof(VariableTypes))
                                         .Where(x => x != noneVariableType),

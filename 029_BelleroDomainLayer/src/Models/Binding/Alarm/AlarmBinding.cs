@@ -107,7 +107,7 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
 
             data.TryGetValue("Mode", out string mode);
             // Any mode other than "Two", including a missing one, becomes one-way.
-            Mode = mode == BindingMode.Two.ToString() ? BindingMode.Two : BindingMode.One;
+            Mode = mode == BindingMode.TwoWay.ToString() ? BindingMode.TwoWay : BindingMode.OneWay;
 
             data.TryGetValue("FallbackValue", out IPropertyValue fallbackValue);
             FallbackValue = fallbackValue;

@@ -78,9 +78,9 @@ namespace Bellero.DomainLayer.Models.Binding.Converter
             }
 
             if (BindingHelper.OneWaySupportedConverter.Contains(newConverterType)
-                && (this.TargetProperty.Value as IBinding)?.Mode == BindingMode.TWO_WAY)
+                && (this.TargetProperty.Value as IBinding)?.Mode == BindingMode.TwoWay)
             {
-                ((IBinding)this.TargetProperty.Value).Mode = BindingMode.ONE_WAY;
+                ((IBinding)this.TargetProperty.Value).Mode = BindingMode.OneWay;
                 return true;
             }
 
@@ -102,7 +102,7 @@ namespace Bellero.DomainLayer.Models.Binding.Converter
             {
                 target.AddError(
                     new ErrorIdentifier(
-                        ErrorLevels.NONE,
+                        ErrorLevels.None,
                         "ERROR_MESSAGE_CONVERTER_UNDEFINED",
                         this.TargetProperty.Name));
             }
@@ -130,7 +130,7 @@ namespace Bellero.DomainLayer.Models.Binding.Converter
                 {
                     type = "Numeric";
                 }
-                else if (this.Converter.Type == ConverterTypes.RANGE.ToString())
+                else if (this.Converter.Type == ConverterTypes.Range.ToString())
                 {
                     if (this.Converter.Properties != null)
                     {
@@ -144,7 +144,7 @@ namespace Bellero.DomainLayer.Models.Binding.Converter
                         type = string.Empty;
                     }
                 }
-                else if (this.Converter.Type == ConverterTypes.EXPRESSION.ToString())
+                else if (this.Converter.Type == ConverterTypes.Expression.ToString())
                 {
                     // An expression converter's type is taken from the sources of its inner
                     // expression binding.

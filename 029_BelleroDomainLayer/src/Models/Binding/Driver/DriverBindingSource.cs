@@ -128,7 +128,7 @@ namespace Bellero.DomainLayer.Models.Binding.Driver
             ErrorLevels level = ErrorLevels.ERROR;
             if (SourceObject == null)
             {
-                level = ErrorLevels.NO_ERROR;
+                level = ErrorLevels.NoError;
             }
             (TargetProperty as IBindableProperty)?.AddError(new ErrorIdentifier(level, "ERROR_MESSAGE_UNDEFINED", TargetProperty.Name));
         }

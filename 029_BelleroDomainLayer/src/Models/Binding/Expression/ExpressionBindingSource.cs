@@ -313,19 +313,19 @@ namespace Bellero.DomainLayer.Models.Binding.Expression
         {
             if (ElementName.Contains("[undefined]"))
             {
-                (TargetProperty as IBindableProperty)?.AddError(new ErrorIdentifier(ErrorLevels.ERROR_LEVEL_ERROR,
+                (TargetProperty as IBindableProperty)?.AddError(new ErrorIdentifier(ErrorLevels.Error,
                     "ERROR_MESSAGE_UNDEFINED", TargetProperty.Name));
             }
             else
             {
-                (TargetProperty as IBindableProperty)?.AddError(new ErrorIdentifier(ErrorLevels.ERROR_LEVEL_INFORMATION,
+                (TargetProperty as IBindableProperty)?.AddError(new ErrorIdentifier(ErrorLevels.Information,
                     "ERROR_MESSAGE_UNDEFINED", TargetProperty.Name));
             }
         }
 
         private void AddErrorAndUpdateBinding(string messageKey, params object[] messageParameters)
         {
-            (TargetProperty as IBindableProperty)?.AddError(new ErrorIdentifier(ErrorLevels.ERROR_LEVEL_ERROR, messageKey, messageParameters));
+            (TargetProperty as IBindableProperty)?.AddError(new ErrorIdentifier(ErrorLevels.Error, messageKey, messageParameters));
             _bindings.ForEach(binding => { binding.Source.BindingSourceValueUpdated -= Source_BindingSourceValueUpdated; });
 
             _bindings.Clear();
@@ -497,30 +497,30 @@ namespace Bellero.DomainLayer.Models.Binding.Expression
             {
                 if (isCastExprError)
                 {
-                    prop.AddError(new ErrorIdentifier(ErrorLevels.ERROR_LEVEL_ERROR,
+                    prop.AddError(new ErrorIdentifier(ErrorLevels.Error,
                         "ERROR_MESSAGE_TYPE_MISMATCH", TargetProperty.Name));
                 }
                 else if (TypeMatchingTable.StringType.Intersect(expressionMembers).Any() && (expressionOperators.Any(x => x != "+") ||
                     (TypeMatchingTable.StringType.Intersect(expressionMembers).Any() && !expressionMembers.All(
                         item => TypeMatchingTable.StringType.Contains(item)))))
                 {
-                    prop.AddError(new ErrorIdentifier(ErrorLevels.ERROR_LEVEL_ERROR,
+                    prop.AddError(new ErrorIdentifier(ErrorLevels.Error,
                         "ERROR_MESSAGE_TYPE_MISMATCH", TargetProperty.Name));
                 }
                 else
                 {
-                    prop.AddError(new ErrorIdentifier(ErrorLevels.ERROR_LEVEL_INFORMATION,
+                    prop.AddError(new ErrorIdentifier(ErrorLevels.Information,
                         "ERROR_MESSAGE_TYPE_MISMATCH", TargetProperty.Name));
                 }
 
                 if (expressionMembers.Contains("Parent"))
                 {
-                    prop.AddError(new ErrorIdentifier(ErrorLevels.ERROR_LEVEL_ERROR,
+                    prop.AddError(new ErrorIdentifier(ErrorLevels.Error,
                         "BUILD_ERROR_MESSAGE_NONETYPE_NOTALLOWED", TargetProperty.Name));
                 }
                 else
                 {
-                    prop.AddError(new ErrorIdentifier(ErrorLevels.ERROR_LEVEL_INFORMATION,
+                    prop.AddError(new ErrorIdentifier(ErrorLevels.Information,
                         "BUILD_ERROR_MESSAGE_NONETYPE_NOTALLOWED", TargetProperty.Name));
                 }
             }
@@ -858,7 +858,7 @@ namespace Bellero.DomainLayer.Models.Binding.Expression
                 }
 
                 ////check if cast expr is supported in one way binding
-                if (BindingMapper.GetOneWayBindingMapValue(strNumeric, castExprToType).Equals(ErrorLevels.ERROR_LEVEL_ERROR))
+                if (BindingMapper.GetOneWayBindingMapValue(strNumeric, castExprToType).Equals(ErrorLevels.Error))
                 {
                     isCastExprError = true;
                     return;

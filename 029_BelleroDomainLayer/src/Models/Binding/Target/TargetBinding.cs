@@ -13,7 +13,7 @@ namespace Bellero.DomainLayer.Models.Binding.Target
     /// 런타임 사용자 정의 속성 바인딩(타겟 속성) 표현 클래스
     /// </summary>
     [System.Serializable]
-    internal sealed class TargetBinding : Interface.Models.Binding.Binding, IBinding
+    internal sealed class TargetBinding : Models.Binding.Binding, IBinding
     {
         /// <summary>
         /// Target 바인딩 타입 스트링 반환

@@ -310,7 +310,7 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
            private void ValidateBoolAlarm(IVariable variable)
         {
             if (variable.IsArray || variable.IsUdtArray || variable.IsUdtStructure ||
-                variable.VariableType != VariableTypes.Bool)
+                variable.VariableType != VariableTypes.BOOL)
             {
                 (TargetProperty as IBindableProperty)?.AddError(new ErrorIdentifier(ErrorLevels.Error, "ERROR_MESSAGE_TYPE_MISMATCH", TargetProperty.Name));
                 return;
@@ -346,11 +346,11 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
             {
                 VariableTypes.TimeStamp,
                 VariableTypes.WTimeStamp,
-                VariableTypes.Bool,
-                VariableTypes.DT,
-                VariableTypes.WString,
-                VariableTypes.Time,
-                VariableTypes.String
+                VariableTypes.BOOL,
+                VariableTypes.DATE_AND_TIME,
+                VariableTypes.WSTRING,
+                VariableTypes.TIME,
+                VariableTypes.STRING
             };
             if (variable.IsArray || variable.IsUdtArray || variable.IsUdtStructure ||
                 invalidList.Any(x => x == variable.VariableType))

@@ -24,7 +24,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScopeItem
 
         public TargetScope ScopeType
         {
-            get { return TargetScope.AlarmSettings; }
+            get { return TargetScope.Alarm; }
         }
 
         public IReferenceItem IsMatchSourceInScope(IBindingSource bindingSource)

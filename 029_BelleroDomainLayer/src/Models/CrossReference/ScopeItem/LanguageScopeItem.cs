@@ -15,7 +15,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScopeItem
 
         public TargetScope ScopeType
         {
-            get { return TargetScope.LanguageSettings; }
+            get { return TargetScope.Language; }
         }
 
         public LanguageScopeItem(IReferenceItemFactory referenceItemFactory)

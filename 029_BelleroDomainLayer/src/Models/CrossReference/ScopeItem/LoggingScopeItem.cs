@@ -17,7 +17,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScopeItem
 
         public TargetScope ScopeType
         {
-            get { return TargetScope.DataLogging; }
+            get { return TargetScope.Logging; }
         }
 
         public LoggingScopeItem(IReferenceItemFactory referenceItemFactory)

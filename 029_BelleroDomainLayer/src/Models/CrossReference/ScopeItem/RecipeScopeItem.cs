@@ -23,7 +23,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScopeItem
 
         public TargetScope ScopeType
         {
-            get { return TargetScope.Recipes; }
+            get { return TargetScope.Recipe; }
         }
 
         public IReferenceItem IsMatchSourceInScope(IBindingSource bindingSource)

@@ -13,7 +13,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScopeItem
     public class SystemKeypadScopeItem : IScopeItem
     {
         private readonly IReferenceItemFactory referenceItemFactory;
-        public TargetScope ScopeType => TargetScope.SystemKeypadScope;
+        public TargetScope ScopeType => TargetScope.SystemKeypad;
 
         public SystemKeypadScopeItem(IReferenceItemFactory referenceItemFactory)
         {

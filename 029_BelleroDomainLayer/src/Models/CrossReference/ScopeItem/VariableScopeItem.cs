@@ -20,7 +20,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScopeItem
             _referenceItemFactory = referenceItemFactory;
         }
 
-        public TargetScope ScopeType => TargetScope.Variable;
+        public TargetScope ScopeType => TargetScope.Variables;
 
         public IReferenceItem IsMatchSourceInScope(IBindingSource bindingSource)
         {
