@@ -118,6 +118,11 @@ namespace Bellero.DomainLayer.Interface
         ///     Variable binding type.
         /// </summary>
         public const string Variable = nameof(Variable);
+
+        /// <summary>
+        ///     Driver binding type.
+        /// </summary>
+        public const string Driver = nameof(Driver);
     }
 
     /// <summary>

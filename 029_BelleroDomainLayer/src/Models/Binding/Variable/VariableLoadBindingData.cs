@@ -1,3 +1,4 @@
+using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Services;
 using System;
@@ -114,30 +115,30 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
                     {
                         switch (innerValue["BindingType"].ToString())
                         {
-                            case BindingTypeMapper.Variable:
+                            case BindingType.Variable:
                                 // With no target service the stored source is null, but the key is
                                 // still added.
-                                var variableSource = _targetService?.BindingService.CreateBindingSource(BindingTypeMapper.Variable, innerValue);
+                                var variableSource = _targetService?.BindingService.CreateBindingSource(BindingType.Variable, innerValue);
                                 listSource.Add("Source", variableSource);
                                 CreateConverterProperties(innerValue, ref listSource);
                                 break;
-                            case BindingTypeMapper.Target:
-                                var targetSource = _targetService?.BindingService.CreateBindingSource(BindingTypeMapper.Target, innerValue);
+                            case BindingType.Target:
+                                var targetSource = _targetService?.BindingService.CreateBindingSource(BindingType.Target, innerValue);
                                 listSource.Add("Source", targetSource);
                                 CreateConverterProperties(innerValue, ref listSource);
                                 break;
-                            case BindingTypeMapper.Alarm:
-                                var alarmSource = _targetService?.BindingService.CreateBindingSource(BindingTypeMapper.Alarm, innerValue);
+                            case BindingType.Alarm:
+                                var alarmSource = _targetService?.BindingService.CreateBindingSource(BindingType.Alarm, innerValue);
                                 listSource.Add("Source", alarmSource);
                                 CreateConverterProperties(innerValue, ref listSource);
                                 break;
-                            case BindingTypeMapper.Recipe:
-                                var recipeSource = _targetService?.BindingService.CreateBindingSource(BindingTypeMapper.Recipe, innerValue);
+                            case BindingType.Recipe:
+                                var recipeSource = _targetService?.BindingService.CreateBindingSource(BindingType.Recipe, innerValue);
                                 listSource.Add("Source", recipeSource);
                                 CreateConverterProperties(innerValue, ref listSource);
                                 break;
-                            case BindingTypeMapper.Driver:
-                                var driverSource = _targetService?.BindingService.CreateBindingSource(BindingTypeMapper.Driver, innerValue);
+                            case BindingType.Driver:
+                                var driverSource = _targetService?.BindingService.CreateBindingSource(BindingType.Driver, innerValue);
                                 listSource.Add("Source", driverSource);
                                 CreateConverterProperties(innerValue, ref listSource);
                                 break;
