@@ -104,7 +104,7 @@ namespace Bellero.DomainLayer.Models.Variable
                 () => { return string.Format(CultureInfo.InvariantCulture, "{0:D} {1:D2}:{2:D2}:{3:D2}", 0, 0, 0, 0); }, unusedGetter, unusedGetter);
             // The TOD default is midnight as "00:00:00". GetInitialValueForDB later stores it as
             // milliseconds.
-            getters[VariableTypes.TOD] = new DefaultMinMax(
+            getters[VariableTypes.TIME_OF_DAY] = new DefaultMinMax(
                 () => { return string.Format(CultureInfo.InvariantCulture, "{0:D2}:{1:D2}:{2:D2}", 0, 0, 0); }, unusedGetter, unusedGetter);
             // The DATE and DATETIME_OLD defaults are computed at each call from the local clock,
             // in month/day/year order. The value therefore differs between calls.
@@ -115,7 +115,7 @@ namespace Bellero.DomainLayer.Models.Variable
             // STRING, Unicode and UDT share a single instance whose three getters all return an
             // empty string.
             getters[VariableTypes.STRING] = wordMinMax;
-            getters[VariableTypes.Unicode] = wordMinMax;
+            getters[VariableTypes.WSTRING] = wordMinMax;
             getters[VariableTypes.UDT] = wordMinMax;
         }
         private bool isValidName = true;
@@ -908,7 +908,7 @@ namespace Bellero.DomainLayer.Models.Variable
         {
             // On load, TOD may be stored as milliseconds since midnight. For example, 3723000
             // becomes "01:02:03". Non-numeric text that does not parse as a time is cleared.
-            if (this.VariableType == VariableTypes.TOD)
+            if (this.VariableType == VariableTypes.TIME_OF_DAY)
             {
                 long res;
                 DateTime tod = DateTime.MinValue;
@@ -1202,7 +1202,7 @@ namespace Bellero.DomainLayer.Models.Variable
                     value = string.Empty;
                 }
             }
-            else if (this.VariableType == VariableTypes.TOD)
+            else if (this.VariableType == VariableTypes.TIME_OF_DAY)
             {
                 DateTime dateTimeResult = DateTime.MinValue; // Localisation Ignore
                 if (DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out dateTimeResult))
@@ -1651,10 +1651,10 @@ namespace Bellero.DomainLayer.Models.Variable
                 case VariableTypes.DATE:
                 case VariableTypes.DATETIME:
                 case VariableTypes.DATETIME_OLD:
-                case VariableTypes.TOD:
+                case VariableTypes.TIME_OF_DAY:
                     colleciton.AddRange(this.GetNumnericDependentProperties(propertyName));
                     break;
-                case VariableTypes.Unicode:
+                case VariableTypes.WSTRING:
                     colleciton.AddRange(this.GetWStringDependentProperties(propertyName));
                     break;
                 default:
