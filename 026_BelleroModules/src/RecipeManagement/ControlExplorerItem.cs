@@ -31,7 +31,7 @@ namespace Bellero.Modules.RecipeManagement
 
         public override string IconName => "RecipeControl";
 
-        public ObjectType ObjectType => ObjectType.Control;
+        public ObjectType ObjectType => ObjectType.RecipeControl;
 
         public Guid ObjectId { get; }
 

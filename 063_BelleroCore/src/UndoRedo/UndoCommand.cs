@@ -29,6 +29,13 @@ namespace Bellero.Core.UndoRedo
             UndoActionType = undoActionType;
         }
 
+        /// <summary>A step in <paramref name="storeInfo"/> (null for the store of the current editor).</summary>
+        protected UndoCommand(IServiceBase serviceBase, UndoableAction undoActionType, StoreInfo storeInfo)
+            : this(serviceBase, undoActionType)
+        {
+            StoreInfo = storeInfo ?? StoreInfo;
+        }
+
         /// <summary>The store the editor edited when the step was made.</summary>
         public StoreInfo StoreInfo { get; protected set; }
 
@@ -133,7 +140,13 @@ namespace Bellero.Core.UndoRedo
         ActionAdd,
         ActionCut,
         ActionPaste,
-        ActionPatch
+        ActionPatch,
+
+        /// <summary>A change made in one editor that other editors show too (a recipe value, a recipe's property).</summary>
+        Shared,
+        AddItem = Add,
+        Updated = Update,
+        Deleted = Delete
     }
 
     /// <summary>Published when the undo or redo history changed; <see cref="Reset"/> when whole stack contents were replaced.</summary>

@@ -67,5 +67,8 @@ namespace Domain.Core.Common
         public IEnumerator<ChangeInfo> GetEnumerator() => _changes.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+        /// <summary>How many changes the call made.</summary>
+        public int Count => _changes.Count;
     }
 }

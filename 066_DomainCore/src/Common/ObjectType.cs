@@ -54,6 +54,15 @@ namespace Domain.Core.Common
         ViewVariable,
         Driver,
         Project,
-        T2TProject
+        T2TProject,
+        RecipeControl,
+        RecipeFamily,
+        RecipeGroup,
+        Recipe,
+        Ingredient,
+        RecipeFamilyInfo,
+        RecipeGroupInfo,
+        RecipeInfo,
+        RecipeGroupIngredient
     }
 }

@@ -14,6 +14,9 @@ namespace Domain.Core.Common
 
         /// <summary>Applies the replacements, in the order they were given, to <paramref name="target"/>.</summary>
         void ApplyTo(T target);
+
+        /// <summary>The replacements (property full name and value), in the order they were given.</summary>
+        IReadOnlyList<KeyValuePair<string, object>> Replacements { get; }
     }
 
     public interface IPatchFactory
@@ -32,6 +35,8 @@ namespace Domain.Core.Common
         }
 
         public Guid ObjectId { get; }
+
+        public IReadOnlyList<KeyValuePair<string, object>> Replacements => _replacements;
 
         public IPatch<T> Replace(string propertyFullName, object value)
         {

@@ -20,5 +20,8 @@ namespace Domain.Core.PropertySystem
 
         /// <summary>The ids of the objects above this one, the nearest first.</summary>
         public IList<Guid> ParentIds { get; set; } = new List<Guid>();
+
+        /// <summary>The number of the object on the panel (a recipe's, a group's, an alarm's); 0 for kinds that have none.</summary>
+        public long Id { get; set; }
     }
 }

@@ -10,6 +10,7 @@ using Domain.Core.RecipeManagement;
 
 namespace Bellero.Modules.RecipeManagement.ViewModels
 {
+	using Recipe = Domain.Core.RecipeManagement.Recipe;
 	/// <summary>
 	/// Undoable addition of recipes to one group in one family; those ids scope navigation back to
 	/// the recipe editor.

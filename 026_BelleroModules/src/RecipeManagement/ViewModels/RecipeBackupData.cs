@@ -15,6 +15,7 @@ using Domain.Core.RecipeManagement;
 
 namespace Bellero.Modules.RecipeManagement.ViewModels
 {
+    using Recipe = Domain.Core.RecipeManagement.Recipe;
     /// <summary>
     /// Backup of items for cut, copy and paste, holding only their ids and type and loading the
     /// objects from the service when asked.

@@ -14,6 +14,7 @@ using Prism.Events;
 
 namespace Bellero.Modules.RecipeManagement.ViewModels
 {
+    using Recipe = Domain.Core.RecipeManagement.Recipe;
     /// <summary>
     /// Undoable patch update of a recipe that reopens the recipe editor at the recipe after undo or
     /// redo.

@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Domain.Core.Common;
+using Domain.Core.PropertySystem;
+
+namespace Domain.Core.RecipeManagement
+{
+    /// <summary>A recipe family of the project: its recipe groups.</summary>
+    public class RecipeFamily : PropertyObject
+    {
+        public RecipeFamily()
+        {
+            Type = ObjectType.RecipeFamily;
+        }
+
+
+        public int Order { get; set; }
+
+        public IList<RecipeGroup> RecipeGroups { get; set; } = new List<RecipeGroup>();
+    }
+
+    /// <summary>A recipe group of a family: its ingredients and its recipes.</summary>
+    public class RecipeGroup : PropertyObject
+    {
+        public RecipeGroup()
+        {
+            Type = ObjectType.RecipeGroup;
+        }
+
+        public Guid FamilyId { get; set; }
+
+
+        public string Label { get; set; }
+
+        public string Description { get; set; }
+
+        public int Order { get; set; }
+
+        public IList<Ingredient> Ingredients { get; set; } = new List<Ingredient>();
+
+        public IList<Recipe> Recipes { get; set; } = new List<Recipe>();
+    }
+
+    /// <summary>A recipe of a group: one value for each ingredient of the group.</summary>
+    public class Recipe : PropertyObject
+    {
+        public Recipe()
+        {
+            Type = ObjectType.Recipe;
+        }
+
+        public Guid GroupId { get; set; }
+
+
+        public string Label { get; set; }
+
+        public string Description { get; set; }
+
+        public int Order { get; set; }
+    }
+
+    /// <summary>An ingredient of a group: a variable, and its value in each recipe of the group.</summary>
+    public class Ingredient : PropertyObject
+    {
+        public Ingredient()
+        {
+            Type = ObjectType.Ingredient;
+        }
+
+        public Guid GroupId { get; set; }
+
+        /// <summary>The name of the ingredient's variable type (a <see cref="VariableManagement.VariableTypes"/> name).</summary>
+        public string VariableType { get; set; }
+
+        public string Label { get; set; }
+
+        public int Order { get; set; }
+
+        /// <summary>The value of the ingredient in each recipe of its group.</summary>
+        public IList<RecipeData> RecipeData { get; set; } = new List<RecipeData>();
+    }
+
+    /// <summary>How a patch of an ingredient is applied: the recipe values of an ingredient are named by their recipe's id.</summary>
+    public static class IngredientPatch
+    {
+        /// <summary>
+        /// Applies <paramref name="patch"/> to <paramref name="ingredient"/>: a replacement named by a recipe's id sets the
+        /// ingredient's value (as text) in that recipe, any other sets the property it names.
+        /// </summary>
+        public static void ApplyTo(IPatch<Ingredient> patch, Ingredient ingredient)
+        {
+            foreach (var replacement in patch.Replacements)
+            {
+                if (Guid.TryParse(replacement.Key, out var recipeId))
+                {
+                    var data = ingredient.RecipeData.FirstOrDefault(d => d.RecipeId == recipeId)
+                        ?? throw new InvalidOperationException($"The ingredient '{ingredient.Name}' has no value in the recipe {recipeId}.");
+                    data.Value = replacement.Value?.ToString();
+                }
+                else
+                {
+                    PropertyPath.SetValue(ingredient, replacement.Key, replacement.Value);
+                }
+            }
+        }
+    }
+
+    /// <summary>The value of an ingredient in one recipe, as text.</summary>
+    public class RecipeData
+    {
+        public Guid RecipeId { get; set; }
+
+        public string Value { get; set; }
+    }
+
+    /// <summary>The recipe control of the project: the variables the panel's recipe operations use.</summary>
+    public class RecipeControl : PropertyObject
+    {
+        public RecipeControl()
+        {
+            Type = ObjectType.RecipeControl;
+        }
+    }
+
+    /// <summary>The domain service of the recipe families, groups, recipes and ingredients of a store.</summary>
+    public interface IRecipeService : IServiceBase
+    {
+        /// <summary>Applies <paramref name="patch"/> to the ingredient it names.</summary>
+        Task<ChangeInfoCollection> ApplyPatchAsync(IPatch<Ingredient> patch, CancellationToken cancellationToken = default);
+    }
+}

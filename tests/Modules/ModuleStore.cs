@@ -1,0 +1,74 @@
+namespace Bellero.Tests.Modules
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Linq.Expressions;
+    using System.Threading;
+    using System.Threading.Tasks;
+    using global::Domain.Core.Common;
+    using global::Domain.Core.PropertySystem;
+    using global::Domain.Core.RecipeManagement;
+
+    /// <summary>
+    /// The domain service of the recipe, alarm, language and converter modules over an <see cref="InMemoryStore"/>: an added
+    /// object brings its children (a group's ingredients and recipes) into the store.
+    /// </summary>
+    internal sealed class ModuleStore : IRecipeService
+    {
+        public ModuleStore(params PropertyObject[] items) => Store = new InMemoryStore(items);
+
+        public InMemoryStore Store { get; }
+
+        public List<PropertyObject> Items => Store.Items;
+
+        public Task<ChangeInfoCollection> ApplyPatchAsync(IPatch<Ingredient> patch, CancellationToken cancellationToken = default)
+        {
+            var ingredient = Items.OfType<Ingredient>().Single(i => i.UniqueId == patch.ObjectId);
+            IngredientPatch.ApplyTo(patch, ingredient);
+            return Task.FromResult(new ChangeInfoCollection(new[] { new ChangeInfo(ChangeType.Update, ObjectType.Ingredient, ingredient.UniqueId) }));
+        }
+
+        public async Task<ChangeInfoCollection> AddRangeAsync<T>(IList<T> models, AddOperationOptions options, CancellationToken cancellationToken = default) where T : class
+        {
+            var changes = await Store.AddRangeAsync(models, options, cancellationToken).ConfigureAwait(false);
+            foreach (var group in models.OfType<RecipeGroup>())
+            {
+                await Store.AddRangeAsync(group.Ingredients.Cast<PropertyObject>().Concat(group.Recipes).ToList(), options, cancellationToken).ConfigureAwait(false);
+            }
+
+            return changes;
+        }
+
+        public Task<ChangeInfoCollection> UpdateRangeAsync<T>(IList<T> models, UpdateOperationOptions options, CancellationToken cancellationToken = default) where T : class =>
+            Store.UpdateRangeAsync(models, options, cancellationToken);
+
+        public Task<ChangeInfoCollection> DeleteRangeAsync(ICollection<Guid> ids, CancellationToken cancellationToken = default)
+        {
+            var children = Items.OfType<RecipeGroup>().Where(g => ids.Contains(g.UniqueId)).SelectMany(g => g.Ingredients.Cast<PropertyObject>().Concat(g.Recipes)).Select(o => o.UniqueId);
+            return Store.DeleteRangeAsync(ids.Concat(children).ToList(), cancellationToken);
+        }
+
+        public Task<ChangeInfoCollection> ApplyPatchesAsync<T>(IList<IPatch<T>> patches, CancellationToken cancellationToken = default) where T : class =>
+            Store.ApplyPatchesAsync(patches, cancellationToken);
+
+        public IAsyncEnumerable<T> GetByFilterAsync<T>(Expression<Func<T, bool>> filter = null, GetOptions options = null, CancellationToken cancellationToken = default) where T : class =>
+            Store.GetByFilterAsync(filter, options, cancellationToken);
+
+        public IAsyncEnumerable<TResult> GetByFilterAsync<T, TResult>(Expression<Func<T, bool>> filter = null, Expression<Func<T, TResult>> selector = null, CancellationToken cancellationToken = default) where T : class =>
+            Store.GetByFilterAsync(filter, selector, cancellationToken);
+
+        public IAsyncEnumerable<NameIdPair> GetNamesAndIdsAsync<T>(Expression<Func<T, bool>> filter = null, CancellationToken cancellationToken = default) where T : class =>
+            Store.GetNamesAndIdsAsync(filter, cancellationToken);
+
+        public Task<int> GetAllCountAsync<T>(CancellationToken cancellationToken = default) where T : class => Store.GetAllCountAsync<T>(cancellationToken);
+
+        public Task<int> GetCountAsync<T>(Expression<Func<T, bool>> filter, CancellationToken cancellationToken) where T : class => Store.GetCountAsync(filter, cancellationToken);
+
+        public Task<int> GetCountAsync<T>(Expression<Func<T, bool>> filter, GetCountOptions options = null, CancellationToken cancellationToken = default) where T : class =>
+            Store.GetCountAsync(filter, options, cancellationToken);
+
+        public IAsyncEnumerable<T> GetByIdsAsync<T>(IEnumerable<Guid> ids, GetOptions options, CancellationToken cancellationToken = default) where T : class =>
+            Store.GetByIdsAsync<T>(ids, options, cancellationToken);
+    }
+}
