@@ -6,6 +6,7 @@ namespace Bellero.Tests.Modules
     using System.Linq.Expressions;
     using System.Threading;
     using System.Threading.Tasks;
+    using global::Domain.Core.AlarmManagement;
     using global::Domain.Core.Common;
     using global::Domain.Core.PropertySystem;
     using global::Domain.Core.RecipeManagement;
@@ -14,7 +15,7 @@ namespace Bellero.Tests.Modules
     /// The domain service of the recipe, alarm, language and converter modules over an <see cref="InMemoryStore"/>: an added
     /// object brings its children (a group's ingredients and recipes) into the store.
     /// </summary>
-    internal sealed class ModuleStore : IRecipeService
+    internal sealed class ModuleStore : IRecipeService, IAlarmService
     {
         public ModuleStore(params PropertyObject[] items) => Store = new InMemoryStore(items);
 
@@ -28,6 +29,12 @@ namespace Bellero.Tests.Modules
             IngredientPatch.ApplyTo(patch, ingredient);
             return Task.FromResult(new ChangeInfoCollection(new[] { new ChangeInfo(ChangeType.Update, ObjectType.Ingredient, ingredient.UniqueId) }));
         }
+
+        public Task<AllAlarm> GetAllAlarmAsync(CancellationToken cancellationToken = default) => Task.FromResult(Items.OfType<AllAlarm>().SingleOrDefault());
+
+        public Task<OperationLog> GetOperationLogAsync(CancellationToken cancellationToken = default) => Task.FromResult(Items.OfType<OperationLog>().SingleOrDefault());
+
+        public Task<SystemErrorGroup> GetSystemErrorGroupAsync(CancellationToken cancellationToken = default) => Task.FromResult(Items.OfType<SystemErrorGroup>().SingleOrDefault());
 
         public async Task<ChangeInfoCollection> AddRangeAsync<T>(IList<T> models, AddOperationOptions options, CancellationToken cancellationToken = default) where T : class
         {

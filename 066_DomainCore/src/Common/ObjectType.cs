@@ -63,6 +63,17 @@ namespace Domain.Core.Common
         RecipeFamilyInfo,
         RecipeGroupInfo,
         RecipeInfo,
-        RecipeGroupIngredient
+        RecipeGroupIngredient,
+        AlarmObject,
+        BoolAlarm,
+        LevelAlarm,
+        CalculateAlarm,
+        AllAlarm,
+        OperationLog,
+        SystemErrorGroup,
+        AllAlarmExplorer,
+        SystemErrorExplorer,
+        OperationLogEditor,
+        Alarm = AlarmObject
     }
 }

@@ -1,0 +1,118 @@
+using System;
+using Domain.Core.Common;
+using Domain.Core.PropertySystem;
+
+namespace Domain.Core.AlarmManagement
+{
+    /// <summary>How an alarm is raised from its variable: by a bit, by the value passing levels, or by an analog value.</summary>
+    public enum AlarmRecordType
+    {
+        BoolAlarm,
+        LevelAlarm,
+        Analog
+    }
+
+    /// <summary>The condition of one alarm on its variable.</summary>
+    public enum AlarmType
+    {
+        None,
+        Bool,
+        Level
+    }
+
+    /// <summary>A group of alarms of the project.</summary>
+    public class AlarmGroup : PropertyObject
+    {
+        public AlarmGroup()
+        {
+            Type = ObjectType.AlarmGroup;
+        }
+
+        public int Order { get; set; }
+    }
+
+    /// <summary>An alarm of a group on one variable (its trigger).</summary>
+    public class AlarmObject : PropertyObject
+    {
+        public AlarmObject()
+        {
+            Type = ObjectType.AlarmObject;
+        }
+
+        /// <summary>The variable that triggers the alarm: a binding to it; null while the alarm has none.</summary>
+        public object VariableName { get; set; }
+
+        /// <summary>The data type of the variable.</summary>
+        public string VariableType { get; set; }
+
+        public Guid AlarmGroupId { get; set; }
+
+        public string AlarmGroupName { get; set; }
+
+        public AlarmRecordType AlarmRecordType { get; set; }
+
+        public AlarmType AlarmType { get; set; }
+
+        public string MessageString { get; set; }
+
+        public bool Enabled { get; set; } = true;
+
+        public int Order { get; set; }
+    }
+
+    /// <summary>An alarm raised by a bit of its variable.</summary>
+    public class BoolAlarm : AlarmObject
+    {
+        public BoolAlarm()
+        {
+            Type = ObjectType.BoolAlarm;
+            AlarmRecordType = AlarmRecordType.BoolAlarm;
+        }
+    }
+
+    /// <summary>An alarm raised when its variable's value passes a level.</summary>
+    public class LevelAlarm : AlarmObject
+    {
+        public LevelAlarm()
+        {
+            Type = ObjectType.LevelAlarm;
+            AlarmRecordType = AlarmRecordType.LevelAlarm;
+        }
+    }
+
+    /// <summary>An alarm raised by a calculation on its variable.</summary>
+    public class CalculateAlarm : AlarmObject
+    {
+        public CalculateAlarm()
+        {
+            Type = ObjectType.CalculateAlarm;
+        }
+    }
+
+    /// <summary>The settings every alarm of the project shares.</summary>
+    public class AllAlarm : PropertyObject
+    {
+        public AllAlarm()
+        {
+            Type = ObjectType.AllAlarm;
+        }
+    }
+
+    /// <summary>The operation log of the project.</summary>
+    public class OperationLog : PropertyObject
+    {
+        public OperationLog()
+        {
+            Type = ObjectType.OperationLog;
+        }
+    }
+
+    /// <summary>The group of the panel's system errors.</summary>
+    public class SystemErrorGroup : PropertyObject
+    {
+        public SystemErrorGroup()
+        {
+            Type = ObjectType.SystemErrorGroup;
+        }
+    }
+}
