@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using Bellero.UI.Shared.Common;
 
 namespace Bellero.Core.ExplorerManagement
@@ -24,6 +26,9 @@ namespace Bellero.Core.ExplorerManagement
         public ExplorerItemViewModelBase Root { get; }
 
         public ExplorerNode Parent { get; }
+
+        /// <summary>The items below this one in the tree.</summary>
+        public IList<ExplorerItemBase> Children { get; } = new ObservableCollection<ExplorerItemBase>();
     }
 
     /// <summary>The view model of one module's part of the project explorer: the root of its items.</summary>

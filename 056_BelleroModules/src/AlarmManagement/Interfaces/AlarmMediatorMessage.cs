@@ -1,4 +1,4 @@
-namespace Bellero.Modules.AlarmManagement.Helpers
+namespace Bellero.Modules.AlarmManagement.Interfaces
 {
     /// <summary>The messages that the alarm views send each other through <see cref="AlarmViewMediator"/>.</summary>
     public enum AlarmMediatorMessage
