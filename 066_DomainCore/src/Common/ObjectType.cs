@@ -74,6 +74,9 @@ namespace Domain.Core.Common
         AllAlarmExplorer,
         SystemErrorExplorer,
         OperationLogEditor,
-        Alarm = AlarmObject
+        Alarm = AlarmObject,
+        Language,
+        LanguageTable,
+        LanguageText
     }
 }
