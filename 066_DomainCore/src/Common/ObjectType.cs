@@ -77,6 +77,7 @@ namespace Domain.Core.Common
         Alarm = AlarmObject,
         Language,
         LanguageTable,
-        LanguageText
+        LanguageText,
+        Converter
     }
 }
