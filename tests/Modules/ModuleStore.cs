@@ -12,8 +12,8 @@ namespace Bellero.Tests.Modules
     using global::Domain.Core.RecipeManagement;
 
     /// <summary>
-    /// The domain service of the recipe, alarm, language and converter modules over an <see cref="InMemoryStore"/>: an added
-    /// object brings its children (a group's ingredients and recipes) into the store.
+    /// The domain service of the recipe and alarm modules over an <see cref="InMemoryStore"/>: an added recipe gets a value
+    /// in each ingredient of its group.
     /// </summary>
     internal sealed class ModuleStore : IRecipeService, IAlarmService
     {
@@ -36,25 +36,24 @@ namespace Bellero.Tests.Modules
 
         public Task<SystemErrorGroup> GetSystemErrorGroupAsync(CancellationToken cancellationToken = default) => Task.FromResult(Items.OfType<SystemErrorGroup>().SingleOrDefault());
 
-        public async Task<ChangeInfoCollection> AddRangeAsync<T>(IList<T> models, AddOperationOptions options, CancellationToken cancellationToken = default) where T : class
+        public Task<ChangeInfoCollection> AddRangeAsync<T>(IList<T> models, AddOperationOptions options, CancellationToken cancellationToken = default) where T : class
         {
-            var changes = await Store.AddRangeAsync(models, options, cancellationToken).ConfigureAwait(false);
-            foreach (var group in models.OfType<RecipeGroup>())
+            foreach (var recipe in models.OfType<Recipe>())
             {
-                await Store.AddRangeAsync(group.Ingredients.Cast<PropertyObject>().Concat(group.Recipes).ToList(), options, cancellationToken).ConfigureAwait(false);
+                foreach (var ingredient in Items.OfType<Ingredient>().Where(i => i.GroupId == recipe.GroupId))
+                {
+                    ingredient.RecipeData.Add(new RecipeData { RecipeId = recipe.UniqueId, Value = string.Empty });
+                }
             }
 
-            return changes;
+            return Store.AddRangeAsync(models, options, cancellationToken);
         }
 
         public Task<ChangeInfoCollection> UpdateRangeAsync<T>(IList<T> models, UpdateOperationOptions options, CancellationToken cancellationToken = default) where T : class =>
             Store.UpdateRangeAsync(models, options, cancellationToken);
 
-        public Task<ChangeInfoCollection> DeleteRangeAsync(ICollection<Guid> ids, CancellationToken cancellationToken = default)
-        {
-            var children = Items.OfType<RecipeGroup>().Where(g => ids.Contains(g.UniqueId)).SelectMany(g => g.Ingredients.Cast<PropertyObject>().Concat(g.Recipes)).Select(o => o.UniqueId);
-            return Store.DeleteRangeAsync(ids.Concat(children).ToList(), cancellationToken);
-        }
+        public Task<ChangeInfoCollection> DeleteRangeAsync(ICollection<Guid> ids, CancellationToken cancellationToken = default) =>
+            Store.DeleteRangeAsync(ids, cancellationToken);
 
         public Task<ChangeInfoCollection> ApplyPatchesAsync<T>(IList<IPatch<T>> patches, CancellationToken cancellationToken = default) where T : class =>
             Store.ApplyPatchesAsync(patches, cancellationToken);

@@ -1,7 +1,6 @@
 namespace Bellero.Tests.Modules
 {
     using System;
-    using System.Collections.Generic;
     using System.Linq;
     using System.Threading.Tasks;
     using Bellero.Core;
@@ -14,8 +13,8 @@ namespace Bellero.Tests.Modules
     using Xunit;
 
     /// <summary>
-    /// A recipe group with two ingredients and a recipe is added as one undoable step; a value of an ingredient in the recipe
-    /// is changed as another, and its undo gives the old value back.
+    /// A recipe is added to a group of two ingredients as one undoable step; the value of an ingredient in the recipe is
+    /// changed as another, and its undo gives the old value back.
     /// </summary>
     public class RecipeModuleTests
     {
@@ -23,33 +22,26 @@ namespace Bellero.Tests.Modules
         public async Task ARecipeValueChangeIsUndoneToTheOldValue()
         {
             var familyId = Guid.NewGuid();
-            var recipe = new Recipe { UniqueId = Guid.NewGuid(), Name = "Summer" };
-            Ingredient IngredientOf(string name, string value) => new Ingredient
-            {
-                UniqueId = Guid.NewGuid(), Name = name, VariableType = "Quantity",
-                RecipeData = new List<RecipeData> { new RecipeData { RecipeId = recipe.UniqueId, Value = value } }
-            };
-            var group = new RecipeGroup { UniqueId = Guid.NewGuid(), Name = "Mix", FamilyId = familyId };
-            group.Ingredients.Add(IngredientOf("Sugar", "10"));
-            group.Ingredients.Add(IngredientOf("Flour", "20"));
-            group.Recipes.Add(recipe);
-            var service = new ModuleStore();
+            var groupId = Guid.NewGuid();
+            var sugar = new Ingredient { UniqueId = Guid.NewGuid(), Name = "Sugar", GroupId = groupId };
+            var flour = new Ingredient { UniqueId = Guid.NewGuid(), Name = "Flour", GroupId = groupId };
+            var service = new ModuleStore(new RecipeGroup { UniqueId = groupId, Name = "Mix", FamilyId = familyId }, sugar, flour);
             var context = new ApplicationContext(new EventManagerImpl(new Prism.Events.EventAggregator()));
             context.SetCurrentEditor(new CurrentEditorTests.Editor(new StoreInfo { StoreId = Guid.NewGuid(), StoreType = StoreType.Project }));
+            var recipe = new Recipe { UniqueId = Guid.NewGuid(), Name = "Summer", GroupId = groupId };
 
-            await context.AddToUndoStack(new AddGroupsWithBackupCommand(service, new[] { group }, new RecipeBackupData(service, null, ObjectType.RecipeGroup), UndoableAction.AddItem));
-            var sugar = service.Items.OfType<Ingredient>().Single(i => i.Name == "Sugar");
-            Assert.Equal(2, service.Items.OfType<Ingredient>().Count());
+            await context.AddToUndoStack(new AddRecipesWithBackupCommand(service, familyId, groupId, new[] { recipe }, new RecipeBackupData(service, null, ObjectType.Recipe), UndoableAction.AddItem));
+            Assert.Equal(recipe.UniqueId, Assert.Single(flour.RecipeData).RecipeId);
             var factory = new PatchFactory();
-            await context.AddToUndoStack(new UpdateRecipeDataCommand(service, familyId, group.UniqueId, "Sugar", "Summer",
+            await context.AddToUndoStack(new UpdateRecipeDataCommand(service, familyId, groupId, "Sugar", "Summer",
                 factory.CreatePatch<Ingredient>(sugar.UniqueId).Replace(recipe.UniqueId.ToString(), "12"),
-                factory.CreatePatch<Ingredient>(sugar.UniqueId).Replace(recipe.UniqueId.ToString(), "10")));
+                factory.CreatePatch<Ingredient>(sugar.UniqueId).Replace(recipe.UniqueId.ToString(), string.Empty)));
             Assert.Equal("12", sugar.RecipeData.Single().Value);
 
             await context.Undo();
 
-            Assert.Equal("10", sugar.RecipeData.Single().Value);
-            Assert.Equal("20", service.Items.OfType<Ingredient>().Single(i => i.Name == "Flour").RecipeData.Single().Value);
+            Assert.Equal(string.Empty, sugar.RecipeData.Single().Value);
+            Assert.Contains(service.Items, o => o.UniqueId == recipe.UniqueId);
         }
     }
 }

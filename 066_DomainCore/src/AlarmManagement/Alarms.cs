@@ -28,7 +28,7 @@ namespace Domain.Core.AlarmManagement
             Type = ObjectType.AlarmGroup;
         }
 
-        public int Order { get; set; }
+        public long Order { get; set; }
     }
 
     /// <summary>An alarm of a group on one variable (its trigger).</summary>
@@ -55,9 +55,7 @@ namespace Domain.Core.AlarmManagement
 
         public string MessageString { get; set; }
 
-        public bool Enabled { get; set; } = true;
-
-        public int Order { get; set; }
+        public long Order { get; set; }
     }
 
     /// <summary>An alarm raised by a bit of its variable.</summary>
@@ -105,6 +103,9 @@ namespace Domain.Core.AlarmManagement
         {
             Type = ObjectType.OperationLog;
         }
+
+        /// <summary>Whether the panel logs the operations.</summary>
+        public bool Enabled { get; set; }
     }
 
     /// <summary>The group of the panel's system errors.</summary>

@@ -17,7 +17,7 @@ namespace Domain.Core.ConverterManagement
         /// <summary>The kind's name in the application's language.</summary>
         public string ConverterTypeDisplayName { get; set; }
 
-        public int Order { get; set; }
+        public long Order { get; set; }
     }
 
     /// <summary>The domain service of the converters of a store.</summary>

@@ -17,7 +17,7 @@ namespace Domain.Core.RecipeManagement
         }
 
 
-        public int Order { get; set; }
+        public long Order { get; set; }
 
         public IList<RecipeGroup> RecipeGroups { get; set; } = new List<RecipeGroup>();
     }
@@ -37,11 +37,7 @@ namespace Domain.Core.RecipeManagement
 
         public string Description { get; set; }
 
-        public int Order { get; set; }
-
-        public IList<Ingredient> Ingredients { get; set; } = new List<Ingredient>();
-
-        public IList<Recipe> Recipes { get; set; } = new List<Recipe>();
+        public long Order { get; set; }
     }
 
     /// <summary>A recipe of a group: one value for each ingredient of the group.</summary>
@@ -59,7 +55,7 @@ namespace Domain.Core.RecipeManagement
 
         public string Description { get; set; }
 
-        public int Order { get; set; }
+        public long Order { get; set; }
     }
 
     /// <summary>An ingredient of a group: a variable, and its value in each recipe of the group.</summary>
@@ -72,12 +68,12 @@ namespace Domain.Core.RecipeManagement
 
         public Guid GroupId { get; set; }
 
-        /// <summary>The name of the ingredient's variable type (a <see cref="VariableManagement.VariableTypes"/> name).</summary>
+        /// <summary>The name of the ingredient's variable type.</summary>
         public string VariableType { get; set; }
 
         public string Label { get; set; }
 
-        public int Order { get; set; }
+        public long Order { get; set; }
 
         /// <summary>The value of the ingredient in each recipe of its group.</summary>
         public IList<RecipeData> RecipeData { get; set; } = new List<RecipeData>();
