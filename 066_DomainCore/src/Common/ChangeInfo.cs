@@ -15,7 +15,8 @@ namespace Domain.Core.Common
         Added = New,
         Updated = Update,
         Deleted = Delete,
-        Remove = Delete
+        Remove = Delete,
+        Changed = Update
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>
@@ -67,5 +68,8 @@ namespace Domain.Core.Common
         public IEnumerator<ChangeInfo> GetEnumerator() => _changes.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+        /// <summary>How many changes the call made.</summary>
+        public int Count => _changes.Count;
     }
 }
