@@ -39,12 +39,14 @@ namespace Bellero.Tests.Modules
             provider.RegisterInstance<IGlobalViewNavigationService>(menu);
             provider.RegisterInstance<IStartPageManager>(new StartPageManager(provider));
             provider.RegisterInstance<IServiceClientFactory>(new Services(new ProjectService()));
-            provider.RegisterSingleton<ProjectScreenController>();
-            provider.Resolve<ProjectScreenController>().ProjectLoadViewCompositionKeys.Add(new ViewCompositionKey("ProjectExplorerView", "ProjectExplorerViewModel"));
             double progress = 0;
             events.Subscribe<SplashProgressUpdateEventArgs>(e => progress = e.ProgressValue);
 
-            new ProjectModule(provider, events).OnInitialized(null);
+            using (ShippedTypeRegister.InCurrentDirectory("Project", "ProjectTypeRegister.config"))
+            {
+                new ProjectModule(provider, events).OnInitialized(null);
+            }
+
             events.Publish(new ProjectCreatedEventArgs());
             var entry = menu.Entries[GlobalView.LeftSideMenu];
             entry.NavigateToGlobalViewCommand.Execute(null);
@@ -53,8 +55,8 @@ namespace Bellero.Tests.Modules
             Assert.Equal("TAB_PROJECTEXPLORER_TITLE", entry.TitleKey);
             Assert.Equal(new[]
             {
-                "tool ProjectExplorerView/ProjectExplorerViewModel False",
-                "tool ProjectExplorerView/ProjectExplorerViewModel True"
+                "tool ProjectExplorerView/ProjectExplorerViewModelManager False",
+                "tool ProjectExplorerView/ProjectExplorerViewModelManager True"
             }, views.Calls);
         }
 
@@ -79,7 +81,7 @@ namespace Bellero.Tests.Modules
         }
 
         /// <summary>The project service of one open project: patches change its settings.</summary>
-        private sealed class ProjectService : IProjectService
+        internal sealed class ProjectService : IProjectService
         {
             private readonly ProjectSettings _settings = new ProjectSettings { UniqueId = Guid.NewGuid() };
 
@@ -92,7 +94,7 @@ namespace Bellero.Tests.Modules
             }
         }
 
-        private sealed class Services : IServiceClientFactory
+        internal sealed class Services : IServiceClientFactory
         {
             private readonly IProjectService _projectService;
 

@@ -8,7 +8,8 @@ namespace Bellero.Core.ViewManagement
     /// <summary>
     /// The start of every designer module: when the module catalog initializes it, the module's type register (the
     /// config file that the app setting <see cref="ConfigurationFileMapSettingName"/> names) is read into the container,
-    /// then the module resolves its dependencies and its screen controller starts.
+    /// then the module resolves its dependencies, its screen controller takes the view keys that the type register lists
+    /// and starts.
     /// </summary>
     public abstract class ModuleBase : IModule
     {
@@ -33,8 +34,9 @@ namespace Bellero.Core.ViewManagement
 
         public void OnInitialized(IContainerProvider containerProvider)
         {
-            UiServiceProvider.LoadConfiguration(ConfigurationFileMapSettingName());
+            var viewCompositionKeys = UiServiceProvider.LoadConfiguration(ConfigurationFileMapSettingName());
             InitializeDependencies();
+            (ScreenController as ToolScreenControllerBase)?.AddViewCompositionKeys(viewCompositionKeys);
             ScreenController?.Initialize();
         }
     }

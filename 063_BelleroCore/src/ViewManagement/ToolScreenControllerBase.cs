@@ -35,6 +35,34 @@ namespace Bellero.Core.ViewManagement
         /// <summary>The views created per object.</summary>
         public IList<ViewCompositionKey> DynamicLoadViewCompositionKeys { get; } = new List<ViewCompositionKey>();
 
+        /// <summary>Adds the view keys that the module's type register lists, each to the list it names.</summary>
+        internal void AddViewCompositionKeys(IEnumerable<(string List, string ViewKey, string ViewModelKey, string RegionName)> viewCompositionKeys)
+        {
+            foreach (var (list, viewKey, viewModelKey, regionName) in viewCompositionKeys)
+            {
+                switch (list)
+                {
+                    case "ApplicationLoad":
+                        ApplicationLoadViewCompositionKeys.Add(new ViewCompositionKey(viewKey, viewModelKey));
+                        break;
+                    case "ProjectLoad":
+                        ProjectLoadViewCompositionKeys.Add(new ViewCompositionKey(viewKey, viewModelKey));
+                        break;
+                    case "RegionLoad":
+                        RegionLoadViewCompositionKeys.Add(new RegionViewCompositionKey(viewKey, viewModelKey, regionName));
+                        break;
+                    case "OnDemandLoad":
+                        OnDemandLoadViewCompositionKeys.Add(new ViewCompositionKey(viewKey, viewModelKey));
+                        break;
+                    case "DynamicLoad":
+                        DynamicLoadViewCompositionKeys.Add(new DynamicViewCompositionKey(viewKey, viewModelKey));
+                        break;
+                    default:
+                        throw new InvalidOperationException($"The view key {viewKey}/{viewModelKey} names no list of view keys: '{list}'.");
+                }
+            }
+        }
+
         /// <summary>Shows the views that load with the application.</summary>
         public virtual void ShowApplicationViews()
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Bellero.UI.Shared.Common
 {
@@ -37,7 +38,7 @@ namespace Bellero.UI.Shared.Common
         /// <summary>One singleton of <typeparamref name="T"/> serves every type given.</summary>
         void RegisterManySingleton<T>(params Type[] serviceTypes);
 
-        /// <summary>Adds the registrations listed in a section of the application config file.</summary>
-        void LoadConfiguration(string sectionName);
+        /// <summary>Adds the registrations listed in a section of the application config file; returns the view keys it lists.</summary>
+        IReadOnlyList<(string List, string ViewKey, string ViewModelKey, string RegionName)> LoadConfiguration(string sectionName);
     }
 }

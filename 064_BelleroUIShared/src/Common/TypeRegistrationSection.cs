@@ -12,6 +12,9 @@ namespace Bellero.UI.Shared.Common
     /// <c>&lt;register type="IService, Assembly" mapTo="Service, Assembly" name=""&gt;&lt;lifetime type="singleton" /&gt;&lt;/register&gt;</c>
     /// (the lifetime may also stand as an attribute).
     /// A later registration of the same type and name replaces an earlier one.
+    /// Beside the registrations, the section lists the view keys of the module's screen controller, one element per key:
+    /// <c>&lt;viewCompositionKey list="ProjectLoad" viewKey="ProjectExplorerView" viewModelKey="ProjectExplorerViewModel" regionName="" /&gt;</c>
+    /// (the list is ApplicationLoad, ProjectLoad, RegionLoad, OnDemandLoad or DynamicLoad; a region key names its region).
     /// </summary>
     public class TypeRegistrationSection : ConfigurationSection
     {
@@ -19,7 +22,11 @@ namespace Bellero.UI.Shared.Common
 
         private readonly List<(string Type, string MapTo, string Name, string Lifetime)> _registrations = new List<(string, string, string, string)>();
 
+        private readonly List<(string List, string ViewKey, string ViewModelKey, string RegionName)> _viewCompositionKeys = new List<(string, string, string, string)>();
+
         public IReadOnlyList<(string Type, string MapTo, string Name, string Lifetime)> Registrations => _registrations;
+
+        public IReadOnlyList<(string List, string ViewKey, string ViewModelKey, string RegionName)> ViewCompositionKeys => _viewCompositionKeys;
 
         protected override void DeserializeSection(XmlReader reader)
         {
@@ -41,6 +48,11 @@ namespace Bellero.UI.Shared.Common
                 }
 
                 _registrations.Add((type, string.IsNullOrEmpty(mapTo) ? type : mapTo, NullIfEmpty(element.GetAttribute("name")), lifetime));
+            }
+
+            foreach (XmlElement element in document.DocumentElement.GetElementsByTagName("viewCompositionKey"))
+            {
+                _viewCompositionKeys.Add((element.GetAttribute("list"), element.GetAttribute("viewKey"), element.GetAttribute("viewModelKey"), NullIfEmpty(element.GetAttribute("regionName"))));
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using Domain.Core.Common;
 using Unity;
@@ -67,16 +68,19 @@ namespace Bellero.UI.Shared.Common
 
         /// <summary>
         /// When an app setting of that name exists, it names a config file whose "unity" section is read (a module's
-        /// type register); otherwise the section of that name in the application config file is read.
+        /// type register); otherwise the section of that name in the application config file is read. Returns the view keys
+        /// that the section lists.
         /// </summary>
-        public void LoadConfiguration(string sectionName)
+        public IReadOnlyList<(string List, string ViewKey, string ViewModelKey, string RegionName)> LoadConfiguration(string sectionName)
         {
             var configFile = ConfigurationManager.AppSettings[sectionName];
             var section = string.IsNullOrEmpty(configFile)
                 ? ConfigurationManager.GetSection(sectionName)
                 : ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = configFile }, ConfigurationUserLevel.None)
                     .GetSection(TypeRegistrationSection.SectionName);
-            (section as TypeRegistrationSection)?.Apply(_container);
+            var registrations = section as TypeRegistrationSection;
+            registrations?.Apply(_container);
+            return registrations?.ViewCompositionKeys ?? Array.Empty<(string, string, string, string)>();
         }
     }
 }
