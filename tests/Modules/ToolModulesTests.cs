@@ -1,6 +1,7 @@
 namespace Bellero.Tests.Modules
 {
     using System.Collections.Generic;
+    using System.Linq;
     using Bellero.Core.Events;
     using Bellero.Core.ViewManagement;
     using Bellero.Modules.CrossReference;
@@ -48,14 +49,17 @@ namespace Bellero.Tests.Modules
             var (provider, events, views) = Start();
             provider.RegisterSingleton<DownloadScreenController>();
             var controller = provider.Resolve<DownloadScreenController>();
-            controller.RegionLoadViewCompositionKeys.Add(new RegionViewCompositionKey("DownloadView", "DownloadViewModel", "StatusBarRegion"));
-            controller.OnDemandLoadViewCompositionKeys.Add(new ViewCompositionKey("AuthenticationView", "AuthenticationViewModel"));
 
-            new DownloadModule(provider).OnInitialized(null);
+            using (ShippedTypeRegister.InCurrentDirectory("Download", "DownloadTypeRegister.config"))
+            {
+                new DownloadModule(provider).OnInitialized(null);
+            }
+
             Assert.Empty(views.Calls);
             events.Publish(new ProjectCreatedEventArgs());
 
             Assert.Equal(new[] { "region DownloadView/DownloadViewModel" }, views.Calls);
+            Assert.Equal("DownloadRegion", controller.RegionLoadViewCompositionKeys.Single().RegionName);
             Assert.Equal("AuthenticationView", controller.AuthenticationViewModelCompositionKey.ViewKey);
         }
 
