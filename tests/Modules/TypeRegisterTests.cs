@@ -27,16 +27,7 @@ namespace Bellero.Tests.Modules
         [Fact]
         public void TheProjectModuleShowsTheExplorerThatItsTypeRegisterNames()
         {
-            var container = new UnityContainer();
-            UIServiceProvider.Initialize(container);
-            var provider = container.Resolve<IUIServiceProvider>();
-            var events = new EventManagerImpl(new Prism.Events.EventAggregator());
-            provider.RegisterInstance<IEventManager>(events);
-            var views = new Views();
-            provider.RegisterInstance<IViewManager>(views);
-            provider.RegisterInstance<IGlobalViewNavigationService>(new Menu());
-            provider.RegisterInstance<IStartPageManager>(new StartPageManager(provider));
-            provider.RegisterInstance<IServiceClientFactory>(new ProjectModuleTests.Services(new ProjectModuleTests.ProjectService()));
+            var (provider, events, views) = Start();
 
             using (ShippedTypeRegister.InCurrentDirectory("Project", "ProjectTypeRegister.config"))
             {
@@ -52,6 +43,33 @@ namespace Bellero.Tests.Modules
             Assert.Same(explorer, provider.Resolve<object>("ProjectExplorerViewModelManager"));
             Assert.Equal(new[] { "remove WelcomePageView/WelcomePageViewModel False", "tool ProjectExplorerView/ProjectExplorerViewModelManager False" }, views.Calls);
         }
+
+        [Fact]
+        public void AKeyNamingNoListStopsTheModuleStart()
+        {
+            var (provider, events, _) = Start();
+
+            using (ShippedTypeRegister.InCurrentDirectory("Project", "ProjectTypeRegister.config", k => k.SetAttributeValue("list", "ProjectLoads")))
+            {
+                var error = Assert.Throws<InvalidOperationException>(() => new ProjectModule(provider, events).OnInitialized(null));
+                Assert.Contains("'ProjectLoads'", error.Message);
+            }
+        }
+
+        private static (IUIServiceProvider, EventManagerImpl, Views) Start()
+        {
+            var container = new UnityContainer();
+            UIServiceProvider.Initialize(container);
+            var provider = container.Resolve<IUIServiceProvider>();
+            var events = new EventManagerImpl(new Prism.Events.EventAggregator());
+            provider.RegisterInstance<IEventManager>(events);
+            var views = new Views();
+            provider.RegisterInstance<IViewManager>(views);
+            provider.RegisterInstance<IGlobalViewNavigationService>(new Menu());
+            provider.RegisterInstance<IStartPageManager>(new StartPageManager(provider));
+            provider.RegisterInstance<IServiceClientFactory>(new ProjectModuleTests.Services(new ProjectModuleTests.ProjectService()));
+            return (provider, events, views);
+        }
     }
 
     /// <summary>
@@ -64,16 +82,19 @@ namespace Bellero.Tests.Modules
         private readonly string _previousDirectory = Directory.GetCurrentDirectory();
         private readonly string _directory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
 
-        private ShippedTypeRegister(string module, string fileName)
+        private ShippedTypeRegister(string module, string fileName, Action<XElement> editFirstKey)
         {
             var typeRegister = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Modules", module, fileName));
             var viewKeys = typeRegister.Descendants("viewCompositionKey").Select(k => (string)k.Attribute("viewKey")).ToList();
+            editFirstKey?.Invoke(typeRegister.Descendants("viewCompositionKey").First());
             typeRegister.Descendants("register").Where(r => viewKeys.Contains((string)r.Attribute("name"))).Remove();
             typeRegister.Save(Path.Combine(Directory.CreateDirectory(Path.Combine(_directory, "Modules", module)).FullName, fileName));
             Directory.SetCurrentDirectory(_directory);
         }
 
-        public static ShippedTypeRegister InCurrentDirectory(string module, string fileName) => new ShippedTypeRegister(module, fileName);
+        /// <param name="editFirstKey">Changes the first view key of the copy.</param>
+        public static ShippedTypeRegister InCurrentDirectory(string module, string fileName, Action<XElement> editFirstKey = null) =>
+            new ShippedTypeRegister(module, fileName, editFirstKey);
 
         public void Dispose()
         {
