@@ -5,6 +5,7 @@ using System.IO;
 using System.Collections;
 using Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigrations;
 using Bellero.Infrastructure.Interfaces.Compatibility;
+using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
 {

@@ -6,6 +6,7 @@ using System.Linq;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.Infrastructure.Interfaces.Compatibility;
 using Bellero.Utilities;
+using Bellero.DomainLayer.Interface;
 using JetBrains.Annotations;
 using IProjectService = Bellero.DomainLayer.Interface.Services.IProjectService;
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System;
 using Bellero.DomainLayer.Interface.Services.Validation;
 using Bellero.DomainLayer.Helpers;
+using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
 {

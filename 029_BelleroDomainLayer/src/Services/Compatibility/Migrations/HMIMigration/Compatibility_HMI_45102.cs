@@ -5,6 +5,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
     using Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigrations;
     using Bellero.Infrastructure.Interfaces.Compatibility;
     using Bellero.Utilities;
+    using Bellero.DomainLayer.Interface;
 
     /// <summary>
     /// Revert the max variable check changes for level 1.

@@ -7,6 +7,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
     using Bellero.DomainLayer.Services.Compatibility.Migrations;
     using Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigrations;
     using Bellero.Infrastructure.Interfaces.Compatibility;
+    using Bellero.DomainLayer.Interface;
 
     /// <summary>
     /// Migration to remove the false HMI Property Validation feedback items for the CurrentValue property.

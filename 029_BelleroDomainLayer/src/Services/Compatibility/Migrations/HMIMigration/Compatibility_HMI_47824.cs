@@ -5,6 +5,7 @@ using Bellero.Infrastructure.Interfaces.Compatibility;
 using Bellero.SharedInterfaces.Interfaces;
 using System.Collections.Generic;
 using System.Linq;
+using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
 {

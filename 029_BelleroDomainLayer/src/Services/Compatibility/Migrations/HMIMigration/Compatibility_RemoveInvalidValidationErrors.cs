@@ -4,6 +4,7 @@ using System.Linq;
 using Bellero.Infrastructure.Interfaces.Compatibility;
 using Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigrations;
 using Bellero.DomainLayer.Interface.Helpers;
+using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
 {

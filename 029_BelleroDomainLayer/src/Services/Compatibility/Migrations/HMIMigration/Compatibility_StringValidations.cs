@@ -3,6 +3,7 @@ using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Interface.Services.Validation;
 using Bellero.Infrastructure.Interfaces.Compatibility;
 using Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigrations;
+using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
 {

@@ -6,6 +6,7 @@ using Bellero.Infrastructure.Interfaces.Compatibility;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
+using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration.HMIMIgrationAfterLoad
 {
