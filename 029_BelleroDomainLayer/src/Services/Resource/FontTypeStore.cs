@@ -1,6 +1,7 @@
 using System;
 
 using Bellero.DomainLayer.Helpers;
+using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Resource;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Language;
