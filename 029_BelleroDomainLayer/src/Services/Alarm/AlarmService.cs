@@ -32,13 +32,6 @@ namespace Bellero.DomainLayer.Services.Alarm
     {
         private const string ALARMGROUP_NAME_TEMPLATE = "AlarmGroup1";
 
-        /// <summary>
-        /// The database path is fixed in the template once per process; the password placeholder is
-        /// replaced with itself, so it stays in the text for later substitution.
-        /// </summary>
-        private static readonly string GeneratedContentsTemplate = Resources.Resources.Alarm.Replace("#*DATABASEFILE*#", "\"data/SharedBT/Alarm.db\")")
-            .Replace("#*ALARM_ACK_PASSWORD*#", "#*ALARM_ACK_PASSWORD*#");
-
         private readonly IAlarmDbConnector _alarmDbConnector;
         private IAlarmFactory _alarmFactory;
 

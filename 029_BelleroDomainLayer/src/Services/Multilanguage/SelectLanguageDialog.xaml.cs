@@ -1,4 +1,3 @@
-using Bellero.CommonControls.Common;
 using System.Windows;
 
 namespace Bellero.DomainLayer.Services.Multilanguage
