@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigrations;
 using Bellero.Infrastructure.Interfaces.Compatibility;
-using Bellero.Utilities.Helpers;
+using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
 {

@@ -36,7 +36,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
              * Addressed by removing the ERROR_INVALIDCHARACTERS feedbackitem created by HMI.
              * And the migration code forces the validation and moves the unhandled characters to the message and invokes validation.
              */
-            var feedbacks = this.TargetService?.GetFeedbackItemsByType(FeedbackItemType.LanguageTextFeedbackItem).OfType<LanguageTextFeedbackItem>();
+            var feedbacks = this.TargetService?.GetFeedbackItemsByType(FeedbackItemType.LanguageText).OfType<LanguageTextFeedbackItem>();
             // If no target service is available, feedbacks is null and the migration does nothing.
             if (feedbacks != null)
             {

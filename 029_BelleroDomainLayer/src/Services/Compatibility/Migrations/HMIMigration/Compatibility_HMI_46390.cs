@@ -2,7 +2,7 @@ using Bellero.Infrastructure.Interfaces.Compatibility;
 using Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigrations;
 using System.Collections.Generic;
 using Bellero.DomainLayer.Interface.Services.Validation;
-using Bellero.DomainLayer.Interface.Messages.Validation;
+using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
 {
