@@ -97,11 +97,11 @@ namespace Bellero.DomainLayer.Services.Variable
                 return 1;
             }
 
-            if (udtType.VarTypeName == UdtTypes.ARRAY)
+            if (udtType.VarTypeName == UdtTypes.Array)
             {
                 numberOfVariables += CalculateArrayCount(udtType.FullName);           
             }
-            else if (udtType.VarTypeName == UdtTypes.STRUCT)
+            else if (udtType.VarTypeName == UdtTypes.Structure)
             {
                 numberOfVariables += CalculateStructCount(udtType.FullName);                
             }

@@ -40,7 +40,7 @@ namespace Bellero.DomainLayer.Services.Variable
             "|",
             Enum.GetValues(typeof(VariableTypes))
                 .Cast<VariableTypes>()
-                .Where(w => w != VariableTypes.None)
+                .Where(w => w != VariableTypes.NONE)
                 .ToList());
 
         /// <summary>
@@ -413,7 +413,7 @@ namespace Bellero.DomainLayer.Services.Variable
         /// <returns>It returns the VariableTypes.</returns>
         public static VariableTypes GetVariableTypeFromIsArrayString(string isArrayString)
         {
-            var variableTypes = VariableTypes.None;
+            var variableTypes = VariableTypes.NONE;
             // The element type is taken from the last space-separated word, as in "ARRAY[0..9] OF
             // INT".
             var output = isArrayString.Trim().Split(' ');
