@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using PropertyCollection = Bellero.DomainLayer.Models.ScreenDesign.Properties.PropertyCollection;
 using System.Linq;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
