@@ -11,6 +11,7 @@ namespace Bellero.Tests.Modules
     using Bellero.Core.ViewManagement;
     using Bellero.Modules.Project;
     using Bellero.Modules.Project.ViewModels;
+    using Bellero.Tests.DomainLayer;
     using Bellero.UI.Shared.Common;
     using Domain.Core.Common;
     using Domain.Core.ProjectManagement;
@@ -28,17 +29,13 @@ namespace Bellero.Tests.Modules
         [Fact]
         public void TheProjectExplorerOpensWithAProjectAndFromItsMenuEntry()
         {
-            var container = new UnityContainer();
-            UIServiceProvider.Initialize(container);
-            var provider = container.Resolve<IUIServiceProvider>();
             var events = new EventManagerImpl(new Prism.Events.EventAggregator());
-            provider.RegisterInstance<IEventManager>(events);
+            var provider = DomainServicesTests.StartDesigner(events);
             var views = new Views();
             provider.RegisterInstance<IViewManager>(views);
             var menu = new Menu();
             provider.RegisterInstance<IGlobalViewNavigationService>(menu);
             provider.RegisterInstance<IStartPageManager>(new StartPageManager(provider));
-            provider.RegisterInstance<IServiceClientFactory>(new Services(new ProjectService()));
             provider.RegisterSingleton<ProjectScreenController>();
             provider.Resolve<ProjectScreenController>().ProjectLoadViewCompositionKeys.Add(new ViewCompositionKey("ProjectExplorerView", "ProjectExplorerViewModel"));
             double progress = 0;
@@ -61,10 +58,10 @@ namespace Bellero.Tests.Modules
         [Fact]
         public async Task ASettingIsAppliedAtOnceButAScriptSettingBecomesAnUndoableStep()
         {
-            UIServiceProvider.Initialize(new UnityContainer());
-            var service = new ProjectService();
-            var explorer = new ProjectSettingExplorerItemViewModel(UIServiceProvider.Instance, new Services(service));
-            var settings = service.GetProjectSettings();
+            var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
+            var services = provider.Resolve<IServiceClientFactory>();
+            var explorer = new ProjectSettingExplorerItemViewModel(provider, services);
+            var settings = services.GetInstance<IProjectService>().GetProjectSettings();
             ApplyPatchParams Edit(string name, object value) =>
                 new ApplyPatchParams(new List<PropertyObject> { settings }, name, new Dictionary<Guid, object> { { settings.UniqueId, value } });
 
@@ -76,32 +73,6 @@ namespace Bellero.Tests.Modules
             Assert.NotNull(fontSize);
             Assert.IsNotType<NonUndoCommand>(fontSize);
             Assert.Equal(0, settings.Scripts.FontSize);
-        }
-
-        /// <summary>The project service of one open project: patches change its settings.</summary>
-        private sealed class ProjectService : IProjectService
-        {
-            private readonly ProjectSettings _settings = new ProjectSettings { UniqueId = Guid.NewGuid() };
-
-            public ProjectSettings GetProjectSettings() => _settings;
-
-            public Task ApplyPatchToProjectSettingAsync(IPatch<ProjectSettings> patch, CancellationToken cancellationToken = default)
-            {
-                patch.ApplyTo(_settings);
-                return Task.CompletedTask;
-            }
-        }
-
-        private sealed class Services : IServiceClientFactory
-        {
-            private readonly IProjectService _projectService;
-
-            public Services(IProjectService projectService) => _projectService = projectService;
-
-            public T GetInstance<T>() => GetInstance<T>(null);
-
-            public T GetInstance<T>(StoreInfo storeInfo) =>
-                (T)(typeof(T) == typeof(IProjectService) ? _projectService : typeof(T) == typeof(IPatchFactory) ? (object)new PatchFactory() : null);
         }
 
         private sealed class Menu : IGlobalViewNavigationService

@@ -8,6 +8,7 @@ namespace Bellero.Tests.Modules
     using Bellero.Core;
     using Bellero.Core.Events;
     using Bellero.Modules.UserManagement;
+    using Bellero.Tests.DomainLayer;
     using Bellero.Tests.Start;
     using Bellero.UI.Shared.Common;
     using global::Domain.Core.Common;
@@ -19,6 +20,7 @@ namespace Bellero.Tests.Modules
     /// never written to the backup on disk, the undo opens the user's group in the group editor, and the backup goes
     /// with the history.
     /// </summary>
+    [Collection("UIServiceProvider")]
     public class UserManagementUndoTests
     {
         [Fact]
@@ -27,23 +29,25 @@ namespace Bellero.Tests.Modules
             var password = "pw-" + Guid.NewGuid().ToString("N");
             var groupId = Guid.NewGuid();
             var ann = new User { UniqueId = Guid.NewGuid(), Name = "Ann", Password = password, GroupId = groupId };
-            var service = new InMemoryStore(ann);
             var events = new EventManagerImpl(new Prism.Events.EventAggregator());
+            var provider = DomainServicesTests.StartDesigner(events);
+            var store = DomainServicesTests.OpenProject(provider);
+            var service = provider.Resolve<IServiceClientFactory>().GetInstance<IUserManagementService>(store);
+            await service.AddRangeAsync(new List<User> { ann }, new AddOperationOptions());
             var navigations = new List<NavigateToViewEventArgs>();
             events.Subscribe<NavigateToViewEventArgs>(navigations.Add);
             var context = new ApplicationContext(events);
-            var store = new StoreInfo { StoreId = Guid.NewGuid(), StoreType = StoreType.Project };
             context.SetCurrentEditor(new CurrentEditorTests.Editor(store));
 
             await context.AddToUndoStack(new DeleteUserCommand(service, "Ann", groupId, new UserBackupData(service, new List<Guid> { ann.UniqueId }), "UserGroupEditor"));
-            Assert.Empty(service.Items);
+            Assert.Equal(0, await service.GetAllCountAsync<User>());
             var backups = Directory.GetFiles(Path.Combine(Path.GetTempPath(), "Bellero", "Backup"), "*.json", SearchOption.AllDirectories);
             var backup = Assert.Single(backups, f => File.ReadAllText(f).Contains(ann.UniqueId.ToString()));
             Assert.DoesNotContain(backups, f => File.ReadAllText(f).Contains(password));
 
             await context.Undo();
 
-            var restored = Assert.IsType<User>(Assert.Single(service.Items));
+            var restored = Assert.Single(await service.GetByFilterAsync<User>().ToListAsync());
             Assert.NotSame(ann, restored);
             Assert.Equal(new object[] { ann.UniqueId, "Ann", password, groupId }, new object[] { restored.UniqueId, restored.Name, restored.Password, restored.GroupId });
             var navigation = Assert.Single(navigations);

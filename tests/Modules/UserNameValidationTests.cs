@@ -1,8 +1,12 @@
 namespace Bellero.Tests.Modules
 {
     using System;
+    using System.Collections.Generic;
     using System.Threading.Tasks;
+    using Bellero.Core;
     using Bellero.Modules.UserManagement;
+    using Bellero.Tests.DomainLayer;
+    using Bellero.UI.Shared.Common;
     using global::Domain.Core.Common;
     using global::Domain.Core.UserManagement;
     using Xunit;
@@ -11,6 +15,7 @@ namespace Bellero.Tests.Modules
     /// A user's new name must follow the naming rules and must not be taken: a leading digit, a special character, a
     /// keyword or a data type's name is refused, and so is the name of another user.
     /// </summary>
+    [Collection("UIServiceProvider")]
     public class UserNameValidationTests
     {
         [Theory]
@@ -23,7 +28,9 @@ namespace Bellero.Tests.Modules
         [InlineData(" ", false)]
         public async Task ANewUserNameIsAcceptedOnlyWhenValidAndFree(string name, bool accepted)
         {
-            var store = new InMemoryStore(new User { UniqueId = Guid.NewGuid(), Name = "Ann" });
+            var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
+            var store = provider.Resolve<IServiceClientFactory>().GetInstance<IUserManagementService>(DomainServicesTests.OpenProject(provider));
+            await store.AddRangeAsync(new List<User> { new User { UniqueId = Guid.NewGuid(), Name = "Ann" } }, new AddOperationOptions());
 
             Assert.Equal(accepted, await ValidationHelper.ValidateAsync<User>(ObjectType.User, "Name", name, store));
         }

@@ -2,6 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Domain.Core.DataLoggingManagement;
+using Domain.Core.ProjectManagement;
+using Domain.Core.UserManagement;
+using Domain.Core.VariableManagement;
 
 namespace Domain.Core.Common
 {
@@ -57,6 +61,13 @@ namespace Domain.Core.Common
         {
             AddSingleton<IDomainServiceProvider>(this);
             AddSingleton<IPatchFactory, PatchFactory>();
+            AddSingleton<ProjectStore, ProjectStore>();
+            AddSingleton<IAppEnvService, AppEnvService>();
+            AddSingleton<IProjectService, ProjectService>();
+            AddSingleton<IUserManagementService, UserManagementService>();
+            AddSingleton<ILoggingService, LoggingService>();
+            AddSingleton<IVariableService, VariableService>();
+            AddSingleton<IScanRateService, ScanRateService>();
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

@@ -1,0 +1,33 @@
+using System;
+using System.Configuration;
+using System.IO;
+
+namespace Domain.Core.Common
+{
+    /// <summary>
+    /// The open project and the brand the designer runs as: the appSetting "BrandName" names it; without it the designer
+    /// is Zallanex, any other name than "Zallanex" makes it Peltetro.
+    /// </summary>
+    public class AppEnvService : IAppEnvService
+    {
+        private readonly ProjectStore _store;
+
+        public AppEnvService(ProjectStore store)
+        {
+            _store = store;
+            var brandName = ConfigurationManager.AppSettings["BrandName"];
+            IsPelteTro = brandName != null && brandName != "Zallanex";
+        }
+
+        public Guid? CurrentProjectId => _store.ProjectId;
+
+        public bool IsPelteTro { get; }
+
+        /// <summary>The project's folder in the temporary folder of the brand.</summary>
+        public string CurrentBuildFilesPath =>
+            Path.Combine(Path.GetTempPath(), IsPelteTro ? "Peltetro" : "Zallanex", _store.ProjectId.ToString(), "BuildFiles");
+
+        public bool IsStoreOpened(StoreInfo storeInfo) =>
+            storeInfo != null && storeInfo.StoreType == StoreType.Project && storeInfo.StoreId == _store.ProjectId;
+    }
+}

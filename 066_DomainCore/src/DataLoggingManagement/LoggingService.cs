@@ -1,0 +1,13 @@
+using Domain.Core.Common;
+
+namespace Domain.Core.DataLoggingManagement
+{
+    /// <summary>The logging groups and records of the open project.</summary>
+    public class LoggingService : StoreService, ILoggingService
+    {
+        public LoggingService(ProjectStore store, IDomainServiceProvider domainServiceProvider)
+            : base(store, domainServiceProvider)
+        {
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System.Threading;
+using System.Threading.Tasks;
+using Domain.Core.Common;
+
+namespace Domain.Core.VariableManagement
+{
+    /// <summary>The variables, data types and variable folders of the open project.</summary>
+    public class VariableService : StoreService, IVariableService
+    {
+        public VariableService(ProjectStore store, IDomainServiceProvider domainServiceProvider)
+            : base(store, domainServiceProvider)
+        {
+        }
+
+        public Task<int> GetAllVariableCountAsync(CancellationToken cancellationToken = default) =>
+            Task.FromResult(Select<Variable>(v => v.ParentId == null).Count);
+
+        public Task<int> GetAllUdtCountAsync(CancellationToken cancellationToken = default) =>
+            Task.FromResult(Select<VariableType>(t => t.ParentId == null).Count);
+
+        public Task<int> GetUdtStructureCountAsync(CancellationToken cancellationToken = default) =>
+            Task.FromResult(Select<VariableType>(t => t.ParentId == null && !t.IsUdtArray).Count);
+
+        public Task<int> GetUdtArrayCountAsync(CancellationToken cancellationToken = default) =>
+            Task.FromResult(Select<VariableType>(t => t.ParentId == null && t.IsUdtArray).Count);
+    }
+
+    /// <summary>The scan rates of the open project.</summary>
+    public class ScanRateService : StoreService, IScanRateService
+    {
+        public ScanRateService(ProjectStore store, IDomainServiceProvider domainServiceProvider)
+            : base(store, domainServiceProvider)
+        {
+        }
+    }
+}
