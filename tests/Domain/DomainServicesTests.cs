@@ -64,5 +64,24 @@ namespace Bellero.Tests.DomainLayer
             Assert.Equal(new object[] { ChangeType.New, ObjectType.UserGroup, group.UniqueId }, new object[] { change.ChangeType, change.ObjectType, change.ObjectId });
             Assert.True(provider.Resolve<IAppEnvService>().IsStoreOpened(project));
         }
+
+        [Fact]
+        public async Task AGroupPastedWithTheIdOfAnotherGetsItsOwnSoItsUndoLeavesTheOther()
+        {
+            var events = new EventManagerImpl(new Prism.Events.EventAggregator());
+            var provider = StartDesigner(events);
+            var project = OpenProject(provider);
+            var service = provider.Resolve<IServiceClientFactory>().GetInstance<IUserManagementService>(project);
+            var original = new UserGroup { UniqueId = Guid.NewGuid(), Name = "Operators" };
+            await service.AddRangeAsync(new List<UserGroup> { original }, new AddOperationOptions());
+            var context = new ApplicationContext(events);
+            context.SetCurrentEditor(new CurrentEditorTests.Editor(project));
+
+            await context.AddToUndoStack(new AddUserGroupCommand(service, new List<UserGroup> { new UserGroup { UniqueId = original.UniqueId, Name = "Operators_1" } }, new UserGroupBackupData(service, new List<Guid>())));
+            Assert.Equal(2, await service.GetAllCountAsync<UserGroup>());
+            await context.Undo();
+
+            Assert.Same(original, Assert.Single(await service.GetByFilterAsync<UserGroup>().ToListAsync()));
+        }
     }
 }
