@@ -9,6 +9,7 @@ namespace Bellero.Tests.Modules
     using Bellero.Core.UndoRedo;
     using Bellero.Modules.AlarmManagement.Navigation;
     using Bellero.Modules.AlarmManagement.Undo;
+    using Bellero.Tests.DomainLayer;
     using Bellero.Tests.Start;
     using Bellero.UI.Shared.Common;
     using global::Domain.Core.AlarmManagement;
@@ -20,6 +21,7 @@ namespace Bellero.Tests.Modules
     /// An edit of an alarm on a variable is undoable, and its undo opens the editor the edit was made in at that alarm of
     /// its group.
     /// </summary>
+    [Collection("UIServiceProvider")]
     public class AlarmModuleTests
     {
         [Fact]
@@ -31,12 +33,15 @@ namespace Bellero.Tests.Modules
                 UniqueId = Guid.NewGuid(), Name = "Overheat", AlarmGroupId = group.UniqueId, AlarmGroupName = group.Name,
                 VariableName = new BindingValue { BindingText = "Motor1.Hot" }, MessageString = "Motor hot"
             };
-            var service = new ModuleStore(group, alarm);
             var events = new EventManagerImpl(new Prism.Events.EventAggregator());
+            var provider = DomainServicesTests.StartDesigner(events);
+            var project = DomainServicesTests.OpenProject(provider);
+            var service = provider.Resolve<IServiceClientFactory>().GetInstance<IAlarmService>(project);
+            await service.AddRangeAsync(new PropertyObject[] { group, alarm }, null);
             var navigations = new List<NavigateToViewEventArgs>();
             events.Subscribe<NavigateToViewEventArgs>(navigations.Add);
             var context = new ApplicationContext(events);
-            context.SetCurrentEditor(new CurrentEditorTests.Editor(new StoreInfo { StoreId = Guid.NewGuid(), StoreType = StoreType.Project }));
+            context.SetCurrentEditor(new CurrentEditorTests.Editor(project));
             var patches = new List<PatchInfo> { PatchInfo.Create(alarm, nameof(AlarmObject.MessageString), "Motor 1 hot") };
 
             await context.AddToUndoStack(new AlarmUpdateByPatchUndoCommand(service, alarm, patches, nameof(AlarmObject.MessageString), new PatchFactory(), AlarmChangeOwnerView.BoolAlarm));

@@ -6,9 +6,11 @@ namespace Bellero.Tests.Modules
     using Bellero.Core;
     using Bellero.Core.UndoRedo;
     using Bellero.Modules.RecipeManagement.ViewModels;
+    using Bellero.Tests.DomainLayer;
     using Bellero.Tests.Start;
     using Bellero.UI.Shared.Common;
     using global::Domain.Core.Common;
+    using global::Domain.Core.PropertySystem;
     using global::Domain.Core.RecipeManagement;
     using Xunit;
 
@@ -16,6 +18,7 @@ namespace Bellero.Tests.Modules
     /// A recipe is added to a group of two ingredients as one undoable step; the value of an ingredient in the recipe is
     /// changed as another, and its undo gives the old value back.
     /// </summary>
+    [Collection("UIServiceProvider")]
     public class RecipeModuleTests
     {
         [Fact]
@@ -25,9 +28,13 @@ namespace Bellero.Tests.Modules
             var groupId = Guid.NewGuid();
             var sugar = new Ingredient { UniqueId = Guid.NewGuid(), Name = "Sugar", GroupId = groupId };
             var flour = new Ingredient { UniqueId = Guid.NewGuid(), Name = "Flour", GroupId = groupId };
-            var service = new ModuleStore(new RecipeGroup { UniqueId = groupId, Name = "Mix", FamilyId = familyId }, sugar, flour);
-            var context = new ApplicationContext(new EventManagerImpl(new Prism.Events.EventAggregator()));
-            context.SetCurrentEditor(new CurrentEditorTests.Editor(new StoreInfo { StoreId = Guid.NewGuid(), StoreType = StoreType.Project }));
+            var events = new EventManagerImpl(new Prism.Events.EventAggregator());
+            var provider = DomainServicesTests.StartDesigner(events);
+            var project = DomainServicesTests.OpenProject(provider);
+            var service = provider.Resolve<IServiceClientFactory>().GetInstance<IRecipeService>(project);
+            await service.AddRangeAsync(new PropertyObject[] { new RecipeGroup { UniqueId = groupId, Name = "Mix", FamilyId = familyId }, sugar, flour }, null);
+            var context = new ApplicationContext(events);
+            context.SetCurrentEditor(new CurrentEditorTests.Editor(project));
             var recipe = new Recipe { UniqueId = Guid.NewGuid(), Name = "Summer", GroupId = groupId };
 
             await context.AddToUndoStack(new AddRecipesWithBackupCommand(service, familyId, groupId, new[] { recipe }, new RecipeBackupData(service, null, ObjectType.Recipe), UndoableAction.AddItem));
@@ -41,7 +48,7 @@ namespace Bellero.Tests.Modules
             await context.Undo();
 
             Assert.Equal(string.Empty, sugar.RecipeData.Single().Value);
-            Assert.Contains(service.Items, o => o.UniqueId == recipe.UniqueId);
+            Assert.Equal(1, await service.GetCountAsync<Recipe>(r => r.UniqueId == recipe.UniqueId));
         }
     }
 }

@@ -58,16 +58,12 @@ namespace Bellero.Tests.Modules
 
         private static (IUIServiceProvider, EventManagerImpl, Views) Start()
         {
-            var container = new UnityContainer();
-            UIServiceProvider.Initialize(container);
-            var provider = container.Resolve<IUIServiceProvider>();
             var events = new EventManagerImpl(new Prism.Events.EventAggregator());
-            provider.RegisterInstance<IEventManager>(events);
+            var provider = Bellero.Tests.DomainLayer.DomainServicesTests.StartDesigner(events);
             var views = new Views();
             provider.RegisterInstance<IViewManager>(views);
             provider.RegisterInstance<IGlobalViewNavigationService>(new Menu());
             provider.RegisterInstance<IStartPageManager>(new StartPageManager(provider));
-            provider.RegisterInstance<IServiceClientFactory>(new ProjectModuleTests.Services(new ProjectModuleTests.ProjectService()));
             return (provider, events, views);
         }
     }

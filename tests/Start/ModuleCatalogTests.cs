@@ -28,9 +28,9 @@ namespace Bellero.Tests.Start
             Assert.Equal("Bellero.Modules.Project.ProjectModule, Bellero.Modules.Project", project.ModuleType);
             Assert.EndsWith("Bellero.Modules.Project.dll", project.Ref);
             Assert.Equal(InitializationMode.WhenAvailable, project.InitializationMode);
-            Assert.Contains("ProjectModule", catalog.Modules.Single(m => m.ModuleName == "ScreenDesignModule").DependsOn);
-            Assert.Equal(14, catalog.Modules.Count());
-            Assert.Equal(11, ProjectExplorerConstants.ProjectExplorerItemCount);
+            Assert.Contains("ProjectModule", catalog.Modules.Single(m => m.ModuleName == "DownloadModule").DependsOn);
+            Assert.Equal(new[] { "CrossReferenceModule", "DownloadModule", "FeedbackZoneModule", "ProjectModule", "PropertyInspectorModule" }, catalog.Modules.Select(m => m.ModuleName).OrderBy(n => n));
+            Assert.Equal(1, ProjectExplorerConstants.ProjectExplorerItemCount);
         }
 
         [Fact]
