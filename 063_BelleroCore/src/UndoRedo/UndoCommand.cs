@@ -133,7 +133,9 @@ namespace Bellero.Core.UndoRedo
         ActionAdd,
         ActionCut,
         ActionPaste,
-        ActionPatch
+        ActionPatch,
+        None,
+        TargetEdition
     }
 
     /// <summary>Published when the undo or redo history changed; <see cref="Reset"/> when whole stack contents were replaced.</summary>

@@ -54,6 +54,10 @@ namespace Domain.Core.Common
         ViewVariable,
         Driver,
         Project,
-        T2TProject
+        T2TProject,
+        Accessory,
+        Target,
+        AllDrivers,
+        Root
     }
 }

@@ -1,0 +1,9 @@
+namespace Domain.Core.Common
+{
+    /// <summary>How many objects of each kind a project may hold (a domain service).</summary>
+    public interface IApplicationLimits
+    {
+        /// <summary>The most USB barcode readers the target may have.</summary>
+        int UsbBarCodeReader { get; }
+    }
+}
