@@ -10,16 +10,16 @@ public static class NavigationHelper
         /// Without an id to select, the arguments only open the view; the parent id is used only
         /// together with an id.
         /// </summary>
-        public static NavigateToViewEventArgs GetNavigationArgs(string viewKey, ObjectType type, Guid? idToSelect = default, string subType = null, string propertyFullName = null, Guid? parentId = default)
+        public static NavigateToViewEventArgs GetNavigationArgs(string viewKey, ObjectType type, Guid? idToSelect = default, string subType = null, string propertyFullName = null, Guid? parentUniqueId = default)
         {
              NavigateToViewEventArgs navigationArgs = new(viewKey);
 
             if (idToSelect is not null)
             {
                 NavigationObjectIdentifier navigationObject = new(type, subType, idToSelect.Value, propertyFullName: propertyFullName);
-                if (parentId is not null)
+                if (parentUniqueId is not null)
                 {
-                    navigationObject.ParentIds.Add(parentId.Value);
+                    navigationObject.ParentIds.Add(parentUniqueId.Value);
                 }
 
                 navigationArgs.ObjectsToNavigate.Add(navigationObject);

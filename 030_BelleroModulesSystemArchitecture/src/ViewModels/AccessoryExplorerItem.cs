@@ -6,7 +6,6 @@ using Bellero.Core;
 using Bellero.Core.ExplorerManagement;
 using Bellero.Core.Localization;
 using Bellero.Core.TabManagement;
-using Bellero.Modules.SystemArchitecture.Common;
 using Bellero.Modules.SystemArchitecture.Interfaces;
 using Bellero.Shared;
 using Bellero.UI.Shared.Common;

@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using Bellero.Core;
 using Bellero.Core.ExplorerManagement;
-using Bellero.Modules.SystemArchitecture.Common;
 using Bellero.Modules.SystemArchitecture.Interfaces;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;

@@ -135,7 +135,11 @@ namespace Bellero.Core.UndoRedo
         ActionPaste,
         ActionPatch,
         None,
-        TargetEdition
+        TargetEdition,
+        Edition,
+        AddChild,
+        RemoveChild,
+        PropertyValueChange
     }
 
     /// <summary>Published when the undo or redo history changed; <see cref="Reset"/> when whole stack contents were replaced.</summary>

@@ -15,7 +15,8 @@ namespace Domain.Core.Common
         Added = New,
         Updated = Update,
         Deleted = Delete,
-        Remove = Delete
+        Remove = Delete,
+        Created = New
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>

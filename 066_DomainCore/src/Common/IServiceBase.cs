@@ -11,7 +11,8 @@ namespace Domain.Core.Common
     {
         None,
         IgnoreTranslationNotUpdate,
-        BackupAndKeepIds
+        BackupAndKeepIds,
+        NoneRuleSet
     }
 
     public class AddOperationOptions
