@@ -8,7 +8,6 @@ namespace Bellero.Modules.DataLogging
     using Bellero.Core;
     using Bellero.Core.Events;
     using Bellero.Core.ViewManagement;
-    using Bellero.Core.ViewManagement.MultipleFormat;
     using Bellero.Modules.DataLogging.ViewModels.Editors;
     using Bellero.Modules.DataLogging.ViewModels.Explorer;
     using Bellero.Shared;

@@ -14,5 +14,8 @@ namespace Bellero.Shared
         public static InvalidOperationException InvalidOperation(string message) => new InvalidOperationException(message);
 
         public static InvalidOperationException InvalidOperation(string message, Exception innerException) => new InvalidOperationException(message, innerException);
+
+        /// <summary>A configuration or data file that lacks what the code needs.</summary>
+        public static FormatException InvalidFormat(string message, Exception innerException = null) => new FormatException(message, innerException);
     }
 }

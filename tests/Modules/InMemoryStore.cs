@@ -65,6 +65,8 @@ namespace Bellero.Tests.Modules
         public IAsyncEnumerable<T> GetByIdsAsync<T>(IEnumerable<Guid> ids, GetOptions options, CancellationToken cancellationToken = default) where T : class =>
             Yield(Items.Where(u => ids.Contains(u.UniqueId)).OfType<T>().ToList());
 
+        public Task<AllDataLogging> GetAllLoggingAsync(CancellationToken cancellationToken = default) => Task.FromResult(Items.OfType<AllDataLogging>().FirstOrDefault());
+
         private static async IAsyncEnumerable<T> Yield<T>(IEnumerable<T> items, [EnumeratorCancellation] CancellationToken cancellationToken = default)
         {
             foreach (var item in items)

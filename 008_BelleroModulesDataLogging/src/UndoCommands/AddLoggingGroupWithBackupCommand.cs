@@ -35,7 +35,7 @@ public class AddLoggingGroupWithBackupCommand : AddPropertyObjectUndoCommandByBa
 
     #region Protected Properties
 
-    protected override string ModuleDescriptionSingular => LocalizationTextProvider.Default.GetLocalizedText("Bellero.DataLogging.Localization", Constants.AddLoggingGroupLabel);
+    protected override string ModuleDescriptionSingular => LocalizationTextProvider.Default.GetLocalizedText("Bellero.DataLogging.Localization", Helpers.Constants.AddLoggingGroupLabel);
 
     protected override string ModuleDescriptionPlural => LocalizationTextProvider.Default.GetLocalizedText("Bellero.DataLogging.Localization", "TXT_LOGGINGGROUPS");
 

@@ -34,7 +34,7 @@ public class DeleteLoggingGroupCommandWithBackup : DeletePropertyObjectUndoComma
 
     protected override string ItemDescription { get; }
 
-    protected override string ModuleDescriptionSingular => LocalizationTextProvider.Default.GetLocalizedText("Bellero.DataLogging.Localization", Constants.AddLoggingGroupLabel);
+    protected override string ModuleDescriptionSingular => LocalizationTextProvider.Default.GetLocalizedText("Bellero.DataLogging.Localization", Helpers.Constants.AddLoggingGroupLabel);
 
     protected override string ModuleDescriptionPlural => LocalizationTextProvider.Default.GetLocalizedText("Bellero.DataLogging.Localization", "TXT_LOGGINGGROUPS");
 

@@ -1,4 +1,5 @@
 using System.Windows;
+using Bellero.Core.Localization;
 
 namespace Bellero.Core.ApplicationServices
 {
@@ -76,5 +77,29 @@ namespace Bellero.Core.ApplicationServices
                     return null;
             }
         }
+
+        /// <summary>Asks the user to confirm a delete (the main localization's confirmation texts); the delete goes ahead on Yes.</summary>
+        public static OperationContext ShowDeleteConfirmationDialog(IMessageDialogService messageDialogService) =>
+            ShowDeleteConfirmationDialog(messageDialogService, "MSG_CONFIRMATION_LABEL", "MSG_DELETE_LABEL", "Bellero.Main.Localization");
+
+        /// <summary>Asks the user to confirm a delete with the texts <paramref name="titleKey"/> and <paramref name="captionKey"/> of <paramref name="localizationAssembly"/>.</summary>
+        public static OperationContext ShowDeleteConfirmationDialog(IMessageDialogService messageDialogService, string titleKey, string captionKey, string localizationAssembly)
+        {
+            var result = messageDialogService.ShowMessageDialog(new MessageDialogInfo
+            {
+                Caption = LocalizationTextProvider.Default.GetLocalizedText(localizationAssembly, captionKey),
+                Title = LocalizationTextProvider.Default.GetLocalizedText(localizationAssembly, titleKey),
+                Image = MessageDialogImage.Question,
+                DialogButtons = MessageDialogButtonGroup.YesNo,
+                DefaultButton = MessageDialogResult.Yes
+            });
+            return new OperationContext { CanExecute = result == MessageDialogResult.Yes };
+        }
+    }
+
+    /// <summary>Whether an operation the user was asked about may go ahead.</summary>
+    public class OperationContext
+    {
+        public bool CanExecute { get; set; }
     }
 }

@@ -81,5 +81,22 @@ namespace Bellero.Core.ExplorerManagement
         public abstract bool BeforePaste(ClipboardInfo clipboardInfo);
 
         public abstract Task Paste(ClipboardInfo clipboardInfo, CancellationToken cancellationToken = default);
+
+        /// <summary>The items of type <typeparamref name="T"/> among <paramref name="items"/> and all the nodes under them, parents first.</summary>
+        protected static IEnumerable<T> FlattenChildrenOfType<T>(IEnumerable<ExplorerItemBase> items) where T : ExplorerItemBase
+        {
+            foreach (var item in items)
+            {
+                if (item is T match)
+                {
+                    yield return match;
+                }
+
+                foreach (var child in FlattenChildrenOfType<T>(item.Children))
+                {
+                    yield return child;
+                }
+            }
+        }
     }
 }

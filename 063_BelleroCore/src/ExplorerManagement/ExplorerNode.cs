@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using Bellero.UI.Shared.Common;
 
 namespace Bellero.Core.ExplorerManagement
@@ -24,6 +25,17 @@ namespace Bellero.Core.ExplorerManagement
         public ExplorerItemViewModelBase Root { get; }
 
         public ExplorerNode Parent { get; }
+
+        /// <summary>The nodes under this one.</summary>
+        public ObservableCollection<ExplorerItemBase> Children { get; } = new ObservableCollection<ExplorerItemBase>();
+
+        public bool IsExpanded
+        {
+            get => _isExpanded;
+            set => SetProperty(ref _isExpanded, value);
+        }
+
+        private bool _isExpanded;
     }
 
     /// <summary>The view model of one module's part of the project explorer: the root of its items.</summary>

@@ -32,5 +32,8 @@ namespace Bellero.Core.PropertyInspector
 
         /// <summary>Commits a new value of the property (a value, or a patch of the object).</summary>
         public Func<object, Task> CommitValueAsync { get; set; }
+
+        /// <summary>The control the property's definition names for showing it; null for the editor of its type.</summary>
+        public string PresentationType { get; set; }
     }
 }

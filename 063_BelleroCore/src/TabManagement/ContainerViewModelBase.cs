@@ -59,7 +59,12 @@ namespace Bellero.Core.TabManagement
         }
 
         /// <summary>Shows the child built from the key, building it first when needed.</summary>
-        protected void SetChildView(ViewCompositionKey viewCompositionKey) => SetViewByViewInfo(GetViewInfo(viewCompositionKey), IsSelected);
+        public ViewInfo SetChildView(ViewCompositionKey viewCompositionKey)
+        {
+            var viewInfo = GetViewInfo(viewCompositionKey);
+            SetViewByViewInfo(viewInfo, IsSelected);
+            return viewInfo;
+        }
 
         /// <summary>Shows the child, selected along with the container.</summary>
         protected void SetViewByViewInfo(ViewInfo viewInfo, bool isSelected)

@@ -57,5 +57,24 @@ namespace Bellero.Shared.Extensions
 
             return removed;
         }
+
+        /// <summary>Adds each item of <paramref name="items"/> to <paramref name="collection"/>, in order.</summary>
+        public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
+        {
+            if (collection == null)
+            {
+                throw new ArgumentNullException(nameof(collection));
+            }
+
+            if (items == null)
+            {
+                return;
+            }
+
+            foreach (var item in new List<T>(items))
+            {
+                collection.Add(item);
+            }
+        }
     }
 }

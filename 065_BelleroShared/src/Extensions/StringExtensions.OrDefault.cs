@@ -8,5 +8,9 @@ namespace Bellero.Shared.Extensions
         /// <summary>The number the text holds (invariant), or <paramref name="defaultValue"/> when it holds none.</summary>
         public static long TryParseToInt64OrDefault(this string value, long defaultValue) =>
             value.TryParseToInt64(out var result) ? result : defaultValue;
+
+        /// <summary>The number the text holds (invariant), or <paramref name="defaultValue"/> when it holds none.</summary>
+        public static int TryParseToInt32OrDefault(this string value, int defaultValue = 0) =>
+            value.TryParseToInt32(out var result) ? result : defaultValue;
     }
 }

@@ -16,7 +16,8 @@ namespace Domain.Core.Common
         Updated = Update,
         Deleted = Delete,
         Remove = Delete,
-        Created = New
+        Created = New,
+        Name = Delete + 1
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>

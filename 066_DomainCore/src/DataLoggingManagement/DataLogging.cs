@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
 
@@ -10,6 +14,11 @@ namespace Domain.Core.DataLoggingManagement
         {
             Type = ObjectType.LoggingGroup;
         }
+
+        /// <summary>The place of the group among the groups.</summary>
+        public int Order { get; set; }
+
+        public IList<LoggingRecord> LoggingRecords { get; set; } = new List<LoggingRecord>();
     }
 
     /// <summary>One logged value of a logging group.</summary>
@@ -32,6 +41,12 @@ namespace Domain.Core.DataLoggingManagement
 
         /// <summary>The name of the logging group the record belongs to.</summary>
         public string LoggingGroupName { get; set; }
+
+        /// <summary>The group the record logs in.</summary>
+        public Guid LoggingGroupId { get; set; }
+
+        /// <summary>The place of the record in its group.</summary>
+        public int Order { get; set; }
     }
 
     /// <summary>The settings all logging groups of the project share.</summary>
@@ -46,5 +61,7 @@ namespace Domain.Core.DataLoggingManagement
     /// <summary>The domain service of the logging groups and records of a store.</summary>
     public interface ILoggingService : IServiceBase
     {
+        /// <summary>The settings that all logging groups share.</summary>
+        Task<AllDataLogging> GetAllLoggingAsync(CancellationToken cancellationToken = default);
     }
 }

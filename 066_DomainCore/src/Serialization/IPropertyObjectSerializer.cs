@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Domain.Core.Serialization
 {
     /// <summary>
@@ -5,6 +7,7 @@ namespace Domain.Core.Serialization
     /// </summary>
     public interface IPropertyObjectSerializer
     {
-
+        /// <summary>The objects written to <paramref name="filePath"/>, read one by one as they are needed.</summary>
+        IAsyncEnumerable<T> DeserializeAllNonBlockingAsync<T>(string filePath) where T : class;
     }
 }

@@ -20,10 +20,8 @@ using Bellero.Core.UndoRedo;
 using Bellero.Modules.DataLogging.Helpers;
 using Bellero.Modules.DataLogging.Interface;
 using Bellero.Modules.DataLogging.UndoCommands;
-using Bellero.Modules.DataLogging.ViewModels.PropertyInspector;
 using Bellero.Shared;
 using Bellero.Shared.Extensions;
-using Bellero.Shared.Logging;
 using Domain.Core.Common;
 using Domain.Core.DataLoggingManagement;
 using Domain.Core.PropertySystem;
@@ -31,7 +29,6 @@ using Domain.Core.Serialization;
 using Domain.Core.ValidationSystem;
 using Bellero.UI.Shared.Common;
 using Bellero.UI.Shared.Interfaces;
-using Bellero.UI.Shared.Services;
 
 namespace Bellero.Modules.DataLogging.ViewModels.Explorer
 {
