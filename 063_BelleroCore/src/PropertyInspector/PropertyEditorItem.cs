@@ -24,7 +24,7 @@ namespace Bellero.Core.PropertyInspector
         public PropertyEditorItemContext Context { get; }
 
         /// <summary>The value the editor shows; setting it is the user's edit.</summary>
-        public object Value
+        public virtual object Value
         {
             get => _value;
             set
@@ -100,6 +100,21 @@ namespace Bellero.Core.PropertyInspector
         public SingleValuePropertyEditorItem(PropertyEditorItemContext editorContext)
             : base(editorContext)
         {
+        }
+    }
+
+    /// <summary>An editor that shows a property's value but takes no edit.</summary>
+    public class DisabledSingleValuePropertyEditorItem : SingleValuePropertyEditorItem
+    {
+        public DisabledSingleValuePropertyEditorItem(PropertyEditorItemContext editorContext)
+            : base(editorContext)
+        {
+        }
+
+        protected override Task SetValueOverrideAsync(object value)
+        {
+            RevertValue();
+            return Task.CompletedTask;
         }
     }
 

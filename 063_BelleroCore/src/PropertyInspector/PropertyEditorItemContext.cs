@@ -19,6 +19,12 @@ namespace Bellero.Core.PropertyInspector
             PropertyObjects = propertyObjects ?? new List<PropertyObject>();
         }
 
+        public PropertyEditorItemContext(string name, string fullName, string type, IList<PropertyObject> propertyObjects, PropertyDefinition primaryPropertyDefinition)
+            : this(name, fullName, type, propertyObjects)
+        {
+            PrimaryPropertyDefinition = primaryPropertyDefinition;
+        }
+
         public string Name { get; }
 
         /// <summary>The dotted path of the property in its object ("Scripts.ScriptMode").</summary>
@@ -35,5 +41,25 @@ namespace Bellero.Core.PropertyInspector
 
         /// <summary>The control the property's definition names for showing it; null for the editor of its type.</summary>
         public string PresentationType { get; set; }
+
+        /// <summary>The definition of the property in the first selected object.</summary>
+        public PropertyDefinition PrimaryPropertyDefinition { get; }
+
+        /// <summary>Whether the editor can show the property of <paramref name="propertyObject"/>; the context reads what it needs of the object.</summary>
+        public bool CheckAndPrepareForObject(PropertyObject propertyObject, PropertyEditorContext editorContext, bool primaryObject) =>
+            CheckAndPrepareForObjectOverride(propertyObject, editorContext, primaryObject);
+
+        protected virtual bool CheckAndPrepareForObjectOverride(PropertyObject propertyObject, PropertyEditorContext editorContext, bool primaryObject) => true;
+    }
+
+    /// <summary>What the property inspector edits at once: the selected objects.</summary>
+    public class PropertyEditorContext
+    {
+        public PropertyEditorContext(IList<PropertyObject> propertyObjects)
+        {
+            PropertyObjects = propertyObjects ?? new List<PropertyObject>();
+        }
+
+        public IList<PropertyObject> PropertyObjects { get; }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Concurrent;
+using System.Windows;
+using Domain.Core.PropertySystem;
 
 namespace Bellero.Core.PropertyInspector
 {
@@ -20,6 +22,9 @@ namespace Bellero.Core.PropertyInspector
 
         /// <summary>The resource dictionary that holds the template.</summary>
         public Uri TemplateUri { get; }
+
+        /// <summary>The template itself, when the provider gives one instead of a key; null for the keyed or default one.</summary>
+        public DataTemplate Template { get; set; }
     }
 
     /// <summary>
@@ -44,5 +49,15 @@ namespace Bellero.Core.PropertyInspector
 
         protected PropertyEditorInfo CreateEditorInfo(PropertyEditorItem item, string templateKey = null) =>
             new PropertyEditorInfo(item, templateKey, TemplateUri);
+
+        /// <summary>The context of a property whose editor needs more than the common one; null for the common context.</summary>
+        public PropertyEditorItemContext CreateCustomContext(IProperty property, string fullName, PropertyDefinition propertyDefinition, PropertyEditorContext context) =>
+            CreateCustomContextOverride(property ?? throw new ArgumentNullException(nameof(property)), fullName, propertyDefinition, context);
+
+        protected virtual PropertyEditorItemContext CreateCustomContextOverride(IProperty property, string fullName, PropertyDefinition propertyDefinition, PropertyEditorContext context) => null;
+
+        /// <summary>The editor shown with <paramref name="template"/> (a <see cref="DataTemplate"/>; null for the default one).</summary>
+        protected PropertyEditorInfo CreateEditorInfo(PropertyEditorItem item, object template) =>
+            new PropertyEditorInfo(item, null, TemplateUri) { Template = template as DataTemplate };
     }
 }

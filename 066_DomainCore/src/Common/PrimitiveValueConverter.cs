@@ -65,5 +65,8 @@ namespace Domain.Core.Common
         public static DateTime? TryConvertToDateTime(object value) => TryConvert<DateTime>(value, out var result) ? result : (DateTime?)null;
 
         public static TimeSpan? TryConvertToTimeSpan(object value) => TryConvert<TimeSpan>(value, out var result) ? result : (TimeSpan?)null;
+
+        /// <summary>Whether <paramref name="value"/> holds nothing: null, or an empty text.</summary>
+        public static bool IsEmpty(object value) => value == null || (value is string text && text.Length == 0);
     }
 }

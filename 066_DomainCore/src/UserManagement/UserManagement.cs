@@ -21,6 +21,9 @@ namespace Domain.Core.UserManagement
         public int Order { get; set; }
 
         public DateTime LastUpdate { get; set; }
+
+        /// <summary>Whether <see cref="Password"/> holds the hash of the password (a user read from a saved project) rather than the password.</summary>
+        public bool HasHashedPassword { get; set; }
     }
 
     /// <summary>A group of users that shares their access rights.</summary>

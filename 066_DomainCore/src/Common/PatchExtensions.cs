@@ -5,7 +5,7 @@ using System.Linq.Expressions;
 namespace Domain.Core.Common
 {
     /// <summary>Names the replaced property of a patch by a property expression (<c>s => s.Scripts.FontSize</c> is "Scripts.FontSize").</summary>
-    public static class PatchExpressionExtensions
+    public static class PatchExtensions
     {
         public static IPatch<T> Replace<T, TValue>(this IPatch<T> patch, Expression<Func<T, TValue>> property, TValue value) where T : class
         {
