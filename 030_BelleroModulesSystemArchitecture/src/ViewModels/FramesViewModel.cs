@@ -15,6 +15,7 @@ using Domain.Core.PropertySystem;
 using Domain.Core.SystemArchitecture;
 using Domain.Core.SystemArchitecture.Enums;
 using Prism.Commands;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 
 namespace Bellero.Modules.SystemArchitecture.ViewModels
 {

@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+using Bellero.Shared.Helpers;
+using Domain.Core.Common;
+
+namespace Domain.Core.PropertySystem
+{
+    public partial class PropertyObject
+    {
+        /// <summary>The value of the property <paramref name="fullName"/> ("Addressing.AddressBase"); null when the object has no such property.</summary>
+        public object GetValue(string fullName)
+        {
+            object owner = this;
+            foreach (var name in fullName.Split('.'))
+            {
+                if (owner == null || owner.GetType().GetProperty(name) == null)
+                {
+                    return null;
+                }
+
+                owner = ClrPropertyAccessor.CreateAccessor(owner.GetType()).GetValue(owner, name, true);
+            }
+
+            return owner;
+        }
+
+        /// <summary>Whether the property <paramref name="fullName"/> holds a value of type <typeparamref name="T"/>.</summary>
+        public bool TryGetValue<T>(string fullName, out T value) => PrimitiveValueConverter.TryConvert(GetValue(fullName), out value);
+
+        public T GetValueOrDefault<T>(string fullName, T defaultValue = default) => TryGetValue<T>(fullName, out var value) ? value : defaultValue;
+    }
+
+    /// <summary>A property made of named member properties (one frame of an equipment's frames, for instance).</summary>
+    public interface IStructProperty : IProperty
+    {
+        /// <summary>The value of the member <paramref name="name"/>; null when there is none.</summary>
+        object GetValue(string name);
+    }
+
+    /// <summary>A property holding a list of properties (an equipment's frames, for instance).</summary>
+    public interface IListProperty : IProperty, IEnumerable<IProperty>
+    {
+        int Count { get; }
+    }
+
+    public static class StructPropertyExtensions
+    {
+        /// <summary>The value of the member <paramref name="name"/> as a <typeparamref name="T"/>; <paramref name="defaultValue"/> when it holds none.</summary>
+        public static T GetValueOrDefault<T>(this IStructProperty property, string name, T defaultValue = default) =>
+            PrimitiveValueConverter.TryConvert<T>(property.GetValue(name), out var value) ? value : defaultValue;
+    }
+}
