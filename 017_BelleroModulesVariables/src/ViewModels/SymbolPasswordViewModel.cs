@@ -12,6 +12,7 @@ namespace Bellero.Modules.Variables.ViewModels
 	using Bellero.Infrastructure.Interfaces.Services;
 	using Bellero.Infrastructure.ProgressBar;
 	using Bellero.SharedInterfaces.Interfaces;
+	using ILocalizationFactory = Bellero.SharedInterfaces.Interfaces.ILocalizationFactory;
 	using Microsoft.Practices.Prism.Commands;
 	using Microsoft.Practices.Prism.Mvvm;
 	using Microsoft.Practices.Prism.PubSubEvents;
@@ -76,7 +77,7 @@ namespace Bellero.Modules.Variables.ViewModels
 
 			ContentWidthHeight =
 				SizeToContent.WidthAndHeight.ToString();
-			DialogTitle = LocExtension.GetLocalizedValue<string>(Constants.Localization.VariableLocalizationAssembly + "SYMBOL_PASSWORD", null, null);
+			DialogTitle = LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.VariableLocalizationAssembly + "SYMBOL_PASSWORD", null, null);
 
 			OkCommand = new DelegateCommand(HandleOkCommand);
 			CancelCommand = new DelegateCommand(HandleCancelCommand);
@@ -87,7 +88,7 @@ namespace Bellero.Modules.Variables.ViewModels
 
 		private async void CreateLink(SymbolLinkFileInformation linkInfo)
 		{
-			var progressStr = localizationFactory?.GetLocalizedValue<string>(Constants.Localization.VariableLocalizationAssembly + "TXT_VARIABLE_IMPORT_PROGRESS_TITLE");
+			var progressStr = localizationFactory?.GetLocalizedValue<string>(Infrastructure.Constants.Localization.VariableLocalizationAssembly + "TXT_VARIABLE_IMPORT_PROGRESS_TITLE");
 
 			// Only a confirmed dialog imports; after Cancel the event still arrives but nothing is
 			// added and the password is kept.
@@ -163,7 +164,7 @@ namespace Bellero.Modules.Variables.ViewModels
 			if (args <= 0)
 			{
 				var progressMessageStr = localizationFactory?.GetLocalizedValue<string>(
-					Constants.Localization.VariableLocalizationAssembly + "TXT_SYMBOL_IMPORT_PROGRESS_MESSAGE");
+					Infrastructure.Constants.Localization.VariableLocalizationAssembly + "TXT_SYMBOL_IMPORT_PROGRESS_MESSAGE");
 				progressBarViewModel.Message = progressMessageStr;
 			}
 
