@@ -8,6 +8,7 @@ namespace Bellero.Tests.Download
     using Bellero.Modules.Download;
     using Domain.Core.Common;
     using Domain.Core.DownloadManagement;
+    using Domain.Core.SystemArchitecture;
     using Domain.Core.TargetManagement;
     using TransferManagerInterface;
     using Xunit;
@@ -18,17 +19,12 @@ namespace Bellero.Tests.Download
     /// transfer service (the view model and the controller before it need the WPF runtime). The stand-in transfer
     /// manager plays the panels in the folder the test configuration names (Panels).
     /// </summary>
+    [Collection("UIServiceProvider")]
     public class DownloadTransferTests
     {
         private const string Panel = "HMIDT551+HMIG5U22";
 
         private static string Panels => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Panels");
-
-        private sealed class Targets : ITargetService
-        {
-            public Task<Target> GetCurrentTargetAsync() =>
-                Task.FromResult(new Target(new Dictionary<string, object> { ["Transfer.Type"] = TransferTypes.Ethernet }) { Model = Panel });
-        }
 
         private static string BuildProject()
         {
@@ -38,9 +34,11 @@ namespace Bellero.Tests.Download
             return build;
         }
 
-        private static TransferService StartTransfer()
+        private static async Task<TransferService> StartTransfer()
         {
-            DomainServiceProvider.Instance.AddSingleton<ITargetService>(new Targets());
+            DomainServiceProvider.Instance.RegisterServices();
+            var targets = (TargetService)DomainServiceProvider.Instance.GetService<ITargetService>();
+            await targets.AddRangeAsync(new[] { new Target(new Dictionary<string, object> { ["Transfer.Type"] = TransferTypes.Ethernet }) { Model = Panel } }, null);
             TransferManagerInstanceProvider.TransferManager = new TransferManager();
             return new TransferService(DomainServiceProvider.Instance);
         }
@@ -50,7 +48,7 @@ namespace Bellero.Tests.Download
         {
             Directory.CreateDirectory(Panels);
             string build = BuildProject();
-            using (TransferService service = StartTransfer())
+            using (TransferService service = await StartTransfer())
             {
                 CommunicationInformation connection = await service.ConnectHmiTarget(IPAddress.Loopback, Panel, build, "Zallanex");
                 Assert.Equal(CommunicationReturnStatus.Success, connection.Status);
@@ -69,7 +67,7 @@ namespace Bellero.Tests.Download
             }
 
             string build = BuildProject();
-            using (TransferService service = StartTransfer())
+            using (TransferService service = await StartTransfer())
             {
                 CommunicationInformation connection = await service.ConnectHmiTarget(IPAddress.Loopback, Panel, build, "Zallanex");
                 Assert.Equal(CommunicationReturnStatus.Failure, connection.Status);

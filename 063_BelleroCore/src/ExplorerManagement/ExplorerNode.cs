@@ -27,8 +27,16 @@ namespace Bellero.Core.ExplorerManagement
 
         public ExplorerNode Parent { get; }
 
-        /// <summary>The items below this one in the tree.</summary>
-        public IList<ExplorerItemBase> Children { get; } = new ObservableCollection<ExplorerItemBase>();
+        /// <summary>The nodes under this one.</summary>
+        public ObservableCollection<ExplorerItemBase> Children { get; } = new ObservableCollection<ExplorerItemBase>();
+
+        public bool IsExpanded
+        {
+            get => _isExpanded;
+            set => SetProperty(ref _isExpanded, value);
+        }
+
+        private bool _isExpanded;
     }
 
     /// <summary>The view model of one module's part of the project explorer: the root of its items.</summary>

@@ -146,7 +146,13 @@ namespace Bellero.Core.UndoRedo
         Shared,
         AddItem = Add,
         Updated = Update,
-        Deleted = Delete
+        Deleted = Delete,
+        None,
+        TargetEdition,
+        Edition,
+        AddChild,
+        RemoveChild,
+        PropertyValueChange
     }
 
     /// <summary>Published when the undo or redo history changed; <see cref="Reset"/> when whole stack contents were replaced.</summary>

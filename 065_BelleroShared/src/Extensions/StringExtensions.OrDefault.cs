@@ -12,5 +12,8 @@ namespace Bellero.Shared.Extensions
         /// <summary>The member of <typeparamref name="T"/> the text names (case ignored), or <paramref name="defaultValue"/> when it names none.</summary>
         public static T TryParseToEnumOrDefault<T>(this string value, T defaultValue) where T : struct =>
             System.Enum.TryParse(value, true, out T result) ? result : defaultValue;
+        /// <summary>The number the text holds (invariant), or <paramref name="defaultValue"/> when it holds none.</summary>
+        public static int TryParseToInt32OrDefault(this string value, int defaultValue = 0) =>
+            value.TryParseToInt32(out var result) ? result : defaultValue;
     }
 }

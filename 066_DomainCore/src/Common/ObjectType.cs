@@ -78,6 +78,10 @@ namespace Domain.Core.Common
         Language,
         LanguageTable,
         LanguageText,
-        Converter
+        Converter,
+        Accessory,
+        Target,
+        AllDrivers,
+        Root
     }
 }

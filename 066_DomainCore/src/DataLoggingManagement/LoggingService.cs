@@ -1,3 +1,6 @@
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Domain.Core.Common;
 
 namespace Domain.Core.DataLoggingManagement
@@ -9,5 +12,7 @@ namespace Domain.Core.DataLoggingManagement
             : base(store, domainServiceProvider)
         {
         }
+
+        public Task<AllDataLogging> GetAllLoggingAsync(CancellationToken cancellationToken = default) => Task.FromResult(Select<AllDataLogging>(null).FirstOrDefault());
     }
 }

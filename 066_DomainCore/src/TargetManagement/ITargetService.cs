@@ -1,11 +1,15 @@
+using System.Threading;
 using System.Threading.Tasks;
+using Domain.Core.Common;
+using Domain.Core.SystemArchitecture;
 
 namespace Domain.Core.TargetManagement
 {
-    /// <summary>The targets of the open project.</summary>
+    /// <summary>The target of the open project.</summary>
     public interface ITargetService
     {
-        /// <summary>The target the project is built for.</summary>
         Task<Target> GetCurrentTargetAsync();
+
+        Task<ChangeInfoCollection> ApplyPatchAsync(IPatch<Target> patch, CancellationToken cancellationToken = default);
     }
 }

@@ -1,0 +1,35 @@
+using System.Collections.Generic;
+using Domain.Core.Common;
+using Domain.Core.PropertySystem;
+using Domain.Core.TargetManagement;
+
+namespace Domain.Core.SystemArchitecture
+{
+    /// <summary>The panel a project runs on: its model and its settings (the transfer type, address and path among them).</summary>
+    public class Target : PropertyObject
+    {
+        private readonly IDictionary<string, object> _values;
+
+        public Target()
+            : this(null)
+        {
+        }
+
+        public Target(IDictionary<string, object> values)
+        {
+            Type = ObjectType.Target;
+            _values = values ?? new Dictionary<string, object>();
+        }
+
+        /// <summary>The model name of the panel.</summary>
+        public string Model { get; set; }
+
+        public TargetDeviceInfo TargetDeviceInfo { get; set; }
+
+        /// <summary>The value of a setting by its full name; null when the target has none of that name.</summary>
+        public new object GetValue(string fullName) => _values.TryGetValue(fullName, out object value) ? value : base.GetValue(fullName);
+
+        /// <summary>The value of a setting converted to <typeparamref name="T"/> (an enum to its name, for instance), or the given default when it is missing or does not convert.</summary>
+        public new T GetValueOrDefault<T>(string fullName, T defaultValue = default) => PrimitiveValueConverter.TryConvert(GetValue(fullName), out T value) ? value : defaultValue;
+    }
+}
