@@ -15,6 +15,11 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>
         /// Specific ID
         /// </summary>
-        [Description("CLICKTRIGGEROPERATION_SPECIFICID")] SpecificID = 1
+        [Description("CLICKTRIGGEROPERATION_SPECIFICID")] SpecificID = 1,
+
+        /// <summary>
+        /// Next
+        /// </summary>
+        Next = 2
     }
 }

@@ -457,7 +457,8 @@ namespace Bellero.DomainLayer.Interface
         [Description("CLICKTRIGGEROPERATION_PREVIOUS")]
         Previous,
         [Description("CLICKTRIGGEROPERATION_SPECIFICID")]
-        SpecificID
+        SpecificID,
+        Next
     }
 
     public enum ScreenDesignItemType

@@ -229,7 +229,7 @@ namespace Bellero.DomainLayer.Helpers
             // Flash is the starting value, but a failed TryParse still writes
             // default(DataLocation) to the out variable, so the Flash assignment does not survive
             // an unparsable value.
-            var dataLocation = DataLocation.Flash;
+            var dataLocation = DataLocation.Internal;
             Enum.TryParse(dataLocationProperty.ToString(), out dataLocation);
 
             var outputImePath = Path.Combine(projectService.ApplicationEnvService.ExternalTransferPath(dataLocation), "ime");
@@ -238,8 +238,8 @@ namespace Bellero.DomainLayer.Helpers
 
         private static void DeleteIME(IApplicationEnvService service)
         {
-            DeleteIME(service, DataLocation.Flash);
-            DeleteIME(service, DataLocation.Sd1);
+            DeleteIME(service, DataLocation.Internal);
+            DeleteIME(service, DataLocation.SDCard);
             DeleteIME(service, DataLocation.Sd2);
         }
 

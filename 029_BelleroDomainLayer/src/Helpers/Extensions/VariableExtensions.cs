@@ -22,7 +22,7 @@ namespace Bellero.DomainLayer.Helpers.Extensions
         /// <returns>List of variables which corresponds to variable type.</returns>
         public static IEnumerable<IVariable> FilterByType(this IVariableService manager, VariableTypes type)
         {
-            return manager.Variables.Where(x => x.VariableType == type && x.VariableType != VariableTypes.Empty && type != VariableTypes.Empty);
+            return manager.Variables.Where(x => x.VariableType == type && x.VariableType != VariableTypes.NONE && type != VariableTypes.NONE);
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace Bellero.DomainLayer.Helpers.Extensions
             var parent = manager.FindById(id);
             if (parent == null)
             {
-                return VariableTypes.Empty;
+                return VariableTypes.NONE;
             }
 
             return manager.Variables.First(x => string.Equals(x.VariableParent, parent.Name, StringComparison.Ordinal)).VariableType;

@@ -50,8 +50,8 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         /// </summary>
         private static IDictionary<string, string> bitActionTypeTable = new Dictionary<string, string>()
         {
-            { BitClickTriggerOperation.SetOn.ToString(), "setValue" },
-            { BitClickTriggerOperation.SetOff.ToString(), "setValue" },
+            { BitClickTriggerOperation.Set.ToString(), "setValue" },
+            { BitClickTriggerOperation.Reset.ToString(), "setValue" },
             { BitClickTriggerOperation.Toggle.ToString(), "bitToggle" }
         };
 
@@ -60,8 +60,8 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         /// </summary>
         private static IDictionary<string, string> contentChangeActionTypeTable = new Dictionary<string, string>()
         {
-            { ContentChangeClickTriggerOperation.PreviousContent.ToString(), "setContentId" },
-            { ContentChangeClickTriggerOperation.NextContent.ToString(), "setContentId" }
+            { ContentChangeClickTriggerOperation.Previous.ToString(), "setContentId" },
+            { ContentChangeClickTriggerOperation.Next.ToString(), "setContentId" }
         };
 
         /// <summary>
@@ -85,8 +85,8 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         /// </summary>
         private static IDictionary<string, string> screenChangeActionTypeTable = new Dictionary<string, string>()
         {
-            { ScreenChangeClickTriggerOperation.PrevScreen.ToString(), "setScreenId" },
-            { ScreenChangeClickTriggerOperation.NextScreen.ToString(), "setScreenId" }
+            { ScreenChangeClickTriggerOperation.Previous.ToString(), "setScreenId" },
+            { ScreenChangeClickTriggerOperation.Next.ToString(), "setScreenId" }
         };
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         private static IDictionary<string, string> stringActionTypeTable = new Dictionary<string, string>()
         {
             { StringClickTriggerOperation.Set.ToString(), "setValue" },
-            { StringClickTriggerOperation.Add.ToString(), "addValue" }
+            { StringClickTriggerOperation.Concatenate.ToString(), "addValue" }
         };
 
         /// <summary>
@@ -110,15 +110,15 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         private static IDictionary<string, string> wordActionTypeTable = new Dictionary<string, string>()
         {
             { WordClickTriggerOperation.Set.ToString(), "setValue" },
-            { WordClickTriggerOperation.Add.ToString(), "addValue" },
-            { WordClickTriggerOperation.Subtract.ToString(), "subValue" },
-            { WordClickTriggerOperation.Multiply.ToString(), "mulValue" },
-            { WordClickTriggerOperation.Divide.ToString(), "divValue" },
-            { WordClickTriggerOperation.AND.ToString(), "andValue" },
-            { WordClickTriggerOperation.NAND.ToString(), "nandValue" },
-            { WordClickTriggerOperation.OR.ToString(), "orValue" },
-            { WordClickTriggerOperation.NOR.ToString(), "norValue" },
-            { WordClickTriggerOperation.XOR.ToString(), "xorValue" }
+            { WordClickTriggerOperation.AddTo.ToString(), "addValue" },
+            { WordClickTriggerOperation.SubTo.ToString(), "subValue" },
+            { WordClickTriggerOperation.MulTo.ToString(), "mulValue" },
+            { WordClickTriggerOperation.DivTo.ToString(), "divValue" },
+            { WordClickTriggerOperation.And.ToString(), "andValue" },
+            { WordClickTriggerOperation.Nand.ToString(), "nandValue" },
+            { WordClickTriggerOperation.Or.ToString(), "orValue" },
+            { WordClickTriggerOperation.Nor.ToString(), "norValue" },
+            { WordClickTriggerOperation.Xor.ToString(), "xorValue" }
         };
 
         /// <summary>
@@ -136,59 +136,59 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         /// </summary>
         public static readonly IReadOnlyCollection<string> ValidList = new ReadOnlyCollection<string>(new string[]
         {
-            nameof(VariableTypes.Bool),
-            $"{nameof(VariableTypes.Bool)}Property",
-            VariableTypes.Bit.ToString(),
-            nameof(VariableTypes.Bool)
+            nameof(VariableTypes.BOOL),
+            $"{nameof(VariableTypes.BOOL)}Property",
+            VariableTypes.BOOL.ToString(),
+            nameof(VariableTypes.BOOL)
         });
 
         /// <summary>
         /// 數字欄位的驗證列表
         /// </summary>
         public static IList<string> ValidDataTypeList = new List<string>() 
-            { nameof(VariableTypes.Int), 
-                nameof(VariableTypes.Int)+"Property", 
-                VariableTypes.Word.ToString(),
-                VariableTypes.Dword.ToString(),
-                VariableTypes.Float.ToString(),
-                VariableTypes.Int.ToString(),
-                VariableTypes.Double.ToString(),
-                VariableTypes.Long.ToString(),
-                VariableTypes.Int8.ToString(),
-                VariableTypes.Int16.ToString(),
-                VariableTypes.Int32.ToString(),
-                VariableTypes.Int64.ToString(),
-                VariableTypes.UInt8.ToString(),
-                VariableTypes.UInt16.ToString(),
-                VariableTypes.UInt32.ToString(),
-                VariableTypes.UInt64.ToString(),
-                nameof(VariableTypes.Int), 
-                nameof(VariableTypes.Long) };
+            { nameof(VariableTypes.INT), 
+                nameof(VariableTypes.INT)+"Property", 
+                VariableTypes.WORD.ToString(),
+                VariableTypes.DWORD.ToString(),
+                VariableTypes.REAL.ToString(),
+                VariableTypes.INT.ToString(),
+                VariableTypes.LREAL.ToString(),
+                VariableTypes.LINT.ToString(),
+                VariableTypes.SINT.ToString(),
+                VariableTypes.INT.ToString(),
+                VariableTypes.DINT.ToString(),
+                VariableTypes.LINT.ToString(),
+                VariableTypes.USINT.ToString(),
+                VariableTypes.UINT.ToString(),
+                VariableTypes.UDINT.ToString(),
+                VariableTypes.ULINT.ToString(),
+                nameof(VariableTypes.INT), 
+                nameof(VariableTypes.LINT) };
 
         /// <summary>
         /// 數字欄位的間段驗證列表
         /// </summary>
         public static IList<string> ValidTypeList = new List<string>() 
-            { nameof(VariableTypes.Int), 
-                nameof(VariableTypes.Int)+"Property",
-                VariableTypes.Word.ToString(),
-                VariableTypes.Dword.ToString(),
-                VariableTypes.Float.ToString(),
-                VariableTypes.Int.ToString(),
-                VariableTypes.Double.ToString(),
-                VariableTypes.Long.ToString(),
-                VariableTypes.Int8.ToString(),
-                VariableTypes.Int16.ToString(),
-                VariableTypes.Int32.ToString(),
-                VariableTypes.Int64.ToString(),
-                VariableTypes.UInt8.ToString(),
-                VariableTypes.UInt16.ToString(),
-                VariableTypes.UInt32.ToString(),
-                VariableTypes.UInt64.ToString(),
-                nameof(VariableTypes.Int), 
-                nameof(VariableTypes.Float),
-                nameof(VariableTypes.Long),
-                nameof(VariableTypes.Double)
+            { nameof(VariableTypes.INT), 
+                nameof(VariableTypes.INT)+"Property",
+                VariableTypes.WORD.ToString(),
+                VariableTypes.DWORD.ToString(),
+                VariableTypes.REAL.ToString(),
+                VariableTypes.INT.ToString(),
+                VariableTypes.LREAL.ToString(),
+                VariableTypes.LINT.ToString(),
+                VariableTypes.SINT.ToString(),
+                VariableTypes.INT.ToString(),
+                VariableTypes.DINT.ToString(),
+                VariableTypes.LINT.ToString(),
+                VariableTypes.USINT.ToString(),
+                VariableTypes.UINT.ToString(),
+                VariableTypes.UDINT.ToString(),
+                VariableTypes.ULINT.ToString(),
+                nameof(VariableTypes.INT), 
+                nameof(VariableTypes.REAL),
+                nameof(VariableTypes.LINT),
+                nameof(VariableTypes.LREAL)
             };
 
         /// <summary>
@@ -648,7 +648,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         /// <param name="onlyRight">if set to <c>true</c> [only right].</param>
         /// <param name="noArgs">if set to <c>true</c> [no arguments].</param>
         /// <returns>IDictionary&lt;System.String, System.Object&gt;.</returns>
-        public static IDictionary<string, object> GetExpressionData(IDictionary<string, object> left, IDictionary<string, object> right, Func<string, string, string> getFormula, bool onlyRight = false, bool noArgs = false)
+        public static IDictionary<string, object> GetExpressionData(this IDictionary<string, object> left, IDictionary<string, object> right, Func<string, string, string> getFormula, bool onlyRight = false, bool noArgs = false)
         {
             var formulaSourceData = new Dictionary<string, object>
             {
@@ -772,7 +772,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         /// </summary>
         /// <param name="source">The source.</param>
         /// <returns>System.Double.</returns>
-        public static double GetNumericObjectFromFloatString(string source)
+        public static double GetNumericObjectFromFloatString(this string source)
         {
             bool success;
             return GetNumericObjectFromFloatString(source, out success);
@@ -869,7 +869,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         /// </summary>
         /// <param name="source">The source.</param>
         /// <returns>System.Object.</returns>
-        public static object GetTargetData(IDictionary<string, object> source)
+        public static object GetTargetData(this IDictionary<string, object> source)
         {
             if (source == null)
             {
@@ -1366,7 +1366,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
 
             // A property that cannot be resolved passes. Only a resolved property that is not
             // BindToWrite fails.
-            if (property != null && property.Bindable != Bindable.BindToWrite)
+            if (property != null && property.Bindable != Bindable.WriteOnly)
             {
                 errors.Add(new ErrorIdentifier(ErrorLevels.Error, "BUILD_ERROR_MESSAGE_TARGET_READONLY", Array.Empty<object>()));
                 return false;
@@ -1412,7 +1412,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
             }
 
             // Brush values count as writable whatever their Bindable setting.
-            return property.Bindable == Bindable.BindToReadWrite || property.Bindable == Bindable.BindToWrite || property.Value is IBrushValue;
+            return property.Bindable == Bindable.ReadWrite || property.Bindable == Bindable.WriteOnly || property.Value is IBrushValue;
         }
 
         /// <summary>
@@ -1665,7 +1665,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         /// <param name="node">The node.</param>
         /// <param name="errors">The errors.</param>
         /// <returns><c>true</c> if the property is valid; otherwise, <c>false</c>.</returns>
-        public static bool ValidateObjectProperty(TokenNode node, ref IList<ErrorIdentifier> errors)
+        public static bool ValidateObjectProperty(this TokenNode node, ref IList<ErrorIdentifier> errors)
         {
             var varToken = node?.Token as IVariableToken;
             if (varToken == null)
@@ -1696,7 +1696,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         /// <param name="typeTable">The type table.</param>
         /// <param name="expectedType">The expected type.</param>
         /// <returns><c>true</c> if the type is in the type table; otherwise, <c>false</c>.</returns>
-        public static bool ValidateType(TokenNode node, ref IList<ErrorIdentifier> errors, IEnumerable<string> typeTable, string expectedType)
+        public static bool ValidateType(this TokenNode node, ref IList<ErrorIdentifier> errors, IEnumerable<string> typeTable, string expectedType)
         {
             var token = node?.Token;
             
@@ -1881,7 +1881,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
                 int expression = -1;
                 // An Expression that does not parse leaves -1.
                 int.TryParse(tempObject.ToString(), NumberStyles.Integer, CultureInfo.InvariantCulture, out expression);
-                return service?.FindById(expression)?.VariableType.ToString() ?? VariableTypes.Int.ToString();
+                return service?.FindById(expression)?.VariableType.ToString() ?? VariableTypes.INT.ToString();
             }
             
             return null;
@@ -1931,7 +1931,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         /// <param name="variableName">Name of the variable.</param>
         /// <param name="service">The service.</param>
         /// <returns>System.String.</returns>
-        public static string GetIndirectVariableName(string variableName, ITargetService service)
+        public static string GetIndirectVariableName(this string variableName, ITargetService service)
         {
             if (string.IsNullOrWhiteSpace(variableName))
             {
@@ -2002,7 +2002,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         /// </summary>
         /// <param name="name">The name.</param>
         /// <returns>System.String.</returns>
-        public static string RemoveVariablePrefix(string name)
+        public static string RemoveVariablePrefix(this string name)
         {
             // Every occurrence is removed, not only a leading one.
             return name?.Replace($"@Variable{_DotLiteral}", string.Empty);
@@ -2524,12 +2524,12 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
 
             if (ClickTriggerOperationType.Bit == operationTypeEnum)
             {
-                if (operationEnumString == BitClickTriggerOperation.SetOn.ToString())
+                if (operationEnumString == BitClickTriggerOperation.Set.ToString())
                 {
                     // SetOn and SetOff carry fixed true and false values. Toggle carries no Value.
                     methodData.Add("Value", true);
                 }
-                else if (operationEnumString == BitClickTriggerOperation.SetOff.ToString())
+                else if (operationEnumString == BitClickTriggerOperation.Reset.ToString())
                 {
                     methodData.Add("Value", false);
                 }
@@ -2540,7 +2540,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
                 {
                     // PrevScreen shares its check with content changes. This only matches a
                     // content operation whose name happens to equal PrevScreen's.
-                    if (operationEnumString == ScreenChangeClickTriggerOperation.PrevScreen.ToString())
+                    if (operationEnumString == ScreenChangeClickTriggerOperation.Previous.ToString())
                     {
                         // 執行端需要判斷category為負值時為上一頁。
                         methodData.Add("Value", -1);

@@ -14,7 +14,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         /// Order and repeats do not matter, because this list is only used as a set of names. The
         /// repeated BuildType.String is harmless.
         /// </summary>
-        public static IList<string> StringType = new string[] { VariableTypes.String.ToString(), VariableTypes.WString.ToString(), 
+        public static IList<string> StringType = new string[] { VariableTypes.STRING.ToString(), VariableTypes.WSTRING.ToString(), 
                                                             BuildType.String, BuildType.StringProperty, BuildType.String};
 
         /// <summary>
@@ -25,7 +25,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         {
             // Every getter builds a new array on each read, so callers can never change a table
             // that is shared with other code.
-            get { return new string[] { VariableTypes.Bool.ToString(), BuildType.Bool, BuildType.BoolProperty , BuildType.Bool}; }
+            get { return new string[] { VariableTypes.BOOL.ToString(), BuildType.Bool, BuildType.BoolProperty , BuildType.Bool}; }
         }
         static IEnumerable<string> SINTAcceptSourceTable
         {
@@ -125,7 +125,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
                 // target in GenericMatchingTable. It includes BuildType.Long, BuildType.Double and
                 // "Enum", which no strict table lists. Some entries are literals rather than
                 // constants. They match only if the constants hold the same text.
-                return new string[] { VariableTypes.Bool.ToString(), BuildType.Bool, BuildType.BoolProperty, BuildType.Bool,
+                return new string[] { VariableTypes.BOOL.ToString(), BuildType.Bool, BuildType.BoolProperty, BuildType.Bool,
                                       VariableTypes.SINT.ToString(), BuildType.SINT, VariableTypes.USINT.ToString(), VariableTypes.BYTE.ToString(), "BYTE", "USINT",
                                       VariableTypes.INT.ToString(), BuildType.Int, BuildType.IntProperty, BuildType.Int, BuildType.INT, BuildType.Long, BuildType.Double, 
                                       VariableTypes.UINT.ToString(), VariableTypes.WORD.ToString(), "UINT", "WORD",
@@ -149,7 +149,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         /// </summary>
         public static HashSet<KeyValuePair<string, IEnumerable<string>>> AcceptMatchingTable = new HashSet<KeyValuePair<string, IEnumerable<string>>>()
         {
-            new KeyValuePair<string, IEnumerable<string>>(VariableTypes.Bool.ToString() , BOOLAcceptSourceTable),
+            new KeyValuePair<string, IEnumerable<string>>(VariableTypes.BOOL.ToString() , BOOLAcceptSourceTable),
             new KeyValuePair<string, IEnumerable<string>>(BuildType.Bool, BOOLAcceptSourceTable),
             new KeyValuePair<string, IEnumerable<string>>( BuildType.BoolProperty, BOOLAcceptSourceTable),
             new KeyValuePair<string, IEnumerable<string>>(BuildType.Bool, BOOLAcceptSourceTable),
@@ -196,7 +196,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         /// </summary>
         public static HashSet<KeyValuePair<string, IEnumerable<string>>> GenericMatchingTable = new HashSet<KeyValuePair<string, IEnumerable<string>>>()
         {
-            new KeyValuePair<string, IEnumerable<string>>( VariableTypes.Bool.ToString() , NumericAcceptSourceTable),
+            new KeyValuePair<string, IEnumerable<string>>( VariableTypes.BOOL.ToString() , NumericAcceptSourceTable),
             new KeyValuePair<string, IEnumerable<string>>( BuildType.Bool , NumericAcceptSourceTable),
             new KeyValuePair<string, IEnumerable<string>>( BuildType.BoolProperty, NumericAcceptSourceTable),
             new KeyValuePair<string, IEnumerable<string>>( BuildType.Bool, NumericAcceptSourceTable),

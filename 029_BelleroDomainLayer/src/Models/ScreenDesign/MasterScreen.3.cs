@@ -19,8 +19,6 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
 {
     internal sealed partial class MasterScreen : Screen, IMasterScreen
     {
-        public dynamic Script { get; set; }
-
         public void CreateChildren()
         {
             if (Script.ContainsKey("ChildrenDefinition"))

@@ -7,11 +7,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
     using System.Linq;
     using System.Xml.Serialization;
 
-    using Bellero.DomainLayer.Interface.Models.ScreenConnection;
     using Bellero.DomainLayer.Interface.Models.ScreenDesign;
     using Bellero.SharedInterfaces.Interfaces;
-    using Bellero.DomainLayer.Models.ScreenConnection;
-    using Bellero.DomainLayer.Models.TemporalDp;
     using Bellero.Utilities;
     using Bellero.SharedInterfaces.Extensions;
 

@@ -815,7 +815,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
         }
         public void ReplaceFreeBlockStatements(string findingString, string replacedString)
         {
-            foreach (var operation in this.RootOperations.SelectMany(x => x.Flatten()).Where(x => x.Token?.Type == TokenTypes.OneLineFreehandToken))
+            foreach (var operation in this.RootOperations.SelectMany(x => x.Flatten()).Where(x => x.Token?.Type == TokenTypes.OneLineFreehand))
             {
                 (operation.Token as OneLineFreehandToken)?.ReplaceStatements(findingString, replacedString);
             }

@@ -94,7 +94,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             string alarmTypeString;
             // HiHiLimit is only a starting value. The branches below overwrite it, and for "Bool"
             // alarms the type is not compared at all.
-            var alarmType = AlarmType.HiHiLimit;
+            var alarmType = AlarmType.HiHi;
 
             // The longer prefixes must be tested first. "HiHiValue" also starts with "Hi", so
             // swapping the order would strip only "Hi" and leave the wrong alarm type and
@@ -106,19 +106,19 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             }
             else if (orgPropertyName.StartsWith("Hi", StringComparison.Ordinal))
             {
-                alarmType = AlarmType.HiLimit;
+                alarmType = AlarmType.Hi;
                 alarmTypeString = "Level";
                 propertyName = orgPropertyName.RemoveIfStartsWith("Hi");
             }
             else if (orgPropertyName.StartsWith("LoLo", StringComparison.Ordinal))
             {
-                alarmType = AlarmType.LoLoLimit;
+                alarmType = AlarmType.LoLo;
                 alarmTypeString = "Level";
                 propertyName = orgPropertyName.RemoveIfStartsWith("LoLo");
             }
             else if (orgPropertyName.StartsWith("Lo", StringComparison.Ordinal))
             {
-                alarmType = AlarmType.LoLimit;
+                alarmType = AlarmType.Lo;
                 alarmTypeString = "Level";
                 propertyName = orgPropertyName.RemoveIfStartsWith("Lo");
             }

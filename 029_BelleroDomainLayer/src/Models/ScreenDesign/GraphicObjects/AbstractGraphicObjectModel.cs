@@ -591,6 +591,14 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
         {
         }
 
+        public virtual void InitializeValidation()
+        {
+        }
+
+        public virtual void ValidateProperties()
+        {
+        }
+
         public override string ToString()
         {
             return this.Name;

@@ -72,7 +72,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryAssingmentEx
                 // Assumes the variable lookup finds a match; a name the service does not know
                 // would make the later member accesses throw.
                 var variable = identifierNameNode.ExternalResource.VariableService.FindByName(identifierNameNode.ToString());
-                if (variable.VariableType == VariableTypes.String)
+                if (variable.VariableType == VariableTypes.STRING)
                 {
                     return true;
                 }
@@ -82,7 +82,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryAssingmentEx
                     return false;
                 }
 
-                if (variable.UdtType.ElementVariableTypes == VariableTypes.String)
+                if (variable.UdtType.ElementVariableTypes == VariableTypes.STRING)
                 {
                     return true;
                 }

@@ -254,9 +254,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryAssingmentEx
 
                     // A variable counts as boolean if it is Bool itself or is an array whose
                     // element type is Bool; non-array, non-Bool variables are not.
-                    if (address.VariableType == VariableTypes.Bool) return true;
+                    if (address.VariableType == VariableTypes.BOOL) return true;
                     else if (address.ArrayEnabled == false) return false;
-                    else if (address.UdtType.ElementVariableTypes == VariableTypes.Bool) return true;
+                    else if (address.UdtType.ElementVariableTypes == VariableTypes.BOOL) return true;
                     // Other identifier types are never treated as boolean.
                     break;
             }

@@ -104,7 +104,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
             // CastExpression must be set before this runs, or ToUpper throws. With an empty func
             // the formula becomes just "(y)", so the value passes through unconverted.
             var func = castFuncList.ContainsKey(CastExpression.ToUpper(CultureInfo.InvariantCulture))? castFuncList[CastExpression.ToUpper(CultureInfo.InvariantCulture)] : string.Empty;
-            targetDictionary = TOAHelper.GetExpressionData(null, left, (x, y) => string.Format(CultureInfo.InvariantCulture, "{0}({1})", func, y), generateResultValue: true);
+            targetDictionary = TOAHelper.GetExpressionData(null, left, (x, y) => string.Format(CultureInfo.InvariantCulture, "{0}({1})", func, y), onlyRight: true);
             // This is null when no service is available; the Object entry then holds null.
             expression = expressionService?.RegisterExpression(targetDictionary);
             return new Dictionary<string, object>

@@ -11,11 +11,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
     using Bellero.DomainLayer.Interface.Models.Variable;
     using Bellero.DomainLayer.Interface.Services;
     using Bellero.DomainLayer.Interface.Services.Variable;
-    using Bellero.DomainLayer.Interface.Services.Variable.Arguments;
-    using Bellero.DomainLayer.Interface.Services.Variable.Arguments.Strategies;
     using Bellero.DomainLayer.Helpers;
     using Bellero.DomainLayer.Helpers.ScreenDesign;
-    using Bellero.DomainLayer.Helpers.Variable;
     using Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions;
     using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Names;
     using Bellero.DomainLayer.Models.ScreenDesign.Expressions.PrimaryExpressions;
@@ -24,6 +21,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
     using Bellero.Utilities;
 
     using Microsoft.CodeAnalysis;
+    using Bellero.DomainLayer.Interface;
 
     /// <summary>
     /// The <see cref="ElementAccessExpressionNode"/> represents element access expression

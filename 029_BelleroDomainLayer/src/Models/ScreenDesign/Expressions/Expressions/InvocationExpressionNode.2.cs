@@ -19,16 +19,16 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
             // without an entry fails on lookup.
             SlideContentTable = new Dictionary<SlideFrameOperations, string>
             {
-                { SlideFrameOperations.SlideNext, "nextContent" },
-                { SlideFrameOperations.SlidePrevious, "previousContent" },
+                { SlideFrameOperations.Next, "nextContent" },
+                { SlideFrameOperations.Previous, "previousContent" },
             };
             // These are the fixed keys for each physical LED type. The LED On and Off builders
             // pair one of these with an "ON" or "OFF" state.
             PhysicalLedGeneratedKey = new Dictionary<PhysicalLedTypes, string>()
             {
-                { PhysicalLedTypes.Power, "POWER"},
-                { PhysicalLedTypes.Servo, "SERVO"},
-                { PhysicalLedTypes.Error, "ERROR"},
+                { PhysicalLedTypes.POWER, "POWER"},
+                { PhysicalLedTypes.SERVO, "SERVO"},
+                { PhysicalLedTypes.ERROR, "ERROR"},
             };
             functions = new Dictionary<string, Func<ScriptNode, ScriptNode, string>>();
             // Every entry receives two nodes. Next and Previous read the first one, and every

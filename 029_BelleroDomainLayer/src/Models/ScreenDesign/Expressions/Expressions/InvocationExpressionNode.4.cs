@@ -9,11 +9,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
     using System.Text;
     using Bellero.DomainLayer.Constants;
     using Bellero.DomainLayer.Helpers.ScreenDesign;
-    using Bellero.DomainLayer.Interface.Common;
     using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
     using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
     using Bellero.DomainLayer.Models.ScreenDesign.TOA;
-    using Bellero.Utilities.Services.Language;
 
 #pragma warning disable CC0022, CC0068
     internal partial class InvocationExpressionNode : IntermediateNode

@@ -7,6 +7,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
     using System.Collections.Generic;
     using System.Globalization;
     using System.Linq;
+    using Bellero.DomainLayer.Interface;
 
     internal partial class InvocationExpressionNode: IntermediateNode
     {

@@ -144,7 +144,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                         case Storages.SDCard:
                             retStr = "SDCard";
                             break;
-                        case Storages.USB:
+                        case Storages.USBStorage:
                             retStr = "USB";
                             break;
                         default:

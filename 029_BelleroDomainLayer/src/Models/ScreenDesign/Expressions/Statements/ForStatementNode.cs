@@ -31,6 +31,21 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Statements
         #region Methods
 
         /// <summary>
+        /// Lua has no three-part for: the declaration runs once before a while loop whose body ends
+        /// with the increment or decrement.
+        /// </summary>
+        public override string ToLuaString(int tabCount)
+        {
+            var declaration = Children.First().As<ScriptNode>();
+            var condition = Children.ElementAt(1).As<ScriptNode>();
+            var incDec = Children.ElementAt(2).As<ScriptNode>();
+            var loop = Children.ElementAt(3).As<ScriptNode>();
+
+            return Tabs(tabCount) + declaration.ToLuaString(0) + "\n" + Tabs(tabCount) + $"while {condition.ToLuaString(0)} do\n"
+                + loop.ToLuaString(tabCount + 1) + Tabs(tabCount + 1) + incDec.ToLuaString(0) + "\n" + Tabs(tabCount) + "end\n";
+        }
+
+        /// <summary>
         /// Children are positional: declaration, condition, increment or decrement, then body, for
         /// example "for (i = 0; i &lt; 3; i++) body". Fewer than four children throws.
         /// </summary>

@@ -48,21 +48,21 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                     break;
 
                 case "AlarmGroup.ResetCounter":
-                    this.SelectedCondition = AlarmConditionTypes.ResetNotificationsCounter;
+                    this.SelectedCondition = AlarmConditionTypes.ResetCounter;
                     break;
 
                 case "AlarmGroup.ResetHideFlag":
-                    this.SelectedCondition = AlarmConditionTypes.ResetHideFlags;
+                    this.SelectedCondition = AlarmConditionTypes.ResetHideFlag;
                     break;
 
                 case "AlarmGroup.SetHideFlag":
-                    this.SelectedCondition = AlarmConditionTypes.SetHideFlags;
+                    this.SelectedCondition = AlarmConditionTypes.SetHideFlag;
                     break;
 
                 // Any name not matched, including "AlarmGroup.Ack", falls back to Ack, so unknown
                 // operators load as Ack and are later written back as Ack.
                 default:
-                    this.SelectedCondition = AlarmConditionTypes.Ack;
+                    this.SelectedCondition = AlarmConditionTypes.Acknowledge;
                     break;
             }
 
@@ -71,7 +71,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             // not null.
             this.SelectedObjectName = operandNode.Children?.OfType<ScriptNode>()?.FirstOrDefault()?.ToString() ?? string.Empty;
 
-            if (this.SelectedCondition == AlarmConditionTypes.SetHideFlags)
+            if (this.SelectedCondition == AlarmConditionTypes.SetHideFlag)
             {
                 // ElementAt(1) throws if SetHideFlag was given only one argument; the "0" fallback
                 // applies only when that element's text is null.
@@ -85,7 +85,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 }
             }
 
-            this.Type = TokenTypes.AlarmGroup;
+            this.Type = TokenTypes.AlarmGroupOperator;
 
             // Check operand node for bindable data.
             var operandValue = this.GetSourceNameFromBinding();
@@ -112,7 +112,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 this.SelectedSetHideFlagType = (AlarmSetHideFlagType)(int)setHideFlag;
             }
 
-            this.Type = TokenTypes.AlarmGroup;
+            this.Type = TokenTypes.AlarmGroupOperator;
 
             var operandValue = this.GetSourceNameFromBinding();
             if (!string.IsNullOrEmpty(operandValue))
@@ -149,7 +149,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             var token = new AlarmGroupOperatorToken(service, parentNode, data, rootObject);
 
             token.SelectedObjectName = token.Objects?.FirstOrDefault()?.Name;
-            token.SelectedCondition = AlarmConditionTypes.Ack;
+            token.SelectedCondition = AlarmConditionTypes.Acknowledge;
             token.SelectedSetHideFlagType = AlarmSetHideFlagType.Hide;
 
             return token;
@@ -169,15 +169,15 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                     builder.Append("DeleteHiddenLog(");
                     break;
 
-                case AlarmConditionTypes.ResetNotificationsCounter:
+                case AlarmConditionTypes.ResetCounter:
                     builder.Append("ResetCounter(");
                     break;
 
-                case AlarmConditionTypes.ResetHideFlags:
+                case AlarmConditionTypes.ResetHideFlag:
                     builder.Append("ResetHideFlag(");
                     break;
 
-                case AlarmConditionTypes.SetHideFlags:
+                case AlarmConditionTypes.SetHideFlag:
                     builder.Append("SetHideFlag(");
                     break;
 
@@ -210,7 +210,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             // The hide flag is only saved for SetHideFlag, so loading other conditions leaves it
             // at its default.
-            if (this.SelectedCondition == AlarmConditionTypes.SetHideFlags)
+            if (this.SelectedCondition == AlarmConditionTypes.SetHideFlag)
             {
                 dictionary.Add("SetHideFlag", (long)this.SelectedSetHideFlagType);
             }

@@ -26,7 +26,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             : base(service, parentNode, data, rootObject)
         {
             IsBindingSupport = true;
-            Type = TokenTypes.AlarmGroup;
+            Type = TokenTypes.AlarmGroupVariable;
             InitializeAdditionalEvent();
 
             string selectedObjectName;
@@ -95,7 +95,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             : base(service, parentNode, node)
         {
             IsBindingSupport = true;
-            Type = TokenTypes.AlarmGroup;
+            Type = TokenTypes.AlarmGroupVariable;
             InitializeAdditionalEvent();
 
             var scriptStr = TOAHelper.GetNameWithoutNamespace(ScriptNode);

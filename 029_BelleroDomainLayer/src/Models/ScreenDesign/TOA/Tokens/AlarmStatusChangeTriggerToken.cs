@@ -51,7 +51,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 }
             }
 
-            this.Type = TokenTypes.AlarmCondition;
+            this.Type = TokenTypes.AlarmStatusChangeTrigger;
         }
 
         public AlarmType SelectedCategory

@@ -29,7 +29,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             {
                 return new ReadOnlyCollection<AlarmConditionTypes>(new List<AlarmConditionTypes>
                 {
-                    AlarmConditionTypes.Acknowledgement,
+                    AlarmConditionTypes.Acknowledge,
                     AlarmConditionTypes.Delete,
                     AlarmConditionTypes.SetHideFlag
                 });
@@ -59,7 +59,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                     SelectedCondition = AlarmConditionTypes.SetHideFlag;
                     break;
                 default:
-                    SelectedCondition = AlarmConditionTypes.Acknowledgement;
+                    SelectedCondition = AlarmConditionTypes.Acknowledge;
                     break;
             }
 
@@ -161,7 +161,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             // The first alarm list on the screen is preselected; with none on the screen the name
             // stays null.
             item.SelectedObjectName = item.Objects?.FirstOrDefault()?.Name;
-            item.SelectedCondition = AlarmConditionTypes.Acknowledgement;
+            item.SelectedCondition = AlarmConditionTypes.Acknowledge;
             item.SelectedSetHideFlagType = default(AlarmSetHideFlagType);
             return item;
         }

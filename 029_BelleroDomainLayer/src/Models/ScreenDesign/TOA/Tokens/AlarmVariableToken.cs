@@ -25,14 +25,14 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public AlarmVariableToken(ITargetService service, TokenNode parentNode, IDictionary<string, object> data, IPropertyObject rootObject) : base(service, parentNode, data, rootObject)
         {
             IsBindingSupport = true;
-            Type = TokenTypes.ALARMVARIABLE;
+            Type = TokenTypes.AlarmVariable;
             _targetService = service;
         }
 
         public AlarmVariableToken(ITargetService service, TokenNode parentNode, ScriptNode node) : base(service, parentNode, node)
         {
             IsBindingSupport = true;
-            Type = TokenTypes.ALARMVARIABLE;
+            Type = TokenTypes.AlarmVariable;
             // Target and property are parsed from the script text, so a token rebuilt from script
             // carries the same path that GetProperty later nests.
             var values = GetTargetAndProperty(ScriptNode?.ToString());
@@ -73,7 +73,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                            {"BindingType", GetBindingTypeName()},
                            {"Source", dictionary},
                            {"FallbackValue", new IntValue()},
-                           {"Mode", BindingMode.TWO_WAY},
+                           {"Mode", BindingMode.TwoWay},
                            {"AlarmBindObjectType", AlarmBindObjectType.Name.ToString()}
                        };
             }

@@ -35,7 +35,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             }
             // Type is set after the base constructor, so this value wins over anything the base
             // read from data.
-            Type = TokenTypes.ArrayCopy;
+            Type = TokenTypes.ArrayCopyOperator;
         }
 
         #region Properties

@@ -55,7 +55,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             // are accepted.
             if (data.TryGetValue("Length", out value)) { if (int.TryParse(value?.ToString(), out var len)) Length = len; }
             if (data.TryGetValue("IsAll", out value)) { if (bool.TryParse(value?.ToString(), out var isAll)) IsAll = isAll; }
-            Type = TokenTypes.ARRAY;
+            Type = TokenTypes.ArrayOperator;
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             }
 
             UpdatePropertiesFromNode(constructor);
-            this.Type = TokenTypes.ARRAY;
+            this.Type = TokenTypes.ArrayOperator;
         }
 
         /// <summary>

@@ -45,13 +45,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             switch (name)
             {
                 case "BeepOff":
-                    SelectedBeepType = BeepOperationType.BeepOff;
+                    SelectedBeepType = BeepOperationType.Off;
                     break;
                 case "BeepOneShot":
-                    SelectedBeepType = BeepOperationType.BeepOneShot;
+                    SelectedBeepType = BeepOperationType.OneShot;
                     break;
                 default:
-                    SelectedBeepType = BeepOperationType.BeepOn;
+                    SelectedBeepType = BeepOperationType.On;
                     break;
             }
 
@@ -79,7 +79,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         {
             var item = new BeepOperatorToken(node, new Dictionary<string, object>());
             // A new block starts as BeepOn whatever the enum's default value is.
-            item.SelectedBeepType = BeepOperationType.BeepOn;
+            item.SelectedBeepType = BeepOperationType.On;
             return item;
         }
 
@@ -89,9 +89,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             // one per line.
             switch (SelectedBeepType)
             {
-                case BeepOperationType.BeepOff:
+                case BeepOperationType.Off:
                     return "BeepOff();\n";
-                case BeepOperationType.BeepOneShot:
+                case BeepOperationType.OneShot:
                     return "BeepOneShot();\n";
                 default:
                     return "BeepOn();\n";

@@ -24,41 +24,41 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             operatorTable = new Dictionary<TokenTypes, string>();
             // The spaces are part of each operator string, so ToScript appends them without adding
             // separators of its own.
-            operatorTable[TokenTypes.Add] = " + ";
-            operatorTable[TokenTypes.Sub] = " - ";
-            operatorTable[TokenTypes.Mul] = " * ";
-            operatorTable[TokenTypes.Div] = " / ";
-            operatorTable[TokenTypes.Mod] = " % ";
-            operatorTable[TokenTypes.And] = " & ";
-            operatorTable[TokenTypes.Or] = " | ";
-            operatorTable[TokenTypes.Xor] = " ^ ";
-            operatorTable[TokenTypes.LeftShift] = " << ";
-            operatorTable[TokenTypes.RightShift] = " >> ";
+            operatorTable[TokenTypes.AddOperator] = " + ";
+            operatorTable[TokenTypes.SubOperator] = " - ";
+            operatorTable[TokenTypes.MulOperator] = " * ";
+            operatorTable[TokenTypes.DivOperator] = " / ";
+            operatorTable[TokenTypes.ModOperator] = " % ";
+            operatorTable[TokenTypes.AndOperator] = " & ";
+            operatorTable[TokenTypes.OrOperator] = " | ";
+            operatorTable[TokenTypes.XorOperator] = " ^ ";
+            operatorTable[TokenTypes.LeftShiftOperator] = " << ";
+            operatorTable[TokenTypes.RightShiftOperator] = " >> ";
 
             expressionTable = new Dictionary<string, TokenTypes>();
-            expressionTable["AddExpressionNode"] = TokenTypes.Add;
-            expressionTable["SubtractExpressionNode"] = TokenTypes.Sub;
-            expressionTable["MultiplyExpressionNode"] = TokenTypes.Mul;
-            expressionTable["DivideExpressionNode"] = TokenTypes.Div;
-            expressionTable["ModuloExpressionNode"] = TokenTypes.Mod;
-            expressionTable["BitwiseAndExpressionNode"] = TokenTypes.And;
-            expressionTable["BitwiseOrExpressionNode"] = TokenTypes.Or;
-            expressionTable["ExclusiveOrExpressionNode"] = TokenTypes.Xor;
-            expressionTable["LeftShiftExpressionNode"] = TokenTypes.LeftShift;
-            expressionTable["RightShiftExpressionNode"] = TokenTypes.RightShift;
+            expressionTable["AddExpressionNode"] = TokenTypes.AddOperator;
+            expressionTable["SubtractExpressionNode"] = TokenTypes.SubOperator;
+            expressionTable["MultiplyExpressionNode"] = TokenTypes.MulOperator;
+            expressionTable["DivideExpressionNode"] = TokenTypes.DivOperator;
+            expressionTable["ModuloExpressionNode"] = TokenTypes.ModOperator;
+            expressionTable["BitwiseAndExpressionNode"] = TokenTypes.AndOperator;
+            expressionTable["BitwiseOrExpressionNode"] = TokenTypes.OrOperator;
+            expressionTable["ExclusiveOrExpressionNode"] = TokenTypes.XorOperator;
+            expressionTable["LeftShiftExpressionNode"] = TokenTypes.LeftShiftOperator;
+            expressionTable["RightShiftExpressionNode"] = TokenTypes.RightShiftOperator;
 
             // Operators written as function calls rather than infix symbols, keyed by the called
             // name.
             invocationTable = new Dictionary<string, TokenTypes>();
-            invocationTable["URightShift"] = TokenTypes.UnsignedRightShift;
-            invocationTable["Concat"] = TokenTypes.Add;
+            invocationTable["URightShift"] = TokenTypes.UnsignedRightShiftOperator;
+            invocationTable["Concat"] = TokenTypes.AddOperator;
         }
 
         /// <summary>
         /// A block built from saved data with no operator type given starts as Add.
         /// </summary>
         public BinaryOperatorToken(TokenNode parentNode, IDictionary<string, object> data)
-            : this(TokenTypes.Add, parentNode, data)
+            : this(TokenTypes.AddOperator, parentNode, data)
         { }
 
         public BinaryOperatorToken(TokenTypes type, TokenNode parentNode, IDictionary<string, object> data)
@@ -70,8 +70,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public BinaryOperatorToken(TokenNode parentNode, ScriptNode node)
             : base(parentNode, node)
         {
-            this.SelectedOperatorType = TokenTypes.Add;
-            this.Type = TokenTypes.Add;
+            this.SelectedOperatorType = TokenTypes.AddOperator;
+            this.Type = TokenTypes.AddOperator;
 
             // The operator is chosen by the runtime class name of the parsed node, so renaming a
             // script node class silently drops it out of expressionTable.
@@ -86,7 +86,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             if (scriptName == "InvocationExpressionNode")
             {
-                TokenTypes found = TokenTypes.Add;
+                TokenTypes found = TokenTypes.AddOperator;
                 Dictionary<string, TokenTypes> table = invocationTable;
 
                 // Only the first child's text is looked up, so "URightShift(a, b)" reads as an
@@ -152,25 +152,25 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 // Any type without a case here, including Add, reports "Add".
                 switch (this.Type)
                 {
-                    case TokenTypes.Sub:
+                    case TokenTypes.SubOperator:
                         return "Sub";
-                    case TokenTypes.Mul:
+                    case TokenTypes.MulOperator:
                         return "Mul";
-                    case TokenTypes.Div:
+                    case TokenTypes.DivOperator:
                         return "Div";
-                    case TokenTypes.Mod:
+                    case TokenTypes.ModOperator:
                         return "Mod";
-                    case TokenTypes.And:
+                    case TokenTypes.AndOperator:
                         return "And";
-                    case TokenTypes.Or:
+                    case TokenTypes.OrOperator:
                         return "Or";
-                    case TokenTypes.Xor:
+                    case TokenTypes.XorOperator:
                         return "Xor";
-                    case TokenTypes.LeftShift:
+                    case TokenTypes.LeftShiftOperator:
                         return "<<";
-                    case TokenTypes.RightShift:
+                    case TokenTypes.RightShiftOperator:
                         return ">>";
-                    case TokenTypes.UnsignedRightShift:
+                    case TokenTypes.UnsignedRightShiftOperator:
                         return ">>>";
                     default:
                         return "Add";
@@ -200,7 +200,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             // Add between two string-typed operands is written as Concat(...), which the script
             // constructor maps back to Add, so saving and reloading keeps the block as Add.
-            if (this.Type == TokenTypes.Add)
+            if (this.Type == TokenTypes.AddOperator)
             {
                 string leftType = TOAHelper.GetBlockContentType(left);
                 string rightType = TOAHelper.GetBlockContentType(right);
@@ -213,7 +213,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             // UnsignedRightShift has no entry in operatorTable, so it must return here in function
             // form; falling through would throw KeyNotFoundException on the lookup below.
-            if (this.Type == TokenTypes.UnsignedRightShift)
+            if (this.Type == TokenTypes.UnsignedRightShiftOperator)
             {
                 return CreateScriptString(leftString, rightString, "URightShift");
             }
@@ -291,7 +291,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 // written out as Concat.
                 if ((TypeMatchingTable.StringType.Contains(rightType) &&
                    TypeMatchingTable.StringType.Contains(leftType)) &&
-                   this.Type != TokenTypes.Add)
+                   this.Type != TokenTypes.AddOperator)
                 {
                     errors.Add(new ErrorIdentifier(ErrorLevels.System, "BUILD_ERROR_MESSAGE_INVALID_RIGHTOPERATORTYPE"));
                 }

@@ -58,7 +58,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 SelectedBlinkSpeed = (BlinkSpeed)intValue;
             }
 
-            Type = Interface.TokenTypes.Blink;
+            Type = Interface.TokenTypes.ColorBlinkOperator;
         }
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 this.SelectedBlinkSpeed = (BlinkSpeed)(int)speed;
             }
 
-            Type = Interface.TokenTypes.Blink;
+            Type = Interface.TokenTypes.ColorBlinkOperator;
         }
 
         #endregion

@@ -236,7 +236,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             BlockTrendOperatorToken token = new BlockTrendOperatorToken(parentNode, new Dictionary<string, object>(), root);
             // The first BlockTrend object is selected, or null when the design has none.
             token.SelectedObjectName = token.Objects?.FirstOrDefault()?.Name;
-            token.SelectedOperation = BlockTrendOperations.ClearDrawOper;
+            token.SelectedOperation = BlockTrendOperations.ClearDraw;
 
             return token;
         }
@@ -356,13 +356,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             switch (operation)
             {
                 case "ClearDraw":
-                    return BlockTrendOperations.ClearDrawOper;
+                    return BlockTrendOperations.ClearDraw;
                 case "Clear":
-                    return BlockTrendOperations.ClearOper;
+                    return BlockTrendOperations.Clear;
                 case "Draw":
-                    return BlockTrendOperations.DrawOper;
+                    return BlockTrendOperations.Draw;
                 default:
-                    return BlockTrendOperations.ClearDrawOper;
+                    return BlockTrendOperations.ClearDraw;
             }
         }
 
@@ -378,11 +378,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 // Unknown enum values fall back to "ClearDraw", matching the default of the
                 // reverse mapping.
                 default:
-                case BlockTrendOperations.ClearDrawOper:
+                case BlockTrendOperations.ClearDraw:
                     return "ClearDraw";
-                case BlockTrendOperations.ClearOper:
+                case BlockTrendOperations.Clear:
                     return "Clear";
-                case BlockTrendOperations.DrawOper:
+                case BlockTrendOperations.Draw:
                     return "Draw";
             }
         }

@@ -28,13 +28,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 throw new ArgumentException("node");
             }
 
-            this.Type = TokenTypes.CancelBlink;
+            this.Type = TokenTypes.CancelBlinkOperator;
         }
 
         public CancelBlinkOperatorToken(TokenNode parentNode, IDictionary<string, object> data)
             : base(parentNode, data)
         {
-            this.Type = TokenTypes.CancelBlink;
+            this.Type = TokenTypes.CancelBlinkOperator;
         }
 
         public static IEnumerable<BlinkSpeed> BlinkSpeeds => Enum.GetValues(typeof(BlinkSpeed)).OfType<BlinkSpeed>();

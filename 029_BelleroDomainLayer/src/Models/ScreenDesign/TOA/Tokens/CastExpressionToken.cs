@@ -20,7 +20,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public CastExpressionToken(TokenNode parentNode, IDictionary<string, object> data)
             : base(parentNode, data)
         {
-            Type = TokenTypes.CastExpression;
+            Type = TokenTypes.Cast;
             SelectedCastType = "SINT";
             // A stored CastType replaces the SINT default as is, even if it is not in CastTypes; a
             // null value leaves it null.
@@ -37,7 +37,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public CastExpressionToken(TokenNode parentNode, ScriptNode node)
             : base(parentNode, node)
         {
-            Type = TokenTypes.CastExpression;
+            Type = TokenTypes.Cast;
             SelectedCastType = "SINT";
             if (node is CastExpressionNode scriptNode)
             {

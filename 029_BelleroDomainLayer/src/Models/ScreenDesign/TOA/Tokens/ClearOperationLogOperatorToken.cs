@@ -15,7 +15,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public ClearOperationLogOperatorToken(TokenNode parentNode, IDictionary<string, object> data)
             : base(parentNode, data)
         {
-            this.Type = TokenTypes.ClearOperationLog;
+            this.Type = TokenTypes.ClearOperationLogOperator;
         }
 
         public ClearOperationLogOperatorToken(TokenNode parentNode, ScriptNode node)
@@ -27,7 +27,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 throw new ArgumentException("node");
             }
 
-            this.Type = TokenTypes.ClearOperationLog;
+            this.Type = TokenTypes.ClearOperationLogOperator;
         }
 
         public static IToken CreateDefault(TokenNode node)

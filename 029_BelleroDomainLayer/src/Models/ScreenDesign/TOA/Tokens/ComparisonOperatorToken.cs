@@ -30,23 +30,23 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         static ComparisonOperatorToken()
         {
             expressionTable = new Dictionary<string, ComparisonType>();
-            expressionTable["EqualsExpressionNode"] = ComparisonType.Equals;
-            expressionTable["NotEqualsExpressionNode"] = ComparisonType.NotEquals;
+            expressionTable["EqualsExpressionNode"] = ComparisonType.Equal;
+            expressionTable["NotEqualsExpressionNode"] = ComparisonType.NotEqual;
             expressionTable["LessThanExpressionNode"] = ComparisonType.LessThan;
-            expressionTable["LessThanOrEqualExpressionNode"] = ComparisonType.LessThanEquals;
+            expressionTable["LessThanOrEqualExpressionNode"] = ComparisonType.LessThanEqual;
             expressionTable["GreaterThanExpressionNode"] = ComparisonType.GreaterThan;
-            expressionTable["GreaterThanOrEqualExpressionNode"] = ComparisonType.GreaterThanEquals;
+            expressionTable["GreaterThanOrEqualExpressionNode"] = ComparisonType.GreaterThanEqual;
         }
 
         public ComparisonOperatorToken(TokenNode parentNode, IDictionary<string, object> data)
             : base(parentNode, data)
         {
-            this.Type = TokenTypes.Comparison;
+            this.Type = TokenTypes.ComparisonOperator;
             // With no OperatorName key the operator keeps its default value instead of being set
             // to Equals; an unparsable name becomes Equals.
             if (data.TryGetValue("OperatorName", out var operatorName))
             {
-                this.SelectedOperatorType = ComparisonType.Equals;
+                this.SelectedOperatorType = ComparisonType.Equal;
                 if (Enum.TryParse(operatorName?.ToString(), out ComparisonType type))
                 {
                     this.SelectedOperatorType = type;
@@ -57,8 +57,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public ComparisonOperatorToken(TokenNode parentNode, ScriptNode node)
             : base(parentNode, node)
         {
-            this.SelectedOperatorType = ComparisonType.Equals;
-            this.Type = TokenTypes.Comparison;
+            this.SelectedOperatorType = ComparisonType.Equal;
+            this.Type = TokenTypes.ComparisonOperator;
 
             // Lookup is by the bare runtime type name, so renaming an expression node class
             // silently turns it into Equals.

@@ -63,7 +63,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 this.RightSelectedOperatorType = value == null ? null : value.ToString();
             }
 
-            this.Type = TokenTypes.ConditionTriggerBlock;
+            this.Type = TokenTypes.ConditionTrigger;
         }
 
         public int DeadBandValue
@@ -321,12 +321,12 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         {
             "Bool",
             "BoolProperty",
-            VariableTypes.Bool.ToString(),
+            VariableTypes.BOOL.ToString(),
             "Bool",
             "String",
             "StringProperty",
-            VariableTypes.String.ToString(),
-            VariableTypes.WString.ToString(),
+            VariableTypes.STRING.ToString(),
+            VariableTypes.WSTRING.ToString(),
             "String"
         };
 
@@ -337,24 +337,24 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         {
             "Int",
             "IntProperty",
-            VariableTypes.Integer.ToString(),
-            VariableTypes.Long.ToString(),
-            VariableTypes.Float.ToString(),
-            VariableTypes.Double.ToString(),
-            VariableTypes.Uint.ToString(),
-            VariableTypes.Ulong.ToString(),
-            VariableTypes.Ushort.ToString(),
-            VariableTypes.Short.ToString(),
-            VariableTypes.Byte.ToString(),
-            VariableTypes.SByte.ToString(),
-            VariableTypes.Int16.ToString(),
-            VariableTypes.Int32.ToString(),
-            VariableTypes.Int64.ToString(),
-            VariableTypes.UInt16.ToString(),
-            VariableTypes.Date.ToString(),
-            VariableTypes.DateAndTime.ToString(),
-            VariableTypes.Time.ToString(),
-            VariableTypes.TimeOfDay.ToString(),
+            VariableTypes.INT.ToString(),
+            VariableTypes.LINT.ToString(),
+            VariableTypes.REAL.ToString(),
+            VariableTypes.LREAL.ToString(),
+            VariableTypes.UDINT.ToString(),
+            VariableTypes.ULINT.ToString(),
+            VariableTypes.UINT.ToString(),
+            VariableTypes.INT.ToString(),
+            VariableTypes.BYTE.ToString(),
+            VariableTypes.SINT.ToString(),
+            VariableTypes.INT.ToString(),
+            VariableTypes.DINT.ToString(),
+            VariableTypes.LINT.ToString(),
+            VariableTypes.UINT.ToString(),
+            VariableTypes.DATE.ToString(),
+            VariableTypes.DATE_AND_TIME.ToString(),
+            VariableTypes.TIME.ToString(),
+            VariableTypes.TIME_OF_DAY.ToString(),
             "Int",
             "Float",
             "Long",

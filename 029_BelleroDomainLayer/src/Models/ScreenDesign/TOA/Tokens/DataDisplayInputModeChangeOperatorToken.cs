@@ -36,13 +36,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                                       "The value of node is either not expression node or does not have any child with type script node");
 
             this.UpdatePropertiesFromNode(initializerNode);
-            this.Type = Interface.TokenTypes.DataDisplayInputModeChange;
+            this.Type = Interface.TokenTypes.DataDisplayOperator;
         }
 
         public DataDisplayInputModeChangeOperatorToken(TokenNode parentNode, IDictionary<string, object> data, IPropertyObject root)
             : base(parentNode, data, root)
         {
-            this.Type = Interface.TokenTypes.DataDisplayInputModeChange;
+            this.Type = Interface.TokenTypes.DataDisplayOperator;
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 this.UpdatePropertiesFromNode(actionNode);
             }
 
-            this.Type = TokenTypes.DataLogging;
+            this.Type = TokenTypes.DataLoggingOperator;
             // A name taken from the binding overrides the one parsed from the script.
             var sourceName = this.GetSourceNameFromBinding();
             if (!string.IsNullOrEmpty(sourceName))
@@ -53,8 +53,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             this.IsBindingSupport = true;
             // Tokens built from a dictionary always start with Record; the operation is not read
             // from data.
-            this.SelectedOperation = DataLoggingOperations.Record;
-            this.Type = TokenTypes.DataLogging;
+            this.SelectedOperation = DataLoggingOperations.RecordLogging;
+            this.Type = TokenTypes.DataLoggingOperator;
             var sourceName = this.GetSourceNameFromBinding();
             if (!string.IsNullOrEmpty(sourceName))
             {
@@ -80,7 +80,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             var defaultTokenValue = new DataLoggingOperatorToken(service, parentNode, new Dictionary<string, object>(), rootObject);
             // The first available object is preselected; with no objects the name stays null.
             defaultTokenValue.SelectedObjectName = defaultTokenValue.Objects?.FirstOrDefault()?.Name;
-            defaultTokenValue.SelectedOperation = DataLoggingOperations.Record;
+            defaultTokenValue.SelectedOperation = DataLoggingOperations.RecordLogging;
             return defaultTokenValue;
         }
         

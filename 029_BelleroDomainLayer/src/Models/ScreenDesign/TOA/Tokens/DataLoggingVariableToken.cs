@@ -32,7 +32,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             : base(service, parentNode, data, rootObject)
         {
             IsBindingSupport = true;
-            Type = TokenTypes.DataLogging;
+            Type = TokenTypes.DataLoggingVariable;
             SetTarget();
             // A bare FileName or FolderName is stored under ExportData, so "FileName" becomes
             // "ExportData.FileName".
@@ -52,7 +52,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             : base(service, parentNode, node)
         {
             IsBindingSupport = true;
-            Type = TokenTypes.DataLogging;
+            Type = TokenTypes.DataLoggingVariable;
             // This runs before the target and property are split out of the script text, and those
             // then overwrite both values.
             Property = Property.RemoveHeadToFindFirstChar('.');

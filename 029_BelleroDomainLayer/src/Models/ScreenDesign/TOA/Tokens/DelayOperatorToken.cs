@@ -26,19 +26,19 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             "Int",
             "IntProperty",
             Interface.VariableTypes.Numeric.ToString(),
-            Interface.VariableTypes.Int.ToString(),
-            Interface.VariableTypes.Byte.ToString(),
-            Interface.VariableTypes.SByte.ToString(),
+            Interface.VariableTypes.INT.ToString(),
+            Interface.VariableTypes.BYTE.ToString(),
+            Interface.VariableTypes.SINT.ToString(),
             Interface.VariableTypes.Decimal.ToString(),
-            Interface.VariableTypes.Double.ToString(),
-            Interface.VariableTypes.Float.ToString(),
-            Interface.VariableTypes.Short.ToString(),
-            Interface.VariableTypes.UInt.ToString(),
-            Interface.VariableTypes.UShort.ToString(),
-            Interface.VariableTypes.ULong.ToString(),
-            Interface.VariableTypes.Long.ToString(),
+            Interface.VariableTypes.LREAL.ToString(),
+            Interface.VariableTypes.REAL.ToString(),
+            Interface.VariableTypes.INT.ToString(),
+            Interface.VariableTypes.UDINT.ToString(),
+            Interface.VariableTypes.UINT.ToString(),
+            Interface.VariableTypes.ULINT.ToString(),
+            Interface.VariableTypes.LINT.ToString(),
             Interface.VariableTypes.Char.ToString(),
-            Interface.VariableTypes.Integer.ToString(),
+            Interface.VariableTypes.INT.ToString(),
             "Int",
             "Float",
             "Long",
@@ -55,7 +55,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public DelayOperatorToken(TokenNode parentNode, IDictionary<string, object> data)
             : base(parentNode, data)
         {
-            this.Type = Interface.TokenTypes.Delay;
+            this.Type = Interface.TokenTypes.DelayOperator;
         }
 
         /// <summary>
@@ -73,7 +73,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 throw new ArgumentException(nameof(node));
             }
 
-            this.Type = Interface.TokenTypes.Delay;
+            this.Type = Interface.TokenTypes.DelayOperator;
         }
 
         /// <summary>

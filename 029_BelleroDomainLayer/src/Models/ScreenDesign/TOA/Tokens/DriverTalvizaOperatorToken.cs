@@ -38,7 +38,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             // Properties are read before Type is set, so SelectedOperation and SelectedEthernet
             // keep their defaults when the call has fewer than two children.
             this.UpdatePropertiesFromNode(parentNode1);
-            this.Type = TokenTypes.DriverTalviza;
+            this.Type = TokenTypes.DriverTalvizaOperator;
         }
 
         /// <summary>
@@ -71,7 +71,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 }
             }
 
-            this.Type = TokenTypes.DriverTalviza;
+            this.Type = TokenTypes.DriverTalvizaOperator;
         }
 
         /// <summary>

@@ -48,7 +48,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             }
 
             // Type is set last, after the data is read; the private constructor never sets it.
-            Type = TokenTypes.ExportAlarmData;
+            Type = TokenTypes.ExportAlarmDataOperator;
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 throw new ArgumentException(nameof(node));
             }
 
-            this.Type = Interface.TokenTypes.ExportLogData;
+            this.Type = Interface.TokenTypes.ExportDataLoggingOperator;
 
             // A bound source, if present, wins over the name read from the script node.
             var sourceName = this.GetSourceNameFromBinding();
@@ -72,7 +72,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 }
             }
 
-            this.Type = Interface.TokenTypes.ExportLogData;
+            this.Type = Interface.TokenTypes.ExportDataLoggingOperator;
 
             var sourceName = this.GetSourceNameFromBinding();
             if (!string.IsNullOrEmpty(sourceName))

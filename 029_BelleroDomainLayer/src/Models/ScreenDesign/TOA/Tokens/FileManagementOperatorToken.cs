@@ -72,7 +72,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             {
                 DestinationPath = destinationPath as string;
             }
-            Type = TokenTypes.FileManagementFileManagement;
+            Type = TokenTypes.FileManagement;
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             }
 
             UpdatePropertiesFromNode(internalNode);
-            Type = TokenTypes.FileManagementFileManagement;
+            Type = TokenTypes.FileManagement;
         }
 
         #region Properties
@@ -348,7 +348,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             // A Delete operation is only a warning, so the build can still go ahead.
             if (Enum.TryParse(SelectedOperation.ToString(), out FileManagementOperations operation) && operation.ToString() == "Delete")
             {
-                errors.Add(new ErrorIdentifier(ErrorLevels.WARNING, "BUILD_ERROR_MESSAGE_Validate_Delete_Storage"));
+                errors.Add(new ErrorIdentifier(ErrorLevels.Warning, "BUILD_ERROR_MESSAGE_Validate_Delete_Storage"));
             }
 
             TypeMatchValidation(ref errors);

@@ -237,13 +237,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             switch (type)
             {
-                case TokenTypes.GestureTriggerRight:
+                case TokenTypes.RightGestureTrigger:
                     data.Add("EventType", "RightClick");
                     // Right and left defaults both get a 1000 hold time; the hover default gets
                     // none, so its HoldTime stays 0.
                     data.Add("HoldTime", 1000);
                     return new RightGestureTriggerToken(parentNode, data);
-                case TokenTypes.GestureTriggerHover:
+                case TokenTypes.HoverGestureTrigger:
                     data.Add("EventType", "MouseEnter");
                     return new HoverGestureTriggerToken(parentNode, data);
                 default:

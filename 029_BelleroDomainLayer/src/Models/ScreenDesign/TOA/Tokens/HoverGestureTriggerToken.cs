@@ -35,7 +35,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         {
             // Set after the base constructor, so while the base constructor runs, Type still holds
             // whatever the base classes left in it.
-            this.Type = TokenTypes.GestureTriggerHover;
+            this.Type = TokenTypes.HoverGestureTrigger;
         }
         #endregion
         protected override GestureTriggerTokenBase CreateCloneInstance()

@@ -33,7 +33,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         {
             this._targetService = node.ExternalResource;
             this._rootObject = node.RootNode;
-            this.Type = TokenTypes.IfDoOperator;
+            this.Type = TokenTypes.IfDo;
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         {
             this._targetService = targetService;
             this._rootObject = rootObject;
-            this.Type = TokenTypes.IfDoOperator;
+            this.Type = TokenTypes.IfDo;
         }
 
         /// <summary>

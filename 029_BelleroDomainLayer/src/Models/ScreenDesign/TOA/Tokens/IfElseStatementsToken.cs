@@ -30,7 +30,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         {
             this._targetService = node.ExternalResource;
             this._rootObject = node.RootNode;
-            this.Type = TokenTypes.IfElseStatementsOperator;
+            this.Type = TokenTypes.IfElseStatements;
         }
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         {
             this._targetService = targetService;
             this._rootObject = rootObject;
-            this.Type = TokenTypes.IfElseStatementsOperator;
+            this.Type = TokenTypes.IfElseStatements;
         }
 
         public static IToken CreateDefault(TokenNode parent, ITargetService targetService, IPropertyObject rootObject)

@@ -39,7 +39,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             this._targetService = node.ExternalResource;
             this._rootObject = node.RootNode;
-            this.Type = TokenTypes.IfElseOperator;
+            this.Type = TokenTypes.IfElse;
         }
 
         public IfElseToken(TokenNode parentNode, IDictionary<string, object> data, ITargetService targetService, IPropertyObject rootObject)
@@ -54,7 +54,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             this._targetService = targetService;
             this._rootObject = rootObject;
-            this.Type = TokenTypes.IfElseOperator;
+            this.Type = TokenTypes.IfElse;
         }
 
         /// <summary>

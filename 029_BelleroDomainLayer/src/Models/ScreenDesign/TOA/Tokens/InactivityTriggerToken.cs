@@ -27,7 +27,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 this.Time = timeInt;
             }
 
-            this.Type = TokenTypes.InactiveTrigger;
+            this.Type = TokenTypes.InactivityTrigger;
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         {
             // There are no properties to load, so a new token, a clone or a reloaded one always
             // emits "InitializeVariable();".
-            this.Type = TokenTypes.InitializeVariable;
+            this.Type = TokenTypes.InitializeVariableOperator;
         }
 
         /// <summary>Initializes a new instance of the <see cref="InitializeVariableOperatorToken"/> class.</summary>
@@ -33,7 +33,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 throw new ArgumentException("node");
             }
 
-            this.Type = TokenTypes.InitializeVariable;
+            this.Type = TokenTypes.InitializeVariableOperator;
         }
 
         /// <summary>Creates the default.</summary>

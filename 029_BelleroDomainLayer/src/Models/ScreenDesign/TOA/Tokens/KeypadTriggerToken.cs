@@ -26,7 +26,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                     this.SelectedCondition = KeypadTypes.Hidden;
                 }
             }
-            base.Type = TokenTypes.TriggerKeypad;
+            base.Type = TokenTypes.KeypadTrigger;
         }
 
         public IEnumerable Conditions

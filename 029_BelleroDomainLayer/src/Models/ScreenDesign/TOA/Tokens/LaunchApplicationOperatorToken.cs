@@ -116,7 +116,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 }
             }
 
-            this.Type = TokenTypes.LaunchApplication;
+            this.Type = TokenTypes.PCApplicationOperator;
         }
 
         /// <summary>
@@ -188,7 +188,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 this.WindowHeight = intValue;
             }
 
-            this.Type = TokenTypes.LaunchApplication;
+            this.Type = TokenTypes.PCApplicationOperator;
         }
 
         /// <summary>

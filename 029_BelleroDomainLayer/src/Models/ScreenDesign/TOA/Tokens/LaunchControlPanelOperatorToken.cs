@@ -86,7 +86,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             }
 
             // Type is set last, after all properties are read, in each constructor.
-            this.Type = TokenTypes.OperationLaunchControlPanel;
+            this.Type = TokenTypes.LaunchControlPanelOperator;
         }
 
         /// <summary>
@@ -133,7 +133,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 }
             }
 
-            this.Type = TokenTypes.OperationLaunchControlPanel;
+            this.Type = TokenTypes.LaunchControlPanelOperator;
         }
 
         #endregion

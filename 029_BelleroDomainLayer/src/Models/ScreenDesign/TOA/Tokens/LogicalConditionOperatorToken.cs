@@ -39,7 +39,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             {
                 "Bool",
                 "BoolProperty",
-                VariableTypes.Bool.ToString(),
+                VariableTypes.BOOL.ToString(),
                 "Bool"
             };
 
@@ -53,7 +53,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         {
             // Set before the data is read, so a token built from an empty dictionary still reports
             // itself as a logical condition.
-            Type = TokenTypes.LogicalCondition;
+            Type = TokenTypes.LogicalConditionOperator;
 
             if (data.TryGetValue("OperatorName", out var name))
             {
@@ -78,7 +78,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             // And is the fallback for script node types that are not in the expression table.
             this.SelectedOperatorType = LogicalConditionType.And;
 
-            Type = TokenTypes.LogicalCondition;
+            Type = TokenTypes.LogicalConditionOperator;
 
             var typeName = node.GetType().Name;
 

@@ -52,7 +52,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 this.Validate(false);
                 return;
             });
-            this.Type = TokenTypes.LowSpace;
+            this.Type = TokenTypes.LowSpaceInternalTrigger;
         }
         #endregion
 

@@ -30,7 +30,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         {
             // Starts as MathExpression, which both tables map to abs, so an unknown or missing
             // ExpressionType gives an abs token.
-            this.Type = TokenTypes.MathExpression;
+            this.Type = TokenTypes.Abs;
             if (data.TryGetValue("ExpressionType", out object type))
             {
                 // Compares against the short names of typeTable ("pow"), not the "Math." script
@@ -52,7 +52,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         {
             // Falls back to MathExpression (abs) when the script node has no children or an
             // unknown function name.
-            this.Type = TokenTypes.MathExpression;
+            this.Type = TokenTypes.Abs;
             if (node != null && node.Children.Count > 0)
             {
                 string nodeType = node.Children[0]?.ToString();
@@ -249,7 +249,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         private static IDictionary<TokenTypes, string> funcTable =
             new Dictionary<TokenTypes, string>
             {
-                { TokenTypes.MathExpression, "Math.abs" },
+                { TokenTypes.Abs, "Math.abs" },
                 { TokenTypes.Acos, "Math.acos" },
                 { TokenTypes.Asin, "Math.asin" },
                 { TokenTypes.Atan, "Math.atan" },
@@ -277,7 +277,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         private static IDictionary<TokenTypes, string> typeTable =
             new Dictionary<TokenTypes, string>
             {
-                { TokenTypes.MathExpression, "abs" },
+                { TokenTypes.Abs, "abs" },
                 { TokenTypes.Acos, "acos" },
                 { TokenTypes.Asin, "asin" },
                 { TokenTypes.Atan, "atan" },

@@ -20,7 +20,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public NamedConstantToken(TokenNode parentNode, IDictionary<string, object> data)
             : base(parentNode, data)
         {
-            Type = TokenTypes.NamedConstant;
+            Type = TokenTypes.PI;
 
             if (data.TryGetValue("NamedConstantType", out var ret))
             {
@@ -39,7 +39,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         /// <param name="node">文法节点</param>
         public NamedConstantToken(TokenNode parentNode, ScriptNode node) : base(parentNode, node)
         {
-            Type = TokenTypes.NamedConstant;
+            Type = TokenTypes.PI;
 
             // Only an identifier node marked as a named constant is mapped. Any other node keeps
             // the generic NamedConstant type.
@@ -61,9 +61,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         private static IDictionary<TokenTypes, string> displayNameTable =
             new Dictionary<TokenTypes, string>()
             {
-                {TokenTypes.Napier, "E"},
+                {TokenTypes.Napier_S_Constant, "E"},
                 {TokenTypes.PI, "PI"},
-                { TokenTypes.MathRandom, "random"},
+                { TokenTypes.Random, "random"},
                 { TokenTypes.FromData, "FromData" },
                 { TokenTypes.ToData, "ToData" }
             };
@@ -75,8 +75,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             new Dictionary<TokenTypes, string>()
             {
                 { TokenTypes.PI, "_Math_PI" },
-                { TokenTypes.Napier, "_Math_Napier" },
-                { TokenTypes.MathRandom, "_Math_Random" },
+                { TokenTypes.Napier_S_Constant, "_Math_Napier" },
+                { TokenTypes.Random, "_Math_Random" },
                 { TokenTypes.FromData, "___FromData___" },
                 { TokenTypes.ToData, "___ToData___" }
             };

@@ -35,7 +35,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             {
                 "Bool",
                 "BoolProperty",
-                VariableTypes.Bool.ToString(),
+                VariableTypes.BOOL.ToString(),
                 "Bool"
             };
 
@@ -47,7 +47,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public NotOperatorToken(TokenNode parentNode, IDictionary<string, object> data) : base(parentNode, data)
         {
             // Set first, so a token built from an empty dictionary is still a Not token.
-            Type = TokenTypes.Not;
+            Type = TokenTypes.NotOperator;
 
             if (data.TryGetValue("OperatorName", out var name))
             {
@@ -69,7 +69,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         {
             SelectedOperatorType = NotType.LogicalNot;
 
-            Type = TokenTypes.Not;
+            Type = TokenTypes.NotOperator;
 
             var typeName = node.GetType().Name;
 

@@ -23,7 +23,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         {
             this.Target = data.GetString("Target", string.Empty);
             this.Property = data.GetString("Property", string.Empty);
-            this.Type = TokenTypes.TriggerObjectValueChange;
+            this.Type = TokenTypes.ObjectVariableChangeTrigger;
         }
 
         public override string Name => "ObjectValueChange";

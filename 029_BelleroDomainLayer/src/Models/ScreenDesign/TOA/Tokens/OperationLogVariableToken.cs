@@ -24,14 +24,14 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             : base(service, parentNode, data, rootObject)
         {
             IsBindingSupport = true;
-            Type = TokenTypes.OPERATIONLOG;
+            Type = TokenTypes.OperationLogVariable;
         }
 
         public OperationLogVariableToken(ITargetService service, TokenNode parentNode, ScriptNode node)
             : base(service, parentNode, node)
         {
             IsBindingSupport = true;
-            Type = TokenTypes.OPERATIONLOG;
+            Type = TokenTypes.OperationLogVariable;
 
             // The script text is split into target and property; a property given in its scripted
             // form is mapped back to its stored key, so "ExportData.OutputFolderName" is held as

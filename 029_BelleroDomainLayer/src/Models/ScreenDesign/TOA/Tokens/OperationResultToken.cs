@@ -36,7 +36,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public OperationResultToken(TokenNode parentNode, IDictionary<string, object> data)
             : base(parentNode, data)
         {
-            this.Type = TokenTypes.OPERATIONRESULT;
+            this.Type = TokenTypes.OperationResult;
         }
 
         public OperationResultToken(TokenNode parentNode, ScriptNode node)
@@ -49,7 +49,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 throw new ArgumentException("node");
             }
 
-            this.Type = TokenTypes.OPERATIONRESULT;
+            this.Type = TokenTypes.OperationResult;
         }
 
         public override bool HasError

@@ -22,7 +22,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             // Missing values load as 0, which fails validation until the user sets an interval.
             this.Interval = data.GetInt("Period", 0);
             this.SelectedUnit = data.GetInt("Unit", 0);
-            this.Type = TokenTypes.TriggerPeriodic;
+            this.Type = TokenTypes.PeriodicTrigger;
         }
 
         public int Interval

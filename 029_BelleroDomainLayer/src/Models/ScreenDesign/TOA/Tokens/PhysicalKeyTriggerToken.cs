@@ -56,7 +56,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                     this.SelectedKey = tempValue;
             }
 
-            this.Type = TokenTypes.PhysicalKey;
+            this.Type = TokenTypes.PhysicalKeyTrigger;
         }
         #endregion
 

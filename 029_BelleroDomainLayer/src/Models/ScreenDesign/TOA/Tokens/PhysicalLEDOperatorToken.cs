@@ -61,7 +61,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                     SelectedLed = tempValue;
             }
 
-            this.Type = TokenTypes.PhysicalLEDOperator;
+            this.Type = TokenTypes.PhysicalLedOperator;
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             this.UpdatePropertiesFromNode(node);
 
-            this.Type = TokenTypes.PhysicalLEDOperator;
+            this.Type = TokenTypes.PhysicalLedOperator;
         }
         #endregion
 

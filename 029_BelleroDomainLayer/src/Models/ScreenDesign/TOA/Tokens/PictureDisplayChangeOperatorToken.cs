@@ -52,7 +52,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 this.UpdatePropertiesFromNode(primaryExpressionNodes);
             }
 
-            this.Type = TokenTypes.OperationPictureDisplay;
+            this.Type = TokenTypes.ChangePictureDisplayOperator;
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 }
             }
 
-            this.Type = TokenTypes.OperationPictureDisplay;
+            this.Type = TokenTypes.ChangePictureDisplayOperator;
         }
 
         #endregion
@@ -159,7 +159,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             // Picks the first picture display found; with none the name stays null, and ToScript
             // then writes an empty first argument.
             token.SelectedObjectName = token.Objects?.FirstOrDefault()?.Name;
-            token.SelectedOperation = PictureDisplayOperations.NextPicture;
+            token.SelectedOperation = PictureDisplayOperations.Next;
 
             return token;
         }
@@ -224,9 +224,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         {
             switch (operation)
             {
-                case PictureDisplayOperations.NextPicture:
+                case PictureDisplayOperations.Next:
                     return "Next";
-                case PictureDisplayOperations.PreviousPicture:
+                case PictureDisplayOperations.Previous:
                     return "Previous";
                 default:
                     return "Next";
@@ -268,11 +268,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             {
                 // Any string other than "Previous", including unknown ones, selects NextPicture.
                 case "Previous":
-                    this.SelectedOperation = PictureDisplayOperations.PreviousPicture;
+                    this.SelectedOperation = PictureDisplayOperations.Previous;
                     break;
                 case "Next":
                 default:
-                    this.SelectedOperation = PictureDisplayOperations.NextPicture;
+                    this.SelectedOperation = PictureDisplayOperations.Next;
                     break;
             }
         }

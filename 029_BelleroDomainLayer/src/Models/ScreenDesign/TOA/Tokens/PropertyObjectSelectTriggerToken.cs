@@ -56,7 +56,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             // so it is reported as a warning and not as an error.
             if(parent !=null&& (parent.Children.Count == 1))
             {
-                errors.Add(new ErrorIdentifier(ErrorLevels.WARNING, "BUILD_WARNING_MESSAGE_NOTCONNECTED"));
+                errors.Add(new ErrorIdentifier(ErrorLevels.Warning, "BUILD_WARNING_MESSAGE_NOTCONNECTED"));
                 return false;
             }
             return true;

@@ -56,7 +56,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 }
             }
 
-            this.Type = TokenTypes.Recipe;
+            this.Type = TokenTypes.RecipeOperator;
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 this.UpdateSelectedContentFromNode(targetNode);
             }
 
-            this.Type = TokenTypes.Recipe;
+            this.Type = TokenTypes.RecipeOperator;
         }
 
         /// <summary>

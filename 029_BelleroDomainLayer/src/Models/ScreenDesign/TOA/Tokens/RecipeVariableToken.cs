@@ -53,7 +53,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 			: base(service, parentNode, data, rootObject)
 		{
 			base.IsBindingSupport = true;
-			base.Type = TokenTypes.Recipe;
+			base.Type = TokenTypes.RecipeVariable;
 			InitializeAdditionalEvent();
 			string text = default(string);
 			TOAHelper.GetStringPropertiesFromDictionary("SelectedObjectName", data, out text);
@@ -147,7 +147,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 			: base(service, parentNode, node)
 		{
 			base.IsBindingSupport = true;
-			base.Type = TokenTypes.Recipe;
+			base.Type = TokenTypes.RecipeVariable;
 			InitializeAdditionalEvent();
 			// The script text yields the target and the trailing property. The recipe target name
 			// is resolved only for defined targets, so an undefined target keeps its raw text.

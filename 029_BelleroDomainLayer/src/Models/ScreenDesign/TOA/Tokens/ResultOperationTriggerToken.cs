@@ -54,7 +54,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             }
 
             // Type is assigned after the result so it is set on every construction path.
-            this.Type = TokenTypes.TriggerResultOperation;
+            this.Type = TokenTypes.ResultOperationTrigger;
         }
 
         #endregion

@@ -42,7 +42,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 this.SelectedRuntimeOperationType = (RuntimeOperationType)(long)operatorTypeValue;
             }
 
-            this.Type = TokenTypes.OperationRuntimeApplication;
+            this.Type = TokenTypes.RuntimeApplicationOperator;
         }
 
         /// <summary>
@@ -76,7 +76,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 this.SelectedRuntimeOperationType = RuntimeOperationType.Shutdown;
             }
 
-            this.Type = TokenTypes.OperationRuntimeApplication;
+            this.Type = TokenTypes.RuntimeApplicationOperator;
         }
 
         #endregion

@@ -54,7 +54,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 }
             }
 
-            this.Type = TokenTypes.TriggerRuntimeApplication;
+            this.Type = TokenTypes.RuntimeApplicationTrigger;
         }
 
         #endregion

@@ -33,7 +33,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             // range check in ValidateInternal is the only guard against values such as 25 or -1.
             this.Hour = this.GetTime(data, "Hour");
             this.Minutes = this.GetTime(data, "Minutes");
-            this.Type = TokenTypes.ScheduleDaily;
+            this.Type = TokenTypes.ScheduleDailyTrigger;
         }
 
         /// <summary>

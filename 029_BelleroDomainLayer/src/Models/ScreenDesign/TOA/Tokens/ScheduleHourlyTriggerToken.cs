@@ -39,7 +39,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             // Type is set after the base constructor, so the base cannot rely on it during its own
             // initialisation.
-            this.Type = TokenTypes.ScheduleHourly;
+            this.Type = TokenTypes.ScheduleHourlyTrigger;
         }
 
         /// <summary>

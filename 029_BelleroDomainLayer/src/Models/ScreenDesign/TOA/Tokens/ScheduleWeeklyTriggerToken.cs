@@ -58,7 +58,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 this.Minutes = timeValue;
             }
 
-            this.Type = TokenTypes.ScheduleWeekly;
+            this.Type = TokenTypes.ScheduleWeeklyTrigger;
         }
 
         /// <summary>

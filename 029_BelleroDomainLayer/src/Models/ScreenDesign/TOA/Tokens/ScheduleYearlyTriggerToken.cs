@@ -70,7 +70,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 this.Minutes = timeValue;
             }
 
-            this.Type = TokenTypes.ScheduleYearly;
+            this.Type = TokenTypes.ScheduleYearlyTrigger;
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
     using System.Collections.Generic;
     using System.Linq;
     using Interface;
-    using Interface.DomainLayer.EventHandlers;
     using Interface.Models.ScreenDesign;
     using Interface.Models.ScreenDesign.Expression;
     using Interface.Models.ScreenDesign.TOA;

@@ -66,7 +66,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             : base(service, parentNode, data, rootObject)
         {
             IsBindingSupport = true;
-            Type = TokenTypes.VariableScreenObject;
+            Type = TokenTypes.ScreenObjectVariable;
             InitializeAdditionalEvent();
             // When saved data says the target was the current screen, retarget to this screen's
             // name, because the screen may have been renamed or copied. Property is then cleared
@@ -92,7 +92,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public ScreenObjectVariableToken(ITargetService service, TokenNode parentNode, ScriptNode node)
             : base(service, parentNode, node)
         {
-            Type = TokenTypes.VariableScreenObject;
+            Type = TokenTypes.ScreenObjectVariable;
             var tuple = GetTargetAndProperty(ScriptNode?.ToString());
             Target = tuple.Item1;
             Property = tuple.Item2;

@@ -48,7 +48,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 }
             }
 
-            this.Type = TokenTypes.ScreenStatus;
+            this.Type = TokenTypes.ScreenStatusTrigger;
         }
 
         /// <summary>

@@ -10,7 +10,6 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
     using Interface.Models.ScreenDesign.Expression;
     using Interface.Models.ScreenDesign.TOA;
 
-    using Interface.DomainLayer;
     using Expressions.Statements;
     using Helpers.Extensions;
 

@@ -39,7 +39,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 this.UpdatePropertiesFromNode(methodNode);
             }
 
-            this.Type = TokenTypes.SlideFrameChanger;
+            this.Type = TokenTypes.ChangeSlideFrameOperator;
         }
 
         public SlideFrameChangeOperatorToken(TokenNode parentNode, IDictionary<string, object> data, IPropertyObject root)
@@ -57,7 +57,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 }
             }
 
-            this.Type = TokenTypes.SlideFrameChanger;
+            this.Type = TokenTypes.ChangeSlideFrameOperator;
         }
 
         public override bool IsLocalOnly

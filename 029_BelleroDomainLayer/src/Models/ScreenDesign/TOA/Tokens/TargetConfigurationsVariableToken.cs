@@ -4,12 +4,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
     using System.Collections.Generic;
     using System.Linq;
     using Interface;
-    using Interface.DomainLayer.EventHandlers;
     using Interface.Models.Device;
     using Interface.Models.ScreenDesign;
     using Interface.Models.ScreenDesign.Expression;
     using Interface.Models.ScreenDesign.TOA;
-    using Interface.DomainLayer;
     using Services.Binding;
     using SharedInterfaces.Extensions;
     using Interface.EventHandlers;
@@ -31,7 +29,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             : base(service, parentNode, data, rootObject)
         {
             IsBindingSupport = true;
-            Type = TokenTypes.Target;
+            Type = TokenTypes.TargetConfigurationsVariable;
             // Old saves keep the target name in SelectedObjectNameBackUp and split the path into
             // SelectedObjectName and Property, for example "Obj" and "Val" joined as "Obj.Val".
             TOAHelper.GetStringPropertiesFromDictionary("SelectedObjectNameBackUp", data, out string backup);
@@ -84,7 +82,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             : base(service, parentNode, node)
         {
             IsBindingSupport = true;
-            Type = TokenTypes.Target;
+            Type = TokenTypes.TargetConfigurationsVariable;
             var target = service?.Target;
             var wholeProperty = ScriptNode?.ToString();
 

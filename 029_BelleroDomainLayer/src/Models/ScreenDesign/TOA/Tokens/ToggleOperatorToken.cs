@@ -20,7 +20,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public ToggleOperatorToken(TokenNode parentNode, IDictionary<string, object> data)
             : base(parentNode, data)
         {
-            this.Type = TokenTypes.Toggle;
+            this.Type = TokenTypes.ToggleOperator;
         }
 
         public int CanvasWidth

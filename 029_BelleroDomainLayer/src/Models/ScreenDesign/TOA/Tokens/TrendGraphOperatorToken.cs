@@ -9,7 +9,6 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
     using Bellero.DomainLayer.Helpers.ScreenDesign;
     using Bellero.DomainLayer.Interface;
     using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
-    using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expressions.Statements;
     using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
     using Bellero.DomainLayer.Interface.Models.Validations;
     using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Statements;
@@ -54,7 +53,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 this.UpdatePropertiesFromNode(dataNode);
             }
 
-            this.Type = TokenTypes.TrendGraph;
+            this.Type = TokenTypes.TrendGraphOperator;
         }
 
         /// <summary>
@@ -92,7 +91,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                     break;
             }
 
-            this.Type = TokenTypes.TrendGraph;
+            this.Type = TokenTypes.TrendGraphOperator;
         }
 
         public int DataPoint

@@ -29,7 +29,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 }
             }
 
-            this.Type = TokenTypes.TriggerUserInput;
+            this.Type = TokenTypes.UserInputTrigger;
         }
 
         public System.Collections.IEnumerable Conditions => typeof(UserInputTypes).GetEnumValues();

@@ -32,7 +32,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 this.HoldDelayValue = holdDelayValue;
             }
 
-            this.Type = TokenTypes.OnValueChange;
+            this.Type = TokenTypes.ValueChangeTrigger;
         }
 
         public int HoldDelayValue

@@ -1156,7 +1156,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         /// </summary>
         private static IList<string> allowedIndirectElementType = new List<string>()
         {
-            VariableTypes.Float.ToString(),
+            VariableTypes.REAL.ToString(),
             "Bool",
             "BoolProperty",
             VariableTypes.User_BOOL.ToString(),

@@ -9,7 +9,6 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
     using Interface.Models.ScreenDesign;
     using Interface.Models.ScreenDesign.Expression;
     using Interface.Models.ScreenDesign.TOA;
-    using Interface.DomainLayer;
     using Expressions.Statements;
     using Helpers;
     using Helpers.Extensions;
@@ -37,7 +36,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             this.UpdatePropertiesFromNode(node);
 
-            this.Type = TokenTypes.WebBrowserOperator;
+            this.Type = TokenTypes.WebBrowser;
         }
 
         public WebBrowserOperatorToken(TokenNode parentNode, IDictionary<string, object> data, IPropertyObject root)
@@ -46,7 +45,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             string operation = data?.GetString("Operation");
             this.UpdateSelectedOperation(operation);
 
-            this.Type = TokenTypes.WebBrowserOperator;
+            this.Type = TokenTypes.WebBrowser;
         }
 
         public override bool IsLocalOnly => true;
