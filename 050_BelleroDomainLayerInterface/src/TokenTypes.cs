@@ -150,6 +150,8 @@ namespace Bellero.DomainLayer.Interface
         FileManagement,
         LowSpaceInternalTrigger,
         InternalStorageOperator,
-        ExportAlarmDataOperator
+        ExportAlarmDataOperator,
+        Integral,
+        NamedConstant
     }
 }

@@ -15,7 +15,7 @@ namespace Bellero.DomainLayer.Helpers.Extensions
         /// <returns></returns>
         public static IDictionary<string, object> GetSettings(this IPropertyObject target)
         {
-            var script = target.Script;
+            dynamic script = target.Script;
             // The test is true only when Script and its "Settings" entry both exist and are not a
             // table; a missing script or entry skips this branch.
             if (!(script?["Settings"]?.IsTable() ?? true))

@@ -17,6 +17,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         public const string String = nameof(String);
         public const string StringProperty = nameof(StringProperty);
         public const string Color = nameof(Color);
+        public const string Brush = nameof(Brush);
         public const string Time = nameof(Time);
         public const string Date = nameof(Date);
         public const string TimeOfDay = nameof(TimeOfDay);
@@ -29,5 +30,12 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         public const string USINT = nameof(USINT);
         public const string UINT = nameof(UINT);
         public const string WORD = nameof(WORD);
+        public const string Numeric = nameof(Numeric);
+        public const string Decimal = nameof(Decimal);
+        public const string Char = nameof(Char);
+        public const string IO = nameof(IO);
+        public const string List = nameof(List);
+        public const string Object = nameof(Object);
+        public const string ComponentProperty = nameof(ComponentProperty);
     }
 }

@@ -249,11 +249,11 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         /// <param name="selectedSetHideFlagType">Type of the selected set hide flag.</param>
         public static void AppendSetHideFlag(StringBuilder scriptStringBuilder, AlarmConditionTypes selectedCondition, AlarmSetHideFlagType selectedSetHideFlagType)
         {
-            if (selectedCondition == AlarmConditionTypes.On)
+            if (selectedCondition == AlarmConditionTypes.SetHideFlag)
             {
                 // The hide flag argument exists only for the On condition. HideCurrentVisible
                 // writes 0 and every other choice writes 1.
-                scriptStringBuilder.Append(", ").Append(selectedSetHideFlagType == AlarmSetHideFlagType.HideCurrentVisible ? "0);" : "1);");
+                scriptStringBuilder.Append(", ").Append(selectedSetHideFlagType == AlarmSetHideFlagType.Manual ? "0);" : "1);");
             }
             else
             {
@@ -475,7 +475,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         /// </summary>
         /// <param name="settings">The settings.</param>
         /// <returns>System.String.</returns>
-        public static string GetBlocklyTargetObjectType(IDictionary<string, object> settings)
+        public static string GetBlocklyTargetObjectType(this IDictionary<string, object> settings)
         {
             if (settings == null)
             {

@@ -17,7 +17,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions {
         public ArgumentNode(ITargetService service, IPropertyObject rootNode, IDictionary<string, object> data, IExpressionParser parser) : base(service, rootNode, data, parser){}
 
         public ArgumentNode(ITargetService service, IPropertyObject rootNode, SyntaxNode node, IExpressionParser parser)
-            : base(service, rootNode, node, parser, isArrayIndirect: true) {}
+            : base(service, rootNode, node, parser, true) {}
 
         /// <summary>
         /// Every override passes through to the first child only. Any further children are ignored,

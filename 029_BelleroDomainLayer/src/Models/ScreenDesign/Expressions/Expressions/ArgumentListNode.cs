@@ -20,7 +20,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions {
         /// Passes isArrayIndirect: true to the base, the same as the other argument nodes.
         /// </summary>
         public ArgumentListNode(ITargetService service, IPropertyObject rootNode, SyntaxNode node, IExpressionParser parser)
-            : base(service, rootNode, node, parser, isArrayIndirect: true) {}
+            : base(service, rootNode, node, parser, true) {}
 
         public override string ToExpressionString() {
             // Only the expression and Lua forms drop a trailing ".Properties" from each argument.

@@ -17,7 +17,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions {
         public BracketedArgumentListNode(ITargetService service, IPropertyObject rootNode, IDictionary<string, object> data, IExpressionParser parser) : base(service, rootNode, data, parser){}
 
         public BracketedArgumentListNode(ITargetService service, IPropertyObject rootNode, SyntaxNode node, IExpressionParser parser)
-            : base(service, rootNode, node, parser, isArrayIndirect: true) {}
+            : base(service, rootNode, node, parser, true) {}
 
         public override IDictionary<string, object> GetArrayIndirectSourceDictionary() {
             // Makes one dictionary per ScriptNode child, in child order, under "BracketedArgs".

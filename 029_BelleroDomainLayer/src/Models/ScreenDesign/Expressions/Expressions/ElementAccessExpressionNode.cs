@@ -929,7 +929,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
 
             // Walks brackets from right to left so the innermost subscript wraps the base variable
             // Id first and the outer ones wrap the data built so far.
-            foreach (var item in elements.Reverse().Zip(argsInfo.Item1.Reverse(), (x, y) => new Tuple<object, int>(x, y)))
+            foreach (var item in elements.AsEnumerable().Reverse().Zip(argsInfo.Item1.Reverse(), (x, y) => new Tuple<object, int>(x, y)))
             {
                 if (item.Item1 is IDictionary<string, object> element)
                 {

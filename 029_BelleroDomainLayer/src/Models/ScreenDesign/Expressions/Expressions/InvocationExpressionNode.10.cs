@@ -72,9 +72,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                 {
                     switch (result)
                     {
-                        case WhenOver.Running:
+                        case WhenOver.Loop:
                             return true;
-                        case WhenOver.Completed:
+                        case WhenOver.Stop:
                             return false;
                     }
                 }

@@ -734,7 +734,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Names
                 // not found keeps the General type and the id -1.
                 var group = ObjectTypeHelper.GetAlarmGroupsAsIPropertyObject(node.ExternalResource.AlarmService, true).FirstOrDefault(x => string.Equals(x.Name, node.Expression)) as IAlarmGroup;
 
-                this.alarmGroupType = group != null ? group.GroupType : AlarmGroupType.General;
+                this.alarmGroupType = group != null ? group.GroupType : AlarmGroupType.Alarm;
                 this.alarmGroupId = group != null ? group.GroupId : -1;
                 this.alarmGroupName = node.Expression;
             }
@@ -747,7 +747,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Names
             public AlarmGroupIdentifier(ScriptNode node, IDictionary<string, object> data)
                 : base(node)
             {
-                this.alarmGroupType = AlarmGroupType.General;
+                this.alarmGroupType = AlarmGroupType.Alarm;
                 object output;
                 if (data.TryGetValue("AlarmGroupType", out output))
                 {

@@ -656,9 +656,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parsers
             if (variable == null)
                 return false;
 
-            // Variables whose type lies from ONEDATA to STRING in enum order get "wrap = true"
+            // Variables whose type lies from BOOL to STRING in enum order get "wrap = true"
             // unless the operation contains "Set".
-            if ((VariableType.ONEDATA <= variable.VariableType && variable.VariableType <= VariableType.STRING) &&
+            if ((VariableTypes.BOOL <= variable.VariableType && variable.VariableType <= VariableTypes.STRING) &&
                 luaOp.Contains("Set") == false)
                 wrap = "wrap = true, ";
 

@@ -44,7 +44,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                     break;
 
                 case "AlarmGroup.DeleteHiddenLog":
-                    this.SelectedCondition = AlarmConditionTypes.DeleteNonOwnerMessages;
+                    this.SelectedCondition = AlarmConditionTypes.DeleteHiddenLog;
                     break;
 
                 case "AlarmGroup.ResetCounter":
@@ -150,7 +150,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             token.SelectedObjectName = token.Objects?.FirstOrDefault()?.Name;
             token.SelectedCondition = AlarmConditionTypes.Acknowledge;
-            token.SelectedSetHideFlagType = AlarmSetHideFlagType.Hide;
+            token.SelectedSetHideFlagType = AlarmSetHideFlagType.NextAlarm;
 
             return token;
         }
@@ -165,7 +165,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                     builder.Append("Delete(");
                     break;
 
-                case AlarmConditionTypes.DeleteNonOwnerMessages:
+                case AlarmConditionTypes.DeleteHiddenLog:
                     builder.Append("DeleteHiddenLog(");
                     break;
 

@@ -194,7 +194,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             {
                 bindingDictionary.Add(
                     "AlarmBindObjectType",
-                    AlarmBindObjectType.AlarmField);
+                    AlarmBindObjectType.AlarmRecord);
             }
 
             return bindingDictionary;

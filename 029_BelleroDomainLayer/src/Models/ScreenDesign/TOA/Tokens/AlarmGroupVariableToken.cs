@@ -364,7 +364,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 {
                     // Common with id -1 marks a group that could not be resolved. Add throws if
                     // the base dictionary already holds these keys.
-                    dictionary.Add("AlarmGroupType", AlarmGroupType.Common);
+                    dictionary.Add("AlarmGroupType", AlarmGroupType.Alarm);
                     dictionary.Add("AlarmGroupID", -1);
                 }
                 CreateBindingObj();

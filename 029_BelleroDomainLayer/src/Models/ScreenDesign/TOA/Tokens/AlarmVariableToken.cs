@@ -74,7 +74,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                            {"Source", dictionary},
                            {"FallbackValue", new IntValue()},
                            {"Mode", BindingMode.TwoWay},
-                           {"AlarmBindObjectType", AlarmBindObjectType.Name.ToString()}
+                           {"AlarmBindObjectType", AlarmBindObjectType.Alarm.ToString()}
                        };
             }
             return new Dictionary<string, object>();   

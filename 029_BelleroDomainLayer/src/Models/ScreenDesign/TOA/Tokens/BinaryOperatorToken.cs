@@ -277,7 +277,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             if ((rightConstant != null && rightConstant.SelectedConstantType == "Bool") ||
                 (leftConstant != null && leftConstant.SelectedConstantType == "Bool"))
             {
-                errors.Add(new ErrorIdentifier(ErrorLevels.System, "BUILD_ERROR_MESSAGE_INVALIDBLOCK"));
+                errors.Add(new ErrorIdentifier(ErrorLevels.Critical, "BUILD_ERROR_MESSAGE_INVALIDBLOCK"));
             }
 
             // The string check runs only once the general type match has passed, so one mismatch
@@ -293,7 +293,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                    TypeMatchingTable.StringType.Contains(leftType)) &&
                    this.Type != TokenTypes.AddOperator)
                 {
-                    errors.Add(new ErrorIdentifier(ErrorLevels.System, "BUILD_ERROR_MESSAGE_INVALID_RIGHTOPERATORTYPE"));
+                    errors.Add(new ErrorIdentifier(ErrorLevels.Critical, "BUILD_ERROR_MESSAGE_INVALID_RIGHTOPERATORTYPE"));
                 }
             }
         }

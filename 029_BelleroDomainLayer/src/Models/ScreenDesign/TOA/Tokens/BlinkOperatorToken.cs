@@ -362,7 +362,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             // dialog is fixed as Single Fixed color, any Brush property will have type error except Single color.
             if (dropdownColor != null &&
-                dropdownColor.Type != BrushType.Single)
+                dropdownColor.Type != BrushTypes.Solid)
             {
                 errors.Add(new ErrorIdentifier(ErrorLevels.Error, "BUILD_ERROR_MESSAGE_BRUSHPROPERTYTYPENOTSOLID"));
                 return false;

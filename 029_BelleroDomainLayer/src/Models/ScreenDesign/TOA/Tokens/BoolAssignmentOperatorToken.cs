@@ -27,7 +27,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         /// Type names that count as boolean when the target is validated; the first and third
         /// entries are the same string.
         /// </summary>
-        private static IList<string> ValidTypeList = new List<string>() { nameof(VariableTypes.BOOL), nameof(BoolProperty), VariableTypes.BOOL.ToString() };
+        private static IList<string> ValidTypeList = new List<string>() { nameof(VariableTypes.BOOL), BuildType.BoolProperty, VariableTypes.BOOL.ToString() };
         private int canvasWidth;
         private BoolOperatorTypes currentOperatinType;
 

@@ -80,7 +80,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public static ExportAlarmDataOperatorToken CreateDefault(TokenNode parentNode) =>
             new ExportAlarmDataOperatorToken(parentNode)
             {
-                ExportLatestData = false, AppendToExistingFile = false, SelectedOperation = ExportAlarmMode.CSV
+                ExportLatestData = false, AppendToExistingFile = false, SelectedOperation = ExportAlarmMode.Log
             };
 
         public override string ToScript()

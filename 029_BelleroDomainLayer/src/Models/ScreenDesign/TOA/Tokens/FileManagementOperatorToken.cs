@@ -397,7 +397,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         /// Path children may be a string, a string property or a list variable; ValidateType is
         /// given "String" as a separate argument.
         /// </summary>
-        private static IList<string> ValidTypeList = new List<string> { "String", "StringProperty", VariableTypes.List.ToString() };
+        private static IList<string> ValidTypeList = new List<string> { "String", "StringProperty", BuildType.List };
         #endregion protected and private methods
     }
 }

@@ -20,7 +20,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public NamedConstantToken(TokenNode parentNode, IDictionary<string, object> data)
             : base(parentNode, data)
         {
-            Type = TokenTypes.PI;
+            Type = TokenTypes.NamedConstant;
 
             if (data.TryGetValue("NamedConstantType", out var ret))
             {
@@ -39,7 +39,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         /// <param name="node">文法节点</param>
         public NamedConstantToken(TokenNode parentNode, ScriptNode node) : base(parentNode, node)
         {
-            Type = TokenTypes.PI;
+            Type = TokenTypes.NamedConstant;
 
             // Only an identifier node marked as a named constant is mapped. Any other node keeps
             // the generic NamedConstant type.

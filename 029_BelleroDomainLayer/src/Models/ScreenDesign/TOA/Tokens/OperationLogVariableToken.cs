@@ -101,7 +101,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                     { "BindingType", GetBindingTypeName() },
                     { "Source", source },
                     { "Mode", BindingMode.OneWay },
-                    { "AlarmBindObjectType", AlarmBindObjectType.ALARMGROUPPROPERTY.ToString() },
+                    { "AlarmBindObjectType", AlarmBindObjectType.AlarmGroup.ToString() },
                     { "FallbackValue", new DoubleValue() },
                 };
             }

@@ -69,7 +69,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             // The gesture default is stored from GestureTypes; the constructor reads it back by
             // its text through Enum.TryParse into PhysicalKeyGestureTypes.
             data.Add("EventType", GestureTypes.DoubleTap);
-            data.Add("PhysicalKey", PhysicalKeyTypes.F1);
+            data.Add("PhysicalKey", PhysicalKeyTypes.Minus_1st);
 
             return new PhysicalKeyTriggerToken(parentNode, data);
         }

@@ -87,7 +87,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
              return new PhysicalLEDOperatorToken(node, new Dictionary<string, object>())
              {
                  SelectedOperation = PhysicalLedOperations.On,
-                 SelectedLed = PhysicalLedTypes.F1
+                 SelectedLed = PhysicalLedTypes.POWER
              };
         }
 

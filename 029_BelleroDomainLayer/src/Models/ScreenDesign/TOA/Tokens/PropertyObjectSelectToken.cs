@@ -365,7 +365,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 			bool isSelectedObjectNameNullOrEmpty = string.IsNullOrEmpty(SelectedObjectName);
 			if (isSelectedObjectNameNullOrEmpty)
 			{
-				errors.Add(new ErrorIdentifier(ErrorLevels.NOK, "BUILD_ERROR_MESSAGE_NOTSELECTEDOBJECT"));
+				errors.Add(new ErrorIdentifier(ErrorLevels.Error, "BUILD_ERROR_MESSAGE_NOTSELECTEDOBJECT"));
 			}
 			else 
 			{
@@ -374,7 +374,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 				bool hasUndefinedMarker = SelectedObjectName.Contains("[undefined]");
 				if (hasUndefinedMarker)
 				{
-					errors.Add(new ErrorIdentifier(ErrorLevels.NOK, "BUILD_ERROR_MESSAGE_UNDEFINEDSELECTION"));
+					errors.Add(new ErrorIdentifier(ErrorLevels.Error, "BUILD_ERROR_MESSAGE_UNDEFINEDSELECTION"));
 				}
 			}
 		}	

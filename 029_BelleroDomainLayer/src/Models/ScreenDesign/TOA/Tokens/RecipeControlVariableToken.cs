@@ -62,7 +62,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 			IDictionary<string, object> sourceDictionary = new Dictionary<string, object>
 			{
                 ["Property"] = Property,
-                ["RecipeBindingIdentifier"] = RecipeBindingType.Default.ToString(),
+                ["RecipeBindingIdentifier"] = RecipeBindingType.RecipeControl.ToString(),
                 ["Expression"] = 1,
                 ["Name"] = SelectedObjectName
             };

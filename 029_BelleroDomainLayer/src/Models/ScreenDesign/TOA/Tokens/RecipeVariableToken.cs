@@ -213,11 +213,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 			dictionary["Property"] = base.Property;
 			// The identifier is written both at the top level and inside "Source", and
 			// GetSourceNameFromBinding later reads the "Source" entry.
-			dictionary.Add("RecipeBindingIdentifier", RecipeBindingType.Variable.ToString());
+			dictionary.Add("RecipeBindingIdentifier", RecipeBindingType.Ingredient.ToString());
 			Dictionary<string, object> value = new Dictionary<string, object> {
 				{
 					"RecipeBindingIdentifier",
-					RecipeBindingType.Variable.ToString()
+					RecipeBindingType.Ingredient.ToString()
 				}
 			};
 			dictionary.Add("Source", value);

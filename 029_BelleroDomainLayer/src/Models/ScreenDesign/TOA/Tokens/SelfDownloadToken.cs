@@ -17,7 +17,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         /// <summary>
         /// Types that ValidateChild accepts for each argument block.
         /// </summary>
-        private static IList<string> ValidTypeList        = new List<string> { "String", "StringProperty", VariableTypes.IO.ToString(), VariableTypes.Numeric.ToString(), "String"};
+        private static IList<string> ValidTypeList        = new List<string> { "String", "StringProperty", BuildType.IO, BuildType.Numeric, "String"};
         private SelfDownloadMode     mode;
         private int                  portNumber;
         #endregion
@@ -89,7 +89,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             IDictionary<string, object> data = new Dictionary<string, object>();
             return new SelfDownloadToken(parentNode, data)
             {
-                Mode       = Interface.SelfDownloadMode.FileList,
+                Mode       = Interface.SelfDownloadMode.Active,
                 PortNumber = 21
             };
         }

@@ -32,7 +32,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         /// Types accepted for both values when validating; "String" is the type name passed in
         /// along with this list.
         /// </summary>
-        private static IList<string> ValidTypeList = new List<string> { "String", "StringProperty", VariableTypes.Object.ToString(), VariableTypes.ComponentProperty.ToString(), "String" };
+        private static IList<string> ValidTypeList = new List<string> { "String", "StringProperty", BuildType.Object, BuildType.ComponentProperty, "String" };
 
         private int canvasWidth;
 

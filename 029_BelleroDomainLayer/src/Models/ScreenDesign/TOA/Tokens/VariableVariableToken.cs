@@ -57,7 +57,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             : base(service, parentNode, data, rootObject)
         {
             IsBindingSupport = true;
-            Type = TokenTypes.Variable | TokenTypes.StringDataType | TokenTypes.FunctionToken | TokenTypes.OperatorToken;
+            Type = TokenTypes.VariableVariable;
             InitializeFromData(data);
 
             // An Id of -1 marks an undefined variable. The Id is then recovered by name from
@@ -107,7 +107,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             : base(service, parentNode, node)
         {
             IsBindingSupport = true;
-            Type = TokenTypes.Variable | TokenTypes.StringDataType | TokenTypes.FunctionToken | TokenTypes.OperatorToken;
+            Type = TokenTypes.VariableVariable;
             InitializeFromNode(node);
 
             var sourceName = GetSourceNameFromBinding();
@@ -1159,24 +1159,24 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             VariableTypes.REAL.ToString(),
             "Bool",
             "BoolProperty",
-            VariableTypes.User_BOOL.ToString(),
-            VariableTypes.User_BIT.ToString(),
-            VariableTypes.User_SINT.ToString(),
-            VariableTypes.User_USINT.ToString(),
+            VariableTypes.BOOL.ToString(),
+            VariableTypes.BOOL.ToString(),
+            VariableTypes.SINT.ToString(),
+            VariableTypes.USINT.ToString(),
             "Int",
             "IntProperty",
             "Int",
-            VariableTypes.User_INT.ToString(),
-            VariableTypes.User_UINT.ToString(),
-            VariableTypes.User_STRING.ToString(),
-            VariableTypes.User_UDINT.ToString(),
-            VariableTypes.User_DINT.ToString(),
-            VariableTypes.User_ULINT.ToString(),
-            VariableTypes.User_LINT.ToString(),
-            VariableTypes.User_REAL.ToString(),
-            VariableTypes.User_LREAL.ToString(),
+            VariableTypes.INT.ToString(),
+            VariableTypes.UINT.ToString(),
+            VariableTypes.STRING.ToString(),
+            VariableTypes.UDINT.ToString(),
+            VariableTypes.DINT.ToString(),
+            VariableTypes.ULINT.ToString(),
+            VariableTypes.LINT.ToString(),
+            VariableTypes.REAL.ToString(),
+            VariableTypes.LREAL.ToString(),
             "Float",
-            VariableTypes.User_ENUM.ToString(),
+            VariableTypes.INT.ToString(),
             "Long",
             "Double"
         };

@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using Bellero.DomainLayer.Interface;
+using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
+using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
+using Bellero.DomainLayer.Models.ScreenDesign.Expressions.PrimaryExpressions;
+
+namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
+{
+    /// <summary>
+    /// A constant operand of an action block: its type name ("Bool", "Long", "Double", "String",
+    /// "Time", ...) and its value as text, saved under "Type" and "Value".
+    /// </summary>
+    public sealed class ConstantToken : AbstractActionToken
+    {
+        private string selectedConstantType;
+        private string value;
+
+        public ConstantToken(TokenNode parentNode, IDictionary<string, object> data)
+            : base(parentNode, data)
+        {
+            Type = TokenTypes.Constant;
+            selectedConstantType = data.TryGetValue("Type", out var type) ? Convert.ToString(type, CultureInfo.InvariantCulture) : "Long";
+            value = data.TryGetValue("Value", out var saved) ? Convert.ToString(saved, CultureInfo.InvariantCulture) : string.Empty;
+        }
+
+        /// <summary>
+        /// Builds the constant from a literal of a parsed script: true/false give "Bool", a
+        /// string or character literal "String" (without its quotes), a number "Long" or "Double".
+        /// </summary>
+        public ConstantToken(TokenNode parentNode, ScriptNode node)
+            : base(parentNode, node)
+        {
+            Type = TokenTypes.Constant;
+            var text = node?.ToString() ?? string.Empty;
+            if (node is TrueLiteralExpressionNode || node is FalseLiteralExpressionNode)
+            {
+                selectedConstantType = "Bool";
+                value = text;
+            }
+            else if (node is StringLiteralExpressionNode || node is CharacterLiteralExpressionNode)
+            {
+                selectedConstantType = "String";
+                value = text.Length > 1 ? text.Substring(1, text.Length - 2) : text;
+            }
+            else
+            {
+                selectedConstantType = long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out _) ? "Long" : "Double";
+                value = text;
+            }
+        }
+
+        public string SelectedConstantType
+        {
+            get { return selectedConstantType; }
+            set { SetProperty(ref selectedConstantType, value); }
+        }
+
+        public string Value
+        {
+            get { return value; }
+            set { SetProperty(ref this.value, value); }
+        }
+
+        public static ConstantToken CreateDefault(TokenNode parent)
+        {
+            return new ConstantToken(parent, new Dictionary<string, object>());
+        }
+
+        public override string ToScript()
+        {
+            switch (SelectedConstantType)
+            {
+                case "String":
+                    return "\"" + Value + "\"";
+                case "Bool":
+                    return string.Equals(Value, "true", StringComparison.OrdinalIgnoreCase) ? "true" : "false";
+                default:
+                    return Value ?? string.Empty;
+            }
+        }
+
+        protected override IToken CloneInternal()
+        {
+            return new ConstantToken(ParentNode, GetCloneDictionary());
+        }
+
+        protected override void GetSaveDictionaryInternal(IDictionary<string, object> dictionary, bool needValidationID)
+        {
+            dictionary.Add("Type", SelectedConstantType);
+            dictionary.Add("Value", Value);
+        }
+    }
+}
