@@ -87,6 +87,23 @@ namespace Bellero.DomainLayer.Constants
         public static readonly string ImagePathProperty = "ImagePath";
         public static readonly string ImageResourceType = "Image";
         public static readonly string Location = "Location";
+
+        #region Screen objects
+
+        public const string Name = "Name";
+        public const string Type = "Type";
+        public const string Theme = "Theme";
+        public const string PanelId = "PanelId";
+        public const string ScreenDesignItemType = "ScreenDesignItemType";
+        public const string PropertyObjects = "PropertyObjects";
+        public const string WebBrowser = "WebBrowser";
+        public const string PictureDisplay = "PictureDisplay";
+        public const string FileManager = "FileManager";
+        public const string GroupObjectType = "GroupObject";
+        public const string DataFolderInPC = "DataFolderInPC";
+        public const string NameChangedCancelEvent = "NameChangedCancelEvent";
+
+        #endregion
         public static readonly string ShowImageProperty = "ShowImage";
     }
 }

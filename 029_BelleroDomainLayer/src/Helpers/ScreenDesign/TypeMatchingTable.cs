@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Bellero.Utilities.Shared;
 using Bellero.DomainLayer.Interface;
-using SharedInterfaces;
 
 namespace Bellero.DomainLayer.Helpers.ScreenDesign
 {

@@ -224,7 +224,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
                 return;
             }
 
-            children.ForEach(this.SetChildGraphicObjectProperties);
+            children.ForEach(SetChildGraphicObjectProperties);
         }
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
                     // ISystemProperties, so those are skipped here.
                     if (x != null && x.IsSystem)
                     {
-                        this.SetChildGraphicObjectProperties(x);
+                        SetChildGraphicObjectProperties(x);
                     }
                 });
         }

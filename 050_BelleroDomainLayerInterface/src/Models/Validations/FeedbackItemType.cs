@@ -31,5 +31,6 @@ namespace Bellero.DomainLayer.Interface.Models.Validations
         ProjectDataLogging = 21,
         VariableFolder = 22,
         RecipeFamily = 23,
+        GraphicObject = 24,
     }
 }

@@ -127,11 +127,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
                 if (script == null)
                 {
                     script = NeoLuaHelper.CreateTable();
-                    this.SetScript("PropertyDefinition", this.Type, script, this.DirectoryName);
-                    this.SetScript("PropertyValues", this.Type, script, this.DirectoryName);
-                    this.SetScript("LocationDefinition", this.Type, script, this.DirectoryName);
-                    this.SetScript("LocationValues", this.Type, script, this.DirectoryName);
-                    this.SetScript("Settings", this.Type, script, this.DirectoryName);
+                    SetScript("PropertyDefinition", this.Type, script, this.DirectoryName);
+                    SetScript("PropertyValues", this.Type, script, this.DirectoryName);
+                    SetScript("LocationDefinition", this.Type, script, this.DirectoryName);
+                    SetScript("LocationValues", this.Type, script, this.DirectoryName);
+                    SetScript("Settings", this.Type, script, this.DirectoryName);
                     SetViewScript(this.Type, script, this.DirectoryName);
                     SetGlobalScript(script);
                     var belleRoScript = this.BelleroScript;
@@ -390,14 +390,14 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
 
             if (view != null)
             {
-                if (view.ContainsKey(StringConstants.ArrangeObject))
+                if (view.ContainsKey(ScriptNames.ArrangeObject))
                 {
-                    table.SetMemberValue(StringConstants.ArrangeObject, view[StringConstants.ArrangeObject].ToValue());
+                    table.SetMemberValue(ScriptNames.ArrangeObject, view[ScriptNames.ArrangeObject].ToValue());
                 }
 
-                if (view.ContainsKey(StringConstants.Arrange))
+                if (view.ContainsKey(ScriptNames.Arrange))
                 {
-                    table.SetMemberValue(StringConstants.Arrange, view[StringConstants.Arrange].ToValue());
+                    table.SetMemberValue(ScriptNames.Arrange, view[ScriptNames.Arrange].ToValue());
                 }
 
                 if (view.ContainsKey("View".ToLower(CultureInfo.InvariantCulture)))
@@ -405,9 +405,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
                     table.SetMemberValue("View", view["View".ToLower(CultureInfo.InvariantCulture)].ToValue());
                 }
 
-                if (view.ContainsKey(StringConstants.PostPaint))
+                if (view.ContainsKey(ScriptNames.PostPaint))
                 {
-                    table.SetMemberValue(StringConstants.PostPaint, view[StringConstants.PostPaint].ToValue());
+                    table.SetMemberValue(ScriptNames.PostPaint, view[ScriptNames.PostPaint].ToValue());
                 }
             }
         }
