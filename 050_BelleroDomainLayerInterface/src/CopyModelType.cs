@@ -60,5 +60,9 @@ namespace Bellero.DomainLayer.Interface
         User,
 
         PipeBranch,
+
+        Panel,
+
+        PanelLinked,
     }
 }

@@ -240,7 +240,7 @@ namespace Bellero.DomainLayer.Helpers
         {
             DeleteIME(service, DataLocation.Internal);
             DeleteIME(service, DataLocation.SDCard);
-            DeleteIME(service, DataLocation.Sd2);
+            DeleteIME(service, DataLocation.USBStorage);
         }
 
         private static void DeleteIME(IApplicationEnvService service, DataLocation dataLocation)

@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace Bellero.DomainLayer.Helpers.Extensions
 {
@@ -14,6 +17,32 @@ namespace Bellero.DomainLayer.Helpers.Extensions
         public static IEnumerable<T> EmptyIfDefault<T>(this IEnumerable<T> source)
         {
             return source ?? Enumerable.Empty<T>();
+        }
+
+        /// <summary>
+        /// Starts the body for every item, with at most maxDegreeOfParallelism bodies running at
+        /// once, and completes when all of them have completed.
+        /// </summary>
+        public static async Task ForEachAsync<T>(this IEnumerable<T> source, Func<T, Task> body, int maxDegreeOfParallelism = 1,
+            CancellationToken cancellationToken = default(CancellationToken), bool continueOnCapturedContext = false)
+        {
+            using (var throttle = new SemaphoreSlim(maxDegreeOfParallelism))
+            {
+                var tasks = source.Select(async item =>
+                {
+                    await throttle.WaitAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext);
+                    try
+                    {
+                        await body(item).ConfigureAwait(continueOnCapturedContext);
+                    }
+                    finally
+                    {
+                        throttle.Release();
+                    }
+                }).ToList();
+
+                await Task.WhenAll(tasks).ConfigureAwait(continueOnCapturedContext);
+            }
         }
     }
 }
