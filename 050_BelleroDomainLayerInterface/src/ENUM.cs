@@ -657,7 +657,9 @@ namespace Bellero.DomainLayer.Interface
         USBStorage,
 
         [Description("PI_DATALOCATION_LOCALSTORAGE")]
-        LocalStorage
+        LocalStorage,
+
+        USBFlashMemory
     }
 
     public enum StringClickTriggerOperation

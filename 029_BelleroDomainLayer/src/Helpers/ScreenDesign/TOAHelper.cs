@@ -251,7 +251,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         {
             if (selectedCondition == AlarmConditionTypes.SetHideFlag)
             {
-                // The hide flag argument exists only for the On condition. HideCurrentVisible
+                // The hide flag argument exists only for the SetHideFlag condition. Manual
                 // writes 0 and every other choice writes 1.
                 scriptStringBuilder.Append(", ").Append(selectedSetHideFlagType == AlarmSetHideFlagType.Manual ? "0);" : "1);");
             }
@@ -1365,7 +1365,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
             var property = GetProperty(token);
 
             // A property that cannot be resolved passes. Only a resolved property that is not
-            // BindToWrite fails.
+            // WriteOnly fails.
             if (property != null && property.Bindable != Bindable.WriteOnly)
             {
                 errors.Add(new ErrorIdentifier(ErrorLevels.Error, "BUILD_ERROR_MESSAGE_TARGET_READONLY", Array.Empty<object>()));
@@ -2538,8 +2538,8 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
             {
                 if (operationTypeEnum == ClickTriggerOperationType.ScreenChange || operationTypeEnum == ClickTriggerOperationType.ContentChange)
                 {
-                    // PrevScreen shares its check with content changes. This only matches a
-                    // content operation whose name happens to equal PrevScreen's.
+                    // Previous is one name for screen and content changes, so a content
+                    // Previous takes this check too.
                     if (operationEnumString == ScreenChangeClickTriggerOperation.Previous.ToString())
                     {
                         // 執行端需要判斷category為負值時為上一頁。

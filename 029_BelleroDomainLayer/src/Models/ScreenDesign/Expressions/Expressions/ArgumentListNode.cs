@@ -17,7 +17,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions {
         public ArgumentListNode(ITargetService service, IPropertyObject rootNode, IDictionary<string, object> data, IExpressionParser parser) : base(service, rootNode, data, parser){}
 
         /// <summary>
-        /// Passes isArrayIndirect: true to the base, the same as the other argument nodes.
+        /// Passes true (line comments allowed) to the base, the same as the other argument nodes.
         /// </summary>
         public ArgumentListNode(ITargetService service, IPropertyObject rootNode, SyntaxNode node, IExpressionParser parser)
             : base(service, rootNode, node, parser, true) {}

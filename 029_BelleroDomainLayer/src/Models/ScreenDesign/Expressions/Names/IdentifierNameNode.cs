@@ -731,7 +731,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Names
                 : base(node)
             {
                 // The lookup includes system groups, as the true argument suggests. A name that is
-                // not found keeps the General type and the id -1.
+                // not found keeps the Alarm type and the id -1.
                 var group = ObjectTypeHelper.GetAlarmGroupsAsIPropertyObject(node.ExternalResource.AlarmService, true).FirstOrDefault(x => string.Equals(x.Name, node.Expression)) as IAlarmGroup;
 
                 this.alarmGroupType = group != null ? group.GroupType : AlarmGroupType.Alarm;

@@ -362,7 +362,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 }
                 else
                 {
-                    // Common with id -1 marks a group that could not be resolved. Add throws if
+                    // Alarm with id -1 marks a group that could not be resolved. Add throws if
                     // the base dictionary already holds these keys.
                     dictionary.Add("AlarmGroupType", AlarmGroupType.Alarm);
                     dictionary.Add("AlarmGroupID", -1);

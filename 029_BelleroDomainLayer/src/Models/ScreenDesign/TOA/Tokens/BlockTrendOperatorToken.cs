@@ -252,7 +252,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             strBuilder.Append("(");
             strBuilder.Append(SelectedObjectName);
             strBuilder.Append(", ");
-            // The enum member name is written here (e.g. ClearDrawOper), while the save dictionary
+            // The enum member name is written here (e.g. ClearDraw), as in the save dictionary
             // uses the short names such as "ClearDraw".
             strBuilder.Append(SelectedOperation);
             strBuilder.Append(", ");

@@ -98,10 +98,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 {
                     if (this.targetService?.Target?.TargetDeviceInfo?.SDCard == 0)
                     {
-                        return x != Storages.SDCard && x != Storages.USBStorage;
+                        return x != Storages.SDCard && x != Storages.USBFlashMemory;
                     }
 
-                    return x != Storages.USBStorage;
+                    return x != Storages.USBFlashMemory;
                 });
             }
         }

@@ -28,7 +28,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public MathExpressionToken(TokenNode parentNode, IDictionary<string, object> data)
             : base(parentNode, data)
         {
-            // Starts as MathExpression, which both tables map to abs, so an unknown or missing
+            // Starts as Abs, which both tables map to abs, so an unknown or missing
             // ExpressionType gives an abs token.
             this.Type = TokenTypes.Abs;
             if (data.TryGetValue("ExpressionType", out object type))
@@ -50,7 +50,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public MathExpressionToken(TokenNode parentNode, ScriptNode node)
             : base(parentNode, node)
         {
-            // Falls back to MathExpression (abs) when the script node has no children or an
+            // Falls back to Abs when the script node has no children or an
             // unknown function name.
             this.Type = TokenTypes.Abs;
             if (node != null && node.Children.Count > 0)
