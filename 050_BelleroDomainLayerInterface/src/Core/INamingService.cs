@@ -6,5 +6,7 @@ namespace Bellero.DomainLayer.Interface
     public interface INamingService
     {
         string GetSuggestedName(string suggestedName, CopyModelType copyModelType);
+
+        bool DoesSuggestedNameExist(string suggestedNewName, CopyModelType modelType, int? parentId = null, object additionalInfo = null);
     }
 }
