@@ -508,7 +508,8 @@ namespace Bellero.DomainLayer.Interface
         SystemKeypadShared,
         Template,
         UserFolder,
-        VisibleScreenDesign
+        VisibleScreenDesign,
+        Symbol
     }
 
     public static class ScreenPropertyNames

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Windows;
+using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Helpers.ScreenDesign
 {
@@ -718,7 +719,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
                 parent.PropertyObjects[0].Insert(0, scroll);
 
                 // Rename back switch
-                child.DescendantsAndSelf().FirstOrDefault(x => x.Name == "Body1").DescendantsAndSelf().FirstRefOrDefault(x => x.Type == "NavigationSwitch" && x.Name == "_BackSwitch").Name = "_BackSwitch" + child.Id;
+                child.DescendantsAndSelf().FirstOrDefault(x => x.Name == "Body1").DescendantsAndSelf().FirstOrDefault(x => x.Type == "NavigationSwitch" && x.Name == "_BackSwitch").Name = "_BackSwitch" + child.Id;
 
                 // Remove scrollviewer from right place
                 parscroll.PropertyObjects.Remove(scroll);

@@ -1131,7 +1131,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
             {
                 // A property is marked default when its new value matches the default. Default
                 // properties are left out of the save data.
-                l_sender.IsDefault = l_sender.Value.IsSame(Properties.DefaultOf(l_sender)?.Value);
+                l_sender.IsDefault = l_sender.Value.IsSame(this.DefaultOf(l_sender)?.Value);
             }
             string propertyName = (e as PropertyChangedWithNameEventArgs)?.ActualPropertyName ?? string.Empty;
             OnPropertyChanged(propertyName);

@@ -131,7 +131,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 			{
 				// Called once per item, so every new range gets its own property set for the
 				// current from and to types.
-				IList<IProperty> elements = ConverterFactory.GetRangeByType(SelectedFromType, SelectedToType);
+				IList<IProperty> elements = new List<IProperty>(ConverterFactory.GetRangeByType(SelectedFromType, SelectedToType));
 				yield return new PropertyCollectionCore(elements,false);
 			}
 		}
