@@ -27,7 +27,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
         /// <summary>
         /// Builds the constant from a literal of a parsed script: true/false give "Bool", a
-        /// string or character literal "String" (without its quotes), a number "Long" or "Double".
+        /// string or character literal "String" (without its quotes), a constructor call
+        /// Float(x), Time(x), Date(x), TimeOfDay(x) or DateAndTime(x) its type ("Double" for
+        /// Float) and argument, any other number "Long" or "Double".
         /// </summary>
         public ConstantToken(TokenNode parentNode, ScriptNode node)
             : base(parentNode, node)
@@ -43,6 +45,12 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             {
                 selectedConstantType = "String";
                 value = text.Length > 1 ? text.Substring(1, text.Length - 2) : text;
+            }
+            else if (node is InvocationExpressionNode && node.Children.Count > 1)
+            {
+                var name = node.Children[0]?.ToString();
+                selectedConstantType = name == "Float" ? "Double" : name;
+                value = node.Children[1].Children.Count > 0 ? node.Children[1].Children[0]?.ToString() : string.Empty;
             }
             else
             {
@@ -76,6 +84,14 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                     return "\"" + Value + "\"";
                 case "Bool":
                     return string.Equals(Value, "true", StringComparison.OrdinalIgnoreCase) ? "true" : "false";
+                case "Double":
+                    // A whole number is written as Float(x), or it would read back as a Long.
+                    return long.TryParse(Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out _) ? $"Float({Value})" : Value;
+                case "Time":
+                case "Date":
+                case "TimeOfDay":
+                case "DateAndTime":
+                    return $"{SelectedConstantType}({Value})";
                 default:
                     return Value ?? string.Empty;
             }
