@@ -136,18 +136,18 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         /// </summary>
         public static readonly IReadOnlyCollection<string> ValidList = new ReadOnlyCollection<string>(new string[]
         {
-            nameof(VariableTypes.BOOL),
-            $"{nameof(VariableTypes.BOOL)}Property",
+            BuildType.Bool,
+            $"{BuildType.Bool}Property",
             VariableTypes.BOOL.ToString(),
-            nameof(VariableTypes.BOOL)
+            BuildType.Bool
         });
 
         /// <summary>
         /// 數字欄位的驗證列表
         /// </summary>
         public static IList<string> ValidDataTypeList = new List<string>() 
-            { nameof(VariableTypes.INT), 
-                nameof(VariableTypes.INT)+"Property", 
+            { BuildType.Int, 
+                BuildType.Int+"Property", 
                 VariableTypes.WORD.ToString(),
                 VariableTypes.DWORD.ToString(),
                 VariableTypes.REAL.ToString(),
@@ -162,15 +162,15 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
                 VariableTypes.UINT.ToString(),
                 VariableTypes.UDINT.ToString(),
                 VariableTypes.ULINT.ToString(),
-                nameof(VariableTypes.INT), 
-                nameof(VariableTypes.LINT) };
+                BuildType.Int, 
+                BuildType.Long };
 
         /// <summary>
         /// 數字欄位的間段驗證列表
         /// </summary>
         public static IList<string> ValidTypeList = new List<string>() 
-            { nameof(VariableTypes.INT), 
-                nameof(VariableTypes.INT)+"Property",
+            { BuildType.Int, 
+                BuildType.Int+"Property",
                 VariableTypes.WORD.ToString(),
                 VariableTypes.DWORD.ToString(),
                 VariableTypes.REAL.ToString(),
@@ -185,10 +185,10 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
                 VariableTypes.UINT.ToString(),
                 VariableTypes.UDINT.ToString(),
                 VariableTypes.ULINT.ToString(),
-                nameof(VariableTypes.INT), 
-                nameof(VariableTypes.REAL),
-                nameof(VariableTypes.LINT),
-                nameof(VariableTypes.LREAL)
+                BuildType.Int, 
+                BuildType.Float,
+                BuildType.Long,
+                BuildType.Double
             };
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         /// Type names that count as boolean when the target is validated; the first and third
         /// entries are the same string.
         /// </summary>
-        private static IList<string> ValidTypeList = new List<string>() { nameof(VariableTypes.BOOL), BuildType.BoolProperty, VariableTypes.BOOL.ToString() };
+        private static IList<string> ValidTypeList = new List<string>() { BuildType.Bool, BuildType.BoolProperty, VariableTypes.BOOL.ToString() };
         private int canvasWidth;
         private BoolOperatorTypes currentOperatinType;
 
@@ -251,7 +251,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             {
                 // Write access is checked only after the target is known to be boolean, so only
                 // one error is reported at a time.
-                if (TOAHelper.ValidateType(ParentNode.Children[0].ToTokenNode(), ref errors, BoolAssignmentOperatorToken.ValidTypeList, nameof(VariableTypes.BOOL)) == true)
+                if (TOAHelper.ValidateType(ParentNode.Children[0].ToTokenNode(), ref errors, BoolAssignmentOperatorToken.ValidTypeList, BuildType.Bool) == true)
                 {
                     // check to variable token have write or read-write rights. if not write, output error message.
                     TOAHelper.ValidateReadWriteProperty(ParentNode.Children[0].ToTokenNode().Token, ref errors);

@@ -5,6 +5,7 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.PrimaryExpressions;
+using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 {
