@@ -458,7 +458,8 @@ namespace Bellero.DomainLayer.Interface
         [Description("CLICKTRIGGEROPERATION_PREVIOUS")]
         Previous,
         [Description("CLICKTRIGGEROPERATION_SPECIFICID")]
-        SpecificID
+        SpecificID,
+        Next
     }
 
     public enum ScreenDesignItemType
@@ -508,7 +509,8 @@ namespace Bellero.DomainLayer.Interface
         SystemKeypadShared,
         Template,
         UserFolder,
-        VisibleScreenDesign
+        VisibleScreenDesign,
+        Symbol
     }
 
     public static class ScreenPropertyNames
@@ -657,7 +659,9 @@ namespace Bellero.DomainLayer.Interface
         USBStorage,
 
         [Description("PI_DATALOCATION_LOCALSTORAGE")]
-        LocalStorage
+        LocalStorage,
+
+        USBFlashMemory
     }
 
     public enum StringClickTriggerOperation

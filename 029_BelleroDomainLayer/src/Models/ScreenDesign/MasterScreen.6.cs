@@ -7,11 +7,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
     using System.Linq;
     using System.Xml.Serialization;
 
-    using Bellero.DomainLayer.Interface.Models.ScreenConnection;
     using Bellero.DomainLayer.Interface.Models.ScreenDesign;
     using Bellero.SharedInterfaces.Interfaces;
-    using Bellero.DomainLayer.Models.ScreenConnection;
-    using Bellero.DomainLayer.Models.TemporalDp;
     using Bellero.Utilities;
     using Bellero.SharedInterfaces.Extensions;
 
@@ -227,7 +224,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
                 return;
             }
 
-            children.ForEach(this.SetChildGraphicObjectProperties);
+            children.ForEach(SetChildGraphicObjectProperties);
         }
 
         /// <summary>
@@ -251,7 +248,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
                     // ISystemProperties, so those are skipped here.
                     if (x != null && x.IsSystem)
                     {
-                        this.SetChildGraphicObjectProperties(x);
+                        SetChildGraphicObjectProperties(x);
                     }
                 });
         }

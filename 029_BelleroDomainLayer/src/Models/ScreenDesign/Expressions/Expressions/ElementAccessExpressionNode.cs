@@ -11,11 +11,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
     using Bellero.DomainLayer.Interface.Models.Variable;
     using Bellero.DomainLayer.Interface.Services;
     using Bellero.DomainLayer.Interface.Services.Variable;
-    using Bellero.DomainLayer.Interface.Services.Variable.Arguments;
-    using Bellero.DomainLayer.Interface.Services.Variable.Arguments.Strategies;
     using Bellero.DomainLayer.Helpers;
     using Bellero.DomainLayer.Helpers.ScreenDesign;
-    using Bellero.DomainLayer.Helpers.Variable;
     using Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions;
     using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Names;
     using Bellero.DomainLayer.Models.ScreenDesign.Expressions.PrimaryExpressions;
@@ -24,6 +21,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
     using Bellero.Utilities;
 
     using Microsoft.CodeAnalysis;
+    using Bellero.DomainLayer.Interface;
 
     /// <summary>
     /// The <see cref="ElementAccessExpressionNode"/> represents element access expression
@@ -931,7 +929,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
 
             // Walks brackets from right to left so the innermost subscript wraps the base variable
             // Id first and the outer ones wrap the data built so far.
-            foreach (var item in elements.Reverse().Zip(argsInfo.Item1.Reverse(), (x, y) => new Tuple<object, int>(x, y)))
+            foreach (var item in elements.AsEnumerable().Reverse().Zip(argsInfo.Item1.Reverse(), (x, y) => new Tuple<object, int>(x, y)))
             {
                 if (item.Item1 is IDictionary<string, object> element)
                 {

@@ -26,7 +26,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             : base(service, parentNode, data, rootObject)
         {
             IsBindingSupport = true;
-            Type = TokenTypes.AlarmGroup;
+            Type = TokenTypes.AlarmGroupVariable;
             InitializeAdditionalEvent();
 
             string selectedObjectName;
@@ -95,7 +95,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             : base(service, parentNode, node)
         {
             IsBindingSupport = true;
-            Type = TokenTypes.AlarmGroup;
+            Type = TokenTypes.AlarmGroupVariable;
             InitializeAdditionalEvent();
 
             var scriptStr = TOAHelper.GetNameWithoutNamespace(ScriptNode);
@@ -362,9 +362,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 }
                 else
                 {
-                    // Common with id -1 marks a group that could not be resolved. Add throws if
+                    // Alarm with id -1 marks a group that could not be resolved. Add throws if
                     // the base dictionary already holds these keys.
-                    dictionary.Add("AlarmGroupType", AlarmGroupType.Common);
+                    dictionary.Add("AlarmGroupType", AlarmGroupType.Alarm);
                     dictionary.Add("AlarmGroupID", -1);
                 }
                 CreateBindingObj();

@@ -48,7 +48,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             }
 
             // Type is set last, after the data is read; the private constructor never sets it.
-            Type = TokenTypes.ExportAlarmData;
+            Type = TokenTypes.ExportAlarmDataOperator;
         }
 
         /// <summary>
@@ -80,7 +80,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public static ExportAlarmDataOperatorToken CreateDefault(TokenNode parentNode) =>
             new ExportAlarmDataOperatorToken(parentNode)
             {
-                ExportLatestData = false, AppendToExistingFile = false, SelectedOperation = ExportAlarmMode.CSV
+                ExportLatestData = false, AppendToExistingFile = false, SelectedOperation = ExportAlarmMode.Log
             };
 
         public override string ToScript()

@@ -61,9 +61,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         private static IDictionary<TokenTypes, string> displayNameTable =
             new Dictionary<TokenTypes, string>()
             {
-                {TokenTypes.Napier, "E"},
+                {TokenTypes.Napier_S_Constant, "E"},
                 {TokenTypes.PI, "PI"},
-                { TokenTypes.MathRandom, "random"},
+                { TokenTypes.Random, "random"},
                 { TokenTypes.FromData, "FromData" },
                 { TokenTypes.ToData, "ToData" }
             };
@@ -75,8 +75,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             new Dictionary<TokenTypes, string>()
             {
                 { TokenTypes.PI, "_Math_PI" },
-                { TokenTypes.Napier, "_Math_Napier" },
-                { TokenTypes.MathRandom, "_Math_Random" },
+                { TokenTypes.Napier_S_Constant, "_Math_Napier" },
+                { TokenTypes.Random, "_Math_Random" },
                 { TokenTypes.FromData, "___FromData___" },
                 { TokenTypes.ToData, "___ToData___" }
             };

@@ -53,7 +53,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 			: base(service, parentNode, data, rootObject)
 		{
 			base.IsBindingSupport = true;
-			base.Type = TokenTypes.Recipe;
+			base.Type = TokenTypes.RecipeVariable;
 			InitializeAdditionalEvent();
 			string text = default(string);
 			TOAHelper.GetStringPropertiesFromDictionary("SelectedObjectName", data, out text);
@@ -147,7 +147,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 			: base(service, parentNode, node)
 		{
 			base.IsBindingSupport = true;
-			base.Type = TokenTypes.Recipe;
+			base.Type = TokenTypes.RecipeVariable;
 			InitializeAdditionalEvent();
 			// The script text yields the target and the trailing property. The recipe target name
 			// is resolved only for defined targets, so an undefined target keeps its raw text.
@@ -213,11 +213,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 			dictionary["Property"] = base.Property;
 			// The identifier is written both at the top level and inside "Source", and
 			// GetSourceNameFromBinding later reads the "Source" entry.
-			dictionary.Add("RecipeBindingIdentifier", RecipeBindingType.Variable.ToString());
+			dictionary.Add("RecipeBindingIdentifier", RecipeBindingType.Ingredient.ToString());
 			Dictionary<string, object> value = new Dictionary<string, object> {
 				{
 					"RecipeBindingIdentifier",
-					RecipeBindingType.Variable.ToString()
+					RecipeBindingType.Ingredient.ToString()
 				}
 			};
 			dictionary.Add("Source", value);
