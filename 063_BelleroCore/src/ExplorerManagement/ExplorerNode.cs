@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using Bellero.UI.Shared.Common;
 
 namespace Bellero.Core.ExplorerManagement
@@ -23,7 +24,31 @@ namespace Bellero.Core.ExplorerManagement
         /// <summary>The explorer view model whose tree holds this item.</summary>
         public ExplorerItemViewModelBase Root { get; }
 
-        public ExplorerNode Parent { get; }
+        public ExplorerNode Parent { get; protected set; }
+
+        /// <summary>The nodes under this one.</summary>
+        public ObservableCollection<ExplorerItemBase> Children { get; } = new ObservableCollection<ExplorerItemBase>();
+
+        public bool IsExpanded
+        {
+            get => _isExpanded;
+            set => SetProperty(ref _isExpanded, value);
+        }
+
+        private bool _isExpanded;
+
+        /// <summary>Whether the user may drag the item to another place of the tree.</summary>
+        public virtual bool CanDrag() => true;
+
+        /// <summary>How an item dropped on this one is placed.</summary>
+        public virtual DropMode DropMode => DropMode.Sibling;
+    }
+
+    /// <summary>How an item dropped on an explorer item is placed: beside it, or into it as into a folder.</summary>
+    public enum DropMode
+    {
+        Sibling,
+        Folder
     }
 
     /// <summary>The view model of one module's part of the project explorer: the root of its items.</summary>

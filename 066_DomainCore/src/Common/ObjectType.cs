@@ -54,6 +54,13 @@ namespace Domain.Core.Common
         ViewVariable,
         Driver,
         Project,
-        T2TProject
+        T2TProject,
+        Screen,
+        MasterScreen,
+        ScreenFolder,
+        Content,
+        ContentFolder,
+        Numpad,
+        Stringpad
     }
 }

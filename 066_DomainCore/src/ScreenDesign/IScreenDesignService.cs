@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using Domain.Core.Common;
+
+namespace Domain.Core.ScreenDesign
+{
+    /// <summary>The screens, contents and their folders of the open project, and the tree they form.</summary>
+    public interface IScreenDesignService : IServiceBase
+    {
+        /// <summary>The number of screens (or contents) under the root.</summary>
+        Task<int> GetTotalCountAsync(NavigationRootFolderType rootFolderType, CancellationToken cancellationToken = default);
+
+        /// <summary>The info of one object of the tree; <see langword="null"/> when the tree holds none with the id.</summary>
+        UniqueObjectInfoBase GetNavigationObject(Guid uniqueId);
+
+        /// <summary>The infos of the objects of the tree with the ids, by id (ids the tree does not hold are left out).</summary>
+        IDictionary<Guid, UniqueObjectInfoBase> GetNavigationObjects(IEnumerable<Guid> uniqueIds);
+    }
+}
