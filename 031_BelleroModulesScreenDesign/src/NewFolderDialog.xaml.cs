@@ -10,6 +10,7 @@ using Bellero.Infrastructure.Dialogs;
 using Microsoft.Practices.Prism.Commands;
 using WPFLocalizeExtension.Extensions;
 using SizeToContent = Bellero.Infrastructure.Defines.SizeToContent;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 
 namespace Bellero.Modules.ScreenDesign
 {

@@ -16,6 +16,7 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Unity;
 using WPFLocalizeExtension.Extensions;
 using SizeToContent = Bellero.Infrastructure.Defines.SizeToContent;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 
 namespace Bellero.Modules.ScreenDesign
 {

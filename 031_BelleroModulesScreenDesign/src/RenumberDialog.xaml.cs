@@ -18,6 +18,8 @@ namespace Bellero.Modules.ScreenDesign
 
     using WPFLocalizeExtension.Extensions;
 
+    using Localization = Bellero.Infrastructure.Constants.Localization;
+
     /// <summary>
     /// Interaction logic for RenumberDialog.xaml
     /// </summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using Bellero.Core.ExplorerManagement;
 using Domain.Core;
 
@@ -16,5 +17,9 @@ namespace Bellero.Modules.ScreenDesign.Interfaces
         NavigationRootFolderType NavigationRootFolderType { get; }
 
         void UpdateParentOnMove(ExplorerItemBase newParent);
+
+        ExplorerNode Parent { get; }
+
+        ObservableCollection<ExplorerItemBase> Children { get; }
     }
 }

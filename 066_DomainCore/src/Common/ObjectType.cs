@@ -61,6 +61,7 @@ namespace Domain.Core.Common
         Content,
         ContentFolder,
         Numpad,
-        Stringpad
+        Stringpad,
+        Panel
     }
 }

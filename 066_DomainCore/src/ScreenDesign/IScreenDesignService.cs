@@ -17,5 +17,8 @@ namespace Domain.Core.ScreenDesign
 
         /// <summary>The infos of the objects of the tree with the ids, by id (ids the tree does not hold are left out).</summary>
         IDictionary<Guid, UniqueObjectInfoBase> GetNavigationObjects(IEnumerable<Guid> uniqueIds);
+
+        /// <summary>Writes the objects with the ids (and, when asked, all below them) as the tree under the root stores them into <paramref name="backUpFolderPath"/>.</summary>
+        Task TakeBackUpAsync(ICollection<Guid> ids, string backUpFolderPath, NavigationRootFolderType rootFolderType, bool includeChildren, CancellationToken cancellationToken = default);
     }
 }
