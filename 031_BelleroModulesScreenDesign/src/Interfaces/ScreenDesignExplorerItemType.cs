@@ -1,6 +1,6 @@
 namespace Bellero.Modules.ScreenDesign.Interfaces
 {
-    /// <summary>The kinds of items of the screen-design explorer.</summary>
+    /// <summary>The kinds of items of the screen-design explorer; the kinds before <see cref="Panel"/> take a new screen or content.</summary>
     public enum ScreenDesignExplorerItemType
     {
         ScreensFolder,
@@ -10,6 +10,7 @@ namespace Bellero.Modules.ScreenDesign.Interfaces
         ContentsFolder,
         ContentFolder,
         Content,
+        Panel,
         KeypadFolder,
         SystemNumericKeypad,
         SystemStringKeypad,

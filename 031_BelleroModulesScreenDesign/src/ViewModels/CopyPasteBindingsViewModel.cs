@@ -4,6 +4,7 @@ using Bellero.Modules.ScreenDesign.Views;
 using Bellero.UI.Shared.Common;
 using Prism.Commands;
 using System.Collections.Generic;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {
