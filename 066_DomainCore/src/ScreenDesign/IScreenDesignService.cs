@@ -18,6 +18,9 @@ namespace Domain.Core.ScreenDesign
         /// <summary>The infos of the objects of the tree with the ids, by id (ids the tree does not hold are left out).</summary>
         IDictionary<Guid, UniqueObjectInfoBase> GetNavigationObjects(IEnumerable<Guid> uniqueIds);
 
+        /// <summary>Moves a content before or after <paramref name="targetId"/> (first in its folder when null), or to <paramref name="order"/> when it is not -1.</summary>
+        Task MoveContentItemAsync(Guid sourceId, Guid? targetId, bool isMoveAfterTarget, int order, CancellationToken cancellationToken = default);
+
         /// <summary>Writes the objects with the ids (and, when asked, all below them) as the tree under the root stores them into <paramref name="backUpFolderPath"/>.</summary>
         Task TakeBackUpAsync(ICollection<Guid> ids, string backUpFolderPath, NavigationRootFolderType rootFolderType, bool includeChildren, CancellationToken cancellationToken = default);
     }

@@ -6,7 +6,6 @@ using Bellero.Core.Events;
 using Bellero.Core.UndoRedo;
 using Domain.Core;
 using Domain.Core.Common;
-using Domain.Core.Events;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
 {

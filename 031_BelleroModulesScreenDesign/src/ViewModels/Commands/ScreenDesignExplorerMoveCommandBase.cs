@@ -4,7 +4,6 @@ using Bellero.Core.Events;
 using Bellero.Core.Localization;
 using Bellero.Core.UndoRedo;
 using Bellero.Modules.ScreenDesign.ViewModels.Commands;
-using Bellero.Modules.ScreenDesign.Localization;
 using Domain.Core.Common;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
