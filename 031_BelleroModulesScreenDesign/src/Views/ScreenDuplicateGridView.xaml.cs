@@ -2,9 +2,7 @@ using System.Windows.Controls;
 using Bellero.Modules.ScreenDesign.ViewModels;
 using Bellero.ThemesShared.Controls;
 using BelleRo.ScreenDesigner.Core.Contracts;
-using BelleRo.ScreenDesigner.Core.Controls;
 using Domain.Core.ScreenDesign;
-using Domain.Core.Test;
 using BRASANO.Core.GraphicObjects;
 
 namespace Bellero.Modules.ScreenDesign.Views
