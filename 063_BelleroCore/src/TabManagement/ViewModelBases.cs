@@ -80,6 +80,12 @@ namespace Bellero.Core.TabManagement
             StoreInfo = storeInfo;
             IsActive = true;
             IsSelected = true;
+            OnActivate();
+        }
+
+        /// <summary>The document became the active tab.</summary>
+        protected virtual void OnActivate()
+        {
         }
 
         public virtual void OnUserActivatedNotification()
