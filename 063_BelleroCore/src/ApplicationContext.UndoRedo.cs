@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Bellero.Core.ApplicationServices;
+using Bellero.Core.TabManagement;
 using Bellero.Core.UndoRedo;
 using Bellero.UI.Shared.Common;
 using Domain.Core.Common;
@@ -92,6 +93,24 @@ namespace Bellero.Core
             {
                 await AddToUndoStack(command).ConfigureAwait(true);
             }
+        }
+
+        /// <summary>The current editor makes the step of the cell edit; it is done and kept like any other step.</summary>
+        public async Task<bool> SetValueAsync(object item, string propertyFullName, object value)
+        {
+            if (!(CurrentEditor is IObjectEditable editor))
+            {
+                return false;
+            }
+
+            var command = await editor.SetValue(item, propertyFullName, value).ConfigureAwait(true);
+            if (command == null)
+            {
+                return false;
+            }
+
+            await AddToUndoStack(command).ConfigureAwait(true);
+            return true;
         }
 
         public bool CanUndo() => CurrentHistory()?.Undo.Count > 0;

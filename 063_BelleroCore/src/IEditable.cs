@@ -37,6 +37,9 @@ namespace Bellero.Core
         Task Redo();
 
         void ClearUndoRedoStack(StoreInfo storeInfo);
+
+        /// <summary>Gives the property of a row of the current editor the value, as an undoable step; false when the editor refuses it.</summary>
+        Task<bool> SetValueAsync(object item, string propertyFullName, object value);
     }
 }
 

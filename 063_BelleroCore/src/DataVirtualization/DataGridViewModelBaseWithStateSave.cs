@@ -277,7 +277,7 @@ namespace Bellero.Core.DataVirtualization
         }
 
         private ObjectType GetObjectType() =>
-            PageSource?.Items.OfType<GridViewItem>().FirstOrDefault()?.PropertyObject.Type ?? default(ObjectType);
+            PageSource?.Items.OfType<GridViewItem>().FirstOrDefault()?.PropertyObject?.Type ?? default(ObjectType);
 
         protected override void Dispose(bool disposing)
         {

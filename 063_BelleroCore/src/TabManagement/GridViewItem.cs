@@ -26,6 +26,11 @@ namespace Bellero.Core.TabManagement
     /// </summary>
     public abstract class GridViewItem : BindableBase
     {
+        /// <summary>A row over an object that is no property object (a text of the language table): it holds its object itself.</summary>
+        protected GridViewItem()
+        {
+        }
+
         protected GridViewItem(PropertyObject propertyObject)
         {
             PropertyObject = propertyObject ?? throw new ArgumentNullException(nameof(propertyObject));
@@ -87,6 +92,12 @@ namespace Bellero.Core.TabManagement
 
         /// <summary>The column that shows the object's property <paramref name="propertyFullName"/>.</summary>
         protected virtual string MapToViewProperty(string propertyFullName) => propertyFullName;
+        /// <summary>Shows <paramref name="item"/>, the changed state of the row's object, in every cell.</summary>
+        public virtual void UpdateItem(object item)
+        {
+            PropertyObject = item as PropertyObject ?? throw new ArgumentException("Model not supported.", nameof(item));
+            RaisePropertyChanged(string.Empty);
+        }
     }
 
     /// <summary>A grid row over a property object of type <typeparamref name="T"/>.</summary>

@@ -146,7 +146,10 @@ namespace Bellero.Core.UndoRedo
         Shared,
         AddItem = Add,
         Updated = Update,
-        Deleted = Delete
+        Deleted = Delete,
+
+        /// <summary>A step that the undo history makes again (an add redone from its backup).</summary>
+        Undo
     }
 
     /// <summary>Published when the undo or redo history changed; <see cref="Reset"/> when whole stack contents were replaced.</summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 
 namespace Bellero.Shared.Extensions
@@ -12,5 +13,9 @@ namespace Bellero.Shared.Extensions
 
         public static bool TryParseToBoolean(this string value, out bool result) =>
             bool.TryParse(value?.Trim(), out result);
+
+        /// <summary>A Guid as the store writes it in a key ("6F9619FF-8B86-D011-B42D-00CF4FC964FF", also in brackets or braces).</summary>
+        public static bool TryParseToGuidFromDbString(this string value, out Guid result) =>
+            Guid.TryParse(value?.Trim().Trim('[', ']'), out result);
     }
 }

@@ -16,7 +16,9 @@ namespace Domain.Core.Common
         Updated = Update,
         Deleted = Delete,
         Remove = Delete,
-        Changed = Update
+        Changed = Update,
+        Created = New,
+        Removed = Delete
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>

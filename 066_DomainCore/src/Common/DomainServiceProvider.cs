@@ -70,6 +70,7 @@ namespace Domain.Core.Common
             AddSingleton<IScanRateService, ScanRateService>();
             AddSingleton<RecipeManagement.IRecipeService, RecipeManagement.RecipeService>();
             AddSingleton<AlarmManagement.IAlarmService, AlarmManagement.AlarmService>();
+            AddSingleton<IServiceFactory, ServiceFactory>();
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

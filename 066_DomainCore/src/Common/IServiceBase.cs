@@ -11,7 +11,8 @@ namespace Domain.Core.Common
     {
         None,
         IgnoreTranslationNotUpdate,
-        BackupAndKeepIds
+        BackupAndKeepIds,
+        DoNotPersist
     }
 
     public class AddOperationOptions

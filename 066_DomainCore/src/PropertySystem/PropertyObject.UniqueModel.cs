@@ -1,0 +1,8 @@
+using Domain.Core.Common;
+
+namespace Domain.Core.PropertySystem
+{
+    public partial class PropertyObject : IUniqueModel
+    {
+    }
+}
