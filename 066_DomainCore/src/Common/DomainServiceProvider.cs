@@ -71,6 +71,8 @@ namespace Domain.Core.Common
             AddSingleton<RecipeManagement.IRecipeService, RecipeManagement.RecipeService>();
             AddSingleton<AlarmManagement.IAlarmService, AlarmManagement.AlarmService>();
             AddSingleton<IServiceFactory, ServiceFactory>();
+            AddSingleton<LanguageManagement.ILanguageService, LanguageManagement.LanguageService>();
+            AddSingleton<ConverterManagement.IConverterService, ConverterManagement.ConverterService>();
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

@@ -141,7 +141,7 @@ namespace Domain.Core.Common
             if (propertyName.StartsWith("[", StringComparison.Ordinal) && propertyName.EndsWith("]", StringComparison.Ordinal))
             {
                 var key = propertyName.Substring(1, propertyName.Length - 2);
-                foreach (var property in item.GetType().GetProperties().Where(p => typeof(IDictionary).IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0))
+                foreach (var property in item.GetType().GetProperties().Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && (p.PropertyType.IsInterface || typeof(IDictionary).IsAssignableFrom(p.PropertyType))))
                 {
                     if (property.GetValue(item) is IDictionary dictionary)
                     {
