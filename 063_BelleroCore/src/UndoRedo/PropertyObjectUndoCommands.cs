@@ -145,7 +145,7 @@ namespace Bellero.Core.UndoRedo
         protected override Task<ChangeInfoCollection> AddAsync(IList<T> models, CancellationToken cancellationToken = default) =>
             ServiceBase.AddRangeAsync(
                 models,
-                new AddOperationOptions(IsInitialExecution ? AddOperationOption.None : AddOperationOption.BackupAndKeepIds)
+                new AddOperationOptions(IsInitialExecution ? AddOperationOption : AddOperationOption.BackupAndKeepIds)
                 {
                     IgnoreLimits = !IsInitialExecution,
                     ProgressReporter = new ProgressReporter(OnProgressChanged),
@@ -190,6 +190,9 @@ namespace Bellero.Core.UndoRedo
         }
 
         protected override Task<bool> UndoOverrideAsync(CancellationToken cancellationToken = default) => BackupAndDeleteAsync(cancellationToken);
+
+        /// <summary>How the service adds the given models the first time.</summary>
+        protected AddOperationOption AddOperationOption { get; set; } = AddOperationOption.None;
     }
 
     /// <summary>Deletes objects; the redo backs them up and deletes them, the undo adds the backup again.</summary>

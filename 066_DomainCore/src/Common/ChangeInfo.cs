@@ -18,7 +18,8 @@ namespace Domain.Core.Common
         Remove = Delete,
         Changed = Update,
         Created = New,
-        Removed = Delete
+        Removed = Delete,
+        AddNew = New
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>
