@@ -152,7 +152,9 @@ namespace Bellero.Core.UndoRedo
         Edition,
         AddChild,
         RemoveChild,
-        PropertyValueChange
+        PropertyValueChange,
+        /// <summary>A step that the undo history makes again (an add redone from its backup).</summary>
+        Undo
     }
 
     /// <summary>Published when the undo or redo history changed; <see cref="Reset"/> when whole stack contents were replaced.</summary>

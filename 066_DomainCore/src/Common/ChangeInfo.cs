@@ -18,7 +18,9 @@ namespace Domain.Core.Common
         Remove = Delete,
         Changed = Update,
         Created = New,
-        Name = Delete + 1
+        Name = Delete + 1,
+        Removed = Delete,
+        AddNew = New
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>

@@ -12,7 +12,8 @@ namespace Domain.Core.Common
         None,
         IgnoreTranslationNotUpdate,
         BackupAndKeepIds,
-        NoneRuleSet
+        NoneRuleSet,
+        DoNotPersist
     }
 
     public class AddOperationOptions
