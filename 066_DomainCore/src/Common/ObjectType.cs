@@ -82,6 +82,14 @@ namespace Domain.Core.Common
         Accessory,
         Target,
         AllDrivers,
-        Root
+        Root,
+        Screen,
+        MasterScreen,
+        ScreenFolder,
+        Content,
+        ContentFolder,
+        Numpad,
+        Stringpad,
+        Panel
     }
 }
