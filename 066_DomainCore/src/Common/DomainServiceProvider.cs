@@ -71,6 +71,7 @@ namespace Domain.Core.Common
             AddSingleton<RecipeManagement.IRecipeService, RecipeManagement.RecipeService>();
             AddSingleton<AlarmManagement.IAlarmService, AlarmManagement.AlarmService>();
             AddSingleton<TargetManagement.ITargetService, TargetManagement.TargetService>();
+            AddSingleton<CrossReferenceManagement.ICrossReferenceService, CrossReferenceManagement.CrossReferenceService>();
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>
