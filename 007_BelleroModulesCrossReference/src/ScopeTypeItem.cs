@@ -34,6 +34,17 @@ namespace Bellero.Modules.CrossReference
             Name = targetScope.ToString();
         }
 
+        public ScopeTypeItem(Domain.Core.Common.TargetScope targetScope)
+        {
+            Name = targetScope.ToString();
+            DisplayText = Name;
+        }
+
+        public ScopeTypeItem(string name, IList<ScopeTypeItem> scopes)
+            : this(name, name, null, ControlType.RadioButton, scopes)
+        {
+        }
+
         /// <summary>
         /// Group constructor; every child gets this item as ParentScope, which lets selecting a
         /// child also select its group.

@@ -28,6 +28,11 @@ using Domain.Core.CrossReferenceManagement;
 using Domain.Core.PropertySystem;
 using Domain.Core.ScreenDesign;
 using Prism.Commands;
+using Bellero.Infrastructure.SearchUtility;
+using DelegateCommand = Prism.Commands.DelegateCommand;
+using RangeCollection = Bellero.ThemesShared.Controls.RangeCollection;
+using BindingMode = Domain.Core.BindingSystem.BindingMode;
+using BindingHelper = Bellero.DomainLayer.Interface.Helpers.BindingHelper;
 
 namespace Bellero.Modules.CrossReference.ViewModels
 {

@@ -10,7 +10,8 @@ namespace Bellero.Core.ApplicationServices
         Ok = OK,
         OkCancel,
         YesNo,
-        YesNoCancel
+        YesNoCancel,
+        NoAndYes
     }
 
     public enum MessageDialogImage

@@ -29,6 +29,7 @@ namespace Bellero.Core.ApplicationServices
                 case MessageDialogButtonGroup.OkCancel:
                     return MessageBoxButton.OKCancel;
                 case MessageDialogButtonGroup.YesNo:
+                case MessageDialogButtonGroup.NoAndYes:
                     return MessageBoxButton.YesNo;
                 case MessageDialogButtonGroup.YesNoCancel:
                     return MessageBoxButton.YesNoCancel;

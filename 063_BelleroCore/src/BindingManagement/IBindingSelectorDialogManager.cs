@@ -4,5 +4,8 @@ namespace Bellero.Core.BindingManagement
     public interface IBindingSelectorDialogManager
     {
         bool IsDialogOpen { get; }
+
+        /// <summary>Shows the dialog; what the user chose.</summary>
+        BindingDialogResult ShowDialog(BindingSelectorDialogOptions options);
     }
 }

@@ -39,6 +39,9 @@ namespace Bellero.Core.Localization
             }
         }
 
+        /// <summary>The name of a kind of project object (an <see cref="ObjectType"/> name) as the views show it.</summary>
+        public string GetLocalizedObjectType(string objectType) => GetLocalizedText("Bellero.Main.Localization", objectType);
+
         private static ResourceManager CreateResourceManager(string assemblyName)
         {
             try

@@ -100,7 +100,7 @@ namespace Bellero.Core.TabManagement
     }
 
     /// <summary>A tool pane of the shell, shown at its preferred side.</summary>
-    public abstract class ToolViewModelBase : DockedViewModelBase, ITool
+    public abstract class ToolViewModelBase : DockedViewModelBase, ITool, IApplicationLanguageChangeImpacted
     {
         private bool _isVisible;
 
@@ -119,9 +119,27 @@ namespace Bellero.Core.TabManagement
             set => SetProperty(ref _isVisible, value);
         }
 
+        /// <summary>The height the pane asks for when it is docked at the top or the bottom.</summary>
+        public virtual double PreferredHeight => double.NaN;
+
         public void Activate()
         {
             IsVisible = true;
+        }
+
+        public virtual void OnApplicationLanguageChanged() => OnPropertyChanged(nameof(DisplayName));
+
+        /// <summary>The pane was closed (not only hidden).</summary>
+        protected virtual void OnClose(object context)
+        {
+        }
+
+        protected override void OnDeactivated(bool close)
+        {
+            if (close)
+            {
+                OnClose(null);
+            }
         }
     }
 

@@ -32,6 +32,16 @@ namespace Domain.Core.BindingSystem
         SecurityMatrix
     }
 
+    /// <summary>Which way a binding carries the value: to the object, back to the source, both ways, once, or only for viewing.</summary>
+    public enum BindingMode
+    {
+        OneWay,
+        TwoWay,
+        OneTime,
+        OneWayToSource,
+        View
+    }
+
     /// <summary>The binding types a binding selector offers.</summary>
     public class BindingTypeCollection : Collection<BindingType>
     {

@@ -90,6 +90,9 @@ namespace Domain.Core.Common
         ContentFolder,
         Numpad,
         Stringpad,
-        Panel
+        Panel,
+        GraphicObject,
+        XValueBinding,
+        Block
     }
 }

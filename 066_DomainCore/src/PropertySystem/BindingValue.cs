@@ -7,6 +7,34 @@ namespace Domain.Core.PropertySystem
     /// <summary>The value of a bindable property: where it is bound to.</summary>
     public class BindingValue
     {
+        public BindingValue()
+        {
+        }
+
+        public BindingValue(BindingType bindingType, string bindingText, BindingMode bindingMode = BindingMode.OneWay, string converter = null,
+            string stringFormat = null, IList<BindingSource> bindingSources = null, bool isExplicit = false)
+        {
+            BindingType = bindingType;
+            BindingText = bindingText;
+            BindingMode = bindingMode;
+            Converter = converter;
+            StringFormat = stringFormat;
+            BindingSources = bindingSources;
+            IsExplicit = isExplicit;
+        }
+
+        public BindingType BindingType { get; set; }
+
+        public BindingMode BindingMode { get; set; }
+
+        /// <summary>The name of the converter the value passes through; null for none.</summary>
+        public string Converter { get; set; }
+
+        public string StringFormat { get; set; }
+
+        /// <summary>Whether the binding is written out by the user (and not made by the designer).</summary>
+        public bool IsExplicit { get; set; }
+
         /// <summary>The binding as the user writes it (a variable's name, an expression).</summary>
         public string BindingText { get; set; }
 

@@ -1,0 +1,59 @@
+using System;
+using Domain.Core.BindingSystem;
+using Domain.Core.Common;
+using Domain.Core.PropertySystem;
+
+namespace Bellero.Core.BindingManagement
+{
+    /// <summary>What the binding selector dialog offers and where it opens.</summary>
+    public class BindingSelectorDialogOptions
+    {
+        public BindingSelectorDialogOptions(BindingType bindingType, StoreInfo storeInfo)
+        {
+            BindingType = bindingType;
+            StoreInfo = storeInfo;
+        }
+
+        public BindingType BindingType { get; }
+
+        public StoreInfo StoreInfo { get; }
+
+        public bool ShowAddOption { get; set; }
+
+        public bool ShowConverter { get; set; }
+
+        public bool ShowBindingMode { get; set; }
+
+        /// <summary>Whether the dialog is opened by the cross-reference search (it then picks names, not properties).</summary>
+        public bool ShowCrossReferenceSelector { get; set; }
+
+        /// <summary>The binding the dialog opens on; null for none.</summary>
+        public BindingValue InitialBindingValue { get; set; }
+
+        /// <summary>The object the binding reads, selected when the dialog opens.</summary>
+        public BindingSource InitialBindingSource { get; set; }
+
+        public int ScreenOrContentId { get; set; }
+
+        /// <summary>Whether <see cref="ScreenOrContentId"/> names a screen ("ScreenId") or a content ("ContentId").</summary>
+        public string SelectedScreenOption { get; set; }
+    }
+
+    /// <summary>What the user chose in the binding selector dialog: the dialog's view model hands it back as its context.</summary>
+    public class BindingDialogResult : ApplicationServices.DialogContext
+    {
+        public BindingDialogResult(BindingValue bindingValue)
+        {
+            BindingValue = bindingValue;
+        }
+
+        public BindingValue BindingValue { get; }
+
+        public int ScreenOrContentId { get; set; }
+
+        public string SelectedScreenOption { get; set; }
+
+        /// <summary>The screen the chosen object stands in; null for objects outside screens.</summary>
+        public Guid? ScreenUniqueId { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Threading.Tasks;
+using Domain.Core.Common;
+
+namespace Domain.Core.BindingSystem
+{
+    /// <summary>The bindings of a store: what a binding text reads.</summary>
+    public interface IBindingService : IServiceBase
+    {
+        /// <summary>The object the first name of <paramref name="bindingText"/> names (for screen objects, in the screen <paramref name="screenUniqueId"/>); null for none.</summary>
+        Task<BindingSource> GetPrimaryBindingSourceAsync(BindingType bindingType, string bindingText, Guid? screenUniqueId = null);
+    }
+}
