@@ -8,5 +8,7 @@ namespace Bellero.Core
         public static IApplicationContext CurrentContext { get; internal set; }
 
         public static IEditable CurrentEditor => CurrentContext?.CurrentEditor;
+
+        public static SelectionContext SelectionContext => CurrentContext?.SelectionContext;
     }
 }

@@ -15,7 +15,53 @@ namespace Bellero.Core
         public ApplicationContext(IEventManager eventManager)
         {
             _eventManager = eventManager ?? throw new ArgumentNullException(nameof(eventManager));
+            SelectionContext = new SelectionContext(eventManager);
             AppContextProvider.CurrentContext = this;
+        }
+
+        public SelectionContext SelectionContext { get; }
+
+        public Guid CurrentScreenId => (CurrentEditor as IScreenAssociated)?.ScreenUniqueId ?? Guid.Empty;
+
+        private PropertyInspector.IPropertyChangeListener _propertyChangeListener;
+
+        public void SetCurrentPropertyChangeListener(PropertyInspector.IPropertyChangeListener listener) => _propertyChangeListener = listener;
+
+        public async System.Threading.Tasks.Task<bool> ApplyPatchAsync(UndoRedo.ApplyPatchParamsBase patchParams)
+        {
+            var editor = CurrentEditor;
+            if (editor == null)
+            {
+                return false;
+            }
+
+            var listener = _propertyChangeListener;
+            var changeInfo = PropertyInspector.PropertyChangeInfo.Create(patchParams, CurrentStoreInfo, CurrentScreenId);
+            listener?.NotifyBeginChanges(changeInfo);
+            var applied = false;
+            try
+            {
+                var command = await editor.CreatePatchCommandAsync(patchParams).ConfigureAwait(true);
+                if (command is UndoRedo.NonUndoCommand)
+                {
+                    // The editor applied the edit itself, as a step that is not undone.
+                    applied = true;
+                }
+                else if (command != null)
+                {
+                    await AddToUndoStack(command).ConfigureAwait(true);
+                    applied = ReferenceEquals(System.Linq.Enumerable.FirstOrDefault(UndoStackItems), command);
+                }
+            }
+            finally
+            {
+                if (listener != null)
+                {
+                    await listener.NotifyCompleteChangesAsync(applied ? changeInfo : null).ConfigureAwait(true);
+                }
+            }
+
+            return applied;
         }
 
         public IEditable CurrentEditor { get; private set; }

@@ -37,6 +37,18 @@ namespace Bellero.Core
         Task Redo();
 
         void ClearUndoRedoStack(StoreInfo storeInfo);
+
+        /// <summary>The objects the user selected in the current editor.</summary>
+        SelectionContext SelectionContext { get; }
+
+        /// <summary>The screen of the current editor; <see cref="System.Guid.Empty"/> when it shows none.</summary>
+        System.Guid CurrentScreenId { get; }
+
+        /// <summary>Applies an edit of the property inspector through the current editor as one undoable step; false when nothing was applied.</summary>
+        Task<bool> ApplyPatchAsync(ApplyPatchParamsBase patchParams);
+
+        /// <summary>The view told before and after <see cref="ApplyPatchAsync"/> changes objects; null for none.</summary>
+        void SetCurrentPropertyChangeListener(PropertyInspector.IPropertyChangeListener listener);
     }
 }
 
@@ -70,6 +82,15 @@ namespace Bellero.Core.TabManagement
         bool BeforePaste(ClipboardInfo clipboardInfo);
 
         Task Paste(ClipboardInfo clipboardInfo);
+
+        /// <summary>The undoable step that applies an edit of the property inspector; null when there is none.</summary>
+        Task<UndoCommand> CreatePatchCommandAsync(ApplyPatchParamsBase patchParams);
+
+        /// <summary>The editors of the selection's own properties; null for the default editors.</summary>
+        Bellero.Core.PropertyInspector.IPropertyEditorProvider GetPropertyEditorProvider();
+
+        /// <summary>The current objects that the infos name.</summary>
+        Task<IList<Domain.Core.PropertySystem.PropertyObject>> GetPropertyObjectsAsync(IList<ObjectInfo> objectInfo, System.Threading.CancellationToken cancellationToken = default);
     }
 
     /// <summary>A view that shows localized texts and must refresh them when the application language changes.</summary>

@@ -65,6 +65,13 @@ namespace Bellero.Tests.Start
             public bool BeforePaste(ClipboardInfo clipboardInfo) => false;
 
             public Task Paste(ClipboardInfo clipboardInfo) => Task.CompletedTask;
+
+            public Task<Bellero.Core.UndoRedo.UndoCommand> CreatePatchCommandAsync(Bellero.Core.UndoRedo.ApplyPatchParamsBase patchParams) => Task.FromResult<Bellero.Core.UndoRedo.UndoCommand>(null);
+
+            public Bellero.Core.PropertyInspector.IPropertyEditorProvider GetPropertyEditorProvider() => null;
+
+            public Task<System.Collections.Generic.IList<Domain.Core.PropertySystem.PropertyObject>> GetPropertyObjectsAsync(System.Collections.Generic.IList<ObjectInfo> objectInfo, System.Threading.CancellationToken cancellationToken = default) =>
+                Task.FromResult<System.Collections.Generic.IList<Domain.Core.PropertySystem.PropertyObject>>(new System.Collections.Generic.List<Domain.Core.PropertySystem.PropertyObject>());
         }
     }
 }

@@ -14,21 +14,17 @@ using System.Windows.Threading;
 using Bellero.Core;
 using Bellero.Core.ApplicationServices;
 using Bellero.Core.BindingManagement;
-using Bellero.Core.Commanding;
 using Bellero.Core.Controls;
 using Bellero.Core.Events;
 using Bellero.Core.Localization;
 using Bellero.Core.PropertyInspector;
 using Bellero.Core.TabManagement;
+using Bellero.Core.UndoRedo;
 using Bellero.Core.ViewManagement;
 using Bellero.Modules.PropertyInspector.Helpers;
 using Bellero.Shared.Extensions;
 using Bellero.Shared.Helpers;
-using Bellero.Shared.ObjectTypeRegistry;
-using Bellero.Shared.ProjectService;
-using Bellero.Shared.ProjectService.Export;
 using Bellero.UI.Shared.Common;
-using Bellero.UI.Shared.Extensions;
 using Bellero.UI.Shared.Helpers;
 using Caliburn.Micro;
 using Domain.Core;
@@ -40,6 +36,7 @@ using Domain.Core.ValidationSystem;
 using Prism.Commands;
 using WPFLocalizeExtension.Engine;
 using Binding = Domain.Core.BindingSystem.Binding;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 
 namespace Bellero.Modules.PropertyInspector.ViewModels
 {

@@ -13,6 +13,21 @@ namespace Bellero.Core.Events
     {
     }
 
+    /// <summary>Published once a new or opened project is ready for the views.</summary>
+    public class AfterProjectCreatedEventArgs
+    {
+    }
+
+    /// <summary>Published when the language the project's texts are shown in changed.</summary>
+    public class SelectedLanguageChangedArgs
+    {
+    }
+
+    /// <summary>Published when the colours of the project's colour set changed.</summary>
+    public class ColorSetChangedEventArgs
+    {
+    }
+
     /// <summary>
     /// Asks for the view that a view key names, optionally for one screen; the screen controller that supports the key
     /// shows it.

@@ -32,5 +32,29 @@ namespace Bellero.Core.Events
         public bool ShowToolbar { get; set; } = true;
 
         public bool ShowPropertiesSection { get; set; } = true;
+
+        public bool ShowTypeProperty { get; set; } = true;
+
+        public bool IsDescriptionPropertyEditable { get; set; } = true;
+
+        public bool ShowPropertyDescriptionArea { get; set; } = true;
+
+        public bool ShowPropertiesInReadOnlyMode { get; set; }
+
+        /// <summary>The type name shown instead of the objects' own; null or empty for theirs.</summary>
+        public string TypeNameToDisplay { get; set; }
+
+        /// <summary>Why the selection cannot be shown together, if so.</summary>
+        public MultiSelectErrorState MultiSelectErrorState { get; set; }
+
+        /// <summary>The texts of the property names; null for the common ones.</summary>
+        public Localization.ILocalizationTextProvider PropertyNameLocalizationTextProvider { get; set; }
+    }
+
+    public enum MultiSelectErrorState
+    {
+        None,
+        MultiSelectionNotAllowed,
+        MultiSelectionCountLimitExceeded
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -27,8 +26,17 @@ namespace Bellero.Core.ExplorerManagement
         {
         }
 
-        /// <summary>The objects the property inspector shows for the explorer's selection.</summary>
-        public ObservableCollection<PropertyObject> SelectionContext { get; } = new ObservableCollection<PropertyObject>();
+        /// <summary>The objects the property inspector shows: the application's selection, which the explorer's selection fills.</summary>
+        public SelectionContext SelectionContext => AppContextProvider.SelectionContext;
+
+        /// <summary>An explorer selects its items at once.</summary>
+        public virtual bool IsSelectionInProgress => false;
+
+        Task<BackupData> TabManagement.IEditable.Copy(UndoableAction undoableAction) => Copy(undoableAction);
+
+        Task TabManagement.IEditable.Delete(UndoableAction undoableAction) => Delete(undoableAction);
+
+        Task TabManagement.IEditable.Paste(ClipboardInfo clipboardInfo) => Paste(clipboardInfo);
 
         /// <summary>The text of the explorer's search; empty while no search is active.</summary>
         public string SearchText
@@ -91,11 +99,7 @@ namespace Bellero.Core.ExplorerManagement
                 return;
             }
 
-            var args = await branch.PrepareSelectedObjectArgs(SelectedItems.ToList()).ConfigureAwait(true);
-            foreach (var propertyObject in args?.SelectedObjects ?? new List<PropertyObject>())
-            {
-                SelectionContext.Add(propertyObject);
-            }
+            SelectionContext.Select(await branch.PrepareSelectedObjectArgs(SelectedItems.ToList()).ConfigureAwait(true));
         }
 
         /// <summary>Searches the explorer: expands the branches that hold an item whose name contains <paramref name="text"/>.</summary>

@@ -4,7 +4,7 @@ using Bellero.UI.Shared.Common;
 namespace Bellero.Core.ExplorerManagement
 {
     /// <summary>A tool that shows the project's items as an explorer tree.</summary>
-    public abstract partial class ExplorerItemViewModelManagerBase : ToolViewModelBase
+    public abstract partial class ExplorerItemViewModelManagerBase : ToolViewModelBase, IEditable
     {
         protected ExplorerItemViewModelManagerBase(IUIServiceProvider uiServiceProvider)
             : base(uiServiceProvider)

@@ -11,7 +11,7 @@ namespace Bellero.Core.Localization
     /// Texts of the localization assemblies (each holds its strings in the resource "LocalizedStrings") in the current UI
     /// culture. A key that no resource holds comes back as the key itself, so a missing text shows its name.
     /// </summary>
-    public class LocalizationTextProvider : ILocalizationProvider
+    public class LocalizationTextProvider : ILocalizationTextProvider
     {
         private const string DictionaryName = "LocalizedStrings";
         private readonly ConcurrentDictionary<string, ResourceManager> _resourceManagers = new ConcurrentDictionary<string, ResourceManager>(StringComparer.OrdinalIgnoreCase);
@@ -51,5 +51,16 @@ namespace Bellero.Core.Localization
                 return null;
             }
         }
+    }
+
+    /// <summary>Texts of the localization assemblies by assembly name and key.</summary>
+    public interface ILocalizationTextProvider : ILocalizationProvider
+    {
+    }
+
+    /// <summary>Texts that a module provides itself; it is told when the application language changed.</summary>
+    public interface ICustomLocalizationTextProvider : ILocalizationTextProvider
+    {
+        void NotifyCultureChange();
     }
 }

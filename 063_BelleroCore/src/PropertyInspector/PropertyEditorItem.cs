@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Bellero.Shared.Helpers;
+using Domain.Core.BindingSystem;
 using Domain.Core.PropertySystem;
 
 namespace Bellero.Core.PropertyInspector
@@ -107,6 +109,57 @@ namespace Bellero.Core.PropertyInspector
             get => _isFavorite;
             set => SetProperty(ref _isFavorite, value);
         }
+
+        private bool _isExpanded;
+
+        /// <summary>The name the inspector shows: the text of the definition's key, else the property's name.</summary>
+        public string DisplayName
+        {
+            get
+            {
+                var key = Context.GetPrimaryPropertyDefinition()?.LocalizationKey;
+                return string.IsNullOrEmpty(key) || Context.LocalizationProvider == null
+                    ? Context.Name ?? FullName
+                    : Context.LocalizationProvider.GetLocalizedText(PropertyNameLocalizationFile, key);
+            }
+        }
+
+        /// <summary>The localization file of the property names.</summary>
+        public const string PropertyNameLocalizationFile = "Bellero.PropertyInspector.Localization";
+
+        public FirstLevelCategory FirstLevelCategory => Context.GetPrimaryPropertyDefinition()?.FirstLevelCategory ?? FirstLevelCategory.None;
+
+        public SecondLevelCategory SecondLevelCategory => Context.GetPrimaryPropertyDefinition()?.SecondLevelCategory ?? SecondLevelCategory.None;
+
+        /// <summary>The kinds of binding the property can take; none for a property that cannot be bound.</summary>
+        public ICollection<BindingType> SupportedBindingTypes { get; } = new List<BindingType>();
+
+        /// <summary>Whether the editor has members to show under it.</summary>
+        public bool CanExpand => GetChildren().Any();
+
+        public bool IsExpanded
+        {
+            get => _isExpanded;
+            set => SetProperty(ref _isExpanded, value);
+        }
+
+        /// <summary>The editors of the members; none for an editor of one value.</summary>
+        public virtual IEnumerable<PropertyEditorItem> GetChildren() => Enumerable.Empty<PropertyEditorItem>();
+
+        /// <summary>Takes the value of the same property's newer editor <paramref name="other"/>.</summary>
+        public void CopyPropertiesFrom(PropertyEditorItem other)
+        {
+            if (other == null)
+            {
+                throw new ArgumentNullException(nameof(other));
+            }
+
+            _value = other._value;
+            RaisePropertyChanged(nameof(Value));
+        }
+
+        /// <summary>The application language changed: the shown name is read again.</summary>
+        public virtual void ApplyApplicationLanguage() => RaisePropertyChanged(nameof(DisplayName));
     }
 
     /// <summary>An editor of a property with one value.</summary>

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Bellero.Core.Localization;
+using Domain.Core.Common;
 using Domain.Core.PropertySystem;
+using Domain.Core.ValidationSystem;
 
 namespace Bellero.Core.PropertyInspector
 {
@@ -38,5 +41,48 @@ namespace Bellero.Core.PropertyInspector
 
         /// <summary>The property's definition in the first selected object; null when it has none.</summary>
         public PropertyDefinition GetPrimaryPropertyDefinition() => PropertyDefinitions.Count > 0 ? PropertyDefinitions[0] : null;
+
+        /// <summary>The property's value in the first selected object.</summary>
+        public object Value => PropertyObjects.Count > 0 ? PropertyObjects[0].GetValue(FullName) : null;
+
+        /// <summary>The validation findings of the selected objects.</summary>
+        public ObjectValidationModelCollection Errors { get; set; }
+
+        /// <summary>The key of the property's description.</summary>
+        public string DescriptionLocalizationKey { get; set; }
+
+        /// <summary>The key of the description the other brand shows; empty for the same one.</summary>
+        public string AltDescriptionLocalizationKey { get; set; }
+
+        /// <summary>The texts of the property's shown name.</summary>
+        public ILocalizationTextProvider LocalizationProvider { get; set; }
+    }
+
+    /// <summary>What the property inspector edits at once: the selected objects, their store and screen.</summary>
+    public class PropertyEditorContext
+    {
+        public PropertyEditorContext(IList<PropertyObject> propertyObjects)
+        {
+            PropertyObjects = propertyObjects ?? new List<PropertyObject>();
+        }
+
+        public PropertyEditorContext(IList<PropertyObject> propertyObjects, StoreInfo storeInfo, Guid? screenId, ILocalizationTextProvider localizationProvider)
+            : this(propertyObjects)
+        {
+            StoreInfo = storeInfo;
+            ScreenId = screenId;
+            LocalizationProvider = localizationProvider;
+        }
+
+        public IList<PropertyObject> PropertyObjects { get; }
+
+        public StoreInfo StoreInfo { get; }
+
+        public Guid? ScreenId { get; }
+
+        public ILocalizationTextProvider LocalizationProvider { get; }
+
+        /// <summary>The editors of the current editor's own properties; null for the default editors.</summary>
+        public IPropertyEditorProvider CustomEditorProvider { get; set; }
     }
 }

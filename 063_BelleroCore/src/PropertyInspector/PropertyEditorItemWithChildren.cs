@@ -15,6 +15,8 @@ namespace Bellero.Core.PropertyInspector
         /// <summary>The editors of the members; an editor added here gets this one as its parent.</summary>
         public IList<PropertyEditorItem> Children { get; }
 
+        public override IEnumerable<PropertyEditorItem> GetChildren() => Children;
+
         private sealed class ChildCollection : Collection<PropertyEditorItem>
         {
             private readonly PropertyEditorItem _owner;

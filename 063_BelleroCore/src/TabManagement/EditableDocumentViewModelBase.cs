@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Bellero.Core.CutCopyPaste;
 using Bellero.Core.PropertyInspector;
 using Bellero.Core.UndoRedo;
 using Bellero.UI.Shared.Common;
+using Domain.Core.Common;
+using Domain.Core.PropertySystem;
 
 namespace Bellero.Core.TabManagement
 {
@@ -52,6 +55,13 @@ namespace Bellero.Core.TabManagement
 
         protected virtual Task<UndoCommand> CreatePatchCommandOverrideAsync(ApplyPatchParamsBase patchParams) => Task.FromResult<UndoCommand>(null);
 
+        /// <summary>The current objects that the infos name.</summary>
+        public Task<IList<PropertyObject>> GetPropertyObjectsAsync(IList<ObjectInfo> objectInfo, CancellationToken cancellationToken = default) =>
+            GetPropertyObjectsOverrideAsync(objectInfo ?? throw new ArgumentNullException(nameof(objectInfo)), cancellationToken);
+
+        protected virtual Task<IList<PropertyObject>> GetPropertyObjectsOverrideAsync(IList<ObjectInfo> objectInfo, CancellationToken cancellationToken) =>
+            Task.FromResult<IList<PropertyObject>>(new List<PropertyObject>());
+
         /// <summary>The localized texts changed: the name shown on the tab is read again.</summary>
         public virtual void OnApplicationLanguageChanged() => OnPropertyChanged(nameof(DisplayName));
 
@@ -87,10 +97,5 @@ namespace Bellero.Core.TabManagement
             return editable is EditableDocumentViewModelBase document ? document.Paste(clipboardInfo, cancellationToken) : editable.Paste(clipboardInfo);
         }
 
-        public static Task<UndoCommand> CreatePatchCommandAsync(this IEditable editable, ApplyPatchParamsBase patchParams) =>
-            (editable as EditableDocumentViewModelBase)?.CreatePatchCommandAsync(patchParams) ?? Task.FromResult<UndoCommand>(null);
-
-        public static IPropertyEditorProvider GetPropertyEditorProvider(this IEditable editable) =>
-            (editable as EditableDocumentViewModelBase)?.GetPropertyEditorProvider();
     }
 }

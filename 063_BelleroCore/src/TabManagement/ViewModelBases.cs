@@ -115,7 +115,20 @@ namespace Bellero.Core.TabManagement
 
         public void Activate()
         {
+            if (!_isInitialized)
+            {
+                _isInitialized = true;
+                OnInitialize();
+            }
+
             IsVisible = true;
+        }
+
+        private bool _isInitialized;
+
+        /// <summary>Runs once, when the tool is shown the first time.</summary>
+        protected virtual void OnInitialize()
+        {
         }
     }
 
@@ -127,6 +140,6 @@ namespace Bellero.Core.TabManagement
         {
         }
 
-        public GlobalView ToolViewType { get; protected set; }
+        public virtual GlobalView ToolViewType { get; protected set; }
     }
 }

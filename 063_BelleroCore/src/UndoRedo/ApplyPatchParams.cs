@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Domain.Core.PropertySystem;
 
 namespace Bellero.Core.UndoRedo
@@ -26,6 +27,10 @@ namespace Bellero.Core.UndoRedo
         public string PropertyFullName { get; }
 
         /// <summary>The new value for the object with <paramref name="uniqueId"/>.</summary>
+        /// <summary>The edit that sets <paramref name="propertyFullName"/> of every one of <paramref name="objects"/> to <paramref name="value"/>.</summary>
+        public static ApplyPatchParams Create(IList<PropertyObject> objects, string propertyFullName, object value) =>
+            new ApplyPatchParams(objects, propertyFullName, (objects ?? throw new ArgumentNullException(nameof(objects))).ToDictionary(o => o.UniqueId, o => value));
+
         public object GetValue(Guid uniqueId) =>
             _values.TryGetValue(uniqueId, out var value) ? value : throw new KeyNotFoundException($"No value is given for {uniqueId}.");
     }

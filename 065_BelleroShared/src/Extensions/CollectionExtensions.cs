@@ -28,18 +28,33 @@ namespace Bellero.Shared.Extensions
             }
         }
 
-        /// <summary>Runs action on each item of a list. The items are copied first, so the action may change the list.</summary>
-        public static void ForEach<T>(this IList<T> items, Action<T> action)
+        /// <summary>Adds each item of items to collection, in order.</summary>
+        public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
+        {
+            foreach (var item in items)
+            {
+                collection.Add(item);
+            }
+        }
+
+        /// <summary>
+        /// Runs action on each item of a list. The items are copied first, so the action may change the list. Returns
+        /// whether the list held any item.
+        /// </summary>
+        public static bool ForEach<T>(this IList<T> items, Action<T> action)
         {
             if (items == null)
             {
-                return;
+                return false;
             }
 
-            foreach (var item in new List<T>(items))
+            var copy = new List<T>(items);
+            foreach (var item in copy)
             {
                 action(item);
             }
+
+            return copy.Count > 0;
         }
 
         /// <summary>Removes the items that match; returns how many it removed.</summary>

@@ -21,5 +21,28 @@ namespace Bellero.Shared.Extensions
 
         /// <summary>The items, or no items for null.</summary>
         public static IEnumerable<T> EmptyIfNull<T>(this IEnumerable<T> items) => items ?? new T[0];
+
+        /// <summary>Each item followed by its descendants (depth first) as <paramref name="getChildren"/> gives them.</summary>
+        public static IEnumerable<T> EnumerateHierarchy<T>(this IEnumerable<T> items, Func<T, IEnumerable<T>> getChildren)
+        {
+            foreach (var item in items)
+            {
+                yield return item;
+                foreach (var descendant in (getChildren(item) ?? Array.Empty<T>()).EnumerateHierarchy(getChildren))
+                {
+                    yield return descendant;
+                }
+            }
+        }
+
+        public static HashSet<T> ToHashedSet<T>(this IEnumerable<T> items) => new HashSet<T>(items);
+
+        /// <summary>The items in a list made with room for <paramref name="capacity"/> of them.</summary>
+        public static List<T> ToList<T>(this IEnumerable<T> items, int capacity)
+        {
+            var list = new List<T>(capacity);
+            list.AddRange(items);
+            return list;
+        }
     }
 }

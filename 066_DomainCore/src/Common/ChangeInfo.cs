@@ -16,7 +16,10 @@ namespace Domain.Core.Common
         Updated = Update,
         Deleted = Delete,
         Remove = Delete,
-        Changed = Update
+        Changed = Update,
+        Name,
+        AnyProperty,
+        Subtype
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>
@@ -40,6 +43,9 @@ namespace Domain.Core.Common
 
         /// <summary>The full name of the object ("Motor.Speed"), when the service reports it.</summary>
         public string ObjectFullName { get; set; }
+
+        /// <summary>The full names of the properties a property change changed.</summary>
+        public ICollection<string> PropertyFullNames { get; set; } = new List<string>();
     }
 
     /// <summary>The changes one service call made, in the order it made them.</summary>

@@ -70,6 +70,8 @@ namespace Domain.Core.Common
             AddSingleton<IScanRateService, ScanRateService>();
             AddSingleton<RecipeManagement.IRecipeService, RecipeManagement.RecipeService>();
             AddSingleton<AlarmManagement.IAlarmService, AlarmManagement.AlarmService>();
+            AddSingleton<PropertySystem.IPropertyDefinitionStore, PropertySystem.PropertyDefinitionStore>();
+            AddSingleton<ValidationSystem.IValidationDataProviderService, ValidationSystem.ValidationDataProviderService>();
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

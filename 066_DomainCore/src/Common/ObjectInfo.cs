@@ -17,6 +17,15 @@ namespace Domain.Core.Common
             UniqueId = uniqueId;
         }
 
+        public ObjectInfo(ObjectType type, string subType, Guid uniqueId, Guid screenId)
+            : this(type, subType, uniqueId)
+        {
+            ScreenId = screenId;
+        }
+
+        /// <summary>The screen the object stands in; null for an object of no screen.</summary>
+        public Guid? ScreenId { get; }
+
         public ObjectType Type { get; }
 
         public string SubType { get; }

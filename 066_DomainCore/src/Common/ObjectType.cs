@@ -78,6 +78,13 @@ namespace Domain.Core.Common
         Language,
         LanguageTable,
         LanguageText,
-        Converter
+        Converter,
+        Argument,
+        Local,
+        Loop,
+        Output,
+        Source,
+        Image,
+        Role
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Domain.Core.ProjectManagement;
 using Domain.Core.PropertySystem;
 
@@ -10,7 +11,7 @@ namespace Domain.Core.Common
     {
         public ProjectStore()
         {
-            Settings = new ProjectSettings { UniqueId = ProjectId };
+            Settings = new ProjectSettings { UniqueId = ProjectId, Type = ObjectType.Project };
         }
 
         public Guid ProjectId { get; } = Guid.NewGuid();
@@ -19,5 +20,14 @@ namespace Domain.Core.Common
 
         /// <summary>The objects of the project (users, logging groups, variables, ...); a change locks the list.</summary>
         internal List<PropertyObject> Objects { get; } = new List<PropertyObject>();
+
+        /// <summary>The ids of the project's objects, the settings first.</summary>
+        public IList<Guid> GetObjectIds()
+        {
+            lock (Objects)
+            {
+                return new[] { Settings.UniqueId }.Concat(Objects.Select(o => o.UniqueId)).ToList();
+            }
+        }
     }
 }

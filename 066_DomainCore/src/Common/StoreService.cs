@@ -124,7 +124,8 @@ namespace Domain.Core.Common
                 _domainServiceProvider.GetService<IEventManager>()?.Publish(new ObjectModifiedEventArgs
                 {
                     ObjectTypes = changes.Select(c => c.ObjectType).Distinct().ToList(),
-                    ChangeInfo = changes
+                    ChangeInfo = changes,
+                    StoreInfo = new StoreInfo { StoreId = _store.ProjectId, StoreType = StoreType.Project }
                 });
             }
 

@@ -12,5 +12,7 @@ namespace Domain.Core.PropertySystem
 
         /// <summary>The project objects the binding reads from (a variable, an equipment); null when it reads none.</summary>
         public IList<BindingSource> BindingSources { get; set; }
+
+        public BindingType BindingType { get; set; }
     }
 }

@@ -13,13 +13,33 @@ namespace Domain.Core.PropertySystem
 
         /// <summary>For a list property: the index its first element is named by (0 or 1).</summary>
         public int ListStartIndex { get; set; }
+
+        /// <summary>The tab the property is shown on; <see cref="FirstLevelCategory.None"/> to take its parent's.</summary>
+        public FirstLevelCategory FirstLevelCategory { get; set; }
+
+        /// <summary>The group within the tab; <see cref="SecondLevelCategory.None"/> to take its parent's.</summary>
+        public SecondLevelCategory SecondLevelCategory { get; set; }
+
+        /// <summary>The definition of the struct property this one is a member of; null for a top-level property.</summary>
+        public PropertyDefinition Parent { get; private set; }
+
+        /// <summary>The member properties of a struct property.</summary>
+        public IReadOnlyList<PropertyDefinition> Children => _children;
+
+        private readonly List<PropertyDefinition> _children = new List<PropertyDefinition>();
+
+        public void AddChild(PropertyDefinition child)
+        {
+            child.Parent = this;
+            _children.Add(child);
+        }
     }
 
     /// <summary>The property definitions of the kinds of objects of a store.</summary>
     public interface IPropertyDefinitionStore
     {
         /// <summary>The definition of <paramref name="propertyName"/> of objects of <paramref name="objectType"/>; null when there is none.</summary>
-        PropertyDefinition GetPropertyDefinition(ObjectType objectType, string subType, string propertyName, StoreInfo storeInfo);
+        PropertyDefinition GetPropertyDefinition(ObjectType objectType, string subType, string propertyName, StoreInfo storeInfo = null);
 
         /// <summary>The definitions of the properties of objects of <paramref name="objectType"/>, by property name.</summary>
         IReadOnlyDictionary<string, PropertyDefinition> GetPropertyDefinitions(ObjectType objectType, string subType, StoreInfo storeInfo);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Domain.Core.PropertySystem
 {
@@ -20,5 +21,12 @@ namespace Domain.Core.PropertySystem
 
         /// <summary>The full name of a path of property names (as <see cref="JoinPropertyNames"/>).</summary>
         public static string CombinePropertyNames(params string[] propertyNames) => JoinPropertyNames(propertyNames);
+
+        /// <summary>The property names of a full name, from the object down (as <see cref="SplitPropertyNames"/>).</summary>
+        public static IEnumerable<string> EnumeratePropertyNames(this string propertyFullName) => SplitPropertyNames(propertyFullName);
+
+        /// <summary>The full name of the member <paramref name="propertyName"/> of the property <paramref name="propertyFullName"/>.</summary>
+        public static string AppendPropertyName(this string propertyFullName, string propertyName) =>
+            string.IsNullOrEmpty(propertyFullName) ? propertyName : propertyFullName + PropertyNameSeparator + propertyName;
     }
 }

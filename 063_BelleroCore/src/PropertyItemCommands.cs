@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using System.Windows.Input;
+
+namespace Bellero.Core
+{
+    /// <summary>The commands of the property editors (favourite, expand, reset...) and the bindings a property view takes.</summary>
+    public static class PropertyItemCommands
+    {
+        private static readonly List<CommandBinding> CommandBindings = new List<CommandBinding>();
+
+        /// <summary>The command bindings of the property editors' routed commands, for the view that shows the editors.</summary>
+        public static IEnumerable<CommandBinding> GetCommandBindings() => CommandBindings.ToArray();
+
+        /// <summary>Has the commands ask again whether they can run (the selection or its values changed).</summary>
+        public static void InvalidateCommands() => CommandManager.InvalidateRequerySuggested();
+    }
+}

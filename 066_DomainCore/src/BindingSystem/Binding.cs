@@ -1,0 +1,44 @@
+using System;
+
+namespace Domain.Core.BindingSystem
+{
+    /// <summary>What a bound property takes its value from.</summary>
+    public enum BindingType
+    {
+        None,
+        LanguageTextBinding,
+        InteractionTriggerBinding,
+        ContinuousInteractionTriggerBinding,
+        NavigationBinding
+    }
+
+    /// <summary>The property of an object that a binding sets.</summary>
+    public class BindingTarget
+    {
+        public BindingTarget(Guid objectId, string propertyFullName)
+        {
+            ObjectId = objectId;
+            PropertyFullName = propertyFullName ?? throw new ArgumentNullException(nameof(propertyFullName));
+        }
+
+        public Guid ObjectId { get; }
+
+        public string PropertyFullName { get; }
+    }
+
+    /// <summary>A binding of a property: its target, its kind and the text it shows.</summary>
+    public class Binding
+    {
+        public Binding(BindingTarget bindingTarget, BindingType bindingType)
+        {
+            BindingTarget = bindingTarget ?? throw new ArgumentNullException(nameof(bindingTarget));
+            BindingType = bindingType;
+        }
+
+        public BindingTarget BindingTarget { get; }
+
+        public BindingType BindingType { get; }
+
+        public string BindingText { get; set; }
+    }
+}

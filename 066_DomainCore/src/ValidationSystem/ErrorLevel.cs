@@ -1,0 +1,10 @@
+namespace Domain.Core.ValidationSystem
+{
+    /// <summary>How serious a validation message is.</summary>
+    public enum ErrorLevel
+    {
+        Information,
+        Error,
+        Fatal
+    }
+}
