@@ -11,13 +11,6 @@ namespace Bellero.Core.Events
         public bool CanCancelSearch { get; set; }
     }
 
-    /// <summary>Published when the language the views show texts in changed.</summary>
-    public class SelectedLanguageChangedArgs
-    {
-        /// <summary>Whether the user changed it in the language table (and not in the application's settings).</summary>
-        public bool IsInvokedByLanguageTableSelection { get; set; }
-    }
-
     /// <summary>Published when the project's scripts change between text and blocks (<see cref="ScriptModeConfiguration"/>).</summary>
     public class ScriptModeChangeEventArgs
     {

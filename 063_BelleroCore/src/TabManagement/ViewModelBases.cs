@@ -124,6 +124,12 @@ namespace Bellero.Core.TabManagement
 
         public void Activate()
         {
+            if (!_isInitialized)
+            {
+                _isInitialized = true;
+                OnInitialize();
+            }
+
             IsVisible = true;
         }
 
@@ -141,6 +147,12 @@ namespace Bellero.Core.TabManagement
                 OnClose(null);
             }
         }
+        private bool _isInitialized;
+
+        /// <summary>Runs once, when the tool is shown the first time.</summary>
+        protected virtual void OnInitialize()
+        {
+        }
     }
 
     /// <summary>A tool that several documents share (properties, toolbox, ...): the active document decides whether it shows.</summary>
@@ -151,6 +163,6 @@ namespace Bellero.Core.TabManagement
         {
         }
 
-        public GlobalView ToolViewType { get; protected set; }
+        public virtual GlobalView ToolViewType { get; protected set; }
     }
 }

@@ -18,7 +18,9 @@ namespace Domain.Core.Common
         Remove = Delete,
         Changed = Update,
         Created = New,
-        Name = Delete + 1
+        Name = Delete + 1,
+        AnyProperty,
+        Subtype
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>
@@ -42,6 +44,9 @@ namespace Domain.Core.Common
 
         /// <summary>The full name of the object ("Motor.Speed"), when the service reports it.</summary>
         public string ObjectFullName { get; set; }
+
+        /// <summary>The full names of the properties a property change changed.</summary>
+        public ICollection<string> PropertyFullNames { get; set; } = new List<string>();
     }
 
     /// <summary>The changes one service call made, in the order it made them.</summary>

@@ -72,6 +72,8 @@ namespace Domain.Core.Common
             AddSingleton<AlarmManagement.IAlarmService, AlarmManagement.AlarmService>();
             AddSingleton<TargetManagement.ITargetService, TargetManagement.TargetService>();
             AddSingleton<CrossReferenceManagement.ICrossReferenceService, CrossReferenceManagement.CrossReferenceService>();
+            AddSingleton<PropertySystem.IPropertyDefinitionStore, PropertySystem.PropertyDefinitionStore>();
+            AddSingleton<ValidationSystem.IValidationDataProviderService, ValidationSystem.ValidationDataProviderService>();
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

@@ -93,6 +93,13 @@ namespace Domain.Core.Common
         Panel,
         GraphicObject,
         XValueBinding,
-        Block
+        Block,
+        Argument,
+        Local,
+        Loop,
+        Output,
+        Source,
+        Image,
+        Role
     }
 }
