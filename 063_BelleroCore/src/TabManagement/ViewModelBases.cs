@@ -131,6 +131,22 @@ namespace Bellero.Core.TabManagement
             }
 
             IsVisible = true;
+            OnActivate();
+        }
+
+        /// <summary>The tool's commands, made by the view model's constructor.</summary>
+        protected virtual void InitializeCommands()
+        {
+        }
+
+        /// <summary>The tool was shown.</summary>
+        protected virtual void OnActivate()
+        {
+        }
+
+        /// <summary>The tool was hidden or (<paramref name="close"/>) closed.</summary>
+        protected virtual void OnDeactivate(bool close)
+        {
         }
 
         public virtual void OnApplicationLanguageChanged() => OnPropertyChanged(nameof(DisplayName));
@@ -142,6 +158,7 @@ namespace Bellero.Core.TabManagement
 
         protected override void OnDeactivated(bool close)
         {
+            OnDeactivate(close);
             if (close)
             {
                 OnClose(null);

@@ -5,6 +5,9 @@ namespace Domain.Core.ValidationSystem
     {
         Information,
         Error,
-        Fatal
+        Fatal,
+        Warning,
+        SecurityWarning,
+        Info = Information
     }
 }

@@ -1,7 +1,11 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
+using Bellero.Shared.Extensions;
 using Domain.Core.Common;
 
 namespace Domain.Core.ValidationSystem
@@ -24,6 +28,26 @@ namespace Domain.Core.ValidationSystem
         public ErrorLevel ErrorLevel { get; }
 
         public string Message { get; }
+
+        /// <summary>The object the feedback zone opens for the finding (<see cref="ObjectId"/>).</summary>
+        public Guid? ObjectUniqueId => ObjectId;
+
+        /// <summary>The kind of the object; null when the finding names none.</summary>
+        public ObjectType? ObjectType { get; set; }
+
+        public string Subtype { get; set; }
+
+        /// <summary>The objects above the object, the nearest first.</summary>
+        public IList<Guid> ParentIds { get; set; }
+
+        /// <summary>The kind of the source the finding comes from ("Script" for a script's).</summary>
+        public string SourceObjectType { get; set; }
+
+        /// <summary>What a script validation tells of the place in the script.</summary>
+        public string Metadata { get; set; }
+
+        /// <summary>The section of the script the finding stands in.</summary>
+        public int ScriptIndex { get; set; }
     }
 
     /// <summary>The findings of one object by the full name of their property; a property without findings gives null.</summary>
@@ -44,6 +68,9 @@ namespace Domain.Core.ValidationSystem
         Task<ValidationModelCollection> GetValidationDataByObjectIdAsync(Guid objectId, StoreInfo storeInfo);
 
         Task<ObjectValidationModelCollection> GetValidationDataByObjectIdsAsync(IList<Guid> objectIds, StoreInfo storeInfo);
+
+        /// <summary>How many findings there are of each level.</summary>
+        Task<IDictionary<ErrorLevel, int>> GetCountsByErrorTypeAsync(CancellationToken cancellationToken);
     }
 
     /// <summary>Published when the validation findings changed; <see cref="IsInLineValidation"/> while the user still types.</summary>
@@ -56,7 +83,7 @@ namespace Domain.Core.ValidationSystem
     /// The validation findings of the open project's objects, as the validations report them: each report replaces
     /// the findings of the objects it names and is published as <see cref="ValidationDataChangeEventArgs"/>.
     /// </summary>
-    public class ValidationDataProviderService : IValidationDataProviderService
+    public class ValidationDataProviderService : IValidationDataProviderService, IPagedDataProviderService
     {
         private readonly Dictionary<(StoreInfo, Guid), ValidationModelCollection> _findings = new Dictionary<(StoreInfo, Guid), ValidationModelCollection>();
         private readonly IDomainServiceProvider _domainServiceProvider;
@@ -118,6 +145,46 @@ namespace Domain.Core.ValidationSystem
             }
 
             return Task.FromResult(result);
+        }
+
+        public Task<IDictionary<ErrorLevel, int>> GetCountsByErrorTypeAsync(CancellationToken cancellationToken) =>
+            Task.FromResult<IDictionary<ErrorLevel, int>>(AllFindings().GroupBy(m => m.ErrorLevel).ToDictionary(g => g.Key, g => g.Count()));
+
+        public Task<int> GetCountAsync(PageFilters filters, CancellationToken cancellationToken = default) =>
+            Task.FromResult(AllFindings().Count(m => Matches(m, filters)));
+
+        public Task<IList> GetItemsAsync(PageRequest pageRequest, CancellationToken cancellationToken = default)
+        {
+            var rows = AllFindings().Where(m => Matches(m, pageRequest.Filters)).Skip(pageRequest.Offset);
+            return Task.FromResult<IList>((pageRequest.PageSize < 0 ? rows : rows.Take(pageRequest.PageSize)).ToList());
+        }
+
+        /// <summary>Every finding, the errors first.</summary>
+        private List<ValidationModel> AllFindings()
+        {
+            lock (_findings)
+            {
+                return _findings.Values.SelectMany(models => models.Values.SelectMany(m => m)).OrderByDescending(m => m.ErrorLevel == ErrorLevel.Error).ToList();
+            }
+        }
+
+        /// <summary>The search text looks in the message; an "ErrorLevel" filter names the levels by number; other filters go by the property.</summary>
+        private static bool Matches(ValidationModel model, PageFilters filters)
+        {
+            if (filters == null)
+            {
+                return true;
+            }
+
+            if (!string.IsNullOrEmpty(filters.SearchText)
+                && !(model.Message ?? string.Empty).MatchesWildCharFilter(filters.UseWildCharSearchByDefault ? filters.SearchText.ToWildCharFilterString() : filters.SearchText))
+            {
+                return false;
+            }
+
+            var levels = filters.Where(f => f.PropertyName == nameof(ValidationModel.ErrorLevel)).ToList();
+            return levels.All(f => f.Values.Any(v => Convert.ToInt32(v, CultureInfo.InvariantCulture) == (int)model.ErrorLevel))
+                && PagingExtensions.Matches(model, new PageFilters(filters.Except(levels)) { SearchText = null });
         }
     }
 }
