@@ -43,7 +43,7 @@ namespace Bellero.Tests.Modules
             var hits = found.Cast<BindingReferenceItem>().ToList();
             Assert.Equal(2, await crossReference.ReplaceAsync(new BindingReplaceInfo
             {
-                ReplaceText = "Pump1", ReplaceOption = ReplaceOption.Partial, ObjectNameToReplace = "Motor1",
+                ReplaceText = "Pump1", ReplaceOption = ReplaceOption.Partial,
                 BindingIds = hits.Select(h => h.BindingId).ToList(), TargetInfo = hits, StoreInfo = project
             }));
             Assert.Equal(new[] { "Pump1", "Recipes[Pump1].Speed", "Motor12" },

@@ -14,7 +14,8 @@ namespace Domain.Core.CrossReferenceManagement
     /// <summary>
     /// Searches the objects of the open project for the places that use a name: the binding texts of their properties
     /// (a <see cref="BindingValue"/>, or a variable's name in a <c>VariableName</c>), their texts and their security levels.
-    /// A replace writes the places through patches, so the objects change as every other edit changes them.
+    /// A replace writes the places through patches, so the objects change as every other edit changes them: a full replace
+    /// writes the replace text in place of the whole text, a partial one in place of the name (the one named, else the one found).
     /// </summary>
     public class CrossReferenceService : StoreService, ICrossReferenceService
     {
@@ -71,8 +72,9 @@ namespace Domain.Core.CrossReferenceManagement
                 }
 
                 var value = model.GetType().GetProperty(item.TargetPropertyName)?.GetValue(model);
-                var text = replaceInfo is BindingReplaceInfo { ReplaceOption: ReplaceOption.Partial, ObjectNameToReplace: { } name }
-                    ? NamePattern(name, true).Replace(TextOf(value) ?? string.Empty, replaceInfo.ReplaceText.Replace("$", "$$"))
+                var text = replaceInfo is BindingReplaceInfo { ReplaceOption: ReplaceOption.Partial } partial
+                    ? NamePattern(partial.ObjectNameToReplace ?? ((BindingReferenceItem)item).BindingSourceInfo.First().Expression, true)
+                        .Replace(TextOf(value) ?? string.Empty, replaceInfo.ReplaceText.Replace("$", "$$"))
                     : replaceInfo.ReplaceText;
                 if (!patches.TryGetValue(model.UniqueId, out var patch))
                 {
@@ -127,7 +129,7 @@ namespace Domain.Core.CrossReferenceManagement
 
             var bindingType = searchInfo is BindingSearchInfo search ? search.BindingType.ToString() : null;
             var item = Fill(new BindingReferenceItem { BindingObjectType = bindingType }, model, property, bindingText);
-            item.BindingSourceInfo.Add((bindingText, sourceTypes?.FirstOrDefault() ?? bindingType));
+            item.BindingSourceInfo.Add((match.Value, sourceTypes?.FirstOrDefault() ?? bindingType));
             return item;
         }
 

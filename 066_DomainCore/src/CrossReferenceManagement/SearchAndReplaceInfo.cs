@@ -87,7 +87,7 @@ namespace Domain.Core.CrossReferenceManagement
 
         public ReplaceOption ReplaceOption { get; set; }
 
-        /// <summary>For a partial replace: the name in the binding text that is replaced; null replaces the whole text.</summary>
+        /// <summary>For a partial replace: the name in the binding text that is replaced; null replaces the name the search found.</summary>
         public string ObjectNameToReplace { get; set; }
 
         public BindingType SearchedObjectType { get; set; }
