@@ -253,6 +253,8 @@ namespace Bellero.DomainLayer.Interface
         /// and AlarmGroupType.OperationLog, where AlarmGroupType.OperationLog is 3, not 4.
         /// </summary>
         OperationLog,
+        Id,
+        AlarmConfig,
     }
 
     /// <summary>

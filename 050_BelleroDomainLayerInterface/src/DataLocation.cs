@@ -25,6 +25,12 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>
         /// The data is kept in memory only.
         /// </summary>
-        MemoryOnly = 3
+        MemoryOnly = 3,
+
+        EmbeddedResource,
+
+        USBTmpFolder,
+
+        SDCardTmpFolder
     }
 }

@@ -31,6 +31,20 @@ namespace Bellero.DomainLayer.Interface
         String,
         Array,
         Unknown,
-        Undeclared
+        Undeclared,
+        UDT,
+        Block,
+        FiFo,
+        LiFo,
+        RandomAccess,
+        Frames,
+        BCD,
+        BCD4,
+        BCDHi,
+        BCDLo,
+        COctetStr,
+        COctetsH,
+        COctetsH1L2,
+        COctetsL
     }
 }

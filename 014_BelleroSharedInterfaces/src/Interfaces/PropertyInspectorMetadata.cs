@@ -82,5 +82,52 @@ namespace Bellero.SharedInterfaces.Interfaces
                 }
             }
         }
+        public PropertyInspectorMetadata()
+        {
+        }
+
+        /// <summary>A copy of <paramref name="other"/> (its children shared), for a child that changes some of it.</summary>
+        public PropertyInspectorMetadata(PropertyInspectorMetadata other)
+        {
+            if (other == null)
+            {
+                throw new ArgumentNullException(nameof(other));
+            }
+
+            CategoryID = other.CategoryID;
+            PresentationType = other.PresentationType;
+            PropertyResourceKey = other.PropertyResourceKey;
+            PropertyDescriptionKey = other.PropertyDescriptionKey;
+            ChildPropertyResourceKey = other.ChildPropertyResourceKey;
+            LocalizationType = other.LocalizationType;
+            LocalizationResourcePath = other.LocalizationResourcePath;
+            ElementName = other.ElementName;
+            IsBindingSource = other.IsBindingSource;
+            IsBindingTarget = other.IsBindingTarget;
+            SupportedBindingTypes = other.SupportedBindingTypes;
+            ConditionChangeParticipantPath = other.ConditionChangeParticipantPath;
+            ConditionExecutor = other.ConditionExecutor;
+            IsConditionalDeterminer = other.IsConditionalDeterminer;
+            IsConditionImpacted = other.IsConditionImpacted;
+            PropertyUniqueIdentifier = other.PropertyUniqueIdentifier;
+            IsPropertyInputEnabledDefaultValue = other.IsPropertyInputEnabledDefaultValue;
+            IsPropertyVisibleDefaultValue = other.IsPropertyVisibleDefaultValue;
+            CustomPropertyViewModelProviderFunction = other.CustomPropertyViewModelProviderFunction;
+            CustomDataTemplateProvider = other.CustomDataTemplateProvider;
+            Children = other.Children;
+            isFavorite = other.isFavorite;
+            Minimum = other.Minimum;
+            Maximum = other.Maximum;
+            DefaultColumns = other.DefaultColumns;
+        }
+
+        /// <summary>The smallest value an integer property takes.</summary>
+        public int Minimum { get; set; }
+
+        /// <summary>The largest value an integer property takes.</summary>
+        public int Maximum { get; set; }
+
+        /// <summary>The names of the columns a column selection starts with, separated by commas.</summary>
+        public string DefaultColumns { get; set; }
     }
 }

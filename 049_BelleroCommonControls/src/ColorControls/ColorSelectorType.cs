@@ -1,11 +1,13 @@
 namespace Bellero.CommonControls.ColorControls
 {
 	/// <summary>
-	/// ID picks a colour by index, RGB by value.
+	/// ID picks a colour by index, RGB by value, IndirectColor takes another colour, ColorSet one of the project's colour set.
 	/// </summary>
 	public enum ColorSelectorType
 	{
 		ID,
-		RGB
+		RGB,
+		IndirectColor,
+		ColorSet
 	}
 }
