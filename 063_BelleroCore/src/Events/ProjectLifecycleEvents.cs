@@ -13,6 +13,23 @@ namespace Bellero.Core.Events
     {
     }
 
+    /// <summary>Published once a new or opened project is ready for the views.</summary>
+    public class AfterProjectCreatedEventArgs
+    {
+    }
+
+    /// <summary>Published when the language the project's texts are shown in changed.</summary>
+    public class SelectedLanguageChangedArgs
+    {
+        /// <summary>Whether the user changed it in the language table (and not in the application's settings).</summary>
+        public bool IsInvokedByLanguageTableSelection { get; set; }
+    }
+
+    /// <summary>Published when the colours of the project's colour set changed.</summary>
+    public class ColorSetChangedEventArgs
+    {
+    }
+
     /// <summary>
     /// Asks for the view that a view key names, optionally for one screen; the screen controller that supports the key
     /// shows it.

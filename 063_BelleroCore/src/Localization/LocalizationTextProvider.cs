@@ -11,7 +11,7 @@ namespace Bellero.Core.Localization
     /// Texts of the localization assemblies (each holds its strings in the resource "LocalizedStrings") in the current UI
     /// culture. A key that no resource holds comes back as the key itself, so a missing text shows its name.
     /// </summary>
-    public class LocalizationTextProvider : ILocalizationProvider
+    public class LocalizationTextProvider : ILocalizationTextProvider
     {
         private const string DictionaryName = "LocalizedStrings";
         private readonly ConcurrentDictionary<string, ResourceManager> _resourceManagers = new ConcurrentDictionary<string, ResourceManager>(StringComparer.OrdinalIgnoreCase);
@@ -39,6 +39,9 @@ namespace Bellero.Core.Localization
             }
         }
 
+        /// <summary>The name of a kind of project object (an <see cref="ObjectType"/> name) as the views show it.</summary>
+        public string GetLocalizedObjectType(string objectType) => GetLocalizedText("Bellero.Main.Localization", objectType);
+
         private static ResourceManager CreateResourceManager(string assemblyName)
         {
             try
@@ -51,5 +54,16 @@ namespace Bellero.Core.Localization
                 return null;
             }
         }
+    }
+
+    /// <summary>Texts of the localization assemblies by assembly name and key.</summary>
+    public interface ILocalizationTextProvider : ILocalizationProvider
+    {
+    }
+
+    /// <summary>Texts that a module provides itself; it is told when the application language changed.</summary>
+    public interface ICustomLocalizationTextProvider : ILocalizationTextProvider
+    {
+        void NotifyCultureChange();
     }
 }

@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Bellero.Core.Localization;
+using Domain.Core.Common;
 using Domain.Core.PropertySystem;
+using Domain.Core.ValidationSystem;
 
 namespace Bellero.Core.PropertyInspector
 {
@@ -55,9 +58,24 @@ namespace Bellero.Core.PropertyInspector
             CheckAndPrepareForObjectOverride(propertyObject, editorContext, primaryObject);
 
         protected virtual bool CheckAndPrepareForObjectOverride(PropertyObject propertyObject, PropertyEditorContext editorContext, bool primaryObject) => true;
+
+        /// <summary>The property's value in the first selected object.</summary>
+        public object Value => PropertyObjects.Count > 0 ? PropertyObjects[0].GetValue(FullName) : null;
+
+        /// <summary>The validation findings of the selected objects.</summary>
+        public ObjectValidationModelCollection Errors { get; set; }
+
+        /// <summary>The key of the property's description.</summary>
+        public string DescriptionLocalizationKey { get; set; }
+
+        /// <summary>The key of the description the other brand shows; empty for the same one.</summary>
+        public string AltDescriptionLocalizationKey { get; set; }
+
+        /// <summary>The texts of the property's shown name.</summary>
+        public ILocalizationTextProvider LocalizationProvider { get; set; }
     }
 
-    /// <summary>What the property inspector edits at once: the selected objects.</summary>
+    /// <summary>What the property inspector edits at once: the selected objects, their store and screen.</summary>
     public class PropertyEditorContext
     {
         public PropertyEditorContext(IList<PropertyObject> propertyObjects)
@@ -65,6 +83,23 @@ namespace Bellero.Core.PropertyInspector
             PropertyObjects = propertyObjects ?? new List<PropertyObject>();
         }
 
+        public PropertyEditorContext(IList<PropertyObject> propertyObjects, StoreInfo storeInfo, Guid? screenId, ILocalizationTextProvider localizationProvider)
+            : this(propertyObjects)
+        {
+            StoreInfo = storeInfo;
+            ScreenId = screenId;
+            LocalizationProvider = localizationProvider;
+        }
+
         public IList<PropertyObject> PropertyObjects { get; }
+
+        public StoreInfo StoreInfo { get; }
+
+        public Guid? ScreenId { get; }
+
+        public ILocalizationTextProvider LocalizationProvider { get; }
+
+        /// <summary>The editors of the current editor's own properties; null for the default editors.</summary>
+        public IPropertyEditorProvider CustomEditorProvider { get; set; }
     }
 }

@@ -100,7 +100,7 @@ namespace Bellero.Core.TabManagement
     }
 
     /// <summary>A tool pane of the shell, shown at its preferred side.</summary>
-    public abstract class ToolViewModelBase : DockedViewModelBase, ITool
+    public abstract class ToolViewModelBase : DockedViewModelBase, ITool, IApplicationLanguageChangeImpacted
     {
         private bool _isVisible;
 
@@ -119,9 +119,56 @@ namespace Bellero.Core.TabManagement
             set => SetProperty(ref _isVisible, value);
         }
 
+        /// <summary>The height the pane asks for when it is docked at the top or the bottom.</summary>
+        public virtual double PreferredHeight => double.NaN;
+
         public void Activate()
         {
+            if (!_isInitialized)
+            {
+                _isInitialized = true;
+                OnInitialize();
+            }
+
             IsVisible = true;
+            OnActivate();
+        }
+
+        /// <summary>The tool's commands, made by the view model's constructor.</summary>
+        protected virtual void InitializeCommands()
+        {
+        }
+
+        /// <summary>The tool was shown.</summary>
+        protected virtual void OnActivate()
+        {
+        }
+
+        /// <summary>The tool was hidden or (<paramref name="close"/>) closed.</summary>
+        protected virtual void OnDeactivate(bool close)
+        {
+        }
+
+        public virtual void OnApplicationLanguageChanged() => OnPropertyChanged(nameof(DisplayName));
+
+        /// <summary>The pane was closed (not only hidden).</summary>
+        protected virtual void OnClose(object context)
+        {
+        }
+
+        protected override void OnDeactivated(bool close)
+        {
+            OnDeactivate(close);
+            if (close)
+            {
+                OnClose(null);
+            }
+        }
+        private bool _isInitialized;
+
+        /// <summary>Runs once, when the tool is shown the first time.</summary>
+        protected virtual void OnInitialize()
+        {
         }
     }
 
@@ -133,6 +180,6 @@ namespace Bellero.Core.TabManagement
         {
         }
 
-        public GlobalView ToolViewType { get; protected set; }
+        public virtual GlobalView ToolViewType { get; protected set; }
     }
 }

@@ -19,6 +19,8 @@ namespace Domain.Core.Common
         Changed = Update,
         Created = New,
         Name = Delete + 1,
+        AnyProperty,
+        Subtype,
         Removed = Delete,
         AddNew = New
     }
@@ -44,6 +46,9 @@ namespace Domain.Core.Common
 
         /// <summary>The full name of the object ("Motor.Speed"), when the service reports it.</summary>
         public string ObjectFullName { get; set; }
+
+        /// <summary>The full names of the properties a property change changed.</summary>
+        public ICollection<string> PropertyFullNames { get; set; } = new List<string>();
     }
 
     /// <summary>The changes one service call made, in the order it made them.</summary>

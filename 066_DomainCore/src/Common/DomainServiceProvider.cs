@@ -74,6 +74,9 @@ namespace Domain.Core.Common
             AddSingleton<IServiceFactory, ServiceFactory>();
             AddSingleton<LanguageManagement.ILanguageService, LanguageManagement.LanguageService>();
             AddSingleton<ConverterManagement.IConverterService, ConverterManagement.ConverterService>();
+            AddSingleton<CrossReferenceManagement.ICrossReferenceService, CrossReferenceManagement.CrossReferenceService>();
+            AddSingleton<PropertySystem.IPropertyDefinitionStore, PropertySystem.PropertyDefinitionStore>();
+            AddSingleton<ValidationSystem.IValidationDataProviderService, ValidationSystem.ValidationDataProviderService>();
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

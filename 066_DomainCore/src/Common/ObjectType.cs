@@ -90,6 +90,16 @@ namespace Domain.Core.Common
         ContentFolder,
         Numpad,
         Stringpad,
-        Panel
+        Panel,
+        GraphicObject,
+        XValueBinding,
+        Block,
+        Argument,
+        Local,
+        Loop,
+        Output,
+        Source,
+        Image,
+        Role
     }
 }
