@@ -23,8 +23,8 @@ namespace Bellero.Core.PropertyInspector
         /// <summary>The resource dictionary that holds the template.</summary>
         public Uri TemplateUri { get; }
 
-        /// <summary>The template itself, when the provider gives one instead of a key; null for the keyed or default one.</summary>
-        public DataTemplate Template { get; set; }
+        /// <summary>The template itself (a <see cref="DataTemplate"/>), when the provider gives one instead of a key; null for the keyed or default one.</summary>
+        public object Template { get; set; }
     }
 
     /// <summary>
@@ -58,6 +58,6 @@ namespace Bellero.Core.PropertyInspector
 
         /// <summary>The editor shown with <paramref name="template"/> (a <see cref="DataTemplate"/>; null for the default one).</summary>
         protected PropertyEditorInfo CreateEditorInfo(PropertyEditorItem item, object template) =>
-            new PropertyEditorInfo(item, null, TemplateUri) { Template = template as DataTemplate };
+            new PropertyEditorInfo(item, null, TemplateUri) { Template = template };
     }
 }
