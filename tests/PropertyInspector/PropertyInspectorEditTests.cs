@@ -113,16 +113,21 @@ namespace Bellero.Tests.PropertyInspector
         }
 
         [Fact]
-        public async Task AnEditTheCurrentEditorRefusesChangesNothingAndTheInspectorIsToldSo()
+        public async Task AnEditTheCurrentEditorRefusesLeavesTheObjectAndTheEditorAtTheirValue()
         {
+            var store = (PropertyDefinitionStore)_provider.Resolve<IDomainServiceProvider>().GetService<IPropertyDefinitionStore>();
+            store.AddPropertyDefinition(ObjectType.User, null, new PropertyDefinition { PropertyName = "Name" });
+            var user = new User { UniqueId = System.Guid.NewGuid(), Type = ObjectType.User, Name = "Ann" };
             var inspector = new Inspector();
             _context.SetCurrentPropertyChangeListener(inspector);
-            var user = new User { UniqueId = System.Guid.NewGuid(), Type = ObjectType.User, Name = "Ann" };
+            var context = new PropertyEditorContext(new List<PropertyObject> { user }, _context.CurrentStoreInfo, null, LocalizationTextProvider.Default);
+            var name = Assert.Single((await _provider.Resolve<IPropertyEditorBuilder>().BuildAsync(context)).PropertyEditorItems);
 
-            var applied = await _context.ApplyPatchAsync(ApplyPatchParams.Create(new List<PropertyObject> { user }, "Name", "Bob"));
+            name.Value = "Bob";
+            await Task.Yield();
 
-            Assert.False(applied);
             Assert.Equal("Ann", user.Name);
+            Assert.Equal("Ann", name.Value);
             Assert.Empty(_context.UndoStackItems);
             Assert.Equal(new object[] { "begin", null }, inspector.Calls);
         }

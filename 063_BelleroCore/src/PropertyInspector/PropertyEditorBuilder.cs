@@ -66,19 +66,31 @@ namespace Bellero.Core.PropertyInspector
         {
             var primary = definitions[0];
             var objects = context.PropertyObjects;
+            PropertyEditorItem editor = null;
             var itemContext = new PropertyEditorItemContext(primary.PropertyName, fullName, objects[0].GetValue(fullName)?.GetType().Name, objects)
             {
                 PropertyDefinitions = definitions,
                 Errors = validationModels,
-                LocalizationProvider = context.LocalizationProvider,
-                CommitValueAsync = value => AppContextProvider.CurrentContext.ApplyPatchAsync(ApplyPatchParams.Create(objects, fullName, value))
+                LocalizationProvider = context.LocalizationProvider
             };
 
-            var customEditor = context.CustomEditorProvider?.GetPropertyEditorInfo(itemContext)?.Item;
-            if (customEditor != null)
+            // An edit the current editor does not apply leaves the objects as they were, and the editor shows their value again.
+            itemContext.CommitValueAsync = async value =>
             {
-                return customEditor;
-            }
+                if (!await AppContextProvider.CurrentContext.ApplyPatchAsync(ApplyPatchParams.Create(objects, fullName, value)).ConfigureAwait(true))
+                {
+                    editor?.RefreshValue();
+                }
+            };
+
+            editor = context.CustomEditorProvider?.GetPropertyEditorInfo(itemContext)?.Item ?? BuildDefaultEditor(context, itemContext, definitions, validationModels);
+            return editor;
+        }
+
+        private static PropertyEditorItem BuildDefaultEditor(PropertyEditorContext context, PropertyEditorItemContext itemContext, IList<PropertyDefinition> definitions, ObjectValidationModelCollection validationModels)
+        {
+            var primary = definitions[0];
+            var fullName = itemContext.FullName;
 
             if (primary.Children.Count > 0)
             {
