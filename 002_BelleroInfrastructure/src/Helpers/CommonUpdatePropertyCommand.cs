@@ -27,8 +27,8 @@ namespace Bellero.Infrastructure.Helpers
         /// <param name="targetName">The target name.</param>
         /// <param name="oldValue">The old value.</param>
         /// <param name="newValue">The new value.</param>
-        /// <param name="manager">The manager.</param>
-        public CommonUpdatePropertyCommand(IPropertyObject obj, IProperty target, string targetName, object oldValue, object newValue, IScreenFocusManager manager)
+        /// <param name="manager">The manager that selects the changed object again after an undo or redo; null for none.</param>
+        public CommonUpdatePropertyCommand(IPropertyObject obj, IProperty target, string targetName, object oldValue, object newValue, IScreenFocusManager manager = null)
             : base(manager)
         {
             // Overwritten two lines below, so propertyName ends up as targetName, which may itself
