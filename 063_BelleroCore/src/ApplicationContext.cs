@@ -1,6 +1,10 @@
 using Bellero.Core.TabManagement;
 using System;
+using System.Linq;
+using System.Threading.Tasks;
 using Bellero.Core.Events;
+using Bellero.Core.PropertyInspector;
+using Bellero.Core.UndoRedo;
 using Domain.Core.Common;
 
 namespace Bellero.Core
@@ -23,11 +27,11 @@ namespace Bellero.Core
 
         public Guid CurrentScreenId => (CurrentEditor as IScreenAssociated)?.ScreenUniqueId ?? Guid.Empty;
 
-        private PropertyInspector.IPropertyChangeListener _propertyChangeListener;
+        private IPropertyChangeListener _propertyChangeListener;
 
-        public void SetCurrentPropertyChangeListener(PropertyInspector.IPropertyChangeListener listener) => _propertyChangeListener = listener;
+        public void SetCurrentPropertyChangeListener(IPropertyChangeListener listener) => _propertyChangeListener = listener;
 
-        public async System.Threading.Tasks.Task<bool> ApplyPatchAsync(UndoRedo.ApplyPatchParamsBase patchParams)
+        public async Task<bool> ApplyPatchAsync(ApplyPatchParamsBase patchParams)
         {
             var editor = CurrentEditor;
             if (editor == null)
@@ -36,13 +40,13 @@ namespace Bellero.Core
             }
 
             var listener = _propertyChangeListener;
-            var changeInfo = PropertyInspector.PropertyChangeInfo.Create(patchParams, CurrentStoreInfo, CurrentScreenId);
+            var changeInfo = PropertyChangeInfo.Create(patchParams, CurrentStoreInfo, CurrentScreenId);
             listener?.NotifyBeginChanges(changeInfo);
             var applied = false;
             try
             {
                 var command = await editor.CreatePatchCommandAsync(patchParams).ConfigureAwait(true);
-                if (command is UndoRedo.NonUndoCommand)
+                if (command is NonUndoCommand)
                 {
                     // The editor applied the edit itself, as a step that is not undone.
                     applied = true;
@@ -50,7 +54,7 @@ namespace Bellero.Core
                 else if (command != null)
                 {
                     await AddToUndoStack(command).ConfigureAwait(true);
-                    applied = ReferenceEquals(System.Linq.Enumerable.FirstOrDefault(UndoStackItems), command);
+                    applied = ReferenceEquals(UndoStackItems.FirstOrDefault(), command);
                 }
             }
             finally

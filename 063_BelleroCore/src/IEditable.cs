@@ -1,9 +1,13 @@
+using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 using Bellero.Core.CutCopyPaste;
+using Bellero.Core.PropertyInspector;
 using Bellero.Core.TabManagement;
 using Bellero.Core.UndoRedo;
 using Domain.Core.Common;
+using Domain.Core.PropertySystem;
 
 namespace Bellero.Core
 {
@@ -41,14 +45,14 @@ namespace Bellero.Core
         /// <summary>The objects the user selected in the current editor.</summary>
         SelectionContext SelectionContext { get; }
 
-        /// <summary>The screen of the current editor; <see cref="System.Guid.Empty"/> when it shows none.</summary>
-        System.Guid CurrentScreenId { get; }
+        /// <summary>The screen of the current editor; <see cref="Guid.Empty"/> when it shows none.</summary>
+        Guid CurrentScreenId { get; }
 
         /// <summary>Applies an edit of the property inspector through the current editor as one undoable step; false when nothing was applied.</summary>
         Task<bool> ApplyPatchAsync(ApplyPatchParamsBase patchParams);
 
         /// <summary>The view told before and after <see cref="ApplyPatchAsync"/> changes objects; null for none.</summary>
-        void SetCurrentPropertyChangeListener(PropertyInspector.IPropertyChangeListener listener);
+        void SetCurrentPropertyChangeListener(IPropertyChangeListener listener);
     }
 }
 
@@ -87,10 +91,10 @@ namespace Bellero.Core.TabManagement
         Task<UndoCommand> CreatePatchCommandAsync(ApplyPatchParamsBase patchParams);
 
         /// <summary>The editors of the selection's own properties; null for the default editors.</summary>
-        Bellero.Core.PropertyInspector.IPropertyEditorProvider GetPropertyEditorProvider();
+        IPropertyEditorProvider GetPropertyEditorProvider();
 
         /// <summary>The current objects that the infos name.</summary>
-        Task<IList<Domain.Core.PropertySystem.PropertyObject>> GetPropertyObjectsAsync(IList<ObjectInfo> objectInfo, System.Threading.CancellationToken cancellationToken = default);
+        Task<IList<PropertyObject>> GetPropertyObjectsAsync(IList<ObjectInfo> objectInfo, CancellationToken cancellationToken = default);
     }
 
     /// <summary>A view that shows localized texts and must refresh them when the application language changes.</summary>
