@@ -32,11 +32,13 @@ namespace Bellero.Tests.PropertyInspector
         private readonly ApplicationContext _context;
         private readonly ProjectSettings _settings;
         private readonly List<SelectionContextChangedEventArgs> _selectionChanges = new List<SelectionContextChangedEventArgs>();
+        private readonly List<ObjectModifiedEventArgs> _modifications = new List<ObjectModifiedEventArgs>();
 
         public PropertyInspectorEditTests()
         {
             var events = new EventManagerImpl(new Prism.Events.EventAggregator());
             events.Subscribe<SelectionContextChangedEventArgs>(_selectionChanges.Add);
+            events.Subscribe<ObjectModifiedEventArgs>(_modifications.Add);
             _provider = DomainServicesTests.StartDesigner(events);
             _provider.Register<IPropertyEditorBuilder, PropertyEditorBuilder>();
             _context = new ApplicationContext(events);
@@ -110,6 +112,12 @@ namespace Bellero.Tests.PropertyInspector
             Assert.Single(_context.UndoStackItems);
             await _context.Undo();
             Assert.Equal(0, _settings.Scripts.FontSize);
+
+            // The undo is published as the change the inspector reads the settings again on (IsSameTypeModified, HasAnyPropertyChange).
+            var undone = _modifications.Last();
+            Assert.Equal(_context.CurrentStoreInfo, undone.StoreInfo);
+            Assert.Contains(ObjectType.Project, undone.ObjectTypes);
+            Assert.Contains("Scripts.FontSize", Assert.Single(undone.ChangeInfo.GetChanges(ChangeType.AnyProperty), c => c.ObjectId == _settings.UniqueId).PropertyFullNames);
         }
 
         [Fact]

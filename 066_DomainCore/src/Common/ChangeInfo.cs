@@ -17,9 +17,9 @@ namespace Domain.Core.Common
         Deleted = Delete,
         Remove = Delete,
         Changed = Update,
-        Name,
-        AnyProperty,
-        Subtype
+        Name = 3,
+        AnyProperty = Update,
+        Subtype = 4
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>
