@@ -18,11 +18,11 @@ namespace Domain.Core.Common
         Remove = Delete,
         Changed = Update,
         Created = New,
-        Name = Delete + 1,
-        AnyProperty,
-        Subtype,
         Removed = Delete,
-        AddNew = New
+        AddNew = New,
+        Name = 3,
+        AnyProperty = Update,
+        Subtype = 4
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>
