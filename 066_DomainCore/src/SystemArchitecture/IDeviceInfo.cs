@@ -1,4 +1,4 @@
-namespace Domain.Core.DownloadManagement
+namespace Domain.Core.SystemArchitecture
 {
     /// <summary>
     /// The panel a project is downloaded to (a domain service the UI container forwards to).
