@@ -1,5 +1,6 @@
 using System.Windows;
 using Bellero.Core.Localization;
+using Bellero.Core.TabManagement;
 
 namespace Bellero.Core.ApplicationServices
 {
@@ -109,11 +110,5 @@ namespace Bellero.Core.ApplicationServices
             });
             return new OperationContext { CanExecute = result == MessageDialogResult.Yes };
         }
-    }
-
-    /// <summary>Whether an operation the user was asked about may go ahead.</summary>
-    public class OperationContext
-    {
-        public bool CanExecute { get; set; }
     }
 }

@@ -147,6 +147,9 @@ namespace Bellero.Core.UndoRedo
         AddItem = Add,
         Updated = Update,
         Deleted = Delete,
+
+        /// <summary>A step that the undo history makes again (an add redone from its backup).</summary>
+        Undo,
         None,
         TargetEdition,
         Edition,
