@@ -17,5 +17,7 @@ namespace Bellero.Shared
 
         /// <summary>A configuration or data file that lacks what the code needs.</summary>
         public static FormatException InvalidFormat(string message, Exception innerException = null) => new FormatException(message, innerException);
+
+        public static NotSupportedException NotSupported(string message) => new NotSupportedException(message);
     }
 }

@@ -19,7 +19,10 @@ namespace Domain.Core.Common
         Changed = Update,
         Created = New,
         Removed = Delete,
-        Name = Delete + 1
+        Name = Delete + 1,
+
+        /// <summary>Objects a deletion's undo brought back.</summary>
+        UndoDeletion
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>
@@ -43,6 +46,9 @@ namespace Domain.Core.Common
 
         /// <summary>The full name of the object ("Motor.Speed"), when the service reports it.</summary>
         public string ObjectFullName { get; set; }
+
+        /// <summary>The full names of the properties an update changed.</summary>
+        public IList<string> PropertyFullNames { get; set; } = new List<string>();
     }
 
     /// <summary>The changes one service call made, in the order it made them.</summary>

@@ -92,6 +92,6 @@ namespace Domain.Core.Common
         /// <summary>How many objects of type <typeparamref name="T"/> match <paramref name="filter"/>.</summary>
         Task<int> GetCountAsync<T>(Expression<Func<T, bool>> filter, GetCountOptions options = null, CancellationToken cancellationToken = default) where T : class;
 
-        IAsyncEnumerable<T> GetByIdsAsync<T>(IEnumerable<Guid> ids, GetOptions options, CancellationToken cancellationToken = default) where T : class;
+        IAsyncEnumerable<T> GetByIdsAsync<T>(IEnumerable<Guid> ids, GetOptions options = null, CancellationToken cancellationToken = default) where T : class;
     }
 }

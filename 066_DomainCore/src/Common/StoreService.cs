@@ -65,7 +65,7 @@ namespace Domain.Core.Common
                     ?? throw new InvalidOperationException($"The project holds no {typeof(T).Name} {patch.ObjectId}.");
                 patch.ApplyTo(target);
                 return (PropertyObject)(object)target;
-            });
+            }, patch => patch.Replacements.Select(r => r.Key));
 
         public IAsyncEnumerable<T> GetByFilterAsync<T>(Expression<Func<T, bool>> filter = null, GetOptions options = null, CancellationToken cancellationToken = default) where T : class =>
             Select(filter).ToAsyncEnumerable();
@@ -100,7 +100,7 @@ namespace Domain.Core.Common
         }
 
         /// <summary>Runs <paramref name="change"/> for each item under the store's lock and publishes what it changed.</summary>
-        protected Task<ChangeInfoCollection> Change<TItem>(IEnumerable<TItem> items, ChangeType changeType, Func<List<PropertyObject>, TItem, PropertyObject> change)
+        protected Task<ChangeInfoCollection> Change<TItem>(IEnumerable<TItem> items, ChangeType changeType, Func<List<PropertyObject>, TItem, PropertyObject> change, Func<TItem, IEnumerable<string>> propertyFullNames = null)
         {
             var changes = new ChangeInfoCollection();
             lock (_store.Objects)
@@ -113,7 +113,8 @@ namespace Domain.Core.Common
                         changes.Add(new ChangeInfo(changeType, changed.Type, changed.UniqueId)
                         {
                             ParentIds = changed.ParentIds.ToList(),
-                            ObjectFullName = changed.FullName ?? changed.Name
+                            ObjectFullName = changed.FullName ?? changed.Name,
+                            PropertyFullNames = propertyFullNames?.Invoke(item).ToList() ?? new List<string>()
                         });
                     }
                 }

@@ -27,6 +27,40 @@ namespace Domain.Core.PropertySystem
         public bool TryGetValue<T>(string fullName, out T value) => PrimitiveValueConverter.TryConvert(GetValue(fullName), out value);
 
         public T GetValueOrDefault<T>(string fullName, T defaultValue = default) => TryGetValue<T>(fullName, out var value) ? value : defaultValue;
+
+        /// <summary>The property <paramref name="fullName"/> of the object; null when the object has no such property.</summary>
+        public virtual IProperty GetProperty(string fullName)
+        {
+            var separator = fullName.LastIndexOf('.');
+            var owner = separator < 0 ? this : GetValue(fullName.Substring(0, separator));
+            var property = owner?.GetType().GetProperty(fullName.Substring(separator + 1));
+            return property == null ? null : new SingleValueProperty(property.Name, property.PropertyType.Name, () => GetValue(fullName));
+        }
+    }
+
+    /// <summary>A property holding one value (no member properties, no list).</summary>
+    public interface ISingleValueProperty : IProperty
+    {
+        object GetValue();
+    }
+
+    /// <summary>A property of one value, read when it is asked for.</summary>
+    public sealed class SingleValueProperty : ISingleValueProperty
+    {
+        private readonly System.Func<object> _getValue;
+
+        public SingleValueProperty(string name, string type, System.Func<object> getValue)
+        {
+            Name = name;
+            Type = type;
+            _getValue = getValue;
+        }
+
+        public string Name { get; }
+
+        public string Type { get; }
+
+        public object GetValue() => _getValue();
     }
 
     /// <summary>A property made of named member properties (one frame of an equipment's frames, for instance).</summary>

@@ -31,5 +31,12 @@ namespace Domain.Core.SystemArchitecture
 
         /// <summary>The value of a setting converted to <typeparamref name="T"/> (an enum to its name, for instance), or the given default when it is missing or does not convert.</summary>
         public new T GetValueOrDefault<T>(string fullName, T defaultValue = default) => PrimitiveValueConverter.TryConvert(GetValue(fullName), out T value) ? value : defaultValue;
+
+        /// <summary>The panel's security settings (password rules, automatic logout), settings named <c>SecuritySettings.&lt;name&gt;</c>.</summary>
+        public IDictionary<string, object> SecuritySettings { get; set; } = new Dictionary<string, object>();
+
+        /// <summary>A setting of the panel by its full name, or a property of the object; null when there is neither.</summary>
+        public override IProperty GetProperty(string fullName) =>
+            _values.ContainsKey(fullName) ? new SingleValueProperty(fullName, _values[fullName]?.GetType().Name, () => GetValue(fullName)) : base.GetProperty(fullName);
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
 
@@ -35,6 +37,12 @@ namespace Domain.Core.UserManagement
         }
 
         public IList<User> Users { get; set; } = new List<User>();
+
+        /// <summary>The access level of the group's users.</summary>
+        public int Level { get; set; }
+
+        /// <summary>The place of the group among the groups.</summary>
+        public int Order { get; set; }
     }
 
     /// <summary>The user settings of the project (password rules, automatic logout).</summary>
@@ -44,10 +52,17 @@ namespace Domain.Core.UserManagement
         {
             Type = ObjectType.UserSettings;
         }
+
+        /// <summary>1 when a password must be complex (<c>PasswordComplexity.Complex</c>), 0 when any password will do.</summary>
+        public int PasswordComplexity { get; set; }
+
+        public bool EnableAutoLogout { get; set; }
     }
 
     /// <summary>The domain service of the users, user groups and user settings of a store.</summary>
     public interface IUserManagementService : IServiceBase
     {
+        /// <summary>The user settings of the store.</summary>
+        Task<UserSettings> GetUserSettingAsync(CancellationToken cancellationToken = default);
     }
 }

@@ -1,3 +1,6 @@
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Domain.Core.Common;
 
 namespace Domain.Core.UserManagement
@@ -9,5 +12,7 @@ namespace Domain.Core.UserManagement
             : base(store, domainServiceProvider)
         {
         }
+
+        public Task<UserSettings> GetUserSettingAsync(CancellationToken cancellationToken = default) => Task.FromResult(Select<UserSettings>(null).FirstOrDefault());
     }
 }
