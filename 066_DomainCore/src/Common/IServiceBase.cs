@@ -13,7 +13,10 @@ namespace Domain.Core.Common
         IgnoreTranslationNotUpdate,
         BackupAndKeepIds,
         DoNotPersist,
-        NoneRuleSet
+        NoneRuleSet,
+
+        /// <summary>A name is given an index even when it is free.</summary>
+        AlwaysAddIndex
     }
 
     public class AddOperationOptions
