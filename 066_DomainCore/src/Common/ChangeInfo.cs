@@ -19,6 +19,7 @@ namespace Domain.Core.Common
         Changed = Update,
         Created = New,
         Removed = Delete,
+        AddNew = New,
         Name = Delete + 1,
 
         /// <summary>Objects a deletion's undo brought back.</summary>
