@@ -71,6 +71,7 @@ namespace Domain.Core.Common
             AddSingleton<RecipeManagement.IRecipeService, RecipeManagement.RecipeService>();
             AddSingleton<AlarmManagement.IAlarmService, AlarmManagement.AlarmService>();
             AddSingleton<TargetManagement.ITargetService, TargetManagement.TargetService>();
+            AddSingleton<SystemArchitecture.IDriverService, SystemArchitecture.DriverService>();
             AddSingleton<IServiceFactory, ServiceFactory>();
             AddSingleton<LanguageManagement.ILanguageService, LanguageManagement.LanguageService>();
             AddSingleton<ConverterManagement.IConverterService, ConverterManagement.ConverterService>();
