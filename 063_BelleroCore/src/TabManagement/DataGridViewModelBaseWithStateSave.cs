@@ -6,14 +6,14 @@ using System.Threading.Tasks;
 using Bellero.Core.ApplicationServices;
 using Bellero.Core.Controls;
 using Bellero.Core.Events;
-using Bellero.Core.TabManagement;
+using Bellero.Core.DataVirtualization;
 using Bellero.ThemesShared.Controls;
 using Bellero.UI.Shared.Common;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
 using RangeCollection = Bellero.ThemesShared.Controls.RangeCollection;
 
-namespace Bellero.Core.DataVirtualization
+namespace Bellero.Core.TabManagement
 {
     /// <summary>
     /// The base of the editors whose view is a paged grid of the objects of type <typeparamref name="T"/>: it holds the
