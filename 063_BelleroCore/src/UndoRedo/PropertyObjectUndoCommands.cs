@@ -195,6 +195,27 @@ namespace Bellero.Core.UndoRedo
         protected AddOperationOption AddOperationOption { get; set; } = AddOperationOption.None;
     }
 
+    /// <summary>
+    /// Inserts new objects at a place of their list (from an order on) instead of at its end; the undo backs them up and deletes
+    /// them, a later redo inserts the backup at the same place again.
+    /// </summary>
+    public abstract class InsertPropertyObjectUndoCommandByBackup<T> : AddPropertyObjectUndoCommandByBackup<T> where T : PropertyObject
+    {
+        private readonly long _startingOrderForInsert;
+
+        protected InsertPropertyObjectUndoCommandByBackup(IServiceBase serviceBase, IList<T> models, long startingOrderForInsert, PropertyObjectBackupData backupData, UndoableAction undoActionType)
+            : base(serviceBase, models, backupData, undoActionType)
+        {
+            _startingOrderForInsert = startingOrderForInsert;
+        }
+
+        /// <summary>Inserts <paramref name="models"/> from <paramref name="startingOrderForInsert"/> on through the service.</summary>
+        protected abstract Task<ChangeInfoCollection> InsertAsync(IList<T> models, long startingOrderForInsert, AddOperationOption operationOption = AddOperationOption.None, CancellationToken cancellationToken = default);
+
+        protected override Task<ChangeInfoCollection> AddAsync(IList<T> models, CancellationToken cancellationToken = default) =>
+            InsertAsync(models, _startingOrderForInsert, IsInitialExecution ? AddOperationOption : AddOperationOption.BackupAndKeepIds, cancellationToken);
+    }
+
     /// <summary>Deletes objects; the redo backs them up and deletes them, the undo adds the backup again.</summary>
     public abstract class DeletePropertyObjectUndoCommandByBackup<T> : PropertyObjectUndoCommandByBackup<T> where T : PropertyObject
     {
