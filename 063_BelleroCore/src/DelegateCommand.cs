@@ -14,6 +14,9 @@ namespace Bellero.Core
         public DelegateCommand(Action<object> executeMethod, Func<object, bool> canExecuteMethod) : base(executeMethod, canExecuteMethod)
         {
         }
+
+        /// <summary>The command's state may have changed: the controls bound to it ask <c>CanExecute</c> again.</summary>
+        public void InvalidateCanExecute() => RaiseCanExecuteChanged();
     }
 
 }
