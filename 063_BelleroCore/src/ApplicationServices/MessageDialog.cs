@@ -1,5 +1,6 @@
 using System.Windows;
 using Bellero.Core.Localization;
+using Bellero.Core.TabManagement;
 
 namespace Bellero.Core.ApplicationServices
 {

@@ -22,7 +22,10 @@ namespace Domain.Core.Common
         AddNew = New,
         Name = 3,
         AnyProperty = Update,
-        Subtype = 4
+        Subtype = 4,
+
+        /// <summary>Objects a deletion's undo brought back.</summary>
+        UndoDeletion = 5
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>
@@ -47,8 +50,8 @@ namespace Domain.Core.Common
         /// <summary>The full name of the object ("Motor.Speed"), when the service reports it.</summary>
         public string ObjectFullName { get; set; }
 
-        /// <summary>The full names of the properties a property change changed.</summary>
-        public ICollection<string> PropertyFullNames { get; set; } = new List<string>();
+        /// <summary>The full names of the properties an update changed.</summary>
+        public IList<string> PropertyFullNames { get; set; } = new List<string>();
     }
 
     /// <summary>The changes one service call made, in the order it made them.</summary>

@@ -77,6 +77,7 @@ namespace Domain.Core.Common
             AddSingleton<CrossReferenceManagement.ICrossReferenceService, CrossReferenceManagement.CrossReferenceService>();
             AddSingleton<PropertySystem.IPropertyDefinitionStore, PropertySystem.PropertyDefinitionStore>();
             AddSingleton<ValidationSystem.IValidationDataProviderService, ValidationSystem.ValidationDataProviderService>();
+            AddSingleton<SystemArchitecture.IDriverService, SystemArchitecture.DriverService>();
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>
