@@ -11,7 +11,7 @@ namespace Bellero.Modules.Converters.ViewModels
     using Bellero.Infrastructure.Helpers;
     using Bellero.Infrastructure.Interfaces.Converters;
     using Bellero.Logging.Services;
-    using BRASANO.BRASANOCore.Interfaces;
+    using BRASANO.MiviTia.Interfaces;
     using WPFLocalizeExtension.Extensions;
 
     /// <summary>
