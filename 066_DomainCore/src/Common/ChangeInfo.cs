@@ -18,6 +18,7 @@ namespace Domain.Core.Common
         Remove = Delete,
         Changed = Update,
         Created = New,
+        Removed = Delete,
         Name = Delete + 1
     }
 

@@ -12,6 +12,7 @@ namespace Domain.Core.Common
         None,
         IgnoreTranslationNotUpdate,
         BackupAndKeepIds,
+        DoNotPersist,
         NoneRuleSet
     }
 
