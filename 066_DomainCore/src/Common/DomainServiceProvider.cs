@@ -72,6 +72,7 @@ namespace Domain.Core.Common
             AddSingleton<AlarmManagement.IAlarmService, AlarmManagement.AlarmService>();
             AddSingleton<TargetManagement.ITargetService, TargetManagement.TargetService>();
             AddSingleton<IServiceFactory, ServiceFactory>();
+            AddSingleton<PropertySystem.IPropertyObjectFactory, PropertySystem.PropertyObjectFactory>();
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

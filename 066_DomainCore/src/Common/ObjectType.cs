@@ -90,6 +90,8 @@ namespace Domain.Core.Common
         ContentFolder,
         Numpad,
         Stringpad,
-        Panel
+        Panel,
+        GraphicObject,
+        LocalVariable
     }
 }

@@ -4,5 +4,8 @@ namespace Domain.Core.TargetManagement
     public class TargetDeviceInfo
     {
         public string TargetType { get; set; }
+
+        /// <summary>The operating system of the panel; empty where the description names none (a PC target).</summary>
+        public string TargetOS { get; set; }
     }
 }

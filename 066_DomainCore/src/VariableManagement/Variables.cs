@@ -65,7 +65,9 @@ namespace Domain.Core.VariableManagement
         public string FullName { get; set; }
 
         /// <summary>The members of a structure or the elements of an array.</summary>
-        public IList<Variable> Children { get; set; } = new List<Variable>();
+        public new IList<Variable> Children { get; set; } = new List<Variable>();
+
+        protected override IEnumerable<PropertyObject> ChildObjects => Children;
 
         /// <summary>Where the value comes from: "Internal", or the binding to a device (equipment).</summary>
         public object Source { get; set; }

@@ -1,0 +1,70 @@
+using Domain.Core.Common;
+using Domain.Core.PropertySystem;
+
+namespace Domain.Core.ScreenDesign
+{
+    /// <summary>Where a graphic object stands in its parent: on a canvas by its top-left corner, in a grid by its cell and span.</summary>
+    public class PositionProperty
+    {
+        public int Left { get; set; }
+
+        public int Top { get; set; }
+
+        public int Row { get; set; }
+
+        public int Column { get; set; }
+
+        public int RowSpan { get; set; } = 1;
+
+        public int ColumnSpan { get; set; } = 1;
+    }
+
+    /// <summary>An object placed on a screen (a switch, a lamp, a group of objects, …); <see cref="PropertyObject.SubType"/> names its tool.</summary>
+    public class GraphicObject : PropertyObject
+    {
+        public GraphicObject()
+        {
+            Type = ObjectType.GraphicObject;
+        }
+
+        public PositionProperty Location { get; set; } = new PositionProperty();
+
+        public int Width { get; set; }
+
+        public int Height { get; set; }
+    }
+
+    /// <summary>The alarm summary object: it lists the alarms of the groups it is bound to.</summary>
+    public class AlarmSummary : GraphicObject
+    {
+        /// <summary>The alarm groups shown, a binding to their names.</summary>
+        public object AlarmGroups { get; set; }
+    }
+
+    /// <summary>A screen of the panel; its graphic objects are its <see cref="PropertyObject.Children"/>.</summary>
+    public class Screen : PropertyObject
+    {
+        public Screen()
+        {
+            Type = ObjectType.Screen;
+        }
+    }
+
+    /// <summary>The screen whose objects stand on every screen of its folder.</summary>
+    public class MasterScreen : PropertyObject
+    {
+        public MasterScreen()
+        {
+            Type = ObjectType.MasterScreen;
+        }
+    }
+
+    /// <summary>A content: a set of graphic objects that screens show in a content holder.</summary>
+    public class Content : PropertyObject
+    {
+        public Content()
+        {
+            Type = ObjectType.Content;
+        }
+    }
+}
