@@ -63,6 +63,10 @@ namespace Bellero.Core.ExplorerManagement
             {
                 last.Root.IsExpanded = true;
                 last.Root.OnSelectedItemChanged(last);
+                if (explorerItems.Count > 1)
+                {
+                    last.Root.OnMultipleItemSelected();
+                }
             }
         }
     }

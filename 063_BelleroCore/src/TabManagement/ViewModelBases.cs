@@ -103,6 +103,7 @@ namespace Bellero.Core.TabManagement
     public abstract class ToolViewModelBase : DockedViewModelBase, ITool
     {
         private bool _isVisible;
+        private bool _isInitialized;
 
         protected ToolViewModelBase(IUIServiceProvider uiServiceProvider)
             : base(uiServiceProvider)
@@ -121,18 +122,31 @@ namespace Bellero.Core.TabManagement
 
         public void Activate()
         {
+            if (!_isInitialized)
+            {
+                _isInitialized = true;
+                OnInitialize();
+            }
+
             IsVisible = true;
+        }
+
+        /// <summary>The tool is shown for the first time.</summary>
+        protected virtual void OnInitialize()
+        {
         }
     }
 
     /// <summary>A tool that several documents share (properties, toolbox, ...): the active document decides whether it shows.</summary>
-    public abstract class GlobalToolViewModelBase : ToolViewModelBase
+    public abstract class GlobalToolViewModelBase : ToolViewModelBase, IApplicationLanguageChangeImpacted
     {
         protected GlobalToolViewModelBase(IUIServiceProvider uiServiceProvider)
             : base(uiServiceProvider)
         {
         }
 
-        public GlobalView ToolViewType { get; protected set; }
+        public virtual GlobalView ToolViewType { get; protected set; }
+
+        public virtual void OnApplicationLanguageChanged() => OnPropertyChanged(nameof(DisplayName));
     }
 }

@@ -19,7 +19,8 @@ namespace Domain.Core.Common
         Changed = Update,
         Created = New,
         Removed = Delete,
-        Name = Delete + 1
+        Name = Delete + 1,
+        Modified = Update
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>
