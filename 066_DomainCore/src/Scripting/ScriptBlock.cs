@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using Domain.Core.PropertySystem;
+
+namespace Domain.Core.Scripting
+{
+    /// <summary>One block of a block script: its kind, the definition it is made from and where it stands in the editor.</summary>
+    public class ScriptBlock : PropertyObject
+    {
+        /// <summary>The kind of block.</summary>
+        public ScriptBlockType ScriptObjectType { get; set; }
+
+        /// <summary>The name of the definition of the block within its kind.</summary>
+        public string ScriptTypeName { get; set; }
+
+        /// <summary>The screen whose script holds the block; <see cref="ScriptBlockHelper.GlobalScriptId"/> for the global script.</summary>
+        public Guid? ScreenUniqueId { get; set; }
+
+        public double Left { get; set; }
+
+        public double Top { get; set; }
+
+        public string Comment { get; set; }
+    }
+
+    /// <summary>Which brands a script block is offered for.</summary>
+    public enum ScriptAvailability
+    {
+        AllBrands,
+        SupportedBrandOnly
+    }
+
+    /// <summary>The targets a script block runs on: an operating system and target types (empty for all).</summary>
+    public class ScriptSupportedTargets
+    {
+        public string TargetOs { get; set; }
+
+        public IList<string> TargetTypes { get; set; } = new List<string>();
+    }
+
+    /// <summary>Where a script block may be used: for which brands and targets.</summary>
+    public class ScriptAvailabilityInfo
+    {
+        public ScriptAvailability Availability { get; set; }
+
+        /// <summary>The one brand the block is offered for; empty for every brand.</summary>
+        public string SupportedBrand { get; set; }
+
+        /// <summary>The targets the block runs on; null for every target.</summary>
+        public ScriptSupportedTargets SupportedTargets { get; set; }
+    }
+
+    /// <summary>What a kind of script block is: its name, text and look, and where it is available.</summary>
+    public class ScriptBlockDefinition
+    {
+        public string Name { get; set; }
+
+        public ScriptBlockType Type { get; set; }
+
+        /// <summary>The key of the block's shown name; empty to show <see cref="Name"/>.</summary>
+        public string LocalizationKey { get; set; }
+
+        public string Label { get; set; }
+
+        public string Color { get; set; }
+
+        /// <summary>Null when the block is available everywhere.</summary>
+        public ScriptAvailabilityInfo AvailabilityInfo { get; set; }
+    }
+
+    /// <summary>How the block editor shows one property of a block.</summary>
+    public class ScriptPropertyMetadata
+    {
+        public bool? ShowPropertyName { get; set; }
+
+        public double? Margin { get; set; }
+
+        public string Unit { get; set; }
+
+        public double? MaxWidth { get; set; }
+
+        public double? MinWidth { get; set; }
+
+        public bool? Wrap { get; set; }
+    }
+
+    /// <summary>The definitions of the script blocks.</summary>
+    public interface IScriptDefinitionStore
+    {
+        /// <summary>The definition named <paramref name="scriptTypeName"/> of the kind <paramref name="type"/>; null when there is none.</summary>
+        ScriptBlockDefinition GetScriptDefinition(ScriptBlockType type, string scriptTypeName);
+    }
+}
