@@ -19,7 +19,11 @@ namespace Domain.Core.Common
         Changed = Update,
         Created = New,
         Removed = Delete,
+        AddNew = New,
         Name = Delete + 1,
+
+        /// <summary>Objects a deletion's undo brought back.</summary>
+        UndoDeletion,
         Modified = Update
     }
 
@@ -44,6 +48,9 @@ namespace Domain.Core.Common
 
         /// <summary>The full name of the object ("Motor.Speed"), when the service reports it.</summary>
         public string ObjectFullName { get; set; }
+
+        /// <summary>The full names of the properties an update changed.</summary>
+        public IList<string> PropertyFullNames { get; set; } = new List<string>();
     }
 
     /// <summary>The changes one service call made, in the order it made them.</summary>

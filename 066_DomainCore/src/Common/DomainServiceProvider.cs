@@ -72,6 +72,8 @@ namespace Domain.Core.Common
             AddSingleton<AlarmManagement.IAlarmService, AlarmManagement.AlarmService>();
             AddSingleton<TargetManagement.ITargetService, TargetManagement.TargetService>();
             AddSingleton<IServiceFactory, ServiceFactory>();
+            AddSingleton<LanguageManagement.ILanguageService, LanguageManagement.LanguageService>();
+            AddSingleton<ConverterManagement.IConverterService, ConverterManagement.ConverterService>();
             AddSingleton<PropertySystem.IPropertyObjectFactory, PropertySystem.PropertyObjectFactory>();
         }
 
