@@ -1,5 +1,4 @@
 using Bellero.DomainLayer.Interface.Services;
-using Bellero.DomainLayer.Models.Target;
 using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.DomainLayer.Interface.Services.Binding;
@@ -7,12 +6,9 @@ using System.Linq;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Helpers;
-using Bellero.DomainLayer.Models.Script;
 using Bellero.Logging;
 using Bellero.ScriptServices;
 using Bellero.Utilities;
-using Bellero.DomainLayer.Interface.Models.Panel;
-using TargetbasedPanelType = Bellero.DomainLayer.Models.Panel.TargetbasedPanelType;
 
 
 namespace Bellero.DomainLayer.Services.Binding

@@ -7,7 +7,6 @@ using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Variable;
 using Bellero.Infrastructure.Constants;
-using Bellero.Utilities.Utilities;
 using WPFLocalizeExtension.Extensions;
 
 namespace Bellero.DomainLayer.Services.Variable

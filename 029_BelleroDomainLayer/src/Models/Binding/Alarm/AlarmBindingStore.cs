@@ -2,6 +2,7 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
 {
     #region Using Directives
 
+    using Bellero.DomainLayer.Interface;
     using System;
     using System.Collections.Generic;
     using System.Globalization;

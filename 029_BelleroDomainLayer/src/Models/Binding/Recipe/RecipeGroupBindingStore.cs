@@ -1,6 +1,6 @@
+using Bellero.DomainLayer.Interface;
 using System.Collections.Generic;
 using Bellero.DomainLayer.Interface.Services.Binding;
-using Bellero.DomainLayer.Interface.Services.ScreenGeneratorServices;
 using Bellero.Utilities;
 using Bellero.DomainLayer.Models.Binding.Variable;
 using Bellero.DomainLayer.Services;
