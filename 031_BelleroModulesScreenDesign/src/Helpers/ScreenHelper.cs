@@ -13,12 +13,11 @@ using Bellero.Modules.ScreenDesign.Views;
 
 using Domain.Core;
 using Domain.Core.Common;
-using Domain.Core.Interfaces;
-using Domain.Core.NavigationObjectModel;
 using Domain.Core.PropertySystem;
 using Domain.Core.ScreenDesign;
 using Domain.Core.Scripting;
 using Domain.Core.SystemArchitecture;
+using Domain.Core.TargetManagement;
 
 namespace Bellero.Modules.ScreenDesign.Helpers
 {
@@ -352,7 +351,7 @@ namespace Bellero.Modules.ScreenDesign.Helpers
                              || selectedItem.ScreenDesignExplorerItemType == ScreenDesignExplorerItemType.ContentsFolder
                              || selectedItem.ScreenDesignExplorerItemType == ScreenDesignExplorerItemType.ContentFolder;
 
-            var view = new NewPanelDialog();
+            var view = new Views.NewPanelDialog();
             var options = new DialogOptions
             {
                 DialogTitle = LocalizationTextProvider.Default.GetLocalizedText("Bellero.ScreenDesign.Localization", isContent ? "WND_NEWCONTENT_TITLE" : "WND_NEWPANEL_TITLE"),
@@ -394,7 +393,7 @@ namespace Bellero.Modules.ScreenDesign.Helpers
         /// <returns>The instance of <see cref="DialogViewInfo"/></returns>
         internal static DialogViewInfo GetFolderDialogViewInfo(IScreenDesignExplorerItem selectedItem)
         {
-            var view = new NewFolderDialog();
+            var view = new Views.NewFolderDialog();
             var options = new DialogOptions
             {
                 DialogTitle = LocalizationTextProvider.Default.GetLocalizedText("Bellero.ScreenDesign.Localization", "WND_NEWFOLDER_TITLE"),

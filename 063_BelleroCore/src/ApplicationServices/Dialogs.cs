@@ -38,6 +38,8 @@ namespace Bellero.Core.ApplicationServices
         public bool ShowCancelButton { get; set; } = true;
 
         public WindowStartupLocation StartupLocation { get; set; } = WindowStartupLocation.CenterOwner;
+
+        public WindowStyle WindowStyle { get; set; } = WindowStyle.SingleBorderWindow;
     }
 
     /// <summary>

@@ -12,5 +12,8 @@ namespace Domain.Core.PropertySystem
 
         /// <summary>The project objects the binding reads from (a variable, an equipment); null when it reads none.</summary>
         public IList<BindingSource> BindingSources { get; set; }
+
+        /// <summary>The value shown while the binding has none (in the editor, and when its source cannot be read).</summary>
+        public object FallbackValue { get; set; }
     }
 }

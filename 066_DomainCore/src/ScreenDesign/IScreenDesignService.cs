@@ -21,6 +21,9 @@ namespace Domain.Core.ScreenDesign
         /// <summary>Moves a content before or after <paramref name="targetId"/> (first in its folder when null), or to <paramref name="order"/> when it is not -1.</summary>
         Task MoveContentItemAsync(Guid sourceId, Guid? targetId, bool isMoveAfterTarget, int order, CancellationToken cancellationToken = default);
 
+        /// <summary>The panel numbers (ids) of the screens or contents under the root.</summary>
+        HashSet<long> GetExistingNavigationObjectIds(NavigationRootFolderType rootFolderType);
+
         /// <summary>Writes the objects with the ids (and, when asked, all below them) as the tree under the root stores them into <paramref name="backUpFolderPath"/>.</summary>
         Task TakeBackUpAsync(ICollection<Guid> ids, string backUpFolderPath, NavigationRootFolderType rootFolderType, bool includeChildren, CancellationToken cancellationToken = default);
     }

@@ -13,6 +13,8 @@ namespace Domain.Core
         UserScreens,
         CommonScreens,
         Screen = Screens,
-        Content = Contents
+        Content = Contents,
+        ScreensFolder = Screens,
+        ContentsFolder = Contents
     }
 }
