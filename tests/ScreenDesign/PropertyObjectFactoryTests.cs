@@ -39,12 +39,15 @@ namespace Bellero.Tests.ScreenDesign
             lamp.Parent = group;
             group.Children.Add(lamp);
             group.SetValue("Location.Left", 40);
+            lamp.SetValue("Location.Top", new BindingValue { BindingText = "LampTop", FallbackValue = 10 });
 
             var copy = factory.CreateCopy(group, new CopyOptions(true, false));
             copy.SetValue("Location.Left", 60);
+            ((BindingValue)copy.Children[0].GetValue("Location.Top")).FallbackValue = 30;
 
             Assert.Equal(40, group.GetValue("Location.Left"));
             Assert.Equal(60, copy.GetValue("Location.Left"));
+            Assert.Equal(10, ((BindingValue)lamp.GetValue("Location.Top")).FallbackValue);
             var copiedLamp = Assert.Single(copy.Children);
             Assert.Same(copy, copiedLamp.Parent);
             Assert.Empty(copy.EnumerateSelfAndAllChildren().Select(x => x.UniqueId).Intersect(group.EnumerateSelfAndAllChildren().Select(x => x.UniqueId)));

@@ -110,11 +110,19 @@ namespace Domain.Core.PropertySystem
             return copy;
         }
 
-        /// <summary>Copies the object, the values it holds by reference (its location, its lists) and the objects below it.</summary>
+        /// <summary>Copies the object, the values it holds by reference (its location, a binding, its lists) and the objects below it.</summary>
         private static PropertyObject Copy(PropertyObject source, PropertyObject parent)
         {
-            var copy = (PropertyObject)MemberwiseCloneMethod.Invoke(source, null);
+            var copy = (PropertyObject)CopyMembers(source, parent);
             copy.Parent = parent;
+            return copy;
+        }
+
+        /// <summary>A member-wise copy of <paramref name="source"/> whose reference values are copies too.</summary>
+        private static object CopyMembers(object source, PropertyObject owner)
+        {
+            var copy = MemberwiseCloneMethod.Invoke(source, null);
+            var copyOwner = copy as PropertyObject ?? owner;
             foreach (var property in source.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
                          .Where(p => p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0 && p.Name != nameof(PropertyObject.Parent)))
             {
@@ -124,7 +132,7 @@ namespace Domain.Core.PropertySystem
                     continue;
                 }
 
-                property.SetValue(copy, CopyValue(value, property.PropertyType, copy));
+                property.SetValue(copy, CopyValue(value, property.PropertyType, copyOwner));
             }
 
             return copy;
@@ -147,7 +155,7 @@ namespace Domain.Core.PropertySystem
                 case IEnumerable _:
                     return value;
                 default:
-                    return MemberwiseCloneMethod.Invoke(value, null);
+                    return CopyMembers(value, owner);
             }
         }
     }

@@ -3,20 +3,23 @@ using Domain.Core.PropertySystem;
 
 namespace Domain.Core.ScreenDesign
 {
-    /// <summary>Where a graphic object stands in its parent: on a canvas by its top-left corner, in a grid by its cell and span.</summary>
+    /// <summary>
+    /// Where a graphic object stands in its parent: on a canvas by its top-left corner, in a grid by its cell and span. Each value is
+    /// a number, a <see cref="BindingValue"/> (its fallback is the number shown in the editor) or null while it is not set.
+    /// </summary>
     public class PositionProperty
     {
-        public int Left { get; set; }
+        public object Left { get; set; }
 
-        public int Top { get; set; }
+        public object Top { get; set; }
 
-        public int Row { get; set; }
+        public object Row { get; set; }
 
-        public int Column { get; set; }
+        public object Column { get; set; }
 
-        public int RowSpan { get; set; } = 1;
+        public object RowSpan { get; set; } = 1;
 
-        public int ColumnSpan { get; set; } = 1;
+        public object ColumnSpan { get; set; } = 1;
     }
 
     /// <summary>An object placed on a screen (a switch, a lamp, a group of objects, …); <see cref="PropertyObject.SubType"/> names its tool.</summary>
@@ -29,9 +32,9 @@ namespace Domain.Core.ScreenDesign
 
         public PositionProperty Location { get; set; } = new PositionProperty();
 
-        public int Width { get; set; }
+        public object Width { get; set; }
 
-        public int Height { get; set; }
+        public object Height { get; set; }
     }
 
     /// <summary>The alarm summary object: it lists the alarms of the groups it is bound to.</summary>
