@@ -103,6 +103,7 @@ namespace Bellero.Core.TabManagement
     public abstract class ToolViewModelBase : DockedViewModelBase, ITool, IApplicationLanguageChangeImpacted
     {
         private bool _isVisible;
+        private bool _isInitialized;
 
         protected ToolViewModelBase(IUIServiceProvider uiServiceProvider)
             : base(uiServiceProvider)
@@ -164,7 +165,6 @@ namespace Bellero.Core.TabManagement
                 OnClose(null);
             }
         }
-        private bool _isInitialized;
 
         /// <summary>Runs once, when the tool is shown the first time.</summary>
         protected virtual void OnInitialize()
@@ -173,7 +173,7 @@ namespace Bellero.Core.TabManagement
     }
 
     /// <summary>A tool that several documents share (properties, toolbox, ...): the active document decides whether it shows.</summary>
-    public abstract class GlobalToolViewModelBase : ToolViewModelBase
+    public abstract class GlobalToolViewModelBase : ToolViewModelBase, IApplicationLanguageChangeImpacted
     {
         protected GlobalToolViewModelBase(IUIServiceProvider uiServiceProvider)
             : base(uiServiceProvider)

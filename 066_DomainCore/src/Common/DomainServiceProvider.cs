@@ -78,6 +78,7 @@ namespace Domain.Core.Common
             AddSingleton<PropertySystem.IPropertyDefinitionStore, PropertySystem.PropertyDefinitionStore>();
             AddSingleton<ValidationSystem.IValidationDataProviderService, ValidationSystem.ValidationDataProviderService>();
             AddSingleton<SystemArchitecture.IDriverService, SystemArchitecture.DriverService>();
+            AddSingleton<PropertySystem.IPropertyObjectFactory, PropertySystem.PropertyObjectFactory>();
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

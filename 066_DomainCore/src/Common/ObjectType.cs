@@ -100,6 +100,7 @@ namespace Domain.Core.Common
         Output,
         Source,
         Image,
-        Role
+        Role,
+        LocalVariable
     }
 }

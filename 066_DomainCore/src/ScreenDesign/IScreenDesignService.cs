@@ -24,6 +24,9 @@ namespace Domain.Core.ScreenDesign
         /// <summary>The infos of the screens (or contents) with the numbers, by number (numbers the root does not hold are left out).</summary>
         IDictionary<int, UniqueObjectInfoBase> GetNavigationObjectByIds(IEnumerable<int> ids, NavigationRootFolderType rootFolderType);
 
+        /// <summary>The panel numbers (ids) of the screens or contents under the root.</summary>
+        HashSet<long> GetExistingNavigationObjectIds(NavigationRootFolderType rootFolderType);
+
         /// <summary>Writes the objects with the ids (and, when asked, all below them) as the tree under the root stores them into <paramref name="backUpFolderPath"/>.</summary>
         Task TakeBackUpAsync(ICollection<Guid> ids, string backUpFolderPath, NavigationRootFolderType rootFolderType, bool includeChildren, CancellationToken cancellationToken = default);
     }
