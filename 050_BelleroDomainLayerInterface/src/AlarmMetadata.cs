@@ -253,6 +253,7 @@ namespace Bellero.DomainLayer.Interface
         /// and AlarmGroupType.OperationLog, where AlarmGroupType.OperationLog is 3, not 4.
         /// </summary>
         OperationLog,
+        AlarmInfo,
     }
 
     /// <summary>

@@ -81,7 +81,8 @@ namespace Bellero.DomainLayer.Interface
         /// not share member names, so map between them explicitly.
         /// </summary>
         [System.ComponentModel.Description("CONVERT_TWOWAY")]
-        TwoWay
+        TwoWay,
+        OneTime
     }
 
     /// <summary>

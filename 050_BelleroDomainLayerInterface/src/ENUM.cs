@@ -243,7 +243,8 @@ namespace Bellero.DomainLayer.Interface
     public enum RecipeBindingType
     {
         RecipeControl,
-        Ingredient
+        Ingredient,
+        None
     }
 
     public enum RecipeContents

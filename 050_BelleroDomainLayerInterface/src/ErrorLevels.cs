@@ -105,6 +105,9 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>
         /// A passing result in the recipe validators: clears an earlier error of the same key
         /// </summary>
-        LeaveSaveDialog = NoError
+        LeaveSaveDialog = NoError,
+
+        Undefined = ERROR_CODE + 1,
+        Unapproved
     }
 }

@@ -18,6 +18,10 @@ namespace Bellero.SharedInterfaces.Defines
         /// Members rely on implicit numbering, so new entries belong at the end if the values are
         /// ever stored.
         /// </summary>
-        Clipart
+        Clipart,
+        Frame,
+        Slider,
+        Default,
+        RuntimeObject
     }
 }

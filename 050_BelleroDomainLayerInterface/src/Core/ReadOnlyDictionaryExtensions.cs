@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 
 namespace Bellero.DomainLayer.Interface
 {
@@ -25,6 +26,14 @@ namespace Bellero.DomainLayer.Interface
             }
 
             return copy;
+        }
+
+        /// <summary>
+        /// A read-only view of the dictionary, as a binding source keeps its source value. Null gives null.
+        /// </summary>
+        public static IReadOnlyDictionary<string, object> ToReadOnlyDictionary(this IDictionary<string, object> source)
+        {
+            return source == null ? null : new ReadOnlyDictionary<string, object>(source);
         }
     }
 }

@@ -213,7 +213,7 @@ namespace Bellero.DomainLayer.Models.Binding
             {
                 containsErrors = ValidateConverterMismatch(converterFromType, bindingSourceType, true);
             }
-            else if (!string.IsNullOrEmpty(converterToType)  && (ConverterSource as IConverterBindingSource)?.Converter.Type != ConverterTypes.Lookup.ToString())
+            else if (!string.IsNullOrEmpty(converterToType)  && (ConverterSource as IConverterBindingSource)?.Converter.Type != ConverterTypes.Range.ToString())
             {
                 containsErrors = ValidateConverterMismatch(bindingSourceType, targetType, false);
             }

@@ -321,7 +321,7 @@ namespace Bellero.DomainLayer.Services.Alarm
             // as an operation log group.
             operationLogState.SetDefaults(_propertyFactory.GetOperationLogDefaultProperties());
                     
-            operationLogState.GroupType = AlarmGroupType.OperationLogGroup;
+            operationLogState.GroupType = AlarmGroupType.OperationLog;
             return operationLogState;
         }
 

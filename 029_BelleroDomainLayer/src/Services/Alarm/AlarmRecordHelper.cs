@@ -48,13 +48,13 @@ namespace Bellero.DomainLayer.Services.Alarm
                 group.Parameter = record.parameter;
                 // Any stored group_type other than Common, including unknown values, is read back
                 // as Single.
-                if (record.group_type == (int)AlarmGroupType.Common)
+                if (record.group_type == (int)AlarmGroupType.AllAlarm)
                 {
-                    group.GroupType = AlarmGroupType.Common;
+                    group.GroupType = AlarmGroupType.AllAlarm;
                 }
                 else
                 {
-                    group.GroupType = AlarmGroupType.Single;
+                    group.GroupType = AlarmGroupType.Alarm;
                 }
 
                 alarmGroups.Add(group);
@@ -219,7 +219,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                     }
                     // The message is rebuilt from the stored text and index and marked as not
                     // bindable, whatever the factory set from the record.
-                    result.Message = new AlarmMessage(alarms[iRecord].msg, alarms[iRecord].msg_index, Bindable.CanNotBinding);
+                    result.Message = new AlarmMessage(alarms[iRecord].msg, alarms[iRecord].msg_index, Bindable.None);
                     yield return result;
                 }
             }
@@ -237,7 +237,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                     {
                         result.VariableName = alarms[iRecord].variable;
                     }
-                    result.Message = new AlarmMessage(alarms[iRecord].msg, alarms[iRecord].msg_index, Bindable.CanNotBinding);
+                    result.Message = new AlarmMessage(alarms[iRecord].msg, alarms[iRecord].msg_index, Bindable.None);
                     yield return result;
                 }
             }

@@ -59,7 +59,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                 // unlike the operation log check below.
                 if (alarmName.Equals("Alarm"))
                 {
-                    dict[BindingSourcePropertyNames.AlarmBindObjectType] = AlarmBindObjectType.All.ToString();
+                    dict[BindingSourcePropertyNames.AlarmBindObjectType] = AlarmBindObjectType.Alarm.ToString();
                 }
                 else if (OperationLogGroup.Name.Equals(alarmName, StringComparison.OrdinalIgnoreCase))
                 {
@@ -142,7 +142,7 @@ namespace Bellero.DomainLayer.Services.Alarm
         {
             if (IsAlarmBindingString(bindingValue))
             {
-                return AlarmBindObjectType.All.ToString();
+                return AlarmBindObjectType.Alarm.ToString();
             }
 
             if (IsAlarmGroupPropertyBinding(bindingValue))

@@ -108,9 +108,9 @@ namespace Bellero.DomainLayer.Services.Binding
                 return true;
             }
 
-            if (objectType == AlarmBindObjectType.All)
+            if (objectType == AlarmBindObjectType.Alarm)
             {
-                var allAlarmSource = new AllAlarmsBindingSource(sourceList, AlarmBindObjectType.All);
+                var allAlarmSource = new AllAlarmsBindingSource(sourceList, AlarmBindObjectType.Alarm);
                 this.LoadAlarmAndOperationLogSource(graphicTarget, bindingKeyValuePair, allAlarmSource, "Alarm");
                 return true;
             }
@@ -118,7 +118,7 @@ namespace Bellero.DomainLayer.Services.Binding
             if (objectType == AlarmBindObjectType.OperationLog)
             {
                 var operationLogSource =
-                    new OperationLogBindingSource(sourceList, AlarmBindObjectType.All);
+                    new OperationLogBindingSource(sourceList, AlarmBindObjectType.Alarm);
                 this.LoadAlarmAndOperationLogSource(graphicTarget, bindingKeyValuePair, operationLogSource, "OperationLog");
                 return true;
             }

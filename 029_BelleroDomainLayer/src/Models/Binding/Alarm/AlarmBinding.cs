@@ -97,7 +97,7 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
             }
             else
             {
-                alarmBindObjType = AlarmBindObjectType.CustomGroups;
+                alarmBindObjType = AlarmBindObjectType.Alarm;
             }
             AlarmBindObjectTypeData = alarmBindObjType;
 

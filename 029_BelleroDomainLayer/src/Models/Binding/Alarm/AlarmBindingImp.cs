@@ -74,13 +74,13 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
                     // by AlarmGroupId.
                     _alarmBindingStore.AddAlarmRecordBindingSource(Convert.ToInt32(sourceData["AlarmGroupId"], CultureInfo.InvariantCulture), Convert.ToInt32(sourceData["Expression"], CultureInfo.InvariantCulture), newAlarmBinding?.Source);
                     break;
-                case AlarmBindObjectType.CustomGroups:
+                case AlarmBindObjectType.Alarm:
                     CreateAllAlarmsBindingSource(newAlarmBinding?.Source);
                     break;
                 case AlarmBindObjectType.OperationLog:
                     CreateOperationLogBindingSource(newAlarmBinding?.Source);
                     break;
-                case AlarmBindObjectType.ControlGroups:
+                case AlarmBindObjectType.AlarmGroupObjects:
                     _alarmBindingStore.AddAlarmGroupObjectsBindingSource(newAlarmBinding?.Source);
                     break;
             }
@@ -106,13 +106,13 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
                 case AlarmBindObjectType.AlarmGroup:
                     bindingSource = new AlarmGroupBindingSource(data, alarmBindObjType);
                     break;
-                case AlarmBindObjectType.ControlGroups:
+                case AlarmBindObjectType.AlarmGroupObjects:
                     bindingSource = new AlarmGroupObjectsBindingSource(data, alarmBindObjType);
                     break;
                 case AlarmBindObjectType.AlarmRecord:
                     bindingSource = new AlarmRecordBindingSource(data, alarmBindObjType);
                     break;
-                case AlarmBindObjectType.CustomGroups:
+                case AlarmBindObjectType.Alarm:
                     bindingSource = new AllAlarmsBindingSource(data, alarmBindObjType);
                     break;
                 case AlarmBindObjectType.OperationLog:

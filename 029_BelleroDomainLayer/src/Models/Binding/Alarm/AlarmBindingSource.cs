@@ -83,7 +83,7 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
                     source = new AlarmRecordBindingSource(GetSaveDictionary(), AlarmBindType);
                     break;
 
-                case AlarmBindObjectType.CustomGroups:
+                case AlarmBindObjectType.Alarm:
                     source = new AllAlarmsBindingSource(GetSaveDictionary(), AlarmBindType);
                     break;
 
@@ -91,7 +91,7 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
                     source = new OperationLogBindingSource(GetSaveDictionary(), AlarmBindType);
                     break;
 
-                case AlarmBindObjectType.ControlGroups:
+                case AlarmBindObjectType.AlarmGroupObjects:
                     source = new AlarmGroupObjectsBindingSource(GetSaveDictionary(), AlarmBindType);
                     break;
             }
@@ -114,14 +114,14 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
                     source = new AlarmRecordBindingSource(sourceData, AlarmBindType);
                     break;
 
-                case AlarmBindObjectType.CustomGroups:
+                case AlarmBindObjectType.Alarm:
                     source = new AllAlarmsBindingSource(sourceData, AlarmBindType);
                     break;
 
                 case AlarmBindObjectType.OperationLog:
                     source = new OperationLogBindingSource(sourceData, AlarmBindType);
                     break;
-                case AlarmBindObjectType.ControlGroups:
+                case AlarmBindObjectType.AlarmGroupObjects:
                     source = new AlarmGroupObjectsBindingSource(sourceData, AlarmBindType);
                     break;
             }

@@ -122,7 +122,7 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
 			// replaced with AllAlarms.
 			var dictionary = base.GetSaveDictionary();
 			if (!dictionary.ContainsKey("AlarmBindObjectType")) {
-				dictionary.Add("AlarmBindObjectType", AlarmBindObjectType.AllAlarms.ToString());
+				dictionary.Add("AlarmBindObjectType", AlarmBindObjectType.Alarm.ToString());
 			}
 
 			return dictionary;

@@ -18,7 +18,7 @@ namespace Bellero.DomainLayer.Models.Binding.Expression
 
 	/// <summary>表達式(Expression)聯動模型</summary>
 	[Serializable]
-	internal sealed class ExpressionBinding : Binding
+	internal sealed class ExpressionBinding : Binding, IBinding
 	{
 
 		////================================================================================

@@ -551,7 +551,7 @@ namespace Bellero.DomainLayer.Models.Binding.Expression
 
         private void ResolveDataType(ScriptNode binaryOperator, ref List<string> expressionMembers, IList<IBinding> bindings)
         {
-            var type = ObjectTypeHelper.ObjectType.NamedVariable;
+            var type = ObjectTypeHelper.ObjectType.Variable;
             if (binaryOperator != null && !string.IsNullOrEmpty(binaryOperator.Expression))
             {
                 var memberName = binaryOperator.Expression;
@@ -603,8 +603,7 @@ namespace Bellero.DomainLayer.Models.Binding.Expression
                     }
                 }
 
-                var indirectVariableToken = ExpressionHelper.GetVariableIndirectExpression(TargetService, memberName, expressionContext: null,
-                    isReplaceIndirectSyntaxEnabled: false);
+                var indirectVariableToken = ExpressionHelper.GetVariableIndirectExpression(TargetService, memberName);
                 if (indirectVariableToken != null)
                 {
                     var binding = indirectVariableToken.Binding;
@@ -735,7 +734,7 @@ namespace Bellero.DomainLayer.Models.Binding.Expression
                     {
                         var result = new Dictionary<string, object>();
 
-                        if (recipeBinding.RecipeBindObjectTypeData.Equals(RecipeBindingType.RecipeIngredientBind))
+                        if (recipeBinding.RecipeBindObjectTypeData.Equals(RecipeBindingType.Ingredient))
                         {
                             if (recipeBinding.Source is IRecipeIngredientBindingSource recipeIngredientBindingSource)
                             {

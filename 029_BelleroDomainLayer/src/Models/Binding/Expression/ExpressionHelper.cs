@@ -122,7 +122,7 @@ namespace Bellero.DomainLayer.Models.Binding.Expression
                         GetRecipeControlProperties(binding, targetService, ref sourceName, ref sourceProperty);
                         break;
 
-                    case RecipeBindingType.RecipeIngredient:
+                    case RecipeBindingType.Ingredient:
                         sourceClassName = "Recipes";
                         GetRecipeIngredientValues(binding, ref sourceProperty);
                         sourceName = (binding.Source as IRecipeIngredientBindingSource)?.IngredientLuaName;
@@ -958,7 +958,7 @@ namespace Bellero.DomainLayer.Models.Binding.Expression
             // A bare literal-type identifier is treated as a variable name and re-parsed with
             // ".Value" appended; for example "Speed" becomes "Speed.Value". Other terminals such
             // as numbers stay as terminal wrappers.
-            if (scriptNode.Type == "IdentifierName" && scriptNode is IdentifierNameNode idNameNode && idNameNode.IdentifierType == IdentifierType.Literal)
+            if (scriptNode.Type == "IdentifierName" && scriptNode is IdentifierNameNode idNameNode && idNameNode.IdentifierType == Services.ScreenDesign.ObjectTypeHelper.ObjectType.Variable)
             {
                 if (scriptNode.Expression != null)
                 {

@@ -20,7 +20,7 @@ namespace Bellero.DomainLayer.Models.Binding.GraphicObject
         System.Enum.TryParse(y.Name, out enumY);
         // A name that does not parse leaves the value at its default, and such keys never compare
         // equal.
-        if (enumX == enumY && enumX != ScreenDesignItemType.None && enumY != ScreenDesignItemType.None)
+        if (enumX == enumY && enumX != ScreenDesignItemType.Invalid && enumY != ScreenDesignItemType.Invalid)
         {
           return true;
         }

@@ -522,7 +522,7 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
                         // source is stored.
                         _recipeBindingStore.AddRecipeControl(Convert.ToInt32(dataDictionary["Expression"], CultureInfo.InvariantCulture), recipeBinding?.Source);
                     break;
-                case RecipeBindingType.RecipeIngredient:
+                case RecipeBindingType.Ingredient:
                     _recipeBindingStore.AddBindingSource(Convert.ToInt32(dataDictionary["FamilyId"], CultureInfo.InvariantCulture),
                         Convert.ToInt32(dataDictionary["GroupId"], CultureInfo.InvariantCulture),
                         dataDictionary["IngredientName"].ToString(),
@@ -540,7 +540,7 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
             // A source with no identifier is treated as an ingredient binding. A failed parse
             // gives the default value, which goes to the ingredient branch unless that default is
             // RecipeControl.
-            Enum.TryParse<RecipeBindingType>(dataDictionary.ContainsKey("RecipeBindingIdentifier") ? dataDictionary["RecipeBindingIdentifier"].ToString() : RecipeBindingType.RecipeIngredient.ToString(), out RecipeBindingType result);
+            Enum.TryParse<RecipeBindingType>(dataDictionary.ContainsKey("RecipeBindingIdentifier") ? dataDictionary["RecipeBindingIdentifier"].ToString() : RecipeBindingType.Ingredient.ToString(), out RecipeBindingType result);
             if (result == RecipeBindingType.RecipeControl)
             {
                 return new RecipeControlBindingSource(data, result);

@@ -72,7 +72,7 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
                 case RecipeBindingType.RecipeControl:
                         source = new RecipeControlBindingSource(sourceData, RecipeBindType);
                     break;
-                case RecipeBindingType.RecipeIngredient:
+                case RecipeBindingType.Ingredient:
                         source = new RecipeIngredientBindingSource(sourceData, RecipeBindType);
                     break;
             }

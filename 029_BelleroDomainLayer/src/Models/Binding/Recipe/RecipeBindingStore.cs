@@ -1,3 +1,4 @@
+using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.Recipe;
 using Bellero.DomainLayer.Interface.Services;
@@ -182,7 +183,7 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
                 if (_familyDictionary.ContainsKey(bindingSourceKeyValuePair) && _familyDictionary[bindingSourceKeyValuePair] != null)
                 {
                     var recipeBindingSource = _familyDictionary[bindingSourceKeyValuePair];
-                    recipeBindingSource.DeleteIngredient(indrigentToDelete ,familyName:familyName, GroupName:GroupName);
+                    recipeBindingSource.DeleteIngredient(indrigentToDelete ,familyName:familyName, groupName:GroupName);
                 }
             }
         }

@@ -344,8 +344,8 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
         {
             var invalidList = new List<VariableTypes>
             {
-                VariableTypes.TimeStamp,
-                VariableTypes.WTimeStamp,
+                VariableTypes.DATE,
+                VariableTypes.TIME_OF_DAY,
                 VariableTypes.BOOL,
                 VariableTypes.DATE_AND_TIME,
                 VariableTypes.WSTRING,
@@ -385,8 +385,8 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
                 var isType = scriptService.OnValidateControlProperty("IsTrendGraphVariableProperty", (TargetProperty as IBindableProperty)?.GetPropertyObject()?.Type, TargetProperty?.Name);
                 if (isType)
                 {
-                    if (Source.SourcePropertyType == VariableTypes.TimeStamp.ToString() ||
-                        Source.SourcePropertyType == VariableTypes.WTimeStamp.ToString())
+                    if (Source.SourcePropertyType == VariableTypes.DATE.ToString() ||
+                        Source.SourcePropertyType == VariableTypes.TIME_OF_DAY.ToString())
                     {
                         return true;
                     }

@@ -118,7 +118,7 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
                 var oldfullname = variable.FullName;
                 // Only names that pass either validation are rewritten. Otherwise oldfullname
                 // stays as the current full name when the screens are refreshed.
-                if (ValidationHelper.NameValidation(name) || !string.Equals(NameValidationHelper.IsValidMultiByteName(name), string.Empty))
+                if (ValidationHelper.NameValidation(name) || !string.Equals(Helpers.NameValidationHelper.IsValidMultiByteName(name), string.Empty))
                 {
                     // This rebuilds the pre-rename full name by swapping the first occurrence of
                     // the new folder name for the old one. For example, "NewF.Tag1" with name

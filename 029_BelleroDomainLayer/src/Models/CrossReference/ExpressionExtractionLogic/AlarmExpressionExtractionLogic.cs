@@ -887,7 +887,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
                 return DoWildCardAlarmTypeMatch(data, alarmBindingImp, targetService);
             }
 
-            if (alarmBindObjectType == AlarmBindObjectType.AllAlarms.ToString())
+            if (alarmBindObjectType == AlarmBindObjectType.Alarm.ToString())
             {
                 return FindAllAlarmBinding(alarmBindingImp, data, doPropertyMatch: true);
             }

@@ -215,7 +215,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             // The generated script is saved alongside the structure, so it reflects the operand as
             // it was at save time.
-            dictionary.Add(Expression.Keys.Expression, ToScript());
+            dictionary.Add(TOAProperty.Expression.Keys.Expression, ToScript());
         }
         #endregion
 
