@@ -255,6 +255,7 @@ namespace Bellero.DomainLayer.Interface
         OperationLog,
         Id,
         AlarmConfig,
+        AlarmInfo,
     }
 
     /// <summary>
