@@ -74,7 +74,6 @@ namespace Domain.Core.Common
         AllAlarmExplorer,
         SystemErrorExplorer,
         OperationLogEditor,
-        Alarm = AlarmObject,
         Language,
         LanguageTable,
         LanguageText,
@@ -101,6 +100,9 @@ namespace Domain.Core.Common
         Source,
         Image,
         Role,
-        LocalVariable
+        LocalVariable,
+
+        /// <summary>The alarm of the explorer and the editors, the same kind as <see cref="AlarmObject"/> (an alias last, so that it moves no other member's value).</summary>
+        Alarm = AlarmObject
     }
 }
