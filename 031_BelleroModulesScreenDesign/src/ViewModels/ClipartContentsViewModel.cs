@@ -1,6 +1,6 @@
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.PubSubEvents;
-using BRASANO.BRASANOCore.Interfaces.ViewModels;
+using BRASANO.MiviTia.Interfaces.ViewModels;
 using Bellero.Modules.ScreenDesign.Interfaces;
 using Bellero.SharedInterfaces.Defines;
 using Bellero.ScriptServices.Interfaces;
@@ -27,7 +27,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 		{
 			// The model must exist before SetBelleroBehaviorScript runs, since the script setup
 			// follows from the created model.
-			this.model = modelFactory.CreateModel(Name, ModelType.ClipArt);
+			this.model = modelFactory.CreateModel(Name, ModelType.Clipart);
 			SetBelleroBehaviorScript();
         }
 
@@ -40,7 +40,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             {
                 // Must match the ModelType passed to CreateModel in the constructor so both
                 // describe the same kind of object.
-                return ModelType.ClipArt;
+                return ModelType.Clipart;
             }
         }
     }
