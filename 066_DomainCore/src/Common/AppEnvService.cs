@@ -19,7 +19,7 @@ namespace Domain.Core.Common
             IsPelteTro = brandName != null && brandName != "Zallanex";
         }
 
-        public Guid? CurrentProjectId => _store.ProjectId;
+        public Guid? CurrentProjectId => _store.IsOpen ? _store.ProjectId : (Guid?)null;
 
         public bool IsPelteTro { get; }
 
@@ -28,6 +28,22 @@ namespace Domain.Core.Common
             Path.Combine(Path.GetTempPath(), IsPelteTro ? "Peltetro" : "Zallanex", _store.ProjectId.ToString(), "BuildFiles");
 
         public bool IsStoreOpened(StoreInfo storeInfo) =>
-            storeInfo != null && storeInfo.StoreType == StoreType.Project && storeInfo.StoreId == _store.ProjectId;
+            storeInfo != null && storeInfo.StoreType == StoreType.Project && storeInfo.StoreId == _store.ProjectId && _store.IsOpen && storeInfo.StoreId != _closedStoreId;
+
+        /// <summary>The file of the open project; null while it has never been saved.</summary>
+        public string CurrentProjectPath => _store.FilePath;
+
+        public string ProjectFileExtension => IsPelteTro ? ".blu" : ".vxdz";
+
+        /// <summary>Marks the store closed before it closes: the open project is no longer offered to the editors.</summary>
+        public void MarkStoreAsClosed(StoreInfo storeInfo)
+        {
+            if (IsStoreOpened(storeInfo))
+            {
+                _closedStoreId = storeInfo.StoreId;
+            }
+        }
+
+        private Guid? _closedStoreId;
     }
 }

@@ -17,5 +17,14 @@ namespace Domain.Core.Common
 
         /// <summary>Whether the store (the project or one of its documents) is open.</summary>
         bool IsStoreOpened(StoreInfo storeInfo);
+   
+        /// <summary>The file of the open project; null while it has never been saved.</summary>
+        string CurrentProjectPath { get; }
+
+        /// <summary>The extension of the project files of the brand.</summary>
+        string ProjectFileExtension { get; }
+
+        /// <summary>Marks the store closed before it closes.</summary>
+        void MarkStoreAsClosed(StoreInfo storeInfo);
     }
 }

@@ -14,9 +14,9 @@ namespace Domain.Core.Common
             Settings = new ProjectSettings { UniqueId = ProjectId, Type = ObjectType.Project };
         }
 
-        public Guid ProjectId { get; } = Guid.NewGuid();
+        public Guid ProjectId { get; private set; } = Guid.NewGuid();
 
-        public ProjectSettings Settings { get; }
+        public ProjectSettings Settings { get; private set; }
 
         /// <summary>The objects of the project (users, logging groups, variables, ...); a change locks the list.</summary>
         internal List<PropertyObject> Objects { get; } = new List<PropertyObject>();
@@ -27,6 +27,39 @@ namespace Domain.Core.Common
             lock (Objects)
             {
                 return new[] { Settings.UniqueId }.Concat(Objects.Select(o => o.UniqueId)).ToList();
+            }
+        }
+
+        /// <summary>Whether a project is open (the designer starts with a new one).</summary>
+        public bool IsOpen { get; private set; } = true;
+
+        /// <summary>The file the open project was opened from or saved to; null while it has never been saved.</summary>
+        public string FilePath { get; internal set; }
+
+        /// <summary>Opens a project under a new id with <paramref name="settings"/> and <paramref name="objects"/> in place of the one before.</summary>
+        internal void Open(ProjectSettings settings, IEnumerable<PropertyObject> objects, string filePath)
+        {
+            lock (Objects)
+            {
+                ProjectId = Guid.NewGuid();
+                settings.UniqueId = ProjectId;
+                settings.Type = ObjectType.Project;
+                Settings = settings;
+                Objects.Clear();
+                Objects.AddRange(objects);
+                FilePath = filePath;
+                IsOpen = true;
+            }
+        }
+
+        /// <summary>Closes the project: its objects go, no project is open.</summary>
+        internal void Close()
+        {
+            lock (Objects)
+            {
+                Objects.Clear();
+                FilePath = null;
+                IsOpen = false;
             }
         }
     }

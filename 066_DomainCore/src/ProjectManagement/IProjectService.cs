@@ -1,3 +1,4 @@
+using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Domain.Core.Common;
@@ -12,5 +13,19 @@ namespace Domain.Core.ProjectManagement
 
         /// <summary>Applies the replacements of <paramref name="patch"/> to the settings of the open project.</summary>
         Task ApplyPatchToProjectSettingAsync(IPatch<ProjectSettings> patch, CancellationToken cancellationToken = default);
+   
+        /// <summary>Opens a new project, with the settings and objects of <paramref name="projectTemplate"/> when it names a file.</summary>
+        Task CreateProjectAsync(ProjectTemplateInfo projectTemplate);
+
+        /// <summary>Opens the project saved in <paramref name="filePath"/>; a file that is no project package fails with a <see cref="PackageManagement.PackageErrors"/> message.</summary>
+        Task<OpenProjectResult> OpenProjectAsync(string filePath, PasswordRequestCallback passwordRequestCallback, MigrationRequestCallback migrationRequestCallback, IProgress<ProgressEventArgs> progress, bool isSystemProject);
+
+        /// <summary>Writes the open project to <paramref name="filePath"/>, which becomes its file.</summary>
+        Task SaveProjectAsync(string filePath, bool isSystemProject);
+
+        Task CloseProjectAsync();
+
+        /// <summary>Lets others write the file of the open project.</summary>
+        void UnlockFile();
     }
 }

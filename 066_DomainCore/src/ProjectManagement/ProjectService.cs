@@ -1,7 +1,15 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Xml;
 using System.Threading;
 using System.Threading.Tasks;
 using Domain.Core.Common;
+using Domain.Core.PackageManagement;
+using Domain.Core.PropertySystem;
 
 namespace Domain.Core.ProjectManagement
 {
@@ -39,5 +47,199 @@ namespace Domain.Core.ProjectManagement
 
             return Task.CompletedTask;
         }
+   
+        private const string MetadataEntryName = "Metadata";
+        private const string ProjectEntryName = "Project";
+        private FileStream _lockedFile;
+
+        /// <summary>The version of the designer, which a saved project keeps as the version it was written by.</summary>
+        private static Version CurrentVersion => typeof(ProjectService).Assembly.GetName().Version;
+
+        public Task CreateProjectAsync(ProjectTemplateInfo projectTemplate)
+        {
+            UnlockFile();
+            if (string.IsNullOrEmpty(projectTemplate?.FilePath))
+            {
+                _store.Open(new ProjectSettings(), new PropertyObject[0], null);
+                return Task.CompletedTask;
+            }
+
+            using (var stream = File.OpenRead(projectTemplate.FilePath))
+            {
+                var content = ReadPackage(stream, out _);
+                _store.Open(content.Settings, content.Objects, null);
+            }
+
+            return Task.CompletedTask;
+        }
+
+        public Task<OpenProjectResult> OpenProjectAsync(string filePath, PasswordRequestCallback passwordRequestCallback, MigrationRequestCallback migrationRequestCallback, IProgress<ProgressEventArgs> progress, bool isSystemProject)
+        {
+            var result = new OpenProjectResult();
+            FileStream file;
+            try
+            {
+                file = new FileStream(filePath, FileMode.Open, FileAccess.ReadWrite, FileShare.Read);
+            }
+            catch (IOException)
+            {
+                result.Status = ProjectOpenState.AlreadyOpened;
+                return Task.FromResult(result);
+            }
+
+            try
+            {
+                progress?.Report(ProgressEventArgs.CreateIndeterminate("MSG_OPENING_PROJECT"));
+                var content = ReadPackage(file, out var version);
+                if (version > CurrentVersion)
+                {
+                    result.Status = ProjectOpenState.TooNew;
+                }
+                else if (version < CurrentVersion && migrationRequestCallback?.Invoke(version, CurrentVersion) != true)
+                {
+                    result.Status = ProjectOpenState.Cancelled;
+                }
+
+                if (result.Status != ProjectOpenState.Completed)
+                {
+                    file.Dispose();
+                    return Task.FromResult(result);
+                }
+
+                UnlockFile();
+                _store.Open(content.Settings, content.Objects, filePath);
+                _lockedFile = file;
+                return Task.FromResult(result);
+            }
+            catch
+            {
+                file.Dispose();
+                throw;
+            }
+        }
+
+        public Task SaveProjectAsync(string filePath, bool isSystemProject)
+        {
+            var fullPath = Path.GetFullPath(filePath);
+            var file = _lockedFile != null && string.Equals(_lockedFile.Name, fullPath, StringComparison.OrdinalIgnoreCase)
+                ? _lockedFile
+                : new FileStream(fullPath, FileMode.Create, FileAccess.ReadWrite, FileShare.Read);
+            file.SetLength(0);
+            using (var archive = new ZipArchive(file, ZipArchiveMode.Create, true))
+            {
+                WriteEntry(archive, MetadataEntryName, new ProjectPackageMetadata { Version = CurrentVersion.ToString(), ProjectId = _store.ProjectId });
+                lock (_store.Objects)
+                {
+                    WriteEntry(archive, ProjectEntryName, new ProjectPackageContent { Settings = _store.Settings, Objects = _store.Objects.ToList() });
+                }
+            }
+
+            file.Flush();
+            if (file != _lockedFile)
+            {
+                UnlockFile();
+                _lockedFile = file;
+            }
+
+            _store.FilePath = fullPath;
+            return Task.CompletedTask;
+        }
+
+        public Task CloseProjectAsync()
+        {
+            UnlockFile();
+            _store.Close();
+            return Task.CompletedTask;
+        }
+
+        public void UnlockFile()
+        {
+            _lockedFile?.Dispose();
+            _lockedFile = null;
+        }
+
+        /// <summary>The content of a project package (a zip of the metadata and the project), and the version that wrote it.</summary>
+        private static ProjectPackageContent ReadPackage(Stream stream, out Version version)
+        {
+            ZipArchive archive;
+            try
+            {
+                archive = new ZipArchive(stream, ZipArchiveMode.Read, true);
+            }
+            catch (InvalidDataException)
+            {
+                throw new InvalidDataException(PackageErrors.MetadataFileMissing);
+            }
+
+            using (archive)
+            {
+                var metadataEntry = archive.GetEntry(MetadataEntryName) ?? throw new InvalidDataException(PackageErrors.MetadataFileMissing);
+                if (metadataEntry.Length == 0)
+                {
+                    throw new InvalidDataException(PackageErrors.MetadataEmpty);
+                }
+
+                version = Version.Parse(ReadEntry<ProjectPackageMetadata>(metadataEntry).Version);
+                var projectEntry = archive.GetEntry(ProjectEntryName) ?? throw new InvalidDataException(PackageErrors.MetadataFileMissing);
+                return ReadEntry<ProjectPackageContent>(projectEntry);
+            }
+        }
+
+        private static DataContractSerializer CreateSerializer<T>() =>
+            new DataContractSerializer(typeof(T), new DataContractSerializerSettings { DataContractResolver = new TypeNameResolver() });
+
+        private static void WriteEntry<T>(ZipArchive archive, string name, T data)
+        {
+            using (var stream = archive.CreateEntry(name).Open())
+            using (var writer = XmlDictionaryWriter.CreateBinaryWriter(stream))
+            {
+                CreateSerializer<T>().WriteObject(writer, data);
+            }
+        }
+
+        private static T ReadEntry<T>(ZipArchiveEntry entry)
+        {
+            using (var stream = entry.Open())
+            using (var reader = XmlDictionaryReader.CreateBinaryReader(stream, XmlDictionaryReaderQuotas.Max))
+            {
+                return (T)CreateSerializer<T>().ReadObject(reader);
+            }
+        }
+
+        /// <summary>Names each kind of project object by its type and assembly, so that the objects come back as what they were.</summary>
+        private sealed class TypeNameResolver : DataContractResolver
+        {
+            public override bool TryResolveType(Type type, Type declaredType, DataContractResolver knownTypeResolver, out XmlDictionaryString typeName, out XmlDictionaryString typeNamespace)
+            {
+                if (knownTypeResolver.TryResolveType(type, declaredType, null, out typeName, out typeNamespace))
+                {
+                    return true;
+                }
+
+                var dictionary = new XmlDictionary();
+                typeName = dictionary.Add(type.FullName);
+                typeNamespace = dictionary.Add(type.Assembly.GetName().Name);
+                return true;
+            }
+
+            public override Type ResolveName(string typeName, string typeNamespace, Type declaredType, DataContractResolver knownTypeResolver) =>
+                knownTypeResolver.ResolveName(typeName, typeNamespace, declaredType, null) ?? Type.GetType(typeName + ", " + typeNamespace);
+        }
+    }
+
+    /// <summary>The metadata of a project package: the version that wrote it and the project's id.</summary>
+    public class ProjectPackageMetadata
+    {
+        public string Version { get; set; }
+
+        public Guid ProjectId { get; set; }
+    }
+
+    /// <summary>The settings and the objects of a saved project.</summary>
+    public class ProjectPackageContent
+    {
+        public ProjectSettings Settings { get; set; }
+
+        public List<PropertyObject> Objects { get; set; }
     }
 }

@@ -1,0 +1,70 @@
+namespace Bellero.Tests.Modules
+{
+    using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Linq;
+    using System.Threading.Tasks;
+    using Bellero.Core;
+    using Bellero.Tests.DomainLayer;
+    using Bellero.UI.Shared.Common;
+    using global::Domain.Core.Common;
+    using global::Domain.Core.PackageManagement;
+    using global::Domain.Core.ProjectManagement;
+    using global::Domain.Core.UserManagement;
+    using Xunit;
+
+    /// <summary>
+    /// The designer's first job, through the calls 051's ProjectViewModel makes (it needs the SE.Swf system explorer,
+    /// which is not here, so it stays out of the build): a new project is created, saved to the file the user names,
+    /// closed and opened again; a file that is no project fails with the package error the view model tells apart.
+    /// </summary>
+    [Collection("UIServiceProvider")]
+    public class ProjectFileTests
+    {
+        [Fact]
+        public async Task AGroupOfASavedProjectIsThereWhenTheProjectIsOpenedAgain()
+        {
+            var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
+            var factory = provider.Resolve<IServiceClientFactory>();
+            var appEnv = provider.Resolve<IAppEnvService>();
+            var projectService = factory.GetInstance<IProjectService>();
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + appEnv.ProjectFileExtension);
+
+            await projectService.CreateProjectAsync(null);
+            var users = factory.GetInstance<IUserManagementService>(DomainServicesTests.OpenProject(provider));
+            var group = new UserGroup { Name = "Operators", Users = { new User { Name = "Ann", Password = "pw" } } };
+            await users.AddRangeAsync(new List<UserGroup> { group }, new AddOperationOptions());
+            await projectService.SaveProjectAsync(path, false);
+            var savedId = appEnv.CurrentProjectId;
+            await projectService.CloseProjectAsync();
+            Assert.Null(appEnv.CurrentProjectId);
+            Assert.Empty(await users.GetByFilterAsync<UserGroup>().ToListAsync());
+
+            var result = await projectService.OpenProjectAsync(path, null, null, null, false);
+
+            Assert.Equal(ProjectOpenState.Completed, result.Status);
+            Assert.Equal(path, appEnv.CurrentProjectPath);
+            Assert.NotEqual(savedId, appEnv.CurrentProjectId);
+            var opened = Assert.Single(await factory.GetInstance<IUserManagementService>(DomainServicesTests.OpenProject(provider)).GetByFilterAsync<UserGroup>().ToListAsync());
+            Assert.Equal(new object[] { group.UniqueId, "Operators", "Ann" }, new object[] { opened.UniqueId, opened.Name, opened.Users.Single().Name });
+            projectService.UnlockFile();
+            File.Delete(path);
+        }
+
+        [Fact]
+        public async Task AFileThatIsNoProjectFailsAsAPackageWithoutMetadata()
+        {
+            var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
+            var projectService = provider.Resolve<IServiceClientFactory>().GetInstance<IProjectService>();
+            var path = Path.GetTempFileName();
+            File.WriteAllText(path, "no project");
+
+            var error = await Assert.ThrowsAsync<InvalidDataException>(() => projectService.OpenProjectAsync(path, null, null, null, false));
+
+            Assert.Equal(PackageErrors.MetadataFileMissing, error.Message);
+            Assert.Null(provider.Resolve<IAppEnvService>().CurrentProjectPath);
+            File.Delete(path);
+        }
+    }
+}
