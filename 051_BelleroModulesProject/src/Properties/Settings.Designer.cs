@@ -3,7 +3,7 @@ namespace Bellero.Modules.Project.Properties {
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "14.0.0.0")]
-    [global::System.Configuration.SettingsProviderAttribute(typeof(Bellero.Infrastructure.CustomSettingsProvider))]
+    [global::System.Configuration.SettingsProviderAttribute(typeof(global::Bellero.UI.Shared.CustomSettingsProvider.CustomSettingsProvider))]
     public sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase {
         
         private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
