@@ -66,5 +66,51 @@ namespace Bellero.Tests.Modules
             Assert.Null(provider.Resolve<IAppEnvService>().CurrentProjectPath);
             File.Delete(path);
         }
+
+        [Fact]
+        public async Task AProtectedProjectOpensOnlyWithItsPassword()
+        {
+            var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
+            var projectService = provider.Resolve<IServiceClientFactory>().GetInstance<IProjectService>();
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".vxdz");
+            await projectService.CreateProjectAsync(null);
+            var settings = projectService.GetProjectSettings();
+            settings.EnablePassword = true;
+            settings.Password = Secure("secret");
+            settings.PasswordHint = "the usual";
+            await projectService.SaveProjectAsync(path, false);
+            await projectService.CloseProjectAsync();
+            var hints = new List<string>();
+            PasswordRequestCallback Answer(string password) => (out System.Security.SecureString given, ref string hint, string message) =>
+            {
+                hints.Add(hint);
+                given = Secure(password);
+                return true;
+            };
+
+            var error = await Assert.ThrowsAsync<InvalidDataException>(() => projectService.OpenProjectAsync(path, Answer("guess"), null, null, false));
+            Assert.Equal(PackageErrors.InvalidSignatureOrPassword, error.Message);
+            Assert.Null(provider.Resolve<IAppEnvService>().CurrentProjectId);
+            var result = await projectService.OpenProjectAsync(path, Answer("secret"), null, null, false);
+
+            Assert.Equal(ProjectOpenState.Completed, result.Status);
+            Assert.Equal(new[] { "the usual", "the usual" }, hints);
+            Assert.True(projectService.GetProjectSettings().EnablePassword);
+            Assert.Equal(6, projectService.GetProjectSettings().Password.Length);
+            Assert.DoesNotContain("secret", System.Text.Encoding.UTF8.GetString(File.ReadAllBytes(path)));
+            projectService.UnlockFile();
+            File.Delete(path);
+        }
+
+        private static System.Security.SecureString Secure(string text)
+        {
+            var secure = new System.Security.SecureString();
+            foreach (var c in text)
+            {
+                secure.AppendChar(c);
+            }
+
+            return secure;
+        }
     }
 }

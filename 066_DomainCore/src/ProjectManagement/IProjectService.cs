@@ -17,7 +17,7 @@ namespace Domain.Core.ProjectManagement
         /// <summary>Opens a new project, with the settings and objects of <paramref name="projectTemplate"/> when it names a file.</summary>
         Task CreateProjectAsync(ProjectTemplateInfo projectTemplate);
 
-        /// <summary>Opens the project saved in <paramref name="filePath"/>; a file that is no project package fails with a <see cref="PackageManagement.PackageErrors"/> message.</summary>
+        /// <summary>Opens the project saved in <paramref name="filePath"/> (a protected one with the password <paramref name="passwordRequestCallback"/> gives); a file that is no project package, or a wrong password, fails with a <see cref="PackageManagement.PackageErrors"/> message.</summary>
         Task<OpenProjectResult> OpenProjectAsync(string filePath, PasswordRequestCallback passwordRequestCallback, MigrationRequestCallback migrationRequestCallback, IProgress<ProgressEventArgs> progress, bool isSystemProject);
 
         /// <summary>Writes the open project to <paramref name="filePath"/>, which becomes its file.</summary>

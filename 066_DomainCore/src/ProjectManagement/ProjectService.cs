@@ -3,7 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
+using System.Security;
+using System.Security.Cryptography;
 using System.Xml;
 using System.Threading;
 using System.Threading.Tasks;
@@ -66,7 +69,7 @@ namespace Domain.Core.ProjectManagement
 
             using (var stream = File.OpenRead(projectTemplate.FilePath))
             {
-                var content = ReadPackage(stream, out _);
+                var content = ReadPackage(stream, null, out _);
                 _store.Open(content.Settings, content.Objects, null);
             }
 
@@ -90,8 +93,12 @@ namespace Domain.Core.ProjectManagement
             try
             {
                 progress?.Report(ProgressEventArgs.CreateIndeterminate("MSG_OPENING_PROJECT"));
-                var content = ReadPackage(file, out var version);
-                if (version > CurrentVersion)
+                var content = ReadPackage(file, passwordRequestCallback, out var version);
+                if (content == null)
+                {
+                    result.Status = ProjectOpenState.Cancelled;
+                }
+                else if (version > CurrentVersion)
                 {
                     result.Status = ProjectOpenState.TooNew;
                 }
@@ -107,7 +114,7 @@ namespace Domain.Core.ProjectManagement
                 }
 
                 UnlockFile();
-                _store.Open(content.Settings, content.Objects, filePath);
+                _store.Open(content.Settings, content.Objects, Path.GetFullPath(filePath));
                 _lockedFile = file;
                 return Task.FromResult(result);
             }
@@ -127,10 +134,23 @@ namespace Domain.Core.ProjectManagement
             file.SetLength(0);
             using (var archive = new ZipArchive(file, ZipArchiveMode.Create, true))
             {
-                WriteEntry(archive, MetadataEntryName, new ProjectPackageMetadata { Version = CurrentVersion.ToString(), ProjectId = _store.ProjectId });
+                var settings = _store.Settings;
+                var isProtected = settings.EnablePassword && settings.Password?.Length > 0;
+                var metadata = new ProjectPackageMetadata { Version = CurrentVersion.ToString(), ProjectId = _store.ProjectId, IsProtected = isProtected, PasswordHint = isProtected ? settings.PasswordHint : null };
+                var content = new MemoryStream();
                 lock (_store.Objects)
                 {
-                    WriteEntry(archive, ProjectEntryName, new ProjectPackageContent { Settings = _store.Settings, Objects = _store.Objects.ToList() });
+                    Write(content, new ProjectPackageContent { Settings = settings, Objects = _store.Objects.ToList() });
+                }
+
+                using (var aes = isProtected ? CreateAes(settings.Password, metadata.Salt = Guid.NewGuid().ToByteArray()) : null)
+                {
+                    var bytes = aes == null ? content.ToArray() : aes.CreateEncryptor().TransformFinalBlock(content.ToArray(), 0, (int)content.Length);
+                    WriteEntry(archive, MetadataEntryName, metadata);
+                    using (var entry = archive.CreateEntry(ProjectEntryName).Open())
+                    {
+                        entry.Write(bytes, 0, bytes.Length);
+                    }
                 }
             }
 
@@ -159,7 +179,8 @@ namespace Domain.Core.ProjectManagement
         }
 
         /// <summary>The content of a project package (a zip of the metadata and the project), and the version that wrote it.</summary>
-        private static ProjectPackageContent ReadPackage(Stream stream, out Version version)
+        /// <summary>A protected project is read with the password the user gives (null when the user cancels); a wrong one fails with <see cref="PackageErrors.InvalidSignatureOrPassword"/>.</summary>
+        private static ProjectPackageContent ReadPackage(Stream stream, PasswordRequestCallback passwordRequestCallback, out Version version)
         {
             ZipArchive archive;
             try
@@ -179,9 +200,39 @@ namespace Domain.Core.ProjectManagement
                     throw new InvalidDataException(PackageErrors.MetadataEmpty);
                 }
 
-                version = Version.Parse(ReadEntry<ProjectPackageMetadata>(metadataEntry).Version);
+                var metadata = ReadEntry<ProjectPackageMetadata>(metadataEntry);
+                version = Version.Parse(metadata.Version);
                 var projectEntry = archive.GetEntry(ProjectEntryName) ?? throw new InvalidDataException(PackageErrors.MetadataFileMissing);
-                return ReadEntry<ProjectPackageContent>(projectEntry);
+                if (!metadata.IsProtected)
+                {
+                    var content = ReadEntry<ProjectPackageContent>(projectEntry);
+                    content.Settings.Password = null;
+                    return content;
+                }
+
+                SecureString password = null;
+                var hint = metadata.PasswordHint;
+                if (passwordRequestCallback?.Invoke(out password, ref hint, null) != true)
+                {
+                    return null;
+                }
+
+                try
+                {
+                    using (var aes = CreateAes(password, metadata.Salt))
+                    using (var entry = projectEntry.Open())
+                    using (var decrypted = new CryptoStream(entry, aes.CreateDecryptor(), CryptoStreamMode.Read))
+                    using (var reader = XmlDictionaryReader.CreateBinaryReader(decrypted, XmlDictionaryReaderQuotas.Max))
+                    {
+                        var content = (ProjectPackageContent)CreateSerializer<ProjectPackageContent>().ReadObject(reader);
+                        content.Settings.Password = password;
+                        return content;
+                    }
+                }
+                catch (Exception ex) when (ex is CryptographicException || ex is SerializationException || ex is XmlException)
+                {
+                    throw new InvalidDataException(PackageErrors.InvalidSignatureOrPassword, ex);
+                }
             }
         }
 
@@ -191,9 +242,36 @@ namespace Domain.Core.ProjectManagement
         private static void WriteEntry<T>(ZipArchive archive, string name, T data)
         {
             using (var stream = archive.CreateEntry(name).Open())
-            using (var writer = XmlDictionaryWriter.CreateBinaryWriter(stream))
+            {
+                Write(stream, data);
+            }
+        }
+
+        private static void Write<T>(Stream stream, T data)
+        {
+            using (var writer = XmlDictionaryWriter.CreateBinaryWriter(stream, null, null, false))
             {
                 CreateSerializer<T>().WriteObject(writer, data);
+            }
+        }
+
+        /// <summary>The cipher of a protected project: its key and IV derived from the password and the package's salt.</summary>
+        private static Aes CreateAes(SecureString password, byte[] salt)
+        {
+            var bstr = Marshal.SecureStringToBSTR(password);
+            try
+            {
+                using (var keys = new Rfc2898DeriveBytes(Marshal.PtrToStringBSTR(bstr), salt, 10000))
+                {
+                    var aes = Aes.Create();
+                    aes.Key = keys.GetBytes(32);
+                    aes.IV = keys.GetBytes(16);
+                    return aes;
+                }
+            }
+            finally
+            {
+                Marshal.ZeroFreeBSTR(bstr);
             }
         }
 
@@ -233,6 +311,13 @@ namespace Domain.Core.ProjectManagement
         public string Version { get; set; }
 
         public Guid ProjectId { get; set; }
+
+        /// <summary>Whether the project is written encrypted with the project password.</summary>
+        public bool IsProtected { get; set; }
+
+        public string PasswordHint { get; set; }
+
+        public byte[] Salt { get; set; }
     }
 
     /// <summary>The settings and the objects of a saved project.</summary>
