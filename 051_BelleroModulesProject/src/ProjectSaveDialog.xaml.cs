@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using WPFLocalizeExtension.Extensions;
 using Microsoft.Practices.Unity;
 using Bellero.Infrastructure.Constants;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Dialogs;
 using Bellero.Infrastructure.Helpers;

@@ -6,6 +6,7 @@ namespace Bellero.Modules.Project.ViewModels
     using WPFLocalizeExtension.Extensions;
 
     using Bellero.Infrastructure.Constants;
+    using Localization = Bellero.Infrastructure.Constants.Localization;
 
     /// <summary>
     /// A Class to hold all the link propertie to be used bu Welcome page view. 

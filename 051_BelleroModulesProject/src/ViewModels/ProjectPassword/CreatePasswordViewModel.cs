@@ -8,6 +8,7 @@ using System.Security;
 using System.Text;
 using System.Windows;
 using Bellero.Infrastructure.Constants;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 using Bellero.Infrastructure.Dialogs;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Modules.Project.Constants;
@@ -301,7 +302,7 @@ namespace Bellero.Modules.Project.ViewModels.ProjectPassword
             // mismatch entry for each field, while the returned text keeps both lines. Example: a
             // weak "abc" confirmed as "abd" shows two lines, but GetErrors(Password) holds only
             // the strength message.
-            if (!SecureStringHelper.IsNullOrEmpty(ipv.Password) && !ValidationHelper.IsValidPassword(Password.ConvertToUnsecureString(), ComplexPasswordEnable))
+            if (!SecureStringHelper.IsNullOrEmpty(ipv.Password) && !ValidationHelper.IsValidPassword(SecureStringHelper.ConvertToUnsecureString(Password), ComplexPasswordEnable))
             {
                 message.AppendLine(_passwordStrengthMessage);
                 _errors[nameof(ConfirmPassword)] = new List<string>() { _passwordStrengthMessage };
