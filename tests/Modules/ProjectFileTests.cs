@@ -102,6 +102,34 @@ namespace Bellero.Tests.Modules
             File.Delete(path);
         }
 
+        [Fact]
+        public async Task AProjectWrittenByANewerVersionIsRefusedAndTheOpenProjectStays()
+        {
+            var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
+            var projectService = provider.Resolve<IServiceClientFactory>().GetInstance<IProjectService>();
+            var appEnv = provider.Resolve<IAppEnvService>();
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".vxdz");
+            await projectService.SaveProjectAsync(path, false);
+            projectService.UnlockFile();
+            using (var archive = new System.IO.Compression.ZipArchive(File.Open(path, FileMode.Open), System.IO.Compression.ZipArchiveMode.Update))
+            {
+                archive.GetEntry("Metadata").Delete();
+                using (var writer = System.Xml.XmlDictionaryWriter.CreateBinaryWriter(archive.CreateEntry("Metadata").Open()))
+                {
+                    new System.Runtime.Serialization.DataContractSerializer(typeof(ProjectPackageMetadata)).WriteObject(writer, new ProjectPackageMetadata { Version = "999.0" });
+                }
+            }
+
+            await projectService.CreateProjectAsync(null);
+            var openId = appEnv.CurrentProjectId;
+            var result = await projectService.OpenProjectAsync(path, null, (from, to) => true, null, false);
+
+            Assert.Equal(ProjectOpenState.TooNew, result.Status);
+            Assert.Equal(openId, appEnv.CurrentProjectId);
+            Assert.Null(appEnv.CurrentProjectPath);
+            File.Delete(path);
+        }
+
         private static System.Security.SecureString Secure(string text)
         {
             var secure = new System.Security.SecureString();
