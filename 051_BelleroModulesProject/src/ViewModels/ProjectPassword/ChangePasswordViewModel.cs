@@ -5,7 +5,6 @@ using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Modules.Project.Constants;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.Utilities.Helpers;
 using Bellero.DomainLayer.Interface.Services;
 
 namespace Bellero.Modules.Project.ViewModels.ProjectPassword
