@@ -15,6 +15,7 @@ using Domain.Core.PropertySystem;
 using Domain.Core.UserManagement;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 

@@ -10,6 +10,7 @@ using Bellero.Core;
 using Bellero.Core.Annotations;
 using Bellero.Core.ApplicationServices;
 using Bellero.Core.Controls;
+using Bellero.Core.CutCopyPaste;
 using Bellero.Core.DataVirtualization;
 using Bellero.Core.Events;
 using Bellero.Core.ExplorerManagement;
@@ -17,12 +18,10 @@ using Bellero.Core.ImportExport;
 using Bellero.Core.Localization;
 using Bellero.Core.Password;
 using Bellero.Core.PropertyInspector;
-using Bellero.Core.PropertyInspector.Model;
 using Bellero.Core.TabManagement;
 using Bellero.Core.UndoRedo;
 using Bellero.Modules.UserManagement.Interfaces;
-using Bellero.Modules.UserManagement.RuntimeClient.Extensions;
-using Bellero.Shared.Exceptions;
+using Bellero.Shared;
 using Bellero.Shared.Extensions;
 using Bellero.UI.Shared.Common;
 using Domain.Core.Common;
@@ -673,9 +672,8 @@ namespace Bellero.Modules.UserManagement.ViewModels
             var userSetting       = await service.GetUserSettingAsync().ConfigureAwait(true);
             var isComplexPassword = userSetting.PasswordComplexity == (int) PasswordComplexity.Complex;
 
-            // The name reads inverted: the value is true when every user without a hashed password
-            // passes IsValidPassword, and that result blocks the export; with no such users All
-            // returns true.
+            // The leading ! negates the whole chain: the value is true when some user without a
+            // hashed password fails IsValidPassword, and that blocks the export.
             var isAnyInvalidUser = !(await service.GetByFilterAsync<User>().ToListAsync().ConfigureAwait(true))
                               .Select(user => new
                                               {
@@ -683,7 +681,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
                                               })
                               .Where(g => !g.hasHashedPassword)
                               .Select(g => g.user)
-                              .All(user => ValidatorHelper
+                              .All(user => Bellero.Infrastructure.Helpers.ValidationHelper
                                               .IsValidPassword(user.Password ?? string.Empty, isComplexPassword));
 
             if (isAnyInvalidUser)

@@ -153,5 +153,17 @@ namespace Bellero.Core.DataVirtualization
 
         protected virtual async Task<ICollection<object>> GetPropertyValuesOverrideAsync(PageFilters filters, string property, CancellationToken cancellationToken = default) =>
             await Service.GetPropertyValuesAsync<T>(property, filters, cancellationToken).ToListAsync(cancellationToken).ConfigureAwait(true);
+
+        /// <summary>A source that also names whether deleted objects are shown and the project whose objects it reads (null: every project).</summary>
+        public ItemsSourceProvider(StoreInfo storeInfo, IServiceClientFactory serviceClientFactory, IAppEnvService appEnvService, Func<T, GridViewItem> createItem, bool showDeleted, Guid? projectId)
+            : this(storeInfo, serviceClientFactory, appEnvService, createItem)
+        {
+            ShowDeleted = showDeleted;
+            ProjectId = projectId;
+        }
+
+        public bool ShowDeleted { get; }
+
+        public Guid? ProjectId { get; }
     }
 }

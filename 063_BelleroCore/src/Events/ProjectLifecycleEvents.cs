@@ -53,5 +53,8 @@ namespace Bellero.Core.Events
 
         /// <summary>The objects the view selects once it is open.</summary>
         public IList<NavigationObjectIdentifier> ObjectsToNavigate { get; } = new List<NavigationObjectIdentifier>();
+
+        /// <summary>The navigation comes from an undo or redo: the view shows the restored objects as they are.</summary>
+        public bool IsFromUndoCommand { get; set; }
     }
 }

@@ -60,6 +60,12 @@ namespace Bellero.Core.Password
         public bool IsValidateThroughOkButton { get; set; }
 
         public bool ShowHint { get; set; }
+
+        /// <summary>Whether the user may choose between a simple and a complex password.</summary>
+        public bool IsComboBoxComplexPasswordEnabled { get; set; } = true;
+
+        /// <summary>The rule a new password must follow (a <c>PasswordComplexity</c> value).</summary>
+        public int PasswordComplexity { get; set; }
     }
 
     /// <summary>What the password dialog hands back.</summary>

@@ -289,5 +289,8 @@ namespace Bellero.Core.TabManagement
 
             base.Dispose(disposing);
         }
+
+        /// <summary>The object of the first selected row; null with no selection.</summary>
+        protected Guid? SelectedObjectId => SelectedObjectArgs?.SelectedObjects?.FirstOrDefault()?.UniqueId;
     }
 }

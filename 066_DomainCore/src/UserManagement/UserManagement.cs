@@ -26,6 +26,9 @@ namespace Domain.Core.UserManagement
 
         /// <summary>Whether <see cref="Password"/> holds the hash of the password (a user read from a saved project) rather than the password.</summary>
         public bool HasHashedPassword { get; set; }
+
+        /// <summary>The name of the group <see cref="GroupId"/> names, as the service reads it.</summary>
+        public string GroupName { get; set; }
     }
 
     /// <summary>A group of users that shares their access rights.</summary>
@@ -64,5 +67,11 @@ namespace Domain.Core.UserManagement
     {
         /// <summary>The user settings of the store.</summary>
         Task<UserSettings> GetUserSettingAsync(CancellationToken cancellationToken = default);
+
+        /// <summary>Adds the user groups and users of a security file that the password opens.</summary>
+        Task<UserImportResult> ImportAsync(UserImportParams importParams, CancellationToken cancellationToken = default);
+
+        /// <summary>Writes the user groups and users to a security file that the password locks.</summary>
+        Task<UserExportResult> ExportAsync(UserExportParams exportParams, ProgressReporter progressReporter);
     }
 }
