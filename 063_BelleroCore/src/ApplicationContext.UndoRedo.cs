@@ -191,6 +191,7 @@ namespace Bellero.Core
             var navigation = command.GetViewToNavigate();
             if (navigation != null)
             {
+                navigation.IsFromUndoCommand = true;
                 _eventManager.Publish(navigation);
             }
         }

@@ -65,6 +65,16 @@ namespace Bellero.Tests.Modules
             Assert.Equal("UserEditorView", UserManagementScreenController.UserViewInViewCompositionKey.ViewKey);
         }
 
+        /// <summary>The rule the user editors hold each password to before users leave the project (their export).</summary>
+        [Fact]
+        public void APasswordThatBreaksTheRuleOfTheProjectIsRefused()
+        {
+            Assert.False(Bellero.Infrastructure.Helpers.ValidationHelper.IsValidPassword("ab", false));
+            Assert.True(Bellero.Infrastructure.Helpers.ValidationHelper.IsValidPassword("abc", false));
+            Assert.False(Bellero.Infrastructure.Helpers.ValidationHelper.IsValidPassword("abcdefgh1", true));
+            Assert.True(Bellero.Infrastructure.Helpers.ValidationHelper.IsValidPassword("Abcdefg1!", true));
+        }
+
         private static SecureString Secure(string text)
         {
             var secure = new SecureString();
