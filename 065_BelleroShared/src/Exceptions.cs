@@ -19,5 +19,8 @@ namespace Bellero.Shared
         public static FormatException InvalidFormat(string message, Exception innerException = null) => new FormatException(message, innerException);
 
         public static NotSupportedException NotSupported(string message) => new NotSupportedException(message);
+
+        /// <summary>A key that a lookup table does not hold.</summary>
+        public static System.Collections.Generic.KeyNotFoundException KeyNotFoundException(string key) => new System.Collections.Generic.KeyNotFoundException(key);
     }
 }
