@@ -9,7 +9,6 @@ using Bellero.Core.Events;
 using Bellero.UI.Shared.Common;
 using Domain.Core.Common;
 using Domain.Core.LanguageManagement;
-using Prism.Mvvm;
 
 namespace Bellero.Modules.LanguageTable.ViewModels
 {

@@ -23,6 +23,19 @@ namespace Bellero.Core.Events
     {
         /// <summary>Whether the user changed it in the language table (and not in the application's settings).</summary>
         public bool IsInvokedByLanguageTableSelection { get; set; }
+
+        public SelectedLanguageChangedArgs()
+        {
+        }
+
+        public SelectedLanguageChangedArgs(long languageTableId, bool isInvokedByLanguageTableSelection)
+        {
+            LanguageTableId = languageTableId;
+            IsInvokedByLanguageTableSelection = isInvokedByLanguageTableSelection;
+        }
+
+        /// <summary>The id of the language table now shown.</summary>
+        public long LanguageTableId { get; set; }
     }
 
     /// <summary>Published when the colours of the project's colour set changed.</summary>

@@ -25,7 +25,9 @@ namespace Domain.Core.Common
         Subtype = 4,
 
         /// <summary>Objects a deletion's undo brought back.</summary>
-        UndoDeletion = 5
+        UndoDeletion = 5,
+        Insert = New,
+        UpdateBatch = Update
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>

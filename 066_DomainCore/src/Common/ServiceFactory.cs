@@ -4,7 +4,7 @@ namespace Domain.Core.Common
     public interface IServiceFactory
     {
         /// <summary>The service <typeparamref name="T"/> of the store <paramref name="storeInfo"/>; null names the open project.</summary>
-        T GetService<T>(StoreInfo storeInfo);
+        T GetService<T>(StoreInfo storeInfo = null);
     }
 
     /// <summary>The services of the open project's store, as the domain service provider registers them.</summary>
@@ -17,6 +17,6 @@ namespace Domain.Core.Common
             _domainServiceProvider = domainServiceProvider ?? throw new System.ArgumentNullException(nameof(domainServiceProvider));
         }
 
-        public T GetService<T>(StoreInfo storeInfo) => _domainServiceProvider.GetService<T>();
+        public T GetService<T>(StoreInfo storeInfo = null) => _domainServiceProvider.GetService<T>();
     }
 }

@@ -6,7 +6,8 @@ namespace Domain.Core.Common
     public enum StoreType
     {
         Project,
-        Document
+        Document,
+        RdbmsDatabase = Project
     }
 
     /// <summary>Names the store (the open project, or a document of it) that a view edits; undo/redo and saving go by it.</summary>

@@ -10,21 +10,21 @@ namespace Domain.Core.LanguageManagement
     /// <summary>The languages and texts of the open project; the designer shows texts in the default language, else in the first one.</summary>
     public class LanguageService : StoreService, ILanguageService
     {
-        private Guid? _defaultTableId;
+        private long? _defaultTableId;
 
         public LanguageService(ProjectStore store, IDomainServiceProvider domainServiceProvider)
             : base(store, domainServiceProvider)
         {
         }
 
-        public Task<Guid> GetDefaultTableIdAsync(CancellationToken cancellationToken = default)
+        public Task<long> GetDefaultTableIdAsync(CancellationToken cancellationToken = default)
         {
             var tables = Select<LanguageTable>(null);
-            var id = tables.Any(t => t.UniqueId == _defaultTableId) ? _defaultTableId.Value : tables.FirstOrDefault()?.UniqueId ?? Guid.Empty;
+            var id = tables.Any(t => t.Id == _defaultTableId) ? _defaultTableId.Value : tables.FirstOrDefault()?.Id ?? 0;
             return Task.FromResult(id);
         }
 
-        public Task SetDefaultTableAsync(Guid tableId, CancellationToken cancellationToken = default)
+        public Task SetDefaultTableAsync(long tableId, CancellationToken cancellationToken = default)
         {
             _defaultTableId = tableId;
             return Task.CompletedTask;

@@ -34,9 +34,9 @@ namespace Domain.Core.LanguageManagement
     public interface ILanguageService : IServiceBase
     {
         /// <summary>The id of the language the designer shows texts in.</summary>
-        Task<Guid> GetDefaultTableIdAsync(CancellationToken cancellationToken = default);
+        Task<long> GetDefaultTableIdAsync(CancellationToken cancellationToken = default);
 
-        Task SetDefaultTableAsync(Guid tableId, CancellationToken cancellationToken = default);
+        Task SetDefaultTableAsync(long tableId, CancellationToken cancellationToken = default);
 
         /// <summary>Adds the texts whose id the table does not hold yet and changes the others.</summary>
         Task<ChangeInfoCollection> AddOrUpdateTextAsync(IList<LanguageText> languageTexts, CancellationToken cancellationToken = default);
