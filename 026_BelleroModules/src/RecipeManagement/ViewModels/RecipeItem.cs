@@ -4,6 +4,7 @@ using Domain.Core.RecipeManagement;
 
 namespace Bellero.Modules.RecipeManagement.ViewModels
 {
+    using Recipe = Domain.Core.RecipeManagement.Recipe;
     /// <summary>
     /// Grid row for a recipe; Label and Description go through the base property store, while Id is
     /// read straight from the wrapped object.
