@@ -1,6 +1,5 @@
 #region Directives
 
-using Bellero.Core.Commands;
 using Domain.Core.Common;
 
 #endregion
