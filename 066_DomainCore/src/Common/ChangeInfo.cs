@@ -26,7 +26,9 @@ namespace Domain.Core.Common
 
         /// <summary>Objects a deletion's undo brought back.</summary>
         UndoDeletion = 5,
-        Modified = Update
+        Modified = Update,
+        Insert = New,
+        UpdateBatch = Update
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>
