@@ -1,0 +1,14 @@
+namespace Domain.Core.SystemArchitecture
+{
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// A driver series of the device description, with the models it offers.
+    /// </summary>
+    public class SeriesInfo
+    {
+        public string SeriesName { get; set; }
+
+        public IList<ModelInfo> ModelInfoList { get; set; } = new List<ModelInfo>();
+    }
+}
