@@ -20,7 +20,7 @@ namespace Bellero.Modules.SystemArchitecture.Undo
     /// </summary>
     internal class EquipmentUpdateByPatchCommand : UpdateByPatchUndoCommand<Equipment>
     {
-        private readonly Guid _driverId;
+        private readonly Guid? _driverId;
         private readonly Guid _equipmentId;
         private readonly string _viewKey;
         private readonly string _propertyName;

@@ -172,15 +172,6 @@ namespace Domain.Core.VariableManagement
         }
     }
 
-    /// <summary>A name breaks the naming rules of variables.</summary>
-    public class InvalidNameException : Exception
-    {
-        public InvalidNameException(string message)
-            : base(message)
-        {
-        }
-    }
-
     /// <summary>An array bound lies outside what the data type allows.</summary>
     public class ArrayLimitOutOfRangeException : Exception
     {
