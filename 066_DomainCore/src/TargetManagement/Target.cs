@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Domain.Core.TargetManagement
 {
     /// <summary>What the device description says of a panel.</summary>
@@ -7,5 +9,8 @@ namespace Domain.Core.TargetManagement
 
         /// <summary>The operating system of the panel; empty where the description names none (a PC target).</summary>
         public string TargetOS { get; set; }
+
+        /// <summary>The screen resolutions the panel offers.</summary>
+        public IList<SystemArchitecture.TargetResolution> Resolutions { get; set; } = new List<SystemArchitecture.TargetResolution>();
     }
 }
