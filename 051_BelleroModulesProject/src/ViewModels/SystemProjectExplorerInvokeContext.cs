@@ -1,6 +1,8 @@
 namespace Bellero.Modules.Project.ViewModels
 {
     using System;
+    using System.Threading.Tasks;
+    using Domain.Core.Common;
     using Microsoft.Practices.Prism.PubSubEvents;
     using SE.Swf.T2TSystemEnvironment;
 
@@ -9,10 +11,10 @@ namespace Bellero.Modules.Project.ViewModels
         #region Fields
 
         /// <summary>
-        /// A public field rather than a property. It takes four strings and a flag and returns
-        /// whether the save succeeded.
+        /// A public field rather than a property. It takes the new folder, the project file name and
+        /// the current folder, and returns whether the save succeeded.
         /// </summary>
-        public Func<string, string, string, string, bool, bool> SaveAsCallBack;
+        public Func<string, string, string, Task<bool>> SaveAsCallBack;
 
         #endregion Fields
 
@@ -58,6 +60,11 @@ namespace Bellero.Modules.Project.ViewModels
         }
 
         public SystemFacade SystemFacade
+        {
+            get; set;
+        }
+
+        public IEventManager EventManager
         {
             get; set;
         }
