@@ -11,6 +11,9 @@ namespace Bellero.Core
 
         /// <summary>The domain service <typeparamref name="T"/> for the data of the store <paramref name="storeInfo"/>.</summary>
         T GetInstance<T>(StoreInfo storeInfo);
+
+        /// <summary>Ends when the calls of the services handed out have ended.</summary>
+        System.Threading.Tasks.Task WaitForAllRunningTasks();
     }
 
     /// <summary>Takes each service from the domain service provider that the UI container holds.</summary>
@@ -28,5 +31,8 @@ namespace Bellero.Core
         /// <summary>The domain layer's services serve every open store (the project and its documents) by the store's id.</summary>
         public T GetInstance<T>(StoreInfo storeInfo) =>
             storeInfo == null ? throw new ArgumentNullException(nameof(storeInfo)) : _uiServiceProvider.GetDomainService<T>();
+
+        /// <summary>The domain services end each call before its task is handed back, so no call is left running.</summary>
+        public System.Threading.Tasks.Task WaitForAllRunningTasks() => System.Threading.Tasks.Task.CompletedTask;
     }
 }

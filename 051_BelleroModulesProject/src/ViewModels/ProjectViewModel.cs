@@ -2,18 +2,15 @@ using Bellero.Core;
 using Bellero.Core.Annotations;
 using Bellero.Core.ApplicationServices;
 using Bellero.Core.Events;
-using Bellero.Core.ExtensionPoint;
 using Bellero.Core.Localization;
 using Bellero.Core.Password;
-using Bellero.Core.PropertyChange;
 
 using Bellero.Core.TabManagement;
 using Bellero.Core.TextScripting;
-using Bellero.ExtensionPoints.Localization;
 using Bellero.Logging.Services;
 using Bellero.Modules.Project.Helper;
-using Bellero.Modules.Project.Localization.Resources;
-using Bellero.Modules.Project.Settings;
+using Bellero.Project.Localization;
+using MainLocalizedStrings = Bellero.Main.Localization.LocalizedStrings;
 using Bellero.Modules.Project.Views;
 using Bellero.Shared;
 using Bellero.Shared.Extensions;
@@ -31,9 +28,10 @@ using Domain.Core.PackageManagement;
 using Domain.Core.ProjectManagement;
 using Domain.Core.PropertySystem;
 using SE.Swf;
+using IMessageDialogService = Bellero.Core.ApplicationServices.IMessageDialogService;
+using PasswordWarning = Bellero.Infrastructure.Events.PasswordWarning;
 using SE.Swf.SystemExplorerUI;
 using SE.Swf.T2TSystemEnvironment;
-using SE.Swf.UI;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -51,7 +49,6 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Threading;
 using WPFLocalizeExtension.Engine;
-using Bellero.Modules.Project.Localization;
 using LocalizationProject = Bellero.Project.Localization;
 
 namespace Bellero.Modules.Project.ViewModels
@@ -354,9 +351,9 @@ namespace Bellero.Modules.Project.ViewModels
             }
             else
             {
-                string confirmationTitle = GetFormattedLocalizedText("Bellero.Main.Localization", nameof(LocalizedStrings.MSG_CONFIRMATION_LABEL));
+                string confirmationTitle = GetFormattedLocalizedText("Bellero.Main.Localization", nameof(MainLocalizedStrings.MSG_CONFIRMATION_LABEL));
 
-                string message = GetFormattedLocalizedText("Bellero.Main.Localization", nameof(LocalizedStrings.MSG_SAVE_TRANSFER_CONFIRMATION));
+                string message = GetFormattedLocalizedText("Bellero.Main.Localization", nameof(MainLocalizedStrings.MSG_SAVE_TRANSFER_CONFIRMATION));
                 var messageDialogInfo = new MessageDialogInfo
                 {
                     Message = message,
@@ -457,7 +454,7 @@ namespace Bellero.Modules.Project.ViewModels
                 }
                 catch (SignatureValidationFailedException)
                 {
-                    ShowErrorWithDefaultTitle(LocalizationTextProvider.Default.GetLocalizedText("Bellero.Main.Localization", nameof(LocalizedStrings.MSG_INVALID_SIGNATURE_OPERATION_EXIT)));
+                    ShowErrorWithDefaultTitle(LocalizationTextProvider.Default.GetLocalizedText("Bellero.Main.Localization", nameof(MainLocalizedStrings.MSG_INVALID_SIGNATURE_OPERATION_EXIT)));
                     // A signature failure while creating a project ends the application after the
                     // message.
                     Application.Current.Shutdown();
@@ -643,7 +640,7 @@ namespace Bellero.Modules.Project.ViewModels
 
             // Shown only after a project was converted from an older version.
             var message = LocalizationHelper.Localize(LocalizationProject.LocalizedStrings.MSG_GENERIC_SECURITY_MESSAGE);
-            var title = LocalizationTextProvider.Default.GetLocalizedText("Bellero.Main.Localization", nameof(LocalizedStrings.MSG_INFO_TITLE));
+            var title = LocalizationTextProvider.Default.GetLocalizedText("Bellero.Main.Localization", nameof(MainLocalizedStrings.MSG_INFO_TITLE));
             ShowMessage(title, message, MessageDialogImage.Question);
         }
 
@@ -809,7 +806,7 @@ namespace Bellero.Modules.Project.ViewModels
                 return OpenProject(recentProjectInfo.ProjectPath);
             }
 
-            var title = LocalizationHelper.LocalizeCommon(nameof(LocalizedStrings.MSG_CONFIRMATION_LABEL));
+            var title = LocalizationHelper.LocalizeCommon(nameof(MainLocalizedStrings.MSG_CONFIRMATION_LABEL));
             var message = LocalizationHelper.Localize(nameof(LocalizedStrings.REMOVE_NON_EXISTENT_PROJECT_REMOVE_MESSAGE));
             var result = ShowMessage(title, message, MessageDialogImage.Question, MessageDialogButtonGroup.YesNo, recentProjectInfo.ProjectName);
             if (result == MessageDialogResult.Yes)
@@ -1298,7 +1295,7 @@ namespace Bellero.Modules.Project.ViewModels
 
         private void UpdateSystemProject()
         {
-            var title = LocalizationHelper.LocalizeCommon(nameof(LocalizedStrings.MSG_CONFIRMATION_LABEL));
+            var title = LocalizationHelper.LocalizeCommon(nameof(MainLocalizedStrings.MSG_CONFIRMATION_LABEL));
             var message = LocalizationTextProvider.Default.GetLocalizedText("Bellero.Project.Localization", nameof(LocalizedStrings.MSG_SAVE_CONFIRMATION_SYSTEMPROJECT));
 
             var messageDialogInfo = MessageDialogInfo.Create(message, title, MessageDialogResult.Yes, MessageDialogButtonGroup.YesNoCancel, MessageDialogImage.Question);
@@ -1311,7 +1308,7 @@ namespace Bellero.Modules.Project.ViewModels
 
         private void UnlockSystemProjectOnClosing()
         {
-            var title = LocalizationHelper.LocalizeCommon(nameof(LocalizedStrings.MSG_CONFIRMATION_LABEL));
+            var title = LocalizationHelper.LocalizeCommon(nameof(MainLocalizedStrings.MSG_CONFIRMATION_LABEL));
             var message = LocalizationTextProvider.Default.GetLocalizedText("Bellero.Project.Localization", nameof(LocalizedStrings.MSG_UNLOCK_CONFIRMATION_SYSTEMPROJECT));
 
             var messageDialogInfo = MessageDialogInfo.Create(message, title, MessageDialogResult.Yes, MessageDialogButtonGroup.YesNoCancel, MessageDialogImage.Question);
@@ -1339,7 +1336,7 @@ namespace Bellero.Modules.Project.ViewModels
 
         private void ShowDialogForRepoNotAvailable()
         {
-            var title = LocalizationHelper.LocalizeCommon(nameof(LocalizedStrings.MSG_CONFIRMATION_LABEL));
+            var title = LocalizationHelper.LocalizeCommon(nameof(MainLocalizedStrings.MSG_CONFIRMATION_LABEL));
             var message = LocalizationTextProvider.Default.GetLocalizedText("Bellero.Project.Localization", nameof(LocalizedStrings.MSG_INFO_SVNREPO_NOTAVAILABLE));
             _messageService.ShowMessageDialog(MessageDialogInfo.Create(message, title, MessageDialogResult.Ok, MessageDialogButtonGroup.Ok, MessageDialogImage.Warning));
         }
@@ -1360,8 +1357,8 @@ namespace Bellero.Modules.Project.ViewModels
 
             var messageDialogInfo = new MessageDialogInfo
             {
-                Title = LocalizationHelper.LocalizeCommon(nameof(LocalizedStrings.MSG_CONFIRMATION_LABEL)),
-                Caption = LocalizationHelper.LocalizeCommon(nameof(LocalizedStrings.MSG_SAVE_CONFIRMATION)),
+                Title = LocalizationHelper.LocalizeCommon(nameof(MainLocalizedStrings.MSG_CONFIRMATION_LABEL)),
+                Caption = LocalizationHelper.LocalizeCommon(nameof(MainLocalizedStrings.MSG_SAVE_CONFIRMATION)),
                 Image = MessageDialogImage.Question,
                 DialogButtons = MessageDialogButtonGroup.YesNoCancel,
                 DefaultButton = MessageDialogResult.Yes
@@ -1590,7 +1587,7 @@ namespace Bellero.Modules.Project.ViewModels
             long directorySize = ProjectPathValidationHelper.GetDirectorySize(Path.Combine(fullCurrentProjectPath, projectName));
             var validateFileNameResult = ProjectPathValidationHelper.TryCreateFile(fullPathToBeChecked, projectName, true, directorySize);
 
-            if (validateFileNameResult != FileValidationResult.Ok)
+            if (validateFileNameResult != CreateFileStatus.CanCreate)
             {
                 return false;
             }
@@ -1691,7 +1688,7 @@ namespace Bellero.Modules.Project.ViewModels
 
         private IDisposable ShowProgress(string titleKey, string message = null, bool localizeMessage = false)
         {
-            return _progressService.StartProgress(LocalizationHelper.Localize(titleKey), localizeMessage ? LocalizationHelper.Localize(message) : message, true, cancellable: false);
+            return _progressService.StartProgress(LocalizationHelper.Localize(titleKey), localizeMessage ? LocalizationHelper.Localize(message) : message, true);
         }
 
         /// <summary>

@@ -34,5 +34,8 @@ namespace Bellero.Core.ApplicationServices
         void EnableCloseButton(bool enable);
 
         void SetCloseButtonVisibility(bool visibility);
+
+        /// <summary>Whether the progress window is open.</summary>
+        bool IsRunning { get; }
     }
 }

@@ -61,6 +61,9 @@ namespace Bellero.Core.ApplicationServices
                 Image = image,
                 DialogButtons = dialogButtons
             };
+
+        public static MessageDialogInfo Create(string message, string title, MessageDialogResult defaultButton, MessageDialogButtonGroup dialogButtons, MessageDialogImage image) =>
+            new MessageDialogInfo { Message = message, Title = title, DefaultButton = defaultButton, DialogButtons = dialogButtons, Image = image };
     }
 
     /// <summary>How a message dialog is placed.</summary>

@@ -23,5 +23,24 @@ namespace Bellero.Shared.Extensions
 
             return -1;
         }
+
+        /// <summary>The index of the last item that matches; -1 when none does.</summary>
+        public static int LastIndexOf<T>(this IList<T> items, Func<T, bool> match)
+        {
+            if (items == null)
+            {
+                throw new ArgumentNullException(nameof(items));
+            }
+
+            for (var i = items.Count - 1; i >= 0; i--)
+            {
+                if (match(items[i]))
+                {
+                    return i;
+                }
+            }
+
+            return -1;
+        }
     }
 }

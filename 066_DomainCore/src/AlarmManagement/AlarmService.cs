@@ -18,5 +18,8 @@ namespace Domain.Core.AlarmManagement
         public Task<OperationLog> GetOperationLogAsync(CancellationToken cancellationToken = default) => Task.FromResult(Select<OperationLog>(null).SingleOrDefault());
 
         public Task<SystemErrorGroup> GetSystemErrorGroupAsync(CancellationToken cancellationToken = default) => Task.FromResult(Select<SystemErrorGroup>(null).SingleOrDefault());
+
+        public Task<ChangeInfoCollection> ApplyPatchAsync<T>(IPatch<T> patch, CancellationToken cancellationToken = default) where T : class =>
+            ApplyPatchesAsync(new[] { patch }, cancellationToken);
     }
 }

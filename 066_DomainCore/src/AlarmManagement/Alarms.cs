@@ -94,6 +94,16 @@ namespace Domain.Core.AlarmManagement
         {
             Type = ObjectType.AllAlarm;
         }
+
+        /// <summary>Whether the panel shows the high/low status of the alarms.</summary>
+        public HiLoStatusBehavior HiLoStatusBehavior { get; set; }
+    }
+
+    /// <summary>How the panel shows the high/low status of the alarms.</summary>
+    public enum HiLoStatusBehavior
+    {
+        Show,
+        DoNotShow
     }
 
     /// <summary>The operation log of the project.</summary>

@@ -12,5 +12,7 @@ namespace Domain.Core.AlarmManagement
         Task<OperationLog> GetOperationLogAsync(CancellationToken cancellationToken = default);
 
         Task<SystemErrorGroup> GetSystemErrorGroupAsync(CancellationToken cancellationToken = default);
+
+        Task<ChangeInfoCollection> ApplyPatchAsync<T>(IPatch<T> patch, CancellationToken cancellationToken = default) where T : class;
     }
 }

@@ -45,5 +45,10 @@ namespace Domain.Core.Common
         }
 
         private Guid? _closedStoreId;
+
+        public string BelleRoDataPath => AppDomain.CurrentDomain.BaseDirectory;
+
+        public string ProjectTempPath =>
+            _store.IsOpen ? Path.Combine(Path.GetTempPath(), IsPelteTro ? "Peltetro" : "Zallanex", _store.ProjectId.ToString()) : null;
     }
 }

@@ -79,6 +79,7 @@ namespace Domain.Core.Common
             AddSingleton<ValidationSystem.IValidationDataProviderService, ValidationSystem.ValidationDataProviderService>();
             AddSingleton<SystemArchitecture.IDriverService, SystemArchitecture.DriverService>();
             AddSingleton<PropertySystem.IPropertyObjectFactory, PropertySystem.PropertyObjectFactory>();
+            AddSingleton<ProjectManagement.IDataChangeTracker, ProjectManagement.DataChangeTracker>();
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

@@ -26,5 +26,11 @@ namespace Domain.Core.Common
 
         /// <summary>Marks the store closed before it closes.</summary>
         void MarkStoreAsClosed(StoreInfo storeInfo);
+
+        /// <summary>The folder of the designer's data files (configurations, project templates, drivers).</summary>
+        string BelleRoDataPath { get; }
+
+        /// <summary>The open project's folder in the temporary folder of the brand; null when no project is open.</summary>
+        string ProjectTempPath { get; }
     }
 }

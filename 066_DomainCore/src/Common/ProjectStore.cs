@@ -49,6 +49,7 @@ namespace Domain.Core.Common
                 Objects.AddRange(objects);
                 FilePath = filePath;
                 IsOpen = true;
+                IsChanged = false;
             }
         }
 
@@ -60,7 +61,11 @@ namespace Domain.Core.Common
                 Objects.Clear();
                 FilePath = null;
                 IsOpen = false;
+                IsChanged = false;
             }
         }
+
+        /// <summary>Whether the open project changed since it was opened, created or last saved.</summary>
+        public bool IsChanged { get; internal set; }
     }
 }

@@ -122,6 +122,7 @@ namespace Domain.Core.Common
 
             if (changes.Any())
             {
+                _store.IsChanged = true;
                 _domainServiceProvider.GetService<IEventManager>()?.Publish(new ObjectModifiedEventArgs
                 {
                     ObjectTypes = changes.Select(c => c.ObjectType).Distinct().ToList(),

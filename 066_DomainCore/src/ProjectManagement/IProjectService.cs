@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Domain.Core.Common;
@@ -27,5 +28,8 @@ namespace Domain.Core.ProjectManagement
 
         /// <summary>Lets others write the file of the open project.</summary>
         void UnlockFile();
+
+        /// <summary>The project templates a new project can start from, in the language <paramref name="language"/>.</summary>
+        IEnumerable<ProjectTemplateInfo> GetProjectTemplates(string language);
     }
 }

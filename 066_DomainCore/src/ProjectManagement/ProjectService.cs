@@ -35,6 +35,7 @@ namespace Domain.Core.ProjectManagement
             lock (_store.Settings)
             {
                 patch.ApplyTo(_store.Settings);
+                _store.IsChanged = true;
             }
 
             var change = new ChangeInfo(ChangeType.AnyProperty, _store.Settings.Type, _store.Settings.UniqueId)
@@ -162,6 +163,7 @@ namespace Domain.Core.ProjectManagement
             }
 
             _store.FilePath = fullPath;
+            _store.IsChanged = false;
             return Task.CompletedTask;
         }
 
@@ -176,6 +178,19 @@ namespace Domain.Core.ProjectManagement
         {
             _lockedFile?.Dispose();
             _lockedFile = null;
+        }
+
+        /// <summary>The project files in the designer's "ProjectTemplates" folder, each under its file name.</summary>
+        public IEnumerable<ProjectTemplateInfo> GetProjectTemplates(string language)
+        {
+            var appEnvService = _domainServiceProvider.GetService<IAppEnvService>();
+            var directory = Path.Combine(appEnvService.BelleRoDataPath, "ProjectTemplates");
+            return Directory.Exists(directory)
+                ? Directory.GetFiles(directory, "*" + appEnvService.ProjectFileExtension, SearchOption.TopDirectoryOnly)
+                    .OrderBy(f => f, StringComparer.OrdinalIgnoreCase)
+                    .Select(f => new ProjectTemplateInfo { ProjectTemplateName = Path.GetFileNameWithoutExtension(f), FilePath = f })
+                    .ToList()
+                : new List<ProjectTemplateInfo>();
         }
 
         /// <summary>The content of a project package (a zip of the metadata and the project), and the version that wrote it.</summary>
