@@ -32,6 +32,7 @@ using IMessageDialogService = Bellero.Core.ApplicationServices.IMessageDialogSer
 using PasswordWarning = Bellero.Infrastructure.Events.PasswordWarning;
 using SE.Swf.SystemExplorerUI;
 using SE.Swf.T2TSystemEnvironment;
+using SE.Swf.UI;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
