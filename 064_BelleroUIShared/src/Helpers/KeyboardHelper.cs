@@ -7,5 +7,8 @@ namespace Bellero.UI.Shared.Helpers
     {
         /// <summary>Whether Control is the only modifier key held down.</summary>
         public static bool IsOnlyControl() => Keyboard.Modifiers == ModifierKeys.Control;
+
+        /// <summary>Whether Alt and Control are the only modifier keys held down.</summary>
+        public static bool IsOnlyAltControl() => Keyboard.Modifiers == (ModifierKeys.Alt | ModifierKeys.Control);
     }
 }
