@@ -108,6 +108,11 @@ namespace Bellero.DomainLayer.Interface
         LeaveSaveDialog = NoError,
 
         Undefined = ERROR_CODE + 1,
-        Unapproved
+        Unapproved,
+
+        /// <summary>
+        /// A type pair that the binding maps reject: a binding error
+        /// </summary>
+        NoMatchFound = Error
     }
 }

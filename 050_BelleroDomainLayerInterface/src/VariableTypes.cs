@@ -45,6 +45,7 @@ namespace Bellero.DomainLayer.Interface
         COctetStr,
         COctetsH,
         COctetsH1L2,
-        COctetsL
+        COctetsL,
+        ClickTrigger
     }
 }

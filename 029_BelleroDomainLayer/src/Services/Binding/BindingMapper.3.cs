@@ -251,7 +251,7 @@ namespace Bellero.DomainLayer.Services.Binding
                 {
                     case "BIT":
                         {
-                            return VariableTypes.Bit.ToString();
+                            return VariableTypes.BOOL.ToString();
                         }
                     case "WORD":
                         {

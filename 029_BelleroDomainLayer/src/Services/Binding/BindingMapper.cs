@@ -1,10 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Bellero.ApplicationServices;
-using Bellero.DomainLayer.Io.Files;
-using Bellero.DomainLayer.ObjectTypes;
-using Bellero.DomainLayer.Repository;
-using Bellero.Infrastructure.PersistenceLayer;
 using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Services.Binding
