@@ -113,6 +113,16 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>
         /// A type pair that the binding maps reject: a binding error
         /// </summary>
-        NoMatchFound = Error
+        NoMatchFound = Error,
+
+        /// <summary>
+        /// An error that keeps the project from being built (the alarm validators' error level)
+        /// </summary>
+        BuildError = Error,
+
+        /// <summary>
+        /// A passing result in the variable validators: clears an earlier error of the same key
+        /// </summary>
+        Clear = NoError
     }
 }

@@ -14,6 +14,7 @@ namespace Bellero.DomainLayer.Interface
         IsArray,
         None,
         StructList,
-        Variable
+        Variable,
+        NotSupported
     }
 }

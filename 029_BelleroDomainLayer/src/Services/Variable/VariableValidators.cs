@@ -25,7 +25,7 @@ namespace Bellero.DomainLayer.Services.Variable
         /// </summary>
         internal static readonly IEnumerable<VariableTypes> IndirectUnavailableTypes = new List<Interface.VariableTypes>()
         {
-            Interface.VariableTypes.UnDefined,
+            Interface.VariableTypes.NONE,
             Interface.VariableTypes.STRING,
             Interface.VariableTypes.WSTRING
         };
@@ -107,7 +107,7 @@ namespace Bellero.DomainLayer.Services.Variable
                 }
 
                 var newUDTType = udtTypeService.GetVariableTypeByName(Convert.ToString(value, CultureInfo.InvariantCulture));
-                if (newVarType == VariableTypes.UnDefined)
+                if (newVarType == VariableTypes.NONE)
                 {
                     // An unknown type name is an error only for UDT arrays, UDT structures and
                     // parents. It is also allowed when the UDT type is marked NotSupported, or
@@ -261,7 +261,7 @@ namespace Bellero.DomainLayer.Services.Variable
                             // A non-empty address is sent to the driver only when the data type
                             // parsed to a known type. The address is rejected when the driver
                             // returns anything other than Success.
-                            if (equipment != null && driver != null && !string.IsNullOrEmpty(propertyObjectValue) && (dataType != VariableTypes.UnDefined) && driverService.ValidateDeviceAddress(driver, equipment, dataType, propertyObjectValue) != ResultCode.Success)
+                            if (equipment != null && driver != null && !string.IsNullOrEmpty(propertyObjectValue) && (dataType != VariableTypes.NONE) && driverService.ValidateDeviceAddress(driver, equipment, dataType, propertyObjectValue) != ResultCode.Ok)
                             {
                                 errors.Add(new ErrorIdentifier(ErrorLevels.Error, GetDeviceAddressErrorKey(isSymbol, supportIec)));
                             }
