@@ -1,14 +1,13 @@
 using Bellero.DomainLayer;
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Interface;
-using Bellero.DomainLayer.Interface.Managers;
 using Bellero.DomainLayer.Interface.Models.Alarm;
-using Bellero.DomainLayer.Interface.Models.Page;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Models.Variable;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Alarm;
 using Bellero.DomainLayer.Interface.Services.Variable;
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using System;
@@ -322,7 +321,7 @@ namespace Bellero.DomainLayer.Services.Alarm
     }
 
     /// <summary>
-    /// The allowed deadband range follows the variable's type. For example, cmlInteger allows
+    /// The allowed deadband range follows the variable's type. For example, INT allows
     /// -32768 to 32767. An unknown variable or type records nothing before the cleanup call.
     /// </summary>
     private static IEnumerable<ErrorIdentifier> ValidateDeadBandProperty(object value, IReadOnlyDictionary<string, object> parameter, string propertyName)
@@ -336,40 +335,40 @@ namespace Bellero.DomainLayer.Services.Alarm
       {
         switch (variable.VariableType)
         {
-          case VariableTypes.cmlSByte:
+          case VariableTypes.SINT:
             AlarmValidator.ValidateDeadbandValue<long>(errors, propertyObjectValue, propertyName, (long) sbyte.MinValue, (long) sbyte.MaxValue);
             break;
-          case VariableTypes.cmlByte:
+          case VariableTypes.BYTE:
           // Byte and word share the byte range, 0 to 255.
-          case VariableTypes.cmlWord:
+          case VariableTypes.WORD:
             AlarmValidator.ValidateDeadbandValue<int>(errors, propertyObjectValue, propertyName, 0, (int) byte.MaxValue);
             break;
-          case VariableTypes.cmlInteger:
+          case VariableTypes.INT:
             AlarmValidator.ValidateDeadbandValue<int>(errors, propertyObjectValue, propertyName, (int) short.MinValue, (int) short.MaxValue);
             break;
-          case VariableTypes.cmlUInteger:
-          case VariableTypes.cmlDate:
+          case VariableTypes.UINT:
+          case VariableTypes.DATE:
             AlarmValidator.ValidateDeadbandValue<ulong>(errors, propertyObjectValue, propertyName, 0UL, (ulong) ushort.MaxValue);
             break;
-          case VariableTypes.cmlDInteger:
+          case VariableTypes.DINT:
             AlarmValidator.ValidateDeadbandValue<long>(errors, propertyObjectValue, propertyName, (long) int.MinValue, (long) int.MaxValue);
             break;
-          case VariableTypes.cmlDWord:
-          case VariableTypes.cmlTime:
+          case VariableTypes.DWORD:
+          case VariableTypes.TIME:
             AlarmValidator.ValidateDeadbandValue<ulong>(errors, propertyObjectValue, propertyName, 0UL, (ulong) uint.MaxValue);
             break;
-          case VariableTypes.cmlLInteger:
+          case VariableTypes.LINT:
             AlarmValidator.ValidateDeadbandValue<long>(errors, propertyObjectValue, propertyName, long.MinValue, long.MaxValue);
             break;
-          case VariableTypes.cmlLWord:
-          case VariableTypes.cmlStringPointer:
+          case VariableTypes.LWORD:
+          case VariableTypes.STRING:
             AlarmValidator.ValidateDeadbandValue<ulong>(errors, propertyObjectValue, propertyName, 0UL, ulong.MaxValue);
             break;
-          case VariableTypes.cmlReal:
+          case VariableTypes.REAL:
             // Real uses the float limits, held as double.
             AlarmValidator.ValidateDeadbandValue<double>(errors, propertyObjectValue, propertyName, (double) float.MinValue, (double) float.MaxValue);
             break;
-          case VariableTypes.cmlLReal:
+          case VariableTypes.LREAL:
             AlarmValidator.ValidateDeadbandValue<double>(errors, propertyObjectValue, propertyName, double.MinValue, double.MaxValue);
             break;
         }
@@ -593,40 +592,40 @@ namespace Bellero.DomainLayer.Services.Alarm
       {
         switch (variable.VariableType)
         {
-          case VariableTypes.cmlSByte:
+          case VariableTypes.SINT:
             // The last two values bound this level. The two before them are the starting limits
             // for the order check in AddLevelErrors.
             AlarmValidator.ValidateLevelValue<long>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, long.MinValue, long.MaxValue, (long) sbyte.MinValue, (long) sbyte.MaxValue);
             break;
-          case VariableTypes.cmlByte:
-          case VariableTypes.cmlWord:
+          case VariableTypes.BYTE:
+          case VariableTypes.WORD:
             AlarmValidator.ValidateLevelValue<int>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, 0, int.MaxValue, 0, (int) byte.MaxValue);
             break;
-          case VariableTypes.cmlInteger:
+          case VariableTypes.INT:
             AlarmValidator.ValidateLevelValue<int>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, int.MinValue, int.MaxValue, (int) short.MinValue, (int) short.MaxValue);
             break;
-          case VariableTypes.cmlUInteger:
-          case VariableTypes.cmlDate:
+          case VariableTypes.UINT:
+          case VariableTypes.DATE:
             AlarmValidator.ValidateLevelValue<ulong>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, 0UL, ulong.MaxValue, 0UL, (ulong) ushort.MaxValue);
             break;
-          case VariableTypes.cmlDInteger:
+          case VariableTypes.DINT:
             AlarmValidator.ValidateLevelValue<long>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, long.MinValue, long.MaxValue, (long) int.MinValue, (long) int.MaxValue);
             break;
-          case VariableTypes.cmlDWord:
-          case VariableTypes.cmlTime:
+          case VariableTypes.DWORD:
+          case VariableTypes.TIME:
             AlarmValidator.ValidateLevelValue<ulong>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, 0UL, ulong.MaxValue, 0UL, (ulong) uint.MaxValue);
             break;
-          case VariableTypes.cmlLInteger:
+          case VariableTypes.LINT:
             AlarmValidator.ValidateLevelValue<long>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, long.MinValue, long.MaxValue, long.MinValue, long.MaxValue);
             break;
-          case VariableTypes.cmlLWord:
-          case VariableTypes.cmlStringPointer:
+          case VariableTypes.LWORD:
+          case VariableTypes.STRING:
             AlarmValidator.ValidateLevelValue<ulong>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, 0UL, ulong.MaxValue, 0UL, ulong.MaxValue);
             break;
-          case VariableTypes.cmlReal:
+          case VariableTypes.REAL:
             AlarmValidator.ValidateLevelValue<double>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, double.MinValue, double.MaxValue, (double) float.MinValue, (double) float.MaxValue);
             break;
-          case VariableTypes.cmlLReal:
+          case VariableTypes.LREAL:
             AlarmValidator.ValidateLevelValue<double>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, double.MinValue, double.MaxValue, double.MinValue, double.MaxValue);
             break;
         }

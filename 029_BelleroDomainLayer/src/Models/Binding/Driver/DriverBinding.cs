@@ -4,6 +4,7 @@ namespace Bellero.DomainLayer.Models.Binding.Driver
     using System.Collections.Generic;
     using System.ComponentModel;
 
+    using Bellero.DomainLayer.Interface;
     using Bellero.DomainLayer.Interface.Models.Binding;
     using Bellero.SharedInterfaces.Interfaces;
 

@@ -1,9 +1,7 @@
 using Bellero.DomainLayer.Interface;
-using Bellero.DomainLayer.Interface.Enums;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.Device;
 using Bellero.DomainLayer.Interface.Models.Validations;
-using Bellero.DomainLayer.Interface.Screen;
 using Bellero.DomainLayer.Properties;
 using Bellero.DomainLayer.Services;
 using Bellero.DomainLayer.Services.Binding;

@@ -2,8 +2,6 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.Recipe;
 using Bellero.DomainLayer.Services.Binding;
-using Bellero.DomainLayer.Services.ScreenGeneratorServices;
-using Bellero.Infrastructure.Enum;
 using Bellero.SharedInterfaces.Interfaces;
 using System;
 using System.Collections.Generic;

@@ -5,8 +5,6 @@ using System.Runtime.CompilerServices;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Services.Binding;
 using Bellero.DomainLayer.Interface.Models.Binding;
-using Bellero.DomainLayer.Services.ScreenGeneratorServices;
-using Bellero.Infrastructure.Enum;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.DomainLayer.Interface.Models.Recipe;
 using Bellero.Utilities;

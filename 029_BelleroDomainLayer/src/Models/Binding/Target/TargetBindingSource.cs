@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Models.ScreenDesign;

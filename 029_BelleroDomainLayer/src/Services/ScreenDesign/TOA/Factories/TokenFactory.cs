@@ -30,14 +30,14 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Factories
             // class.
             createTokenFuncDictionary = new Dictionary<TokenTypes, Func<ITokenCreateInformation, TokenNode>>();
 
-            createTokenFuncDictionary.Add(TokenTypes.IfToken, CreateIfToken);
-            createTokenFuncDictionary.Add(TokenTypes.IfElseToken, CreateIfElseToken);
+            createTokenFuncDictionary.Add(TokenTypes.If, CreateIfToken);
+            createTokenFuncDictionary.Add(TokenTypes.IfElse, CreateIfElseToken);
 
-            createTokenFuncDictionary.Add(TokenTypes.AssignmentOperatorToken, CreateAssignmentOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.ArrayCopyOperatorToken, CreateArrayCopyOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.ArraySetOperatorToken, CreateArraySetOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.ToggleOperatorToken, CreateToggleOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.ContentChangeOperatorToken, CreateContentChangeOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.AssignmentOperator, CreateAssignmentOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.ArrayCopyOperator, CreateArrayCopyOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.ArraySetOperator, CreateArraySetOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.ToggleOperator, CreateToggleOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.ContentChangeOperator, CreateContentChangeOperatorToken);
 
             // All the typed binary operators, array operators and ArrayIndexToken share one
             // builder, so they get the same BinaryOperatorToken root with two empty operand
@@ -54,33 +54,33 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Factories
             createTokenFuncDictionary.Add(TokenTypes.DoubleArrayOperatorToken, CreateBinaryOperatorToken);
             createTokenFuncDictionary.Add(TokenTypes.TimeArrayOperatorToken, CreateBinaryOperatorToken);
 
-            createTokenFuncDictionary.Add(TokenTypes.ComparisonOperatorToken, CreateComparisonOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.ComparisonOperator, CreateComparisonOperatorToken);
 
-            createTokenFuncDictionary.Add(TokenTypes.LogicalConditionOperatorToken, CreateLogicalConditionOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.LogicalNotOperatorToken, CreateNotOepratorToken);
+            createTokenFuncDictionary.Add(TokenTypes.LogicalConditionOperator, CreateLogicalConditionOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.NotOperator, CreateNotOepratorToken);
 
-            createTokenFuncDictionary.Add(TokenTypes.InitializeVariableOperatorToken, CreateInitializeVariableOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.RecipeOperatorToken, CreateRecipeOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.ScreenChangeOperatorToken, CreateScreenChangeOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.TrendGraphOperatorToken, CreateTrendGraphOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.BlockTrendOperatorToken, CreateBlockTrendOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.DataLoggingOperatorToken, CreateDataLoggingOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.ExportLogDataOperatorToken, CreateExportLogDataOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.ExternalDeviceOperatorToken, CreateExternalDeviceOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.InitializeVariableOperator, CreateInitializeVariableOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.RecipeOperator, CreateRecipeOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.ScreenChangeOperator, CreateScreenChangeOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.TrendGraphOperator, CreateTrendGraphOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.BlockTrendOperator, CreateBlockTrendOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.DataLoggingOperator, CreateDataLoggingOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.ExportDataLoggingOperator, CreateExportLogDataOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.ExternalDeviceOperator, CreateExternalDeviceOperatorToken);
             createTokenFuncDictionary.Add(TokenTypes.NextPreviousOperatorToken, CreateNextPreviousOperatorToken);
             // PreviousOperatorToken reuses the Next/Previous builder, so both kinds produce the
             // same default tree.
-            createTokenFuncDictionary.Add(TokenTypes.PreviousOperatorToken, CreateNextPreviousOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.PreviousOperator, CreateNextPreviousOperatorToken);
 
-            createTokenFuncDictionary.Add(TokenTypes.VariableVariableToken, CreateVariableVariableToken);
-            createTokenFuncDictionary.Add(TokenTypes.ScreenObjectVariableToken, CreateScreenObjectVariableToken);
-            createTokenFuncDictionary.Add(TokenTypes.TargetConfigurationsVariableToken, CreateTargetConfigurationsVariableToken);
-            createTokenFuncDictionary.Add(TokenTypes.AlarmGroupVariableToken, CreatAlarmGroupVariableToken);
-            createTokenFuncDictionary.Add(TokenTypes.AlarmVariableToken, CreatAlarmVariableToken);
-            createTokenFuncDictionary.Add(TokenTypes.RecipeControlVariableToken, CreatRecipeControlVariableToken);
-            createTokenFuncDictionary.Add(TokenTypes.RecipeVariableToken, CreatRecipeVariableToken);
-            createTokenFuncDictionary.Add(TokenTypes.OperationLogVariableToken, CreatOperationLogVariableToken);
-            createTokenFuncDictionary.Add(TokenTypes.DataLoggingVariableToken, CreatDataLoggingVariableToken);
+            createTokenFuncDictionary.Add(TokenTypes.VariableVariable, CreateVariableVariableToken);
+            createTokenFuncDictionary.Add(TokenTypes.ScreenObjectVariable, CreateScreenObjectVariableToken);
+            createTokenFuncDictionary.Add(TokenTypes.TargetConfigurationsVariable, CreateTargetConfigurationsVariableToken);
+            createTokenFuncDictionary.Add(TokenTypes.AlarmGroupVariable, CreatAlarmGroupVariableToken);
+            createTokenFuncDictionary.Add(TokenTypes.AlarmVariable, CreatAlarmVariableToken);
+            createTokenFuncDictionary.Add(TokenTypes.RecipeControlVariable, CreatRecipeControlVariableToken);
+            createTokenFuncDictionary.Add(TokenTypes.RecipeVariable, CreatRecipeVariableToken);
+            createTokenFuncDictionary.Add(TokenTypes.OperationLogVariable, CreatOperationLogVariableToken);
+            createTokenFuncDictionary.Add(TokenTypes.DataLoggingVariable, CreatDataLoggingVariableToken);
 
 
             // The lambda captures the token type so that one builder can serve several
@@ -88,112 +88,112 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Factories
             // NamedConstantToken.CreateDefault.
             createTokenFuncDictionary.Add(TokenTypes.NamedIntConstantToken, (x) => { return CreateNamedConstantToken(x, TokenTypes.NamedIntConstantToken); });
             createTokenFuncDictionary.Add(TokenTypes.NamedDoubleConstantToken, (x) => { return CreateNamedConstantToken(x, TokenTypes.NamedDoubleConstantToken); });
-            createTokenFuncDictionary.Add(TokenTypes.GlobalActionToken, CreateGlobalActionToken);
+            createTokenFuncDictionary.Add(TokenTypes.GlobalAction, CreateGlobalActionToken);
 
             // Empty
             createTokenFuncDictionary.Add(TokenTypes.ContainerToken, CreateEmptyToken);
 
-            createTokenFuncDictionary.Add(TokenTypes.ContentStatusTriggerToken, CreateContentStatusTriggerToken);
-            createTokenFuncDictionary.Add(TokenTypes.ScreenStatusTriggerToken, CreateScreenStatusTriggerToken);
-            createTokenFuncDictionary.Add(TokenTypes.ObjectVariableChangeTriggerToken, CreateObjectVariableChangeTriggerToken);
-            createTokenFuncDictionary.Add(TokenTypes.VariableVariableChangeTriggerToken, CreateVariableVariableChangeTriggerToken);
-            createTokenFuncDictionary.Add(TokenTypes.VariableUserInputChangeTriggerToken, CreateVariableUserInputChangeTriggerToken);
-            createTokenFuncDictionary.Add(TokenTypes.UserInputTriggerToken, CreateUserInputTriggerToken);
-            createTokenFuncDictionary.Add(TokenTypes.KeypadTriggerToken, CreateKeypadTriggerToken);
-            createTokenFuncDictionary.Add(TokenTypes.GestureTriggerToken, CreateGestureTriggerToken);
-            createTokenFuncDictionary.Add(TokenTypes.RightGestureTriggerToken, CreateRightGestureTriggerToken);
-            createTokenFuncDictionary.Add(TokenTypes.HoverGestureTriggerToken, CreateHoverGestureTriggerToken);
-            createTokenFuncDictionary.Add(TokenTypes.PeriodicTriggerToken, CreatePeriodicTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.ContentStatusTrigger, CreateContentStatusTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.ScreenStatusTrigger, CreateScreenStatusTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.ObjectVariableChangeTrigger, CreateObjectVariableChangeTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.VariableVariableChangeTrigger, CreateVariableVariableChangeTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.VariableUserInputChangeTrigger, CreateVariableUserInputChangeTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.UserInputTrigger, CreateUserInputTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.KeypadTrigger, CreateKeypadTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.GestureTrigger, CreateGestureTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.RightGestureTrigger, CreateRightGestureTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.HoverGestureTrigger, CreateHoverGestureTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.PeriodicTrigger, CreatePeriodicTriggerToken);
 
-            createTokenFuncDictionary.Add(TokenTypes.CompoundStatementsToken, CreateCompoundStatementsToken);
-            createTokenFuncDictionary.Add(TokenTypes.OneLineFreehandToken, CreateOneLineFreehandToken);
-            createTokenFuncDictionary.Add(TokenTypes.ValueChangeTriggerToken, CreateValueChangeTriggerToken);
-            createTokenFuncDictionary.Add(TokenTypes.ConditionTriggerToken, CreateConditionTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.CompoundStatements, CreateCompoundStatementsToken);
+            createTokenFuncDictionary.Add(TokenTypes.OneLineFreehand, CreateOneLineFreehandToken);
+            createTokenFuncDictionary.Add(TokenTypes.ValueChangeTrigger, CreateValueChangeTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.ConditionTrigger, CreateConditionTriggerToken);
 
-            createTokenFuncDictionary.Add(TokenTypes.ResultOperationTriggerToken, CreateResultOperationTriggerToken);
-            createTokenFuncDictionary.Add(TokenTypes.RuntimeApplicationTriggerToken, CreateRuntimeApplicationTriggerToken);
-            createTokenFuncDictionary.Add(TokenTypes.AlarmOccurrenceTriggerToken, CreateAlarmOccurrenceTriggerToken);
-            createTokenFuncDictionary.Add(TokenTypes.InactivityTriggerToken, CreateInactivityTriggerToken);
-            createTokenFuncDictionary.Add(TokenTypes.AlarmStatusChangeTriggerToken, CreateAlarmStatusChangeTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.ResultOperationTrigger, CreateResultOperationTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.RuntimeApplicationTrigger, CreateRuntimeApplicationTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.AlarmOccurrenceTrigger, CreateAlarmOccurrenceTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.InactivityTrigger, CreateInactivityTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.AlarmStatusChangeTrigger, CreateAlarmStatusChangeTriggerToken);
 
-            createTokenFuncDictionary.Add(TokenTypes.ExternalDeviceLowSpaceTriggerToken, CreateExternalDeviceLowSpaceTriggerToken);
-            createTokenFuncDictionary.Add(TokenTypes.LowSpaceInternalTriggerToken, CreateLowSpaceInternalTrigger);
+            createTokenFuncDictionary.Add(TokenTypes.ExternalDeviceLowSpaceTrigger, CreateExternalDeviceLowSpaceTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.LowSpaceInternalTrigger, CreateLowSpaceInternalTrigger);
 
-            createTokenFuncDictionary.Add(TokenTypes.ScheduleYearlyTriggerToken, CreateScheduleYearlyTriggerToken);
-            createTokenFuncDictionary.Add(TokenTypes.ScheduleMonthlyTriggerToken, CreateScheduleMonthlyTriggerToken);
-            createTokenFuncDictionary.Add(TokenTypes.ScheduleWeeklyTriggerToken, CreateScheduleWeeklyTriggerToken);
-            createTokenFuncDictionary.Add(TokenTypes.ScheduleDailyTriggerToken, CreateScheduleDailyTriggerToken);
-            createTokenFuncDictionary.Add(TokenTypes.ScheduleHourlyTriggerToken, CreateScheduleHourlyTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.ScheduleYearlyTrigger, CreateScheduleYearlyTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.ScheduleMonthlyTrigger, CreateScheduleMonthlyTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.ScheduleWeeklyTrigger, CreateScheduleWeeklyTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.ScheduleDailyTrigger, CreateScheduleDailyTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.ScheduleHourlyTrigger, CreateScheduleHourlyTriggerToken);
 
-            createTokenFuncDictionary.Add(TokenTypes.BeepOperatorToken, CreateBeepOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.RuntimeOperatorToken, CreateRuntimeOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.BeepOperator, CreateBeepOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.RuntimeApplicationOperator, CreateRuntimeOperatorToken);
 
-            createTokenFuncDictionary.Add(TokenTypes.AlarmGroupOperatorToken, CreateAlarmGroupOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.AlarmSummaryOperatorToken, CreateAlarmSummaryOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.BlinkOperatorToken, CreateBlinkOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.CancelBlinkOperatorToken, CreateCancelBlinkOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.AlarmGroupOperator, CreateAlarmGroupOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.AlarmSummaryOperator, CreateAlarmSummaryOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.ColorBlinkOperator, CreateBlinkOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.CancelBlinkOperator, CreateCancelBlinkOperatorToken);
 
-            createTokenFuncDictionary.Add(TokenTypes.BoolAssignmentOperatorToken, CreateboolOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.StringAssignmentOperatorToken, CreateStringOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.DelayOperatorToken, CreateDelayOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.DriverTalvizaOperatorToken, CreateDriverTalvizaOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.PictureDisplayChangeOperatorToken, CreatePictureDisplayChangeOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.SlideFrameChangeOperatorToken, CreateSlideFrameChangeOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.DataDisplayInputModeChangeOperatorToken, CreateDataDisplayInputModeChangeOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.LaunchApplicationOperatorToken, CreateLaunchApplicationOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.LaunchControlPanelOperatorToken, CreateLaunchControlPanelOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.FileManagementOperatorToken, CreateFileManagementOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.BoolAssignmentOperator, CreateboolOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.StringAssignmentOperator, CreateStringOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.DelayOperator, CreateDelayOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.DriverTalvizaOperator, CreateDriverTalvizaOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.ChangePictureDisplayOperator, CreatePictureDisplayChangeOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.ChangeSlideFrameOperator, CreateSlideFrameChangeOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.DataDisplayOperator, CreateDataDisplayInputModeChangeOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.PCApplicationOperator, CreateLaunchApplicationOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.LaunchControlPanelOperator, CreateLaunchControlPanelOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.FileManagement, CreateFileManagementOperatorToken);
 
-            createTokenFuncDictionary.Add(TokenTypes.ExportAlarmDataOperatorToken, CreateExportAlarmDataOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.InternalStorageOperatorToken, CreateInternalStorageOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.ExportAlarmDataOperator, CreateExportAlarmDataOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.InternalStorageOperator, CreateInternalStorageOperatorToken);
 
-            createTokenFuncDictionary.Add(TokenTypes.ArrayOperatorToken, CreateArrayToken);
+            createTokenFuncDictionary.Add(TokenTypes.ArrayOperator, CreateArrayToken);
 
-            createTokenFuncDictionary.Add(TokenTypes.SecurityOperatorToken, CreateSecurityOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.LanguageChangeOperatorToken, CreateLanguageChangeOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.ExportOperationLogOperatorToken, CreateExportOperationLogOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.LogCustomMessageOperatorToken, CreateLogCustomMessageOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.ClearOperationLogOperatorToken, CreateClearOperationLogOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.WebBrowserOperatorToken, CreateWebBrowserOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.DebugPrintOperatorToken, CreateDebugPrintOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.CancelOperatorToken, CreateCancelOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.SecurityOperator, CreateSecurityOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.LanguageChangeOperator, CreateLanguageChangeOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.ExportOperationLogOperator, CreateExportOperationLogOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.LogCustomMessageOperator, CreateLogCustomMessageOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.ClearOperationLogOperator, CreateClearOperationLogOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.WebBrowser, CreateWebBrowserOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.DebugPrintOperator, CreateDebugPrintOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.CancelOperator, CreateCancelOperatorToken);
            
-            createTokenFuncDictionary.Add(TokenTypes.OperationResultToken, CreateOperationResultToken);
+            createTokenFuncDictionary.Add(TokenTypes.OperationResult, CreateOperationResultToken);
 
             // Single-argument math functions get one empty operand child and two-argument ones get
             // two; moving a function between the Single and Double builders changes how many
             // operands the default tree offers.
-            createTokenFuncDictionary.Add(TokenTypes.MathExpressionAbsToken, (x) => CreateMathExpressionSingleToken(x, TokenTypes.MathExpressionAbsToken));
-            createTokenFuncDictionary.Add(TokenTypes.MathExpressionAcosToken, (x) => CreateMathExpressionSingleToken(x, TokenTypes.MathExpressionAcosToken));
-            createTokenFuncDictionary.Add(TokenTypes.MathExpressionAsinToken, (x) => CreateMathExpressionSingleToken(x, TokenTypes.MathExpressionAsinToken));
-            createTokenFuncDictionary.Add(TokenTypes.MathExpressionAtanToken, (x) => CreateMathExpressionSingleToken(x, TokenTypes.MathExpressionAtanToken));
+            createTokenFuncDictionary.Add(TokenTypes.Abs, (x) => CreateMathExpressionSingleToken(x, TokenTypes.Abs));
+            createTokenFuncDictionary.Add(TokenTypes.Acos, (x) => CreateMathExpressionSingleToken(x, TokenTypes.Acos));
+            createTokenFuncDictionary.Add(TokenTypes.Asin, (x) => CreateMathExpressionSingleToken(x, TokenTypes.Asin));
+            createTokenFuncDictionary.Add(TokenTypes.Atan, (x) => CreateMathExpressionSingleToken(x, TokenTypes.Atan));
             createTokenFuncDictionary.Add(TokenTypes.MathExpressionAtan2Token, (x) => CreateMathExpressionDoubleToken(x, TokenTypes.MathExpressionAtan2Token));
-            createTokenFuncDictionary.Add(TokenTypes.MathExpressionCeilToken, (x) => CreateMathExpressionSingleToken(x, TokenTypes.MathExpressionCeilToken));
-            createTokenFuncDictionary.Add(TokenTypes.MathExpressionCosToken, (x) => CreateMathExpressionSingleToken(x, TokenTypes.MathExpressionCosToken));
-            createTokenFuncDictionary.Add(TokenTypes.MathExpressionExpToken, (x) => CreateMathExpressionSingleToken(x, TokenTypes.MathExpressionExpToken));
-            createTokenFuncDictionary.Add(TokenTypes.MathExpressionFloorToken, (x) => CreateMathExpressionSingleToken(x, TokenTypes.MathExpressionFloorToken));
-            createTokenFuncDictionary.Add(TokenTypes.MathExpressionIeeeRemainderToken, (x) => CreateMathExpressionDoubleToken(x, TokenTypes.MathExpressionIeeeRemainderToken));
-            createTokenFuncDictionary.Add(TokenTypes.MathExpressionLogToken, (x) => CreateMathExpressionSingleToken(x, TokenTypes.MathExpressionLogToken));
-            createTokenFuncDictionary.Add(TokenTypes.MathExpressionMaxToken, (x) => CreateMathExpressionDoubleToken(x, TokenTypes.MathExpressionMaxToken));
-            createTokenFuncDictionary.Add(TokenTypes.MathExpressionMinToken, (x) => CreateMathExpressionDoubleToken(x, TokenTypes.MathExpressionMinToken));
+            createTokenFuncDictionary.Add(TokenTypes.Ceil, (x) => CreateMathExpressionSingleToken(x, TokenTypes.Ceil));
+            createTokenFuncDictionary.Add(TokenTypes.Cos, (x) => CreateMathExpressionSingleToken(x, TokenTypes.Cos));
+            createTokenFuncDictionary.Add(TokenTypes.Exp, (x) => CreateMathExpressionSingleToken(x, TokenTypes.Exp));
+            createTokenFuncDictionary.Add(TokenTypes.Floor, (x) => CreateMathExpressionSingleToken(x, TokenTypes.Floor));
+            createTokenFuncDictionary.Add(TokenTypes.IEEEremainder, (x) => CreateMathExpressionDoubleToken(x, TokenTypes.IEEEremainder));
+            createTokenFuncDictionary.Add(TokenTypes.Log, (x) => CreateMathExpressionSingleToken(x, TokenTypes.Log));
+            createTokenFuncDictionary.Add(TokenTypes.Max, (x) => CreateMathExpressionDoubleToken(x, TokenTypes.Max));
+            createTokenFuncDictionary.Add(TokenTypes.Min, (x) => CreateMathExpressionDoubleToken(x, TokenTypes.Min));
             createTokenFuncDictionary.Add(TokenTypes.MathExpressionSignToken, (x) => CreateMathExpressionSingleToken(x, TokenTypes.MathExpressionSignToken));
-            createTokenFuncDictionary.Add(TokenTypes.MathExpressionSinToken, (x) => CreateMathExpressionSingleToken(x, TokenTypes.MathExpressionSinToken));
-            createTokenFuncDictionary.Add(TokenTypes.MathExpressionSqrtToken, (x) => CreateMathExpressionSingleToken(x, TokenTypes.MathExpressionSqrtToken));
-            createTokenFuncDictionary.Add(TokenTypes.MathExpressionTanToken, (x) => CreateMathExpressionSingleToken(x, TokenTypes.MathExpressionTanToken));
+            createTokenFuncDictionary.Add(TokenTypes.Sin, (x) => CreateMathExpressionSingleToken(x, TokenTypes.Sin));
+            createTokenFuncDictionary.Add(TokenTypes.Sqrt, (x) => CreateMathExpressionSingleToken(x, TokenTypes.Sqrt));
+            createTokenFuncDictionary.Add(TokenTypes.Tan, (x) => CreateMathExpressionSingleToken(x, TokenTypes.Tan));
             // NamedDoubleConstantTagToken is built by the named-constant builder, not the math
             // builders, so it has no children.
             createTokenFuncDictionary.Add(TokenTypes.NamedDoubleConstantTagToken, (x) => CreateNamedConstantToken(x, TokenTypes.NamedDoubleConstantTagToken));
             createTokenFuncDictionary.Add(TokenTypes.MathExpressionLogBsToken, (x) => CreateMathExpressionDoubleToken(x, TokenTypes.MathExpressionLogBsToken));
             // Random is registered with the single-operand builder, so its default tree has one
             // operand child.
-            createTokenFuncDictionary.Add(TokenTypes.MathExpressionRandomToken, (x) => CreateMathExpressionSingleToken(x, TokenTypes.MathExpressionRandomToken));
+            createTokenFuncDictionary.Add(TokenTypes.Random, (x) => CreateMathExpressionSingleToken(x, TokenTypes.Random));
 
-            createTokenFuncDictionary.Add(TokenTypes.PhysicalKeyTriggerToken, CreatePhysicalKeyTriggerToken);
-            createTokenFuncDictionary.Add(TokenTypes.PhysicalLEDOperatorToken, CreatePhysicalLEDOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.PhysicalKeyTrigger, CreatePhysicalKeyTriggerToken);
+            createTokenFuncDictionary.Add(TokenTypes.PhysicalLedOperator, CreatePhysicalLEDOperatorToken);
 
-            createTokenFuncDictionary.Add(TokenTypes.SelfDownloadToken, CreateSelfDownloadToken);
+            createTokenFuncDictionary.Add(TokenTypes.SelfDownload, CreateSelfDownloadToken);
 
-            createTokenFuncDictionary.Add(TokenTypes.CastExpressionToken, CreateCastExpressionToken);
+            createTokenFuncDictionary.Add(TokenTypes.Cast, CreateCastExpressionToken);
         }
 
         /// <summary>
@@ -632,7 +632,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Factories
         /// </summary>
         private static TokenNode CreateGestureTriggerToken(ITokenCreateInformation info)
         {
-            return CreateGestureTriggerToken(info, TokenTypes.GestureTriggerToken);
+            return CreateGestureTriggerToken(info, TokenTypes.GestureTrigger);
         }
 
         private static TokenNode CreateGlobalActionToken(ITokenCreateInformation info)
@@ -644,7 +644,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Factories
 
         private static TokenNode CreateHoverGestureTriggerToken(ITokenCreateInformation info)
         {
-            return CreateGestureTriggerToken(info, TokenTypes.HoverGestureTriggerToken);
+            return CreateGestureTriggerToken(info, TokenTypes.HoverGestureTrigger);
         }
 
         private static TokenNode CreateInactivityTriggerToken(ITokenCreateInformation info)
@@ -878,7 +878,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Factories
 
         private static TokenNode CreateRightGestureTriggerToken(ITokenCreateInformation info)
         {
-            return CreateGestureTriggerToken(info, TokenTypes.RightGestureTriggerToken);
+            return CreateGestureTriggerToken(info, TokenTypes.RightGestureTrigger);
         }
 
         private static TokenNode CreateRuntimeApplicationTriggerToken(ITokenCreateInformation arg)

@@ -62,9 +62,9 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Factories
                     return resultOperationTrigger;
                 case TokenTypes.RuntimeApplicationTrigger:
                     return new RuntimeApplicationTriggerToken(parent, data);
-                case TokenTypes.ScreenStatusChangeTrigger:
+                case TokenTypes.ScreenStatusTrigger:
                     return new ScreenStatusTriggerToken(parent, data);
-                case TokenTypes.ContentStatusChangeTrigger:
+                case TokenTypes.ContentStatusTrigger:
                     return new ContentStatusTriggerToken(parent, data);
                 case TokenTypes.AlarmOccurrenceTrigger:
                     // This constructor takes the service and root object directly instead of

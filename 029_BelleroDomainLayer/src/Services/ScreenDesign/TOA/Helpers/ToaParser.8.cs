@@ -49,15 +49,15 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
 
             private static void AddBinaryOperatorToken()
             {
-                creatorTable.Add("Add", (t, d) => new BinaryOperatorToken(TokenTypes.ArithmeticAddition, t, d));
-                creatorTable.Add("Sub", (t, d) => new BinaryOperatorToken(TokenTypes.ArithmeticSubtraction, t, d));
-                creatorTable.Add("Mul", (t, d) => new BinaryOperatorToken(TokenTypes.ArithmeticMultiplication, t, d));
-                creatorTable.Add("Div", (t, d) => new BinaryOperatorToken(TokenTypes.ArithmeticDivision, t, d));
-                creatorTable.Add("Mod", (t, d) => new BinaryOperatorToken(TokenTypes.ArithmeticModulo, t, d));
+                creatorTable.Add("Add", (t, d) => new BinaryOperatorToken(TokenTypes.AddOperator, t, d));
+                creatorTable.Add("Sub", (t, d) => new BinaryOperatorToken(TokenTypes.SubOperator, t, d));
+                creatorTable.Add("Mul", (t, d) => new BinaryOperatorToken(TokenTypes.MulOperator, t, d));
+                creatorTable.Add("Div", (t, d) => new BinaryOperatorToken(TokenTypes.DivOperator, t, d));
+                creatorTable.Add("Mod", (t, d) => new BinaryOperatorToken(TokenTypes.ModOperator, t, d));
 
-                creatorTable.Add("And", (t, d) => new BinaryOperatorToken(TokenTypes.LogicalAnd, t, d));
-                creatorTable.Add("Or", (t, d) => new BinaryOperatorToken(TokenTypes.LogicalOr, t, d));
-                creatorTable.Add("Xor", (t, d) => new BinaryOperatorToken(TokenTypes.LogicalXor, t, d));
+                creatorTable.Add("And", (t, d) => new BinaryOperatorToken(TokenTypes.AndOperator, t, d));
+                creatorTable.Add("Or", (t, d) => new BinaryOperatorToken(TokenTypes.OrOperator, t, d));
+                creatorTable.Add("Xor", (t, d) => new BinaryOperatorToken(TokenTypes.XorOperator, t, d));
 
                 // Besides the shifts, this call also registers Comparison, LogicalCondition and
                 // Not, so it must run for those types to have creators.
@@ -94,9 +94,9 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
 
             private static void AddShiftOperatorToken()
             {
-                creatorTable.Add("<<", (t, d) => new BinaryOperatorToken(TokenTypes.ShiftLeft, t, d));
-                creatorTable.Add(">>", (t, d) => new BinaryOperatorToken(TokenTypes.ShiftRightArithmetic, t, d));
-                creatorTable.Add(">>>", (t, d) => new BinaryOperatorToken(TokenTypes.ShiftRightLogical, t, d));
+                creatorTable.Add("<<", (t, d) => new BinaryOperatorToken(TokenTypes.LeftShiftOperator, t, d));
+                creatorTable.Add(">>", (t, d) => new BinaryOperatorToken(TokenTypes.RightShiftOperator, t, d));
+                creatorTable.Add(">>>", (t, d) => new BinaryOperatorToken(TokenTypes.UnsignedRightShiftOperator, t, d));
 
                 creatorTable.Add("Comparison", (t, d) => new ComparisonOperatorToken(t, d));
                 creatorTable.Add("LogicalCondition", (t, d) => new LogicalConditionOperatorToken(t, d));
