@@ -108,6 +108,21 @@ namespace Bellero.DomainLayer.Interface
         LeaveSaveDialog = NoError,
 
         Undefined = ERROR_CODE + 1,
-        Unapproved
+        Unapproved,
+
+        /// <summary>
+        /// A type pair that the binding maps reject: a binding error
+        /// </summary>
+        NoMatchFound = Error,
+
+        /// <summary>
+        /// An error that keeps the project from being built (the alarm validators' error level)
+        /// </summary>
+        BuildError = Error,
+
+        /// <summary>
+        /// A passing result in the variable validators: clears an earlier error of the same key
+        /// </summary>
+        Clear = NoError
     }
 }
