@@ -85,18 +85,18 @@ namespace Bellero.LanreLix.Classes
                 using (var archive = Package.Open(path, FileMode.Open, FileAccess.Read))
                 {
                     // Order matters: "/project/Project.XML" is tested before the root
-                    // "/Project.XML", so an archive with both counts as Imagine.
+                    // "/Project.XML", so an archive with both counts as Legacy.
                     if (archive.PartExists(new Uri(@"/project/Project.XML", UriKind.Relative)))
                     {
-                        projectType = ProjectType.Imagine;
+                        projectType = ProjectType.Legacy;
                     }
                     else if (archive.PartExists(new Uri(@"/Project.dat", UriKind.Relative)))
                     {
-                        projectType = ProjectType.RsView32;
+                        projectType = ProjectType.Current;
                     }
                     else if (archive.PartExists(new Uri(@"/Project.XML", UriKind.Relative)))
                     {
-                        projectType = ProjectType.RsViewMachineEdition;
+                        projectType = ProjectType.Unsupported;
                     }
                 }
             }

@@ -103,7 +103,7 @@ namespace BRASANOUtility.Classes.Commands
 				{
 					// A legacy project is read first, then loaded with a null path into the BRASANO
 					// model and migrated. A failed BRASANO load still runs the migration step.
-					case ProjectType.UG2:
+					case ProjectType.Legacy:
 						loadSuccessful = Program.BrasanoMigrate.LoadLegacyProject(Program.SourceProjectPath);
 						if (loadSuccessful)
 						{
@@ -114,11 +114,11 @@ namespace BRASANOUtility.Classes.Commands
 						}
 						break;
 
-					case ProjectType.BRASANO:
+					case ProjectType.Current:
 						loadSuccessful = Program.BrasanoMigrate.LoadBRASANOProject(Program.SourceProjectPath, Program.DomainLayer);
 						break;
 
-					case ProjectType.Obsolete:
+					case ProjectType.Unsupported:
 						ConsoleLogger.Log(EventLogEntryType.Error, "This project version is too old. Please convert to 2.4.3 version at least to be supported.");
 						break;
 

@@ -349,7 +349,7 @@ namespace Bellero.LanreLix.Classes.V30
                 return;
             }
 
-            var boolAlarm = this._domainLayer.ProjectService.TargetService.AlarmService.CreateBoolAlarm(alarmGroup);
+            var boolAlarm = this._domainLayer.ProjectService.TargetService.AlarmService.CreateBoolAlarm(alarmGroup, AddedAlarmType.NewAlarms);
 
             // GetAlarmTypeEnum accepts only HiHi, Hi, Lo and LoLo. Any other ThresholdType throws
             // and aborts the migration.
@@ -395,7 +395,7 @@ namespace Bellero.LanreLix.Classes.V30
                     var alarmGroup = this._domainLayer.ProjectService.TargetService.AlarmService.AlarmGroups.FirstOrDefault(x => x.Name == alarmGroupName);
                     if (alarmGroup != null)
                     {
-                        var levelAlarm = this._domainLayer.ProjectService.TargetService.AlarmService.CreateLevelAlarm(alarmGroup);
+                        var levelAlarm = this._domainLayer.ProjectService.TargetService.AlarmService.CreateLevelAlarm(alarmGroup, AddedAlarmType.NewAlarms);
                         levelAlarm.AlarmType = this.GetAlarmTypeEnum(alarmType);
 
                         var levelAlarmMsgItem = levelAlarm.Properties.FirstOrDefault(x => x.Name == "Message");

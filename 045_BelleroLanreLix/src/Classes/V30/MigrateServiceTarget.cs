@@ -268,7 +268,7 @@ namespace Bellero.LanreLix.Classes.V30
                         // on the machine.
                         if (DateTime.TryParse(node.Value, out dateTime))
                         {
-                            outValue = dateTime.ToUnixTime();
+                            outValue = UnixTime.ToUnixTime(dateTime);
                         }
                     }
                     else if (mapping.FromType == "TIME_OF_DAY")

@@ -423,8 +423,8 @@ namespace Bellero.LanreLix.Classes.V30
                     object toBindingType = converterData.Properties["ToType"];
                     int toObjType;
                     // The flag is set only when the converter's ToType property parses as an
-                    // integer equal to BindingObjectType.LanguageTable.
-                    if (toBindingType != null && int.TryParse(toBindingType.ToString(), out toObjType) && (BindingObjectType)toObjType == BindingObjectType.LanguageTable)
+                    // integer equal to BindingSourceType.LanguageTable.
+                    if (toBindingType != null && int.TryParse(toBindingType.ToString(), out toObjType) && (BindingSourceType)toObjType == BindingSourceType.LanguageTable)
                     {
                         isLanguageTable = true;
                     }

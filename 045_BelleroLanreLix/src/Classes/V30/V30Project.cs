@@ -107,14 +107,14 @@ namespace Bellero.LanreLix.Classes.V30
             m_oDomainLayer.ProjectService.TargetService.VariableService.Save();
             // Variables and screens are saved before the project itself so the project save writes
             // out their current state.
-            m_oDomainLayer.ProjectService.TargetService.ScreenService.Save();
+            m_oDomainLayer.ProjectService.TargetService.ScreenService.Save(ApplicationEnvService.CurrentSimulationPath);
 
             // save project
-            m_oDomainLayer.ProjectService.Save();
+            m_oDomainLayer.ProjectService.Save(ApplicationEnvService.CurrentProjectFullFilePath, false);
             #endregion
 
             // Generate simulation files.
-            m_oDomainLayer.ProjectService.Generate(ApplicationEnvService.CurrentSimulationPath);
+            m_oDomainLayer.ProjectService.Generate(ApplicationEnvService.CurrentSimulationPath, false);
             // collect all assemblies
             m_oDomainLayer.SimulationService.Collect(ApplicationEnvService.CurrentSimulationPath);
 
@@ -184,7 +184,7 @@ namespace Bellero.LanreLix.Classes.V30
             // save variable
             m_oDomainLayer.ProjectService.TargetService.VariableService.Save();
             // save the symbol library
-            m_oDomainLayer.ProjectService.TargetService.ScreenService.Save();
+            m_oDomainLayer.ProjectService.TargetService.ScreenService.Save(null);
             // save project
             m_oDomainLayer.ProjectService.Save(ApplicationEnvService.CurrentProjectFullFilePath, false);
             #endregion

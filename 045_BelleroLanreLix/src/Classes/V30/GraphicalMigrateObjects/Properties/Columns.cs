@@ -27,7 +27,7 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
             var columnsList = new List<object>();
             // With no source columns, the loop below does not run, so the default column is the
             // only entry.
-            if (!columnNodes.Any())
+            if (!columnNodes.Cast<XPathNavigator>().Any())
             {
                 columnsList.Add(GetDefaultColumn());
                 Helper.Log(EventLogEntryType.Information, "3.0 requires atleast one column to be selected for Alarm Summary. Default 'Date' column is added in migration");
@@ -166,7 +166,7 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
 
         private IDictionary<string, object> MigrateContentTextHorizontalAlignment(XPathNavigator column, out bool textAlignmentOverride)
         {
-            var horizontalAlignment = SelectNode(column, "{ContentTextLayout}/Layout/{HorizontalAlignment}");
+            var horizontalAlignment = column.SelectNode("{ContentTextLayout}/Layout/{HorizontalAlignment}");
             // Bound alignments are copied through as they are and always mark an override. Literal
             // values are parsed and mapped, and a value that is not an integer throws.
             if (horizontalAlignment.InnerXml.Contains("Binding"))
@@ -184,7 +184,7 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
 
         private IDictionary<string, object> MigrateContentTextVerticalAlignment(XPathNavigator column, out bool textAlignmentOverride)
         {
-            var verticalAlignment = SelectNode(column, "{ContentTextLayout}/Layout/{VerticalAlignment}");
+            var verticalAlignment = column.SelectNode("{ContentTextLayout}/Layout/{VerticalAlignment}");
             if (verticalAlignment.InnerXml.Contains("Binding"))
             {
                 textAlignmentOverride = true;
@@ -205,7 +205,7 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
 
         private IDictionary<string, object> MigrateTitleTextHorizontalAlignment(XPathNavigator column, out bool textAlignmentOverride)
         {
-            var horizontalAlignment = SelectNode(column, "{TitleTextLayout}/Layout/{HorizontalAlignment}");
+            var horizontalAlignment = column.SelectNode("{TitleTextLayout}/Layout/{HorizontalAlignment}");
             if (horizontalAlignment.InnerXml.Contains("Binding"))
             {
                 textAlignmentOverride = true;
@@ -222,7 +222,7 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
 
         private IDictionary<string, object> MigrateTitleTextVerticalAlignment(XPathNavigator column, out bool textAlignmentOverride)
         {
-            var verticalAlignment = SelectNode(column, "{TitleTextLayout}/Layout/{VerticalAlignment}");
+            var verticalAlignment = column.SelectNode("{TitleTextLayout}/Layout/{VerticalAlignment}");
             if (verticalAlignment.InnerXml.Contains("Binding"))
             {
                 textAlignmentOverride = true;
@@ -238,7 +238,7 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
 
         private IDictionary<string, object> MigrateWidth(XPathNavigator column)
         {
-            var widthNavigator = SelectNode(column, "{Width}");
+            var widthNavigator = column.SelectNode("{Width}");
             double width;
             // Numeric widths are rounded to whole numbers, for example "120.6" becomes "121". Text
             // that is not numeric is kept verbatim.

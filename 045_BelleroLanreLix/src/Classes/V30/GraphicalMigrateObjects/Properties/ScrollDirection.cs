@@ -19,8 +19,8 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
         {
             // Absolute paths are read from the document root. A missing node or text other than a
             // boolean throws.
-            var scrollH = bool.Parse(SelectNode(PropertyNavigator, "/SoImagine/Services/Panel/Property[@ID='ScrollH']").Value);
-            var scrollV = bool.Parse(SelectNode(PropertyNavigator, "/SoImagine/Services/Panel/Property[@ID='ScrollV']").Value);
+            var scrollH = bool.Parse(PropertyNavigator.SelectNode("/SoImagine/Services/Panel/Property[@ID='ScrollH']").Value);
+            var scrollV = bool.Parse(PropertyNavigator.SelectNode("/SoImagine/Services/Panel/Property[@ID='ScrollV']").Value);
             int value = 0;
 
             if (!scrollH)
