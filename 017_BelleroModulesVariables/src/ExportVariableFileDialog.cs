@@ -10,8 +10,8 @@ using WPFLocalizeExtension.Extensions;
 
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Constants;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 using Bellero.Infrastructure.Dialogs;
-using SE.Swf.SharedKernel;
 using Bellero.Utilities;
 
 namespace Bellero.Modules.Variables

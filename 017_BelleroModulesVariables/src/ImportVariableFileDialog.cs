@@ -5,6 +5,7 @@ using System.Windows.Forms;
 
 using Microsoft.Practices.Unity;
 using Bellero.Infrastructure.Constants;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Infrastructure.Helpers;
 using FileDialogExtenders;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Bellero.DomainLayer.Interface.Models.Device;
 using Bellero.Utilities;
 using FileDialogExtenders;
-using SE.Swf.SharedKernel.Interfaces;
 
 namespace Bellero.Modules.Variables.Views
 {
