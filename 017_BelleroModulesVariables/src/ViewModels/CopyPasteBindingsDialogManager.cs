@@ -1,7 +1,6 @@
 using Bellero.Core.ApplicationServices;
 using Bellero.Modules.Variables.Views;
 using Bellero.UI.Shared.Common;
-using Bellero.UI.Shared.Constants;
 using System.Collections.Generic;
 using System.Windows;
 using Bellero.Core.Localization;
