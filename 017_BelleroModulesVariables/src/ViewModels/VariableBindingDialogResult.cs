@@ -2,7 +2,6 @@ using Bellero.Core;
 using Bellero.Core.BindingManagement;
 using Bellero.UI.Shared.Interfaces;
 using Domain.Core.AlarmManagement;
-using SE.Swf.DeviceExplorer;
 using System.Collections.Generic;
 
 namespace Bellero.Modules.Variables.ViewModels

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Domain.Core.BindingSystem;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
@@ -55,5 +57,14 @@ namespace Bellero.Core.BindingManagement
 
         /// <summary>The screen the chosen object stands in; null for objects outside screens.</summary>
         public Guid? ScreenUniqueId { get; set; }
+
+        /// <summary>Result of a multi-selection: every chosen binding; the first also stands in <see cref="BindingValue"/>.</summary>
+        public BindingDialogResult(IList<BindingValue> bindingValues)
+            : this(bindingValues.FirstOrDefault())
+        {
+            BindingValues = bindingValues;
+        }
+
+        public IList<BindingValue> BindingValues { get; }
     }
 }
