@@ -13,7 +13,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             get
             {
                 // The display name follows the product brand and is read on every access.
-                if (!_applicationService.IsProFace)
+                if (!_applicationService.IsPelteTro)
                 {
                     return "PI_SECURE_CONNECT_ELBEVIA";
                 }

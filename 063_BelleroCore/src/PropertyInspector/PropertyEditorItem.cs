@@ -113,16 +113,7 @@ namespace Bellero.Core.PropertyInspector
         private bool _isExpanded;
 
         /// <summary>The name the inspector shows: the text of the definition's key, else the property's name.</summary>
-        public string DisplayName
-        {
-            get
-            {
-                var key = Context.GetPrimaryPropertyDefinition()?.LocalizationKey;
-                return string.IsNullOrEmpty(key) || Context.LocalizationProvider == null
-                    ? Context.Name ?? FullName
-                    : Context.LocalizationProvider.GetLocalizedText(PropertyNameLocalizationFile, key);
-            }
-        }
+        public string DisplayName => GetDisplayNameOverride();
 
         /// <summary>The localization file of the property names.</summary>
         public const string PropertyNameLocalizationFile = "Bellero.PropertyInspector.Localization";
@@ -154,12 +145,35 @@ namespace Bellero.Core.PropertyInspector
                 throw new ArgumentNullException(nameof(other));
             }
 
+            var propertiesToRefresh = PreparePropertiesToRefreshOnChange(other);
             _value = other._value;
-            RaisePropertyChanged(nameof(Value));
+            foreach (var propertyName in propertiesToRefresh)
+            {
+                RaisePropertyChanged(propertyName);
+            }
         }
 
         /// <summary>The application language changed: the shown name is read again.</summary>
         public virtual void ApplyApplicationLanguage() => RaisePropertyChanged(nameof(DisplayName));
+
+        /// <summary>Whether the user can edit the value.</summary>
+        public virtual bool IsEditable => true;
+
+        /// <summary>The key of the shown name's text: the definition's key.</summary>
+        public virtual string LocalizationKey => Context.GetPrimaryPropertyDefinition()?.LocalizationKey;
+
+        /// <summary>The shown name: the text of <see cref="LocalizationKey"/>, else the property's name.</summary>
+        protected virtual string GetDisplayNameOverride()
+        {
+            var key = LocalizationKey;
+            return string.IsNullOrEmpty(key) || Context.LocalizationProvider == null
+                ? Context.Name ?? FullName
+                : Context.LocalizationProvider.GetLocalizedText(PropertyNameLocalizationFile, key);
+        }
+
+        /// <summary>The properties to raise when this editor takes the values of <paramref name="sourcePropertyItem"/>, its newer editor.</summary>
+        protected virtual IList<string> PreparePropertiesToRefreshOnChange(PropertyEditorItem sourcePropertyItem) =>
+            new List<string> { nameof(Value) };
     }
 
     /// <summary>An editor of a property with one value.</summary>
