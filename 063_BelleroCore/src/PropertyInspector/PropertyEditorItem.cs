@@ -31,7 +31,7 @@ namespace Bellero.Core.PropertyInspector
             get => _value;
             set
             {
-                if (Equals(_value, value))
+                if (IsValueEquals(_value, value))
                 {
                     return;
                 }
@@ -174,6 +174,9 @@ namespace Bellero.Core.PropertyInspector
         /// <summary>The properties to raise when this editor takes the values of <paramref name="sourcePropertyItem"/>, its newer editor.</summary>
         protected virtual IList<string> PreparePropertiesToRefreshOnChange(PropertyEditorItem sourcePropertyItem) =>
             new List<string> { nameof(Value) };
+
+        /// <summary>Whether <paramref name="newValue"/> is no change of <paramref name="oldValue"/> (the edit is then dropped).</summary>
+        protected virtual bool IsValueEquals(object oldValue, object newValue) => Equals(oldValue, newValue);
     }
 
     /// <summary>An editor of a property with one value.</summary>
