@@ -4,6 +4,7 @@ using Bellero.DomainLayer.Interface.Models.DataLogging;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.SharedInterfaces;
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -68,7 +69,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
                     }
                     else
                     {
-                        errors.Add(new ErrorIdentifier(ErrorLevels.ExecutionView, "ERROR_STRINGLENGTHOVER"));
+                        errors.Add(new ErrorIdentifier(ErrorLevels.Success, "ERROR_STRINGLENGTHOVER"));
                     }
 
                     // Check invalid characters
@@ -81,7 +82,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
                         }
                         else
                         {
-                            errors.Add(new ErrorIdentifier(ErrorLevels.ExecutionView, "ERROR_INVALIDCHARACTERS"));
+                            errors.Add(new ErrorIdentifier(ErrorLevels.Success, "ERROR_INVALIDCHARACTERS"));
                         }
                     }
                     else
@@ -94,7 +95,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
                         }
                         else
                         {
-                            errors.Add(new ErrorIdentifier(ErrorLevels.ExecutionView, "ERROR_INVALIDCHARACTERS"));
+                            errors.Add(new ErrorIdentifier(ErrorLevels.Success, "ERROR_INVALIDCHARACTERS"));
                         }
                     }
                 }
@@ -132,20 +133,20 @@ namespace Bellero.DomainLayer.Services.DataLogging
 
         private static void ClearNameErrors(List<ErrorIdentifier> errors)
         {
-            errors.Add(new ErrorIdentifier(ErrorLevels.ExecutionView, "ERROR_MESSAGE_VALIDATE_FILENAME_EMPTY"));
-            errors.Add(new ErrorIdentifier(ErrorLevels.ExecutionView, "ERROR_MESSAGE_VALIDATE_FOLDERNAME_EMPTY"));
-            errors.Add(new ErrorIdentifier(ErrorLevels.ExecutionView, "ERROR_INVALIDCHARACTERS"));
-            errors.Add(new ErrorIdentifier(ErrorLevels.ExecutionView, "ERROR_STRINGLENGTHOVER"));
+            errors.Add(new ErrorIdentifier(ErrorLevels.Success, "ERROR_MESSAGE_VALIDATE_FILENAME_EMPTY"));
+            errors.Add(new ErrorIdentifier(ErrorLevels.Success, "ERROR_MESSAGE_VALIDATE_FOLDERNAME_EMPTY"));
+            errors.Add(new ErrorIdentifier(ErrorLevels.Success, "ERROR_INVALIDCHARACTERS"));
+            errors.Add(new ErrorIdentifier(ErrorLevels.Success, "ERROR_STRINGLENGTHOVER"));
         }
 
         private static void GetGenricErrors(List<ErrorIdentifier> errors)
         {
-            errors.Add(new ErrorIdentifier(ErrorLevels.ExecutionView, "ERROR_MESSAGE_SOURCE_BINDABLE", string.Empty));
-            errors.Add(new ErrorIdentifier(ErrorLevels.ExecutionView, "ERROR_MESSAGE_SOURCE_TWOWAYBINDING", string.Empty));
-            errors.Add(new ErrorIdentifier(ErrorLevels.ExecutionView, "ERROR_MESSAGE_TARGET_BINDABLE", string.Empty));
-            errors.Add(new ErrorIdentifier(ErrorLevels.ExecutionView, "ERROR_MESSAGE_UNDEFINED", string.Empty));
-            errors.Add(new ErrorIdentifier(ErrorLevels.ExecutionView, "ERROR_MESSAGE_TYPE_MISMATCH", string.Empty));
-            errors.Add(new ErrorIdentifier(ErrorLevels.ExecutionView, "FEEDBACKZONE_INVALID_CONVERTERMODE", string.Empty));
+            errors.Add(new ErrorIdentifier(ErrorLevels.Success, "ERROR_MESSAGE_SOURCE_BINDABLE", string.Empty));
+            errors.Add(new ErrorIdentifier(ErrorLevels.Success, "ERROR_MESSAGE_SOURCE_TWOWAYBINDING", string.Empty));
+            errors.Add(new ErrorIdentifier(ErrorLevels.Success, "ERROR_MESSAGE_TARGET_BINDABLE", string.Empty));
+            errors.Add(new ErrorIdentifier(ErrorLevels.Success, "ERROR_MESSAGE_UNDEFINED", string.Empty));
+            errors.Add(new ErrorIdentifier(ErrorLevels.Success, "ERROR_MESSAGE_TYPE_MISMATCH", string.Empty));
+            errors.Add(new ErrorIdentifier(ErrorLevels.Success, "FEEDBACKZONE_INVALID_CONVERTERMODE", string.Empty));
         }
 
         private static char[] GetInvalidCharacters(string name)
@@ -222,7 +223,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
             }
             if (errors.Any() == false)
             {
-                errors.Add(new ErrorIdentifier(ErrorLevels.ExecutionView, "ERROR_INVALID_STORAGE", null));
+                errors.Add(new ErrorIdentifier(ErrorLevels.Success, "ERROR_INVALID_STORAGE", null));
             }
 
             return errors;
@@ -260,7 +261,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
             }
             if (errors.Any() == false)
             {
-                errors.Add(new ErrorIdentifier(ErrorLevels.ExecutionView, "ERROR_INVALID_STORAGE", null));
+                errors.Add(new ErrorIdentifier(ErrorLevels.Success, "ERROR_INVALID_STORAGE", null));
             }
 
             return errors;
@@ -305,7 +306,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
             var conditionType = loggingGroup?.ConditionType;
             IProperty property = properties?.FirstOrDefault(lst => lst.Name == "TriggerVariable");
 
-            if (conditionType == ConditionTypes.Frequency)
+            if (conditionType == ConditionTypes.Periodic)
             {
                 ResetHiddenProperty(property);
                 if (string.IsNullOrEmpty(loggingGroup.TriggerVariable))
@@ -320,13 +321,13 @@ namespace Bellero.DomainLayer.Services.DataLogging
             {
                 // Generic errors
                 GetGenricErrors(errors);
-                errors.Add(new ErrorIdentifier(ErrorLevels.ExecutionView, "ERROR_MESSAGE_VALIDATE_TRIGGERVARIABLE", string.Empty));
+                errors.Add(new ErrorIdentifier(ErrorLevels.Success, "ERROR_MESSAGE_VALIDATE_TRIGGERVARIABLE", string.Empty));
                 SetHiddenProperty(property);
                 return errors;
             }
             if (!errors.Any())
             {
-                errors.Add(new ErrorIdentifier(ErrorLevels.ExecutionView, "ERROR_MESSAGE_VALIDATE_TRIGGERVARIABLE", string.Empty));
+                errors.Add(new ErrorIdentifier(ErrorLevels.Success, "ERROR_MESSAGE_VALIDATE_TRIGGERVARIABLE", string.Empty));
             }
             return errors;
         }
@@ -347,7 +348,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
             }
             if (!errors.Any())
             {
-                errors.Add(new ErrorIdentifier(ErrorLevels.ExecutionView, "ERROR_MESSAGE_RANGE", string.Empty));
+                errors.Add(new ErrorIdentifier(ErrorLevels.Success, "ERROR_MESSAGE_RANGE", string.Empty));
             }
             return errors;
         }
