@@ -20,6 +20,9 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>
         /// The designer's own texts, which stand in its resource file.
         /// </summary>
-        [Description("Design Time")] DesignTime = ResourceFile
+        [Description("Design Time")] DesignTime = ResourceFile,
+
+        /// <summary>The property inspector's texts (its property names).</summary>
+        [Description("Property Manager")] PropertyManager = ResourceFile + 1
     }
 }

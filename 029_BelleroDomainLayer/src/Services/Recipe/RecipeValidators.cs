@@ -14,7 +14,8 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.SharedInterfaces;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Localization;
+using Bellero.SharedInterfaces.Extensions;
+using LocalizationType = Bellero.DomainLayer.Interface.LocalizationType;
 
 namespace Bellero.DomainLayer.Services.Recipe
 {
@@ -379,7 +380,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 							break;
 						// Without a data type only emptiness can be checked. Any non-empty text
 						// passes.
-						case VariableTypes.Undefined:
+						case VariableTypes.NONE:
 							RecipeValidators.ValidateEmptyRecipeValue(errors, recipe, strValue);
 							break;
 					}

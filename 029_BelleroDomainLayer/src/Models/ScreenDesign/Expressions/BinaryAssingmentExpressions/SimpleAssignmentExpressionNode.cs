@@ -5,12 +5,9 @@ using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
 using Bellero.DomainLayer.Interface;
-using Bellero.DomainLayer.Interface.DataType;
-using Bellero.DomainLayer.Interface.Models.DesignEvent;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Models.Variable;
-using Bellero.DomainLayer.Interface.Objects;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Names;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.PrimaryExpressions;
@@ -19,7 +16,6 @@ using Bellero.DomainLayer.Services.ScreenDesign;
 using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
-using Bellero.Utilities.Trees;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryAssingmentExpressions
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Bellero.DomainLayer.Interface.Models.DesignEvent;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.SharedInterfaces.Interfaces;

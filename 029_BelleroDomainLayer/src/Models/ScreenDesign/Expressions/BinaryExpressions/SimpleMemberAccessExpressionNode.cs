@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Helpers.ScreenDesign;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.Binding;
@@ -16,7 +17,6 @@ using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Names;
 using Bellero.DomainLayer.Services;
 using Bellero.DomainLayer.Services.ScreenDesign;
-using Bellero.DomainLayer.Services.ScreenDesign.Generator;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.CodeAnalysis;
 

@@ -3,14 +3,10 @@ using System.Collections.Generic;
 
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Helpers;
-using Bellero.DomainLayer.Interface.Models.ScreenDesign.Components;
-using Bellero.DomainLayer.Interface.Models.ScreenDesign.Controls.ConfiguratorControl;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
-using Bellero.DomainLayer.Interface.Models.ScreenDesign.CSharp;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign.CodeGenerator;
 using Bellero.DomainLayer.Interface.Models.Variable;
-using Bellero.DomainLayer.Interface.Models.WidgetLibrary;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.SharedInterfaces.Interfaces;
 using System.Linq;
@@ -19,7 +15,6 @@ using System.Collections.Generic;
 using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
 using Microsoft.CodeAnalysis.Text;
-using Bellero.DomainLayer.Models.ScreenDesign.Expressions.ScreenReference;
 namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
 {
     internal partial class InvocationExpressionNode

@@ -3,7 +3,6 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign.CodeGenerator;
-using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parser;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,6 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Helpers.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.External;
-using Bellero.DomainLayer.Interface.Models.ScreenDesign.ObjectType.Container;
 using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions

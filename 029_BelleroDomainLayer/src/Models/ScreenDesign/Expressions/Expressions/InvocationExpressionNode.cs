@@ -2,7 +2,6 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign.CodeGenerator;
 using Bellero.Utilities;
-using Bellero.Utilities.EngineSymbol;
 using System;
 using System.Collections.Generic;
 

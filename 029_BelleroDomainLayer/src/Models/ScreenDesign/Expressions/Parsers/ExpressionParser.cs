@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Models.Variable;

@@ -1,3 +1,4 @@
+using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.CodeAnalysis;

@@ -5,9 +5,7 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Models.Validations;
-using Bellero.DomainLayer.Models.Validations;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.Utilities.Extensions;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 {

@@ -11,7 +11,6 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Models.Variable;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Alarm;
-using Bellero.DomainLayer.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Services.Alarm;
 using Bellero.DomainLayer.Services.ScreenDesign;
 using Bellero.SharedInterfaces.Interfaces;

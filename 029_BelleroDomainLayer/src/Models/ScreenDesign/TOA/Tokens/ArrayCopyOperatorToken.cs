@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using Bellero.DomainLayer.Interface;
-using Bellero.DomainLayer.Interface.Models.Phrases;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.Utilities.Extensions;
 using TokenTypes = Bellero.DomainLayer.Interface.TokenTypes;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens

@@ -8,8 +8,6 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Names;
 using Bellero.Infrastructure;
-using Bellero.Infrastructure.Extensions;
-using Bellero.Utilities.Extenstions;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 {

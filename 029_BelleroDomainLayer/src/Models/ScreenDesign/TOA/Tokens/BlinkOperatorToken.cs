@@ -10,6 +10,7 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Statements;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
+using Bellero.DomainLayer.Services.ScreenDesign;
 using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens

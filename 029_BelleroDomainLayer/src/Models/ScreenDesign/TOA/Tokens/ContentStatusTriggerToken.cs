@@ -7,7 +7,6 @@ using Bellero.DomainLayer.Helpers.ScreenDesign;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Resources;
-using Bellero.DomainLayer.Utility;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 {

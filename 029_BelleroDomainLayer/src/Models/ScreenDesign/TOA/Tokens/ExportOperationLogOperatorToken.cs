@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface;
-using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Invocations;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Statements;
 

@@ -1,14 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Bellero.DomainLayer.Interface;
-using Bellero.DomainLayer.Interface.Models.Management;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Models.Validations;
-using Bellero.DomainLayer.Interface.Resources;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.Utilities.Extensions.CommonExtension;
-using Bellero.Utilities.Extensions.CollectionsExtension;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 {

@@ -5,7 +5,6 @@ using Bellero.DomainLayer;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Resources;
-using Bellero.DomainLayer.Utility;
 using Bellero.DomainLayer.Helpers.ScreenDesign;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens

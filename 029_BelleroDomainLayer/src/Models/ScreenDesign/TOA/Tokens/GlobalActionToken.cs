@@ -7,9 +7,7 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Resources;
-using Bellero.DomainLayer.Utility;
 using Bellero.DomainLayer.Interface.Services;
-using Bellero.DomainLayer.Interface.Resources.TOATokens;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 {

@@ -10,7 +10,6 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Resources;
-using Bellero.DomainLayer.Utility;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Statements;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens

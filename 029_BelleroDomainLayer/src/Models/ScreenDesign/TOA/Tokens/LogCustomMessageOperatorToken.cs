@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface;
-using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Invocations;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Helpers.ScreenDesign;

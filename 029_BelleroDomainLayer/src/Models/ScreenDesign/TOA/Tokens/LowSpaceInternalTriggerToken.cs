@@ -5,7 +5,6 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services;
 using System.Collections.Generic;
-using Bellero.Utilities.Models.Store;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 {

@@ -8,7 +8,7 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Models.Validations;
-using Bellero.DomainLayer.Interface.TOAProperty;
+using static Bellero.DomainLayer.Interface.TOAProperty;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Names;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens

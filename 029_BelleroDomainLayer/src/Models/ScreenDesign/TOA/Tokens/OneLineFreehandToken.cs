@@ -16,7 +16,6 @@ using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
 using System.Windows;
-using Bellero.SharedInterfaces.Utilities;
 
 #pragma warning disable 1591, 4014
 

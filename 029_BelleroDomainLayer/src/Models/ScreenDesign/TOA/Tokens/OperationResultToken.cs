@@ -9,7 +9,6 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Names;
-using Bellero.DomainLayer.Models.Validations;
 using Bellero.SharedInterfaces.Interfaces;
 
 using ScriptNode = Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression.ScriptNode;

@@ -6,10 +6,7 @@ using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Services;
-using Bellero.DomainLayer.Models.ScreenDesign.Bases;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Names;
-using Bellero.DomainLayer.Models.Validations;
-using Bellero.Localize;
 using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens

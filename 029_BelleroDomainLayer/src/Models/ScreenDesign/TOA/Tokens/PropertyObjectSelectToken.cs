@@ -5,6 +5,7 @@ using System.Globalization;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.Binding;
+using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Models.Validations;

@@ -9,8 +9,6 @@ using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.Recipe;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
-using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA.Tokens;
-using Bellero.DomainLayer.Interface.Models.Screens;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Variable;
 using Bellero.DomainLayer.Services.ScreenDesign;

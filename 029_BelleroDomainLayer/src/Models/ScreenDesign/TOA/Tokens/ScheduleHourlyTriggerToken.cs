@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Models.Validations;
-using Bellero.DomainLayer.Interface.Properties;
 using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens

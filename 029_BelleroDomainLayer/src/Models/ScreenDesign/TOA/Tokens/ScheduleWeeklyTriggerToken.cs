@@ -6,7 +6,6 @@ using Bellero.DomainLayer.Helpers.ScreenDesign;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Models.Validations;
-using Bellero.DomainLayer.Interface.Properties;
 using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
-using Bellero.DomainLayer.Interface.Properties;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 {

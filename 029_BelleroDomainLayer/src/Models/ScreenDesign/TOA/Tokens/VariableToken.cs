@@ -10,7 +10,6 @@ using Bellero.DomainLayer.Interfaces.ScreenDesign;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parsers;
 using Bellero.SharedInterfaces;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.Utilities.Helpers;
 using Bellero.DomainLayer.Helpers.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.Validations;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Bellero.DomainLayer.Interface.Models.Project;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
-using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA.Interface;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using TokenTypes = Bellero.DomainLayer.Interface.TokenTypes;
 

@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using Bellero.DomainLayer.Interface.Models.Project;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
-using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA.Interface;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Models.Variable;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parsers;
 using Bellero.SharedInterfaces;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.Utilities.Helpers;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 {

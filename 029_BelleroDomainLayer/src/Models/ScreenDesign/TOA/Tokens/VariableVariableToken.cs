@@ -22,7 +22,6 @@ using Bellero.DomainLayer.Services;
 using Bellero.DomainLayer.Services.ScreenDesign;
 using Bellero.Logging;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.Utilities.Extensions;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 {
