@@ -20,7 +20,6 @@ using Bellero.Core.Events;
 using Bellero.Core.ExplorerManagement;
 using Bellero.Core.ImportExport;
 using Bellero.Core.Localization;
-using Bellero.Core.Regions;
 using Bellero.Core.TabManagement;
 using Bellero.Core.UndoRedo;
 using Bellero.Core.ViewManagement;
@@ -32,12 +31,12 @@ using Bellero.UI.Shared.Common;
 using Bellero.UI.Shared.Helpers;
 using Domain.Core;
 using Domain.Core.Common;
-using Domain.Core.Extension;
 using Domain.Core.ImportExport;
 using Domain.Core.LanguageManagement;
 using Domain.Core.PropertySystem;
 using Domain.Core.ValidationSystem;
 using Range = Bellero.ThemesShared.Controls.Range;
+using RangeCollection = Bellero.ThemesShared.Controls.RangeCollection;
 
 namespace Bellero.Modules.LanguageTable.ViewModels
 {
