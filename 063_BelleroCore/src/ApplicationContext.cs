@@ -88,5 +88,7 @@ namespace Bellero.Core
                 _eventManager.Publish(new ActiveStoreChangedEventArgs(editor?.StoreInfo));
             }
         }
+
+        public void ReevaluateGlobalCommands() => _eventManager.Publish(new GlobalCommandsReevaluationRequestedEventArgs());
     }
 }

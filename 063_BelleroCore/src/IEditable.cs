@@ -56,6 +56,9 @@ namespace Bellero.Core
 
         /// <summary>The view told before and after <see cref="ApplyPatchAsync"/> changes objects; null for none.</summary>
         void SetCurrentPropertyChangeListener(IPropertyChangeListener listener);
+
+        /// <summary>Has the global commands read again whether they can run.</summary>
+        void ReevaluateGlobalCommands();
     }
 }
 

@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using System.Windows;
 using Bellero.Core.ApplicationServices;
 using Bellero.Core.BindingManagement;
 using Bellero.Core.ViewManagement;
+using Domain.Core.BindingSystem;
 
 namespace Bellero.Main.Objects
 {
@@ -26,13 +28,24 @@ namespace Bellero.Main.Objects
             IsDialogOpen = true;
             try
             {
-                var key = new ViewCompositionKey(options.BindingType + "BindingSelectorView", options.BindingType + "BindingSelectorViewModel");
+                if (!_selectorKeys.TryGetValue(options.BindingType, out var key))
+                {
+                    key = new ViewCompositionKey(options.BindingType + "BindingSelectorView", options.BindingType + "BindingSelectorViewModel");
+                }
+
                 return _applicationService.DialogService.ShowDialog(key, Application.Current?.MainWindow) as BindingDialogResult;
             }
             finally
             {
                 IsDialogOpen = false;
             }
+        }
+
+        private readonly Dictionary<BindingType, ViewCompositionKey> _selectorKeys = new Dictionary<BindingType, ViewCompositionKey>();
+
+        public void RegisterBindingSelector(BindingType bindingType, ViewCompositionKey selectorKey)
+        {
+            _selectorKeys[bindingType] = selectorKey;
         }
     }
 }

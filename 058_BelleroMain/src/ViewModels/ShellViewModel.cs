@@ -105,6 +105,7 @@ namespace Bellero.Main.ViewModels
             _eventManager.Subscribe<TextScriptProcessingStateChangedEventArgs>(OnTextProcessingStateChanged);
             _eventManager.Subscribe<UndoRedoStackChangedEventArgs>(OnUndoRedoStackChanged);
             _eventManager.Subscribe<ActiveStoreChangedEventArgs>(OnActiveStoreChanged);
+            _eventManager.Subscribe<GlobalCommandsReevaluationRequestedEventArgs>(_ => ReevaluateGlobalCommands());
 
             // LocalizeDictionary is a process-wide singleton. Removing the handler before adding
             // it keeps this instance from being attached twice.

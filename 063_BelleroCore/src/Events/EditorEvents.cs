@@ -24,4 +24,9 @@ namespace Bellero.Core.Events
 
         public StoreInfo StoreInfo { get; }
     }
+
+    /// <summary>Published when a view asks the application to read again whether its global commands (cut, copy, paste, delete, undo, redo) can run.</summary>
+    public class GlobalCommandsReevaluationRequestedEventArgs
+    {
+    }
 }

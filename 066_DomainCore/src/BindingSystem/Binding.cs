@@ -26,7 +26,8 @@ namespace Domain.Core.BindingSystem
         QueryListField,
         Table,
         TableColumn,
-        Qrcode
+        Qrcode,
+        Language
     }
 
     /// <summary>The property of an object that a binding sets.</summary>

@@ -28,7 +28,9 @@ namespace Domain.Core.Common
         UndoDeletion = 5,
         Modified = Update,
         Insert = New,
-        UpdateBatch = Update
+        UpdateBatch = Update,
+        PropertyModified = Update,
+        PositionChanged = Update
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>
