@@ -223,7 +223,7 @@ namespace Bellero.Modules.LanguageTable.ViewModels
                 _appEnvService, 
                 CreateLanguageText)
                          {
-                             UseOrConditionForFilters = true
+                             UseOr = true
                          };
             base.OnInitialize();
         }
@@ -869,7 +869,7 @@ namespace Bellero.Modules.LanguageTable.ViewModels
                 var languageId = default(Guid);
                 // propertyFullName is the table GUID of the edited cell and is used to read the
                 // old text. If it does not parse, the old value recorded for undo is null.
-                if (StringExtensions.TryParseToGuidFromDbString(propertyFullName, ref languageId))
+                if (StringExtensions.TryParseToGuidFromDbString(propertyFullName, out languageId))
                 {
                     text = item.GetTextById(languageId);
                 }

@@ -19,6 +19,9 @@ namespace Bellero.Core.Controls
 
         /// <summary>Shows every row again.</summary>
         void ClearAllFilters();
+
+        /// <summary>Whether the keyboard focus is in the grid.</summary>
+        bool IsKeyboardFocusWithin { get; }
     }
 
     /// <summary>

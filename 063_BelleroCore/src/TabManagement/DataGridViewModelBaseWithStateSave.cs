@@ -292,5 +292,32 @@ namespace Bellero.Core.TabManagement
 
         /// <summary>The object of the first selected row; null with no selection.</summary>
         protected Guid? SelectedObjectId => SelectedObjectArgs?.SelectedObjects?.FirstOrDefault()?.UniqueId;
+
+        /// <summary>Whether the keyboard focus is in the editor's grid.</summary>
+        protected bool IsKeyboardFocusWithin => BaseGrid?.IsKeyboardFocusWithin == true;
+
+        /// <summary>Whether the editor's store is open, so that its rows can be read.</summary>
+        protected bool IsStoreOpened() =>
+            StoreInfo != null && UiServiceProvider.Resolve<IDomainServiceProvider>()?.GetService<IAppEnvService>()?.IsStoreOpened(StoreInfo) == true;
+
+        /// <summary>
+        /// After the rows were read again: selects the added or changed object (an added one for editing while the grid
+        /// held the focus); after a deletion keeps the selected rows that are still there.
+        /// </summary>
+        protected async void HandleSelection(bool itemAdded, bool itemDeleted, Guid? idToSelect, bool hasFocus)
+        {
+            if (idToSelect.HasValue && await SelectRowByUniqueId(idToSelect.Value, itemAdded ? 0 : -1, itemAdded && hasFocus).ConfigureAwait(true))
+            {
+                return;
+            }
+
+            if (itemDeleted && PageSource != null)
+            {
+                var last = PageSource.Count - 1;
+                var kept = (SelectedRanges?.ToList() ?? new List<Bellero.ThemesShared.Controls.Range>())
+                    .Where(r => r.StartIndex <= last).Select(r => new Bellero.ThemesShared.Controls.Range(r.StartIndex, Math.Min(r.EndIndex, last))).ToList();
+                await SelectedItemsChangedAsync(new RangeCollection(kept)).ConfigureAwait(true);
+            }
+        }
     }
 }

@@ -20,7 +20,7 @@ namespace Bellero.Core.TabManagement
     }
 
     /// <summary>The view models shown in the shell's docking area: whether they are active, selected and open.</summary>
-    public abstract class DockedViewModelBase : BindableBase
+    public abstract class DockedViewModelBase : ViewModelBase
     {
         private bool _isActive;
         private bool _isSelected;
