@@ -38,5 +38,11 @@ namespace Bellero.Modules.LanguageTable.UndoRedo
             // a backup.
             return _service.GetByIdsAsync<TModel>(Ids, GetOptions.Backup(),cancellationToken);
         }
+
+        /// <summary>A backup of objects not added yet: the command that adds them sets <see cref="Ids"/>.</summary>
+        public LanguageTableBackupData(IServiceBase service)
+            : this(service, new List<Guid>())
+        {
+        }
     }
 }

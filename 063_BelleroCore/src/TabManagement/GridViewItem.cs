@@ -98,6 +98,15 @@ namespace Bellero.Core.TabManagement
             PropertyObject = item as PropertyObject ?? throw new ArgumentException("Model not supported.", nameof(item));
             RaisePropertyChanged(string.Empty);
         }
+
+        private Domain.Core.ValidationSystem.ValidationModelCollection _validationItems;
+
+        /// <summary>The validation findings on the row's object, by property, which the grid marks.</summary>
+        public Domain.Core.ValidationSystem.ValidationModelCollection ValidationItems
+        {
+            get => _validationItems;
+            set => SetProperty(ref _validationItems, value);
+        }
     }
 
     /// <summary>A grid row over a property object of type <typeparamref name="T"/>.</summary>

@@ -44,5 +44,19 @@ namespace Bellero.Shared.Extensions
             list.AddRange(items);
             return list;
         }
+
+        /// <summary>Runs the asynchronous action on each item in order, each finished before the next starts.</summary>
+        public static async System.Threading.Tasks.Task ForEachAsync<T>(this IEnumerable<T> items, Func<T, System.Threading.Tasks.Task> action)
+        {
+            if (items == null)
+            {
+                throw new ArgumentNullException(nameof(items));
+            }
+
+            foreach (var item in items)
+            {
+                await action(item).ConfigureAwait(true);
+            }
+        }
     }
 }
