@@ -33,7 +33,7 @@ namespace Bellero.Core.UndoRedo
             File.WriteAllText(filePath, JsonConvert.SerializeObject(value, typeof(T), Settings));
         }
 
-        public static T DeserializeFromFile<T>(string filePath) => JsonConvert.DeserializeObject<T>(File.ReadAllText(filePath), Settings);
+        public static T DeserializeFromFile<T>(this string filePath) => JsonConvert.DeserializeObject<T>(File.ReadAllText(filePath), Settings);
     }
 
     /// <summary>
