@@ -27,6 +27,7 @@ namespace Bellero.Modules.LanguageTable.ViewModels
             Model = table ?? throw new ArgumentNullException(nameof(table));
             _name = table.Name;
             _fontType = table.FontType;
+            Order = table.Order;
         }
 
         /// <summary>

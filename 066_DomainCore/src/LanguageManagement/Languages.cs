@@ -17,6 +17,9 @@ namespace Domain.Core.LanguageManagement
 
         /// <summary>The font the panel shows the language's texts in.</summary>
         public int FontType { get; set; }
+
+        /// <summary>The place of the language among the table's columns.</summary>
+        public long Order { get; set; }
     }
 
     /// <summary>A text of the language table (one row): its translation in each language, by the language's id.</summary>
@@ -28,6 +31,9 @@ namespace Domain.Core.LanguageManagement
         }
 
         public IDictionary<Guid, string> Texts { get; set; } = new Dictionary<Guid, string>();
+
+        /// <summary>The place of the text among the table's rows.</summary>
+        public long Order { get; set; }
     }
 
     /// <summary>The domain service of the languages and texts of a store.</summary>
