@@ -113,6 +113,12 @@ namespace Bellero.Core.ApplicationServices
 
         /// <summary>Shows the dialog whose view and view model are registered under the key.</summary>
         DialogContext ShowDialog(ViewManagement.ViewCompositionKey viewCompositionKey, Window ownerWindow, DialogOptions dialogOptions = null);
+
+        /// <summary>Asks for the file to export to (and its delimiter); the context's result is false when the user cancelled.</summary>
+        ImportExport.ExportDialogContext ShowExportFileDialog(string title, string defaultFileName, bool isCommaDelimiterSupported = true);
+
+        /// <summary>Asks for the file to import and how its objects meet the project's; the context's result is false when the user cancelled.</summary>
+        ImportExport.ImportDialogContext ShowImportFileDialog(string title, Domain.Core.ImportExport.ImportInfoParams importInfo);
     }
 
     /// <summary>The application's UI services in one place.</summary>

@@ -21,5 +21,15 @@ namespace Domain.Core.ImportExport
         }
 
         public ImportOption ImportOption { get; }
+
+        /// <summary>An import of objects of <paramref name="objectType"/>.</summary>
+        public ImportInfoParams(ImportOption importOption, Common.ObjectType objectType)
+            : this(importOption)
+        {
+            ObjectType = objectType;
+        }
+
+        /// <summary>The type of the objects imported.</summary>
+        public Common.ObjectType ObjectType { get; }
     }
 }
