@@ -3120,7 +3120,7 @@ namespace Bellero.Modules.PropertyInspector.ViewModels
 
                 return editors.PropertyEditors.ForEach(editor =>
                 {
-                    if (editor is ColorValuePropertyEditorItem { SelectedColorSelectorType: ColorSelectorType.ColorSet } colorSetEditor)
+                    if (editor is ColorValuePropertyEditorItem { SelectedColorSelectorType: Bellero.CommonControls.ColorControls.ColorSelectorType.ColorSet } colorSetEditor)
                     {
                         colorSetEditor.RefreshValue();
                     }

@@ -1,14 +1,7 @@
+using Bellero.CommonControls.ColorControls;
+
 namespace Bellero.Core.PropertyInspector
 {
-    /// <summary>How a colour value is chosen: by id, as RGB, from another colour, or from the project's colour set.</summary>
-    public enum ColorSelectorType
-    {
-        ID,
-        RGB,
-        IndirectColor,
-        ColorSet
-    }
-
     /// <summary>An editor of a colour; a colour taken from the colour set shows the set's colour, so it is read again when the set changes.</summary>
     public class ColorValuePropertyEditorItem : SingleValuePropertyEditorItem
     {
