@@ -70,6 +70,9 @@ namespace Xceed.Wpf.DataGrid
         /// are expanded), so there is none and null is returned.
         /// </summary>
         public DataGridContext GetChildContext(object parentItem, DetailConfiguration detailConfiguration) => null;
+
+        /// <summary>The context of the details of a parent item by the relation's name: none, as above.</summary>
+        public DataGridContext GetChildContext(object parentItem, string relationName) => null;
     }
 
     public partial class CellCollection

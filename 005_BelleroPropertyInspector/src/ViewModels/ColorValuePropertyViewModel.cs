@@ -269,7 +269,7 @@ namespace Bellero.PropertyInspector.ViewModels
             UpdatePropertyAndValue(binding);
             // The selector mode travels with the binding so the receiver knows whether the bound
             // value is an index or RGB.
-            ColorChangedEventHandler?.Invoke(this, new ColorValueChangedEventArgs(Name) { Value = (Object)binding, ColorIndexEnabled = ColorSelectorType.Equals(ColorSelectorType.ID) });
+            ColorChangedEventHandler?.Invoke(this, new ColorValueChangedEventArgs(Name) { Value = binding, ColorIndexEnabled = ColorSelectorType.Equals(ColorSelectorType.ID) });
         }
 
         #endregion

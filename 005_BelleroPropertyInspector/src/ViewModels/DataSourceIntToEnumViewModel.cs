@@ -227,7 +227,7 @@ namespace Bellero.PropertyInspector.ViewModels
                 // then under the full name.
                 string name = Property.AncestorsAndSelf().Where(x => (x.Parent?.Type ?? string.Empty) != "StructList").Select(x => x.Name).Aggregate((s, ss) => ss + "." + s).TrimStart(".".ToCharArray());
                 IEnumerable errors = (this.TargetObject as INotifyDataErrorInfo)?.GetErrors(name);
-                if (errors != null && errors.Any())
+                if (errors != null && errors.Cast<object>().Any())
                 {
                     return (this.TargetObject as INotifyDataErrorInfo)?.GetErrors(name);
                 }

@@ -73,7 +73,7 @@ namespace Bellero.PropertyInspector.ViewModels
                         else
                         {
                             var command = new CommonUpdatePropertyCommand(this.GraphicObject, this.Property, this.Property.GetFullName(), UndoRedoHelper.GetValueData(oldValue), UndoRedoHelper.GetValueData(newValue), this.FocusManager);
-                            this.UndoGroup.Push(command, isDocumentSave: false);
+                            this.UndoGroup.Push(command);
                         }
                     }
                     else

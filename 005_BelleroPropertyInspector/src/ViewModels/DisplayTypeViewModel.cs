@@ -12,6 +12,7 @@ using Bellero.Infrastructure.Helpers;
 using Bellero.ScriptServices.Services.Helper;
 using Bellero.SharedInterfaces;
 using Bellero.SharedInterfaces.Helper;
+using EnumValueItem = Bellero.ScriptServices.Services.Helper.EnumValueItem;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Unity;
 using BRASANO.MiviTia.GraphicsDrawing;
@@ -43,7 +44,7 @@ namespace Bellero.PropertyInspector.ViewModels
             if (enumValue != null)
                 items = enumValue.EnumItems;
             else
-                items = EnumValuesHelper.GetEnumValues(graphicObj.Script, property.Name, "PropertyDefinition", string.Empty);
+                items = EnumValuesHelper.GetEnumValues(graphicObj.Script as Bellero.ScriptServices.Interfaces.ScriptHost.IScriptTable, property.Name, "PropertyDefinition", string.Empty);
 
             LoadItemsAndUpdate(items);
         }

@@ -14,6 +14,7 @@ using Bellero.ScriptServices.Services;
 using Bellero.ScriptServices.Services.Helper;
 using Bellero.SharedInterfaces.Events;
 using Bellero.SharedInterfaces.Helper;
+using EnumValueItem = Bellero.ScriptServices.Services.Helper.EnumValueItem;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Unity;
@@ -251,7 +252,7 @@ namespace Bellero.PropertyInspector.ViewModels
         {
             var parentProperty = FindParentProperty(property);
 
-            IEnumerable<IEnumValueItem> items = EnumValuesHelper.GetEnumValues(graphicObj?.Script, property.Name, "PropertyDefinition", parentProperty);
+            IEnumerable<IEnumValueItem> items = EnumValuesHelper.GetEnumValues(graphicObj?.Script as Bellero.ScriptServices.Interfaces.ScriptHost.IScriptTable, property.Name, "PropertyDefinition", parentProperty);
 
             // Falls back to the dock or global definitions when the script has no items.
             if (items == null || !items.Any())
@@ -260,9 +261,9 @@ namespace Bellero.PropertyInspector.ViewModels
 
             }
             // This is reached only when the fallback also returned null.
-            if (items == null && graphicObj.Script.ContainsKey("BelleroPropertyDefinition"))
+            if (items == null && (graphicObj.Script as Bellero.ScriptServices.Interfaces.ScriptHost.IScriptTable).ContainsKey("BelleroPropertyDefinition"))
             {
-                items = EnumValuesHelper.GetEnumValues(graphicObj?.Script, property.Name, "BelleroPropertyDefinition", parentProperty);
+                items = EnumValuesHelper.GetEnumValues(graphicObj?.Script as Bellero.ScriptServices.Interfaces.ScriptHost.IScriptTable, property.Name, "BelleroPropertyDefinition", parentProperty);
 
             }
             return items;
@@ -275,7 +276,7 @@ namespace Bellero.PropertyInspector.ViewModels
                 "DockPanel")
             {
                 return EnumValuesHelper.GetEnumValues(
-                    graphicObj?.Parent.Script,
+                    graphicObj?.Parent.Script as Bellero.ScriptServices.Interfaces.ScriptHost.IScriptTable,
                     property.Name, "LocationDefinition");
             }
             return ScriptAccessService.Instance.GetGlobalEnumValues(property.Name, GlobalPropertyDefinition);

@@ -11,6 +11,7 @@ using Bellero.ScriptServices.Services;
 using Bellero.ScriptServices.Services.Helper;
 using Bellero.SharedInterfaces.Events;
 using Bellero.SharedInterfaces.Helper;
+using EnumValueItem = Bellero.ScriptServices.Services.Helper.EnumValueItem;
 using Bellero.SharedInterfaces.Interfaces;
 using BRASANO.MiviTia.Helpers;
 using BRASANO.MiviTia.Interfaces.Internal;
@@ -212,7 +213,7 @@ namespace Bellero.PropertyInspector.ViewModels
         {
             var parentPropertyName = FindParentProperty(property);
 
-            IEnumerable<IEnumValueItem> returnValue = EnumValuesHelper.GetEnumValues(graphicObj?.Script, property.Name, 
+            IEnumerable<IEnumValueItem> returnValue = EnumValuesHelper.GetEnumValues(graphicObj?.Script as Bellero.ScriptServices.Interfaces.ScriptHost.IScriptTable, property.Name, 
                                                                                         "PropertyDefinition", parentPropertyName);
 
             // An empty result from PropertyDefinition counts as not found, so the dock or global
@@ -225,9 +226,9 @@ namespace Bellero.PropertyInspector.ViewModels
             // still null?
             // try BelleroPropertyDefinition
             if (returnValue == null &&
-                graphicObj.Script.ContainsKey("BelleroPropertyDefinition"))
+                (graphicObj.Script as Bellero.ScriptServices.Interfaces.ScriptHost.IScriptTable).ContainsKey("BelleroPropertyDefinition"))
             {
-                returnValue = EnumValuesHelper.GetEnumValues(graphicObj?.Script, property.Name,
+                returnValue = EnumValuesHelper.GetEnumValues(graphicObj?.Script as Bellero.ScriptServices.Interfaces.ScriptHost.IScriptTable, property.Name,
                                                              "BelleroPropertyDefinition", parentPropertyName);
             }
 
@@ -244,7 +245,7 @@ namespace Bellero.PropertyInspector.ViewModels
             {
                 // we need to manipulate it to only return ones for dock panel
                 return EnumValuesHelper.GetEnumValues(
-                    graphicObj.Parent.Script, property.Name, 
+                    graphicObj.Parent.Script as Bellero.ScriptServices.Interfaces.ScriptHost.IScriptTable, property.Name, 
                     "LocationDefinition");
             }
 

@@ -105,7 +105,7 @@ namespace Bellero.PropertyInspector.ViewModels
             // With no undo group, or nothing to reset, no command is pushed at all.
             if (UndoGroup != null && command.Any())
             {
-                UndoGroup.Push(new BRASANO.MiviTia.GraphicsDrawing.CompositeCommand(command, ScreenFocusManager<IPropertyObject>.Instance) { Description = Property.GetFullName() + " " + WPFLocalizeExtension.Extensions.LocExtension.GetLocalizedValue<string>(Bellero.Infrastructure.Constants.Localization.PropertyInspectorLocalizationAssembly + "RESET") }, isDocumentSave: false);
+                UndoGroup.Push(new BRASANO.MiviTia.GraphicsDrawing.CompositeCommand(command, FocusManager) { Description = Property.GetFullName() + " " + WPFLocalizeExtension.Extensions.LocExtension.GetLocalizedValue<string>(Bellero.Infrastructure.Constants.Localization.PropertyInspectorLocalizationAssembly + "RESET") });
             }
         }
 

@@ -282,7 +282,7 @@ namespace Bellero.PropertyInspector.ViewModels
 
             // Values are read from the "PropertyDefinition" section of the object's script, scoped
             // by the parent name found above.
-            return EnumValuesHelper.GetEnumValues(this.graphicObj.Script, this.property.Name, "PropertyDefinition", parentPropertyName);
+            return EnumValuesHelper.GetEnumValues(this.graphicObj.Script as Bellero.ScriptServices.Interfaces.ScriptHost.IScriptTable, this.property.Name, "PropertyDefinition", parentPropertyName);
         }
 
         /// <summary>

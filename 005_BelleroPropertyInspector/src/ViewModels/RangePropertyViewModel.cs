@@ -235,7 +235,7 @@ namespace Bellero.PropertyInspector.ViewModels
             // Undo is recorded and a modification raised only when the range actually changed.
             if (!oldValue.Equals(newValue))
             {
-                UndoRedo(oldValue, newValue, executeNow: true);
+                UndoRedo(oldValue, newValue, redoOnPushed: true);
                 IsChecked = Property.Parent != null;
                 string propertyName = ModifiedName(Property);
 

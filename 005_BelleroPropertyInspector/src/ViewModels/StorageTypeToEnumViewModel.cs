@@ -272,7 +272,7 @@ namespace Bellero.PropertyInspector.ViewModels
                 var names = Property.AncestorsAndSelf().Where(x => (x.Parent?.Type ?? string.Empty) != "StructList")
                     .Select(x => x.Name).Aggregate((s, ss) => ss + "." + s).TrimStart(".".ToCharArray());
                 var error = (TargetObject as INotifyDataErrorInfo)?.GetErrors(names);
-                return error != null && error.Any() ? (TargetObject as INotifyDataErrorInfo)?.GetErrors(names) : (TargetObject as INotifyDataErrorInfo)?.GetErrors(Property.GetFullName());
+                return error != null && error.Cast<object>().Any() ? (TargetObject as INotifyDataErrorInfo)?.GetErrors(names) : (TargetObject as INotifyDataErrorInfo)?.GetErrors(Property.GetFullName());
             }
 
             return null;

@@ -188,7 +188,7 @@ namespace Bellero.PropertyInspector.ViewModels
 					if (FocusManager?.UpdateUndoStack != null)
 						FocusManager.UpdateUndoStack(GraphicObject, Property?.GetFullName(), oldValue, newValue);
 					else
-						UndoGroup?.Push(new Infrastructure.Helpers.CommonUpdatePropertyCommand(GraphicObject, Property, Property?.GetFullName(), oldValue.GetValueData(), newValue.GetValueData(), FocusManager), isPushToEdal: true);
+						UndoGroup?.Push(new Infrastructure.Helpers.CommonUpdatePropertyCommand(GraphicObject, Property, Property?.GetFullName(), oldValue.GetValueData(), newValue.GetValueData(), FocusManager));
 
 					OnPropertyChanged(nameof(Count));
 				}
@@ -278,7 +278,7 @@ namespace Bellero.PropertyInspector.ViewModels
 					if (FocusManager?.UpdateUndoStack != null)
 						FocusManager.UpdateUndoStack(GraphicObject, Property?.GetFullName(), Property.Value, value);
 					else
-						UndoGroup.Push(new Infrastructure.Helpers.CommonUpdatePropertyCommand(GraphicObject, Property, Property?.GetFullName(), Property.Value.GetValueData(), value.GetValueData(), FocusManager), isPushToEdal: true);
+						UndoGroup.Push(new Infrastructure.Helpers.CommonUpdatePropertyCommand(GraphicObject, Property, Property?.GetFullName(), Property.Value.GetValueData(), value.GetValueData(), FocusManager));
 					UpdatePropertyAndValue(value);
 					Property.Value = value;
 

@@ -97,7 +97,7 @@ namespace Bellero.PropertyInspector.ViewModels
             {
               CommonUpdatePropertyCommand command = new CommonUpdatePropertyCommand(GraphicObject, Property, Property?.GetFullName(),
                 UndoRedoHelper.GetValueData(oldPropertyValue), UndoRedoHelper.GetValueData(newPropertyValue),FocusManager);
-              UndoGroup?.Push(command, resetDescription: true);
+              UndoGroup?.Push(command);
             }
           }
 

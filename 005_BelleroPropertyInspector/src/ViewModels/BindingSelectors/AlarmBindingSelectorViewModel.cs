@@ -345,8 +345,8 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
 				var boolAlarm = alarmObjects.First().ChildObjects[0].ChildObjects;
 				var levelAlarm = alarmObjects.First().ChildObjects[1].ChildObjects;
 				var list = new ObservableCollection<TargetObjectModel>();
-				list.AddRange(boolAlarm);
-				list.AddRange(levelAlarm);
+				Bellero.Shared.Extensions.CollectionExtensions.AddRange(list, boolAlarm);
+				Bellero.Shared.Extensions.CollectionExtensions.AddRange(list, levelAlarm);
 				return list.FirstOrDefault(x => x.Name == allItems);
 			}
 
@@ -361,7 +361,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
 				{
 					// An operation log node ends the walk, because the rest of its binding path
 					// names the property and not a child node.
-					if (children[0].Type.Equals(AlarmBindObjectType.Operation.ToString(), StringComparison.OrdinalIgnoreCase))
+					if (children[0].Type.Equals(AlarmBindObjectType.OperationLog.ToString(), StringComparison.OrdinalIgnoreCase))
 					{
 						return children[0];
 					}
@@ -471,7 +471,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
 			// Create target that lists the fixed alarms of alarm templates
 			if (TargetService.AlarmService.OperationLogGroup != null)
 			{
-				var alarmLogGroup = new TargetObjectModel(TargetService.AlarmService.OperationLogGroup, TargetService.AlarmService.OperationLogGroup.Name, filter) { BaseType = "Alarm", Type = AlarmBindObjectType.Operation.ToString() };
+				var alarmLogGroup = new TargetObjectModel(TargetService.AlarmService.OperationLogGroup, TargetService.AlarmService.OperationLogGroup.Name, filter) { BaseType = "Alarm", Type = AlarmBindObjectType.OperationLog.ToString() };
 				alarmModel.ChildObjects.Add(alarmLogGroup);
 			}
 
@@ -535,7 +535,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
 				SelectedAlarmGroupObject = gObject;
 				switch (gObject.Type)
 				{
-					case nameof(AlarmBindObjectType.Operation):
+					case nameof(AlarmBindObjectType.OperationLog):
 						// This drops the first segment plus its dot and keeps the rest as the
 						// property name, because an operation property name contains dots.
 						var subnamewithoutgroup = tagName.Substring(items.First().Length + 1); // an operation requires binding which contains tagname + "." + operation type whit the alarm group

@@ -26,6 +26,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
     using Bellero.ScriptServices.Interfaces;
     using Bellero.SharedInterfaces.Interfaces;
     using Bellero.Utilities;
+    using NameValidationHelper = Bellero.DomainLayer.Helpers.NameValidationHelper;
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.PubSubEvents;
     using Microsoft.Practices.Unity;

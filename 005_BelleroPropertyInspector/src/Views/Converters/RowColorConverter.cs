@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Data;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.SharedInterfaces.Interfaces;
+using Bellero.DomainLayer.Interface;
 
 namespace Bellero.PropertyInspector.Views.Converters
 {
