@@ -59,7 +59,7 @@ namespace Bellero.DomainLayer.Interface
 
         User,
 
-        PipeBranch,
+        PipePointsBranch,
 
         Panel,
 

@@ -119,6 +119,7 @@ namespace Bellero.SharedInterfaces.Interfaces
             Minimum = other.Minimum;
             Maximum = other.Maximum;
             DefaultColumns = other.DefaultColumns;
+            BrushPresentationController = other.BrushPresentationController;
         }
 
         /// <summary>The smallest value an integer property takes.</summary>
@@ -129,5 +130,8 @@ namespace Bellero.SharedInterfaces.Interfaces
 
         /// <summary>The names of the columns a column selection starts with, separated by commas.</summary>
         public string DefaultColumns { get; set; }
+
+        /// <summary>The brush editors a brush property shows, separated by commas.</summary>
+        public string BrushPresentationController { get; set; }
     }
 }

@@ -250,11 +250,11 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             //Bindable
             object objReadOnly;
             // Defaults to 0 when neither "ReadOnly" nor "Bindable" is present. ReadOnly true maps
-            // to SrcOnly and false to TargetOnly.
+            // to ReadOnly and false to WriteOnly.
             Bindable bindable = 0;
             bool hidden = false;
             if (data.TryGetValue("ReadOnly", out objReadOnly))
-                bindable = Convert.ToBoolean(objReadOnly, CultureInfo.InvariantCulture) ? Bindable.SrcOnly : Bindable.TargetOnly;
+                bindable = Convert.ToBoolean(objReadOnly, CultureInfo.InvariantCulture) ? Bindable.ReadOnly : Bindable.WriteOnly;
             // Read after "ReadOnly", so an explicit "Bindable" entry always wins over the ReadOnly
             // mapping.
             object objBindable;
@@ -816,7 +816,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
 
             // Optional, because the factory parameter defaults to null in the constructor.
             conditionalPropertyInfoFactory?.SetupInfo(result, item);
-            result.Children = children;
+            result.Children = (Dictionary<string, PropertyInspectorMetadata>)children;
             return new KeyValuePair<string, PropertyInspectorMetadata>(name, result);
         }
 

@@ -8,6 +8,11 @@ namespace Bellero.DomainLayer.Interface.Models.Validations
         /// <summary>
         /// The property was removed from a list, so its errors no longer apply.
         /// </summary>
-        Deleted = 1
+        Deleted = 1,
+
+        /// <summary>
+        /// A range of a list no longer starts above the one before it.
+        /// </summary>
+        ScopedInvalidLowerBound
     }
 }

@@ -4,7 +4,6 @@ using Bellero.DomainLayer.Models.ScreenDesign.Properties;
 using Bellero.DomainLayer.Services;
 using Bellero.DomainLayer.Services.ScreenDesign;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
-using Bellero.SharedInterfaces.Enums;
 using Bellero.SharedInterfaces.Helper;
 using Bellero.SharedInterfaces.Interfaces;
 using System.Collections.Generic;
@@ -39,7 +38,7 @@ public static class BrushHelper {
 
         var ret = new List<object>();
         if (needBrushType) {
-            AddListProperty(PropertyNames.Type, PropertyNames.TypeInt, BrushType.Blink, dicData, ref ret);
+            AddListProperty(PropertyNames.Type, PropertyNames.TypeInt, BrushTypes.Blink, dicData, ref ret);
         }
         // The Speed default here is 0, while BrushItemDefaultValues uses 2. The value 0 applies
         // only when data has no Speed key.
@@ -87,7 +86,7 @@ public static class BrushHelper {
 
         var ret = new List<object>();
         if (needBrushType) {
-            AddListProperty(PropertyNames.Type, PropertyNames.TypeInt, BrushType.Solid, dicData, ref ret);
+            AddListProperty(PropertyNames.Type, PropertyNames.TypeInt, BrushTypes.Solid, dicData, ref ret);
         }
 
         if (dicData.ContainsKey(PropertyNames.Color)) {
@@ -133,7 +132,7 @@ public static class BrushHelper {
 
         var rawData = NeoLuaHelper.Wrap(data);
         var ret = new List<object>();
-        AddListProperty(PropertyNames.Type, PropertyNames.TypeInt, BrushType.None, rawData, ref ret);
+        AddListProperty(PropertyNames.Type, PropertyNames.TypeInt, BrushTypes.NoBrush, rawData, ref ret);
         return ret;
     }
 
@@ -151,7 +150,7 @@ public static class BrushHelper {
 
         var ret = new List<object>();
         if (needBrushType) {
-            AddListProperty(PropertyNames.Type, PropertyNames.TypeInt, BrushType.Pattern, dicData, ref ret);
+            AddListProperty(PropertyNames.Type, PropertyNames.TypeInt, BrushTypes.FillPattern, dicData, ref ret);
         }
         AddListProperty(PropertyNames.Pattern, PropertyNames.TypeInt, BrushValue.DefaultPattern, dicData, ref ret);
         if (dicData.ContainsKey(PropertyNames.ForeColor)) {
@@ -228,7 +227,7 @@ public static class BrushHelper {
         var ret = new List<object>();
         if (needBrushType) {
             AddListProperty(PropertyNames.Type, PropertyNames.TypeInt,
-                isRadial ? BrushType.RadialGradient : BrushType.LinearGradient,
+                isRadial ? BrushTypes.RadialGradient : BrushTypes.LinearGradient,
                 rawData, ref ret);
         }
 
@@ -310,20 +309,20 @@ public static class BrushHelper {
     public static IPropertyCollectionValue CreateContents(int type, int currentType, BrushValue sourceValue, BrushValue defaultValue) {
         IPropertyCollectionValue contents = null;
         switch (type) {
-            case BrushType.Solid:
+            case BrushTypes.Solid:
                 contents = CreateSolidContents(currentType, sourceValue, defaultValue);
                 break;
-            case BrushType.Pattern:
+            case BrushTypes.FillPattern:
                 contents = CreatePatternContents(currentType, sourceValue, defaultValue);
                 break;
-            case BrushType.Blink:
+            case BrushTypes.Blink:
                 contents = CreateBlinkContents(currentType, sourceValue, defaultValue);
                 break;
-            case BrushType.RadialGradient:
-            case BrushType.LinearGradient:
-                contents = CreateGradientContents(currentType, sourceValue, defaultValue, type.Equals(BrushType.RadialGradient));
+            case BrushTypes.RadialGradient:
+            case BrushTypes.LinearGradient:
+                contents = CreateGradientContents(currentType, sourceValue, defaultValue, type.Equals(BrushTypes.RadialGradient));
                 break;
-            case BrushType.None:
+            case BrushTypes.NoBrush:
                 break;
         }
 
@@ -480,7 +479,7 @@ public static class BrushHelper {
         // noColorStop is true when the source is already a gradient (radial or linear), and only
         // then are its existing colour stops reused. Any other source type takes the two-colour
         // fallback in the else branch.
-        var noColorStop = (sourceValue != null && (sourceValue.Type.Equals(BrushType.RadialGradient) || sourceValue.Type.Equals(BrushType.LinearGradient)));
+        var noColorStop = (sourceValue != null && (sourceValue.Type.Equals(BrushTypes.RadialGradient) || sourceValue.Type.Equals(BrushTypes.LinearGradient)));
         // The ColorStops property is cloned, so building the new contents never shares property
         // objects with sourceValue.
         var colorStopProp = (noColorStop ? sourceValue.Children.FirstOrDefault(p => p.Name.Equals(PropertyNames.ColorStops)) : null)?.Clone();
@@ -562,19 +561,19 @@ public static class BrushHelper {
         IProperty colorProp = null;
         IProperty extraColorProp = null;
         switch (currentType) {
-            case BrushType.Solid:
+            case BrushTypes.Solid:
                 colorProp = brushValue.Children.FirstOrDefault(x => x.Name.Equals(PropertyNames.Color));
                 break;
-            case BrushType.Pattern:
+            case BrushTypes.FillPattern:
                 colorProp = brushValue.Children.FirstOrDefault(x => x.Name.Equals(PropertyNames.ForeColor));
                 extraColorProp = brushValue.Children.FirstOrDefault(x => x.Name.Equals(PropertyNames.BackColor));
                 break;
-            case BrushType.Blink:
+            case BrushTypes.Blink:
                 colorProp = brushValue.Children.FirstOrDefault(x => x.Name.Equals(PropertyNames.Color1));
                 extraColorProp = brushValue.Children.FirstOrDefault(x => x.Name.Equals(PropertyNames.Color2));
                 break;
-            case BrushType.LinearGradient:
-            case BrushType.RadialGradient:
+            case BrushTypes.LinearGradient:
+            case BrushTypes.RadialGradient:
                 var colorStopPV = brushValue.Children.FirstOrDefault(x => x.Name.Equals(PropertyNames.ColorStops))?.Value as IListProperty;
                 if (colorStopPV != null) {
                     if (colorStopPV.Count > 0) {
@@ -696,12 +695,12 @@ public static class BrushHelper {
     };
 
     public static IEnumerable<IEnumValueItem> BrushTypeItems = new List<IEnumValueItem> {
-        new EnumValueItem(BrushType.None, PropertyEnumeratorValueText.BrushTypeNone, PropertyEnumeratorValueText.BrushTypeNone),
-        new EnumValueItem(BrushType.Solid, PropertyEnumeratorValueText.BrushTypeSolid, PropertyEnumeratorValueText.BrushTypeSolid),
-        new EnumValueItem(BrushType.Pattern, PropertyEnumeratorValueText.BrushTypePattern, PropertyEnumeratorValueText.BrushTypePattern),
-        new EnumValueItem(BrushType.LinearGradient, PropertyEnumeratorValueText.BrushTypeLinearGradient, PropertyEnumeratorValueText.BrushTypeLinearGradient),
-        new EnumValueItem(BrushType.RadialGradient, PropertyEnumeratorValueText.BrushTypeRadialGradient, PropertyEnumeratorValueText.BrushTypeRadialGradient),
-        new EnumValueItem(BrushType.Blink, PropertyEnumeratorValueText.BrushTypeBlink, PropertyEnumeratorValueText.BrushTypeBlink)
+        new EnumValueItem(BrushTypes.NoBrush, PropertyEnumeratorValueText.BrushTypeNone, PropertyEnumeratorValueText.BrushTypeNone),
+        new EnumValueItem(BrushTypes.Solid, PropertyEnumeratorValueText.BrushTypeSolid, PropertyEnumeratorValueText.BrushTypeSolid),
+        new EnumValueItem(BrushTypes.FillPattern, PropertyEnumeratorValueText.BrushTypePattern, PropertyEnumeratorValueText.BrushTypePattern),
+        new EnumValueItem(BrushTypes.LinearGradient, PropertyEnumeratorValueText.BrushTypeLinearGradient, PropertyEnumeratorValueText.BrushTypeLinearGradient),
+        new EnumValueItem(BrushTypes.RadialGradient, PropertyEnumeratorValueText.BrushTypeRadialGradient, PropertyEnumeratorValueText.BrushTypeRadialGradient),
+        new EnumValueItem(BrushTypes.Blink, PropertyEnumeratorValueText.BrushTypeBlink, PropertyEnumeratorValueText.BrushTypeBlink)
     };
 
     public static IEnumerable<IEnumValueItem> SpeedItems = new List<IEnumValueItem> {

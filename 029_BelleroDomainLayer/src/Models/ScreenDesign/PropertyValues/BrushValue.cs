@@ -1019,7 +1019,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
         /// <summary>
         /// Initialize default properties.
         /// </summary>
-        public BrushValue(IPropertyCollectionValue props)
+        public BrushValue(IPropertyCollectionValue props = null)
         {
             this.contents = props;
             // A null collection becomes a collection holding only Type set to no brush, so the
@@ -1102,6 +1102,36 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
         /// Specifies the default value of GradientOriginWidthProperty (Width property of Gradient brush).
         /// </summary>
         public static readonly int DefaultWidth = 100;
+
+        /// <summary>
+        /// Specifies the default fill pattern of a pattern brush.
+        /// </summary>
+        public static readonly int DefaultPattern = 0;
+
+        /// <summary>
+        /// Specifies the default offset of the first colour stop of a gradient brush.
+        /// </summary>
+        public static readonly int DefaultOffset = 0;
+
+        /// <summary>
+        /// Specifies whether a colour is given by its index in the colour table by default.
+        /// </summary>
+        public static readonly bool DefaultColorIndexEnabled = false;
+
+        /// <summary>
+        /// Specifies the default colour value of a solid brush.
+        /// </summary>
+        public static readonly int DefaultSolidColorValue = 0;
+
+        /// <summary>
+        /// Specifies the default value of a colour.
+        /// </summary>
+        public static readonly int DefaultValue = 0;
+
+        /// <summary>
+        /// Specifies the default transparency of a colour.
+        /// </summary>
+        public static readonly int DefaultTransparency = 0;
         #endregion Public fields
 
         #region Private fields

@@ -11,6 +11,7 @@ using Bellero.SharedInterfaces;
 using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
+using BRASANO.MiviTia.Helpers;
 using Clipboard = Bellero.Infrastructure.Helpers.Clipboard;
 using DataObject = System.Windows.DataObject;
 
@@ -142,6 +143,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 				this.RotateOrFlipBranch(transform, target.Branch);
 			}
 		}
+
+        public bool CanPasteBranch => (Clipboard.GetDataObject()?.GetClipboardData(typeof(CopyInformation)) as CopyInformation)?.CopyProjectDetail?.CopiedModelType == Interface.CopyModelType.PipePointsBranch;
 
         private void CopyBranchToClipboard(IPipePointsElement copiedBranch)
         {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using Bellero.DomainLayer.Interface;
-using Bellero.DomainLayer.Interface.Converter;
 using Bellero.DomainLayer.Interface.Services.Converter;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Models.Binding;
@@ -204,7 +203,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 						continue;
 						// Every property gets the invalid-lower-bound marker rather than losing
 						// its markers.
-						prop.AddError(new ErrorIdentifier(ErrorLevels.Error, (int)ErrorCode.ScopedInvalidLowerBound));
+						prop.AddError(new ErrorIdentifier(ErrorLevels.Error, (int)ValidationMessageCode.ScopedInvalidLowerBound));
 				}
 			}
 		}
@@ -222,7 +221,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 					var prop = subprovider as IBindableProperty;
 					if (prop == null)
 						continue;
-					prop.AddError(new ErrorIdentifier(ErrorLevels.Error, (int)ErrorCode.ScopedInvalidLowerBound));
+					prop.AddError(new ErrorIdentifier(ErrorLevels.Error, (int)ValidationMessageCode.ScopedInvalidLowerBound));
 				}
 
 				var updatedParentElement = ConverterFactory.GetUpdatedStructParent(this._contents[i],  i);

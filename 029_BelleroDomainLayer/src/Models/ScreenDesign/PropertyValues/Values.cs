@@ -822,7 +822,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 		}
 
 		/// <inheritdoc />
-		public StringList(string value, IEnumerable<string> enumItems)
+		public StringList(string value, IEnumerable<string> enumItems = null)
 		:base(value)
 		{
 			this.ListItems = enumItems;
@@ -920,7 +920,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 		}
 
 		/// <inheritdoc />
-		public VariableDataTypeList(string value, IEnumerable<string> enumItems)
+		public VariableDataTypeList(string value, IEnumerable<string> enumItems = null)
 		:base(value)
 		{
 			this.ListItems = enumItems;
