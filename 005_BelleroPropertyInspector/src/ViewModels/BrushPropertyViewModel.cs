@@ -19,6 +19,8 @@ using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Models.ValueResources;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.Infrastructure.Constants;
+using Constants = Bellero.Infrastructure.Constants;
+using PropertyTypeNames = Bellero.DomainLayer.Services.ScreenDesign.PropertyTypeNames;
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Helpers;
 using Bellero.PropertyInspector.Events;
@@ -52,7 +54,7 @@ namespace Bellero.PropertyInspector.ViewModels
                 new Dictionary<string, IDictionary<int, IDictionary<string, object>>>
                 {
                     {
-                        Constants.PropertyType.Brush,
+                        PropertyTypeNames.Brush,
                         new Dictionary<int, IDictionary<string, object>>
                         {
                             {
@@ -121,7 +123,7 @@ namespace Bellero.PropertyInspector.ViewModels
                                 }
                             },
                             {
-                                (int) BrushType.Ramp,
+                                (int) BrushType.Blink,
                                 new Dictionary<string, object>
                                 {
                                     {PropertyNames.Type, null},
@@ -143,7 +145,7 @@ namespace Bellero.PropertyInspector.ViewModels
                                 }
                             },
                             {
-                                (int) BrushType.Linear,
+                                (int) BrushType.LinearGradient,
                                 new Dictionary<string, object>
                                 {
                                     {PropertyNames.Type, null},
@@ -152,7 +154,7 @@ namespace Bellero.PropertyInspector.ViewModels
                                 }
                             },
                             {
-                                (int)BrushType.Radial,
+                                (int)BrushType.RadialGradient,
                                 new Dictionary<string, object>
                                 {
                                     {PropertyNames.Type, null},
@@ -165,11 +167,11 @@ namespace Bellero.PropertyInspector.ViewModels
                         }
                     },
                     {
-                        Constants.PropertyType.Color,
+                        PropertyTypeNames.Color,
                         new Dictionary<int, IDictionary<string, object>>
                         {
                             {
-                                (int) ColorValueSelectorType.ColorId,
+                                (int) ColorSelectorType.ID,
                                 new Dictionary<string, object>
                                 {
                                     {PropertyNames.Value, null},
@@ -429,7 +431,7 @@ namespace Bellero.PropertyInspector.ViewModels
                 {
                     // Only BrushType.None gets a label, the localized "PI_NONE" text. Every other
                     // type shows no label.
-                    return brushValue.Type == (int)BrushType.None ? LocExtension.GetLocalizedValue<string>(Localization.PropertyInspectorLocalizationAssembly + "PI_NONE", (IValueConverter)null, null) : string.Empty;
+                    return brushValue.Type == (int)BrushType.None ? LocExtension.GetLocalizedValue<string>(Constants.Localization.PropertyInspectorLocalizationAssembly + "PI_NONE", (IValueConverter)null, null) : string.Empty;
                 }
                 return string.Empty;
             }
@@ -864,7 +866,7 @@ namespace Bellero.PropertyInspector.ViewModels
                         if (string.Compare(enumerator.Current.Name, PropertyNames.Type, StringComparison.Ordinal) == 0)
                         {
                             radialBrushOptionVisible = (int)((IValueContainer)enumerator.Current.Value)?.Data ==
-                                                       (int)BrushType.Radial;
+                                                       (int)BrushType.RadialGradient;
                         }
                     }
                 }
@@ -1006,15 +1008,15 @@ namespace Bellero.PropertyInspector.ViewModels
                     viewModel.UIMetadata.IsBindingTarget = true;
                     // For Solid, the top-level Bindable setting is left alone and only the
                     // children are set to All.
-                    SetBindableForProperty(Property, Bindable.All, false);
+                    SetBindableForProperty(Property, Bindable.ReadWrite, false);
 
                     viewModel.UIMetadata.SupportedBindingTypes = "";
                     break;
 
                 case BrushType.Pattern:
-                case BrushType.Ramp:
-                case BrushType.Linear:
-                case BrushType.Radial:
+                case BrushType.Blink:
+                case BrushType.LinearGradient:
+                case BrushType.RadialGradient:
                     viewModel.UIMetadata.IsBindingSource = false;
                     viewModel.UIMetadata.IsBindingTarget = false;
                     SetBindableForProperty(Property, Bindable.None, true);
@@ -1170,11 +1172,11 @@ namespace Bellero.PropertyInspector.ViewModels
         private void PushUndoStack(ColorValueChangedEventArgs e)
         {
             BrushPropertyViewModel brushViewModel = null;
-            if (Property.Type == Constants.PropertyType.Brush)
+            if (Property.Type == PropertyTypeNames.Brush)
             {
                 brushViewModel = Items.FirstOrDefault(x => x.Name.Equals(e.PropertyName)) as BrushPropertyViewModel;
             }
-            else if (Property.Type == Constants.PropertyType.Color)
+            else if (Property.Type == PropertyTypeNames.Color)
             {
                 brushViewModel = this;
             }

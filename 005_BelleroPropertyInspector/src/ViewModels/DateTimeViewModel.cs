@@ -59,8 +59,8 @@ namespace Bellero.PropertyInspector.ViewModels
                     // Nullability must be the same for old and new values so undo restores the
                     // same kind of value.
                     var isNullable = IsNullableProperty();
-                    var oldValue = PropertyHelper.GetPropertyValue(Data, Type, isNullable: isNullable);
-                    var newValue = PropertyHelper.GetPropertyValue(value, Type, isNullable: isNullable);
+                    var oldValue = PropertyHelper.GetPropertyValue(Data, Type, nullable: isNullable);
+                    var newValue = PropertyHelper.GetPropertyValue(value, Type, nullable: isNullable);
 
                     UpdatePropertyAndValue(newValue);
                     IsValueChangedFromPropertyInspector = true;

@@ -272,7 +272,7 @@ namespace Bellero.PropertyInspector.ViewModels
                 {
                     // On this path the property is not assigned here; the pushed command is relied
                     // on to apply the new value.
-                    this.UndoGroup?.Push(new CommonUpdatePropertyCommand(this.GraphicObject, this.Property, this.Property.GetFullName(), UndoRedoHelper.GetValueData(this.Property.Value), UndoRedoHelper.GetValueData(newValue), FocusManager), isDocumentSave: false);
+                    this.UndoGroup?.Push(new CommonUpdatePropertyCommand(this.GraphicObject, this.Property, this.Property.GetFullName(), UndoRedoHelper.GetValueData(this.Property.Value), UndoRedoHelper.GetValueData(newValue), FocusManager));
                 }
                 this.OnPropertyChanged(() => this.Items);
             }

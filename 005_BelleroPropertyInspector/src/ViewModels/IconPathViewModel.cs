@@ -176,7 +176,7 @@ namespace Bellero.PropertyInspector.ViewModels
                     var iconPathCheckBox = Items[0].Value as BoolValue;
                     if (iconPathCheckBox != null && iconPathCheckBox.Data != null)
                     {
-                        isIconPathCheckBoxChecked = iconPathCheckBox.Data;
+                        isIconPathCheckBoxChecked = iconPathCheckBox.Value;
                     }
                 }
                 return isIconPathCheckBoxChecked;

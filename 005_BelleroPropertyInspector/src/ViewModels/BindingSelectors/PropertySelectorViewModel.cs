@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.Binding;
-using Bellero.DomainLayer.Interface.Models.Target;
+// using Bellero.DomainLayer.Interface.Models.Target;
 using Bellero.DomainLayer.Interface.Models.Variable;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Binding;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Data;
+using Bellero.DomainLayer.Services.ScreenDesign;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.DomainLayer.Interface;

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
+using Bellero.DomainLayer.Services.ScreenDesign;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
 
 namespace Bellero.PropertyInspector.Views.Converters

@@ -362,7 +362,7 @@ public static class BrushHelper {
         }
     }
 
-    public static ColorElement ToColorElement(BrushValue brushValue, int? alpha = null) {
+    public static ColorElement ToColorElement(this BrushValue brushValue, int? alpha = null) {
         if (brushValue?.ForeBrush == null) {
             return new ColorElement();
         }

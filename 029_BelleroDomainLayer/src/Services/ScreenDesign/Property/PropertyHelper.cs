@@ -149,7 +149,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.Property
         /// <returns>
         /// property value
         /// </returns>
-        public static IPropertyValue GetPropertyValue(object data, string type = null, IEnumerable<IEnumValueItem> enumItems = null, bool nullable = false)
+        public static IPropertyValue GetPropertyValue(this object data, string type = null, IEnumerable<IEnumValueItem> enumItems = null, bool nullable = false)
         {
             PropertyFactory factory = new PropertyFactory(null, null, null);
             if (data != null)
@@ -236,7 +236,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.Property
         /// </summary>
         /// <param name="list">stuct element list</param>
         /// <returns>struct value</returns>
-        public static IPropertyValue GetStructValue(List<IProperty> list)
+        public static IPropertyValue GetStructValue(this List<IProperty> list)
         {
             PropertyFactory factory = new PropertyFactory(null, null, null);
             return factory.GetStructValueFromList(list);
