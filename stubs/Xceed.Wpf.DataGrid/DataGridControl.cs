@@ -287,8 +287,14 @@ namespace Xceed.Wpf.DataGrid
         public DataCell this[string fieldName] => this.FirstOrDefault(c => c.FieldName == fieldName);
     }
 
+    /// <summary>A row of the grid; the control its editors look up to end the row's edit.</summary>
+    public abstract class Row : ContentControl
+    {
+        public abstract void EndEdit();
+    }
+
     /// <summary>The row of one item: a cell per visible column.</summary>
-    public class DataRow : ContentControl
+    public class DataRow : Row
     {
         public static readonly DependencyProperty IsSelectedProperty = DependencyProperty.Register(
             "IsSelected", typeof(bool), typeof(DataRow), new PropertyMetadata(false));
@@ -321,7 +327,7 @@ namespace Xceed.Wpf.DataGrid
             cell?.BeginEdit();
         }
 
-        public void EndEdit()
+        public override void EndEdit()
         {
             foreach (var cell in Cells.Where(c => c.IsBeingEdited))
             {

@@ -1,4 +1,3 @@
-using Bellero.CommonControls.Controls;
 using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface.Services;
@@ -10,8 +9,6 @@ using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces;
 using Bellero.PropertyInspector.Interface;
-using Bellero.PropertyInspector.ViewModels.CollectionProperty;
-using Bellero.PropertyInspector.ViewModels.CollectionProperty.Editors;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Unity;
@@ -23,7 +20,6 @@ using System.Linq;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Services.Binding;
-using BRASANO.BRASANOCore.Interfaces.Internal.Common;
 using Bellero.Infrastructure.Constants;
 using WPFLocalizeExtension.Extensions;
 

@@ -1,6 +1,5 @@
 using Bellero.CommonControls;
 using Bellero.CommonControls.ColorControls;
-using Bellero.CommonControls.Elements;
 using Bellero.CommonControls.Interface;
 using Bellero.DomainLayer;
 using Bellero.DomainLayer.Interface.Models.Binding;
@@ -13,7 +12,6 @@ using Bellero.Infrastructure.Converters.ColorControls;
 using Bellero.Infrastructure.Helpers;
 using Bellero.PropertyInspector.Events;
 using Bellero.PropertyInspector.Interface;
-using Bellero.PropertyInspector.ViewModels.PropertyInspectorViews.Helper;
 using Bellero.PropertyInspector.Views.Converters;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.SharedInterfaces.Interfaces.PropertyInspectorMetadataInfo;
@@ -26,9 +24,7 @@ using System.Linq;
 using System.Windows.Media;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
-using Bellero.ScriptServices.Services.Script;
 using Microsoft.Practices.Unity;
-using Bellero.Infrastructure.Helpers.ScreenDesign;
 
 namespace Bellero.PropertyInspector.ViewModels
 {

@@ -6,24 +6,19 @@ using System.Windows;
 using System.Windows.Media;
 using Bellero.CommonControls;
 using Bellero.CommonControls.Interface;
-using Bellero.DomainLayer.Converters.Property;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Services;
-using Bellero.DomainLayer.Interface.Services.Interface;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.DomainLayer.Models.ScreenDesign;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
-using Bellero.DomainLayer.ViewModels.Service;
 using Bellero.Infrastructure.Controls.Colors;
 using Bellero.PropertyInspector.Interface;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.SharedInterfaces.Interfaces.PropertyInspectorMetadataInfo;
-using Bellero.Utilities.Helpers.Exceptions;
 using BRASANO.MiviTia.Interfaces.Internal;
 using Microsoft.Practices.Unity;
-using IExternalResourcesAccessorService = Bellero.DomainLayer.Interface.Services.Interface.IExternalResourcesAccessorService;
 
 namespace Bellero.PropertyInspector.ViewModels
 {

@@ -11,12 +11,10 @@ using Bellero.CommonControls.Interface;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Services;
-using Bellero.DomainLayer.Interface.Services.Interface;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
-using Bellero.DomainLayer.ViewModels.Service;
 using Bellero.Infrastructure.Controls.Colors;
 using Bellero.Infrastructure.Converters.ColorControls;
 using Bellero.Infrastructure.Helpers;
@@ -25,11 +23,9 @@ using Bellero.PropertyInspector.Interface;
 using Bellero.PropertyInspector.Views.Converters;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.SharedInterfaces.Interfaces.PropertyInspectorMetadataInfo;
-using Bellero.Utilities.Helpers.Exceptions;
 using BRASANO.MiviTia.Interfaces.Internal;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Unity;
-using IExternalResourcesAccessorService = Bellero.DomainLayer.Interface.Services.Interface.IExternalResourcesAccessorService;
 using IProperty = Bellero.SharedInterfaces.Interfaces.IProperty;
 
 namespace Bellero.PropertyInspector.ViewModels

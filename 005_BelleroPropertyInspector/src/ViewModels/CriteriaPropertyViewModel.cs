@@ -4,16 +4,12 @@ using System.ComponentModel;
 using System.Linq;
 using Bellero.DomainLayer.Interface.Models.Alarm;
 using Bellero.DomainLayer.Interface.Services;
-using Bellero.DomainLayer.Interface.Services.Interface;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
-using Bellero.DomainLayer.ViewModels.Service;
 using Bellero.SharedInterfaces.Interfaces.PropertyInspectorMetadataInfo;
-using Bellero.Utilities.Helpers.Exceptions;
 using BRASANO.MiviTia.Interfaces.Internal;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Unity;
-using IExternalResourcesAccessorService = Bellero.DomainLayer.Interface.Services.Interface.IExternalResourcesAccessorService;
 
 namespace Bellero.PropertyInspector.ViewModels
 {

@@ -9,7 +9,6 @@ namespace Bellero.PropertyInspector.ViewModels
     using Bellero.DomainLayer.Helpers.Extensions;
     using Bellero.DomainLayer.Interface.Services;
     using Bellero.DomainLayer.Interface.Services.PropertyMarker;
-    using Bellero.DomainLayer.Models.Common;
     using Bellero.DomainLayer.Services.ScreenDesign.Property;
     using Bellero.Infrastructure.Helpers;
     using Bellero.SharedInterfaces.Interfaces;

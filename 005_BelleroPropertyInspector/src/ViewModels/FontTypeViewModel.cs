@@ -12,8 +12,6 @@ namespace Bellero.PropertyInspector.ViewModels
     using Bellero.DomainLayer.Interface.Services.PropertyMarker;
     using Bellero.DomainLayer.Interface.Services.Resource;
     using Bellero.Infrastructure.Helpers;
-    using Bellero.PropertyInspector.BindingPath;
-    using Bellero.ScriptServices.Services.GenericValues.Enums;
     using Bellero.ScriptServices.Services.Helper;
     using Bellero.SharedInterfaces.Interfaces;
 

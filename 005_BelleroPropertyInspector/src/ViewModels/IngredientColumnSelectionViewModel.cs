@@ -2,7 +2,6 @@ using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
-using Bellero.DomainLayer.Models.CollectionContents;
 using Bellero.DomainLayer.Models.ScreenDesign;
 using Bellero.DomainLayer.Models.ScreenDesign.Properties;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;

@@ -5,10 +5,8 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.Infrastructure.Helpers;
-using Bellero.Infrastructure.Interfaces.ScreenDesign;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.SharedInterfaces.Extensions;
-using Bellero.SharedInterfaces.Interfaces.EventComposition;
 using Microsoft.Practices.Unity;
 using BRASANO.MiviTia.Interfaces.Internal;
 

@@ -2,7 +2,6 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
-using Bellero.SharedInterfaces.Constants;
 using Bellero.SharedInterfaces.Events;
 using BRASANO.MiviTia.Interfaces.Internal;
 using System;

@@ -10,7 +10,6 @@ using Bellero.PropertyInspector.Events;
 using Bellero.SharedInterfaces.Helper;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
-using Bellero.Utilities.Logger.Helpers;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,13 +1,7 @@
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface.Models.Binding;
-using Bellero.ScriptServices.Interface.Models.ScreenDesign.Context.Property;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
-using Bellero.DomainLayer.Services.Context;
-using Bellero.DomainLayer.Services.Context.Global.Culture;
-using Bellero.DomainLayer.Services.Context.Global.Culture.Resources;
-using Bellero.DomainLayer.Services.Context.Http.Service.Targets;
-using Bellero.DomainLayer.Services.ScreenDesign.History.Base.Property;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.SharedInterfaces.Events;
 using Bellero.SharedInterfaces.Interfaces;

@@ -1,4 +1,3 @@
-using Bellero.DomainLayer.Services.Signals;
 using BRASANO.MiviTia.Interfaces.Internal;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Interfaces.EventComposition;
 using Microsoft.Practices.Unity;
 using BRASANO.MiviTia.Interfaces.Internal;
 

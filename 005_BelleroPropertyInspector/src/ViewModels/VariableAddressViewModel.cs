@@ -11,7 +11,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Bellero.DomainLayer.Helpers.Extensions;
-using Bellero.DomainLayer.Interface.Models.VariableDeviceAddress;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.Infrastructure.Helpers;
 

@@ -6,7 +6,6 @@ namespace Bellero.PropertyInspector.ViewModels.DeviceAddress
     using System.Linq;
     using System.Windows;
     using Bellero.Infrastructure.Events;
-    using Bellero.Infrastructure.Extension;
     using Bellero.PropertyInspector.Interface;
     using Bellero.SharedInterfaces.Interfaces;
     using Microsoft.Practices.Prism.Commands;
