@@ -1,6 +1,7 @@
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Services.Intellisense;
 using Bellero.DomainLayer.Interface.Models.Binding;
+using Bellero.DomainLayer.Interface.Models.Target;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Binding;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
@@ -15,6 +16,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using static Bellero.Infrastructure.Constants.Localization;
+using Bellero.SharedInterfaces.Resources;
 
 namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
 {
