@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using Bellero.Core.BindingManagement;
-using Bellero.Core.Bindings;
 using Bellero.Core.Events;
 using Bellero.Core.ExplorerManagement;
 using Bellero.Core.ViewManagement;

@@ -1,4 +1,3 @@
-using Bellero.Core.LockManagement;
 using Bellero.Core.PropertyInspector;
 using Bellero.Core.ViewManagement;
 using Bellero.Modules.Variables.PropertyEditors;

@@ -67,7 +67,7 @@ namespace Bellero.Core
 
         public IEnumerable<UndoCommand> RedoStackItems => CurrentHistory()?.Redo.ToArray() ?? Enumerable.Empty<UndoCommand>();
 
-        public async Task AddToUndoStack(UndoCommand command)
+        public async Task<bool> AddToUndoStack(UndoCommand command)
         {
             if (command == null)
             {
@@ -77,21 +77,22 @@ namespace Bellero.Core
             var history = CurrentHistory() ?? throw new InvalidOperationException("No editor is active.");
             if (!await command.RedoAsync().ConfigureAwait(true))
             {
-                return;
+                return false;
             }
 
             history.Undo.Push(command);
             // A new step ends the redo history: what was undone before can no longer be redone.
             CleanUp(history.Redo);
             _eventManager.Publish(new UndoRedoStackChangedEventArgs(false));
+            return true;
         }
 
-        public async Task AddToUndoStack(UndoCommand command, bool showProgress, string progressMessage)
+        public async Task<bool> AddToUndoStack(UndoCommand command, bool showProgress, string progressMessage)
         {
             var progressService = showProgress ? UIServiceProvider.Instance?.Resolve<IProgressService>() : null;
             using (progressService?.StartProgress(progressMessage, true))
             {
-                await AddToUndoStack(command).ConfigureAwait(true);
+                return await AddToUndoStack(command).ConfigureAwait(true);
             }
         }
 

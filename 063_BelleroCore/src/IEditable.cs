@@ -27,10 +27,10 @@ namespace Bellero.Core
         IEnumerable<UndoCommand> RedoStackItems { get; }
 
         /// <summary>Runs <paramref name="command"/> and, when it succeeded, makes it the latest step of the current store's history.</summary>
-        Task AddToUndoStack(UndoCommand command);
+        Task<bool> AddToUndoStack(UndoCommand command);
 
         /// <summary>Does <paramref name="command"/> and keeps it, with the progress window open meanwhile when <paramref name="showProgress"/>.</summary>
-        Task AddToUndoStack(UndoCommand command, bool showProgress, string progressMessage);
+        Task<bool> AddToUndoStack(UndoCommand command, bool showProgress, string progressMessage);
 
         bool CanUndo();
 

@@ -3,15 +3,13 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Bellero.Core.DataVirtualization;
-using Bellero.Core.Logging;
 using Bellero.Core.TabManagement;
-using Bellero.Core.Undoable;
 using Bellero.Core.UndoRedo;
 using Bellero.ThemesShared.Controls;
+using RangeCollection = Bellero.ThemesShared.Controls.RangeCollection;
 using Domain.Core.Common;
 using Domain.Core.VariableManagement;
 using Domain.Core.PropertySystem;
-using Bellero.Modules.Variables.Models;
 
 namespace Bellero.Modules.Variables.ViewModels
 {
@@ -71,7 +69,7 @@ namespace Bellero.Modules.Variables.ViewModels
             else
             {
                 // 选中的所有Variableid
-                var allIds = await GetService().GetIdsByRangeAsync(this.PageSource.GetPageRequest(), ConvertToDomainObject(SelectedRanges), false).ConfigureAwait(true);
+                var allIds = await GetService().GetIdsByRangeAsync<VariableType>(this.PageSource.GetPageRequest(), ConvertToDomainObject(SelectedRanges), false).ConfigureAwait(true);
                 // 包含symbol的variableid
                 var variableCount = await GetService().GetCountAsync<VariableType>(v => allIds.Contains(v.UniqueId) && v.IsSymbolType, GetCountOptions.Optimized()).ConfigureAwait(true);
                 // Delete is enabled only when none of the selected ids is a symbol type; a
@@ -86,7 +84,7 @@ namespace Bellero.Modules.Variables.ViewModels
         {
             // The ids are fetched again here rather than reusing the toolbar query, so the
             // deletion acts on the selection as it is at the moment of the call.
-            var ids = await GetService().GetIdsByRangeAsync(this.PageSource.GetPageRequest(), ConvertToDomainObject(SelectedRanges), true, cancellationToken).ConfigureAwait(true);
+            var ids = await GetService().GetIdsByRangeAsync<VariableType>(this.PageSource.GetPageRequest(), ConvertToDomainObject(SelectedRanges), true, cancellationToken).ConfigureAwait(true);
             string name = null;
             if (!ids.Any())
             {

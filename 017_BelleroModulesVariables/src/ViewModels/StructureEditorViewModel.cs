@@ -12,6 +12,7 @@ using Bellero.Core.TabManagement;
 using Bellero.Core.UndoRedo;
 using Bellero.Shared.Extensions;
 using Bellero.ThemesShared.Controls;
+using RangeCollection = Bellero.ThemesShared.Controls.RangeCollection;
 using Domain.Core.Common;
 using Domain.Core.VariableManagement;
 using IUIServiceProvider = Bellero.UI.Shared.Common.IUIServiceProvider;

@@ -203,7 +203,7 @@ namespace Bellero.Modules.Variables.ViewModels
             {
                 // BinarySemaphore is the default; if the list lacks it, the selection becomes
                 // null.
-                SelectedVariableType = SupportedVariableTypes?.FirstOrDefault(v => v == VariableTypes.BinarySemaphore.ToString());
+                SelectedVariableType = SupportedVariableTypes?.FirstOrDefault(v => v == VariableTypes.BOOL.ToString());
             }
 
             // SupportedVariableTypes has a private setter with no change notification, so the

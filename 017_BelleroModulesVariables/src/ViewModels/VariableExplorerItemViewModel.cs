@@ -8,7 +8,6 @@ using Bellero.Core.Localization;
 using Bellero.Core.PropertyInspector;
 using Bellero.Core.TabManagement;
 using Bellero.Core.UndoRedo;
-using Bellero.Modules.Variables.Controllers;
 using Bellero.Modules.Variables.PropertyEditors;
 using Bellero.Shared;
 using Bellero.Shared.Extensions;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Bellero.Core;
 using Bellero.Core.DataVirtualization;
 using Bellero.Shared.Extensions;
 using Domain.Core.Common;
@@ -17,6 +18,11 @@ namespace Bellero.Modules.Variables.ViewModels
   /// </summary>
   public class VariableItemsProvider : HierarchicalItemsSourceProvider<Variable, IVariableService>
   {
+    public VariableItemsProvider(StoreInfo storeInfo, IServiceClientFactory serviceClientFactory, IAppEnvService appEnvService, bool showValidationErrors)
+      : base(storeInfo, serviceClientFactory, appEnvService, CreateVariableItem, showValidationErrors)
+    {
+    }
+
     #region Private methods
 
     private static VariableItem CreateVariableItem(Variable model)

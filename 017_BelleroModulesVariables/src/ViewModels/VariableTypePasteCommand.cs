@@ -21,7 +21,7 @@ namespace Bellero.Modules.Variables.ViewModels
         private readonly string _udtSubType;
         private BackupProvider _variableBackupProvider;
 
-        public VariableTypePasteCommand(IServiceBase serviceBase, IList<VariableType> models, VariableTypeBackupData backupData, UndoableAction action, string parentName = null)
+        public VariableTypePasteCommand(IServiceBase serviceBase, IList<VariableType> models, VariableTypeBackupData backupData, UndoableAction action = UndoableAction.Add, string parentName = null)
             : base(serviceBase, models, backupData, action)
         {
             _parentName = parentName;

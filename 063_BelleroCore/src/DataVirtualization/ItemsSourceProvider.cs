@@ -100,11 +100,11 @@ namespace Bellero.Core.DataVirtualization
         public Task<ICollection<object>> GetPropertyValuesAsync(string property, CancellationToken cancellationToken = default) =>
             GetPropertyValuesOverrideAsync(GetPageFilters(), property, cancellationToken);
 
-        /// <summary>Reads the count and the rows again; then runs <paramref name="callback"/>.</summary>
-        public async void RequestRefresh(Action callback = null, bool deferInvoke = false)
+        /// <summary>Reads the count and the rows again; then runs <paramref name="postAction"/>.</summary>
+        public async void RequestRefresh(Action postAction = null, bool deferInvoke = false)
         {
             await RefreshAsync().ConfigureAwait(true);
-            callback?.Invoke();
+            postAction?.Invoke();
         }
 
         /// <summary>Reads the count and every page of rows.</summary>

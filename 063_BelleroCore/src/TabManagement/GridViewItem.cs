@@ -135,7 +135,7 @@ namespace Bellero.Core.TabManagement
     }
 
     /// <summary>A grid row that can hold rows below it (the members of a structure, the elements of an array).</summary>
-    public abstract class HierarchicalGridViewItem<T> : GridViewItem<T> where T : PropertyObject
+    public abstract class HierarchicalGridViewItem<T> : GridViewItem<T>, IHierarchicalRow where T : PropertyObject
     {
         protected HierarchicalGridViewItem(T model)
             : base(model)
@@ -146,5 +146,13 @@ namespace Bellero.Core.TabManagement
         public virtual Guid? ParentId => null;
 
         public virtual bool HasItems => false;
+    }
+
+    /// <summary>A grid row that may stand below another row.</summary>
+    public interface IHierarchicalRow
+    {
+        Guid? ParentId { get; }
+
+        bool HasItems { get; }
     }
 }

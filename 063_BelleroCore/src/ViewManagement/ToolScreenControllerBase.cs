@@ -83,9 +83,9 @@ namespace Bellero.Core.ViewManagement
 
         /// <summary>
         /// Shows the view of a key: a region key goes to its region, any other docks as a tool. A view already shown is
-        /// shown again, not created anew.
+        /// shown again, not created anew. Gives the view shown.
         /// </summary>
-        protected void ShowView(ViewCompositionKey viewCompositionKey, bool userActivated)
+        protected ViewInfo ShowView(ViewCompositionKey viewCompositionKey, bool userActivated)
         {
             var viewInfo = ViewManager.GetViewInfo(viewCompositionKey) ?? CreateViewInfo(viewCompositionKey, UiServiceProvider);
             if (viewCompositionKey is RegionViewCompositionKey)
@@ -96,6 +96,8 @@ namespace Bellero.Core.ViewManagement
             {
                 ViewManager.AddToolToDock(viewInfo, userActivated);
             }
+
+            return viewInfo;
         }
 
         protected void RemoveDocument(ViewCompositionKey viewCompositionKey, bool isClosed)
@@ -111,6 +113,10 @@ namespace Bellero.Core.ViewManagement
         protected abstract string GetViewKeyFromObjectType(ObjectType type, string subType);
 
         protected abstract bool IsViewKeySupported(string viewKey);
+
+        /// <summary>The view key that shows the object of a navigation, by its type (and sub-type).</summary>
+        protected virtual string GetViewKey(NavigationObjectIdentifier identifier) =>
+            GetViewKeyFromObjectType(identifier.ObjectType, identifier.SubType);
 
         /// <summary>The explorer shown before a supported view is navigated to, or <see langword="null"/>.</summary>
         protected abstract ViewCompositionKey GetExplorerViewKey();

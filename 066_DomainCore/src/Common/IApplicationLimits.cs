@@ -5,5 +5,8 @@ namespace Domain.Core.Common
     {
         /// <summary>The most USB barcode readers the target may have.</summary>
         int UsbBarCodeReader { get; }
+
+        /// <summary>The most elements an array variable or array type may have.</summary>
+        int MaxArrayElements { get; }
     }
 }

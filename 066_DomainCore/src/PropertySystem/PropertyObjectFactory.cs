@@ -48,6 +48,8 @@ namespace Domain.Core.PropertySystem
             [ObjectType.Variable] = () => new Variable(),
             [ObjectType.VariableFolder] = () => new VariableFolder(),
             [ObjectType.VariableType] = () => new VariableType(),
+            [ObjectType.Structure] = () => new VariableType(),
+            [ObjectType.ArrayType] = () => new VariableType { IsUdtArray = true },
             [ObjectType.GraphicObject] = () => new GraphicObject(),
             [ObjectType.Screen] = () => new Screen(),
             [ObjectType.MasterScreen] = () => new MasterScreen(),

@@ -57,5 +57,118 @@ namespace Domain.Core.VariableManagement
                     : trimmed;
             }));
         }
+    
+
+        /// <summary>The initial value of a new variable of <paramref name="dataType"/>: false, zero, an empty text; null for a structure or an unknown type.</summary>
+        public static object GetDefaultInitialValue(string dataType)
+        {
+            if (!Enum.TryParse(dataType, out VariableTypes type) || type == VariableTypes.None)
+            {
+                return null;
+            }
+
+            switch (type)
+            {
+                case VariableTypes.BOOL:
+                    return false;
+                case VariableTypes.REAL:
+                case VariableTypes.LREAL:
+                    return 0.0;
+                case VariableTypes.STRING:
+                case VariableTypes.WSTRING:
+                    return string.Empty;
+                case VariableTypes.TIME:
+                case VariableTypes.DATE:
+                case VariableTypes.TIME_OF_DAY:
+                case VariableTypes.DATE_AND_TIME:
+                case VariableTypes.Color:
+                    return null;
+                default:
+                    return 0;
+            }
+        }
+
+        /// <summary>The smallest value of a numeric type; null for a type without one.</summary>
+        public static object GetMinValue(VariableTypes type) => GetRange(type)?.Item1;
+
+        /// <summary>The largest value of a numeric type; null for a type without one.</summary>
+        public static object GetMaxValue(VariableTypes type) => GetRange(type)?.Item2;
+
+        private static Tuple<object, object> GetRange(VariableTypes type)
+        {
+            switch (type)
+            {
+                case VariableTypes.SINT: return Tuple.Create<object, object>(sbyte.MinValue, sbyte.MaxValue);
+                case VariableTypes.USINT:
+                case VariableTypes.BYTE: return Tuple.Create<object, object>(byte.MinValue, byte.MaxValue);
+                case VariableTypes.INT: return Tuple.Create<object, object>(short.MinValue, short.MaxValue);
+                case VariableTypes.UINT:
+                case VariableTypes.WORD: return Tuple.Create<object, object>(ushort.MinValue, ushort.MaxValue);
+                case VariableTypes.DINT: return Tuple.Create<object, object>(int.MinValue, int.MaxValue);
+                case VariableTypes.UDINT:
+                case VariableTypes.DWORD: return Tuple.Create<object, object>(uint.MinValue, uint.MaxValue);
+                case VariableTypes.LINT: return Tuple.Create<object, object>(long.MinValue, long.MaxValue);
+                case VariableTypes.ULINT:
+                case VariableTypes.LWORD: return Tuple.Create<object, object>(ulong.MinValue, ulong.MaxValue);
+                case VariableTypes.REAL: return Tuple.Create<object, object>(float.MinValue, float.MaxValue);
+                case VariableTypes.LREAL: return Tuple.Create<object, object>(double.MinValue, double.MaxValue);
+                default: return null;
+            }
+        }
+
+        /// <summary>
+        /// Whether <paramref name="dimension"/> is a valid array dimension (element counts or index ranges, separated by
+        /// commas) whose elements number at most <paramref name="maxElements"/>; an import also takes an empty dimension.
+        /// </summary>
+        public static bool ValidateDimension(string dimension, int maxElements, bool isForImport = false)
+        {
+            if (string.IsNullOrWhiteSpace(dimension))
+            {
+                return isForImport;
+            }
+
+            long elements = 1;
+            foreach (var axis in GetDimensionWithIndex(dimension).Split(','))
+            {
+                var bounds = axis.Split(new[] { RangeSeparator }, StringSplitOptions.None);
+                if (bounds.Length != 2
+                    || !int.TryParse(bounds[0].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out var lower)
+                    || !int.TryParse(bounds[1].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out var upper)
+                    || upper < lower)
+                {
+                    return false;
+                }
+
+                elements *= (long)upper - lower + 1;
+            }
+
+            return maxElements <= 0 || elements <= maxElements;
+        }
+
+        /// <summary>The number of elements of each axis of a dimension ("0..2,1..4" gives "3,4"); null when it is no valid dimension.</summary>
+        public static string GetSimplifiedDimension(this string dimension)
+        {
+            if (string.IsNullOrWhiteSpace(dimension))
+            {
+                return null;
+            }
+
+            var counts = new List<string>();
+            foreach (var axis in GetDimensionWithIndex(dimension).Split(','))
+            {
+                var bounds = axis.Split(new[] { RangeSeparator }, StringSplitOptions.None);
+                if (bounds.Length != 2
+                    || !int.TryParse(bounds[0].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out var lower)
+                    || !int.TryParse(bounds[1].Trim(), NumberStyles.Integer, CultureInfo.InvariantCulture, out var upper)
+                    || upper < lower)
+                {
+                    return null;
+                }
+
+                counts.Add((upper - lower + 1).ToString(CultureInfo.InvariantCulture));
+            }
+
+            return string.Join(",", counts);
+        }
     }
 }

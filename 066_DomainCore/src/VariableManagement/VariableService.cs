@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Domain.Core.Common;
@@ -5,7 +8,7 @@ using Domain.Core.Common;
 namespace Domain.Core.VariableManagement
 {
     /// <summary>The variables, data types and variable folders of the open project.</summary>
-    public class VariableService : StoreService, IVariableService
+    public partial class VariableService : StoreService, IVariableService
     {
         public VariableService(ProjectStore store, IDomainServiceProvider domainServiceProvider)
             : base(store, domainServiceProvider)
@@ -23,6 +26,13 @@ namespace Domain.Core.VariableManagement
 
         public Task<int> GetUdtArrayCountAsync(CancellationToken cancellationToken = default) =>
             Task.FromResult(Select<VariableType>(t => t.ParentId == null && t.IsUdtArray).Count);
+
+        public Task<IList<Guid>> GetAllStructureIdsAsync(CancellationToken cancellationToken = default)
+        {
+            var types = Select<VariableType>(null);
+            var structures = new HashSet<string>(types.Where(t => t.IsUdtStructure).Select(t => t.Name));
+            return Task.FromResult<IList<Guid>>(types.Where(t => t.IsUdtStructure || (t.ParentId != null && structures.Contains(t.DataType))).Select(t => t.UniqueId).ToList());
+        }
     }
 
     /// <summary>The scan rates of the open project.</summary>

@@ -106,6 +106,47 @@ namespace Domain.Core.VariableManagement
 
         /// <summary>An array type (a user-defined type that is an array) rather than a structure.</summary>
         public bool IsUdtArray { get; set; }
+
+        /// <summary>The type of an array's elements or of a structure's member; "Structure" for a structure itself.</summary>
+        public string ElementTypeName
+        {
+            get => DataType;
+            set => DataType = value;
+        }
+
+        /// <summary>A structure of its own (not an array type, not a member).</summary>
+        public bool IsUdtStructure => ParentId == null && !IsUdtArray;
+
+        /// <summary>A type that an imported symbol file brought; the symbol link owns it.</summary>
+        public bool IsSymbolType { get; set; }
+
+        /// <summary>The place among the types (or the members of its structure).</summary>
+        public int Order { get; set; }
+
+        public Guid? FolderId { get; set; }
+
+        public string FolderName { get; set; }
+
+        /// <summary>The name of the structure this type is a member of.</summary>
+        public string ParentName { get; set; }
+
+        /// <summary>How many members a structure has.</summary>
+        public int? NoOfElements { get; set; }
+
+        /// <summary>The members of a structure.</summary>
+        public new IList<VariableType> Children { get; set; } = new List<VariableType>();
+
+        protected override IEnumerable<PropertyObject> ChildObjects => Children;
+    }
+
+    /// <summary>Where a variable's value is shared: its bits combine (a variable's <c>DataSharing</c> holds them as a number).</summary>
+    [Flags]
+    public enum DataSharing
+    {
+        NotApplicable = 0,
+        Task = 1,
+        Process = 2,
+        Station = 4
     }
 
     /// <summary>A folder of variables.</summary>
@@ -147,6 +188,15 @@ namespace Domain.Core.VariableManagement
         Task<int> GetUdtStructureCountAsync(CancellationToken cancellationToken = default);
 
         Task<int> GetUdtArrayCountAsync(CancellationToken cancellationToken = default);
+
+        /// <summary>The ids of the structures and of their members that are structures themselves (the rows that hold rows below them).</summary>
+        Task<IList<Guid>> GetAllStructureIdsAsync(CancellationToken cancellationToken = default);
+
+        /// <summary>Adds the variables of a file (one a line: name, data type, dimension, description, initial value) to the store.</summary>
+        Task<ImportExport.ImportResult> Import(ImportExport.ImportParams importParams, CancellationToken cancellationToken = default);
+
+        /// <summary>Writes the store's variables to a file, one a line, as <see cref="Import"/> reads them.</summary>
+        Task<ImportExport.ExportResult> Export(ImportExport.ExportParams exportParams, ProgressReporter progressReporter, CancellationToken cancellationToken = default);
     }
 
     /// <summary>The domain service of the scan rates of a store.</summary>
