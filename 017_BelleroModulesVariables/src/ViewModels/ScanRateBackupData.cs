@@ -15,7 +15,7 @@ namespace Bellero.Modules.Variables.ViewModels
     {
         private readonly IScanRateService _service;
 
-        public ScanRateBackupData(IScanRateService service, IList<Guid> ids)
+        public ScanRateBackupData(IScanRateService service, IList<Guid> ids = null)
         {
             _service = service;
             Ids = ids;

@@ -17,7 +17,7 @@ namespace Bellero.Modules.Variables.ViewModels
     {
         private readonly IVariableService _service;
 
-        public VariableFolderBackupData(IVariableService service, IList<Guid> ids)
+        public VariableFolderBackupData(IVariableService service, IList<Guid> ids = null)
         {
             this._service = service;
             this.Ids = ids;

@@ -194,16 +194,15 @@ namespace Bellero.Modules.Variables.ViewModels
     }
 
     /// <summary>
-    /// Relies on the declaration order of VariableTypes: the two inclusive ranges UINT8..INT16 and
-    /// INT32..LREAL count as numeric, and anything between INT16 and INT32 or outside them does
-    /// not. Reordering the enum changes this result.
+    /// Relies on the declaration order of VariableTypes: the inclusive range SINT..LREAL counts as
+    /// numeric, anything outside it does not. Reordering the enum changes this result.
     /// </summary>
     private static bool IsNumericType(string dataType)
     {
       // Unparsable type names count as non-numeric.
       if (dataType.TryParseToEnum(out VariableTypes type))
       {
-        if ((type >= VariableTypes.UINT8 && type <= VariableTypes.INT16) || (type >= VariableTypes.INT32 && type <= VariableTypes.LREAL))
+        if (type >= VariableTypes.SINT && type <= VariableTypes.LREAL)
           return true;
       }
 

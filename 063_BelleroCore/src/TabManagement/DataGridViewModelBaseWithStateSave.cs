@@ -119,6 +119,12 @@ namespace Bellero.Core.TabManagement
             }
 
             _isInitialized = true;
+            if (PageSource != null && PageSource.StoreInfo == null)
+            {
+                // An editor made its rows' source before it knew its store: the rows are those of the store it edits.
+                PageSource.StoreInfo = StoreInfo;
+            }
+
             _objectModifiedSubscription = UiServiceProvider.Resolve<IEventManager>()?.Subscribe<ObjectModifiedEventArgs>(OnObjectModified);
             OnInitialize();
         }
@@ -319,5 +325,24 @@ namespace Bellero.Core.TabManagement
                 await SelectedItemsChangedAsync(new RangeCollection(kept)).ConfigureAwait(true);
             }
         }
+
+        private string _filter;
+
+        /// <summary>The text that the names of the rows must hold (an editor's name filter, which it adds in <see cref="InitFilters"/>); a change reads the rows again.</summary>
+        public string Filter
+        {
+            get => _filter;
+            set
+            {
+                if (SetProperty(ref _filter, value) && PageSource != null)
+                {
+                    InitFilters();
+                    PageSource.RequestRefresh();
+                }
+            }
+        }
+
+        /// <summary>Whether one edit in the property inspector changes every selected row.</summary>
+        public bool SupportMultiSelectUpdate { get; protected set; }
     }
 }

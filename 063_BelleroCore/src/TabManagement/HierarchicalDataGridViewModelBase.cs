@@ -12,24 +12,19 @@ namespace Bellero.Core.TabManagement
     /// <summary>
     /// The base of the editors whose grid rows hold rows below them (variables with their array elements and structure
     /// members, data types with their members): its rows come from a <see cref="HierarchicalItemsSourceProvider{T,TService}"/>,
-    /// its name filter (<see cref="Filter"/>) and the expanded rows stay while the editor is closed and shown again, and
-    /// the project's closing resets what the editor keeps.
+    /// its expanded rows stay while the editor is closed and shown again, and the project's closing resets what the
+    /// editor keeps.
     /// </summary>
     public abstract class HierarchicalDataGridViewModelBase<T, TService> : DataGridViewModelBaseWithStateSave<T, TService>
         where T : PropertyObject
         where TService : class, IServiceBase
     {
-        private string _filter;
         private IDisposable _projectClosedSubscription;
 
         protected HierarchicalDataGridViewModelBase(IUIServiceProvider uiServiceProvider)
             : base(uiServiceProvider)
         {
-            _projectClosedSubscription = uiServiceProvider.Resolve<IEventManager>()?.Subscribe<ProjectClosedEventArgs>(_ =>
-            {
-                ClearFilter();
-                OnProjectClosedOverride();
-            });
+            _projectClosedSubscription = uiServiceProvider.Resolve<IEventManager>()?.Subscribe<ProjectClosedEventArgs>(_ => OnProjectClosedOverride());
         }
 
         /// <summary>The grid's rows.</summary>
@@ -38,23 +33,6 @@ namespace Bellero.Core.TabManagement
             get => (HierarchicalItemsSourceProvider<T, TService>)base.PageSource;
             protected set => base.PageSource = value;
         }
-
-        /// <summary>The text that the names of the top rows must hold; a change reads the rows again.</summary>
-        public string Filter
-        {
-            get => _filter;
-            set
-            {
-                if (SetProperty(ref _filter, value) && PageSource != null)
-                {
-                    InitFilters();
-                    PageSource.RequestRefresh();
-                }
-            }
-        }
-
-        /// <summary>Whether one edit in the property inspector changes every selected row.</summary>
-        public bool SupportMultiSelectUpdate { get; protected set; }
 
         /// <summary>The parents whose children are the grid's top rows (the folder the editor shows).</summary>
         protected virtual Guid[] InvisibleParentIds => Array.Empty<Guid>();
@@ -87,12 +65,6 @@ namespace Bellero.Core.TabManagement
         /// <summary>The project was closed: the editor forgets what it kept of it.</summary>
         protected virtual void OnProjectClosedOverride()
         {
-        }
-
-        private void ClearFilter()
-        {
-            _filter = null;
-            OnPropertyChanged(nameof(Filter));
         }
 
         protected override void Dispose(bool disposing)

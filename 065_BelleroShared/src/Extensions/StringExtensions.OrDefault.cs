@@ -15,5 +15,9 @@ namespace Bellero.Shared.Extensions
         /// <summary>The number the text holds (invariant), or <paramref name="defaultValue"/> when it holds none.</summary>
         public static int TryParseToInt32OrDefault(this string value, int defaultValue = 0) =>
             value.TryParseToInt32(out var result) ? result : defaultValue;
+
+        /// <summary>Whether the text names a member of <typeparamref name="T"/> (case ignored), handed back in <paramref name="result"/>.</summary>
+        public static bool TryParseToEnum<T>(this string value, out T result) where T : struct =>
+            System.Enum.TryParse(value, true, out result);
     }
 }

@@ -79,6 +79,80 @@ namespace Domain.Core.VariableManagement
         public object InitialValue { get; set; }
 
         public string Description { get; set; }
+
+        /// <summary>Whether the data type is an elementary type (not a structure or an array type).</summary>
+        public bool IsPrimitiveType => VariableType.IsPrimitiveType(DataType);
+
+        /// <summary>Whether the data type is a user-defined type (a structure or an array type).</summary>
+        public bool IsUdtType => !string.IsNullOrEmpty(DataType) && !IsPrimitiveType;
+
+        /// <summary>Whether the data type is a user-defined array type.</summary>
+        public bool IsUdtArray { get; set; }
+
+        /// <summary>Whether the data type is a user-defined structure.</summary>
+        public bool IsUdtStructure => IsUdtType && !IsUdtArray;
+
+        /// <summary>A variable that an imported symbol file brought; the symbol link owns it.</summary>
+        public bool IsSymbolVariable { get; set; }
+
+        public string FolderName { get; set; }
+
+        /// <summary>The place among the variables of its folder (or the members of its parent).</summary>
+        public int Order { get; set; }
+
+        /// <summary>The value at run time, or a binding to it.</summary>
+        public object Value { get; set; }
+
+        /// <summary>How many elements an array or members a structure has.</summary>
+        public int? NoOfElements { get; set; }
+
+        /// <summary>A <see cref="DataSharing"/> value.</summary>
+        public int? DataSharing { get; set; }
+
+        /// <summary>The length of a text, in characters.</summary>
+        public int? Size { get; set; }
+
+        /// <summary>A text whose length follows its value rather than <see cref="Size"/>.</summary>
+        public bool EnableVariableLength { get; set; }
+
+        /// <summary>Whether the value must lie between <see cref="Min"/> and <see cref="Max"/>.</summary>
+        public bool? InputRange { get; set; }
+
+        public object Min { get; set; }
+
+        public object Max { get; set; }
+
+        /// <summary>Whether the value is kept over a restart of the panel.</summary>
+        public bool? Retentive { get; set; }
+
+        public string Comments { get; set; }
+
+        /// <summary>The first device address of an array or a structure, from which its elements' addresses follow.</summary>
+        public string BaseAddress { get; set; }
+    }
+
+    /// <summary>The property names of the objects, as patches and the property inspector name them.</summary>
+    public static class PropertyNames
+    {
+        public static class Variable
+        {
+            public const string Name = nameof(VariableManagement.Variable.Name);
+            public const string Source = nameof(VariableManagement.Variable.Source);
+            public const string DeviceAddress = nameof(VariableManagement.Variable.DeviceAddress);
+            public const string ScanRate = nameof(VariableManagement.Variable.ScanRate);
+            public const string DataType = nameof(VariableManagement.Variable.DataType);
+            public const string BaseAddress = nameof(VariableManagement.Variable.BaseAddress);
+            public const string DataSharing = nameof(VariableManagement.Variable.DataSharing);
+            public const string IsArray = nameof(VariableManagement.Variable.IsArray);
+            public const string Dimension = nameof(VariableManagement.Variable.Dimension);
+            public const string InputRange = nameof(VariableManagement.Variable.InputRange);
+            public const string Value = nameof(VariableManagement.Variable.Value);
+            public const string Size = nameof(VariableManagement.Variable.Size);
+            public const string Min = nameof(VariableManagement.Variable.Min);
+            public const string Max = nameof(VariableManagement.Variable.Max);
+            public const string InitialValue = nameof(VariableManagement.Variable.InitialValue);
+            public const string FolderId = nameof(VariableManagement.Variable.FolderId);
+        }
     }
 
     /// <summary>A data type of the project: a user-defined structure, a member of one, or an array type.</summary>
@@ -162,6 +236,15 @@ namespace Domain.Core.VariableManagement
 
         /// <summary>A folder that holds the variables of an imported symbol file.</summary>
         public bool IsSymbol { get; set; }
+
+        /// <summary>The place among the folders.</summary>
+        public int Order { get; set; }
+
+        /// <summary>The symbol file whose variables a symbol folder holds.</summary>
+        public string SymbolFilePath { get; set; }
+
+        /// <summary>The format of that symbol file (the symbol-sharing engine's format id).</summary>
+        public string SymbolFileFormat { get; set; }
     }
 
     /// <summary>How often the variables bound to a device are read.</summary>
@@ -174,6 +257,9 @@ namespace Domain.Core.VariableManagement
 
         /// <summary>The time between two reads, in milliseconds.</summary>
         public int Interval { get; set; }
+
+        /// <summary>The place among the scan rates.</summary>
+        public int Order { get; set; }
     }
 
     /// <summary>The domain service of the variables, data types and variable folders of a store.</summary>
