@@ -1,14 +1,16 @@
 using System;
 using System.Security;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Bellero.Core.ApplicationServices;
 using Bellero.Shared;
+using Bellero.Shared.Extensions;
 
 namespace Bellero.Core.Password
 {
     /// <summary>
-    /// The password dialog: the current password is checked by the caller's validation, a new password must be typed
-    /// twice alike; before a save or download of an unprotected project the user may go on without a password.
+    /// The password dialog: the current password is checked by the caller's validation, a new password must follow the
+    /// rule of the options' <c>PasswordComplexity</c> and be typed twice alike; before a save or download of an unprotected project the user may go on without a password.
     /// </summary>
     public class PasswordViewModel : DialogViewModelBase
     {
@@ -107,13 +109,29 @@ namespace Bellero.Core.Password
                 return null;
             }
 
-            if (NewPassword == null || NewPassword.Length == 0)
+            if (NewPassword == null || NewPassword.Length == 0 || !FollowsRule(NewPassword.ConvertToUnSecureString(), _options.PasswordComplexity == ComplexPassword))
             {
                 return LocalizedText("MSG_PASSWORD_COMPLEXITY");
             }
 
             return NewPassword.IsEqual(ConfirmPassword) ? null : LocalizedText("MSG_PASSWORD_MISSMATCH");
         }
+
+        /// <summary>The <c>PasswordComplexity</c> value of a password that must be complex.</summary>
+        private const int ComplexPassword = 1;
+
+        private const int MaxPasswordLength = 100;
+
+        private static readonly Regex ComplexPasswordStrength = new Regex(@"((?=.*\d)(?=.*[a-z])(?=.*[A-Z])(?=.*['\""!@#\$%\^&\*\?\\/+-,.><=;\]\[\{\}\)\(^~\-_\:\;|`]))");
+
+        /// <summary>
+        /// The users' password rule (as the users' export checks it): a simple password has 3 to 100 characters, a complex
+        /// one 8 to 100 with a digit, a small and a capital letter and a special character.
+        /// </summary>
+        private static bool FollowsRule(string password, bool complex) =>
+            complex
+                ? password.Length > 7 && password.Length <= MaxPasswordLength && ComplexPasswordStrength.IsMatch(password)
+                : password.Length > 2 && password.Length <= MaxPasswordLength;
 
         /// <summary>The password dialog's texts are those of the project's localization.</summary>
         internal static string LocalizedText(string key) =>
