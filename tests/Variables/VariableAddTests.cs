@@ -1,5 +1,7 @@
 namespace Bellero.Tests.Variables
 {
+    using System;
+    using System.IO;
     using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
@@ -12,14 +14,17 @@ namespace Bellero.Tests.Variables
     using Bellero.Tests.Start;
     using Bellero.UI.Shared.Common;
     using global::Domain.Core.Common;
+    using global::Domain.Core.ImportExport;
     using global::Domain.Core.PropertySystem;
     using global::Domain.Core.VariableManagement;
+    using JaldeMex.SymbolSharing;
     using Xunit;
 
     /// <summary>
     /// Job 1 of the variables module: the structure editor adds a structure, the array editor an array type of the
     /// chosen element type, each as an undoable step; a variable is added by its name as the binding selector adds it,
-    /// and then its name is refused for another variable, as is a name that breaks the naming rules.
+    /// and then its name is refused for another variable, as is a name that breaks the naming rules; an L5X symbol file
+    /// is imported as symbol variables (as the symbol link's toolbar imports it), its structure as a symbol data type.
     /// </summary>
     [Collection("UIServiceProvider")]
     public class VariableAddTests
@@ -57,6 +62,41 @@ namespace Bellero.Tests.Variables
             Assert.Equal(new object[] { "Speed", "DINT", 0 }, new[] { added.Name, added.DataType, added.InitialValue });
             Assert.NotNull(await VariableAddAction.CanCreateVariableAsync(service, "Speed"));
             Assert.NotNull(await VariableAddAction.CanCreateVariableAsync(service, "2nd"));
+        }
+
+        [Fact]
+        public async Task AnL5XSymbolFileIsImportedAsSymbolVariables()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "symimport_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, SymbolsSharingManager.FormatsFileName),
+                "<Formats><Format ID='EX003' Name='L5X' Extension='.L5X' Manufacturer='Rockwell' Assembly='JaldeMex.SymbolSharing.L5XFormat' Type='JaldeMex.SymbolSharing.L5XFormat.Module' Access='ReadWriteTarget' /></Formats>");
+            var file = Path.Combine(folder, "line1.L5X");
+            File.WriteAllText(file,
+                "<RSLogix5000Content SchemaRevision='1.0' SoftwareRevision='20.01' TargetName='Line1' TargetType='Controller'><Controller Name='Line1'><DataTypes>" +
+                "<DataType Name='Motor' Family='NoFamily' Class='User'><Members><Member Name='Speed' DataType='INT' Dimension='0' Radix='Decimal' Hidden='false' ExternalAccess='Read/Write' /></Members></DataType>" +
+                "</DataTypes><Tags><Tag Name='Counter' TagType='Base' DataType='DINT' Radix='Decimal' ExternalAccess='Read/Write' /><Tag Name='M1' TagType='Base' DataType='Motor' ExternalAccess='Read Only' /></Tags></Controller></RSLogix5000Content>");
+            SymbolsSharingManager.ModuleFolder = folder;
+            try
+            {
+                var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
+                var project = DomainServicesTests.OpenProject(provider);
+                var service = provider.Resolve<IServiceClientFactory>().GetInstance<IVariableService>(project);
+
+                var result = await service.Import(new SymbolImportParams(file, ImportFileType.Symbol, project, null) { EquipmentName = "PLC1", FileFormat = ".L5X" });
+
+                Assert.True(result.Imported);
+                var variables = await service.GetByFilterAsync<Variable>().ToListAsync();
+                Assert.Equal(new[] { "Counter:DINT", "M1:Motor" }, variables.Select(v => v.Name + ":" + v.DataType).OrderBy(n => n));
+                Assert.All(variables, v => Assert.True(v.IsSymbolVariable));
+                Assert.True(Assert.Single(await service.GetByFilterAsync<VariableFolder>().ToListAsync()).IsSymbol);
+                Assert.Equal("Speed", Assert.Single(await service.GetByFilterAsync<VariableType>(t => t.ParentId != null).ToListAsync()).Name);
+            }
+            finally
+            {
+                SymbolsSharingManager.ModuleFolder = null;
+                Directory.Delete(folder, true);
+            }
         }
     }
 }

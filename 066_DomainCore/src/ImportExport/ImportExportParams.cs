@@ -11,7 +11,10 @@ namespace Domain.Core.ImportExport
     {
         CsvImport,
         Text,
-        ZippedCsvFile
+        ZippedCsvFile,
+
+        /// <summary>A PLC's symbol file, read by the symbol-sharing engine.</summary>
+        Symbol
     }
 
     /// <summary>What an import reads: the file, its kind, the store that takes the objects and where progress goes.</summary>
@@ -35,6 +38,33 @@ namespace Domain.Core.ImportExport
 
         /// <summary>How the imported objects meet those the store holds.</summary>
         public ImportOption ImportOption { get; set; }
+    }
+
+    /// <summary>What an import of a PLC's symbol file reads: the file, its format and the equipment whose symbols it holds.</summary>
+    public class SymbolImportParams : ImportParams
+    {
+        public SymbolImportParams(string filePath, ImportFileType fileType, StoreInfo storeInfo, ProgressReporter progressReporter)
+            : base(filePath, fileType, storeInfo, progressReporter)
+        {
+        }
+
+        /// <summary>The equipment (the PLC) whose symbols the file holds; the symbol folder takes its name.</summary>
+        public string EquipmentName { get; set; }
+
+        /// <summary>The file's format, by the extension the import dialog shows (".L5X").</summary>
+        public string FileFormat { get; set; }
+
+        /// <summary>The format's place among those the import dialog offered.</summary>
+        public int FilterIndex { get; set; }
+
+        /// <summary>The scan rate of the variables the import adds.</summary>
+        public object ScanRate { get; set; }
+
+        /// <summary>The password of an encrypted symbol file.</summary>
+        public System.Security.SecureString Password { get; set; }
+
+        /// <summary>The import reads the file of a symbol link again.</summary>
+        public bool IsSymbolUpdate { get; set; }
     }
 
     /// <summary>The objects an import added, by kind, and those it left out, by the reason (a localization key).</summary>

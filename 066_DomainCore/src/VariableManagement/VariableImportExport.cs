@@ -23,6 +23,11 @@ namespace Domain.Core.VariableManagement
         public async Task<ImportResult> Import(ImportParams importParams, CancellationToken cancellationToken = default)
         {
             if (importParams == null) throw new ArgumentNullException(nameof(importParams));
+            if (importParams.FileType == ImportFileType.Symbol)
+            {
+                return await ImportSymbolsAsync(importParams as SymbolImportParams ?? new SymbolImportParams(importParams.FilePath, importParams.FileType, importParams.StoreInfo, importParams.ProgressReporter), cancellationToken).ConfigureAwait(false);
+            }
+
             var lines = File.ReadAllLines(importParams.FilePath, Encoding.UTF8).Where(l => l.Length > 0).ToList();
             var separator = lines.FirstOrDefault()?.Contains('\t') == true ? '\t' : ',';
             if (lines.Count == 0 || !lines[0].Split(separator).Take(2).SequenceEqual(Columns.Take(2)))
