@@ -19,7 +19,7 @@ namespace Bellero.Modules.Converters.ViewModels
     /// <summary>
     /// The ids are stored as given and are only read later, when the property objects are fetched.
     /// </summary>
-    public ConverterBackupData(IConverterService converterService, IList<Guid> ids)
+    public ConverterBackupData(IConverterService converterService, IList<Guid> ids = null)
     {
       _converterService = converterService;
       Ids = ids;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Domain.Core.Common;
+using Domain.Core.PropertySystem;
 
 namespace Domain.Core.LanguageManagement
 {
@@ -15,6 +16,30 @@ namespace Domain.Core.LanguageManagement
         public LanguageService(ProjectStore store, IDomainServiceProvider domainServiceProvider)
             : base(store, domainServiceProvider)
         {
+        }
+
+        /// <summary>
+        /// Adds the languages and texts; each keeps its number (the text ID the table shows and bindings name) while no other
+        /// object of its kind holds it, else it gets the next free one, so no two texts or languages share an ID.
+        /// </summary>
+        public override Task<ChangeInfoCollection> AddRangeAsync<T>(IList<T> models, AddOperationOptions options, CancellationToken cancellationToken = default)
+        {
+            Number(models.OfType<LanguageText>(), Select<LanguageText>(null));
+            Number(models.OfType<LanguageTable>(), Select<LanguageTable>(null));
+            return base.AddRangeAsync(models, options, cancellationToken);
+        }
+
+        private static void Number<TModel>(IEnumerable<TModel> added, IEnumerable<TModel> held) where TModel : PropertyObject
+        {
+            var ids = new HashSet<long>(held.Select(o => o.Id));
+            foreach (var model in added)
+            {
+                if (model.Id <= 0 || !ids.Add(model.Id))
+                {
+                    model.Id = ids.DefaultIfEmpty(0).Max() + 1;
+                    ids.Add(model.Id);
+                }
+            }
         }
 
         public Task<long> GetDefaultTableIdAsync(CancellationToken cancellationToken = default)
