@@ -33,6 +33,7 @@ using Domain.Core;
 using Domain.Core.Common;
 using Domain.Core.ImportExport;
 using Domain.Core.LanguageManagement;
+using Domain.Core.ProjectManagement;
 using Domain.Core.PropertySystem;
 using Domain.Core.ValidationSystem;
 using Range = Bellero.ThemesShared.Controls.Range;

@@ -23,7 +23,8 @@ namespace Bellero.Core.ApplicationServices
         Warning,
         Error,
         Stop,
-        Certificate
+        Certificate,
+        ErrorImport
     }
 
     /// <summary>The button that closed a message dialog; callers write OK either way.</summary>
@@ -114,5 +115,9 @@ namespace Bellero.Core.ApplicationServices
             });
             return new TabManagement.OperationContext { CanExecute = result == MessageDialogResult.Yes };
         }
+
+        /// <summary>Shows <paramref name="message"/> with an OK button and <paramref name="image"/>.</summary>
+        public static void ShowErrorMessageDialog(IMessageDialogService messageDialogService, string message, MessageDialogImage image) =>
+            messageDialogService.ShowMessageDialog(new MessageDialogInfo { Message = message, Image = image, DialogButtons = MessageDialogButtonGroup.OK });
     }
 }

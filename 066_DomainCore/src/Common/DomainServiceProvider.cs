@@ -80,6 +80,7 @@ namespace Domain.Core.Common
             AddSingleton<SystemArchitecture.IDriverService, SystemArchitecture.DriverService>();
             AddSingleton<PropertySystem.IPropertyObjectFactory, PropertySystem.PropertyObjectFactory>();
             AddSingleton<ProjectManagement.IDataChangeTracker, ProjectManagement.DataChangeTracker>();
+            AddSingleton<PropertySystem.IEnumDefinitionStore, PropertySystem.EnumDefinitionStore>(_ => new PropertySystem.EnumDefinitionStore(Array.Empty<PropertySystem.EnumDefinition>()));
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

@@ -9,7 +9,7 @@ using Domain.Core.PropertySystem;
 namespace Domain.Core.LanguageManagement
 {
     /// <summary>The languages and texts of the open project; the designer shows texts in the default language, else in the first one.</summary>
-    public class LanguageService : StoreService, ILanguageService
+    public partial class LanguageService : StoreService, ILanguageService
     {
         private long? _defaultTableId;
 

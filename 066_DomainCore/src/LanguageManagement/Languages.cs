@@ -46,6 +46,12 @@ namespace Domain.Core.LanguageManagement
 
         /// <summary>Adds the texts whose id the table does not hold yet and changes the others.</summary>
         Task<ChangeInfoCollection> AddOrUpdateTextAsync(IList<LanguageText> languageTexts, CancellationToken cancellationToken = default);
+
+        /// <summary>Writes the languages and texts to the export's file.</summary>
+        Task<ImportExport.ExportResult> Export(ImportExport.ExportParams exportParams, ProgressReporter progressReporter, CancellationToken cancellationToken = default);
+
+        /// <summary>Reads languages and texts from the import's file into the store.</summary>
+        Task<ImportExport.ImportResult> Import(ImportExport.ImportParams importParams, CancellationToken cancellationToken = default);
     }
 
     public static class LanguageServiceExtensions

@@ -25,6 +25,9 @@ namespace Domain.Core.ProjectManagement
         public string ErrorMessageKey { get; set; }
 
         public IList<string> ErrorMessageParams { get; set; }
+
+        /// <summary>How grave the message is (an import's notice is information, a warning or an error).</summary>
+        public ValidationSystem.ErrorLevel ErrorLevel { get; set; }
     }
 
     public class OpenProjectResult
