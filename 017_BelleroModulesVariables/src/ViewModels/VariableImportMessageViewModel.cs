@@ -1,8 +1,5 @@
 using Bellero.Core.TabManagement;
-using Bellero.Core.Helpers;
-using Bellero.Core.ChangeTracking;
 using Bellero.Core.ApplicationServices;
-using Bellero.Core.ProjectManagement;
 using Domain.Core.Common;
 using Domain.Core.ImportExport;
 using Domain.Core.PropertySystem;
@@ -16,26 +13,15 @@ using System.Windows.Data;
 using Bellero.Modules.Variables.Views;
 using Bellero.Core.Localization;
 using Prism.Commands;
-using Bellero.Modules.Variables.Helpers;
-using Bellero.Core.ColumnManagement;
+using EnumLocalizationHelper = Bellero.Infrastructure.Helpers.EnumHelper;
 using System.Windows.Threading;
 using Domain.Core.AlarmManagement;
-using Domain.Core.AlarmManagement.Helpers;
-using Bellero.Core.TemplateManagement;
-using Bellero.Shared.Common;
 using Bellero.UI.Shared.Common;
-using SE.Swf.T2TSystemEnvironment.Core.Contracts.Enums;
 using System.Linq.Expressions;
-using Bellero.Core.PropertySystem;
-using Domain.Core.Annotations;
-using Domain.Core.Language;
-using Bellero.Core.ProjectSettings;
-using Bellero.Modules.Variables.Services;
 
 namespace Bellero.Modules.Variables.ViewModels
 {
     using Bellero.Logging.Services;
-    using static Domain.Core.Language.Constants;
 
     /// <summary>
     /// Summary dialog after a variable import: builds one text block per category, lets the user

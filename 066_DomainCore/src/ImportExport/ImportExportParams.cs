@@ -70,9 +70,9 @@ namespace Domain.Core.ImportExport
     /// <summary>The objects an import added, by kind, and those it left out, by the reason (a localization key).</summary>
     public class ImportSummary : IEnumerable<NameIdPair>
     {
-        public IDictionary<ObjectType, IList<NameIdPair>> ImportedItems { get; } = new Dictionary<ObjectType, IList<NameIdPair>>();
+        public ImportSummaryItems<ObjectType> ImportedItems { get; } = new ImportSummaryItems<ObjectType>();
 
-        public IDictionary<string, IList<NameIdPair>> InvalidItems { get; } = new Dictionary<string, IList<NameIdPair>>();
+        public ImportSummaryItems<string> InvalidItems { get; } = new ImportSummaryItems<string>();
 
         public void AddImported(ObjectType objectType, NameIdPair item) => Add(ImportedItems, objectType, item);
 
@@ -92,6 +92,13 @@ namespace Domain.Core.ImportExport
 
             list.Add(item);
         }
+    }
+
+    /// <summary>The entries of an import summary by kind or reason.</summary>
+    public class ImportSummaryItems<TKey> : Dictionary<TKey, IList<NameIdPair>>
+    {
+        /// <summary>The entries of <paramref name="key"/>; none when it has none.</summary>
+        public IList<NameIdPair> GetValues(TKey key) => TryGetValue(key, out var items) ? items : new List<NameIdPair>();
     }
 
     /// <summary>How an import ended: whether it added anything, the message to show (a localization key with its values), and its summary.</summary>
