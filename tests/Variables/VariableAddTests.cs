@@ -23,7 +23,8 @@ namespace Bellero.Tests.Variables
     /// <summary>
     /// Job 1 of the variables module: the structure editor adds a structure, the array editor an array type of the
     /// chosen element type, each as an undoable step; a variable is added by its name as the binding selector adds it,
-    /// and then its name is refused for another variable, as is a name that breaks the naming rules; an L5X symbol file
+    /// and then its name is refused for another variable, as is a name that breaks the naming rules; the duplicate wizard's
+    /// context makes copies of a variable under the next free names, which are added as one step; an L5X symbol file
     /// is imported as symbol variables (as the symbol link's toolbar imports it), its structure as a symbol data type.
     /// </summary>
     [Collection("UIServiceProvider")]
@@ -62,6 +63,32 @@ namespace Bellero.Tests.Variables
             Assert.Equal(new object[] { "Speed", "DINT", 0 }, new[] { added.Name, added.DataType, added.InitialValue });
             Assert.NotNull(await VariableAddAction.CanCreateVariableAsync(service, "Speed"));
             Assert.NotNull(await VariableAddAction.CanCreateVariableAsync(service, "2nd"));
+        }
+
+        [Fact]
+        public async Task AVariableIsDuplicatedUnderNewNames()
+        {
+            var events = new EventManagerImpl(new Prism.Events.EventAggregator());
+            var provider = DomainServicesTests.StartDesigner(events);
+            var project = DomainServicesTests.OpenProject(provider);
+            var context = new ApplicationContext(events);
+            context.SetCurrentEditor(new CurrentEditorTests.Editor(project));
+            var service = provider.Resolve<IServiceClientFactory>().GetInstance<IVariableService>(project);
+            var speed = VariableAddAction.CreateNewItemToAdd(provider.Resolve<IDomainServiceProvider>().GetService<IPropertyObjectFactory>(), "Speed", "INT");
+            await context.AddToUndoStack(new VariablePasteCommand(service, new[] { speed }, new VariableBackupData(service, null), null, UndoableAction.Add, false));
+
+            var duplicate = new VariableDuplicateContext(service, project)
+            {
+                NumberOfDuplicates = 2,
+                PageRequest = new PageRequest(0, 100, null, null),
+                Range = new RangeCollection { new Range(0, 0) }
+            };
+            await duplicate.InitializeAsync(provider.Resolve<IServiceClientFactory>());
+            await duplicate.CreateDuplicateObjects();
+            await context.AddToUndoStack(new VariablePasteCommand(service, duplicate.VariablesToCreate.ToList(), new VariableBackupData(service, null), null, UndoableAction.Paste, false));
+
+            var names = (await service.GetByFilterAsync<Variable>().ToListAsync()).Select(v => v.Name).OrderBy(n => n).ToList();
+            Assert.Equal(new[] { "Speed", "Speed1", "Speed2" }, names);
         }
 
         [Fact]
