@@ -1,5 +1,4 @@
 using Bellero.UI.Shared.Common;
-using Bellero.UI.Shared.Controllers;
 using Domain.Core.PropertySystem;
 using System.Windows.Controls;
 
