@@ -10,13 +10,13 @@ namespace Bellero.Modules.Variables
     /// </summary>
     internal class ChildViewInfo
     {
-        public ChildViewInfo(VariableComponent component, IList<ObjectIdentifier> explorerIds = null)
+        public ChildViewInfo(IVariableComponent component, IList<ObjectIdentifier> explorerIds = null)
         {
             Component = component;
             ExplorerIds = explorerIds;
         }
 
-        public VariableComponent Component { get; set; }
+        public IVariableComponent Component { get; set; }
 
         public IList<ObjectIdentifier> ExplorerIds { get; set; }
 
