@@ -42,6 +42,37 @@ namespace Domain.Core.LanguageManagement
             }
         }
 
+        /// <summary>
+        /// Applies the patches; on a text, a replacement named by a language's id sets the text's translation in that
+        /// language (the cell of the table's column), any other sets the property it names.
+        /// </summary>
+        Task<ChangeInfoCollection> IServiceBase.ApplyPatchesAsync<T>(IList<IPatch<T>> patches, CancellationToken cancellationToken)
+        {
+            if (typeof(T) != typeof(LanguageText))
+            {
+                return ApplyPatchesAsync(patches, cancellationToken);
+            }
+
+            return Change(patches, ChangeType.Update, (objects, patch) =>
+            {
+                var text = objects.OfType<LanguageText>().FirstOrDefault(t => t.UniqueId == patch.ObjectId)
+                    ?? throw new InvalidOperationException($"The project holds no text {patch.ObjectId}.");
+                foreach (var replacement in patch.Replacements)
+                {
+                    if (Guid.TryParse(replacement.Key, out var languageId))
+                    {
+                        text.Texts[languageId] = replacement.Value?.ToString();
+                    }
+                    else
+                    {
+                        PropertyPath.SetValue(text, replacement.Key, replacement.Value);
+                    }
+                }
+
+                return text;
+            }, patch => patch.Replacements.Select(r => r.Key));
+        }
+
         public Task<long> GetDefaultTableIdAsync(CancellationToken cancellationToken = default)
         {
             var tables = Select<LanguageTable>(null);
