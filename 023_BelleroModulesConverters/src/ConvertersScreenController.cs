@@ -105,7 +105,7 @@ namespace Bellero.Modules.Converters
       {
         // The last matching explorer item drives initialization; with the current matcher there is
         // at most one.
-        await viewModel.InitializeViewAsync(explorers.Last(), arg, projectHasChanged: true).ConfigureAwait(true);
+        await viewModel.InitializeViewAsync(explorers.Last(), arg, true).ConfigureAwait(true);
       }
     }
 

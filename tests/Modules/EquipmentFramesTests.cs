@@ -55,6 +55,10 @@ namespace Bellero.Tests.Modules
 
             public string Type => "Struct";
 
+            public string FullName => "Frames.0";
+
+            public IProperty Parent => null;
+
             public object GetValue(string name) => TryGetValue(name, out var value) ? value : null;
         }
 
@@ -67,6 +71,10 @@ namespace Bellero.Tests.Modules
             public string Name => "Frames";
 
             public string Type => "List";
+
+            public string FullName => Name;
+
+            public IProperty Parent => null;
 
             public int Count => _frames.Count;
 

@@ -25,6 +25,9 @@ using Domain.Core.ConverterManagement;
 using Domain.Core.PropertySystem;
 using Domain.Core.Serialization;
 using Domain.Core.ValidationSystem;
+using Bellero.Core.ApplicationServices;
+using Range = Bellero.ThemesShared.Controls.Range;
+using RangeCollection = Bellero.ThemesShared.Controls.RangeCollection;
 
 namespace Bellero.Modules.Converters.ViewModels
 {

@@ -59,5 +59,8 @@ namespace Bellero.Core.PropertyInspector
         /// <summary>The editor shown with <paramref name="template"/> (a <see cref="DataTemplate"/>; null for the default one).</summary>
         protected PropertyEditorInfo CreateEditorInfo(PropertyEditorItem item, object template) =>
             new PropertyEditorInfo(item, null, TemplateUri) { Template = template };
+
+        /// <summary>The editor that the template <paramref name="templateKey"/> alone makes (with the common editor item).</summary>
+        protected PropertyEditorInfo CreateEditorInfo(string templateKey) => CreateEditorInfo(null, templateKey);
     }
 }

@@ -8,6 +8,43 @@ namespace Bellero.Core.UndoRedo
     /// <summary>A change of property values that an editor asks to make undoable.</summary>
     public abstract class ApplyPatchParamsBase
     {
+        protected ApplyPatchParamsBase(IList<PropertyObject> objects, string propertyFullName)
+        {
+            Objects = objects ?? throw new ArgumentNullException(nameof(objects));
+            PropertyFullName = propertyFullName ?? throw new ArgumentNullException(nameof(propertyFullName));
+        }
+
+        /// <summary>The objects whose property changes.</summary>
+        public IList<PropertyObject> Objects { get; }
+
+        public string PropertyFullName { get; }
+    }
+
+    /// <summary>The list property <see cref="ApplyPatchParamsBase.PropertyFullName"/> of the objects grows or shrinks from <see cref="OldCount"/> to <see cref="NewCount"/> elements.</summary>
+    public class ApplyListCountPatchParams : ApplyPatchParamsBase
+    {
+        public ApplyListCountPatchParams(IList<PropertyObject> objects, string propertyFullName, int oldCount, int newCount)
+            : base(objects, propertyFullName)
+        {
+            OldCount = oldCount;
+            NewCount = newCount;
+        }
+
+        public int OldCount { get; }
+
+        public int NewCount { get; }
+    }
+
+    /// <summary>The element at <see cref="Index"/> of the list property <see cref="ApplyPatchParamsBase.PropertyFullName"/> of the objects is removed.</summary>
+    public class RemoveListItemPatchParams : ApplyPatchParamsBase
+    {
+        public RemoveListItemPatchParams(IList<PropertyObject> objects, string propertyFullName, int index)
+            : base(objects, propertyFullName)
+        {
+            Index = index;
+        }
+
+        public int Index { get; }
     }
 
     /// <summary>The objects whose property <see cref="PropertyFullName"/> takes new values, one value per object.</summary>
@@ -16,15 +53,10 @@ namespace Bellero.Core.UndoRedo
         private readonly IDictionary<Guid, object> _values;
 
         public ApplyPatchParams(IList<PropertyObject> objects, string propertyFullName, IDictionary<Guid, object> values)
+            : base(objects, propertyFullName)
         {
-            Objects = objects ?? throw new ArgumentNullException(nameof(objects));
-            PropertyFullName = propertyFullName ?? throw new ArgumentNullException(nameof(propertyFullName));
             _values = values ?? throw new ArgumentNullException(nameof(values));
         }
-
-        public IList<PropertyObject> Objects { get; }
-
-        public string PropertyFullName { get; }
 
         /// <summary>The new value for the object with <paramref name="uniqueId"/>.</summary>
         /// <summary>The edit that sets <paramref name="propertyFullName"/> of every one of <paramref name="objects"/> to <paramref name="value"/>.</summary>

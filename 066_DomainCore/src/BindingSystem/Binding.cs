@@ -27,7 +27,8 @@ namespace Domain.Core.BindingSystem
         Table,
         TableColumn,
         Qrcode,
-        Language
+        Language,
+        Converter
     }
 
     /// <summary>The property of an object that a binding sets.</summary>

@@ -80,7 +80,8 @@ namespace Domain.Core.Common
             AddSingleton<SystemArchitecture.IDriverService, SystemArchitecture.DriverService>();
             AddSingleton<PropertySystem.IPropertyObjectFactory, PropertySystem.PropertyObjectFactory>();
             AddSingleton<ProjectManagement.IDataChangeTracker, ProjectManagement.DataChangeTracker>();
-            AddSingleton<PropertySystem.IEnumDefinitionStore, PropertySystem.EnumDefinitionStore>(_ => new PropertySystem.EnumDefinitionStore(Array.Empty<PropertySystem.EnumDefinition>()));
+            AddSingleton<BindingSystem.IBindingTextParser, BindingSystem.BindingTextParser>();
+            AddSingleton<PropertySystem.IEnumDefinitionStore, PropertySystem.EnumDefinitionStore>(_ => new PropertySystem.EnumDefinitionStore(new[] { ConverterManagement.ConverterKinds.Definition }));
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

@@ -8,5 +8,18 @@ namespace Domain.Core.Common
 
         /// <summary>The most elements an array variable or array type may have.</summary>
         int MaxArrayElements { get; }
+
+        /// <summary>The limits of the target.</summary>
+        ApplicationLimitValues DefaultLimits { get; }
+
+        /// <summary>The limits the user set for the project; null while the target's hold.</summary>
+        ApplicationLimitValues UserDefinedLimits { get; }
+    }
+
+    /// <summary>One set of the project's count limits.</summary>
+    public class ApplicationLimitValues
+    {
+        /// <summary>The most ranges a range converter may have.</summary>
+        public int RangeConverter { get; set; }
     }
 }

@@ -17,6 +17,9 @@ namespace Domain.Core.Common
 
         /// <summary>The replacements (property full name and value), in the order they were given.</summary>
         IReadOnlyList<KeyValuePair<string, object>> Replacements { get; }
+
+        /// <summary>Removes elements of a list property when the patch is applied, after the replacements: "Range.2-1" removes one element from index 2.</summary>
+        IPatch<T> Remove(string listPropertyFullNameWithRange);
     }
 
     public interface IPatchFactory
@@ -55,6 +58,26 @@ namespace Domain.Core.Common
             {
                 PropertyPath.SetValue(target, replacement.Key, replacement.Value);
             }
+
+            foreach (var removal in _removals)
+            {
+                var separator = removal.LastIndexOf('.');
+                var range = removal.Substring(separator + 1).Split('-');
+                var list = PropertyPath.GetValue(target, removal.Substring(0, separator)) as System.Collections.IList
+                    ?? throw new InvalidOperationException($"'{removal}' names no list.");
+                for (var count = int.Parse(range[1], System.Globalization.CultureInfo.InvariantCulture); count > 0; count--)
+                {
+                    list.RemoveAt(int.Parse(range[0], System.Globalization.CultureInfo.InvariantCulture));
+                }
+            }
+        }
+
+        private readonly List<string> _removals = new List<string>();
+
+        public IPatch<T> Remove(string listPropertyFullNameWithRange)
+        {
+            _removals.Add(listPropertyFullNameWithRange ?? throw new ArgumentNullException(nameof(listPropertyFullNameWithRange)));
+            return this;
         }
     }
 
@@ -77,6 +100,18 @@ namespace Domain.Core.Common
             }
 
             ClrPropertyAccessor.CreateAccessor(owner.GetType()).SetValue(owner, names[names.Length - 1], value, true);
+        }
+
+        /// <summary>The value of the property <paramref name="propertyFullName"/> of <paramref name="target"/>.</summary>
+        public static object GetValue(object target, string propertyFullName)
+        {
+            var owner = target;
+            foreach (var name in Split(propertyFullName))
+            {
+                owner = owner == null ? null : ClrPropertyAccessor.CreateAccessor(owner.GetType()).GetValue(owner, name, true);
+            }
+
+            return owner;
         }
 
         private static string[] Split(string propertyFullName)

@@ -7,5 +7,11 @@ namespace Domain.Core.PropertySystem
 
         /// <summary>The name of the property's type.</summary>
         string Type { get; }
+
+        /// <summary>The dotted name of the property from its object ("Addressing.AddressBase").</summary>
+        string FullName { get; }
+
+        /// <summary>The property this one is a member or element of; null for a property of the object itself.</summary>
+        IProperty Parent { get; }
     }
 }

@@ -34,7 +34,11 @@ namespace Domain.Core.PropertySystem
             var separator = fullName.LastIndexOf('.');
             var owner = separator < 0 ? this : GetValue(fullName.Substring(0, separator));
             var property = owner?.GetType().GetProperty(fullName.Substring(separator + 1));
-            return property == null ? null : new SingleValueProperty(property.Name, property.PropertyType.Name, () => GetValue(fullName));
+            return property == null ? null : new SingleValueProperty(property.Name, property.PropertyType.Name, () => GetValue(fullName))
+            {
+                FullName = fullName,
+                Parent = separator < 0 ? null : GetProperty(fullName.Substring(0, separator))
+            };
         }
     }
 
@@ -61,6 +65,10 @@ namespace Domain.Core.PropertySystem
         public string Type { get; }
 
         public object GetValue() => _getValue();
+
+        public string FullName { get; internal set; }
+
+        public IProperty Parent { get; internal set; }
     }
 
     /// <summary>A property made of named member properties (one frame of an equipment's frames, for instance).</summary>
