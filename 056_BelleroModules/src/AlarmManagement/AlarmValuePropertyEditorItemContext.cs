@@ -20,7 +20,7 @@ namespace Bellero.Modules.AlarmManagement
 
         protected override bool CheckAndPrepareForObjectOverride(PropertyObject propertyObject, PropertyEditorContext editorContext, bool primaryObject)
         {
-            var alarmObject = TypeExtensions.Cast<AlarmObject>(propertyObject);
+            var alarmObject = ObjectExtensions.Cast<AlarmObject>(propertyObject);
 
             // The primary object sets the type, and each further object narrows it to a common
             // type. Once the type is default it stays default, and the object is rejected.

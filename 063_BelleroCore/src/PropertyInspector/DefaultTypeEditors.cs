@@ -53,6 +53,33 @@ namespace Bellero.Core.PropertyInspector
 
         public DataTemplate EnumEditor { get => _enumEditor; set => SetTemplate(ref _enumEditor, value); }
 
+        /// <summary>The template that edits a value of the number kind <paramref name="primitiveType"/> of a variable; the text editor for another kind.</summary>
+        public DataTemplate GetVariableValueEditorTemplate(Domain.Core.Common.PrimitiveType primitiveType)
+        {
+            switch (primitiveType)
+            {
+                case Domain.Core.Common.PrimitiveType.Int8:
+                case Domain.Core.Common.PrimitiveType.Int16:
+                case Domain.Core.Common.PrimitiveType.Int32:
+                    return IntegerEditor;
+                case Domain.Core.Common.PrimitiveType.UInt8:
+                case Domain.Core.Common.PrimitiveType.UInt16:
+                case Domain.Core.Common.PrimitiveType.UInt32:
+                    return UIntegerEditor;
+                case Domain.Core.Common.PrimitiveType.Int64:
+                    return LongEditor;
+                case Domain.Core.Common.PrimitiveType.UInt64:
+                    return UInteger64Editor;
+                case Domain.Core.Common.PrimitiveType.Real32:
+                case Domain.Core.Common.PrimitiveType.Real64:
+                    return DoubleEditor;
+                case Domain.Core.Common.PrimitiveType.Decimal:
+                    return DecimalEditor;
+                default:
+                    return StringEditor;
+            }
+        }
+
         private void SetTemplate(ref DataTemplate field, DataTemplate value)
         {
             if (ReferenceEquals(field, value))

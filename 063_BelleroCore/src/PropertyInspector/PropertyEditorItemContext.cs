@@ -73,6 +73,9 @@ namespace Bellero.Core.PropertyInspector
 
         /// <summary>The texts of the property's shown name.</summary>
         public ILocalizationTextProvider LocalizationProvider { get; set; }
+
+        /// <summary>The kind of value the editor edits, as a context that knows it sets it; <see cref="Domain.Core.Common.PrimitiveType.Unknown"/> else.</summary>
+        public PrimitiveType PrimitiveType { get; protected set; }
     }
 
     /// <summary>What the property inspector edits at once: the selected objects, their store and screen.</summary>

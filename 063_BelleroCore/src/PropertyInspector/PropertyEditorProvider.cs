@@ -62,5 +62,8 @@ namespace Bellero.Core.PropertyInspector
 
         /// <summary>The editor that the template <paramref name="templateKey"/> alone makes (with the common editor item).</summary>
         protected PropertyEditorInfo CreateEditorInfo(string templateKey) => CreateEditorInfo(null, templateKey);
+
+        /// <summary>The editor that <paramref name="template"/> (a <see cref="DataTemplate"/>; null for the default one) alone shows.</summary>
+        protected PropertyEditorInfo CreateEditorInfo(object template) => CreateEditorInfo(null, template);
     }
 }

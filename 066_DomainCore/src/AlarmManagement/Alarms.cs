@@ -56,6 +56,9 @@ namespace Domain.Core.AlarmManagement
         public string MessageString { get; set; }
 
         public long Order { get; set; }
+
+        /// <summary>The level a level alarm's variable passes to raise it (a value of the variable's type).</summary>
+        public object Value { get; set; }
     }
 
     /// <summary>An alarm raised by a bit of its variable.</summary>

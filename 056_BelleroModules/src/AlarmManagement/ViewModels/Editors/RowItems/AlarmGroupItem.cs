@@ -1,4 +1,5 @@
 using Domain.Core.AlarmManagement;
+using Domain.Core.Common;
 using Domain.Core.PropertySystem;
 
 namespace Bellero.Modules.AlarmManagement.ViewModels.Editors.RowItems

@@ -1,0 +1,27 @@
+
+namespace Domain.Core.Common
+{
+    /// <summary>The kind of value a property or a variable holds, as the editors of values tell them apart; <see cref="Unknown"/> for none they edit.</summary>
+    public enum PrimitiveType
+    {
+        Unknown,
+        String,
+        Int8,
+        UInt8,
+        Int16,
+        UInt16,
+        Int32,
+        UInt32,
+        Int64,
+        UInt64,
+        Real32,
+        Real64,
+        Decimal
+    }
+
+    public static class PrimitiveTypeExtensions
+    {
+        /// <summary>Whether values of <paramref name="primitiveType"/> are numbers.</summary>
+        public static bool IsNumeric(this PrimitiveType primitiveType) => primitiveType >= PrimitiveType.Int8 && primitiveType <= PrimitiveType.Decimal;
+    }
+}
