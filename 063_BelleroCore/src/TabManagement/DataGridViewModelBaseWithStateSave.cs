@@ -91,7 +91,6 @@ namespace Bellero.Core.TabManagement
         protected ObjectIdentifier PendingSelectionId { get; set; }
 
         /// <summary>The editor is the active document.</summary>
-        protected bool IsFocusedView => IsActive;
 
         protected IApplicationService ApplicationService => UiServiceProvider.Resolve<IApplicationService>();
 
@@ -240,10 +239,7 @@ namespace Bellero.Core.TabManagement
             (await GetService().GetByIdsAsync<T>(objectInfo.Select(o => o.UniqueId).ToList(), null, cancellationToken).ToListAsync(cancellationToken).ConfigureAwait(true))
                 .Cast<PropertyObject>().ToList();
 
-        /// <summary>Whether the store still holds the objects.</summary>
-        public Task<bool> DoesObjectsExistAsync(ObjectType objectType, IList<Guid> ids) => DoesObjectsExistOverrideAsync(objectType, ids);
-
-        protected virtual async Task<bool> DoesObjectsExistOverrideAsync(ObjectType objectType, IList<Guid> ids) =>
+        protected override async Task<bool> DoesObjectsExistOverrideAsync(ObjectType objectType, IList<Guid> ids) =>
             ids != null && ids.Count > 0 && await GetService().GetByIdsAsync<T>(ids, null).CountAsync().ConfigureAwait(true) == ids.Count;
 
         /// <summary>The properties that a change set touched; null when it does not tell.</summary>

@@ -74,6 +74,14 @@ namespace Bellero.Core.TabManagement
         protected virtual void Dispose(bool disposing)
         {
         }
+
+        /// <summary>Whether the store still holds the objects (an undo's navigation opens the editor only then).</summary>
+        public Task<bool> DoesObjectsExistAsync(ObjectType objectType, IList<Guid> ids) => DoesObjectsExistOverrideAsync(objectType, ids);
+
+        protected virtual Task<bool> DoesObjectsExistOverrideAsync(ObjectType objectType, IList<Guid> ids) => Task.FromResult(false);
+
+        /// <summary>Whether this editor is the active tab (the one the user works in).</summary>
+        protected bool IsFocusedView => IsActive;
     }
 
     /// <summary>The cancellable edits and the property hooks of any editor: the documents' own, else the plain edits.</summary>

@@ -81,7 +81,11 @@ namespace Bellero.Core.TabManagement
             IsActive = true;
             IsSelected = true;
             OnActivate();
+            IsActivatedAtleastOnce = true;
         }
+
+        /// <summary>Whether the document was the active tab before (false while it is activated the first time).</summary>
+        protected bool IsActivatedAtleastOnce { get; private set; }
 
         /// <summary>The document became the active tab.</summary>
         protected virtual void OnActivate()

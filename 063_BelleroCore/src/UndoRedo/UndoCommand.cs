@@ -154,7 +154,8 @@ namespace Bellero.Core.UndoRedo
         RemoveChild,
         PropertyValueChange,
         /// <summary>A step that the undo history makes again (an add redone from its backup).</summary>
-        Undo
+        Undo,
+        Property = PropertyValueChange
     }
 
     /// <summary>Published when the undo or redo history changed; <see cref="Reset"/> when whole stack contents were replaced.</summary>

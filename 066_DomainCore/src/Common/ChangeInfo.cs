@@ -30,7 +30,8 @@ namespace Domain.Core.Common
         Insert = New,
         UpdateBatch = Update,
         PropertyModified = Update,
-        PositionChanged = Update
+        PositionChanged = Update,
+        PropertyChanged = Update
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>
