@@ -131,9 +131,9 @@ namespace Bellero.Core.UndoRedo
             _models = models ?? throw new ArgumentNullException(nameof(models));
         }
 
-        protected override int Count => _models?.Count ?? base.Count;
+        protected override int Count => _models?.Count ?? _descriptionCount ?? base.Count;
 
-        protected override string ObjectName => _models?.Count == 1 ? GetObjectName(_models[0]) : base.ObjectName;
+        protected override string ObjectName => _models?.Count == 1 ? GetObjectName(_models[0]) : _descriptionName ?? base.ObjectName;
 
         /// <summary>True until the first redo (the step done for the first time) has finished.</summary>
         protected bool IsInitialExecution => _models != null;
@@ -193,6 +193,43 @@ namespace Bellero.Core.UndoRedo
 
         /// <summary>How the service adds the given models the first time.</summary>
         protected AddOperationOption AddOperationOption { get; set; } = AddOperationOption.None;
+
+        private int? _descriptionCount;
+
+        private string _descriptionName;
+
+        /// <summary>The models of the first execution; null once the objects come back from the backup.</summary>
+        protected IList<T> Models => _models;
+
+        /// <summary>Adds <paramref name="models"/> through the service; a restore (<paramref name="ignoreLimits"/>) keeps their ids and passes the limits.</summary>
+        protected Task<ChangeInfoCollection> AddAsync(IList<T> models, bool ignoreLimits, CancellationToken cancellationToken = default) =>
+            ServiceBase.AddRangeAsync(
+                models,
+                new AddOperationOptions(ignoreLimits ? AddOperationOption.BackupAndKeepIds : AddOperationOption)
+                {
+                    IgnoreLimits = ignoreLimits,
+                    ProgressReporter = new ProgressReporter(OnProgressChanged),
+                },
+                cancellationToken);
+
+        /// <summary>Writes the ids the service gave the added objects into the backup; from then on the objects come back from it.</summary>
+        protected void UpdateBackupIdsFromChangeInfo(ChangeInfoCollection changes)
+        {
+            var ids = GetAddedIdsFromChangeCollection(changes);
+            if (ids != null && ids.Count > 0)
+            {
+                PropertyObjectBackupData.Ids = ids;
+            }
+
+            _models = null;
+        }
+
+        /// <summary>Keeps the count and, for one model, the name that the description shows.</summary>
+        protected void SetDescriptionCountAndName(IList<T> models)
+        {
+            _descriptionCount = models?.Count;
+            _descriptionName = models?.Count == 1 ? GetObjectName(models[0]) : null;
+        }
     }
 
     /// <summary>
