@@ -1,4 +1,5 @@
 using System.Linq;
+using Bellero.Core.BaseModule;
 using Bellero.Core.BindingManagement;
 using Bellero.Core.Events;
 using Bellero.Core.ExplorerManagement;

@@ -11,6 +11,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
     using Bellero.Core.CutCopyPaste;
     using Bellero.Core.ExplorerManagement;
     using Bellero.Core.Events;
+    using Bellero.Core.Exceptions;
     using Bellero.Core.PropertyInspector;
     using Bellero.Core.TabManagement;
     using Bellero.Core.UndoRedo;
