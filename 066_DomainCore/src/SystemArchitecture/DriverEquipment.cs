@@ -18,6 +18,15 @@ namespace Domain.Core.SystemArchitecture
         {
             Type = ObjectType.Driver;
         }
+
+        /// <summary>The ports the driver talks through, comma-separated ("COM1,COM2").</summary>
+        public string PortName { get; set; }
+
+        /// <summary>The maker of the PLCs the driver talks to.</summary>
+        public string Manufacturer { get; set; }
+
+        /// <summary>The name of the driver's PLC series as the explorer shows it.</summary>
+        public string DisplayName { get; set; }
     }
 
     /// <summary>A device (a controller) the panel talks to through a driver.</summary>

@@ -1,10 +1,18 @@
 namespace Domain.Core.SystemArchitecture
 {
+    using System.Collections.Generic;
+    using System.Threading.Tasks;
+
     /// <summary>
-    /// The panel a project is downloaded to (a domain service the UI container forwards to).
+    /// The panel a project is downloaded to (a domain service the UI container forwards to), and the PLC series and
+    /// models of the driver folder.
     /// </summary>
     public interface IDeviceInfo
     {
+        /// <summary>The PLC series of the driver folder, each with its models.</summary>
+        Task<IEnumerable<SeriesInfo>> GetPlcSeries();
 
+        /// <summary>The kinds of port the models of a driver talk through; <see cref="PortType.None"/> for a driver the folder does not hold.</summary>
+        PortType GetSupportedPorts(string driverInternalName);
     }
 }

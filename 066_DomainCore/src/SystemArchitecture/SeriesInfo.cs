@@ -10,5 +10,8 @@ namespace Domain.Core.SystemArchitecture
         public string SeriesName { get; set; }
 
         public IList<ModelInfo> ModelInfoList { get; set; } = new List<ModelInfo>();
+
+        /// <summary>The id of the series' display name among the texts of the series list (PLCs).</summary>
+        public string DisplayId { get; set; }
     }
 }

@@ -12,5 +12,33 @@ namespace Domain.Core.TargetManagement
 
         /// <summary>The screen resolutions the panel offers.</summary>
         public IList<SystemArchitecture.TargetResolution> Resolutions { get; set; } = new List<SystemArchitecture.TargetResolution>();
+
+        /// <summary>The ports of the panel ("COM1", "COM2", "Ethernet1", "USB1").</summary>
+        public IList<string> Ports { get; set; } = new List<string>();
+
+        /// <summary>The panel's ports of the kinds in <paramref name="portType"/>, in their order.</summary>
+        public IEnumerable<string> GetPorts(SystemArchitecture.PortType portType)
+        {
+            foreach (var port in Ports)
+            {
+                foreach (var kind in PortNamePrefixes)
+                {
+                    if (portType.HasFlag(kind.Key) && port.StartsWith(kind.Value, System.StringComparison.OrdinalIgnoreCase))
+                    {
+                        yield return port;
+                        break;
+                    }
+                }
+            }
+        }
+
+        private static readonly IDictionary<SystemArchitecture.PortType, string> PortNamePrefixes = new Dictionary<SystemArchitecture.PortType, string>
+        {
+            [SystemArchitecture.PortType.COM] = "COM",
+            [SystemArchitecture.PortType.Ethernet] = "Ethernet",
+            [SystemArchitecture.PortType.USB] = "USB",
+            [SystemArchitecture.PortType.Profibus] = "Profibus",
+            [SystemArchitecture.PortType.CanOpen] = "CanOpen",
+        };
     }
 }
