@@ -4,7 +4,6 @@ using System.Linq;
 using Bellero.Modules.Project.Properties;
 using Bellero.Utilities;
 using Bellero.Utilities.Interfaces;
-using Bellero.Utilities.Helpers;
 using System.ServiceModel;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces.Services;
@@ -12,7 +11,6 @@ using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Constants;
 using WPFLocalizeExtension.Extensions;
 using System.Globalization;
-using static Bellero.Utilities.Defines;
 
 namespace Bellero.Modules.Project.Services
 {
