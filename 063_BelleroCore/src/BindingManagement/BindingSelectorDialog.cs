@@ -39,6 +39,34 @@ namespace Bellero.Core.BindingManagement
 
         /// <summary>Whether <see cref="ScreenOrContentId"/> names a screen ("ScreenId") or a content ("ContentId").</summary>
         public string SelectedScreenOption { get; set; }
+
+        /// <summary>Options for a binding of the property <paramref name="targetPropertyName"/> of objects of <paramref name="targetObjectType"/>
+        /// (of the kind <paramref name="targetSubType"/>, null for any); <paramref name="targetObjectId"/> names the object, null for new ones.</summary>
+        public BindingSelectorDialogOptions(BindingType bindingType, ObjectType targetObjectType, string targetSubType, string targetPropertyName, StoreInfo storeInfo, Guid? targetObjectId = null)
+            : this(bindingType, storeInfo)
+        {
+            TargetObjectType = targetObjectType;
+            TargetSubType = targetSubType;
+            TargetPropertyName = targetPropertyName;
+            TargetObjectId = targetObjectId;
+        }
+
+        public ObjectType TargetObjectType { get; }
+
+        public string TargetSubType { get; }
+
+        public string TargetPropertyName { get; }
+
+        public Guid? TargetObjectId { get; }
+
+        /// <summary>Whether a binding may be typed as text; false when it can only be picked.</summary>
+        public bool ShowBindingText { get; set; } = true;
+
+        /// <summary>Whether several objects can be picked at once (one binding each).</summary>
+        public bool AllowMultiSelection { get; set; }
+
+        /// <summary>Leave out of the dialog's list the objects these filters exclude.</summary>
+        public List<PageFilterItem> Filters { get; set; } = new List<PageFilterItem>();
     }
 
     /// <summary>What the user chose in the binding selector dialog: the dialog's view model hands it back as its context.</summary>

@@ -165,5 +165,8 @@ namespace Bellero.Core.DataVirtualization
         public bool ShowDeleted { get; }
 
         public Guid? ProjectId { get; }
+
+        /// <summary>Reads the count and the rows again; this source keeps no page cache, so every refresh reads the service.</summary>
+        public void RequestRefresh(bool forceQueryServer) => RequestRefresh();
     }
 }

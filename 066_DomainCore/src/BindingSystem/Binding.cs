@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using Domain.Core.Common;
 
 namespace Domain.Core.BindingSystem
 {
@@ -27,7 +29,10 @@ namespace Domain.Core.BindingSystem
         Table,
         TableColumn,
         Qrcode,
-        Language
+        Language,
+
+        /// <summary>A property that takes its value from the object named (a logging record's variable).</summary>
+        Source
     }
 
     /// <summary>The property of an object that a binding sets.</summary>
@@ -42,6 +47,15 @@ namespace Domain.Core.BindingSystem
         public Guid ObjectId { get; }
 
         public string PropertyFullName { get; }
+
+        /// <summary>The kind of the object the binding is set on.</summary>
+        public ObjectType ObjectType { get; set; }
+
+        /// <summary>The variant of that object (an alarm's kind, for instance).</summary>
+        public string SubType { get; set; }
+
+        /// <summary>The objects that hold that object (a logging record's group).</summary>
+        public IList<Guid> ParentIds { get; set; } = new List<Guid>();
     }
 
     /// <summary>A binding of a property: its target, its kind and the text it shows.</summary>
@@ -58,5 +72,8 @@ namespace Domain.Core.BindingSystem
         public BindingType BindingType { get; }
 
         public string BindingText { get; set; }
+
+        /// <summary>The objects the binding reads, in the order its text names them.</summary>
+        public IList<BindingSource> BindingSources { get; set; } = new List<BindingSource>();
     }
 }

@@ -63,5 +63,11 @@ namespace Domain.Core.DataLoggingManagement
     {
         /// <summary>The settings that all logging groups share.</summary>
         Task<AllDataLogging> GetAllLoggingAsync(CancellationToken cancellationToken = default);
+
+        /// <summary>Writes the logging groups and their records to a text file, one record a line.</summary>
+        Task<ImportExport.ExportResult> ExportAsync(ImportExport.ExportParams exportParams, ProgressReporter progressReporter);
+
+        /// <summary>Adds the groups and records of an exported text file; its <see cref="ImportExport.ImportResult.Status"/> holds <see cref="LoggingImportResultStatus"/> flags.</summary>
+        Task<ImportExport.ImportResult> ImportAsync(ImportExport.ImportParams importParams, CancellationToken cancellationToken = default);
     }
 }

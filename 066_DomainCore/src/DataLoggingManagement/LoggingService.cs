@@ -6,7 +6,7 @@ using Domain.Core.Common;
 namespace Domain.Core.DataLoggingManagement
 {
     /// <summary>The logging groups and records of the open project.</summary>
-    public class LoggingService : StoreService, ILoggingService
+    public partial class LoggingService : StoreService, ILoggingService
     {
         public LoggingService(ProjectStore store, IDomainServiceProvider domainServiceProvider)
             : base(store, domainServiceProvider)

@@ -26,14 +26,13 @@ using Domain.Core.BindingSystem;
 using Domain.Core.Common;
 using Domain.Core.DataLoggingManagement;
 using Domain.Core.ImportExport;
+using Domain.Core.ProjectManagement;
 using Domain.Core.PropertySystem;
 using Domain.Core.Serialization;
 using Domain.Core.ValidationSystem;
 using Bellero.Shared;
-using Bellero.Shared.Diagnostics;
 using Bellero.Shared.Extensions;
 using Bellero.Modules.DataLogging.ViewModels.Explorer;
-using Bellero.Core.ApplicationServices.Dialog;
 
 namespace Bellero.Modules.DataLogging.ViewModels.Editors
 {
@@ -319,7 +318,7 @@ namespace Bellero.Modules.DataLogging.ViewModels.Editors
                         list.Add(await LoggingService.GetAllLoggingAsync(cancellationToken).ConfigureAwait(true));
                         break;
                     case ObjectType.LoggingRecord:
-                        await list.AddRangeAsync(LoggingService.GetByIdsAsync<LoggingRecord>(uniqueIds, ct: cancellationToken)).ConfigureAwait(true);
+                        await list.AddRangeAsync(LoggingService.GetByIdsAsync<LoggingRecord>(uniqueIds, cancellationToken: cancellationToken)).ConfigureAwait(true);
                         break;
                 }
             }
@@ -434,7 +433,7 @@ namespace Bellero.Modules.DataLogging.ViewModels.Editors
             // parent group. Only the first binding source of each binding is read.
             var bindings = await _serviceClientFactory.GetInstance<IBindingService>(StoreInfo)
                 .GetByTargetFilterAsync<string>(t => t.ObjectType == ObjectType.LoggingRecord && t.ParentIds.Contains(parentId),
-                                                b => b.Type == BindingType.Source,
+                                                b => b.BindingType == BindingType.Source,
                                                 b => b.BindingSources[0].ObjectFullName).ConfigureAwait(true);
 
             // A hash set removes duplicates before the names become the filter list.
@@ -544,7 +543,7 @@ namespace Bellero.Modules.DataLogging.ViewModels.Editors
                 var informationMessage =
                     LocalizationTextProvider.Default.GetLocalizedText("Bellero.Project.Localization",
                                                                       ProjectLocalizationKeys.FileVersionNotCompatibleMessage);
-                MessageDialogHelper.ShowErrorMessageDialog(ApplicationService.MessageDialogService, informationMessage);
+                MessageDialogHelper.ShowErrorMessageDialog(ApplicationService.MessageDialogService, informationMessage, MessageDialogImage.Error);
             }
             catch (CorruptedFileException)
             {
