@@ -1,18 +1,18 @@
 using Bellero.Core;
 using Bellero.Core.ApplicationServices;
 using Bellero.Core.CutCopyPaste;
-using Bellero.Core.Extensions;
 using Bellero.Core.Localization;
-using Bellero.Modules.SystemArchitecture.Extensions;
+using Bellero.Utilities;
 using Bellero.Modules.SystemArchitecture.Helpers;
 using Bellero.Modules.SystemArchitecture.Models;
 using Bellero.Shared;
 using Bellero.Shared.Extensions;
-using Bellero.Shared.Utilities;
 using Bellero.UI.Shared.Common;
 using Domain.Core;
 using Domain.Core.SystemArchitecture;
 using Prism.Commands;
+using DelegateCommand = Prism.Commands.DelegateCommand;
+using RangeCollection = Bellero.ThemesShared.Controls.RangeCollection;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -22,13 +22,9 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using Domain.Core.Options;
-using EnumExtensions = Domain.Core.Extensions.EnumExtensions;
 using SearchType = Domain.Core.SystemArchitecture.Enums.SearchType;
 using Domain.Core.SystemArchitecture.Enums;
-using Bellero.Modules.SystemArchitecture.ViewModels.ParameterSets;
 using Domain.Core.TargetManagement;
-using Bellero.Core.ApplicationServices.DataExplorer;
 using Bellero.ThemesShared.Controls;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
@@ -152,7 +148,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             get
             {
                 SetSearchWaterMarkText();
-                return LocalizationTextProvider.Default.GetLocalizedText("Bellero.SystemArchitecture.Localization", nameof(LanguageKey.ADD_DRIVER));
+                return LocalizationTextProvider.Default.GetLocalizedText("Bellero.SystemArchitecture.Localization", "ADD_DRIVER");
             }
         }
 
@@ -274,7 +270,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                 var usedAdditionalPort = 0;
                 // Counts ports already taken by existing drivers, by the same name matching used
                 // for the target's ports.
-                await foreach (var port in _driverService.GetPropertyValuesAsync<Driver>("PortName").ConfigureAwait(true))
+                await foreach (var port in _driverService.GetPropertyValuesAsync<Driver>("PortName", null).ConfigureAwait(true))
                 {
                     var driverPort = port.ToString();
                     if (driverPort.Contains(ComPort))

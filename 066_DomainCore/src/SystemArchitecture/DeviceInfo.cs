@@ -18,6 +18,7 @@ namespace Domain.Core.SystemArchitecture
     {
         private const string DeviceInfoFolder = "DeviceInfo";
         private const string SeriesListFile = "PLCs.xml";
+        private const string SeriesListTexts = "PLCs";
 
         private static readonly IDictionary<string, PortType> PortElements = new Dictionary<string, PortType>
         {
@@ -39,10 +40,19 @@ namespace Domain.Core.SystemArchitecture
             _appEnvService = appEnvService ?? throw new ArgumentNullException(nameof(appEnvService));
         }
 
-        public Task<IEnumerable<SeriesInfo>> GetPlcSeries()
+        public Task<IEnumerable<SeriesInfo>> GetPlcSeries(SearchParams searchParams = null)
         {
             Load();
-            return Task.FromResult<IEnumerable<SeriesInfo>>(_series);
+            return Task.FromResult<IEnumerable<SeriesInfo>>(searchParams == null
+                ? _series
+                : _series.Where(s => Matches(SeriesListTexts, s.DisplayId, searchParams) || GetPlcModels(s.SeriesName, searchParams).Count > 0).ToList());
+        }
+
+        public IList<ModelInfo> GetPlcModels(string seriesName, SearchParams searchParams = null)
+        {
+            Load();
+            var models = _series.FirstOrDefault(s => s.SeriesName == seriesName)?.ModelInfoList ?? new List<ModelInfo>();
+            return models.Where(m => searchParams == null || Matches(seriesName, m.DisplayId, searchParams)).ToList();
         }
 
         public PortType GetSupportedPorts(string driverInternalName)
@@ -79,17 +89,19 @@ namespace Domain.Core.SystemArchitecture
                         foreach (var model in XDocument.Load(seriesFile).Elements("PLCInfo").Elements("Series"))
                         {
                             var driver = IoManagerProperty(model, "Driver");
-                            info.ModelInfoList.Add(new ModelInfo
+                            var modelInfo = new ModelInfo
                             {
                                 SeriesInternalName = driver,
                                 ModelInternalName = IoManagerProperty(model, "Equipment1"),
                                 DisplayId = DisplayName(model),
-                            });
+                                SupportedPorts = Ports(model),
+                            };
+                            info.ModelInfoList.Add(modelInfo);
 
                             // A driver of several models keeps the ports of the first.
                             if (!string.IsNullOrEmpty(driver) && !driverPorts.ContainsKey(driver))
                             {
-                                driverPorts.Add(driver, Ports(model));
+                                driverPorts.Add(driver, modelInfo.SupportedPorts);
                             }
                         }
 
@@ -104,6 +116,14 @@ namespace Domain.Core.SystemArchitecture
                 _driverPorts = driverPorts;
                 _series = series;
             }
+        }
+
+        /// <summary>Whether the text of <paramref name="displayId"/> among the texts of <paramref name="file"/> (else the id itself) holds the search key, in any case.</summary>
+        private bool Matches(string file, string displayId, SearchParams searchParams)
+        {
+            var texts = DeviceInfoTexts.Read(Path.Combine(_appEnvService.BelleRoDataPath, DeviceInfoFolder), file);
+            var text = displayId != null && texts.TryGetValue(displayId, out var found) ? found : displayId;
+            return string.IsNullOrEmpty(searchParams.SearchKey) || (text ?? string.Empty).IndexOf(searchParams.SearchKey, StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
         private static string DisplayName(XElement element) => (string)element.Element("Identity")?.Element("DisplayName");

@@ -9,8 +9,12 @@ namespace Domain.Core.SystemArchitecture
     /// </summary>
     public interface IDeviceInfo
     {
-        /// <summary>The PLC series of the driver folder, each with its models.</summary>
-        Task<IEnumerable<SeriesInfo>> GetPlcSeries();
+        /// <summary>The PLC series of the driver folder, each with its models; with <paramref name="searchParams"/>, the series
+        /// whose name or one of whose models' names holds its key.</summary>
+        Task<IEnumerable<SeriesInfo>> GetPlcSeries(SearchParams searchParams = null);
+
+        /// <summary>The models of a series; with <paramref name="searchParams"/>, those whose name holds its key.</summary>
+        IList<ModelInfo> GetPlcModels(string seriesName, SearchParams searchParams = null);
 
         /// <summary>The kinds of port the models of a driver talk through; <see cref="PortType.None"/> for a driver the folder does not hold.</summary>
         PortType GetSupportedPorts(string driverInternalName);

@@ -28,5 +28,8 @@ namespace Domain.Core.SystemArchitecture
 
         /// <summary>Per property ("CPU", "LinkInterface"), the keys of its texts.</summary>
         public IDictionary<string, IList<string>> PropertyLocalizationKeys { get; set; } = new Dictionary<string, IList<string>>();
+
+        /// <summary>The kinds of port the model's first module offers.</summary>
+        public PortType SupportedPorts { get; set; }
     }
 }

@@ -13,5 +13,8 @@ namespace Domain.Core.SystemArchitecture
 
         /// <summary>The id of the series' display name among the texts of the series list (PLCs).</summary>
         public string DisplayId { get; set; }
+
+        /// <summary>The series' name as the user sees it (its display id's text).</summary>
+        public string DisplayName { get; set; }
     }
 }
