@@ -30,6 +30,7 @@ namespace Domain.Core.BindingSystem
         TableColumn,
         Qrcode,
         Language,
+        Converter,
 
         /// <summary>A property that takes its value from the object named (a logging record's variable).</summary>
         Source

@@ -82,7 +82,8 @@ namespace Domain.Core.Common
             AddSingleton<ProjectManagement.IDataChangeTracker, ProjectManagement.DataChangeTracker>();
             AddSingleton<SystemArchitecture.IDeviceInfo, SystemArchitecture.DeviceInfo>();
             AddSingleton<BindingSystem.IBindingService, BindingSystem.BindingService>();
-            AddSingleton<PropertySystem.IEnumDefinitionStore, PropertySystem.EnumDefinitionStore>(_ => new PropertySystem.EnumDefinitionStore(Array.Empty<PropertySystem.EnumDefinition>()));
+            AddSingleton<BindingSystem.IBindingTextParser, BindingSystem.BindingTextParser>();
+            AddSingleton<PropertySystem.IEnumDefinitionStore, PropertySystem.EnumDefinitionStore>(_ => new PropertySystem.EnumDefinitionStore(new[] { ConverterManagement.ConverterKinds.Definition }));
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>
