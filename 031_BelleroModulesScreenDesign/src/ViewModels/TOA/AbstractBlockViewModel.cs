@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Reactive.Linq;
 using Bellero.DomainLayer.Helpers.ScreenDesign;
-using Bellero.DomainLayer.Helpers.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
@@ -13,11 +12,10 @@ using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
 using Bellero.DomainLayer.Services;
 using Bellero.Modules.ScreenDesign.ViewModels.TOA.UndoableCommands;
-using Bellero.SharedInterfaces.Analytics;
 using Bellero.SharedInterfaces.Events;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Mvvm;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
 {

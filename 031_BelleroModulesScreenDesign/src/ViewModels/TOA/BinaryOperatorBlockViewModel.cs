@@ -110,25 +110,25 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
         {
             switch (type)
             {
-                case TokenTypes.Subtraction:
+                case TokenTypes.SubOperator:
                     return SubSymbol;
-                case TokenTypes.Multiplication:
+                case TokenTypes.MulOperator:
                     return MulSymbol;
-                case TokenTypes.Division:
+                case TokenTypes.DivOperator:
                     return DivSymbol;
-                case TokenTypes.Modulus:
+                case TokenTypes.ModOperator:
                     return ModSymbol;
-                case TokenTypes.BitwiseAND:
+                case TokenTypes.AndOperator:
                     return AndSymbol;
-                case TokenTypes.BitwiseOR:
+                case TokenTypes.OrOperator:
                     return OrSymbol;
-                case TokenTypes.BitwiseXOR:
+                case TokenTypes.XorOperator:
                     return XorSymbol;
-                case TokenTypes.LeftShift:
+                case TokenTypes.LeftShiftOperator:
                     return LeftShiftSymbol;
-                case TokenTypes.RightShift:
+                case TokenTypes.RightShiftOperator:
                     return RightShiftSymbol;
-                case TokenTypes.LogicalRightShift:
+                case TokenTypes.UnsignedRightShiftOperator:
                     return UnsignedRightShiftSymbol;
                 // Addition and any type with no case here both show as "+".
                 default:
@@ -147,50 +147,50 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
             // Addition, so a bad value never throws.
             if (AddSymbol == type)
             {
-                return TokenTypes.Addition;
+                return TokenTypes.AddOperator;
             }
             else if (SubSymbol == type)
             {
-                return TokenTypes.Subtraction;
+                return TokenTypes.SubOperator;
             }
             else if (MulSymbol == type)
             {
-                return TokenTypes.Multiplication;
+                return TokenTypes.MulOperator;
             }
             else if (DivSymbol == type)
             {
-                return TokenTypes.Division;
+                return TokenTypes.DivOperator;
             }
             else if (ModSymbol == type)
             {
-                return TokenTypes.Modulus;
+                return TokenTypes.ModOperator;
             }
             else if (AndSymbol == type)
             {
-                return TokenTypes.BitwiseAND;
+                return TokenTypes.AndOperator;
             }
             else if (OrSymbol == type)
             {
-                return TokenTypes.BitwiseOR;
+                return TokenTypes.OrOperator;
             }
             else if (XorSymbol == type)
             {
-                return TokenTypes.BitwiseXOR;
+                return TokenTypes.XorOperator;
             }
             else if (LeftShiftSymbol == type)
             {
-                return TokenTypes.LeftShift;
+                return TokenTypes.LeftShiftOperator;
             }
             else if (RightShiftSymbol == type)
             {
-                return TokenTypes.RightShift;
+                return TokenTypes.RightShiftOperator;
             }
             else if (UnsignedRightShiftSymbol == type)
             {
-                return TokenTypes.LogicalRightShift;
+                return TokenTypes.UnsignedRightShiftOperator;
             }
 
-            return TokenTypes.Addition;
+            return TokenTypes.AddOperator;
         }
     }
 }

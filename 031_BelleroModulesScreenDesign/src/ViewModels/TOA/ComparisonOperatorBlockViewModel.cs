@@ -47,10 +47,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
 
         public static ComparisonType SymbolToType(string type)
         {
-            // An unknown or empty symbol falls back to And rather than throwing.
+            // An unknown or empty symbol falls back to Equal rather than throwing.
             if (!OperationItemsLists.ComparisonTable.ContainsKey(type))
             {
-                return ComparisonType.And;
+                return ComparisonType.Equal;
             }
 
             return OperationItemsLists.ComparisonTable[type];

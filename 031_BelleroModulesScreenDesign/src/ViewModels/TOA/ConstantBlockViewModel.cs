@@ -61,7 +61,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
         /// <summary>
         /// Gets or sets Value.
         /// </summary>
-        public IPropertyValue Value
+        public string Value
         {
             get
             {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.ComponentModel;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
-using Bellero.ScreenDesign.Services.ViewModel;
 using Microsoft.Practices.Prism.Mvvm; 
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.TOA

@@ -1,9 +1,7 @@
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
-using Bellero.ScreenDesign.Services.ViewModel;
 using Microsoft.Practices.Prism.Mvvm; 
 
 using Bellero.DomainLayer.Interface;
-using Bellero.SharedInterfaces.Models.TOA.Blocks;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
 {

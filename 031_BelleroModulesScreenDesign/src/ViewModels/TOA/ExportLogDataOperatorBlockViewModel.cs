@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
-using Bellero.ScreenDesign.Services.ViewModel;
 using Microsoft.Practices.Prism.Mvvm;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.TOA

@@ -3,9 +3,7 @@ using System.Collections;
 using System.Linq;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
-using Bellero.ScreenDesign.Services.ViewModel; 
 
-using Bellero.SharedInterfaces.Models.TOA.Blocks;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
 {
@@ -44,9 +42,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
         /// </summary>
         public IEnumerable Storages
         {
-            // CompactPCI is left out of the choices; the rest keep their enum order. A new enum
-            // value appears here unless it is filtered out too.
-            get { return Enum.GetValues(typeof(Storages)).Cast<Storages>().Where(item => item != DomainLayer.Interface.Storages.CompactPCI);}
+            // Every storage, in enum order.
+            get { return Enum.GetValues(typeof(Storages)).Cast<Storages>();}
         }
                
         /// <summary>

@@ -1,6 +1,5 @@
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
 
-using Bellero.SharedInterfaces.Models.TOA.Blocks;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
 {

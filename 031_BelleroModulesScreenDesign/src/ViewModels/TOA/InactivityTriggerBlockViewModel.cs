@@ -1,8 +1,6 @@
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
-using Bellero.ScreenDesign.Services.ViewModel; 
 
 using Bellero.DomainLayer.Interface;
-using Bellero.SharedInterfaces.Models.TOA.Blocks;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
 {

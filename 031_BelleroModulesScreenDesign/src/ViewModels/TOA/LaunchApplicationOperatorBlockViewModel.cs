@@ -1,7 +1,5 @@
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
-using Bellero.ScreenDesign.Services.ViewModel; 
 
-using Bellero.SharedInterfaces.Models.TOA.Blocks;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
 {

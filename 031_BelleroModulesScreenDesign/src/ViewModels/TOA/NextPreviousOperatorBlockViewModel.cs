@@ -1,9 +1,7 @@
 using System.Collections.ObjectModel;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
-using Bellero.ScreenDesign.Services.ViewModel; 
 
-using Bellero.SharedInterfaces.Models.TOA.Blocks;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
 {
@@ -53,7 +51,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
             // A token type other than Next or Previous is shown as "Next".
             get { return TokenTypeToTypeSymbol(Model.SelectedOperatorType); }
             // A string that is neither "Next" nor "Previous", including null, is stored as
-            // TokenTypes.Next.
+            // TokenTypes.NextOperator.
             set { Model.SelectedOperatorType = TypeSymbolToTokenType(value); }
         } 
 
@@ -71,8 +69,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
         {
             switch (type)
             {
-                case TokenTypes.Next: return Next;
-                case TokenTypes.Previous: return Previous;
+                case TokenTypes.NextOperator: return Next;
+                case TokenTypes.PreviousOperator: return Previous;
                 // Any other token type falls back to Next, so the result is always one of the two
                 // strings in OperatorTypes.
                 default: return Next;
@@ -85,9 +83,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
         {
             // An ordinal string comparison, so the text must match "Next" or "Previous" exactly,
             // with the same case.
-            if (Next == type) return TokenTypes.Next;
-            if (Previous == type) return TokenTypes.Previous;
-            return TokenTypes.Next;
+            if (Next == type) return TokenTypes.NextOperator;
+            if (Previous == type) return TokenTypes.PreviousOperator;
+            return TokenTypes.NextOperator;
         }
     }
 }

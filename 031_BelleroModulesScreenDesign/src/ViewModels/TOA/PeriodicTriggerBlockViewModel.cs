@@ -1,9 +1,7 @@
 using System.Linq;
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
-using Bellero.ScreenDesign.Services.ViewModel;
 using Microsoft.Practices.Prism.Mvvm; 
-using Bellero.SharedInterfaces.Models.TOA.Blocks;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Input;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
-using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens.Constant;
 using Microsoft.Practices.Prism.Commands;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.TOA

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
-using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens.Constant;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
 {

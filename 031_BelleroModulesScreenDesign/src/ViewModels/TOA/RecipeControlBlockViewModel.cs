@@ -1,11 +1,8 @@
 using System.Linq;
 using Bellero.DomainLayer.Interface.EventHandlers;
-using Bellero.DomainLayer.Models.ScreenDesign.Objects;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
 using Bellero.DomainLayer.Services.ScreenDesign;
-using Bellero.ScreenDesign.Services.ViewModel;
 using Bellero.SharedInterfaces.Extensions;
-using Bellero.ScreenDesign.Services.ViewModel.Controls;
 using System.Collections.Generic;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.TOA

@@ -3,8 +3,6 @@ using System.Collections;
 
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
-using Bellero.ScreenDesign.Services.ViewModel;
-using Bellero.SharedInterfaces.Models.TOA.Blocks;
 using Microsoft.Practices.Prism.Mvvm;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
@@ -34,8 +32,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
         {
             get
             {
-                // The contents selector is shown only for Copy and Delete.
-                return SelectedOperation == RecipeOperations.Copy || SelectedOperation == RecipeOperations.Delete;
+                // The contents selector is shown only for Delete.
+                return SelectedOperation == RecipeOperations.Delete;
             }
         }
 

@@ -10,12 +10,12 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
         public SelfDownloadBlockViewModel(AbstractToken token) : base(token)
         {
 
-            // Lookup from mode name to value, holding only V2 and V3, keyed by each value's
+            // Lookup from mode name to value, holding only Active and PASV, keyed by each value's
             // ToString text.
             modes = new Dictionary<string, SelfDownloadMode>()
             {
-                {SelfDownloadMode.V2.ToString(), SelfDownloadMode.V2},
-                {SelfDownloadMode.V3.ToString(), SelfDownloadMode.V3},
+                {SelfDownloadMode.Active.ToString(), SelfDownloadMode.Active},
+                {SelfDownloadMode.PASV.ToString(), SelfDownloadMode.PASV},
             };
         }
 

@@ -30,7 +30,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
         {
             get
             {
-                return SelectedOperation == TrendGraphOperations.Pan || SelectedOperation == TrendGraphOperations.Zoom;
+                return SelectedOperation == TrendGraphOperations.NewDataPoint || SelectedOperation == TrendGraphOperations.PastDataPoint;
             }
         }
 
@@ -41,14 +41,14 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
         }
 
         /// <summary>
-        /// The frequency field applies only to step left and step right.
+        /// The frequency field applies only to the new and past time steps.
         /// </summary>
         public bool FrequencyVisibility
         {
             get
             {
-                return SelectedOperation == TrendGraphOperations.StepLeft ||
-                       SelectedOperation == TrendGraphOperations.StepRight;
+                return SelectedOperation == TrendGraphOperations.NewTime ||
+                       SelectedOperation == TrendGraphOperations.PastTime;
             }
         }
 

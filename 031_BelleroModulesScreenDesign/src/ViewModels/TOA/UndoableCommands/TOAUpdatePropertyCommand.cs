@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.TOA.UndoableCommands
 {
