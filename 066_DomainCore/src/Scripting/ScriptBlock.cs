@@ -5,7 +5,7 @@ using Domain.Core.PropertySystem;
 namespace Domain.Core.Scripting
 {
     /// <summary>One block of a block script: its kind, the definition it is made from and where it stands in the editor.</summary>
-    public class ScriptBlock : PropertyObject
+    public class ScriptBlock : ScreenItemWithConnections
     {
         /// <summary>The kind of block.</summary>
         public ScriptBlockType ScriptObjectType { get; set; }
@@ -21,6 +21,11 @@ namespace Domain.Core.Scripting
         public double Top { get; set; }
 
         public string Comment { get; set; }
+
+        public bool ShowComment { get; set; }
+
+        /// <summary>The stacking order of the block in the editor.</summary>
+        public int ZIndex { get; set; }
     }
 
     /// <summary>Which brands a script block is offered for.</summary>
@@ -66,6 +71,9 @@ namespace Domain.Core.Scripting
 
         /// <summary>Null when the block is available everywhere.</summary>
         public ScriptAvailabilityInfo AvailabilityInfo { get; set; }
+
+        /// <summary>Where blocks of this kind can be connected, by point index.</summary>
+        public ConnectionPointCollection ConnectionPoints { get; set; } = new ConnectionPointCollection();
     }
 
     /// <summary>How the block editor shows one property of a block.</summary>

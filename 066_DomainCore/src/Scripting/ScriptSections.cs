@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Domain.Core.Scripting
+{
+    /// <summary>One section of a block script: a trigger (if any) and the blocks that belong to it.</summary>
+    public interface IScriptSection : IReadOnlyCollection<ScriptBlock>
+    {
+        /// <summary>The trigger block of the section; null when the section has none.</summary>
+        ScriptBlock Trigger { get; }
+    }
+
+    /// <summary>The sections of a block script, in their order.</summary>
+    public interface IScriptSectionCollection : IReadOnlyList<IScriptSection>
+    {
+    }
+
+    public static class ScriptSectionCollectionExtensions
+    {
+        /// <summary>Every block of every section, section by section.</summary>
+        public static IEnumerable<ScriptBlock> EnumerateBlocks(this IScriptSectionCollection sections)
+        {
+            return sections.SelectMany(section => section);
+        }
+    }
+}
