@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -13,6 +14,8 @@ namespace Domain.Core.Scripting
     /// <summary>The sections of a block script, in their order.</summary>
     public interface IScriptSectionCollection : IReadOnlyList<IScriptSection>
     {
+        /// <summary>The block <paramref name="uniqueId"/> of whichever section holds it.</summary>
+        ScriptBlock this[Guid uniqueId] { get; }
     }
 
     public static class ScriptSectionCollectionExtensions
