@@ -152,6 +152,60 @@ namespace Bellero.DomainLayer.Interface
         InternalStorageOperator,
         ExportAlarmDataOperator,
         Integral,
-        NamedConstant
+        NamedConstant,
+
+        /// <summary>
+        /// The value kind of an assignment's target, when it is neither bool nor string.
+        /// </summary>
+        Unknown,
+        Bool,
+        String,
+
+        /// <summary>
+        /// The root that a trigger's tokens hang under before its kind is known.
+        /// </summary>
+        Trigger,
+
+        /// <summary>
+        /// Binary operators typed by their operands, and the array index.
+        /// </summary>
+        IntOperatorToken,
+        ShortOperatorToken,
+        FloatOperatorToken,
+        DoubleOperatorToken,
+        TimeOperatorToken,
+        ArrayIndexToken,
+        IntArrayOperatorToken,
+        ShortArrayOperatorToken,
+        FloatArrayOperatorToken,
+        DoubleArrayOperatorToken,
+        TimeArrayOperatorToken,
+
+        /// <summary>
+        /// Named constants by the kind of their value.
+        /// </summary>
+        NamedIntConstantToken,
+        NamedDoubleConstantToken,
+        NamedDoubleConstantTagToken,
+
+        /// <summary>
+        /// An empty token that only holds children.
+        /// </summary>
+        ContainerToken,
+
+        /// <summary>
+        /// Math functions without a name above: the sign and the logarithm to a base.
+        /// </summary>
+        MathExpressionSignToken,
+        MathExpressionLogBsToken,
+
+        /// <summary>
+        /// Unary nodes of a math expression: sign, negation, not, grouping and a shown name.
+        /// </summary>
+        POSITIVE,
+        NEGATIVE,
+        NOT,
+        GROUP,
+        DISPLAYNAME
     }
 }

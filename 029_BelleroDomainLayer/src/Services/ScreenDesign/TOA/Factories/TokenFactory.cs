@@ -4,7 +4,6 @@ using System.Linq;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
-using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA.TokenTags;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
 using Bellero.SharedInterfaces.Interfaces;
 
@@ -67,7 +66,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Factories
             createTokenFuncDictionary.Add(TokenTypes.DataLoggingOperator, CreateDataLoggingOperatorToken);
             createTokenFuncDictionary.Add(TokenTypes.ExportDataLoggingOperator, CreateExportLogDataOperatorToken);
             createTokenFuncDictionary.Add(TokenTypes.ExternalDeviceOperator, CreateExternalDeviceOperatorToken);
-            createTokenFuncDictionary.Add(TokenTypes.NextPreviousOperatorToken, CreateNextPreviousOperatorToken);
+            createTokenFuncDictionary.Add(TokenTypes.NextOperator, CreateNextPreviousOperatorToken);
             // PreviousOperatorToken reuses the Next/Previous builder, so both kinds produce the
             // same default tree.
             createTokenFuncDictionary.Add(TokenTypes.PreviousOperator, CreateNextPreviousOperatorToken);
@@ -167,7 +166,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Factories
             createTokenFuncDictionary.Add(TokenTypes.Acos, (x) => CreateMathExpressionSingleToken(x, TokenTypes.Acos));
             createTokenFuncDictionary.Add(TokenTypes.Asin, (x) => CreateMathExpressionSingleToken(x, TokenTypes.Asin));
             createTokenFuncDictionary.Add(TokenTypes.Atan, (x) => CreateMathExpressionSingleToken(x, TokenTypes.Atan));
-            createTokenFuncDictionary.Add(TokenTypes.MathExpressionAtan2Token, (x) => CreateMathExpressionDoubleToken(x, TokenTypes.MathExpressionAtan2Token));
+            createTokenFuncDictionary.Add(TokenTypes.Atan2, (x) => CreateMathExpressionDoubleToken(x, TokenTypes.Atan2));
             createTokenFuncDictionary.Add(TokenTypes.Ceil, (x) => CreateMathExpressionSingleToken(x, TokenTypes.Ceil));
             createTokenFuncDictionary.Add(TokenTypes.Cos, (x) => CreateMathExpressionSingleToken(x, TokenTypes.Cos));
             createTokenFuncDictionary.Add(TokenTypes.Exp, (x) => CreateMathExpressionSingleToken(x, TokenTypes.Exp));

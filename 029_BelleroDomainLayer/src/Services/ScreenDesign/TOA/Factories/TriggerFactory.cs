@@ -146,7 +146,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Factories
                 TokenNode dataToken = new TokenNode();
                 // A value that is not a string-keyed dictionary reaches the parser as null through
                 // the "as" cast, and is not rejected here.
-                ToaParser.Parse(dataToken, service, root, value as IDictionary<string, object>, forceVariableResolveEmulationMode:true);
+                ToaParser.Parse(dataToken, service, root, value as IDictionary<string, object>);
                 // The child is added to parent even after parsing, so the trigger and its value
                 // nodes end up as siblings.
                 parent.AddChild(dataToken);

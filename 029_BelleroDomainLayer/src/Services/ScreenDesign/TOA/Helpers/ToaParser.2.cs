@@ -1,15 +1,9 @@
 using System.Linq;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
-using Bellero.Utilities.Enums;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA;
-using Bellero.DomainLayer.Services.ScreenDesign.TOA.Definition;
 using Bellero.DomainLayer.Services.ScreenDesign.TOA.Factories;
-using Bellero.DomainLayer.Interface.Models.ScreenDesign.Diagram;
-using Bellero.DomainLayer.Services.ScreenDesign.TOA.ExpressionProcessors;
-using Bellero.DomainLayer.Services.ScreenDesign.TOA.ExpressionRules;
-using Bellero.DomainLayer.Services.ScreenDesign.ExpressionProcessors.TOA;
 
 namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
 {

@@ -97,7 +97,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                 // FindByName's result is used without a null check, so an unknown variable name
                 // does not yield Unknown the way an unknown object does.
                 switch (identifier.ExternalResource.VariableService.FindByName(identifier.ToString()).VariableType) {
-                    case VariableTypes.Bool: {
+                    case VariableTypes.BOOL: {
                         return TokenTypes.Bool;
                     }
 

@@ -1,16 +1,12 @@
-using Bellero.DomainLayer.Interface.Commons;
+using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
-using Bellero.DomainLayer.Interface.ObjectAccessors;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign.TOA;
 using Bellero.DomainLayer.Models;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Names;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
 using Bellero.DomainLayer.Services.ScreenDesign.TOA;
-using Bellero.SharedInterfaces.Commons.Constants;
-using Bellero.SharedInterfaces.ScreenDesign;
-using Bellero.Utilities.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,7 +6,6 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.ScriptServices;
 using ColorConverter = System.Windows.Media.ColorConverter;
-using Expression = Bellero.ScriptServices.Expression;
 
 namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
 {

@@ -88,8 +88,8 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
 
             private static void AddNextPreviousOperatorToken()
             {
-                // Next is registered with TokenTypes.ForwardBack.
-                creatorTable.Add("Next", (t, d) => new NextPreviousOperatorToken(TokenTypes.ForwardBack, t, d));
+                // Next is registered with TokenTypes.NextOperator.
+                creatorTable.Add("Next", (t, d) => new NextPreviousOperatorToken(TokenTypes.NextOperator, t, d));
             }
 
             private static void AddShiftOperatorToken()

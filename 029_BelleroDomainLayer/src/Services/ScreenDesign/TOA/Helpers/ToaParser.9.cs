@@ -1,24 +1,11 @@
+using Bellero.DomainLayer.Interface;
 using System;
 using System.Collections.Generic;
-using Bellero.DomainLayer.Interface.Functions;
 using Bellero.DomainLayer.Interface.Models;
-using Bellero.DomainLayer.Interface.Models.ScreenDesign.CommonObjects;
-using Bellero.DomainLayer.Interface.Models.ScreenDesign.CustomObjects;
-using Bellero.DomainLayer.Interface.Models.ScreenDesign.StdObjects;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign.TOA;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
-using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens.AlarmControls;
-using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens.CustomObjectsVisual;
-using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens.LogDisplays;
-using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens.RecipeControls;
-using Bellero.Functions;
-using Bellero.Functions.ScreenDesign.TOA.Predefined.DeviceInterface;
-using Bellero.Functions.ScreenDesign.TOA.Predefined.Drawing;
-using Bellero.Functions.ScreenDesign.TOA.Predefined.Framework;
-using Bellero.Functions.ScreenDesign.TOA.Predefined.IO;
-using Bellero.Services.ScreenDesign.TOA.Exceptions;
 
 namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
 {

@@ -4,15 +4,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
-using Bellero.DomainLayer.Interface.Models.ScreenDesign.Constant;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
-using Bellero.DomainLayer.Interface.Models.ScreenDesign.Variable;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
-using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens.Beep;
-using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens.SelfDownload;
-using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens.Target;
 
 namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
 {

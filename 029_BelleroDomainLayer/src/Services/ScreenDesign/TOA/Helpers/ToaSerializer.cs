@@ -6,6 +6,7 @@ using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
 using Bellero.DomainLayer.Services.ScreenDesign.TOA.Factories;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
+using BRASANO.MiviTia.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
