@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
+using Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers;
 using Bellero.Modules.ScreenDesign.ViewModels.TOA;
 using Xunit;
 
@@ -29,29 +30,33 @@ namespace Bellero.Tests.Toa
         }
 
         [Fact]
-        public void AClickTriggerWithASetOperationIsSavedAndShownAgainFromWhatWasSaved()
+        public void AClickTriggerWithASetOperationIsSavedWithTheObjectAndShownAgainWhenReopened()
         {
+            // An operation of a screen object: the trigger first, then the action.
+            var operation = Node();
             var triggerNode = Node();
             var trigger = new GestureTriggerToken(triggerNode, new Dictionary<string, object> { { "EventType", "Press" } });
             triggerNode.Token = trigger;
-            var triggerBlock = new GestureTriggerBlockViewModel(trigger) { SelectedGesture = GestureTypes.Click };
+            operation.AddChild(triggerNode);
+            new GestureTriggerBlockViewModel(trigger) { SelectedGesture = GestureTypes.Click };
 
             var sourceNode = Node();
-            var source = new ConstantToken(sourceNode, new Dictionary<string, object> { { "Type", "Long" }, { "Value", "42" } });
-            var (_, assignment) = Assignment("AddTo", source);
-            var operationBlock = new AssignmentOperatorBlockViewModel(assignment) { SelectedOperatorName = OperatorNames.Set };
+            var (assignmentNode, assignment) = Assignment("AddTo", new ConstantToken(sourceNode, new Dictionary<string, object> { { "Type", "Long" }, { "Value", "42" } }));
+            operation.AddChild(assignmentNode);
+            new AssignmentOperatorBlockViewModel(assignment) { SelectedOperatorName = OperatorNames.Set };
 
-            var savedTrigger = triggerBlock.GetSaveDictionary();
-            var savedOperation = operationBlock.GetSaveDictionary();
+            var saved = ToaSerializer.GetSaveOperation(operation, null, null);
 
-            Assert.Equal("Click", savedTrigger["EventType"]);
-            Assert.Equal("42", ((IDictionary<string, object>)savedOperation["Source"])["Value"]);
-
-            // Reopened: the blocks are made again from what was saved.
-            var reopenedTrigger = new GestureTriggerBlockViewModel(new GestureTriggerToken(Node(), savedTrigger));
-            var reopenedOperation = new AssignmentOperatorBlockViewModel(new AssignmentOperatorToken(Node(), savedOperation));
+            // Reopened: the operation is loaded from what was saved and its blocks are shown again.
+            var reopened = ToaSerializer.LoadOperation(null, saved, null).RootToken;
+            var reopenedTrigger = new GestureTriggerBlockViewModel((AbstractToken)((TokenNode)reopened.Children[0]).Token);
+            var reopenedAssignmentNode = (TokenNode)reopened.Children[1];
+            var reopenedOperation = new AssignmentOperatorBlockViewModel((AbstractToken)reopenedAssignmentNode.Token);
+            var reopenedSource = new ConstantBlockViewModel((AbstractToken)((TokenNode)reopenedAssignmentNode.Children[1]).Token);
             Assert.Equal(GestureTypes.Click, reopenedTrigger.SelectedGesture);
             Assert.Equal(OperatorNames.Set, reopenedOperation.SelectedOperatorName);
+            Assert.Equal("42", reopenedSource.Value);
+            Assert.False(reopenedOperation.HasError);
         }
 
         [Fact]

@@ -43,11 +43,11 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
 
             // Assignment, array copy, array set and toggle are cast only to the OperatorToken
             // base. Their blocks get the general operator token, not a specialised subclass.
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorAssignment, CreateAssignmentOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorArrayCopy, CreateArrayCopyOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorArraySet, CreateArraySetOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorToggle, CreateToggleOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorContentChange, CreateContentChangeOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.AssignmentOperator, CreateAssignmentOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.ArrayCopyOperator, CreateArrayCopyOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.ArraySetOperator, CreateArraySetOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.ToggleOperator, CreateToggleOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.ContentChangeOperator, CreateContentChangeOperatorBlockViewModel);
 
             // Variable kinds for each feature area get a distinct block each. Adding a new
             // variable kind needs both an entry here and a matching builder below.
@@ -93,108 +93,111 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
             // All eleven arithmetic, bitwise and logical binary operators share one block. That
             // block receives the token as a plain OperatorToken, so it cannot rely on a subclass
             // for the operator kind. It has to tell them apart by Type.
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorArithmeticAdd, CreateBinaryOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorArithmeticSub, CreateBinaryOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorArithmeticMul, CreateBinaryOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorArithmeticDiv, CreateBinaryOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorArithmeticMod, CreateBinaryOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorBitOr, CreateBinaryOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorBitAnd, CreateBinaryOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorBitXor, CreateBinaryOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorLogicalAnd, CreateBinaryOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorLogicalOr, CreateBinaryOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorLogicalXor, CreateBinaryOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.AddOperator, CreateBinaryOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.SubOperator, CreateBinaryOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.MulOperator, CreateBinaryOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.DivOperator, CreateBinaryOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.ModOperator, CreateBinaryOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.OrOperator, CreateBinaryOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.AndOperator, CreateBinaryOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.XorOperator, CreateBinaryOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.LeftShiftOperator, CreateBinaryOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.RightShiftOperator, CreateBinaryOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.UnsignedRightShiftOperator, CreateBinaryOperatorBlockViewModel);
             // Comparison, logical condition and not each have their own block and token class.
             // They are deliberately kept out of the shared binary block above.
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorComparison, CreateComparisonOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorLogicalCondition, CreateLogicalConditionOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorLogicalNot, CreateNotOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.ComparisonOperator, CreateComparisonOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.LogicalConditionOperator, CreateLogicalConditionOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.NotOperator, CreateNotOperatorBlockViewModel);
 
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorInitializeVariable, CreateInitializeVariableOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorRecipe, CreateRecipeOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorScreenChange, CreateScreenChangeOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorTrendGraph, CreateTrendGraphOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorBlockTrend, CreateBlockTrendOperatiorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorDataLogging, CreateDataLoggingOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorExportLogData, CreateExportLogDataOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorExternalDevice, CreateExternalDeviceOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.InitializeVariableOperator, CreateInitializeVariableOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.RecipeOperator, CreateRecipeOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.ScreenChangeOperator, CreateScreenChangeOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.TrendGraphOperator, CreateTrendGraphOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.BlockTrendOperator, CreateBlockTrendOperatiorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.DataLoggingOperator, CreateDataLoggingOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.ExportDataLoggingOperator, CreateExportLogDataOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.ExternalDeviceOperator, CreateExternalDeviceOperatorBlockViewModel);
             // Next-screen and previous-screen share one block that receives an OperatorToken. The
             // block distinguishes the direction by Type.
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorNextScreen, CreateNextPreviousOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorPreviousScreen, CreateNextPreviousOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.NextOperator, CreateNextPreviousOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.PreviousOperator, CreateNextPreviousOperatorBlockViewModel);
 
             // Container and compound-statement kinds wrap other tokens. Their blocks are built
             // from the outer token alone; this factory does not walk into the children.
             createViewModelFuncDictionary.Add(TokenTypes.GlobalActionContainer, CreateGlobalActionContainerBlockViewModel);
             createViewModelFuncDictionary.Add(TokenTypes.CompoundStatements, CreateCompoundStatementsBlockViewModel);
             createViewModelFuncDictionary.Add(TokenTypes.OneLineFreehand, CreateOneLineFreehandBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorBeep, CreateBeepOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorRuntimeApplication, CreateRuntimeApplicationOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorAlarmGroup, CreateAlarmGroupOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorAlarmSummary, CreateAlarmSummaryOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorBlink, CreateBlinkOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorCancelBlink, CreateCancelBlinkOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorBoolAssignment, CreateBoolAssignmentOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorStringAssignment, CreateStringAssignmentOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorDelay, CreateDelayOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorDriverTalviza, CreateDriverTalvizaOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorPictureDisplayChange, CreatePictureDisplayChangeOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorSlideFrameChange, CreateSlideFrameChangeOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorDataDisplayInputModeChange, CreateDataDisplayInputModeChangeOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorLaunchControlPanel, CreateLaunchControlPanelOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorLaunchApplication, CreateLaunchApplicationOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorFileManagement, CreateFileManagementOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorExportAlarmData, CreateExportAlarmDataOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorInternalStorage, CreateInternalStorageOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorArray, CreateArrayOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorSecurity, CreateSecurityOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorExportOperationLog, CreateExportOperationLogOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorLogCustomMessage, CreateLogCustomMessageOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorClearOperationLog, CreateClearOperationLogOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorLanguageChange, CreateLanguageChangeOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorWebBrowser, CreateWebBrowserOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorDebugPrint, CreateDebugPrintOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorCancel, CreateCancelOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.BeepOperator, CreateBeepOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.RuntimeApplicationOperator, CreateRuntimeApplicationOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.AlarmGroupOperator, CreateAlarmGroupOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.AlarmSummaryOperator, CreateAlarmSummaryOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.ColorBlinkOperator, CreateBlinkOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.CancelBlinkOperator, CreateCancelBlinkOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.BoolAssignmentOperator, CreateBoolAssignmentOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.StringAssignmentOperator, CreateStringAssignmentOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.DelayOperator, CreateDelayOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.DriverTalvizaOperator, CreateDriverTalvizaOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.ChangePictureDisplayOperator, CreatePictureDisplayChangeOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.ChangeSlideFrameOperator, CreateSlideFrameChangeOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.DataDisplayOperator, CreateDataDisplayInputModeChangeOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.LaunchControlPanelOperator, CreateLaunchControlPanelOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.PCApplicationOperator, CreateLaunchApplicationOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.FileManagement, CreateFileManagementOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.ExportAlarmDataOperator, CreateExportAlarmDataOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.InternalStorageOperator, CreateInternalStorageOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.ArrayOperator, CreateArrayOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.SecurityOperator, CreateSecurityOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.ExportOperationLogOperator, CreateExportOperationLogOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.LogCustomMessageOperator, CreateLogCustomMessageOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.ClearOperationLogOperator, CreateClearOperationLogOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.LanguageChangeOperator, CreateLanguageChangeOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.WebBrowser, CreateWebBrowserOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.DebugPrintOperator, CreateDebugPrintOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.CancelOperator, CreateCancelOperatorBlockViewModel);
             // String, number and text named constants share one block and must all be
             // NamedConstantToken instances. TextNamedConstant is registered further down with the
             // same function.
-            createViewModelFuncDictionary.Add(TokenTypes.StringNamedConstant, CreateNamedConstantBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.NumberNamedConstant, CreateNamedConstantBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.NamedConstant, CreateNamedConstantBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.PI, CreateNamedConstantBlockViewModel);
             createViewModelFuncDictionary.Add(TokenTypes.OperationResult, CreateOperationResultBlockViewModel);
             // Every Expression kind below except ExpressionStringToDecimal maps to the math
             // expression block. Each of these tokens must therefore be a MathExpressionToken, or
             // the block is given null.
-            createViewModelFuncDictionary.Add(TokenTypes.Expression, CreateMathExpressionBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.ExpressionString, CreateMathExpressionBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.ExpressionDecimal, CreateMathExpressionBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.ExpressionBit, CreateMathExpressionBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.ExpressionUnary, CreateMathExpressionBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.ExpressionBoolUnary, CreateMathExpressionBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.ExpressionArithUnary, CreateMathExpressionBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.ExpressionBitUnary, CreateMathExpressionBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.ExpressionBoolStr, CreateMathExpressionBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.ExpressionBoolDec, CreateMathExpressionBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.ExpressionBoolBit, CreateMathExpressionBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.ExpressionBool, CreateMathExpressionBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.ExpressionArith, CreateMathExpressionBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.ExpressionStringUnary, CreateMathExpressionBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.Abs, CreateMathExpressionBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.Acos, CreateMathExpressionBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.Asin, CreateMathExpressionBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.Atan, CreateMathExpressionBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.Atan2, CreateMathExpressionBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.Ceil, CreateMathExpressionBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.Cos, CreateMathExpressionBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.Exp, CreateMathExpressionBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.Floor, CreateMathExpressionBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.IEEEremainder, CreateMathExpressionBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.Log, CreateMathExpressionBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.Max, CreateMathExpressionBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.Min, CreateMathExpressionBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.Pow, CreateMathExpressionBlockViewModel);
             // This named-constant entry sits among the expression kinds. Its position has no
             // effect, because dictionary lookup does not depend on insertion order.
-            createViewModelFuncDictionary.Add(TokenTypes.TextNamedConstant, CreateNamedConstantBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.ExpressionStringBool, CreateMathExpressionBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.ExpressionStringArithAdd, CreateMathExpressionBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.ExpressionStringArithSub, CreateMathExpressionBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.ExpressionStringArithMul, CreateMathExpressionBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.ExpressionStringArithDiv, CreateMathExpressionBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.Napier_S_Constant, CreateNamedConstantBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.Random, CreateNamedConstantBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.FromData, CreateNamedConstantBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.ToData, CreateNamedConstantBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.Rint, CreateMathExpressionBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.Round, CreateMathExpressionBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.Sin, CreateMathExpressionBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.Sqrt, CreateMathExpressionBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.Tan, CreateMathExpressionBlockViewModel);
 
             // Physical key, physical LED and self download follow the same one-kind-per-block rule
             // as the entries above.
             createViewModelFuncDictionary.Add(TokenTypes.PhysicalKeyTrigger, CreatePhysicalKeyTriggerBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorPhysicalLED, CreatePhysicalLEDOperatorBlockViewModel);
-            createViewModelFuncDictionary.Add(TokenTypes.OperatorSelfDownload, CreateSelfDownloadBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.PhysicalLedOperator, CreatePhysicalLEDOperatorBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.SelfDownload, CreateSelfDownloadBlockViewModel);
             // ExpressionStringToDecimal is the one expression kind with its own cast block. It
             // expects a CastExpressionToken, not a MathExpressionToken.
-            createViewModelFuncDictionary.Add(TokenTypes.ExpressionStringToDecimal, CreateCastExpressionBlockViewModel);
+            createViewModelFuncDictionary.Add(TokenTypes.Cast, CreateCastExpressionBlockViewModel);
         }
 
         #endregion
