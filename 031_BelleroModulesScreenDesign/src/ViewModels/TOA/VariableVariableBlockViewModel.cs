@@ -95,8 +95,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
                         return;
 
                     // 是否是使用間接變數指定方式
-                    var isAssignByIndirectVar = node.IsIndirectVariable();
-                    var variableId = Manager.GetVariableIdFromNode(node, isAssignByIndirectVar);
+                    var isAssignByIndirectVar = TOAHelper.IsIndirectVariable(node);
+                    var variableId = TOAHelper.GetVariableIdFromNode(Manager, node, isAssignByIndirectVar);
                     var folder = Model.Service?.VariableService?.FindFolderByName(stringValue);
                     var isFolderName = folder != null;
                     // A folder name that is found but not valid leaves Target and Property
