@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using Bellero.Core.TextScripting;
+using Bellero.Core;
 using Domain.Core.TextScripting;
 using Newtonsoft.Json;
 

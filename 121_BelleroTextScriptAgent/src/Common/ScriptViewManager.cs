@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using Bellero.Core.TextScripting;
+using System.Linq;
+using Bellero.Core;
+using Domain.Core.TextScripting;
 using Microsoft.Web.WebView2.Wpf;
 
 namespace Bellero.TextScriptAgent.Common
@@ -32,6 +34,29 @@ namespace Bellero.TextScriptAgent.Common
             }
 
             return _silentView;
+        }
+
+        public IWebViewWrapper CreateWebView(ITextScriptEditor editor)
+        {
+            // The view's data context is its editor: the shell reads it to know whether the
+            // focused web view is a text script editor.
+            var view = new WebViewWrapper(new WebView2 { DataContext = editor ?? throw new ArgumentNullException(nameof(editor)) });
+            _views.Add(view);
+            return view;
+        }
+
+        public void RemoveWebView(IWebViewWrapper webView)
+        {
+            if (webView is WebViewWrapper view && _views.Remove(view))
+            {
+                view.Dispose();
+            }
+        }
+
+        public ITextScriptEditor GetTextScriptEditor(Context context)
+        {
+            return _views.Select(v => v.WebView.DataContext).OfType<ITextScriptEditor>()
+                .FirstOrDefault(e => e.Context != null && context != null && e.Context.ScreenId == context.ScreenId && Equals(e.Context.StoreInfo, context.StoreInfo));
         }
 
         /// <summary>The views that are open now, the silent view among them.</summary>

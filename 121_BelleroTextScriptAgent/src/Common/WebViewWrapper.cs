@@ -1,5 +1,6 @@
 using System;
-using Bellero.Core.TextScripting;
+using System.Threading.Tasks;
+using Bellero.Core;
 using Microsoft.Web.WebView2.Wpf;
 
 namespace Bellero.TextScriptAgent.Common
@@ -28,6 +29,10 @@ namespace Bellero.TextScriptAgent.Common
             WebView.CoreWebView2.PostWebMessageAsJson(json);
             return true;
         }
+
+        public void SetWebViewFocus() => WebView.Focus();
+
+        public Task WaitForInitializationAsync() => WebView.EnsureCoreWebView2Async();
 
         public void Dispose() => WebView.Dispose();
     }
