@@ -74,6 +74,9 @@ namespace Domain.Core.Scripting
 
         /// <summary>Where blocks of this kind can be connected, by point index.</summary>
         public ConnectionPointCollection ConnectionPoints { get; set; } = new ConnectionPointCollection();
+
+        /// <summary>What the block offers in the text script editor's tool chest.</summary>
+        public SupportedSnippetCollection SupportedSnippets { get; set; } = new SupportedSnippetCollection();
     }
 
     /// <summary>How the block editor shows one property of a block.</summary>

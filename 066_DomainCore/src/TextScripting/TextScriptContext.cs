@@ -18,4 +18,18 @@ namespace Domain.Core.TextScripting
 
         public object[] Params { get; set; }
     }
+
+    /// <summary>A range of a section of the script that the editor shows and selects.</summary>
+    public class TextScriptNavigationInfo
+    {
+        public int SectionId { get; set; }
+
+        public int StartLineNumber { get; set; }
+
+        public int EndLineNumber { get; set; }
+
+        public int StartColumn { get; set; }
+
+        public int EndColumn { get; set; }
+    }
 }
