@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Bellero.DomainLayer.Interface.Models.Alarm;
 using Bellero.DomainLayer.Interface.Services.Alarm;
-using Bellero.DomainLayer.Properties.Core;
-using Bellero.ExceptionServices;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
 

@@ -2,24 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Bellero.BusinessLogic.Services;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.Binding;
-using Bellero.DomainLayer.Interface.Models.Graphic;
 using Bellero.DomainLayer.Interface.Services.Binding;
 using Bellero.DomainLayer.Models.Binding.Alarm;
 using Bellero.DomainLayer.Models.Binding.GraphicObject;
-using Bellero.DomainLayer.Models.Graphic;
-using Bellero.DomainLayer.Models.Graphic.Shapes;
-using Bellero.DomainLayer.Models.Panel;
-using Bellero.DomainLayer.Models.ProjectPropertiesSettingParam;
 using Bellero.DomainLayer.Models.Variable;
-using Bellero.Infrastructure.Interface.Database;
 using Bellero.ScriptServices;
-using Bellero.Services;
-using DbExecutor;
-using nBuild.DomainLayer.Common;
 using Sqlite3CipherIF;
 
 namespace Bellero.DomainLayer.Services.Binding

@@ -8,7 +8,6 @@ using Bellero.DomainLayer.Interface.Models.UserManagement;
 using Bellero.DomainLayer.Interface.Services.UserManagement;
 using Bellero.DomainLayer.Models.UserManagement;
 using Bellero.ScriptServices.Interfaces;
-using Bellero.Utilities.Helpers;
 
 namespace Bellero.DomainLayer.Services.UserManagement
 {

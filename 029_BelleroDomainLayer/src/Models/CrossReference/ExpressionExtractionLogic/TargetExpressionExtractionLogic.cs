@@ -9,7 +9,6 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
 
     using Bellero.DomainLayer.Helpers;
     using Bellero.DomainLayer.Interface.Models.Binding;
-    using Bellero.DomainLayer.Interface.Models.Configurations;
     using Bellero.DomainLayer.Interface.Services;
     using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
     using Bellero.SharedInterfaces.Interfaces;

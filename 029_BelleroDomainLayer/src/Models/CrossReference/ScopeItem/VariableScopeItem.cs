@@ -1,4 +1,3 @@
-using Bellero.DomainLayer.Extensions;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Binding;

@@ -4,8 +4,6 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator
     using Bellero.DomainLayer.Interface;
     using Bellero.DomainLayer.Interface.Models.ScreenDesign;
     using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
-    using Bellero.DomainLayer.Interface.Models.ScreenDesign.LaunchPad;
-    using Bellero.DomainLayer.Interface.Models.ScreenDesign.Page;
     using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
     using Bellero.DomainLayer.Interface.Services;
     using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions;
