@@ -1,4 +1,5 @@
 using System;
+using Bellero.SharedInterfaces.Extensions;
 using System.Collections.Generic;
 using System.Linq;
 using Bellero.DomainLayer.Constants;
@@ -276,7 +277,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                     // target or model falls back to an empty string, which is not in the list.
                     if (ts?.Target?.TargetDeviceInfo?.TargetType == "Kanpai" || string.Equals(ts?.Target?.TargetDeviceInfo?.TargetType, "AURORA", StringComparison.OrdinalIgnoreCase) || string.Equals(ts?.Target?.TargetDeviceInfo?.TargetType, "PUPPY", StringComparison.OrdinalIgnoreCase) || modelNames.Contains(ts?.Target?.TargetDeviceInfo?.Model ?? string.Empty))
                     {
-                        errorstatus = new ErrorIdentifier(ErrorLevels.WARNING, "WARNING_WEBBROWSER_KANPAI", false, "WebBrowser");
+                        errorstatus = new ErrorIdentifier(ErrorLevels.Warning, "WARNING_WEBBROWSER_KANPAI", false, "WebBrowser");
                     }
                 }
             }
