@@ -15,7 +15,6 @@ using Bellero.DomainLayer.Interface.Services.Variable;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Names;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parsers;
-using Bellero.DomainLayer.Models.ScreenDesign.ScreenObjectExtensions;
 using Bellero.SharedInterfaces.Defines;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
@@ -41,9 +40,9 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
 
         private static Func<IProperty, bool> CheckPropertyBindable => x =>
                     {
-                        // Bindable.None and Bindable.BottomUp cannot take a binding typed here, so
+                        // Bindable.None and Bindable.ReadOnly (a value that only flows out) cannot take a binding typed here, so
                         // properties with either value are never offered.
-                        return x.Bindable != Bindable.None && x.Bindable != Bindable.BottomUp;
+                        return x.Bindable != Bindable.None && x.Bindable != Bindable.ReadOnly;
                     };
 
         public static bool CanShowObject(IPropertyObject propertyObject)
