@@ -2,6 +2,7 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.Modules.ScreenDesign.Controls.TOA.Actions;
 using Bellero.Modules.ScreenDesign.Controls.TOA.Models;
 using Bellero.Modules.ScreenDesign.Controls.TOA.Triggers;
+using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using System;
 using System.Collections.Generic;
@@ -237,6 +238,10 @@ namespace Bellero.Modules.ScreenDesign.Controls.TOA
         private static readonly Brush foregroundBrush;
         private static readonly Brush unSelectedStrokeBrush;
         private static readonly Brush selectedStrokeBrush;
+
+        /// <summary>Where a block's Top and Bottom connectors sit: 20 from its left edge; a one-row block is 40 high.</summary>
+        protected const double ConnectAreaWidth = 20;
+        protected const double ConnectAreaHeight = 40;
 
         public static readonly DependencyProperty FillProperty = DependencyProperty.Register(
             "Fill", typeof(Brush), typeof(AbstractBlock), new PropertyMetadata(new SolidColorBrush(Colors.SkyBlue)));

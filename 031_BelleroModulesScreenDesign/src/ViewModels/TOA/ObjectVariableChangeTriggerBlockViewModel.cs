@@ -7,7 +7,6 @@ using Bellero.DomainLayer.Services.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Models.TOA.Blocks;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
 {

@@ -28,7 +28,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
             get { return currentScreen; }
             set
             {
-                SetProperty(ref currentScreen, value, () => CurrentScreen);
+                SetProperty(ref currentScreen, value, nameof(CurrentScreen));
                 OnPropertyChanged(() => SourceCandidates);
                 OnPropertyChanged(() => FilterFunc);
             }
@@ -60,7 +60,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
             set
             {
                 // Nothing below runs unless the text actually changed.
-                if (SetProperty(ref stringValue, value, () => Value))
+                if (SetProperty(ref stringValue, value, nameof(Value)))
                 {
                     OnPropertyChanged(() => SourceCandidates);
                     OnPropertyChanged(() => this.FilterFunc);

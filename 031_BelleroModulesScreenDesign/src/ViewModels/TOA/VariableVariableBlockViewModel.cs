@@ -2,22 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using Bellero.DomainLayer.Events.ScreenDesign;
 using Bellero.DomainLayer.Helpers.ScreenDesign;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Services.Variable;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parsers;
-using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Semantics;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
 using Bellero.DomainLayer.Services.ScreenDesign;
-using Bellero.Modules.ScreenDesign.Cores;
 using Bellero.Modules.ScreenDesign.Models;
-using Bellero.Modules.ScreenDesign.Models.ScreenElement;
 using Bellero.SharedInterfaces.Extensions;
-using Bellero.Utilities.RX;
-using Bellero.Utilities.SysIO;
 using Microsoft.Practices.Prism.Commands;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.TOA

@@ -1,17 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Bellero.DomainLayer.Events.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parsers;
-using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Tokens;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
 using Bellero.DomainLayer.Services.ScreenDesign;
-using Bellero.Modules.ScreenDesign.Cores;
 using Bellero.Modules.ScreenDesign.Models;
-using Bellero.Modules.ScreenDesign.Models.ScreenElement;
 using Bellero.SharedInterfaces.Extensions;
-using Bellero.Utilities.SysIO;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
 {
@@ -68,7 +63,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
                     OnPropertyChanged(() => FilterFunc);
                     // Only text that resolves to a variable is parsed; anything else stays as
                     // typed text without touching Model.Node.
-                    if (strValue.GetObjectType(CurrentScreen.DescendantsAndSelf().First(), Model.Service) !=
+                    if (ObjectTypeHelper.GetObjectType(strValue, CurrentScreen.DescendantsAndSelf().First(), Model.Service) !=
                         ObjectTypeHelper.ObjectType.Variable)
                         return;
                     var parser = ExpressionParser.CreateParser();

@@ -109,6 +109,7 @@ namespace Bellero.Modules.ScreenDesign.Controls.TOA.Actions
         }
 
         #endregion
+        public static readonly DependencyProperty ContentsVisibilityProperty;
         private static readonly Brush backgroundBrush;
         private static readonly Brush foregroundBrush;
     }

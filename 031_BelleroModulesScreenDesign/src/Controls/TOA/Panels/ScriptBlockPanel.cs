@@ -18,6 +18,8 @@ using Bellero.Modules.ScreenDesign.Controls.TOA.Actions;
 using Bellero.Modules.ScreenDesign.Controls.TOA.Models;
 using Bellero.Modules.ScreenDesign.Controls.TOA.Triggers;
 using Bellero.SharedInterfaces.Extensions;
+using Bellero.SharedInterfaces.Interfaces;
+using static BRASANO.MiviTia.Helpers.DragDropExtensions;
 using Bellero.Utilities;
 using Panel = System.Windows.Controls.Panel;
 

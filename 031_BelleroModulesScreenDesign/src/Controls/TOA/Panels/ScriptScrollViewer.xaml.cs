@@ -8,6 +8,7 @@ using Bellero.Modules.ScreenDesign.Controls.TOA.Actions;
 using Bellero.Modules.ScreenDesign.Controls.TOA.Triggers;
 using Bellero.SharedInterfaces.Extensions;
 using Bellero.Utilities;
+using static BRASANO.MiviTia.Helpers.DragDropExtensions;
 using IfDo = Bellero.Modules.ScreenDesign.Controls.TOA.Actions.IfDo;
 
 

@@ -2,6 +2,7 @@ namespace Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA
 {
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
+    using System.Linq;
 
     /// <summary>
     /// Base of the script and token trees: a node with its parent and its ordered children. Every
@@ -146,6 +147,38 @@ namespace Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA
                     item.Parent = this.owner;
                 }
             }
+        }
+
+        /// <summary>Moves all children of this node to the end of <paramref name="newParent"/>'s children.</summary>
+        public TreeNodeBase<T> MoveChildren(TreeNodeBase<T> newParent)
+        {
+            return this.MoveChildren(newParent, newParent.Children.Count);
+        }
+
+        /// <summary>Moves all children of this node into <paramref name="newParent"/>'s children at <paramref name="insertIndex"/>, keeping their order.</summary>
+        public TreeNodeBase<T> MoveChildren(TreeNodeBase<T> newParent, int insertIndex)
+        {
+            var moved = this.children?.ToList() ?? new List<TreeNodeBase<T>>();
+            this.children?.Clear();
+            foreach (var child in moved)
+            {
+                newParent.InsertChild(insertIndex++, child);
+            }
+
+            return this;
+        }
+
+        /// <summary>Moves <paramref name="count"/> children of this node, from <paramref name="startIndex"/> on, to the end of <paramref name="newParent"/>'s children.</summary>
+        public TreeNodeBase<T> MoveChildren(TreeNodeBase<T> newParent, int startIndex, int count)
+        {
+            var moved = this.Children.Skip(startIndex).Take(count).ToList();
+            foreach (var child in moved)
+            {
+                this.children.Remove(child);
+                newParent.AddChild(child);
+            }
+
+            return this;
         }
     }
 }
