@@ -44,5 +44,13 @@ namespace Bellero.DomainLayer.Helpers.Extensions
                 await Task.WhenAll(tasks).ConfigureAwait(continueOnCapturedContext);
             }
         }
+
+        /// <summary>
+        /// The items and all nodes below each of them, each node before its children.
+        /// </summary>
+        public static IEnumerable<T> Descendants<T>(this IEnumerable<T> sources, Func<T, IEnumerable<T>> children)
+        {
+            return sources.SelectMany(source => Bellero.SharedInterfaces.Interfaces.TreeExtensions.DescendantsAndSelf(source, children));
+        }
     }
 }

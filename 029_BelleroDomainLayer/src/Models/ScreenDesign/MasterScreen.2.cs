@@ -5,8 +5,6 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.EventHandlers;
-using Bellero.DomainLayer.Interface.Models.Generic;
-using Bellero.DomainLayer.Interface.ScriptingLanguages;
 using Bellero.Logging;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign

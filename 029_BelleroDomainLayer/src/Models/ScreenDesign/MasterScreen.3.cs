@@ -4,16 +4,10 @@ using System.Dynamic;
 
 using Bellero.SharedInterfaces.Interfaces;
 
-using Bellero.Infrastructure.Factories;
-using Bellero.Utilities.Converters;
-using Bellero.Utilities.Miscellaneous;
-using Bellero.Utilities.Globalization;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Services;
-using Bellero.DbExecutor;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.DomainLayer.Services.ScreenDesign;
-using Bellero.Infrastructure.Managers;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign
 {

@@ -1,35 +1,16 @@
 using System;
+using Bellero.SharedInterfaces.Extensions;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Bellero.DomainLayer.Helpers;
-using Bellero.DomainLayer.Helpers.Commands;
 using Bellero.DomainLayer.Helpers.ScreenDesign;
-using Bellero.DomainLayer.Helpers.Screens;
-using Bellero.DomainLayer.Helpers.Validations;
-using Bellero.DomainLayer.Interface.CommandLib;
-using Bellero.DomainLayer.Interface.Configuration;
-using Bellero.DomainLayer.Interface.Datasources;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.Validations;
-using Bellero.DomainLayer.Interface.ScreenReferences;
 using Bellero.DomainLayer.Interface.Services;
-using Bellero.DomainLayer.Interface.TargetHardware;
-using Bellero.DomainLayer.Models.ScreenDesign.Callbacks;
-using Bellero.DomainLayer.Models.ScreenDesign.CommonProperties;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
-using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues.BasicTypes;
-using SharedException = Bellero.Utilities.Exception;
-using SharedExceptionType = Bellero.Utilities.ExceptionType;
-using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues.BasicTypes.Vector;
-using Bellero.DomainLayer.Models.ScreenDesign.ScreenObjects;
-using Bellero.DomainLayer.Models.ScreenDesign.ScreenObjects.SymbolGraphics;
-using Bellero.DomainLayer.Models.TargetHardware;
-using Bellero.DomainLayer.Service;
 using Bellero.Utilities;
-using Bellero.ScriptServices.Helpers;
-using Bellero.DomainLayer.NavigationSwitchHelpers;
 using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign

@@ -1,4 +1,5 @@
 using System;
+using StringConstants = Bellero.DomainLayer.Constants.StringConstants;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
@@ -6,9 +7,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using Bellero.DomainLayer.Constants;
-using Bellero.DomainLayer.Entity.Template;
 using Bellero.DomainLayer.Helpers.Extensions;
-using Bellero.DomainLayer.Importers.References;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Helpers;
@@ -17,8 +16,6 @@ using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign.Theme;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
-using Bellero.DomainLayer.Models.ScreenDesign.Templates;
-using Bellero.DomainLayer.Models.ScreenDesign.Validations;
 using Bellero.DomainLayer.Services;
 using Bellero.DomainLayer.Services.ScreenDesign;
 using Bellero.Infrastructure.Events;
@@ -31,8 +28,6 @@ using Bellero.Utilities;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Resource;
-using Bellero.DomainLayer.Services.ScreenGeneratorV2;
-using Bellero.DomainLayer.Meter.Online;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.ScriptServices.ScriptHost.Helper;
 using System.Globalization;
@@ -64,7 +59,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
             IThemeManager themeManager,
             IDefaultPropertyStore defaultPropertyStore
            )
-            : base(_propFactory, _scriptAccessService, publisher, themeManager, type, new[] { ScreenDesignConstants.LayoutStencilName }, defaultPropertyStore)
+            : base(_propFactory, _scriptAccessService, publisher, themeManager, type, new[] { GraphicObjectsDirectoryNames.Layout }, defaultPropertyStore)
         {
             this.Type = type;
             this.BaseType = type;
@@ -81,7 +76,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
             IThemeManager themeManager,
             IDefaultPropertyStore defaultPropertyStore
             )
-            : base(data, _propFactory, _scriptAccessService, publisher, themeManager, data["Type"] as string, new[] { ScreenDesignConstants.LayoutStencilName }, defaultPropertyStore)
+            : base(data, _propFactory, _scriptAccessService, publisher, themeManager, data["Type"] as string, new[] { GraphicObjectsDirectoryNames.Layout }, defaultPropertyStore)
         {
             // This must be assigned before InitChildren runs, because InitChildren creates the
             // children through this factory.
