@@ -9,7 +9,6 @@ namespace Bellero.PropertyInspector.ViewModels
     using Bellero.DomainLayer.Helpers.Extensions;
     using Bellero.DomainLayer.Interface.Services;
     using Bellero.DomainLayer.Interface.Services.PropertyMarker;
-    using Bellero.DomainLayer.Models.Common;
     using Bellero.DomainLayer.Services.ScreenDesign.Property;
     using Bellero.Infrastructure.Helpers;
     using Bellero.SharedInterfaces.Interfaces;
@@ -73,7 +72,7 @@ namespace Bellero.PropertyInspector.ViewModels
                         else
                         {
                             var command = new CommonUpdatePropertyCommand(this.GraphicObject, this.Property, this.Property.GetFullName(), UndoRedoHelper.GetValueData(oldValue), UndoRedoHelper.GetValueData(newValue), this.FocusManager);
-                            this.UndoGroup.Push(command, isDocumentSave: false);
+                            this.UndoGroup.Push(command);
                         }
                     }
                     else

@@ -12,8 +12,6 @@ namespace Bellero.PropertyInspector.ViewModels
     using Bellero.DomainLayer.Interface.Services.PropertyMarker;
     using Bellero.DomainLayer.Interface.Services.Resource;
     using Bellero.Infrastructure.Helpers;
-    using Bellero.PropertyInspector.BindingPath;
-    using Bellero.ScriptServices.Services.GenericValues.Enums;
     using Bellero.ScriptServices.Services.Helper;
     using Bellero.SharedInterfaces.Interfaces;
 
@@ -282,7 +280,7 @@ namespace Bellero.PropertyInspector.ViewModels
 
             // Values are read from the "PropertyDefinition" section of the object's script, scoped
             // by the parent name found above.
-            return EnumValuesHelper.GetEnumValues(this.graphicObj.Script, this.property.Name, "PropertyDefinition", parentPropertyName);
+            return EnumValuesHelper.GetEnumValues(this.graphicObj.Script as Bellero.ScriptServices.Interfaces.ScriptHost.IScriptTable, this.property.Name, "PropertyDefinition", parentPropertyName);
         }
 
         /// <summary>
