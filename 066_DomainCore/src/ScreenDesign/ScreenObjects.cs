@@ -35,6 +35,9 @@ namespace Domain.Core.ScreenDesign
         public object Width { get; set; }
 
         public object Height { get; set; }
+
+        /// <summary>The clockwise rotation in whole degrees (0 to 359).</summary>
+        public int Angle { get; set; }
     }
 
     /// <summary>The alarm summary object: it lists the alarms of the groups it is bound to.</summary>

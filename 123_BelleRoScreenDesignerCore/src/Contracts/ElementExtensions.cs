@@ -35,5 +35,15 @@ namespace BelleRo.ScreenDesigner.Core.Contracts
                 return default;
             }
         }
+
+        /// <summary>The name of the element as undo steps show it, or null when it has none.</summary>
+        public static string GetElementDescription(this IElement element) => element?.GetValue("Name") as string;
+
+        /// <summary>The visual of the element, null for no element.</summary>
+        public static System.Windows.Media.Visual AsVisual(this IElement element) => element?.ToVisual();
+
+        /// <summary>Whether the container places its children by Left/Top (what grouping needs).</summary>
+        public static bool DoesSupportAbsolutionPositioning(this IContainerElement container) =>
+            container != null && container.IsElementPositioningAbsolute;
     }
 }

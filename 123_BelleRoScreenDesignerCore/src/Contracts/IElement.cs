@@ -1,4 +1,5 @@
 using System;
+using System.Windows;
 using System.Windows.Media;
 
 namespace BelleRo.ScreenDesigner.Core.Contracts
@@ -23,9 +24,16 @@ namespace BelleRo.ScreenDesigner.Core.Contracts
         int? MinWidth { get; set; }
         int? MaxWidth { get; set; }
 
-        double ActualWidth { get; }
-        double ActualHeight { get; }
-        double Angle { get; }
+        int ActualWidth { get; }
+        int ActualHeight { get; }
+        /// <summary>The clockwise rotation in whole degrees (0 to 359).</summary>
+        int Angle { get; set; }
+
+        /// <summary>Whether the user can rotate the element.</summary>
+        bool IsRotatable { get; }
+
+        /// <summary>Left and Top as one value (the name of the model's property that holds them).</summary>
+        Point Location { get; }
 
         IContainerElement GetParent();
 

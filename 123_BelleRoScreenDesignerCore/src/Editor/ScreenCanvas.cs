@@ -67,6 +67,9 @@ namespace BelleRo.ScreenDesigner.Core.Editor
 
         public IEditorExtensions Extensions { get; set; }
 
+        /// <summary>The visual that holds the top-level elements (the parent of the root's visual).</summary>
+        public System.Windows.Media.Visual Container => this;
+
         public T GetExtension<T>() where T : class, IEditorExtension => Extensions?.GetExtension<T>();
 
         /// <summary>The innermost action in progress, None outside any.</summary>

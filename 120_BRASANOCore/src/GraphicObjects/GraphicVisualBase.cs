@@ -1,0 +1,101 @@
+using System;
+using System.Windows;
+using System.Windows.Media;
+using BelleRo.ScreenDesigner.Core.Contracts;
+using Domain.Core.Common;
+using Domain.Core.PropertySystem;
+using Domain.Core.ScreenDesign;
+
+namespace BRASANO.Core.GraphicObjects
+{
+    /// <summary>
+    /// The visual of one graphic object on the screen editor's canvas: what the editor moves,
+    /// resizes and rotates is written into the object's model (<see cref="Model"/>).
+    /// </summary>
+    public class GraphicVisualBase : FrameworkElement, IElement
+    {
+        public GraphicVisualBase(GraphicObject model)
+        {
+            Model = model ?? throw new ArgumentNullException(nameof(model));
+        }
+
+        /// <summary>The graphic object the visual shows.</summary>
+        public GraphicObject Model { get; }
+
+        public Guid Id => Model.UniqueId;
+
+        public string Type => Model.SubType;
+
+        public int Index => ParentCollection?.IndexOf(this) ?? -1;
+
+        public ElementCollection ParentCollection => ElementCollection.GetOwnerCollection(this);
+
+        /// <summary>The left edge in the parent; a bound value gives its fallback number.</summary>
+        public int? Left
+        {
+            get => ToNumber(Model.Location?.Left);
+            set => Location().Left = value;
+        }
+
+        public int? Top
+        {
+            get => ToNumber(Model.Location?.Top);
+            set => Location().Top = value;
+        }
+
+        int? IElement.Width
+        {
+            get => ToNumber(Model.Width);
+            set => Model.Width = value;
+        }
+
+        int? IElement.Height
+        {
+            get => ToNumber(Model.Height);
+            set => Model.Height = value;
+        }
+
+        int? IElement.MinWidth { get; set; }
+
+        int? IElement.MaxWidth { get; set; }
+
+        int IElement.ActualWidth => ToNumber(Model.Width) ?? (int)ActualWidth;
+
+        int IElement.ActualHeight => ToNumber(Model.Height) ?? (int)ActualHeight;
+
+        public int Angle
+        {
+            get => Model.Angle;
+            set => Model.Angle = value;
+        }
+
+        public virtual bool IsRotatable => true;
+
+        Point IElement.Location => new Point(Left ?? 0, Top ?? 0);
+
+        public IContainerElement GetParent() => ParentCollection?.Owner;
+
+        /// <summary>The value of the model's property by its dotted name ("Location.Left"), null when it has none.</summary>
+        public object GetValue(string propertyName)
+        {
+            object owner = Model;
+            foreach (var name in (propertyName ?? string.Empty).Split('.'))
+            {
+                var property = owner?.GetType().GetProperty(name);
+                if (property == null)
+                {
+                    return null;
+                }
+                owner = property.GetValue(owner);
+            }
+            return owner;
+        }
+
+        public Visual ToVisual() => this;
+
+        private PositionProperty Location() => Model.Location ?? (Model.Location = new PositionProperty());
+
+        private static int? ToNumber(object value) =>
+            PrimitiveValueConverter.TryConvertToNumber<int>(value is BindingValue binding ? binding.FallbackValue : value);
+    }
+}
