@@ -1,3 +1,4 @@
+using Bellero.DomainLayer.Interface;
 using Bellero.Modules.ScreenDesign.Helpers;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels

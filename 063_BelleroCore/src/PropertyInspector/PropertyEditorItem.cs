@@ -168,7 +168,7 @@ namespace Bellero.Core.PropertyInspector
             var key = LocalizationKey;
             return string.IsNullOrEmpty(key) || Context.LocalizationProvider == null
                 ? Context.Name ?? FullName
-                : Context.LocalizationProvider.GetLocalizedText(PropertyNameLocalizationFile, key);
+                : Context.LocalizationProvider.GetLocalizedText(LocalizationAssembly, key);
         }
 
         /// <summary>The properties to raise when this editor takes the values of <paramref name="sourcePropertyItem"/>, its newer editor.</summary>
@@ -177,6 +177,9 @@ namespace Bellero.Core.PropertyInspector
 
         /// <summary>Whether <paramref name="newValue"/> is no change of <paramref name="oldValue"/> (the edit is then dropped).</summary>
         protected virtual bool IsValueEquals(object oldValue, object newValue) => Equals(oldValue, newValue);
+
+        /// <summary>The localization file of the shown name's text.</summary>
+        public virtual string LocalizationAssembly => PropertyNameLocalizationFile;
     }
 
     /// <summary>An editor of a property with one value.</summary>

@@ -5,5 +5,14 @@ namespace Domain.Core.Common
     {
         /// <summary>The most USB barcode readers the target may have.</summary>
         int UsbBarCodeReader { get; }
+
+        /// <summary>The most graphic objects one screen may hold.</summary>
+        int ObjectPerScreen { get; }
+
+        /// <summary>The most content displays (popups) one screen may hold.</summary>
+        int Popups { get; }
+
+        /// <summary>The most file managers one screen may hold.</summary>
+        int FileManager { get; }
     }
 }
