@@ -1,7 +1,5 @@
 using System.Windows.Controls;
 
-using Bellero.Core.Themes;
-
 namespace Bellero.Modules.ScreenDesign.Views
 {
     /// <summary>
