@@ -47,7 +47,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 		/// <summary>
 		/// Falls back to Name when no localised text is found.
 		/// </summary>
-		public override string DisplayText => WPFLocalizeExtension.Extensions.LocExtension.GetLocalizedValue<string>(Localization.ScreenDesignLocalizationAssembly + Name) ?? Name;
+		public override string DisplayText => WPFLocalizeExtension.Extensions.LocExtension.GetLocalizedValue<string>(Bellero.Infrastructure.Constants.Localization.ScreenDesignLocalizationAssembly + Name) ?? Name;
 
 		private IGraphicObjectModelFactory ModelFactory { get; set; }
 
