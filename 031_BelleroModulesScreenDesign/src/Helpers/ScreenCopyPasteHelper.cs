@@ -7,6 +7,7 @@ namespace Bellero.Modules.ScreenDesign.Helpers
 	using Bellero.Core.ExplorerManagement;
 	using Bellero.Modules.ScreenDesign.Interfaces;
 	using Bellero.Modules.ScreenDesign.ViewModels;
+	using Bellero.Modules.ScreenDesign.Views;
 
 	using Domain.Core;
 	using Domain.Core.Common;

@@ -102,6 +102,9 @@ namespace Domain.Core.Common
         Role,
         LocalVariable,
 
+        /// <summary>A menu of a screen folder (it stands among the folder's screens).</summary>
+        Menu,
+
         /// <summary>The alarm of the explorer and the editors, the same kind as <see cref="AlarmObject"/> (an alias last, so that it moves no other member's value).</summary>
         Alarm = AlarmObject
     }

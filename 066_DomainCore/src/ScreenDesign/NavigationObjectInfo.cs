@@ -53,9 +53,21 @@ namespace Domain.Core.ScreenDesign
         IEnumerable<UniqueObjectInfoBase> GetChildrenObjects();
     }
 
+    /// <summary>An object of the tree that has a number the user sees and can change (a screen, a content, a screen folder).</summary>
+    public interface IIdSupportedObjectInfo
+    {
+        int Id { get; set; }
+    }
+
+    /// <summary>A screen or a content: an object of the tree that the designer opens in an editor.</summary>
+    [DataContract]
+    public abstract class ScreenObjectInfoBase : UniqueObjectInfoBase, IIdSupportedObjectInfo
+    {
+    }
+
     /// <summary>A screen (or the master screen of a folder).</summary>
     [DataContract]
-    public class ScreenInfo : UniqueObjectInfoBase
+    public class ScreenInfo : ScreenObjectInfoBase
     {
         [DataMember]
         public LayoutType LayoutType { get; set; }
@@ -70,7 +82,7 @@ namespace Domain.Core.ScreenDesign
 
     /// <summary>A content: a part of a screen that screens show in their content displays.</summary>
     [DataContract]
-    public class ContentInfo : UniqueObjectInfoBase
+    public class ContentInfo : ScreenObjectInfoBase
     {
         [DataMember]
         public LayoutType LayoutType { get; set; }
@@ -85,7 +97,7 @@ namespace Domain.Core.ScreenDesign
 
     /// <summary>A folder of screens: its screens are navigated as <see cref="NavigationType"/> says and share its master screen.</summary>
     [DataContract]
-    public class ScreenFolderInfo : UniqueObjectInfoBase, INavigationFolderObjectInfo
+    public class ScreenFolderInfo : UniqueObjectInfoBase, INavigationFolderObjectInfo, IIdSupportedObjectInfo
     {
         public ScreenFolderInfo()
         {
