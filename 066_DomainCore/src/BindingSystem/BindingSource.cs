@@ -9,5 +9,11 @@ namespace Domain.Core.BindingSystem
 
         /// <summary>The variant of the object (an equipment's model, for instance).</summary>
         public string SubType { get; set; }
+
+        /// <summary>The id of the object read from; null while the binding names an object the project does not hold.</summary>
+        public System.Guid? ObjectId { get; set; }
+
+        /// <summary>The full name of the object read from (a variable's "Folder.Name", an alarm group's name).</summary>
+        public string ObjectFullName { get; set; }
     }
 }

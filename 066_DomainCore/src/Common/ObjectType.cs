@@ -105,6 +105,12 @@ namespace Domain.Core.Common
         /// <summary>A menu of a screen folder (it stands among the folder's screens).</summary>
         Menu,
 
+        /// <summary>The system itself as a binding source (its system error group, for instance).</summary>
+        System,
+
+        /// <summary>An object of the project's library.</summary>
+        Library,
+
         /// <summary>The alarm of the explorer and the editors, the same kind as <see cref="AlarmObject"/> (an alias last, so that it moves no other member's value).</summary>
         Alarm = AlarmObject
     }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Domain.Core.BindingSystem;
 using Domain.Core.Common;
 
@@ -43,5 +44,8 @@ namespace Domain.Core.PropertySystem
 
         /// <summary>The value shown while the binding has none (in the editor, and when its source cannot be read).</summary>
         public object FallbackValue { get; set; }
+
+        /// <summary>Whether the binding reads from an object the project does not hold (a source with no object id).</summary>
+        public bool IsUndefined => BindingSources?.Any(s => !s.ObjectId.HasValue) == true;
     }
 }
