@@ -14,5 +14,8 @@ namespace Domain.Core.Common
 
         /// <summary>The most file managers one screen may hold.</summary>
         int FileManager { get; }
+
+        /// <summary>The most elements an array variable or array type may have.</summary>
+        int MaxArrayElements { get; }
     }
 }
