@@ -14,5 +14,13 @@ namespace Domain.Core.Common
         {
             return await service.GetByIdsAsync<T>(new[] { id }, options, cancellationToken).FirstOrDefaultAsync(cancellationToken).ConfigureAwait(false);
         }
+
+        /// <summary>The ids of the objects of type <typeparamref name="T"/> that bear one of <paramref name="names"/>; none when no object does.</summary>
+        public static System.Collections.Generic.IAsyncEnumerable<Guid?> GetIdsByNamesAsync<T>(this IServiceBase service, System.Collections.Generic.IEnumerable<string> names, CancellationToken cancellationToken = default)
+            where T : Domain.Core.PropertySystem.PropertyObject
+        {
+            var wanted = names.ToList();
+            return service.GetNamesAndIdsAsync<T>(o => wanted.Contains(o.Name), cancellationToken).Select(p => (Guid?)p.UniqueId);
+        }
     }
 }
