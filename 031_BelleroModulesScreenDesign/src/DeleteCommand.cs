@@ -48,7 +48,7 @@ namespace Bellero.Modules.ScreenDesign
             // Limits are skipped because this re-adds variables that already existed before the
             // delete, so restoring them must not fail even if the count now exceeds what a fresh
             // add would allow.
-            return ServiceBase.AddRangeAsync(models, new AddOperationOptions(AddOperationOption.Default) { IgnoreLimits = true }, cancellationToken);
+            return ServiceBase.AddRangeAsync(models, new AddOperationOptions(AddOperationOption.None) { IgnoreLimits = true }, cancellationToken);
         }
 
         /// <summary>

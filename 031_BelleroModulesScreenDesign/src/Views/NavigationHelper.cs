@@ -9,7 +9,7 @@ using Bellero.Shared.Extensions;
 
 using Domain.Core.Common;
 
-namespace Bellero.Modules.ScreenDesign.Views
+namespace Bellero.Modules.ScreenDesign.Helpers
 {
     /// <summary>
     /// The navigation helper class.

@@ -31,11 +31,12 @@ namespace Bellero.Core.Events
         public NavigationObjectIdentifier(ObjectType objectType, string subType = null, Guid uniqueId = default(Guid), Guid? containerId = null, string propertyFullName = null)
             : base(objectType, subType, uniqueId)
         {
-            ContainerId = containerId;
+            ScreenUniqueId = containerId;
             PropertyFullName = propertyFullName;
         }
 
-        public Guid? ContainerId { get; }
+        /// <summary>The screen (or other container) the target stands in; null when it stands in none.</summary>
+        public Guid? ScreenUniqueId { get; }
 
         /// <summary>The property to show in the property inspector; null for none.</summary>
         public string PropertyFullName { get; }

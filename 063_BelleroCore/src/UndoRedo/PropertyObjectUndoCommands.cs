@@ -293,5 +293,11 @@ namespace Bellero.Core.UndoRedo
             await PerformObjectSelectionAsync(ChangeType.Update, changes, cancellationToken).ConfigureAwait(true);
             return true;
         }
+
+        /// <summary>The module's name of one object the step changes ("Local variable").</summary>
+        protected virtual string ModuleDescriptionSingular => string.Empty;
+
+        /// <summary>The module's name of several objects the step changes ("Local variables").</summary>
+        protected virtual string ModuleDescriptionPlural => string.Empty;
     }
 }

@@ -111,6 +111,9 @@ namespace Domain.Core.Common
         /// <summary>An object of the project's library.</summary>
         Library,
 
+        /// <summary>A section of a script's blocks (a trigger with the blocks it runs).</summary>
+        BlockSection,
+
         /// <summary>The alarm of the explorer and the editors, the same kind as <see cref="AlarmObject"/> (an alias last, so that it moves no other member's value).</summary>
         Alarm = AlarmObject
     }
