@@ -63,7 +63,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
             // If the returned object is not a Dictionary<string, PropertyInspectorMetadata>, the
             // 'as' cast yields null and both enrichment steps are skipped.
-            var metaData = this.propertyFactory.GetCategorizationInformation(propertyObject.Script, "CategoryDefinition") as Dictionary<string, PropertyInspectorMetadata>;
+            var metaData = this.propertyFactory.GetCategorizationInformation((Bellero.ScriptServices.Interfaces.ScriptHost.IScriptTable)propertyObject.Script, "CategoryDefinition") as Dictionary<string, PropertyInspectorMetadata>;
             if (propertyObject.Properties?.Count > 0)
             {
                 // The Location entry is changed in place, so callers see the enriched children on
@@ -136,7 +136,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 return null;
             }
 
-            return this.propertyFactory.GetCategorizationInformation(propertyObject.Script, "PresentationProperties");
+            return this.propertyFactory.GetCategorizationInformation((Bellero.ScriptServices.Interfaces.ScriptHost.IScriptTable)propertyObject.Script, "PresentationProperties") as Dictionary<string, PropertyInspectorMetadata>;
         }
 
         #endregion Public Methods
