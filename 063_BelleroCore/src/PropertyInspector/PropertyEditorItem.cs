@@ -180,6 +180,13 @@ namespace Bellero.Core.PropertyInspector
 
         /// <summary>The localization file of the shown name's text.</summary>
         public virtual string LocalizationAssembly => PropertyNameLocalizationFile;
+
+        /// <summary>The name of the edited property (its last part).</summary>
+        public string Name => Context.Name;
+
+        /// <summary>Commits <paramref name="value"/> to the property <paramref name="propertyFullName"/> of the edited objects (a member the editor shows besides its own value).</summary>
+        protected Task SetValueAsync(string propertyFullName, object value) =>
+            AppContextProvider.CurrentContext.ApplyPatchAsync(Bellero.Core.UndoRedo.ApplyPatchParams.Create(Context.PropertyObjects, propertyFullName, value));
     }
 
     /// <summary>An editor of a property with one value.</summary>
