@@ -343,7 +343,7 @@ namespace Bellero.Modules.ScreenDesign.Helpers
         /// </summary>
         /// <param name="selectedItem">The selected explorer item</param>
         /// <returns>The instance of <see cref="DialogViewInfo"/></returns>
-        internal static DialogViewInfo GetPanelDialogViewInfo(IScreenDesignExplorerItem selectedItem, bool isNewPanel, IScreenDesignService service)
+        internal static DialogViewInfo GetPanelDialogViewInfo(this IScreenDesignExplorerItem selectedItem, bool isNewPanel, IScreenDesignService service)
         {
             // The content kinds switch both the dialog title and which ID set is checked for
             // duplicates.
@@ -391,7 +391,7 @@ namespace Bellero.Modules.ScreenDesign.Helpers
         /// </summary>
         /// <param name="selectedItem">The selected explorer item</param>
         /// <returns>The instance of <see cref="DialogViewInfo"/></returns>
-        internal static DialogViewInfo GetFolderDialogViewInfo(IScreenDesignExplorerItem selectedItem)
+        internal static DialogViewInfo GetFolderDialogViewInfo(this IScreenDesignExplorerItem selectedItem)
         {
             var view = new Views.NewFolderDialog();
             var options = new DialogOptions

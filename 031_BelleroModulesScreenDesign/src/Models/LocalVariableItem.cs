@@ -119,7 +119,7 @@ namespace Bellero.Modules.ScreenDesign.Models
                 case nameof(Max):
                     return Model != null
                         && !Model.IsArray
-                        && Model.InputRange
+                        && Model.InputRange == true
                         && IsNumericType(Model.DataType);
 
                 case nameof(Value):
@@ -167,16 +167,16 @@ namespace Bellero.Modules.ScreenDesign.Models
             VariableTypes type = default(VariableTypes);
             // An unparseable or unknown type name counts as non-numeric, which hides InputRange,
             // Min and Max rather than failing.
-            if (!dataType.TryParseToEnum(ref type))
+            if (!dataType.TryParseToEnum(out type))
             {
                 return false;
             }
 
-            // Numeric means either of two enum spans, BYTE through LREAL or INT8 through UINT64,
-            // so this depends on the declaration order of VariableTypes; a new member placed
-            // inside either span becomes numeric too.
+            // Numeric means either of two enum spans, BYTE through LREAL or the sized integers SINT
+            // through ULINT, so this depends on the declaration order of VariableTypes; a new
+            // member placed inside either span becomes numeric too.
             return (type >= VariableTypes.BYTE && type <= VariableTypes.LREAL)
-                || (type >= VariableTypes.INT8 && type <= VariableTypes.UINT64);
+                || (type >= VariableTypes.SINT && type <= VariableTypes.ULINT);
         }
     }
 }

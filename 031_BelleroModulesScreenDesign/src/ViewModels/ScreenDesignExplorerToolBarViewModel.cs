@@ -16,10 +16,11 @@ using Bellero.Modules.ScreenDesign.Interfaces;
 using Bellero.Shared;
 
 using Domain.Core;
-using Domain.Core.ExplorerService;
+using System.Collections.ObjectModel;
 using Domain.Core.ScreenDesign;
 
-using Prism.Mvvm;
+using BindableBase = Prism.Mvvm.BindableBase;
+using DelegateCommand = Prism.Commands.DelegateCommand;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {
@@ -254,7 +255,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
       _selectedItemsCount = 1;
       // A message without a collection counts as a single selection; a collection reports its own
       // count and hands on its last item as the selection.
-      if (message is SelectedItemsCollection selectedTreeItems)
+      if (message is ObservableCollection<ExplorerItemBase> selectedTreeItems)
       {
         _selectedItemsCount = selectedTreeItems.Count;
         message = selectedTreeItems.LastOrDefault();
