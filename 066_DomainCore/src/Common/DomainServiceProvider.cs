@@ -80,6 +80,7 @@ namespace Domain.Core.Common
             AddSingleton<SystemArchitecture.IDriverService, SystemArchitecture.DriverService>();
             AddSingleton<PropertySystem.IPropertyObjectFactory, PropertySystem.PropertyObjectFactory>();
             AddSingleton<ProjectManagement.IDataChangeTracker, ProjectManagement.DataChangeTracker>();
+            AddSingleton<ScreenDesign.IScreenDesignService, ScreenDesign.ScreenDesignService>();
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

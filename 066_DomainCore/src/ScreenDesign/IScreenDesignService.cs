@@ -29,5 +29,17 @@ namespace Domain.Core.ScreenDesign
 
         /// <summary>Writes the objects with the ids (and, when asked, all below them) as the tree under the root stores them into <paramref name="backUpFolderPath"/>.</summary>
         Task TakeBackUpAsync(ICollection<Guid> ids, string backUpFolderPath, NavigationRootFolderType rootFolderType, bool includeChildren, CancellationToken cancellationToken = default);
+
+        /// <summary>The trees of screens and contents, each child in its order.</summary>
+        Task<ScreenDesignHierarchyInfo> GetScreenDesignHierarchyInfoAsync(CancellationToken cancellationToken = default);
+
+        /// <summary>The root of the screens.</summary>
+        Task<ScreensFolderInfo> GetScreensFolderAsync(CancellationToken cancellationToken = default);
+
+        /// <summary>Adds a screen (or content) numbered <paramref name="id"/> at <paramref name="order"/> in the folder <paramref name="parentId"/> (the root when null); returns its info.</summary>
+        Task<IList<UniqueObjectInfoBase>> AddNavigationScreenItemAsync(ObjectType objectType, LayoutType layoutType, int id, int order, Guid? parentId, CancellationToken cancellationToken = default);
+
+        /// <summary>Removes the screens, contents and folders with the ids, a folder with all in it.</summary>
+        Task<ChangeInfoCollection> RemoveNavigationItemsAsync(ICollection<Guid> ids, CancellationToken cancellationToken = default);
     }
 }

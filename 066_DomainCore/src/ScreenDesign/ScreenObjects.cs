@@ -1,3 +1,4 @@
+using System;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
 
@@ -54,6 +55,11 @@ namespace Domain.Core.ScreenDesign
         {
             Type = ObjectType.Screen;
         }
+
+        public LayoutType LayoutType { get; set; }
+
+        /// <summary>The place of the screen among the others of its folder (1 first).</summary>
+        public int Order { get; set; }
     }
 
     /// <summary>The screen whose objects stand on every screen of its folder.</summary>
@@ -72,5 +78,37 @@ namespace Domain.Core.ScreenDesign
         {
             Type = ObjectType.Content;
         }
+
+        public LayoutType LayoutType { get; set; }
+
+        /// <summary>The place of the content among the others of its folder (1 first).</summary>
+        public int Order { get; set; }
+    }
+
+    /// <summary>A folder of screens: the screens in it navigate as <see cref="NavigationType"/> tells, starting at <see cref="InitialScreenId"/>.</summary>
+    public class ScreenFolder : PropertyObject
+    {
+        public ScreenFolder()
+        {
+            Type = ObjectType.ScreenFolder;
+        }
+
+        public Guid MasterScreenId { get; set; }
+
+        public int InitialScreenId { get; set; } = -1;
+
+        public NavigationType NavigationType { get; set; }
+
+        public int Order { get; set; }
+    }
+
+    public class ContentFolder : PropertyObject
+    {
+        public ContentFolder()
+        {
+            Type = ObjectType.ContentFolder;
+        }
+
+        public int Order { get; set; }
     }
 }

@@ -1,0 +1,242 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Bellero.Shared.Serialization;
+using Domain.Core.Common;
+using Domain.Core.PropertySystem;
+
+namespace Domain.Core.ScreenDesign
+{
+    /// <summary>
+    /// The screens and contents of the open project with their folders: a screen in a folder names the folder as its
+    /// first parent, each child has its order in its folder; the explorer reads them as infos of the tree.
+    /// </summary>
+    public class ScreenDesignService : StoreService, IScreenDesignService
+    {
+        private const string ScreensFolderName = "Screens";
+        private const string ContentsFolderName = "Contents";
+        private const string HierarchyFileName = "Hierarchy.dat";
+        private const string FolderFileName = "Folder.dat";
+        private const string MetaDataFileName = "Metadata.dat";
+
+        private readonly Guid _screensFolderId = Guid.NewGuid();
+        private readonly Guid _contentsFolderId = Guid.NewGuid();
+
+        public ScreenDesignService(ProjectStore store, IDomainServiceProvider domainServiceProvider)
+            : base(store, domainServiceProvider)
+        {
+        }
+
+        public Task<int> GetTotalCountAsync(NavigationRootFolderType rootFolderType, CancellationToken cancellationToken = default) =>
+            Task.FromResult(Select<PropertyObject>(o => o.Type == ItemType(rootFolderType)).Count);
+
+        public UniqueObjectInfoBase GetNavigationObject(Guid uniqueId) =>
+            BuildInfos().TryGetValue(uniqueId, out var info) ? info : null;
+
+        public IDictionary<Guid, UniqueObjectInfoBase> GetNavigationObjects(IEnumerable<Guid> uniqueIds)
+        {
+            var infos = BuildInfos();
+            return uniqueIds.Distinct().Where(infos.ContainsKey).ToDictionary(id => id, id => infos[id]);
+        }
+
+        public IDictionary<int, UniqueObjectInfoBase> GetNavigationObjectByIds(IEnumerable<int> ids, NavigationRootFolderType rootFolderType)
+        {
+            var wanted = new HashSet<int>(ids);
+            var itemType = ItemType(rootFolderType);
+            return BuildInfos().Values.Where(i => i.ObjectType == itemType && wanted.Contains(i.Id)).ToDictionary(i => i.Id);
+        }
+
+        public HashSet<long> GetExistingNavigationObjectIds(NavigationRootFolderType rootFolderType)
+        {
+            var itemType = ItemType(rootFolderType);
+            return new HashSet<long>(Select<PropertyObject>(o => o.Type == itemType).Select(o => o.Id));
+        }
+
+        public Task MoveContentItemAsync(Guid sourceId, Guid? targetId, bool isMoveAfterTarget, int order, CancellationToken cancellationToken = default)
+        {
+            var source = Select<Content>(c => c.UniqueId == sourceId).Single();
+            var siblings = Select<Content>(c => c.ParentIds.FirstOrDefault() == source.ParentIds.FirstOrDefault())
+                .OrderBy(c => c.Order).ToList();
+            siblings.Remove(source);
+            int index;
+            if (order != -1)
+            {
+                index = Math.Min(Math.Max(order - 1, 0), siblings.Count);
+            }
+            else
+            {
+                var target = siblings.FindIndex(c => c.UniqueId == targetId);
+                index = target < 0 ? 0 : isMoveAfterTarget ? target + 1 : target;
+            }
+
+            siblings.Insert(index, source);
+            return Change(siblings.Where((c, i) => c.Order != i + 1).ToList(), ChangeType.Update, (objects, content) =>
+            {
+                content.Order = siblings.IndexOf(content) + 1;
+                return content;
+            }, content => new[] { nameof(Content.Order) });
+        }
+
+        public Task TakeBackUpAsync(ICollection<Guid> ids, string backUpFolderPath, NavigationRootFolderType rootFolderType, bool includeChildren, CancellationToken cancellationToken = default)
+        {
+            var infos = BuildInfos();
+            var rootPath = Path.Combine(backUpFolderPath, rootFolderType == NavigationRootFolderType.Screens ? ScreensFolderName : ContentsFolderName);
+            Directory.CreateDirectory(rootPath);
+            var hierarchies = ids.Where(infos.ContainsKey).Select(id => WriteBackUp(infos[id], rootPath, includeChildren)).ToList();
+            Serializer.SerializeToFile(hierarchies, Path.Combine(rootPath, HierarchyFileName));
+            return Task.CompletedTask;
+        }
+
+        public async Task<ScreenDesignHierarchyInfo> GetScreenDesignHierarchyInfoAsync(CancellationToken cancellationToken = default)
+        {
+            var infos = BuildInfos().Values.ToList();
+            var contents = new ContentsFolderInfo { UniqueId = _contentsFolderId };
+            foreach (var info in infos.Where(i => i.GetParentFolder() == null && (i is ContentInfo || i is ContentFolderInfo)).OrderBy(i => i.Order))
+            {
+                contents.Children.Add(info);
+            }
+
+            return new ScreenDesignHierarchyInfo
+            {
+                ScreensFolderInfo = await GetScreensFolderAsync(cancellationToken).ConfigureAwait(false),
+                ContentsFolderInfo = contents
+            };
+        }
+
+        public Task<ScreensFolderInfo> GetScreensFolderAsync(CancellationToken cancellationToken = default)
+        {
+            var screens = new ScreensFolderInfo { UniqueId = _screensFolderId };
+            foreach (var info in BuildInfos().Values.Where(i => i.GetParentFolder() == null && (i is ScreenInfo || i is ScreenFolderInfo)).OrderBy(i => i.Order))
+            {
+                screens.Children.Add(info);
+            }
+
+            return Task.FromResult(screens);
+        }
+
+        /// <summary>The new item is named after its kind and number ("Screen3"); the items at and after its order in the folder move one down.</summary>
+        public async Task<IList<UniqueObjectInfoBase>> AddNavigationScreenItemAsync(ObjectType objectType, LayoutType layoutType, int id, int order, Guid? parentId, CancellationToken cancellationToken = default)
+        {
+            var name = (objectType == ObjectType.Content ? "Content" : "Screen") + id.ToString(CultureInfo.InvariantCulture);
+            PropertyObject item = objectType == ObjectType.Content
+                ? new Content { Name = name, Id = id, LayoutType = layoutType, Order = order }
+                : (PropertyObject)new Screen { Name = name, Id = id, LayoutType = layoutType, Order = order };
+            if (parentId.HasValue)
+            {
+                item.ParentIds.Add(parentId.Value);
+            }
+
+            var following = Select<PropertyObject>(o => o.Type == item.Type && o.ParentIds.FirstOrDefault() == item.ParentIds.FirstOrDefault())
+                .Where(o => GetOrder(o) >= order).ToList();
+            await Change(following, ChangeType.Update, (objects, sibling) =>
+            {
+                SetOrder(sibling, GetOrder(sibling) + 1);
+                return sibling;
+            }, sibling => new[] { nameof(Screen.Order) }).ConfigureAwait(false);
+            await AddRangeAsync(new[] { item }, new AddOperationOptions(), cancellationToken).ConfigureAwait(false);
+            return new List<UniqueObjectInfoBase> { GetNavigationObject(item.UniqueId) };
+        }
+
+        public Task<ChangeInfoCollection> RemoveNavigationItemsAsync(ICollection<Guid> ids, CancellationToken cancellationToken = default)
+        {
+            var removed = new HashSet<Guid>(ids);
+            var below = Select<PropertyObject>(o => o.ParentIds.Any(id => removed.Contains(id))).Select(o => o.UniqueId);
+            return DeleteRangeAsync(removed.Concat(below).Distinct().ToList(), cancellationToken);
+        }
+
+        private static ObjectType ItemType(NavigationRootFolderType rootFolderType) =>
+            rootFolderType == NavigationRootFolderType.Screens ? ObjectType.Screen : ObjectType.Content;
+
+        private static int GetOrder(PropertyObject item) => item switch
+        {
+            Screen screen => screen.Order,
+            Content content => content.Order,
+            ScreenFolder folder => folder.Order,
+            ContentFolder folder => folder.Order,
+            _ => 0
+        };
+
+        private static void SetOrder(PropertyObject item, int order)
+        {
+            switch (item)
+            {
+                case Screen screen:
+                    screen.Order = order;
+                    break;
+                case Content content:
+                    content.Order = order;
+                    break;
+            }
+        }
+
+        /// <summary>The infos of all screens, contents and folders by id, each in its folder (folder children in their order).</summary>
+        private Dictionary<Guid, UniqueObjectInfoBase> BuildInfos()
+        {
+            var objects = Select<PropertyObject>(o => o is Screen || o is Content || o is ScreenFolder || o is ContentFolder);
+            var infos = objects.ToDictionary(o => o.UniqueId, CreateInfo);
+            foreach (var item in objects.OrderBy(GetOrder))
+            {
+                if (item.ParentIds.Count > 0 && infos.TryGetValue(item.ParentIds[0], out var parent) && parent is INavigationFolderObjectInfo folder)
+                {
+                    var info = infos[item.UniqueId];
+                    info.SetParentFolder(folder);
+                    folder.Add(info);
+                }
+            }
+
+            return infos;
+        }
+
+        private static UniqueObjectInfoBase CreateInfo(PropertyObject item)
+        {
+            UniqueObjectInfoBase info = item switch
+            {
+                Screen screen => new ScreenInfo { LayoutType = screen.LayoutType, ObjectType = ObjectType.Screen },
+                Content content => new ContentInfo { LayoutType = content.LayoutType, ObjectType = ObjectType.Content },
+                ScreenFolder folder => new ScreenFolderInfo { MasterScreenId = folder.MasterScreenId, InitialScreenId = folder.InitialScreenId, NavigationType = folder.NavigationType },
+                _ => new ContentFolderInfo()
+            };
+            info.UniqueId = item.UniqueId;
+            info.Id = (int)item.Id;
+            info.Name = item.Name;
+            info.Order = GetOrder(item);
+            return info;
+        }
+
+        /// <summary>Writes the info (a folder's with its children when asked) as the backup loader reads it: its metadata in a folder named by its id.</summary>
+        private static Hierarchy WriteBackUp(UniqueObjectInfoBase info, string rootPath, bool includeChildren)
+        {
+            var folderPath = Path.Combine(rootPath, info.UniqueId.ToString());
+            Directory.CreateDirectory(folderPath);
+            var metaDataPath = Path.Combine(folderPath, MetaDataFileName);
+            var hierarchy = new Hierarchy { ObjectId = info.UniqueId, Children = new List<Hierarchy>() };
+            switch (info)
+            {
+                case ScreenInfo screen:
+                    Serializer.SerializeToFile(screen, metaDataPath);
+                    return hierarchy;
+                case ContentInfo content:
+                    Serializer.SerializeToFile(content, metaDataPath);
+                    return hierarchy;
+                case ScreenFolderInfo screenFolder:
+                    Serializer.SerializeToFile(screenFolder, metaDataPath);
+                    break;
+                case ContentFolderInfo contentFolder:
+                    Serializer.SerializeToFile(contentFolder, metaDataPath);
+                    break;
+            }
+
+            File.WriteAllText(Path.Combine(folderPath, FolderFileName), string.Empty);
+            if (includeChildren)
+            {
+                hierarchy.Children.AddRange(((INavigationFolderObjectInfo)info).GetChildrenObjects().Select(child => WriteBackUp(child, rootPath, true)));
+            }
+
+            return hierarchy;
+        }
+    }
+}
