@@ -11,7 +11,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Bellero.DomainLayer.Helpers.Extensions;
-using Bellero.DomainLayer.Interface.Models.VariableDeviceAddress;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.Infrastructure.Helpers;
 
@@ -97,7 +96,7 @@ namespace Bellero.PropertyInspector.ViewModels
             {
               CommonUpdatePropertyCommand command = new CommonUpdatePropertyCommand(GraphicObject, Property, Property?.GetFullName(),
                 UndoRedoHelper.GetValueData(oldPropertyValue), UndoRedoHelper.GetValueData(newPropertyValue),FocusManager);
-              UndoGroup?.Push(command, resetDescription: true);
+              UndoGroup?.Push(command);
             }
           }
 

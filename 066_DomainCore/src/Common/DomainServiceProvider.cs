@@ -84,6 +84,7 @@ namespace Domain.Core.Common
             AddSingleton<BindingSystem.IBindingService, BindingSystem.BindingService>();
             AddSingleton<BindingSystem.IBindingTextParser, BindingSystem.BindingTextParser>();
             AddSingleton<PropertySystem.IEnumDefinitionStore, PropertySystem.EnumDefinitionStore>(_ => new PropertySystem.EnumDefinitionStore(new[] { ConverterManagement.ConverterKinds.Definition }));
+            AddSingleton<ScreenDesign.IScreenDesignService, ScreenDesign.ScreenDesignService>();
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

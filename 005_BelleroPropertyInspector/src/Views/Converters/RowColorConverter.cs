@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Data;
+using Bellero.DomainLayer.Services.ScreenDesign;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.SharedInterfaces.Interfaces;
+using Bellero.DomainLayer.Interface;
 
 namespace Bellero.PropertyInspector.Views.Converters
 {
