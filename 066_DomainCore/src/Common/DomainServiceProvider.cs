@@ -80,8 +80,11 @@ namespace Domain.Core.Common
             AddSingleton<SystemArchitecture.IDriverService, SystemArchitecture.DriverService>();
             AddSingleton<PropertySystem.IPropertyObjectFactory, PropertySystem.PropertyObjectFactory>();
             AddSingleton<ProjectManagement.IDataChangeTracker, ProjectManagement.DataChangeTracker>();
+            AddSingleton<SystemArchitecture.IDeviceInfo, SystemArchitecture.DeviceInfo>();
+            AddSingleton<BindingSystem.IBindingService, BindingSystem.BindingService>();
             AddSingleton<BindingSystem.IBindingTextParser, BindingSystem.BindingTextParser>();
             AddSingleton<PropertySystem.IEnumDefinitionStore, PropertySystem.EnumDefinitionStore>(_ => new PropertySystem.EnumDefinitionStore(new[] { ConverterManagement.ConverterKinds.Definition }));
+            AddSingleton<ScreenDesign.IScreenDesignService, ScreenDesign.ScreenDesignService>();
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>
