@@ -8,6 +8,7 @@ using Bellero.Core;
 using Bellero.Core.ApplicationServices;
 using Bellero.Core.Localization;
 using Domain.Core.Common;
+using Domain.Core.PropertySystem;
 using Domain.Core.SystemArchitecture;
 using Domain.Core.TargetManagement;
 

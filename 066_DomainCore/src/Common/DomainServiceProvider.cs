@@ -81,6 +81,9 @@ namespace Domain.Core.Common
             AddSingleton<PropertySystem.IPropertyObjectFactory, PropertySystem.PropertyObjectFactory>();
             AddSingleton<ProjectManagement.IDataChangeTracker, ProjectManagement.DataChangeTracker>();
             AddSingleton<SystemArchitecture.IDeviceInfo, SystemArchitecture.DeviceInfo>();
+            AddSingleton<SystemArchitecture.TargetProvider, SystemArchitecture.TargetProvider>();
+            AddSingleton<SystemArchitecture.ITargetProvider, SystemArchitecture.TargetProvider>(p => p.GetService<SystemArchitecture.TargetProvider>());
+            AddSingleton<SystemArchitecture.ISupportedTargetProvider, SystemArchitecture.TargetProvider>(p => p.GetService<SystemArchitecture.TargetProvider>());
             AddSingleton<BindingSystem.IBindingService, BindingSystem.BindingService>();
             AddSingleton<BindingSystem.IBindingTextParser, BindingSystem.BindingTextParser>();
             AddSingleton<PropertySystem.IEnumDefinitionStore, PropertySystem.EnumDefinitionStore>(_ => new PropertySystem.EnumDefinitionStore(new[] { ConverterManagement.ConverterKinds.Definition }));

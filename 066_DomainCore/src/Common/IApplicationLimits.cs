@@ -22,7 +22,7 @@ namespace Domain.Core.Common
         ApplicationLimitValues DefaultLimits { get; }
 
         /// <summary>The limits the user set for the project; null while the target's hold.</summary>
-        ApplicationLimitValues UserDefinedLimits { get; }
+        ApplicationLimitValues UserDefinedLimits { get; set; }
     }
 
     /// <summary>One set of the project's count limits.</summary>

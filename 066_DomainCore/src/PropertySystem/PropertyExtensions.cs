@@ -28,5 +28,8 @@ namespace Domain.Core.PropertySystem
         /// <summary>The full name of the member <paramref name="propertyName"/> of the property <paramref name="propertyFullName"/>.</summary>
         public static string AppendPropertyName(this string propertyFullName, string propertyName) =>
             string.IsNullOrEmpty(propertyFullName) ? propertyName : propertyFullName + PropertyNameSeparator + propertyName;
+
+        /// <summary>The value of a property that holds one value; null for a property of members or a list.</summary>
+        public static object GetValue(this IProperty property) => (property as ISingleValueProperty)?.GetValue();
     }
 }
