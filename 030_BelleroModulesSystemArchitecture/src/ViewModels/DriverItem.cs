@@ -58,8 +58,8 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
         {
             get
             {
-                // Rows of type Class are the ones that can be expanded.
-                return PropertyObject.Type is ObjectType.Class ? true : false;
+                // Driver rows are the ones that can be expanded (their equipments below them).
+                return PropertyObject.Type is ObjectType.Driver ? true : false;
             }
         } // HasItems
 

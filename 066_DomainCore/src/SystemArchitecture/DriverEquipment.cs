@@ -39,5 +39,8 @@ namespace Domain.Core.SystemArchitecture
 
         /// <summary>The driver the equipment is connected through.</summary>
         public Guid? ParentId { get; set; }
+
+        /// <summary>The address the panel reaches the equipment at over Ethernet ("192.168.0.1").</summary>
+        public string IpAddress { get; set; }
     }
 }
