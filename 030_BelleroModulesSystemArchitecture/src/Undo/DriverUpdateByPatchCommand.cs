@@ -165,7 +165,7 @@ namespace Bellero.Modules.SystemArchitecture.Undo
         private IPatch<Driver> CreateAdditionalPatch()
         {
             IPatch<Driver> patch = this._patchFactory.CreatePatch<Driver>(this.UniqueId);
-            this._additionalBackup?.ForEach(kv => patch.AddOperation(new PatchOperation(PatchOperationType.Replace, kv.Key, kv.Value)));
+            this._additionalBackup?.ForEach(kv => patch.Replace(kv.Key, kv.Value));
             return patch;
         }
 

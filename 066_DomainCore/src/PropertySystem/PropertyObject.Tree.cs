@@ -1,5 +1,8 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Domain.Core.Common;
 
 namespace Domain.Core.PropertySystem
@@ -21,5 +24,42 @@ namespace Domain.Core.PropertySystem
         /// <summary>This object, then every object below it, depth first.</summary>
         public IEnumerable<PropertyObject> EnumerateSelfAndAllChildren() =>
             new[] { this }.Concat(ChildObjects.SelectMany(child => child.EnumerateSelfAndAllChildren()));
+
+        /// <summary>
+        /// The properties of this object that hold one value each (text, numbers, flags, kinds, bindings), members of its
+        /// settings objects by their dotted full names ("CommOpt.TimeOut"); lists, the objects around it and the members every
+        /// object has (its id, kind, name and place) are not among them.
+        /// </summary>
+        public IEnumerable<IProperty> EnumerateLeafProperties() => EnumerateLeafProperties(this, null, 0);
+
+        private IEnumerable<IProperty> EnumerateLeafProperties(object owner, string prefix, int depth)
+        {
+            foreach (var property in owner.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (property.GetIndexParameters().Length > 0 || !property.CanRead || property.DeclaringType == typeof(PropertyObject))
+                {
+                    continue;
+                }
+
+                var fullName = prefix == null ? property.Name : prefix + "." + property.Name;
+                var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
+                if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime)
+                    || type == typeof(Guid) || type == typeof(BindingValue))
+                {
+                    if (property.CanWrite)
+                    {
+                        yield return GetProperty(fullName);
+                    }
+                }
+                else if (depth < 8 && !typeof(IEnumerable).IsAssignableFrom(type) && !typeof(PropertyObject).IsAssignableFrom(type)
+                         && property.GetValue(owner) is object member)
+                {
+                    foreach (var leaf in EnumerateLeafProperties(member, fullName, depth + 1))
+                    {
+                        yield return leaf;
+                    }
+                }
+            }
+        }
     }
 }

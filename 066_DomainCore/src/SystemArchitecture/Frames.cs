@@ -1,4 +1,7 @@
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
+using Domain.Core.PropertySystem;
 
 namespace Domain.Core.SystemArchitecture
 {
@@ -37,5 +40,17 @@ namespace Domain.Core.SystemArchitecture
 
         /// <summary>The offset written with at least five digits (12 gives "00012").</summary>
         public static string PadAddress(int offset) => offset.ToString("#00000", CultureInfo.InvariantCulture);
+
+        /// <summary>The frames a frame list property holds (an equipment's <c>CommOpt.Frames</c>), in their order; none for no list.</summary>
+        public static IList<FrameValue> ConvertToFrames(IListProperty frames) =>
+            frames?.OfType<IStructProperty>().Select(frame => new FrameValue
+            {
+                StartAddress = frame.GetValueOrDefault("StartAddress", string.Empty),
+                Range = frame.GetValueOrDefault<int>("Range"),
+                ReadFunctionCode = frame.GetValueOrDefault<string>("ReadFunctionCode"),
+                ReadBoundary = frame.GetValueOrDefault<int>("ReadBoundary"),
+                WriteFunctionCode = frame.GetValueOrDefault("WriteFunctionCode", string.Empty),
+                WriteBoundary = frame.GetValueOrDefault<int>("WriteBoundary"),
+            }).ToList() ?? new List<FrameValue>();
     }
 }
