@@ -7,7 +7,6 @@ using Bellero.SharedInterfaces.Interfaces.PropertyInspectorMetadataInfo;
 using Microsoft.Practices.Unity;
 using System.Collections.Generic;
 using System.Linq;
-using Bellero.SharedInterfaces.Attributes;
 using Bellero.PropertyInspector.Defines;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
 
