@@ -88,7 +88,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
         /// </summary>
         private static int GetRelatedCurrentCount(PropertyEditorItemWithChildren parent, string propertyName)
         {
-            return (parent.Children.GetItem(propertyName) as ListPropertyEditorItem)?.Count ?? 0;
+            return (parent.Children.GetItem(propertyName) as NumericListPropertyEditorItem)?.Count ?? 0;
         }
     }
 }

@@ -9,7 +9,6 @@ using Bellero.UI.Shared.Common;
 using Domain.Core.Common;
 using Domain.Core.LanguageManagement;
 using Domain.Core.PropertySystem;
-using LinqExtensions = Bellero.Shared.Extensions.LinqExtensions;
 
 namespace Bellero.Modules.SystemArchitecture.ViewModels
 {

@@ -83,6 +83,7 @@ namespace Domain.Core.Common
             AddSingleton<SystemArchitecture.IDeviceInfo, SystemArchitecture.DeviceInfo>();
             AddSingleton<SystemArchitecture.TargetProvider, SystemArchitecture.TargetProvider>();
             AddSingleton<SystemArchitecture.ITargetProvider, SystemArchitecture.TargetProvider>(p => p.GetService<SystemArchitecture.TargetProvider>());
+            AddSingleton<LanguageManagement.IFontInfoProvider, LanguageManagement.FontInfoProvider>();
             AddSingleton<SystemArchitecture.ISupportedTargetProvider, SystemArchitecture.TargetProvider>(p => p.GetService<SystemArchitecture.TargetProvider>());
             AddSingleton<BindingSystem.IBindingService, BindingSystem.BindingService>();
             AddSingleton<BindingSystem.IBindingTextParser, BindingSystem.BindingTextParser>();
