@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using Bellero.Core.Controls;
+using Bellero.CommonControls;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
 
