@@ -71,5 +71,15 @@ namespace Bellero.Utilities
                     return ((JValue)token).Value;
             }
         }
+
+        /// <summary>Reads UTF-8 JSON from the stream, which stays open, into an object of the given type.</summary>
+        public static T Deserialize<T>(Stream stream)
+        {
+            using (var reader = new StreamReader(stream, Encoding.UTF8, true, 4096, true))
+            using (var jsonReader = new JsonTextReader(reader))
+            {
+                return JsonSerializer.CreateDefault().Deserialize<T>(jsonReader);
+            }
+        }
     }
 }
