@@ -1,4 +1,5 @@
 using Bellero.DomainLayer.Helpers;
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;

@@ -209,12 +209,12 @@ namespace Bellero.DomainLayer.Services.Converter
             bool result = true;
             // Only DateTime and LanguageText targets are checked. Any other type, including a
             // number with no enum member, is accepted as it is.
-            switch ((ConvertDataValueType)toType)
+            switch ((RangeToFields)toType)
             {
-                case ConvertDataValueType.DateTime:
+                case RangeToFields.Date_Time:
                     result = ValidateRangeDateTime(prop);
                     break;
-                case ConvertDataValueType.LanguageText:
+                case RangeToFields.LanguageText:
                     result = ValidateRangeLanguageText(prop);
                     break;
                 default:

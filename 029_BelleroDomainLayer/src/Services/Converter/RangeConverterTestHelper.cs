@@ -38,7 +38,7 @@ namespace Bellero.DomainLayer.Services.Converter
         /// <returns></returns>
         public Dictionary<string, dynamic> CreateToTypeProperty(int toType)
         {
-            // The int stored under "Value" is what the validators cast to the ConvertDataValueType
+            // The int stored under "Value" is what the validators cast to the RangeToFields
             // enum.
             return new Dictionary<string, dynamic>() {
                 { "Name","ToType" },
