@@ -511,7 +511,11 @@ namespace Bellero.DomainLayer.Interface
         Template,
         UserFolder,
         VisibleScreenDesign,
-        Symbol
+        Symbol,
+        // Model kinds whose global property definitions have their own key (DefaultPropertyStore).
+        Form,
+        ImageWall,
+        Document
     }
 
     public static class ScreenPropertyNames

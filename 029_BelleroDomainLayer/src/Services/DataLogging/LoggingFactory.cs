@@ -1,4 +1,5 @@
 using System;
+using Bellero.SharedInterfaces.Extensions;
 using System.Collections.Generic;
 
 namespace Bellero.DomainLayer.Services.DataLogging

@@ -2,10 +2,8 @@ using System.Globalization;
 using System.Linq;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Device;
-using Bellero.Utilities.Services;
 using Bellero.Infrastructure;
 using WPFLocalizeExtension.Extensions;
-using Bellero.Utilities.Wpf;
 
 namespace Bellero.DomainLayer.Services.Device
 {
@@ -33,7 +31,7 @@ namespace Bellero.DomainLayer.Services.Device
 		{
 			// The localized template takes the limit as argument {0}; invariant culture keeps the
 			// number's formatting independent of the UI culture.
-			var msg = string.Format(CultureInfo.InvariantCulture, LocExtension.GetLocalizedValue<string>(Constants.Localization.ProjectLocalizationAssembly + "APPLICATION_LIMIT_DRIVER", null, null), _applicationLimits.Drivers);
+			var msg = string.Format(CultureInfo.InvariantCulture, LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.ProjectLocalizationAssembly + "APPLICATION_LIMIT_DRIVER", null, null), _applicationLimits.Drivers);
 			_applicationLimitMessageService.ShowMessage(msg);
 
 		}

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Bellero.SharedInterfaces.Defines;
 using Bellero.DomainLayer.Interface.Services.Intellisense;
 using Bellero.DomainLayer.Services.Alarm;
 using Bellero.SharedInterfaces.Interfaces;

@@ -104,7 +104,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.Theme
                 // The display name falls back to the raw theme name when no localized text exists
                 // for the key.
                 theme.ThemeDisplayName = LocExtension.GetLocalizedValue<string>(
-                                             Constants.Localization.ScreenDesignLocalizationAssembly + theme.Name, null, null)
+                                             Infrastructure.Constants.Localization.ScreenDesignLocalizationAssembly + theme.Name, null, null)
                                          ?? theme.Name;
             }
         }
