@@ -42,7 +42,7 @@ using Bellero.DomainLayer.Services.Binding;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign
 {
-    internal class Screen : ModelBase, IScreenModel, IScreenInternal
+    internal class Screen : ModelBase, IScreenModel, IScreenInternal, IValidationTarget
     {
         protected static IGraphicObjectModelFactory modelFactory;
         protected static IPropertyFactory propFactory;

@@ -1,4 +1,5 @@
 using System;
+using Bellero.ScriptServices.Interfaces.ScriptHost;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
@@ -33,6 +34,32 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.GraphicObject
             // receive null.
             serviceEventHandler = _serviceEventHandler as EventHandlers.ServiceEventHandler;
             defaultPropertyStore = DefaultPropertyStore.GetInstance();
+        }
+
+        // create model by model type name; the model kind is taken from the type name as in CreateModelFromData.
+        public IPropertyObject CreateModel(string type)
+        {
+            var containerTypes = targetService.ScriptAccessor.ContainerTypes;
+            var clipartTypes = targetService.ScriptAccessor.ClipartTypes;
+            var compoundObjectTypes = targetService.CompoundAccessor.CompoundObjectTypes;
+
+            switch (ContainerTypeHelper.GetObjectType(type, containerTypes, compoundObjectTypes, clipartTypes))
+            {
+                case ObjectType.Container:
+                    return this.CreateModel(type, ModelType.Container);
+                case ObjectType.Frame:
+                    return this.CreateModel(type, ModelType.Frame);
+                case ObjectType.Slider:
+                    return this.CreateModel(type, ModelType.Slider);
+                case ObjectType.Compound:
+                    return this.CreateModel(type, ModelType.Compound);
+                case ObjectType.GroupObject:
+                    return this.CreateModel(type, ModelType.GroupObject);
+                case ObjectType.Clipart:
+                    return this.CreateModel(type, ModelType.Clipart);
+                default:
+                    return this.CreateModel(type, ModelType.GraphicObject);
+            }
         }
 
         // create model by model type name, and model type.
@@ -364,9 +391,9 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.GraphicObject
         private void InitializeProperties(IPropertyObject obj)
         {
             // Scriptがnullの時やInitializePropertiesが無い時は呼び出さない。
-            if (obj.Script?.ContainsKey("InitializeProperties") ?? false)
+            if ((obj.Script as IScriptTable)?.ContainsKey("InitializeProperties") ?? false)
             {
-                obj.Script.Invoke("InitializeProperties", obj);
+                ((IScriptTable)obj.Script).Invoke("InitializeProperties", obj);
             }
         }
 
