@@ -13,6 +13,7 @@ using Bellero.Main.ViewModels;
 using Bellero.Shared;
 using Bellero.Shared.Helpers;
 using Bellero.UI.Shared.Common;
+using Bellero.UI.Shared.Defines;
 using Bellero.UI.Shared.Events;
 using Bellero.UI.Shared.Interfaces;
 using Domain.Core.Common;
@@ -312,7 +313,14 @@ namespace Bellero.Main
 			await this.Dispatcher.InvokeAsync(() => Close(), System.Windows.Threading.DispatcherPriority.Background);
 		}
 
-		private void Shell_ContentRendered(object sender, EventArgs e) => ValidateLicense();
+		private void Shell_ContentRendered(object sender, EventArgs e)
+		{
+			ValidateLicense();
+
+			// The project named on the command line opens once the shell is shown and the licence is checked.
+			if (!string.IsNullOrEmpty(PathConstants.ProjectFilePathOpenedWithApplication))
+				_eventManager.Publish(new ProjectOpenedOnApplicationStartArgs(PathConstants.ProjectFilePathOpenedWithApplication));
+		}
 
 		protected override void OnSourceInitialized(EventArgs e)
 		{
