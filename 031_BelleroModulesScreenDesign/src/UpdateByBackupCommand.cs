@@ -114,7 +114,7 @@ namespace Bellero.Modules.ScreenDesign
         {
             // Navigation targets the last operation of the last patch, so Patches and its
             // operations must not be empty.
-            return NavigationHelper.GetLocalVariableNavigationArgs(_screenId, Patches.Select(x => x.ObjectId).ToList(), Patches.Last().Operations.Last().Path);
+            return NavigationHelper.GetLocalVariableNavigationArgs(_screenId, Patches.Select(x => x.ObjectId).ToList(), Patches.Last().Replacements.Last().Key);
         }
 
         protected override ObjectType ObjectType => ObjectType.LocalVariable;

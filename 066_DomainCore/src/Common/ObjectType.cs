@@ -114,6 +114,9 @@ namespace Domain.Core.Common
         /// <summary>A section of a script's blocks (a trigger with the blocks it runs).</summary>
         BlockSection,
 
+        /// <summary>An object of any kind (a step that changes one property of it names no kind).</summary>
+        PropertyObject,
+
         /// <summary>The alarm of the explorer and the editors, the same kind as <see cref="AlarmObject"/> (an alias last, so that it moves no other member's value).</summary>
         Alarm = AlarmObject
     }

@@ -148,6 +148,13 @@ namespace Domain.Core.ScreenDesign
             return DeleteRangeAsync(removed.Concat(below).Distinct().ToList(), cancellationToken);
         }
 
+        /// <summary>The project keeps the objects of its screens beside the others, so a patch finds its object by its id alone.</summary>
+        public Task<ChangeInfoCollection> ApplyPatchesAsync<T>(IList<IPatch<T>> patches, ObjectType objectType, Guid? screenId, CancellationToken cancellationToken = default) where T : class =>
+            ApplyPatchesAsync(patches, cancellationToken);
+
+        public Task<ChangeInfoCollection> SetOrRemoveBindingAsync(Guid objectId, string propertyFullName, object value, CancellationToken cancellationToken = default) =>
+            ApplyPatchesAsync(new List<IPatch<PropertyObject>> { new Patch<PropertyObject>(objectId).Replace(propertyFullName, value) }, cancellationToken);
+
         private static ObjectType ItemType(NavigationRootFolderType rootFolderType) =>
             rootFolderType == NavigationRootFolderType.Screens ? ObjectType.Screen : ObjectType.Content;
 
