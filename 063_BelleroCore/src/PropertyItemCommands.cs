@@ -13,5 +13,9 @@ namespace Bellero.Core
 
         /// <summary>Has the commands ask again whether they can run (the selection or its values changed).</summary>
         public static void InvalidateCommands() => CommandManager.InvalidateRequerySuggested();
+
+        /// <summary>Commits <paramref name="value"/> to the property <paramref name="propertyFullName"/> of the objects <paramref name="propertyEditorItem"/> edits, as one undoable step.</summary>
+        public static System.Threading.Tasks.Task SetValueAsync(PropertyInspector.PropertyEditorItem propertyEditorItem, string propertyFullName, object value) =>
+            AppContextProvider.CurrentContext.ApplyPatchAsync(UndoRedo.ApplyPatchParams.Create(propertyEditorItem.Context.PropertyObjects, propertyFullName, value));
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Bellero.Core;
 using Bellero.Core.PropertyInspector;
+using Bellero.Modules.ScreenDesign.ViewModels;
 using Bellero.Shared.Extensions;
 
 namespace Bellero.Modules.ScreenDesign.PropertyItems

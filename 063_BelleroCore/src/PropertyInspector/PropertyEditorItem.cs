@@ -36,6 +36,12 @@ namespace Bellero.Core.PropertyInspector
                     return;
                 }
 
+                if (!IsValidValue(value))
+                {
+                    RaisePropertyChanged(nameof(Value));
+                    return;
+                }
+
                 PreviousValue = _value;
                 SetProperty(ref _value, value);
                 _ = SetValueOverrideAsync(value);
@@ -59,7 +65,7 @@ namespace Bellero.Core.PropertyInspector
         protected Task SetValueAsync(object value) => Context.CommitValueAsync?.Invoke(value) ?? Task.CompletedTask;
 
         /// <summary>Shows <see cref="PreviousValue"/> again: the edit was not made.</summary>
-        protected void RevertValue()
+        public virtual void RevertValue()
         {
             _value = PreviousValue;
             RaisePropertyChanged(nameof(Value));
@@ -146,6 +152,7 @@ namespace Bellero.Core.PropertyInspector
             }
 
             var propertiesToRefresh = PreparePropertiesToRefreshOnChange(other);
+            CopyPropertiesFromOverride(other, Context);
             _value = other._value;
             foreach (var propertyName in propertiesToRefresh)
             {
@@ -187,6 +194,14 @@ namespace Bellero.Core.PropertyInspector
         /// <summary>Commits <paramref name="value"/> to the property <paramref name="propertyFullName"/> of the edited objects (a member the editor shows besides its own value).</summary>
         protected Task SetValueAsync(string propertyFullName, object value) =>
             AppContextProvider.CurrentContext.ApplyPatchAsync(Bellero.Core.UndoRedo.ApplyPatchParams.Create(Context.PropertyObjects, propertyFullName, value));
+
+        /// <summary>Whether the user's <paramref name="value"/> can be committed; an invalid one is dropped and the shown value stays.</summary>
+        protected virtual bool IsValidValue(object value) => true;
+
+        /// <summary>Takes what else the editor keeps from <paramref name="sourcePropertyItem"/>, its newer editor; <paramref name="oldContext"/> is this editor's context.</summary>
+        protected virtual void CopyPropertiesFromOverride(PropertyEditorItem sourcePropertyItem, PropertyEditorItemContext oldContext)
+        {
+        }
     }
 
     /// <summary>An editor of a property with one value.</summary>
@@ -225,6 +240,42 @@ namespace Bellero.Core.PropertyInspector
         }
 
         /// <summary>The values the editor offers.</summary>
-        public System.Collections.Generic.IList<object> Values { get; }
+        public System.Collections.Generic.IList<object> Values { get; private set; }
+
+        /// <summary>Offers only the <paramref name="definitions"/>, each shown by the text of its key.</summary>
+        public void SetSupportedEnums(IList<EnumValueDefinition> definitions) => SetSupportedEnums(definitions.Select(ConvertToDisplayValue).ToList());
+
+        /// <summary>Offers only the <paramref name="values"/>.</summary>
+        public void SetSupportedEnums(IList<EnumDisplayValue> values)
+        {
+            Values = values.Cast<object>().ToList();
+            RaisePropertyChanged(nameof(Values));
+        }
+
+        /// <summary>The value of <paramref name="definition"/> with the text of its key (its name when it has no key or no text).</summary>
+        protected EnumDisplayValue ConvertToDisplayValue(EnumValueDefinition definition)
+        {
+            var text = string.IsNullOrEmpty(definition.LocalizationKey) ? null : Context.LocalizationProvider?.GetLocalizedText(LocalizationAssembly, definition.LocalizationKey);
+            return new EnumDisplayValue(definition.Name, definition.Value, string.IsNullOrEmpty(text) ? definition.Name : text);
+        }
+    }
+
+    /// <summary>A value an enum editor offers with the text it shows for it.</summary>
+    public class EnumDisplayValue
+    {
+        public EnumDisplayValue(string name, object value, string displayText)
+        {
+            Name = name;
+            Value = value;
+            DisplayText = displayText;
+        }
+
+        public string Name { get; }
+
+        public object Value { get; }
+
+        public string DisplayText { get; }
+
+        public override string ToString() => DisplayText;
     }
 }
