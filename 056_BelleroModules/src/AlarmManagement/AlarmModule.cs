@@ -1,6 +1,5 @@
 using Bellero.Core.ViewManagement;
 using Bellero.UI.Shared.Common;
-using Resources = Bellero.Alarm.Localization.Properties.Resources;
 
 namespace Bellero.Modules.AlarmManagement
 {

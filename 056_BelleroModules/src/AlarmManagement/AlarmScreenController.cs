@@ -15,6 +15,8 @@ using Bellero.Modules.AlarmManagement.ViewModels.Explorer;
 using Bellero.Shared;
 using Domain.Core.BindingSystem;
 using Domain.Core.Common;
+using AlarmViewModels = Bellero.Modules.AlarmManagement.ViewModels.Editors;
+using GlobalViewModels = Bellero.Modules.AlarmManagement.ViewModels.Dialogs;
 
 namespace Bellero.Modules.AlarmManagement
 {

@@ -24,7 +24,8 @@ namespace Bellero.Core.ApplicationServices
         Error,
         Stop,
         Certificate,
-        ErrorImport
+        ErrorImport,
+        Questionmark = Question
     }
 
     /// <summary>The button that closed a message dialog; callers write OK either way.</summary>

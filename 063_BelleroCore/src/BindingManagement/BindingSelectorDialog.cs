@@ -39,6 +39,32 @@ namespace Bellero.Core.BindingManagement
 
         /// <summary>Whether <see cref="ScreenOrContentId"/> names a screen ("ScreenId") or a content ("ContentId").</summary>
         public string SelectedScreenOption { get; set; }
+
+        /// <summary>Options of a binding of the property <paramref name="targetPropertyName"/> of objects of the kind <paramref name="targetType"/> (of the variant <paramref name="targetSubType"/>).</summary>
+        public BindingSelectorDialogOptions(BindingType bindingType, ObjectType targetType, string targetSubType, string targetPropertyName, StoreInfo storeInfo)
+            : this(bindingType, storeInfo)
+        {
+            TargetType = targetType;
+            TargetSubType = targetSubType;
+            TargetPropertyName = targetPropertyName;
+        }
+
+        /// <summary>The kind of object whose property is bound.</summary>
+        public ObjectType TargetType { get; }
+
+        /// <summary>The variant of <see cref="TargetType"/> (an alarm's record type); null for none.</summary>
+        public string TargetSubType { get; }
+
+        public string TargetPropertyName { get; }
+
+        /// <summary>Whether the binding's text is shown (and can be written).</summary>
+        public bool ShowBindingText { get; set; } = true;
+
+        /// <summary>Whether several objects can be chosen at once (one binding each).</summary>
+        public bool AllowMultiSelection { get; set; }
+
+        /// <summary>The filters the dialog's list of objects applies (variables already bound left out, for instance).</summary>
+        public ICollection<PageFilterItem> Filters { get; set; }
     }
 
     /// <summary>What the user chose in the binding selector dialog: the dialog's view model hands it back as its context.</summary>

@@ -155,7 +155,15 @@ namespace Bellero.Core.UndoRedo
         PropertyValueChange,
         /// <summary>A step that the undo history makes again (an add redone from its backup).</summary>
         Undo,
-        Property = PropertyValueChange
+        Property = PropertyValueChange,
+        EditProperty = PropertyValueChange,
+        ChangeProperty = PropertyValueChange,
+
+        /// <summary>A design change of an object (a group's property).</summary>
+        Design = Edition,
+
+        /// <summary>A step of an undoable action list (no confirmation asked).</summary>
+        UndoableActionList = Command
     }
 
     /// <summary>Published when the undo or redo history changed; <see cref="Reset"/> when whole stack contents were replaced.</summary>

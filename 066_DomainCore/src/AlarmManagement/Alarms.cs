@@ -29,6 +29,9 @@ namespace Domain.Core.AlarmManagement
         }
 
         public long Order { get; set; }
+
+        /// <summary>The alarms of the group as a copy of it carries them (the store keeps each alarm on its own).</summary>
+        public System.Collections.Generic.List<AlarmObject> Alarms { get; set; } = new System.Collections.Generic.List<AlarmObject>();
     }
 
     /// <summary>An alarm of a group on one variable (its trigger).</summary>

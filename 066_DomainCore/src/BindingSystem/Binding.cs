@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using Domain.Core.Common;
 
 namespace Domain.Core.BindingSystem
 {
@@ -28,7 +30,10 @@ namespace Domain.Core.BindingSystem
         TableColumn,
         Qrcode,
         Language,
-        Converter
+        Converter,
+
+        /// <summary>A binding to a variable (a tag of the panel).</summary>
+        Tag = Variable
     }
 
     /// <summary>The property of an object that a binding sets.</summary>
@@ -43,6 +48,15 @@ namespace Domain.Core.BindingSystem
         public Guid ObjectId { get; }
 
         public string PropertyFullName { get; }
+
+        /// <summary>The kind of the object the binding sets.</summary>
+        public ObjectType ObjectType { get; set; }
+
+        /// <summary>The variant of <see cref="ObjectType"/> (an alarm's record type, for instance).</summary>
+        public string SubType { get; set; }
+
+        /// <summary>The ids of the objects above the object, the nearest first.</summary>
+        public IList<Guid> ParentIds { get; set; } = new List<Guid>();
     }
 
     /// <summary>A binding of a property: its target, its kind and the text it shows.</summary>
@@ -59,5 +73,10 @@ namespace Domain.Core.BindingSystem
         public BindingType BindingType { get; }
 
         public string BindingText { get; set; }
+
+        public BindingType Type => BindingType;
+
+        /// <summary>The project objects the binding reads from.</summary>
+        public IList<BindingSource> BindingSources { get; set; } = new List<BindingSource>();
     }
 }

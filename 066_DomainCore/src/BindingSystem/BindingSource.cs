@@ -9,5 +9,8 @@ namespace Domain.Core.BindingSystem
 
         /// <summary>The variant of the object (an equipment's model, for instance).</summary>
         public string SubType { get; set; }
+
+        /// <summary>The full name of the object (a variable's name).</summary>
+        public string ObjectFullName { get; set; }
     }
 }

@@ -63,7 +63,7 @@ namespace Domain.Core.BindingSystem
             {
                 if (variables.Contains(name))
                 {
-                    result.BindingSources.Add(new BindingSource { ObjectType = ObjectType.Variable });
+                    result.BindingSources.Add(new BindingSource { ObjectType = ObjectType.Variable, ObjectFullName = name });
                 }
             }
 

@@ -31,7 +31,10 @@ namespace Domain.Core.Common
         UpdateBatch = Update,
         PropertyModified = Update,
         PositionChanged = Update,
-        PropertyChanged = Update
+        PropertyChanged = Update,
+        AddChange = New,
+        DeleteChange = Delete,
+        UpdateChange = Update
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>

@@ -81,6 +81,7 @@ namespace Domain.Core.Common
             AddSingleton<PropertySystem.IPropertyObjectFactory, PropertySystem.PropertyObjectFactory>();
             AddSingleton<ProjectManagement.IDataChangeTracker, ProjectManagement.DataChangeTracker>();
             AddSingleton<BindingSystem.IBindingTextParser, BindingSystem.BindingTextParser>();
+            AddSingleton<BindingSystem.IBindingService, BindingSystem.BindingService>();
             AddSingleton<PropertySystem.IEnumDefinitionStore, PropertySystem.EnumDefinitionStore>(_ => new PropertySystem.EnumDefinitionStore(new[] { ConverterManagement.ConverterKinds.Definition }));
         }
 

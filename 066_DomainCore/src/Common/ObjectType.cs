@@ -105,6 +105,20 @@ namespace Domain.Core.Common
         /// <summary>A resource file of the project (an image, a font...).</summary>
         ResourceFile,
 
+        /// <summary>A type of production the project's objects are made for.</summary>
+        ProductionType,
+
+        /// <summary>A folder of alarms or of alarm groups: the project's folders.</summary>
+        FolderAlarm = Folder,
+        FolderAlarmGroup = Folder,
+        AlarmFolder = Folder,
+
+        /// <summary>The scaling of a value: a converter.</summary>
+        ScalingConfiguration = Converter,
+
+        /// <summary>A tag of the panel: a variable.</summary>
+        Tag = Variable,
+
         /// <summary>The alarm of the explorer and the editors, the same kind as <see cref="AlarmObject"/> (an alias last, so that it moves no other member's value).</summary>
         Alarm = AlarmObject
     }

@@ -10,5 +10,8 @@ namespace Bellero.Modules.AlarmManagement.Interfaces
 
         /// <summary>The id of the alarm group the node's alarms belong to.</summary>
         Guid ParentId { get; }
+
+        /// <summary>The node's name (the group's, or the alarms' kind).</summary>
+        string Name { get; }
     }
 }

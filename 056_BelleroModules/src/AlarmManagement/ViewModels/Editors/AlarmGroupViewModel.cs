@@ -226,7 +226,7 @@ namespace Bellero.Modules.AlarmManagement.ViewModels.Editors
         {
             List<PageFilterItem> filterItems = new List<PageFilterItem>()
             {
-                new PageFilterItem(nameof(AlarmGroup.AlarmGroupId), new List<Guid>(){ GroupDetails.Item1})
+                new PageFilterItem(nameof(AlarmObject.AlarmGroupId), new List<Guid>(){ GroupDetails.Item1})
             };
             RefreshEditor(filterItems, action);
         }
@@ -235,7 +235,7 @@ namespace Bellero.Modules.AlarmManagement.ViewModels.Editors
         {
             // The group filter is added after the base filters, so both apply.
             base.InitFilters();
-            PageSource.AddAdditionalFilter(new PageFilterItem(nameof(AlarmGroup.AlarmGroupId), new List<Guid>() { GroupDetails.Item1 }));
+            PageSource.AddAdditionalFilter(new PageFilterItem(nameof(AlarmObject.AlarmGroupId), new List<Guid>() { GroupDetails.Item1 }));
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Bellero.Core;
 using Bellero.Core.Annotations;
+using Bellero.Core.ApplicationServices;
 using Bellero.Core.BindingManagement;
 using Bellero.Core.CutCopyPaste;
 using Bellero.Core.Events;

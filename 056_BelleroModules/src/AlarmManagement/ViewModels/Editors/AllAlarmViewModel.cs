@@ -14,7 +14,6 @@ using Bellero.Modules.AlarmManagement.Navigation;
 using Bellero.Modules.AlarmManagement.Undo;
 using Bellero.Modules.AlarmManagement.ViewModels.Editors.RowItems;
 using Bellero.Shared.Extensions;
-using Bellero.Shared.Forms;
 using Bellero.UI.Shared.Common;
 using Domain.Core.AlarmManagement;
 using Domain.Core.Common;

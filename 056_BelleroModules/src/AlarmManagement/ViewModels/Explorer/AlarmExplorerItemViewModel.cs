@@ -1,7 +1,6 @@
 using Bellero.Core;
 using Bellero.Core.ApplicationServices;
 using Bellero.Core.Annotations;
-using Bellero.Core.Converters;
 using Bellero.Core.CutCopyPaste;
 using Bellero.Core.Events;
 using Bellero.Core.ExplorerManagement;
@@ -12,7 +11,6 @@ using Bellero.Core.UndoRedo;
 using Bellero.Modules.AlarmManagement.Helpers;
 using Bellero.Modules.AlarmManagement.Interfaces;
 using Bellero.Modules.AlarmManagement.Undo;
-using Bellero.Modules.AlarmManagement.UserControls;
 using Bellero.Shared;
 using Bellero.Shared.Extensions;
 using Domain.Core;
@@ -405,7 +403,7 @@ namespace Bellero.Modules.AlarmManagement.ViewModels.Explorer
             _children.Add(_allAlarmExplorerItemBase);
 
             // Only name, id and order are loaded for each group, which is all a tree node needs.
-            var nodeInfoCollection = await _service.GetByFilterAsync<AlarmGroup, NodeInfo>(null, x => new NodeInfo { Name = x.Name, UniqueId = x.UniqueId, Order = x.Order }).ToListAsync().ConfigureAwait(true);
+            var nodeInfoCollection = await _service.GetByFilterAsync<AlarmGroup, NodeInfo>(null, x => new NodeInfo { Name = x.Name, UniqueId = x.UniqueId, Order = (int)x.Order }).ToListAsync().ConfigureAwait(true);
             foreach (var group in nodeInfoCollection.OrderBy(a => a.Order))
             {
                 var alarmGroupNode = new AlarmGroupExplorerItem(_service, group.UniqueId, group.Name, this, _allAlarmExplorerItemBase, group.Order);
@@ -555,7 +553,7 @@ namespace Bellero.Modules.AlarmManagement.ViewModels.Explorer
         private async Task<IList<PropertyObject>> ConvertToPropertyObjectsInternalAsync(ExplorerItemBase explorerItem)
         {
             IList<PropertyObject> propertyObjects = new List<PropertyObject>();
-            var propertyObject = explorerItem switch
+            PropertyObject propertyObject = explorerItem switch
             {
                 AllAlarmExplorerItem _ => await _service.GetAllAlarmAsync(CancellationToken.None).ConfigureAwait(true),
                 SystemErrorGroupExplorerItem _ => await _service.GetSystemErrorGroupAsync(CancellationToken.None).ConfigureAwait(true),
@@ -667,7 +665,7 @@ namespace Bellero.Modules.AlarmManagement.ViewModels.Explorer
             var alarmGroup = await _service.GetByIdAsync<AlarmGroup>(uniqueGuid).ConfigureAwait(true);
             // Returns null when the group is no longer stored or when it has no node under the
             // all-alarms node.
-            return alarmGroup == null ? null : _children.FirstOrDefault()?.Children.FirstOrDefault(child => child is AlarmGroupExplorerItem && child.Id == alarmGroup.UniqueId);
+            return alarmGroup == null ? null : _children.FirstOrDefault()?.Children.FirstOrDefault(child => child is AlarmGroupExplorerItem groupItem && groupItem.Id == alarmGroup.UniqueId);
         }
 
         private static int GetOrderId()
