@@ -3,10 +3,10 @@ using Domain.Core.Serialization;
 
 namespace Bellero.Core
 {
-    /// <summary>Reads back the objects an undo step wrote to its backup file.</summary>
+    /// <summary>The editors' reads of serialized project objects (a clipboard or backup file).</summary>
     public static class SerializationHelper
     {
-        /// <summary>The objects of <paramref name="filePath"/>, read by <paramref name="serializer"/> one by one as they are needed.</summary>
+        /// <summary>The objects of type <typeparamref name="T"/> that <paramref name="filePath"/> holds, read as they are enumerated.</summary>
         public static IAsyncEnumerable<T> DeserializeAllNonBlockingAsync<T>(IPropertyObjectSerializer serializer, string filePath) where T : class =>
             serializer.DeserializeAllNonBlockingAsync<T>(filePath);
     }

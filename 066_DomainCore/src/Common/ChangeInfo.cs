@@ -30,7 +30,11 @@ namespace Domain.Core.Common
         Insert = New,
         UpdateBatch = Update,
         PropertyModified = Update,
-        PositionChanged = Update
+        PositionChanged = Update,
+        PropertyChanged = Update,
+        AddChange = New,
+        DeleteChange = Delete,
+        UpdateChange = Update
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>

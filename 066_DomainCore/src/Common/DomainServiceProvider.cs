@@ -81,6 +81,9 @@ namespace Domain.Core.Common
             AddSingleton<PropertySystem.IPropertyObjectFactory, PropertySystem.PropertyObjectFactory>();
             AddSingleton<ProjectManagement.IDataChangeTracker, ProjectManagement.DataChangeTracker>();
             AddSingleton<ScreenDesign.IScreenDesignService, ScreenDesign.ScreenDesignService>();
+            AddSingleton<BindingSystem.IBindingTextParser, BindingSystem.BindingTextParser>();
+            AddSingleton<BindingSystem.IBindingService, BindingSystem.BindingService>();
+            AddSingleton<PropertySystem.IEnumDefinitionStore, PropertySystem.EnumDefinitionStore>(_ => new PropertySystem.EnumDefinitionStore(new[] { ConverterManagement.ConverterKinds.Definition }));
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>
