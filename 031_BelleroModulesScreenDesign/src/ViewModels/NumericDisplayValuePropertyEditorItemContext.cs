@@ -37,19 +37,19 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 primaryObject,
                 PrimitiveType);
 
-            // A Format below 6 maps to Integer and any other value to UInteger. For example,
-            // Format 5 gives Integer and Format 6 gives UInteger.
+            // A Format below 6 maps to Int32 and any other value to UInt32. For example,
+            // Format 5 gives Int32 and Format 6 gives UInt32.
             var primitiveType
                 = propertyObject.GetValueOrDefault("Format", default(int))
                     < 6
-                    ? PrimitiveType.Integer
-                    : PrimitiveType.UInteger;
+                    ? PrimitiveType.Int32
+                    : PrimitiveType.UInt32;
 
             if (primaryObject)
             {
                 PrimitiveType = primitiveType;
             }
-            else if (primitiveType == PrimitiveType.Integer)
+            else if (primitiveType == PrimitiveType.Int32)
             {
                 PrimitiveType = primitiveType;
             }
@@ -76,10 +76,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 throw new ArgumentNullException(nameof(propertyObject));
             }
 
-            // Only the SByte..UInteger range, Int64 and Date have a minimum; this depends on the
+            // Only the Int8..UInt32 range, Int64 and Date have a minimum; this depends on the
             // order of the PrimitiveType enum.
             var hasMinimum
-                = (primitiveType >= PrimitiveType.SByte && primitiveType <= PrimitiveType.UInteger)
+                = (primitiveType >= PrimitiveType.Int8 && primitiveType <= PrimitiveType.UInt32)
                     || primitiveType == PrimitiveType.Int64
                     || primitiveType == PrimitiveType.Date;
             if (!hasMinimum)

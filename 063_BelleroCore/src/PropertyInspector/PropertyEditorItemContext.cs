@@ -34,7 +34,7 @@ namespace Bellero.Core.PropertyInspector
         public string FullName { get; }
 
         /// <summary>The type name of the property's value.</summary>
-        public string Type { get; }
+        public string Type { get; private set; }
 
         /// <summary>The objects whose property the editor edits.</summary>
         public IList<PropertyObject> PropertyObjects { get; }
@@ -76,6 +76,9 @@ namespace Bellero.Core.PropertyInspector
 
         /// <summary>The kind of value the editor edits, as a context that knows it sets it; <see cref="Domain.Core.Common.PrimitiveType.Unknown"/> else.</summary>
         public PrimitiveType PrimitiveType { get; protected set; }
+
+        /// <summary>Edits the property as a value of <paramref name="type"/> (the kind the objects' values turned out to be).</summary>
+        protected void SetType(string type) => Type = type;
     }
 
     /// <summary>What the property inspector edits at once: the selected objects, their store and screen.</summary>

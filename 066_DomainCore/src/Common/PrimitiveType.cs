@@ -16,7 +16,8 @@ namespace Domain.Core.Common
         UInt64,
         Real32,
         Real64,
-        Decimal
+        Decimal,
+        Date
     }
 
     public static class PrimitiveTypeExtensions

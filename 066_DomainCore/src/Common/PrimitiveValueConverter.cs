@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Globalization;
+using System.Linq;
 
 namespace Domain.Core.Common
 {
@@ -68,5 +69,38 @@ namespace Domain.Core.Common
 
         /// <summary>Whether <paramref name="value"/> holds nothing: null, or an empty text.</summary>
         public static bool IsEmpty(object value) => value == null || (value is string text && text.Length == 0);
+
+        /// <summary>The value as a value of <paramref name="primitiveType"/>, to be compared with others of it; null when it does not convert.</summary>
+        public static IComparable TryConvert(PrimitiveType primitiveType, object value)
+        {
+            var type = ClrTypes.TryGetValue(primitiveType, out var clrType) ? clrType : null;
+            if (type == null)
+            {
+                return null;
+            }
+
+            var arguments = new[] { value, null };
+            var converted = (bool)typeof(PrimitiveValueConverter).GetMethods()
+                .Single(m => m.Name == nameof(TryConvert) && m.IsGenericMethodDefinition)
+                .MakeGenericMethod(type).Invoke(null, arguments);
+            return converted ? arguments[1] as IComparable : null;
+        }
+
+        private static readonly System.Collections.Generic.Dictionary<PrimitiveType, Type> ClrTypes = new System.Collections.Generic.Dictionary<PrimitiveType, Type>
+        {
+            [PrimitiveType.String] = typeof(string),
+            [PrimitiveType.Int8] = typeof(sbyte),
+            [PrimitiveType.UInt8] = typeof(byte),
+            [PrimitiveType.Int16] = typeof(short),
+            [PrimitiveType.UInt16] = typeof(ushort),
+            [PrimitiveType.Int32] = typeof(int),
+            [PrimitiveType.UInt32] = typeof(uint),
+            [PrimitiveType.Int64] = typeof(long),
+            [PrimitiveType.UInt64] = typeof(ulong),
+            [PrimitiveType.Real32] = typeof(float),
+            [PrimitiveType.Real64] = typeof(double),
+            [PrimitiveType.Decimal] = typeof(decimal),
+            [PrimitiveType.Date] = typeof(DateTime)
+        };
     }
 }
