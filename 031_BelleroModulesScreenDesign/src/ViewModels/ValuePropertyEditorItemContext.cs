@@ -1,21 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Bellero.Core.PropertyInspector;
-using Bellero.Modules.ScreenDesign.Localization;
-using Bellero.ScreenViews;
-using Domain.Core.AppModelManagement;
 using Domain.Core.Common;
-using Domain.Core.ConfigurationManagement;
-using Domain.Core.DataModelManagement;
-using Domain.Core.DataPlanManagement;
-using Domain.Core.DataPlanModelManagement;
-using Domain.Core.Interfaces;
-using Domain.Core.Interfaces.RepositoryRelatedInterfaces;
 using Domain.Core.PropertySystem;
-using Domain.Core.ServerJobManagement;
 using Domain.Core.UserManagement;
 using Domain.Core.VariableManagement;
-using Domain.ServicesStub;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {

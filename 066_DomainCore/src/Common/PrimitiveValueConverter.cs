@@ -86,6 +86,26 @@ namespace Domain.Core.Common
             return converted ? arguments[1] as IComparable : null;
         }
 
+        /// <summary>The widest kind of the same sort: a signed integer is an Int64, an unsigned one a UInt64, a real a Real64; other kinds stay.</summary>
+        public static PrimitiveType ToSuperType(PrimitiveType primitiveType)
+        {
+            switch (primitiveType)
+            {
+                case PrimitiveType.Int8:
+                case PrimitiveType.Int16:
+                case PrimitiveType.Int32:
+                    return PrimitiveType.Int64;
+                case PrimitiveType.UInt8:
+                case PrimitiveType.UInt16:
+                case PrimitiveType.UInt32:
+                    return PrimitiveType.UInt64;
+                case PrimitiveType.Real32:
+                    return PrimitiveType.Real64;
+                default:
+                    return primitiveType;
+            }
+        }
+
         private static readonly System.Collections.Generic.Dictionary<PrimitiveType, Type> ClrTypes = new System.Collections.Generic.Dictionary<PrimitiveType, Type>
         {
             [PrimitiveType.String] = typeof(string),
