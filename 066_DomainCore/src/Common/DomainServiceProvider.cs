@@ -81,10 +81,10 @@ namespace Domain.Core.Common
             AddSingleton<PropertySystem.IPropertyObjectFactory, PropertySystem.PropertyObjectFactory>();
             AddSingleton<ProjectManagement.IDataChangeTracker, ProjectManagement.DataChangeTracker>();
             AddSingleton<SystemArchitecture.IDeviceInfo, SystemArchitecture.DeviceInfo>();
-            AddSingleton<BindingSystem.IBindingService, BindingSystem.BindingService>();
-            AddSingleton<BindingSystem.IBindingTextParser, BindingSystem.BindingTextParser>();
-            AddSingleton<PropertySystem.IEnumDefinitionStore, PropertySystem.EnumDefinitionStore>(_ => new PropertySystem.EnumDefinitionStore(new[] { ConverterManagement.ConverterKinds.Definition }));
             AddSingleton<ScreenDesign.IScreenDesignService, ScreenDesign.ScreenDesignService>();
+            AddSingleton<BindingSystem.IBindingTextParser, BindingSystem.BindingTextParser>();
+            AddSingleton<BindingSystem.IBindingService, BindingSystem.BindingService>();
+            AddSingleton<PropertySystem.IEnumDefinitionStore, PropertySystem.EnumDefinitionStore>(_ => new PropertySystem.EnumDefinitionStore(new[] { ConverterManagement.ConverterKinds.Definition }));
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

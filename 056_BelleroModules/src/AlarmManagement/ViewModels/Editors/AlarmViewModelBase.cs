@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Bellero.Core;
 using Bellero.Core.Annotations;
+using Bellero.Core.ApplicationServices;
 using Bellero.Core.BindingManagement;
 using Bellero.Core.CutCopyPaste;
 using Bellero.Core.Events;
@@ -403,7 +404,7 @@ namespace Bellero.Modules.AlarmManagement.ViewModels.Editors
         {
             var filters = await GetVariableNamesFilterAsync().ConfigureAwait(true);
             var alarmRecordType = GetAlarmType();
-            var options = new BindingSelectorDialogOptions(BindingType.Tag, ObjectType.AlarmObject,
+            var options = new BindingSelectorDialogOptions(BindingType.Variable, ObjectType.AlarmObject,
                 alarmRecordType.ToString(), "VariableName", StoreInfo)
             {
                 ShowBindingText = false,
@@ -427,7 +428,7 @@ namespace Bellero.Modules.AlarmManagement.ViewModels.Editors
                 .GetByTargetFilterAsync<string>(
                     targetFilter => targetFilter.ObjectType == ObjectType.AlarmObject &&
                                     targetFilter.SubType == alarmRecordType,
-                    binding => binding.Type == BindingType.Tag,
+                    binding => binding.Type == BindingType.Variable,
                     binding => binding.BindingSources[0].ObjectFullName).ConfigureAwait(true);
 
             // Collects variables whose existing alarm count of this record type has reached the
@@ -574,7 +575,7 @@ namespace Bellero.Modules.AlarmManagement.ViewModels.Editors
             // derived from them. Alarm changes refresh only when this view is not focused, because
             // edits made in the focused view are already applied to it.
             if (args.ObjectTypes.Contains(ObjectType.AlarmGroup) ||
-                args.ObjectTypes.Contains(ObjectType.Tag) ||
+                args.ObjectTypes.Contains(ObjectType.Variable) ||
                 args.ObjectTypes.Contains(ObjectType.Variable) ||
                 (!IsFocusedView && args.ObjectTypes.Contains(ObjectType.AlarmObject)))
             {
