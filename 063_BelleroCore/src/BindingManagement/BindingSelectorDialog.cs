@@ -45,13 +45,13 @@ namespace Bellero.Core.BindingManagement
         public BindingSelectorDialogOptions(BindingType bindingType, ObjectType targetObjectType, string targetSubType, string targetPropertyName, StoreInfo storeInfo, Guid? targetObjectId = null)
             : this(bindingType, storeInfo)
         {
-            TargetObjectType = targetObjectType;
+            TargetType = targetObjectType;
             TargetSubType = targetSubType;
             TargetPropertyName = targetPropertyName;
             TargetObjectId = targetObjectId;
         }
 
-        public ObjectType TargetObjectType { get; }
+        public ObjectType TargetType { get; }
 
         public string TargetSubType { get; }
 

@@ -74,6 +74,8 @@ namespace Domain.Core.BindingSystem
 
         public string BindingText { get; set; }
 
+        public BindingType Type => BindingType;
+
         /// <summary>The objects the binding reads, in the order its text names them.</summary>
         public IList<BindingSource> BindingSources { get; set; } = new List<BindingSource>();
     }

@@ -85,10 +85,10 @@ namespace Domain.Core.Common
             AddSingleton<SystemArchitecture.ITargetProvider, SystemArchitecture.TargetProvider>(p => p.GetService<SystemArchitecture.TargetProvider>());
             AddSingleton<LanguageManagement.IFontInfoProvider, LanguageManagement.FontInfoProvider>();
             AddSingleton<SystemArchitecture.ISupportedTargetProvider, SystemArchitecture.TargetProvider>(p => p.GetService<SystemArchitecture.TargetProvider>());
-            AddSingleton<BindingSystem.IBindingService, BindingSystem.BindingService>();
-            AddSingleton<BindingSystem.IBindingTextParser, BindingSystem.BindingTextParser>();
-            AddSingleton<PropertySystem.IEnumDefinitionStore, PropertySystem.EnumDefinitionStore>(_ => new PropertySystem.EnumDefinitionStore(new[] { ConverterManagement.ConverterKinds.Definition }));
             AddSingleton<ScreenDesign.IScreenDesignService, ScreenDesign.ScreenDesignService>();
+            AddSingleton<BindingSystem.IBindingTextParser, BindingSystem.BindingTextParser>();
+            AddSingleton<BindingSystem.IBindingService, BindingSystem.BindingService>();
+            AddSingleton<PropertySystem.IEnumDefinitionStore, PropertySystem.EnumDefinitionStore>(_ => new PropertySystem.EnumDefinitionStore(new[] { ConverterManagement.ConverterKinds.Definition }));
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>
