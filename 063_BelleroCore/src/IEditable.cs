@@ -101,6 +101,9 @@ namespace Bellero.Core.TabManagement
 
         /// <summary>The current objects that the infos name.</summary>
         Task<IList<PropertyObject>> GetPropertyObjectsAsync(IList<ObjectInfo> objectInfo, CancellationToken cancellationToken = default);
+
+        /// <summary>Whether every object of <paramref name="ids"/> of the kind <paramref name="objectType"/> is still in the editor's store.</summary>
+        Task<bool> DoesObjectsExistAsync(ObjectType objectType, IList<Guid> ids);
     }
 
     /// <summary>A view that shows localized texts and must refresh them when the application language changes.</summary>

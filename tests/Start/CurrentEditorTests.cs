@@ -72,6 +72,8 @@ namespace Bellero.Tests.Start
 
             public Task<System.Collections.Generic.IList<Domain.Core.PropertySystem.PropertyObject>> GetPropertyObjectsAsync(System.Collections.Generic.IList<ObjectInfo> objectInfo, System.Threading.CancellationToken cancellationToken = default) =>
                 Task.FromResult<System.Collections.Generic.IList<Domain.Core.PropertySystem.PropertyObject>>(new System.Collections.Generic.List<Domain.Core.PropertySystem.PropertyObject>());
+
+            public Task<bool> DoesObjectsExistAsync(ObjectType objectType, System.Collections.Generic.IList<Guid> ids) => Task.FromResult(false);
         }
     }
 }

@@ -59,7 +59,7 @@ namespace Domain.Core.Common
         /// <summary>The value as invariant text; null gives an empty text.</summary>
         public static string ConvertToString(this object value) => value == null ? string.Empty : Convert.ToString(value, CultureInfo.InvariantCulture);
 
-        public static T? TryConvertToNumber<T>(object value) where T : struct => TryConvert<T>(value, out var result) ? result : (T?)null;
+        public static T? TryConvertToNumber<T>(this object value) where T : struct => TryConvert<T>(value, out var result) ? result : (T?)null;
 
         public static bool? TryConvertToBool(object value) => TryConvert<bool>(value, out var result) ? result : (bool?)null;
 

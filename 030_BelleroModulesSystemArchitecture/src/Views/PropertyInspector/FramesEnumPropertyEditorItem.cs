@@ -21,7 +21,6 @@ namespace Bellero.Modules.SystemArchitecture.Views.PropertyInspector
     using Domain.Core.Common;
     using Domain.Core.PropertySystem;
     using Domain.Core.SystemArchitecture;
-    using Domain.Core.Validation;
 
     using Prism.Events;
 
