@@ -33,11 +33,11 @@ namespace Bellero.Modules.Variables
         private const string CyclicCheckError = "ERROR_MESSAGE_CROSS_REFERENCE";
         private const string InvalidDataType = "FEEDBACKZONE_INVALID_DATATYPE";
 
-        public static string GetLocalizedText(string keyName, string assemblyName = "Bellero.Variable.Localization")
+        public static string GetLocalizedText(string keyName, string resourceFileKey = "Bellero.Variable.Localization")
         {
             // A null key returns null instead of reaching the text provider, so callers can pass
             // an optional key straight through.
-            return keyName is null ? null : LocalizationTextProvider.Default.GetLocalizedText(assemblyName, keyName);
+            return keyName is null ? null : LocalizationTextProvider.Default.GetLocalizedText(resourceFileKey, keyName);
         }
 
         /// <summary>

@@ -8,14 +8,14 @@ namespace Bellero.Modules.Variables.ViewModels
     /// </summary>
     public class FolderIdentifier
     {
-        public FolderIdentifier(Guid? folderId, IList<Guid> childIds)
+        public FolderIdentifier(Guid folderId, IList<Guid> childIds)
         {
             FolderId = folderId;
             ChildIds = childIds ?? new List<Guid>();
         }
 
-        /// <summary>The folder; null for all variables.</summary>
-        public Guid? FolderId { get; }
+        /// <summary>The folder.</summary>
+        public Guid FolderId { get; }
 
         public IList<Guid> ChildIds { get; }
     }

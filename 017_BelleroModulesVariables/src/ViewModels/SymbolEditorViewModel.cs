@@ -50,7 +50,7 @@ namespace Bellero.Modules.Variables.ViewModels
             var appService = UiServiceProvider.Resolve<IDomainServiceProvider>().GetService<IAppEnvService>();
             // Each PropertyObject in the tree is wrapped by CreateVariableItem, so every row is a
             // SymbolItem.
-            PageSource = new HierarchicalItemsSourceProvider<PropertyObject, IVariableService>(StoreInfo, _serviceClientFactory, appService, CreateVariableItem, addFilterProvidedItems: true);
+            PageSource = new HierarchicalItemsSourceProvider<PropertyObject, IVariableService>(StoreInfo, _serviceClientFactory, appService, CreateVariableItem);
             SupportMultiSelectUpdate = true;
         }
 
@@ -75,11 +75,11 @@ namespace Bellero.Modules.Variables.ViewModels
         /// </summary>
         public override bool CanCopy() => false;
 
-        public override Task Delete(UndoableAction? undoableAction, CancellationToken cancellationToken = default) => Task.CompletedTask;
+        public override Task Delete(UndoableAction undoableAction, CancellationToken cancellationToken = default) => Task.CompletedTask;
 
         public override bool CanPaste(ClipboardInfo clipboardInfo) => false;
 
-        public override Task<BackupData?> Copy(UndoableAction? undoableAction, CancellationToken cancellationToken = default) => Task.FromResult<BackupData?>(null);
+        public override Task<BackupData> Copy(UndoableAction undoableAction, CancellationToken cancellationToken = default) => Task.FromResult<BackupData>(null);
 
         public override Task Paste(ClipboardInfo clipboardInfo, CancellationToken cancellationToken = default) => Task.CompletedTask;
 
@@ -211,14 +211,14 @@ namespace Bellero.Modules.Variables.ViewModels
 
             // A create and a delete in the same change both lead to one refresh; the early return
             // avoids a second request.
-            if (objectModifiedEventArgs.ChangeInfo.GetChanges(ChangeType.Create)?.Any(c => c.ObjectType == ObjectType.VariableFolder) == true)
+            if (objectModifiedEventArgs.ChangeInfo.GetChanges(ChangeType.Created)?.Any(c => c.ObjectType == ObjectType.VariableFolder) == true)
             {
-                PageSource.RequestRefresh(null, skipComparingFilter: true);
+                PageSource.RequestRefresh(null);
                 return Task.CompletedTask;
             }
             if (objectModifiedEventArgs.ChangeInfo.GetChanges(ChangeType.Delete)?.Any(c => c.ObjectType == ObjectType.VariableFolder) == true)
             {
-                PageSource.RequestRefresh(null, skipComparingFilter: true);
+                PageSource.RequestRefresh(null);
             }
 
             return Task.CompletedTask;
@@ -249,8 +249,7 @@ namespace Bellero.Modules.Variables.ViewModels
                     // the row.
                     int columnIndex = BaseGrid.GetColumnIndex(toSelect.PropertyFullName);
                     await SelectRowByUniqueId(toSelect.UniqueId, columnIndex, propertyName: toSelect.PropertyFullName).ConfigureAwait(true);
-                },
-                skipComparingFilter: true);
+                });
             return Task.CompletedTask;
         }
     }

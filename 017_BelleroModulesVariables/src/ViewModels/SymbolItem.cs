@@ -76,7 +76,7 @@ namespace Bellero.Modules.Variables.ViewModels
 		/// <summary>
 		/// Returns <c>true</c> if the <see cref="Variable"/> is not an array and its data type is not string.
 		/// </summary>
-		public bool IsInputRangeVisible => !(Variable?.IsArray == true) && !string.Equals(Variable?.DataType, nameof(VariableTypes.String), System.StringComparison.OrdinalIgnoreCase);
+		public bool IsInputRangeVisible => !(Variable?.IsArray == true) && !string.Equals(Variable?.DataType, nameof(VariableTypes.STRING), System.StringComparison.OrdinalIgnoreCase);
 
 		/// <summary>
 		/// Gets the initial value.
@@ -194,14 +194,14 @@ namespace Bellero.Modules.Variables.ViewModels
 			// initial value. Min and max appear only when InputRange is set on a numeric type.
 			var canShow = propertyName switch
 			{
-				nameof(VariableBase.IsArray) => !variable.ParentId.HasValue,
-				nameof(VariableBase.Dimension) => variable.IsArray,
-				nameof(VariableBase.Size) => !variable.IsArray && variable.DataType == VariableTypes.String.ToString(),
-				nameof(VariableBase.InputRange) => !variable.IsArray && IsNumericType(variable.DataType),
-				nameof(VariableBase.Min) => variable is { IsArray: false, InputRange: true } && IsNumericType(variable.DataType),
-				nameof(VariableBase.Max) => variable is { IsArray: false, InputRange: true } && IsNumericType(variable.DataType),
-				nameof(VariableBase.Value) => !variable.IsArray,
-				nameof(VariableBase.InitialValue) => !variable.IsArray,
+				nameof(Variable.IsArray) => !variable.ParentId.HasValue,
+				nameof(Variable.Dimension) => variable.IsArray,
+				nameof(Variable.Size) => !variable.IsArray && variable.DataType == VariableTypes.STRING.ToString(),
+				nameof(Variable.InputRange) => !variable.IsArray && IsNumericType(variable.DataType),
+				nameof(Variable.Min) => variable is { IsArray: false, InputRange: true } && IsNumericType(variable.DataType),
+				nameof(Variable.Max) => variable is { IsArray: false, InputRange: true } && IsNumericType(variable.DataType),
+				nameof(Variable.Value) => !variable.IsArray,
+				nameof(Variable.InitialValue) => !variable.IsArray,
 				_ => true,
 			};
 
@@ -222,7 +222,7 @@ namespace Bellero.Modules.Variables.ViewModels
 			// Numeric means the parsed enum lies from Byte through LReal, both ends included. This
 			// rests on the declaration order of VariableTypes, so inserting a member into that
 			// range changes the result. A type name that does not parse counts as not numeric.
-			return dataType.TryParseToEnum<VariableTypes>(out var enumValue) && enumValue >= VariableTypes.Byte && enumValue <= VariableTypes.LReal;
+			return dataType.TryParseToEnum<VariableTypes>(out var enumValue) && enumValue >= VariableTypes.BYTE && enumValue <= VariableTypes.LREAL;
 		}
 
 		/// <summary>

@@ -166,7 +166,7 @@ namespace Bellero.Modules.Variables.ViewModels
             try
             {
                 var importProgress = new ProgressReporter(ImportExportReportProgress);
-                string dialogTitle = LocalizationTextProvider.Default.GetLocalizedText(resourceFileKey: "Bellero.Variable.Localization", "TXT_VARIABLE_IMPORT_PROGRESS_TITLE");
+                string dialogTitle = LocalizationTextProvider.Default.GetLocalizedText("Bellero.Variable.Localization", "TXT_VARIABLE_IMPORT_PROGRESS_TITLE");
                 var importInfo = new ImportInfoParams(ImportOption.Import, objectType: ObjectType.Variable);
                 var importDialogContext = ApplicationService.DialogService.ShowImportFileDialog(dialogTitle, importInfo);
 
@@ -230,7 +230,7 @@ namespace Bellero.Modules.Variables.ViewModels
             return _progressService.StartProgress(
                                 VariableUiHelper.GetLocalizedText(titleKey, resourceFileKey: "Bellero.Variable.Localization"),
                                 (localizeMessage) ? VariableUiHelper.GetLocalizedText(message, resourceFileKey: "Bellero.Variable.Localization") : message,
-                                supportCancel: true);
+                                canClose: true);
         }
 
         private void ShowImportResultDialog(ImportResult result)
@@ -246,8 +246,8 @@ namespace Bellero.Modules.Variables.ViewModels
                 new VariableImportMessageViewModel(viewModel, result),
                 new DialogOptions
                 {
-                    DialogTitle = LocalizationTextProvider.Default.GetLocalizedText(resourceFileKey: "Bellero.Variable.Localization", textKey: "TBL_IMPORT_LABEL") + " " +
-                                  LocalizationTextProvider.Default.GetLocalizedText(resourceFileKey: "Bellero.Variable.Localization", textKey: "TXT_SUMMARY"),
+                    DialogTitle = LocalizationTextProvider.Default.GetLocalizedText("Bellero.Variable.Localization", "TBL_IMPORT_LABEL") + " " +
+                                  LocalizationTextProvider.Default.GetLocalizedText("Bellero.Variable.Localization", "TXT_SUMMARY"),
                     ShowOkButton = false,
                     ShowCancelButton = false,
                     SizeToContent = SizeToContent.WidthAndHeight,
@@ -259,14 +259,14 @@ namespace Bellero.Modules.Variables.ViewModels
         {
             var exportTitle = LocalizationTextProvider.Default.GetLocalizedText("Bellero.Variable.Localization", "EXPORT_VARIABLES_TO");
             var progress = new ProgressReporter(ImportExportReportProgress);
-            var exportDialogContext = ApplicationService.DialogService.ShowExportFileDialog(exportTitle, "Variable", allowMultipleExport: false);
+            var exportDialogContext = ApplicationService.DialogService.ShowExportFileDialog(exportTitle, "Variable");
 
             if (exportDialogContext.DialogResult == true)
             {
                 try
                 {
                     // The progress is always ended in finally, even if the export throws.
-                    ApplicationService.ProgressService.StartProgress(exportTitle, isIndeterminate: false);
+                    ApplicationService.ProgressService.StartProgress(exportTitle, indeterminate: false);
 
                     var result = await Service.Export(new ExportParams(exportDialogContext.Destination) { Separator = exportDialogContext.Delimiter }, progress).ConfigureAwait(continueOnCapturedContext: true);
 
@@ -354,7 +354,7 @@ namespace Bellero.Modules.Variables.ViewModels
             }
         }
 
-        public sealed override string DisplayName => LocalizationTextProvider.Default.GetLocalizedText(resourceFileKey: "Bellero.Variable.Localization", textKey: "TXT_VARIABLES_UNIVERSE");
+        public sealed override string DisplayName => LocalizationTextProvider.Default.GetLocalizedText("Bellero.Variable.Localization", "TXT_VARIABLES_UNIVERSE");
 
         public System.Collections.Generic.IList<string> SupportedVariableTypes { get; private set; }
 
@@ -374,7 +374,7 @@ namespace Bellero.Modules.Variables.ViewModels
             // or null if DInt is not offered.
             if (SelectedVariableType == null || (SupportedVariableTypes != null && SupportedVariableTypes.All(variableType => variableType != SelectedVariableType)))
             {
-                SelectedVariableType = SupportedVariableTypes?.FirstOrDefault(v => v == VariableTypes.DInt.ToString());
+                SelectedVariableType = SupportedVariableTypes?.FirstOrDefault(v => v == VariableTypes.DINT.ToString());
             }
         }
 
@@ -442,8 +442,8 @@ namespace Bellero.Modules.Variables.ViewModels
 
             var itemToAdd = CreateNewItemToAdd();
 
-            string progressMessage = LocalizationTextProvider.Default.GetLocalizedText(resourceFileKey: "Bellero.Main.Localization", textKey: "BTN_ADD_LABEL");
-            await ExecuteUndoableCommand(new VariablePasteCommand(Service, new[] { itemToAdd }, new VariableBackupData(Service, null, false), _folder, UndoableAction.Add),
+            string progressMessage = LocalizationTextProvider.Default.GetLocalizedText("Bellero.Main.Localization", "BTN_ADD_LABEL");
+            await ExecuteUndoableCommand(new VariablePasteCommand(Service, new[] { itemToAdd }, new VariableBackupData(Service, null, false), _folder, UndoableAction.Add, updateSelectionAfterAdd: true),
                 showProgress: true, progressMessage).ConfigureAwait(true);
         }
 
@@ -539,7 +539,7 @@ namespace Bellero.Modules.Variables.ViewModels
             var parentIds = new System.Collections.Generic.List<Guid>();
             foreach (var selectedIndex in SelectedRanges.Enumerate())
             {
-                var gridItem = GetItemByIndex(selectedIndex);
+                var gridItem = GetItemByIndex(selectedIndex) as GridViewItem;
                 // One unloaded row makes the whole grid-based result unreliable, so an empty list
                 // is returned and the caller falls back to the service query.
                 if (gridItem == null)
@@ -591,8 +591,8 @@ namespace Bellero.Modules.Variables.ViewModels
                 poutParameterName = nameIdPair.Name;
             }
 
-            string progressMessage = LocalizationTextProvider.Default.GetLocalizedText(resourceFileKey: "Bellero.Main.Localization",
-                textKey: undoableAction == UndoableAction.Cut ? "BTN_CUT_LABEL" : "BTN_DELETE_LABEL");
+            string progressMessage = LocalizationTextProvider.Default.GetLocalizedText("Bellero.Main.Localization",
+                undoableAction == UndoableAction.Cut ? "BTN_CUT_LABEL" : "BTN_DELETE_LABEL");
 
             await ExecuteUndoableCommand(new VariableDeleteCommand(Service, new VariableBackupData(Service, ids, false), poutParameterName, _folder, undoableAction),
                     showProgress: true, progressMessage).ConfigureAwait(true);
@@ -758,7 +758,7 @@ namespace Bellero.Modules.Variables.ViewModels
 
         private VariableUpdateByBackupCommand CreateUpdateByBackupCommand(ApplyPatchParams setValueParams, IList<PatchInfo> patchInfos)
         {
-            var backupData = new VariableBackupData(Service, setValueParams.Objects.Select(x => x.UniqueId).ToList(), digClientChildVar: false);
+            var backupData = new VariableBackupData(Service, setValueParams.Objects.Select(x => x.UniqueId).ToList(), false);
             return new VariableUpdateByBackupCommand(setValueParams, GetPatchFactory(), patchInfos, Service, backupData, _folder, _propertyDefinitionStore);
         }
 
@@ -772,11 +772,11 @@ namespace Bellero.Modules.Variables.ViewModels
 
             // String gets size 32, WString gets size 5, and every other type gets size 0; the
             // initial value is reset to the new type's default too.
-            if (newDataTypeValue.ToString() == VariableTypes.String.ToString())
+            if (newDataTypeValue.ToString() == VariableTypes.STRING.ToString())
             {
                 patch.Add(PatchPropertyInfo.Create(model, PropertyNames.Variable.Size, 32));
             }
-            else if (newDataTypeValue.ToString() == VariableTypes.WString.ToString())
+            else if (newDataTypeValue.ToString() == VariableTypes.WSTRING.ToString())
             {
                 patch.Add(PatchPropertyInfo.Create(model, PropertyNames.Variable.Size, 5));
             }
@@ -800,7 +800,7 @@ namespace Bellero.Modules.Variables.ViewModels
             VariableTypes variableType = default;
             // Min and max are set to the type's range only when the input range is enabled and the
             // data type parses to VariableTypes; otherwise both are cleared to null.
-            if ((bool)inputRangeVal && model.DataType.TryParseToEnum<VariableTypes>(ref variableType))
+            if ((bool)inputRangeVal && model.DataType.TryParseToEnum<VariableTypes>(out variableType))
             {
                 minValue = VariableHelper.GetMinValue(variableType);
                 maxValue = VariableHelper.GetMaxValue(variableType);
@@ -840,7 +840,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 {
                     // Only defined dataset-variable bindings are collected, so the variables they
                     // refer to can go into the clipboard with the copy.
-                    globalBindings.AddRange(bindingsToCheck.Where(y => y.BindingType == BindingType.DatasetVariable && !y.IsUndefined));
+                    globalBindings.AddRange(bindingsToCheck.Where(y => y.BindingType == BindingType.Variable && !y.IsUndefined));
                 }
             }, cancellationToken: cancellationToken).ConfigureAwait(true);
 
@@ -931,8 +931,8 @@ namespace Bellero.Modules.Variables.ViewModels
                 }
             }
 
-            var progressMessage = LocalizationTextProvider.Default.GetLocalizedText(resourceFileKey: "Bellero.Main.Localization", textKey: "PASTE");
-            await ExecuteUndoableCommand(new VariablePasteCommand(Service, variables, new VariableBackupData(Service, null, false), _folder, UndoableAction.Paste),
+            var progressMessage = LocalizationTextProvider.Default.GetLocalizedText("Bellero.Main.Localization", "PASTE");
+            await ExecuteUndoableCommand(new VariablePasteCommand(Service, variables, new VariableBackupData(Service, null, false), _folder, UndoableAction.Paste, updateSelectionAfterAdd: false),
                             showProgress: true, progressMessage).ConfigureAwait(true);
 
         }
@@ -943,7 +943,7 @@ namespace Bellero.Modules.Variables.ViewModels
         {
             PrepareForPaste(variables, pastToCurrentFolder);
 
-            return ExecuteUndoableCommand(new VariablePasteCommand(Service, variables, new VariableBackupData(Service, null, false), _folder, UndoableAction.Paste),
+            return ExecuteUndoableCommand(new VariablePasteCommand(Service, variables, new VariableBackupData(Service, null, false), _folder, UndoableAction.Paste, updateSelectionAfterAdd: false),
                             showProgress, progressMessage);
         }
 
@@ -1015,7 +1015,7 @@ namespace Bellero.Modules.Variables.ViewModels
 
             // The "NONE" key is dropped so that only real primitive data types count toward the
             // limit.
-            var primitiveTypes = VariableDataTypeMapper.Mapper.Keys.Where(k => k != "NONE").ToList();
+            var primitiveTypes = Bellero.Utilities.VariableDataTypeMapper.Mapper.Keys.Where(k => k != "NONE").ToList();
             var variableToDup = await Service
                            .GetByFilterAsync<Variable, Guid>(v => v.ParentId == null && !v.IsArray && selectedIds.Contains(v.UniqueId) && primitiveTypes.Contains(v.DataType),
                             v => v.UniqueId, cancellationToken).ToHashSetAsync(cancellationToken).ConfigureAwait(true);
@@ -1145,7 +1145,7 @@ namespace Bellero.Modules.Variables.ViewModels
                         return value;
                     }
 
-                    return GetSpecificBindingValue(BindingType.ExternalVariable, value is BindingValue v ? v.BindingText : value?.ToString());
+                    return GetSpecificBindingValue(BindingType.VariableDevice, value is BindingValue v ? v.BindingText : value?.ToString());
             }
             return value;
         }

@@ -71,7 +71,7 @@ namespace Bellero.Modules.Variables.ViewModels
         public override string DisplayName => LocalizationTextProvider.Default.GetLocalizedText("Bellero.Variable.Localization", "TXT_VARIABLES_UNIVERSE");
 
         /// <inheritdoc />
-        public override string IconName => nameof(IconResource.Variables);
+        public override string IconName => "Variables";
 
         /// <inheritdoc />
         public override IList<ExplorerItemBase> Children => _children;
@@ -742,7 +742,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 await VariableUiHelper.HandleApplicationLimitAsync(
                     async () =>
                     {
-                        await VariableService.DeleteByIdsAsync<VariableFolder>(folderExplorerItems.Keys.ToList(), cancellationToken: cancellationToken).ConfigureAwait(true);
+                        await VariableService.DeleteByIdsAsync<VariableFolder>(folderExplorerItems.Keys.ToList(), cancelToken: cancellationToken).ConfigureAwait(true);
                         return true;
                     }).ConfigureAwait(true);
             }

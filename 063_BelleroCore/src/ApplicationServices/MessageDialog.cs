@@ -103,7 +103,7 @@ namespace Bellero.Core.ApplicationServices
             ShowDeleteConfirmationDialog(messageDialogService, "MSG_CONFIRMATION_LABEL", "MSG_DELETE_LABEL", "Bellero.Main.Localization");
 
         /// <summary>Asks the user to confirm a delete with the texts <paramref name="titleKey"/> and <paramref name="captionKey"/> of <paramref name="localizationAssembly"/>.</summary>
-        public static TabManagement.OperationContext ShowDeleteConfirmationDialog(IMessageDialogService messageDialogService, string titleKey, string captionKey, string localizationAssembly)
+        public static TabManagement.OperationContext ShowDeleteConfirmationDialog(this IMessageDialogService messageDialogService, string titleKey, string captionKey, string localizationAssembly)
         {
             var result = messageDialogService.ShowMessageDialog(new MessageDialogInfo
             {
@@ -119,5 +119,9 @@ namespace Bellero.Core.ApplicationServices
         /// <summary>Shows <paramref name="message"/> with an OK button and <paramref name="image"/>.</summary>
         public static void ShowErrorMessageDialog(IMessageDialogService messageDialogService, string message, MessageDialogImage image) =>
             messageDialogService.ShowMessageDialog(new MessageDialogInfo { Message = message, Image = image, DialogButtons = MessageDialogButtonGroup.OK });
+
+        /// <summary>Shows <paramref name="message"/> with an OK button and the error image.</summary>
+        public static void ShowErrorMessageDialog(IMessageDialogService messageDialogService, string message) =>
+            ShowErrorMessageDialog(messageDialogService, message, MessageDialogImage.Error);
     }
 }

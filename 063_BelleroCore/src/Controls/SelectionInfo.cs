@@ -14,5 +14,18 @@ namespace Bellero.Core.Controls
         public int ColIndex { get; set; } = -1;
 
         public bool EditEnable { get; set; }
+
+        /// <summary>Selects the rows of <paramref name="ranges"/> again (after the rows were read anew).</summary>
+        public SelectionInfo(Bellero.ThemesShared.Controls.RangeCollection ranges)
+            : this(-1)
+        {
+            Ranges = ranges;
+        }
+
+        /// <summary>The rows to select; null when <see cref="RowIndex"/> names the row.</summary>
+        public Bellero.ThemesShared.Controls.RangeCollection Ranges { get; }
+
+        /// <summary>Whether the grid takes the keyboard focus as it selects.</summary>
+        public bool ShouldFocus { get; set; } = true;
     }
 }

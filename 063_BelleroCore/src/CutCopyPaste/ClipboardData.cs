@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Bellero.Core.CutCopyPaste
 {
     /// <summary>What an editor copies: the data it can paste back later.</summary>
@@ -26,6 +28,9 @@ namespace Bellero.Core.CutCopyPaste
 
         /// <summary>The file the copied objects were written to; a paste reads them back from it.</summary>
         public string ClipboardFilePath { get; set; }
+
+        /// <summary>The files the objects copied with <see cref="ClipboardFilePath"/>'s were written to, one per kind of object.</summary>
+        public IDictionary<Domain.Core.Common.ObjectType, string> ManifoldClipboardFilePaths { get; } = new Dictionary<Domain.Core.Common.ObjectType, string>();
     }
 
     /// <summary>An editor whose insert commands also depend on the clipboard.</summary>

@@ -19,6 +19,7 @@ namespace Bellero.Core.DataVirtualization
         where TService : class, IServiceBase
     {
         private readonly HashSet<Guid> _expandedIds = new HashSet<Guid>();
+        private readonly HashSet<Guid> _expandedWithChildrenIds = new HashSet<Guid>();
 
         public HierarchicalItemsSourceProvider(StoreInfo storeInfo, IServiceClientFactory serviceClientFactory, IAppEnvService appEnvService, Func<T, GridViewItem> createItem, bool showValidationErrors = false)
             : base(storeInfo, serviceClientFactory, appEnvService, createItem, showValidationErrors)
@@ -34,17 +35,25 @@ namespace Bellero.Core.DataVirtualization
         /// <summary>The row of <paramref name="id"/> shows its children after the next refresh.</summary>
         public void AddItemToExpand(Guid id) => _expandedIds.Add(id);
 
-        /// <summary>Expands the rows of <paramref name="ids"/> (after collapsing all, when <paramref name="clearExisting"/>), reads the rows again and runs <paramref name="postAction"/>.</summary>
-        public void MarkItemsExpanded(IEnumerable<Guid> ids, Action postAction, bool clearExisting = false, bool refresh = true)
+        /// <summary>
+        /// Expands the rows of <paramref name="ids"/> (after collapsing all, when <paramref name="clearExisting"/>; with every row below
+        /// them, when <paramref name="markChildrenExpanded"/>), reads the rows again and runs <paramref name="postAction"/>.
+        /// </summary>
+        public void MarkItemsExpanded(IEnumerable<Guid> ids, Action postAction, bool clearExisting = false, bool refresh = true, bool markChildrenExpanded = false)
         {
             if (clearExisting)
             {
                 _expandedIds.Clear();
+                _expandedWithChildrenIds.Clear();
             }
 
             foreach (var id in ids ?? Enumerable.Empty<Guid>())
             {
                 _expandedIds.Add(id);
+                if (markChildrenExpanded)
+                {
+                    _expandedWithChildrenIds.Add(id);
+                }
             }
 
             if (refresh)
@@ -61,6 +70,7 @@ namespace Bellero.Core.DataVirtualization
         public void MarkAllItemsCollapsed(Action postAction = null)
         {
             _expandedIds.Clear();
+            _expandedWithChildrenIds.Clear();
             RequestRefresh(postAction);
         }
 
@@ -83,20 +93,20 @@ namespace Bellero.Core.DataVirtualization
             var visible = new List<GridViewItem>();
             foreach (var row in rows.Where(r => !(r is IHierarchicalRow h) || !h.ParentId.HasValue || !ids.Contains(h.ParentId.Value) || InvisibleParentIds.Contains(h.ParentId.Value)))
             {
-                AddWithChildren(row, children, visible);
+                AddWithChildren(row, children, visible, false);
             }
 
             return visible;
         }
 
-        private void AddWithChildren(GridViewItem row, ILookup<Guid, IHierarchicalRow> children, List<GridViewItem> visible)
+        private void AddWithChildren(GridViewItem row, ILookup<Guid, IHierarchicalRow> children, List<GridViewItem> visible, bool expandedAbove)
         {
             visible.Add(row);
-            if (_expandedIds.Contains(row.UniqueId))
+            if (expandedAbove || _expandedIds.Contains(row.UniqueId))
             {
                 foreach (var child in children[row.UniqueId].OfType<GridViewItem>())
                 {
-                    AddWithChildren(child, children, visible);
+                    AddWithChildren(child, children, visible, expandedAbove || _expandedWithChildrenIds.Contains(row.UniqueId));
                 }
             }
         }

@@ -38,6 +38,15 @@ namespace Bellero.Core.ExplorerManagement
 
         private bool _isExpanded;
 
+        /// <summary>Whether the item is selected in the tree.</summary>
+        public bool IsSelected
+        {
+            get => _isSelected;
+            set => SetProperty(ref _isSelected, value);
+        }
+
+        private bool _isSelected;
+
         /// <summary>Whether the user may drag the item to another place of the tree.</summary>
         public virtual bool CanDrag() => true;
 

@@ -107,6 +107,30 @@ namespace Bellero.Core.TabManagement
             get => _validationItems;
             set => SetProperty(ref _validationItems, value);
         }
+
+        /// <summary>The gravest level of the findings on <paramref name="propertyName"/> (on the whole object for null); Information when there are none.</summary>
+        public virtual Domain.Core.ValidationSystem.ErrorLevel GetPropertyErrorLevel(string propertyName)
+        {
+            var levels = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(GetErrorsOverride(propertyName), e => e.ErrorLevel));
+            return levels.Contains(Domain.Core.ValidationSystem.ErrorLevel.Fatal) || levels.Contains(Domain.Core.ValidationSystem.ErrorLevel.Error)
+                ? Domain.Core.ValidationSystem.ErrorLevel.Error
+                : levels.Contains(Domain.Core.ValidationSystem.ErrorLevel.Warning) || levels.Contains(Domain.Core.ValidationSystem.ErrorLevel.SecurityWarning)
+                    ? Domain.Core.ValidationSystem.ErrorLevel.Warning
+                    : Domain.Core.ValidationSystem.ErrorLevel.Information;
+        }
+
+        /// <summary>The findings on <paramref name="propertyName"/>; all of the object's for null.</summary>
+        protected virtual System.Collections.Generic.IEnumerable<Domain.Core.ValidationSystem.ValidationModel> GetErrorsOverride(string propertyName)
+        {
+            if (ValidationItems == null)
+            {
+                return System.Linq.Enumerable.Empty<Domain.Core.ValidationSystem.ValidationModel>();
+            }
+
+            return propertyName == null
+                ? System.Linq.Enumerable.SelectMany(ValidationItems.Values, v => v)
+                : ValidationItems.TryGetValue(propertyName, out var models) ? models : System.Linq.Enumerable.Empty<Domain.Core.ValidationSystem.ValidationModel>();
+        }
     }
 
     /// <summary>A grid row over a property object of type <typeparamref name="T"/>.</summary>

@@ -33,7 +33,7 @@ namespace Bellero.Core.ViewManagement
         public IList<ViewCompositionKey> OnDemandLoadViewCompositionKeys { get; } = new List<ViewCompositionKey>();
 
         /// <summary>The views created per object.</summary>
-        public IList<ViewCompositionKey> DynamicLoadViewCompositionKeys { get; } = new List<ViewCompositionKey>();
+        public IList<DynamicViewCompositionKey> DynamicLoadViewCompositionKeys { get; } = new List<DynamicViewCompositionKey>();
 
         /// <summary>Adds the view keys that the module's type register lists, each to the list it names.</summary>
         internal void AddViewCompositionKeys(IEnumerable<(string List, string ViewKey, string ViewModelKey, string RegionName)> viewCompositionKeys)

@@ -27,7 +27,20 @@ namespace Domain.Core.BindingSystem
         Table,
         TableColumn,
         Qrcode,
-        Language
+        Language,
+
+        /// <summary>A value named by its text (a scan rate by its name).</summary>
+        Explicit,
+
+        /// <summary>A variable's address on its device.</summary>
+        VariableDevice,
+
+        /// <summary>A variable's link to a symbol of a PLC's symbol file.</summary>
+        Symbol,
+
+        /// <summary>A property of the object that holds the binding, and the property it is read from.</summary>
+        PropertyBinding,
+        PropertyBindingSource
     }
 
     /// <summary>The property of an object that a binding sets.</summary>

@@ -30,7 +30,12 @@ namespace Domain.Core.Common
         Insert = New,
         UpdateBatch = Update,
         PropertyModified = Update,
-        PositionChanged = Update
+        PositionChanged = Update,
+        Addition = New,
+        Deletion = Delete,
+
+        /// <summary>Objects an import read from a file.</summary>
+        LoadedFromFile = New
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>

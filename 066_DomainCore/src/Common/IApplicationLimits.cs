@@ -8,5 +8,8 @@ namespace Domain.Core.Common
 
         /// <summary>The most elements an array variable or array type may have.</summary>
         int MaxArrayElements { get; }
+
+        /// <summary>The most variables the project may hold (the user's limit where one is set).</summary>
+        int GetVariableMaxLimit();
     }
 }

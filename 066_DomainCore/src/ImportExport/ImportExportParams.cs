@@ -65,6 +65,15 @@ namespace Domain.Core.ImportExport
 
         /// <summary>The import reads the file of a symbol link again.</summary>
         public bool IsSymbolUpdate { get; set; }
+
+        /// <summary>The device of the system project the symbols come from, in system mode ("root/child"); null otherwise.</summary>
+        public string SystemModeInfo { get; set; }
+
+        /// <summary>Asked for the container to read when the file holds several; returns the one picked.</summary>
+        public Func<IList<string>, string> SelectSymbolContainerCallback { get; set; }
+
+        /// <summary>The container of the file to read, once picked; null for the file as a whole.</summary>
+        public string SelectedContainer { get; set; }
     }
 
     /// <summary>The objects an import added, by kind, and those it left out, by the reason (a localization key).</summary>

@@ -43,5 +43,8 @@ namespace Domain.Core.PropertySystem
 
         /// <summary>The value shown while the binding has none (in the editor, and when its source cannot be read).</summary>
         public object FallbackValue { get; set; }
+
+        /// <summary>Whether the binding names nothing to read from.</summary>
+        public bool IsUndefined => string.IsNullOrWhiteSpace(BindingText);
     }
 }

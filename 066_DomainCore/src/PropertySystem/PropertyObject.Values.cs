@@ -36,6 +36,21 @@ namespace Domain.Core.PropertySystem
             var property = owner?.GetType().GetProperty(fullName.Substring(separator + 1));
             return property == null ? null : new SingleValueProperty(property.Name, property.PropertyType.Name, () => GetValue(fullName));
         }
+
+        /// <summary>The bound properties of the object and of its children: each property's name with its binding.</summary>
+        public IEnumerable<(string, BindingValue)> EnumerateAllBoundProperties()
+        {
+            foreach (var item in EnumerateSelfAndAllChildren())
+            {
+                foreach (var property in item.GetType().GetProperties())
+                {
+                    if (property.GetIndexParameters().Length == 0 && property.GetValue(item) is BindingValue binding)
+                    {
+                        yield return (property.Name, binding);
+                    }
+                }
+            }
+        }
     }
 
     /// <summary>A property holding one value (no member properties, no list).</summary>

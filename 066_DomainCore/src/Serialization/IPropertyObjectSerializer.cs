@@ -9,5 +9,21 @@ namespace Domain.Core.Serialization
     {
         /// <summary>The objects written to <paramref name="filePath"/>, read one by one as they are needed.</summary>
         IAsyncEnumerable<T> DeserializeAllNonBlockingAsync<T>(string filePath) where T : class;
+
+        /// <summary>The objects written to <paramref name="filePath"/>, read as <paramref name="options"/> say.</summary>
+        IAsyncEnumerable<T> DeserializeAllNonBlockingAsync<T>(string filePath, PropertyObjectDeserializationOptions options) where T : class;
+    }
+
+    /// <summary>How the objects of a file are read.</summary>
+    public class PropertyObjectDeserializationOptions
+    {
+        /// <summary>Whether an object written as another type is read as <see cref="TypeName"/> (a variable pasted as a local variable).</summary>
+        public bool ChangeType { get; set; }
+
+        /// <summary>The type the objects are read as when <see cref="ChangeType"/> is set.</summary>
+        public string TypeName { get; set; }
+
+        /// <summary>Whether the children of the objects are read with these options too.</summary>
+        public bool UseSameOptionsForChildren { get; set; }
     }
 }

@@ -6,4 +6,11 @@ namespace Domain.Core.SystemArchitecture
     public interface IDriverService : IServiceBase
     {
     }
+
+    public static class DriverServiceExtensions
+    {
+        /// <summary>The equipments named <paramref name="name"/>.</summary>
+        public static System.Collections.Generic.IAsyncEnumerable<Equipment> GetEquipmentByName(this IDriverService driverService, string name) =>
+            driverService.GetByFilterAsync<Equipment>(e => e.Name == name);
+    }
 }

@@ -71,6 +71,9 @@ namespace Domain.Core.ValidationSystem
 
         /// <summary>How many findings there are of each level.</summary>
         Task<IDictionary<ErrorLevel, int>> GetCountsByErrorTypeAsync(CancellationToken cancellationToken);
+
+        /// <summary>How many findings of <paramref name="storeInfo"/> meet <paramref name="predicate"/>.</summary>
+        Task<int> GetCountAsync(Func<ValidationModel, bool> predicate, StoreInfo storeInfo, CancellationToken cancellationToken = default);
     }
 
     /// <summary>Published when the validation findings changed; <see cref="IsInLineValidation"/> while the user still types.</summary>
@@ -157,6 +160,14 @@ namespace Domain.Core.ValidationSystem
         {
             var rows = AllFindings().Where(m => Matches(m, pageRequest.Filters)).Skip(pageRequest.Offset);
             return Task.FromResult<IList>((pageRequest.PageSize < 0 ? rows : rows.Take(pageRequest.PageSize)).ToList());
+        }
+
+        public Task<int> GetCountAsync(Func<ValidationModel, bool> predicate, StoreInfo storeInfo, CancellationToken cancellationToken = default)
+        {
+            lock (_findings)
+            {
+                return Task.FromResult(_findings.Where(f => Equals(f.Key.Item1, storeInfo)).SelectMany(f => f.Value.Values.SelectMany(m => m)).Count(predicate));
+            }
         }
 
         /// <summary>Every finding, the errors first.</summary>

@@ -74,7 +74,7 @@ namespace Domain.Core.VariableManagement
 
         public string DeviceAddress { get; set; }
 
-        public string ScanRate { get; set; }
+        public object ScanRate { get; set; }
 
         public object InitialValue { get; set; }
 
@@ -224,6 +224,11 @@ namespace Domain.Core.VariableManagement
     }
 
     /// <summary>A folder of variables.</summary>
+    /// <summary>The link of an equipment to a PLC's symbol file: the symbol folder its import made.</summary>
+    public class SymbolLink : VariableFolder
+    {
+    }
+
     public class VariableFolder : PropertyObject
     {
         public VariableFolder()

@@ -14,21 +14,18 @@ using Bellero.Core.Localization;
 using Bellero.Logging;
 using Bellero.Modules.Variables.Views;
 using Bellero.Shared.Extensions;
+using Bellero.Shared.Interfaces;
 using Bellero.UI.Shared.Common;
-using Bellero.UI.Shared.Exceptions;
 using Bellero.UI.Shared.Interfaces;
-using Bellero.UI.Shared.Resources;
-using Bellero.UI.Shared.Services;
 using Domain.Core.Common;
 using Domain.Core.ImportExport;
 using Domain.Core.PropertySystem;
 using Domain.Core.SystemArchitecture;
 using Domain.Core.VariableManagement;
 using Prism.Ioc;
-using SE.Swf.DeviceExplorer;
-using SE.Swf.DeviceExplorerUI.DataModel.Devices.BasesandDevicesforT2Topology;
 using SymbolSharing.SymbolSharingModule;
 using Exception = System.Exception;
+using Equipment = Domain.Core.SystemArchitecture.Equipment;
 
 namespace Bellero.Modules.Variables.ViewModels.Symbol
 {

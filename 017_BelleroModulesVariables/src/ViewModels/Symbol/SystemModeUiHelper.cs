@@ -1,8 +1,8 @@
 using Bellero.Core.ApplicationServices;
-using Bellero.Core.Extensions;
 using Bellero.Core.ImportExport;
 using Bellero.Core.Localization;
 using Bellero.Modules.Variables.Views;
+using Equipment = Domain.Core.SystemArchitecture.Equipment;
 using Bellero.UI.Shared.Common;
 using Bellero.UI.Shared.Helpers;
 using Domain.Core.SystemArchitecture;
