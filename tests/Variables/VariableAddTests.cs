@@ -6,7 +6,11 @@ namespace Bellero.Tests.Variables
     using System.Threading;
     using System.Threading.Tasks;
     using Bellero.Core;
+    using Bellero.Core.ApplicationServices;
+    using Bellero.Core.BindingManagement;
     using Bellero.Core.UndoRedo;
+    using Bellero.Main.Objects;
+    using Bellero.Main.Services;
     using Bellero.Modules.Variables;
     using Bellero.Modules.Variables.Shared;
     using Bellero.Modules.Variables.ViewModels;
@@ -22,8 +26,9 @@ namespace Bellero.Tests.Variables
 
     /// <summary>
     /// Job 1 of the variables module: the structure editor adds a structure, the array editor an array type of the
-    /// chosen element type, each as an undoable step; a variable is added by its name as the binding selector adds it,
-    /// and then its name is refused for another variable, as is a name that breaks the naming rules; the duplicate wizard's
+    /// chosen element type, each as an undoable step; the variable editor adds a variable of the chosen type and names it
+    /// by an edit of its name, and refuses that name to another variable it added (a name that breaks the naming rules
+    /// is refused too); the duplicate wizard's
     /// context makes copies of a variable under the next free names, which are added as one step; an L5X symbol file
     /// is imported as symbol variables (as the symbol link's toolbar imports it), its structure as a symbol data type.
     /// </summary>
@@ -35,6 +40,9 @@ namespace Bellero.Tests.Variables
         {
             var events = new EventManagerImpl(new Prism.Events.EventAggregator());
             var provider = DomainServicesTests.StartDesigner(events);
+            provider.RegisterSingleton<IBindingSelectorDialogManager, BindingSelectorDialogManager>();
+            provider.RegisterSingleton<IApplicationService, ApplicationService>();
+            provider.Register<IProgressService>(() => null);
             var project = DomainServicesTests.OpenProject(provider);
             var context = new ApplicationContext(events);
             context.SetCurrentEditor(new CurrentEditorTests.Editor(project));
@@ -55,13 +63,19 @@ namespace Bellero.Tests.Variables
             var array = Assert.Single(udts, t => t.IsUdtArray);
             Assert.Equal(new[] { "INT", "3" }, new[] { array.ElementTypeName, array.Dimension });
 
-            Assert.Null(await VariableAddAction.CanCreateVariableAsync(service, "Speed"));
-            var speed = VariableAddAction.CreateNewItemToAdd(domain.GetService<IPropertyObjectFactory>(), "Speed", "DINT");
-            await context.AddToUndoStack(new VariablePasteCommand(service, new[] { speed }, new VariableBackupData(service, null), null, UndoableAction.Add, false));
-
+            var editor = new VariableEditorViewModel(provider, domain, types);
+            editor.Activate(project);
+            editor.AddCommand.Execute("DINT");
+            Assert.True(SpinWait.SpinUntil(() => service.GetAllVariableCountAsync().Result == 1, 5000));
             var added = Assert.Single(await service.GetByFilterAsync<Variable>().ToListAsync());
-            Assert.Equal(new object[] { "Speed", "DINT", 0 }, new[] { added.Name, added.DataType, added.InitialValue });
-            Assert.NotNull(await VariableAddAction.CanCreateVariableAsync(service, "Speed"));
+            Assert.True(await context.AddToUndoStack(await editor.CreatePatchCommandAsync(ApplyPatchParams.Create(new PropertyObject[] { added }, "Name", "Speed"))));
+            editor.AddCommand.Execute("INT");
+            Assert.True(SpinWait.SpinUntil(() => service.GetAllVariableCountAsync().Result == 2, 5000));
+            var second = Assert.Single(await service.GetByFilterAsync<Variable>(v => v.Name != "Speed").ToListAsync());
+            Assert.False(await context.AddToUndoStack(await editor.CreatePatchCommandAsync(ApplyPatchParams.Create(new PropertyObject[] { second }, "Name", "Speed"))));
+
+            var variables = (await service.GetByFilterAsync<Variable>().ToListAsync()).OrderBy(v => v.DataType).ToList();
+            Assert.Equal(new object[] { "Speed", "DINT", 0, string.Empty, "INT" }, new[] { variables[0].Name, variables[0].DataType, variables[0].InitialValue, variables[1].Name, variables[1].DataType });
             Assert.NotNull(await VariableAddAction.CanCreateVariableAsync(service, "2nd"));
         }
 

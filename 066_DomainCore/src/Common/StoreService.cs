@@ -58,7 +58,7 @@ namespace Domain.Core.Common
                 return deleted;
             });
 
-        public Task<ChangeInfoCollection> ApplyPatchesAsync<T>(IList<IPatch<T>> patches, CancellationToken cancellationToken = default) where T : class =>
+        public virtual Task<ChangeInfoCollection> ApplyPatchesAsync<T>(IList<IPatch<T>> patches, CancellationToken cancellationToken = default) where T : class =>
             Change(patches, ChangeType.Update, (objects, patch) =>
             {
                 var target = objects.Find(o => o.UniqueId == patch.ObjectId) as T

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Domain.Core.Common;
+using Domain.Core.ValidationSystem;
 
 namespace Domain.Core.VariableManagement
 {
@@ -13,6 +14,24 @@ namespace Domain.Core.VariableManagement
         public VariableService(ProjectStore store, IDomainServiceProvider domainServiceProvider)
             : base(store, domainServiceProvider)
         {
+        }
+
+        /// <summary>Refuses (<see cref="InvalidNameException"/>) a variable's new name that breaks the naming rules or that another variable has.</summary>
+        public override Task<ChangeInfoCollection> ApplyPatchesAsync<T>(IList<IPatch<T>> patches, CancellationToken cancellationToken = default)
+        {
+            var renamed = patches.SelectMany(p => p.Replacements.Where(r => r.Key == nameof(Variable.Name)).Select(r => (p.ObjectId, Name: r.Value as string))).ToList();
+            var variables = Select<Variable>(v => v.ParentId == null);
+            foreach (var (objectId, name) in renamed.Where(r => variables.Any(v => v.UniqueId == r.ObjectId)))
+            {
+                if (NameValidationHelper.ValidateName(ObjectType.Variable, name).Any()
+                    || variables.Any(v => v.UniqueId != objectId && string.Equals(v.Name, name, StringComparison.Ordinal))
+                    || renamed.Count(r => r.Name == name) > 1)
+                {
+                    throw new InvalidNameException($"The variable name '{name}' is invalid or taken.");
+                }
+            }
+
+            return base.ApplyPatchesAsync(patches, cancellationToken);
         }
 
         public Task<int> GetAllVariableCountAsync(CancellationToken cancellationToken = default) =>
