@@ -31,6 +31,10 @@ namespace Domain.Core.Common
         UpdateBatch = Update,
         PropertyModified = Update,
         PositionChanged = Update,
+        PropertyChanged = Update,
+        AddChange = New,
+        DeleteChange = Delete,
+        UpdateChange = Update,
         Addition = New,
         Deletion = Delete,
 

@@ -6,10 +6,39 @@ namespace Domain.Core.Common
         /// <summary>The most USB barcode readers the target may have.</summary>
         int UsbBarCodeReader { get; }
 
+        /// <summary>The most graphic objects one screen may hold.</summary>
+        int ObjectPerScreen { get; }
+
+        /// <summary>The most content displays (popups) one screen may hold.</summary>
+        int Popups { get; }
+
+        /// <summary>The most file managers one screen may hold.</summary>
+        int FileManager { get; }
+
         /// <summary>The most elements an array variable or array type may have.</summary>
         int MaxArrayElements { get; }
 
-        /// <summary>The most variables the project may hold (the user's limit where one is set).</summary>
-        int GetVariableMaxLimit();
+        /// <summary>The limits of the target.</summary>
+        ApplicationLimitValues DefaultLimits { get; }
+
+        /// <summary>The limits the user set for the project; null while the target's hold.</summary>
+        ApplicationLimitValues UserDefinedLimits { get; }
+    }
+
+    /// <summary>One set of the project's count limits.</summary>
+    public class ApplicationLimitValues
+    {
+        /// <summary>The most ranges a range converter may have.</summary>
+        public int RangeConverter { get; set; }
+
+        /// <summary>The most variables the project may hold.</summary>
+        public int Variables { get; set; }
+    }
+
+    public static class ApplicationLimitsExtensions
+    {
+        /// <summary>The most variables the project may hold: the user's limit where one is set, else the target's.</summary>
+        public static int GetVariableMaxLimit(this IApplicationLimits applicationLimits) =>
+            (applicationLimits.UserDefinedLimits ?? applicationLimits.DefaultLimits).Variables;
     }
 }

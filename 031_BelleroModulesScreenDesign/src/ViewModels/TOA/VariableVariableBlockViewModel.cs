@@ -2,22 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using Bellero.DomainLayer.Events.ScreenDesign;
 using Bellero.DomainLayer.Helpers.ScreenDesign;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Services.Variable;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parsers;
-using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Semantics;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
 using Bellero.DomainLayer.Services.ScreenDesign;
-using Bellero.Modules.ScreenDesign.Cores;
 using Bellero.Modules.ScreenDesign.Models;
-using Bellero.Modules.ScreenDesign.Models.ScreenElement;
 using Bellero.SharedInterfaces.Extensions;
-using Bellero.Utilities.RX;
-using Bellero.Utilities.SysIO;
 using Microsoft.Practices.Prism.Commands;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
@@ -95,8 +89,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
                         return;
 
                     // 是否是使用間接變數指定方式
-                    var isAssignByIndirectVar = node.IsIndirectVariable();
-                    var variableId = Manager.GetVariableIdFromNode(node, isAssignByIndirectVar);
+                    var isAssignByIndirectVar = TOAHelper.IsIndirectVariable(node);
+                    var variableId = TOAHelper.GetVariableIdFromNode(Manager, node, isAssignByIndirectVar);
                     var folder = Model.Service?.VariableService?.FindFolderByName(stringValue);
                     var isFolderName = folder != null;
                     // A folder name that is found but not valid leaves Target and Property
