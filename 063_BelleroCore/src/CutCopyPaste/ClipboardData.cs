@@ -23,8 +23,8 @@ namespace Bellero.Core.CutCopyPaste
         /// <summary>The copied data: a <see cref="BackupData"/> or an <see cref="IManifoldBackupData"/>.</summary>
         public object Data { get; }
 
-        /// <summary>The copied objects' backup data; null when the clipboard holds data of several kinds.</summary>
-        public PropertyObjectBackupData ClipboardData => Data as PropertyObjectBackupData;
+        /// <summary>The copied objects' backup data (of data of several kinds, that of the objects copied themselves).</summary>
+        public PropertyObjectBackupData ClipboardData => Data as PropertyObjectBackupData ?? (Data as ManifoldBackupData)?.BackupData as PropertyObjectBackupData;
 
         /// <summary>The file the copied objects were written to; a paste reads them back from it.</summary>
         public string ClipboardFilePath { get; set; }

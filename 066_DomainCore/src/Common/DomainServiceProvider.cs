@@ -84,6 +84,7 @@ namespace Domain.Core.Common
             AddSingleton<BindingSystem.IBindingTextParser, BindingSystem.BindingTextParser>();
             AddSingleton<BindingSystem.IBindingService, BindingSystem.BindingService>();
             AddSingleton<PropertySystem.IEnumDefinitionStore, PropertySystem.EnumDefinitionStore>(_ => new PropertySystem.EnumDefinitionStore(new[] { ConverterManagement.ConverterKinds.Definition }));
+            AddSingleton<Serialization.IPropertyObjectSerializer, Serialization.PropertyObjectSerializer>();
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

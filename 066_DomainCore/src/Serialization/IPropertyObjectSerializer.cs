@@ -12,6 +12,9 @@ namespace Domain.Core.Serialization
 
         /// <summary>The objects written to <paramref name="filePath"/>, read as <paramref name="options"/> say.</summary>
         IAsyncEnumerable<T> DeserializeAllNonBlockingAsync<T>(string filePath, PropertyObjectDeserializationOptions options) where T : class;
+
+        /// <summary>Writes <paramref name="objects"/> to <paramref name="filePath"/>.</summary>
+        System.Threading.Tasks.Task SerializeAllAsync(IEnumerable<PropertySystem.PropertyObject> objects, string filePath);
     }
 
     /// <summary>How the objects of a file are read.</summary>
