@@ -1274,7 +1274,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 return Task.CompletedTask;
             }
 
-            // A deleted or file-loaded folder changes which rows belong here, so the grid is
+            // A deleted or added (as by a file import) folder changes which rows belong here, so the grid is
             // reloaded.
             if (objectModifiedEventArgs.ChangeInfo.GetChanges(ChangeType.Deleted)?.Any(c => c.ObjectType == ObjectType.VariableFolder) == true)
             {
@@ -1282,7 +1282,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 return Task.CompletedTask;
             }
 
-            if (objectModifiedEventArgs.ChangeInfo.GetChanges(ChangeType.LoadedFromFile)?.Any(c => c.ObjectType == ObjectType.VariableFolder) == true)
+            if (objectModifiedEventArgs.ChangeInfo.GetChanges(ChangeType.Added)?.Any(c => c.ObjectType == ObjectType.VariableFolder) == true)
             {
                 PageSource.RequestRefresh(postAction: null);
             }

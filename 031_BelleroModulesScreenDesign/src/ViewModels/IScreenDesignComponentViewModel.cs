@@ -4,17 +4,17 @@ using Bellero.Core.ViewManagement;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {
-    /// <summary>The view model that holds the components of one screen's document (the screen, its scripts, its local variables) and shows one at a time.</summary>
+    /// <summary>The container of a screen's views (design, local variables, scripts) that shows one of them at a time.</summary>
     public interface IParentContainerViewModel
     {
     }
 
-    /// <summary>A component of a screen's document: its container hands it the container and the screen before showing it, and shows the global tools it names.</summary>
+    /// <summary>A view of a screen shown in the screen's container: it learns its container and the screen it works on.</summary>
     public interface IScreenDesignComponentViewModel
     {
-        HashSet<GlobalView> ApplicableGlobalTools { get; }
-
         IParentContainerViewModel ParentContainerViewModel { get; set; }
+
+        HashSet<GlobalView> ApplicableGlobalTools { get; }
 
         void SetScreenUniqueId(Guid screenUniqueId);
     }

@@ -34,12 +34,7 @@ namespace Domain.Core.Common
         PropertyChanged = Update,
         AddChange = New,
         DeleteChange = Delete,
-        UpdateChange = Update,
-        Addition = New,
-        Deletion = Delete,
-
-        /// <summary>Objects an import read from a file.</summary>
-        LoadedFromFile = New
+        UpdateChange = Update
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>
