@@ -12,6 +12,7 @@ using System.Linq;
 using Microsoft.Practices.Unity;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
+using XmlHelper = Bellero.Infrastructure.Helpers.XmlHelper;
 
 namespace Bellero.Modules.Variables.ViewModels
 {
