@@ -6,7 +6,10 @@ namespace Bellero.SharedInterfaces
     public enum LocalizationType
     {
         DeviceXml,
-        ResourceFile
+        ResourceFile,
+
+        /// <summary>The text is not localized.</summary>
+        None
     }
 
     public static class StringConstants

@@ -15,6 +15,9 @@ namespace Bellero.DomainLayer.Interface
         None,
         StructList,
         Variable,
-        NotSupported
+        NotSupported,
+
+        /// <summary>A user-defined type whose members share one place in memory.</summary>
+        Union
     }
 }
