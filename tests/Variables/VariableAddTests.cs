@@ -9,12 +9,14 @@ namespace Bellero.Tests.Variables
     using Bellero.Core.ApplicationServices;
     using Bellero.Core.BindingManagement;
     using Bellero.Core.UndoRedo;
+    using Bellero.Core.ViewManagement;
     using Bellero.Main.Objects;
     using Bellero.Main.Services;
     using Bellero.Modules.Variables;
     using Bellero.Modules.Variables.Shared;
     using Bellero.Modules.Variables.ViewModels;
     using Bellero.Tests.DomainLayer;
+    using Bellero.Tests.Modules;
     using Bellero.Tests.Start;
     using Bellero.UI.Shared.Common;
     using global::Domain.Core.Common;
@@ -25,7 +27,7 @@ namespace Bellero.Tests.Variables
     using Xunit;
 
     /// <summary>
-    /// Job 1 of the variables module: the structure editor adds a structure, the array editor an array type of the
+    /// Job 1 of the variables module, started as the designer's start does (its shipped type register): the structure editor adds a structure, the array editor an array type of the
     /// chosen element type, each as an undoable step; the variable editor adds a variable of the chosen type and names it
     /// by an edit of its name, and refuses that name to another variable it added (a name that breaks the naming rules
     /// is refused too); the duplicate wizard's
@@ -63,7 +65,14 @@ namespace Bellero.Tests.Variables
             var array = Assert.Single(udts, t => t.IsUdtArray);
             Assert.Equal(new[] { "INT", "3" }, new[] { array.ElementTypeName, array.Dimension });
 
-            var editor = new VariableEditorViewModel(provider, domain, types);
+            provider.RegisterInstance<IViewManager>(new Views());
+            provider.RegisterInstance<IGlobalViewNavigationService>(new Menu());
+            using (ShippedTypeRegister.InCurrentDirectory("Variables", "VariableTypeRegister.config"))
+            {
+                new VariablesModule(provider, null, events).OnInitialized(null);
+            }
+
+            var editor = (VariableEditorViewModel)provider.Resolve<object>("VariableEditorViewModel");
             editor.Activate(project);
             editor.AddCommand.Execute("DINT");
             Assert.True(SpinWait.SpinUntil(() => service.GetAllVariableCountAsync().Result == 1, 5000));
