@@ -71,7 +71,7 @@ namespace Bellero.Modules.Variables.ViewModels
         public override string DisplayName => LocalizationTextProvider.Default.GetLocalizedText("Bellero.Variable.Localization", "TXT_VARIABLES_UNIVERSE");
 
         /// <inheritdoc />
-        public override string IconName => nameof(IconResource.Variables);
+        public override string IconName => "Variables";
 
         /// <inheritdoc />
         public override IList<ExplorerItemBase> Children => _children;
@@ -161,7 +161,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 var folderItems = new HashSet<FolderItem>();
                 // Only root folders (no parent ids) become top-level explorer items; each one is
                 // paired with the ids of added folders that list it as a parent.
-                var addedFolderIds = args.ChangeInfo.GetChanges(ChangeType.Addition)
+                var addedFolderIds = args.ChangeInfo.GetChanges(ChangeType.Added)
                     ?.Where(c => c.ObjectType == ObjectType.Folder && c.ParentIds.Count == 0)
                     .Select(x => x.ObjectId)
                     .ToList();
@@ -169,7 +169,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 addedFolderIds?.ForEach(
                     p =>
                     {
-                        var childIds = args.ChangeInfo.GetChanges(ChangeType.Addition)?.Where(c => c.ObjectType == ObjectType.Folder && c.ParentIds.Contains(p)).Select(x => x.ObjectId).ToHashSet();
+                        var childIds = args.ChangeInfo.GetChanges(ChangeType.Added)?.Where(c => c.ObjectType == ObjectType.Folder && c.ParentIds.Contains(p)).Select(x => x.ObjectId).ToHashSet();
                         folderItems.Add(new FolderItem(p, childIds));
                     });
 
@@ -178,7 +178,7 @@ namespace Bellero.Modules.Variables.ViewModels
                     await HandleFoldersAddedAsync(folderItems).ConfigureAwait(true);
                 }
 
-                var deletedIds = args.ChangeInfo.GetChanges(ChangeType.Deletion)?.Where(c => c.ObjectType == ObjectType.Folder).Select(x => x.ObjectId).ToList();
+                var deletedIds = args.ChangeInfo.GetChanges(ChangeType.Deleted)?.Where(c => c.ObjectType == ObjectType.Folder).Select(x => x.ObjectId).ToList();
                 if (deletedIds?.Count > 0)
                 {
                     HandleFoldersDeleted(deletedIds);
@@ -192,7 +192,7 @@ namespace Bellero.Modules.Variables.ViewModels
 
                 // Added folders that have a parent are children of symbol folders; they are
                 // recorded in the parent's ChildIds rather than shown as separate items.
-                var addedChildIds = args.ChangeInfo.GetChanges(ChangeType.Addition)?.Where(c => c.ObjectType == ObjectType.Folder && c.ParentIds.Count != 0).ToList();
+                var addedChildIds = args.ChangeInfo.GetChanges(ChangeType.Added)?.Where(c => c.ObjectType == ObjectType.Folder && c.ParentIds.Count != 0).ToList();
                 if (addedChildIds?.Count > 0)
                 {
                     HandleChildSymbolFoldersAdded(addedChildIds);
@@ -742,7 +742,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 await VariableUiHelper.HandleApplicationLimitAsync(
                     async () =>
                     {
-                        await VariableService.DeleteByIdsAsync<VariableFolder>(folderExplorerItems.Keys.ToList(), cancellationToken: cancellationToken).ConfigureAwait(true);
+                        await VariableService.DeleteByIdsAsync<VariableFolder>(folderExplorerItems.Keys.ToList(), cancelToken: cancellationToken).ConfigureAwait(true);
                         return true;
                     }).ConfigureAwait(true);
             }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace Bellero.Core.CutCopyPaste
 {
     /// <summary>What an editor copies: the data it can paste back later.</summary>
@@ -21,11 +23,14 @@ namespace Bellero.Core.CutCopyPaste
         /// <summary>The copied data: a <see cref="BackupData"/> or an <see cref="IManifoldBackupData"/>.</summary>
         public object Data { get; }
 
-        /// <summary>The copied objects' backup data; null when the clipboard holds data of several kinds.</summary>
-        public PropertyObjectBackupData ClipboardData => Data as PropertyObjectBackupData;
+        /// <summary>The copied objects' backup data (of data of several kinds, that of the objects copied themselves).</summary>
+        public PropertyObjectBackupData ClipboardData => Data as PropertyObjectBackupData ?? (Data as ManifoldBackupData)?.BackupData as PropertyObjectBackupData;
 
         /// <summary>The file the copied objects were written to; a paste reads them back from it.</summary>
         public string ClipboardFilePath { get; set; }
+
+        /// <summary>The files the objects copied with <see cref="ClipboardFilePath"/>'s were written to, one per kind of object.</summary>
+        public IDictionary<Domain.Core.Common.ObjectType, string> ManifoldClipboardFilePaths { get; } = new Dictionary<Domain.Core.Common.ObjectType, string>();
     }
 
     /// <summary>An editor whose insert commands also depend on the clipboard.</summary>

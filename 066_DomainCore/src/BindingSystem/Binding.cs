@@ -32,6 +32,19 @@ namespace Domain.Core.BindingSystem
         Language,
         Converter,
 
+        /// <summary>A value named by its text (a scan rate by its name).</summary>
+        Explicit,
+
+        /// <summary>A variable's address on its device.</summary>
+        VariableDevice,
+
+        /// <summary>A variable's link to a symbol of a PLC's symbol file.</summary>
+        Symbol,
+
+        /// <summary>A property of the object that holds the binding, and the property it is read from.</summary>
+        PropertyBinding,
+        PropertyBindingSource,
+
         /// <summary>A property that takes its value from the object named (a logging record's variable).</summary>
         Source
     }

@@ -9,4 +9,11 @@ namespace Domain.Core.SystemArchitecture
         /// <summary>Whether the project's panel runs the driver.</summary>
         Task<bool> IsDriverSupported(string driverInternalName);
     }
+
+    public static class DriverServiceExtensions
+    {
+        /// <summary>The equipments named <paramref name="name"/>.</summary>
+        public static System.Collections.Generic.IAsyncEnumerable<Equipment> GetEquipmentByName(this IDriverService driverService, string name) =>
+            driverService.GetByFilterAsync<Equipment>(e => e.Name == name);
+    }
 }
