@@ -1,4 +1,7 @@
+using Bellero.Core.Device;
+using Bellero.Core.Device.PropertyProviders;
 using Bellero.Core.PropertyInspector;
+using Domain.Core.VariableManagement;
 
 namespace Bellero.Modules.Variables.PropertyEditors
 {
@@ -8,5 +11,9 @@ namespace Bellero.Modules.Variables.PropertyEditors
     /// </summary>
     internal sealed class VariablePropertyEditorInfoProvider : PropertyEditorProvider, IVariablePropertyEditorProvider
     {
+        protected override PropertyEditorInfo GetPropertyEditorInfoOverride(PropertyEditorItemContext editorItemContext) =>
+            editorItemContext.FullName == PropertyNames.Variable.DeviceAddress && editorItemContext.PropertyObjects.Count > 0 && editorItemContext.PropertyObjects[0] is Variable
+                ? CreateEditorInfo(new DeviceAddressPropertyEditorItem(new DeviceAddressPropertyEditorItemContext(editorItemContext)))
+                : null;
     }
 }

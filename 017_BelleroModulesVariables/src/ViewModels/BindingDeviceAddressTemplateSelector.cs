@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using Bellero.Core;
 
 namespace Bellero.Modules.Variables.ViewModels;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Bellero.Api.Variable;
 using Bellero.Core.Localization;
 using Bellero.Shared.Extensions;
 using Domain.Core.Common;

@@ -10,10 +10,10 @@ using Bellero.Core.Localization;
 using Domain.Core.BindingSystem;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
-using Domain.Core.SignalPropertyGroup;
 using Domain.Core.SystemArchitecture;
 using Domain.Core.VariableManagement;
 using Bellero.UI.Shared.Helpers;
+using Bellero.SharedInterfaces.Helper;
 
 namespace Bellero.Modules.Variables.ViewModels;
 

@@ -557,7 +557,7 @@ namespace Bellero.Modules.Variables.ViewModels
             }
         }
 
-        protected virtual (IReadOnlyList<Variable>, int) GetVariablesToSetAddress(Variable baseAddressVariable, [NotNull] Variable sourceVariable)
+        protected virtual (IReadOnlyList<Variable> BindingsAdded, int BaseAddress) GetVariablesToSetAddress(Variable baseAddressVariable, [NotNull] Variable sourceVariable)
         {
             if (sourceVariable == null)
             {

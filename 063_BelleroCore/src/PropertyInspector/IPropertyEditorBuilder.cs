@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Domain.Core.PropertySystem;
 using Domain.Core.ValidationSystem;
 
 namespace Bellero.Core.PropertyInspector
@@ -9,6 +10,9 @@ namespace Bellero.Core.PropertyInspector
     {
         /// <summary>The editors of the properties that all the objects of <paramref name="context"/> have, with the objects' validation findings.</summary>
         Task<PropertyEditorBuildResult> BuildAsync(PropertyEditorContext context);
+
+        /// <summary>The editor of <paramref name="property"/> of <paramref name="propertyObject"/> alone; it commits no edit (its owner reads it).</summary>
+        PropertyEditorItem BuildEditor(PropertyObject propertyObject, IProperty property, PropertyItemBuildOptions options);
     }
 
     /// <summary>The top-level editors (members under their struct's editor) and the objects' validation findings.</summary>

@@ -109,5 +109,33 @@ namespace Bellero.Core.PropertyInspector
 
             return itemContext.Value is Enum ? new EnumPropertyEditorItem(itemContext, false) : new SingleValuePropertyEditorItem(itemContext);
         }
+
+        public PropertyEditorItem BuildEditor(PropertyObject propertyObject, IProperty property, PropertyItemBuildOptions options)
+        {
+            var names = property.FullName.Split('.');
+            PropertyDefinition definition = null;
+            if (options.PropertyDefinitions != null && options.PropertyDefinitions.TryGetValue(names[0], out definition))
+            {
+                definition = names.Skip(1).Aggregate(definition, (d, name) => d?.Children.FirstOrDefault(c => c.PropertyName == name));
+            }
+
+            if (definition == null)
+            {
+                return null;
+            }
+
+            var context = new PropertyEditorContext(new List<PropertyObject> { propertyObject }, options.StoreInfo, options.ScreenId, options.LocalizationProvider)
+            {
+                CustomEditorProvider = options.CustomEditorProvider
+            };
+            var definitions = new List<PropertyDefinition> { definition };
+            var itemContext = new PropertyEditorItemContext(definition.PropertyName, property.FullName, propertyObject.GetValue(property.FullName)?.GetType().Name, context.PropertyObjects)
+            {
+                PropertyDefinitions = definitions,
+                LocalizationProvider = context.LocalizationProvider
+            };
+
+            return context.CustomEditorProvider?.GetPropertyEditorInfo(itemContext)?.Item ?? BuildDefaultEditor(context, itemContext, definitions, null);
+        }
     }
 }
