@@ -176,7 +176,7 @@ namespace Bellero.Modules.Variables.ViewModels
         {
             _deviceAddressPropVm.Unsubscribe();
             _deviceAddressPropVm.InitializeEvent();
-            if (DuplicateHelper.UpdateDeviceAddressProperties(variable, _driverService, _variableService))
+            if (Infrastructure.Helpers.DuplicateHelper.UpdateDeviceAddressProperties(variable, _driverService, _variableService))
             {
                 _selectedVariableDeviceAddressProperties = DeviceAddressHelper.GetDeviceAddressProperties(variable, DeviceInfo, _deviceAddressPropVm, _variableService,
                     UnityContainer, _eventAggregator);
@@ -257,7 +257,7 @@ namespace Bellero.Modules.Variables.ViewModels
                     _variableService.CalculateAddressOffset(equipment, SourceVariable.Address, _startAddress, 1, ref offset, lastVariable.VariableType);
                     BitOffset = offset;
 
-                    NextDeviceAddress = DuplicateHelper.GetNextDeviceAddress(_variableService, equipment, SourceVariable.Address, lastVariable.VariableType, BitOffset, true);
+                    NextDeviceAddress = Infrastructure.Helpers.DuplicateHelper.GetNextDeviceAddress(_variableService, equipment, SourceVariable.Address, lastVariable.VariableType, BitOffset, true);
                     OnPropertyChanged(() => NextDeviceAddress);
 
                     ValidateDeviceAddress();
@@ -319,7 +319,7 @@ namespace Bellero.Modules.Variables.ViewModels
         {
             IVariable lastVariable = _variableService.GetFirstVisibleChildren(SourceVariable);
             IEquipment equipment = DriverService.GetEquipmentBasedOnName(SourceVariable.Source);
-            string address = DuplicateHelper.GetDefaultStartAddress((uint)lastVariable.Size, SourceVariable.Address, lastVariable.VariableType, equipment, DriverService);
+            string address = Infrastructure.Helpers.DuplicateHelper.GetDefaultStartAddress((uint)lastVariable.Size, SourceVariable.Address, lastVariable.VariableType, equipment, DriverService);
             if (!string.IsNullOrEmpty(address))
             {
                 _startAddress = address;
@@ -335,7 +335,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 _startAddress = SourceVariable.Address;
             }
 
-            NextDeviceAddress = DuplicateHelper.GetNextDeviceAddress(_variableService, equipment, SourceVariable.Address, lastVariable.VariableType, BitOffset, true);
+            NextDeviceAddress = Infrastructure.Helpers.DuplicateHelper.GetNextDeviceAddress(_variableService, equipment, SourceVariable.Address, lastVariable.VariableType, BitOffset, true);
         }
 
         private void UpdateAddress()
@@ -357,7 +357,7 @@ namespace Bellero.Modules.Variables.ViewModels
             {
                 VariableTypes variableTypes = _variableService.GetFirstVariableType(_lastVariable);
                 IEquipment equipment = DriverService.GetEquipmentBasedOnName(_lastVariable.Source);
-                int offsetForLastVisibleChildren = DuplicateHelper.GetOffsetForLastVisibleChildren(_lastVariable, _variableService, DriverService);
+                int offsetForLastVisibleChildren = Infrastructure.Helpers.DuplicateHelper.GetOffsetForLastVisibleChildren(_lastVariable, _variableService, DriverService);
                 // The end address is checked only when the offset is negative or at least the span
                 // of the last visible child. Smaller forward offsets are treated as in range.
                 if (BitOffset < 0 || BitOffset >= offsetForLastVisibleChildren)
