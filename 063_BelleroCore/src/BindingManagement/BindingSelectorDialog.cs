@@ -65,6 +65,9 @@ namespace Bellero.Core.BindingManagement
 
         /// <summary>The filters the dialog's list of objects applies (variables already bound left out, for instance).</summary>
         public ICollection<PageFilterItem> Filters { get; set; }
+
+        /// <summary>The object the initial binding reads first (its first name names it); null for none.</summary>
+        public BindingSource PrimaryBindingSource { get; set; }
     }
 
     /// <summary>What the user chose in the binding selector dialog: the dialog's view model hands it back as its context.</summary>

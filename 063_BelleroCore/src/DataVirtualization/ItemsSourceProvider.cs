@@ -85,6 +85,10 @@ namespace Bellero.Core.DataVirtualization
 
         public void ClearAdditionalFilters() => PageFilters.Clear();
 
+        /// <summary>Adds the filter of <paramref name="propertyName"/> on <paramref name="values"/>.</summary>
+        public void AddAdditionalFilter(string propertyName, IEnumerable values, FilterConditionType conditionType) =>
+            AddAdditionalFilter(new PageFilterItem(propertyName, values, conditionType));
+
         /// <summary>The request for all rows that pass the filters, in the grid's sort order.</summary>
         public PageRequest GetPageRequest() => new PageRequest(0, Math.Max(Count, PageSize), SortDescriptions.ToList(), GetPageFilters());
 

@@ -33,7 +33,10 @@ namespace Domain.Core.BindingSystem
         Converter,
 
         /// <summary>A binding to a variable (a tag of the panel).</summary>
-        Tag = Variable
+        Tag = Variable,
+
+        /// <summary>A binding to a property of a named object of the alarms ($AllAlarm, an alarm group, an alarm).</summary>
+        StaticProperty = Alarm
     }
 
     /// <summary>The property of an object that a binding sets.</summary>

@@ -108,6 +108,15 @@ namespace Domain.Core.Common
         /// <summary>A type of production the project's objects are made for.</summary>
         ProductionType,
 
+        /// <summary>An object that is a binding.</summary>
+        IBinding,
+
+        /// <summary>An object of the project's security.</summary>
+        ISecurityObject,
+
+        /// <summary>The root of the project's objects.</summary>
+        RootObject = Root,
+
         /// <summary>A folder of alarms or of alarm groups: the project's folders.</summary>
         FolderAlarm = Folder,
         FolderAlarmGroup = Folder,

@@ -6,6 +6,7 @@ using Bellero.Core.DataVirtualization;
 using Bellero.Core.TabManagement;
 using Bellero.Modules.AlarmManagement.ViewModels.Editors.RowItems;
 using Bellero.ThemesShared.Controls;
+using RangeCollection = Bellero.ThemesShared.Controls.RangeCollection;
 using Bellero.UI.Shared.Common;
 using Domain.Core.AlarmManagement;
 using Domain.Core.BindingSystem;
