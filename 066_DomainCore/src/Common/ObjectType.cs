@@ -102,6 +102,21 @@ namespace Domain.Core.Common
         Role,
         LocalVariable,
 
+        /// <summary>A menu of a screen folder (it stands among the folder's screens).</summary>
+        Menu,
+
+        /// <summary>The system itself as a binding source (its system error group, for instance).</summary>
+        System,
+
+        /// <summary>An object of the project's library.</summary>
+        Library,
+
+        /// <summary>A section of a script's blocks (a trigger with the blocks it runs).</summary>
+        BlockSection,
+
+        /// <summary>An object of any kind (a step that changes one property of it names no kind).</summary>
+        PropertyObject,
+
         /// <summary>A resource file of the project (an image, a font...).</summary>
         ResourceFile,
 

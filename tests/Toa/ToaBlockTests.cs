@@ -1,0 +1,74 @@
+using System.Collections.Generic;
+using Bellero.DomainLayer.Interface;
+using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
+using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
+using Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers;
+using Bellero.Modules.ScreenDesign.ViewModels.TOA;
+using Xunit;
+
+namespace Bellero.Tests.Toa
+{
+    /// <summary>The TOA blocks of a screen object: trigger and operation blocks over their tokens.</summary>
+    public class ToaBlockTests
+    {
+        private static TokenNode Node(IToken token = null)
+        {
+            return new TokenNode { Token = token };
+        }
+
+        /// <summary>A "set" operation: destination variable slot and source slot under its node.</summary>
+        private static (TokenNode node, AssignmentOperatorToken token) Assignment(string operation, IToken source)
+        {
+            var node = Node();
+            var token = new AssignmentOperatorToken(node, new Dictionary<string, object> { { "Type", operation } });
+            node.Token = token;
+            var destination = Node();
+            destination.Token = new ConstantToken(destination, new Dictionary<string, object> { { "Type", "Long" }, { "Value", "0" } });
+            node.AddChild(destination);
+            node.AddChild(Node(source));
+            return (node, token);
+        }
+
+        [Fact]
+        public void AClickTriggerWithASetOperationIsSavedWithTheObjectAndShownAgainWhenReopened()
+        {
+            // An operation of a screen object: the trigger first, then the action.
+            var operation = Node();
+            var triggerNode = Node();
+            var trigger = new GestureTriggerToken(triggerNode, new Dictionary<string, object> { { "EventType", "Press" } });
+            triggerNode.Token = trigger;
+            operation.AddChild(triggerNode);
+            new GestureTriggerBlockViewModel(trigger) { SelectedGesture = GestureTypes.Click };
+
+            var sourceNode = Node();
+            var (assignmentNode, assignment) = Assignment("AddTo", new ConstantToken(sourceNode, new Dictionary<string, object> { { "Type", "Long" }, { "Value", "42" } }));
+            operation.AddChild(assignmentNode);
+            new AssignmentOperatorBlockViewModel(assignment) { SelectedOperatorName = OperatorNames.Set };
+
+            var saved = ToaSerializer.GetSaveOperation(operation, null, null);
+
+            // Reopened: the operation is loaded from what was saved and its blocks are shown again.
+            var reopened = ToaSerializer.LoadOperation(null, saved, null).RootToken;
+            var reopenedTrigger = new GestureTriggerBlockViewModel((AbstractToken)((TokenNode)reopened.Children[0]).Token);
+            var reopenedAssignmentNode = (TokenNode)reopened.Children[1];
+            var reopenedOperation = new AssignmentOperatorBlockViewModel((AbstractToken)reopenedAssignmentNode.Token);
+            var reopenedSource = new ConstantBlockViewModel((AbstractToken)((TokenNode)reopenedAssignmentNode.Children[1]).Token);
+            Assert.Equal(GestureTypes.Click, reopenedTrigger.SelectedGesture);
+            Assert.Equal(OperatorNames.Set, reopenedOperation.SelectedOperatorName);
+            Assert.Equal("42", reopenedSource.Value);
+            Assert.False(reopenedOperation.HasError);
+        }
+
+        [Fact]
+        public void AnOperationWithoutItsSourceParameterIsReportedAsAnError()
+        {
+            var (node, assignment) = Assignment("Set", null);
+            var block = new AssignmentOperatorBlockViewModel(assignment);
+            Assert.True(block.HasError);
+
+            var sourceNode = (TokenNode)node.Children[1];
+            sourceNode.Token = new ConstantToken(sourceNode, new Dictionary<string, object> { { "Type", "Long" }, { "Value", "1" } });
+            Assert.False(block.HasError);
+        }
+    }
+}
