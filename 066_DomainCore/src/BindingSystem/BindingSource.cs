@@ -16,9 +16,6 @@ namespace Domain.Core.BindingSystem
         /// <summary>The full name of the object read from (a variable's "Folder.Name", an alarm group's name).</summary>
         public string ObjectFullName { get; set; }
 
-        /// <summary>The id of the object; null when the source names none.</summary>
-        public System.Guid? ObjectId { get; set; }
-
         /// <summary>The property of the object the binding reads.</summary>
         public string PropertyFullName { get; set; }
     }
