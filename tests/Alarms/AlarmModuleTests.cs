@@ -24,12 +24,14 @@ namespace Bellero.Tests.Alarms
     using global::Domain.Core.Common;
     using global::Domain.Core.PropertySystem;
     using global::Domain.Core.Serialization;
+    using global::Domain.Core.VariableManagement;
     using Xunit;
 
     /// <summary>
     /// The alarm module as the designer's start creates it, from the type register that ships with 058: the bool-alarm
     /// editor of a group adds an alarm on the variable the binding selector hands back, and an edit of the alarm's
-    /// message is an undoable step. (The explorer, which adds groups, asks the message dialogs, which are WPF.)
+    /// message is an undoable step; the selector is told which variables have their alarms already. (The explorer, which
+    /// adds groups, asks the message dialogs, which are WPF.)
     /// </summary>
     [Collection("UIServiceProvider")]
     public class AlarmModuleTests
@@ -37,12 +39,38 @@ namespace Bellero.Tests.Alarms
         [Fact]
         public async Task AnAlarmOnAVariableIsAddedToAGroupByItsEditorAndEdited()
         {
+            var (context, service, editor, group, picker) = await StartBoolAlarmEditorAsync();
+
+            editor.AddCommand.Execute(null);
+            var alarm = Assert.Single(await Until(async () => (await service.GetByFilterAsync<AlarmObject>().ToListAsync()).ToList()));
+            Assert.Equal(new object[] { group.UniqueId, "Motor1", AlarmRecordType.BoolAlarm }, new object[] { alarm.AlarmGroupId, ((BindingValue)alarm.VariableName).BindingText, alarm.AlarmRecordType });
+
+            await context.AddToUndoStack(await editor.CreatePatchCommandAsync(new ApplyPatchParams(new List<PropertyObject> { alarm }, nameof(AlarmObject.MessageString), new Dictionary<Guid, object> { [alarm.UniqueId] = "Motor hot" })));
+            Assert.Equal("Motor hot", (await service.GetByIdAsync<AlarmObject>(alarm.UniqueId)).MessageString);
+            await context.Undo();
+            Assert.Null((await service.GetByIdAsync<AlarmObject>(alarm.UniqueId)).MessageString);
+
+            // A variable takes one bool alarm: the selector of the next one leaves Motor1 out, and only it.
+            editor.AddCommand.Execute(null);
+            await Until(async () => await Task.FromResult(picker.Asked.Count > 1 ? picker.Asked : new List<BindingSelectorDialogOptions>()));
+            Assert.Null(picker.Asked[0].Filters?.FirstOrDefault());
+            var filter = Assert.Single(picker.Asked[1].Filters);
+            Assert.Equal(new object[] { "FullName", FilterConditionType.NOT_IN, "Motor1" }, new object[] { filter.PropertyName, filter.ConditionType, Assert.Single(filter.Values) });
+        }
+
+        /// <summary>
+        /// The designer's start with the alarm module initialized from its shipped type register, the project holding the
+        /// variables Motor1 and Pump1 and the group Motors, and the bool-alarm editor of the group open.
+        /// </summary>
+        private static async Task<(ApplicationContext, IAlarmService, BoolAlarmViewModel, AlarmGroup, VariablePicker)> StartBoolAlarmEditorAsync()
+        {
             var events = new EventManagerImpl(new Prism.Events.EventAggregator());
             var provider = DomainServicesTests.StartDesigner(events);
+            var picker = new VariablePicker("Motor1");
             provider.RegisterInstance<IViewManager>(new Views());
             provider.RegisterInstance<IGlobalViewNavigationService>(new Menu());
             provider.RegisterInstance((IProgressService)new Silent(typeof(IProgressService)).GetTransparentProxy());
-            provider.RegisterInstance<IBindingSelectorDialogManager>(new VariablePicker("Motor1"));
+            provider.RegisterInstance<IBindingSelectorDialogManager>(picker);
             provider.Resolve<IDomainServiceProvider>().AddSingleton((IPropertyObjectSerializer)new Silent(typeof(IPropertyObjectSerializer)).GetTransparentProxy());
             provider.Resolve<IDomainServiceProvider>().AddSingleton((IApplicationLimits)new Silent(typeof(IApplicationLimits)).GetTransparentProxy());
             var project = DomainServicesTests.OpenProject(provider);
@@ -52,7 +80,9 @@ namespace Bellero.Tests.Alarms
                 new AlarmModule(provider).OnInitialized(null);
             }
 
-            var service = provider.Resolve<IServiceClientFactory>().GetInstance<IAlarmService>(project);
+            var services = provider.Resolve<IServiceClientFactory>();
+            await services.GetInstance<IVariableService>(project).AddRangeAsync(new List<Variable> { new Variable { Name = "Motor1", DataType = "BOOL" }, new Variable { Name = "Pump1", DataType = "BOOL" } }, null);
+            var service = services.GetInstance<IAlarmService>(project);
             var group = new AlarmGroup { UniqueId = Guid.NewGuid(), Name = "Motors" };
             await service.AddRangeAsync(new List<AlarmGroup> { group }, null);
 
@@ -61,14 +91,7 @@ namespace Bellero.Tests.Alarms
             editor.Activate(project);
             var boolAlarms = new AlarmGroupExplorerItem(service, group.UniqueId, group.Name, null, null, 0).Children.OfType<BoolAlarmExplorerItem>().Single();
             await editor.InitializeViewAsync(boolAlarms, new NavigateToViewEventArgs("BoolAlarmEditor"), false);
-            editor.AddCommand.Execute(null);
-            var alarm = Assert.Single(await Until(async () => (await service.GetByFilterAsync<AlarmObject>().ToListAsync()).ToList()));
-            Assert.Equal(new object[] { group.UniqueId, "Motor1", AlarmRecordType.BoolAlarm }, new object[] { alarm.AlarmGroupId, ((BindingValue)alarm.VariableName).BindingText, alarm.AlarmRecordType });
-
-            await context.AddToUndoStack(await editor.CreatePatchCommandAsync(new ApplyPatchParams(new List<PropertyObject> { alarm }, nameof(AlarmObject.MessageString), new Dictionary<Guid, object> { [alarm.UniqueId] = "Motor hot" })));
-            Assert.Equal("Motor hot", (await service.GetByIdAsync<AlarmObject>(alarm.UniqueId)).MessageString);
-            await context.Undo();
-            Assert.Null((await service.GetByIdAsync<AlarmObject>(alarm.UniqueId)).MessageString);
+            return (context, service, editor, group, picker);
         }
 
         /// <summary>The list once it holds something (the explorer and the editor add in the background), within a few seconds.</summary>
@@ -95,10 +118,15 @@ namespace Bellero.Tests.Alarms
 
             public VariablePicker(string variable) => _variable = variable;
 
+            public List<BindingSelectorDialogOptions> Asked { get; } = new List<BindingSelectorDialogOptions>();
+
             public bool IsDialogOpen => false;
 
-            public BindingDialogResult ShowDialog(BindingSelectorDialogOptions options) =>
-                new Picked(new List<BindingValue> { new BindingValue(options.BindingType, _variable) }) { DialogResult = true };
+            public BindingDialogResult ShowDialog(BindingSelectorDialogOptions options)
+            {
+                Asked.Add(options);
+                return new Picked(new List<BindingValue> { new BindingValue(options.BindingType, _variable) }) { DialogResult = true };
+            }
 
             public void RegisterBindingSelector(BindingType bindingType, ViewCompositionKey selectorKey)
             {
