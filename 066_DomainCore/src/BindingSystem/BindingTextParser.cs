@@ -53,17 +53,18 @@ namespace Domain.Core.BindingSystem
                 return result;
             }
 
-            HashSet<string> variables;
+            Dictionary<string, Guid> variables;
             lock (_store.Objects)
             {
-                variables = new HashSet<string>(_store.Objects.OfType<Variable>().Where(v => v.ParentId == null).Select(v => v.Name), StringComparer.Ordinal);
+                variables = _store.Objects.OfType<Variable>().Where(v => v.ParentId == null).GroupBy(v => v.Name, StringComparer.Ordinal)
+                    .ToDictionary(g => g.Key, g => g.First().UniqueId, StringComparer.Ordinal);
             }
 
             foreach (var name in Names.Matches(code).Cast<Match>().Select(m => m.Value).Distinct())
             {
-                if (variables.Contains(name))
+                if (variables.TryGetValue(name, out var id))
                 {
-                    result.BindingSources.Add(new BindingSource { ObjectType = ObjectType.Variable, ObjectFullName = name });
+                    result.BindingSources.Add(new BindingSource { ObjectType = ObjectType.Variable, ObjectFullName = name, ObjectId = id });
                 }
             }
 
