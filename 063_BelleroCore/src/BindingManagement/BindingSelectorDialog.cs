@@ -40,31 +40,33 @@ namespace Bellero.Core.BindingManagement
         /// <summary>Whether <see cref="ScreenOrContentId"/> names a screen ("ScreenId") or a content ("ContentId").</summary>
         public string SelectedScreenOption { get; set; }
 
-        /// <summary>Options of a binding of the property <paramref name="targetPropertyName"/> of objects of the kind <paramref name="targetType"/> (of the variant <paramref name="targetSubType"/>).</summary>
-        public BindingSelectorDialogOptions(BindingType bindingType, ObjectType targetType, string targetSubType, string targetPropertyName, StoreInfo storeInfo)
+        /// <summary>Options for a binding of the property <paramref name="targetPropertyName"/> of objects of <paramref name="targetObjectType"/>
+        /// (of the kind <paramref name="targetSubType"/>, null for any); <paramref name="targetObjectId"/> names the object, null for new ones.</summary>
+        public BindingSelectorDialogOptions(BindingType bindingType, ObjectType targetObjectType, string targetSubType, string targetPropertyName, StoreInfo storeInfo, Guid? targetObjectId = null)
             : this(bindingType, storeInfo)
         {
-            TargetType = targetType;
+            TargetType = targetObjectType;
             TargetSubType = targetSubType;
             TargetPropertyName = targetPropertyName;
+            TargetObjectId = targetObjectId;
         }
 
-        /// <summary>The kind of object whose property is bound.</summary>
         public ObjectType TargetType { get; }
 
-        /// <summary>The variant of <see cref="TargetType"/> (an alarm's record type); null for none.</summary>
         public string TargetSubType { get; }
 
         public string TargetPropertyName { get; }
 
-        /// <summary>Whether the binding's text is shown (and can be written).</summary>
+        public Guid? TargetObjectId { get; }
+
+        /// <summary>Whether a binding may be typed as text; false when it can only be picked.</summary>
         public bool ShowBindingText { get; set; } = true;
 
-        /// <summary>Whether several objects can be chosen at once (one binding each).</summary>
+        /// <summary>Whether several objects can be picked at once (one binding each).</summary>
         public bool AllowMultiSelection { get; set; }
 
-        /// <summary>The filters the dialog's list of objects applies (variables already bound left out, for instance).</summary>
-        public ICollection<PageFilterItem> Filters { get; set; }
+        /// <summary>Leave out of the dialog's list the objects these filters exclude.</summary>
+        public List<PageFilterItem> Filters { get; set; } = new List<PageFilterItem>();
 
         /// <summary>The object the initial binding reads first (its first name names it); null for none.</summary>
         public BindingSource PrimaryBindingSource { get; set; }

@@ -32,11 +32,8 @@ namespace Domain.Core.BindingSystem
         Language,
         Converter,
 
-        /// <summary>A binding to a variable (a tag of the panel).</summary>
-        Tag = Variable,
-
-        /// <summary>A binding to a property of a named object of the alarms ($AllAlarm, an alarm group, an alarm).</summary>
-        StaticProperty = Alarm
+        /// <summary>A property that takes its value from the object named (a logging record's variable).</summary>
+        Source
     }
 
     /// <summary>The property of an object that a binding sets.</summary>
@@ -52,13 +49,13 @@ namespace Domain.Core.BindingSystem
 
         public string PropertyFullName { get; }
 
-        /// <summary>The kind of the object the binding sets.</summary>
+        /// <summary>The kind of the object the binding is set on.</summary>
         public ObjectType ObjectType { get; set; }
 
-        /// <summary>The variant of <see cref="ObjectType"/> (an alarm's record type, for instance).</summary>
+        /// <summary>The variant of that object (an alarm's kind, for instance).</summary>
         public string SubType { get; set; }
 
-        /// <summary>The ids of the objects above the object, the nearest first.</summary>
+        /// <summary>The objects that hold that object (a logging record's group).</summary>
         public IList<Guid> ParentIds { get; set; } = new List<Guid>();
     }
 
@@ -79,7 +76,7 @@ namespace Domain.Core.BindingSystem
 
         public BindingType Type => BindingType;
 
-        /// <summary>The project objects the binding reads from.</summary>
+        /// <summary>The objects the binding reads, in the order its text names them.</summary>
         public IList<BindingSource> BindingSources { get; set; } = new List<BindingSource>();
     }
 }

@@ -102,6 +102,9 @@ namespace Domain.Core.Common
         Role,
         LocalVariable,
 
+        /// <summary>A resource file of the project (an image, a font...).</summary>
+        ResourceFile,
+
         /// <summary>A menu of a screen folder (it stands among the folder's screens).</summary>
         Menu,
 
@@ -117,9 +120,6 @@ namespace Domain.Core.Common
         /// <summary>An object of any kind (a step that changes one property of it names no kind).</summary>
         PropertyObject,
 
-        /// <summary>A resource file of the project (an image, a font...).</summary>
-        ResourceFile,
-
         /// <summary>A type of production the project's objects are made for.</summary>
         ProductionType,
 
@@ -128,20 +128,6 @@ namespace Domain.Core.Common
 
         /// <summary>An object of the project's security.</summary>
         ISecurityObject,
-
-        /// <summary>The root of the project's objects.</summary>
-        RootObject = Root,
-
-        /// <summary>A folder of alarms or of alarm groups: the project's folders.</summary>
-        FolderAlarm = Folder,
-        FolderAlarmGroup = Folder,
-        AlarmFolder = Folder,
-
-        /// <summary>The scaling of a value: a converter.</summary>
-        ScalingConfiguration = Converter,
-
-        /// <summary>A tag of the panel: a variable.</summary>
-        Tag = Variable,
 
         /// <summary>The alarm of the explorer and the editors, the same kind as <see cref="AlarmObject"/> (an alias last, so that it moves no other member's value).</summary>
         Alarm = AlarmObject

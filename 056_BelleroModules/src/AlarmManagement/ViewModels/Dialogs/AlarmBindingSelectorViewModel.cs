@@ -130,7 +130,7 @@ public class AlarmBindingSelectorViewModel : BindingSourceAndPropertySelectorVie
 
         // An existing static-property binding or a given source restores the previous selection;
         // otherwise the dialog opens without a source.
-        if (Options.BindingType == BindingType.StaticProperty && (Options.InitialBindingValue?.BindingType == BindingType.StaticProperty || Options.InitialBindingSource != null))
+        if (Options.BindingType == BindingType.Alarm && (Options.InitialBindingValue?.BindingType == BindingType.Alarm || Options.InitialBindingSource != null))
         {
             IsSourceMissing = false;
             UpdateInitialBindingValue();
@@ -188,7 +188,7 @@ public class AlarmBindingSelectorViewModel : BindingSourceAndPropertySelectorVie
                 break;
             case ObjectType.IBinding:
             case ObjectType.ISecurityObject:
-            case ObjectType.RootObject:
+            case ObjectType.Root:
                 return;
             default:
                 return;

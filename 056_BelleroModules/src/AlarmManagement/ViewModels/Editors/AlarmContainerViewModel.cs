@@ -121,7 +121,7 @@ namespace Bellero.Modules.AlarmManagement.ViewModels.Editors
                 return false;
             }
 
-            if (objectTypes.Contains(ObjectType.FolderAlarm) || objectTypes.Contains(ObjectType.FolderAlarmGroup))
+            if (objectTypes.Contains(ObjectType.Folder) || objectTypes.Contains(ObjectType.Folder))
             {
                 return true;
             }
@@ -129,7 +129,7 @@ namespace Bellero.Modules.AlarmManagement.ViewModels.Editors
             {
                 return true;
             }
-            return objectTypes.Contains(ObjectType.AlarmFolder) || objectTypes.Contains(ObjectType.ProductionType) || objectTypes.Contains(ObjectType.ScalingConfiguration);
+            return objectTypes.Contains(ObjectType.Folder) || objectTypes.Contains(ObjectType.ProductionType) || objectTypes.Contains(ObjectType.Converter);
 
         }
 
