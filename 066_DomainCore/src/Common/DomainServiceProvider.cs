@@ -81,10 +81,15 @@ namespace Domain.Core.Common
             AddSingleton<PropertySystem.IPropertyObjectFactory, PropertySystem.PropertyObjectFactory>();
             AddSingleton<ProjectManagement.IDataChangeTracker, ProjectManagement.DataChangeTracker>();
             AddSingleton<SystemArchitecture.IDeviceInfo, SystemArchitecture.DeviceInfo>();
+            AddSingleton<SystemArchitecture.TargetProvider, SystemArchitecture.TargetProvider>();
+            AddSingleton<SystemArchitecture.ITargetProvider, SystemArchitecture.TargetProvider>(p => p.GetService<SystemArchitecture.TargetProvider>());
+            AddSingleton<LanguageManagement.IFontInfoProvider, LanguageManagement.FontInfoProvider>();
+            AddSingleton<SystemArchitecture.ISupportedTargetProvider, SystemArchitecture.TargetProvider>(p => p.GetService<SystemArchitecture.TargetProvider>());
             AddSingleton<ScreenDesign.IScreenDesignService, ScreenDesign.ScreenDesignService>();
             AddSingleton<BindingSystem.IBindingTextParser, BindingSystem.BindingTextParser>();
             AddSingleton<BindingSystem.IBindingService, BindingSystem.BindingService>();
             AddSingleton<PropertySystem.IEnumDefinitionStore, PropertySystem.EnumDefinitionStore>(_ => new PropertySystem.EnumDefinitionStore(new[] { ConverterManagement.ConverterKinds.Definition }));
+            AddSingleton<Serialization.IPropertyObjectSerializer, Serialization.PropertyObjectSerializer>();
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

@@ -22,7 +22,7 @@ namespace Domain.Core.Common
         ApplicationLimitValues DefaultLimits { get; }
 
         /// <summary>The limits the user set for the project; null while the target's hold.</summary>
-        ApplicationLimitValues UserDefinedLimits { get; }
+        ApplicationLimitValues UserDefinedLimits { get; set; }
     }
 
     /// <summary>One set of the project's count limits.</summary>
@@ -30,5 +30,15 @@ namespace Domain.Core.Common
     {
         /// <summary>The most ranges a range converter may have.</summary>
         public int RangeConverter { get; set; }
+
+        /// <summary>The most variables the project may hold.</summary>
+        public int Variables { get; set; }
+    }
+
+    public static class ApplicationLimitsExtensions
+    {
+        /// <summary>The most variables the project may hold: the user's limit where one is set, else the target's.</summary>
+        public static int GetVariableMaxLimit(this IApplicationLimits applicationLimits) =>
+            (applicationLimits.UserDefinedLimits ?? applicationLimits.DefaultLimits).Variables;
     }
 }
