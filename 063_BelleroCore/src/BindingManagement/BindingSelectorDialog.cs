@@ -67,6 +67,9 @@ namespace Bellero.Core.BindingManagement
 
         /// <summary>Leave out of the dialog's list the objects these filters exclude.</summary>
         public List<PageFilterItem> Filters { get; set; } = new List<PageFilterItem>();
+
+        /// <summary>The object the initial binding reads first (its first name names it); null for none.</summary>
+        public BindingSource PrimaryBindingSource { get; set; }
     }
 
     /// <summary>What the user chose in the binding selector dialog: the dialog's view model hands it back as its context.</summary>

@@ -15,5 +15,8 @@ namespace Domain.Core.BindingSystem
 
         /// <summary>The full name of the object read from (a variable's "Folder.Name", an alarm group's name).</summary>
         public string ObjectFullName { get; set; }
+
+        /// <summary>The property of the object the binding reads.</summary>
+        public string PropertyFullName { get; set; }
     }
 }

@@ -123,6 +123,12 @@ namespace Domain.Core.Common
         /// <summary>A type of production the project's objects are made for.</summary>
         ProductionType,
 
+        /// <summary>An object that is a binding.</summary>
+        IBinding,
+
+        /// <summary>An object of the project's security.</summary>
+        ISecurityObject,
+
         /// <summary>The alarm of the explorer and the editors, the same kind as <see cref="AlarmObject"/> (an alias last, so that it moves no other member's value).</summary>
         Alarm = AlarmObject
     }
