@@ -38,7 +38,7 @@ namespace Bellero.Tests.LanguageTable
             var provider = DomainServicesTests.StartDesigner(events);
             provider.RegisterInstance<IViewManager>(new Views());
             provider.RegisterInstance<IGlobalViewNavigationService>(new Menu());
-            provider.RegisterInstance<IBindingSelectorDialogManager>(new BindingSelectorDialogManager(null));
+            provider.RegisterInstance<IBindingSelectorDialogManager>(new BindingSelectorDialogManager(null, provider));
             var project = DomainServicesTests.OpenProject(provider);
             var context = new ApplicationContext(events);
             using (ShippedTypeRegister.InCurrentDirectory("LanguageTable", "LanguageTableTypeRegister.config"))

@@ -3,6 +3,7 @@ using System.Windows;
 using Bellero.Core.ApplicationServices;
 using Bellero.Core.BindingManagement;
 using Bellero.Core.ViewManagement;
+using Bellero.UI.Shared.Common;
 using Domain.Core.BindingSystem;
 
 namespace Bellero.Main.Objects
@@ -10,15 +11,18 @@ namespace Bellero.Main.Objects
     /// <summary>
     /// Keeps track of the binding selector dialog: one is open at a time. The selector of a binding type is the dialog
     /// registered as "&lt;type&gt;BindingSelectorView" with its view model "&lt;type&gt;BindingSelectorViewModel", whose
-    /// dialog context is the <see cref="BindingDialogResult"/>; without one the user can choose nothing.
+    /// dialog context is the <see cref="BindingDialogResult"/>; without one the user can choose nothing. A selector over an object
+    /// and its properties gets the options before it is shown.
     /// </summary>
     public class BindingSelectorDialogManager : IBindingSelectorDialogManager
     {
         private readonly IApplicationService _applicationService;
+        private readonly IUIServiceProvider _uiServiceProvider;
 
-        public BindingSelectorDialogManager(IApplicationService applicationService)
+        public BindingSelectorDialogManager(IApplicationService applicationService, IUIServiceProvider uiServiceProvider)
         {
             _applicationService = applicationService;
+            _uiServiceProvider = uiServiceProvider;
         }
 
         public bool IsDialogOpen { get; private set; }
@@ -33,7 +37,15 @@ namespace Bellero.Main.Objects
                     key = new ViewCompositionKey(options.BindingType + "BindingSelectorView", options.BindingType + "BindingSelectorViewModel");
                 }
 
-                return _applicationService.DialogService.ShowDialog(key, Application.Current?.MainWindow) as BindingDialogResult;
+                // The selector is handed the options before it is shown: they name what it lists and what it answers.
+                var viewInfo = ScreenControllerBase.CreateViewInfo(key, _uiServiceProvider);
+                if (viewInfo.ViewModel is BindingSourceAndPropertySelectorViewModelBase selector)
+                {
+                    _ = selector.InitializeAsync(options);
+                }
+
+                var dialogViewInfo = new DialogViewInfo((FrameworkElement)viewInfo.View, (DialogViewModelBase)viewInfo.ViewModel, null);
+                return _applicationService.DialogService.ShowDialog(dialogViewInfo, Application.Current?.MainWindow) as BindingDialogResult;
             }
             finally
             {
