@@ -202,6 +202,9 @@ namespace Bellero.Core.PropertyInspector
         protected virtual void CopyPropertiesFromOverride(PropertyEditorItem sourcePropertyItem, PropertyEditorItemContext oldContext)
         {
         }
+
+        /// <summary>Milliseconds an editor's binding waits after the last keystroke before it hands the typed value on.</summary>
+        public const int BindingDelay = 500;
     }
 
     /// <summary>An editor of a property with one value.</summary>

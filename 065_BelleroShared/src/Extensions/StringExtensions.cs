@@ -17,5 +17,9 @@ namespace Bellero.Shared.Extensions
         /// <summary>A Guid as the store writes it in a key ("6F9619FF-8B86-D011-B42D-00CF4FC964FF", also in brackets or braces).</summary>
         public static bool TryParseToGuidFromDbString(this string value, out Guid result) =>
             Guid.TryParse(value?.Trim().Trim('[', ']'), out result);
+
+        /// <summary>A date and time as invariant text ("03/15/2024 14:05:09", "2024-03-15").</summary>
+        public static bool TryParseToDateTime(this string value, out DateTime result) =>
+            DateTime.TryParse(value?.Trim(), CultureInfo.InvariantCulture, DateTimeStyles.None, out result);
     }
 }

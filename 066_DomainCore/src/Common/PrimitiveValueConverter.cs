@@ -122,5 +122,17 @@ namespace Domain.Core.Common
             [PrimitiveType.Decimal] = typeof(decimal),
             [PrimitiveType.Date] = typeof(DateTime)
         };
+
+        /// <summary>A time as whole milliseconds: a number is taken as milliseconds, a time span or its text ("01:02:03.500") converted; null when it is neither.</summary>
+        public static uint? TryConvertTimeToMilliSeconds(object value)
+        {
+            if (value is string text ? uint.TryParse(text.Trim(), NumberStyles.None, CultureInfo.InvariantCulture, out var milliSeconds) : !(value is TimeSpan) && TryConvert(value, out milliSeconds))
+            {
+                return milliSeconds;
+            }
+
+            var time = TryConvertToTimeSpan(value);
+            return time.HasValue && time.Value >= TimeSpan.Zero && time.Value.TotalMilliseconds <= uint.MaxValue ? (uint)time.Value.TotalMilliseconds : (uint?)null;
+        }
     }
 }

@@ -9,6 +9,7 @@ using Bellero.Shared;
 using Bellero.Shared.Extensions;
 using Domain.Core.Common;
 using Domain.Core.RecipeManagement;
+using Bellero.DomainLayer.Helpers;
 
 namespace Bellero.Modules.RecipeManagement.ViewModels
 {
