@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Domain.Core.Common;
@@ -8,9 +9,12 @@ namespace Bellero.Core.CutCopyPaste
     public abstract class CustomBackupData : BackupData
     {
         /// <summary>The kind of the objects backed up.</summary>
-        public ObjectType ObjectType { get; set; }
+        public virtual ObjectType ObjectType { get; set; }
 
         /// <summary>Writes the objects into <paramref name="backUpFolderPath"/>.</summary>
         public abstract Task TakeBackUpAsync(string backUpFolderPath, CancellationToken cancellationToken = default);
+
+        /// <summary>What the backup tells of its objects beside them (the backup data of the other kinds keep it too).</summary>
+        public virtual Dictionary<string, string> Metadata { get; set; }
     }
 }

@@ -213,7 +213,7 @@ namespace Bellero.Core.UndoRedo
                 cancellationToken);
 
         /// <summary>Writes the ids the service gave the added objects into the backup; from then on the objects come back from it.</summary>
-        protected void UpdateBackupIdsFromChangeInfo(ChangeInfoCollection changes)
+        protected virtual void UpdateBackupIdsFromChangeInfo(ChangeInfoCollection changes)
         {
             var ids = GetAddedIdsFromChangeCollection(changes);
             if (ids != null && ids.Count > 0)
