@@ -14,6 +14,9 @@ namespace Bellero.Core
 
         /// <summary>Ends when the calls of the services handed out have ended.</summary>
         System.Threading.Tasks.Task WaitForAllRunningTasks();
+
+        /// <summary>The service <typeparamref name="T"/> of one screen (its objects, its local variables) of the store <paramref name="storeInfo"/>.</summary>
+        T GetInstance<T>(StoreInfo storeInfo, Guid screenId);
     }
 
     /// <summary>Takes each service from the domain service provider that the UI container holds.</summary>
@@ -34,5 +37,8 @@ namespace Bellero.Core
 
         /// <summary>The domain services end each call before its task is handed back, so no call is left running.</summary>
         public System.Threading.Tasks.Task WaitForAllRunningTasks() => System.Threading.Tasks.Task.CompletedTask;
+
+        public T GetInstance<T>(StoreInfo storeInfo, Guid screenId) =>
+            storeInfo == null ? throw new ArgumentNullException(nameof(storeInfo)) : _uiServiceProvider.GetDomainService<IServiceFactory>().GetService<T>(storeInfo, screenId);
     }
 }
