@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace BelleRo.ScreenDesigner.Core.Contracts
 {
@@ -45,5 +46,23 @@ namespace BelleRo.ScreenDesigner.Core.Contracts
         /// <summary>Whether the container places its children by Left/Top (what grouping needs).</summary>
         public static bool DoesSupportAbsolutionPositioning(this IContainerElement container) =>
             container != null && container.IsElementPositioningAbsolute;
+
+        /// <summary>Each element, then the elements inside it (the children of a container), depth first.</summary>
+        public static IEnumerable<IElement> EnumerateSelfAndDescendants(this IEnumerable<IElement> elements)
+        {
+            foreach (var element in elements)
+            {
+                yield return element;
+                if (!(element is IContainerElement container) || container.Children == null)
+                {
+                    continue;
+                }
+
+                foreach (var descendant in container.Children.EnumerateSelfAndDescendants())
+                {
+                    yield return descendant;
+                }
+            }
+        }
     }
 }
