@@ -50,7 +50,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             _includeChildren = includeChildren;
             Ids = elementIds ?? throw new ArgumentNullException(nameof(elementIds));
             PropertyTransformer = new IpAddressObjectTransformer();
-            ObjectType = ObjectType.Graphic;
+            ObjectType = ObjectType.GraphicObject;
             var uiServiceProvider = UIServiceProvider.Instance;
             var resourceProviderFactory = uiServiceProvider.Resolve<IDomainServiceProvider>().GetService<IResourceProviderFactory>();
             _storeInfo = uiServiceProvider.Resolve<IProjectExplorerViewModelManager>(ProjectExplorerConstants.ProjectExplorerManagerKey).StoreInfo;
