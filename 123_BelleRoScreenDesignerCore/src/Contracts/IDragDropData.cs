@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using System.Windows;
-using BelleRo.ScreenDesigner.Core.Contracts;
 using BelleRo.ScreenDesigner.Core.Editor;
 
-namespace Bellero.Core.DragDrop
+namespace BelleRo.ScreenDesigner.Core.Contracts
 {
     /// <summary>What is dragged onto a screen: the kinds of element it makes, and the elements themselves once it is dropped.</summary>
     public interface IDragDropData
