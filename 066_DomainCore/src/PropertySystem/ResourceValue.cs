@@ -15,6 +15,7 @@ namespace Domain.Core.PropertySystem
     /// resource provider of the project's store finds its data.
     /// </summary>
     [DataContract]
+    [KnownType(typeof(ResourceFileNameMap))]
     public class ResourceValue
     {
         public ResourceValue(string displayValue)

@@ -97,7 +97,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             }
 
             var mapDataPath = Path.Combine(rootFolder, ResourceValueFilePath);
-            Serializer.SerializeToFile(_propertyResourceFileMap, mapDataPath);
+            Serializer.SerializeToFile(_propertyResourceFileMap.ToDictionary(pair => pair.Key, pair => pair.Value.ToList()), mapDataPath);
             // The map is cleared after writing, so a second call without fetching the objects
             // again copies nothing and writes no map file.
             _propertyResourceFileMap = null;
