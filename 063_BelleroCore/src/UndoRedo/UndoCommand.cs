@@ -155,6 +155,9 @@ namespace Bellero.Core.UndoRedo
         PropertyValueChange,
         /// <summary>A step that the undo history makes again (an add redone from its backup).</summary>
         Undo,
+
+        /// <summary>A text replaced in an editor by a double click (a word of a text script).</summary>
+        DoubleClickReplace,
         Property = PropertyValueChange,
         EditProperty = PropertyValueChange,
         ChangeProperty = PropertyValueChange,

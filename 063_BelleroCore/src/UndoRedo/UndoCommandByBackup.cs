@@ -143,5 +143,14 @@ namespace Bellero.Core.UndoRedo
             BackupFolderPath = folderPath;
             return folderPath;
         }
+
+        /// <summary>Deletes the folder of the last backup.</summary>
+        protected override void InternalCleanUp()
+        {
+            if (BackupFolderPath != null && Directory.Exists(BackupFolderPath))
+            {
+                Directory.Delete(BackupFolderPath, true);
+            }
+        }
     }
 }

@@ -27,5 +27,8 @@ namespace Bellero.Shared.Serialization
                 return (T)new DataContractSerializer(typeof(T)).ReadObject(reader);
             }
         }
+
+        /// <summary>Reads back an object written as <see cref="object"/> (its own type named in the file).</summary>
+        public static object DeserializeFromFile(string filePath) => DeserializeFromFile<object>(filePath);
     }
 }

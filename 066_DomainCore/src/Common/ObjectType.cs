@@ -123,6 +123,9 @@ namespace Domain.Core.Common
         /// <summary>A type of production the project's objects are made for.</summary>
         ProductionType,
 
+        /// <summary>The text script of a screen (its scripts written as text rather than as blocks).</summary>
+        TextScript,
+
         /// <summary>The alarm of the explorer and the editors, the same kind as <see cref="AlarmObject"/> (an alias last, so that it moves no other member's value).</summary>
         Alarm = AlarmObject
     }

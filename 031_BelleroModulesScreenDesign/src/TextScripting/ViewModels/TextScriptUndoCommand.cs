@@ -99,8 +99,8 @@ namespace Bellero.Modules.ScreenDesign.TextScripting.ViewModels
 
         protected override void InternalCleanUp()
         {
-            // Writes a null backup, releasing the stored data once the command is discarded.
-            BackupProvider?.CreateBackup(null);
+            // Deletes the backup, releasing the stored data once the command is discarded.
+            base.InternalCleanUp();
         }
     }
 }
