@@ -50,7 +50,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             _includeChildren = includeChildren;
             Ids = elementIds ?? throw new ArgumentNullException(nameof(elementIds));
             PropertyTransformer = new IpAddressObjectTransformer();
-            ObjectType = ObjectType.Graphic;
+            ObjectType = ObjectType.GraphicObject;
             var uiServiceProvider = UIServiceProvider.Instance;
             var resourceProviderFactory = uiServiceProvider.Resolve<IDomainServiceProvider>().GetService<IResourceProviderFactory>();
             _storeInfo = uiServiceProvider.Resolve<IProjectExplorerViewModelManager>(ProjectExplorerConstants.ProjectExplorerManagerKey).StoreInfo;
@@ -97,7 +97,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             }
 
             var mapDataPath = Path.Combine(rootFolder, ResourceValueFilePath);
-            Serializer.SerializeToFile(_propertyResourceFileMap, mapDataPath);
+            Serializer.SerializeToFile(_propertyResourceFileMap.ToDictionary(pair => pair.Key, pair => pair.Value.ToList()), mapDataPath);
             // The map is cleared after writing, so a second call without fetching the objects
             // again copies nothing and writes no map file.
             _propertyResourceFileMap = null;
