@@ -129,6 +129,9 @@ namespace Domain.Core.Common
         /// <summary>An object of the project's security.</summary>
         ISecurityObject,
 
+        /// <summary>The text script of a screen (its scripts written as text rather than as blocks).</summary>
+        TextScript,
+
         /// <summary>The alarm of the explorer and the editors, the same kind as <see cref="AlarmObject"/> (an alias last, so that it moves no other member's value).</summary>
         Alarm = AlarmObject
     }
