@@ -22,5 +22,8 @@ namespace Bellero.Shared
 
         /// <summary>A key that a lookup table does not hold.</summary>
         public static System.Collections.Generic.KeyNotFoundException KeyNotFoundException(string key) => new System.Collections.Generic.KeyNotFoundException(key);
+
+        /// <summary>An argument that is not of the kind the callee needs.</summary>
+        public static ArgumentException ArgumentInvalid(string parameterName, string message) => new ArgumentException(message, parameterName);
     }
 }

@@ -114,6 +114,9 @@ namespace Bellero.Core.UndoRedo
         public List<Guid> ChangedIds { get; }
 
         public List<Guid> ParentIds { get; }
+
+        /// <summary>Whether the views refresh the selection even when its ids are the same (an order change).</summary>
+        public bool AlwaysRefresh { get; set; }
     }
 
     /// <summary>Why an editor copies, deletes or changes objects; the undo texts name it.</summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -35,5 +36,41 @@ namespace Domain.Core.RecipeManagement
                 IngredientPatch.ApplyTo(p, ingredient);
                 return ingredient;
             });
+
+        public Task<ChangeInfoCollection> SwapOrderAsync(Guid ingredient1Id, Guid ingredient2Id, Guid groupId, CancellationToken cancellationToken = default)
+        {
+            var pair = Select<Ingredient>(i => i.GroupId == groupId && (i.UniqueId == ingredient1Id || i.UniqueId == ingredient2Id));
+            if (pair.Count != 2)
+            {
+                return Task.FromResult(new ChangeInfoCollection());
+            }
+
+            var orders = new[] { pair[1].Order, pair[0].Order };
+            return Change(new[] { 0, 1 }, ChangeType.Update, (objects, index) =>
+            {
+                pair[index].Order = orders[index];
+                return pair[index];
+            }, _ => new[] { nameof(Ingredient.Order) });
+        }
+
+        public async Task<ChangeInfoCollection> InsertIngredientsAsync(IList<Ingredient> ingredients, Guid groupId, long startingOrder, AddOperationOptions options, CancellationToken cancellationToken = default)
+        {
+            var inserted = new HashSet<Guid>(ingredients.Select(i => i.UniqueId));
+            var behind = Select<Ingredient>(i => i.GroupId == groupId && i.Order >= startingOrder && !inserted.Contains(i.UniqueId));
+            await Change(behind, ChangeType.Update, (objects, ingredient) =>
+            {
+                ingredient.Order += ingredients.Count;
+                return ingredient;
+            }, _ => new[] { nameof(Ingredient.Order) }).ConfigureAwait(false);
+
+            var order = startingOrder;
+            foreach (var ingredient in ingredients)
+            {
+                ingredient.GroupId = groupId;
+                ingredient.Order = order++;
+            }
+
+            return await AddRangeAsync(ingredients, options, cancellationToken).ConfigureAwait(false);
+        }
     }
 }

@@ -126,5 +126,11 @@ namespace Domain.Core.RecipeManagement
     {
         /// <summary>Applies <paramref name="patch"/> to the ingredient it names.</summary>
         Task<ChangeInfoCollection> ApplyPatchAsync(IPatch<Ingredient> patch, CancellationToken cancellationToken = default);
+
+        /// <summary>Swaps the places (orders) of two ingredients of the group <paramref name="groupId"/>; no change when the group does not hold both.</summary>
+        Task<ChangeInfoCollection> SwapOrderAsync(Guid ingredient1Id, Guid ingredient2Id, Guid groupId, CancellationToken cancellationToken = default);
+
+        /// <summary>Adds <paramref name="ingredients"/> to the group <paramref name="groupId"/> in order from <paramref name="startingOrder"/>, moving the group's ingredients from there behind them.</summary>
+        Task<ChangeInfoCollection> InsertIngredientsAsync(IList<Ingredient> ingredients, Guid groupId, long startingOrder, AddOperationOptions options, CancellationToken cancellationToken = default);
     }
 }

@@ -15,6 +15,7 @@ using Bellero.Shared;
 
 namespace Bellero.Modules.RecipeManagement.ViewModels
 {
+    using Recipe = Domain.Core.RecipeManagement.Recipe;
 
     #region UndoCommand
 
