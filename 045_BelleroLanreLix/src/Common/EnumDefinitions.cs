@@ -37,6 +37,8 @@ namespace Bellero.LanreLix.Common
         Points,
         List,
         UNKNOWN,
-        VariableString
+        VariableString,
+        LiveDataVariable,
+        TrendVariable
     }
 }

@@ -413,7 +413,7 @@ namespace Bellero.LanreLix.Classes.V30
                         levelAlarm.Parameter = record.GetIntValueFromProperty(alarmType + "Parameter");
                         // This replaces any Message assigned a moment earlier. The message
                         // property item set above is separate and is left as it was.
-                        levelAlarm.Message = new AlarmMessage("Alarm1_HiHi", null, Bindable.Yes);  //System not support, just set default value.
+                        levelAlarm.Message = new AlarmMessage("Alarm1_HiHi", null, Bindable.ReadWrite);  //System not support, just set default value.
 
                         IVariable var = this._variableServiceMigrate.GetVariableByName(Utility.GetRefinedVariableName(record.GetStringValueFromProperty("Variable")));
                         if (var != null)
@@ -805,7 +805,7 @@ namespace Bellero.LanreLix.Classes.V30
                     // existing.
                     if (this._domainLayer.ProjectService.TargetService.AlarmService.AllAlarmConfig == null)
                     {
-                        this._domainLayer.ProjectService.TargetService.AlarmService.CreateAllAlarm();
+                        this._domainLayer.ProjectService.TargetService.AlarmService.GetOrCreateAllAlarm();
                     }
 
                     this._domainLayer.ProjectService.TargetService.AlarmService.AllAlarmConfig[propertyPath] = value;

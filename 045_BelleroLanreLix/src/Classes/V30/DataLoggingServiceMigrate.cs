@@ -100,13 +100,13 @@ namespace Bellero.LanreLix.Classes.V30
                             SetLoggingGroupPeriodicTriggerProperties(triggerConfigNavigator, targetLoggingGroup);
                             break;
                         case "Scheduled":
-                            targetLoggingGroup.ConditionType = ConditionTypes.Scheduled;
+                            targetLoggingGroup.ConditionType = ConditionTypes.Script;
                             SetLoggingGroupScheduledTriggerProperties(loggingGroupNavigator, targetLoggingGroup);
                             break;
                     }
                 }
                 else if (loggingGroupNavigator.GetStringValueFromProperty("{Trigger}").Equals("Trigger")) // logging group is using custom trigger
-                    targetLoggingGroup.ConditionType = ConditionTypes.Scheduled;
+                    targetLoggingGroup.ConditionType = ConditionTypes.Script;
                 
                 var exportConfigNavigator = loggingGroupNavigator.SelectSingleNode("Property[@ID='Export']/Export");
                 if (exportConfigNavigator != null)
@@ -177,7 +177,7 @@ namespace Bellero.LanreLix.Classes.V30
                 _domainLayer.ProjectService.TargetService.DataLoggingService.CreateAllDataLogging();
             // The project limit only grows here, keeping the largest single group value seen so
             // far until Migrate replaces it with the total.
-            if (maxRecord > _domainLayer.ProjectService.TargetService.DataLoggingService.AllDataLogging.MaxRecord)
+            if (maxRecord > System.Convert.ToInt32(((IProperties)_domainLayer.ProjectService.TargetService.DataLoggingService.AllDataLogging.Properties)["MaxRecord"]))
             {
                 ((IProperties)_domainLayer.ProjectService.TargetService.DataLoggingService.AllDataLogging.Properties)["MaxRecord"] = maxRecord; // write the MaxRecord back to the target service
             }
@@ -206,11 +206,11 @@ namespace Bellero.LanreLix.Classes.V30
             switch (location)
             {
                 case "USBStorage":
-                    loggingGroupItem.SelectedWriteOption = Bellero.DomainLayer.Interface.WriteDataTo.USB;
+                    ((IProperties)loggingGroupItem.Properties)["ExportData;WriteDataTo"] = (int)Bellero.DomainLayer.Interface.WriteDataTo.USBStorage;
                     break;
                 case "SDCard":
                     // Locations other than USBStorage and SDCard leave the write option unchanged.
-                    loggingGroupItem.SelectedWriteOption = Bellero.DomainLayer.Interface.WriteDataTo.LocalDisk;;
+                    ((IProperties)loggingGroupItem.Properties)["ExportData;WriteDataTo"] = (int)Bellero.DomainLayer.Interface.WriteDataTo.SDCard;
                     break;
             }
         }
@@ -249,7 +249,7 @@ namespace Bellero.LanreLix.Classes.V30
             TokenNode actionContainer;
             // The trigger and its record action are always placed on the current screen, not on a
             // screen tied to the group.
-            var currentScreen = (IScreenModel)Utility.DomainLayer.ProjectService.TargetService.ScreenService.GetElement(0, ScreenDesignItemType.CurrentScreen);
+            var currentScreen = (IScreenModel)Utility.DomainLayer.ProjectService.TargetService.ScreenService.GetElement(0, ScreenDesignItemType.GlobalScripts);
             var triggerActionTokenNodeTemp = _serviceLocator.Resolve<IMigrateTriggerActions>().MigrateTriggerAndAddToScreen(triggerConfigNavigator, currentScreen, out actionContainer); // trigger
             // Only proceeds when the migrated trigger has a first child that is a TokenNode;
             // otherwise nothing is positioned or added.

@@ -123,7 +123,7 @@ namespace Bellero.LanreLix.Classes.V30
                             // Equipments is taken as the new equipment. Driver settings are copied
                             // only when the driver is new. A reused driver keeps the settings of
                             // the first equipment that created it.
-                            int driverID = _domainLayer.ProjectService.DriverService.AddDriver(driverInternalName, equipmentInternalName, interfaceName);
+                            int driverID = _domainLayer.ProjectService.DriverService.AddDriver(driverInternalName, string.Empty, equipmentInternalName, interfaceName);
                             driver = _domainLayer.ProjectService.DriverService.Drivers.First(x => x.ID == driverID);
 
                             equipmentId = driver.Equipments.First().ID;

@@ -23,7 +23,7 @@ namespace Bellero.LanreLix.Classes.V30
             // 74 positions this step between panel migration and saving on the percentage scale.
             Helper.ReportProgress(74, "Migrating global TOA...");
             // Element 0 of the GlobalAction type holds the project-wide triggers and actions.
-            var globalActionTarget = (IScreenModel)Utility.DomainLayer.ProjectService.TargetService.ScreenService.GetElement(0, ScreenDesignItemType.GlobalAction);
+            var globalActionTarget = (IScreenModel)Utility.DomainLayer.ProjectService.TargetService.ScreenService.GetElement(0, ScreenDesignItemType.GlobalScripts);
 
             // The reader is not registered in RegisterServices, so it must be registered elsewhere
             // before Migrate, or Resolve returns null.

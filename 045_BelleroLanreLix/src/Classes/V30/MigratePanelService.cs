@@ -284,7 +284,7 @@ namespace Bellero.LanreLix.Classes.V30
                 _domainLayer.ProjectService.FactoryAggregator.GraphicObjectModelFactory.CreateModelFromData(
                     panelType,
                     parameters,
-                    ModelType.User);
+                    ModelType.Container);
 
             screen.Add(rootModel);
 
@@ -538,7 +538,7 @@ namespace Bellero.LanreLix.Classes.V30
             IPropertyObject hwConfObject =
                 _domainLayer.ProjectService.FactoryAggregator.GraphicObjectModelFactory.CreateModel(
                     "HardwareConfiguration",
-                    ModelType.System);
+                    ModelType.GraphicObject);
 
             hwConfObject.Name = "HardwareConfiguration1";
             // Alignment value 3 is set on both axes of the hardware configuration control.
@@ -1126,7 +1126,7 @@ namespace Bellero.LanreLix.Classes.V30
 
             string parentMasterType = parent.MasterScreen?.MasterScreenType;
             string currentMasterType = master.MasterScreenType;
-            var parentType = parent.Type.Parse();
+            var parentType = CommonHelper.Parse(parent.Type);
             if (((parentMasterType == "Left" && currentMasterType == "Left")
                  || (parentMasterType == "Icon" && currentMasterType == "Icon")) && (parentType == ScreenDesignItemType.ScreenFolder))
             {

@@ -109,7 +109,7 @@ namespace Bellero.LanreLix.Classes.V30
             // Only the exact, case-sensitive text "Recipe-Ingredient" maps to RecipeIngredient.
             // Any other value, including an empty one, becomes IngredientRecipe, and a null
             // argument throws.
-            return recipeDataDirection.Equals("Recipe-Ingredient") ? RecipeEnums.RecipeDataDirectionType.RecipeIngredient : RecipeEnums.RecipeDataDirectionType.IngredientRecipe;
+            return recipeDataDirection.Equals("Recipe-Ingredient") ? RecipeEnums.RecipeDataDirectionType.Recipe_Ingredient : RecipeEnums.RecipeDataDirectionType.Ingredient_Recipe;
         }
 
         private List<IIngredient> MigrateIngredients(XPathNodeIterator ingredientsNode, int familyId, int groupId)
@@ -172,7 +172,7 @@ namespace Bellero.LanreLix.Classes.V30
                     // The value is added to the collection before its text is set; this order is
                     // kept as it stands.
                     var recipeValue = new RecipeValue(recipeValueItem.Item1, null);
-                    ingredientItem.RecipeValues.Add(recipeValue);
+                    ingredientItem.AddRecipeValue(recipeValue);
                     recipeValue.RecipeValueText = recipeValueItem.Item3;
                 }
 
@@ -272,7 +272,7 @@ namespace Bellero.LanreLix.Classes.V30
                 recipeGroupItem.Recipes = MigrateRecipes(recipesNode, familyId, recipeGroupItem.ID);
 
                 var ingredientsNode = recipeGroupNavigator.Select("Property[@ID='Ingredients']/Ingredients/Ingredient");
-                recipeGroupItem.Ingredients = MigrateIngredients(ingredientsNode, familyId, recipeGroupItem.ID);
+                MigrateIngredients(ingredientsNode, familyId, recipeGroupItem.ID).ForEach(recipeGroupItem.AddIngredient);
             }
         }
 

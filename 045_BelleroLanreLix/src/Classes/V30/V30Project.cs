@@ -98,7 +98,7 @@ namespace Bellero.LanreLix.Classes.V30
 
             #region Code from IProjectStateMonitor.OnSave
             // Create all global alarms
-            m_oDomainLayer.ProjectService.TargetService.AlarmService.CreateAllAlarm();
+            m_oDomainLayer.ProjectService.TargetService.AlarmService.GetOrCreateAllAlarm();
 
             // update run time path
             ApplicationEnvService.RuntimeRootPath = runtimeFolderPath;

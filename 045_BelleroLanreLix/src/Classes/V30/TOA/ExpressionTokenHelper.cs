@@ -50,7 +50,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA
             // value token and its arguments are ignored.
             if (expressionNode.Children.Any(x => (x is ScriptNode) && ((ScriptNode)x).Expression?.Contains("random") == true))
             {
-                l_oMathTokenNode = TokenFactory.Create(TokenTypes.TRandomValueNode, tokenCreateInformation);
+                l_oMathTokenNode = TokenFactory.Create(TokenTypes.Random, tokenCreateInformation);
             }
             else
             {
@@ -111,27 +111,27 @@ namespace Bellero.LanreLix.Classes.V30.TOA
                 #region Math Operators
 
                 case "AddExpression":
-                    l_oTokenNode = TokenFactory.Create(TokenTypes.MathAdd, tokenCreateInformation);
+                    l_oTokenNode = TokenFactory.Create(TokenTypes.AddOperator, tokenCreateInformation);
                     break;
 
                 case "SubtractExpression":
-                    l_oTokenNode = TokenFactory.Create(TokenTypes.MathSubtract, tokenCreateInformation);
-                    ((BinaryOperatorToken)l_oTokenNode.Token).SelectedOperatorType = TokenTypes.MathSubtract;
+                    l_oTokenNode = TokenFactory.Create(TokenTypes.SubOperator, tokenCreateInformation);
+                    ((BinaryOperatorToken)l_oTokenNode.Token).SelectedOperatorType = TokenTypes.SubOperator;
                     break;
 
                 case "MultiplyExpression":
-                    l_oTokenNode = TokenFactory.Create(TokenTypes.MathMultiply, tokenCreateInformation);
-                    ((BinaryOperatorToken)l_oTokenNode.Token).SelectedOperatorType = TokenTypes.MathMultiply;
+                    l_oTokenNode = TokenFactory.Create(TokenTypes.MulOperator, tokenCreateInformation);
+                    ((BinaryOperatorToken)l_oTokenNode.Token).SelectedOperatorType = TokenTypes.MulOperator;
                     break;
 
                 case "DivideExpression":
-                    l_oTokenNode = TokenFactory.Create(TokenTypes.MathDivide, tokenCreateInformation);
-                    ((BinaryOperatorToken)l_oTokenNode.Token).SelectedOperatorType = TokenTypes.MathDivide;
+                    l_oTokenNode = TokenFactory.Create(TokenTypes.DivOperator, tokenCreateInformation);
+                    ((BinaryOperatorToken)l_oTokenNode.Token).SelectedOperatorType = TokenTypes.DivOperator;
                     break;
 
                 case "ModuloExpression":
-                    l_oTokenNode = TokenFactory.Create(TokenTypes.MathModulo, tokenCreateInformation);
-                    ((BinaryOperatorToken)l_oTokenNode.Token).SelectedOperatorType = TokenTypes.MathModulo;
+                    l_oTokenNode = TokenFactory.Create(TokenTypes.ModOperator, tokenCreateInformation);
+                    ((BinaryOperatorToken)l_oTokenNode.Token).SelectedOperatorType = TokenTypes.ModOperator;
                     break;
 
                 #endregion
@@ -160,12 +160,12 @@ namespace Bellero.LanreLix.Classes.V30.TOA
 
                 case "GreaterThanOrEqualExpression":
                     l_oTokenNode = TokenFactory.Create(TokenTypes.ComparisonOperator, tokenCreateInformation);
-                    ((ComparisonOperatorToken)l_oTokenNode.Token).SelectedOperatorType = ComparisonType.GreaterThanOrEqual;
+                    ((ComparisonOperatorToken)l_oTokenNode.Token).SelectedOperatorType = ComparisonType.GreaterThanEqual;
                     break;
 
                 case "LessThanOrEqualExpression":
                     l_oTokenNode = TokenFactory.Create(TokenTypes.ComparisonOperator, tokenCreateInformation);
-                    ((ComparisonOperatorToken)l_oTokenNode.Token).SelectedOperatorType = ComparisonType.LessThanOrEqual;
+                    ((ComparisonOperatorToken)l_oTokenNode.Token).SelectedOperatorType = ComparisonType.LessThanEqual;
                     break;
 
                 #endregion
@@ -192,33 +192,33 @@ namespace Bellero.LanreLix.Classes.V30.TOA
                 #region Bitwise Operators
 
                 case "ExclusiveOrExpression":
-                    l_oTokenNode = TokenFactory.Create(TokenTypes.ExclusiveOrOperator, tokenCreateInformation);
-                    ((BinaryOperatorToken)l_oTokenNode.Token).SelectedOperatorType = TokenTypes.ExclusiveOrOperator;
+                    l_oTokenNode = TokenFactory.Create(TokenTypes.XorOperator, tokenCreateInformation);
+                    ((BinaryOperatorToken)l_oTokenNode.Token).SelectedOperatorType = TokenTypes.XorOperator;
                     break;
 
                 case "BitwiseAndExpression":
-                    l_oTokenNode = TokenFactory.Create(TokenTypes.BitwiseAnd, tokenCreateInformation);
-                    ((BinaryOperatorToken)l_oTokenNode.Token).SelectedOperatorType = TokenTypes.BitwiseAnd;
+                    l_oTokenNode = TokenFactory.Create(TokenTypes.AndOperator, tokenCreateInformation);
+                    ((BinaryOperatorToken)l_oTokenNode.Token).SelectedOperatorType = TokenTypes.AndOperator;
                     break;
 
                 case "BitwiseOrExpression":
-                    l_oTokenNode = TokenFactory.Create(TokenTypes.BitwiseOr, tokenCreateInformation);
-                    ((BinaryOperatorToken)l_oTokenNode.Token).SelectedOperatorType = TokenTypes.BitwiseOr;
+                    l_oTokenNode = TokenFactory.Create(TokenTypes.OrOperator, tokenCreateInformation);
+                    ((BinaryOperatorToken)l_oTokenNode.Token).SelectedOperatorType = TokenTypes.OrOperator;
                     break;
 
                 case "BitwiseNotExpression":
                     l_oTokenNode = TokenFactory.Create(TokenTypes.NotOperator, tokenCreateInformation);
-                    ((NotOperatorToken)l_oTokenNode.Token).SelectedOperatorType = NotType.BitwiseNot;
+                    ((NotOperatorToken)l_oTokenNode.Token).SelectedOperatorType = NotType.Complement;
                     break;
 
                 case "LeftShiftExpression":
-                    l_oTokenNode = TokenFactory.Create(TokenTypes.LeftShift, tokenCreateInformation);
-                    ((BinaryOperatorToken)l_oTokenNode.Token).SelectedOperatorType = TokenTypes.LeftShift;
+                    l_oTokenNode = TokenFactory.Create(TokenTypes.LeftShiftOperator, tokenCreateInformation);
+                    ((BinaryOperatorToken)l_oTokenNode.Token).SelectedOperatorType = TokenTypes.LeftShiftOperator;
                     break;
 
                 case "RightShiftExpression":
-                    l_oTokenNode = TokenFactory.Create(TokenTypes.RightShift, tokenCreateInformation);
-                    ((BinaryOperatorToken)l_oTokenNode.Token).SelectedOperatorType = TokenTypes.RightShift;
+                    l_oTokenNode = TokenFactory.Create(TokenTypes.RightShiftOperator, tokenCreateInformation);
+                    ((BinaryOperatorToken)l_oTokenNode.Token).SelectedOperatorType = TokenTypes.RightShiftOperator;
                     break;
 
                 #endregion
@@ -261,8 +261,8 @@ namespace Bellero.LanreLix.Classes.V30.TOA
                             scriptNode.Expression, tokenCreateInformation);
 
                     //-X is equal to -1 * X
-                    l_oTokenNode = TokenFactory.Create(TokenTypes.MathMultiply, tokenCreateInformation);
-                    ((BinaryOperatorToken)l_oTokenNode.Token).SelectedOperatorType = TokenTypes.MathMultiply;
+                    l_oTokenNode = TokenFactory.Create(TokenTypes.MulOperator, tokenCreateInformation);
+                    ((BinaryOperatorToken)l_oTokenNode.Token).SelectedOperatorType = TokenTypes.MulOperator;
                     // The multiply token's two child slots are overwritten by index, giving -X as
                     // -1 * X, e.g. -Speed becomes -1 * Speed.
                     l_oTokenNode.Children[0] = CreateConstantValueToken("int", "-1", tokenCreateInformation);

@@ -117,7 +117,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA
 
         public static TokenNode CreateBlinkGraphicalTokenNode(XPathNavigator blinkPathNavigator, ITokenCreateInformation tokenCreateInformation)
         {
-            TokenNode blinkGraphicalTokenNode = TokenFactory.Create(TokenTypes.ScreenObjectVariableToken, tokenCreateInformation);
+            TokenNode blinkGraphicalTokenNode = TokenFactory.Create(TokenTypes.ScreenObjectVariable, tokenCreateInformation);
             ScreenObjectVariableToken screenObjectVariableToken = (ScreenObjectVariableToken)blinkGraphicalTokenNode.Token;
 
             var objectNameString = blinkPathNavigator.GetStringValueFromProperty("Target");
@@ -144,7 +144,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA
                 return null;
             }
 
-            TokenNode graphicalObjectValueTokenNode = TokenFactory.Create(TokenTypes.ScreenObjectVariableToken, tokenCreateInformation);
+            TokenNode graphicalObjectValueTokenNode = TokenFactory.Create(TokenTypes.ScreenObjectVariable, tokenCreateInformation);
             ScreenObjectVariableToken screenObjectVariableToken = (ScreenObjectVariableToken)graphicalObjectValueTokenNode.Token;
 
             string objectName = Utility.ExtractGraphicalObjectName(bindingValues.Object);
@@ -268,11 +268,56 @@ namespace Bellero.LanreLix.Classes.V30.TOA
 
         #endregion
 
+        #region CreateRecipeControlToken
+
+        public static TokenNode CreateRecipeControlToken(BindingValues bindingValues, ITokenCreateInformation tokenCreateInformation)
+        {
+            return CreateVariableToken(bindingValues, tokenCreateInformation, (node, dict) => new RecipeControlVariableToken(tokenCreateInformation.ExternalAccessor, node, dict, tokenCreateInformation.CurrentScreen));
+        }
+
+        #endregion
+
+        #region CreateAlarmGroupToken
+
+        public static TokenNode CreateAlarmGroupToken(BindingValues bindingValues, ITokenCreateInformation tokenCreateInformation)
+        {
+            return CreateVariableToken(bindingValues, tokenCreateInformation, (node, dict) => new AlarmGroupVariableToken(tokenCreateInformation.ExternalAccessor, node, dict, tokenCreateInformation.CurrentScreen));
+        }
+
+        #endregion
+
+        #region CreateDataLoggingToken
+
+        public static TokenNode CreateDataLoggingToken(BindingValues bindingValues, ITokenCreateInformation tokenCreateInformation)
+        {
+            return CreateVariableToken(bindingValues, tokenCreateInformation, (node, dict) => new DataLoggingVariableToken(tokenCreateInformation.ExternalAccessor, node, dict, tokenCreateInformation.CurrentScreen));
+        }
+
+        /// <summary>
+        /// The object name selects the recipe control, alarm group or logging group and the field
+        /// is its property, as the token reads them from "SelectedObjectName" and "Property".
+        /// </summary>
+        private static TokenNode CreateVariableToken(BindingValues bindingValues, ITokenCreateInformation tokenCreateInformation, Func<TokenNode, IDictionary<string, object>, IToken> createToken)
+        {
+            Dictionary<string, object> dict = new Dictionary<string, object>
+            {
+                {"Type", "Dynamic"},
+                {"SelectedObjectName", ConvertValueTokenName(bindingValues.Object)},
+                {"Property", bindingValues.Field}
+            };
+
+            TokenNode tokenNode = new TokenNode();
+            tokenNode.Token = createToken(tokenNode, dict);
+            return tokenNode;
+        }
+
+        #endregion
+
         #region CreateTargetValueToken
 
         public static TokenNode CreateTargetValueToken(BindingValues bindingValues, ITokenCreateInformation tokenCreateInformation)
         {
-            TokenNode targetValueTokenNode = TokenFactory.Create(TokenTypes.TargetConfigurationsVariableToken, tokenCreateInformation);
+            TokenNode targetValueTokenNode = TokenFactory.Create(TokenTypes.TargetConfigurationsVariable, tokenCreateInformation);
             TargetConfigurationsVariableToken targetToken = (TargetConfigurationsVariableToken)targetValueTokenNode.Token;
 
             targetToken.Target = Utility.DomainLayer.ProjectService.TargetService.Target.Name;
@@ -317,7 +362,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA
 
         #region CreateTokenNode
 
-        public static TokenNode CreateTokenNode(XPathNavigator navigator, ITokenCreateInformation tokenCreateInformation, bool isSource)
+        public static TokenNode CreateTokenNode(XPathNavigator navigator, ITokenCreateInformation tokenCreateInformation, bool isSource = false)
         {
             BindingValues bindingValues;
 
@@ -564,7 +609,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA
             if(isArray && !isSpace)
             {
                 IExpressionParser expressionParser = ExpressionParser.CreateParser(false);
-                IExpression parsedVariableName = expressionParser.Parse(tokenCreateInformation.ExternalAccessor, tokenCreateInformation.CurrentScreen, variableName);
+                ScriptNode parsedVariableName = expressionParser.Parse(tokenCreateInformation.ExternalAccessor, tokenCreateInformation.CurrentScreen, variableName);
                 // If the indexed name cannot be parsed, a plain identifier node is used instead.
                 targetNode = parsedVariableName?.GetSaveDictionary() ?? GetTargetNode(variable, isSpace, variableName);
             }

@@ -47,24 +47,24 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
             switch (operation.ToLower())
             {
                 case "ack":
-                    return AlarmConditionTypes.Ack;
+                    return AlarmConditionTypes.Acknowledge;
                 case "delete":
                     return AlarmConditionTypes.Delete;
                 case "showhidden":
-                    return AlarmConditionTypes.ShowHidden;
+                    return AlarmConditionTypes.ResetHideFlag;
                 case "deletehidden":
-                    return AlarmConditionTypes.DeleteHidden;
+                    return AlarmConditionTypes.DeleteHiddenLog;
                 case "resetactive":
-                    return AlarmConditionTypes.ResetActive;
+                    return AlarmConditionTypes.ResetCounter;
                 default:
-                    return AlarmConditionTypes.Hide;
+                    return AlarmConditionTypes.SetHideFlag;
             }
         }
 
         private TokenNode GetAlarmGroupOperatorTokenNode(XPathNavigator operationNavigator,
             ITokenCreateInformation tokenCreateInformation)
         {
-            var alarmGroupOperatorTokenNode = TokenFactory.Create(TokenTypes.AlarmGroupOperatorToken, tokenCreateInformation);
+            var alarmGroupOperatorTokenNode = TokenFactory.Create(TokenTypes.AlarmGroupOperator, tokenCreateInformation);
             var alarmGroupOperatorToken = (AlarmGroupOperatorToken)alarmGroupOperatorTokenNode.Token;
             alarmGroupOperatorToken.SelectedCondition =
                 GetAlarmConditionTypes(operationNavigator.GetStringValueFromProperty("Operation"));
@@ -84,9 +84,9 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
                     operationNavigator.GetStringValueFromProperty("TargetType");
             }
 
-            // The hide-flag type matters only for Hide, so ShowAgain is read only then; an empty
+            // The hide-flag type matters only for SetHideFlag, so ShowAgain is read only then; an empty
             // ShowAgain throws.
-            if (alarmGroupOperatorToken.SelectedCondition == AlarmConditionTypes.Hide)
+            if (alarmGroupOperatorToken.SelectedCondition == AlarmConditionTypes.SetHideFlag)
             {
                 alarmGroupOperatorToken.SelectedSetHideFlagType =
                     GetAlarmSetHideFlagType(operationNavigator.GetStringValueFromProperty("ShowAgain"));
@@ -97,7 +97,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
 
         /// <summary>
         /// "nextalarm" (any case) maps to NextAlarm; every other non-empty value maps to
-        /// TilRestart.
+        /// Manual.
         /// </summary>
         private AlarmSetHideFlagType GetAlarmSetHideFlagType(string showAgain)
         {
@@ -109,14 +109,14 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
                 case "nextalarm":
                     return AlarmSetHideFlagType.NextAlarm;
                 default:
-                    return AlarmSetHideFlagType.TilRestart;
+                    return AlarmSetHideFlagType.Manual;
             }
         }
 
         private TokenNode GetAlarmSummaryTokenNode(XPathNavigator operationNavigator,
             ITokenCreateInformation tokenCreateInformation)
         {
-            var alarmSummaryNode = TokenFactory.Create(TokenTypes.AlarmSummaryOperatorToken, tokenCreateInformation);
+            var alarmSummaryNode = TokenFactory.Create(TokenTypes.AlarmSummaryOperator, tokenCreateInformation);
             var alarmSummaryToken = (AlarmSummaryOperatorToken)alarmSummaryNode.Token;
             alarmSummaryToken.SelectedCondition =
                 GetAlarmConditionTypes(operationNavigator.GetStringValueFromProperty("Operation"));
@@ -127,7 +127,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
                     operationNavigator.GetStringValueFromProperty("TargetName").Split('.').Last();
             }
 
-            if (alarmSummaryToken.SelectedCondition == AlarmConditionTypes.Hide)
+            if (alarmSummaryToken.SelectedCondition == AlarmConditionTypes.SetHideFlag)
             {
                 alarmSummaryToken.SelectedSetHideFlagType =
                     GetAlarmSetHideFlagType(operationNavigator.GetStringValueFromProperty("ShowAgain"));

@@ -61,9 +61,9 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
             switch (operation.ToLower())
             {
                 case "copy":
-                    return ArrayOperations.Copy;
+                    return ArrayOperations.CopyTo;
                 case "set":
-                    return ArrayOperations.Set;
+                    return ArrayOperations.SetTo;
                 default:
                     throw new InvalidOperationException("Invalid operation type");
             }

@@ -27,7 +27,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
             // The if token takes its condition in child slot 1, which line 78 fills with the
             // equality comparison.
             var conditionalToken1 = TokenFactory.CreateIfToken(tokenCreateInformation);
-            var conditionalToken2 = TokenFactory.Create(TokenTypes.EqualOperationToken, tokenCreateInformation);
+            var conditionalToken2 = TokenFactory.Create(TokenTypes.ComparisonOperator, tokenCreateInformation);
 
             var equalOperatorToken = (ComparisonOperatorToken)conditionalToken2.Token;
             equalOperatorToken.SelectedOperatorType = ComparisonType.Equal;
@@ -44,14 +44,14 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
                 return;
             }
 
-            var constantTokenNode = TokenFactory.Create(TokenTypes.ConstantToken, tokenCreateInformation);
+            var constantTokenNode = TokenFactory.Create(TokenTypes.Constant, tokenCreateInformation);
             var constantToken = (ConstantToken)constantTokenNode.Token;
 
             var variable = Utility.DomainLayer.ProjectService.TargetService.VariableService.GetVariableByName(interlock);
-            // An unknown variable or an unparsable data type falls to VariableTypes.Variable,
+            // An unknown variable or an unparsable data type falls to VariableTypes.Unknown,
             // which the switch treats as a boolean comparison.
             if (!Enum.TryParse(variable?.DataType, out VariableTypes variableType))
-                variableType = VariableTypes.Variable;
+                variableType = VariableTypes.Unknown;
             // Numeric, time and struct types compare against integer 0; BOOL and anything else
             // compare against false.
             switch (variableType)
@@ -60,23 +60,23 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
                 case VariableTypes.SINT:
                 case VariableTypes.USINT:
                 case VariableTypes.UINT:
-                case VariableTypes.FLOAT:
-                case VariableTypes.DOUBLE:
-                case VariableTypes.DateTime:
+                case VariableTypes.REAL:
+                case VariableTypes.LREAL:
+                case VariableTypes.DATE_AND_TIME:
                 case VariableTypes.UDINT:
                 case VariableTypes.DINT:
-                case VariableTypes.STRUCT:
+                case VariableTypes.UDT:
                 case VariableTypes.WORD:
                 case VariableTypes.DWORD:
                 case VariableTypes.LWORD:
                 case VariableTypes.BYTE:
                     constantToken.SelectedConstantType = "Int";
-                    constantToken.Value = new IntValue(0);
+                    constantToken.Value = "0";
                     break;
                 case VariableTypes.BOOL:
                 default:
                     constantToken.SelectedConstantType = "Bool";
-                    constantToken.Value = new BoolValue(false);
+                    constantToken.Value = "false";
                     break;
             }
 

@@ -44,18 +44,18 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
                 throw new ArgumentNullException("operation");
             }
 
-            // "off" maps to Stop. Any non-empty value that is neither "oneshot" nor "off" falls
-            // through to Regular.
+            // "off" maps to Off. Any non-empty value that is neither "oneshot" nor "off" falls
+            // through to On.
             switch (operation.ToLower())
             {
                 case "oneshot":
-                    return BeepOperationType.Oneshot;
+                    return BeepOperationType.OneShot;
 
                 case "off":
-                    return BeepOperationType.Stop;
+                    return BeepOperationType.Off;
 
                 default:
-                    return BeepOperationType.Regular;
+                    return BeepOperationType.On;
             }
         }
 

@@ -166,7 +166,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         private TokenNode MigrateDataDisplay(XPathNavigator operationNavigator, ITokenCreateInformation tokenCreateInformation)
         {
             // Create data display input mode change token with the default value.
-            var tokenNode = TokenFactory.Create(TokenTypes.DataDisplayInputModeChangeOperator, tokenCreateInformation);
+            var tokenNode = TokenFactory.Create(TokenTypes.DataDisplayOperator, tokenCreateInformation);
 
             var displayInputModeChangeToken = (DataDisplayInputModeChangeOperatorToken)tokenNode.Token;
 

@@ -22,7 +22,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         {
             MigrateInterlock(operationNavigator, tokenCreateInformation, out conditionalToken);
 
-            var result = TokenFactory.Create(TokenTypes.BlinkOperator, tokenCreateInformation);
+            var result = TokenFactory.Create(TokenTypes.ColorBlinkOperator, tokenCreateInformation);
             var blinkToken = (BlinkOperatorToken)result.Token;
 
             // Both colors are required; an empty value throws ArgumentNullException from
@@ -45,23 +45,23 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         }
 
         /// <summary>
-        /// Maps the legacy period to a speed: 100 is Fast, 200 Medium, 800 VerySlow, 1600
-        /// SuperSlow; any other value, including 400, falls back to Slow.
+        /// Maps the legacy period to a speed: 100 is High, 200 HighMedium, 800 MediumLow, 1600
+        /// Low; any other value, including 400, falls back to Medium.
         /// </summary>
         private BlinkSpeed GetBlinkSpeed(int periodic)
         {
             switch (periodic)
             {
                 case 100:
-                    return BlinkSpeed.Fast;
+                    return BlinkSpeed.High;
                 case 200:
-                    return BlinkSpeed.Medium;
+                    return BlinkSpeed.HighMedium;
                 case 800:
-                    return BlinkSpeed.VerySlow;
+                    return BlinkSpeed.MediumLow;
                 case 1600:
-                    return BlinkSpeed.SuperSlow;
+                    return BlinkSpeed.Low;
                 default:
-                    return BlinkSpeed.Slow;
+                    return BlinkSpeed.Medium;
 
             }
         }

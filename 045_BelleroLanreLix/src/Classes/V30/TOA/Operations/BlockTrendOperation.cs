@@ -19,7 +19,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         {
             MigrateInterlock(operationNavigator, tokenCreateInformation, out conditionalToken);
 
-            var result = TokenFactory.Create(TokenTypes.BlockTrendOperatorToken, tokenCreateInformation);
+            var result = TokenFactory.Create(TokenTypes.BlockTrendOperator, tokenCreateInformation);
             var blockTrendToken = (BlockTrendOperatorToken)result.Token;
 
             string blockTrendName = Utility.ExtractGraphicalObjectName(operationNavigator.SelectNode("{Target}").Value);
@@ -54,13 +54,13 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
             switch (operationNavigator.GetStringValueFromProperty("Operation").Trim())
             {
                 case "0":
-                    blockTrendToken.SelectedOperation = BlockTrendOperations.Show;
+                    blockTrendToken.SelectedOperation = BlockTrendOperations.ClearDraw;
                     break;
                 case "1":
-                    blockTrendToken.SelectedOperation = BlockTrendOperations.Hide;
+                    blockTrendToken.SelectedOperation = BlockTrendOperations.Clear;
                     break;
                 case "2":
-                    blockTrendToken.SelectedOperation = BlockTrendOperations.Resume;
+                    blockTrendToken.SelectedOperation = BlockTrendOperations.Draw;
                     break;
             }
 

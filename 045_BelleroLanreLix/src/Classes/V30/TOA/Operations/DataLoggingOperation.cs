@@ -97,7 +97,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         private TokenNode GetExportDataLoggingOperatorTokenNode(XPathNavigator operationNavigator,
             ITokenCreateInformation tokenCreateInformation)
         {
-            TokenNode exportLogDataToken = TokenFactory.Create(TokenTypes.ExportLogData,
+            TokenNode exportLogDataToken = TokenFactory.Create(TokenTypes.ExportDataLoggingOperator,
                 tokenCreateInformation);
             ExportLogDataOperatorToken dataLoggingOperatorToken =
                 (ExportLogDataOperatorToken)exportLogDataToken.Token;

@@ -15,7 +15,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         public TokenNode Migrate(XPathNavigator operationNavigator, ITokenCreateInformation tokenCreateInformation, out TokenNode conditionalToken)
         {
             MigrateInterlock(operationNavigator, tokenCreateInformation, out conditionalToken);
-            var delayTokenNode = TokenFactory.Create(TokenTypes.TimeDelayOperationToken, tokenCreateInformation);
+            var delayTokenNode = TokenFactory.Create(TokenTypes.DelayOperator, tokenCreateInformation);
 
             //Replaces the existing value token with the token for the duration
             var duration = CreateValueToken(operationNavigator, tokenCreateInformation);

@@ -81,10 +81,10 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
             switch (operation.ToLower())
             {
                 case "usb":
-                    return Storages.Usb;
+                    return Storages.USBStorage;
 
                 default:
-                    return Storages.Compact;
+                    return Storages.SDCard;
             }
         }
         #endregion

@@ -78,9 +78,9 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
                     return ExportOperationLogOperationType.Append;
 
                 default:
-                    // Every non-empty value other than "append" maps to Export, so a misspelled
-                    // value quietly becomes Export.
-                    return ExportOperationLogOperationType.Export;
+                    // Every non-empty value other than "append" maps to New, so a misspelled
+                    // value quietly becomes New.
+                    return ExportOperationLogOperationType.New;
             }
         }
 

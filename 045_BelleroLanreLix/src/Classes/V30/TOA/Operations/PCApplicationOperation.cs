@@ -42,7 +42,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         private TokenNode GetControlPanelOperatorTokenNode(XPathNavigator operationNavigator,
             ITokenCreateInformation tokenCreateInformation)
         {
-            TokenNode controlPanelOperatorToken = TokenFactory.Create(TokenTypes.ControlPanelOperator,
+            TokenNode controlPanelOperatorToken = TokenFactory.Create(TokenTypes.LaunchControlPanelOperator,
                 tokenCreateInformation);
             LaunchControlPanelOperatorToken launchControlPanelOperatorToken =
                 (LaunchControlPanelOperatorToken)controlPanelOperatorToken.Token;
@@ -69,7 +69,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         private TokenNode GetLaunchApplicationOperatorTokenNode(XPathNavigator operationNavigator,
             ITokenCreateInformation tokenCreateInformation)
         {
-            TokenNode launchApplicationOperatorToken = TokenFactory.Create(TokenTypes.LaunchApplicatorOperator,
+            TokenNode launchApplicationOperatorToken = TokenFactory.Create(TokenTypes.PCApplicationOperator,
                 tokenCreateInformation);
             // The variable name says control panel but it holds the launch application token.
             LaunchApplicationOperatorToken launchControlPanelOperatorToken =

@@ -101,7 +101,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         private TokenNode GetNavigationChangeTokenNode(XPathNavigator operationNavigator, ITokenCreateInformation tokenCreateInformation)
         {
             // Create a token node for panel change
-            var panelChangeTokenNode = TokenFactory.Create(TokenTypes.PanelConfigChangeOperator, tokenCreateInformation);
+            var panelChangeTokenNode = TokenFactory.Create(TokenTypes.ScreenChangeOperator, tokenCreateInformation);
 
             // Create a token node for number value
             var changeTokenNode = CreateValueToken(operationNavigator, tokenCreateInformation, true);
@@ -152,7 +152,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         private TokenNode GetPanleChangeTokenNode(XPathNavigator operationNavigator, ITokenCreateInformation tokenCreateInformation)
         {
             // Create a token node for panel change
-            var panelChangeTokenNode = TokenFactory.Create(TokenTypes.PanelConfigChangeOperator, tokenCreateInformation);
+            var panelChangeTokenNode = TokenFactory.Create(TokenTypes.ScreenChangeOperator, tokenCreateInformation);
 
             // A bound PanelID skips the folder check below and always keeps the panel-change
             // token.
@@ -169,7 +169,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
                 // token instead of a panel change.
                 if (panelMapping != null && panelMapping.PanelFolderPath.Equals("Contents"))
                 {
-                    panelChangeTokenNode = TokenFactory.Create(TokenTypes.Empty, tokenCreateInformation);
+                    panelChangeTokenNode = TokenFactory.Create(TokenTypes.GlobalActionContainer, tokenCreateInformation);
                 }
             }
 

@@ -52,7 +52,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
                     return RuntimeOperationType.Reboot;
 
                 default:
-                    return RuntimeOperationType.Exit;
+                    return RuntimeOperationType.Shutdown;
             }
         }
 

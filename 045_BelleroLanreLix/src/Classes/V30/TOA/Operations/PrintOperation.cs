@@ -18,7 +18,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
 
             //Creats token node for the value assoicated with the operation.
             var tokenValue = CreateValueToken(operationNavigator, tokenCreateInformation);
-            var printTokenNode = TokenFactory.Create(TokenTypes.ShowPrintOperatorToken, tokenCreateInformation);
+            var printTokenNode = TokenFactory.Create(TokenTypes.DebugPrintOperator, tokenCreateInformation);
             printTokenNode.ClearChildren();
             printTokenNode.AddChild(tokenValue);
 

@@ -18,7 +18,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         {
             MigrateInterlock(operationNavigator, tokenCreateInformation, out conditionalToken);
 
-            var tokenNode = TokenFactory.Create(TokenTypes.Recipe, tokenCreateInformation);
+            var tokenNode = TokenFactory.Create(TokenTypes.RecipeOperator, tokenCreateInformation);
             var recipeOperatorToken = (RecipeOperatorToken)tokenNode.Token;
 
             recipeOperatorToken.SelectedOperation = this.GetRecipeOperations(operationNavigator.GetStringValueFromProperty("Operation"));
@@ -76,7 +76,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
                 case "send":
                     return RecipeOperations.Send;
                 case "snapshot":
-                    return RecipeOperations.SnapShot;
+                    return RecipeOperations.Snapshot;
                 case "compare":
                     return RecipeOperations.Compare;
                 case "export":

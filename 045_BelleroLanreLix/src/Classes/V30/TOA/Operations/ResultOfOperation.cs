@@ -11,7 +11,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         {
             var variableNode = ValueTokenHelper.CreateVariableValueToken(new ValueTokenHelper.BindingValues { Object = variableName, Field = "Value" }
             , tokenCreateInformation);
-            var resultNode = TokenFactory.Create(TokenTypes.ReturnOfVariableToken, tokenCreateInformation);
+            var resultNode = TokenFactory.Create(TokenTypes.OperationResult, tokenCreateInformation);
             resultNode.ClearChildren();
             resultNode.AddChild(variableNode);
             return resultNode;

@@ -44,7 +44,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
                 return null;
             }
 
-            var cancelBlinkOperatorNode = TokenFactory.Create(TokenTypes.CancelBlinkOperatorToken, tokenCreateInformation);
+            var cancelBlinkOperatorNode = TokenFactory.Create(TokenTypes.CancelBlinkOperator, tokenCreateInformation);
             var cancelBlinkOperatorToken = (CancelBlinkOperatorToken)cancelBlinkOperatorNode.Token;
 
             var blinkOperatorNode = ValueTokenHelper.CreateBlinkGraphicalTokenNode(graphicalObjectNavigator, tokenCreateInformation);

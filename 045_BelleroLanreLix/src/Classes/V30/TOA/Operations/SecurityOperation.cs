@@ -18,7 +18,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         {
             MigrateInterlock(operationNavigator, tokenCreateInformation, out conditionalToken);
 
-            var tokenNode = TokenFactory.Create(TokenTypes.SecurityOperation, tokenCreateInformation);
+            var tokenNode = TokenFactory.Create(TokenTypes.SecurityOperator, tokenCreateInformation);
             var runRecipeOperatorToken = (SecurityOperatorToken)tokenNode.Token;
 
             runRecipeOperatorToken.SelectedOperationType = this.GetSecurityOperationType(operationNavigator.GetStringValueFromProperty("Operation"));
@@ -39,11 +39,11 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
             switch (operation.ToLower())
             {
                 case "import":
-                    return SecurityOperationType.ImportUser;
+                    return SecurityOperationType.Import;
                 case "export":
-                    return SecurityOperationType.ExportUser;
+                    return SecurityOperationType.Export;
                 default:
-                    return SecurityOperationType.LogoffUser;
+                    return SecurityOperationType.Logout;
             }
         }
     }

@@ -55,7 +55,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         private TokenNode GetImageChangeTokenNode(XPathNavigator operationNavigator,
             ITokenCreateInformation tokenCreateInformation)
         {
-            TokenNode imageChangeOperationToken = TokenFactory.Create(TokenTypes.PictureOperator,
+            TokenNode imageChangeOperationToken = TokenFactory.Create(TokenTypes.ChangePictureDisplayOperator,
                 tokenCreateInformation);
             var picturechangeToken =
                 (PictureDisplayChangeOperatorToken)imageChangeOperationToken.Token;
@@ -76,7 +76,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         private TokenNode GetLanguageOperationTokenNode(XPathNavigator operationNavigator,
             ITokenCreateInformation tokenCreateInformation)
         {
-            TokenNode setLanguageOperatorToken = TokenFactory.Create(TokenTypes.SetLanguageOperator,
+            TokenNode setLanguageOperatorToken = TokenFactory.Create(TokenTypes.LanguageChangeOperator,
                 tokenCreateInformation);
             // The factory's default children are removed so the constant added below is the only
             // child.

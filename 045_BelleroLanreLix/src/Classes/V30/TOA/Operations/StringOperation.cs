@@ -48,7 +48,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         }
 
         /// <summary>
-        /// Case insensitive; "AddTo" and "Concatenation" both mean concatenation. Empty throws
+        /// Case insensitive; "AddTo" and "Concatenation" both mean concatenation (AddTo). Empty throws
         /// ArgumentNullException, unknown throws InvalidOperationException.
         /// </summary>
         private OperatorNames GetStringOperatorType(string operation)
@@ -60,9 +60,9 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
             {
                 case "addto":
                 case "concatenation":
-                    return OperatorNames.Concatenation;
+                    return OperatorNames.AddTo;
                 case "set":
-                    return OperatorNames.SetValue;
+                    return OperatorNames.Set;
                 default:
                     throw new InvalidOperationException("Invalid operation type");
             }

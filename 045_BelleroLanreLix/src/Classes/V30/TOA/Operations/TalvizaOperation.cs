@@ -17,7 +17,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         public TokenNode Migrate(XPathNavigator operationNavigator, ITokenCreateInformation tokenCreateInformation, out TokenNode conditionalToken)
         {
             MigrateInterlock(operationNavigator, tokenCreateInformation, out conditionalToken);
-            var driverTalvizaOperatorTokenNode = TokenFactory.Create(TokenTypes.DriverTalvizaOperatorToken, tokenCreateInformation);
+            var driverTalvizaOperatorTokenNode = TokenFactory.Create(TokenTypes.DriverTalvizaOperator, tokenCreateInformation);
             var driverTalvizaOperatorToken = (DriverTalvizaOperatorToken)driverTalvizaOperatorTokenNode.Token;
 
             if (Enum.TryParse(operationNavigator.GetStringValueFromProperty("Operation"), out DriverTalvizaOperations driverTalvizaOperations))

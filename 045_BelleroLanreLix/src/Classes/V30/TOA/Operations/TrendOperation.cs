@@ -19,7 +19,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
 
         private TokenNode MigrateTrendMode(XPathNavigator operationNavigator, ITokenCreateInformation tokenCreateInformation)
         {
-            var trendModeNode = TokenFactory.Create(TokenTypes.ChangeTrendOperatorToken, tokenCreateInformation);
+            var trendModeNode = TokenFactory.Create(TokenTypes.TrendGraphOperator, tokenCreateInformation);
             var changeTrendOperatorToken = (TrendGraphOperatorToken)trendModeNode.Token;
             var trendName = operationNavigator.GetStringValueFromProperty("TargetName");
             
@@ -35,25 +35,25 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
             switch (operationNavigator.GetStringValueFromProperty("ObjectType"))
             {
                 case "Mode":
-                    changeTrendOperatorToken.SelectedOperation = TrendGraphOperations.Mode;
+                    changeTrendOperatorToken.SelectedOperation = TrendGraphOperations.ModeChange;
                     break;
                 case "CursorPositionNew":
-                    changeTrendOperatorToken.SelectedOperation = TrendGraphOperations.CursorPositionNew;
+                    changeTrendOperatorToken.SelectedOperation = TrendGraphOperations.NewDataPoint;
                     changeTrendOperatorToken.DataPoint = operationNavigator.GetIntValueFromProperty("Source");
                     break;
                 case "CursorPositionPast":
-                    changeTrendOperatorToken.SelectedOperation = TrendGraphOperations.CursorPositionPast;
+                    changeTrendOperatorToken.SelectedOperation = TrendGraphOperations.PastDataPoint;
                     changeTrendOperatorToken.DataPoint = operationNavigator.GetIntValueFromProperty("Source");
                     break;
                 case "MovePastTime":
-                    changeTrendOperatorToken.SelectedOperation = TrendGraphOperations.MovePastTime;
+                    changeTrendOperatorToken.SelectedOperation = TrendGraphOperations.PastTime;
                     changeTrendOperatorToken.Frequency = operationNavigator.GetIntValueFromProperty("Source");
                     // The unit is stored in reverse order, so Unit 0 maps to FrequencyUnits value
                     // 3 and Unit 3 to value 0.
                     changeTrendOperatorToken.SelectedUnit = (FrequencyUnits)(3 - operationNavigator.GetIntValueFromProperty("Unit"));
                     break;
                 case "MoveNewTime":
-                    changeTrendOperatorToken.SelectedOperation = TrendGraphOperations.MoveNewTime;
+                    changeTrendOperatorToken.SelectedOperation = TrendGraphOperations.NewTime;
                     changeTrendOperatorToken.Frequency = operationNavigator.GetIntValueFromProperty("Source");
                     changeTrendOperatorToken.SelectedUnit = (FrequencyUnits)(3 - operationNavigator.GetIntValueFromProperty("Unit"));
                     break;

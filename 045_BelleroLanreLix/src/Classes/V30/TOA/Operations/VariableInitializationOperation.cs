@@ -19,7 +19,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         public TokenNode Migrate(XPathNavigator operationNavigator, ITokenCreateInformation tokenCreateInformation, out TokenNode conditionalToken)
         {
             MigrateInterlock(operationNavigator, tokenCreateInformation, out conditionalToken);
-            var tokenNode = TokenFactory.Create(TokenTypes.VariableInitializationOperator, tokenCreateInformation);
+            var tokenNode = TokenFactory.Create(TokenTypes.InitializeVariableOperator, tokenCreateInformation);
             return tokenNode;
         }
         #endregion

@@ -16,7 +16,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         {
             MigrateInterlock(operationNavigator, tokenCreateInformation, out conditionalToken);
 
-            var result = TokenFactory.Create(TokenTypes.WebBrowserOperatorToken, tokenCreateInformation);
+            var result = TokenFactory.Create(TokenTypes.WebBrowser, tokenCreateInformation);
             var webBrowserToken = (WebBrowserOperatorToken)result.Token;
 
             webBrowserToken.SelectedOperation = this.GetWebBrowserOperationType(operationNavigator.GetIntValueFromProperty("Operation"));
@@ -36,11 +36,11 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
             switch (operation)
             {
                 case 0:
-                    return WebBrowserOperationType.BackPage;
+                    return WebBrowserOperationType.Back;
                 case 1:
-                    return WebBrowserOperationType.ForwardPage;
+                    return WebBrowserOperationType.Forward;
                 case 2:
-                    return WebBrowserOperationType.RefreshPage;
+                    return WebBrowserOperationType.Refresh;
                 default:
                     return WebBrowserOperationType.StopLoading;
             }

@@ -56,7 +56,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         }
 
         /// <summary>
-        /// Matching ignores case; any unknown name, including "Expression", maps to Unspecified
+        /// Matching ignores case; any unknown name, including "Expression", maps to Set
         /// instead of throwing.
         /// </summary>
         private OperatorNames GetIntegerOperatorType(string operation)
@@ -65,25 +65,25 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
             switch (operation.ToLower())
             {
                 case "add":
-                    return OperatorNames.Add;
+                    return OperatorNames.AddTo;
                 case "subtract":
-                    return OperatorNames.Subtract;
+                    return OperatorNames.SubTo;
                 case "multiplication":
-                    return OperatorNames.Multiply;
+                    return OperatorNames.MulTo;
                 case "division":
-                    return OperatorNames.Divide;
+                    return OperatorNames.DivTo;
                 case "and":
-                    return OperatorNames.And;
+                    return OperatorNames.AndTo;
                 case "or":
-                    return OperatorNames.Or;
+                    return OperatorNames.OrTo;
                 case "xor":
-                    return OperatorNames.Xor;
+                    return OperatorNames.XorTo;
                 case "nand":
-                    return OperatorNames.Nand;
+                    return OperatorNames.NandTo;
                 case "nor":
-                    return OperatorNames.Nor;
+                    return OperatorNames.NorTo;
                 default:
-                    return OperatorNames.Unspecified;
+                    return OperatorNames.Set;
             }
         }
 
@@ -94,11 +94,11 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
             var assignmentOperator = (AssignmentOperatorToken)assignmentOperatorToken.Token;
             assignmentOperator.SelectedOperatorName =
                 GetIntegerOperatorType(operationNavigator.GetStringValueFromProperty("Operation"));
-            // Wrap true means overflow is ignored; false or missing clamps the result to the
+            // Wrap true lets the value loop on overflow; false or missing stops it at the
             // limit.
             assignmentOperator.SelectedWhenOver = operationNavigator.GetBooleanValueFromProperty("Wrap")
-                ? WhenOver.Ignore
-                : WhenOver.Limit;
+                ? WhenOver.Loop
+                : WhenOver.Stop;
 
 
             var variableToken = ValueTokenHelper.CreateTokenNode(operationNavigator, tokenCreateInformation);

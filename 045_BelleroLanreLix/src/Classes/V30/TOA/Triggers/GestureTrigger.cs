@@ -79,7 +79,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Triggers
             }
             // HoldTime only applies to a long press, which is what the old "WhilePress" event maps
             // to.
-            if (triggerdata.SelectedGesture == GestureTypes.Longpress)
+            if (triggerdata.SelectedGesture == GestureTypes.Hold)
             {
                 triggerdata.HoldTime = triggerNavigator.GetIntValueFromProperty("Duration");
             }
@@ -131,11 +131,11 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Triggers
                 case "release":
                     return GestureTypes.Release;
                 case "whilepress":
-                    return GestureTypes.Longpress;
+                    return GestureTypes.Hold;
                 case "doubleclick":
                     return GestureTypes.DoubleTap;
                 default:
-                    return GestureTypes.None;
+                    return GestureTypes.Click;
             }
         }
     }

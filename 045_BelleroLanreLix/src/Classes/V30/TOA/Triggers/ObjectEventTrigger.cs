@@ -58,8 +58,8 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Triggers
             };
 
             var type = triggerNavigator.GetStringValueFromProperty("EventType");
-            // Event types other than Inactive and AfterFirstDrawing keep the Clear condition.
-            var panelCondition = PanelConditionTypes.Clear;
+            // Event types other than Inactive and AfterFirstDrawing keep the Active condition.
+            var panelCondition = PanelConditionTypes.Active;
             switch (type)
             {
                 case ("Inactive"):
@@ -69,7 +69,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Triggers
                     }
                 case ("AfterFirstDrawing"):
                     {
-                        panelCondition = PanelConditionTypes.DrawingFinished;
+                        panelCondition = PanelConditionTypes.AfterFirstDrawing;
                         break;
                     }
                 default: break;
@@ -110,10 +110,10 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Triggers
             var triggerToken = TokenFactory.Create(TokenTypes.RuntimeApplicationTrigger, creationInformation);
             var triggerdata = triggerToken.Token as RuntimeApplicationTriggerToken;
             triggerdata.ScriptName = triggerNavigator.GetStringValueFromProperty("Name");
-            // Any event type other than "Shutdown" maps to SplashScreenClose.
+            // Any event type other than "Shutdown" maps to Start.
             triggerdata.SelectedCondition = triggerNavigator.GetStringValueFromProperty("EventType") == "Shutdown"
-                ? RuntimeAppConditions.Shutdown
-                : RuntimeAppConditions.SplashScreenClose;
+                ? RuntimeAppConditions.Stop
+                : RuntimeAppConditions.Start;
             return triggerToken;
         }
     }

@@ -38,22 +38,22 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Triggers
             {
                 case "100ms":
                     {
-                        triggerdata.SelectedUnit = ProcessingType.Milliseconds;
+                        triggerdata.SelectedUnit = OperationItemsLists.PeriodicUnits["OneHundredMsecs"];
                         break;
                     }
                 case "secs":
                     {
-                        triggerdata.SelectedUnit = ProcessingType.Seconds;
+                        triggerdata.SelectedUnit = OperationItemsLists.PeriodicUnits["Secs"];
                         break;
                     }
                 case "mins":
                     {
-                        triggerdata.SelectedUnit = ProcessingType.Minutes;
+                        triggerdata.SelectedUnit = OperationItemsLists.PeriodicUnits["Mins"];
                         break;
                     }
                 case "hours":
                     {
-                        triggerdata.SelectedUnit = ProcessingType.Hours;
+                        triggerdata.SelectedUnit = OperationItemsLists.PeriodicUnits["Hours"];
                         break;
                     }
             }

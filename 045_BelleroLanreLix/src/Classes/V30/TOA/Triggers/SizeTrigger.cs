@@ -47,7 +47,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Triggers
             token.Space = triggerNavigator.GetIntValueFromProperty("Level");
             // Only the exact text "SDCard" selects the SD card; any other or missing source
             // becomes USB storage.
-            token.SelectedStorage = triggerNavigator.GetStringValueFromProperty("Source") == "SDCard" ? Storages.Sdcard : Storages.UsbStorageDevice;
+            token.SelectedStorage = triggerNavigator.GetStringValueFromProperty("Source") == "SDCard" ? Storages.SDCard : Storages.USBStorage;
             return tokenNode;
         }
 

@@ -70,7 +70,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Triggers
                                                                        ExternalAccessor = _domainLayer.ProjectService.TargetService,
                                                                    };
 
-            var tokenNodeTrigger = TokenFactory.Create(TokenTypes.ValueChangeEvent, tokenCreateInformation);
+            var tokenNodeTrigger = TokenFactory.Create(TokenTypes.ValueChangeTrigger, tokenCreateInformation);
             var variableValueTokenNode = ValueTokenHelper.CreateVariableValueToken(new ValueTokenHelper.BindingValues { Object = variableName }, tokenCreateInformation);
 
             if (variableValueTokenNode != null && tokenNodeTrigger.Children.ElementAtOrDefault(0) != null)
@@ -79,15 +79,15 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Triggers
             }
 
             conditionToken = TokenFactory.CreateIfToken(tokenCreateInformation);
-            var comparisonTokenNode = TokenFactory.Create(TokenTypes.ConditionalComparisonOperator, tokenCreateInformation);
+            var comparisonTokenNode = TokenFactory.Create(TokenTypes.ComparisonOperator, tokenCreateInformation);
             var comparisonToken = (ComparisonOperatorToken)comparisonTokenNode.Token;
             comparisonToken.SelectedOperatorType = ComparisonType.Equal;
             // A separate value token is created because the trigger's first child already holds
             // the other instance.
             var variableStatusValueToken = ValueTokenHelper.CreateVariableValueToken(new ValueTokenHelper.BindingValues { Object = variableName }, tokenCreateInformation);
-            var constantNodeForBool = TokenFactory.Create(TokenTypes.BoolConstant, tokenCreateInformation);
+            var constantNodeForBool = TokenFactory.Create(TokenTypes.Constant, tokenCreateInformation);
             var constantTokenBool = (ConstantToken)constantNodeForBool.Token;
-            constantTokenBool.Value = new BoolValue(eventType == "Success" ? true : false);
+            constantTokenBool.Value = (eventType == "Success" ? true : false).ToString();
             comparisonTokenNode.Children[0] = variableStatusValueToken;
             comparisonTokenNode.Children[1] = constantNodeForBool;
             // Slot 1 of the if token holds its condition expression.
@@ -241,9 +241,16 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Triggers
             return tokenNodeTrigger;
         }
 
+        private TokenNode CreateVariableUserInputChangeTrigger(XPathNavigator triggerNavigator, ITokenCreateInformation tokenCreateInformation)
+        {
+            var tokenNodeTrigger = TokenFactory.Create(TokenTypes.VariableUserInputChangeTrigger, tokenCreateInformation);
+            ((VariableUserInputChangeTriggerToken)tokenNodeTrigger.Token).ScriptName = triggerNavigator.GetStringValueFromProperty("Name");
+            return tokenNodeTrigger;
+        }
+
         private TokenNode CreateValueChangeTriggerToken(XPathNavigator triggerNavigator, ITokenCreateInformation tokenCreateInformation)
         {
-            var tokenNodeTrigger = TokenFactory.Create(TokenTypes.ValueChangeEvent, tokenCreateInformation);
+            var tokenNodeTrigger = TokenFactory.Create(TokenTypes.ValueChangeTrigger, tokenCreateInformation);
             var valueChangeEventToken = (ValueChangeTriggerToken)tokenNodeTrigger.Token;
 
             valueChangeEventToken.IsHoldDelay = triggerNavigator.GetBooleanValueFromProperty("KeepTimeEnabled");
