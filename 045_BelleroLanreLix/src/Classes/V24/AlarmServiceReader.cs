@@ -1,6 +1,5 @@
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.LanreLix.Classes.V30;
-using Bellero.LanreLix.Helpers;
 using Bellero.LanreLix.Interfaces.V24;
 using System;
 using System.IO;

@@ -1,5 +1,3 @@
-using Bellero.DomainLayer.Interface.Enums;
-using Bellero.DomainLayer.Interface.Services.BrasanoObjects.V2_4;
 using Bellero.LanreLix.Common;
 using Bellero.LanreLix.Classes.V30;
 using Bellero.LanreLix.Interfaces;

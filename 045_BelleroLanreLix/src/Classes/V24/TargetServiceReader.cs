@@ -1,4 +1,3 @@
-using Bellero.DomainLayer.Interface.Services.BrasanoObjects.V2_4;
 using Bellero.LanreLix.Classes.V30;
 using Bellero.LanreLix.Interfaces;
 using Bellero.LanreLix.Interfaces.V24;

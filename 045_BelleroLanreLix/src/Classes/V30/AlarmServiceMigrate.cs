@@ -1,4 +1,3 @@
-using Bellero.DomainLayer.Classes.BindingTarget;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.DataLogging;

@@ -5,6 +5,7 @@ using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Models.ScreenDesign.Properties;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.SharedInterfaces.Defines;
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.LanreLix.Common;
 using Bellero.LanreLix.Interfaces;
@@ -232,43 +233,43 @@ namespace Bellero.LanreLix.Classes.V30
             PropertyValueType valueType = PropertyValueType.Int;
             switch ((RangeToFields)dataType)
             {
-                case RangeToFields.RangeToBool:
+                case RangeToFields.Boolean:
                     {
                         valueType = PropertyValueType.Enum;
                         break;
                     }
 
-                case RangeToFields.RangeToNumeric:
+                case RangeToFields.Numeric:
                     {
                         valueType = PropertyValueType.Int;
                         break;
                     }
 
-                case RangeToFields.RangeToString:
+                case RangeToFields.String:
                     {
                         valueType = PropertyValueType.String;
                         break;
                     }
 
-                case RangeToFields.RangeToDateTime:
+                case RangeToFields.Date_Time:
                     {
                         valueType = PropertyValueType.String;
                         break;
                     }
 
-                case RangeToFields.RangeToColorID:
+                case RangeToFields.ColorID:
                     {
                         valueType = PropertyValueType.Int;
                         break;
                     }
 
-                case RangeToFields.RangeToColorCode:
+                case RangeToFields.ColorCode:
                     {
                         valueType = PropertyValueType.Color;
                         break;
                     }
 
-                case RangeToFields.RangeToLanguageText:
+                case RangeToFields.LanguageText:
                     {
                         valueType = PropertyValueType.String;
                         break;
@@ -287,7 +288,7 @@ namespace Bellero.LanreLix.Classes.V30
             IPropertyValue propertyValue = null;
             switch ((RangeToFields)dataType)
             {
-                case RangeToFields.RangeToBool:
+                case RangeToFields.Boolean:
                     {
                         bool result;
                         // An unparseable boolean becomes 1, as if it were true.
@@ -295,8 +296,8 @@ namespace Bellero.LanreLix.Classes.V30
                         break;
                     }
 
-                case RangeToFields.RangeToNumeric:
-                case RangeToFields.RangeToColorID: //v2.4 'Color' converter has 'Output Type' as 'Color ID'. See if any value of type 'True','False', etc appear here instead of Number
+                case RangeToFields.Numeric:
+                case RangeToFields.ColorID: //v2.4 'Color' converter has 'Output Type' as 'Color ID'. See if any value of type 'True','False', etc appear here instead of Number
                     {
                         if (int.TryParse(value, out intValue))
                         {
@@ -316,14 +317,14 @@ namespace Bellero.LanreLix.Classes.V30
                         break;
                     }
 
-                case RangeToFields.RangeToString:
-                case RangeToFields.RangeToDateTime:
+                case RangeToFields.String:
+                case RangeToFields.Date_Time:
                     {
                         propertyValue = new StringValue(value);
                         break;
                     }
-                case RangeToFields.RangeToColorCode:
-                case RangeToFields.RangeToLanguageText:
+                case RangeToFields.ColorCode:
+                case RangeToFields.LanguageText:
                     {
                         propertyValue = new StringValue(value);
                         break;
@@ -424,7 +425,7 @@ namespace Bellero.LanreLix.Classes.V30
             properties.Add(Utility.GetDictionary("Rounding", PropertyValueType.Enum, xPathNavigator.GetIntValueFromProperty("Rounding")));
             var dictionaryExpressionValue = Utility.GetDictionary("Expression", PropertyValueType.String, binding);
             // The expression is a binding that is marked as bindable offline.
-            dictionaryExpressionValue.Add("Bindable", Bindable.CompletelyInOffline);
+            dictionaryExpressionValue.Add("Bindable", Bindable.ReadWrite);
             properties.Add(dictionaryExpressionValue);
 
             return _domainLayer.ProjectService.TargetService.ConverterService.CreateConverterFromData(expressionConverter, true);
@@ -443,52 +444,52 @@ namespace Bellero.LanreLix.Classes.V30
             switch (xPathNavigator.GetStringValueFromProperty("FieldType"))
             {
                 case "String":
-                    fromType = RangeFromFields.RangeFromString;
+                    fromType = RangeFromFields.String;
                     break;
 
                 case "Boolean":
-                    fromType = RangeFromFields.RangeFromBool;
+                    fromType = RangeFromFields.Boolean;
                     break;
 
                 case "DateTime":
-                    fromType = RangeFromFields.RangeFromDateTime;
+                    fromType = RangeFromFields.Date_time;
                     break;
 
                 // Any FieldType other than String, Boolean or DateTime, including an empty one, is
                 // treated as a field range.
                 default:
-                    fromType = RangeFromFields.RangeFromFieldRange;
+                    fromType = RangeFromFields.Numeric;
                     break;
             }
             RangeToFields toType;
             switch (xPathNavigator.GetStringValueFromProperty("ToFieldType"))
             {
                 case "Boolean":
-                    toType = RangeToFields.RangeToBool;
+                    toType = RangeToFields.Boolean;
                     break;
 
                 case "Numeric":
-                    toType = RangeToFields.RangeToNumeric;
+                    toType = RangeToFields.Numeric;
                     break;
 
                 case "String":
-                    toType = RangeToFields.RangeToString;
+                    toType = RangeToFields.String;
                     break;
 
                 case "DateTime":
-                    toType = RangeToFields.RangeToDateTime;
+                    toType = RangeToFields.Date_Time;
                     break;
 
                 case "ColorID":
-                    toType = RangeToFields.RangeToColorID;
+                    toType = RangeToFields.ColorID;
                     break;
 
                 case "ColorCode":
-                    toType = RangeToFields.RangeToColorCode;
+                    toType = RangeToFields.ColorCode;
                     break;
 
                 case "LanguageText":
-                    toType = RangeToFields.RangeToLanguageText;
+                    toType = RangeToFields.LanguageText;
                     break;
 
                 // When ToFieldType is missing or unrecognised, Color converters default to colour
@@ -498,11 +499,11 @@ namespace Bellero.LanreLix.Classes.V30
                     switch (category)
                     {
                         case "Color":
-                            toType = RangeToFields.RangeToColorCode;
+                            toType = RangeToFields.ColorCode;
                             break;
 
                         default:
-                            toType = RangeToFields.RangeToString;
+                            toType = RangeToFields.String;
                             break;
                     }
                     break;
@@ -514,11 +515,11 @@ namespace Bellero.LanreLix.Classes.V30
             // A colour-code converter whose every non-Else input parses as true/false is migrated
             // as a boolean-input converter. This also covers items declared as field range or
             // string.
-            if (fromType == RangeFromFields.RangeFromFieldRange || fromType == RangeFromFields.RangeFromString)
+            if (fromType == RangeFromFields.Numeric || fromType == RangeFromFields.String)
             {
-                if ((toType == RangeToFields.RangeToColorCode) && CheckForBoolenInput(rangeItems))
+                if ((toType == RangeToFields.ColorCode) && CheckForBoolenInput(rangeItems))
                 {
-                    fromType = RangeFromFields.RangeFromBool;
+                    fromType = RangeFromFields.Boolean;
                 }
             }
 
@@ -540,14 +541,14 @@ namespace Bellero.LanreLix.Classes.V30
                     string output = rangeItem.GetStringValueFromProperty("Output");
                     // The output is swapped for a formatted current time only when it equals the
                     // item's own Pattern, meaning the output is a pattern and not a literal.
-                    if (toType == RangeToFields.RangeToDateTime &&
+                    if (toType == RangeToFields.Date_Time &&
                         output == rangeItem.GetStringValueFromProperty("Pattern"))
                     {
                         output = GetDateTime(output);
                     }
                     // Language text outputs can carry a binding, so they go through
                     // GetLanguageProperty instead of plain value conversion.
-                    var toFieldType = toType == RangeToFields.RangeToLanguageText
+                    var toFieldType = toType == RangeToFields.LanguageText
                         ? GetLanguageProperty(rangeItem, "Output")
                         : GetPropertyValue((int)toType, output, converterData.Name);
                     var inputVal = rangeItem.GetStringValueFromProperty("Input");
@@ -586,7 +587,7 @@ namespace Bellero.LanreLix.Classes.V30
                         {
                             // A Range item with a DateTime input and no RangeValue has no usable
                             // level, so it is dropped rather than turned into an equality entry.
-                            if (category == "Range" && fromType == RangeFromFields.RangeFromDateTime)
+                            if (category == "Range" && fromType == RangeFromFields.Date_time)
                             {
                                 continue;
                             }
@@ -611,11 +612,11 @@ namespace Bellero.LanreLix.Classes.V30
                 if (category != "Color") // added fix RVT-11009
                 {
                     string rangeItemDefaultOutput = node.GetStringValueFromProperty("Default");
-                    if (toType == RangeToFields.RangeToDateTime)
+                    if (toType == RangeToFields.Date_Time)
                     {
                         rangeItemDefaultOutput = GetDateTime(rangeItemDefaultOutput);
                     }
-                    var rangeItemDefault = toType == RangeToFields.RangeToLanguageText
+                    var rangeItemDefault = toType == RangeToFields.LanguageText
                     ? GetLanguageProperty(node, "Default")
                     : GetPropertyValue((int)toType, rangeItemDefaultOutput, converterData.Name);
 
@@ -649,15 +650,15 @@ namespace Bellero.LanreLix.Classes.V30
             switch (xPathNavigator.GetStringValueFromProperty("Rounding"))
             {
                 case "Up":
-                    converterData.Properties["Rounding"] = Rounding.RoundUp;
+                    converterData.Properties["Rounding"] = Rounding.Round_up;
                     break;
 
                 case "Down":
-                    converterData.Properties["Rounding"] = Rounding.RoundDown;
+                    converterData.Properties["Rounding"] = Rounding.Round_down;
                     break;
 
                 default:
-                    converterData.Properties["Rounding"] = Rounding.RoundNormal;
+                    converterData.Properties["Rounding"] = Rounding.Round_off;
                     break;
             }
             return converterData;
@@ -680,11 +681,11 @@ namespace Bellero.LanreLix.Classes.V30
                 case UnitConverterTypes.Temperature:
                     // Any unit other than "C" is taken as Fahrenheit.
                     converterData.Properties["FromUnit"] = fromUnit == "C"
-                        ? UnitTempList.UnitTempCelsius
-                        : UnitTempList.UnitTempFarenheit;
+                        ? UnitTempList.C
+                        : UnitTempList.F;
                     converterData.Properties["ToUnit"] = toUnit == "C"
-                        ? UnitTempList.UnitTempCelsius
-                        : UnitTempList.UnitTempFarenheit;
+                        ? UnitTempList.C
+                        : UnitTempList.F;
                     break;
 
                 case UnitConverterTypes.Length:
@@ -719,15 +720,15 @@ namespace Bellero.LanreLix.Classes.V30
             switch (xPathNavigator.GetStringValueFromProperty("Rounding"))
             {
                 case "Up":
-                    converterData.Properties["Rounding"] = Rounding.RoundUp;
+                    converterData.Properties["Rounding"] = Rounding.Round_up;
                     break;
 
                 case "Down":
-                    converterData.Properties["Rounding"] = Rounding.RoundDown;
+                    converterData.Properties["Rounding"] = Rounding.Round_down;
                     break;
 
                 default:
-                    converterData.Properties["Rounding"] = Rounding.RoundNormal;
+                    converterData.Properties["Rounding"] = Rounding.Round_off;
                     break;
             }
             return converterData;

@@ -1,5 +1,4 @@
 using Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects;
-using Bellero.LanreLix.Interfaces.Generic;
 using Bellero.LanreLix.Interfaces.V30;
 using Bellero.SharedInterfaces.Interfaces;
 using System;

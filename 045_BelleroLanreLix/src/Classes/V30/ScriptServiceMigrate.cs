@@ -1,12 +1,9 @@
 using System.Linq;
-using Bellero.DomainLayer.Models.Project.Services;
-using Bellero.DomainLayer.Models.ScreenDesign.Events;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.LanreLix.Common;
 using Bellero.LanreLix.Interfaces;
 using Bellero.LanreLix.Interfaces.V30;
 using Bellero.LanreLix.Interfaces.V24;
-using Bellero.DomainLayer.Interface.Models.Screen;
 using Bellero.SharedInterfaces.Interfaces;
 using System.Xml.XPath;
 using Bellero.DomainLayer.Interface.Services;

@@ -38,5 +38,7 @@ namespace Bellero.DomainLayer.Interface.Models.Recipe
         /// Gets or sets the recipes.
         /// </summary>
         List<IRecipe> Recipes { get; set; }
+
+        void AddIngredient(IIngredient ingredient);
     }
 }

@@ -1,7 +1,7 @@
+using static Bellero.DomainLayer.Helpers.ScreenDesign.TOAHelper;
 using System;
 using System.Diagnostics;
 using System.Linq;
-using Bellero.DomainLayer.Helpers.ScreenDesign.TOAHelper;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;

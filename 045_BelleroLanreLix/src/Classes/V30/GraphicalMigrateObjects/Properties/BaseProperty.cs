@@ -1,3 +1,4 @@
+using Bellero.DomainLayer.Interface.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

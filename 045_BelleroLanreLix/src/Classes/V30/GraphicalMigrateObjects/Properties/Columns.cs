@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Xml.XPath;
-using static Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties.Extensions;
 
 namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
 {

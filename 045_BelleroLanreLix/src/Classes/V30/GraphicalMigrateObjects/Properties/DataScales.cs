@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Xml.XPath;
 using Bellero.LanreLix.Common;
-using Bellero.LanreLix.Interfaces.V21;
 using Bellero.LanreLix.Interfaces.V30;
 
 namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties

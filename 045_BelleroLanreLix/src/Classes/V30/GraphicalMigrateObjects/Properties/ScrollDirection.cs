@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Xml.XPath;
-using static Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties.Extensions;
 using static Bellero.LanreLix.Common.PropertyValueType;
 
 namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties

@@ -5,7 +5,7 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
 using Bellero.DomainLayer.Services.ScreenDesign.TOA.Factories;
 using Bellero.LanreLix.Interfaces.V30;
-using Utility;
+using static Bellero.LanreLix.Classes.V30.Utility;
 
 namespace Bellero.LanreLix.Classes.V30.TOA.Operations
 {

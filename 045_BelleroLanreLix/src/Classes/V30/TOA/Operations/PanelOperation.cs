@@ -9,7 +9,7 @@ using Bellero.DomainLayer.Services.ScreenDesign.TOA.Factories;
 using Bellero.LanreLix.Classes.V30.Model;
 using Bellero.LanreLix.Interfaces.V30;
 using Bellero.SharedInterfaces.Interfaces;
-using Utility;
+using static Bellero.LanreLix.Classes.V30.Utility;
 using Bellero.DomainLayer.Helpers.ScreenDesign;
 
 namespace Bellero.LanreLix.Classes.V30.TOA.Operations

@@ -1,4 +1,6 @@
 using System.Xml.XPath;
+using Bellero.DomainLayer.Helpers;
+using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Services;
