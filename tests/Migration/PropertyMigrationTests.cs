@@ -1,0 +1,39 @@
+using System.Xml.Linq;
+using System.Xml.XPath;
+using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
+using Bellero.DomainLayer.Services.ScreenDesign.Property;
+using Bellero.LanreLix.Classes.V30;
+using Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties;
+using Bellero.LanreLix.Common;
+using Xunit;
+
+namespace Bellero.Tests.Migration
+{
+    public class PropertyMigrationTests
+    {
+        private static XPathNavigator V24Object(string element, params (string Id, string Value)[] properties)
+        {
+            var node = new XElement(element);
+            foreach (var (id, value) in properties)
+            {
+                node.Add(new XElement("Property", new XAttribute("ID", id), value));
+            }
+
+            return new XDocument(node).CreateNavigator().SelectSingleNode(element);
+        }
+
+        [Fact]
+        public void AV24WidthBecomesTheCurrentIntPropertyAndALineTakesTheSpanOfItsEnds()
+        {
+            // As V30Project does before the panels are migrated (the property mapper is not needed here).
+            Utility.Init(null, new ServiceLocator());
+
+            var rectangle = PropertyHelper.GetProperty(new Width(V24Object("Rectangle", ("Type", "Rectangle"), ("Width", "120"))).Migrate());
+            var line = PropertyHelper.GetProperty(new Width(V24Object("Line", ("Type", "Line"), ("X1", "10"), ("X2", "4"))).Migrate());
+
+            Assert.Equal("Width", rectangle.Name);
+            Assert.Equal(120, ((IntValue)rectangle.Value).Value);
+            Assert.Equal(6, ((IntValue)line.Value).Value);
+        }
+    }
+}
