@@ -247,8 +247,8 @@ namespace Bellero.LanreLix.Classes.V30
             // caller is not passed in.
             var triggerConfigNavigator = loggingGroupNavigator.SelectNode("{Trigger}/Trigger");
             TokenNode actionContainer;
-            // The trigger and its record action are always placed on the current screen, not on a
-            // screen tied to the group.
+            // The trigger and its record action are always placed on the global scripts (element 0),
+            // not on a screen tied to the group.
             var currentScreen = (IScreenModel)Utility.DomainLayer.ProjectService.TargetService.ScreenService.GetElement(0, ScreenDesignItemType.GlobalScripts);
             var triggerActionTokenNodeTemp = _serviceLocator.Resolve<IMigrateTriggerActions>().MigrateTriggerAndAddToScreen(triggerConfigNavigator, currentScreen, out actionContainer); // trigger
             // Only proceeds when the migrated trigger has a first child that is a TokenNode;

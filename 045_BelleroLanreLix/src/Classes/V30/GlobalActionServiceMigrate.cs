@@ -22,7 +22,7 @@ namespace Bellero.LanreLix.Classes.V30
         {
             // 74 positions this step between panel migration and saving on the percentage scale.
             Helper.ReportProgress(74, "Migrating global TOA...");
-            // Element 0 of the GlobalAction type holds the project-wide triggers and actions.
+            // Element 0 of the GlobalScripts type holds the project-wide triggers and actions.
             var globalActionTarget = (IScreenModel)Utility.DomainLayer.ProjectService.TargetService.ScreenService.GetElement(0, ScreenDesignItemType.GlobalScripts);
 
             // The reader is not registered in RegisterServices, so it must be registered elsewhere
