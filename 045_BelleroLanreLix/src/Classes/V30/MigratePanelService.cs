@@ -573,9 +573,9 @@ namespace Bellero.LanreLix.Classes.V30
             _domainLayer.ProjectService.TargetService.Target.Properties["Preferences;InitialScreenID"] = targetScreenId;
         }
 
-        private IPropertyObject CreateSwitchObject(XPathNavigator iconNavigator, string switchName)
+        private IPropertyObject CreateSwitchObject(XPathNavigator iconNavigator, string switchName, IScreen currentScreen)
         {
-            var switchMigrator = new Switch(iconNavigator);
+            var switchMigrator = new Switch(iconNavigator, currentScreen);
 
             var data = switchMigrator.Migrate();
 
@@ -596,9 +596,9 @@ namespace Bellero.LanreLix.Classes.V30
         /// Builds a system switch for the slide navigator. The source Visibility property is
         /// dropped, and Press and Release state entries are added from the source state properties.
         /// </summary>
-        private IPropertyObject CreateSwitchObjectForSlideNavigator(XPathNavigator iconNavigator, string switchName)
+        private IPropertyObject CreateSwitchObjectForSlideNavigator(XPathNavigator iconNavigator, string switchName, IScreen currentScreen)
         {
-            var switchMigrator = new Switch(iconNavigator);
+            var switchMigrator = new Switch(iconNavigator, currentScreen);
 
             var data = switchMigrator.Migrate();
 
@@ -1072,7 +1072,7 @@ namespace Bellero.LanreLix.Classes.V30
                 return;
             }
 
-            IPropertyObject belleroSwitch = CreateSwitchObject(iconNavigator, "S_Home");
+            IPropertyObject belleroSwitch = CreateSwitchObject(iconNavigator, "S_Home", masterScreen);
             if (belleroSwitch == null)
             {
                 return;
@@ -1234,7 +1234,7 @@ namespace Bellero.LanreLix.Classes.V30
                 PreviousSwitchName = previousSwitchNavigator.SelectNode("{Name}")?.Value;
 
                 IPropertyObject existingPreviousSwitch = GetSwitchObject(masterScreen, "S_Prev");
-                IPropertyObject belleroSwitch = CreateSwitchObjectForSlideNavigator(previousSwitchNavigator, "S_Prev");
+                IPropertyObject belleroSwitch = CreateSwitchObjectForSlideNavigator(previousSwitchNavigator, "S_Prev", masterScreen);
                 belleroSwitch.Properties["Location"] = existingPreviousSwitch.Properties["Location"];
                 belleroSwitch.Properties["ObjectAlignment"] = existingPreviousSwitch.Properties["ObjectAlignment"];
                 AddUpdatedSwitch(masterScreen, belleroSwitch, "S_Prev");
@@ -1251,7 +1251,7 @@ namespace Bellero.LanreLix.Classes.V30
                 NextSwitchName = nextSwitchNavigator.SelectNode("{Name}")?.Value;
 
                 IPropertyObject existingNextSwitch = GetSwitchObject(masterScreen, "S_Next");
-                IPropertyObject belleroSwitch = CreateSwitchObjectForSlideNavigator(nextSwitchNavigator, "S_Next");
+                IPropertyObject belleroSwitch = CreateSwitchObjectForSlideNavigator(nextSwitchNavigator, "S_Next", masterScreen);
                 belleroSwitch.Properties["Location"] = existingNextSwitch.Properties["Location"];
                 belleroSwitch.Properties["ObjectAlignment"] = existingNextSwitch.Properties["ObjectAlignment"];
                 AddUpdatedSwitch(masterScreen, belleroSwitch, "S_Next");
