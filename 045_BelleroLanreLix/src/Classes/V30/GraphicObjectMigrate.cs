@@ -7,6 +7,7 @@ using Bellero.DomainLayer.Interface.Models;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
+using Bellero.DomainLayer.Services.ScreenDesign;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties;
 using Bellero.LanreLix.Interfaces;

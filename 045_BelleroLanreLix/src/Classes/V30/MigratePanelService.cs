@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Xml.XPath;
+using Bellero.DomainLayer.Helpers.ScreenDesign;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.Binding;
@@ -12,7 +13,7 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.ScriptServices.Services;
 using Bellero.LanreLix.Classes.V24;
-using Bellero.LanreLix.Classes.V24.NavigationServiceReader;
+using static Bellero.LanreLix.Classes.V24.NavigationServiceReader;
 using Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects;
 using Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties;
 using Bellero.LanreLix.Classes.V30.Model;
@@ -21,7 +22,9 @@ using Bellero.LanreLix.Interfaces;
 using Bellero.LanreLix.Interfaces.V24;
 using Bellero.LanreLix.Interfaces.V30;
 using Bellero.SharedInterfaces.Defines;
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
+using Switch = Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Switch;
 using Bellero.Utilities;
 
 #endregion
@@ -901,6 +904,70 @@ namespace Bellero.LanreLix.Classes.V30
         }
 
         /// <summary>
+        /// Creates the screen folder of a navigation folder with its master screen, as the screen
+        /// design adds a folder: the folder, named after the folder's panel, under the first-level
+        /// folder of its navigation path (or under "Screens"), then a master screen of the panel's
+        /// template with the folder's id at its head. The master's layout follows the parent
+        /// folder, and its navigation switches are taken from the panel.
+        /// </summary>
+        private bool CreateMasterScreen(int panelId, out IScreenFolderModel masterScreenFolder)
+        {
+            masterScreenFolder = null;
+            NavigationItem navigationItem = _navigationService.NavigationItems.Find(x => x.PanelId == panelId);
+            if (navigationItem == null || !_panelServiceReader.Contains(panelId))
+            {
+                return false;
+            }
+
+            PanelItem panelItem = _panelServiceReader[panelId];
+            var screenService = _domainLayer.ProjectService.TargetService.ScreenService;
+
+            // The same folders as CreateChildScreen puts the panels of this folder in.
+            int[] overlayIds = navigationItem.NavigationPath.Replace(".Frame1", string.Empty).Split('.').Select(int.Parse).ToArray();
+            string parentFolderPath = overlayIds.Length > 1 ? @"Screens\" + _panelServiceReader[overlayIds[0]].PanelName : "Screens";
+            string folderPath = parentFolderPath + @"\" + panelItem.PanelName;
+
+            int folderId = GetUniqueId(ScreenDesignItemType.Folder);
+            screenService.AddFolderElement(panelItem.PanelName, parentFolderPath, folderId);
+
+            var masterScreen = _domainLayer.ProjectService.FactoryAggregator.GraphicObjectModelFactory.CreateScreenModel(Getv30PanelType(panelItem.PanelTemplate)) as IMasterScreen;
+            if (masterScreen == null)
+            {
+                return false;
+            }
+
+            masterScreen.Id = folderId;
+            masterScreen.Description = string.Empty;
+            masterScreen.Name = "MasterScreen";
+            masterScreen.ClearStackPanel();
+            screenService.AddElement(masterScreen, folderPath, 0);
+            screenService.SetScreens(masterScreen);
+
+            var screensTree = screenService.GetTreeModel(ScreenDesignItemType.ScreenFolder) as ITreeModel;
+            UpdateMasterLayout(masterScreen, TreeModelHelper.GetFolder(screensTree, parentFolderPath));
+
+            // A slider below the first level has no previous and next switches of its own.
+            switch (masterScreen.MasterScreenType)
+            {
+                case "Left":
+                    UpdateLeftSwitch(masterScreen, panelItem.ServiceXmlNavigator);
+                    break;
+                case "Icon":
+                    UpdateIconSwitch(masterScreen, panelItem.ServiceXmlNavigator);
+                    break;
+                case "Slide" when overlayIds.Length > 1:
+                    UpdateFolderLevelSliderPanel(masterScreen);
+                    break;
+                case "Slide":
+                    UpdateSliderSwitches(masterScreen, panelItem.ServiceXmlNavigator);
+                    break;
+            }
+
+            masterScreenFolder = TreeModelHelper.GetFolder(screensTree, folderPath);
+            return masterScreenFolder != null;
+        }
+
+        /// <summary>
         /// Creates the master screen for this folder and then migrates its children depth-first.
         /// One failing child does not stop its siblings, but it makes the result false.
         /// </summary>
@@ -1118,7 +1185,7 @@ namespace Bellero.LanreLix.Classes.V30
             // A master with no parent folder or directly under the root uses the parent layout.
             // Under a screen folder, a master of the same Left or Icon type as its parent uses the
             // child layout.
-            if (parent == null || parent.Type == ScreenDesignItemType.ScreenRoot.ToString())
+            if (parent == null || parent.Type == ScreenDesignItemType.Screen.ToString())
             {
                 master.ChangeToParentLayout();
                 return;
