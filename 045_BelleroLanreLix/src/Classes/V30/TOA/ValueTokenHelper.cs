@@ -1,37 +1,19 @@
-using Bellero.DomainLayer.Clipboards;
-using Bellero.DomainLayer.FolderServices;
+using Bellero.DomainLayer.Interface.Models.Recipe;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
-using Bellero.DomainLayer.Interface.Models.Screens;
 using Bellero.DomainLayer.Interface.Models.Variable;
-using Bellero.DomainLayer.Interface.PropertyObject;
-using Bellero.DomainLayer.Interface.PropertyObject.ViewModels;
-using Bellero.DomainLayer.Models.GraphicalObject;
-using Bellero.DomainLayer.Models.GraphicalObject.Items.GraphicalObject;
-using Bellero.DomainLayer.Models.GraphicalObject.Items.Service;
-using Bellero.DomainLayer.Models.GraphicalObject.Items.Service.Panel;
-using Bellero.DomainLayer.Models.ProjectService;
-using Bellero.DomainLayer.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parsers;
-using Bellero.DomainLayer.Models.ScreenDesign.ProjectSetting;
-using Bellero.DomainLayer.Models.ScreenDesign.Setting;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA;
-using Bellero.DomainLayer.Models.ScreenDesign.TOA.Actions.GraphicalActions;
-using Bellero.DomainLayer.Models.ScreenDesign.TOA.Actions.ServiceActions;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
 using Bellero.DomainLayer.Models.Variable;
-using Bellero.DomainLayer.Models.Variable.Template;
 using Bellero.DomainLayer.Services;
-using Bellero.DomainLayer.Services.Function;
 using Bellero.DomainLayer.Services.ScreenDesign.TOA.Factories;
 using Bellero.LanreLix.Classes.V30.Model;
-using Bellero.LanreLix.Classes.V30.MultipleType;
 using Bellero.LanreLix.Interfaces.V24;
 using Bellero.LanreLix.Interfaces.V30;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.Utilities.Helper;
 using LanreLix;
 using System;
 using System.CodeDom.Compiler;
@@ -117,7 +99,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA
 
         public static TokenNode CreateBlinkGraphicalTokenNode(XPathNavigator blinkPathNavigator, ITokenCreateInformation tokenCreateInformation)
         {
-            TokenNode blinkGraphicalTokenNode = TokenFactory.Create(TokenTypes.ScreenObjectVariableToken, tokenCreateInformation);
+            TokenNode blinkGraphicalTokenNode = TokenFactory.Create(TokenTypes.ScreenObjectVariable, tokenCreateInformation);
             ScreenObjectVariableToken screenObjectVariableToken = (ScreenObjectVariableToken)blinkGraphicalTokenNode.Token;
 
             var objectNameString = blinkPathNavigator.GetStringValueFromProperty("Target");
@@ -144,7 +126,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA
                 return null;
             }
 
-            TokenNode graphicalObjectValueTokenNode = TokenFactory.Create(TokenTypes.ScreenObjectVariableToken, tokenCreateInformation);
+            TokenNode graphicalObjectValueTokenNode = TokenFactory.Create(TokenTypes.ScreenObjectVariable, tokenCreateInformation);
             ScreenObjectVariableToken screenObjectVariableToken = (ScreenObjectVariableToken)graphicalObjectValueTokenNode.Token;
 
             string objectName = Utility.ExtractGraphicalObjectName(bindingValues.Object);
@@ -268,11 +250,56 @@ namespace Bellero.LanreLix.Classes.V30.TOA
 
         #endregion
 
+        #region CreateRecipeControlToken
+
+        public static TokenNode CreateRecipeControlToken(BindingValues bindingValues, ITokenCreateInformation tokenCreateInformation)
+        {
+            return CreateVariableToken(bindingValues, tokenCreateInformation, (node, dict) => new RecipeControlVariableToken(tokenCreateInformation.ExternalAccessor, node, dict, tokenCreateInformation.CurrentScreen));
+        }
+
+        #endregion
+
+        #region CreateAlarmGroupToken
+
+        public static TokenNode CreateAlarmGroupToken(BindingValues bindingValues, ITokenCreateInformation tokenCreateInformation)
+        {
+            return CreateVariableToken(bindingValues, tokenCreateInformation, (node, dict) => new AlarmGroupVariableToken(tokenCreateInformation.ExternalAccessor, node, dict, tokenCreateInformation.CurrentScreen));
+        }
+
+        #endregion
+
+        #region CreateDataLoggingToken
+
+        public static TokenNode CreateDataLoggingToken(BindingValues bindingValues, ITokenCreateInformation tokenCreateInformation)
+        {
+            return CreateVariableToken(bindingValues, tokenCreateInformation, (node, dict) => new DataLoggingVariableToken(tokenCreateInformation.ExternalAccessor, node, dict, tokenCreateInformation.CurrentScreen));
+        }
+
+        /// <summary>
+        /// The object name selects the recipe control, alarm group or logging group and the field
+        /// is its property, as the token reads them from "SelectedObjectName" and "Property".
+        /// </summary>
+        private static TokenNode CreateVariableToken(BindingValues bindingValues, ITokenCreateInformation tokenCreateInformation, Func<TokenNode, IDictionary<string, object>, IToken> createToken)
+        {
+            Dictionary<string, object> dict = new Dictionary<string, object>
+            {
+                {"Type", "Dynamic"},
+                {"SelectedObjectName", ConvertValueTokenName(bindingValues.Object)},
+                {"Property", bindingValues.Field}
+            };
+
+            TokenNode tokenNode = new TokenNode();
+            tokenNode.Token = createToken(tokenNode, dict);
+            return tokenNode;
+        }
+
+        #endregion
+
         #region CreateTargetValueToken
 
         public static TokenNode CreateTargetValueToken(BindingValues bindingValues, ITokenCreateInformation tokenCreateInformation)
         {
-            TokenNode targetValueTokenNode = TokenFactory.Create(TokenTypes.TargetConfigurationsVariableToken, tokenCreateInformation);
+            TokenNode targetValueTokenNode = TokenFactory.Create(TokenTypes.TargetConfigurationsVariable, tokenCreateInformation);
             TargetConfigurationsVariableToken targetToken = (TargetConfigurationsVariableToken)targetValueTokenNode.Token;
 
             targetToken.Target = Utility.DomainLayer.ProjectService.TargetService.Target.Name;
@@ -317,7 +344,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA
 
         #region CreateTokenNode
 
-        public static TokenNode CreateTokenNode(XPathNavigator navigator, ITokenCreateInformation tokenCreateInformation, bool isSource)
+        public static TokenNode CreateTokenNode(XPathNavigator navigator, ITokenCreateInformation tokenCreateInformation, bool isSource = false)
         {
             BindingValues bindingValues;
 
@@ -564,7 +591,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA
             if(isArray && !isSpace)
             {
                 IExpressionParser expressionParser = ExpressionParser.CreateParser(false);
-                IExpression parsedVariableName = expressionParser.Parse(tokenCreateInformation.ExternalAccessor, tokenCreateInformation.CurrentScreen, variableName);
+                ScriptNode parsedVariableName = expressionParser.Parse(tokenCreateInformation.ExternalAccessor, tokenCreateInformation.CurrentScreen, variableName);
                 // If the indexed name cannot be parsed, a plain identifier node is used instead.
                 targetNode = parsedVariableName?.GetSaveDictionary() ?? GetTargetNode(variable, isSpace, variableName);
             }

@@ -6,7 +6,7 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
 using Bellero.DomainLayer.Services.ScreenDesign.TOA.Factories;
 using Bellero.LanreLix.Interfaces.V30;
-using Utility;
+using static Bellero.LanreLix.Classes.V30.Utility;
 
 namespace Bellero.LanreLix.Classes.V30.TOA.Operations
 {
@@ -166,7 +166,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         private TokenNode MigrateDataDisplay(XPathNavigator operationNavigator, ITokenCreateInformation tokenCreateInformation)
         {
             // Create data display input mode change token with the default value.
-            var tokenNode = TokenFactory.Create(TokenTypes.DataDisplayInputModeChangeOperator, tokenCreateInformation);
+            var tokenNode = TokenFactory.Create(TokenTypes.DataDisplayOperator, tokenCreateInformation);
 
             var displayInputModeChangeToken = (DataDisplayInputModeChangeOperatorToken)tokenNode.Token;
 

@@ -6,7 +6,7 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
 using Bellero.DomainLayer.Services.ScreenDesign.TOA.Factories;
 using Bellero.LanreLix.Interfaces.V30;
-using Utility;
+using static Bellero.LanreLix.Classes.V30.Utility;
 // ReSharper disable ConvertIfStatementToSwitchStatement
 
 namespace Bellero.LanreLix.Classes.V30.TOA.Operations
@@ -78,9 +78,9 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
                     return ExportOperationLogOperationType.Append;
 
                 default:
-                    // Every non-empty value other than "append" maps to Export, so a misspelled
-                    // value quietly becomes Export.
-                    return ExportOperationLogOperationType.Export;
+                    // Every non-empty value other than "append" maps to New, so a misspelled
+                    // value quietly becomes New.
+                    return ExportOperationLogOperationType.New;
             }
         }
 
