@@ -15,6 +15,7 @@ using Domain.Core.BindingSystem;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
 using Domain.Core.SystemArchitecture;
+using RangeCollection = Bellero.ThemesShared.Controls.RangeCollection;
 
 namespace Bellero.Modules.SystemArchitecture.ViewModels
 {
@@ -196,8 +197,8 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
 
             // When both the requested and the initial binding are driver equipment tags, the
             // primary source is used; otherwise the initial source.
-            var source = Options.BindingType == BindingType.DriverEquipmentTag
-                         && Options.InitialBindingValue?.BindingType == BindingType.DriverEquipmentTag
+            var source = Options.BindingType == BindingType.Equipment
+                         && Options.InitialBindingValue?.BindingType == BindingType.Equipment
                              ? Options.PrimaryBindingSource
                              : Options.InitialBindingSource;
 

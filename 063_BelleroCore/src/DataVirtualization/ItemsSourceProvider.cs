@@ -147,10 +147,16 @@ namespace Bellero.Core.DataVirtualization
 
         protected virtual IEnumerable<PageFilterItem> GetPageFiltersOverride() => PageFilters;
 
-        protected virtual Task<int> GetCountOverrideAsync(PageFilters filters) => Service.GetCountForPagingAsync<T>(filters);
+        protected virtual Task<int> GetCountOverrideAsync(PageFilters filters) =>
+            HasRequiredParentFilter(filters) ? Service.GetCountForPagingAsync<T>(filters) : Task.FromResult(0);
 
         protected virtual async Task<IList> GetItemsOverrideAsync(PageRequest pageRequest, CancellationToken cancellationToken = default)
         {
+            if (!HasRequiredParentFilter(pageRequest.Filters))
+            {
+                return new List<object>();
+            }
+
             var models = await Service.GetItemsForPagingAsync<T>(pageRequest, cancellationToken).ConfigureAwait(true);
             return models.Select(_createItem).ToList();
         }
@@ -172,5 +178,10 @@ namespace Bellero.Core.DataVirtualization
 
         /// <summary>Reads the count and the rows again; this source keeps no page cache, so every refresh reads the service.</summary>
         public void RequestRefresh(bool forceQueryServer) => RequestRefresh();
+
+        /// <summary>Whether rows are read only under a filter on their parent (the editor adds it): without one the grid stays empty.</summary>
+        public bool IsParentFilterRequired { get; set; }
+
+        private bool HasRequiredParentFilter(PageFilters filters) => !IsParentFilterRequired || filters?.Count > 0;
     }
 }
