@@ -21,6 +21,7 @@ namespace Bellero.Modules.LanguageTable.ViewModels
     using Domain.Core.BindingSystem;
     using Domain.Core.Common;
     using Domain.Core.LanguageManagement;
+    using RangeCollection = Bellero.ThemesShared.Controls.RangeCollection;
 
     /// <summary>
     /// Lets the user pick a language text as a binding source, edit its id and text, and save it to
@@ -236,8 +237,8 @@ namespace Bellero.Modules.LanguageTable.ViewModels
 
             // Restores the existing selection only when editing a dynamic text binding; otherwise
             // the list opens unfiltered.
-            if (Options.BindingType == BindingType.DynamicText
-                && (Options.InitialBindingValue?.BindingType == BindingType.DynamicText
+            if (Options.BindingType == BindingType.Language
+                && (Options.InitialBindingValue?.BindingType == BindingType.Language
                     || Options.InitialBindingSource != null))
             {
                 var textId = Options.PrimaryBindingSource?.ObjectId;

@@ -12,7 +12,7 @@ namespace Bellero.Main.Objects
     /// Keeps track of the binding selector dialog: one is open at a time. The selector of a binding type is the dialog
     /// registered as "&lt;type&gt;BindingSelectorView" with its view model "&lt;type&gt;BindingSelectorViewModel", whose
     /// dialog context is the <see cref="BindingDialogResult"/>; without one the user can choose nothing. A selector over an object
-    /// and its properties gets the options before it is shown.
+    /// and its properties, or over objects as a whole, gets the options before it is shown.
     /// </summary>
     public class BindingSelectorDialogManager : IBindingSelectorDialogManager
     {
@@ -42,6 +42,10 @@ namespace Bellero.Main.Objects
                 if (viewInfo.ViewModel is BindingSourceAndPropertySelectorViewModelBase selector)
                 {
                     _ = selector.InitializeAsync(options);
+                }
+                else if (viewInfo.ViewModel is BindingSourceSelectorViewModelBase sourceSelector)
+                {
+                    _ = sourceSelector.InitializeAsync(options);
                 }
 
                 var dialogViewInfo = new DialogViewInfo((FrameworkElement)viewInfo.View, (DialogViewModelBase)viewInfo.ViewModel, null);

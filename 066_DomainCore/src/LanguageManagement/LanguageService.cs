@@ -88,10 +88,20 @@ namespace Domain.Core.LanguageManagement
 
         public async Task<ChangeInfoCollection> AddOrUpdateTextAsync(IList<LanguageText> languageTexts, CancellationToken cancellationToken = default)
         {
-            var held = new HashSet<Guid>(Select<LanguageText>(null).Select(t => t.UniqueId));
+            // A text is named by its text ID: a held one gets the translations given, in those languages only.
+            var held = Select<LanguageText>(null);
             var changes = new ChangeInfoCollection();
-            var added = await AddRangeAsync(languageTexts.Where(t => !held.Contains(t.UniqueId)).ToList(), new AddOperationOptions(), cancellationToken).ConfigureAwait(false);
-            var updated = await UpdateRangeAsync(languageTexts.Where(t => held.Contains(t.UniqueId)).ToList(), null, cancellationToken).ConfigureAwait(false);
+            var added = await AddRangeAsync(languageTexts.Where(t => held.All(h => h.Id != t.Id)).ToList(), new AddOperationOptions(), cancellationToken).ConfigureAwait(false);
+            var changed = held.Where(h => languageTexts.Any(t => t.Id == h.Id)).ToList();
+            foreach (var text in changed)
+            {
+                foreach (var translation in languageTexts.Where(t => t.Id == text.Id).SelectMany(t => t.Texts))
+                {
+                    text.Texts[translation.Key] = translation.Value;
+                }
+            }
+
+            var updated = await UpdateRangeAsync(changed, null, cancellationToken).ConfigureAwait(false);
             foreach (var change in added.Concat(updated))
             {
                 changes.Add(change);

@@ -34,6 +34,13 @@ namespace Domain.Core.LanguageManagement
 
         /// <summary>The place of the text among the table's rows.</summary>
         public long Order { get; set; }
+
+        /// <summary>A text with its translations, by the language's id.</summary>
+        public LanguageText(IDictionary<Guid, string> texts)
+            : this()
+        {
+            Texts = texts;
+        }
     }
 
     /// <summary>The domain service of the languages and texts of a store.</summary>
@@ -59,5 +66,13 @@ namespace Domain.Core.LanguageManagement
         /// <summary>The object of type <typeparamref name="T"/> with <paramref name="id"/>; null when the store holds none.</summary>
         public static Task<T> GetByIdAsync<T>(this ILanguageService service, Guid id, GetOptions options = null, CancellationToken cancellationToken = default) where T : class =>
             System.Linq.AsyncEnumerable.FirstOrDefaultAsync(service.GetByIdsAsync<T>(new[] { id }, options, cancellationToken), cancellationToken).AsTask();
+
+        /// <summary>The text with the text ID <paramref name="textId"/>; null when the table holds none.</summary>
+        public static Task<LanguageText> GetByIdAsync(this ILanguageService service, long textId, CancellationToken cancellationToken = default) =>
+            System.Linq.AsyncEnumerable.FirstOrDefaultAsync(service.GetByFilterAsync<LanguageText>(t => t.Id == textId, null, cancellationToken), cancellationToken).AsTask();
+
+        /// <summary>Adds the text, or changes the translations it gives of the held text with its text ID.</summary>
+        public static Task<ChangeInfoCollection> AddOrUpdateTextAsync(this ILanguageService service, LanguageText languageText, CancellationToken cancellationToken = default) =>
+            service.AddOrUpdateTextAsync(new[] { languageText }, cancellationToken);
     }
 }
