@@ -146,7 +146,7 @@ namespace Bellero.Modules.Variables.ViewModels
             PageSource = new VariableItemsProvider(Options.StoreInfo,
                                                    _serviceClientFactory,
                                                    appEnvService,
-                                                   checkApplicationScopeFeature: false);
+                                                   showValidationErrors: false);
 
            Options.Filters?.ForEach(x=> PageSource.AddAdditionalFilter(x));
 
@@ -406,7 +406,7 @@ namespace Bellero.Modules.Variables.ViewModels
             var varToAdd = VariableAddAction.CreateNewItemToAdd(_propertyObjectFactory, variableName, type);
 
             var undoCommand = new VariablePasteCommand(_service, new[] {varToAdd},
-                                                       new VariableBackupData(_service), null, UndoableAction.Add);
+                                                       new VariableBackupData(_service, null), null, UndoableAction.Add, false);
 
             await AppContextProvider.CurrentContext.AddToUndoStack(undoCommand).ConfigureAwait(true);
             VariableName = null;

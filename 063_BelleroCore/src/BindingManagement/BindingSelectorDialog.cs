@@ -66,7 +66,7 @@ namespace Bellero.Core.BindingManagement
         public bool AllowMultiSelection { get; set; }
 
         /// <summary>Leave out of the dialog's list the objects these filters exclude.</summary>
-        public List<PageFilterItem> Filters { get; set; } = new List<PageFilterItem>();
+        public ICollection<PageFilterItem> Filters { get; set; } = new List<PageFilterItem>();
 
         /// <summary>The object the initial binding reads first (its first name names it); null for none.</summary>
         public BindingSource PrimaryBindingSource { get; set; }

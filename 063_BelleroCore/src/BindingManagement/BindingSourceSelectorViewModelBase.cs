@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using Bellero.Core.ApplicationServices;
+using Domain.Core.BindingSystem;
 using Domain.Core.PropertySystem;
 
 namespace Bellero.Core.BindingManagement
@@ -68,6 +69,9 @@ namespace Bellero.Core.BindingManagement
         {
             BindingText = CreateBindingText(e?.SelectedItem);
         }
+
+        /// <summary>Whether the binding names a property of the object it reads (<see cref="BindingType.PropertyBinding"/>), not the object alone.</summary>
+        protected bool IsBindingToProperty() => Options?.BindingType == BindingType.PropertyBinding;
 
         /// <summary>Makes the OK button ask again whether a binding can be handed back.</summary>
         protected void OnCanCreateBindingChanged() => OkCommand.InvalidateCanExecute();

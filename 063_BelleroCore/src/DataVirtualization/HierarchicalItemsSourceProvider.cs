@@ -110,5 +110,9 @@ namespace Bellero.Core.DataVirtualization
                 }
             }
         }
+
+        /// <summary>Expands the row of <paramref name="id"/>, as <see cref="MarkItemsExpanded"/> does.</summary>
+        public void MarkItemExpanded(Guid id, Action postAction, bool clearExisting = false, bool refresh = true) =>
+            MarkItemsExpanded(new[] { id }, postAction, clearExisting, refresh);
     }
 }

@@ -17,7 +17,13 @@ namespace Domain.Core.AlarmManagement
     {
         None,
         Bool,
-        Level
+        Level,
+
+        /// <summary>The levels of a level alarm (high-high, high, low, low-low), one alarm each.</summary>
+        HiHi,
+        Hi,
+        Lo,
+        LoLo
     }
 
     /// <summary>A group of alarms of the project.</summary>

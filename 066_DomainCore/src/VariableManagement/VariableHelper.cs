@@ -170,5 +170,12 @@ namespace Domain.Core.VariableManagement
 
             return string.Join(",", counts);
         }
+
+        /// <summary>The data types a bool alarm can watch: a bit.</summary>
+        public static string[] GetSupportedDataTypesForBoolAlarm() => new[] { nameof(VariableTypes.BOOL) };
+
+        /// <summary>The data types a level alarm can watch: the numbers.</summary>
+        public static string[] GetSupportedDataTypesForLevelAlarm() =>
+            Enum.GetNames(typeof(VariableTypes)).SkipWhile(n => n != nameof(VariableTypes.SINT)).TakeWhile(n => n != nameof(VariableTypes.STRING)).ToArray();
     }
 }
