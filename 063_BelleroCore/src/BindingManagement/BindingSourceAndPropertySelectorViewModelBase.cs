@@ -133,5 +133,20 @@ namespace Bellero.Core.BindingManagement
                 .Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && p.DeclaringType != typeof(PropertyObject))
                 .Select(p => p.Name).ToList();
         }
+
+        private string _propertyFilter;
+
+        /// <summary>The text the listed properties of the chosen object contain; null or empty lists them all.</summary>
+        public string PropertyFilter
+        {
+            get => _propertyFilter;
+            set
+            {
+                if (SetProperty(ref _propertyFilter, value))
+                {
+                    Properties = GetProperties(SelectedItem).Where(p => string.IsNullOrEmpty(value) || p.IndexOf(value, System.StringComparison.OrdinalIgnoreCase) >= 0).ToList();
+                }
+            }
+        }
     }
 }

@@ -20,7 +20,6 @@ using Bellero.Core.Events;
 using Bellero.Core.ImportExport;
 using Bellero.Core.PropertyInspector;
 using Bellero.Core.Localization;
-using Bellero.Core.Serialization;
 using Bellero.Core.TabManagement;
 using Bellero.Core.UndoRedo;
 using Bellero.Modules.RecipeManagement.Helpers;
@@ -34,13 +33,14 @@ using Domain.Core.PropertySystem;
 using Domain.Core.RecipeManagement;
 using Domain.Core.Serialization;
 using Bellero.ThemesShared.Controls;
+using RangeCollection = Bellero.ThemesShared.Controls.RangeCollection;
 
 namespace Bellero.Modules.RecipeManagement.ViewModels
 {
     /// <summary>
     /// ViewModel for the IngredientEditor
     /// </summary>
-    internal sealed class IngredientEditorViewModel : DataGridViewModelBaseWithStateSave<Ingredient, IRecipeService>, IEditorContext
+    internal sealed class IngredientEditorViewModel : DataGridViewModelBaseWithStateSave<Ingredient, IRecipeService>, IEditorContext, ISupportsInsertAsPaste
     {
 
         #region Data members

@@ -13,6 +13,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
     using Bellero.Core.Localization;
     using Bellero.Core.TabManagement;
     using Bellero.ThemesShared.Controls;
+    using RangeCollection = Bellero.ThemesShared.Controls.RangeCollection;
     using Domain.Core.BindingSystem;
     using Domain.Core.Common;
     using Domain.Core.PropertySystem;
@@ -216,7 +217,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
                 
                 // For a property binding whose initial value is also a property binding, the
                 // primary source is restored instead of the initial source.
-                var source = this.Options.BindingType == BindingType.Property && this.Options.InitialBindingValue?.BindingType == BindingType.Property
+                var source = this.Options.BindingType == BindingType.PropertyBinding && this.Options.InitialBindingValue?.BindingType == BindingType.PropertyBinding
                                  ? this.Options.PrimaryBindingSource
                                  : this.Options.InitialBindingSource;
 

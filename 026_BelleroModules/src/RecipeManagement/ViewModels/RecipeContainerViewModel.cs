@@ -1,10 +1,8 @@
 using Bellero.Core.ExplorerManagement;
-using Bellero.Core.ExplorerManagement.ExplorerItems;
 using Bellero.Core.Localization;
 using Bellero.Core.PropertyInspector;
 using Bellero.Core.TabManagement;
 using Bellero.Core.UndoRedo;
-using Bellero.Modules.RecipeManagement.ViewModels.RVE;
 using Bellero.UI.Shared.Common;
 using Domain.Core.Common;
 using System;
@@ -12,7 +10,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Bellero.Core.CutCopyPaste;
-using Bellero.Core.PropertyGrid;
 using Bellero.Core.ViewManagement;
 using System.Collections.Generic;
 
