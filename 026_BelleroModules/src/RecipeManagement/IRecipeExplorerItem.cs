@@ -16,6 +16,6 @@ namespace Bellero.Modules.RecipeManagement
         /// <summary>The object of the parent node; none for a family or the recipe control.</summary>
         Guid? ParentId { get; }
 
-        string Name { get; }
+        string Name { get; set; }
     }
 }

@@ -23,9 +23,9 @@ namespace Bellero.Core.ExplorerManagement
         }
 
         /// <summary>The explorer view model whose tree holds this item.</summary>
-        public ExplorerItemViewModelBase Root { get; }
+        public ExplorerItemViewModelBase Root { get; set; }
 
-        public ExplorerNode Parent { get; protected set; }
+        public ExplorerNode Parent { get; set; }
 
         /// <summary>The nodes under this one.</summary>
         public ObservableCollection<ExplorerItemBase> Children { get; } = new ObservableCollection<ExplorerItemBase>();

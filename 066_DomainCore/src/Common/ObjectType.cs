@@ -132,6 +132,16 @@ namespace Domain.Core.Common
         /// <summary>The text script of a screen (its scripts written as text rather than as blocks).</summary>
         TextScript,
 
+        /// <summary>A parameter of a recipe group (navigation goes to its group, as for an ingredient).</summary>
+        RecipeGroupParameter,
+
+        /// <summary>Objects whose changes the recipe editor shows again.</summary>
+        RecipeProcedure,
+        RecipeManagementElement,
+        RecipeManagementEditorObject,
+        UserFunction,
+        ControlModule,
+
         /// <summary>The alarm of the explorer and the editors, the same kind as <see cref="AlarmObject"/> (an alias last, so that it moves no other member's value).</summary>
         Alarm = AlarmObject
     }

@@ -669,7 +669,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
         {
             // A cut goes through delete without asking for confirmation. Every other delete needs
             // the user to confirm.
-            if (undoableAction != UndoableAction.CutItem)
+            if (undoableAction != UndoableAction.Cut)
             {
                 var operationContext = ShowMessageDialogResult();
                 if (!operationContext.CanExecute)
@@ -809,7 +809,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
             }
 
             return ExecuteUndoableCommand(new AddGroupsWithBackupCommand(_service, recipeGroups,
-                new RecipeBackupData(_service, null, ObjectType.RecipeGroup), UndoableAction.PasteItem));
+                new RecipeBackupData(_service, null, ObjectType.RecipeGroup), UndoableAction.Paste));
         }
 
         private Task PasteFamiliesAsync(IList<RecipeFamily> recipeFamilies)
@@ -823,7 +823,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
             }
 
             return ExecuteUndoableCommand(new AddFamiliesWithBackupCommand(_service, recipeFamilies,
-                new RecipeBackupData(_service, null, ObjectType.RecipeFamily), UndoableAction.PasteItem));
+                new RecipeBackupData(_service, null, ObjectType.RecipeFamily), UndoableAction.Paste));
         }
 
         public override void OnSelectedItemChanged(ExplorerItemBase explorerItem)
