@@ -20,6 +20,7 @@ using Bellero.Core.Events;
 using Bellero.Core.ImportExport;
 using Bellero.Core.PropertyInspector;
 using Bellero.Core.Localization;
+using Bellero.Core.Serialization;
 using Bellero.Core.TabManagement;
 using Bellero.Core.UndoRedo;
 using Bellero.Modules.RecipeManagement.Helpers;
@@ -33,14 +34,13 @@ using Domain.Core.PropertySystem;
 using Domain.Core.RecipeManagement;
 using Domain.Core.Serialization;
 using Bellero.ThemesShared.Controls;
-using RangeCollection = Bellero.ThemesShared.Controls.RangeCollection;
 
 namespace Bellero.Modules.RecipeManagement.ViewModels
 {
     /// <summary>
     /// ViewModel for the IngredientEditor
     /// </summary>
-    internal sealed class IngredientEditorViewModel : DataGridViewModelBaseWithStateSave<Ingredient, IRecipeService>, IEditorContext, ISupportsInsertAsPaste
+    internal sealed class IngredientEditorViewModel : DataGridViewModelBaseWithStateSave<Ingredient, IRecipeService>, IEditorContext
     {
 
         #region Data members

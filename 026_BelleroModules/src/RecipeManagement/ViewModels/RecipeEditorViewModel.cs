@@ -13,12 +13,15 @@ using Bellero.Core.Events;
 using Bellero.Core.ImportExport;
 using Bellero.Core.Localization;
 using Bellero.Core.PropertyInspector;
+using Bellero.Core.PropertyInspector.Behaviors;
 using Bellero.Core.TabManagement;
 using Bellero.Core.UndoRedo;
 using Bellero.Modules.RecipeManagement.Helpers;
 using Bellero.Shared;
 using Bellero.Shared.Extensions;
 using Domain.Core.Common;
+using Bellero.Core.PropertyInspector.PropertyRows;
+using Bellero.Modules.RecipeManagement.Resources;
 using Domain.Core.ImportExport;
 using Domain.Core.PropertySystem;
 using Domain.Core.RecipeManagement;
@@ -26,7 +29,6 @@ using Domain.Core.Serialization;
 
 namespace Bellero.Modules.RecipeManagement.ViewModels
 {
-    using Recipe = Domain.Core.RecipeManagement.Recipe;
     internal sealed class RecipeEditorViewModel
         : DataGridViewModelBaseWithStateSave<Recipe, IRecipeService>, IEditorContext
     {

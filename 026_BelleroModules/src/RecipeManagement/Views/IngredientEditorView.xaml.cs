@@ -8,6 +8,7 @@ using System.Windows.Data;
 using System.Windows.Threading;
 using Bellero.Core.Controls;
 using Bellero.Modules.RecipeManagement.Helpers;
+using Bellero.Modules.RecipeManagement.Properties;
 using Bellero.ThemesShared.Controls;
 using Domain.Core.Common;
 using Domain.Core.RecipeManagement;
