@@ -90,6 +90,7 @@ namespace Domain.Core.Common
             AddSingleton<BindingSystem.IBindingService, BindingSystem.BindingService>();
             AddSingleton<PropertySystem.IEnumDefinitionStore, PropertySystem.EnumDefinitionStore>(_ => new PropertySystem.EnumDefinitionStore(new[] { ConverterManagement.ConverterKinds.Definition }));
             AddSingleton<Serialization.IPropertyObjectSerializer, Serialization.PropertyObjectSerializer>();
+            AddSingleton<IResourceProviderFactory, ResourceProviderFactory>();
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

@@ -10,6 +10,15 @@ namespace Domain.Core.Common
 
         /// <summary>Copies the resource's file to the target path.</summary>
         void CopyFile(ResourceValue resourceValue, string targetPath);
+
+        /// <summary>A hash of the file's content.</summary>
+        string GetFileHash(string filePath);
+
+        bool DoesResourceExist(string displayValue, ResourceType type);
+
+        void AddResource(ResourceValue resourceValue);
+
+        void RemoveResource(ResourceValue resourceValue);
     }
 
     /// <summary>Gives the resource provider of a project store.</summary>
