@@ -25,5 +25,8 @@ namespace Bellero.Shared
 
         /// <summary>An argument that is not of the kind the callee needs.</summary>
         public static ArgumentException ArgumentInvalid(string parameterName, string message) => new ArgumentException(message, parameterName);
+
+        /// <summary>An argument that is empty where a value is needed.</summary>
+        public static ArgumentException ArgumentCannotBeEmpty(string parameterName) => new ArgumentException("The argument cannot be empty.", parameterName);
     }
 }

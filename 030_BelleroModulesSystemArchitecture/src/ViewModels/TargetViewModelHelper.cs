@@ -133,7 +133,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                                            {
                                                IsItemAdded = false,
                                                IndexToModify = newCount,
-                                               BackUpValue = listProperty[oldCount - 1].GetValue()
+                                               BackUpValue = listProperty.ElementAt(oldCount - 1).GetValue()
                                            },
                                            patchFactory, resourceProviderService);
         }
@@ -188,7 +188,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                                             {
                                                 IsItemAdded = false,
                                                 IndexToModify = index,
-                                                BackUpValue = listProperty[index].GetValue()
+                                                BackUpValue = listProperty.ElementAt(index).GetValue()
                                             },
                                             patchFactory, resourceProviderService);
         }
@@ -205,7 +205,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
 
             if (targetId.HasValue)
             {
-                var objectIdentifier = new NavigationObjectIdentifier(ObjectType.Target, targetId: targetId.Value, propertyFullName: propertyFullName);
+                var objectIdentifier = new NavigationObjectIdentifier(ObjectType.Target, uniqueId: targetId.Value, propertyFullName: propertyFullName);
 
                 navigationArgs.ObjectsToNavigate.Add(objectIdentifier);
             }

@@ -42,11 +42,11 @@ namespace Bellero.Core.UndoRedo
                 throw new ArgumentNullException(nameof(model));
             }
 
-            return new PatchPropertyInfo(new PatchedProperty(propertyFullName), GetValue(model, propertyFullName), newValue);
+            return new PatchPropertyInfo(new PatchedProperty(propertyFullName), GetPropertyValue(model, propertyFullName), newValue);
         }
 
         /// <summary>The current value of the property with the dotted full name ("Alarm.Limit.High").</summary>
-        private static object GetValue(object target, string propertyFullName)
+        public static object GetPropertyValue(object target, string propertyFullName)
         {
             if (string.IsNullOrEmpty(propertyFullName))
             {

@@ -33,6 +33,9 @@ namespace Domain.Core.Common
 
         /// <summary>The most variables the project may hold.</summary>
         public int Variables { get; set; }
+
+        /// <summary>Whether the target's external variables behave as the user set them in the project's limits.</summary>
+        public bool ExternalVariableBehavior { get; set; }
     }
 
     public static class ApplicationLimitsExtensions

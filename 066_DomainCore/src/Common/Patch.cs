@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Bellero.Shared.Helpers;
 
 namespace Domain.Core.Common
@@ -20,6 +21,21 @@ namespace Domain.Core.Common
 
         /// <summary>Removes elements of a list property when the patch is applied, after the replacements: "Range.2-1" removes one element from index 2.</summary>
         IPatch<T> Remove(string listPropertyFullNameWithRange);
+
+        /// <summary>Inserts elements into a list property when the patch is applied, before the replacements: "Range.2-1" inserts one element at index 2.</summary>
+        IPatch<T> Add(string listPropertyFullNameWithRange, PropertyCopyOption copyOption);
+    }
+
+    /// <summary>
+    /// How the elements a patch adds to a list are made: <see cref="None"/> puts the element type's default value (the
+    /// patch's replacements fill the slot); <see cref="NewProperty"/> and <see cref="Deep"/> put a new element of the
+    /// list's element type, shared with no other value.
+    /// </summary>
+    public enum PropertyCopyOption
+    {
+        None,
+        NewProperty,
+        Deep
     }
 
     public interface IPatchFactory
@@ -54,6 +70,20 @@ namespace Domain.Core.Common
                 throw new ArgumentNullException(nameof(target));
             }
 
+            foreach (var addition in _additions)
+            {
+                var separator = addition.Key.LastIndexOf('.');
+                var range = addition.Key.Substring(separator + 1).Split('-');
+                var list = PropertyPath.GetValue(target, addition.Key.Substring(0, separator)) as System.Collections.IList
+                    ?? throw new InvalidOperationException($"'{addition.Key}' names no list.");
+                var elementType = list.GetType().GetInterfaces().Concat(new[] { list.GetType() })
+                    .FirstOrDefault(t => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(IList<>))?.GetGenericArguments()[0] ?? typeof(object);
+                for (var count = int.Parse(range[1], System.Globalization.CultureInfo.InvariantCulture); count > 0; count--)
+                {
+                    list.Insert(int.Parse(range[0], System.Globalization.CultureInfo.InvariantCulture), NewElement(elementType, addition.Value));
+                }
+            }
+
             foreach (var replacement in _replacements)
             {
                 PropertyPath.SetValue(target, replacement.Key, replacement.Value);
@@ -78,6 +108,24 @@ namespace Domain.Core.Common
         {
             _removals.Add(listPropertyFullNameWithRange ?? throw new ArgumentNullException(nameof(listPropertyFullNameWithRange)));
             return this;
+        }
+
+        private readonly List<KeyValuePair<string, PropertyCopyOption>> _additions = new List<KeyValuePair<string, PropertyCopyOption>>();
+
+        public IPatch<T> Add(string listPropertyFullNameWithRange, PropertyCopyOption copyOption)
+        {
+            _additions.Add(new KeyValuePair<string, PropertyCopyOption>(listPropertyFullNameWithRange ?? throw new ArgumentNullException(nameof(listPropertyFullNameWithRange)), copyOption));
+            return this;
+        }
+
+        private static object NewElement(Type elementType, PropertyCopyOption copyOption)
+        {
+            if (copyOption == PropertyCopyOption.None)
+            {
+                return elementType.IsValueType ? Activator.CreateInstance(elementType) : null;
+            }
+
+            return elementType == typeof(string) ? string.Empty : Activator.CreateInstance(elementType);
         }
     }
 
