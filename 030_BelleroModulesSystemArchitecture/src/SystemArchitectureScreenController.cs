@@ -120,11 +120,11 @@ namespace Bellero.Modules.SystemArchitecture
                 throw Exceptions.InvalidFormat($"{nameof(SystemArchitectureAddDriverDialogCompositionKey)} is not found in TypeRegister.config ");
             }
 
-            // Message tags use the target selector and driver configurations the equipment
+            // Target bindings use the target selector and equipment bindings the equipment
             // selector.
-            _bindingSelectorDialogManager.RegisterBindingSelector(BindingType.MessageTag, TargetBindingSelector);
+            _bindingSelectorDialogManager.RegisterBindingSelector(BindingType.Target, TargetBindingSelector);
 
-            _bindingSelectorDialogManager.RegisterBindingSelector(BindingType.DriverConfiguration, EquipmentBindingSelector);
+            _bindingSelectorDialogManager.RegisterBindingSelector(BindingType.Equipment, EquipmentBindingSelector);
 
             // These four lookups are not checked, so a missing view model leaves a null key in the
             // map.

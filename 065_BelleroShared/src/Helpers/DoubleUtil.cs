@@ -27,5 +27,11 @@ namespace Bellero.Shared.Helpers
             double delta = value1 - value2;
             return -eps < delta && eps > delta;
         }
+
+        /// <summary>True when <paramref name="value1"/> is below <paramref name="value2"/> by more than rounding.</summary>
+        public static bool LessThan(double value1, double value2) => value1 < value2 && !AreEqual(value1, value2);
+
+        /// <summary>True when <paramref name="value1"/> is above <paramref name="value2"/> by more than rounding.</summary>
+        public static bool GreaterThan(double value1, double value2) => value1 > value2 && !AreEqual(value1, value2);
     }
 }

@@ -18,6 +18,9 @@ namespace Domain.Core.AccessoryManagement
         }
 
         public AccessoryType AccessoryType { get; set; }
+
+        /// <summary>The accessory's place among the target's accessories (their order on the USB port).</summary>
+        public long Order { get; set; }
     }
 
     /// <summary>The accessories of a project's target.</summary>

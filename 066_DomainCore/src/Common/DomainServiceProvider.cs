@@ -91,6 +91,7 @@ namespace Domain.Core.Common
             AddSingleton<PropertySystem.IEnumDefinitionStore, PropertySystem.EnumDefinitionStore>(_ => new PropertySystem.EnumDefinitionStore(new[] { ConverterManagement.ConverterKinds.Definition }));
             AddSingleton<Serialization.IPropertyObjectSerializer, Serialization.PropertyObjectSerializer>();
             AddSingleton<IResourceProviderFactory, ResourceProviderFactory>();
+            AddSingleton<PropertySystem.ISourceInfoProviderFactory, PropertySystem.SourceInfoProviderFactory>();
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

@@ -27,6 +27,9 @@ namespace Domain.Core.SystemArchitecture
 
         /// <summary>The name of the driver's PLC series as the explorer shows it.</summary>
         public string DisplayName { get; set; }
+
+        /// <summary>The driver's module: the name of its folder under IOManager/Drivers.</summary>
+        public string ModuleName { get; set; }
     }
 
     /// <summary>A device (a controller) the panel talks to through a driver.</summary>

@@ -43,5 +43,8 @@ namespace Domain.Core.SystemArchitecture
         public string Series { get; set; }
 
         public ScreenOrientation Orientation { get; set; }
+
+        /// <summary>The panel's screen resolution as its device info names it (the setting "TargetInfo.Resolution").</summary>
+        public string Resolution => GetValueOrDefault<string>("TargetInfo.Resolution");
     }
 }
