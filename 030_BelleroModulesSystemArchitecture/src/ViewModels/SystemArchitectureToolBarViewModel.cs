@@ -40,9 +40,9 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             // is selected; no selection disables it.
             switch (_objectType)
             {
-                case ObjectType.DRIVER_CONTAINER:
-                case ObjectType.DRIVER:
-                case ObjectType.EQUIPMENT:
+                case ObjectType.AllDrivers:
+                case ObjectType.Driver:
+                case ObjectType.Equipment:
                     return true;
                 default:
                     return false;

@@ -25,6 +25,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
     using Domain.Core.SystemArchitecture;
     using Domain.Core.TargetManagement;
     using Domain.Core.ValidationSystem;
+    using RangeCollection = Bellero.ThemesShared.Controls.RangeCollection;
 
     /// <summary>
     /// View model representing a SystemArchitecture object
@@ -723,7 +724,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             return OnActive(arg.ObjectsToNavigate);
         }
 
-        protected override void OnDeactivate(bool close)
+        protected override void OnDeactivated(bool close)
         {
             // The topology is cleared only when the view closes. Simply deactivating keeps it so
             // it does not have to be redrawn.
@@ -732,7 +733,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                 TopologyViewModel.Clear();
             }
 
-            base.OnDeactivate(close);
+            base.OnDeactivated(close);
         }       
     }
 }
