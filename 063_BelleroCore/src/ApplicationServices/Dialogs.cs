@@ -40,6 +40,8 @@ namespace Bellero.Core.ApplicationServices
         public WindowStartupLocation StartupLocation { get; set; } = WindowStartupLocation.CenterOwner;
 
         public WindowStyle WindowStyle { get; set; } = WindowStyle.SingleBorderWindow;
+
+        public bool IsDraggable { get; set; }
     }
 
     /// <summary>
