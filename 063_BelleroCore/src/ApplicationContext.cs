@@ -90,5 +90,8 @@ namespace Bellero.Core
         }
 
         public void ReevaluateGlobalCommands() => _eventManager.Publish(new GlobalCommandsReevaluationRequestedEventArgs());
+
+        /// <summary>The application's event manager.</summary>
+        internal IEventManager EventManager => _eventManager;
     }
 }

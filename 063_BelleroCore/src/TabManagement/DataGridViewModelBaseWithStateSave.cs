@@ -340,5 +340,20 @@ namespace Bellero.Core.TabManagement
 
         /// <summary>Whether one edit in the property inspector changes every selected row.</summary>
         public bool SupportMultiSelectUpdate { get; protected set; }
+
+        private bool _isPageSourceEnabled = true;
+
+        /// <summary>Whether the grid shows the rows read; turned off, it drops them until the rows are read again.</summary>
+        public bool IsPageSourceEnabled
+        {
+            get => _isPageSourceEnabled;
+            set
+            {
+                if (SetProperty(ref _isPageSourceEnabled, value) && !value)
+                {
+                    PageSource?.Items.Clear();
+                }
+            }
+        }
     }
 }

@@ -7,5 +7,9 @@ namespace Bellero.Shared.Extensions
     {
         /// <summary>The object as T; throws InvalidCastException when it is not one.</summary>
         public static T Cast<T>(this object value) => (T)value;
+
+        /// <summary>The value itself; throws when it is null, naming it <paramref name="name"/>.</summary>
+        public static T CheckNotNull<T>(this T value, string name) where T : class =>
+            value ?? throw new System.ArgumentNullException(name);
     }
 }

@@ -8,7 +8,7 @@ using Domain.Core.Common;
 namespace Domain.Core.RecipeManagement
 {
     /// <summary>The recipe families, groups, recipes, ingredients and recipe controls of the open project.</summary>
-    public class RecipeService : StoreService, IRecipeService
+    public partial class RecipeService : StoreService, IRecipeService
     {
         public RecipeService(ProjectStore store, IDomainServiceProvider domainServiceProvider)
             : base(store, domainServiceProvider)

@@ -132,5 +132,11 @@ namespace Domain.Core.RecipeManagement
 
         /// <summary>Adds <paramref name="ingredients"/> to the group <paramref name="groupId"/> in order from <paramref name="startingOrder"/>, moving the group's ingredients from there behind them.</summary>
         Task<ChangeInfoCollection> InsertIngredientsAsync(IList<Ingredient> ingredients, Guid groupId, long startingOrder, AddOperationOptions options, CancellationToken cancellationToken = default);
+
+        /// <summary>Writes the group's ingredients, recipes and values to a text file.</summary>
+        Task<ImportExport.ExportResult> ExportGroupAsync(ExportGroupInfo exportGroupInfo, CancellationToken cancellationToken = default);
+
+        /// <summary>Reads an exported group's file into the project's group of its name.</summary>
+        Task<ImportRecipeAssemblyResult> ImportRecipeAssemblyAsync(ImportRecipeAssemblyInfo info, CancellationToken cancellationToken = default);
     }
 }

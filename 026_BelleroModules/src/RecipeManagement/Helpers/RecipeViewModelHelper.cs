@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Bellero.Core.Localization;
 using Bellero.Core.UndoRedo;
 using Bellero.Modules.RecipeManagement.ViewModels;
@@ -8,6 +9,8 @@ using Domain.Core.RecipeManagement;
 
 namespace Bellero.Modules.RecipeManagement.Helpers
 {
+    using Recipe = Domain.Core.RecipeManagement.Recipe;
+
     /// <summary>What the recipe views and their undo steps share.</summary>
     internal static class RecipeViewModelHelper
     {
@@ -28,8 +31,18 @@ namespace Bellero.Modules.RecipeManagement.Helpers
                 RecipeFamily family => new FamilyUpdateByPatchCommand(family.Name, propertyFullName, service, patchFactory, patchInfos),
                 RecipeGroup group => new GroupUpdateByPatchCommand(group.Name, propertyFullName, group.FamilyId, service, patchFactory, patchInfos, updateFromEditor),
                 RecipeControl control => new RecipeControlUpdateByPatchCommand(control.Name, propertyFullName, service, patchFactory, patchInfos),
+                Recipe recipe => new RecipeUpdateByPatchCommand(recipe.Name, propertyFullName, GetFamilyId(service, recipe.GroupId), recipe.GroupId, recipe.UniqueId, service, patchFactory, patchInfos),
                 _ => null
             };
         }
+
+        /// <summary>The family of the group <paramref name="groupId"/>; empty when the project holds no such group.</summary>
+        private static System.Guid GetFamilyId(IServiceBase service, System.Guid groupId) =>
+            service.GetByIdsAsync<RecipeGroup>(new[] { groupId }, null).FirstOrDefaultAsync().AsTask().GetAwaiter().GetResult()?.FamilyId ?? System.Guid.Empty;
+
+        /// <summary>Asks for the recipe file to import, under the title <paramref name="titleKey"/>; the context's result is false when the user cancelled.</summary>
+        public static Bellero.Core.ImportExport.ImportDialogContext PopulateImportChildContext(Bellero.Core.ApplicationServices.IDialogService dialogService, string titleKey) =>
+            dialogService.ShowImportFileDialog(GetLocalizationText(titleKey, "Bellero.Recipe.Localization"),
+                new Domain.Core.ImportExport.ImportInfoParams(Domain.Core.ImportExport.ImportOption.Import, ObjectType.Recipe));
     }
 }

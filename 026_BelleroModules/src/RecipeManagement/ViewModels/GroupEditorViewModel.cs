@@ -71,7 +71,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
                     iEditorContext.ParentContainerViewModel = this;
                 }
                 // Not awaited, so the setter returns before the child has finished loading.
-                viewModel.InitializeViewAsync(_selectedExplorerItem, null);
+                viewModel.InitializeViewAsync(_selectedExplorerItem, null, false);
             }
         }
 
@@ -198,7 +198,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
         /// Disposes only the currently selected child; other composed children are not disposed
         /// here.
         /// </summary>
-        protected override void Dispose(bool disposing) => (SelectedViewInfo?.ViewModel as DocumentViewModelBase)?.Dispose();
+        protected override void Dispose(bool disposing) => (SelectedViewInfo?.ViewModel as EditableDocumentViewModelBase)?.Dispose();
 
 
         /// <summary>

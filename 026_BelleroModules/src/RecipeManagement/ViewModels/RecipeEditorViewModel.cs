@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Bellero.Core;
 using Bellero.Core.Annotations;
+using Bellero.Core.ApplicationServices;
 using Bellero.Core.CutCopyPaste;
 using Bellero.Core.DataVirtualization;
 using Bellero.Core.ExplorerManagement;
@@ -13,15 +14,12 @@ using Bellero.Core.Events;
 using Bellero.Core.ImportExport;
 using Bellero.Core.Localization;
 using Bellero.Core.PropertyInspector;
-using Bellero.Core.PropertyInspector.Behaviors;
 using Bellero.Core.TabManagement;
 using Bellero.Core.UndoRedo;
 using Bellero.Modules.RecipeManagement.Helpers;
 using Bellero.Shared;
 using Bellero.Shared.Extensions;
 using Domain.Core.Common;
-using Bellero.Core.PropertyInspector.PropertyRows;
-using Bellero.Modules.RecipeManagement.Resources;
 using Domain.Core.ImportExport;
 using Domain.Core.PropertySystem;
 using Domain.Core.RecipeManagement;
@@ -29,6 +27,8 @@ using Domain.Core.Serialization;
 
 namespace Bellero.Modules.RecipeManagement.ViewModels
 {
+    using Recipe = Domain.Core.RecipeManagement.Recipe;
+
     internal sealed class RecipeEditorViewModel
         : DataGridViewModelBaseWithStateSave<Recipe, IRecipeService>, IEditorContext
     {
@@ -299,7 +299,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
                 // A missing delimiter fails through CheckNotNull before the service call starts;
                 // the import runs with CancellationToken.None, so it cannot be cancelled from
                 // here.
-                var importRecipeAssemblyOperation = _service.ImportRecipeAssemblyAsync(new ImportRecipeAssemblyInfo(context.SourcePath, context.Delimiter.CheckNotNull(nameof(context.Delimiter)), reporter), CancellationToken.None).ConfigureAwait(false);
+                var importRecipeAssemblyOperation = _service.ImportRecipeAssemblyAsync(new ImportRecipeAssemblyInfo(context.Destination, context.Delimiter.CheckNotNull(nameof(context.Delimiter)), reporter), CancellationToken.None).ConfigureAwait(false);
                 var result = await importRecipeAssemblyOperation;
                 string errorKey;
                 // For a failed import the service's information key is shown; any other status
