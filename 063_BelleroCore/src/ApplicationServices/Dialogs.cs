@@ -119,6 +119,12 @@ namespace Bellero.Core.ApplicationServices
 
         /// <summary>Asks for the file to import and how its objects meet the project's; the context's result is false when the user cancelled.</summary>
         ImportExport.ImportDialogContext ShowImportFileDialog(string title, Domain.Core.ImportExport.ImportInfoParams importInfo);
+
+        /// <summary>Asks for the folder whose files to import; the context's result is false when the user cancelled.</summary>
+        ImportExport.ImportDialogContext ShowImportFolderDialog(string title, Domain.Core.ImportExport.ImportInfoParams importInfo);
+
+        /// <summary>Asks for the folder to export into (and the delimiter); the export writes the folder <paramref name="folderToCreate"/> there.</summary>
+        ImportExport.ExportDialogContext ShowExportFolderDialog(string title, bool isCommaDelimiterSupported = true, string folderToCreate = "");
     }
 
     /// <summary>The application's UI services in one place.</summary>

@@ -62,6 +62,57 @@ namespace Domain.Core.RecipeManagement
         public ProgressReporter ProgressReporter { get; }
     }
 
+    /// <summary>How a family import ended; the failures from <see cref="FailedDueToMaximumStringLengthExceededOfVariableName"/> on leave the project unchanged.</summary>
+    public enum RecipeImportResultStatus
+    {
+        Success,
+        Failed,
+        FailedDueToMaximumStringLengthExceededOfVariableName
+    }
+
+    /// <summary>What a family import reads: a group's file, or a folder of them (<see cref="ImportOption.ImportAllGroups"/>), into the family.</summary>
+    public class ImportFamilyInfo
+    {
+        public ImportFamilyInfo(string path, ImportOption importOption, Guid familyId, ProgressReporter progressReporter)
+        {
+            Path = path;
+            ImportOption = importOption;
+            FamilyId = familyId;
+            ProgressReporter = progressReporter;
+        }
+
+        public string Path { get; }
+
+        public ImportOption ImportOption { get; }
+
+        public Guid FamilyId { get; }
+
+        public ProgressReporter ProgressReporter { get; }
+    }
+
+    /// <summary>What a family export writes: a folder with one file of each group of the family.</summary>
+    public class ExportFamilyInfo
+    {
+        public ExportFamilyInfo(string folderPath, string extension, Guid familyId, string delimiter, ProgressReporter progressReporter)
+        {
+            FolderPath = folderPath;
+            Extension = extension;
+            FamilyId = familyId;
+            Delimiter = delimiter;
+            ProgressReporter = progressReporter;
+        }
+
+        public string FolderPath { get; }
+
+        public string Extension { get; }
+
+        public Guid FamilyId { get; }
+
+        public string Delimiter { get; }
+
+        public ProgressReporter ProgressReporter { get; }
+    }
+
     /// <summary>
     /// A recipe group's file: the group, its ingredients, its recipes and the recipes' values, each block under its
     /// header row (TypeRG, TypeI, TypeR, TypeRI) in that order; labels and values are quoted.
@@ -109,8 +160,18 @@ namespace Domain.Core.RecipeManagement
         public async Task<ImportRecipeAssemblyResult> ImportRecipeAssemblyAsync(ImportRecipeAssemblyInfo info, CancellationToken cancellationToken = default)
         {
             if (info == null) throw new ArgumentNullException(nameof(info));
-            var separator = string.IsNullOrEmpty(info.Delimiter) ? '\t' : info.Delimiter[0];
-            var rows = File.ReadAllLines(info.SourcePath, Encoding.UTF8).Where(l => l.Length > 0).Select(l => Split(l, separator)).ToList();
+            var result = await ImportGroupFileAsync(info.SourcePath, string.IsNullOrEmpty(info.Delimiter) ? '\t' : info.Delimiter[0], null, cancellationToken).ConfigureAwait(false);
+            info.ProgressReporter?.Report(new ProgressEventArgs(100, "TXT_RECIPE_IMPORT_PROGRESS_MESSAGE"));
+            return result;
+        }
+
+        /// <summary>
+        /// Reads a group's file; with <paramref name="familyId"/>, a group or ingredient of the file that the family
+        /// lacks is added to it.
+        /// </summary>
+        private async Task<ImportRecipeAssemblyResult> ImportGroupFileAsync(string path, char separator, Guid? familyId, CancellationToken cancellationToken)
+        {
+            var rows = File.ReadAllLines(path, Encoding.UTF8).Where(l => l.Length > 0).Select(l => Split(l, separator)).ToList();
             var blocks = new[] { "TypeRG", "TypeI", "TypeR", "TypeRI" }.Select(h => rows.FindIndex(r => r[0] == h)).ToList();
             if (blocks.Any(i => i < 0) || blocks[0] + 1 >= rows.Count || rows[blocks[0] + 1][0] != "RecipeGroup")
             {
@@ -118,7 +179,25 @@ namespace Domain.Core.RecipeManagement
             }
 
             var groupName = rows[blocks[0] + 1].ElementAtOrDefault(1);
-            var group = Select<RecipeGroup>(g => g.Name == groupName).FirstOrDefault();
+            var group = Select<RecipeGroup>(g => g.Name == groupName && (familyId == null || g.FamilyId == familyId)).FirstOrDefault();
+            if (group == null && familyId != null)
+            {
+                group = new RecipeGroup { Name = groupName, Label = rows[blocks[0] + 1].ElementAtOrDefault(2), FamilyId = familyId.Value, Order = Select<RecipeGroup>(g => g.FamilyId == familyId).Count };
+                await AddRangeAsync(new List<RecipeGroup> { group }, null, cancellationToken).ConfigureAwait(false);
+            }
+
+            if (familyId != null)
+            {
+                var known = Select<Ingredient>(i => i.GroupId == group.UniqueId);
+                var added = rows.Skip(blocks[1] + 1).TakeWhile(r => r[0] == "Ingredient").Where(r => known.All(i => i.Name != r.ElementAtOrDefault(1)))
+                    .Select((r, n) => new Ingredient { Name = r.ElementAtOrDefault(1), VariableType = r.ElementAtOrDefault(2), Label = r.ElementAtOrDefault(3), GroupId = group.UniqueId, Order = known.Count + n })
+                    .ToList();
+                if (added.Count > 0)
+                {
+                    await AddRangeAsync(added, null, cancellationToken).ConfigureAwait(false);
+                }
+            }
+
             if (group == null)
             {
                 return new ImportRecipeAssemblyResult { Status = ImportSoftwareResultStatus.Failed, InformationKey = "ERROR_MESSAGE_RECIPE_GROUP_NOT_FOUND" };
@@ -173,8 +252,64 @@ namespace Domain.Core.RecipeManagement
 
                 return ingredient;
             }).ConfigureAwait(false);
-            info.ProgressReporter?.Report(new ProgressEventArgs(100, "TXT_RECIPE_IMPORT_PROGRESS_MESSAGE"));
             return new ImportRecipeAssemblyResult { Status = ImportSoftwareResultStatus.Imported };
+        }
+
+        /// <summary>Writes each group of the family to its file (id and name, "00042_Mixes.csv") in the folder.</summary>
+        public async Task<ExportResult> ExportFamilyAsync(ExportFamilyInfo info, CancellationToken cancellationToken = default)
+        {
+            if (info == null) throw new ArgumentNullException(nameof(info));
+            try
+            {
+                Directory.CreateDirectory(info.FolderPath);
+            }
+            catch (IOException)
+            {
+                return new ExportResult { HasError = true, InformationKey = "ERROR_MESSAGE_FILE_IOERROR" };
+            }
+
+            foreach (var group in Select<RecipeGroup>(g => g.FamilyId == info.FamilyId).OrderBy(g => g.Order))
+            {
+                var file = Path.Combine(info.FolderPath, FormattableString.Invariant($"{group.Id:D5}_{group.Name}{info.Extension}"));
+                var result = await ExportGroupAsync(new ExportGroupInfo(file, group.UniqueId, info.Delimiter, info.ProgressReporter), cancellationToken).ConfigureAwait(false);
+                if (result.HasError)
+                {
+                    return result;
+                }
+            }
+
+            return new ExportResult();
+        }
+
+        /// <summary>
+        /// Reads a group's file, or each file of a folder, into the family; the delimiter is a comma in a .csv file and
+        /// a tab otherwise. <see cref="ImportResult.Status"/> holds a <see cref="RecipeImportResultStatus"/>.
+        /// </summary>
+        public async Task<ImportResult> ImportFamilyAsync(ImportFamilyInfo info, CancellationToken cancellationToken = default)
+        {
+            if (info == null) throw new ArgumentNullException(nameof(info));
+            var files = info.ImportOption == ImportOption.ImportAllGroups
+                ? Directory.GetFiles(info.Path).Where(f => f.EndsWith(".csv", StringComparison.OrdinalIgnoreCase) || f.EndsWith(".txt", StringComparison.OrdinalIgnoreCase)).ToArray()
+                : new[] { info.Path };
+            var result = new ImportResult();
+            foreach (var file in files)
+            {
+                var separator = file.EndsWith(".csv", StringComparison.OrdinalIgnoreCase) ? ',' : '\t';
+                var fileResult = await ImportGroupFileAsync(file, separator, info.FamilyId, cancellationToken).ConfigureAwait(false);
+                if (fileResult.Status == ImportSoftwareResultStatus.Failed)
+                {
+                    result.InformationParams.Add(Path.GetFileName(file));
+                }
+                else
+                {
+                    result.Imported = true;
+                }
+            }
+
+            info.ProgressReporter?.Report(new ProgressEventArgs(100, "TXT_RECIPE_IMPORT_PROGRESS_MESSAGE"));
+            result.HasError = !result.Imported;
+            result.Status = (int)(result.Imported ? RecipeImportResultStatus.Success : RecipeImportResultStatus.Failed);
+            return result;
         }
 
         private static string Quote(string text) => "\"" + (text ?? string.Empty).Replace("\"", "\"\"") + "\"";

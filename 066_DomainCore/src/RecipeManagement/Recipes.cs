@@ -138,5 +138,11 @@ namespace Domain.Core.RecipeManagement
 
         /// <summary>Reads an exported group's file into the project's group of its name.</summary>
         Task<ImportRecipeAssemblyResult> ImportRecipeAssemblyAsync(ImportRecipeAssemblyInfo info, CancellationToken cancellationToken = default);
+
+        /// <summary>Writes each group of the family to its file in a folder.</summary>
+        Task<ImportExport.ExportResult> ExportFamilyAsync(ExportFamilyInfo info, CancellationToken cancellationToken = default);
+
+        /// <summary>Reads a group's file, or a folder of them, into the family.</summary>
+        Task<ImportExport.ImportResult> ImportFamilyAsync(ImportFamilyInfo info, CancellationToken cancellationToken = default);
     }
 }

@@ -44,5 +44,33 @@ namespace Bellero.Modules.RecipeManagement.Helpers
         public static Bellero.Core.ImportExport.ImportDialogContext PopulateImportChildContext(Bellero.Core.ApplicationServices.IDialogService dialogService, string titleKey) =>
             dialogService.ShowImportFileDialog(GetLocalizationText(titleKey, "Bellero.Recipe.Localization"),
                 new Domain.Core.ImportExport.ImportInfoParams(Domain.Core.ImportExport.ImportOption.Import, ObjectType.Recipe));
+
+        /// <summary>Whether a family import succeeded and, when not, the message to show (in a family's or a group's words).</summary>
+        public static (bool, RecipeImportErrorInfo) OnImportCompleted(RecipeImportResultStatus response, bool isFamilyImport) =>
+            response == RecipeImportResultStatus.Success
+                ? (true, null)
+                : (false, new RecipeImportErrorInfo(response == RecipeImportResultStatus.FailedDueToMaximumStringLengthExceededOfVariableName
+                    ? "ERROR_MESSAGE_MAXIMUM_STRING_LENGTH_EXCEEDED"
+                    : isFamilyImport ? "ERROR_MESSAGE_UNSUCCESS_IMPORT" : "ERROR_MESSAGE_RECIPE_IMPORT"));
+
+        /// <summary>Tells the user that the import of the recipe files succeeded.</summary>
+        public static void ShowMessageBoxOnImport(RecipeImportResultStatus response, IApplicationLimits applicationLimits, Bellero.Core.ApplicationServices.IMessageDialogService messageDialogService)
+        {
+            if (response != RecipeImportResultStatus.Success)
+            {
+                return;
+            }
+
+            messageDialogService.ShowMessageDialog(Bellero.Core.ApplicationServices.MessageDialogInfo.CreateWithLocalization("INFO_RECIPE_IMPORT_SUCCESSFUL", "BTN_IMPORT",
+                Bellero.Core.ApplicationServices.MessageDialogImage.Information, Bellero.Core.ApplicationServices.MessageDialogButtonGroup.OK, "Bellero.Recipe.Localization"));
+        }
+    }
+
+    /// <summary>Why an import failed: the key of the message to show.</summary>
+    internal sealed class RecipeImportErrorInfo
+    {
+        public RecipeImportErrorInfo(string errorMessageKey) => ErrorMessageKey = errorMessageKey;
+
+        public string ErrorMessageKey { get; }
     }
 }

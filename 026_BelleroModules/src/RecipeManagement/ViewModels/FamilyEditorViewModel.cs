@@ -279,7 +279,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
                 return;
             }
 
-            PageSource.RequestRefresh(refreshCompletedAction: null);
+            PageSource.RequestRefresh(postAction: null);
         }
 
         /// <summary>
@@ -435,7 +435,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
                 // The grid is refreshed before success or failure is known, so groups written by a
                 // partly failed folder import still appear. The single-group import performs no
                 // refresh here.
-                PageSource.RequestRefresh(refreshCompletedAction: null);
+                PageSource.RequestRefresh(postAction: null);
                 if (importSuccess)
                 {
                     // Ends progress before the modal result dialog, in the same way as the
@@ -539,12 +539,12 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
             var message = RecipeViewModelHelper.GetLocalizationText(progressEventArgs.Message, "Bellero.Variable.Localization") ?? progressEventArgs.Message;
             if (progressEventArgs.IsIndeterminate)
             {
-                ApplicationService.ProgressService.ToggleProgressState(indeterminate: true);
+                ApplicationService.ProgressService.ToggleProgressState(isIndeterminate: true);
                 ApplicationService.ProgressService.UpdateProgressMessage(message);
             }
             else
             {
-                ApplicationService.ProgressService.ToggleProgressState(indeterminate: false);
+                ApplicationService.ProgressService.ToggleProgressState(isIndeterminate: false);
                 // The progress value is truncated to int, so 42.9 is shown as 42.
                 ApplicationService.ProgressService.UpdateProgress((int)progressEventArgs.Value, message);
             }
