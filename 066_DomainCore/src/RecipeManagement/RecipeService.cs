@@ -20,6 +20,7 @@ namespace Domain.Core.RecipeManagement
         {
             foreach (var recipe in models.OfType<Recipe>())
             {
+                recipe.UniqueId = recipe.UniqueId == Guid.Empty ? Guid.NewGuid() : recipe.UniqueId;
                 foreach (var ingredient in Select<Ingredient>(i => i.GroupId == recipe.GroupId))
                 {
                     ingredient.RecipeData.Add(new RecipeData { RecipeId = recipe.UniqueId, Value = string.Empty });
