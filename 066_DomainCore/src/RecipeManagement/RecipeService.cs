@@ -8,7 +8,7 @@ using Domain.Core.Common;
 namespace Domain.Core.RecipeManagement
 {
     /// <summary>The recipe families, groups, recipes, ingredients and recipe controls of the open project.</summary>
-    public class RecipeService : StoreService, IRecipeService
+    public partial class RecipeService : StoreService, IRecipeService
     {
         public RecipeService(ProjectStore store, IDomainServiceProvider domainServiceProvider)
             : base(store, domainServiceProvider)
@@ -20,6 +20,7 @@ namespace Domain.Core.RecipeManagement
         {
             foreach (var recipe in models.OfType<Recipe>())
             {
+                recipe.UniqueId = recipe.UniqueId == Guid.Empty ? Guid.NewGuid() : recipe.UniqueId;
                 foreach (var ingredient in Select<Ingredient>(i => i.GroupId == recipe.GroupId))
                 {
                     ingredient.RecipeData.Add(new RecipeData { RecipeId = recipe.UniqueId, Value = string.Empty });

@@ -132,5 +132,17 @@ namespace Domain.Core.RecipeManagement
 
         /// <summary>Adds <paramref name="ingredients"/> to the group <paramref name="groupId"/> in order from <paramref name="startingOrder"/>, moving the group's ingredients from there behind them.</summary>
         Task<ChangeInfoCollection> InsertIngredientsAsync(IList<Ingredient> ingredients, Guid groupId, long startingOrder, AddOperationOptions options, CancellationToken cancellationToken = default);
+
+        /// <summary>Writes the group's ingredients, recipes and values to a text file.</summary>
+        Task<ImportExport.ExportResult> ExportGroupAsync(ExportGroupInfo exportGroupInfo, CancellationToken cancellationToken = default);
+
+        /// <summary>Reads an exported group's file into the project's group of its name.</summary>
+        Task<ImportRecipeAssemblyResult> ImportRecipeAssemblyAsync(ImportRecipeAssemblyInfo info, CancellationToken cancellationToken = default);
+
+        /// <summary>Writes each group of the family to its file in a folder.</summary>
+        Task<ImportExport.ExportResult> ExportFamilyAsync(ExportFamilyInfo info, CancellationToken cancellationToken = default);
+
+        /// <summary>Reads a group's file, or a folder of them, into the family.</summary>
+        Task<ImportExport.ImportResult> ImportFamilyAsync(ImportFamilyInfo info, CancellationToken cancellationToken = default);
     }
 }
