@@ -46,7 +46,10 @@ namespace Domain.Core.BindingSystem
         PropertyBindingSource,
 
         /// <summary>A property that takes its value from the object named (a logging record's variable).</summary>
-        Source
+        Source,
+
+        /// <summary>A binding to one source object (an ingredient's variable).</summary>
+        Simple
     }
 
     /// <summary>The property of an object that a binding sets.</summary>

@@ -189,5 +189,13 @@ namespace Domain.Core.Common
 
             return (ordered ?? result).ToList();
         }
+
+        /// <summary>The object at <paramref name="index"/> of the filtered, sorted list; null past its end.</summary>
+        public static async Task<T> GetByIndexAsync<T>(this IServiceBase service, PageRequest pageRequest, int index, CancellationToken cancellationToken = default) where T : class
+        {
+            if (pageRequest == null) throw new ArgumentNullException(nameof(pageRequest));
+            var all = await GetFilteredAsync<T>(service, pageRequest.Filters, pageRequest.SortDescriptions, cancellationToken).ConfigureAwait(false);
+            return index >= 0 && index < all.Count ? all[index] : null;
+        }
     }
 }

@@ -312,6 +312,26 @@ namespace Domain.Core.RecipeManagement
             return result;
         }
 
+        /// <summary>
+        /// Reads a group's file into the project's group of the name in the file; <see cref="ImportResult.Status"/> holds
+        /// a <see cref="RecipeImportResultStatus"/>.
+        /// </summary>
+        public async Task<ImportResult> ImportFileIntoGroupsAsync(string source, ImportOptions options, CancellationToken cancellationToken = default)
+        {
+            if (options == null) throw new ArgumentNullException(nameof(options));
+            if (!File.Exists(source)) throw new CouldNotFindFileException(source);
+            var fileResult = await ImportGroupFileAsync(source, string.IsNullOrEmpty(options.Delimiter) ? '\t' : options.Delimiter[0], null, cancellationToken).ConfigureAwait(false);
+            options.Progress?.Report(new ProgressEventArgs(100, "TXT_RECIPE_IMPORT_PROGRESS_MESSAGE"));
+            var imported = fileResult.Status == ImportSoftwareResultStatus.Imported;
+            return new ImportResult
+            {
+                Imported = imported,
+                HasError = !imported,
+                InformationKey = fileResult.InformationKey,
+                Status = (int)(imported ? RecipeImportResultStatus.Success : RecipeImportResultStatus.Failed)
+            };
+        }
+
         private static string Quote(string text) => "\"" + (text ?? string.Empty).Replace("\"", "\"\"") + "\"";
 
         /// <summary>The values of a line; a quoted value may hold the separator and doubled quotes.</summary>

@@ -77,6 +77,9 @@ namespace Domain.Core.RecipeManagement
 
         /// <summary>The value of the ingredient in each recipe of its group.</summary>
         public IList<RecipeData> RecipeData { get; set; } = new List<RecipeData>();
+
+        /// <summary>The variable the ingredient is bound to.</summary>
+        public PropertySystem.BindingValue Value { get; set; }
     }
 
     /// <summary>How a patch of an ingredient is applied: the recipe values of an ingredient are named by their recipe's id.</summary>
@@ -144,5 +147,8 @@ namespace Domain.Core.RecipeManagement
 
         /// <summary>Reads a group's file, or a folder of them, into the family.</summary>
         Task<ImportExport.ImportResult> ImportFamilyAsync(ImportFamilyInfo info, CancellationToken cancellationToken = default);
+
+        /// <summary>Reads a group's file into the project's group of its name.</summary>
+        Task<ImportExport.ImportResult> ImportFileIntoGroupsAsync(string source, ImportExport.ImportOptions options, CancellationToken cancellationToken = default);
     }
 }

@@ -83,7 +83,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
             {
                 if (hiddenColumnInfo.Id is RecipeValueDataGridColumn recipeHiddenColumn)
                 {
-                    var matchedElementIndex = _viewModel.SelectedRecipes.FindIndex((NameIdPair x) => x.UniqueId == recipeHiddenColumn.RecipeId);
+                    var matchedElementIndex = _viewModel.SelectedRecipes.IndexOf((NameIdPair x) => x.UniqueId == recipeHiddenColumn.RecipeId);
 
                     if (matchedElementIndex >= 0) 
                     {

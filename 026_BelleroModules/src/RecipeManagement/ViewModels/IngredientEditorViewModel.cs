@@ -20,7 +20,6 @@ using Bellero.Core.Events;
 using Bellero.Core.ImportExport;
 using Bellero.Core.PropertyInspector;
 using Bellero.Core.Localization;
-using Bellero.Core.Serialization;
 using Bellero.Core.TabManagement;
 using Bellero.Core.UndoRedo;
 using Bellero.Modules.RecipeManagement.Helpers;
@@ -34,13 +33,16 @@ using Domain.Core.PropertySystem;
 using Domain.Core.RecipeManagement;
 using Domain.Core.Serialization;
 using Bellero.ThemesShared.Controls;
+using RangeCollection = Bellero.ThemesShared.Controls.RangeCollection;
 
 namespace Bellero.Modules.RecipeManagement.ViewModels
 {
+    using Recipe = Domain.Core.RecipeManagement.Recipe;
+
     /// <summary>
     /// ViewModel for the IngredientEditor
     /// </summary>
-    internal sealed class IngredientEditorViewModel : DataGridViewModelBaseWithStateSave<Ingredient, IRecipeService>, IEditorContext
+    internal sealed class IngredientEditorViewModel : DataGridViewModelBaseWithStateSave<Ingredient, IRecipeService>, IEditorContext, ISupportsInsertAsPaste
     {
 
         #region Data members
@@ -889,7 +891,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
 
         private async void Import(object obj)
         {
-            var successDialog = ApplicationService.DialogService.ShowImportDialog(true, false, RecipeViewModelHelper.GetLocalizationText("BTN_IMPORT", "Bellero.Recipe.Localization"));
+            var successDialog = ApplicationService.DialogService.ShowImportFileDialog(RecipeViewModelHelper.GetLocalizationText("BTN_IMPORT", "Bellero.Recipe.Localization"), new ImportInfoParams(ImportOption.ImportGroup, ObjectType.RecipeGroup));
 
             if (successDialog is not { DialogResult: true })
             {
@@ -899,26 +901,19 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
             try
             {
                 _isImporting = true;
-                var source = successDialog.InfoProvider.FilePathProvider.GetFilePath();
+                var source = successDialog.Destination;
 
                 var impExpOptions = new ImportOptions
                 {
-                    Duplicate = successDialog.AllowDuplicate
-                    ? DuplicateHandling.Ignore
-                    : DuplicateHandling.Fail,
-                    ExcludeAdditionalData = successDialog.ExcludeExportMetaFile,
                     Progress = new Progress<ProgressEventArgs>(ImportExportReportProgress),
-                    Encoding = successDialog.Encoding,
                     Delimiter = successDialog.Delimiter,
-                    ExtensionMap = successDialog.ExtensionMapCollection,
-                    AllowPartialImport = successDialog.AllowPartialImport
                 };
 
                 var importResult = await _service.ImportFileIntoGroupsAsync(source, impExpOptions).ConfigureAwait(true);
 
                 if (!importResult.HasError)
                 {
-                    ApplicationService.DialogService.ShowImportInfo(importResult);
+                    RecipeViewModelHelper.ShowMessageBoxOnImport((RecipeImportResultStatus)importResult.Status, _applicationLimits, ApplicationService.MessageDialogService);
                 }
                 else
                 {
@@ -930,7 +925,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
 #if DEBUG  //Only for development debug message to see the content in Visual Studio Debugger
                 var message = "File not exist for import: " + e.FileName;
                 System.Diagnostics.Debug.WriteLine(message);
-                Log.Error(message);
+                Bellero.Logging.Services.LogService.LogError(message);
 #endif
             }
             finally
@@ -1196,12 +1191,16 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
 
             if (boundedVariable.Any())
             {
-                filters.Add(new PageFilterItem(nameof(DocumentIdentifier.FullName), boundedVariable.ToList(), FilterConditionType.One, true));
+                filters.Add(new PageFilterItem(nameof(PropertyObject.FullName), boundedVariable.ToList(), FilterConditionType.One, true));
             }
 
             return filters;
         }
 
         #endregion
+
+        /// <summary>Tells the user why the import of the group's file failed.</summary>
+        private void HandleImportErrors(ImportResult importResult) =>
+            ApplicationService.StatusNotificationService.ShowNotification(importResult.InformationKey ?? RecipeViewModelHelper.OnImportCompleted((RecipeImportResultStatus)importResult.Status, false).Item2?.ErrorMessageKey);
     }
 }

@@ -25,7 +25,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
     internal class AddIngredientsWithBackupCommand : AddPropertyObjectUndoCommandByBackup<Ingredient>
     {
         public AddIngredientsWithBackupCommand(IServiceBase serviceBase, Guid familyId, Guid groupId,
-            IList<Ingredient> models, PropertyObjectBackupData backupData, UndoableAction actionType)
+            IList<Ingredient> models, PropertyObjectBackupData backupData, UndoableAction actionType = UndoableAction.Add)
             : base(serviceBase, models, backupData, actionType)
         {
             _familyId = familyId;
@@ -329,7 +329,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
     internal sealed class InsertIngredientsWithBackupCommand : InsertPropertyObjectUndoCommandByBackup<Ingredient>
     {
         public InsertIngredientsWithBackupCommand(IServiceBase serviceBase, IList<Ingredient> models, Guid familyId, Guid groupId, long startingOrderForInsert,
-            PropertyObjectBackupData backupData, UndoableAction actionType)
+            PropertyObjectBackupData backupData, UndoableAction actionType = UndoableAction.Add)
             : base(serviceBase, models, startingOrderForInsert, backupData, actionType)
         {
             // The insert needs the recipe-specific service, so any other service type is rejected
