@@ -31,6 +31,41 @@ namespace Bellero.Modules.SystemArchitecture.Helpers
                 DefaultButton = MessageDialogResult.OK
             });
 
+        /// <summary>Tells that the changed transfer type takes effect on the next transfer.</summary>
+        internal static void ShowTransferTypeMessage(IMessageDialogService messageDialogService) =>
+            ShowMainInformation(messageDialogService, "MSG_TRANSFER_CHNAGE", MessageDialogButtonGroup.OK);
+
+        /// <summary>Asks the user to confirm that the hardware configuration is turned off.</summary>
+        internal static void ShowHardwareConfigMessage(IMessageDialogService messageDialogService) =>
+            ShowMainInformation(messageDialogService, "MSG_DISABLE_HARDWARECONFIG", MessageDialogButtonGroup.OkCancel);
+
+        /// <summary>Asks the user to confirm that the runtime data is not kept.</summary>
+        internal static void ShowKeepRuntimeDataConfirmationDialog(IMessageDialogService messageDialogService) =>
+            messageDialogService.ShowMessageDialog(new MessageDialogInfo
+            {
+                Caption = Text("TXT_Keep_Runtime_Data_Confirmation_Message"),
+                Title = MainText("MSG_INFO_TITLE"),
+                Image = MessageDialogImage.Information,
+                DialogButtons = MessageDialogButtonGroup.OkCancel,
+                DefaultButton = MessageDialogResult.OK
+            });
+
+        /// <summary>Tells what turning on the Ethernet download needs.</summary>
+        internal static void ShowEthernetMessage(IMessageDialogService messageDialogService) =>
+            ShowMainInformation(messageDialogService, "MSG_ENABLE_ETHERNET", MessageDialogButtonGroup.OK);
+
+        private static void ShowMainInformation(IMessageDialogService messageDialogService, string captionKey, MessageDialogButtonGroup buttons) =>
+            messageDialogService.ShowMessageDialog(new MessageDialogInfo
+            {
+                Caption = MainText(captionKey),
+                Title = MainText("MSG_INFO_TITLE"),
+                Image = MessageDialogImage.Information,
+                DialogButtons = buttons,
+                DefaultButton = MessageDialogResult.OK
+            });
+
+        private static string MainText(string key) => LocalizationTextProvider.Default.GetLocalizedText("Bellero.Main.Localization", key);
+
         private static string Text(string key) => LocalizationTextProvider.Default.GetLocalizedText(LocalizationAssembly, key);
     }
 }

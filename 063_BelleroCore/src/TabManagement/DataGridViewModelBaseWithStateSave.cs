@@ -92,8 +92,6 @@ namespace Bellero.Core.TabManagement
 
         /// <summary>The editor is the active document.</summary>
 
-        protected IApplicationService ApplicationService => UiServiceProvider.Resolve<IApplicationService>();
-
         /// <summary>The properties whose change moves or hides rows, so that the grid is read again.</summary>
         protected virtual string[] PropertyChangesRequireRefresh => Array.Empty<string>();
 

@@ -82,6 +82,8 @@ namespace Bellero.Core.TabManagement
 
         /// <summary>Whether this editor is the active tab (the one the user works in).</summary>
         protected bool IsFocusedView => IsActive;
+
+        protected ApplicationServices.IApplicationService ApplicationService => UiServiceProvider.Resolve<ApplicationServices.IApplicationService>();
     }
 
     /// <summary>The cancellable edits and the property hooks of any editor: the documents' own, else the plain edits.</summary>

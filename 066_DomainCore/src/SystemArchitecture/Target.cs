@@ -46,5 +46,8 @@ namespace Domain.Core.SystemArchitecture
 
         /// <summary>The panel's screen resolution as its device info names it (the setting "TargetInfo.Resolution").</summary>
         public string Resolution => GetValueOrDefault<string>("TargetInfo.Resolution");
+
+        /// <summary>Sets a setting of the panel by its full name.</summary>
+        internal void SetSetting(string fullName, object value) => _values[fullName] = value;
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -18,5 +19,24 @@ namespace Domain.Core.TargetManagement
 
         public Task<ChangeInfoCollection> ApplyPatchAsync(IPatch<Target> patch, CancellationToken cancellationToken = default) =>
             ApplyPatchesAsync(new[] { patch }, cancellationToken);
+
+        public Task<IList<StorageSize>> GetTargetStorageInfoAsync() =>
+            Task.FromResult<IList<StorageSize>>(new List<StorageSize> { new StorageSize("DATABASE_STORAGE_INTERNAL"), new StorageSize("DATABASE_STORAGE_SRAM") });
+
+        public Task<ChangeInfoCollection> ChangeTargetAsync(string series, string model, TargetResolution resolution) =>
+            Change(new[] { resolution }, ChangeType.Update, (objects, chosen) =>
+            {
+                var target = objects.OfType<Target>().FirstOrDefault();
+                if (target == null)
+                {
+                    return null;
+                }
+
+                target.Series = series;
+                target.Model = model;
+                target.Orientation = chosen.IsPortrait ? ScreenOrientation.Portrait : ScreenOrientation.Landscape;
+                target.SetSetting("TargetInfo.Resolution", chosen.DisplayValue);
+                return target;
+            }, _ => new[] { "TargetInfo.Series", "TargetInfo.Model", "TargetInfo.Resolution" });
     }
 }
