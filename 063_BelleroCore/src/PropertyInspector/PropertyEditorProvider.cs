@@ -25,6 +25,12 @@ namespace Bellero.Core.PropertyInspector
 
         /// <summary>The template itself (a <see cref="DataTemplate"/>), when the provider gives one instead of a key; null for the keyed or default one.</summary>
         public object Template { get; set; }
+
+        /// <summary>The template (a <see cref="DataTemplate"/>) of the property's name; null for the plain name.</summary>
+        public object PropertyNameTemplate { get; set; }
+
+        /// <summary>The editor shows the whole structure itself: no rows of its members are made.</summary>
+        public bool SkipBuildingChildren { get; set; }
     }
 
     /// <summary>
@@ -65,5 +71,9 @@ namespace Bellero.Core.PropertyInspector
 
         /// <summary>The editor that <paramref name="template"/> (a <see cref="DataTemplate"/>; null for the default one) alone shows.</summary>
         protected PropertyEditorInfo CreateEditorInfo(object template) => CreateEditorInfo(null, template);
+
+        /// <summary>The template <paramref name="templateKey"/> of the provider's resource dictionary; null when it holds none of that key.</summary>
+        protected DataTemplate GetTemplate(string templateKey) =>
+            TemplateUri == null ? null : new ResourceDictionary { Source = TemplateUri }[templateKey] as DataTemplate;
     }
 }

@@ -161,6 +161,9 @@ namespace Bellero.Core.UndoRedo
 
         /// <summary>A text replaced in an editor by a double click (a word of a text script).</summary>
         DoubleClickReplace,
+
+        /// <summary>A step asked for by a command itself, with no user in between (no confirmation asked).</summary>
+        CommandTriggeredDirectly,
         Property = PropertyValueChange,
         EditProperty = PropertyValueChange,
         ChangeProperty = PropertyValueChange,
