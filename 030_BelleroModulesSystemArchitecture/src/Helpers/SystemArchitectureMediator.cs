@@ -33,6 +33,10 @@ namespace Bellero.Modules.SystemArchitecture.Helpers
             _component2?.SystemArchitectureMessageFromMediator(message, driverInternalName, equipmentInternalName, data, displayName);
         }
 
+        /// <summary>Sends <paramref name="message"/> alone (a selected explorer item) to the other parts.</summary>
+        internal static void Send(ISystemArchitectureMediatorComponent sender, object message) =>
+            Send(sender, message, null, null, null, null);
+
         /// <summary>
         /// Slots fill in order; a fourth registration overwrites the third, and registering twice
         /// takes two slots.

@@ -103,7 +103,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
         {
             // Selected ranges are turned into ids through the current page request, so a range can
             // cover rows that are not loaded in the grid.
-            var accessoryList = await _accessoryService.GetIdsByRangeAsync(PageSource.GetPageRequest(), 
+            var accessoryList = await _accessoryService.GetIdsByRangeAsync<Accessory>(PageSource.GetPageRequest(), 
                 ConvertToDomainObject(SelectedRanges), true, cancellationToken).ConfigureAwait(true);
             // Holds a name only when exactly one id is returned; for a multi-row deletion it stays
             // null and the delete command gets no name.
@@ -178,7 +178,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                 throw new NotSupportedException("Invalid property propertyFullName");
             }
 
-            var old = property.Value;
+            var old = property.GetValue();
             // For AccessoryType the old value comes from the accessory's own property and not from
             // the generic property value, so undo restores the real type.
             if (property.Name.Equals("AccessoryType", StringComparison.Ordinal))
@@ -245,7 +245,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
         private UndoCommand GetAccessoryPatchCommand(Accessory accessory, PropertyValueChangedEventArgs args)
         {
             var property = accessory.GetProperty(args.PropertyName);
-            var propertyInfo = new PatchPropertyInfo(new PropertyInfo(args.PropertyName, args.OldValue, property.Type),
+            var propertyInfo = new PatchPropertyInfo(new PatchedProperty(args.PropertyName),
                 args.OldValue, args.NewValue);
 
             var patchInfo = new PatchInfo(new ObjectInfo(ObjectType.Accessory, accessory.SubType, accessory.UniqueId),
@@ -298,7 +298,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             // backup data.
             var accessoryService = _serviceClientFactory.GetInstance<IAccessoryService>(StoreInfo);
             await ExecuteUndoableCommand(new AccessoryAddCommand(accessoryService, new List<Accessory>
-                    { CreateNewItemToAdd() }, new AccessoryBackupData(accessoryService))).ConfigureAwait(true);
+                    { CreateNewItemToAdd() }, new AccessoryBackupData(accessoryService, new List<Guid>()))).ConfigureAwait(true);
         }
 
         /// <summary>

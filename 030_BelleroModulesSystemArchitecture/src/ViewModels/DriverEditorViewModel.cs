@@ -14,6 +14,7 @@ using Bellero.Core.Localization;
 using Bellero.Core.PropertyInspector;
 using Bellero.Core.TabManagement;
 using Bellero.Core.UndoRedo;
+using Bellero.Modules.SystemArchitecture.Common;
 using Bellero.Modules.SystemArchitecture.Helpers;
 using Bellero.Modules.SystemArchitecture.Interfaces;
 using Bellero.Modules.SystemArchitecture.Undo;
@@ -204,7 +205,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             // The lookup uses CancellationToken.None, so a selection change cannot cancel it; if
             // the parent driver is missing, the InvalidOperationException surfaces to the caller
             // of the selection preparation.
-            var parentDriver = await driverService.GetByIdAsync<Driver>(parentId, cancellationToken: CancellationToken.None)
+            var parentDriver = await driverService.GetByIdAsync<Driver>(parentId.Value, cancellationToken: CancellationToken.None)
                 .ConfigureAwait(true);
 
             return parentDriver is not null
@@ -306,7 +307,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                 {
                     SelectRowByUniqueId(selectedId.Value);
                 }
-            }, exceuteAsync: false);
+            });
         }
 
         private void ExecuteCollapseAll(object arg)

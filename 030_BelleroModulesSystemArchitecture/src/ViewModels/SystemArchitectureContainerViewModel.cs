@@ -116,10 +116,10 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             // Only driver, equipment, system-architecture and system-root changes affect this
             // editor; other object types are ignored.
             return objectModifiedEventArgs.ObjectTypes.Any(
-                x => x == ObjectType.DRIVER ||
-                     x == ObjectType.EQUIPMENT ||
-                     x == ObjectType.SYSTEM_ARCHITECTURE ||
-                     x == ObjectType.SYSTEM_ROOT);
+                x => x == ObjectType.Driver ||
+                     x == ObjectType.Equipment ||
+                     x == ObjectType.AllDrivers ||
+                     x == ObjectType.Root);
         }
 
         public override void OnApplicationLanguageChanged()

@@ -190,10 +190,10 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
         {
             return explorerItem switch
             {
-                DriverFolderExplorerItem => GetNavigateToViewInfo(ViewId.AllDriverExplorer.ToString()),
-                DriverExplorerItem driverExplorerItem => GetNavigateToViewInfo(ViewId.DriverExplorer.ToString(), driverExplorerItem.SelectedDriver),
-                AccessoryExplorerItem => GetNavigateToViewInfo(ViewId.AccessoryExplorer.ToString()),
-                TargetExplorerItem => GetNavigateToViewInfo(ViewId.TargetExplorer.ToString()),
+                DriverFolderExplorerItem => GetNavigateToViewInfo(ViewKeys.AllDriverExplorer),
+                DriverExplorerItem driverExplorerItem => GetNavigateToViewInfo(ViewKeys.DriverExplorer, driverExplorerItem.SelectedDriver),
+                AccessoryExplorerItem => GetNavigateToViewInfo(ViewKeys.AccessoryExplorer),
+                TargetExplorerItem => GetNavigateToViewInfo(ViewKeys.TargetExplorer),
                 _ => null
             };
         }

@@ -555,7 +555,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             var target = await _targetService.GetCurrentTargetAsync().ConfigureAwait(true);
             // Only the "SRAMSize" validation entry is used. If there are several, the first one
             // wins, and when there is none the SRAM row is shown with no error.
-            var vm = (await _validationDataProviderService.GetValidationDataByObjectIdAsync(target.UniqueId, StoreInfo).ConfigureAwait(true)).FirstOrDefault(x => x.PropertyFullName == "SRAMSize");
+            var vm = (await _validationDataProviderService.GetValidationDataByObjectIdAsync(target.UniqueId, StoreInfo).ConfigureAwait(true)).SelectMany(x => x.Value).FirstOrDefault(x => x.PropertyFullName == "SRAMSize");
 
             // Of all the storage rows, only the one keyed "DATABASE_STORAGE_SRAM" carries
             // validation state. If the service returns no such row, the error step is skipped and
@@ -567,7 +567,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                 // HasError false. The message key is still copied from whatever entry was found,
                 // so it can be set while HasError is false.
                 sram.HasError = vm != null && vm.ErrorLevel == ErrorLevel.Error;
-                sram.ErrorMessageKey = vm?.ErrorMessageKey;
+                sram.ErrorMessageKey = vm?.Message;
             }
             // A new collection is assigned rather than the old one edited in place. This makes
             // SetProperty raise a change notification, so the view rebinds to the updated error

@@ -205,6 +205,10 @@ namespace Bellero.Core.PropertyInspector
 
         /// <summary>Milliseconds an editor's binding waits after the last keystroke before it hands the typed value on.</summary>
         public const int BindingDelay = 500;
+
+        /// <summary>The text of <paramref name="key"/> in <paramref name="localizationAssembly"/> (the editor's own assembly when null).</summary>
+        protected string Localize(string key, string localizationAssembly) =>
+            (Context.LocalizationProvider ?? Localization.LocalizationTextProvider.Default).GetLocalizedText(localizationAssembly ?? LocalizationAssembly, key);
     }
 
     /// <summary>An editor of a property with one value.</summary>

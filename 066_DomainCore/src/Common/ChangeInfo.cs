@@ -34,7 +34,10 @@ namespace Domain.Core.Common
         PropertyChanged = Update,
         AddChange = New,
         DeleteChange = Delete,
-        UpdateChange = Update
+        UpdateChange = Update,
+
+        /// <summary>A property of a driver or of its equipment that changes the driver's shown name.</summary>
+        DriverPropertyChanged = 6
     }
 
     /// <summary>One object a service added, changed or deleted.</summary>

@@ -142,6 +142,9 @@ namespace Domain.Core.Common
         UserFunction,
         ControlModule,
 
+        /// <summary>The application's settings (its limits among them).</summary>
+        ApplicationSettings,
+
         /// <summary>The alarm of the explorer and the editors, the same kind as <see cref="AlarmObject"/> (an alias last, so that it moves no other member's value).</summary>
         Alarm = AlarmObject
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
 
@@ -30,6 +31,12 @@ namespace Domain.Core.SystemArchitecture
 
         /// <summary>The driver's module: the name of its folder under IOManager/Drivers.</summary>
         public string ModuleName { get; set; }
+
+        /// <summary>The kind of equipment the driver was added with.</summary>
+        public string EquipmentInternalName { get; set; }
+
+        /// <summary>The equipment added with the driver; the driver service keeps each as an object of its own below the driver.</summary>
+        public IList<Equipment> Equipments { get; } = new List<Equipment>();
     }
 
     /// <summary>A device (a controller) the panel talks to through a driver.</summary>

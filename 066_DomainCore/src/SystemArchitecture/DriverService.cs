@@ -28,6 +28,23 @@ namespace Domain.Core.SystemArchitecture
         /// target-and-driver configuration lists it (in any case) for the panel's type and operating system. A panel the
         /// configuration does not name, or a configuration that cannot be read, runs every driver.
         /// </summary>
+        /// <summary>Adds the drivers and, below each, the equipment it carries.</summary>
+        public override async Task<ChangeInfoCollection> AddRangeAsync<T>(IList<T> models, AddOperationOptions options, System.Threading.CancellationToken cancellationToken = default)
+        {
+            var changes = await base.AddRangeAsync(models, options, cancellationToken).ConfigureAwait(false);
+            var equipments = models.OfType<Driver>().SelectMany(driver => driver.Equipments.Select(equipment =>
+            {
+                equipment.ParentId = driver.UniqueId;
+                return equipment;
+            })).ToList();
+            if (equipments.Count > 0)
+            {
+                changes = new ChangeInfoCollection(changes.Concat(await base.AddRangeAsync(equipments, options, cancellationToken).ConfigureAwait(false)));
+            }
+
+            return changes;
+        }
+
         public Task<bool> IsDriverSupported(string driverInternalName)
         {
             var deviceInfo = Select<Target>(null).FirstOrDefault()?.TargetDeviceInfo;
