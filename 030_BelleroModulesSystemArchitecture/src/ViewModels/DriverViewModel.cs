@@ -11,6 +11,7 @@ using Bellero.Core.TabManagement;
 using Bellero.Core.UndoRedo;
 using Bellero.Modules.SystemArchitecture.Helpers;
 using Bellero.Modules.SystemArchitecture.Interfaces;
+using Bellero.Modules.SystemArchitecture.Common;
 using Bellero.Modules.SystemArchitecture.Undo;
 using Bellero.Shared;
 using Bellero.Shared.Exceptions;
@@ -337,7 +338,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             if (equipment != null && equipment.Type == ObjectType.Equipment)
             {
                 var driverId = ((Equipment)equipment).ParentId;
-                var driver = await _service.GetByIdAsync<Driver>(driverId).ConfigureAwait(true);
+                var driver = await _service.GetByIdAsync<Driver>(driverId.GetValueOrDefault()).ConfigureAwait(true);
                 if (driver == null)
                 {
                     // A device whose parent driver cannot be loaded is treated as an error, since
@@ -399,9 +400,9 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
         }
 
         protected override async Task SelectObjectsOverrideAsync(
-            ObjectSelectionArg selectionArg, CancellationToken cancellationToken = default(CancellationToken))
+            IList<PropertyObject> selectedObjects)
         {
-            await base.SelectObjectsOverrideAsync(selectionArg, cancellationToken).ConfigureAwait(true);
+            await base.SelectObjectsOverrideAsync(selectedObjects).ConfigureAwait(true);
             // After a selection change the count is refreshed and Add re-evaluated so command
             // state matches the current driver.
             await UpdateEquipmentCount().ConfigureAwait(true);

@@ -34,6 +34,10 @@ namespace Domain.Core.PropertySystem
 
         [DataMember]
         public ResourceType Type { get; private set; }
+
+        /// <summary>The hash of a non-project resource's file (a certificate), by which the same file is found again under another name.</summary>
+        [DataMember]
+        public string Value { get; set; }
     }
 
     /// <summary>

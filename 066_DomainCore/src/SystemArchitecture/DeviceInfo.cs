@@ -7,6 +7,7 @@ namespace Domain.Core.SystemArchitecture
     using System.Threading.Tasks;
     using System.Xml.Linq;
     using Domain.Core.Common;
+    using Domain.Core.PropertySystem;
 
     /// <summary>
     /// The PLC series and models of the driver folder (<c>DeviceInfo</c> in the data folder): <c>PLCs.xml</c> lists the
@@ -59,6 +60,20 @@ namespace Domain.Core.SystemArchitecture
         {
             Load();
             return driverInternalName != null && _driverPorts.TryGetValue(driverInternalName, out var ports) ? ports : PortType.None;
+        }
+
+        public IList<EnumValueDefinition> GetTcpConfigSeriesDefinition()
+        {
+            Load();
+            return _series.Where(s => s.ModelInfoList.Any(m => m.SupportedPorts.HasFlag(PortType.Ethernet)))
+                .Select(s => new EnumValueDefinition { Name = s.SeriesName, Value = s.SeriesName, LocalizationKey = s.DisplayId }).ToList();
+        }
+
+        public ModelInfo GetDriverModelInfo(string displayName, string driverInternalName)
+        {
+            Load();
+            return _series.SelectMany(s => s.ModelInfoList)
+                .FirstOrDefault(m => m.SeriesInternalName == driverInternalName && (m.DisplayId == displayName || m.DisplayName == displayName));
         }
 
         private void Load()

@@ -18,5 +18,11 @@ namespace Domain.Core.SystemArchitecture
 
         /// <summary>The kinds of port the models of a driver talk through; <see cref="PortType.None"/> for a driver the folder does not hold.</summary>
         PortType GetSupportedPorts(string driverInternalName);
+
+        /// <summary>The series whose models talk over Ethernet (a device's TCP configuration), as enum values by series name.</summary>
+        IList<PropertySystem.EnumValueDefinition> GetTcpConfigSeriesDefinition();
+
+        /// <summary>The model of the driver <paramref name="driverInternalName"/> shown as <paramref name="displayName"/>; null when the device info has none.</summary>
+        ModelInfo GetDriverModelInfo(string displayName, string driverInternalName);
     }
 }
