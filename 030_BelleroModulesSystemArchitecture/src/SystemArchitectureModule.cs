@@ -2,7 +2,6 @@ namespace Bellero.Modules.SystemArchitecture
 {
     using Bellero.Core;
     using Bellero.Core.ViewManagement;
-    using Bellero.Core.ViewManagement.Infrastructure;
     using Bellero.UI.Shared.Common;
 
     using Domain.Core.Common;

@@ -1,5 +1,4 @@
 using System.Linq;
-using Bellero.Core.BaseModule;
 using Bellero.Core.BindingManagement;
 using Bellero.Core.Events;
 using Bellero.Core.ExplorerManagement;

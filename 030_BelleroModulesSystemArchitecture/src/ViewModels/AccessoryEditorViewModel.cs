@@ -11,7 +11,6 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
     using Bellero.Core.CutCopyPaste;
     using Bellero.Core.ExplorerManagement;
     using Bellero.Core.Events;
-    using Bellero.Core.Exceptions;
     using Bellero.Core.PropertyInspector;
     using Bellero.Core.TabManagement;
     using Bellero.Core.UndoRedo;

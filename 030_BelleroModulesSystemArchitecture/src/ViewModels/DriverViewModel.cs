@@ -14,7 +14,6 @@ using Bellero.Modules.SystemArchitecture.Interfaces;
 using Bellero.Modules.SystemArchitecture.Common;
 using Bellero.Modules.SystemArchitecture.Undo;
 using Bellero.Shared;
-using Bellero.Shared.Exceptions;
 using Bellero.Shared.Extensions;
 using Bellero.ThemesShared.Controls;
 using Bellero.UI.Shared.Common;
