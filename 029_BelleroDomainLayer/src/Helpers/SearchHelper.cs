@@ -159,7 +159,7 @@ namespace Bellero.DomainLayer.Helpers
         /// </summary>
         /// <param name="pattern">The pattern.</param>
         /// <returns><c>true</c> if the pattern contains '*'; otherwise, <c>false</c>.</returns>
-        public static bool HasWildChar(string pattern)
+        public static bool HasWildChar(this string pattern)
         {
             // Only '*' counts as a wildcard; '?' is treated as a literal character.
             return pattern != null && pattern.Contains("*");

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Bellero.DomainLayer.Interface;
-using Bellero.DomainLayer.Interface.Models.CrossReference;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interfaces.Binding;
 using Bellero.DomainLayer.Interfaces.CrossReference;

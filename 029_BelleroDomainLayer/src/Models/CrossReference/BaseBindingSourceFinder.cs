@@ -82,7 +82,7 @@ namespace Bellero.DomainLayer.Models.CrossReference
         /// </summary>
         protected bool HasScreenScope(IReadOnlyCollection<IScopeItem> scopeItems)
         {
-            if (scopeItems.Any(x => x is IUnloadedScreenScopeItem screenScope && screenScope.ScopeType == TargetScope.Screen))
+            if (scopeItems.Any(x => x is IUnloadedScreenScopeItem screenScope && screenScope.ScopeType == TargetScope.AllScreens))
             {
                 return true;
             }

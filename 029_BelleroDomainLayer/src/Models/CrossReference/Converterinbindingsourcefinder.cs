@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
+using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Binding;
 using Bellero.DomainLayer.Interfaces.Binding;
@@ -69,7 +70,7 @@ namespace Bellero.DomainLayer.Models.CrossReference
 
                     // No property is passed, so every valid source under this converter is checked
                     // against the scope.
-                    FindReferenceItem(scopeItems, null, bindingSource, _eventPublisher, token, false);
+                    FindReferenceItem(scopeItems, null, SearchHelper.ConvertToList(bindingSource), _eventPublisher, token, false);
         }
     }
 }

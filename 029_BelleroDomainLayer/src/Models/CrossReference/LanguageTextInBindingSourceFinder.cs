@@ -13,7 +13,6 @@ namespace Bellero.DomainLayer.Models.CrossReference
     using Bellero.Utilities;
     using System.Collections.ObjectModel;
     using Interface.Models.Binding;
-    using BaseBindingSourceFinder = Bellero.DomainLayer.Interfaces.Models.CrossReference.BaseBindingSourceFinder;
     using IEventPublisher = Interface.IEventPublisher;
     using ITargetService = Bellero.DomainLayer.Interface.Services.ITargetService;
 

@@ -2,6 +2,7 @@ using Bellero.DomainLayer.Interfaces.CrossReference;
 using Bellero.DomainLayer.Interfaces.Models.CrossReference;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
+using Bellero.DomainLayer.Helpers.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -19,6 +19,7 @@ namespace Bellero.DomainLayer.Models.Variable
     using Bellero.DomainLayer.Services.Variable;
     using Bellero.ScriptServices.Interfaces;
     using Bellero.SharedInterfaces.Interfaces;
+    using Bellero.SharedInterfaces.Extensions;
 
     using IFeedbackItem = Bellero.DomainLayer.Interface.Models.Validations.IFeedbackItem;
     using VariableFeedbackItem = Bellero.DomainLayer.Interface.Models.Validations.VariableFeedbackItem;
@@ -441,7 +442,7 @@ namespace Bellero.DomainLayer.Models.Variable
             {
                 // The flag is true when any item is not Ok, which is the reverse of a plain "name
                 // is valid" reading. With no feedback items at all, the previous value is kept.
-                this.isValidName = array.Any(x => x.Identifier.Level != feedbackItemLevel.Ok);
+                this.isValidName = array.Any(x => x.Identifier.Level != ErrorLevels.NoError);
             }
         }
 
@@ -522,7 +523,7 @@ namespace Bellero.DomainLayer.Models.Variable
                 {
                     // The same inverted-looking rule as in SetNameWithValidation, kept consistent
                     // between the two paths.
-                    isValidName = allFeedbackItems.Any(x => x.Identifier.Level != feedbackItemLevel.Ok);
+                    isValidName = allFeedbackItems.Any(x => x.Identifier.Level != ErrorLevels.NoError);
                 }
             }
 

@@ -126,7 +126,7 @@ namespace Bellero.DomainLayer.Models.Binding.Converter
             var type = (string)null;
             if (this.Converter != null)
             {
-                if (this.Converter.Type == ConverterTypes.NUMERIC.ToString() || this.Converter.Type == ConverterTypes.ENUM.ToString())
+                if (this.Converter.Type == ConverterTypes.Unit.ToString() || this.Converter.Type == ConverterTypes.Scale.ToString())
                 {
                     type = "Numeric";
                 }
@@ -283,16 +283,16 @@ namespace Bellero.DomainLayer.Models.Binding.Converter
         {
             switch ((RangeToFields)toType)
             {
-                case RangeToFields.BOOLEAN:
+                case RangeToFields.Boolean:
                     return "bool";
-                case RangeToFields.HEXA_DECIMAL:
-                case RangeToFields.COLOR:
-                case RangeToFields.FLOAT:
+                case RangeToFields.Numeric:
+                case RangeToFields.ColorID:
+                case RangeToFields.ColorCode:
                     return "Numeric";
-                case RangeToFields.DATE_AND_TIME:
+                case RangeToFields.Date_Time:
                     return "DATE_AND_TIME";
-                case RangeToFields.STRING:
-                case RangeToFields.ENUM:
+                case RangeToFields.String:
+                case RangeToFields.LanguageText:
                     return "String";
                 default:
                     return string.Empty;

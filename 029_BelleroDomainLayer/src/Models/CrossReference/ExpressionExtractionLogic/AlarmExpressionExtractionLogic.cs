@@ -906,11 +906,11 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
 
                 return FindAlarmGroup((int)alarmGroupId, name.ToString(), data, alarmBindingImp, targetService, doPropertyMatch: true);
             }
-            else if (alarmBindObjectType == AlarmBindObjectType.AlarmGroupObject.ToString() && name != null)
+            else if (alarmBindObjectType == AlarmBindObjectType.AlarmGroupObjects.ToString() && name != null)
             {
                 return FindAlarmGroupObject(data, alarmBindingImp, doPropertyMatch: true);
             }
-            else if (alarmBindObjectType == AlarmBindObjectType.AlarmGroupRecord.ToString() && alarmGroupId != null && alarmGroupName != null)
+            else if (alarmBindObjectType == AlarmBindObjectType.AlarmRecord.ToString() && alarmGroupId != null && alarmGroupName != null)
             {
                 // This only builds a local list; FindAlarmRecordBinding reads Level and
                 // VariableName from data directly.

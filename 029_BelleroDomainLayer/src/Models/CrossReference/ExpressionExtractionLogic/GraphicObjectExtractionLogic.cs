@@ -1,3 +1,4 @@
+using Bellero.DomainLayer.Interface;
 using System;
 using System.Collections;
 using System.Collections.Generic;

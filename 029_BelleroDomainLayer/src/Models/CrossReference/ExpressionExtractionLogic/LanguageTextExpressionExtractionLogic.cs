@@ -1,3 +1,4 @@
+using Bellero.DomainLayer.Interface;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -109,7 +110,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
             {
                 foreach (var languageResource in targetService.LanguageService.GetLanguageTexts())
                 {
-                    string defaultLanguageString = languageResource.Texts.FirstRefOrDefault(x => x.RegionId == targetService.LanguageService.GetDefaultRegionId()).Text;
+                    string defaultLanguageString = languageResource.Texts.FirstOrDefault(x => x.RegionId == targetService.LanguageService.GetDefaultRegionId()).Text;
 
                     // Matching is case-sensitive substring containment, and the stored value is
                     // the full default-region string, not the search text.

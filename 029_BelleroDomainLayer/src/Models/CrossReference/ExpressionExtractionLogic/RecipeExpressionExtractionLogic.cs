@@ -71,7 +71,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
             // so the cast below relies on that key holding that type.
             if (bindingSource.TryGetValue("RecipeBindingIdentifier", out var type))
             {
-                if ((RecipeBindingType)type == RecipeBindingType.Control)
+                if ((RecipeBindingType)type == RecipeBindingType.RecipeControl)
                 {
                     // The store is copied into a dictionary that uses
                     // VariablePairCollectionComparer, so keys are found through that comparer
@@ -182,7 +182,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
                 var metaData = new Dictionary<string, object>
                 {
                     {"Property", property},
-                    {"RecipeBindingIdentifier", RecipeBindingType.Control},
+                    {"RecipeBindingIdentifier", RecipeBindingType.RecipeControl},
                     {"ControlId", control.ID},
                     {"Name", control.Name},
                 };

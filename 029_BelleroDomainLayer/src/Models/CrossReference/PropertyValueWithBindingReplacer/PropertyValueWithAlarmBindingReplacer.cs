@@ -390,11 +390,11 @@ namespace Bellero.DomainLayer.Models.CrossReference.PropertyValueWithBindingRepl
 
                 // Variable tokens are named with the enum text itself, not a name from the binding
                 // data.
-                this.SetScriptBinding(alarmVariableToken, propertyFullName, AlarmBindObjectType.Variable.ToString());
+                this.SetScriptBinding(alarmVariableToken, propertyFullName, AlarmBindObjectType.Alarm.ToString());
             }
             else
             {
-                this.SetScriptBinding(alarmVariableToken, null, AlarmBindObjectType.Variable.ToString());
+                this.SetScriptBinding(alarmVariableToken, null, AlarmBindObjectType.Alarm.ToString());
             }
         }
 
@@ -408,19 +408,19 @@ namespace Bellero.DomainLayer.Models.CrossReference.PropertyValueWithBindingRepl
         {
             // Dispatches on the enum text of the partial path. Unknown values fall through to a
             // direct copy of the Name and Property strings.
-            if (alarmType == AlarmBindObjectType.Object.ToString())
+            if (alarmType == AlarmBindObjectType.AlarmRecord.ToString())
             {
                 this.ReplaceAlarmRecord(alarmVariableToken, alarmBindingData);
             }
-            else if (alarmType == AlarmBindObjectType.Operation.ToString())
+            else if (alarmType == AlarmBindObjectType.AlarmGroupObjects.ToString())
             {
                 this.ReplaceAlarmGroupObjects(alarmVariableToken, alarmBindingData);
             }
-            else if (alarmType == AlarmBindObjectType.Information.ToString())
+            else if (alarmType == AlarmBindObjectType.AlarmGroup.ToString())
             {
                 this.ReplaceAlarmGroup(alarmVariableToken, alarmBindingData);
             }
-            else if (alarmType == AlarmBindObjectType.Variable.ToString())
+            else if (alarmType == AlarmBindObjectType.Alarm.ToString())
             {
                 this.ReplaceAlarmVariableToken(alarmVariableToken, alarmBindingData);
             }

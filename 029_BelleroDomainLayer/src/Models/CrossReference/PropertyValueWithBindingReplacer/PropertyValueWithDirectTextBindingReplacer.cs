@@ -78,12 +78,12 @@ namespace Bellero.DomainLayer.Models.CrossReference.PropertyValueWithBindingRepl
             {
                 // The first token that already holds this string ends the loop, and constants
                 // after it are not touched.
-                if (constantToken.SelectedConstantType == "String" && (constantToken.Value as StringValue)?.Value == value)
+                if (constantToken.SelectedConstantType == "String" && constantToken.Value == value)
                 {
                     return;
                 }
 
-                constantToken.Value = new StringValue(value);
+                constantToken.Value = value;
                 RaiseItemReplacedEvent();
             }
         }

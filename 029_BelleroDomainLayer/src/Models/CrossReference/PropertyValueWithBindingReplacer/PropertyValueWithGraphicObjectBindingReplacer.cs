@@ -1,3 +1,4 @@
+using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Services;
@@ -84,7 +85,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.PropertyValueWithBindingRepl
             IDictionary<string, object> bindingSourceValue = null;
             // An indirect source has to be looked up under its panel name when it has one, e.g.
             // "Panel1" and "Btn" give "Panel1.Btn".
-            if (toBeReplacedWith is ReplaceIndirectBindingParameterItem { SourceType: Interface.SourceType.Indirect } replaceIndirectBindingParameterItem)
+            if (toBeReplacedWith is ReplaceIndirectBindingParameterItem { SourceType: Interface.SourceType.GraphicObject } replaceIndirectBindingParameterItem)
             {
                 ((IDictionary<string, object>)replaceIndirectBindingParameterItem.BindingSource).TryGetValue("BindingSourceValue", out IDictionary<string, object> objectValue);
                 objectValue.TryGetValue("Source", out IDictionary<string, object> source);

@@ -1,3 +1,4 @@
+using Bellero.DomainLayer.Interface;
 namespace Bellero.DomainLayer.Models.CrossReference.PropertyValueWithBindingReplacer
 {
     using System.Collections.Generic;

@@ -151,7 +151,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.PropertyValueWithBindingRepl
 
                 // For language-table sources, the flag is added back inside Source.Source so the
                 // restored binding keeps its language-table form.
-                if (toBeReplacedWith.SourceType == SourceType.AtInterpreter)
+                if (toBeReplacedWith.SourceType == SourceType.LanguageTable)
                 {
                     Dictionary<string, object> source;
                     if (bindingSourceValue.TryGetValue("Source", out source))

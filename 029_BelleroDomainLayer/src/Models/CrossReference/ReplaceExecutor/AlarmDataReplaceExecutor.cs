@@ -1,3 +1,4 @@
+using Bellero.SharedInterfaces.Extensions;
 using System;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Alarm;

@@ -1,3 +1,4 @@
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.DataLogging;
 using Bellero.DomainLayer.Interface.Models.Validations;

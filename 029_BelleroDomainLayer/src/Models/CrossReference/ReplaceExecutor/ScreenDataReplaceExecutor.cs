@@ -1,3 +1,4 @@
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.Binding;
@@ -114,7 +115,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ReplaceExecutor
         {
             if(!(referenceItem.TargetItem is ScreenFeedbackItem screenFeedbackItem)) return null;
             
-            var screenDesignItemType = screenFeedbackItem.PanelType.Parse();
+            var screenDesignItemType = CommonHelper.Parse(screenFeedbackItem.PanelType);
             if (_targetService?.ScreenService == null) return null;
 
             // The loaded state must be read before GetElement, which can itself load the screen.

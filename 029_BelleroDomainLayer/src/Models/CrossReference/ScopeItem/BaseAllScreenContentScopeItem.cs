@@ -48,7 +48,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScopeItem
 
             // Loaded bindings never match the scripts scope; scripts reach this class only through
             // the token and unloaded-data overloads.
-            if (ScopeType == TargetScope.ScreenContentScripts)
+            if (ScopeType == TargetScope.Scripts)
                 return null;
 
             if (root != null && root.Root() is IScreen)
@@ -132,8 +132,8 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScopeItem
         private bool IsNotMatchingScope(bool isScript)
         {
             return isScript
-                ? ScopeType != TargetScope.ScreenContentScripts
-                : ScopeType != TargetScope.ScreenContent;
+                ? ScopeType != TargetScope.Scripts
+                : ScopeType != TargetScope.AllScreens;
         }
 
         protected abstract string ScreenType { get; }

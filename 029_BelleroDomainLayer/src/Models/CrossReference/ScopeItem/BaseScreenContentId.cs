@@ -48,7 +48,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScopeItem
             IPropertyObject root = property.GetPropertyObject();
             // Loaded bindings never match the scripts scope; scripts are matched only by the token
             // and unloaded-data overloads.
-            if (ScopeType == TargetScope.ScreenContentScripts)
+            if (ScopeType == TargetScope.Scripts)
                 return null;
 
             if (root != null && root.Root() is IScreen)
@@ -116,8 +116,8 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScopeItem
         private bool IsNotMatchingScope(bool isScript)
         {
             return isScript
-                ? ScopeType != TargetScope.ScreenContentScripts
-                : ScopeType != TargetScope.ScreenContent;
+                ? ScopeType != TargetScope.Scripts
+                : ScopeType != TargetScope.AllScreens;
         }
 
         /// <summary>
