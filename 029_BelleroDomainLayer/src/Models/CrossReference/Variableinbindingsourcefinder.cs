@@ -133,13 +133,13 @@ namespace Bellero.DomainLayer.Models.CrossReference
                 // variables use the base logic.
                 if (SearchHelper.HasArrayInSource(source) && SearchHelper.IsArrayElement(variable.Key, _targetService, out _variableName))
                 {
-                    this.FindReferenceItem(scopeItems, variable.Value, bindingSource, _eventHandler, token,
+                    this.FindReferenceItem(scopeItems, variable.Value, SearchHelper.ConvertToList(bindingSource), _eventHandler, token,
                         true);
                     return;
                 }
 
                 // Property matching is required here, unlike the other finders, which pass false.
-                base.FindReferenceItem(scopeItems, variable.Value, bindingSource, _eventHandler, token, true);
+                base.FindReferenceItem(scopeItems, variable.Value, SearchHelper.ConvertToList(bindingSource), _eventHandler, token, true);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Bellero.DomainLayer.Models.Variable
     using Bellero.DomainLayer.Services.Variable;
     using Bellero.ScriptServices.Interfaces;
     using Bellero.SharedInterfaces.Interfaces;
-    using Bellero.SharedInterfaces.Extensions;
+    using static Bellero.SharedInterfaces.Extensions.PropertyCollectionExtensions;
 
     using IFeedbackItem = Bellero.DomainLayer.Interface.Models.Validations.IFeedbackItem;
     using VariableFeedbackItem = Bellero.DomainLayer.Interface.Models.Validations.VariableFeedbackItem;

@@ -54,7 +54,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.BaseScreenContentSourceFinde
             var bindingSource = GetBindingSourceValue(sourceParameterItem, out string source);
             _scopeItems = scopeItems;
             // Each pair is a language table id and the text searched for in it.
-            IList<KeyValuePair<int, string>> matchingLanguageTable = LanguageTextExpressionExtractionLogic.GetLanguageTableMatchingPattern(source, bindingSource, _targetService);
+            IDictionary<int, string> matchingLanguageTable = LanguageTextExpressionExtractionLogic.GetLanguageTableMatchingPattern(source, bindingSource, _targetService);
             foreach (var languageTables in matchingLanguageTable)
             {
                 // The field is set after the loaded-screen search and before the unloaded one,

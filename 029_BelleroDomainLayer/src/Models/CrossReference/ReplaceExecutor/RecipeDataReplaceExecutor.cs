@@ -1,4 +1,4 @@
-using Bellero.SharedInterfaces.Extensions;
+using static Bellero.SharedInterfaces.Extensions.PropertyCollectionExtensions;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Recipe;
 using Bellero.DomainLayer.Interface.Models.Validations;

@@ -132,7 +132,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScriptSourceFinder
             {
                 // The lambda captures tempData per iteration, and _isPropertyMatchRequired is the
                 // value set by the last IsElementsMatched call.
-                FindBindingSourceInUnloadedScreen(arg => arg.IsAlarmMatching(tempData, _isPropertyMatchRequired, true), scopeItems, token, "Source");
+                FindBindingSourceInUnloadedScreen(arg => AlarmExpressionExtractionLogic.IsAlarmMatching(arg, tempData, _isPropertyMatchRequired, true), scopeItems, token, "Source");
             }
         }
 
@@ -160,7 +160,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScriptSourceFinder
 
             // Replaces the binding data and the property-match flag on every call, so each store
             // type works from the most recent source item.
-            _bindingData = bindingSourceValue.CreateBindingData(source, _targetService, imp, out _isPropertyMatchRequired);
+            _bindingData = AlarmExpressionExtractionLogic.CreateBindingData(bindingSourceValue, source, _targetService, imp, out _isPropertyMatchRequired);
 
             // An empty list means nothing to look for, which stops the caller before any script is
             // searched.

@@ -249,7 +249,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScriptSourceFinder
             foreach (var scopeItem in scopeItems)
             {
                 // Only script-token scopes can report a match; other scope kinds are ignored.
-                if (scopeItem is IScriptScopeItem item && item.ScopeType == TargetScope.ScriptTokenScope)
+                if (scopeItem is IScriptScopeItem item && item.ScopeType == TargetScope.Scripts)
                 {
                     if (item.IsMatchSourceInScope(token.PropertyObject, token) is IReferenceItem referenceItem)
                     {

@@ -107,7 +107,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScriptSourceFinder
             {
                 // Only entries tagged as control bindings are considered here; entries without the
                 // tag or the name key are skipped.
-                if (!data.TryGetValue("RecipeBindingIdentifier", out RecipeBindingType type) || type != RecipeBindingType.RecipeControlBinding)
+                if (!data.TryGetValue("RecipeBindingIdentifier", out RecipeBindingType type) || type != RecipeBindingType.RecipeControl)
                 {
                     continue;
                 }
@@ -143,7 +143,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScriptSourceFinder
         {
             foreach (var data in bindingData)
             {
-                if (!data.TryGetValue("RecipeBindingIdentifier", out RecipeBindingType type) || type != RecipeBindingType.RecipeModelBinding)
+                if (!data.TryGetValue("RecipeBindingIdentifier", out RecipeBindingType type) || type != RecipeBindingType.Ingredient)
                 {
                     continue;
                 }

@@ -38,7 +38,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.NonbindingSourceFinder.Direc
                 foreach (var constantToken in b.Flatten().Select(x => x.Token).OfType<ConstantToken>().Where(x =>
                 {
                     if (!x.SelectedConstantType.Equals("String")) return false;
-                    return x.Value is StringValue strValue && strValue.Value.Contains(nonbindingSourceParameterItem.NonbindingData);
+                    return x.Value is string strValue && strValue.Contains(nonbindingSourceParameterItem.NonbindingData);
                 }))
                 {
                     if (cancellationToken.IsCancellationRequested) break;

@@ -66,7 +66,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.NonbindingSourceFinder.Secur
                 var properties = new List<IProperty>();
                 // Nested properties are flattened so a security level deep in a property tree is
                 // also found.
-                gm.Properties.PropertiesDescendantsAndSelf(properties, token);
+                SearchHelper.PropertiesDescendantsAndSelf(gm.Properties, properties, token);
                 foreach (var p in properties
                     .Where(x =>
                     {

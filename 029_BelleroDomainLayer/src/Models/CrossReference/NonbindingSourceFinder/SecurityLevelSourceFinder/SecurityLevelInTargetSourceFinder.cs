@@ -44,7 +44,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.NonbindingSourceFinder.Secur
             var securityLevel = Convert.ToInt32(data[1], CultureInfo.InvariantCulture);
             var flattenProperties = new List<IProperty>();
             // Flattens all target properties so nested security settings are included.
-            _targetService.Target.Properties.PropertiesDescendantsAndSelf(flattenProperties, token);
+            SearchHelper.PropertiesDescendantsAndSelf(_targetService.Target.Properties, flattenProperties, token);
             // Counts enabled "SecuritySetting" flags that share a parent with the first security
             // level property found. With no such property the parent compared is null, so nothing
             // matches.
