@@ -195,7 +195,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.PropertyValueWithBindingRepl
             bool replaced = false;
             if (recipeBindingData.TryGetValue("RecipeBindingIdentifier", out RecipeBindingType type))
             {
-                if (type == RecipeBindingType.FamilyGroupIngredient)
+                if (type == RecipeBindingType.Ingredient)
                 {
                     //[FamilyName].[GroupName].[IngredientName] & Property
                     if (!recipeBindingData.TryGetValue("FamilyName", out string familyName)) return;
