@@ -1,3 +1,4 @@
+using static Bellero.SharedInterfaces.Extensions.PropertyCollectionExtensions;
 using System;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Alarm;
