@@ -8,8 +8,8 @@ namespace Bellero.Modules.Project.ViewModels
         /// <summary>
         /// Changes only the in-memory list; SaveRecentProjectList persists it.
         /// </summary>
-        void RemoveRecentProject(RecentProjectInfo projectInfo);
-        List<RecentProjectInfo> GetRecentProjectList();
+        void RemoveRecentProject(Models.RecentProjectInfo projectInfo);
+        List<Models.RecentProjectInfo> GetRecentProjectList();
         /// <summary>
         /// Records the project path in the recent list.
         /// </summary>

@@ -15,7 +15,7 @@ namespace Bellero.Modules.Project.ViewModels
     /// </summary>
     public class RecentProjectManager : IRecentProjectManager
     {
-        private List<RecentProjectInfo> recentProjectList;
+        private List<Models.RecentProjectInfo> recentProjectList;
 
         private readonly int MaxRecentProjectCount = 10;
 
@@ -37,12 +37,12 @@ namespace Bellero.Modules.Project.ViewModels
             {
                 if (File.Exists(projectPath))
                 {
-                    RecentProjectInfo recentProjectInfo = FindProjectInfoFromProjectPath(projectPath);
+                    Models.RecentProjectInfo recentProjectInfo = FindProjectInfoFromProjectPath(projectPath);
                     if (recentProjectInfo == null)
                     {
                         // Evicting before inserting keeps the count at the cap. With 10 entries,
                         // the 11th open removes one first.
-                        RecentProjectInfo entryToRemove = GetRecentProjectEntryToRemove();
+                        Models.RecentProjectInfo entryToRemove = GetRecentProjectEntryToRemove();
                             
                         if (entryToRemove != null && recentProjectList.Contains(entryToRemove))
                         {
@@ -51,7 +51,7 @@ namespace Bellero.Modules.Project.ViewModels
 
                         // The name is the file name without extension, so "C:\p\Line1.prj" shows
                         // as "Line1".
-                        recentProjectInfo = new RecentProjectInfo();
+                        recentProjectInfo = new Models.RecentProjectInfo();
                         recentProjectInfo.ProjectName = Path.GetFileNameWithoutExtension(projectPath);
                         recentProjectInfo.ProjectLocation = projectPath;
                     }
@@ -77,7 +77,7 @@ namespace Bellero.Modules.Project.ViewModels
         /// Returns the live list, so callers that change it change the saved state on the next
         /// save.
         /// </summary>
-        public List<RecentProjectInfo> GetRecentProjectList()
+        public List<Models.RecentProjectInfo> GetRecentProjectList()
         {
             return recentProjectList;
         }
@@ -85,7 +85,7 @@ namespace Bellero.Modules.Project.ViewModels
         /// <summary>
         /// Does not save, so the removal persists only after a later SaveRecentProjectList call.
         /// </summary>
-        public void RemoveRecentProject(RecentProjectInfo projectInfo)
+        public void RemoveRecentProject(Models.RecentProjectInfo projectInfo)
         {
             if (recentProjectList != null && recentProjectList.Contains(projectInfo))
             {
@@ -104,10 +104,10 @@ namespace Bellero.Modules.Project.ViewModels
             }
         }
 
-        private List<RecentProjectInfo> DataDeserialize(string xmlData)
+        private List<Models.RecentProjectInfo> DataDeserialize(string xmlData)
         {
-            XmlSerializer xmlSerializer = new XmlSerializer(typeof(List<RecentProjectInfo>));
-            return (List<RecentProjectInfo>)xmlSerializer.Deserialize((TextReader)new StringReader(xmlData));
+            XmlSerializer xmlSerializer = new XmlSerializer(typeof(List<Models.RecentProjectInfo>));
+            return (List<Models.RecentProjectInfo>)xmlSerializer.Deserialize((TextReader)new StringReader(xmlData));
         }
 
         private string DataSerialize(object recentProjectsList)
@@ -119,13 +119,13 @@ namespace Bellero.Modules.Project.ViewModels
             return writer.ToString();
         }
 
-        private RecentProjectInfo FindProjectInfoFromProjectPath(string projectPath)
+        private Models.RecentProjectInfo FindProjectInfoFromProjectPath(string projectPath)
         {
-            RecentProjectInfo result = null;
+            Models.RecentProjectInfo result = null;
 
             if (recentProjectList != null && recentProjectList.Count > 0)
             {
-                foreach (RecentProjectInfo projectInfo in recentProjectList)
+                foreach (Models.RecentProjectInfo projectInfo in recentProjectList)
                 {
                     // The comparison is ordinal and case-sensitive, so the same file opened with
                     // different casing gets two entries.
@@ -140,9 +140,9 @@ namespace Bellero.Modules.Project.ViewModels
             return result;
         }
 
-        private RecentProjectInfo GetRecentProjectEntryToRemove()
+        private Models.RecentProjectInfo GetRecentProjectEntryToRemove()
         {
-            RecentProjectInfo result = null;
+            Models.RecentProjectInfo result = null;
 
             // Eviction applies only at exactly the cap. A list loaded from a file with more
             // entries never shrinks.
@@ -160,7 +160,7 @@ namespace Bellero.Modules.Project.ViewModels
                     // Scanning from the end picks the oldest unpinned entry.
                     for (int i = this.recentProjectList.Count - 1; i >= 0; i--)
                     {
-                        RecentProjectInfo projectInfoToRemove = this.recentProjectList[i];
+                        Models.RecentProjectInfo projectInfoToRemove = this.recentProjectList[i];
 
                         if (!projectInfoToRemove.IsPinned)
                         {
@@ -201,7 +201,7 @@ namespace Bellero.Modules.Project.ViewModels
             // The list is never null after construction. Unreadable or missing files give an empty
             // list.
             if (this.recentProjectList == null)
-                this.recentProjectList = new List<RecentProjectInfo>();
+                this.recentProjectList = new List<Models.RecentProjectInfo>();
 
         }
 
