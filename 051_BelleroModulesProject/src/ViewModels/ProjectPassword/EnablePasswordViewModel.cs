@@ -3,12 +3,13 @@ using Bellero.PropertyInspector.Views;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.Infrastructure.Interfaces.Services;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Dialogs;
 using Bellero.DomainLayer.Interface.Services.PropertyMarker;
 using Bellero.DomainLayer.Interface.Services;
+using Bellero.Shared;
 
 namespace Bellero.Modules.Project.ViewModels.ProjectPassword
 {
