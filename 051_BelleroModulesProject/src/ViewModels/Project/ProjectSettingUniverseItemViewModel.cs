@@ -5,7 +5,6 @@ namespace Bellero.Modules.Project.ViewModels.Project
     using System.ComponentModel;
     using System.Configuration;
     using System.Linq;
-    using Bellero.DomainLayer.Interface.Models.BuildingBlocks;
     using Bellero.DomainLayer.Interface.Models.Universe;
     using Bellero.DomainLayer.Interface.Services;
     using Bellero.Infrastructure.Constants;
@@ -15,7 +14,7 @@ namespace Bellero.Modules.Project.ViewModels.Project
     using Bellero.SharedInterfaces.Interfaces;
     using Microsoft.Practices.Prism.Mvvm;
     using Microsoft.Practices.Unity;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
     using WPFLocalizeExtension.Engine;
     using WPFLocalizeExtension.Extensions;
 
