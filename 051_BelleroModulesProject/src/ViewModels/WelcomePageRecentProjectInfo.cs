@@ -16,7 +16,7 @@ namespace Bellero.Modules.Project.ViewModels
         /// <summary>
         /// Gets or sets the container info about the recnet project. 
         /// </summary>
-        public RecentProjectInfo RecentProjectInfo { get; set; }
+        public Models.RecentProjectInfo RecentProjectInfo { get; set; }
 
         /// <summary>
         /// Clear the instances

@@ -18,10 +18,9 @@ namespace Bellero.Modules.Project.ViewModels
     using Bellero.Modules.Project.Models;
     using Bellero.Modules.Project.Services;
     using Bellero.SharedInterfaces.Interfaces;
-    using Bellero.SharedInterfaces.Services;
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Unity;
-    using BRASANO.BRASANOCore.Helpers;
+    using BRASANO.MiviTia.Helpers;
     using WPFLocalizeExtension.Engine;
     using WPFLocalizeExtension.Extensions;
 
@@ -408,7 +407,7 @@ namespace Bellero.Modules.Project.ViewModels
             this.Dispose(true);
             // The language handler is removed here because LocalizeDictionary.Instance is a
             // singleton that would otherwise keep this view model alive.
-            SystemUtility.SuppressGarbageCollectorFinalization(this);
+            GC.SuppressFinalize(this);
 
             LocalizeDictionary.Instance.PropertyChanged -= this.ApplicationLanguageChanges;
         }
@@ -583,7 +582,7 @@ namespace Bellero.Modules.Project.ViewModels
             }
 
             // Null when the manager was not resolved; the list then stays empty.
-            List<RecentProjectInfo> projectList = this.recentProjectManager?.GetRecentProjectList();
+            List<Models.RecentProjectInfo> projectList = this.recentProjectManager?.GetRecentProjectList();
             if (projectList != null)
             {
                 foreach (var currentP in projectList)
