@@ -2,8 +2,8 @@ using System.Reactive.Disposables;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
-using BRASANO.BRASANOCore.Interfaces;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces;
+using BRASANO.MiviTia.Interfaces.Internal;
 using BRASANO.GalbeNor.Interfaces.Models;
 using BRASANO.GalbeNor.Models;
 
@@ -64,11 +64,11 @@ namespace BRASANO.GalbeNor.ViewModels
                 // Filled, outlined rectangle covering the whole control, with the label
                 // word-wrapped and centred inside it.
                 graphic.SetBrush(new SolidBrushValue {Value = 14671839});
-                graphic.SetPen(new SolidBrushValue {Value = 8947848}, 1, null, DashStyle.SOLID, SmoothingMode.NORMAL);
-                graphic.DrawRectangle(0, 0, ActualWidth, ActualHeight);
+                graphic.SetPen(new SolidBrushValue {Value = 8947848}, 1);
+                graphic.DrawRectangle(0, 0, ActualWidth, ActualHeight, 0, 0, 0, 0);
                 var layout = new TextLayout();
-                layout.SetLayoutProperties((int) Alignment.MIDDLE, (int) LayoutFlags.WORDWRAP);
-                graphic.SetPen(new SolidBrushValue {Value = 0}, 1, null, DashStyle.SOLID, SmoothingMode.NORMAL);
+                layout.Wrap = true;
+                graphic.SetPen(new SolidBrushValue {Value = 0}, 1);
                 graphic.SetFont(new Font {Size = 12});
                 graphic.DrawText("Target Configuration Screen", 0, 0, ActualWidth, ActualHeight, layout);
             }

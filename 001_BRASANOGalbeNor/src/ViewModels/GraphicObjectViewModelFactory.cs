@@ -11,8 +11,8 @@ namespace BRASANO.GalbeNor.ViewModels
 	using Interfaces;
 	using Interfaces.Models;
 
-	using BRASANO.BRASANOCore.Interfaces;
-	using BRASANO.BRASANOCore.Interfaces.Internal;
+	using BRASANO.MiviTia.Interfaces;
+	using BRASANO.MiviTia.Interfaces.Internal;
 	using BRASANO.GalbeNor.Models;
 
 	/// <summary>

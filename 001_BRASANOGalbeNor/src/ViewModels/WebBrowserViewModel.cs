@@ -9,11 +9,10 @@ using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.Regions;
-using BRASANO.BRASANOCore.Defines;
-using BRASANO.BRASANOCore.GraphicsDrawing;
-using BRASANO.BRASANOCore.Interfaces;
-using BRASANO.BRASANOCore.Models.Animation;
-using BRASANO.BRASANOCore.Models.MouseBehavior;
+using BRASANO.MiviTia.Defines;
+using BRASANO.MiviTia.GraphicsDrawing;
+using BRASANO.MiviTia.Interfaces;
+using BRASANO.MiviTia.Models.MouseBehavior;
 using BRASANO.GalbeNor.Interfaces.Models;
 using BRASANO.GalbeNor.Models;
 
@@ -66,12 +65,12 @@ namespace BRASANO.GalbeNor.ViewModels
 				{
 					var font = new Models.Font();
 					drawingContext.SetFont(font);
-					textLayout.SetLayoutProperties(ParagraphAlignment.Top, StringAlignment.Near, 0.0d, 0.0d, 0, 0);
+					textLayout.SetLayoutProperties((int)TextHorizontalAlignment.Left, (int)TextVerticalAlignment.Top, 0, 0, 0, 0);
 					drawingContext.SetBrush(new SolidBrushValue { Value = 0x1F7ACB });
 					drawingContext.SetPen(new SolidBrushValue { Value = 0xAAAAAA }, 1, null, 2);
 					// The browser itself is not rendered at design time; a filled, bordered box
 					// the size of the object stands in for it.
-					drawingContext.DrawRectangle(0, 0, ActualWidth, ActualHeight);
+					drawingContext.DrawRectangle(0, 0, ActualWidth, ActualHeight, 0, 0, 0, 0);
 					// The label is laid out from the top-left corner across the whole box.
 					drawingContext.DrawText("Web Browser", 0, 0, ActualWidth, ActualHeight, textLayout);
 				}
