@@ -21,9 +21,9 @@ namespace Bellero.Modules.Alarm.ViewModels
                         {
                             if (properties is AbstractPropertyViewModel item)
                             {
-                                // Every impacted property is shown for any location except None,
-                                // and hidden for None.
-                                item.IsPropertyVisible = target != DataLocation.None;
+                                // Every impacted property is shown for any location except MemoryOnly,
+                                // and hidden for MemoryOnly (no storage).
+                                item.IsPropertyVisible = target != DataLocation.MemoryOnly;
                             }
                         });
                         break;

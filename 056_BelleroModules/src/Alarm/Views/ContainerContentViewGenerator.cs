@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Windows.Data;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Utilities;
-using Bellero.Utilities.Debugging;
 using Microsoft.Practices.Unity;
 
 namespace Bellero.Modules.Alarm.Views
