@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.ResourceCommon;
+using Bellero.PropertyInspector.ViewModels;
 using Bellero.Infrastructure.Defines;
-using Bellero.Infrastructure.Helper;
 
 namespace Bellero.Modules.Alarm.ViewModels
 {
