@@ -14,12 +14,9 @@ namespace Bellero.Modules.Alarm.ViewModels
     using Bellero.Infrastructure.Comparers;
     using Bellero.Infrastructure.Constants;
     using Bellero.Infrastructure.Interfaces.Services;
-    using Bellero.Infrastructure.ViewModels;
-    using Bellero.Modules.Alarm.Infrastructure;
 
     using Microsoft.Practices.Prism.Mvvm;
 
-    using BRASANO.Controls;
 
     /// <summary>
     /// Base for view models that edit one alarm message, held either as direct text or as an index
@@ -92,13 +89,13 @@ namespace Bellero.Modules.Alarm.ViewModels
                 // indirect text are still notified so the view refreshes.
                 if (indexedText == null)
                 {
-                    this.Message = this._alarmService.CreateAlarmMessage();
+                    this.Message = this._alarmService.CreateAlarmMessage(null);
                     this.OnPropertyChanged(() => this.MessageIndex);
                     this.OnPropertyChanged(() => this.IndirectMessage);
                 }
                 else
                 {
-                    this.Message = this._alarmService.CreateAlarmMessage(index: indexedText.Index);
+                    this.Message = this._alarmService.CreateAlarmMessage(null, index: indexedText.Index);
                     this.OnPropertyChanged(() => this.MessageIndex);
                     this.OnPropertyChanged(() => this.IndirectMessage);
                 }
@@ -145,7 +142,7 @@ namespace Bellero.Modules.Alarm.ViewModels
                         defaultIndex = indexedTextList.Select(x => x.Index).Min();
                     }
 
-                    this.Message = this._alarmService.CreateAlarmMessage(index: defaultIndex);
+                    this.Message = this._alarmService.CreateAlarmMessage(null, index: defaultIndex);
                 }
                 else
                 {
