@@ -11,6 +11,7 @@ using Bellero.Core.Duplicate;
 using Bellero.Core.Localization;
 using Bellero.Core.PropertyInspector;
 using Bellero.Shared.Extensions;
+using Bellero.SharedInterfaces.Helper;
 using Bellero.UI.Shared.Common;
 using Bellero.UI.Shared.Helpers;
 using Domain.Core.BindingSystem;
@@ -152,7 +153,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 SourceType = rootParent.Source,
                 VariableDuplicateType = DuplicateType.VariableDeviceAddress,
                 DuplicateVariableName = !string.IsNullOrEmpty(rootParent.FolderName)
-                    ? rootParent.FolderName.AppendObjectName(rootParent.Name)
+                    ? rootParent.FolderName.AppendPropertyName(rootParent.Name)
                     : rootParent.Name,
                 Value = rootParent.DeviceAddress
             };
@@ -290,7 +291,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 var equipment = await DriverService.GetEquipmentByName(sourceBinding.BindingText).FirstOrDefaultAsync().ConfigureAwait(true);
                 if (equipment != null)
                 {
-                    var driver = await DriverService.GetByIdAsync<Driver>(equipment.ParentId).ConfigureAwait(true);
+                    var driver = await DriverService.GetByIdAsync<Driver>(equipment.ParentId.GetValueOrDefault()).ConfigureAwait(true);
                     var variableType = await DeviceAddressHelper.GetFirstPrimitiveElementTypeAsync(Context.Service, variable.DataType).ConfigureAwait(true);
                     AddBindingInfoDeviceAddress(actualVariable, variable, variableType, equipment, driver, sourceBinding);
                 }
@@ -332,7 +333,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 NextDeviceAddress = !string.IsNullOrEmpty(defaultBaseAddress) ? defaultBaseAddress : variable.DeviceAddress,
                 VariableDuplicateType = DuplicateType.VariableDeviceAddress,
                 BitOffset = bitOffset,
-                DuplicateVariableName = !string.IsNullOrEmpty(variable.FolderName) ? variable.FolderName.AppendObjectName(variable.Name) : variable.Name,
+                DuplicateVariableName = !string.IsNullOrEmpty(variable.FolderName) ? variable.FolderName.AppendPropertyName(variable.Name) : variable.Name,
                 CanIncrementDeviceAddress = canIncrementDeviceAddress
             };
             bindingInfo.DeviceAddressContext = GetDeviceAddressContext(variable, bindingInfo.NextDeviceAddress);
@@ -350,7 +351,7 @@ namespace Bellero.Modules.Variables.ViewModels
                     IsSelected = true,
                     SourceType = actualVariable.Source,
                     VariableDuplicateType = DuplicateType.VariableDeviceAddress,
-                    DuplicateVariableName = !string.IsNullOrEmpty(actualVariable.FolderName) ? actualVariable.FolderName.AppendObjectName(actualVariable.Name) : actualVariable.Name,
+                    DuplicateVariableName = !string.IsNullOrEmpty(actualVariable.FolderName) ? actualVariable.FolderName.AppendPropertyName(actualVariable.Name) : actualVariable.Name,
                     Value = actualVariable.DeviceAddress,
                     NextValue = next.nextDeviceAddress,
                     NextDeviceAddress = !string.IsNullOrEmpty(next.baseAddress) ? next.baseAddress : actualVariable.DeviceAddress
@@ -373,7 +374,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 .OfType<Variable>()
                 .Where(x => x.IsPrimitiveType)
                 .First()
-                .DataType.TryParseToEnum(ref varType);
+                .DataType.TryParseToEnum(out varType);
             var defaultBaseAddress = DeviceAddressHelper.GetDefaultBaseAddress(variable.Size.GetValueOrDefault(), variable.DeviceAddress, varType, equipment, _driverManagerInterface, driver);
             var bitOffset = -1;
             if (!string.IsNullOrEmpty(defaultBaseAddress))
@@ -404,7 +405,7 @@ namespace Bellero.Modules.Variables.ViewModels
                     // incremented. For example, in "Folder.Var1.X" the index starts at 7, past
                     // "Folder.".
                     var startIdx = varName.StartsWith("$") ? varName.Length + 1 : 0;
-                    if (valBindingVal.BindingType == BindingType.Internal)
+                    if (valBindingVal.BindingType == BindingType.Variable)
                     {
                         // For internal bindings only a known folder name is skipped, and the "$"
                         // rule does not apply.
@@ -426,7 +427,7 @@ namespace Bellero.Modules.Variables.ViewModels
         private VariableBindingInfo GetVariableBindingInfo(Variable variable, Dictionary<string, VariableBindingInfo> bindingTargetsByBindingText, BindingValue valBindingVal, int startIdx)
         {
             var inc = new IncrementExpression(valBindingVal.BindingText, startIdx, valBindingVal.BindingType.ToString());
-            var varKey = valBindingVal.BindingType == BindingType.LocalVar ? BindingConstants.LocalVariableKey : string.Empty;
+            var varKey = valBindingVal.BindingType == BindingType.LocalVariable ? LocalVariableBindingPrefix : string.Empty;
             var bindingInfo = new VariableBindingInfo(variable)
             {
                 IsSelected = true,
@@ -434,7 +435,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 Value = varKey + valBindingVal.BindingText,
                 NextValue = VariableBindingInfo.GetNextSources(inc),
                 Increment = inc,
-                VariableDuplicateType = valBindingVal.BindingType == BindingType.Internal
+                VariableDuplicateType = valBindingVal.BindingType == BindingType.Variable
                     ? DuplicateType.VariableBinding
                     : DuplicateType.Recipe
             };
@@ -627,7 +628,7 @@ namespace Bellero.Modules.Variables.ViewModels
             var equipment = await DriverService.GetEquipmentByName(sourceBinding.BindingText).FirstOrDefaultAsync().ConfigureAwait(true);
             if (equipment is null) return null;
 
-            var driver = await DriverService.GetByIdAsync<Driver>(equipment.ParentId).ConfigureAwait(true);
+            var driver = await DriverService.GetByIdAsync<Driver>(equipment.ParentId.GetValueOrDefault()).ConfigureAwait(true);
             var primitiveDataType = await DeviceAddressHelper.GetFirstPrimitiveElementTypeAsync(Context.Service, parentVariable.DataType)
                 .ConfigureAwait(true);
             var defaultOffset =
@@ -752,7 +753,7 @@ namespace Bellero.Modules.Variables.ViewModels
             for (var i = 0; i < vars.Count; i++)
             {
                 VariableTypes t = default;
-                if (vars[i].DataType.TryParseToEnum(ref t))
+                if (vars[i].DataType.TryParseToEnum(out t))
                 {
                     varTypes[i] = t;
                 }
@@ -1055,7 +1056,7 @@ namespace Bellero.Modules.Variables.ViewModels
         {
             if (variable.FolderId != null && Context.AllFoldersById.TryGetValue(variable.FolderId.Value, out var folder))
             {
-                return PropertyObjectExtensions.CombineObjectNames(new[] { folder.Name, variable.Name });
+                return PropertyExtensions.CombinePropertyNames(new[] { folder.Name, variable.Name });
             }
 
             return variable.Name;

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using Domain.Core.BindingSystem;
+using Domain.Core.PropertySystem;
 using Domain.Core.VariableManagement;
 
 namespace Bellero.Core.Duplicate
@@ -42,6 +44,16 @@ namespace Bellero.Core.Duplicate
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// Whether each copy may be bound to the next source: a binding to a variable, a local variable or a recipe,
+        /// named by its text (the number in the name is stepped).
+        /// </summary>
+        public static bool IsBindingIncrementSupported(BindingValue binding)
+        {
+            return binding != null && !string.IsNullOrEmpty(binding.BindingText) &&
+                   (binding.BindingType == BindingType.Variable || binding.BindingType == BindingType.LocalVariable || binding.BindingType == BindingType.Recipe);
         }
     }
 }

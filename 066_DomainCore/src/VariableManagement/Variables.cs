@@ -127,8 +127,8 @@ namespace Domain.Core.VariableManagement
 
         public string Comments { get; set; }
 
-        /// <summary>The first device address of an array or a structure, from which its elements' addresses follow.</summary>
-        public string BaseAddress { get; set; }
+        /// <summary>Whether the elements' device addresses of an array or a structure follow from its own (its base address).</summary>
+        public bool BaseAddress { get; set; }
     }
 
     /// <summary>The property names of the objects, as patches and the property inspector name them.</summary>
