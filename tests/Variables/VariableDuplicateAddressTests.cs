@@ -61,8 +61,10 @@ namespace Bellero.Tests.Variables
             await context.AddToUndoStack(new VariablePasteCommand(service, new[] { speed }, new VariableBackupData(service, null), null, UndoableAction.Add, false));
             using (ShippedTypeRegister.InCurrentDirectory("Variables", "VariableTypeRegister.config"))
             {
-                new VariablesModule(provider, null, events).OnInitialized(null);
+                provider.LoadConfiguration("VariableTypeRegister");
             }
+
+            new ModuleServices(provider, events).Register();
 
             var duplicate = new VariableDuplicateContext(service, project)
             {
@@ -81,6 +83,20 @@ namespace Bellero.Tests.Variables
 
             var variables = (await service.GetByFilterAsync<Variable>().ToListAsync()).OrderBy(v => v.Name).Select(v => v.Name + "@" + v.DeviceAddress);
             Assert.Equal(new[] { "Speed@D100", "Speed1@D101", "Speed2@D102" }, variables);
+        }
+
+        /// <summary>
+        /// The module's own registrations (its services and editor providers) without its screen controller's start, which
+        /// keeps the views' keys once per process and so runs in <see cref="VariableAddTests"/> only.
+        /// </summary>
+        private sealed class ModuleServices : VariablesModule
+        {
+            public ModuleServices(IUIServiceProvider provider, IEventManager events)
+                : base(provider, null, events)
+            {
+            }
+
+            public void Register() => InitializeDependencies();
         }
 
         /// <summary>A PLC whose addresses count 16-bit words ("D100"); a double word takes two.</summary>
