@@ -309,4 +309,7 @@ public class VariableBindingInfo : BindableBase, INotifyDataErrorInfo
     public Driver Driver { get; set; }
 
     public VariableTypes VariableDataType { get; set; }
+
+    /// <summary>Whether the row steps the source of a binding (a variable or a recipe) rather than a device address.</summary>
+    public bool? IsBindingIncrement => this.VariableDuplicateType is DuplicateType.VariableBinding or DuplicateType.Recipe;
 }
