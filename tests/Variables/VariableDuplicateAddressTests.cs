@@ -29,7 +29,8 @@ namespace Bellero.Tests.Variables
     /// <summary>
     /// Job 1 of the variables module: the duplicate wizard's binding page (as the module's type register gives it) steps
     /// the device address of a variable of a PLC for each copy, from the address the PLC's driver gives after the
-    /// variable's own, so the copies added take new addresses.
+    /// variable's own, so the copies added take new addresses; a duplicate whose last copy the PLC has no address for is
+    /// refused, and no copy takes a new address.
     /// </summary>
     [Collection("UIServiceProvider")]
     public class VariableDuplicateAddressTests
@@ -37,9 +38,35 @@ namespace Bellero.Tests.Variables
         [Fact]
         public async Task AVariableIsDuplicatedWithNewDeviceAddresses()
         {
+            var (page, duplicate, context, service) = await OpenBindingPageAsync(new WordPlc(1000));
+            Assert.Equal("D101, D102, D103", page.AvailableBindings[0].NextValue);
+
+            Assert.True(await page.MoveNextAsync());
+            await context.AddToUndoStack(new VariablePasteCommand(service, duplicate.VariablesToCreate.ToList(), new VariableBackupData(service, null), null, UndoableAction.Paste, false));
+
+            var variables = (await service.GetByFilterAsync<Variable>().ToListAsync()).OrderBy(v => v.Name).Select(v => v.Name + "@" + v.DeviceAddress);
+            Assert.Equal(new[] { "Speed@D100", "Speed1@D101", "Speed2@D102" }, variables);
+        }
+
+        [Fact]
+        public async Task ADuplicateWhoseLastCopyHasNoAddressOnThePlcIsRefused()
+        {
+            var (page, duplicate, _, _) = await OpenBindingPageAsync(new WordPlc(101));
+
+            Assert.False(await page.MoveNextAsync());
+            Assert.True(page.AvailableBindings[0].HasErrors);
+            Assert.All(duplicate.VariablesToCreate, copy => Assert.Equal("D100", copy.DeviceAddress));
+        }
+
+        /// <summary>
+        /// A variable "Speed" at D100 of the equipment PLC1 (whose driver is <paramref name="plc"/>), and the wizard's binding
+        /// page, from the module's type register, opened on two copies of it.
+        /// </summary>
+        private static async Task<(VariableDuplicateBindingConfigurationViewModel, VariableDuplicateContext, ApplicationContext, IVariableService)> OpenBindingPageAsync(WordPlc plc)
+        {
             var events = new EventManagerImpl(new Prism.Events.EventAggregator());
             var provider = DomainServicesTests.StartDesigner(events);
-            provider.RegisterInstance<IDriverManagerInterface>(new WordPlc());
+            provider.RegisterInstance<IDriverManagerInterface>(plc);
             provider.RegisterInstance<IViewManager>(new Views());
             provider.RegisterInstance<IGlobalViewNavigationService>(new Menu());
             provider.Register<IPropertyEditorBuilder, PropertyEditorBuilder>();
@@ -76,13 +103,7 @@ namespace Bellero.Tests.Variables
             var page = (VariableDuplicateBindingConfigurationViewModel)provider.Resolve<object>("VariableDuplicateBindingConfigurationViewModel");
             page.DuplicateContext = duplicate;
             Assert.True(SpinWait.SpinUntil(() => page.AvailableBindings?.Count == 1, 5000));
-            Assert.Equal("D101, D102, D103", page.AvailableBindings[0].NextValue);
-
-            Assert.True(await page.MoveNextAsync());
-            await context.AddToUndoStack(new VariablePasteCommand(service, duplicate.VariablesToCreate.ToList(), new VariableBackupData(service, null), null, UndoableAction.Paste, false));
-
-            var variables = (await service.GetByFilterAsync<Variable>().ToListAsync()).OrderBy(v => v.Name).Select(v => v.Name + "@" + v.DeviceAddress);
-            Assert.Equal(new[] { "Speed@D100", "Speed1@D101", "Speed2@D102" }, variables);
+            return (page, duplicate, context, service);
         }
 
         /// <summary>
@@ -99,11 +120,18 @@ namespace Bellero.Tests.Variables
             public void Register() => InitializeDependencies();
         }
 
-        /// <summary>A PLC whose addresses count 16-bit words ("D100"); a double word takes two.</summary>
+        /// <summary>A PLC whose addresses count 16-bit words ("D100") up to its last word; a double word takes two.</summary>
         private sealed class WordPlc : IDriverManagerInterface
         {
+            private readonly uint _lastWord;
+
+            public WordPlc(uint lastWord)
+            {
+                _lastWord = lastWord;
+            }
+
             public string CalculateAddress(Equipment equipment, string startAddress, uint bitOffset, VariableTypes type, Driver driver) =>
-                "D" + (Word(startAddress) + bitOffset / 16);
+                Address(Word(startAddress) + bitOffset / 16);
 
             public bool CalculateAddressOffset(Equipment equipment, string startAddress, string nextAddress, ref int bitOffset, VariableTypes type, Driver driver)
             {
@@ -117,12 +145,14 @@ namespace Bellero.Tests.Variables
                 var addresses = new string[types.Length];
                 for (var i = 0; i < types.Length; i++)
                 {
-                    addresses[i] = "D" + word;
+                    addresses[i] = Address(word);
                     word += types[i] == VariableTypes.DINT ? 2u : 1u;
                 }
 
                 return addresses;
             }
+
+            private string Address(uint word) => word <= _lastWord ? "D" + word : string.Empty;
 
             private static uint Word(string address) => uint.Parse(address.Substring(1));
         }
