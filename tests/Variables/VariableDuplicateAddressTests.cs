@@ -1,11 +1,13 @@
 namespace Bellero.Tests.Variables
 {
+    using System.Collections.Generic;
     using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
     using Bellero.Core;
     using Bellero.Core.ApplicationServices;
     using Bellero.Core.BindingManagement;
+    using Bellero.Core.Duplicate;
     using Bellero.Core.PropertyInspector;
     using Bellero.Core.UndoRedo;
     using Bellero.Core.ViewManagement;
@@ -27,10 +29,10 @@ namespace Bellero.Tests.Variables
     using VariableTypes = global::Domain.Core.VariableManagement.VariableTypes;
 
     /// <summary>
-    /// Job 1 of the variables module: the duplicate wizard's binding page (as the module's type register gives it) steps
-    /// the device address of a variable of a PLC for each copy, from the address the PLC's driver gives after the
-    /// variable's own, so the copies added take new addresses; a duplicate whose last copy the PLC has no address for is
-    /// refused, and no copy takes a new address.
+    /// Job 1 of the variables module: the duplicate wizard (its pages as the module's type register gives them) steps the
+    /// device address of a variable of a PLC for each copy on its binding page, from the address the PLC's driver gives
+    /// after the variable's own, so the copies added take new addresses; a duplicate whose last copy the PLC has no
+    /// address for is refused there, and no copy takes a new address.
     /// </summary>
     [Collection("UIServiceProvider")]
     public class VariableDuplicateAddressTests
@@ -38,10 +40,14 @@ namespace Bellero.Tests.Variables
         [Fact]
         public async Task AVariableIsDuplicatedWithNewDeviceAddresses()
         {
-            var (page, duplicate, context, service) = await OpenBindingPageAsync(new WordPlc(1000));
+            var (wizard, duplicate, context, service) = await OpenWizardAsync(new WordPlc(1000));
+            Assert.IsType<VariableDuplicateStartViewModel>(wizard.CurrentPage);
+            await wizard.NextAsync();
+            var page = Assert.IsType<VariableDuplicateBindingConfigurationViewModel>(wizard.CurrentPage);
             Assert.Equal("D101, D102, D103", page.AvailableBindings[0].NextValue);
 
-            Assert.True(await page.MoveNextAsync());
+            await wizard.NextAsync();
+            Assert.True(wizard.IsLastPage);
             await context.AddToUndoStack(new VariablePasteCommand(service, duplicate.VariablesToCreate.ToList(), new VariableBackupData(service, null), null, UndoableAction.Paste, false));
 
             var variables = (await service.GetByFilterAsync<Variable>().ToListAsync()).OrderBy(v => v.Name).Select(v => v.Name + "@" + v.DeviceAddress);
@@ -51,18 +57,21 @@ namespace Bellero.Tests.Variables
         [Fact]
         public async Task ADuplicateWhoseLastCopyHasNoAddressOnThePlcIsRefused()
         {
-            var (page, duplicate, _, _) = await OpenBindingPageAsync(new WordPlc(101));
+            var (wizard, duplicate, _, _) = await OpenWizardAsync(new WordPlc(101));
+            await wizard.NextAsync();
 
-            Assert.False(await page.MoveNextAsync());
+            await wizard.NextAsync();
+            var page = Assert.IsType<VariableDuplicateBindingConfigurationViewModel>(wizard.CurrentPage);
             Assert.True(page.AvailableBindings[0].HasErrors);
             Assert.All(duplicate.VariablesToCreate, copy => Assert.Equal("D100", copy.DeviceAddress));
         }
 
         /// <summary>
-        /// A variable "Speed" at D100 of the equipment PLC1 (whose driver is <paramref name="plc"/>), and the wizard's binding
-        /// page, from the module's type register, opened on two copies of it.
+        /// A variable "Speed" at D100 of the equipment PLC1 (whose driver is <paramref name="plc"/>), and the duplicate
+        /// wizard on two copies of it: its pages (start, bindings, device addresses, errors, summary) as the module's type
+        /// register gives them (their views, WPF, are left out), on its first page.
         /// </summary>
-        private static async Task<(VariableDuplicateBindingConfigurationViewModel, VariableDuplicateContext, ApplicationContext, IVariableService)> OpenBindingPageAsync(WordPlc plc)
+        private static async Task<(DuplicateViewModel, VariableDuplicateContext, ApplicationContext, IVariableService)> OpenWizardAsync(WordPlc plc)
         {
             var events = new EventManagerImpl(new Prism.Events.EventAggregator());
             var provider = DomainServicesTests.StartDesigner(events);
@@ -86,24 +95,35 @@ namespace Bellero.Tests.Variables
             speed.Source = new BindingValue(BindingType.Equipment, "PLC1");
             speed.DeviceAddress = "D100";
             await context.AddToUndoStack(new VariablePasteCommand(service, new[] { speed }, new VariableBackupData(service, null), null, UndoableAction.Add, false));
+            IReadOnlyList<(string List, string ViewKey, string ViewModelKey, string RegionName)> keys;
             using (ShippedTypeRegister.InCurrentDirectory("Variables", "VariableTypeRegister.config"))
             {
-                provider.LoadConfiguration("VariableTypeRegister");
+                keys = provider.LoadConfiguration("VariableTypeRegister");
             }
 
             new ModuleServices(provider, events).Register();
 
             var duplicate = new VariableDuplicateContext(service, project)
             {
+                Limits = new DuplicateLimits { Variables = 100 },
                 NumberOfDuplicates = 2,
                 PageRequest = new PageRequest(0, 100, null, null),
                 Range = new RangeCollection { new Range(0, 0) }
             };
             await duplicate.InitializeAsync(factory);
-            var page = (VariableDuplicateBindingConfigurationViewModel)provider.Resolve<object>("VariableDuplicateBindingConfigurationViewModel");
-            page.DuplicateContext = duplicate;
-            Assert.True(SpinWait.SpinUntil(() => page.AvailableBindings?.Count == 1, 5000));
-            return (page, duplicate, context, service);
+            var pages = new[] { "VariableDuplicateDialogView", "VariableBindingDataGrid", "DuplicateDeviceAddressView", "DuplicateErrorView", "VariableDuplicateSummaryView" }
+                .Select(view => keys.Single(k => k.ViewKey == view))
+                .Select(k => new ViewInfo { View = provider.Resolve<object>(k.ViewKey), ViewModel = provider.Resolve<object>(k.ViewModelKey) }).ToList();
+            foreach (var page in pages.Select(p => p.ViewModel).OfType<DuplicatePageViewModel>())
+            {
+                page.DuplicateContext = duplicate;
+            }
+
+            var bindings = (VariableDuplicateBindingConfigurationViewModel)pages[1].ViewModel;
+            Assert.True(SpinWait.SpinUntil(() => bindings.AvailableBindings?.Count == 1, 5000));
+            var wizard = new DuplicateViewModel(pages);
+            await wizard.StartAsync();
+            return (wizard, duplicate, context, service);
         }
 
         /// <summary>
