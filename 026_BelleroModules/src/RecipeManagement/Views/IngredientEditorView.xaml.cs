@@ -8,7 +8,6 @@ using System.Windows.Data;
 using System.Windows.Threading;
 using Bellero.Core.Controls;
 using Bellero.Modules.RecipeManagement.Helpers;
-using Bellero.Modules.RecipeManagement.Properties;
 using Bellero.ThemesShared.Controls;
 using Domain.Core.Common;
 using Domain.Core.RecipeManagement;
@@ -41,7 +40,7 @@ namespace Bellero.Modules.RecipeManagement.Views
 			// Runs at Loaded priority, after visibility has settled. Above 32 visible columns (one
 			// per recipe plus the fixed ones), scrolling is deferred so wide grids stay
 			// responsive; at 32 or fewer it scrolls fluidly.
-			_columnCountCheckOperation = Dispatcher.InvokeAsync(() => DataGrid.ScrollingDeferMode = DataGrid.Columns.Count(c => c.Visibility == Visibility.Visible) > 32 ? ScrollingDeferMode.LargeSchemaScroll : ScrollingDeferMode.FluidPixelScroll, DispatcherPriority.Loaded);
+			_columnCountCheckOperation = Dispatcher.InvokeAsync(() => ScrollViewer.SetIsDeferredScrollingEnabled(DataGrid, DataGrid.Columns.Count(c => c.Visibility == Visibility.Visible) > 32), DispatcherPriority.Loaded);
 		}
 	}
 
