@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Bellero.CommonControls.Texts;
 using Bellero.Infrastructure.Constants;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 using Bellero.Infrastructure.Dialogs;
 using Bellero.Infrastructure.Interfaces.Recipes;
 using Microsoft.Practices.Prism.Commands;

@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using WPFLocalizeExtension.Extensions;
 using Bellero.Infrastructure.Constants;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 using System.Windows.Input;
 using Bellero.Infrastructure.Interfaces.Recipes;
 using Bellero.Infrastructure.Dialogs;

@@ -92,10 +92,10 @@ namespace Bellero.Modules.Recipe.RecipeUndoableCommands
             {
                 switch (args.RecipeObjectType)
                 {
-                    case RecipeEnums.RecipeObjectTypes.Family:
+                    case RecipeEnums.RecipeObjectTypes.RecipeFamily:
                         AddFamilies();
                         break;
-                    case RecipeEnums.RecipeObjectTypes.Group:
+                    case RecipeEnums.RecipeObjectTypes.RecipeGroup:
                         AddGroups();
                         break;
                     case RecipeEnums.RecipeObjectTypes.Ingredient:
@@ -346,10 +346,10 @@ namespace Bellero.Modules.Recipe.RecipeUndoableCommands
 
             switch (args.RecipeObjectType)
             {
-                case RecipeEnums.RecipeObjectTypes.Family:
+                case RecipeEnums.RecipeObjectTypes.RecipeFamily:
                     args.RecipeService.RemoveRecipeFamilies(familyIds);
                     break;
-                case RecipeEnums.RecipeObjectTypes.Group:
+                case RecipeEnums.RecipeObjectTypes.RecipeGroup:
                     // Groups, ingredients and recipes are removed under the first model's family
                     // and group only, so all models are expected to share them; an empty list
                     // passes 0.
@@ -467,10 +467,10 @@ namespace Bellero.Modules.Recipe.RecipeUndoableCommands
         {
             switch (args.RecipeObjectType)
             {
-                case RecipeEnums.RecipeObjectTypes.Family:
+                case RecipeEnums.RecipeObjectTypes.RecipeFamily:
                     FamilySaveToTemporaryLocation();
                     break;
-                case RecipeEnums.RecipeObjectTypes.Group:
+                case RecipeEnums.RecipeObjectTypes.RecipeGroup:
                     GroupSaveToTemporaryLocation();
                     break;
                 case RecipeEnums.RecipeObjectTypes.Ingredient:
@@ -527,10 +527,10 @@ namespace Bellero.Modules.Recipe.RecipeUndoableCommands
                 case RecipeEnums.RecipeObjectTypes.RecipeControl:
                     SetPropertyForRecipeControl(value);
                     break;
-                case RecipeEnums.RecipeObjectTypes.Family:
+                case RecipeEnums.RecipeObjectTypes.RecipeFamily:
                     SetPropertyForRecipeFamily(value);
                     break;
-                case RecipeEnums.RecipeObjectTypes.Group:
+                case RecipeEnums.RecipeObjectTypes.RecipeGroup:
                     SetPropertyForRecipeGroup(value);
                     break;
                 case RecipeEnums.RecipeObjectTypes.Ingredient:

@@ -71,11 +71,11 @@ namespace Bellero.Modules.Recipe.RecipeUndoableCommands
         {
             switch (RecipeObjectType)
             {
-                case RecipeObjectTypes.Family:
+                case RecipeObjectTypes.RecipeFamily:
                     RecipeFamilyModels = model as List<RecipeFamilyUndoRedoModel>;
                     break;
 
-                case RecipeObjectTypes.Group:
+                case RecipeObjectTypes.RecipeGroup:
                     RecipeGroupModels = model as List<RecipeGroupUndoRedoModel>;
                     break;
 

@@ -59,6 +59,8 @@ namespace Bellero.Modules.Recipe.ViewModels
 
         public bool Hidden { get; set; }
 
+        public Func<IProperty, IPropertyValue, IProperty> CheckAndClone { get; set; }
+
         public void Add(IProperty item)
         {
             

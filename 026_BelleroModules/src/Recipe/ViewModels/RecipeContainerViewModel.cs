@@ -19,7 +19,7 @@ using Microsoft.Practices.Unity;
 using Microsoft.Practices.Prism.PubSubEvents;
 using WPFLocalizeExtension.Extensions;
 using WPFLocalizeExtension.Engine;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using static Bellero.Infrastructure.Constants.Localization;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Infrastructure.Interfaces.Recipes;

@@ -13,7 +13,7 @@ using Bellero.Infrastructure.Defines;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.DomainLayer.Interface.Models.Recipe;
 using Bellero.Infrastructure.Interfaces;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 
 namespace Bellero.Modules.Recipe.ViewModels

@@ -18,7 +18,7 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 
 
@@ -225,7 +225,7 @@ namespace Bellero.Modules.Recipe.ViewModels
 
 		public void SelectObject()
 		{
-			mSelectedObjectViewModel.CategoryInfo = propertyInspectorMetadataFactory?.CreateCategorizationMetadata(this._recipeService.RecipeControl, RecipeEnums.RecipeObjectTypes.RECIPECONTROL, this._recipeService);
+			mSelectedObjectViewModel.CategoryInfo = propertyInspectorMetadataFactory?.CreateCategorizationMetadata(this._recipeService.RecipeControl, RecipeEnums.RecipeObjectTypes.RecipeControl, this._recipeService);
 			mSelectedObjectViewModel.SelectedObjectModels =
 				new ObservableCollection<IPropertyObject>() { this._recipeService.RecipeControl };
 		}

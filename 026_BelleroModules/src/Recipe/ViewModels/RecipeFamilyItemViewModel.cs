@@ -9,12 +9,13 @@ namespace Bellero.Modules.Recipe.ViewModels
     using Bellero.DomainLayer.Interface.Services.Recipe;
     using Bellero.Infrastructure;
     using Bellero.Infrastructure.Constants;
+    using Localization = Bellero.Infrastructure.Constants.Localization;
     using Bellero.Infrastructure.Defines;
     using Bellero.Infrastructure.Helpers;
     using Bellero.Modules.Recipe.RecipeUndoableCommands;
     using Bellero.Modules.Recipe.RecipeUndoableCommands.UndoRedoModels;
     using Microsoft.Practices.Prism.PubSubEvents;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
     using WPFLocalizeExtension.Extensions;
 
 		/// <summary>

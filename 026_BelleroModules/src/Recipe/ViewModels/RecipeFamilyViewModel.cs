@@ -22,8 +22,9 @@ using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.Infrastructure.Constants;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 using Bellero.Modules.Recipe.Dialog;
 using System;
 using System.Collections;
@@ -334,11 +335,11 @@ namespace Bellero.Modules.Recipe.ViewModels
                     {
                         if (viewmodel.IsCreateNew)
                         {
-                            mRecipeService.ImportRecipeFamily(viewmodel.SourceFolder, SelectedRecipeFamily, RecipeEnums.ImportGroupChoice.NewOnly);
+                            mRecipeService.ImportRecipeFamily(viewmodel.SourceFolder, SelectedRecipeFamily, RecipeEnums.ImportGroupChoice.CreateNewGroups);
                         }
                         else if (viewmodel.IsAdd)
                         {
-                            mRecipeService.ImportRecipeFamily(viewmodel.SourceFolder, SelectedRecipeFamily, RecipeEnums.ImportGroupChoice.AddExisting);
+                            mRecipeService.ImportRecipeFamily(viewmodel.SourceFolder, SelectedRecipeFamily, RecipeEnums.ImportGroupChoice.AddToExisting);
                         }
                         else
                         {
@@ -377,7 +378,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 await Application.Current.Dispatcher.InvokeAsync(
                     () =>
                     {
-                        mRecipeService.ImportRecipeGroup(viewmodel.FileToImport, SelectedRecipeFamily, RecipeEnums.ImportGroupChoice.NewOnly);
+                        mRecipeService.ImportRecipeGroup(viewmodel.FileToImport, SelectedRecipeFamily, RecipeEnums.ImportGroupChoice.CreateNewGroup);
                         mUndoRedoFactory.ClearUndoRedoStack(UndoableModule.Recipe, UndoRedoStackType.Universe);
                         ioc.Resolve<IUndoRedoGroup>()?.SetActive(UndoRedoStack);
 
@@ -737,7 +738,7 @@ namespace Bellero.Modules.Recipe.ViewModels
             {
                 if (SelectedRecipeFamily != null)
                 {
-                    mSelectedObjectViewModel.CategoryInfo = propertyInspectorMetadataFactory?.CreateCategorizationMetadata(SelectedRecipeFamily, RecipeEnums.RecipeObjectTypes.Family, this.mRecipeService);
+                    mSelectedObjectViewModel.CategoryInfo = propertyInspectorMetadataFactory?.CreateCategorizationMetadata(SelectedRecipeFamily, RecipeEnums.RecipeObjectTypes.RecipeFamily, this.mRecipeService);
                     mSelectedObjectViewModel.SelectedObjectModels = new ObservableCollection<IPropertyObject>() { SelectedRecipeFamily };
                 }
             }
@@ -750,7 +751,7 @@ namespace Bellero.Modules.Recipe.ViewModels
 
                 if (selected != null)
                 {
-                    mSelectedObjectViewModel.CategoryInfo = propertyInspectorMetadataFactory?.CreateCategorizationMetadata(selected, RecipeEnums.RecipeObjectTypes.Group, this.mRecipeService);
+                    mSelectedObjectViewModel.CategoryInfo = propertyInspectorMetadataFactory?.CreateCategorizationMetadata(selected, RecipeEnums.RecipeObjectTypes.RecipeGroup, this.mRecipeService);
                     mSelectedObjectViewModel.SelectedObjectModels = new ObservableCollection<IPropertyObject>() { selected };
                     // Only group edits are routed into the editor undo stack. The family path
                     // leaves UpdateUndoStack unchanged.
@@ -773,7 +774,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 RecipeRemoveIds recipeRemoveId = new RecipeRemoveIds() { FamilyID = recipeGroup.FamilyID, GroupID = recipeGroup.ID };
                 ids.Add(recipeGroup.ID, recipeRemoveId);
 
-                RecipeUndoableCommandArgs recipeUndoableCommandArgs = new RecipeUndoableCommandArgs(UndoableAction.Modified, mRecipeService, mEventAggregator, GetUndoRedoModel(new List<IRecipeGroup>() { recipeGroup }), RecipeEnums.RecipeObjectTypes.Group, ids);
+                RecipeUndoableCommandArgs recipeUndoableCommandArgs = new RecipeUndoableCommandArgs(UndoableAction.Modified, mRecipeService, mEventAggregator, GetUndoRedoModel(new List<IRecipeGroup>() { recipeGroup }), RecipeEnums.RecipeObjectTypes.RecipeGroup, ids);
 
                 recipeUndoableCommandArgs.PropertyName = propertyName;
                 var undoValue = UndoRedoHelper.GetValueData(oldValue);

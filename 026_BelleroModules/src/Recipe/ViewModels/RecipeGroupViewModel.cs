@@ -6,7 +6,7 @@ using Bellero.CommonControls.Interfaces;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.Recipe;
-using Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
+using static Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Events;
@@ -26,7 +26,7 @@ using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
 using BRASANO.BRASANOCore.Interfaces;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using WPFLocalizeExtension.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 using FormsDialogResult = System.Windows.Forms.DialogResult;
@@ -227,15 +227,15 @@ namespace Bellero.Modules.Recipe.ViewModels
                             // import itself still occupies the UI thread while it runs.
                             await Application.Current.Dispatcher.InvokeAsync(() =>
                             {
-                                // Replace maps to ImportGroupChoice.Duplicate; otherwise the group
-                                // is imported with ImportGroupChoice.Import.
+                                // Replace maps to ImportGroupChoice.ReplaceExisting; otherwise the
+                                // group is imported with ImportGroupChoice.AddToExisting.
                                 if (importRecipeGroupDialog.Replace)
                                 {
-                                    mRecipeService.ImportRecipeGroup(importRecipeGroupDialog.File, mRecipeService.FindRecipeFamilyByID(SelectedRecipeGroup.FamilyID), ImportGroupChoice.Duplicate);
+                                    mRecipeService.ImportRecipeGroup(importRecipeGroupDialog.File, mRecipeService.FindRecipeFamilyByID(SelectedRecipeGroup.FamilyID), ImportGroupChoice.ReplaceExisting);
                                 }
                                 else
                                 {
-                                    mRecipeService.ImportRecipeGroup(importRecipeGroupDialog.File, mRecipeService.FindRecipeFamilyByID(SelectedRecipeGroup.FamilyID), ImportGroupChoice.Import);
+                                    mRecipeService.ImportRecipeGroup(importRecipeGroupDialog.File, mRecipeService.FindRecipeFamilyByID(SelectedRecipeGroup.FamilyID), ImportGroupChoice.AddToExisting);
                                 }
                                
                                 // After an import the recipe editor's undo history is cleared,

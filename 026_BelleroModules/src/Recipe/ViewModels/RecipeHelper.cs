@@ -1,6 +1,6 @@
 using Bellero.Infrastructure.Helpers;
 using Bellero.Modules.Recipe.RecipeUndoableCommands;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System.Text;
 using WPFLocalizeExtension.Extensions;
 

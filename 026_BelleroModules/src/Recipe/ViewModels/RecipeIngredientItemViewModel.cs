@@ -13,6 +13,7 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Binding;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.Infrastructure.Constants;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces.Services;
@@ -25,7 +26,7 @@ using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using WPFLocalizeExtension.Extensions;
 
 namespace Bellero.Modules.Recipe.ViewModels

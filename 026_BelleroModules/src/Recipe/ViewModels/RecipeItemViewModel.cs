@@ -7,14 +7,14 @@ namespace Bellero.Modules.Recipe.ViewModels
     using Bellero.DomainLayer.Interface.Helpers;
     using Bellero.DomainLayer.Interface.Models;
     using Bellero.DomainLayer.Interface.Models.Recipe;
-    using Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
+    using static Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
     using Bellero.DomainLayer.Interface.Services.Recipe;
     using Bellero.Infrastructure.Defines;
     using Bellero.Infrastructure.Helpers;
     using Bellero.Modules.Recipe.RecipeUndoableCommands;
     using Bellero.Modules.Recipe.RecipeUndoableCommands.UndoRedoModels;
     using Microsoft.Practices.Prism.PubSubEvents;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
 
     public sealed class RecipeItemViewModel : WeakViewModelBase<IRecipe>, IDisposable
     {

@@ -4,7 +4,7 @@ namespace Bellero.Modules.Recipe.ViewModels
     using Bellero.DomainLayer.Interface;
     using Bellero.DomainLayer.Interface.Models;
     using Bellero.DomainLayer.Interface.Models.Recipe;
-    using Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
+    using static Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
     using Bellero.DomainLayer.Interface.Services.Recipe;
     using Bellero.Infrastructure.Defines;
     using Bellero.SharedInterfaces.Interfaces;

@@ -4,6 +4,7 @@ using Bellero.DomainLayer.Interface.Models.Universe;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.Infrastructure;
 using Bellero.Infrastructure.Constants;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Events;
 using Bellero.Infrastructure.Events.EventArgs;
@@ -20,7 +21,7 @@ using Bellero.Utilities;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -310,7 +311,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                     // than by a running index.
                     withBlock.Add(InvalidID, new RecipeRemoveIds { FamilyID = newrecipeFamily.ID });
 
-                    var undo = new RecipeUndoableCommand(new RecipeUndoableCommandArgs(UndoableAction.Add, recipeService, eventAggregator, GetUndoRedoModel(new List<IRecipeFamily> { newrecipeFamily }), RecipeEnums.RecipeObjectTypes.Family, withBlock));
+                    var undo = new RecipeUndoableCommand(new RecipeUndoableCommandArgs(UndoableAction.Add, recipeService, eventAggregator, GetUndoRedoModel(new List<IRecipeFamily> { newrecipeFamily }), RecipeEnums.RecipeObjectTypes.RecipeFamily, withBlock));
 
                     undo.Description = GetDescriptionHelper.GetDescription(LocExtension.GetLocalizedValue<string>(Bellero.Infrastructure.Constants.Localization.MainLocalizationAssembly + Bellero.Infrastructure.Constants.Localization.Button_AddLabel), newrecipeFamily.Name, false).ToString();
                     UndoRedoStack.Push(undo, false, false);
@@ -334,7 +335,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                     // and removed inside its family.
                     withBlock.Add(InvalidID, new RecipeRemoveIds { GroupID = newrecipeGroup.ID, FamilyID = newrecipeGroup.FamilyID });
 
-                    var undo = new RecipeUndoableCommand(new RecipeUndoableCommandArgs(UndoableAction.Add, recipeService, eventAggregator, GetUndoRedoModel(new List<IRecipeGroup> { newrecipeGroup }), RecipeEnums.RecipeObjectTypes.Group, withBlock));
+                    var undo = new RecipeUndoableCommand(new RecipeUndoableCommandArgs(UndoableAction.Add, recipeService, eventAggregator, GetUndoRedoModel(new List<IRecipeGroup> { newrecipeGroup }), RecipeEnums.RecipeObjectTypes.RecipeGroup, withBlock));
 
                     undo.Description = GetDescriptionHelper.GetDescription(LocExtension.GetLocalizedValue<string>(Bellero.Infrastructure.Constants.Localization.MainLocalizationAssembly + Bellero.Infrastructure.Constants.Localization.Button_AddLabel), newrecipeGroup.Name, false).ToString();
                     UndoRedoStack.Push(undo, false, false);
@@ -483,7 +484,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 recipeRemoveIdsForArgs.Add((mindex--), removeRecipeFamilyIds);
             }
 
-            var undo = new RecipeUndoableCommand(new RecipeUndoableCommandArgs(UndoableAction.Delete, recipeService, eventAggregator, GetUndoRedoModel(selectedItems.Select(x => (x as RecipeUniverseItem)?.Model)), RecipeEnums.RecipeObjectTypes.Family, recipeRemoveIdsForArgs));
+            var undo = new RecipeUndoableCommand(new RecipeUndoableCommandArgs(UndoableAction.Delete, recipeService, eventAggregator, GetUndoRedoModel(selectedItems.Select(x => (x as RecipeUniverseItem)?.Model)), RecipeEnums.RecipeObjectTypes.RecipeFamily, recipeRemoveIdsForArgs));
 
             if (selectedItems.Count == 1)
             {
@@ -528,7 +529,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 }
             }
 
-            var undo = new RecipeUndoableCommand(new RecipeUndoableCommandArgs(UndoableAction.Delete, recipeService, eventAggregator, GetUndoRedoModel(selectedItems.Select(x => (x as RecipeUniverseItem)?.GroupModel)), RecipeEnums.RecipeObjectTypes.Group, recipeRemoveIdsForArgs));
+            var undo = new RecipeUndoableCommand(new RecipeUndoableCommandArgs(UndoableAction.Delete, recipeService, eventAggregator, GetUndoRedoModel(selectedItems.Select(x => (x as RecipeUniverseItem)?.GroupModel)), RecipeEnums.RecipeObjectTypes.RecipeGroup, recipeRemoveIdsForArgs));
 
             if (selectedItems.Count == 1)
             {
@@ -563,7 +564,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 recipeFamilyIDs.Add(family.ID, removeRecipeFamilyIds);
 
                 // Create args for updation
-                var args = new RecipeUndoableCommandArgs(UndoableAction.Update, recipeService, eventAggregator, GetUndoRedoModel(new List<IRecipeFamily> { family }), RecipeEnums.RecipeObjectTypes.Family, recipeFamilyIDs);
+                var args = new RecipeUndoableCommandArgs(UndoableAction.Update, recipeService, eventAggregator, GetUndoRedoModel(new List<IRecipeFamily> { family }), RecipeEnums.RecipeObjectTypes.RecipeFamily, recipeFamilyIDs);
                 args.PropertyName = propertyName;
                 object priorValue = UndoRedoHelper.GetValueData(oldValue);
                 object updatedValue = UndoRedoHelper.GetValueData(newValue);
@@ -594,7 +595,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 deleteGroupIds.Add(group.ID, deleteGroups);
 
                 // Create args for updation
-                var args = new RecipeUndoableCommandArgs(UndoableAction.Update, recipeService, eventAggregator, GetUndoRedoModel(new List<IRecipeGroup> { group }), RecipeEnums.RecipeObjectTypes.Group, deleteGroupIds);
+                var args = new RecipeUndoableCommandArgs(UndoableAction.Update, recipeService, eventAggregator, GetUndoRedoModel(new List<IRecipeGroup> { group }), RecipeEnums.RecipeObjectTypes.RecipeGroup, deleteGroupIds);
                 args.PropertyName = propertyName;
                 object priorValue = UndoRedoHelper.GetValueData(oldValue);
                 object updatedValue = UndoRedoHelper.GetValueData(newValue);
@@ -1504,7 +1505,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                             familyIDs.Add((mindex--), removefamilyIds);
                         }
 
-                        var undo = new RecipeUndoableCommand(new RecipeUndoableCommandArgs(UndoableAction.Add, recipeService, eventAggregator, GetUndoRedoModel(PastedFamilies), RecipeEnums.RecipeObjectTypes.Family, familyIDs));
+                        var undo = new RecipeUndoableCommand(new RecipeUndoableCommandArgs(UndoableAction.Add, recipeService, eventAggregator, GetUndoRedoModel(PastedFamilies), RecipeEnums.RecipeObjectTypes.RecipeFamily, familyIDs));
                         if (PastedFamilies.Count == 1)
                         {
                             undo.Description = GetDescriptionHelper.GetDescription(LocExtension.GetLocalizedValue<string>(Bellero.Infrastructure.Constants.Localization.MainLocalizationAssembly + Bellero.Infrastructure.Constants.Localization.Paste_Label), PastedFamilies.First().Name, false).ToString();
@@ -1567,7 +1568,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                                 groupIDs.Add(mindex--, removeGroupIds);
                             }
 
-                            var undo = new RecipeUndoableCommand(new RecipeUndoableCommandArgs(UndoableAction.Add, recipeService, eventAggregator, GetUndoRedoModel(pastedGroups), RecipeEnums.RecipeObjectTypes.Group, groupIDs));
+                            var undo = new RecipeUndoableCommand(new RecipeUndoableCommandArgs(UndoableAction.Add, recipeService, eventAggregator, GetUndoRedoModel(pastedGroups), RecipeEnums.RecipeObjectTypes.RecipeGroup, groupIDs));
                             if (pastedGroups.Count == 1)
                             {
                                 undo.Description = GetDescriptionHelper.GetDescription(LocExtension.GetLocalizedValue<string>(Bellero.Infrastructure.Constants.Localization.MainLocalizationAssembly + Bellero.Infrastructure.Constants.Localization.Paste_Label), pastedGroups.First().Name, false).ToString();
@@ -1740,14 +1741,14 @@ namespace Bellero.Modules.Recipe.ViewModels
             // an undo entry for the matching object.
             if (item as RecipeUniverseItem is RecipeUniverseItem universeItem && universeItem.ItemType == RecipeUniverseItems.RECIPEFAMILY)
             {
-                selectedObject.CategoryInfo = propertyInspectorMetadataFactory?.CreateCategorizationMetadata(universeItem.Model, RecipeEnums.RecipeObjectTypes.Family, recipeService);
+                selectedObject.CategoryInfo = propertyInspectorMetadataFactory?.CreateCategorizationMetadata(universeItem.Model, RecipeEnums.RecipeObjectTypes.RecipeFamily, recipeService);
                 selectedObject.SelectedObjectModels = new System.Collections.ObjectModel.ObservableCollection<IPropertyObject> { universeItem.Model };
                 selectedObject.UpdateUndoStack = new Action<IPropertyObject, string, object, object>(UpdateUndoStackForFamily);
             }
 
             if (item as RecipeUniverseItem is RecipeUniverseItem universeItem1 && universeItem1.ItemType == RecipeUniverseItems.RECIPEGROUP)
             {
-                selectedObject.CategoryInfo = propertyInspectorMetadataFactory?.CreateCategorizationMetadata(universeItem1.GroupModel, RecipeEnums.RecipeObjectTypes.Group, recipeService);
+                selectedObject.CategoryInfo = propertyInspectorMetadataFactory?.CreateCategorizationMetadata(universeItem1.GroupModel, RecipeEnums.RecipeObjectTypes.RecipeGroup, recipeService);
                 selectedObject.SelectedObjectModels = new System.Collections.ObjectModel.ObservableCollection<IPropertyObject> { universeItem1.GroupModel };
                 selectedObject.UpdateUndoStack = new Action<IPropertyObject, string, object, object>(UpdateUndoStackForGroup);
             }

@@ -6,6 +6,7 @@ using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.Recipe;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.Infrastructure.Constants;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Events;
 using Bellero.Infrastructure.Helpers;
@@ -24,7 +25,7 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -811,7 +812,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 {
                     mSelectedObjectViewModel.CategoryInfo =
                         propertyInspectorMetadataFactory?.CreateCategorizationMetadata(SelectedRecipeGroup,
-                        RecipeObjectTypes.Group, mRecipeService);
+                        RecipeObjectTypes.RecipeGroup, mRecipeService);
                     mSelectedObjectViewModel.SelectedObjectModels = new ObservableCollection<IPropertyObject> { SelectedRecipeGroup };
                     mSelectedObjectViewModel.UpdateUndoStack = universe.UpdateUndoStackForGroup;
                 }

@@ -52,9 +52,9 @@ namespace Bellero.Modules.Recipe.ViewModels
                     if (recipeViewModel != null)
                     {
                         // A group screen shows ingredients as its inner view and is marked with
-                        // the Family recipe type.
+                        // the Ingredient recipe type.
                         recipeViewModel.CurrentViewModel = this.mContainer.Resolve<object>(typeof(RecipeIngredientViewModel).Name) as IRecipeTabViewModel;
-                        recipeViewModel.CurrentRecipeType = Bellero.SharedInterfaces.Defines.RecipeTypes.Family;
+                        recipeViewModel.CurrentRecipeType = Bellero.SharedInterfaces.Defines.RecipeTypes.Ingredient;
                     }
                     break;
 

@@ -65,7 +65,7 @@ namespace Bellero.Modules.Recipe.ViewModels
 
             switch (variableType)
             {
-                case Bellero.DomainLayer.Interface.VariableTypes.eBoolean:
+                case Bellero.DomainLayer.Interface.VariableTypes.BOOL:
                     var viewModel = this.dataGridControl.DataContext as RecipeIngredientViewModel;
                     if (viewModel != null)
                     {

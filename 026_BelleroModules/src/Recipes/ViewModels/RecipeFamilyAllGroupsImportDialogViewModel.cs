@@ -1,5 +1,4 @@
 using Bellero.Infrastructure.Interfaces.Services;
-using Bellero.Infrastructure.RelayCommands;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;

@@ -12,9 +12,9 @@ namespace Bellero.Modules.Recipe.Views.Converters
     public class RecipeTypesToStringConverter : IValueConverter
     {
         /// <summary>
-        /// Method to convert either RecipeTypes.INGREDIENTS or RecipeTypes.RECIPES to a string to act as a DataGrid label
+        /// Method to convert either RecipeTypes.Ingredient or RecipeTypes.Recipe to a string to act as a DataGrid label
         /// </summary>
-        /// <param name="value">RecipeTypes.INGREDIENTS or RecipeType.RECIPES</param>
+        /// <param name="value">RecipeTypes.Ingredient or RecipeTypes.Recipe</param>
         /// <param name="targetType"></param>
         /// <param name="parameter"></param>
         /// <param name="culture"></param>
@@ -24,15 +24,15 @@ namespace Bellero.Modules.Recipe.Views.Converters
             // Returns a localization key, not display text; the binding must look the key up.
             if (value is RecipeTypes)
             {
-                // A RecipeTypes value outside INGREDIENTS and RECIPES leaves the switch and gets
+                // A RecipeTypes value outside Ingredient and Recipe leaves the switch and gets
                 // UnsetValue.
                 switch ((RecipeTypes)value)
                 {
-                    case RecipeTypes.INGREDIENTS:
+                    case RecipeTypes.Ingredient:
                         {
                             return "TBL_TOOLBAR_LABEL_INGREDIENT";
                         }
-                    case RecipeTypes.RECIPES:
+                    case RecipeTypes.Recipe:
                         {
                             return "TBL_TOOLBAR_LABEL_RECIPE";
                         }
