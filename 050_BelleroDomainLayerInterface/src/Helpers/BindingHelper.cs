@@ -5,6 +5,7 @@ namespace Bellero.DomainLayer.Interface.Helpers
     using System.Linq;
     using Bellero.DomainLayer.Interface.Models.Binding;
     using Bellero.DomainLayer.Interface.Services;
+    using Bellero.DomainLayer.Interface.Services.Binding;
 
     /// <summary>
     /// Binding dictionaries as the binding service's factories read them, and the rules on binding
@@ -114,6 +115,29 @@ namespace Bellero.DomainLayer.Interface.Helpers
             }
 
             return dictionary;
+        }
+
+        /// <summary>
+        /// A binding of the given mode to the variable of that name and id, made by the binding service from the
+        /// dictionary a variable binding is read from (as the variable service's GetBindingDictionary writes it).
+        /// </summary>
+        public static IBinding CreateVariableBindingData(string variableName, int variableId, IBindingService bindingService, BindingMode mode)
+        {
+            var source = new Dictionary<string, object>
+            {
+                ["Type"] = "Binding",
+                ["BindingType"] = BindingType.Variable,
+                ["Mode"] = mode.ToString(),
+                ["Source"] = new Dictionary<string, object>
+                {
+                    ["Type"] = "IdentifierName",
+                    ["ObjectType"] = "Variable",
+                    ["Property"] = string.Empty,
+                    ["VariableName"] = variableName,
+                    ["Expression"] = variableId
+                }
+            };
+            return bindingService?.Create(BindingType.Variable, new Dictionary<string, object> { ["Source"] = source });
         }
     }
 }

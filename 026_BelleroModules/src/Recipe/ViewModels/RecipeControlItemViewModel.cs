@@ -4,7 +4,6 @@ using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
 using Bellero.Modules.Recipe.RecipeUndoableCommands;
 using Microsoft.Practices.Prism.PubSubEvents;
-using static Bellero.Infrastructure.Defines.FilePathAndName;
 using System.Text;
 using WPFLocalizeExtension.Extensions;
 using static Bellero.Infrastructure.Constants.Localization;
@@ -12,6 +11,7 @@ using Bellero.DomainLayer.Interface;
 using Bellero.Infrastructure.Defines;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.DomainLayer.Interface.Models.Recipe;
+using static Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
 using Bellero.Infrastructure.Interfaces;
 using BRASANO.MiviTia.Interfaces.Internal;
 
@@ -149,7 +149,8 @@ namespace Bellero.Modules.Recipe.ViewModels
 							UndoableAction.Modify,
 							this.recipeService,
 							this.eventAggregator,
-							this.Model){PropertyName = propertyName};
+							this.Model,
+							RecipeObjectTypes.RecipeControl){PropertyName = propertyName};
 			var oldValueData = UndoRedoHelper.GetValueData(oldValue);
 			var newValueData = UndoRedoHelper.GetValueData(newValue);
 			args.oldValue = oldValueData;
@@ -167,7 +168,7 @@ namespace Bellero.Modules.Recipe.ViewModels
 			description.Append(newValueData);
 			propertyChange.Description = description.ToString();
 			// Pushing a new change discards any pending redo entries.
-			this.UndoRedoStack.Push(propertyChange, preserveRedoStack: false, inhibitPush: false);
+			this.UndoRedoStack.Push(propertyChange, false, false);
 		}
 		#endregion
 	}

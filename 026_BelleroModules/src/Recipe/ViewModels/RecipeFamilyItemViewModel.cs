@@ -1,6 +1,7 @@
 namespace Bellero.Modules.Recipe.ViewModels
 {
     using System;
+    using NameValidationHelper = Bellero.DomainLayer.Helpers.NameValidationHelper;
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Text;

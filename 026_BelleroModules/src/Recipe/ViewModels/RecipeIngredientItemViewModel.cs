@@ -1,4 +1,5 @@
 using System;
+using NameValidationHelper = Bellero.DomainLayer.Helpers.NameValidationHelper;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -302,10 +303,12 @@ namespace Bellero.Modules.Recipe.ViewModels
             if(variable == null)
                 return;
 
-            var binding = BindingHelper.CreateVariableBindingData(value, variable.Id, _bindingFactory, Bellero.DomainLayer.Interface.BindingMode.OneWayToSink);
+            var binding = BindingHelper.CreateVariableBindingData(value, variable.Id, _bindingFactory, Bellero.DomainLayer.Interface.BindingMode.OneWay);
 
             if(binding == null)
                 return;
+
+            (val as IBindableBaseProperty)?.SetBinding(binding);
 
             // The new binding is synchronized before it is stored, so it holds the variable's
             // current state.
@@ -365,10 +368,10 @@ namespace Bellero.Modules.Recipe.ViewModels
                 case Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums.RecipeUpdateType.ReloadAll:
                     ReLoadAllRecipeValues();
                     break;
-                case Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums.RecipeUpdateType.AddRecipeValue:
+                case Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums.RecipeUpdateType.Added:
                     AddRecipeValue(recipeId);
                     break;
-                case Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums.RecipeUpdateType.EditRecipeValue:
+                case Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums.RecipeUpdateType.Update:
                     UpdateRecipeValue(recipeId);
                     break;
                 default:

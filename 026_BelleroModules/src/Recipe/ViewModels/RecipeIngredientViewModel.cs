@@ -14,7 +14,6 @@ using Bellero.DomainLayer.Interface.Models.Recipe;
 using static Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.Infrastructure.Constants;
-using Localization = Bellero.Infrastructure.Constants.Localization;
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Events;
 using Bellero.Infrastructure.Helpers;
@@ -44,6 +43,8 @@ using HorizontalAlignment = System.Windows.HorizontalAlignment;
 
 namespace Bellero.Modules.Recipe.ViewModels
 {
+    using Constants = Bellero.Infrastructure.Constants;
+
     /// <summary>
     /// View model for the ingredients tab. It mirrors the selected recipe group's ingredients as
     /// item view models, keeps one value column per chosen recipe, and records every add, insert,

@@ -4,9 +4,9 @@ using Bellero.CommonControls.Interfaces;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.Recipe;
+using static Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.Infrastructure.Constants;
-using Localization = Bellero.Infrastructure.Constants.Localization;
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Events;
 using Bellero.Infrastructure.Helpers;
@@ -41,6 +41,8 @@ using WPFLocalizeExtension.Extensions;
 
 namespace Bellero.Modules.Recipe.ViewModels
 {
+    using Constants = Bellero.Infrastructure.Constants;
+
     /// <summary>
     /// View model for the recipe grid of one recipe group. It keeps the grid rows, the row
     /// selection and the property inspector in step with recipe service events, and it pushes every

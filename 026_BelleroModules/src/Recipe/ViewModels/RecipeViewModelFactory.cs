@@ -5,7 +5,6 @@ namespace Bellero.Modules.Recipe.ViewModels
     using Microsoft.Practices.Prism.PubSubEvents;
     using Microsoft.Practices.Unity;
     using Bellero.SharedInterfaces.Interfaces;
-    using BRASANOCore.View;
 
     /// <summary>
     /// Builds the tab view model for a recipe universe item by resolving a named registration from
