@@ -9,7 +9,7 @@ namespace Bellero.Modules.Recipe.ViewModels
         /// Builds "label count propertyName" with single spaces, or "label propertyName" when no
         /// count is needed; e.g. ("Tool", "Length", true, 3) gives "Tool 3 Length".
         /// </summary>
-        public static StringBuilder GetDescription(string label, string propertyName, bool isCountRequired, int count = 0) {
+        public static StringBuilder GetDescription(string label, string propertyName, bool isCountRequired = false, int count = 0) {
             var description = new StringBuilder();
             description.Append(label);
             description.Append(" ");

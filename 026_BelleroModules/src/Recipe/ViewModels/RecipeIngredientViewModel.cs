@@ -186,7 +186,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 if (dataObject != null && dataObject.GetDataPresent(typeof(ICopyProjectInformation)))
                 {
                     if (dataObject.GetClipboardData(typeof(ICopyProjectInformation)) is
-                        CopyProjectInformation data && data.CopiedModelType == CopyModelType.RecipeIngredients)
+                        CopyProjectInformation data && data.CopiedModelType == CopyModelType.Ingredient)
                     {
                         return true;
                     }
@@ -375,7 +375,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 {
                     CopyInformation copyinformation = new CopyInformation
                         {ClipboardData = JsonHelper.Serialize(ingredientData, false)};
-                    copyinformation.CopyProjectDetail.CopiedModelType = CopyModelType.RecipeIngredients;
+                    copyinformation.CopyProjectDetail.CopiedModelType = CopyModelType.Ingredient;
                     copyinformation.CopyPasteAction = CopyPasteActionType.Copy;
                     // Copied ingredients are marked as pasteable across applications. The data
                     // object is passed with true so that it stays on the clipboard after the
@@ -691,7 +691,7 @@ namespace Bellero.Modules.Recipe.ViewModels
 
             // The property pattern also rejects a missing CopyProjectDetail, so a foreign
             // clipboard payload is ignored.
-            if (info?.CopyProjectDetail is {CopiedModelType: CopyModelType.RecipeIngredients})
+            if (info?.CopyProjectDetail is {CopiedModelType: CopyModelType.Ingredient})
             {
                 var clipBoardData = JsonHelper.Deserialize(info.ClipboardData as string) as List<object>;
                 if (clipBoardData != null)
@@ -808,7 +808,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 }
             }
 
-            if (args.Item2 == RecipeUpdateType.RecipeDelete)
+            if (args.Item2 == RecipeUpdateType.Removed)
             {
                 var ingredientsName = new List<string>();
                 foreach (var deletedRecipe in args.Item1)
@@ -994,7 +994,7 @@ namespace Bellero.Modules.Recipe.ViewModels
             if (ingredients.Any())
             {
                 copyinformation = new CopyInformation {ClipboardData = ingredients};
-                copyinformation.CopyProjectDetail.CopiedModelType = CopyModelType.RecipeIngredients;
+                copyinformation.CopyProjectDetail.CopiedModelType = CopyModelType.Ingredient;
             }
 
             return copyinformation;
@@ -1159,7 +1159,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 info = dataObject.GetClipboardData(typeof(CopyInformation)) as CopyInformation;
             }
 
-            if (info?.CopyProjectDetail is {CopiedModelType: CopyModelType.RecipeIngredients})
+            if (info?.CopyProjectDetail is {CopiedModelType: CopyModelType.Ingredient})
             {
                 var clipBoardData = JsonHelper.Deserialize(info.ClipboardData as string) as List<object>;
 
@@ -1266,11 +1266,11 @@ namespace Bellero.Modules.Recipe.ViewModels
                 {
                     if (eventArgs.Item3 == 0)
                     {
-                        item.LoadValues(RecipeUpdateType.IngredientUpdate, 0);
+                        item.LoadValues(RecipeUpdateType.ReloadAll, 0);
                     }
                     else
                     {
-                        item.LoadValues(RecipeUpdateType.RecipeValue, eventArgs.Item3);
+                        item.LoadValues(RecipeUpdateType.Update, eventArgs.Item3);
                         var recipeValue =
                             item.RecipeValues.Keys.FirstOrDefault(x => x.ID == eventArgs.Item3);
                         if (recipeValue != null)
@@ -1333,7 +1333,7 @@ namespace Bellero.Modules.Recipe.ViewModels
             {
                 foreach (var _ingredient in RecipeIngredients)
                 {
-                    _ingredient.LoadValues(RecipeUpdateType.IngredientUpdate, 0);
+                    _ingredient.LoadValues(RecipeUpdateType.ReloadAll, 0);
                 }
 
                 var refresh = new RefreshGridArgs(RefreshAction.ReloadAll);
@@ -1374,7 +1374,7 @@ namespace Bellero.Modules.Recipe.ViewModels
         {
             if (RecipeIngredients != null && RecipeIngredients.Count > 0)
             {
-                RecipeIngredients.FirstOrDefault(x => x.Name == eventArgs)?.LoadValues(RecipeUpdateType.IngredientUpdate
+                RecipeIngredients.FirstOrDefault(x => x.Name == eventArgs)?.LoadValues(RecipeUpdateType.ReloadAll
                     , 0);
             }
 
@@ -1545,7 +1545,7 @@ namespace Bellero.Modules.Recipe.ViewModels
 
         /// <summary>
         /// Applies ingredient changes raised by the service, but only for the group shown here.
-        /// Item4 is the insert position, and it is used only for InsertAt.
+        /// Item4 is the insert position, and it is used only for InsertIngredients.
         /// </summary>
         private void UpdateIngredients(Tuple
             <IRecipeGroup, IngredientUpdateType, IList<IIngredient>, int> eventArgs)
@@ -1573,7 +1573,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 IsGridRefreshing = true;
                 switch (eventArgs.Item2)
                 {
-                    case IngredientUpdateType.Remove:
+                    case IngredientUpdateType.Removed:
                         foreach (var ingredient in eventArgs.Item3)
                         {
                             // Rows are matched by name, so a name missing from the grid is skipped
@@ -1588,7 +1588,7 @@ namespace Bellero.Modules.Recipe.ViewModels
 
                         break;
 
-                    case IngredientUpdateType.Reset:
+                    case IngredientUpdateType.InsertIngredientsRedo:
                         foreach (var ingredient in eventArgs.Item3)
                         {
                             var ingredientItem = new RecipeIngredientItemViewModel(ingredient, _unityContainer,
@@ -1599,11 +1599,11 @@ namespace Bellero.Modules.Recipe.ViewModels
 
                         break;
 
-                    case IngredientUpdateType.InsertAt:
+                    case IngredientUpdateType.InsertIngredients:
                         itemTobeSelected = InsertIngredient(eventArgs.Item3, eventArgs.Item4);
                         break;
 
-                    case IngredientUpdateType.AddToLast:
+                    case IngredientUpdateType.AddIngredients:
                         itemTobeSelected = InsertIngredient(eventArgs.Item3, null);
                         break;
                 }
@@ -1623,14 +1623,14 @@ namespace Bellero.Modules.Recipe.ViewModels
         private void UpdateSelectedItems(IngredientUpdateType item2,
             IList<RecipeIngredientItemViewModel> itemTobeSelected)
         {
-            if (item2 == IngredientUpdateType.InsertAt ||
-                item2 == IngredientUpdateType.AddToLast ||
-                item2 == IngredientUpdateType.Reset)
+            if (item2 == IngredientUpdateType.InsertIngredients ||
+                item2 == IngredientUpdateType.AddIngredients ||
+                item2 == IngredientUpdateType.InsertIngredientsRedo)
             {
                 SelectedItems = itemTobeSelected;
             }
 
-            if (item2 == IngredientUpdateType.Remove)
+            if (item2 == IngredientUpdateType.Removed)
             {
                 var item = new List<RecipeIngredientItemViewModel>();
                 if (mRecipeIngredients.Count > 0)

@@ -8,7 +8,7 @@ namespace Bellero.Modules.Recipe.ViewModels
     using Bellero.DomainLayer.Interface.Services.Recipe;
     using Bellero.Infrastructure.Defines;
     using Bellero.SharedInterfaces.Interfaces;
-    using Bellero.SharedInterfaces.PropertyInspectorMetadataInfo;
+    using Bellero.PropertyInspector.ViewModels;
 
     public class RecipePropertyInspectorMetadataFactory : IPropertyInspectorMetadataFactory
     {
@@ -58,7 +58,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 new Dictionary<string, PropertyInspectorMetadata>
                 {
                     {
-                        nameof(IRecipeDataModel.ID),
+                        nameof(IRecipeControl.ID),
                         new PropertyInspectorMetadata
                         {
                             CategoryID = 1,
@@ -70,7 +70,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                         }
                     },
                     {
-                        nameof(IRecipeDataModel.FamilyID),
+                        nameof(IRecipeControl.FamilyID),
                         new PropertyInspectorMetadata
                         {
                             CategoryID = 1,
@@ -82,7 +82,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                         }
                     },
                     {
-                        nameof(IRecipeDataModel.GroupID),
+                        nameof(IRecipeControl.GroupID),
                         new PropertyInspectorMetadata
                         {
                             CategoryID = 1,
@@ -94,7 +94,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                         }
                     },
                     {
-                        nameof(IRecipeDataModel.RecipeID),
+                        nameof(IRecipeControl.RecipeID),
                         new PropertyInspectorMetadata
                         {
                             CategoryID = 1,
@@ -140,7 +140,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                         }
                     },
                     {
-                        nameof(IDataModel.DataLocation),
+                        nameof(IRecipeControl.DataLocation),
                         new PropertyInspectorMetadata
                         {
                             CategoryID = 1,
@@ -149,14 +149,14 @@ namespace Bellero.Modules.Recipe.ViewModels
                             IsBindingTarget = true,
                             SupportedBindingTypes = BindSupportedMarkerHelper.ResetAndConstant,
                             PropertyResourceKey = "PI_SAVEIN",
-                            ConditionChangeParticipantPath = nameof(IDataModel.EncryptDatabase),
+                            ConditionChangeParticipantPath = nameof(IRecipeControl.EncryptDatabase),
                             IsConditionalDeterminer = true,
                             ConditionExecutor = new RecipeConditionExecutor(RecipeConditionExecutor.RecipeConditionTypes.All),
-                            PropertyUniqueIdentifier = nameof(IDataModel.DataLocation)
+                            PropertyUniqueIdentifier = nameof(IRecipeControl.DataLocation)
                         }
                     },
                     {
-                        nameof(IRecipeDataModel.EncryptDatabase),
+                        nameof(IRecipeControl.EncryptDatabase),
                         new PropertyInspectorMetadata
                         {
                             CategoryID = 1,
@@ -165,7 +165,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                             SupportedBindingTypes = BindSupportedMarkerHelper.ResetAndConstant,
                             PropertyResourceKey = "PI_RECIPE_ENCRYPTDATABASE",
                             IsConditionImpacted = true,
-                            PropertyUniqueIdentifier = nameof(IRecipeDataModel.EncryptDatabase)
+                            PropertyUniqueIdentifier = nameof(IRecipeControl.EncryptDatabase)
                         }
                     }
                 };
@@ -196,7 +196,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                         }
                     },
                     {
-                        nameof(IPropertyObject.Label),
+                        nameof(IRecipeFamily.Label),
                         new PropertyInspectorMetadata
                         {
                             CategoryID = 1,
@@ -223,7 +223,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 new Dictionary<string, PropertyInspectorMetadata>
                 {
                     {
-                        nameof(IRecipeDataModel.ID),
+                        nameof(IRecipeGroup.ID),
                         new PropertyInspectorMetadata
                         {
                             CategoryID = 1,
@@ -235,7 +235,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                         }
                     },
                     {
-                        nameof(IPropertyObject.Label),
+                        nameof(IRecipeGroup.Label),
                         new PropertyInspectorMetadata
                         {
                             CategoryID = 1,
@@ -262,14 +262,14 @@ namespace Bellero.Modules.Recipe.ViewModels
         private void AddSameMetadataIngredientProperties(Dictionary<string, PropertyInspectorMetadata> recipeProperties)
         {
             recipeProperties.Add(
-                nameof(IPropertyObject.Label),
+                nameof(IIngredient.Label),
                 new PropertyInspectorMetadata
                 {
                     CategoryID = 1,
                     IsBindingSource = true,
                     IsBindingTarget = false,
                     SupportedBindingTypes = BindSupportedMarkerHelper.ResetAndConstant,
-                    PropertyUniqueIdentifier = nameof(IPropertyObject.Label),
+                    PropertyUniqueIdentifier = nameof(IIngredient.Label),
                     PropertyResourceKey = "PI_LABEL",
                     PropertyDescriptionKey = "PI_DES_INGREDIENT_LEBEL"
                 });
@@ -323,7 +323,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 new Dictionary<string, PropertyInspectorMetadata>
                 {
                     {
-                        nameof(IRecipeDataModel.ID),
+                        nameof(IRecipe.ID),
                         new PropertyInspectorMetadata
                         {
                             CategoryID = 1,
@@ -335,7 +335,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                         }
                     },
                     {
-                        nameof(IPropertyObject.Label),
+                        nameof(IRecipe.Label),
                         new PropertyInspectorMetadata
                         {
                             CategoryID = 1,
