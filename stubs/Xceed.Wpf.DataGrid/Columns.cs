@@ -100,8 +100,28 @@ namespace Xceed.Wpf.DataGrid
 
         private static void OnWidthChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var width = (double)e.NewValue;
-            d.SetValue(ActualWidthPropertyKey, double.IsNaN(width) || width < 0 ? DefaultWidth : width);
+            var width = ((ColumnBase)d).Width;
+            d.SetValue(ActualWidthPropertyKey, System.Math.Max(double.IsNaN(width) || width < 0 ? DefaultWidth : width, ((ColumnBase)d).MinWidth));
+        }
+
+        public static readonly DependencyProperty MinWidthProperty = DependencyProperty.Register(
+            "MinWidth", typeof(double), typeof(ColumnBase), new PropertyMetadata(0d, OnWidthChanged));
+
+        public static readonly DependencyProperty CellContentTemplateSelectorProperty = DependencyProperty.Register(
+            "CellContentTemplateSelector", typeof(System.Windows.Controls.DataTemplateSelector), typeof(ColumnBase), new PropertyMetadata(null));
+
+        /// <summary>The narrowest the column is shown.</summary>
+        public double MinWidth
+        {
+            get => (double)GetValue(MinWidthProperty);
+            set => SetValue(MinWidthProperty, value);
+        }
+
+        /// <summary>Picks each cell's template when the column sets no CellContentTemplate.</summary>
+        public System.Windows.Controls.DataTemplateSelector CellContentTemplateSelector
+        {
+            get => (System.Windows.Controls.DataTemplateSelector)GetValue(CellContentTemplateSelectorProperty);
+            set => SetValue(CellContentTemplateSelectorProperty, value);
         }
     }
 

@@ -386,7 +386,6 @@ namespace Xceed.Wpf.DataGrid
             ParentColumn = column;
             FieldName = column.FieldName;
             SetBinding(WidthProperty, new Binding(nameof(ColumnBase.ActualWidth)) { Source = column });
-            ContentTemplate = column.CellContentTemplate;
             ShowValue();
         }
 
@@ -463,7 +462,7 @@ namespace Xceed.Wpf.DataGrid
 
         private void ShowValue()
         {
-            ContentTemplate = ParentColumn?.CellContentTemplate;
+            ContentTemplate = ParentColumn?.CellContentTemplate ?? ParentColumn?.CellContentTemplateSelector?.SelectTemplate(Content, this);
             if (string.IsNullOrEmpty(FieldName))
             {
                 Content = null;
