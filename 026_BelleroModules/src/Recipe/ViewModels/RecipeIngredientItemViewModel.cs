@@ -308,8 +308,6 @@ namespace Bellero.Modules.Recipe.ViewModels
             if(binding == null)
                 return;
 
-            (val as IBindableBaseProperty)?.SetBinding(binding);
-
             // The new binding is synchronized before it is stored, so it holds the variable's
             // current state.
             binding.Synchronize();
