@@ -14,7 +14,6 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Binding;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.Infrastructure.Constants;
-using Localization = Bellero.Infrastructure.Constants.Localization;
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces.Services;

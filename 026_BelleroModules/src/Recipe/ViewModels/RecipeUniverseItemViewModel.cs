@@ -4,7 +4,6 @@ using Bellero.DomainLayer.Interface.Models.Universe;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.Infrastructure;
 using Bellero.Infrastructure.Constants;
-using Localization = Bellero.Infrastructure.Constants.Localization;
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Events;
 using Bellero.Infrastructure.Helpers;
