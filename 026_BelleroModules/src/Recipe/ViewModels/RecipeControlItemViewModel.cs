@@ -146,7 +146,7 @@ namespace Bellero.Modules.Recipe.ViewModels
 			// object.
 			RecipeUndoableCommandArgs args
 				= new RecipeUndoableCommandArgs(			
-							UndoableAction.Modify,
+							UndoableAction.Set,
 							this.recipeService,
 							this.eventAggregator,
 							this.Model,

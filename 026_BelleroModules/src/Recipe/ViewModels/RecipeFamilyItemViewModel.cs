@@ -197,7 +197,7 @@ namespace Bellero.Modules.Recipe.ViewModels
             familyIdToRemoveIdsMap.Add(this.Model.ID, removeIds);
             // The undo model is built from this group alone, so the step refers to it by family
             // and group ID.
-            RecipeUndoableCommandArgs args = new RecipeUndoableCommandArgs(UndoableAction.PropertyChange, this.mRecipeService, this.eventAggregator, this.GetUndoRedoModel(new List<IRecipeGroup>() { this.Model }), Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums.RecipeObjectTypes.RecipeGroup, familyIdToRemoveIdsMap);
+            RecipeUndoableCommandArgs args = new RecipeUndoableCommandArgs(UndoableAction.Set, this.mRecipeService, this.eventAggregator, this.GetUndoRedoModel(new List<IRecipeGroup>() { this.Model }), Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums.RecipeObjectTypes.RecipeGroup, familyIdToRemoveIdsMap);
             args.PropertyName = propertyName;
 
             var oldValueData = UndoRedoHelper.GetValueData(oldValue);

@@ -774,7 +774,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 RecipeRemoveIds recipeRemoveId = new RecipeRemoveIds() { FamilyID = recipeGroup.FamilyID, GroupID = recipeGroup.ID };
                 ids.Add(recipeGroup.ID, recipeRemoveId);
 
-                RecipeUndoableCommandArgs recipeUndoableCommandArgs = new RecipeUndoableCommandArgs(UndoableAction.Modified, mRecipeService, mEventAggregator, GetUndoRedoModel(new List<IRecipeGroup>() { recipeGroup }), RecipeEnums.RecipeObjectTypes.RecipeGroup, ids);
+                RecipeUndoableCommandArgs recipeUndoableCommandArgs = new RecipeUndoableCommandArgs(UndoableAction.Set, mRecipeService, mEventAggregator, GetUndoRedoModel(new List<IRecipeGroup>() { recipeGroup }), RecipeEnums.RecipeObjectTypes.RecipeGroup, ids);
 
                 recipeUndoableCommandArgs.PropertyName = propertyName;
                 var undoValue = UndoRedoHelper.GetValueData(oldValue);

@@ -513,7 +513,7 @@ namespace Bellero.Modules.Recipe.ViewModels
             var _recipeRemoveList = new Dictionary<int,RecipeRemoveIds>();
             var _recipeRemoveIds = new RecipeRemoveIds {FamilyID = Model.FamilyID, GroupID = Model.GroupID};
             _recipeRemoveList.Add(Model.Order,_recipeRemoveIds);
-            var recipeUndoableCommandArgs = new RecipeUndoableCommandArgs(UndoableAction.IngredientPropertyChanged, mRecipeService, eventAggregator,
+            var recipeUndoableCommandArgs = new RecipeUndoableCommandArgs(UndoableAction.Set, mRecipeService, eventAggregator,
                                                                             GetUndoRedoModel(new List<IIngredient> { Model }), RecipeEnums.RecipeObjectTypes.Ingredient, _recipeRemoveList);
             recipeUndoableCommandArgs.PropertyName = propertyName;
             // The dependent items are captured from the current model state, which is before the

@@ -1516,7 +1516,7 @@ namespace Bellero.Modules.Recipe.ViewModels
             }
 
             var cmd = new RecipeUndoableCommand(new
-                RecipeUndoableCommandArgs(UndoableAction.Delete, mRecipeService,
+                RecipeUndoableCommandArgs(UndoableAction.Remove, mRecipeService,
                 mEventAggregator, GetUndoRedoModel(ingredients), RecipeObjectTypes.Ingredient, obj));
 
             if (ingredients.Count == 1)
@@ -1659,7 +1659,7 @@ namespace Bellero.Modules.Recipe.ViewModels
             // The key is the ingredient order at the moment the command is created.
             obj.Add(ingredientDuringUndoableCommandCreation.Order, agr);
 
-            var recipeUndoableCommandArgs = new RecipeUndoableCommandArgs(UndoableAction.Edit, mRecipeService,
+            var recipeUndoableCommandArgs = new RecipeUndoableCommandArgs(UndoableAction.Set, mRecipeService,
                 mEventAggregator,
                 GetUndoRedoModel(new List<IIngredient> {ingredientDuringUndoableCommandCreation}),
                 RecipeObjectTypes.Ingredient, obj);

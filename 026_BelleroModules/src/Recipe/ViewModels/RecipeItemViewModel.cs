@@ -148,7 +148,7 @@ namespace Bellero.Modules.Recipe.ViewModels
             Dictionary<int, RecipeRemoveIds> rRemovedItems = new Dictionary<int, RecipeRemoveIds>();
             RecipeRemoveIds ids = new RecipeRemoveIds() { FamilyID = this.Model.FamilyID, GroupID = this.Model.GroupID };
             rRemovedItems.Add(this.Model.ID, ids);
-            RecipeUndoableCommandArgs rArgs = new RecipeUndoableCommandArgs(UndoableAction.Property, mRecipeService, eventAggregator, GetUndoRedoModel(new List<IRecipe>() { Model }), RecipeObjectTypes.Recipe, rRemovedItems);
+            RecipeUndoableCommandArgs rArgs = new RecipeUndoableCommandArgs(UndoableAction.Set, mRecipeService, eventAggregator, GetUndoRedoModel(new List<IRecipe>() { Model }), RecipeObjectTypes.Recipe, rRemovedItems);
             rArgs.PropertyName = propertyName;
             // The current model name is passed after the rename, so for a name change it is
             // already the new name.

@@ -481,7 +481,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 recipeRemoveIdsForArgs.Add((mindex--), removeRecipeFamilyIds);
             }
 
-            var undo = new RecipeUndoableCommand(new RecipeUndoableCommandArgs(UndoableAction.Delete, recipeService, eventAggregator, GetUndoRedoModel(selectedItems.Select(x => (x as RecipeUniverseItem)?.Model)), RecipeEnums.RecipeObjectTypes.RecipeFamily, recipeRemoveIdsForArgs));
+            var undo = new RecipeUndoableCommand(new RecipeUndoableCommandArgs(UndoableAction.Remove, recipeService, eventAggregator, GetUndoRedoModel(selectedItems.Select(x => (x as RecipeUniverseItem)?.Model)), RecipeEnums.RecipeObjectTypes.RecipeFamily, recipeRemoveIdsForArgs));
 
             if (selectedItems.Count == 1)
             {
@@ -526,7 +526,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 }
             }
 
-            var undo = new RecipeUndoableCommand(new RecipeUndoableCommandArgs(UndoableAction.Delete, recipeService, eventAggregator, GetUndoRedoModel(selectedItems.Select(x => (x as RecipeUniverseItem)?.GroupModel)), RecipeEnums.RecipeObjectTypes.RecipeGroup, recipeRemoveIdsForArgs));
+            var undo = new RecipeUndoableCommand(new RecipeUndoableCommandArgs(UndoableAction.Remove, recipeService, eventAggregator, GetUndoRedoModel(selectedItems.Select(x => (x as RecipeUniverseItem)?.GroupModel)), RecipeEnums.RecipeObjectTypes.RecipeGroup, recipeRemoveIdsForArgs));
 
             if (selectedItems.Count == 1)
             {
@@ -561,7 +561,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 recipeFamilyIDs.Add(family.ID, removeRecipeFamilyIds);
 
                 // Create args for updation
-                var args = new RecipeUndoableCommandArgs(UndoableAction.Update, recipeService, eventAggregator, GetUndoRedoModel(new List<IRecipeFamily> { family }), RecipeEnums.RecipeObjectTypes.RecipeFamily, recipeFamilyIDs);
+                var args = new RecipeUndoableCommandArgs(UndoableAction.Set, recipeService, eventAggregator, GetUndoRedoModel(new List<IRecipeFamily> { family }), RecipeEnums.RecipeObjectTypes.RecipeFamily, recipeFamilyIDs);
                 args.PropertyName = propertyName;
                 object priorValue = UndoRedoHelper.GetValueData(oldValue);
                 object updatedValue = UndoRedoHelper.GetValueData(newValue);
@@ -592,7 +592,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 deleteGroupIds.Add(group.ID, deleteGroups);
 
                 // Create args for updation
-                var args = new RecipeUndoableCommandArgs(UndoableAction.Update, recipeService, eventAggregator, GetUndoRedoModel(new List<IRecipeGroup> { group }), RecipeEnums.RecipeObjectTypes.RecipeGroup, deleteGroupIds);
+                var args = new RecipeUndoableCommandArgs(UndoableAction.Set, recipeService, eventAggregator, GetUndoRedoModel(new List<IRecipeGroup> { group }), RecipeEnums.RecipeObjectTypes.RecipeGroup, deleteGroupIds);
                 args.PropertyName = propertyName;
                 object priorValue = UndoRedoHelper.GetValueData(oldValue);
                 object updatedValue = UndoRedoHelper.GetValueData(newValue);
@@ -1866,7 +1866,7 @@ namespace Bellero.Modules.Recipe.ViewModels
         private void UpdateUndoStackFromPropertyInspectorForControl(IPropertyObject target, string propertyName, object oldValue, object newValue)
         {
             var recipeControl = target as IRecipeControl;
-            var args = new RecipeUndoableCommandArgs(UndoableAction.Update, recipeService, eventAggregator, recipeControl, RecipeEnums.RecipeObjectTypes.RecipeControl, null);
+            var args = new RecipeUndoableCommandArgs(UndoableAction.Set, recipeService, eventAggregator, recipeControl, RecipeEnums.RecipeObjectTypes.RecipeControl, null);
             args.PropertyName = propertyName;
             object priorValue = UndoRedoHelper.GetValueData(oldValue);
             object updatedValue = UndoRedoHelper.GetValueData(newValue);

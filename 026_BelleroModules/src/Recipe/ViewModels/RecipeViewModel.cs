@@ -863,7 +863,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 };
                 recipeIDs.Add(recipe.ID, ids);
 
-                var concreteCommand = new RecipeUndoableCommandArgs(UndoableAction.PropertyChange, mRecipeService, mEventAggregator,
+                var concreteCommand = new RecipeUndoableCommandArgs(UndoableAction.Set, mRecipeService, mEventAggregator,
                     GetUndoRedoModel(new List<IRecipe>() { recipe }), RecipeObjectTypes.Recipe, recipeIDs)
                 {
                     PropertyName = propertyName
