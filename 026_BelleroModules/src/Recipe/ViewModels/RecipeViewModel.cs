@@ -18,6 +18,7 @@ using Bellero.Modules.Recipe.RecipeUndoableCommands;
 using Bellero.Modules.Recipe.RecipeUndoableCommands.UndoRedoModels;
 using Bellero.SharedInterfaces;
 using Bellero.SharedInterfaces.Defines;
+using Bellero.Shared.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism;
