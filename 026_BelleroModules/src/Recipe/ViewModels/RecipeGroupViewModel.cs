@@ -6,7 +6,7 @@ using Bellero.CommonControls.Interfaces;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.Recipe;
-using Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
+using static Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Events;
@@ -15,7 +15,6 @@ using Bellero.Infrastructure.Interfaces.Recipes;
 using Bellero.Infrastructure.Interfaces.Services;
 using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
 using Bellero.Infrastructure.ProgressBar;
-using Bellero.Infrastructure.SelectedData;
 using Bellero.Modules.Recipe.ExportImportDialog;
 using Bellero.Modules.Recipe.Interfaces;
 using Bellero.Modules.Recipes.ExportImportDialog;
@@ -25,8 +24,7 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using WPFLocalizeExtension.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 using FormsDialogResult = System.Windows.Forms.DialogResult;
@@ -227,15 +225,15 @@ namespace Bellero.Modules.Recipe.ViewModels
                             // import itself still occupies the UI thread while it runs.
                             await Application.Current.Dispatcher.InvokeAsync(() =>
                             {
-                                // Replace maps to ImportGroupChoice.Duplicate; otherwise the group
-                                // is imported with ImportGroupChoice.Import.
+                                // Replace maps to ImportGroupChoice.ReplaceExisting; otherwise the
+                                // group is imported with ImportGroupChoice.AddToExisting.
                                 if (importRecipeGroupDialog.Replace)
                                 {
-                                    mRecipeService.ImportRecipeGroup(importRecipeGroupDialog.File, mRecipeService.FindRecipeFamilyByID(SelectedRecipeGroup.FamilyID), ImportGroupChoice.Duplicate);
+                                    mRecipeService.ImportRecipeGroup(importRecipeGroupDialog.File, mRecipeService.FindRecipeFamilyByID(SelectedRecipeGroup.FamilyID), ImportGroupChoice.ReplaceExisting);
                                 }
                                 else
                                 {
-                                    mRecipeService.ImportRecipeGroup(importRecipeGroupDialog.File, mRecipeService.FindRecipeFamilyByID(SelectedRecipeGroup.FamilyID), ImportGroupChoice.Import);
+                                    mRecipeService.ImportRecipeGroup(importRecipeGroupDialog.File, mRecipeService.FindRecipeFamilyByID(SelectedRecipeGroup.FamilyID), ImportGroupChoice.AddToExisting);
                                 }
                                
                                 // After an import the recipe editor's undo history is cleared,

@@ -1,4 +1,5 @@
 using System;
+using NameValidationHelper = Bellero.DomainLayer.Helpers.NameValidationHelper;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -25,7 +26,7 @@ using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using WPFLocalizeExtension.Extensions;
 
 namespace Bellero.Modules.Recipe.ViewModels
@@ -301,7 +302,7 @@ namespace Bellero.Modules.Recipe.ViewModels
             if(variable == null)
                 return;
 
-            var binding = BindingHelper.CreateVariableBindingData(value, variable.Id, _bindingFactory, Bellero.DomainLayer.Interface.BindingMode.OneWayToSink);
+            var binding = BindingHelper.CreateVariableBindingData(value, variable.Id, _bindingFactory, Bellero.DomainLayer.Interface.BindingMode.OneWay);
 
             if(binding == null)
                 return;
@@ -364,10 +365,10 @@ namespace Bellero.Modules.Recipe.ViewModels
                 case Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums.RecipeUpdateType.ReloadAll:
                     ReLoadAllRecipeValues();
                     break;
-                case Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums.RecipeUpdateType.AddRecipeValue:
+                case Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums.RecipeUpdateType.Added:
                     AddRecipeValue(recipeId);
                     break;
-                case Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums.RecipeUpdateType.EditRecipeValue:
+                case Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums.RecipeUpdateType.Update:
                     UpdateRecipeValue(recipeId);
                     break;
                 default:
@@ -512,7 +513,7 @@ namespace Bellero.Modules.Recipe.ViewModels
             var _recipeRemoveList = new Dictionary<int,RecipeRemoveIds>();
             var _recipeRemoveIds = new RecipeRemoveIds {FamilyID = Model.FamilyID, GroupID = Model.GroupID};
             _recipeRemoveList.Add(Model.Order,_recipeRemoveIds);
-            var recipeUndoableCommandArgs = new RecipeUndoableCommandArgs(UndoableAction.IngredientPropertyChanged, mRecipeService, eventAggregator,
+            var recipeUndoableCommandArgs = new RecipeUndoableCommandArgs(UndoableAction.Set, mRecipeService, eventAggregator,
                                                                             GetUndoRedoModel(new List<IIngredient> { Model }), RecipeEnums.RecipeObjectTypes.Ingredient, _recipeRemoveList);
             recipeUndoableCommandArgs.PropertyName = propertyName;
             // The dependent items are captured from the current model state, which is before the

@@ -4,6 +4,7 @@ using Bellero.CommonControls.Interfaces;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.Recipe;
+using static Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Defines;
@@ -17,6 +18,7 @@ using Bellero.Modules.Recipe.RecipeUndoableCommands;
 using Bellero.Modules.Recipe.RecipeUndoableCommands.UndoRedoModels;
 using Bellero.SharedInterfaces;
 using Bellero.SharedInterfaces.Defines;
+using Bellero.Shared.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism;
@@ -24,7 +26,7 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -40,6 +42,8 @@ using WPFLocalizeExtension.Extensions;
 
 namespace Bellero.Modules.Recipe.ViewModels
 {
+    using Constants = Bellero.Infrastructure.Constants;
+
     /// <summary>
     /// View model for the recipe grid of one recipe group. It keeps the grid rows, the row
     /// selection and the property inspector in step with recipe service events, and it pushes every
@@ -811,7 +815,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 {
                     mSelectedObjectViewModel.CategoryInfo =
                         propertyInspectorMetadataFactory?.CreateCategorizationMetadata(SelectedRecipeGroup,
-                        RecipeObjectTypes.Group, mRecipeService);
+                        RecipeObjectTypes.RecipeGroup, mRecipeService);
                     mSelectedObjectViewModel.SelectedObjectModels = new ObservableCollection<IPropertyObject> { SelectedRecipeGroup };
                     mSelectedObjectViewModel.UpdateUndoStack = universe.UpdateUndoStackForGroup;
                 }
@@ -860,7 +864,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 };
                 recipeIDs.Add(recipe.ID, ids);
 
-                var concreteCommand = new RecipeUndoableCommandArgs(UndoableAction.PropertyChange, mRecipeService, mEventAggregator,
+                var concreteCommand = new RecipeUndoableCommandArgs(UndoableAction.Set, mRecipeService, mEventAggregator,
                     GetUndoRedoModel(new List<IRecipe>() { recipe }), RecipeObjectTypes.Recipe, recipeIDs)
                 {
                     PropertyName = propertyName
