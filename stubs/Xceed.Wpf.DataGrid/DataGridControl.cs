@@ -18,13 +18,6 @@ using System.Windows.Markup;
 
 namespace Xceed.Wpf.DataGrid
 {
-    public enum ScrollingDeferMode
-    {
-        None,
-        FluidPixelScroll,
-        LargeSchemaScroll,
-    }
-
     public partial class DataGridSelectionChangedEventArgs : EventArgs
     {
         public DataGridSelectionChangedEventArgs(IList addedItems, IList removedItems)
@@ -82,9 +75,6 @@ namespace Xceed.Wpf.DataGrid
         public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(
             "SelectedItem", typeof(object), typeof(DataGridControl), new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnSelectedItemChanged));
 
-        public static readonly DependencyProperty ScrollingDeferModeProperty = DependencyProperty.Register(
-            "ScrollingDeferMode", typeof(ScrollingDeferMode), typeof(DataGridControl), new PropertyMetadata(ScrollingDeferMode.None));
-
         public static readonly DependencyProperty ReadOnlyProperty = DependencyProperty.Register(
             "ReadOnly", typeof(bool), typeof(DataGridControl), new PropertyMetadata(false));
 
@@ -134,12 +124,6 @@ namespace Xceed.Wpf.DataGrid
         }
 
         public IList SelectedItems => selectedItems;
-
-        public ScrollingDeferMode ScrollingDeferMode
-        {
-            get => (ScrollingDeferMode)GetValue(ScrollingDeferModeProperty);
-            set => SetValue(ScrollingDeferModeProperty, value);
-        }
 
         public bool ReadOnly
         {
