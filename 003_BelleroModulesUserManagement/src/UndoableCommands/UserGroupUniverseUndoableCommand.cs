@@ -157,7 +157,7 @@ namespace Bellero.Modules.UserManagement.UndoableCommands
                     // Update description reads as name, property name, localized "changed to",
                     // then the new value.
                     description = string.Join(",", new[] { name }) + " " + this.mPropertyName + " " +
-                                  (Localization.MainLocalizationAssembly + Localization.ChangedTo).LocalizeString() + " " +
+                                  this.GetResourceValue(Localization.MainLocalizationAssembly + Localization.ChangedTo) + " " +
                                   this.GetPropertyValueString(this.mNewValue);
                     break;
             }
@@ -175,7 +175,7 @@ namespace Bellero.Modules.UserManagement.UndoableCommands
         {
             return this.GetResourceValue(Localization.MainLocalizationAssembly +
                                          "BTN_REMOVE_LABEL") + " " + this.UserGroups.Count() + " " +
-                   (Localization.UserManagementLocalizationAssembly + "DTG_USERGROUPS_LABEL").LocalizeString();
+                   this.GetResourceValue(Localization.UserManagementLocalizationAssembly + "DTG_USERGROUPS_LABEL");
         }
 
         private void UnodUpdate()

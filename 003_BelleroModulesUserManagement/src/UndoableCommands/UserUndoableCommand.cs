@@ -322,7 +322,7 @@ namespace Bellero.Modules.UserManagement.UndoableCommands
                     break;
                 case UndoableAction.Update:
                     description = string.Join(",", new[] { name }) + " " + this.GetPropertyName() + " " +
-                                  (Localization.MainLocalizationAssembly + Localization.ChangedTo).LocalizeString() + " " +
+                                  this.LocalizationFactor.GetLocalizedValue<string>(Localization.MainLocalizationAssembly + Localization.ChangedTo) + " " +
                                   this.GetPropertyValueString(this._userUndoableCommandArgs.NewValue);
                     break;
             }
@@ -334,7 +334,7 @@ namespace Bellero.Modules.UserManagement.UndoableCommands
             return this.LocalizationFactor.GetLocalizedValue<string>(Localization.MainLocalizationAssembly +
                                                                      Localization.Paste_Label) + " " +
                    this._users.Count + " " +
-                   (Localization.UserManagementLocalizationAssembly + "TAB_USERGROUPEDITOR_TITLE").LocalizeString();
+                   this.LocalizationFactor.GetLocalizedValue<string>(Localization.UserManagementLocalizationAssembly + "TAB_USERGROUPEDITOR_TITLE");
         }
 
         private string SetMultipleUserRemovedDescription()
@@ -342,7 +342,7 @@ namespace Bellero.Modules.UserManagement.UndoableCommands
             return this.LocalizationFactor.GetLocalizedValue<string>(Localization.UserManagementLocalizationAssembly +
                                                                      "BTN_REMOVE_LABEL") + " " +
                    this._users.Count + " " +
-                   (Localization.UserManagementLocalizationAssembly + "TAB_USERGROUPEDITOR_TITLE").LocalizeString();
+                   this.LocalizationFactor.GetLocalizedValue<string>(Localization.UserManagementLocalizationAssembly + "TAB_USERGROUPEDITOR_TITLE");
         }
     }
 }

@@ -23,7 +23,7 @@ using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

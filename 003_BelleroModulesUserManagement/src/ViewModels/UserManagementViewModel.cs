@@ -31,7 +31,7 @@ using Bellero.DomainLayer.Interface.Models.UserManagement;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.CommonControls.Interfaces;
 using IUser = Bellero.DomainLayer.Interface.Models.UserManagement.IUser;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using IFailSafeProvider = Bellero.Infrastructure.Interfaces.IFailSafeProvider;
 using Bellero.Utilities;
 

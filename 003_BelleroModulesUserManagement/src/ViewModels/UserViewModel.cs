@@ -14,7 +14,7 @@ using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
 using Bellero.Modules.UserManagement.UndoableCommands;
 using Microsoft.Practices.Unity;
 using Microsoft.Practices.Prism.Mvvm;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.Modules.UserManagement.ViewModels
 {
