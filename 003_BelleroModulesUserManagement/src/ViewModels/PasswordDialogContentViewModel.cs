@@ -73,7 +73,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
                 OkCommand?.RaiseCanExecuteChanged();
             };
 
-            ContentWidthHeight = SizeToContent.WIDTH_HEIGHT.ToString();
+            ContentWidthHeight = SizeToContent.WidthAndHeight.ToString();
         }
 
         private bool CanExecuteOkCommand()
@@ -137,16 +137,16 @@ namespace Bellero.Modules.UserManagement.ViewModels
                 // the user can retry. Any other result falls through and confirms.
                 switch (_service.IsValid(_notification.FilePath, Password))
                 {
-                    case EncryptionErrorType.INCORRECT:
-                        Warning = _localizationFactory.GetLocalizedValue<string>(Constants.Localization.UserManagementLocalizationAssembly + "TXT_PASSWORD_WARNING");
+                    case EncryptionErrorType.InvalidKey:
+                        Warning = _localizationFactory.GetLocalizedValue<string>(Localization.UserManagementLocalizationAssembly + "TXT_PASSWORD_WARNING");
                         return;
 
-                    case EncryptionErrorType.DECRYPTION_FAILED:
-                        Warning = _localizationFactory.GetLocalizedValue<string>(Constants.Localization.UserManagementLocalizationAssembly + "TXT_INVALIDFILE_WARNING");
+                    case EncryptionErrorType.InvalidFile:
+                        Warning = _localizationFactory.GetLocalizedValue<string>(Localization.UserManagementLocalizationAssembly + "TXT_INVALIDFILE_WARNING");
                         return;
 
-                    case EncryptionErrorType.IMPORT_FILE_FAILED:
-                        Warning = _localizationFactory.GetLocalizedValue<string>(Constants.Localization.UserManagementLocalizationAssembly + "TXT_INVALIDIMPORTFILE_WARNING");
+                    case EncryptionErrorType.InvalidImport:
+                        Warning = _localizationFactory.GetLocalizedValue<string>(Localization.UserManagementLocalizationAssembly + "TXT_INVALIDIMPORTFILE_WARNING");
                         return;
                 }
             }

@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Helpers;
+using Bellero.DomainLayer.Interface.Models;
 using Bellero.DomainLayer.Interface.Models.UserManagement;
 using Bellero.DomainLayer.Interface.Services.UserManagement;
 using Bellero.Infrastructure.Defines;
@@ -239,7 +240,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
                 // A value is accepted only when it differs, is not used by any user, is not blank,
                 // fails ValidationHelper.NameValidation and has no multi-byte error message; a
                 // rejected value is dropped silently and no notification is sent.
-                if (Model.Name != value && !IsNameExist(value) && !string.IsNullOrWhiteSpace(value) && !ValidationHelper.NameValidation(value) && string.IsNullOrEmpty(NameValidationHelper.IsValidMultiByteName(value)))
+                if (Model.Name != value && !IsNameExist(value) && !string.IsNullOrWhiteSpace(value) && !Bellero.Infrastructure.Helpers.ValidationHelper.NameValidation(value) && string.IsNullOrEmpty(Bellero.DomainLayer.Helpers.NameValidationHelper.IsValidMultiByteName(value)))
                 {
                     PushPropertyChangedUndoableCommand("Name", Model.Name, value);
                     Model.Name = value;
