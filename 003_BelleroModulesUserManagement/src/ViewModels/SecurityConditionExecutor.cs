@@ -1,6 +1,11 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Bellero.DomainLayer.Interface.Models.UserManagement;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.Infrastructure.Helpers;
+using Bellero.PropertyInspector.ViewModels;
+using Bellero.SharedInterfaces.Interfaces;
 using Bellero.SharedInterfaces.Interfaces.PropertyInspectorMetadataInfo;
 using Microsoft.Practices.Unity;
 
@@ -22,6 +27,27 @@ namespace Bellero.Modules.UserManagement.ViewModels
 
             recipeConditionType = conditionType;
         }
+
+        /// <summary>
+        /// The impacted settings take input while their determiner is on. The other determiners
+        /// list Enable among their participants: their settings take input only while security is
+        /// on as well, and Enable itself is left as it is.
+        /// </summary>
+        public void Execute(IConditionParticipant conditionDeterminer, List<IConditionParticipant> conditionImpactedProperties)
+        {
+            var isOn = IsOn(conditionDeterminer);
+            var enable = conditionImpactedProperties.Where(p => IsSetting(p, SecurityConditionTypes.Enable)).ToList();
+            if (recipeConditionType != SecurityConditionTypes.Enable)
+                isOn &= enable.All(IsOn);
+
+            foreach (var property in conditionImpactedProperties.Except(enable))
+                property.IsPropertyInputEnabled = isOn;
+        }
+
+        private static bool IsOn(IConditionParticipant participant) => Convert.ToBoolean((participant as AbstractPropertyViewModel)?.Data);
+
+        private static bool IsSetting(IConditionParticipant participant, SecurityConditionTypes setting) =>
+            (participant as AbstractPropertyViewModel)?.UIMetadata?.PropertyUniqueIdentifier == setting.ToString();
 
         #region Security Types
 

@@ -10,6 +10,7 @@ using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces;
 using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
 using Bellero.Modules.UserManagement.UndoableCommands;
+using Bellero.Shared.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism;
@@ -115,7 +116,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
                 {
                     if (data.GetClipboardData(typeof(ICopyProjectInformation)) is CopyProjectInformation board)
                     {
-                        if (board?.CopiedModelType == CopyModelType.UserManagement)
+                        if (board?.CopiedModelType == CopyModelType.User)
                         {
                             return true;
                         }
@@ -330,7 +331,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
             if (data != null)
             {
                 copyInfo = data.GetClipboardData(typeof(CopyInformation)) as CopyInformation;
-                if (copyInfo?.CopyProjectDetail?.CopiedModelType == CopyModelType.UserManagement)
+                if (copyInfo?.CopyProjectDetail?.CopiedModelType == CopyModelType.User)
                 {
                     clipboardData = copyInfo.ClipboardData as string;
 
@@ -509,7 +510,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
                 copyInfo = new CopyInformation()
                 {
                     ClipboardData = JsonHelper.Serialize(userlist, false),
-                    CopyProjectDetail = { CopiedModelType = CopyModelType.UserManagement }
+                    CopyProjectDetail = { CopiedModelType = CopyModelType.User }
 
                 };
             }

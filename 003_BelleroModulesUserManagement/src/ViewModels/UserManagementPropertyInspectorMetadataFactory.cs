@@ -29,7 +29,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
             {
                 case UserGroupConditionType.SETTING:
                     return GetCategorizationForSettings();
-                case UserGroupConditionType.USER_GROUP:
+                case UserGroupConditionType.UserGroup:
                     return GetCategorizationForUserGroup();
                 case UserGroupConditionType.USER:
                     return GetCategorizationForUser();
