@@ -10,9 +10,9 @@ namespace Bellero.Modules.UserManagement.FileDialog
 
     using Bellero.Infrastructure;
     using Bellero.Infrastructure.Constants;
+    using Localization = Bellero.Infrastructure.Constants.Localization;
     using Bellero.Infrastructure.Dialogs;
     using Bellero.Logging;
-    using Bellero.SharedInterfaces.Logging.ErrorCodes;
     using Bellero.Utilities;
 
     using Caliburn.Micro;

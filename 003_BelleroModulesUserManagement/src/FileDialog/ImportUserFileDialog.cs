@@ -10,8 +10,8 @@ namespace Bellero.Modules.UserManagement.FileDialog
 
     using Bellero.Infrastructure;
     using Bellero.Infrastructure.Constants;
+    using Localization = Bellero.Infrastructure.Constants.Localization;
     using Bellero.Logging;
-    using Bellero.SharedInterfaces.Logging.ErrorCodes;
     using Bellero.Utilities;
 
     using Caliburn.Micro;
