@@ -6,7 +6,7 @@ using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces.Services;
 using Bellero.Modules.DataLogging.Constants;
 using Bellero.Modules.DataLogging.ViewModels;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using System;

@@ -28,7 +28,7 @@ namespace Bellero.Modules.DataLogging.ViewModels
     using Microsoft.Practices.Prism.Commands;
     using Microsoft.Practices.Prism.PubSubEvents;
     using Microsoft.Practices.Unity;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
     using Clipboard = Bellero.Infrastructure.Helpers.Clipboard;
     using DialogResult = System.Windows.Forms.DialogResult;
 

@@ -8,7 +8,7 @@ using Bellero.SharedInterfaces.Interfaces.PropertyInspectorMetadataInfo;
 namespace Bellero.Modules.DataLogging.ViewModels
 {
     /// <summary>
-    /// Hides the impacted property fields when the chosen data location is Buffer and shows them
+    /// Hides the impacted property fields when the chosen data location is MemoryOnly (a buffer) and shows them
     /// for any other location.
     /// </summary>
     public class DataLocationConditionExecutor : IConditionExecutor
@@ -27,7 +27,7 @@ namespace Bellero.Modules.DataLogging.ViewModels
                     // Participants that are not property view models are skipped.
                     var propertyViewModel = properties as AbstractPropertyViewModel;
                     if (propertyViewModel != null)
-                        propertyViewModel.IsPropertyVisible = dataLocation != DataLocation.Buffer;
+                        propertyViewModel.IsPropertyVisible = dataLocation != DataLocation.MemoryOnly;
                 }));
             }
         }

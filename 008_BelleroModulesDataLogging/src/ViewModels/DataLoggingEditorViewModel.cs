@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Bellero.DomainLayer.Interface.Models.DataLogging;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.Modules.DataLogging.ViewModels
 {

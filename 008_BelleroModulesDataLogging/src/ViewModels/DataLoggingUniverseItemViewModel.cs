@@ -27,7 +27,7 @@ namespace Bellero.Modules.DataLogging.ViewModels
     using Microsoft.Practices.Prism.PubSubEvents;
     using Microsoft.Practices.Unity;
     using BRASANO.BRASANOCore.Helpers;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
     using WPFLocalizeExtension.Engine;
     using WPFLocalizeExtension.Extensions;
     using MessageType = Bellero.Infrastructure.Defines.MessageType;

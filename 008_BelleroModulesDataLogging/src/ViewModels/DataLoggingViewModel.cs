@@ -14,7 +14,7 @@ using Bellero.Infrastructure.Events;
 using Bellero.DomainLayer.Interface.Services.DataLogging;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
 using Microsoft.Practices.Prism.Commands;
 using static Bellero.Infrastructure.Extensions.ViewModelExtensions;

@@ -1,6 +1,6 @@
 using Bellero.Infrastructure.Interfaces;
 using System;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.Modules.DataLogging.ViewModels
 {

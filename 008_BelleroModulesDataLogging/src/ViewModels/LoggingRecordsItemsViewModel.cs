@@ -11,7 +11,7 @@ using Bellero.Modules.DataLogging.Interfaces;
 using Bellero.Modules.DataLogging.Models;
 using Bellero.Modules.DataLogging.UndoRedoCommands;
 using Bellero.Utilities;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Unity;
 using BRASANOModel.Model.Helpers;
