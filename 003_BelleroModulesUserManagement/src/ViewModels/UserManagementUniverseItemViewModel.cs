@@ -36,6 +36,9 @@ using System.Threading.Tasks;
 using System.Windows;
 using WPFLocalizeExtension.Engine;
 using WPFLocalizeExtension.Extensions;
+using Helpers = Bellero.Infrastructure.Helpers;
+using ILocalizationFactory = Bellero.SharedInterfaces.Interfaces.ILocalizationFactory;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 
 namespace Bellero.Modules.UserManagement.ViewModels
 {
@@ -158,7 +161,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
                     var cut = data.GetClipboardData(typeof(ICopyProjectInformation)) as CopyProjectInformation;
                     // Only clipboard content marked as copied user groups enables paste. Other
                     // copied models are ignored.
-                    if (cut?.CopiedModelType == CopyModelType.CopyUserGroup)
+                    if (cut?.CopiedModelType == CopyModelType.UserGroup)
                     {
                         return true;
                     }
@@ -169,7 +172,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
         }
 
         public string Header => _localizationFactory.GetLocalizedValue<string>(
-            $"{Constants.Localization.UserManagementLocalizationAssembly}TXT_USERMANAGEMENT_UNIVERSE");
+            $"{Localization.UserManagementLocalizationAssembly}TXT_USERMANAGEMENT_UNIVERSE");
 
         public string ItemImageSource => Constants.PackUri.UserManagementIcon;
         public ObservableCollection<IUniverseItem> ModuleData
@@ -235,7 +238,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
 
         public IUndoRedoStack UndoRedoStack
         {
-            get { return undoRedoFactory.GetUndoRedoStack(UndoableModule.UserManagement); }
+            get { return undoRedoFactory.GetUndoRedoStack(UndoableModule.UserManagement, UndoRedoStackType.Universe); }
         }
 
         public bool SupportsSearch => true;
@@ -329,9 +332,9 @@ namespace Bellero.Modules.UserManagement.ViewModels
             {
                 var result = _messageService.ShowMessage(
                     _localizationFactory.GetLocalizedValue<string>(
-                        $"{Constants.Localization.MainLocalizationAssembly}MSG_DELETE_LABEL"),
+                        $"{Localization.MainLocalizationAssembly}MSG_DELETE_LABEL"),
                     _localizationFactory.GetLocalizedValue<string>(
-                        $"{Constants.Localization.MainLocalizationAssembly}MSG_CONFIRMATION_LABEL"),
+                        $"{Localization.MainLocalizationAssembly}MSG_CONFIRMATION_LABEL"),
                     MessageType.Information, DialogButtons.YesNo, DefaultMessageActionButton.No);
                 if (result.HasValue && result.Value)
                 {
@@ -397,7 +400,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
             if (data != null)
             {
                 if (data.GetClipboardData(typeof(CopyInformation)) is CopyInformation copiedInfo &&
-                    copiedInfo.CopyProjectDetail?.CopiedModelType == CopyModelType.CopyUserGroup)
+                    copiedInfo.CopyProjectDetail?.CopiedModelType == CopyModelType.UserGroup)
                 {
                     clipboardData = copiedInfo.ClipboardData as string;
                 }
@@ -518,7 +521,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
                 {
                     Description = string.Format(CultureInfo.InvariantCulture,
                         LocExtension.GetLocalizedValue<string>(
-                            $"{Constants.Localization.MainLocalizationAssembly}UNDO_REDO_MSGFORMAT") ??
+                            $"{Localization.MainLocalizationAssembly}UNDO_REDO_MSGFORMAT") ??
                         "Change Value {0} [{1}]", target.Name, propertyName)
                 };
 
@@ -589,7 +592,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
             return new CopyInformation
             {
                 ClipboardData = JsonHelper.Serialize(groupDictionary, false),
-                CopyProjectDetail = {CopiedModelType = CopyModelType.CopyUserGroup}
+                CopyProjectDetail = {CopiedModelType = CopyModelType.UserGroup}
             };
         }
 
@@ -654,7 +657,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
         private string GetUserGroupString(IUserGroup userGroup)
         {
             _groupLable = _localizationFactory.GetLocalizedValue<string>(
-                $"{Constants.Localization.UserManagementLocalizationAssembly}TXT_USERMANAGEMENT_LEVEL");
+                $"{Localization.UserManagementLocalizationAssembly}TXT_USERMANAGEMENT_LEVEL");
             // The format is "<name> : <label><level> (<user count>)". For example, name "Ops",
             // label "Level ", level 2 and 4 users give "Ops : Level 2 (4)".
             return string.Format(CultureInfo.InvariantCulture, "{0} : {1}{2} ({3})",
@@ -707,7 +710,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
             UserGroupModuleItem = new ObservableCollection<IUniverseItem>();
             var settingsChildren = new ObservableCollection<IUniverseItem>();
             var settings = new UserManagementUniverseItem(_localizationFactory.GetLocalizedValue<string>(
-                $"{Constants.Localization.UserManagementLocalizationAssembly}TXT_USERMANAGEMENT_SETTINGS"),
+                $"{Localization.UserManagementLocalizationAssembly}TXT_USERMANAGEMENT_SETTINGS"),
                 UserGroupConditionType.UserManagementSettingItem, settingsChildren) {UniverseParent = null};
 
             AllUsers = new UserManagementUniverseItem(string.Empty, UserGroupConditionType.GeneralUserGroupItem,
@@ -911,9 +914,9 @@ namespace Bellero.Modules.UserManagement.ViewModels
             {
                 _messageService.ShowMessage(
                     _localizationFactory.GetLocalizedValue<string>(
-                        $"{Constants.Localization.MainLocalizationAssembly}MSG_DISABLE_AUTOLOGOUT"),
+                        $"{Localization.MainLocalizationAssembly}MSG_DISABLE_AUTOLOGOUT"),
                     _localizationFactory.GetLocalizedValue<string>(
-                        $"{Constants.Localization.MainLocalizationAssembly}MSG_INFO_TITLE"),
+                        $"{Localization.MainLocalizationAssembly}MSG_INFO_TITLE"),
                     MessageType.Information);
             }
         }
@@ -921,7 +924,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
         private void UpdateAllUserDisplayText()
         {
             _allUserLable = _localizationFactory.GetLocalizedValue<string>(
-                $"{Constants.Localization.UserManagementLocalizationAssembly}TXT_USERMANAGEMENT_ALLUSERGROUPS");
+                $"{Localization.UserManagementLocalizationAssembly}TXT_USERMANAGEMENT_ALLUSERGROUPS");
             // The count is the total number of users across all groups. For example, groups with 3
             // and 5 users give "<label> (8)". When no groups are available, the parentheses are
             // empty.
@@ -958,7 +961,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
                 if (list.Any() && list[0] == "SecuritySettings")
                 {
                     list.RemoveAt(0);
-                    propName = Microsoft.Practices.ObjectBuilder2.EnumerableExtensions.JoinStrings(list, ".");
+                    propName = string.Join(".", list);
                 }
 
                 var undoTarget = new SettingsUndoableCommand(propName, UndoRedoHelper.GetValueData(oldValue),
@@ -966,7 +969,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
                 {
                     Description = string.Format(CultureInfo.InvariantCulture,
                         LocExtension.GetLocalizedValue<string>(
-                            $"{Constants.Localization.MainLocalizationAssembly}UNDO_REDO_MSGFORMAT") ??
+                            $"{Localization.MainLocalizationAssembly}UNDO_REDO_MSGFORMAT") ??
                         "Change Value {0} [{1}]", target.Name, propertyName)
                 };
                 UndoRedoStack.Push(undoTarget);
