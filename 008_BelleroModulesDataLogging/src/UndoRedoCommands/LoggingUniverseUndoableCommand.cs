@@ -22,7 +22,7 @@ namespace Bellero.Modules.DataLogging.UndoRedoCommands
     public class LoggingUniverseUndoRedoCommandArgs
     {
         public LoggingUniverseUndoRedoCommandArgs(UndoableAction undoAction, ILoggingService loggingService,
-              IList<int> loggingGroupIds, ILocalizationFactory localizationFactory, string propertyName, object oldValue, object newValue)
+              IList<int> loggingGroupIds, ILocalizationFactory localizationFactory, string propertyName, object oldValue = null, object newValue = null)
         {
             UndoableAction = undoAction;
             LoggingService = loggingService;

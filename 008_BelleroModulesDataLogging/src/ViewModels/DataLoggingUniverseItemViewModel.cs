@@ -26,7 +26,7 @@ namespace Bellero.Modules.DataLogging.ViewModels
     using Microsoft.Practices.Prism.Mvvm;
     using Microsoft.Practices.Prism.PubSubEvents;
     using Microsoft.Practices.Unity;
-    using BRASANO.BRASANOCore.Helpers;
+    using ILocalizationFactory = Bellero.SharedInterfaces.Interfaces.ILocalizationFactory;
     using BRASANO.MiviTia.Interfaces.Internal;
     using WPFLocalizeExtension.Engine;
     using WPFLocalizeExtension.Extensions;
@@ -296,7 +296,7 @@ namespace Bellero.Modules.DataLogging.ViewModels
                 if (dataObject != null && dataObject.GetDataPresent(typeof(ICopyProjectInformation)))
                 {
                     CopyProjectInformation clipboardData = dataObject.GetClipboardData(typeof(ICopyProjectInformation)) as CopyProjectInformation;
-                    if (clipboardData != null && clipboardData.CopiedModelType == CopyModelType.DataLoggingAllType)
+                    if (clipboardData != null && clipboardData.CopiedModelType == CopyModelType.DataLoggingGroup)
                     {
                         return true;
                     }
@@ -513,7 +513,7 @@ namespace Bellero.Modules.DataLogging.ViewModels
             var result = _messageService.ShowMessage(_localizationFactory.GetLocalizedValue<string>(Infrastructure.Constants.Localization.MainLocalizationAssembly + "MSG_DELETE_LABEL"),
                                                        _localizationFactory.GetLocalizedValue<string>(Infrastructure.Constants.Localization.MainLocalizationAssembly + "MSG_CONFIRMATION_LABEL"),
                                                        MessageType.Question,
-                                                       Infrastructure.Defines.DialogButtons.YesNo);
+                                                       Infrastructure.Defines.DialogButtons.YesNo, Infrastructure.Defines.DefaultMessageActionButton.No);
             if (result.HasValue && result.Value)
             {
                 OnRemoveDataLoggingGroup();
@@ -739,7 +739,7 @@ namespace Bellero.Modules.DataLogging.ViewModels
                     ClipboardData = JsonHelper.Serialize(groupDictionary)
                 };
 
-                objectToCopy.CopyProjectDetail.CopiedModelType = CopyModelType.DataLoggingAllType;
+                objectToCopy.CopyProjectDetail.CopiedModelType = CopyModelType.DataLoggingGroup;
             }
 
             return objectToCopy;
@@ -809,7 +809,7 @@ namespace Bellero.Modules.DataLogging.ViewModels
                 clipboardCopyInformation = dataObject.GetClipboardData(typeof(CopyInformation)) as CopyInformation;
                 if (clipboardCopyInformation != null)
                 {
-                    if (clipboardCopyInformation.CopyProjectDetail?.CopiedModelType == CopyModelType.DataLoggingAllType)
+                    if (clipboardCopyInformation.CopyProjectDetail?.CopiedModelType == CopyModelType.DataLoggingGroup)
                     {
                         data = clipboardCopyInformation.ClipboardData as string;
                     }
