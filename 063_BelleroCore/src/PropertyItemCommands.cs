@@ -17,5 +17,18 @@ namespace Bellero.Core
         /// <summary>Commits <paramref name="value"/> to the property <paramref name="propertyFullName"/> of the objects <paramref name="propertyEditorItem"/> edits, as one undoable step.</summary>
         public static System.Threading.Tasks.Task SetValueAsync(PropertyInspector.PropertyEditorItem propertyEditorItem, string propertyFullName, object value) =>
             AppContextProvider.CurrentContext.ApplyPatchAsync(UndoRedo.ApplyPatchParams.Create(propertyEditorItem.Context.PropertyObjects, propertyFullName, value));
+
+        /// <summary>Commits to the property <paramref name="propertyFullName"/> of each object <paramref name="propertyEditorItem"/> edits its own value of <paramref name="values"/>, as one undoable step.</summary>
+        public static System.Threading.Tasks.Task SetValuesAsync(PropertyInspector.PropertyEditorItem propertyEditorItem, string propertyFullName, TabManagement.UndoRedoValueCollection values)
+        {
+            var objects = propertyEditorItem.Context.PropertyObjects;
+            var valuesById = new Dictionary<System.Guid, object>();
+            foreach (var propertyObject in objects)
+            {
+                valuesById[propertyObject.UniqueId] = values.GetValue(propertyObject.UniqueId);
+            }
+
+            return AppContextProvider.CurrentContext.ApplyPatchAsync(new UndoRedo.ApplyPatchParams(objects, propertyFullName, valuesById));
+        }
     }
 }

@@ -70,6 +70,9 @@ namespace Bellero.Core.BindingManagement
 
         /// <summary>The object the initial binding reads first (its first name names it); null for none.</summary>
         public BindingSource PrimaryBindingSource { get; set; }
+
+        /// <summary>The screen whose objects and local variables the dialog offers; null while none is chosen.</summary>
+        public Guid? ScreenId { get; set; }
     }
 
     /// <summary>What the user chose in the binding selector dialog: the dialog's view model hands it back as its context.</summary>

@@ -56,6 +56,11 @@ namespace Bellero.Core.UndoRedo
             : base(objects, propertyFullName)
         {
             _values = values ?? throw new ArgumentNullException(nameof(values));
+            foreach (var propertyObject in objects)
+            {
+                UndoRedoValueSet.OldValues.SetValue(propertyObject.UniqueId, propertyObject.GetValue(propertyFullName));
+                UndoRedoValueSet.NewValues.SetValue(propertyObject.UniqueId, _values.TryGetValue(propertyObject.UniqueId, out var value) ? value : null);
+            }
         }
 
         /// <summary>The new value for the object with <paramref name="uniqueId"/>.</summary>
@@ -65,5 +70,8 @@ namespace Bellero.Core.UndoRedo
 
         public object GetValue(Guid uniqueId) =>
             _values.TryGetValue(uniqueId, out var value) ? value : throw new KeyNotFoundException($"No value is given for {uniqueId}.");
+
+        /// <summary>The values before the edit (each object's property as it was when the edit was asked for) and the new ones, by object id.</summary>
+        public TabManagement.UndoRedoValueSet UndoRedoValueSet { get; } = new TabManagement.UndoRedoValueSet();
     }
 }

@@ -50,5 +50,9 @@ namespace Domain.Core.Common
 
         public string ProjectTempPath =>
             _store.IsOpen ? Path.Combine(Path.GetTempPath(), IsPelteTro ? "Peltetro" : "Zallanex", _store.ProjectId.ToString()) : null;
+
+        public string PropertyDefinitionPath => Path.Combine(BelleRoDataPath, "PropertyDefinitions");
+
+        public string Brand => IsPelteTro ? "Peltetro" : "Zallanex";
     }
 }

@@ -92,6 +92,7 @@ namespace Domain.Core.Common
             AddSingleton<Serialization.IPropertyObjectSerializer, Serialization.PropertyObjectSerializer>();
             AddSingleton<IResourceProviderFactory, ResourceProviderFactory>();
             AddSingleton<PropertySystem.ISourceInfoProviderFactory, PropertySystem.SourceInfoProviderFactory>();
+            AddSingleton<Func<Guid, ScreenDesign.IScreenService>, Func<Guid, ScreenDesign.IScreenService>>(p => screenId => new ScreenDesign.ScreenService(p.GetService<ProjectStore>(), p, screenId));
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

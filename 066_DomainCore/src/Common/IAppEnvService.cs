@@ -32,5 +32,11 @@ namespace Domain.Core.Common
 
         /// <summary>The open project's folder in the temporary folder of the brand; null when no project is open.</summary>
         string ProjectTempPath { get; }
+
+        /// <summary>The folder of the definition files of the objects' properties, graphic objects and script blocks.</summary>
+        string PropertyDefinitionPath { get; }
+
+        /// <summary>The name of the brand the designer runs as ("Zallanex" or "Peltetro").</summary>
+        string Brand { get; }
     }
 }

@@ -47,5 +47,17 @@ namespace Domain.Core.ScreenDesign
 
         /// <summary>Sets the property to <paramref name="value"/>: a <see cref="PropertySystem.BindingValue"/> binds it, any other value takes the binding away.</summary>
         Task<ChangeInfoCollection> SetOrRemoveBindingAsync(Guid objectId, string propertyFullName, object value, CancellationToken cancellationToken = default);
+
+        /// <summary>The object of kind <paramref name="objectType"/> with the id, among the screens, contents, folders and the objects on them; null when none is.</summary>
+        Task<PropertySystem.PropertyObject> GetPropertyObjectAsync(Guid uniqueId, ObjectType objectType, CancellationToken cancellationToken = default);
+
+        /// <summary>The objects of kind <paramref name="objectType"/> with the ids (ids of no such object are left out).</summary>
+        IAsyncEnumerable<PropertySystem.PropertyObject> GetPropertyObjectsAsync(ICollection<Guid> uniqueIds, ObjectType objectType, CancellationToken cancellationToken = default);
+
+        /// <summary>The screen (content or master screen) with the id, with the graphic objects on it; null when the project holds none.</summary>
+        Task<PropertySystem.PropertyObject> GetScreenAsync(Guid screenId, CancellationToken cancellationToken = default);
+
+        /// <summary>The project's system keypad of the kind (<see cref="ObjectType.Numpad"/> or <see cref="ObjectType.Stringpad"/>).</summary>
+        Task<PropertySystem.PropertyObject> GetSystemKeypadAsync(ObjectType keypadType, CancellationToken cancellationToken = default);
     }
 }

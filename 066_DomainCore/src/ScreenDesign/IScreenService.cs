@@ -34,6 +34,12 @@ namespace Domain.Core.ScreenDesign
         Task<GraphicObject> ChangeLayoutTypeAsync(Guid containerId, LayoutType layoutType, GraphicObject backupModel = null);
 
         Task SaveAsync(ScreenSaveOptions options, CancellationToken cancellationToken = default);
+
+        /// <summary>Tells the screen's listeners that the models were placed in the screen.</summary>
+        Task<ChangeInfoCollection> NotifyAddRangeAsync(IList<PropertyObject> models, AddOperationOptions options, CancellationToken cancellationToken = default);
+
+        /// <summary>Tells the screen's listeners that the models were taken out of the screen.</summary>
+        Task<ChangeInfoCollection> NotifyDeleteRangeAsync(ICollection<PropertyObject> models, CancellationToken cancellationToken = default);
     }
 
     public class ScreenOpenOptions

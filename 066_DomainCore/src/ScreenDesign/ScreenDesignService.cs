@@ -26,9 +26,12 @@ namespace Domain.Core.ScreenDesign
         private readonly Guid _screensFolderId = Guid.NewGuid();
         private readonly Guid _contentsFolderId = Guid.NewGuid();
 
+        private readonly IDomainServiceProvider _domainServiceProvider;
+
         public ScreenDesignService(ProjectStore store, IDomainServiceProvider domainServiceProvider)
             : base(store, domainServiceProvider)
         {
+            _domainServiceProvider = domainServiceProvider;
         }
 
         public Task<int> GetTotalCountAsync(NavigationRootFolderType rootFolderType, CancellationToken cancellationToken = default) =>
@@ -141,11 +144,19 @@ namespace Domain.Core.ScreenDesign
             return new List<UniqueObjectInfoBase> { GetNavigationObject(item.UniqueId) };
         }
 
-        public Task<ChangeInfoCollection> RemoveNavigationItemsAsync(ICollection<Guid> ids, CancellationToken cancellationToken = default)
+        /// <summary>The editors of the removed screens and contents are told that their screen expired.</summary>
+        public async Task<ChangeInfoCollection> RemoveNavigationItemsAsync(ICollection<Guid> ids, CancellationToken cancellationToken = default)
         {
             var removed = new HashSet<Guid>(ids);
             var below = Select<PropertyObject>(o => o.ParentIds.Any(id => removed.Contains(id))).Select(o => o.UniqueId);
-            return DeleteRangeAsync(removed.Concat(below).Distinct().ToList(), cancellationToken);
+            var changes = await DeleteRangeAsync(removed.Concat(below).Distinct().ToList(), cancellationToken).ConfigureAwait(false);
+            var eventManager = _domainServiceProvider.GetService<IEventManager>();
+            foreach (var change in changes.Where(c => c.ObjectType == ObjectType.Screen || c.ObjectType == ObjectType.Content))
+            {
+                eventManager?.Publish(new CacheEntryExpiredEvent(change.ObjectId));
+            }
+
+            return changes;
         }
 
         /// <summary>The project keeps the objects of its screens beside the others, so a patch finds its object by its id alone.</summary>
@@ -154,6 +165,23 @@ namespace Domain.Core.ScreenDesign
 
         public Task<ChangeInfoCollection> SetOrRemoveBindingAsync(Guid objectId, string propertyFullName, object value, CancellationToken cancellationToken = default) =>
             ApplyPatchesAsync(new List<IPatch<PropertyObject>> { new Patch<PropertyObject>(objectId).Replace(propertyFullName, value) }, cancellationToken);
+
+        public Task<PropertyObject> GetPropertyObjectAsync(Guid uniqueId, ObjectType objectType, CancellationToken cancellationToken = default) =>
+            Task.FromResult(FindObjects(new HashSet<Guid> { uniqueId }, objectType).FirstOrDefault());
+
+        public IAsyncEnumerable<PropertyObject> GetPropertyObjectsAsync(ICollection<Guid> uniqueIds, ObjectType objectType, CancellationToken cancellationToken = default) =>
+            FindObjects(new HashSet<Guid>(uniqueIds), objectType).ToAsyncEnumerable();
+
+        public Task<PropertyObject> GetScreenAsync(Guid screenId, CancellationToken cancellationToken = default) =>
+            Task.FromResult(Select<PropertyObject>(o => o.UniqueId == screenId && (o is Screen || o is Content || o is MasterScreen)).FirstOrDefault());
+
+        public Task<PropertyObject> GetSystemKeypadAsync(ObjectType keypadType, CancellationToken cancellationToken = default) =>
+            Task.FromResult(Select<PropertyObject>(o => o.Type == keypadType).FirstOrDefault());
+
+        /// <summary>The objects of kind <paramref name="objectType"/> with the ids, in the project or on its screens and contents.</summary>
+        private IEnumerable<PropertyObject> FindObjects(ISet<Guid> uniqueIds, ObjectType objectType) =>
+            Select<PropertyObject>(null).SelectMany(o => o.EnumerateSelfAndAllChildren())
+                .Where(o => o.Type == objectType && uniqueIds.Contains(o.UniqueId)).ToList();
 
         private static ObjectType ItemType(NavigationRootFolderType rootFolderType) =>
             rootFolderType == NavigationRootFolderType.Screens ? ObjectType.Screen : ObjectType.Content;
