@@ -41,6 +41,13 @@ namespace Bellero.Core.Events
     /// <summary>Published when the colours of the project's colour set changed.</summary>
     public class ColorSetChangedEventArgs
     {
+        public ColorSetChangedEventArgs(string colorSetName)
+        {
+            ColorSetName = colorSetName;
+        }
+
+        /// <summary>The name of the colour set now selected.</summary>
+        public string ColorSetName { get; }
     }
 
     /// <summary>
