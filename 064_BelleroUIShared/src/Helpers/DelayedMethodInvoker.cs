@@ -40,5 +40,11 @@ namespace Bellero.UI.Shared.Helpers
 
             await await Dispatcher.InvokeAsync(method, _priority);
         }
+
+        /// <summary>Drops the call that waits for its delay, if any.</summary>
+        public void Cancel()
+        {
+            _generation++;
+        }
     }
 }

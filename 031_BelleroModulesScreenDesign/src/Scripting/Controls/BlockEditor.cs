@@ -1,9 +1,9 @@
 using BelleRo.ScreenDesigner.Core.Extensions;
 using Bellero.Core;
-using Bellero.Modules.ScreenDesign.Scripting.TextBlocks;
 using Bellero.Modules.ScreenDesign.Scripting.ViewModels;
 using Bellero.Shared.Extensions;
 using Bellero.ThemesShared.ExtensionMethods.DragDrop;
+using static BRASANO.MiviTia.Helpers.DragDropExtensions;
 using Bellero.UI.Shared.Helpers;
 using Domain.Core.Common;
 using System;
@@ -1091,6 +1091,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.Controls
             {
                 var candidates = targetParts.Where(targetPart => targetPart.BlockElement != source &&
                                                                   _dragHelper?.IsMovingItem(targetPart.BlockElement) != true)
+                                            .ToAsyncEnumerable()
                                             .SelectMany(targetPart => FindConnectionsBetweenParts(source,
                                                                                                   targetPart.BlockElement,
                                                                                                   sourcePart,
@@ -2590,9 +2591,11 @@ namespace Bellero.Modules.ScreenDesign.Scripting.Controls
                 // Handlers may cancel single entries; only uncancelled ones are recorded for undo.
                 var disconnected = connectionEventArgs.DisconnectionData
                                                       .Where(c => !c.Cancelled)
+                                                      .ToArray()
                                                       .ForEach(c => { DisconnectElements(c, dragActionData); });
                 var connected = connectionEventArgs.ConnectionData
                                                    .Where(c => !c.Cancelled)
+                                                   .ToArray()
                                                    .ForEach(c => { ConnectElements(c, dragActionData); });
 
                 return (connected, disconnected);

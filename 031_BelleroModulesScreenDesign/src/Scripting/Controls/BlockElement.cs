@@ -11,9 +11,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using Bellero.Modules.ScreenDesign.Scripting.Controls.Adorners;
-using Bellero.Modules.ScreenDesign.Scripting.Controls.Connections;
-using Bellero.Modules.ScreenDesign.Scripting.Controls.Shapes;
 using Bellero.Shared.Extensions;
 
 #pragma warning disable CA1062 // Args must be non-null

@@ -434,7 +434,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.Controls
 
 		private static bool AreClose(Size size1, Size size2)
 		{
-			return DoubleUtil.AreClose(size1.Width , size2.Width) && DoubleUtil.AreClose(size1.Height, size2.Height);
+			return DoubleUtil.AreEqual(size1.Width , size2.Width) && DoubleUtil.AreEqual(size1.Height, size2.Height);
 		}
 
 		private IEnumerable<BlockElementPresenter> EnumerateRootElementPresenters()
@@ -460,7 +460,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.Controls
 				return false;
 			}
 			
-			return itemViewModel.Definition.Type is Domain.Core.Common.ScriptBlockType.Trigger;
+			return itemViewModel.Definition.Type is Domain.Core.Scripting.ScriptBlockType.Trigger;
 		}
 
 		/// <summary>

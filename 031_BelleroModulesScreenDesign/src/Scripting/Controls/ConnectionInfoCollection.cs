@@ -15,7 +15,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.Controls
             return GetByPointIndex(pointIndex, partName) != null;
         }
 
-        public ConnectionInfo GetByPointIndex(int pointIndex, string partName)
+        public ConnectionInfo GetByPointIndex(int pointIndex, string partName = null)
         {
             // Returns the first connection on the point, or null when it has none.
             return this.FirstOrDefault(p => p.PointIndex == pointIndex && Utils.EqualOrEmpty(p.PartName, partName));

@@ -1,4 +1,5 @@
 using System.Windows;
+using Bellero.Modules.ScreenDesign.Scripting.Defaults;
 
 namespace Bellero.Modules.ScreenDesign.Scripting.Controls
 {

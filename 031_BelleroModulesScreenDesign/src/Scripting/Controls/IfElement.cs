@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using System.Windows;
+using Bellero.Modules.ScreenDesign.Scripting.Defaults;
 using Bellero.Shared.Extensions;
 
 namespace Bellero.Modules.ScreenDesign.Scripting.Controls

@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using Bellero.Modules.ScreenDesign.Scripting.Defaults;
 using System.Windows.Controls;
 
 namespace Bellero.Modules.ScreenDesign.Scripting.Controls

@@ -3,9 +3,9 @@ using System.Windows;
 using System.Windows.Data;
 
 using System.Windows.Media;
-using Bellero.Modules.ScreenDesign.Controls.MELDARIA.Models;
+using Bellero.Modules.ScreenDesign.Controls.TOA.Models;
 
-namespace Bellero.Modules.ScreenDesign.Controls.MELDARIA.Actions
+namespace Bellero.Modules.ScreenDesign.Controls.TOA.Actions
 {
     /// <summary>
     /// 四則演算を表すブロックコントロール
@@ -65,15 +65,15 @@ namespace Bellero.Modules.ScreenDesign.Controls.MELDARIA.Actions
         {
             int width = AssignmentOperator.baseWidth;
 
-            AddConnector(new Connector(ConnectAreaId.Top, isSource: false, initialPosition: new Point(20, 0)));
+            AddConnector(new Connector(ConnectAreaId.Top, isPlus: false, point: new Point(20, 0)));
 
-            AddConnector(new Connector(ConnectAreaId.Bottom, isSource: true, initialPosition: new Point(20, 40)));
+            AddConnector(new Connector(ConnectAreaId.Bottom, isPlus: true, point: new Point(20, 40)));
 
             // The validator applies only to this connector. The LeftParameter connector has none.
-            AddConnector(new Connector(ConnectAreaId.Parameter, isSource: false, initialPosition: new Point(176, 20), validator: BlockValidator.OnlyVariableValidator));
+            AddConnector(new Connector(ConnectAreaId.Parameter, isPlus: false, point: new Point(176, 20), func: BlockValidator.OnlyVariableValidator));
 
             // Starts at the right edge (400, 20) and is moved to (Width, 20) after a resize.
-            AddConnector(new Connector(ConnectAreaId.LeftParameter, isSource: false, initialPosition: new Point(width, 20)));
+            AddConnector(new Connector(ConnectAreaId.LeftParameter, isPlus: false, point: new Point(width, 20)));
 
             Width = AssignmentOperator.baseWidth; Height = 40;
 

@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 
-using Bellero.Modules.ScreenDesign.Controls.MELDARIA.Models;
+using Bellero.Modules.ScreenDesign.Controls.TOA.Models;
 
 
-namespace Bellero.Modules.ScreenDesign.Controls.MELDARIA.Actions
+namespace Bellero.Modules.ScreenDesign.Controls.TOA.Actions
 {
     /// <summary>
     /// Recipeを表すブロックコントロール
@@ -50,7 +50,7 @@ namespace Bellero.Modules.ScreenDesign.Controls.MELDARIA.Actions
         public RecipeControl()
         {
             // The source connector sits on the left edge at half the 40 height.
-            AddConnector(new Connector(ConnectAreaId.Parameter, isSource: true, initialPosition: new Point(0, 20)));
+            AddConnector(new Connector(ConnectAreaId.Parameter, isPlus: true, point: new Point(0, 20)));
 
             // Keep in step with CalcWidth and CalcHeight, which return the same 160 x 40.
             Width = 160; Height = 40;

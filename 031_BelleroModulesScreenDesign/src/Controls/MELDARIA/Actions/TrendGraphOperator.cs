@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Media;
-using Bellero.Modules.ScreenDesign.Controls.MELDARIA.Models;
+using Bellero.Modules.ScreenDesign.Controls.TOA.Models;
 
-namespace Bellero.Modules.ScreenDesign.Controls.MELDARIA.Actions
+namespace Bellero.Modules.ScreenDesign.Controls.TOA.Actions
 {
     /// <summary>
     /// 傾向演算を表すブロックコントロール
@@ -53,10 +53,10 @@ namespace Bellero.Modules.ScreenDesign.Controls.MELDARIA.Actions
         /// </summary>
         public TrendGraphOperator()
         {
-            AddConnector(new Connector(ConnectAreaId.Top, isSource: false, initialPosition: new Point(20, 0)));
+            AddConnector(new Connector(ConnectAreaId.Top, isPlus: false, point: new Point(20, 0)));
 
             // Source at the bottom, target at the top (20, 0), so blocks chain vertically.
-            AddConnector(new Connector(ConnectAreaId.Bottom, isSource: true, initialPosition: new Point(20, 40)));
+            AddConnector(new Connector(ConnectAreaId.Bottom, isPlus: true, point: new Point(20, 40)));
 
             Fill = BackgroundBrush;
 

@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
-using Bellero.Modules.ScreenDesign.Controls.MELDARIA.Models;
-using Bellero.Modules.ScreenDesign.Framework.ViewModels;
+using Bellero.Modules.ScreenDesign.Controls.TOA.Models;
 
-namespace Bellero.Modules.ScreenDesign.Controls.MELDARIA.Actions
+namespace Bellero.Modules.ScreenDesign.Controls.TOA.Actions
 {
     /// <summary>
     /// 変数を表すブロックコントロール
@@ -70,7 +69,7 @@ namespace Bellero.Modules.ScreenDesign.Controls.MELDARIA.Actions
         {
             // This source connector sits on the left edge at half the 40 height, so it can plug
             // into a Parameter target such as AssignmentOperator's.
-            AddConnector(new Connector(ConnectAreaId.Parameter, isSource: true, initialPosition: new Point(0, 20)));
+            AddConnector(new Connector(ConnectAreaId.Parameter, isPlus: true, point: new Point(0, 20)));
 
             // Keep in step with CalcWidth and CalcHeight.
             Width = Variable.baseWidth; Height = 40;
