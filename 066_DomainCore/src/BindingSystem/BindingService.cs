@@ -81,5 +81,29 @@ namespace Domain.Core.BindingSystem
 
         private IList<BindingSource> GetSources(BindingType bindingType, string bindingText) =>
             _bindingTextParser.TryParseBindingText(bindingType, bindingText).BindingSources;
+
+        public Task<ChangeInfoCollection> SetBindingAsync(BindingInfo bindingInfo, System.Threading.CancellationToken cancellationToken = default)
+        {
+            if (string.IsNullOrWhiteSpace(bindingInfo?.BindingText))
+            {
+                throw new BindingException("A binding needs a text.");
+            }
+
+            var value = new BindingValue(bindingInfo.Type, bindingInfo.BindingText, bindingInfo.Mode);
+            return ChangeBinding(bindingInfo.TargetId, bindingInfo.TargetPropertyFullName, value);
+        }
+
+        public Task<ChangeInfoCollection> RemoveBindingAsync(Guid objectId, string propertyFullName, System.Threading.CancellationToken cancellationToken = default) =>
+            ChangeBinding(objectId, propertyFullName, null);
+
+        /// <summary>Sets the property of the object (in the project or on one of its screens) to <paramref name="value"/>.</summary>
+        private Task<ChangeInfoCollection> ChangeBinding(Guid objectId, string propertyFullName, BindingValue value) =>
+            Change(new[] { objectId }, ChangeType.Update, (objects, id) =>
+            {
+                var target = objects.SelectMany(o => o.EnumerateSelfAndAllChildren()).FirstOrDefault(o => o.UniqueId == id)
+                    ?? throw new BindingException($"The project holds no object {id}.");
+                target.SetValue(propertyFullName, value);
+                return target;
+            }, id => new[] { propertyFullName });
     }
 }

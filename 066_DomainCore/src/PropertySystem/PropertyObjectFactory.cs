@@ -60,6 +60,7 @@ namespace Domain.Core.PropertySystem
         private static readonly Dictionary<string, Func<GraphicObject>> GraphicObjectCreators = new Dictionary<string, Func<GraphicObject>>(StringComparer.Ordinal)
         {
             [nameof(AlarmSummary)] = () => new AlarmSummary(),
+            [nameof(ContentDisplay)] = () => new ContentDisplay(),
         };
 
         private static readonly MethodInfo MemberwiseCloneMethod = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);

@@ -48,6 +48,13 @@ namespace Domain.Core.ScreenDesign
         public object AlarmGroups { get; set; }
     }
 
+    /// <summary>The content display object: it shows the content whose number <see cref="ScreenId"/> holds.</summary>
+    public class ContentDisplay : GraphicObject
+    {
+        /// <summary>The number of the content shown, or a binding to it.</summary>
+        public object ScreenId { get; set; }
+    }
+
     /// <summary>A screen of the panel; its graphic objects are its <see cref="PropertyObject.Children"/>.</summary>
     public class Screen : PropertyObject
     {

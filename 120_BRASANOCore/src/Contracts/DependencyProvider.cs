@@ -25,5 +25,10 @@ namespace BRASANO.Core.Contracts
                 RequestInvalidate?.Invoke(null, EventArgs.Empty);
             }
         }
+
+        /// <summary>Where the content displays on the screens take the content they show.</summary>
+        public static IContentElementLoader ContentElementLoader { get; private set; }
+
+        public static void SetContentElementLoader(IContentElementLoader contentElementLoader) => ContentElementLoader = contentElementLoader;
     }
 }

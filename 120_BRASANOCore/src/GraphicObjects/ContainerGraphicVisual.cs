@@ -1,4 +1,5 @@
 using System.Collections.Specialized;
+using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using BelleRo.ScreenDesigner.Core.Contracts;
@@ -15,7 +16,7 @@ namespace BRASANO.Core.GraphicObjects
         public ContainerGraphicVisual(GraphicObject model)
             : base(model)
         {
-            Children = new ElementCollection(this);
+            Children = new GraphicVisualChildren(this);
             Children.CollectionChanged += OnChildrenChanged;
         }
 
@@ -39,6 +40,11 @@ namespace BRASANO.Core.GraphicObjects
 
         private void OnChildrenChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            if (((IContainerGraphicVisualChildren)Children).EnableModelChildrenSync)
+            {
+                SyncModelChildren(e);
+            }
+
             foreach (IElement element in e.OldItems ?? new IElement[0])
             {
                 RemoveVisualChild(element.ToVisual());
@@ -52,6 +58,36 @@ namespace BRASANO.Core.GraphicObjects
                 }
             }
             InvalidateMeasure();
+        }
+
+        /// <summary>Puts the models of the child visuals among the model's children, in the visuals' order.</summary>
+        private void SyncModelChildren(NotifyCollectionChangedEventArgs e)
+        {
+            if (e.Action == NotifyCollectionChangedAction.Reset)
+            {
+                foreach (var child in Model.Children)
+                {
+                    child.Parent = null;
+                }
+
+                Model.Children.Clear();
+            }
+
+            foreach (var child in (e.OldItems ?? new object[0]).OfType<GraphicVisualBase>())
+            {
+                if (e.Action != NotifyCollectionChangedAction.Move && Model.Children.Remove(child.Model))
+                {
+                    child.Model.Parent = null;
+                }
+            }
+
+            foreach (var child in (e.NewItems ?? new object[0]).OfType<GraphicVisualBase>())
+            {
+                Model.Children.Remove(child.Model);
+                child.Model.Parent = Model;
+                var index = Children.IndexOf(child);
+                Model.Children.Insert(System.Math.Min(System.Math.Max(index, 0), Model.Children.Count), child.Model);
+            }
         }
     }
 }

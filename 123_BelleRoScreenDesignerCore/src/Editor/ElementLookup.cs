@@ -45,6 +45,20 @@ namespace BelleRo.ScreenDesigner.Core.Editor
             }
         }
 
+        /// <summary>The content displays of the canvas (the elements of the tool "ContentDisplay"), at any depth.</summary>
+        public IList<IElement> GetContentDisplays()
+        {
+            var contentDisplays = new List<IElement>();
+            foreach (var element in Enumerate())
+            {
+                if (element.GetValue("SubType") as string == "ContentDisplay")
+                {
+                    contentDisplays.Add(element);
+                }
+            }
+            return contentDisplays;
+        }
+
         /// <summary>Every element of the canvas, containers before their children.</summary>
         internal IEnumerable<IElement> Enumerate()
         {
