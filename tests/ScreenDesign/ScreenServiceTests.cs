@@ -1,0 +1,59 @@
+namespace Bellero.Tests.ScreenDesign
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Threading.Tasks;
+    using Bellero.Core;
+    using Bellero.Tests.DomainLayer;
+    using Bellero.UI.Shared.Common;
+    using global::Domain.Core;
+    using global::Domain.Core.Common;
+    using global::Domain.Core.PropertySystem;
+    using global::Domain.Core.ScreenDesign;
+    using Xunit;
+
+    /// <summary>The screen editor changes a screen's objects through the service of that screen, which the domain hands out per screen.</summary>
+    [Collection("UIServiceProvider")]
+    public class ScreenServiceTests
+    {
+        [Fact]
+        public async Task AMovedObjectIsPutBackFromItsBackup()
+        {
+            var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
+            var factory = provider.Resolve<IServiceClientFactory>();
+            var store = DomainServicesTests.OpenProject(provider);
+            var screenInfo = (await factory.GetInstance<IScreenDesignService>(store).AddNavigationScreenItemAsync(ObjectType.Screen, LayoutType.Canvas, 1, 1, null))[0];
+            var screenService = factory.GetInstance<IScreenService>(store, screenInfo.UniqueId);
+
+            var screen = await screenService.GetScreenAsync();
+            var lamp = new GraphicObject { UniqueId = Guid.NewGuid(), SubType = "Lamp", Location = new PositionProperty { Left = 10, Top = 20 } };
+            screen.Children.Add(lamp);
+            await screenService.NotifyAddRangeAsync(new PropertyObject[] { lamp }, null);
+            var backup = new GraphicObject { UniqueId = lamp.UniqueId, Location = new PositionProperty { Left = 10, Top = 20 } };
+
+            await screenService.ApplyPatchesAsync(new List<IPatch<PropertyObject>> { new Patch<PropertyObject>(lamp.UniqueId).Replace("Location.Left", 50) });
+            Assert.Equal(50, (await screenService.GetPropertyObjectsAsync(new[] { lamp.UniqueId }))[lamp.UniqueId].GetValue("Location.Left"));
+
+            await screenService.RestoreBackupAsync(new PropertyObject[] { backup }, new[] { lamp.UniqueId }, new[] { "Location.Left" });
+            Assert.Equal(10, lamp.Location.Left);
+        }
+
+        [Fact]
+        public async Task TheEditorOfARemovedScreenIsToldItsScreenExpired()
+        {
+            var events = new EventManagerImpl(new Prism.Events.EventAggregator());
+            var provider = DomainServicesTests.StartDesigner(events);
+            var factory = provider.Resolve<IServiceClientFactory>();
+            var store = DomainServicesTests.OpenProject(provider);
+            var designService = factory.GetInstance<IScreenDesignService>(store);
+            var screenId = (await designService.AddNavigationScreenItemAsync(ObjectType.Screen, LayoutType.Canvas, 1, 1, null))[0].UniqueId;
+            var expired = new List<object>();
+            events.Subscribe<CacheEntryExpiredEvent>(e => expired.Add(e.Key));
+
+            await designService.RemoveNavigationItemsAsync(new[] { screenId });
+
+            Assert.Equal(new object[] { screenId }, expired);
+            await Assert.ThrowsAsync<ObjectNotFoundException>(() => factory.GetInstance<IScreenService>(store, screenId).GetScreenAsync());
+        }
+    }
+}
