@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
-using Bellero.Modules.ScreenDesign.Commands.Models;
 using Bellero.Modules.ScreenDesign.Interfaces;
 using Bellero.Modules.ScreenDesign.Services;
 using Bellero.Modules.ScreenDesign.ViewModels;

@@ -2,12 +2,11 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.Modules.ScreenDesign.Interfaces;
 using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Events;
-using Bellero.Infrastructure.ResourceReferenceDictionary;
 using Bellero.SharedInterfaces.Defines;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.PubSubEvents;
-using BRASANO.BRASANOCore.Interfaces;
-using BRASANO.BRASANOCore.Interfaces.ViewModels;
+using BRASANO.MiviTia.Interfaces;
+using BRASANO.MiviTia.Interfaces.ViewModels;
 using System;
 using System.Linq;
 using System.Windows;
@@ -54,7 +53,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 			
 			// Created before SetBelleroBehaviorScript below, which depends on the model being
 			// set.
-			this.model = ModelFactory.CreateModel(Name, ModelType.CompoundObject);
+			this.model = ModelFactory.CreateModel(Name, ModelType.Compound);
 			// A content that is not an IGraphicObjectViewModel leaves Contents null, and Arrange,
 			// Draw and GetVisual then do nothing.
 			Contents = content as IGraphicObjectViewModel;            
@@ -191,7 +190,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 		{
 			// A new model is created on every add so each placed object is independent of this
 			// item's preview model and of earlier placements.
-			IPropertyObject model = ModelFactory.CreateModel(Name, ModelType.CompoundObject);
+			IPropertyObject model = ModelFactory.CreateModel(Name, ModelType.Compound);
 			EventAggregator.GetEvent<RequestToCreateObjectEvent>().Publish(model);
 		}
     }
