@@ -3,8 +3,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
     using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
     using Bellero.Infrastructure.Interfaces.TOA;
     using Microsoft.Practices.Prism.Mvvm;
-    using BRASANO.BRASANOCore.GraphicsDrawing;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.GraphicsDrawing;
+    using BRASANO.MiviTia.Interfaces.Internal;
     using System;
     using System.Collections;
     using static System.FormattableString;
@@ -166,7 +166,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                     return true;
                 }
 
-                parent.RemoveChild(index);
+                parent.RemoveChild(parent.Children[index]);
                 if (parent.Children.Count == 0)
                 {
                     // A top-level group left with no children is removed as well.
@@ -179,7 +179,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             }
             else
             {
-                parent.RemoveChild(index);
+                parent.RemoveChild(parent.Children[index]);
             }
 
             ModelNode.CloneAllNodes(newModel);

@@ -9,8 +9,8 @@ using System.Windows;
 using System.Windows.Input;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
-using BRASANO.BRASANOCore.GraphicsDrawing;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.GraphicsDrawing;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.CommonControls.Interfaces;
 using Bellero.DomainLayer;
 using Bellero.DomainLayer.Helpers.ScreenDesign;
@@ -203,7 +203,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                     {
                         CopyProjectInformation data =
                             dataObj.GetClipboardData(typeof(ICopyProjectInformation)) as CopyProjectInformation;
-                        if (data?.CopiedModelType == CopyModelType.LogicBlock)
+                        if (data?.CopiedModelType == CopyModelType.Block)
                         {
                             return true;
                         }
@@ -381,7 +381,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             }
 
             CopyInformation transferContainer = new CopyInformation { CopyPasteAction = CopyPasteActionType.Copy };
-            transferContainer.CopyProjectDetail.CopiedModelType = CopyModelType.LogicBlock;
+            transferContainer.CopyProjectDetail.CopiedModelType = CopyModelType.Block;
             // The copied chain is saved by the serializer into a dictionary, so it can be pasted
             // into another screen or application.
             transferContainer.CopyProjectDetail.CanPasteAcrossApplication = true;

@@ -58,7 +58,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             domainServiceProvider.GetService<IEventManager>().Subscribe<ObjectModifiedEventArgs>(OnObjectsModified);
         }
 
-        protected override IEnumerable<(string Key, ToolChestElementBase Value)> EnumerateItemsCategorized()
+        protected override IEnumerable<(string categoryName, ToolChestElementBase item)> EnumerateItemsCategorized()
         {
             string directory = Path.Combine(_appEnvService.PropertyDefinitionPath, ScriptDefinitionsDirectoryName);
             // A missing definitions folder is treated as an installation error rather than an

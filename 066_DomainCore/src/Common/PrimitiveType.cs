@@ -17,7 +17,14 @@ namespace Domain.Core.Common
         Real32,
         Real64,
         Decimal,
-        Date
+        Date,
+        Boolean,
+        /// <summary>A duration in milliseconds.</summary>
+        Time,
+        TimeOfDay,
+        DateTime,
+        /// <summary>A point in time as a 64-bit number.</summary>
+        Timestamp
     }
 
     public static class PrimitiveTypeExtensions

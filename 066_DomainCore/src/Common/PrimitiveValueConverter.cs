@@ -120,7 +120,12 @@ namespace Domain.Core.Common
             [PrimitiveType.Real32] = typeof(float),
             [PrimitiveType.Real64] = typeof(double),
             [PrimitiveType.Decimal] = typeof(decimal),
-            [PrimitiveType.Date] = typeof(DateTime)
+            [PrimitiveType.Date] = typeof(DateTime),
+            [PrimitiveType.Boolean] = typeof(bool),
+            [PrimitiveType.Time] = typeof(long),
+            [PrimitiveType.TimeOfDay] = typeof(DateTime),
+            [PrimitiveType.DateTime] = typeof(DateTime),
+            [PrimitiveType.Timestamp] = typeof(long)
         };
 
         /// <summary>A time as whole milliseconds: a number is taken as milliseconds, a time span or its text ("01:02:03.500") converted; null when it is neither.</summary>

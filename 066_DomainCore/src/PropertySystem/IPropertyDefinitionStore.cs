@@ -33,6 +33,12 @@ namespace Domain.Core.PropertySystem
             child.Parent = this;
             _children.Add(child);
         }
+
+        /// <summary>The name of the property's value type: a primitive type, an enum's name or a kind such as "ScriptBlock".</summary>
+        public string PropertyType { get; set; }
+
+        /// <summary>The key of the editor that shows the property; empty for the editor of its type.</summary>
+        public string PresentationType { get; set; }
     }
 
     /// <summary>The property definitions of the kinds of objects of a store.</summary>

@@ -77,6 +77,9 @@ namespace Domain.Core.Scripting
 
         /// <summary>What the block offers in the text script editor's tool chest.</summary>
         public SupportedSnippetCollection SupportedSnippets { get; set; } = new SupportedSnippetCollection();
+
+        /// <summary>The key of the template that draws blocks of this kind; empty for the template of its kind.</summary>
+        public string PresentationType { get; set; }
     }
 
     /// <summary>How the block editor shows one property of a block.</summary>

@@ -28,11 +28,11 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
         private static readonly Dictionary<string, (PrimitiveType, object, object)> TypeMap =
             new Dictionary<string, (PrimitiveType, object, object)>
             {
-                {"Bool", (PrimitiveType.Bool, null, null)},
+                {"Bool", (PrimitiveType.Boolean, null, null)},
                 {"String", (PrimitiveType.String, null, null)},
 
                 {"Int", (PrimitiveType.Int64, (long)int.MinValue, (long)uint.MaxValue)},
-                {"Float", (PrimitiveType.Double, double.MinValue, double.MaxValue)},
+                {"Float", (PrimitiveType.Real64, double.MinValue, double.MaxValue)},
                 {"Time", (PrimitiveType.Time, (long)int.MinValue, (long)int.MaxValue)},
                 {"Date", (PrimitiveType.Date, MinDate, MaxDate)},
                 {"TimeOfDay", (PrimitiveType.TimeOfDay, TimeOfDayMin, TimeOfDayMax)},

@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using Bellero.Core.ValidationSystem;
 using Bellero.Modules.ScreenDesign.Helpers;
 using Bellero.Modules.ScreenDesign.TextScripting.ViewModels;
 using Domain.Core.BindingSystem;
@@ -22,17 +21,13 @@ using Point = System.Windows.Point;
 using Bellero.Core;
 using Bellero.Core.Annotations;
 using Bellero.Core.ApplicationServices;
-using Bellero.Core.AppConfiguration;
-using Bellero.Core.Configuration;
 using Bellero.Core.CutCopyPaste;
 using Bellero.Core.Events;
 using Bellero.Core.ExplorerManagement;
 using Bellero.Core.Localization;
-using Bellero.Core.Navigation;
 using Bellero.Core.TabManagement;
 using Bellero.Core.UndoRedo;
 using Bellero.Core.ViewManagement;
-using Bellero.Modules.ScreenDesign.Controls.Services;
 using Bellero.Modules.ScreenDesign.Scripting.Controls;
 using Bellero.Modules.ScreenDesign.Scripting.Views;
 using Bellero.Modules.ScreenDesign.ViewModels;
@@ -247,7 +242,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
                 return;
             }
 
-            if (!objectModifiedEventArgs.ObjectTypes.Contains(ObjectType.ScriptBlock))
+            if (!objectModifiedEventArgs.ObjectTypes.Contains(ObjectType.Block))
             {
                 return;
             }
@@ -255,7 +250,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
             IReadOnlyCollection<ChangeInfo> updateChanges = objectModifiedEventArgs.ChangeInfo.GetChanges(ChangeType.Update);
             if (updateChanges != null)
             {
-                await updateChanges.Where(c => c.ObjectType == ObjectType.ScriptBlock)
+                await updateChanges.Where(c => c.ObjectType == ObjectType.Block)
                                    .ForEachAsync(RefreshObject)
                                    .ConfigureAwait(true);
             }
@@ -739,7 +734,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
         /// </summary>
         public override bool CanPaste(ClipboardInfo clipboardInfo)
         {
-            return clipboardInfo?.ClipboardData?.ObjectType == ObjectType.ScriptBlock &&
+            return clipboardInfo?.ClipboardData?.ObjectType == ObjectType.Block &&
                    (clipboardInfo.ClipboardData.Metadata == null || !clipboardInfo.ClipboardData.Metadata.ContainsKey(TextScriptEditorViewModel.TextScript));
         }
 
@@ -1207,7 +1202,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
         protected override Task<IList<PropertyObject>> GetPropertyObjectsOverrideAsync(IList<ObjectInfo> objectInfo, CancellationToken cancellationToken)
         {
             return objectInfo != null && objectInfo.Count > 0 && _sections?.Count > 0
-                           ? Task.FromResult((IList<PropertyObject>)objectInfo.Where(o => o.Type == ObjectType.ScriptBlock).Select(o => _sections.TryGetObject(o.UniqueId)).ToList())
+                           ? Task.FromResult((IList<PropertyObject>)objectInfo.Where(o => o.Type == ObjectType.Block).Select(o => _sections.TryGetObject(o.UniqueId)).ToList())
                            : Task.FromResult((IList<PropertyObject>)Array.Empty<PropertyObject>());
         }
 
@@ -1219,7 +1214,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
             }
 
             return objectModifiedEventArgs.ScreenUniqueId == ScreenUniqueId &&
-                   objectModifiedEventArgs.ObjectTypes.Contains(ObjectType.ScriptBlock);
+                   objectModifiedEventArgs.ObjectTypes.Contains(ObjectType.Block);
         }
 
         public Task<bool> SetCommentAsync(ScriptBlock block, string comment)

@@ -82,9 +82,9 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
         {
             switch (Type)
             {
-                case PrimitiveType.SByte:
+                case PrimitiveType.Int8:
                     return sbyte.MinValue;
-                case PrimitiveType.Byte:
+                case PrimitiveType.UInt8:
                     return byte.MinValue;
                 case PrimitiveType.Int16:
                     return short.MinValue;
@@ -98,9 +98,9 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
                     return uint.MinValue;
                 case PrimitiveType.UInt64:
                     return ulong.MinValue;
-                case PrimitiveType.Float:
+                case PrimitiveType.Real32:
                     return float.MinValue;
-                case PrimitiveType.Double:
+                case PrimitiveType.Real64:
                     return double.MinValue;
                 case PrimitiveType.Decimal:
                     return decimal.MinValue;
@@ -115,9 +115,9 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
         {
             switch (Type)
             {
-                case PrimitiveType.SByte:
+                case PrimitiveType.Int8:
                     return sbyte.MaxValue;
-                case PrimitiveType.Byte:
+                case PrimitiveType.UInt8:
                     return byte.MaxValue;
                 case PrimitiveType.Int16:
                     return short.MaxValue;
@@ -131,9 +131,9 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
                     return uint.MaxValue;
                 case PrimitiveType.UInt64:
                     return ulong.MaxValue;
-                case PrimitiveType.Float:
+                case PrimitiveType.Real32:
                     return float.MaxValue;
-                case PrimitiveType.Double:
+                case PrimitiveType.Real64:
                     return double.MaxValue;
                 case PrimitiveType.Decimal:
                     return decimal.MaxValue;

@@ -7,19 +7,15 @@ using System.Threading.Tasks;
 using Bellero.Core;
 using Bellero.Core.Events;
 using Bellero.Core.UndoRedo;
-using Bellero.Modules.ScreenDesign.Common;
 using Bellero.Modules.ScreenDesign.Helpers;
 using Bellero.Modules.ScreenDesign.ViewModels;
-using Bellero.Modules.ScreenDesign.ViewModels.ScriptBlockProperties;
 using Bellero.Shared.Extensions;
 using Domain.Core.BindingSystem;
 using Domain.Core.Common;
-using Domain.Core.Common.PropertySystem.ObjectPropertyAccessors;
 using Domain.Core.PropertySystem;
 using Domain.Core.ScreenDesign;
 using Domain.Core.Scripting;
 using Domain.Core.ValidationSystem;
-using Domain.Core.ValidationSystem.Messages;
 using Prism.Events;
 
 namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels

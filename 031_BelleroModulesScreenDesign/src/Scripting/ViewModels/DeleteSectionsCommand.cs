@@ -194,7 +194,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
                 new SectionIdentifier(_sectionIndexes.First(), _screenId));
         }
 
-        protected override ObjectType ObjectType => ObjectType.Section;
+        protected override ObjectType ObjectType => ObjectType.BlockSection;
 
         protected override void InternalCleanUp()
         {

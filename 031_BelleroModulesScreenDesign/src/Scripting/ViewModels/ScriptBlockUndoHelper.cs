@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Bellero.Shared.Extensions;
 using Domain.Core.Scripting;
-using LinqExtensions = Bellero.Shared.Extensions.LinqExtensions;
 
 namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
 {

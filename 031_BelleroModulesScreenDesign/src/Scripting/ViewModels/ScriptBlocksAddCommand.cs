@@ -34,6 +34,6 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
         /// <summary>
         /// Gets the type of the object.
         /// </summary>
-        protected override ObjectType ObjectType => ObjectType.ScriptBlock;
+        protected override ObjectType ObjectType => ObjectType.Block;
     }
 }

@@ -123,7 +123,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
         /// <summary>
         /// Gets the type of the object.
         /// </summary>
-        protected override ObjectType ObjectType => ObjectType.ScriptBlock;
+        protected override ObjectType ObjectType => ObjectType.Block;
 
         private (ILocalVariableService, IVariableService) GetVariableServices()
         {

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 
 using Bellero.Core;
 using Bellero.Core.Localization;
-using Bellero.Core.Mvvm;
 using Bellero.Core.UndoRedo;
 using Bellero.Modules.ScreenDesign.Helpers;
 using Bellero.Modules.ScreenDesign.Scripting.Controls;
@@ -55,7 +54,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
 
         protected override Domain.Core.Common.ObjectType ObjectType
         {
-            get { return Domain.Core.Common.ObjectType.ScreenElement; }
+            get { return Domain.Core.Common.ObjectType.GraphicObject; }
         }
 
         protected override async Task<bool> RedoOverrideAsync(CancellationToken cancellationToken = default)

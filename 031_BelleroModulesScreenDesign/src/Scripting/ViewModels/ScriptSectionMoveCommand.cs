@@ -6,10 +6,9 @@ using Bellero.Core;
 using Bellero.Core.Events;
 using Bellero.Core.Localization;
 using Bellero.Core.UndoRedo;
-using Bellero.Modules.ScreenDesign.Common;
 using Bellero.Modules.ScreenDesign.Helpers;
 using Bellero.Modules.ScreenDesign.ViewModels;
-using static Bellero.Modules.ScreenDesign.Common.ConfigConstants.Localization.Messages;
+using static Bellero.ScreenDesign.Localization.LocalizedStrings;
 
 namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
 {

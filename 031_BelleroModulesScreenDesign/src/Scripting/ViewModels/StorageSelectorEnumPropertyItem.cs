@@ -1,5 +1,4 @@
 using Bellero.Core;
-using Bellero.Modules.ScreenDesign.ViewModels.ScriptBlockProperties;
 using Bellero.Shared.Extensions;
 using Bellero.UI.Shared.Common;
 using Domain.Core.Common;

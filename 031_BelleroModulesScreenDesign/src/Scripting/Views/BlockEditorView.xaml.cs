@@ -4,7 +4,6 @@ using System.Windows.Input;
 using Bellero.Core.Controls;
 using Bellero.Modules.ScreenDesign.Scripting.Controls;
 using Bellero.Modules.ScreenDesign.Scripting.ViewModels;
-using Bellero.UI.Shared.PropertyInspector.ViewModels;
 using JaldeMex.BrandIdentity.Controls;
 
 namespace Bellero.Modules.ScreenDesign.Scripting.Views

@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using Bellero.Core.PropertyInspector;
 using Bellero.Modules.ScreenDesign.Scripting.ViewModels;
 using Bellero.UI.Shared.Helpers;
+using Bellero.Shared.Extensions;
 using Caliburn.Micro;
 using Domain.Core.Common;
 
@@ -71,15 +72,15 @@ namespace Bellero.Modules.ScreenDesign.Scripting.Views
             _defaultTemplateMap[PrimitiveType.Boolean] = textEditors.BooleanEditor;
             // Several primitive types share one editor. For example SByte, Short and Integer all
             // map to IntegerEditor.
-            _defaultTemplateMap[PrimitiveType.SByte] = _defaultTemplateMap[PrimitiveType.Short] = _defaultTemplateMap[PrimitiveType.Integer] = textEditors.IntegerEditor;
-            _defaultTemplateMap[PrimitiveType.Long] = _defaultTemplateMap[PrimitiveType.Timestamp] = textEditors.LongEditor;
-            _defaultTemplateMap[PrimitiveType.Byte] = _defaultTemplateMap[PrimitiveType.UShort] = _defaultTemplateMap[PrimitiveType.UInteger] = textEditors.UIntegerEditor;
-            _defaultTemplateMap[PrimitiveType.ULong] = textEditors.UInteger64Editor;
-            _defaultTemplateMap[PrimitiveType.Float] = _defaultTemplateMap[PrimitiveType.Double] = textEditors.DoubleEditor;
+            _defaultTemplateMap[PrimitiveType.Int8] = _defaultTemplateMap[PrimitiveType.Int16] = _defaultTemplateMap[PrimitiveType.Int32] = textEditors.IntegerEditor;
+            _defaultTemplateMap[PrimitiveType.Int64] = _defaultTemplateMap[PrimitiveType.Timestamp] = textEditors.LongEditor;
+            _defaultTemplateMap[PrimitiveType.UInt8] = _defaultTemplateMap[PrimitiveType.UInt16] = _defaultTemplateMap[PrimitiveType.UInt32] = textEditors.UIntegerEditor;
+            _defaultTemplateMap[PrimitiveType.UInt64] = textEditors.UInteger64Editor;
+            _defaultTemplateMap[PrimitiveType.Real32] = _defaultTemplateMap[PrimitiveType.Real64] = textEditors.DoubleEditor;
             _defaultTemplateMap[PrimitiveType.Decimal] = textEditors.DecimalEditor;
             _defaultTemplateMap[PrimitiveType.Date] = textEditors.DateEditor;
             _defaultTemplateMap[PrimitiveType.DateTime] = textEditors.DateTimeEditor;
-            _defaultTemplateMap[PrimitiveType.TimeSpan] = textEditors.TimeSpanEditor;
+            _defaultTemplateMap[PrimitiveType.Time] = textEditors.TimeSpanEditor;
             _defaultTemplateMap[PrimitiveType.String] = textEditors.StringEditor;
         }
 

@@ -92,14 +92,14 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
         }
 
         /// <inheritdoc />
-        protected override async Task<(bool Success, IList<IElement> Elements)> PerformUndo(
+        protected override async Task<(bool, IList<IElement>)> PerformUndo(
             ScreenEditorContext editorContext)
         {
             return await PerformUndoRedo(_undoRedoDataSet, true, editorContext);
         }
 
         /// <inheritdoc />
-        protected override async Task<(bool Success, IList<IElement> Elements)> PerformRedo(
+        protected override async Task<(bool, IList<IElement>)> PerformRedo(
             ScreenEditorContext editorContext)
         {
             return await PerformUndoRedo(_undoRedoDataSet, false, editorContext);
@@ -178,7 +178,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
         {
             get
             {
-                return ObjectType.Element;
+                return ObjectType.GraphicObject;
             }
         }
         /// <summary>

@@ -25,9 +25,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             LocalizationTextProvider.Default.GetLocalizedText("Bellero.ScreenDesign.Localization",
                 "CMB_UNDOSTACK_GROUPOBJECTS");
 
-        protected override ObjectType ObjectType => ObjectType.GroupObject;
+        protected override ObjectType ObjectType => ObjectType.GraphicObject;
 
-        protected override Task<(bool Success, IList<IElement> data)> PerformUndo(
+        protected override Task<(bool, IList<IElement>)> PerformUndo(
             [NotNull] ScreenEditorContext editorContext)
         {
             if (editorContext is null)
@@ -36,7 +36,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             return UnGroupFromUndoData(editorContext.ScreenCanvas);
         }
 
-        protected override Task<(bool Success, IList<IElement> data)> PerformRedo(
+        protected override Task<(bool, IList<IElement>)> PerformRedo(
             [NotNull] ScreenEditorContext editorContext)
         {
             if (editorContext is null)

@@ -174,7 +174,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
         private IContainerElement CreateGroupElement(Bellero.Shared.UniqueNameGenerator nameGenerator)
         {
             var groupModel = (GraphicObject)ScreenDesignContext.Instance.PropertyObjectFactory.CreatePropertyObject(
-                Domain.Core.Common.ObjectType.GroupObject, "GroupObject", null, null);
+                Domain.Core.Common.ObjectType.GraphicObject, "GroupObject", null, null);
             // Reusing GroupId keeps the group's identity stable across undo and redo, so lookups
             // by id keep working.
             groupModel.UniqueId = GroupId ?? Guid.NewGuid();

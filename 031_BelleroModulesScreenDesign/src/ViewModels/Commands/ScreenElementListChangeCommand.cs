@@ -325,7 +325,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             base.CleanUp();
         }
 
-        protected override ObjectType ObjectType => ObjectType.Element;
+        protected override ObjectType ObjectType => ObjectType.GraphicObject;
 
         /// <summary>
         /// Count the list will have after this step is applied, e.g. 5 existing items with Count 2

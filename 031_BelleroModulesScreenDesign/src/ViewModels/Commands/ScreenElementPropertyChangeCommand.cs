@@ -109,12 +109,12 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
         {
             get
             {
-                return ObjectType.Element;
+                return ObjectType.GraphicObject;
             }
         }
 
         /// <inheritdoc />
-        protected sealed override async Task<(bool Success, IList<IElement> Elements)> PerformUndo(ScreenEditorContext editorContext)
+        protected sealed override async Task<(bool, IList<IElement>)> PerformUndo(ScreenEditorContext editorContext)
         {
             // If no stored element can still be found, undo reports failure and changes nothing.
             var elements = GetElements(editorContext.ScreenCanvas, ObjectIds);
@@ -175,7 +175,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
         };
 
         /// <inheritdoc />
-        protected sealed override async Task<(bool Success, IList<IElement> Elements)> PerformRedo(
+        protected sealed override async Task<(bool, IList<IElement>)> PerformRedo(
             ScreenEditorContext editorContext)
         {
             var elements = GetElements(editorContext.ScreenCanvas, ObjectIds);
