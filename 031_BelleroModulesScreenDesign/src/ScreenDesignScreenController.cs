@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Controls;
+using Bellero.Core;
 using Bellero.Core.BindingManagement;
 using Bellero.Core.Events;
 using Bellero.Core.ExplorerManagement;
@@ -257,10 +258,10 @@ namespace Bellero.Modules.ScreenDesign
 				case ObjectType.Source:
 					return ScriptModeConfiguration.IsTextScriptMode ? ViewKeys.TextScriptEditorView : ViewKeys.BlockEditorView;
 
-				case ObjectType.Parameter:
+				case ObjectType.Argument:
 					return ScriptModeConfiguration.IsTextScriptMode ? ViewKeys.TextScriptEditorView : ViewKeys.BlockEditorView;
 
-				case ObjectType.TreeFolder:
+				case ObjectType.ScreenFolder:
 					return ViewKeys.ScreenExplorer;
 
 				case ObjectType.ContentTreeFolder:
@@ -275,10 +276,10 @@ namespace Bellero.Modules.ScreenDesign
 				case ObjectType.Folder:
 					return ViewKeys.Folder;
 
-				case ObjectType.NumericKeyPadContainer:
+				case ObjectType.Numpad:
 					return ViewKeys.NumericKeyPadExplorer;
 
-				case ObjectType.StringKeyPadContainer:
+				case ObjectType.Stringpad:
 					return ViewKeys.StringKeyPadExplorer;
 
 				default:

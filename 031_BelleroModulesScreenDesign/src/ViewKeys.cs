@@ -22,6 +22,16 @@ namespace Bellero.Modules.ScreenDesign
         public const string BlockEditorView = "BlockEditorView";
         public const string TextScriptEditorView = "TextScriptEditorView";
         public const string LocalVariableView = "LocalVariableView";
+        public const string ScreenDesignContainerView = "ScreenDesignContainerView";
+        public const string GraphicObjectBindingSelectorView = "GraphicObjectBindingSelectorView";
+        public const string LocalVariableBindingSelectorView = "LocalVariableBindingSelectorView";
+        public const string LocalVariableDuplicateStartView = "LocalVariableDuplicateStartView";
+        public const string LocalVariableBindingDataGrid = "LocalVariableBindingDataGrid";
+        public const string GraphicObjectDuplicateStartView = "GraphicObjectDuplicateStartView";
+        public const string GraphicObjectDuplicateBindingConfiguration = "GraphicObjectDuplicateBindingConfiguration";
+        public const string GraphicObjectDuplicateDeviceAddressView = "GraphicObjectDuplicateDeviceAddressView";
+        public const string GraphicObjectDuplicateErrorView = "GraphicObjectDuplicateErrorView";
+        public const string GraphicObjectDuplicateSummaryView = "GraphicObjectDuplicateSummaryView";
 
         /// <summary>
         /// Folder and ContentFolder count as explorer keys, so IsEditor is false for them.

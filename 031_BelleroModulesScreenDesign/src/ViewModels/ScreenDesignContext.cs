@@ -24,6 +24,7 @@ using Domain.Core.Common;
 using Domain.Core.LanguageManagement;
 using Domain.Core.PropertySystem;
 using Domain.Core.ScreenDesign;
+using Domain.Core.Scripting;
 using Domain.Core.TargetManagement;
 using BRASANO.Core.Contracts;
 using BRASANO.Core.GraphicObjects;
@@ -354,7 +355,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
 			// A change that touches only bitmaps needs no screen refresh, so processing stops
 			// here. This happens after the resolution and language steps above have already run.
-			if (e.ObjectTypes.All(o => o == ObjectType.Bitmap))
+			if (e.ObjectTypes.All(o => o == ObjectType.Image))
 			{
 				return;
 			}
@@ -365,7 +366,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
 				// A screen's view model is refreshed only if nothing in the change was deleted.
 				// This avoids notifying a screen whose model may be gone.
-				if (e.ObjectTypes.Contains(ObjectType.Screen) && e.ChangeInfo.All(x => x.Key != ChangeType.Delete))
+				if (e.ObjectTypes.Contains(ObjectType.Screen) && e.ChangeInfo.All(x => x.ChangeType != ChangeType.Delete))
 				{
 					Application.Current.Dispatcher.InvokeAsync(
 						() =>
@@ -408,7 +409,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
 		private static bool IsTargetResolutionChanged(ObjectModifiedEventArgs e)
 		{
-			if (e.ObjectTypes.Contains(ObjectType.DeviceTarget))
+			if (e.ObjectTypes.Contains(ObjectType.Target))
 			{
 				var changes = e.ChangeInfo.GetChanges(ChangeType.Update);
 				if (changes == null)

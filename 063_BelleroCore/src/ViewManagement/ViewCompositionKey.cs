@@ -24,13 +24,16 @@ namespace Bellero.Core.ViewManagement
 
         public bool Equals(ViewCompositionKey other) =>
             other != null && other.GetType() == GetType() && string.Equals(ViewKey, other.ViewKey, StringComparison.Ordinal) &&
-            string.Equals(ViewModelKey, other.ViewModelKey, StringComparison.Ordinal);
+            string.Equals(ViewModelKey, other.ViewModelKey, StringComparison.Ordinal) && Equals(DocumentKey, other.DocumentKey);
 
         public override bool Equals(object obj) => Equals(obj as ViewCompositionKey);
 
-        public override int GetHashCode() => ((ViewKey?.GetHashCode() ?? 0) * 397) ^ (ViewModelKey?.GetHashCode() ?? 0);
+        public override int GetHashCode() => ((ViewKey?.GetHashCode() ?? 0) * 397) ^ (ViewModelKey?.GetHashCode() ?? 0) ^ (DocumentKey?.GetHashCode() ?? 0);
 
         public override string ToString() => $"{ViewKey}/{ViewModelKey}";
+
+        /// <summary>What tells apart the documents of one view that show different objects; null for a view shown once.</summary>
+        protected virtual object DocumentKey => null;
     }
 
     /// <summary>A view composition key of a view that is shown in a named region of the shell.</summary>

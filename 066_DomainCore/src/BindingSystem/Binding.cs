@@ -49,7 +49,10 @@ namespace Domain.Core.BindingSystem
         Source,
 
         /// <summary>A binding to one source object (an ingredient's variable).</summary>
-        Simple
+        Simple,
+
+        /// <summary>An expression over variables (local ones of a screen among them).</summary>
+        Expression
     }
 
     /// <summary>The property of an object that a binding sets.</summary>

@@ -145,6 +145,15 @@ namespace Domain.Core.Common
         /// <summary>The application's settings (its limits among them).</summary>
         ApplicationSettings,
 
+        /// <summary>The root of the project's screens in the screen-design explorer.</summary>
+        Screens,
+
+        /// <summary>The root of the project's contents in the screen-design explorer.</summary>
+        ContentTreeFolder,
+
+        /// <summary>The screen editor's work space (its explorer of screens).</summary>
+        WorkSpace,
+
         /// <summary>The alarm of the explorer and the editors, the same kind as <see cref="AlarmObject"/> (an alias last, so that it moves no other member's value).</summary>
         Alarm = AlarmObject
     }
