@@ -1,16 +1,13 @@
 using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Events;
-using Bellero.Infrastructure.Utility;
-using Bellero.Infrastructure.ResourceReferenceDictionary;
 using Bellero.Infrastructure.Interfaces.TOA;
-using Bellero.DomainLayer.Interface.Models.TOA;
 using Bellero.DomainLayer.Interface;
 using Bellero.Infrastructure.Interfaces;
 using Bellero.Modules.ScreenDesign.Interfaces;
 using Microsoft.Practices.Prism.PubSubEvents;
 using System;
 using System.Windows;
-using BRASANO.BRASANOCore.Interfaces.ViewModels;
+using BRASANO.MiviTia.Interfaces.ViewModels;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.SharedInterfaces.Interfaces;
@@ -64,7 +61,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 			EventAggregator = eventAggregator;
 			// The preview model is created from the item name, while each added object is created
 			// from the contents' Type.
-			model = ModelFactory.CreateModel(Name,ModelType.WPF);
+			model = ModelFactory.CreateModel(Name,ModelType.Container);
             SetBelleroBehaviorScript();
         }
 
@@ -116,7 +113,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 			{
 				// Every add builds a fresh model from the contents' type, so placed containers
 				// never share the preview model.
-				IPropertyObject model = ModelFactory.CreateModel(container.Type,ModelType.WPF);
+				IPropertyObject model = ModelFactory.CreateModel(container.Type,ModelType.Container);
 				EventAggregator.GetEvent<RequestToCreateObjectEvent>().Publish(model);
 			}
 		}
