@@ -3,8 +3,8 @@ using Bellero.Infrastructure;
 using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
-using BRASANO.BRASANOCore.GraphicsDrawing;
-using BRASANO.BRASANOCore.Interfaces;
+using BRASANO.MiviTia.GraphicsDrawing;
+using BRASANO.MiviTia.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -105,7 +105,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
             // Ascending order lets the rear-most objects move first, so every object sees its
             // neighbour's updated position. Selecting {1,3} moves 1 to 0, then 3 to 2.
-            foreach (var x in selections.OrderBy(x => x.Parent.Model.PropertyObjects.IndexOf(x.Model), (x, y) => x - y))
+            foreach (var x in selections.OrderBy(x => x.Parent.Model.PropertyObjects.IndexOf(x.Model), Comparer<int>.Create((x, y) => x - y)))
             {
                 var propertyObjects = x.Parent.Model.PropertyObjects;
                 var index = propertyObjects.IndexOf(x.Model);
@@ -144,7 +144,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
             // Descending order moves the front-most objects first, the mirror of ObjectBack.
             // Selecting {0,2} among 4 moves 2 to 3, then 0 to 1.
-            foreach (var x in selections.OrderByDescending(x => x.Parent.Model.PropertyObjects.IndexOf(x.Model), (x, y) => x - y))
+            foreach (var x in selections.OrderByDescending(x => x.Parent.Model.PropertyObjects.IndexOf(x.Model), Comparer<int>.Create((x, y) => x - y)))
             {
                 var propertyObjects = x.Parent.Model.PropertyObjects;
                 var index = propertyObjects.IndexOf(x.Model);
@@ -178,7 +178,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             // Each object goes to index 0 front-most first, so the rear-most selected object ends
             // at the very back. Selected {1,3} among 4 ends as {0,1} with their relative order
             // kept.
-            foreach (var x in selections.OrderByDescending(x => x.Parent.Model.PropertyObjects.IndexOf(x.Model), (x, y) => x - y))
+            foreach (var x in selections.OrderByDescending(x => x.Parent.Model.PropertyObjects.IndexOf(x.Model), Comparer<int>.Create((x, y) => x - y)))
             {
                 var propertyObjects = x.Parent.Model.PropertyObjects;
                 var index = propertyObjects.IndexOf(x.Model);
@@ -208,7 +208,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
             // Each object goes to the last index rear-most first, which keeps the relative order
             // of the selection at the front.
-            foreach (var x in selections.OrderBy(x => x.Parent.Model.PropertyObjects.IndexOf(x.Model), (x, y) => x - y))
+            foreach (var x in selections.OrderBy(x => x.Parent.Model.PropertyObjects.IndexOf(x.Model), Comparer<int>.Create((x, y) => x - y)))
             {
                 var propertyObjects = x.Parent.Model.PropertyObjects;
                 var index = propertyObjects.IndexOf(x.Model);
