@@ -55,5 +55,29 @@ namespace Bellero.Tests.ScreenDesign
             Assert.Equal(new object[] { screenId }, expired);
             await Assert.ThrowsAsync<ObjectNotFoundException>(() => factory.GetInstance<IScreenService>(store, screenId).GetScreenAsync());
         }
+
+        [Fact]
+        public async Task ARemovedScreenComesBackFromItsBackupWithItsObjects()
+        {
+            var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
+            var factory = provider.Resolve<IServiceClientFactory>();
+            var store = DomainServicesTests.OpenProject(provider);
+            var designService = factory.GetInstance<IScreenDesignService>(store);
+            var info = (await designService.AddNavigationScreenItemAsync(ObjectType.Screen, LayoutType.Canvas, 3, 1, null))[0];
+            var lamp = new GraphicObject { UniqueId = Guid.NewGuid(), SubType = "Lamp" };
+            (await designService.GetScreenAsync(info.UniqueId)).Children.Add(lamp);
+            var backupFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString());
+
+            await designService.TakeBackUpAsync(new[] { info.UniqueId }, backupFolder, NavigationRootFolderType.Screens, true);
+            await designService.RemoveNavigationItemsAsync(new[] { info.UniqueId });
+            Assert.Null(await designService.GetScreenAsync(info.UniqueId));
+            var itemsToAdd = new MultiValueDictionary<Guid, UniqueObjectInfoBase>();
+            itemsToAdd.Add(Guid.Empty, info);
+            await designService.RestoreDataFromBackUpAsync(itemsToAdd, NavigationRootFolderType.Screens, backupFolder);
+
+            var restored = await designService.GetScreenAsync(info.UniqueId);
+            Assert.Equal("Screen3", restored.Name);
+            Assert.Equal(lamp.UniqueId, Assert.Single(restored.Children).UniqueId);
+        }
     }
 }

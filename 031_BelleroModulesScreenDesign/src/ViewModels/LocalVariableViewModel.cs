@@ -778,7 +778,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         /// children, so the duplicate command creates new objects instead of overwriting the source
         /// objects. This mutates the objects passed in.
         /// </summary>
-        private static void PrepareForPaste(IEnumerable<VariableBase> localVariables)
+        private static void PrepareForPaste(IEnumerable<Variable> localVariables)
         {
             foreach (var localVariable in localVariables)
             {
@@ -786,7 +786,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 localVariable.Order = 0;
                 if (localVariable.Children.Count > 0)
                 {
-                    PrepareForPaste(localVariable.Children.OfType<VariableBase>());
+                    PrepareForPaste(localVariable.Children.OfType<Variable>());
                 }
             }
         }

@@ -18,6 +18,7 @@ using Bellero.Core.UndoRedo;
 using Bellero.Modules.ScreenDesign.Helpers;
 using Bellero.Modules.ScreenDesign.Interfaces;
 using Bellero.Modules.ScreenDesign.ViewModels.Commands;
+using Bellero.Modules.ScreenDesign.Views;
 using Bellero.Shared;
 using Bellero.Shared.Extensions;
 using Domain.Core;
@@ -25,6 +26,7 @@ using Domain.Core.BindingSystem;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
 using Domain.Core.ScreenDesign;
+using Domain.Core.TextScripting;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {
@@ -565,8 +567,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 // Backup data covering several parts goes through the clipboard overload that
                 // accepts it.
                 await (backupData is IManifoldBackupData manifoldBackupData
-                    ? _applicationService.ClipboardService.Copy(manifoldBackupData, cancellationToken)
-                    : _applicationService.ClipboardService.Copy(backupData, cancellationToken)).ConfigureAwait(true);
+                    ? _applicationService.ClipboardService.Copy(manifoldBackupData)
+                    : _applicationService.ClipboardService.Copy(backupData)).ConfigureAwait(true);
             }
 
             if (ValidateConditionsForDelete(undoableAction))
@@ -1114,12 +1116,12 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             }
         }
 
-        private static bool IsNoFolderInCopiedData(ClipboardData clipboardData)
+        private static bool IsNoFolderInCopiedData(PropertyObjectBackupData clipboardData)
         {
             return clipboardData.Metadata.TryGetValue(HasFolder, out var value) && value == $"{false}";
         }
 
-        private static bool IsFolderDepthMatchForPaste(ClipboardData clipboardData, IScreenDesignExplorerItem selectedItem)
+        private static bool IsFolderDepthMatchForPaste(PropertyObjectBackupData clipboardData, IScreenDesignExplorerItem selectedItem)
         {
             // The depth value is parsed with the invariant culture, matching how it was written in
             // CreateBackupData.
@@ -1242,19 +1244,19 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             var newExpectedIDs = ScreenCopyPasteHelper.ValidateAndUpdateExpectedIDs(objectsInfo.Values, _startPasteId,
                 expectedStartingPasteID);
 
-            if (!newExpectedIDs.isValid)
+            if (!newExpectedIDs.validate)
             {
                 _applicationService.StatusNotificationService.ShowNotification("INFO_PANEL_PASTE_MAXID");
                 return;
             }
 
             var overwriteInfoResult =
-                ScreenCopyPasteHelper.ValidateAndUpdateOverwriteInfo(_service, objectsInfo.Values, newExpectedIDs.newExpectedIDs,
+                ScreenCopyPasteHelper.ValidateAndUpdateOverwriteInfo(_service, objectsInfo.Values, newExpectedIDs.expectedPanel,
                     screenDesignExplorerItem);
 
-            if (!overwriteInfoResult.canOverwrite)
+            if (!overwriteInfoResult.validate)
             {
-                _applicationService.StatusNotificationService.ShowNotification(overwriteInfoResult.message);
+                _applicationService.StatusNotificationService.ShowNotification(overwriteInfoResult.errorMessage);
                 return;
             }
 
@@ -1409,7 +1411,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 Caption = message,
                 Title = title,
                 Image = MessageDialogImage.Question,
-                DialogButtons = MessageDialogButtonGroup.ActionButton,
+                DialogButtons = MessageDialogButtonGroup.OK,
                 DefaultButton = MessageDialogResult.OK,
             });
 
@@ -1787,7 +1789,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
         private IBindingService GetBindingService()
         {
-            return _serviceClientFactory.GetInstance<IBindingServiceFactory>().CreateBindingService(StoreInfo);
+            return _serviceClientFactory.GetInstance<IBindingService>(StoreInfo);
         }
 
         private (ObjectType ObjectType, Guid Id) ScreenToOpenOnPaste { get; set; }

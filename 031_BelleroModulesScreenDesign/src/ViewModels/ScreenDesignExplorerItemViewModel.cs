@@ -29,6 +29,7 @@ using Domain.Core.BindingSystem;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
 using Domain.Core.ScreenDesign;
+using Domain.Core.TextScripting;
 using Bellero.UI.Shared.Interfaces;
 using BelleRo.Core.CutCopyPaste;
 
@@ -183,7 +184,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 await UpdateOnAddAsync(addChanges).ConfigureAwait(true);
             }
 
-            var propertyChanges = objectModifiedEventArgs.ChangeInfo.GetChanges(ChangeType.Property);
+            var propertyChanges = objectModifiedEventArgs.ChangeInfo.GetChanges(ChangeType.PropertyChanged);
             if (propertyChanges != null)
             {
                 await UpdateOnPropertyChangeAsync(propertyChanges).ConfigureAwait(true);

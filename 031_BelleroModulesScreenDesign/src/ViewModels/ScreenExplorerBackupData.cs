@@ -19,11 +19,11 @@ public class ScreenExplorerBackupData : CustomBackupData
     private readonly IScreenDesignService _service;
     private readonly bool _includeChildren;
 
-    public ScreenExplorerBackupData(IScreenDesignService service, ICollection<Guid> ids, bool includeChildren = true)
+    public ScreenExplorerBackupData(IScreenDesignService service, ICollection<Guid> ids = null, bool includeChildren = true)
     {
         _service = service;
         _includeChildren = includeChildren;
-        Ids = ids;
+        Ids = ids ?? new List<Guid>();
     }
 
     public ICollection<Guid> Ids { get; set; }

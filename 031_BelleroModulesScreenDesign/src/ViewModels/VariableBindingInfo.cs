@@ -69,7 +69,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         public DuplicateType VariableDuplicateType { get; set; }
         public int BitOffset { get; set; }
         public string DuplicateVariableName { get; set; }
-        public VariableBase Variable { get; set; }
+        public Variable Variable { get; set; }
         public Equipment Equipment { get; set; }
         public Driver Driver { get; set; }
         public VariableTypes VariableDataType { get; set; }

@@ -54,7 +54,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
       private readonly Dictionary<PropertyObject, IList<PropertyObject>> _extraBindingVariablesToAdd;
 
-      private readonly IList<VariableBase> _expandedItems = new List<VariableBase>();
+      private readonly IList<Variable> _expandedItems = new List<Variable>();
 
       public VariableDuplicateContext(StoreInfo store, Guid screenUniqueId, RangeCollection range, ScreenCanvas screenCanvas = null,
          ContainerGraphicVisual container = null)
@@ -966,7 +966,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             int screenObjectsCount = 0;
             foreach (var variable in SourceToObjectsToAddMap.Values.SelectMany(po => po))
             {
-               if (variable is VariableBase varBase)
+               if (variable is Variable varBase)
                {
                   variableCount += GetVariableCount(varBase);
                }
@@ -988,19 +988,19 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             var variableString =
                LocalizationTextProvider.Default.GetLocalizedText("Bellero.ScreenDesign.Localization",
                   "TXT_DUPLICATE_VARIABLE_COUNT");
-            int nofVariables = GetItemCount(SourceToObjectsToAddMap.Values.SelectMany(v => v).OfType<VariableBase>());
+            int nofVariables = GetItemCount(SourceToObjectsToAddMap.Values.SelectMany(v => v).OfType<Variable>());
             return string.Format(variableString, nofVariables);
          }
       }
 
-      private static int GetItemCount(IEnumerable<VariableBase> variables)
+      private static int GetItemCount(IEnumerable<Variable> variables)
       {
-         return variables.Sum(v => v.Children.Count == 0 ? 1 : GetItemCount(v.Children.OfType<VariableBase>()));
+         return variables.Sum(v => v.Children.Count == 0 ? 1 : GetItemCount(v.Children.OfType<Variable>()));
       }
 
-      private static int GetVariableCount(VariableBase variable)
+      private static int GetVariableCount(Variable variable)
       {
-         return variable.Children.Count == 0 ? 1 : GetItemCount(variable.Children.OfType<VariableBase>());
+         return variable.Children.Count == 0 ? 1 : GetItemCount(variable.Children.OfType<Variable>());
       }
 
       public static string GetVariableNameFromBindingText([NotNull] string bindingText)
@@ -1040,9 +1040,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
          availableBindings.ForEach((b) => { b.ClearError(); });
 
          var helperItems = PrepareBindingTexts(availableBindings, out ISet<string> localVariableNames, out ISet<string> variableNames);
-         IDictionary<string, VariableBase> availableLocalVariables =
+         IDictionary<string, Variable> availableLocalVariables =
             await GetAllLocalVariablesInCurrentContextAsync(helperItems, localVariableNames).ConfigureAwait(true);
-         IDictionary<string, VariableBase> availableVariables =
+         IDictionary<string, Variable> availableVariables =
             await GetAllVariablesInCurrentContextAsync(helperItems, variableNames).ConfigureAwait(true);
 
          ValidateLocalVariableBindings(availableBindings, availableLocalVariables, availableVariables, helperItems);
@@ -1179,7 +1179,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
          return null;
       }
 
-      private async Task<IDictionary<string, VariableBase>> GetAllLocalVariablesInCurrentContextAsync(
+      private async Task<IDictionary<string, Variable>> GetAllLocalVariablesInCurrentContextAsync(
          IList<VariableBindingInfoHelper> helperItems, ISet<string> bindingSourceLocalVarNames)
       {
          var availableVarList = SourceToObjectsToAddMap.Values.SelectMany(v => v).OfType<LocalVariable>()
@@ -1210,10 +1210,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             availableVarList.AddRange(extraVariables);
          }
 
-         return availableVarList.ToDictionary(v => v.Name, v => v as VariableBase);
+         return availableVarList.ToDictionary(v => v.Name, v => v as Variable);
       }
 
-      private async Task<IDictionary<string, VariableBase>> GetAllVariablesInCurrentContextAsync(
+      private async Task<IDictionary<string, Variable>> GetAllVariablesInCurrentContextAsync(
          IList<VariableBindingInfoHelper> helperItems, ISet<string> bindingSourceLocalVarNames)
       {
          var availableVarList = SourceToObjectsToAddMap.Values.SelectMany(v => v).OfType<Variable>().ToList();
@@ -1224,7 +1224,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
          var newVariablesToCreate =
             bindingSourceLocalVarNames.Except(availableVarList.Select(v => v.Name)).ToList();
 
-         Dictionary<string, VariableBase> missingVariables = new Dictionary<string, VariableBase>();
+         Dictionary<string, Variable> missingVariables = new Dictionary<string, Variable>();
 
          if (newVariablesToCreate.Count > 0)
          {
@@ -1243,7 +1243,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
             var missingVariableList = await missing.ToListAsync().ConfigureAwait(true);
             missingVariables =
-               missingVariableList.ToDictionary(x => x.FullName, x => x as VariableBase);
+               missingVariableList.ToDictionary(x => x.FullName, x => x as Variable);
          }
 
          return missingVariables;
@@ -1298,8 +1298,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
       }
 
       private void ValidateLocalVariableBindings(IList<VariableBindingInfo> availableBindings,
-         IDictionary<string, VariableBase> availableLocalVariables,
-         IDictionary<string, VariableBase> availableVariables, IList<VariableBindingInfoHelper> helperItems)
+         IDictionary<string, Variable> availableLocalVariables,
+         IDictionary<string, Variable> availableVariables, IList<VariableBindingInfoHelper> helperItems)
       {
          IDictionary<VariableBindingInfo, HashSet<string>> localDuplicateCompareMap =
             availableBindings.Where(x => x.BindingType == BindingType.LocalVariable)
@@ -1353,9 +1353,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
       }
 
       private void ValidateVariables(VariableBindingInfoHelper tempItem,
-         IDictionary<string, VariableBase> variableBases,
+         IDictionary<string, Variable> variableBases,
          IDictionary<VariableBindingInfo, HashSet<string>> bindingGeneratedVariableBase,
-         out VariableBase newVariable)
+         out Variable newVariable)
       {
          newVariable = null;
          if (!ValidateOriginalBindingSource(variableBases, tempItem, out var orgBindSource))
@@ -1366,8 +1366,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
          ValidateNewBindingSource(tempItem, orgBindSource, ref variableBases, ref bindingGeneratedVariableBase, out newVariable);
       }
 
-      private bool ValidateOriginalBindingSource(IDictionary<string, VariableBase> availableVariables,
-         VariableBindingInfoHelper tempItem, out VariableBase orgBindSource)
+      private bool ValidateOriginalBindingSource(IDictionary<string, Variable> availableVariables,
+         VariableBindingInfoHelper tempItem, out Variable orgBindSource)
       {
          var srcVarName = GetVariableNameFromBindingText(tempItem.BindingInfo.Increment.Text);
          orgBindSource = null;
@@ -1398,16 +1398,16 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
          return true;
       }
 
-      private void ValidateNewBindingSource(VariableBindingInfoHelper tempItem, VariableBase orgBindSource,
-         ref IDictionary<string, VariableBase> availableVariables,
-         ref IDictionary<VariableBindingInfo, HashSet<string>> bindingGeneratedVariables, out VariableBase newVariable)
+      private void ValidateNewBindingSource(VariableBindingInfoHelper tempItem, Variable orgBindSource,
+         ref IDictionary<string, Variable> availableVariables,
+         ref IDictionary<VariableBindingInfo, HashSet<string>> bindingGeneratedVariables, out Variable newVariable)
       {
          newVariable = null;
          bool isLocalVariable = orgBindSource is LocalVariable;
          var isChildElement = IsChildElement(tempItem.NewBindingSourceVarFullName, isLocalVariable, out var parentVarName);
          var trgtVarName = isChildElement ? parentVarName : tempItem.NewBindingSourceVarFullName;
 
-         if (!availableVariables.TryGetValue(trgtVarName, out VariableBase variable))
+         if (!availableVariables.TryGetValue(trgtVarName, out Variable variable))
          {
             if (orgBindSource is Variable { IsSymbolVariable: true })
             {
@@ -1416,7 +1416,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             }
 
             variable = CreateCopy(orgBindSource, GetVariableNameFromFullName(trgtVarName, isLocalVariable));
-            var targetFullName = GetFullName(tempItem.Target is VariableBase vb ? GetSelfOrRootParent(vb) : tempItem.Target);
+            var targetFullName = GetFullName(tempItem.Target is Variable vb ? GetSelfOrRootParent(vb) : tempItem.Target);
 
             if (tempItem.Target is GraphicObject)
             {
@@ -1456,15 +1456,15 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
          }
       }
 
-      public void AddBindingGeneratedVariable(PropertyObject src, VariableBase copy)
+      public void AddBindingGeneratedVariable(PropertyObject src, Variable copy)
       {
          AddItemToObjectToCreate(src, copy);
          AddToCopy(_extraBindingVariablesToAdd, src, copy);
       }
 
-      public VariableBase CreateCopy(VariableBase source, string newName)
+      public Variable CreateCopy(Variable source, string newName)
       {
-         var copy = _propertyObjectFactory.CreateCopy(source) as VariableBase;
+         var copy = _propertyObjectFactory.CreateCopy(source) as Variable;
          if (copy != null)
          {
             copy.Name = newName;
@@ -1472,7 +1472,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
          }
          else
          {
-            throw new InvalidOperationException("Expecting object of type " + nameof(VariableBase));
+            throw new InvalidOperationException("Expecting object of type " + nameof(Variable));
          }
 
          return copy;
@@ -1494,9 +1494,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
          }
       }
 
-      internal static VariableBase GetSelfOrRootParent(VariableBase variable)
+      internal static Variable GetSelfOrRootParent(Variable variable)
       {
-         if (variable.Parent is VariableBase parent)
+         if (variable.Parent is Variable parent)
          {
             return GetSelfOrRootParent(parent);
          }
@@ -1504,9 +1504,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
          return variable;
       }
 
-      private VariableBase GetMatchingChild(VariableBase parent, string childFullName)
+      private Variable GetMatchingChild(Variable parent, string childFullName)
       {
-         foreach (var variableBase in parent.Children.OfType<VariableBase>())
+         foreach (var variableBase in parent.Children.OfType<Variable>())
          {
             if (GetFullName(variableBase) == childFullName)
             {
@@ -1525,7 +1525,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
       private static bool HasDataTypeMismatch(PropertyObject srcPropObject, PropertyObject targetPropObject)
       {
-         if (!(srcPropObject is VariableBase p) || !(targetPropObject is VariableBase t))
+         if (!(srcPropObject is Variable p) || !(targetPropObject is Variable t))
          {
             return false;
          }
@@ -1564,14 +1564,14 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             return Array.Empty<VariableBindingInfo>();
          }
 
-         Dictionary<VariableBase, VariableBindingInfo> bindingInfoByLocalVar =
-            new Dictionary<VariableBase, VariableBindingInfo>();
+         Dictionary<Variable, VariableBindingInfo> bindingInfoByLocalVar =
+            new Dictionary<Variable, VariableBindingInfo>();
          List<VariableBindingInfo> finalBindingList = new List<VariableBindingInfo>();
          foreach (var bindingItem in AvailableBindings)
          {
             if (bindingItem.Variable?.Parent is Variable par)
             {
-               VariableBase parentVar = GetSelfOrRootParent(par);
+               Variable parentVar = GetSelfOrRootParent(par);
                var isExpanded = _expandedItems.Contains(parentVar);
                if (!bindingInfoByLocalVar.TryGetValue(parentVar, out var parentBindInfo))
                {

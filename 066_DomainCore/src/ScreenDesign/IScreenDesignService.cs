@@ -59,5 +59,8 @@ namespace Domain.Core.ScreenDesign
 
         /// <summary>The project's system keypad of the kind (<see cref="ObjectType.Numpad"/> or <see cref="ObjectType.Stringpad"/>).</summary>
         Task<PropertySystem.PropertyObject> GetSystemKeypadAsync(ObjectType keypadType, CancellationToken cancellationToken = default);
+
+        /// <summary>Puts back the items of a backup <see cref="TakeBackUpAsync"/> wrote below their parents (the keys; <see cref="Guid.Empty"/> for the root).</summary>
+        Task RestoreDataFromBackUpAsync(IReadOnlyDictionary<Guid, IReadOnlyCollection<UniqueObjectInfoBase>> itemsToAdd, NavigationRootFolderType rootFolderType, string backUpFolderPath, CancellationToken cancellationToken = default);
     }
 }

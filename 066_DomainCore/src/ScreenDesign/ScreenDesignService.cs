@@ -22,6 +22,7 @@ namespace Domain.Core.ScreenDesign
         private const string HierarchyFileName = "Hierarchy.dat";
         private const string FolderFileName = "Folder.dat";
         private const string MetaDataFileName = "Metadata.dat";
+        private const string ObjectsFileName = "Objects.dat";
 
         private readonly Guid _screensFolderId = Guid.NewGuid();
         private readonly Guid _contentsFolderId = Guid.NewGuid();
@@ -84,15 +85,84 @@ namespace Domain.Core.ScreenDesign
             }, content => new[] { nameof(Content.Order) });
         }
 
-        public Task TakeBackUpAsync(ICollection<Guid> ids, string backUpFolderPath, NavigationRootFolderType rootFolderType, bool includeChildren, CancellationToken cancellationToken = default)
+        /// <summary>Beside each item's metadata, the project's object of the item (a screen or content with its objects, a folder, a folder's master screen) is written, for <see cref="RestoreDataFromBackUpAsync"/>.</summary>
+        public async Task TakeBackUpAsync(ICollection<Guid> ids, string backUpFolderPath, NavigationRootFolderType rootFolderType, bool includeChildren, CancellationToken cancellationToken = default)
         {
             var infos = BuildInfos();
             var rootPath = Path.Combine(backUpFolderPath, rootFolderType == NavigationRootFolderType.Screens ? ScreensFolderName : ContentsFolderName);
             Directory.CreateDirectory(rootPath);
             var hierarchies = ids.Where(infos.ContainsKey).Select(id => WriteBackUp(infos[id], rootPath, includeChildren)).ToList();
             Serializer.SerializeToFile(hierarchies, Path.Combine(rootPath, HierarchyFileName));
-            return Task.CompletedTask;
+            var serializer = _domainServiceProvider.GetService<Serialization.IPropertyObjectSerializer>();
+            foreach (var id in hierarchies.SelectMany(EnumerateIds))
+            {
+                var item = Select<PropertyObject>(o => o.UniqueId == id).FirstOrDefault();
+                var itemIds = item is ScreenFolder folder ? new[] { id, folder.MasterScreenId } : new[] { id };
+                foreach (var stored in itemIds.Select(i => Select<PropertyObject>(o => o.UniqueId == i).FirstOrDefault()).Where(o => o != null))
+                {
+                    var folderPath = Path.Combine(rootPath, stored.UniqueId.ToString());
+                    Directory.CreateDirectory(folderPath);
+                    await serializer.SerializeAllAsync(new[] { stored }, Path.Combine(folderPath, ObjectsFileName)).ConfigureAwait(false);
+                }
+            }
         }
+
+        /// <summary>
+        /// Puts back the screens, contents and folders of a backup (with all in a folder) below their parents, the key of
+        /// each (<see cref="Guid.Empty"/> for the root): each as the backup holds its object, else as its info names it.
+        /// </summary>
+        public async Task RestoreDataFromBackUpAsync(IReadOnlyDictionary<Guid, IReadOnlyCollection<UniqueObjectInfoBase>> itemsToAdd, NavigationRootFolderType rootFolderType, string backUpFolderPath, CancellationToken cancellationToken = default)
+        {
+            var rootPath = Path.Combine(backUpFolderPath, rootFolderType == NavigationRootFolderType.Screens ? ScreensFolderName : ContentsFolderName);
+            var serializer = _domainServiceProvider.GetService<Serialization.IPropertyObjectSerializer>();
+            var restored = new List<PropertyObject>();
+            foreach (var parent in itemsToAdd)
+            {
+                foreach (var info in parent.Value)
+                {
+                    await RestoreAsync(info, parent.Key, rootPath, serializer, restored).ConfigureAwait(false);
+                }
+            }
+
+            await AddRangeAsync(restored, new AddOperationOptions(), cancellationToken).ConfigureAwait(false);
+        }
+
+        private async Task RestoreAsync(UniqueObjectInfoBase info, Guid parentId, string rootPath, Serialization.IPropertyObjectSerializer serializer, IList<PropertyObject> restored)
+        {
+            var objectsPath = Path.Combine(rootPath, info.UniqueId.ToString(), ObjectsFileName);
+            PropertyObject item = null;
+            if (File.Exists(objectsPath))
+            {
+                await foreach (var stored in serializer.DeserializeAllNonBlockingAsync<PropertyObject>(objectsPath).ConfigureAwait(false))
+                {
+                    item = stored;
+                }
+            }
+
+            item ??= CreateItem(info);
+            item.UniqueId = info.UniqueId;
+            item.ParentIds = parentId == Guid.Empty ? new List<Guid>() : new List<Guid> { parentId };
+            restored.Add(item);
+            if (info is INavigationFolderObjectInfo folder)
+            {
+                foreach (var child in folder.GetChildrenObjects().ToList())
+                {
+                    await RestoreAsync(child, info.UniqueId, rootPath, serializer, restored).ConfigureAwait(false);
+                }
+            }
+        }
+
+        /// <summary>The object of an item the backup holds only the info of.</summary>
+        private static PropertyObject CreateItem(UniqueObjectInfoBase info) => info switch
+        {
+            ScreenInfo screen => new Screen { Name = screen.Name, Id = screen.Id, LayoutType = screen.LayoutType, Order = screen.Order },
+            ContentInfo content => new Content { Name = content.Name, Id = content.Id, LayoutType = content.LayoutType, Order = content.Order },
+            ScreenFolderInfo folder => new ScreenFolder { Name = folder.Name, Id = folder.Id, MasterScreenId = folder.MasterScreenId, InitialScreenId = folder.InitialScreenId, NavigationType = folder.NavigationType, Order = folder.Order },
+            _ => new ContentFolder { Name = info.Name, Id = info.Id, Order = info.Order }
+        };
+
+        private static IEnumerable<Guid> EnumerateIds(Hierarchy hierarchy) =>
+            new[] { hierarchy.ObjectId }.Concat((hierarchy.Children ?? new List<Hierarchy>()).SelectMany(EnumerateIds));
 
         public async Task<ScreenDesignHierarchyInfo> GetScreenDesignHierarchyInfoAsync(CancellationToken cancellationToken = default)
         {
