@@ -10,6 +10,7 @@ namespace Bellero.Tests.ScreenDesign
     using global::Domain.Core.Common;
     using global::Domain.Core.PropertySystem;
     using global::Domain.Core.ScreenDesign;
+    using global::Domain.Core.VariableManagement;
     using Xunit;
 
     /// <summary>The screen editor changes a screen's objects through the service of that screen, which the domain hands out per screen.</summary>
@@ -78,6 +79,24 @@ namespace Bellero.Tests.ScreenDesign
             var restored = await designService.GetScreenAsync(info.UniqueId);
             Assert.Equal("Screen3", restored.Name);
             Assert.Equal(lamp.UniqueId, Assert.Single(restored.Children).UniqueId);
+        }
+
+        [Fact]
+        public async Task ALocalVariableBelongsToItsScreenAlone()
+        {
+            var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
+            var factory = provider.Resolve<IServiceClientFactory>();
+            var store = DomainServicesTests.OpenProject(provider);
+            var designService = factory.GetInstance<IScreenDesignService>(store);
+            var first = (await designService.AddNavigationScreenItemAsync(ObjectType.Screen, LayoutType.Canvas, 1, 1, null))[0].UniqueId;
+            var second = (await designService.AddNavigationScreenItemAsync(ObjectType.Screen, LayoutType.Canvas, 2, 2, null))[0].UniqueId;
+            var projectVariables = await factory.GetInstance<IVariableService>(store).GetAllCountAsync<Variable>();
+
+            await factory.GetInstance<ILocalVariableService>(store, first).AddRangeAsync(new[] { new LocalVariable { Name = "Counter", DataType = "INT" } }, null);
+
+            Assert.Equal(1, await factory.GetInstance<ILocalVariableService>(store, first).GetAllCountAsync<LocalVariable>());
+            Assert.Equal(0, await factory.GetInstance<ILocalVariableService>(store, second).GetAllCountAsync<LocalVariable>());
+            Assert.Equal(projectVariables, await factory.GetInstance<IVariableService>(store).GetAllCountAsync<Variable>());
         }
     }
 }

@@ -93,6 +93,7 @@ namespace Domain.Core.Common
             AddSingleton<IResourceProviderFactory, ResourceProviderFactory>();
             AddSingleton<PropertySystem.ISourceInfoProviderFactory, PropertySystem.SourceInfoProviderFactory>();
             AddSingleton<Func<Guid, ScreenDesign.IScreenService>, Func<Guid, ScreenDesign.IScreenService>>(p => screenId => new ScreenDesign.ScreenService(p.GetService<ProjectStore>(), p, screenId));
+            AddSingleton<Func<Guid, ILocalVariableService>, Func<Guid, ILocalVariableService>>(p => screenId => new LocalVariableService(p.GetService<ProjectStore>(), p, screenId));
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

@@ -95,7 +95,7 @@ namespace Domain.Core.Common
             var match = filter?.Compile() ?? (_ => true);
             lock (_store.Objects)
             {
-                return _store.Objects.OfType<T>().Where(match).ToList();
+                return _store.Objects.OfType<T>().Where(o => IsInScope((PropertyObject)(object)o)).Where(match).ToList();
             }
         }
 
@@ -133,5 +133,8 @@ namespace Domain.Core.Common
 
             return Task.FromResult(changes);
         }
+
+        /// <summary>Whether the service serves the object (a service of one screen serves that screen's objects only).</summary>
+        protected virtual bool IsInScope(PropertyObject propertyObject) => true;
     }
 }

@@ -52,6 +52,9 @@ namespace Domain.Core.VariableManagement
             var structures = new HashSet<string>(types.Where(t => t.IsUdtStructure).Select(t => t.Name));
             return Task.FromResult<IList<Guid>>(types.Where(t => t.IsUdtStructure || (t.ParentId != null && structures.Contains(t.DataType))).Select(t => t.UniqueId).ToList());
         }
+
+        /// <summary>The project's variables; the local variables of the screens are their screens' services' own.</summary>
+        protected override bool IsInScope(PropertySystem.PropertyObject propertyObject) => !(propertyObject is LocalVariable);
     }
 
     /// <summary>The scan rates of the open project.</summary>
