@@ -11,7 +11,6 @@ using Bellero.Modules.ScreenDesign.ViewModels.Commands;
 using Bellero.Shared;
 using Bellero.Shared.Extensions;
 
-using BelleRo.ScreenDesigner.Core.Controls;
 
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;

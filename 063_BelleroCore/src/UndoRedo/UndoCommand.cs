@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -12,7 +14,7 @@ namespace Bellero.Core.UndoRedo
     /// <summary>
     /// One step of the undo history: it undoes and redoes its own change and shows its description in the current language.
     /// </summary>
-    public abstract class UndoCommand : IApplicationLanguageChangeImpacted
+    public abstract class UndoCommand : IApplicationLanguageChangeImpacted, INotifyPropertyChanged
     {
         private IReadOnlyCollection<Guid> _selectedObjectIds = new Guid[0];
 
@@ -99,6 +101,25 @@ namespace Bellero.Core.UndoRedo
             return new ObjectSelectionArg(
                 selected.Select(c => c.ObjectId),
                 selected.SelectMany(c => c.ParentIds ?? (IEnumerable<Guid>)new Guid[0]).Distinct());
+        }
+
+        /// <summary>Raised when a shown value of the step (such as its description) changed.</summary>
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void OnPropertyChanged([CallerMemberName] string propertyName = null) =>
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+
+        /// <summary>Sets <paramref name="field"/> and tells listeners; false when the value did not change.</summary>
+        protected bool SetProperty<T>(ref T field, T value, [CallerMemberName] string propertyName = null)
+        {
+            if (EqualityComparer<T>.Default.Equals(field, value))
+            {
+                return false;
+            }
+
+            field = value;
+            OnPropertyChanged(propertyName);
+            return true;
         }
     }
 

@@ -28,7 +28,7 @@ namespace Domain.Core.Scripting
 
         Task<ChangeInfoCollection> AddRangeAsync(ICollection<ScriptBlock> blocks, BlockAddOptions options, CancellationToken cancellationToken = default);
 
-        Task<ChangeInfoCollection> DeleteAsync(IList<Guid> uniqueIds, CancellationToken cancellationToken = default);
+        Task<ChangeInfoCollection> DeleteAsync(ICollection<Guid> uniqueIds, CancellationToken cancellationToken = default);
 
         Task<ChangeInfoCollection> ApplyPatchAsync(IPatch<ScriptBlock> patch, CancellationToken cancellationToken = default);
 
@@ -37,7 +37,7 @@ namespace Domain.Core.Scripting
 
         Task MoveSectionAsync(int sourceIndex, int targetIndex, CancellationToken cancellationToken = default);
 
-        Task DeleteSectionAsync(IList<int> sectionIndexes, CancellationToken cancellationToken = default);
+        Task DeleteSectionAsync(ICollection<int> sectionIndexes, CancellationToken cancellationToken = default);
 
         /// <summary>Puts back the sections saved in the file <paramref name="fileName"/>.</summary>
         Task RestoreSectionsAsync(string fileName, SectionRestoreOptions options, CancellationToken cancellationToken = default);
@@ -146,13 +146,13 @@ namespace Domain.Core.Scripting
 
     public class SectionRestoreOptions
     {
-        public SectionRestoreOptions(IList<int> sectionIndexes)
+        public SectionRestoreOptions(ICollection<int> sectionIndexes)
         {
             SectionIndexes = sectionIndexes;
         }
 
         /// <summary>Where the restored sections go back, in the order they were saved.</summary>
-        public IList<int> SectionIndexes { get; }
+        public ICollection<int> SectionIndexes { get; }
 
         public bool AssignNewIds { get; set; }
     }
@@ -160,7 +160,7 @@ namespace Domain.Core.Scripting
     /// <summary>Which sections to serialize, and how.</summary>
     public class ScriptSectionAdditionalData
     {
-        public IList<int> SectionsToInclude { get; set; }
+        public ICollection<int> SectionsToInclude { get; set; }
 
         /// <summary>The sections are turned into text-script form.</summary>
         public bool IsTextScriptTransform { get; set; }

@@ -12,7 +12,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
         /// The screen id is compared with the shared global script id, so the global script has no
         /// screen of its own.
         /// </summary>
-        public override bool IsGlobalScriptView => ScreenUniqueId == ScriptBlockHelper.GlobalScriptId;
+        public override bool IsGlobalScriptView => ScreenUniqueId == Domain.Core.Scripting.ScriptBlockHelper.GlobalScriptId;
 
         #endregion
 

@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using Bellero.Modules.ScreenDesign.Scripting.Controls;
+using Bellero.Modules.ScreenDesign.Scripting.Converters;
 
 namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
 {

@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using Bellero.Core;
 using Bellero.Core.TabManagement;
+using Bellero.Core.UndoRedo;
 using Domain.Core.BindingSystem;
 using Domain.Core.PropertySystem;
 using Domain.Core.Scripting;

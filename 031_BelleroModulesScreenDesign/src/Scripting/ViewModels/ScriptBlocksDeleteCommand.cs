@@ -67,7 +67,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
         /// <returns>
         /// A task returning <c>true</c> if the command has been undone successfully, <c>false</c> otherwise.
         /// </returns>
-        protected override Task<bool> UndoOverrideAsync(CancellationToken cancellationToken = default) => AddAsync(cancellationToken);
+        protected override Task<bool> UndoOverrideAsync(CancellationToken cancellationToken = default) => RestoreAsync(cancellationToken);
 
         /// <summary>
         /// Gets the type of the object.
@@ -83,6 +83,6 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
         /// <returns>
         /// A task returning <c>true</c> if the redo succeeded and <c>false</c> otherwise.
         /// </returns>
-        protected override Task<bool> RedoCoreAsync(CancellationToken cancellationToken = default) => DeleteAsync(cancellationToken);
+        protected override Task<bool> RedoCoreAsync(CancellationToken cancellationToken = default) => BackupAndDeleteAsync(cancellationToken);
     }
 }

@@ -10,10 +10,8 @@ using Bellero.Core.Events;
 using Bellero.Core.Localization;
 using Bellero.Core.UndoRedo;
 using Bellero.Modules.ScreenDesign.Helpers;
-using Bellero.Shared.Exceptions;
 using Domain.Core;
 using Domain.Core.Common;
-using Domain.Core.ErrorHandling;
 using Domain.Core.ScreenDesign;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.Commands

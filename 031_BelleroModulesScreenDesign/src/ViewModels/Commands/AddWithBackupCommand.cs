@@ -15,7 +15,6 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
     using BelleRo.ScreenDesigner.Core.Editor;
     using Domain.Core.BindingSystem;
     using Domain.Core.Common;
-    using Domain.Core.ExceptionManagement;
     using Domain.Core.PropertySystem;
     using Domain.Core.ScreenDesign;
 

@@ -11,7 +11,6 @@ using BelleRo.ScreenDesigner.Core.Extensions;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
 using Domain.Core.ScreenDesign;
-using BRASANO.Core.Extensions;
 using BRASANO.Core.GraphicObjects;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.Commands

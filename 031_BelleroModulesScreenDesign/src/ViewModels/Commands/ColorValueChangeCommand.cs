@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Bellero.Core.TabManagement;
+using Bellero.Core.UndoRedo;
 using BelleRo.ScreenDesigner.Core.Contracts;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;

@@ -9,6 +9,7 @@ using Bellero.Core.Localization;
 using Bellero.Shared.Extensions;
 using BelleRo.ScreenDesigner.Core.Contracts;
 using BelleRo.ScreenDesigner.Core.Editor;
+using BelleRo.ScreenDesigner.Core.Extensions;
 using Domain.Core.ScreenDesign;
 using BRASANO.Core.GraphicObjects;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Bellero.Core.TabManagement;
+using Bellero.Core.UndoRedo;
 using BelleRo.ScreenDesigner.Core.Contracts;
 using Domain.Core.BindingSystem;
 using Domain.Core.Common;

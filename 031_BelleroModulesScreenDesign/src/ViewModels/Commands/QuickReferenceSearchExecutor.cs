@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using Bellero.UI.Shared.Events;
 using BelleRo.ScreenDesigner.Core.Contracts;
-using BelleRo.ScreenDesigner.Core.Editor.Interface;
 using Domain.Core.BindingSystem;
 using Domain.Core.PropertySystem;
 using Domain.Core.ScreenDesign;

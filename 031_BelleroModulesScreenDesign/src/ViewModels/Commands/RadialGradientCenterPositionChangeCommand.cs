@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using BelleRo.ScreenDesigner.Core.Contracts;
 using Bellero.Core.TabManagement;
+using Bellero.Core.UndoRedo;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
 

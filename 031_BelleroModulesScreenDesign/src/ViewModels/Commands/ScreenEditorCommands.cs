@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 using BelleRo.ScreenDesigner.Core.Extensions;
-using BelleRo.ScreenDesigner.UI.Extensions;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
 {

@@ -12,6 +12,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
 
     using Bellero.Core.Localization;
     using Bellero.Core.TabManagement;
+    using Bellero.Core.UndoRedo;
     using Bellero.Shared.Extensions;
 
     using Domain.Core.Common;

@@ -4,7 +4,6 @@ using Bellero.Core;
 using Bellero.Core.UndoRedo;
 using Domain.Core;
 using Domain.Core.Common;
-using Domain.Core.Interfaces;
 using Domain.Core.PropertySystem;
 using Domain.Core.ScreenDesign;
 

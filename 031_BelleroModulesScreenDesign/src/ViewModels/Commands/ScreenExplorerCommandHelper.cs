@@ -5,16 +5,12 @@ using System.Threading;
 using System.Threading.Tasks;
 using Bellero.Core;
 using Bellero.Core.CutCopyPaste;
-using Bellero.Core.ErrorHandling;
 using Bellero.Core.UndoRedo;
 using Bellero.Modules.ScreenDesign.Helpers;
 using Bellero.Modules.ScreenDesign.Interfaces;
-using Bellero.Modules.ScreenDesign.Localization;
-using Bellero.Modules.ScreenDesign.ViewModels.ScreenDesignWorkspaceSections.ExplorerSection;
 using Bellero.Shared.Extensions;
 using Bellero.UI.Shared.Common;
 using Domain.Core.Common;
-using Domain.Core.NavigationService;
 using Domain.Core.PropertySystem;
 using Domain.Core.ScreenDesign;
 

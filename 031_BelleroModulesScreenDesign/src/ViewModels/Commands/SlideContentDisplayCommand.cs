@@ -7,7 +7,6 @@ using Bellero.Core;
 using Bellero.Core.Annotations;
 using Bellero.Core.TabManagement;
 using Bellero.Core.UndoRedo;
-using Bellero.Modules.ScreenDesign.ViewModels.TabItems;
 using Domain.Core;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;

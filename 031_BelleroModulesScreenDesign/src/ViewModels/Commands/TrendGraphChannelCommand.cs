@@ -35,7 +35,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
         public TrendGraphChannelCommand(
             Guid objectId,
             Guid screenId,
-            Bellero.Core.TabManagement.ApplyListCountPatchParams listPropertyPatch,
+            Bellero.Core.UndoRedo.ApplyListCountPatchParams listPropertyPatch,
             int oldCount,
             int listStartIndex)
             : base(objectId, screenId, listPropertyPatch, oldCount, listStartIndex)
@@ -44,14 +44,14 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
 
         public TrendGraphChannelCommand(
             Guid screenId,
-            Bellero.Core.TabManagement.ApplyListCountPatchParams listPropertyPatch,
+            Bellero.Core.UndoRedo.ApplyListCountPatchParams listPropertyPatch,
             int listStartIndex)
             : base(screenId, listPropertyPatch, listStartIndex)
         {
         }
 
         public TrendGraphChannelCommand(
-            Bellero.Core.TabManagement.RemoveListItemPatchParams removeListItemPatchParams,
+            Bellero.Core.UndoRedo.RemoveListItemPatchParams removeListItemPatchParams,
             Guid screenId,
             string propertyName,
             int count,

@@ -9,17 +9,16 @@ using BelleRo.ScreenDesigner.Core.Editor;
 using Bellero.Core.Annotations;
 using Bellero.Core.UndoRedo;
 using BelleRo.ScreenDesigner.Core.Contracts;
-using Bellero.Modules.ScreenDesign.Views.ScreenExplorer;
 using Domain.Core;
 using Domain.Core.Common;
 using Bellero.Core.CutCopyPaste;
 using Domain.Core.ScreenDesign;
 using Bellero.Core.Controls;
+using Bellero.CommonControls;
 using Bellero.Shared.Extensions;
 using BRASANO.Core.GraphicObjects;
 using Bellero.Modules.ScreenDesign.ViewModels.Commands;
 using Bellero.Shared.Serialization;
-using Domain.Core.ErrorHandling;
 using Domain.Core.PropertySystem;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.Commands

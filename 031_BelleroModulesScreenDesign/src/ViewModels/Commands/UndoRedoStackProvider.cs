@@ -1,6 +1,5 @@
 using Bellero.Core;
 using Bellero.Core.Annotations;
-using Bellero.Core.Extensions;
 using Bellero.Core.UndoRedo;
 using Bellero.Shared.Extensions;
 using BelleRo.ScreenDesigner.Core.Contracts;
