@@ -23,7 +23,7 @@ namespace Bellero.Modules.ScreenDesign
         private readonly Guid _screenId;
         private IList<Guid> _variableIds;
 
-        public AddWithBackupCommand(IServiceBase serviceBase, IList<LocalVariable> models, PropertyObjectBackupData backupData, Guid screenId, UndoableAction action)
+        public AddWithBackupCommand(IServiceBase serviceBase, IList<LocalVariable> models, PropertyObjectBackupData backupData, Guid screenId, UndoableAction action = UndoableAction.Add)
             : base(serviceBase, models, backupData, action)
         {
             _screenId = screenId;

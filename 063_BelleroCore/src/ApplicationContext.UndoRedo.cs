@@ -213,5 +213,18 @@ namespace Bellero.Core
 
             return history;
         }
+
+        public void PushToUndoStack(UndoCommand command)
+        {
+            if (command == null)
+            {
+                throw new ArgumentNullException(nameof(command));
+            }
+
+            var history = CurrentHistory() ?? throw new InvalidOperationException("No editor is active.");
+            history.Undo.Push(command);
+            CleanUp(history.Redo);
+            _eventManager.Publish(new UndoRedoStackChangedEventArgs(false));
+        }
     }
 }

@@ -59,6 +59,9 @@ namespace Bellero.Core
 
         /// <summary>Has the global commands read again whether they can run.</summary>
         void ReevaluateGlobalCommands();
+
+        /// <summary>Puts <paramref name="command"/>, whose change is already made, on the current editor's undo stack without running it.</summary>
+        void PushToUndoStack(UndoCommand command);
     }
 }
 

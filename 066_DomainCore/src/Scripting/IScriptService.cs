@@ -59,6 +59,9 @@ namespace Domain.Core.Scripting
 
         /// <summary>The kinds of blocks that can be connected at the point the request names.</summary>
         IList<ScriptBlockIntelliSenseItem> GetConnectableTypes(ScriptBlockCompletionRequest request);
+
+        /// <summary>Marks the script as changed and tells the listeners of object changes.</summary>
+        Task MarkDirtyAndPublishChangesAsync(CancellationToken cancellationToken = default);
     }
 
     /// <summary>A point (and part) of a block for which connectable kinds of blocks are asked.</summary>

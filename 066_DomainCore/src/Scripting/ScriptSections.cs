@@ -9,6 +9,9 @@ namespace Domain.Core.Scripting
     {
         /// <summary>The trigger block of the section; null when the section has none.</summary>
         ScriptBlock Trigger { get; }
+
+        /// <summary>The place of the section among the script's sections.</summary>
+        int Index { get; }
     }
 
     /// <summary>The sections of a block script, in their order.</summary>
@@ -24,6 +27,12 @@ namespace Domain.Core.Scripting
         public static IEnumerable<ScriptBlock> EnumerateBlocks(this IScriptSectionCollection sections)
         {
             return sections.SelectMany(section => section);
+        }
+
+        /// <summary>The block <paramref name="uniqueId"/>; null when no section holds it.</summary>
+        public static ScriptBlock TryGetObject(this IScriptSectionCollection sections, Guid uniqueId)
+        {
+            return sections.EnumerateBlocks().FirstOrDefault(block => block.UniqueId == uniqueId);
         }
     }
 }

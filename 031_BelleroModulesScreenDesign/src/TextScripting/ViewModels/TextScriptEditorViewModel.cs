@@ -21,7 +21,6 @@ using static Bellero.Shared.Exceptions;
 using Bellero.Shared.Serialization;
 using Bellero.TextScriptAgent.MessageHandlers;
 
-using BelleRo.ScreenDesigner.Shared.Enums;
 
 using Bellero.TextScriptAgent.Common;
 using Bellero.UI.Shared.Common;
@@ -441,7 +440,7 @@ namespace Bellero.Modules.ScreenDesign.TextScripting.ViewModels
         protected override void Dispose(bool disposing)
         {
             _scriptViewManager.RemoveWebView(_webViewWrapper);
-            _webViewWrapper.Dispose();
+            (_webViewWrapper as IDisposable)?.Dispose();
         }
 
         #endregion
@@ -661,7 +660,7 @@ namespace Bellero.Modules.ScreenDesign.TextScripting.ViewModels
             var targetInfo = (await _targetService.GetCurrentTargetAsync().ConfigureAwait(true)).TargetDeviceInfo;
 
             // First throws if no category named Triggers exists, compared without regard to case.
-            var triggerItem = items.First(x => x.Name.Equals(nameof(ScriptExtension.Triggers), StringComparison.OrdinalIgnoreCase));
+            var triggerItem = items.First(x => x.Name.Equals(nameof(ScriptBlockType.Triggers), StringComparison.OrdinalIgnoreCase));
             FilterScriptBlockItems(triggerItem, targetInfo, appEnvService.Brand);
 
             // The blank item is inserted after filtering, so the availability check never removes
