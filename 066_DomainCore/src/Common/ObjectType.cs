@@ -154,6 +154,9 @@ namespace Domain.Core.Common
         /// <summary>The screen editor's work space (its explorer of screens).</summary>
         WorkSpace,
 
+        /// <summary>The project's global script (the scripts not bound to one screen).</summary>
+        GlobalScript,
+
         /// <summary>The connections of script blocks, which a change to blocks can carry beside the blocks.</summary>
         ConnectionCollection,
 
