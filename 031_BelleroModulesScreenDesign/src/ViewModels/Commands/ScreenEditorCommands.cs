@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 using BelleRo.ScreenDesigner.Core.Extensions;
+using Bellero.Modules.ScreenDesign.ViewModels.CopyPasteCommands;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
 {
