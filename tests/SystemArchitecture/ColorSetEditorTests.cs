@@ -21,6 +21,9 @@ namespace Bellero.Tests.SystemArchitecture
     [Collection("UIServiceProvider")]
     public class ColorSetEditorTests
     {
+        /// <summary>The colour sets' script of both colour set tests (the script provider keeps a script once read).</summary>
+        internal const string ColorsScript = "return { [3] = { Name = 'Default', ColorList = { ['1'] = 255 } }, [5] = { Name = 'Dark' } }";
+
         [Fact]
         public void TheColorSetSettingShowsTheSetOfTheColorsScript()
         {
@@ -28,7 +31,7 @@ namespace Bellero.Tests.SystemArchitecture
             Directory.CreateDirectory(folder);
             try
             {
-                File.WriteAllText(Path.Combine(folder, "Colors.lua"), "return { [3] = { Name = 'Default', ColorList = { ['1'] = 255 } } }");
+                File.WriteAllText(Path.Combine(folder, "Colors.lua"), ColorsScript);
                 var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
                 var domainServices = provider.Resolve<IDomainServiceProvider>();
                 domainServices.AddSingleton<IScriptProvider>(ScriptProvider.Instance);
