@@ -92,6 +92,8 @@ namespace Domain.Core.Common
             AddSingleton<Serialization.IPropertyObjectSerializer, Serialization.PropertyObjectSerializer>();
             AddSingleton<IResourceProviderFactory, ResourceProviderFactory>();
             AddSingleton<PropertySystem.ISourceInfoProviderFactory, PropertySystem.SourceInfoProviderFactory>();
+            AddSingleton<Func<Guid, ScreenDesign.IScreenService>, Func<Guid, ScreenDesign.IScreenService>>(p => screenId => new ScreenDesign.ScreenService(p.GetService<ProjectStore>(), p, screenId));
+            AddSingleton<Func<Guid, ILocalVariableService>, Func<Guid, ILocalVariableService>>(p => screenId => new LocalVariableService(p.GetService<ProjectStore>(), p, screenId));
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>
