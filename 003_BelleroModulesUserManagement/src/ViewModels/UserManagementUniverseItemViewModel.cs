@@ -1,12 +1,8 @@
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models;
-using Bellero.DomainLayer.Interface.Models.ApplicationErrorHandler;
-using Bellero.DomainLayer.Interface.Models.Interrupt;
-using Bellero.DomainLayer.Interface.Models.MapModels.IOMapModels;
 using Bellero.DomainLayer.Interface.Models.Universe;
 using Bellero.DomainLayer.Interface.Models.UserManagement;
-using Bellero.DomainLayer.Interface.Models.VirtualTag;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.UserManagement;
 using Bellero.Infrastructure;
