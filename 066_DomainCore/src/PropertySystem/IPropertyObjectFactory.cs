@@ -10,6 +10,9 @@ namespace Domain.Core.PropertySystem
 
         /// <summary>A copy of <paramref name="source"/> and of the objects below it, with new ids unless <paramref name="options"/> keeps them.</summary>
         PropertyObject CreateCopy(PropertyObject source, CopyOptions options = null);
+
+        /// <summary>A new script block of the kind <paramref name="type"/> made from the definition <paramref name="scriptTypeName"/>.</summary>
+        Scripting.ScriptBlock CreateScriptObject(Scripting.ScriptBlockType type, string scriptTypeName);
     }
 
     /// <summary>What a copy of a project object takes over from its source.</summary>

@@ -161,5 +161,15 @@ namespace Domain.Core.PropertySystem
                     return CopyMembers(value, owner);
             }
         }
+
+        public Scripting.ScriptBlock CreateScriptObject(Scripting.ScriptBlockType type, string scriptTypeName) =>
+            new Scripting.ScriptBlock
+            {
+                UniqueId = Guid.NewGuid(),
+                Type = ObjectType.Block,
+                SubType = scriptTypeName,
+                ScriptObjectType = type,
+                ScriptTypeName = scriptTypeName
+            };
     }
 }

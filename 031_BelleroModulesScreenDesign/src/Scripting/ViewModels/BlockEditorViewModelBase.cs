@@ -769,7 +769,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
 
             Target target = await _targetService.GetCurrentTargetAsync().ConfigureAwait(true);
 
-            if (blocks.Select(scriptBlock => Store.GetScriptDefinition(scriptBlock.ScriptObjectType, scriptBlock.ScriptTypeName)).Any(definition => !ScreenHelper.IsScriptBlockAvailable(definition,target.TargetDeviceInfo,AppEnvService.Brand,IsGlobalScriptView)))
+            if (blocks.Select(scriptBlock => Store.GetScriptDefinition(scriptBlock.ScriptObjectType, scriptBlock.ScriptTypeName)).Any(definition => !ScreenHelper.IsScriptBlockAvailable(definition,target.TargetDeviceInfo,_brand,IsGlobalScriptView)))
             {
                 ApplicationService.StatusNotificationService.ShowNotification(new StatusNotificationInfo("BLOCK_PASTE_FAILED"));
                 return;
@@ -786,7 +786,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
             VariableCopyInfo info = await GetVariableInfoFromCopiedBlocks(clipboardInfo, cancellationToken).ConfigureAwait(true);
             FolderPostMappingInfo folderMappingInfo = CopyPasteWithBindingHelper.UpdateFolderAndVariableToCreate(info.GlobalVariableInfo.VariablesWithFolder, info.FolderInfo.NewFoldersToCreate, info.FolderInfo.ExistingFolderMapping);
             // Folder variables are inserted at the front, ahead of the copied variables.
-            info.GlobalVariableInfo.Variables.AddRange(folderMappingInfo.FolderVariables, 0);
+            info.GlobalVariableInfo.Variables.InsertRange(0, folderMappingInfo.FolderVariables);
             IEnumerable<string> globalVariableNames = info.GlobalVariableInfo.Names.Union(folderMappingInfo.VariablesNamesToAdd);
             globalVariableNames = globalVariableNames.Union(info.LocalVariableInfo.Names);
 

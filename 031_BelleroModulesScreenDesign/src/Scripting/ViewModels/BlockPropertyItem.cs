@@ -117,7 +117,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
 
         private async Task SetValueAsync(object value)
         {
-            var p = ApplyPatchParams.Create(ScriptBlock, Property.FullName, value);
+            var p = ApplyPatchParams.Create(new PropertyObject[] { ScriptBlock }, Property.FullName, value);
 
             try
             {

@@ -118,7 +118,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
             if (!_sectionIndexes.Any())
                 throw new InvalidOperationException("no section to Add");
 
-            string fileName = Path.Combine(BackupProvider.BackupFolderPath, SectionBackUpData.SectionFileName);
+            string fileName = Path.Combine(BackupFolderPath, SectionBackUpData.SectionFileName);
             IScriptService service = _serviceClientFactory.GetInstance<IScriptBlockServiceFactory>()
                 .GetService(_screenId, StoreInfo);
             // The restore reads the file written by SectionBackUpData.TakeBackUpAsync into the
@@ -178,8 +178,8 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
             // Redo takes the backup only when there is no backup folder yet, so the first run
             // captures the sections before they are deleted and later redos reuse that same
             // backup.
-            if (BackupProvider.BackupFolderPath is null)
-                await BackupProvider.CreateBackup();
+            if (BackupFolderPath is null)
+                await CreateBackup();
             return await RemoveSectionsAsync(cancellationToken);
         }
 

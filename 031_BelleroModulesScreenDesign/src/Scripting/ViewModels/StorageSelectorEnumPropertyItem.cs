@@ -28,8 +28,8 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
             var conditionChecker = UIServiceProvider.Instance.GetDomainService<IConditionChecker>();
 
             // The screen id is included only when a current screen is set.
-            var objectInfo = AppContextProvider.CurrentContext.CurrentScreenId.HasValue
-                ? new ObjectInfo(ScriptBlock.Type, ScriptBlock.SubType, ScriptBlock.UniqueId, AppContextProvider.CurrentContext.CurrentScreenId.Value)
+            var objectInfo = AppContextProvider.CurrentContext.CurrentScreenId != System.Guid.Empty
+                ? new ObjectInfo(ScriptBlock.Type, ScriptBlock.SubType, ScriptBlock.UniqueId, AppContextProvider.CurrentContext.CurrentScreenId)
                 : new ObjectInfo(ScriptBlock.Type, ScriptBlock.SubType, ScriptBlock.UniqueId);
 
             var conditionActions =
