@@ -65,13 +65,13 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             {
                 return LocalizationTextProvider.Default.GetLocalizedText(
                     "Bellero.ScreenDesign.Localization",
-                    _localizedKeyForMultipleItems ?? (this.UndoActionType == UndoableAction.CutObject ? LocalizedStrings.CMB_UNDOSTACK_CUTOBJECTS : LocalizedStrings.CMB_UNDOSTACK_DELETEPANELS));
+                    _localizedKeyForMultipleItems ?? (this.UndoActionType == UndoableAction.Cut ? LocalizedStrings.CMB_UNDOSTACK_CUTOBJECTS : LocalizedStrings.CMB_UNDOSTACK_DELETEPANELS));
             }
             else
             {
                 return LocalizationTextProvider.Default.GetLocalizedText(
                     "Bellero.Main.Localization",
-                    this.UndoActionType == UndoableAction.CutObject ? "BTN_CUT_LABEL" : "BTN_DELETE_LABEL") +
+                    this.UndoActionType == UndoableAction.Cut ? "BTN_CUT_LABEL" : "BTN_DELETE_LABEL") +
                     " " + _objectNameIfSingleDelete;
             }
         }
