@@ -220,12 +220,12 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
             if (value is StructPropertyValueBackup backup)
             {
                 patch = UndoHelper.CreatePatch<ScriptBlock>(BlockId, backup, context.PatchFactory);
-                backup.ForEach(kv => patch.AddOperation(new PatchOperation(PatchOperationType.Replace, kv.Key, kv.Value)));
+                backup.ForEach(kv => patch.Replace(kv.Key, kv.Value));
             }
             else
             {
                 patch = context.PatchFactory.CreatePatch<ScriptBlock>(BlockId);
-                patch.AddOperation(new PatchOperation(PatchOperationType.Replace, PropertyName, value));
+                patch.Replace(PropertyName, value);
                 AddAdditionalOperation(patch, value);
             }
 
@@ -251,7 +251,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
 
             // This write is not part of the backup. Undo brings EnableDelay back through the
             // additional backup, because this change puts it in the changed set.
-            patch.AddOperation(new PatchOperation(PatchOperationType.Replace, "EnableDelay", false));
+            patch.Replace("EnableDelay", false);
         }
 
         private static bool SupportsDelay(string gestureType)
@@ -261,7 +261,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
         private IPatch<ScriptBlock> CreateAdditionalPatch(BlockEditorContext context)
         {
             var patch = context.PatchFactory.CreatePatch<ScriptBlock>(BlockId);
-            _additionalBackup?.ForEach(kv => patch.AddOperation(new PatchOperation(PatchOperationType.Replace, kv.Key, kv.Value)));
+            _additionalBackup?.ForEach(kv => patch.Replace(kv.Key, kv.Value));
 
             return patch;
         }
