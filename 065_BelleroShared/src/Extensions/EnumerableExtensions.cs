@@ -58,5 +58,22 @@ namespace Bellero.Shared.Extensions
                 await action(item).ConfigureAwait(true);
             }
         }
+
+        /// <summary>The position of the first item that matches; -1 when none does.</summary>
+        public static int FindIndex<T>(this IEnumerable<T> items, Func<T, bool> match)
+        {
+            var index = 0;
+            foreach (var item in items)
+            {
+                if (match(item))
+                {
+                    return index;
+                }
+
+                index++;
+            }
+
+            return -1;
+        }
     }
 }

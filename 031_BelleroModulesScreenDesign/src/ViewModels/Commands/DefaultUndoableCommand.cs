@@ -8,6 +8,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
     using System.Threading.Tasks;
 
     using BelleRo.ScreenDesigner.Core.Contracts;
+    using BelleRo.ScreenDesigner.Core.Editor;
     using BelleRo.ScreenDesigner.Core.Extensions;
 
     using Bellero.Shared.Extensions;

@@ -376,7 +376,7 @@ internal class PasteCommand : UndoCommandByBackup
             // Ids must be set before CreateBackup, because the provider backs up exactly those
             // ids.
             _backupForOverwrite.Ids = ids;
-            await _backupProviderFoOverwrite.CreateBackup(null).ConfigureAwait(true);
+            await _backupProviderFoOverwrite.CreateBackup(default).ConfigureAwait(true);
         }
     }
     

@@ -160,7 +160,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             var backupProvider = new BackupProvider(new GraphicObjectBackupData(storeinfo, masterScreenId,
                 objectIds, true));
             // The backup is created before it is returned, so callers can restore from it at once.
-            await backupProvider.CreateBackup(null).ConfigureAwait(true);
+            await backupProvider.CreateBackup(default).ConfigureAwait(true);
             return backupProvider;
         }
 
