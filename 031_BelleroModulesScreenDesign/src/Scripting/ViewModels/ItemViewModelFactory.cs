@@ -201,15 +201,15 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
                 "WebBrowserSelectorUIControl" => CreateGraphicObjectSelector(property, definition, metadata, "WebBrowser"),
                 "AlarmSummarySelectorUIControl" => CreateGraphicObjectSelector(property, definition, metadata, "AlarmSummary"),
                 "LoggingGroupSelectorUIControl" => CreateObjectSelector(property, definition, metadata, BindingType.Attribute, "$DataLogging"),
-                "GraphicObjectBindingUIControl" => CreateBindingSelector(property, definition, metadata, BindingType.ScreenVariable),
+                "GraphicObjectBindingUIControl" => CreateBindingSelector(property, definition, metadata, BindingType.GraphicObject),
                 "TargetBindingUIControl" => CreateBindingSelector(property, definition, metadata, BindingType.Target),
                 "AllAlarmBindingUIControl" => CreateBindingSelector(property, definition, metadata, BindingType.Alarm, "$AllAlarm"),
                 "AlarmGroupBindingUIControl" => CreateBindingSelector(property, definition, metadata, BindingType.Alarm, "$AlarmGroup", "$Alarm"),
                 "OperationLogBindingUIControl" => CreateBindingSelector(property, definition, metadata, BindingType.Alarm, "$OperationLog"),
                 "LoggingGroupBindingUIControl" => CreateBindingSelector(property, definition, metadata, BindingType.Attribute, "$DataLogging"),
-                "RecipeBindingUIControl" => CreateBindingSelector(property, definition, metadata, BindingType.Ingredient, "$Ingredient"),
-                "RecipeControlBindingUIControl" => CreateBindingSelector(property, definition, metadata, BindingType.Ingredient, "$RecipeControl"),
-                "VariableBindingUIControl" => CreateBindingSelector(property, definition, metadata, BindingType.ModelEntity),
+                "RecipeBindingUIControl" => CreateBindingSelector(property, definition, metadata, BindingType.Recipe, "$Ingredient"),
+                "RecipeControlBindingUIControl" => CreateBindingSelector(property, definition, metadata, BindingType.Recipe, "$RecipeControl"),
+                "VariableBindingUIControl" => CreateBindingSelector(property, definition, metadata, BindingType.Variable),
                 "LocalVariableBindingUIControl" => CreateBindingSelector(property, definition, metadata, BindingType.LocalVariable),
                 "EquipmentBindingUIControl" => CreateBindingSelector(property, definition, metadata, BindingType.Equipment, "$Device"),
                 "EquipmentSelectorUIControl" => CreateEquipmentObjectSelector(property, definition, metadata),
@@ -239,7 +239,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
 
         private static BlockBindingPropertyItem CreateGraphicObjectSelector(IProperty property, PropertyDefinition definition, ScriptPropertyMetadata? metadata, params string[] types)
         {
-            return CreateObjectSelector(property, definition, metadata, BindingType.ScreenVariable, "$GraphicObject", types);
+            return CreateObjectSelector(property, definition, metadata, BindingType.GraphicObject, "$GraphicObject", types);
         }
 
         private static BlockBindingPropertyItem CreateEquipmentObjectSelector(IProperty property, PropertyDefinition definition, ScriptPropertyMetadata? metadata)
@@ -256,7 +256,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
             params string[] types)
         {
             // A non-empty keyword gets a trailing dot, so "$Device" becomes the prefix "$Device.".
-            var item = new BlockBindingPropertyItem(definition, property, metadata, bindingType, isObjectSelection: true)
+            var item = new BlockBindingPropertyItem(definition, property, metadata, bindingType, excludeProperties: true)
             {
                 DefaultKeyword = string.IsNullOrEmpty(defaultKeyword) ? null : $"{defaultKeyword}."
             };
@@ -280,7 +280,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
             BindingType bindingType,
             params string[] includedKeywords)
         {
-            return new BlockBindingPropertyItem(definition, property, metadata, bindingType, isObjectSelection: false)
+            return new BlockBindingPropertyItem(definition, property, metadata, bindingType, excludeProperties: false)
             {
                 IncludedKeywords = includedKeywords
             };
