@@ -239,7 +239,7 @@ namespace Bellero.Modules.ScreenDesign
 		}
 
 		/// <summary>
-		/// Maps an object type to the view key used for navigation. Source and Parameter depend on
+		/// Maps an object type to the view key used for navigation. Source and Argument depend on
 		/// the current script mode, and unknown types return null.
 		/// </summary>
 		protected override string GetViewKeyFromObjectType(ObjectType type, string subType)

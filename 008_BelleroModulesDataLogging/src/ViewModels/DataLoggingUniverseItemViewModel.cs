@@ -285,7 +285,7 @@ namespace Bellero.Modules.DataLogging.ViewModels
             get
             {
                 // Paste is enabled only when a group can be created and the clipboard holds
-                // project data marked DataLoggingAllType.
+                // project data marked DataLoggingGroup.
                 IDataObject dataObject = Infrastructure.Helpers.Clipboard.GetDataObject();
 
                 if (!_loggingService.CanCreateLoggingGroup)
@@ -816,7 +816,7 @@ namespace Bellero.Modules.DataLogging.ViewModels
                 }
 
                 // Nothing is pasted unless the clipboard holds a CopyInformation marked
-                // DataLoggingAllType with string data.
+                // DataLoggingGroup with string data.
                 if (string.IsNullOrEmpty(data))
                 {
                     return;

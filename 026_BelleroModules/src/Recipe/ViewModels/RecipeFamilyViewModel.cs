@@ -762,7 +762,7 @@ namespace Bellero.Modules.Recipe.ViewModels
         }
 
         /// <summary>
-        /// Builds one Modified command for a single group edit. Its ids map is keyed by group ID
+        /// Builds one Set command for a single group edit. Its ids map is keyed by group ID
         /// and carries the family ID, so the removal handlers can later match it by family or by
         /// group.
         /// </summary>

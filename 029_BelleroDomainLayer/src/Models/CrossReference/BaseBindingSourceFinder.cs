@@ -78,7 +78,7 @@ namespace Bellero.DomainLayer.Models.CrossReference
         }
 
         /// <summary>
-        /// True only if some unloaded-screen scope has the Screen scope type.
+        /// True only if some unloaded-screen scope has the AllScreens scope type.
         /// </summary>
         protected bool HasScreenScope(IReadOnlyCollection<IScopeItem> scopeItems)
         {

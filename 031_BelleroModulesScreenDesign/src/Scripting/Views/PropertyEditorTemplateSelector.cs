@@ -70,7 +70,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.Views
             }
 
             _defaultTemplateMap[PrimitiveType.Boolean] = textEditors.BooleanEditor;
-            // Several primitive types share one editor. For example SByte, Short and Integer all
+            // Several primitive types share one editor. For example Int8, Int16 and Int32 all
             // map to IntegerEditor.
             _defaultTemplateMap[PrimitiveType.Int8] = _defaultTemplateMap[PrimitiveType.Int16] = _defaultTemplateMap[PrimitiveType.Int32] = textEditors.IntegerEditor;
             _defaultTemplateMap[PrimitiveType.Int64] = _defaultTemplateMap[PrimitiveType.Timestamp] = textEditors.LongEditor;

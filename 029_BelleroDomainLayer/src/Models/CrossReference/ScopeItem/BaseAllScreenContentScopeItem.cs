@@ -126,7 +126,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScopeItem
         }
 
         /// <summary>
-        /// Script data matches only ScreenContentScripts, other data only ScreenContent; any other
+        /// Script data matches only Scripts, other data only AllScreens; any other
         /// ScopeType rejects both.
         /// </summary>
         private bool IsNotMatchingScope(bool isScript)
