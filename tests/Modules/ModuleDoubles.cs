@@ -1,9 +1,11 @@
 namespace Bellero.Tests.Modules
 {
     using System.Collections.Generic;
+    using Bellero.Core.BindingManagement;
     using Bellero.Core.Events;
     using Bellero.Core.ViewManagement;
     using Bellero.UI.Shared.Common;
+    using Domain.Core.BindingSystem;
     using Domain.Core.Common;
 
     /// <summary>The side menu as the module tests see it.</summary>
@@ -61,5 +63,17 @@ namespace Bellero.Tests.Modules
         public void ClearViews()
         {
         }
+    }
+
+    /// <summary>The binding dialogs: which selector each kind of binding opens.</summary>
+    internal sealed class Selectors : IBindingSelectorDialogManager
+    {
+        public Dictionary<BindingType, ViewCompositionKey> Registered { get; } = new Dictionary<BindingType, ViewCompositionKey>();
+
+        public bool IsDialogOpen => false;
+
+        public BindingDialogResult ShowDialog(BindingSelectorDialogOptions options) => null;
+
+        public void RegisterBindingSelector(BindingType bindingType, ViewCompositionKey selectorKey) => Registered[bindingType] = selectorKey;
     }
 }

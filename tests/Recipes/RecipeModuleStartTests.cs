@@ -38,17 +38,5 @@ namespace Bellero.Tests.Recipes
             Assert.Equal("ToolBarViewModel", RecipeScreenController.RecipeToolBarCompositionKey.ViewModelKey);
             Assert.IsType<RecipeContainerViewModel>(provider.Resolve<object>(RecipeScreenController.RecipeContainerExplorerKey.ViewModelKey));
         }
-
-        /// <summary>The binding dialogs: which selector each kind of binding opens.</summary>
-        private sealed class Selectors : IBindingSelectorDialogManager
-        {
-            public Dictionary<BindingType, ViewCompositionKey> Registered { get; } = new Dictionary<BindingType, ViewCompositionKey>();
-
-            public bool IsDialogOpen => false;
-
-            public BindingDialogResult ShowDialog(BindingSelectorDialogOptions options) => null;
-
-            public void RegisterBindingSelector(BindingType bindingType, ViewCompositionKey selectorKey) => Registered[bindingType] = selectorKey;
-        }
     }
 }

@@ -39,17 +39,5 @@ namespace Bellero.Tests.SystemArchitecture
             Assert.Equal("SystemArchitectureToolBarViewModel", SystemArchitectureScreenController.SystemArchitectureToolBarCompositionKey.ViewModelKey);
             Assert.IsType<SystemArchitectureContainerViewModel>(provider.Resolve<object>(SystemArchitectureScreenController.SystemArchitectureViewCompositionKey.ViewModelKey));
         }
-
-        /// <summary>The binding dialogs: which selector each kind of binding opens.</summary>
-        private sealed class Selectors : IBindingSelectorDialogManager
-        {
-            public Dictionary<BindingType, ViewCompositionKey> Registered { get; } = new Dictionary<BindingType, ViewCompositionKey>();
-
-            public bool IsDialogOpen => false;
-
-            public BindingDialogResult ShowDialog(BindingSelectorDialogOptions options) => null;
-
-            public void RegisterBindingSelector(BindingType bindingType, ViewCompositionKey selectorKey) => Registered[bindingType] = selectorKey;
-        }
     }
 }
