@@ -7,6 +7,7 @@ using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Dialogs;
 using Microsoft.Practices.Prism.Commands;
 using WPFLocalizeExtension.Extensions;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 
 namespace Bellero.Modules.LanguageTable.Dialog
 {
