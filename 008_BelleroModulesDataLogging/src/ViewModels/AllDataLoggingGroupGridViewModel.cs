@@ -31,6 +31,8 @@ namespace Bellero.Modules.DataLogging.ViewModels
     using BRASANO.MiviTia.Interfaces.Internal;
     using Clipboard = Bellero.Infrastructure.Helpers.Clipboard;
     using DialogResult = System.Windows.Forms.DialogResult;
+    using ILocalizationFactory = Bellero.SharedInterfaces.Interfaces.ILocalizationFactory;
+    using Localization = Bellero.Infrastructure.Constants.Localization;
 
     /// <summary>
     /// The all data logging group grid view model.
@@ -668,7 +670,8 @@ namespace Bellero.Modules.DataLogging.ViewModels
                         UndoableAction.Paste,
                         this._unityContainer,
                         ids,
-                        undoRedoType: UndoRedoEditorType.AllDataLogging,
+                        groupName: null,
+                        editorType: UndoRedoEditorType.AllDataLogging,
                         localizationFactory: this._localizationFactory));
 
                 // The paste is recorded as a single undo step after all records have been added
@@ -706,8 +709,9 @@ namespace Bellero.Modules.DataLogging.ViewModels
                 new AllUndoRedoRecordArgs(
                     UndoableAction.Remove,
                     this._unityContainer,
-                    ids: ids,
-                    undoRedoType: UndoRedoEditorType.AllDataLogging,
+                    recordModelIds: ids,
+                    groupName: null,
+                    editorType: UndoRedoEditorType.AllDataLogging,
                     localizationFactory: this._localizationFactory));
 
             // The undo command is pushed before the rows are removed, while the selected records
@@ -902,7 +906,7 @@ namespace Bellero.Modules.DataLogging.ViewModels
                 copiedInformation = new CopyInformation { ClipboardData = JsonHelper.Serialize(recordDictionary) };
                 // CopyProjectDetail is dereferenced here and below, so CopyInformation is expected
                 // to create it.
-                copiedInformation.CopyProjectDetail.CopiedModelType = CopyModelType.Record;
+                copiedInformation.CopyProjectDetail.CopiedModelType = CopyModelType.LoggingGroup;
             }
 
             if (copiedInformation == null)

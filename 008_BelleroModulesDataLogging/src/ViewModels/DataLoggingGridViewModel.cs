@@ -28,6 +28,8 @@ using System.Linq;
 using System.Windows;
 using WPFLocalizeExtension.Extensions;
 using static Bellero.Infrastructure.Constants.Localization;
+using static Bellero.Shared.Extensions.CollectionExtensions;
+using ILocalizationFactory = Bellero.SharedInterfaces.Interfaces.ILocalizationFactory;
 
 namespace Bellero.Modules.DataLogging.ViewModels
 {
