@@ -82,7 +82,8 @@ namespace Bellero.DomainLayer.Interface
         /// </summary>
         [System.ComponentModel.Description("CONVERT_TWOWAY")]
         TwoWay,
-        OneTime
+        OneTime,
+        OneWayToSource
     }
 
     /// <summary>

@@ -1,7 +1,6 @@
 using Bellero.CommonControls.Interfaces;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.DataLogging;
-using Bellero.DomainLayer.Interface.Selectors;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Binding;
 using Bellero.DomainLayer.Interface.Services.DataLogging;
