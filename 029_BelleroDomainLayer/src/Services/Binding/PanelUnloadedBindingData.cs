@@ -11,7 +11,6 @@ namespace Bellero.DomainLayer.Services.Binding
 	using Bellero.DomainLayer.Interface;
 	using Bellero.DomainLayer.Interface.EventHandlers;
 	using Bellero.DomainLayer.Interface.Helpers;
-	using Bellero.DomainLayer.Interface.HelperInterfaces;
 	using Bellero.DomainLayer.Interface.Models;
 	using Bellero.DomainLayer.Interface.Models.Binding;
 	using Bellero.DomainLayer.Interface.Models.DataLogging;
@@ -20,10 +19,7 @@ namespace Bellero.DomainLayer.Services.Binding
 	using Bellero.DomainLayer.Interface.Models.Variable;
 	using Bellero.DomainLayer.Interface.Services;
 	using Bellero.DomainLayer.Interface.Services.Binding;
-	using Bellero.DomainLayer.Interface.Services.Menu;
 	using Bellero.DomainLayer.Interface.Services.Resource;
-	using Bellero.DomainLayer.Interface.Services.Screen;
-	using Bellero.DomainLayer.Interface.Services.Target;
 	using Bellero.DomainLayer.Interface.Services.Variable;
 	using Bellero.DomainLayer.Models.Binding.Alarm;
 	using Bellero.DomainLayer.Models.Binding.Converter;
@@ -562,7 +558,7 @@ namespace Bellero.DomainLayer.Services.Binding
 		/// <param name="id">The identifier.</param>
 		private void UpdateSourceOnRenameFolder(string oldName, string name, int id)
 		{
-			if (ValidationHelper.NameValidation(name) || !string.Equals(NameValidationHelper.IsValidMultiByteName(name), string.Empty))
+			if (ValidationHelper.NameValidation(name) || !string.Equals(Helpers.NameValidationHelper.IsValidMultiByteName(name), string.Empty))
 			{
 				foreach (var variable in this.targetService.VariableService.GetVariablesFromFolder(id))
 				{

@@ -1,6 +1,4 @@
 using Bellero.DomainLayer.Interface;
-using Bellero.DomainLayer.Interface.DocumentManagement;
-using Bellero.DomainLayer.Interface.DocumentManagement.TargetOutput;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Services;
@@ -11,7 +9,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Bellero.DomainLayer.Interface.Models.Recipe;
 using Bellero.DomainLayer.Interfaces.Recipe;
-using Bellero.DomainLayer.Models.Binding.Document;
 using Bellero.DomainLayer.Models.Binding.Recipe;
 
 namespace Bellero.DomainLayer.Services.Binding
@@ -205,7 +202,7 @@ namespace Bellero.DomainLayer.Services.Binding
         private void recipeAddedBindingEvents()
         {
             var tempRecipeFamiliesAddedEvents = this.EventHandler.Subscribe<RecipeFamiliesAddedEvent>(
-                    funcAction: x =>
+                    action: x =>
                     {
                         foreach (var tempFamiliy in x.EventArgs)
                         {

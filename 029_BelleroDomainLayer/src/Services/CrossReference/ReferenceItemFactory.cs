@@ -5,7 +5,6 @@ using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.Alarm;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.Converter;
-using Bellero.DomainLayer.Interface.Models.CrossReference;
 using Bellero.DomainLayer.Interface.Models.DataLogging;
 using Bellero.DomainLayer.Interface.Models.Device;
 using Bellero.DomainLayer.Interface.Models.Language;
@@ -16,19 +15,18 @@ using Bellero.DomainLayer.Interface.Models.UserManagement;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Models.Variable;
 using Bellero.DomainLayer.Interface.Services;
-using Bellero.DomainLayer.Interface.Services.CrossReference;
 using Bellero.DomainLayer.Interface.Services.Language;
 using Bellero.DomainLayer.Interfaces.CrossReference;
 using Bellero.DomainLayer.Interfaces.Models.CrossReference;
 using Bellero.DomainLayer.Models.Binding.Expression;
 using Bellero.DomainLayer.Models.CrossReference;
+using Bellero.DomainLayer.Models.CrossReference.BaseScreenContentSourceFinder;
 using Bellero.DomainLayer.Models.ScreenDesign;
 using Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
 using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.Utilities.Helpers.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -68,8 +66,8 @@ namespace Bellero.DomainLayer.Services.CrossReference
 
         /// <summary>
         /// Records a script constant token. It always produces a record, because no undefined check
-        /// applies. The source path is the string constant, or null when the value is not a
-        /// StringValue.
+        /// applies. The source path is the string constant, or null when the constant is not of
+        /// the String type.
         /// </summary>
         public IReferenceItem CreateConstantTokenReferenceItem(AbstractToken token, IScreen screenInfo)
         {
@@ -80,7 +78,7 @@ namespace Bellero.DomainLayer.Services.CrossReference
 
             int id = screenInfo.Id;
             string screenType = screenInfo.Type;
-            string sourceFullPath = (constantToken.Value as StringValue)?.Value;
+            string sourceFullPath = constantToken.SelectedConstantType.Equals("String") ? constantToken.Value : null;
 
             return new ReferenceItem
             {
@@ -246,7 +244,7 @@ namespace Bellero.DomainLayer.Services.CrossReference
         /// </summary>
         public IReferenceItem GetUnloadedScreenReferenceItem(IUnloadedBindingData screenBindingData)
         {
-            if (!(screenBindingData is BaseScreenContentSourceFinder.ScreenBindingData data))
+            if (!(screenBindingData is ScreenBindingData data))
             {
                 return null;
             }
@@ -993,7 +991,7 @@ namespace Bellero.DomainLayer.Services.CrossReference
 
             return new ReferenceItem
             {
-                TargetItem = new SystemArchitectureFeedbackItem(new ErrorIdentifier(ErrorLevels.Warning, 1), ServiceType.PL, "Target",
+                TargetItem = new SystemArchitectureFeedbackItem(new ErrorIdentifier(ErrorLevels.Warning, 1), ServiceType.TargetService, "Target",
                     0, 0,
                     propertyName),
                 SourceItem = new SourceItem()
@@ -1019,7 +1017,7 @@ namespace Bellero.DomainLayer.Services.CrossReference
 
             return new ReferenceItem
             {
-                TargetItem = new SystemArchitectureFeedbackItem(new ErrorIdentifier(ErrorLevels.Warning, 1), ServiceType.PL, "Target",
+                TargetItem = new SystemArchitectureFeedbackItem(new ErrorIdentifier(ErrorLevels.Warning, 1), ServiceType.TargetService, "Target",
                     0, 0,
                     bindProperty.GetFullName()),
                 SourceItem = new SourceItem()
@@ -1258,7 +1256,7 @@ namespace Bellero.DomainLayer.Services.CrossReference
         /// <summary>
         /// A null screen data object gives a null name and therefore counts as undefined.
         /// </summary>
-        private bool HasUndefinedValue(BaseScreenContentSourceFinder.ScreenBindingData screenBindingData, out string elementName)
+        private bool HasUndefinedValue(ScreenBindingData screenBindingData, out string elementName)
         {
             elementName = screenBindingData?.ElementName;
             return HasUndefinedValue(elementName);
@@ -1268,7 +1266,7 @@ namespace Bellero.DomainLayer.Services.CrossReference
         /// Unloaded screen bindings use the screen type string as the source text. The target name
         /// comes from the screen service.
         /// </summary>
-        private IReferenceItem ScreenReferenceItem(BaseScreenContentSourceFinder.ScreenBindingData screenBindingData, IList<string> arrayIndirectList)
+        private IReferenceItem ScreenReferenceItem(ScreenBindingData screenBindingData, IList<string> arrayIndirectList)
         {
             if (HasUndefinedValue(screenBindingData, out string sourceFullPath))
             {
@@ -1294,7 +1292,7 @@ namespace Bellero.DomainLayer.Services.CrossReference
         /// Script bindings are reported as blocks keyed by the token id. The source shows the bound
         /// member name rather than the screen type.
         /// </summary>
-        private IReferenceItem ScriptReferenceItem(BaseScreenContentSourceFinder.ScreenBindingData screenBindingData,  IList<string> arrayIndirectList)
+        private IReferenceItem ScriptReferenceItem(ScreenBindingData screenBindingData,  IList<string> arrayIndirectList)
         {
             if (HasUndefinedValue(screenBindingData, out string sourceFullPath))
             {

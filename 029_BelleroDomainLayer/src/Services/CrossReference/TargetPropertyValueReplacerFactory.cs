@@ -45,15 +45,15 @@ namespace Bellero.DomainLayer.Services.CrossReference
             return new Dictionary<SourceType, Func<SourceParameterItem, ITargetPropertyValueReplacer>>
             {
                 [SourceType.Variable] = (replacer) => new PropertyValueWithVariableBindingReplacer(_targetService),
-                [SourceType.Symbol] = (replacer) => new PropertyValueWithAlarmBindingReplacer(_targetService),
-                [SourceType.ExternalConverter] = (replacer) => new PropertyValueWithConverterBindingReplacer(_targetService),
-                [SourceType.CrossReference] = (replacer) => new PropertyValueWithDirectTextBindingReplacer(_targetService),
-                [SourceType.ExternalSecurity] = (replacer) => new PropertyValueWithSecurityLevelBindingReplacer(_targetService),
-                [SourceType.ExternalRecipe] = (replacer) => new PropertyValueWithRecipeBindingReplacer(_targetService),
-                [SourceType.TextItem] = (replacer) => new PropertyValueWithLanguageTextBindingReplacer(_targetService),
-                [SourceType.AlarmGroup] = (replacer) => new PropertyValueWithTargetBindingReplacer(_targetService),
-                [SourceType.Tag] = (replacer) => new PropertyValueWithVariableBindingReplacer(_targetService),
-                [SourceType.LibraryElement] = (replacer) => new PropertyValueWithGraphicObjectBindingReplacer(_targetService),
+                [SourceType.Alarm] = (replacer) => new PropertyValueWithAlarmBindingReplacer(_targetService),
+                [SourceType.Converter] = (replacer) => new PropertyValueWithConverterBindingReplacer(_targetService),
+                [SourceType.DirectText] = (replacer) => new PropertyValueWithDirectTextBindingReplacer(_targetService),
+                [SourceType.SecurityLevel] = (replacer) => new PropertyValueWithSecurityLevelBindingReplacer(_targetService),
+                [SourceType.Recipe] = (replacer) => new PropertyValueWithRecipeBindingReplacer(_targetService),
+                [SourceType.LanguageID] = (replacer) => new PropertyValueWithLanguageTextBindingReplacer(_targetService),
+                [SourceType.Target] = (replacer) => new PropertyValueWithTargetBindingReplacer(_targetService),
+                [SourceType.LanguageTable] = (replacer) => new PropertyValueWithVariableBindingReplacer(_targetService),
+                [SourceType.GraphicObject] = (replacer) => new PropertyValueWithGraphicObjectBindingReplacer(_targetService),
             };
         }
     }
