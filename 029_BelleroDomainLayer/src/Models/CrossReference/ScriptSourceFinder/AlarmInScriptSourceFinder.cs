@@ -198,9 +198,9 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScriptSourceFinder
             }
 
             /*This first condition will check for any alarm variable in global scripts. Target name is not composed of Alarm Group in second condition*/
-            if (objectType.ToString() == AlarmBindObjectType.ObjectAlarmVariable.ToString())
+            if (objectType.ToString() == AlarmBindObjectType.Alarm.ToString())
             {
-                // ObjectAlarmVariable needs both the name and the full property path to equal the
+                // An Alarm entry needs both the name and the full property path to equal the
                 // token's object name and property, compared ordinally and case-sensitively.
                 if (!data.TryGetValue("Name", out string name))
                 {
@@ -225,7 +225,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScriptSourceFinder
             }
 
             /*This check will find for alarm variables in screen and object scripts */
-            if (objectType.ToString() == AlarmBindObjectType.ObjectAlarm.ToString())
+            if (objectType.ToString() == AlarmBindObjectType.AlarmGroupObjects.ToString())
             {
                 if (!data.TryGetValue("Name", out string name))
                 {
@@ -276,7 +276,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScriptSourceFinder
             {
                 if (tempData.TryGetValue("AlarmBindObjectType", out var type))
                 {
-                    if (type.ToString() == AlarmBindObjectType.ObjectAlarmProperty.ToString())
+                    if (type.ToString() == AlarmBindObjectType.AlarmRecord.ToString())
                     {
                         // Entries missing the group name or name are skipped so a later entry can
                         // still match.
@@ -317,7 +317,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScriptSourceFinder
                             }
                         }
 
-                        // The first ObjectAlarmProperty entry settles the result; entries after it
+                        // The first AlarmRecord entry settles the result; entries after it
                         // are never examined.
                         return false;
                     }
@@ -358,16 +358,16 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScriptSourceFinder
                 SearchHelper.GetProperties(property as IDictionary<string, object>, pathName);
                 var main = string.Join(".", pathName);
 
-                if (type.ToString() == AlarmBindObjectType.AlarmVariable.ToString() && pathName.Any())
+                if (type.ToString() == AlarmBindObjectType.Alarm.ToString() && pathName.Any())
                 {
                     // A dotted path must equal the token property exactly; a single segment is
                     // compared for membership in the path list.
                     return main == alarmVariableToken.Property || (!main.Contains(".") && pathName.Contains(alarmVariableToken.Property));
                 }
 
-                // Only ObjectAlarmProperty entries whose group name is exactly "Alarm" take this
+                // Only AlarmRecord entries whose group name is exactly "Alarm" take this
                 // rule; an empty path matches any property.
-                if (type.ToString() == AlarmBindObjectType.ObjectAlarmProperty.ToString() && tempData.TryGetValue("AlarmGroupName", out string groupName) && groupName == "Alarm")
+                if (type.ToString() == AlarmBindObjectType.AlarmRecord.ToString() && tempData.TryGetValue("AlarmGroupName", out string groupName) && groupName == "Alarm")
                 {
                     // The first entry that reaches either rule settles the result without looking
                     // at the rest.

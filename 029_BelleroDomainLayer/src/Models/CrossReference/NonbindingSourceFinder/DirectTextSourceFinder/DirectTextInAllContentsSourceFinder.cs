@@ -3,7 +3,6 @@ using System.Threading;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
-using Bellero.DomainLayer.Interface.Services.Scripting;
 using Bellero.DomainLayer.Interface.Services.UserManagement;
 using Bellero.DomainLayer.Interfaces.CrossReference;
 using Bellero.DomainLayer.Interfaces.Models.CrossReference;

@@ -4,7 +4,6 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
-using Bellero.DomainLayer.Interface.Services.Scripting;
 using Bellero.DomainLayer.Interface.Services.UserManagement;
 using Bellero.DomainLayer.Interfaces.CrossReference;
 using Bellero.DomainLayer.Interfaces.Models.CrossReference;

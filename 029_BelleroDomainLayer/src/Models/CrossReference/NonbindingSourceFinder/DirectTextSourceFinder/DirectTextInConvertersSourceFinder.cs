@@ -7,7 +7,6 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Converter;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Converter;
-using Bellero.DomainLayer.Interface.Services.Scripting;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.DomainLayer.Interface.Services.UserManagement;
 using Bellero.DomainLayer.Interfaces.CrossReference;
