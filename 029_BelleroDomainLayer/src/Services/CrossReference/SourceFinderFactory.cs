@@ -31,7 +31,7 @@ namespace Bellero.DomainLayer.Services.CrossReference
         {
             var returnDic = this.CreateInBindingSourceFinder();
 
-            returnDic.Add(SourceType.DirectTextSource, new DirectTextInAlarmSourceFinder(this._targetService, this._eventHandler));
+            returnDic.Add(SourceType.DirectText, new DirectTextInAlarmSourceFinder(this._targetService, this._eventHandler));
 
             return returnDic;
         }
@@ -44,8 +44,8 @@ namespace Bellero.DomainLayer.Services.CrossReference
         {
             var returnDic = this.CreateScreenContentSourceFinder();
 
-            returnDic.Add(SourceType.DirectTextSource, new DirectTextInAllContentsSourceFinder(this._targetService, this._eventHandler, new DirectTextInContentIdSourceFinder(this._targetService, this._eventHandler)));
-            returnDic.Add(SourceType.SecurityLevelSource, new SecurityLevelInAllContentsSourceFinder(this._targetService, this._eventHandler, new SecurityLevelInContentIdSourceFinder(this._targetService, this._eventHandler)));
+            returnDic.Add(SourceType.DirectText, new DirectTextInAllContentsSourceFinder(this._targetService, this._eventHandler, new DirectTextInContentIdSourceFinder(this._targetService, this._eventHandler)));
+            returnDic.Add(SourceType.SecurityLevel, new SecurityLevelInAllContentsSourceFinder(this._targetService, this._eventHandler, new SecurityLevelInContentIdSourceFinder(this._targetService, this._eventHandler)));
 
             return returnDic;
         }
@@ -58,8 +58,8 @@ namespace Bellero.DomainLayer.Services.CrossReference
         {
             var returnDic = this.CreateScreenContentSourceFinder();
 
-            returnDic.Add(SourceType.DirectTextSource, new DirectTextInAllScreensSourceFinder(this._targetService, this._eventHandler, new DirectTextInScreenIdSourceFinder(this._targetService, this._eventHandler)));
-            returnDic.Add(SourceType.SecurityLevelSource, new SecurityLevelInAllScreensSourceFinder(this._targetService, this._eventHandler, new SecurityLevelInScreenIdSourceFinder(this._targetService, this._eventHandler)));
+            returnDic.Add(SourceType.DirectText, new DirectTextInAllScreensSourceFinder(this._targetService, this._eventHandler, new DirectTextInScreenIdSourceFinder(this._targetService, this._eventHandler)));
+            returnDic.Add(SourceType.SecurityLevel, new SecurityLevelInAllScreensSourceFinder(this._targetService, this._eventHandler, new SecurityLevelInScreenIdSourceFinder(this._targetService, this._eventHandler)));
 
             return returnDic;
         }
@@ -72,8 +72,8 @@ namespace Bellero.DomainLayer.Services.CrossReference
         {
             var returnDic = this.CreateScreenContentSourceFinder();
 
-            returnDic.Add(SourceType.DirectTextSource, new DirectTextInContentIdSourceFinder(this._targetService, this._eventHandler) { TargetId = targetId });
-            returnDic.Add(SourceType.SecurityLevelSource, new SecurityLevelInContentIdSourceFinder(this._targetService, this._eventHandler) { TargetId = targetId });
+            returnDic.Add(SourceType.DirectText, new DirectTextInContentIdSourceFinder(this._targetService, this._eventHandler) { TargetId = targetId });
+            returnDic.Add(SourceType.SecurityLevel, new SecurityLevelInContentIdSourceFinder(this._targetService, this._eventHandler) { TargetId = targetId });
 
             return returnDic;
         }
@@ -86,12 +86,12 @@ namespace Bellero.DomainLayer.Services.CrossReference
         {
             var returnDic = new Dictionary<SourceType, ISourceFinder>();
 
-            returnDic.Add(SourceType.VariableSource, new VariableInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.ContentScript }));
-            returnDic.Add(SourceType.AlarmSource, new AlarmInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.ContentScript }));
-            returnDic.Add(SourceType.TargetSource, new TargetInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.ContentScript }));
-            returnDic.Add(SourceType.RecipeSource, new RecipeInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.ContentScript }));
-            returnDic.Add(SourceType.DirectTextSource, new DirectTextInScriptContentIdSourceFinder(this._targetService, this._eventHandler) { TargetId = targetId });
-            returnDic.Add(SourceType.GraphicalObjectSource, new GraphicObjectInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.ContentScript }));
+            returnDic.Add(SourceType.Variable, new VariableInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.ObjectScripts }));
+            returnDic.Add(SourceType.Alarm, new AlarmInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.ObjectScripts }));
+            returnDic.Add(SourceType.Target, new TargetInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.ObjectScripts }));
+            returnDic.Add(SourceType.Recipe, new RecipeInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.ObjectScripts }));
+            returnDic.Add(SourceType.DirectText, new DirectTextInScriptContentIdSourceFinder(this._targetService, this._eventHandler) { TargetId = targetId });
+            returnDic.Add(SourceType.GraphicObject, new GraphicObjectInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.ObjectScripts }));
 
             return returnDic;
         }
@@ -100,59 +100,59 @@ namespace Bellero.DomainLayer.Services.CrossReference
         {
             var returnDic = this.CreateInBindingSourceFinder();
 
-            returnDic.Add(SourceType.DirectTextSource, new DirectTextInConvertersSourceFinder(this._targetService, this._eventHandler));
+            returnDic.Add(SourceType.DirectText, new DirectTextInConvertersSourceFinder(this._targetService, this._eventHandler));
 
             return returnDic;
         }
 
         /// <summary>
         /// Global scripts need no id. Every finder here filters on
-        /// ScreenDesignItemType.GlobalScript.
+        /// ScreenDesignItemType.GlobalScripts.
         /// </summary>
         private IReadOnlyDictionary<SourceType, ISourceFinder> CreateGlobalScriptSourceFinder()
         {
             var returnDic = new Dictionary<SourceType, ISourceFinder>();
 
-            returnDic.Add(SourceType.VariableSource, new VariableInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.GlobalScript }));
-            returnDic.Add(SourceType.AlarmSource, new AlarmInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.GlobalScript }));
-            returnDic.Add(SourceType.TargetSource, new TargetInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.GlobalScript }));
-            returnDic.Add(SourceType.RecipeSource, new RecipeInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.GlobalScript }));
-            returnDic.Add(SourceType.DirectTextSource, new DirectTextInGlobalScriptSourceFinder(this._targetService, this._eventHandler));
-            returnDic.Add(SourceType.GraphicalObjectSource, new GraphicObjectInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.GlobalScript }));
+            returnDic.Add(SourceType.Variable, new VariableInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.GlobalScripts }));
+            returnDic.Add(SourceType.Alarm, new AlarmInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.GlobalScripts }));
+            returnDic.Add(SourceType.Target, new TargetInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.GlobalScripts }));
+            returnDic.Add(SourceType.Recipe, new RecipeInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.GlobalScripts }));
+            returnDic.Add(SourceType.DirectText, new DirectTextInGlobalScriptSourceFinder(this._targetService, this._eventHandler));
+            returnDic.Add(SourceType.GraphicObject, new GraphicObjectInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.GlobalScripts }));
 
             return returnDic;
         }
 
         /// <summary>
         /// Returns a new mutable Dictionary so that callers can add one extra key. That key is
-        /// DirectTextSource in most builders and SecurityLevelSource in CreateTargetSourceFinder.
+        /// DirectText in most builders and SecurityLevel in CreateTargetSourceFinder.
         /// Adding a key that this base set already holds makes Add throw.
         /// </summary>
         private Dictionary<SourceType, ISourceFinder> CreateInBindingSourceFinder()
         {
             return new Dictionary<SourceType, ISourceFinder>
             {
-                { SourceType.VariableSource, new VariableInBindingSourceFinder(this._targetService, this._eventHandler) },
-                { SourceType.AlarmSource, new AlarmInBindingSourceFinder(this._targetService, this._eventHandler) },
-                { SourceType.TargetSource, new TargetInBindingSourceFinder(this._targetService, this._eventHandler) },
-                { SourceType.RecipeSource, new RecipeInBindingSourceFinder(this._targetService, this._eventHandler) },
-                { SourceType.ConverterSource, new ConverterInBindingSourceFinder(this._targetService, this._eventHandler) },
-                { SourceType.GraphicalObjectSource, new GraphicalObjectInBindingSourceFinder(this._targetService, this._eventHandler) },
-                { SourceType.LanguageTextSource, new LanguageTextInBindingSourceFinder(this._targetService, this._eventHandler) }
+                { SourceType.Variable, new VariableInBindingSourceFinder(this._targetService, this._eventHandler) },
+                { SourceType.Alarm, new AlarmInBindingSourceFinder(this._targetService, this._eventHandler) },
+                { SourceType.Target, new TargetInBindingSourceFinder(this._targetService, this._eventHandler) },
+                { SourceType.Recipe, new RecipeInBindingSourceFinder(this._targetService, this._eventHandler) },
+                { SourceType.Converter, new ConverterInBindingSourceFinder(this._targetService, this._eventHandler) },
+                { SourceType.GraphicObject, new GraphicalObjectInBindingSourceFinder(this._targetService, this._eventHandler) },
+                { SourceType.LanguageID, new LanguageTextInBindingSourceFinder(this._targetService, this._eventHandler) }
             };
         }
 
         private IReadOnlyDictionary<SourceType, ISourceFinder> CreateLanguageSourceFinder()
         {
             // The language scope searches for direct text only.
-            return new Dictionary<SourceType, ISourceFinder> { { SourceType.DirectTextSource, new DirectTextInLanguageSourceFinder(this._targetService, this._eventHandler) } };
+            return new Dictionary<SourceType, ISourceFinder> { { SourceType.DirectText, new DirectTextInLanguageSourceFinder(this._targetService, this._eventHandler) } };
         }
 
         private IReadOnlyDictionary<SourceType, ISourceFinder> CreateLoggingSourceFinder()
         {
             var returnDic = this.CreateInBindingSourceFinder();
 
-            returnDic.Add(SourceType.DirectTextSource, new DirectTextInLoggingSourceFinder(this._targetService, this._eventHandler));
+            returnDic.Add(SourceType.DirectText, new DirectTextInLoggingSourceFinder(this._targetService, this._eventHandler));
 
             return returnDic;
         }
@@ -161,14 +161,14 @@ namespace Bellero.DomainLayer.Services.CrossReference
         {
             var returnDic = this.CreateInBindingSourceFinder();
 
-            returnDic.Add(SourceType.DirectTextSource, new DirectTextInRecipeSourceFinder(this._targetService, this._eventHandler));
+            returnDic.Add(SourceType.DirectText, new DirectTextInRecipeSourceFinder(this._targetService, this._eventHandler));
 
             return returnDic;
         }
 
         /// <summary>
         /// Returns a new mutable Dictionary rather than the read-only interface so that the screen
-        /// and content builders can add their DirectTextSource and SecurityLevelSource entries to
+        /// and content builders can add their DirectText and SecurityLevel entries to
         /// it. Those keys must not already be here, because Dictionary.Add throws ArgumentException
         /// on a duplicate key.
         /// </summary>
@@ -176,14 +176,14 @@ namespace Bellero.DomainLayer.Services.CrossReference
         {
             return new Dictionary<SourceType, ISourceFinder>
             {
-                { SourceType.VariableSource , new VariableInScreenContentSourceFinder(this._targetService, this._eventHandler) },
-                { SourceType.AlarmSource, new AlarmInScreenContentSourceFinder(this._targetService, this._eventHandler) },
-                { SourceType.TargetSource, new TargetInScreenContentSourceFinder(this._targetService, this._eventHandler) },
-                { SourceType.RecipeSource, new RecipeInScreenContentSourceFinder(this._targetService, this._eventHandler) },
-                { SourceType.LanguageTextSource, new LanguageTextInScreenContentSourceFinder(this._targetService, this._eventHandler) },
-                { SourceType.ConverterSource, new ConverterInScreenContentSourceFinder(this._targetService, this._eventHandler) },
-                { SourceType.NaturalNumbersSource, new VariableInScreenContentSourceFinder(this._targetService, this._eventHandler) },
-                { SourceType.GraphicalObjectSource, new GraphicObjectInScreenContentSourceFinder(this._targetService, this._eventHandler)}
+                { SourceType.Variable , new VariableInScreenContentSourceFinder(this._targetService, this._eventHandler) },
+                { SourceType.Alarm, new AlarmInScreenContentSourceFinder(this._targetService, this._eventHandler) },
+                { SourceType.Target, new TargetInScreenContentSourceFinder(this._targetService, this._eventHandler) },
+                { SourceType.Recipe, new RecipeInScreenContentSourceFinder(this._targetService, this._eventHandler) },
+                { SourceType.LanguageID, new LanguageTextInScreenContentSourceFinder(this._targetService, this._eventHandler) },
+                { SourceType.Converter, new ConverterInScreenContentSourceFinder(this._targetService, this._eventHandler) },
+                { SourceType.ConstantValue, new VariableInScreenContentSourceFinder(this._targetService, this._eventHandler) },
+                { SourceType.GraphicObject, new GraphicObjectInScreenContentSourceFinder(this._targetService, this._eventHandler)}
             };
         }
 
@@ -194,39 +194,39 @@ namespace Bellero.DomainLayer.Services.CrossReference
         {
             var returnDic = this.CreateScreenContentSourceFinder();
 
-            returnDic.Add(SourceType.DirectTextSource, new DirectTextInScreenIdSourceFinder(this._targetService, this._eventHandler) { TargetId = targetId });
-            returnDic.Add(SourceType.SecurityLevelSource, new SecurityLevelInScreenIdSourceFinder(this._targetService, this._eventHandler) { TargetId = targetId });
+            returnDic.Add(SourceType.DirectText, new DirectTextInScreenIdSourceFinder(this._targetService, this._eventHandler) { TargetId = targetId });
+            returnDic.Add(SourceType.SecurityLevel, new SecurityLevelInScreenIdSourceFinder(this._targetService, this._eventHandler) { TargetId = targetId });
 
             return returnDic;
         }
 
         /// <summary>
-        /// Matches CreateContentScriptSourceFinder, but filters on ScreenDesignItemType.Script, and
+        /// Matches CreateContentScriptSourceFinder, but filters on ScreenDesignItemType.ScreenScripts, and
         /// its direct-text finder is bound to the screen given by targetId.
         /// </summary>
         private IReadOnlyDictionary<SourceType, ISourceFinder> CreateScreenScriptSourceFinder(int targetId)
         {
             var returnDic = new Dictionary<SourceType, ISourceFinder>();
 
-            returnDic.Add(SourceType.VariableSource, new VariableInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.Script }));
-            returnDic.Add(SourceType.AlarmSource, new AlarmInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.Script }));
-            returnDic.Add(SourceType.TargetSource, new TargetInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.Script }));
-            returnDic.Add(SourceType.RecipeSource, new RecipeInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.Script }));
-            returnDic.Add(SourceType.DirectTextSource, new DirectTextInScriptScreenIdSourceFinder(this._targetService, this._eventHandler) { TargetId = targetId });
-            returnDic.Add(SourceType.GraphicalObjectSource, new GraphicObjectInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.Script }));
+            returnDic.Add(SourceType.Variable, new VariableInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.ScreenScripts }));
+            returnDic.Add(SourceType.Alarm, new AlarmInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.ScreenScripts }));
+            returnDic.Add(SourceType.Target, new TargetInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.ScreenScripts }));
+            returnDic.Add(SourceType.Recipe, new RecipeInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.ScreenScripts }));
+            returnDic.Add(SourceType.DirectText, new DirectTextInScriptScreenIdSourceFinder(this._targetService, this._eventHandler) { TargetId = targetId });
+            returnDic.Add(SourceType.GraphicObject, new GraphicObjectInScriptSourceFinder(this._targetService, this._eventHandler, new[] { ScreenDesignItemType.ScreenScripts }));
 
             return returnDic;
         }
 
         private IReadOnlyDictionary<SourceType, ISourceFinder> CreateSecurityLevelSourceFinder()
         {
-            // The security-level scope holds one entry, SecurityLevelSource.
-            return new Dictionary<SourceType, ISourceFinder> { { SourceType.SecurityLevelSource, new SecurityLevelInsecuritySourceFinder(this._targetService, this._eventHandler) } };
+            // The security-level scope holds one entry, SecurityLevel.
+            return new Dictionary<SourceType, ISourceFinder> { { SourceType.SecurityLevel, new SecurityLevelInsecuritySourceFinder(this._targetService, this._eventHandler) } };
         }
 
         /// <summary>
         /// Maps each search scope to a delegate, not to a finished dictionary, so the finders are
-        /// built only when asked for. Only Content, Screen, ScreenScript and Script read the
+        /// built only when asked for. Only ContentId, ScreenId, ScriptScreenId and ScriptContentId read the
         /// TargetId from the ScopeParameterItem; every other entry ignores its argument.
         /// TargetScope.AllScripts calls CreateAllScriptSourceFinder, which sits in another part of
         /// this partial class.
@@ -235,21 +235,21 @@ namespace Bellero.DomainLayer.Services.CrossReference
         {
             return new Dictionary<TargetScope, Func<ScopeParameterItem, IReadOnlyDictionary<SourceType, ISourceFinder>>>
             {
-                { TargetScope.ParameterVariable, s => this.CreateVariablesSourceFinder() },
+                { TargetScope.Variables, s => this.CreateVariablesSourceFinder() },
                 { TargetScope.AllScreens, s => this.CreateAllScreensSourceFinder() },
                 { TargetScope.AllContents, s => this.CreateAllContentsSourceFinder() },
-                { TargetScope.Content, s => this.CreateContentIdSourceFinder(s.TargetId) },
-                { TargetScope.Screen, s => this.CreateScreenIdSourceFinder(s.TargetId) },
-                { TargetScope.ScreenScript, s => this.CreateScreenScriptSourceFinder(s.TargetId) },
-                { TargetScope.Script, s => this.CreateContentScriptSourceFinder(s.TargetId) },
+                { TargetScope.ContentId, s => this.CreateContentIdSourceFinder(s.TargetId) },
+                { TargetScope.ScreenId, s => this.CreateScreenIdSourceFinder(s.TargetId) },
+                { TargetScope.ScriptScreenId, s => this.CreateScreenScriptSourceFinder(s.TargetId) },
+                { TargetScope.ScriptContentId, s => this.CreateContentScriptSourceFinder(s.TargetId) },
                 { TargetScope.AllScripts, s => this.CreateAllScriptSourceFinder() },
                 { TargetScope.GlobalScript, s => this.CreateGlobalScriptSourceFinder() },
-                { TargetScope.AlarmStatement, s => this.CreateAlarmSourceFinder() },
-                { TargetScope.SecurityLevel, s => this.CreateSecurityLevelSourceFinder() },
+                { TargetScope.Alarm, s => this.CreateAlarmSourceFinder() },
+                { TargetScope.Security, s => this.CreateSecurityLevelSourceFinder() },
                 { TargetScope.Target, s => this.CreateTargetSourceFinder() },
                 { TargetScope.Logging, s => this.CreateLoggingSourceFinder() },
                 { TargetScope.Recipe, s => this.CreateRecipeSourceFinder() },
-                { TargetScope.Converter, s => this.CreateConvertersSourceFinder() },
+                { TargetScope.Converters, s => this.CreateConvertersSourceFinder() },
                 { TargetScope.Language, s => this.CreateLanguageSourceFinder() },
                 { TargetScope.SystemKeypad, s => this.CreateSystemKeypadSourceFinder() }
             };
@@ -263,8 +263,8 @@ namespace Bellero.DomainLayer.Services.CrossReference
         {
             return new Dictionary<SourceType, ISourceFinder>
             {
-                { SourceType.DirectTextSource, new DirectTextInSystemKeypadSourceFinder(this._targetService, this._eventHandler) },
-                { SourceType.LanguageTextSource, new LanguageTextInBindingSourceFinder(this._targetService, this._eventHandler) }
+                { SourceType.DirectText, new DirectTextInSystemKeypadSourceFinder(this._targetService, this._eventHandler) },
+                { SourceType.LanguageID, new LanguageTextInBindingSourceFinder(this._targetService, this._eventHandler) }
             };
         }
 
@@ -272,7 +272,7 @@ namespace Bellero.DomainLayer.Services.CrossReference
         {
             var returnDic = this.CreateInBindingSourceFinder();
 
-            returnDic.Add(SourceType.SecurityLevelSource, new SecurityLevelInTargetSourceFinder(this._targetService, this._eventHandler));
+            returnDic.Add(SourceType.SecurityLevel, new SecurityLevelInTargetSourceFinder(this._targetService, this._eventHandler));
 
             return returnDic;
         }
@@ -281,7 +281,7 @@ namespace Bellero.DomainLayer.Services.CrossReference
         {
             var returnDic = this.CreateInBindingSourceFinder();
 
-            returnDic.Add(SourceType.DirectTextSource, new DirectTextInvariableSourceFinder(this._targetService, this._eventHandler));
+            returnDic.Add(SourceType.DirectText, new DirectTextInvariableSourceFinder(this._targetService, this._eventHandler));
 
             return returnDic;
         }
@@ -303,9 +303,9 @@ namespace Bellero.DomainLayer.Services.CrossReference
 
         /// <summary>
         /// Returns null, never throws, when the scope has no entry in the table or the chosen
-        /// finder set has no entry for the source type. For example, SourceType.SecurityLevelSource
-        /// under TargetScope.Language gives null, and so does DirectTextSource under
-        /// TargetScope.SecurityLevel. Callers must check for null before use.
+        /// finder set has no entry for the source type. For example, SourceType.SecurityLevel
+        /// under TargetScope.Language gives null, and so does DirectText under
+        /// TargetScope.Security. Callers must check for null before use.
         /// </summary>
         public ISourceFinder GetSourceFinder(ScopeParameterItem scopeParameterItem, SourceType sourceType)
         {

@@ -38,16 +38,16 @@ namespace Bellero.DomainLayer.Services.CrossReference
         /// </summary>
         private Dictionary<SourceType, ISourceObjectFinder> CreateDictionaryForAllSourceFinder()
         {
-            // DynamicProperty reuses the Nonbinding finder type, but gets its own instance.
+            // SecurityLevel reuses the non-binding finder type of DirectText, but gets its own instance.
             return new Dictionary<SourceType, ISourceObjectFinder>
             {
                 { SourceType.Variable, new VariableSourceObjectFinder(_targetService) },
                 { SourceType.Alarm, new AlarmSourceObjectFinder(_targetService) },
                 { SourceType.Target, new TargetSourceObjectFinder(_targetService) },
-                { SourceType.Nonbinding, new NonbindingSourceObjectFinder() },
-                { SourceType.LanguageText, new LanguageTextSourceObjectFinder(_targetService) },
+                { SourceType.DirectText, new NonbindingSourceObjectFinder() },
+                { SourceType.LanguageID, new LanguageTextSourceObjectFinder(_targetService) },
                 { SourceType.Converter, new ConverterSourceObjectFinder(_targetService) },
-                { SourceType.DynamicProperty, new NonbindingSourceObjectFinder() }
+                { SourceType.SecurityLevel, new NonbindingSourceObjectFinder() }
             };          
         }
     }
