@@ -97,20 +97,20 @@ namespace Bellero.DomainLayer.Models.Variable
             // culture's ToString. LREAL uses the invariant round-trip "R" format instead.
             getters[VariableTypes.REAL] = CreateDefaultMinMax(float.MinValue, float.MaxValue);
             getters[VariableTypes.LREAL] = CreateDefaultMinMaxForLREAL<double>(double.MinValue, double.MaxValue);
-            // The DATETIME default is "0 00:00:00", which is day count then time of day.
+            // The TIME default is "0 00:00:00", which is day count then time of day.
             // GetInitialValueForDB compares against this exact string and passes it through
             // unchanged.
-            getters[VariableTypes.DATETIME] = new DefaultMinMax(
+            getters[VariableTypes.TIME] = new DefaultMinMax(
                 () => { return string.Format(CultureInfo.InvariantCulture, "{0:D} {1:D2}:{2:D2}:{3:D2}", 0, 0, 0, 0); }, unusedGetter, unusedGetter);
             // The TOD default is midnight as "00:00:00". GetInitialValueForDB later stores it as
             // milliseconds.
             getters[VariableTypes.TIME_OF_DAY] = new DefaultMinMax(
                 () => { return string.Format(CultureInfo.InvariantCulture, "{0:D2}:{1:D2}:{2:D2}", 0, 0, 0); }, unusedGetter, unusedGetter);
-            // The DATE and DATETIME_OLD defaults are computed at each call from the local clock,
+            // The DATE and DATE_AND_TIME defaults are computed at each call from the local clock,
             // in month/day/year order. The value therefore differs between calls.
             getters[VariableTypes.DATE] = new DefaultMinMax(
                 () => { DateTime now = DateTime.Now; return string.Format(CultureInfo.InvariantCulture, "{0:D2}/{1:D2}/{2:D2}", now.Month, now.Day, now.Year); }, unusedGetter, unusedGetter);
-            getters[VariableTypes.DATETIME_OLD] = new DefaultMinMax(
+            getters[VariableTypes.DATE_AND_TIME] = new DefaultMinMax(
                 () => { DateTime dateTime = DateTime.Now; return string.Format(CultureInfo.InvariantCulture, "{0:D2}/{1:D2}/{2:D2} {3:D2}:{4:D2}:{5:D2}", dateTime.Month, dateTime.Day, dateTime.Year, dateTime.Hour, dateTime.Minute, dateTime.Second); }, unusedGetter, unusedGetter);
             // STRING, Unicode and UDT share a single instance whose three getters all return an
             // empty string.
@@ -513,7 +513,7 @@ namespace Bellero.DomainLayer.Models.Variable
         {
             get
             {
-                return this.UdtType != null && this.UdtType.VarTypeName == UdtTypes.UdtStructure;
+                return this.UdtType != null && this.UdtType.VarTypeName == UdtTypes.Structure;
             }
         }
 
@@ -924,7 +924,7 @@ namespace Bellero.DomainLayer.Models.Variable
                     }
                 }
             }
-            else if (this.VariableType == VariableTypes.DATETIME)
+            else if (this.VariableType == VariableTypes.TIME)
             {
                 long res;
                 DateTime tod = DateTime.MinValue;
@@ -1181,9 +1181,9 @@ namespace Bellero.DomainLayer.Models.Variable
             }
 
             DateTime dateTimeValue;
-            // DATETIME_OLD is parsed with the current culture and written back as "MM/dd/yyyy
+            // DATE_AND_TIME is parsed with the current culture and written back as "MM/dd/yyyy
             // HH:mm:ss" in the invariant culture. Unparsable values are kept as entered.
-            if (this.VariableType == VariableTypes.DATETIME_OLD && DateTime.TryParse(value, out dateTimeValue))
+            if (this.VariableType == VariableTypes.DATE_AND_TIME && DateTime.TryParse(value, out dateTimeValue))
             {
                 return dateTimeValue.ToString("MM/dd/yyyy HH:mm:ss", CultureInfo.InvariantCulture);   // Localisation Ignore
             }
@@ -1216,10 +1216,10 @@ namespace Bellero.DomainLayer.Models.Variable
                     value = string.Empty;
                 }
             }
-            else if (this.VariableType == VariableTypes.DATETIME)
+            else if (this.VariableType == VariableTypes.TIME)
             {
                 // The default "0 00:00:00" is stored as text, not as 0.
-                if (value.Equals(getters[VariableTypes.DATETIME].GetDefault()))
+                if (value.Equals(getters[VariableTypes.TIME].GetDefault()))
                 {
                     return value;
                 }
@@ -1229,7 +1229,7 @@ namespace Bellero.DomainLayer.Models.Variable
                 long longResult = 0;
                 if (split.Length == 2 && DateTime.TryParse(split[1], CultureInfo.InvariantCulture, DateTimeStyles.None, out iTargetTime) && long.TryParse(split[0], out longResult))
                 {
-                    // DATETIME is stored as days × 86400000 plus the time of day in milliseconds.
+                    // TIME is stored as days × 86400000 plus the time of day in milliseconds.
                     // For example, "1 01:01:01" gives 86400000 + 3661000 = "90061000". This is the
                     // inverse of AdjustInitialValueOnLoading.
                     value = ((longResult * 24 * 3600 * 1000) + (long)Math.Truncate(iTargetTime.TimeOfDay.TotalMilliseconds)).ToString("D", CultureInfo.InvariantCulture);  // Localization Ignore
@@ -1649,8 +1649,8 @@ namespace Bellero.DomainLayer.Models.Variable
                 case VariableTypes.ULINT:
                 case VariableTypes.USINT:
                 case VariableTypes.DATE:
-                case VariableTypes.DATETIME:
-                case VariableTypes.DATETIME_OLD:
+                case VariableTypes.TIME:
+                case VariableTypes.DATE_AND_TIME:
                 case VariableTypes.TIME_OF_DAY:
                     colleciton.AddRange(this.GetNumnericDependentProperties(propertyName));
                     break;

@@ -78,7 +78,7 @@ namespace Bellero.DomainLayer.Services.Variable
 
                 if (arrayEnabled)
                 {
-                    if (_variable.VariableType != VariableTypes.None)
+                    if (_variable.VariableType != VariableTypes.NONE)
                     {
                         // A size that is already in error is recomputed before the array type is
                         // built from the current variable type.
@@ -339,7 +339,7 @@ namespace Bellero.DomainLayer.Services.Variable
 
         private void HandleDataTypeChange()
         {
-            if (_variable.VariableType == VariableTypes.None)
+            if (_variable.VariableType == VariableTypes.NONE)
             {
                 // A variable with no standard type and no user-defined type has nothing to rebuild
                 // or announce.
@@ -461,7 +461,7 @@ namespace Bellero.DomainLayer.Services.Variable
 
                     break;
 
-                case nameof(IVariable.BaseAddress):
+                case "BaseAddress":
                     HandleDeviceAddressOnBaseAddressEnable();
                     break;
 
@@ -508,7 +508,7 @@ namespace Bellero.DomainLayer.Services.Variable
                 var variableType = VariableHelper.GetVariableTypeFromIsArrayString(value);
                 var vault = VariableHelper.GetDimensionFromIsArrayString(value);
 
-                if (variableType != VariableTypes.None)
+                if (variableType != VariableTypes.NONE)
                 {
                     _variable.VariableType = variableType;
                     SetVariableType(_variable.VariableFactory.CreateIsArrayVariableType(variableType, vault));
@@ -520,7 +520,7 @@ namespace Bellero.DomainLayer.Services.Variable
 
                 _variable.VariableType = variableType;
 
-                if (variableType != VariableTypes.None)
+                if (variableType != VariableTypes.NONE)
                 {
                     ResetVariableChildren();
                 }

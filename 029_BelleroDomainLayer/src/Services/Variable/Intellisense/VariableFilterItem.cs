@@ -113,7 +113,7 @@ namespace Bellero.DomainLayer.Services.Variable.Intellisense
 
     private bool IsArrayInternal( IVariable variable )
     {
-      return variable != null && variable.UdtType != null && variable.UdtType.VarTypeName == UdtTypes.ArrayType;
+      return variable != null && variable.UdtType != null && variable.UdtType.VarTypeName == UdtTypes.Array;
     }
 
     private bool IsStruct( IVariable variable )
