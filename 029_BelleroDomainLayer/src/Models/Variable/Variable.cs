@@ -1691,7 +1691,7 @@ namespace Bellero.DomainLayer.Models.Variable
         {
             base.OnErrorChanged(propertyName);
 
-            if (AppService?.ProjectState == ProjectStates.Edit)
+            if (AppService?.ProjectState == ProjectStates.Opened)
             {
                 // While editing and not building, a Source change re-validates the device address,
                 // because the address rules depend on the source.
@@ -1750,7 +1750,7 @@ namespace Bellero.DomainLayer.Models.Variable
                         // The flag is updated only when errors exist. It is then true only if at
                         // least one error has a level other than None. Zero errors leave the
                         // earlier value unchanged.
-                        this.isValidName = errors.Any(x => x.Identifier.Level != ValidationLevels.None);
+                        this.isValidName = errors.Any(x => x.Identifier.Level != ErrorLevels.NoError);
                     }
                 }
                 else
@@ -1912,7 +1912,7 @@ namespace Bellero.DomainLayer.Models.Variable
                     break;
                 case "Id":  // Localization Ignore
                 // Changing the id or the source re-validates both the data type and the address.
-                case VariableParameterNames.SourceProperty: // Localization Ignore
+                case VariablePropertyNames.Source: // Localization Ignore
                     collection.Add("DataType"); // Localization Ignore
                     collection.Add("DeviceAddress"); // Localization Ignore
                     break;
@@ -1959,7 +1959,7 @@ namespace Bellero.DomainLayer.Models.Variable
             // Only a binding on the source property supplies ids. The result is 0 when there is no
             // binding, no source values, or the text does not parse.
             var bindingValue =
-                this.Properties.Where(prop => prop.Value is IBinding && prop.Name == VariableParameterNames.SourceProperty).Select(prop => prop.Value).
+                this.Properties.Where(prop => prop.Value is IBinding && prop.Name == VariablePropertyNames.Source).Select(prop => prop.Value).
                     FirstOrDefault();
 
             if (bindingValue != null)
