@@ -156,7 +156,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                 ["AlarmGroupId"] = -1,
                 ["Expression"] = -1,
                 ["Property"] = tokenInfo.Property,
-                ["AlarmBindObjectType"] = AlarmBindObjectType.Variable.ToString()
+                ["AlarmBindObjectType"] = AlarmBindObjectType.AlarmRecord.ToString()
             };
 
             valueDict = new Dictionary<string, object>
@@ -167,7 +167,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                 ["FallbackValue"] = tokenInfo.FallbackValue,
                 ["Mode"] = tokenInfo.Mode,
                 ["Converter"] = tokenInfo.FallbackValue,
-                ["AlarmBindObjectType"] = AlarmBindObjectType.Variable.ToString()
+                ["AlarmBindObjectType"] = AlarmBindObjectType.AlarmRecord.ToString()
             };
 
             scriptDict = new Dictionary<string, object>
@@ -248,7 +248,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                 ["FallbackValue"] = tokenInfo.FallbackValue,
                 ["Mode"] = tokenInfo.Mode,
                 ["Converter"] = tokenInfo.FallbackValue,
-                ["AlarmBindObjectType"] = AlarmBindObjectType.Variable.ToString()
+                ["AlarmBindObjectType"] = AlarmBindObjectType.AlarmRecord.ToString()
             };
 
             scriptDict = new Dictionary<string, object>
@@ -277,7 +277,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                 ["Name"] = tokenInfo.SourceName,
                 ["Expression"] = 1,
                 ["Property"] = tokenInfo.Property,
-                ["RecipeBindingIdentifier"] = RecipeBindingType.Normal.ToString()
+                ["RecipeBindingIdentifier"] = RecipeBindingType.RecipeControl.ToString()
             };
 
             valueDict = new Dictionary<string, object>

@@ -40,9 +40,9 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
         /// </summary>
         public void Migrate()
         {
-            // Cast throws if any Target feedback item is not a VariableFeedbackItem. ToList
+            // Cast throws if any Variable feedback item is not a VariableFeedbackItem. ToList
             // snapshots the items before any are changed.
-            var valditionErrors = this.targetService.GetFeedbackItemsByType(FeedbackItemType.Target).Cast<VariableFeedbackItem>();
+            var valditionErrors = this.targetService.GetFeedbackItemsByType(FeedbackItemType.Variable).Cast<VariableFeedbackItem>();
             var removedErrors = new List<IFeedbackItem>();
             var addedErrors = new List<IFeedbackItem>();
             foreach (var errItm in valditionErrors.ToList())

@@ -4,7 +4,6 @@ using System.Linq;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigrations;
-using Bellero.DomainLayer.Services.ProjectState;
 using Bellero.DomainLayer.Services.Target;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces.Compatibility;
@@ -80,7 +79,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
         {
             var targetNotSupportedFeedbackItem = new SystemArchitectureFeedbackItem(
                 new ErrorIdentifier(ErrorLevels.Error, "BUILD_ERROR_MESSAGE_TARGET_NOT_SUPPORTED"),
-                ServiceType.SystemArchitecture, "Target", 0, 0, "TargetInfo.RuntimeSeries")
+                ServiceType.SystemArchitectureService, "Target", 0, 0, "TargetInfo.RuntimeSeries")
                 .GetSaveDictionary();
 
             var serializedFeedbackItems =

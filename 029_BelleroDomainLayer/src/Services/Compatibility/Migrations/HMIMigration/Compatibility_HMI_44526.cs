@@ -11,6 +11,7 @@ using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services.DataLogging;
 using Bellero.DomainLayer.Interface.Services.Validation;
 using Bellero.Infrastructure.Interfaces.Compatibility;
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 
@@ -148,7 +149,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
         }
 
         /// <summary>
-        /// Returns false only when validation yields one of the matched keys at Hidden level; in
+        /// Returns false only when validation clears one of the matched keys (Success: the properties are hidden); in
         /// that case the group has already been written back.
         /// </summary>
         private bool ValidateLoggingGpErrors(IDictionary<int, ILoggingGroup> loadedLoggingGp, IDictionary<string, object> extension)
@@ -182,7 +183,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                         {
                             // Both conditions must hold: a matched key at any other level still
                             // passes.
-                            pass = !getErrors.Any(error => (IsErrorKeyMatched(error.ErrorMessageKey) && error.Level == ErrorLevels.Hidden));
+                            pass = !getErrors.Any(error => (IsErrorKeyMatched(error.ErrorMessageKey) && error.Level == ErrorLevels.Success));
                             if (!pass)
                             {
                                 RemoveHiddenProperty(loggingGroup);

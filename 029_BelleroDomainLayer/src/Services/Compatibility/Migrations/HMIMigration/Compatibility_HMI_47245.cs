@@ -11,6 +11,7 @@ using Bellero.DomainLayer.Interface.Services.DataLogging;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.DomainLayer.Interface.Services.Variable;
 using Bellero.Infrastructure.Interfaces.Compatibility;
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -108,9 +109,9 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
             Action<IEnumerable<IFeedbackItem>> variableActions = GetVariableFeedBackItemsAction();
 
             // Migrate For Operation
-            MigarateFeedbackItem(FeedbackItemType.Operation, operationActions);
+            MigarateFeedbackItem(FeedbackItemType.OperationLog, operationActions);
             // Migrate For Logging
-            MigarateFeedbackItem(FeedbackItemType.Logging, loggingActions);
+            MigarateFeedbackItem(FeedbackItemType.LoggingGroup, loggingActions);
             // Migrate For Recipe
             MigarateFeedbackItem(FeedbackItemType.Recipe, recipeActions);
             // Migrate For Variable
@@ -282,8 +283,8 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                 {"LoLabel", AlarmType.Lo.ToString() },
                 {"LoLoLabel", AlarmType.LoLo.ToString() },
                 {"ActiveLabel", AlarmState.Active.ToString() },
-                {"ACKLabel", AlarmState.Acked.ToString() },
-                {"RTNLabel", AlarmState.Rts.ToString() }
+                {"ACKLabel", AlarmState.Ack.ToString() },
+                {"RTNLabel", AlarmState.Return.ToString() }
             };
 
             var alarmGroups = AlarmService.AlarmGroups;
@@ -310,7 +311,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                 // The query is lazy and runs once per folder; setting Size inside the loop does
                 // not alter the set being enumerated.
                 var variables = VariableService.GetVariablesFromFolder(variableFolder.ID)
-                                                .Where(x => x.VariableType == VariableTypes.StringDataType && x.Size == 0);
+                                                .Where(x => x.VariableType == VariableTypes.STRING && x.Size == 0);
                 foreach (var variable in variables)
                 {
                     // A size of 0 on a symbol string becomes 1, the smallest size allowed.
