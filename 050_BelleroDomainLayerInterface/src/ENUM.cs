@@ -407,7 +407,10 @@ namespace Bellero.DomainLayer.Interface
 
     public enum RowType
     {
-        Variable, ChildVariable, StructureElement, VariableType
+        Variable, ChildVariable, StructureElement, VariableType,
+
+        /// <summary>A logging record row of the data-logging export.</summary>
+        LoggingRecord
     }
 
     public enum RuntimeAppConditions

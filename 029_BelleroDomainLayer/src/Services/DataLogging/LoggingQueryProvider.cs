@@ -3,6 +3,7 @@ using System.Linq;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.DataLogging;
+using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services.DataLogging;
 using Bellero.DomainLayer.Models.DataLogging;
 using Bellero.DomainLayer.Models.Events;
@@ -217,7 +218,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
             group.RemoveLoggingRecord(loggingRecord);
             group.PropertyObjects.Remove(loggingRecord);
 
-            this.EventPublisher.Publish(ModelErrorStateChangedEvent.CreateOld(loggingRecord.GetErrors()));
+            this.EventPublisher.Publish(ModelErrorStateChangedEvent.CreateOld(((IValidate)loggingRecord).GetErrors()));
 
             if (raiseEvent)
             {

@@ -1133,9 +1133,9 @@ namespace Bellero.DomainLayer.Services.Language
                                 RegionId = region.ID,
                                 TextId = languageText.Id
                             };
-                            // The EmptyLanguage feedback is added before Text is assigned, so that
+                            // The language text feedback is added before Text is assigned, so that
                             // setting the text can settle the error state for non-empty values.
-                            textDef.AddErrorOnModel(FeedbackItemType.EmptyLanguage);
+                            textDef.AddErrorOnModel(FeedbackItemType.LanguageText);
                             textDef.Text = textDefine;
                             languageText.TextDefines.Add(textDef);
                         }
