@@ -10,6 +10,7 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Converter;
 using DomainLayerInterfaceServicesConverter = Bellero.DomainLayer.Interface.Services.Converter;
 
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using Bellero.ScriptServices.Interfaces;
@@ -134,7 +135,7 @@ namespace Bellero.DomainLayer.Services.Converter
             var properties = model.Properties as IPropertyCollection;
             if ( properties == null ) { return model; }
 
-            properties.GetProperty( nameof(ConverterProperties.Range) );
+            properties.GetProperty( ConverterPropertyNames.Range );
 
             return model;
         }
@@ -296,14 +297,14 @@ namespace Bellero.DomainLayer.Services.Converter
                     if (property.TryGetValue("Name", out pName))
                     {
                         // Find the fromType property; extract the typeOfData value in the Value set; ensure a number
-                        if (!fromType.HasValue && pName.Equals(nameof(ConverterProperties.FromType)))
+                        if (!fromType.HasValue && pName.Equals(ConverterPropertyNames.FromType))
                         {
                             // The invariant culture keeps parsing independent of the machine's
                             // regional settings.
                             fromType = Int32.Parse(property["Value"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
                         }
                         // Find the toType property; extract the typeOfData value in the Value set; ensure a number
-                        else if (!toType.HasValue && pName.Equals(nameof(ConverterProperties.ToType)))
+                        else if (!toType.HasValue && pName.Equals(ConverterPropertyNames.ToType))
                         {
                             toType = Int32.Parse(property["Value"].ToString(), System.Globalization.CultureInfo.InvariantCulture);
                         }
