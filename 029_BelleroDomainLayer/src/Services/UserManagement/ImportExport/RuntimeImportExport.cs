@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.UserManagement;
 using Bellero.DomainLayer.Interface.Services.UserManagement;
 using Bellero.DomainLayer.Interface.Services.UserManagement.ImportExport;
@@ -136,17 +137,17 @@ namespace Bellero.DomainLayer.Services.UserManagement.ImportExport
         {
             // Empty input is reported apart from decryption errors.
             if (dbData.Length == 0)
-                return EncryptionErrorType.DataIsNull;
+                return EncryptionErrorType.InvalidFile;
 
             byte[] decryptedBytes = _runtimeCodecService.Decrypt(dbData, key);
 
             if (decryptedBytes == null)
-                return EncryptionErrorType.DecryptError;
+                return EncryptionErrorType.InvalidKey;
 
             if (!_runtimeCodecService.IsValidHash(decryptedBytes, key))
-                return EncryptionErrorType.NotValidHash;
+                return EncryptionErrorType.InvalidImport;
 
-            return EncryptionErrorType.ValidKeyAndData;
+            return EncryptionErrorType.None;
         }
     }
 }
