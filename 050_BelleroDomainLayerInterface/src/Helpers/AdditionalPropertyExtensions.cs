@@ -90,5 +90,21 @@ namespace Bellero.DomainLayer.Interface.Helpers
                 return Store.TryGetValue(owner, out var values) && values.Count > 0 ? new Dictionary<string, object>(values) : null;
             }
         }
+
+        /// <summary>
+        /// Drops every additional property of the property.
+        /// </summary>
+        public static void RemoveAdditionalProperties(this IProperty property)
+        {
+            if (property == null)
+            {
+                return;
+            }
+
+            lock (Store)
+            {
+                Store.Remove(property);
+            }
+        }
     }
 }

@@ -2,9 +2,9 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.Device;
-using Bellero.DomainLayer.Interface.Models.SystemConfiguration;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.DomainLayer.Interfaces.Device;
+using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Models;
 using Bellero.DomainLayer.Models.Device;
 using Bellero.DomainLayer.Models.ScreenDesign;
@@ -869,7 +869,7 @@ namespace Bellero.DomainLayer.Services.Device
                 return null;
             }
 
-            List<Dictionary<string, object>> frames = JsonHelper.Deserialize<List<Dictionary<string, object>>>(value);
+            List<Dictionary<string, object>> frames = JsonHelper.ToJson<List<Dictionary<string, object>>>(value);
             if (frames == null)
             {
                 return null;
