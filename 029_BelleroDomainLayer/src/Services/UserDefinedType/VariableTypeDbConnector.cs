@@ -341,7 +341,7 @@ on datatype_structure.Name || '.' || datatype_structure.ElementName = BT_SPECIFI
                         varType.Children = new ObservableCollection<IVariableType>();
                     }
 
-                    var child = variableTypeFactory.CreateVariableType(r["ElementName"].ToString(), UdtTypes.StructChild);
+                    var child = variableTypeFactory.CreateVariableType(r["ElementName"].ToString(), UdtTypes.StructureElement);
                     child.SetElementTypeNameValue(r["ElementTypeName"].ToString(), false);
 
                     // if the structure has Folder specified, it's child folder is specified
@@ -410,7 +410,7 @@ on datatype_structure.Name || '.' || datatype_structure.ElementName = BT_SPECIFI
                         Enum.TryParse(r["VarTypeName"].ToString(), out varTypeName);
 
                         // structure types will get setup with the corresponding datatype_structure
-                        if (varTypeName == UdtTypes.StructChild)
+                        if (varTypeName == UdtTypes.StructureElement)
                         {
                             return null;
                         }
@@ -668,7 +668,7 @@ on datatype_structure.Name || '.' || datatype_structure.ElementName = BT_SPECIFI
                     exec.Insert("datatype_array", new
                     {
                         Name = !string.IsNullOrWhiteSpace(arrayType.FullName) ? arrayType.FullName : arrayType.Name,
-                        ElementTypeName = arrayType.ElementVariableTypes == ElementVariableTypes.String
+                        ElementTypeName = arrayType.ElementVariableTypes == VariableTypes.STRING
                             ? arrayType.ElementTypeName : arrayType.ElementVariableTypes.ToString(),
                         ElementType =
                             (int)VariableDataTypeMapper.Mapper[
@@ -783,7 +783,7 @@ on datatype_structure.Name || '.' || datatype_structure.ElementName = BT_SPECIFI
                     int folderid;
                     // ExecuteScalar returns DBNull when the table is empty; its ToString is empty,
                     // so the parse fails and folderid stays 0.
-                    int.TryParse(conn.ExecuteScalar("Select MAX(FolderId) from folder_root").ToString(), out folderid);
+                    int.TryParse(conn.ExecuteScalar<object>("Select MAX(FolderId) from folder_root").ToString(), out folderid);
                     if (folderid > 0)
                     {
                         // The assignment only changes the local parameter; folders then get
