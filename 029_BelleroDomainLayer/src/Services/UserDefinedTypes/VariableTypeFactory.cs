@@ -213,7 +213,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
         {
             var properties = propertyFactory.SharedDefaults(type);
 
-            if (type == UdtTypes.Struct)
+            if (type == UdtTypes.StructureElement)
             {
                 return new StructureElementType(properties, this, scriptService, eventPublisher);
             }
@@ -225,7 +225,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
         {
             var properties = propertyFactory.SharedDefaults(udtType); 
                 
-            if (udtType == UdtTypes.Struct)
+            if (udtType == UdtTypes.StructureElement)
             {
                 return new StructureElementType(properties, varType, this, scriptService, eventPublisher);
             }
