@@ -39,7 +39,8 @@ namespace Bellero.Tests.DomainLayer
             var source = (IDictionary<string, object>)value["Source"];
             Assert.Equal("AlarmVariable_1_2", binding["Name"]);
             Assert.Equal("HighTemp", source["Name"]);
-            Assert.True(Enum.TryParse(source["AlarmBindObjectType"].ToString(), true, out AlarmBindObjectType kind));
+            // The binding loader (AlarmBindingImp) parses the kind that the value holds.
+            Assert.True(Enum.TryParse(value["AlarmBindObjectType"].ToString(), out AlarmBindObjectType kind));
             Assert.Equal(AlarmBindObjectType.AlarmRecord, kind);
         }
     }

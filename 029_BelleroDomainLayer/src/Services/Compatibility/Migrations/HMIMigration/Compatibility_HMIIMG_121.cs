@@ -248,7 +248,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                 ["FallbackValue"] = tokenInfo.FallbackValue,
                 ["Mode"] = tokenInfo.Mode,
                 ["Converter"] = tokenInfo.FallbackValue,
-                ["AlarmBindObjectType"] = AlarmBindObjectType.AlarmRecord.ToString()
+                ["AlarmBindObjectType"] = AlarmBindObjectType.OperationLog.ToString()
             };
 
             scriptDict = new Dictionary<string, object>
