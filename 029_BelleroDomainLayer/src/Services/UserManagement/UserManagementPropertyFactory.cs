@@ -10,7 +10,9 @@ namespace Bellero.DomainLayer.Services.UserManagement
     using Bellero.DomainLayer.Interface.Services.ScreenDesign;
     using Bellero.DomainLayer.Interface.Services.UserManagement;
     using Bellero.DomainLayer.Models.ScreenDesign.Properties;
+    using Bellero.SharedInterfaces.Extensions;
     using Bellero.SharedInterfaces.Interfaces;
+    using PropertyCollection = Bellero.DomainLayer.Models.ScreenDesign.Properties.PropertyCollection;
 
     /// <summary>
     /// Defines the <see cref="UserManagementPropertyFactory" />.
