@@ -118,7 +118,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         {
             var storeInfo = AppContextProvider.CurrentContext.CurrentStoreInfo;
             if (storeInfo == null ||
-                storeInfo.StoreType != StoreType.Server)
+                storeInfo.StoreType != StoreType.Project)
             {
                 return;
             }
@@ -128,7 +128,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             // ConfigureAwait(true) brings the continuation back to the UI thread, which the bound
             // properties below need.
             var systemErrorGroup = await alarmService.GetSystemErrorGroupAsync().ConfigureAwait(true);
-            var groups = await alarmService.GetByIdsAsync<AlarmGroup>().ToListAsync().ConfigureAwait(true);
+            var groups = await alarmService.GetByFilterAsync<AlarmGroup>().ToListAsync().ConfigureAwait(true);
 
             var context = Context.Cast<AlarmGroupPropertyEditorItemContext>();
 
@@ -296,8 +296,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                         new BindingValue
                         {
                             BindingText = bindingText,
-                            BindingType = BindingType.Enum,
-                            BindingMode = BindingMode.ReadOnly
+                            BindingType = BindingType.Explicit,
+                            BindingMode = BindingMode.OneWay
                         });
                 }
             }
@@ -378,7 +378,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             // DataContext. Any other argument is ignored.
             if (!(arg is MenuItem item &&
                   item.DataContext is Group group &&
-                  (item.GetVisualParent<ContextMenu>()?.DataContext is AlarmGroupsPropertyEditorItem collectionItem)))
+                  (item.GetVisualParent<System.Windows.Controls.ContextMenu>()?.DataContext is AlarmGroupsPropertyEditorItem collectionItem)))
             {
                 return;
             }

@@ -11,7 +11,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
     /// Favourite graphic and script-block type names for one user, stored under Key. Graphic
     /// entries may be a sub-type name or a full type string, so lookups check both forms.
     /// </summary>
-    [DataContract(Namespace = Constants.DataContractNamespace)]
+    [DataContract(Namespace = SettingsPartBase.DataContractNamespace)]
     public sealed class FavoriteTypeSetting : SettingsPartBase
     {
         public static readonly string Key = "FavoriteTypes";
@@ -31,14 +31,14 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         {
             switch (typeKey.ObjectType)
             {
-                case ObjectType.Graphic:
+                case ObjectType.GraphicObject:
                     // Graphic favourites are added by SubTypeName, but an entry in the full
                     // type-string form also counts as a match.
                     return GraphicObjects.Contains(typeKey.SubTypeName)
                         || GraphicObjects.Contains(typeKey.ToTypeString());
                 case ObjectType.VgeShape:
                     return GraphicObjects.Contains(typeKey.ToTypeString());
-                case ObjectType.ScriptBlockPlaceholder:
+                case ObjectType.Block:
                     return ScriptBlocks.Contains(typeKey.SubTypeName);
                 default:
                     return false;
@@ -49,7 +49,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         {
             switch (typeKey.ObjectType)
             {
-                case ObjectType.Graphic:
+                case ObjectType.GraphicObject:
                     // UniqueList with ordinal comparison keeps each name at most once, so adding a
                     // favourite twice leaves a single entry.
                     GraphicObjects.Add(typeKey.SubTypeName);
@@ -61,7 +61,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                     GraphicObjects.Add(typeKey.ToTypeString());
                     OnPropertyChanged(nameof(GraphicObjects));
                     return;
-                case ObjectType.ScriptBlockPlaceholder:
+                case ObjectType.Block:
                     ScriptBlocks.Add(typeKey.SubTypeName);
                     OnPropertyChanged(nameof(ScriptBlocks));
                     return;
@@ -81,7 +81,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         {
             switch (typeKey.ObjectType)
             {
-                case ObjectType.Graphic:
+                case ObjectType.GraphicObject:
                     // Only the SubTypeName form is removed, so a Graphic entry stored in the full
                     // type-string form stays in the list.
                     GraphicObjects.Remove(typeKey.SubTypeName);
@@ -91,7 +91,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                     GraphicObjects.Remove(typeKey.ToTypeString());
                     OnPropertyChanged(nameof(GraphicObjects));
                     return;
-                case ObjectType.ScriptBlockPlaceholder:
+                case ObjectType.Block:
                     ScriptBlocks.Remove(typeKey.SubTypeName);
                     OnPropertyChanged(nameof(ScriptBlocks));
                     return;

@@ -4,8 +4,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Bellero.Core;
-using Bellero.Core.Extensions;
 using System.ComponentModel;
+using BRASANO.GalbeNor.Interfaces.Models;
+using BRASANO.MiviTia.Defines;
 
 
 namespace Bellero.Modules.ScreenDesign.ViewModels

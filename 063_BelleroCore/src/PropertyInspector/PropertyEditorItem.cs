@@ -209,6 +209,9 @@ namespace Bellero.Core.PropertyInspector
         /// <summary>The text of <paramref name="key"/> in <paramref name="localizationAssembly"/> (the editor's own assembly when null).</summary>
         protected string Localize(string key, string localizationAssembly) =>
             (Context.LocalizationProvider ?? Localization.LocalizationTextProvider.Default).GetLocalizedText(localizationAssembly ?? LocalizationAssembly, key);
+
+        /// <summary>Whether the user can bind the property through this editor.</summary>
+        public DataBoundBehavior DataBoundBehavior { get; set; }
     }
 
     /// <summary>An editor of a property with one value.</summary>

@@ -137,5 +137,8 @@ namespace Domain.Core.AlarmManagement
         {
             Type = ObjectType.SystemErrorGroup;
         }
+
+        /// <summary>Whether the panel shows its system errors as a group of alarms.</summary>
+        public bool Enable { get; set; }
     }
 }

@@ -154,6 +154,9 @@ namespace Domain.Core.Common
         /// <summary>The screen editor's work space (its explorer of screens).</summary>
         WorkSpace,
 
+        /// <summary>A shape of the vector graphics editor placed on a screen (kept by its type string).</summary>
+        VgeShape,
+
         /// <summary>The alarm of the explorer and the editors, the same kind as <see cref="AlarmObject"/> (an alias last, so that it moves no other member's value).</summary>
         Alarm = AlarmObject
     }

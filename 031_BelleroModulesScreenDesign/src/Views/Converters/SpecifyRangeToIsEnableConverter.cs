@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using BRASANO.BRASANOCore.Defines;
+using BRASANO.MiviTia.Defines;
 
 namespace Bellero.Modules.ScreenDesign.Views.Converters
 {
@@ -15,7 +15,7 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
         {
             if (values.Length > 1 && values[0] is bool isEnable && isEnable)
             {
-                if (values[1] is SpacingSelection spacingSelection && spacingSelection == SpacingSelection.SpecifyRange)
+                if (values[1] is SpacingSelection spacingSelection && spacingSelection == SpacingSelection.Manual)
                 {
                     return true;
                 }
