@@ -103,7 +103,7 @@ namespace Bellero.Core.BindingManagement
 
         protected override Task<bool> ExecuteOkAsync(object obj)
         {
-            DialogContext = new BindingDialogResult(new BindingValue(Options.BindingType, BindingText)) { DialogResult = true };
+            DialogContext = new BindingDialogResult(new BindingValue(Options.BindingType, BindingText)) { DialogResult = true }.WithScreenOf(this);
             return Task.FromResult(true);
         }
 
@@ -148,5 +148,8 @@ namespace Bellero.Core.BindingManagement
                 }
             }
         }
+
+        /// <summary>The screen whose objects the dialog shows; null while none (a selector over one screen sets it).</summary>
+        public System.Guid? ScreenId { get; protected set; }
     }
 }

@@ -80,9 +80,12 @@ namespace Bellero.Core.BindingManagement
 
         protected override Task<bool> ExecuteOkAsync(object obj)
         {
-            DialogContext = new BindingDialogResult(new BindingValue(Options.BindingType, BindingText)) { DialogResult = true };
+            DialogContext = new BindingDialogResult(new BindingValue(Options.BindingType, BindingText)) { DialogResult = true }.WithScreenOf(this);
             return Task.FromResult(true);
         }
+
+        /// <summary>The screen whose objects the dialog shows; null while none (a selector over one screen sets it).</summary>
+        public System.Guid? ScreenId { get; protected set; }
     }
 
     /// <summary>The item a binding selector's list now has chosen; null for none.</summary>

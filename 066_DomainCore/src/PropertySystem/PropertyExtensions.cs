@@ -31,5 +31,9 @@ namespace Domain.Core.PropertySystem
 
         /// <summary>The value of a property that holds one value; null for a property of members or a list.</summary>
         public static object GetValue(this IProperty property) => (property as ISingleValueProperty)?.GetValue();
+
+        /// <summary>The full name of a path of property names (as <see cref="JoinPropertyNames(string[])"/>).</summary>
+        public static string JoinPropertyNames(this IEnumerable<string> propertyNames) =>
+            string.Join(PropertyNameSeparator.ToString(), propertyNames ?? throw new ArgumentNullException(nameof(propertyNames)));
     }
 }

@@ -235,7 +235,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.BindingSelector
             // An empty array instead of null gives the tree binding an empty list to show.
             GraphicObjects = rootObject is null ? Array.Empty<SelectableObject>() : new[] { rootObject };
 
-            if (rootObject is not null && Options.BindingType == BindingType.Property)
+            if (rootObject is not null && Options.BindingType == BindingType.PropertyBinding)
             {
                 var bindingSource = GetBindingSource();
 
@@ -273,7 +273,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.BindingSelector
         {
             // Parameter-property bindings restore from the primary source. All other bindings use
             // the initial source.
-            return Options.InitialBindingValue?.BindingType is BindingType.ParameterProperty
+            return Options.InitialBindingValue?.BindingType is BindingType.PropertyBindingSource
                 ? Options.PrimaryBindingSource
                 : Options.InitialBindingSource;
         }
@@ -325,7 +325,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.BindingSelector
 
             if (SelectedScreenOption.Equals(nameof(GraphicalSelectorScreenOption.ContentId)))
             {
-                return await GetScreenOrContent(NavigationRootFolderType.Contents, ObjectType.ScreenContent).ConfigureAwait(true);
+                return await GetScreenOrContent(NavigationRootFolderType.Contents, ObjectType.Content).ConfigureAwait(true);
             }
 
             // Any other option gives no root, so the tree is empty.
