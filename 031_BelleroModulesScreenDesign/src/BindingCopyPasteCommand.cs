@@ -22,7 +22,7 @@ namespace Bellero.Modules.ScreenDesign
 
         public BindingCopyPasteCommand(IServiceBase serviceBase, StoreInfo store, Guid screenId, IList<LocalVariable> objects,
             PropertyObjectBackupData backupData, IList<Variable> variables, IList<VariableFolder> variableFolders = null)
-            : base(serviceBase, objects, backupData, screenId, UndoableAction.CopyPasteBinding)
+            : base(serviceBase, objects, backupData, screenId, UndoableAction.Paste)
         {
             _store = store;
             _multiBackupData = new MultiBackupData();

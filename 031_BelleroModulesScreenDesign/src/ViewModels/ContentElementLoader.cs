@@ -196,7 +196,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             this._invalidationInvoker.Dispatcher.InvokeAsync(() =>
             {
                 // A content change is handled instead of a folder change, never together with it.
-                if (e.ObjectTypes.Contains(ObjectType.ScreenContent))
+                if (e.ObjectTypes.Contains(ObjectType.Content))
                 {
                     OnContentChange(e);
                     return;
@@ -214,19 +214,19 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             var added = e.ChangeInfo.GetChanges(ChangeType.Added);
             if (added != null)
             {
-                this._changedContentIds.AddRange(added.Where(c => c.ObjectType == ObjectType.ScreenContent).Select(c => c.ObjectId));
+                this._changedContentIds.AddRange(added.Where(c => c.ObjectType == ObjectType.Content).Select(c => c.ObjectId));
             }
             var updated = e.ChangeInfo.GetChanges(ChangeType.Updated);
             if (updated != null)
             {
                 // An update counts only when ContentID is among the changed properties; other
                 // updates trigger no refresh.
-                this._changedContentIds.AddRange(updated.Where(c => c.ObjectType == ObjectType.ScreenContent && c.PropertyFullNames.Contains("ContentID")).Select(c => c.ObjectId));
+                this._changedContentIds.AddRange(updated.Where(c => c.ObjectType == ObjectType.Content && c.PropertyFullNames.Contains("ContentID")).Select(c => c.ObjectId));
             }
             var deleted = e.ChangeInfo.GetChanges(ChangeType.Deleted);
             if (deleted != null)
             {
-                this._changedContentIds.AddRange(deleted.Where(c => c.ObjectType == ObjectType.ScreenContent).Select(c => c.ObjectId));
+                this._changedContentIds.AddRange(deleted.Where(c => c.ObjectType == ObjectType.Content).Select(c => c.ObjectId));
             }
             if (this._changedContentIds.Count > 0)
             {
@@ -244,7 +244,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             }
 
             var screenInfo = this._screenDesignService.GetNavigationObject(screenId.Value);
-            if (screenInfo == null || screenInfo.ObjectType != ObjectType.ScreenContent)
+            if (screenInfo == null || screenInfo.ObjectType != ObjectType.Content)
             {
                 return;
             }

@@ -698,7 +698,7 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
     /// </summary>
     public override bool CanPaste(ClipboardInfo? clipboardInfo)
     {
-        if (clipboardInfo?.ClipboardData is null || clipboardInfo.ClipboardData.ObjectType != ObjectType.ScreenObject)
+        if (clipboardInfo?.ClipboardData is null || clipboardInfo.ClipboardData.ObjectType != ObjectType.GraphicObject)
         {
             return false;
         }
@@ -1497,7 +1497,7 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
 
     private Task<UndoCommand?> SetValueAsync(ApplyPatchParams setValueParams)
     {
-        if (setValueParams.Objects[0].Type == ObjectType.ScreenObject)
+        if (setValueParams.Objects[0].Type == ObjectType.GraphicObject)
         {
             return _undoCommandFactory.SetValueCommandAsync(setValueParams);
         }
@@ -1538,7 +1538,7 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
 
             switch (objectGroup.Key)
             {
-                case ObjectType.ScreenObject:
+                case ObjectType.GraphicObject:
 
                     result.AddRange((await ScreenService.GetPropertyObjectsAsync(uniqueIds, cancellationToken).ConfigureAwait(true)).Values);
                     break;
@@ -1557,7 +1557,7 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
 
     protected override async Task<bool> DoesObjectsExistOverrideAsync(ObjectType objectType, IList<Guid> ids)
     {
-        if (objectType == ObjectType.ScreenObject)
+        if (objectType == ObjectType.GraphicObject)
         {
             var screenObject = await ScreenService.GetScreenAsync(CancellationToken.None).ConfigureAwait(true);
             return (screenObject?.EnumerateSelfAndAllChildren().Count(x => ids.Contains(x.UniqueId)) ?? 0) == ids.Count;
@@ -1583,13 +1583,13 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
         }
 
         // PROJ-14059 - There can only be screen object at a time, so ignore other objects if present.
-        var objectIdentifier = arg.ObjectsToNavigate.FirstOrDefault(static x => x.ObjectType == ObjectType.ScreenObject);
+        var objectIdentifier = arg.ObjectsToNavigate.FirstOrDefault(static x => x.ObjectType == ObjectType.GraphicObject);
         if (objectIdentifier is null)
         {
             return Task.CompletedTask;
         }
 
-        _elementToSelect = arg.ObjectsToNavigate.Where(static x => x.ObjectType == ObjectType.ScreenObject).Select(static x => x.UniqueId).ToList();
+        _elementToSelect = arg.ObjectsToNavigate.Where(static x => x.ObjectType == ObjectType.GraphicObject).Select(static x => x.UniqueId).ToList();
         _propertyNameToNavigate = objectIdentifier.PropertyFullName;
 
         PerformPendingSelection();

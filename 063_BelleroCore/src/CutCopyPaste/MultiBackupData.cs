@@ -12,11 +12,11 @@ namespace Bellero.Core.CutCopyPaste
     /// <summary>Objects of one service that a step adds together with its own (the folders of pasted variables).</summary>
     public abstract class ServiceBackupData : PropertyObjectBackupData
     {
-        /// <summary>Adds the objects: the given ones the first time, the backed-up ones after a delete.</summary>
-        public abstract Task AddRangeAsync(CancellationToken cancellationToken = default);
+        /// <summary>Adds the objects: the given ones the first time, the backed-up ones after a delete; gives the changes.</summary>
+        public abstract Task<ChangeInfoCollection> AddRangeAsync(CancellationToken cancellationToken = default);
 
-        /// <summary>Backs the objects up, then deletes them.</summary>
-        public abstract Task DeleteRangeAsync(CancellationToken cancellationToken = default);
+        /// <summary>Backs the objects up, then deletes them; gives the changes.</summary>
+        public abstract Task<ChangeInfoCollection> DeleteRangeAsync(CancellationToken cancellationToken = default);
     }
 
     /// <summary>The objects of type <typeparamref name="T"/> that <typeparamref name="TService"/> holds.</summary>
@@ -44,7 +44,7 @@ namespace Bellero.Core.CutCopyPaste
         public override IAsyncEnumerable<PropertyObject> GetPropertyObjectsAsync(CancellationToken cancellationToken = default) =>
             _service.GetByIdsAsync<T>(Ids, GetOptions.Backup(), cancellationToken);
 
-        public override async Task AddRangeAsync(CancellationToken cancellationToken = default)
+        public override async Task<ChangeInfoCollection> AddRangeAsync(CancellationToken cancellationToken = default)
         {
             if (_models != null)
             {
@@ -56,17 +56,17 @@ namespace Bellero.Core.CutCopyPaste
                 }
 
                 _models = null;
-                return;
+                return changes;
             }
 
             var models = await _backupProvider.DeserializePropertyObjectsAsync<T>(cancellationToken).ToListAsync(cancellationToken).ConfigureAwait(true);
-            await _service.AddRangeAsync(models, new AddOperationOptions(AddOperationOption.BackupAndKeepIds) { IgnoreLimits = true }, cancellationToken).ConfigureAwait(true);
+            return await _service.AddRangeAsync(models, new AddOperationOptions(AddOperationOption.BackupAndKeepIds) { IgnoreLimits = true }, cancellationToken).ConfigureAwait(true);
         }
 
-        public override async Task DeleteRangeAsync(CancellationToken cancellationToken = default)
+        public override async Task<ChangeInfoCollection> DeleteRangeAsync(CancellationToken cancellationToken = default)
         {
             await _backupProvider.CreateBackup(cancellationToken).ConfigureAwait(true);
-            await _service.DeleteRangeAsync(Ids, cancellationToken).ConfigureAwait(true);
+            return await _service.DeleteRangeAsync(Ids, cancellationToken).ConfigureAwait(true);
         }
     }
 
@@ -77,20 +77,28 @@ namespace Bellero.Core.CutCopyPaste
 
         public void AddBackup(ServiceBackupData backup) => _backups.Add(backup ?? throw new ArgumentNullException(nameof(backup)));
 
-        public async Task AddRangeAsync(CancellationToken cancellationToken = default)
+        /// <summary>Adds the objects of each backup; gives the changes of each.</summary>
+        public async Task<IDictionary<ServiceBackupData, ChangeInfoCollection>> AddRangeAsync(CancellationToken cancellationToken = default)
         {
+            var changes = new Dictionary<ServiceBackupData, ChangeInfoCollection>();
             foreach (var backup in _backups)
             {
-                await backup.AddRangeAsync(cancellationToken).ConfigureAwait(true);
+                changes[backup] = await backup.AddRangeAsync(cancellationToken).ConfigureAwait(true);
             }
+
+            return changes;
         }
 
-        public async Task DeleteRangeAsync(CancellationToken cancellationToken = default)
+        /// <summary>Deletes the objects of each backup; gives the changes of each.</summary>
+        public async Task<IDictionary<ServiceBackupData, ChangeInfoCollection>> DeleteRangeAsync(CancellationToken cancellationToken = default)
         {
+            var changes = new Dictionary<ServiceBackupData, ChangeInfoCollection>();
             foreach (var backup in Enumerable.Reverse(_backups))
             {
-                await backup.DeleteRangeAsync(cancellationToken).ConfigureAwait(true);
+                changes[backup] = await backup.DeleteRangeAsync(cancellationToken).ConfigureAwait(true);
             }
+
+            return changes;
         }
     }
 }

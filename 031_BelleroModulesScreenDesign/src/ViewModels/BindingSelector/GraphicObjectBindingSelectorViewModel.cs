@@ -325,7 +325,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.BindingSelector
 
             if (SelectedScreenOption.Equals(nameof(GraphicalSelectorScreenOption.ContentId)))
             {
-                return await GetScreenOrContent(NavigationRootFolderType.Contents, ObjectType.ScreenContent).ConfigureAwait(true);
+                return await GetScreenOrContent(NavigationRootFolderType.Contents, ObjectType.Content).ConfigureAwait(true);
             }
 
             // Any other option gives no root, so the tree is empty.
