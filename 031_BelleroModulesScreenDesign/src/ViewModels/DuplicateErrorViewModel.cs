@@ -46,7 +46,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         public override Task<bool> MoveNextAsync()
         {
             //If has a warning don't allow to next
-            return Task.FromResult(Context.ErrorItems == null || !Context.ErrorItems.Any(e => e.ErrorType == DuplicateErrorTypes.Warning.ToString()));
+            return Task.FromResult(Context.ErrorItems == null || !Context.ErrorItems.Any(e => e.ErrorType == DuplicateErrorTypes.Warning));
         }
 
         #endregion IntermediateDuplicatePageViewModel

@@ -120,7 +120,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         {
             // Counts only error-level validation messages on the selected objects; warnings do not
             // trigger the prompt.
-            var validationCount = await validationDataProvider.GetCountAsync(v => selectedIds.Contains(v.ObjectUniqueId.Value) && v.ErrorLevel == ValidationMessageType.Error, storeInfo, cancellationToken).ConfigureAwait(true);
+            var validationCount = await validationDataProvider.GetCountAsync(v => selectedIds.Contains(v.ObjectUniqueId.Value) && v.ErrorLevel == ErrorLevel.Error, storeInfo, cancellationToken).ConfigureAwait(true);
             if (validationCount <= 0)
             {
                 return false;
