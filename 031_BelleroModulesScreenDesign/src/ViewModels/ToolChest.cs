@@ -68,7 +68,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
          return new DragDropData(this, toolChestItem);
       }
 
-      public IElement CreateElement(DragDropData dragDropData, IContainerElement droppedOn, ScreenCanvas screenCanvas, Point position)
+      public IElement CreateElement(IDragDropData dragDropData, IContainerElement droppedOn, ScreenCanvas screenCanvas, Point position)
       {
          if (dragDropData is null)
          {
@@ -76,7 +76,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
          }
 
          // The new model is turned into a visual first, then positioned against the drop target.
-         var element = GraphicObjectFactory.CreateVisual(CreatePropertyObject(dragDropData.DraggedItem));
+         var element = GraphicObjectFactory.CreateVisual(CreatePropertyObject(((DragDropData)dragDropData).DraggedItem));
          UpdatePosition(element, droppedOn, position);
 
          return element;
@@ -102,7 +102,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
       private static void UpdatePosition(GraphicVisualBase element, IContainerElement droppedOn, Point position)
       {
          // Clears any size and position limits so only the values set below apply.
-         element.MinWidth = element.MaxWidth = element.Left = element.Top = element.Width = element.Height = null;
+         IElement placed = element;
+         placed.MinWidth = placed.MaxWidth = placed.Left = placed.Top = placed.Width = placed.Height = null;
 
          // A NaN coordinate means no drop point; the element is then placed at 0,0 or at the
          // origin of the container.
@@ -391,7 +392,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
       {
          // The key joins the block type and name, so items with the same name but different block
          // types stay distinct.
-         return TypeKey.Create(ObjectType.ScriptBlock, PropertyExtensions.JoinPropertyNames(new[] { Type.ToString(), Name }));
+         return TypeKey.Create(ObjectType.Block, PropertyExtensions.JoinPropertyNames(new[] { Type.ToString(), Name }));
       }
 
       public override string GetSearchTerm()
@@ -421,7 +422,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
       public override TypeKey GetTypeKey()
       {
          // The key is built from "TextScript", the action and the name.
-         return TypeKey.Create(ObjectType.ScriptBlock, PropertyExtensions.JoinPropertyNames(new[] { "TextScript", Action, Name }));
+         return TypeKey.Create(ObjectType.Block, PropertyExtensions.JoinPropertyNames(new[] { "TextScript", Action, Name }));
       }
 
       public override string GetSearchTerm()
