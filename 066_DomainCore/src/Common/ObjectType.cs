@@ -157,6 +157,9 @@ namespace Domain.Core.Common
         /// <summary>A shape of the vector graphics editor placed on a screen (kept by its type string).</summary>
         VgeShape,
 
+        /// <summary>The project's global script (the scripts not bound to one screen).</summary>
+        GlobalScript,
+
         /// <summary>The alarm of the explorer and the editors, the same kind as <see cref="AlarmObject"/> (an alias last, so that it moves no other member's value).</summary>
         Alarm = AlarmObject
     }
