@@ -8,6 +8,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
     using System.Threading.Tasks;
 
     using BelleRo.ScreenDesigner.Core.Contracts;
+    using BelleRo.ScreenDesigner.Core.Editor;
     using BelleRo.ScreenDesigner.Core.Extensions;
 
     using Bellero.Shared.Extensions;
@@ -92,14 +93,14 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
         }
 
         /// <inheritdoc />
-        protected override async Task<(bool Success, IList<IElement> Elements)> PerformUndo(
+        protected override async Task<(bool, IList<IElement>)> PerformUndo(
             ScreenEditorContext editorContext)
         {
             return await PerformUndoRedo(_undoRedoDataSet, true, editorContext);
         }
 
         /// <inheritdoc />
-        protected override async Task<(bool Success, IList<IElement> Elements)> PerformRedo(
+        protected override async Task<(bool, IList<IElement>)> PerformRedo(
             ScreenEditorContext editorContext)
         {
             return await PerformUndoRedo(_undoRedoDataSet, false, editorContext);
@@ -178,7 +179,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
         {
             get
             {
-                return ObjectType.Element;
+                return ObjectType.GraphicObject;
             }
         }
         /// <summary>

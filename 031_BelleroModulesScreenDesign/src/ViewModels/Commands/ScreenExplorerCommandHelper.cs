@@ -5,16 +5,12 @@ using System.Threading;
 using System.Threading.Tasks;
 using Bellero.Core;
 using Bellero.Core.CutCopyPaste;
-using Bellero.Core.ErrorHandling;
 using Bellero.Core.UndoRedo;
 using Bellero.Modules.ScreenDesign.Helpers;
 using Bellero.Modules.ScreenDesign.Interfaces;
-using Bellero.Modules.ScreenDesign.Localization;
-using Bellero.Modules.ScreenDesign.ViewModels.ScreenDesignWorkspaceSections.ExplorerSection;
 using Bellero.Shared.Extensions;
 using Bellero.UI.Shared.Common;
 using Domain.Core.Common;
-using Domain.Core.NavigationService;
 using Domain.Core.PropertySystem;
 using Domain.Core.ScreenDesign;
 
@@ -164,7 +160,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             var backupProvider = new BackupProvider(new GraphicObjectBackupData(storeinfo, masterScreenId,
                 objectIds, true));
             // The backup is created before it is returned, so callers can restore from it at once.
-            await backupProvider.CreateBackup(null).ConfigureAwait(true);
+            await backupProvider.CreateBackup(default).ConfigureAwait(true);
             return backupProvider;
         }
 
