@@ -86,6 +86,9 @@ namespace Bellero.Core.BindingManagement
 
         /// <summary>The screen whose objects the dialog shows; null while none (a selector over one screen sets it).</summary>
         public System.Guid? ScreenId { get; protected set; }
+
+        /// <summary>Whether several objects can be chosen at once (<see cref="BindingSelectorDialogOptions.AllowMultiSelection"/>).</summary>
+        public bool AllowMultiSelect => Options?.AllowMultiSelection == true;
     }
 
     /// <summary>The item a binding selector's list now has chosen; null for none.</summary>

@@ -15,8 +15,6 @@ namespace Bellero.Core.BindingManagement
     /// </summary>
     public abstract class MultiSelectionBindingSourceSelectorViewModelBase : BindingSourceSelectorViewModelBase
     {
-        public bool AllowMultiSelect => Options?.AllowMultiSelection == true;
-
         /// <summary>The bindings of every chosen object.</summary>
         public abstract Task<IList<BindingValue>> GetSelectedBindingValuesAsync(CancellationToken cancellationToken = default);
 

@@ -114,5 +114,12 @@ namespace Bellero.Core.DataVirtualization
         /// <summary>Expands the row of <paramref name="id"/>, as <see cref="MarkItemsExpanded"/> does.</summary>
         public void MarkItemExpanded(Guid id, Action postAction, bool clearExisting = false, bool refresh = true) =>
             MarkItemsExpanded(new[] { id }, postAction, clearExisting, refresh);
+
+        /// <summary>A source of the rows of the service of the screen <paramref name="screenId"/> (its local variables).</summary>
+        public HierarchicalItemsSourceProvider(StoreInfo storeInfo, IServiceClientFactory serviceClientFactory, IAppEnvService appEnvService, Func<T, GridViewItem> createItem, bool showValidationErrors, Guid? screenId)
+            : this(storeInfo, serviceClientFactory, appEnvService, createItem, showValidationErrors)
+        {
+            ScreenId = screenId;
+        }
     }
 }

@@ -27,6 +27,7 @@ using Domain.Core.ScreenDesign;
 using Domain.Core.VariableManagement;
 
 using BindingenHelpers = Domain.Core.PropertySystem.PropertyExtensions;
+using RangeCollection = Bellero.ThemesShared.Controls.RangeCollection;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.BindingSelector
 {
@@ -72,7 +73,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.BindingSelector
             _propertyObjectFactory = domainServiceProvider.GetService<IPropertyObjectFactory>();
 
             AddVariableCommand = new DelegateCommand(AddVariable);
-            VariableType = VariableTypes.Bool;
+            VariableType = VariableTypes.BOOL;
             SearchWatermark = GetWatermarkText();
         }
 
@@ -153,7 +154,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.BindingSelector
             HasErrors = _error != null;
             // Undefined and Guid are never creatable types; this matches the list in
             // SupportedVariableTypes.
-            CanCreateVariable = !HasErrors && VariableType != VariableTypes.Undefined && VariableType != VariableTypes.Guid;
+            CanCreateVariable = !HasErrors && VariableType != VariableTypes.None && VariableType != VariableTypes.Guid;
             ErrorsChanged?.Invoke(this, new DataErrorsChangedEventArgs(nameof(VariableName)));
 
             return !HasErrors;
@@ -288,7 +289,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.BindingSelector
             BindingSource bindingSource;
             // A property binding with exactly one source uses that source to preselect. Otherwise
             // the initial binding source is used.
-            if (Options.BindingType == BindingType.Property && Options.InitialBindingValue is { BindingType: BindingType.Property } && Options.InitialBindingValue.BindingSources?.Count == 1)
+            if (Options.BindingType == BindingType.PropertyBinding && Options.InitialBindingValue is { BindingType: BindingType.PropertyBinding } && Options.InitialBindingValue.BindingSources?.Count == 1)
             {
                 bindingSource = Options.InitialBindingValue.BindingSources.FirstOrDefault();
             }
@@ -303,7 +304,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.BindingSelector
                 return;
             }
 
-            var selectedVariable = await _service.GetByIdAsync(bindingSource.ObjectId.Value).ConfigureAwait(true);
+            var selectedVariable = await _service.GetByIdAsync<LocalVariable>(bindingSource.ObjectId.Value).ConfigureAwait(true);
             // If the variable no longer exists, no refresh is requested here.
             if (selectedVariable is null)
             {
@@ -316,7 +317,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.BindingSelector
                 // therefore runs in the expand callback rather than after a plain refresh.
                 PageSource.MarkItemExpanded(selectedVariable.ParentId.Value, async () =>
                 {
-                    var index = await _service.GetIndexByIdAsync(PageSource.GetPageRequest(), selectedVariable.UniqueId).ConfigureAwait(true);
+                    var index = await _service.GetIndexByIdAsync<LocalVariable>(PageSource.GetPageRequest(), selectedVariable.UniqueId).ConfigureAwait(true);
                     // For a null index, the comparison evaluates to false, so no selection is
                     // made.
                     if (index >= 0)
@@ -331,7 +332,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.BindingSelector
             {
                 PageSource.RequestRefresh(async () =>
                 {
-                    var index = await _service.GetIndexByIdAsync(PageSource.GetPageRequest(), selectedVariable.UniqueId).ConfigureAwait(true);
+                    var index = await _service.GetIndexByIdAsync<LocalVariable>(PageSource.GetPageRequest(), selectedVariable.UniqueId).ConfigureAwait(true);
                     if (index >= 0)
                     {
                         DataGridSelectionInfo = new SelectionInfo(index.Value);
@@ -509,7 +510,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.BindingSelector
             return SelectedScreenOption switch
             {
                 nameof(GraphicalSelectorScreenOption.ScreenId) =>
-                    GetScreenOrContentLocalService(NavigationRootFolderType.PageScreen, ObjectType.ScreenFolder),
+                    GetScreenOrContentLocalService(NavigationRootFolderType.Screens, ObjectType.ScreenFolder),
                 nameof(GraphicalSelectorScreenOption.ContentId) =>
                     GetScreenOrContentLocalService(NavigationRootFolderType.Content, ObjectType.ContentFolder),
                 _ => null
@@ -524,7 +525,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.BindingSelector
             Enum
                 .GetValues(typeof(VariableTypes))
                 .OfType<VariableTypes>()
-                .Where(v => v != VariableTypes.Undefined && v != VariableTypes.Guid)
+                .Where(v => v != VariableTypes.None && v != VariableTypes.Guid)
                 .ToList();
 
         public static IReadOnlyList<string> AllScreenOptions { get; } = Enum.GetNames(typeof(GraphicalSelectorScreenOption));
