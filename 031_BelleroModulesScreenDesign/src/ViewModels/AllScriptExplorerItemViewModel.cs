@@ -157,7 +157,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             {
                 ObjectsToNavigate =
                 {
-                    new NavigationObjectIdentifier(ObjectType.Script, null, scriptUid, scriptUid)
+                    new NavigationObjectIdentifier(ObjectType.Source, null, scriptUid, scriptUid)
                 }
             };
         }
@@ -171,7 +171,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             // A match is any global script view request, or a Script or Block object whose screen
             // id or parent ids contain the global script id.
             if (arg.ViewKey == "GlobalScriptExplorer" ||
-                arg.ObjectsToNavigate.Any(x => (x.ObjectType == ObjectType.Script || x.ObjectType == ObjectType.Block) &&
+                arg.ObjectsToNavigate.Any(x => (x.ObjectType == ObjectType.Source || x.ObjectType == ObjectType.Block) &&
                                                ((x.ScreenUniqueId.HasValue && x.ScreenUniqueId == ScriptBlockHelper.GlobalScriptId) || x.ParentIds.Contains(ScriptBlockHelper.GlobalScriptId))))
             {
                 matchingItems.Add(screenExplorerItem);

@@ -189,7 +189,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             });
         }
 
-        protected override IEnumerable<(string categoryName, ToolChestElementBase item)> EnumerateItemsCategorized()
+        protected override IEnumerable<(string Key, ToolChestElementBase Value)> EnumerateItemsCategorized()
         {
             var directory = Path.Combine(_appEnvService.PropertyDefinitionPath, "ScreenDesign", "GraphicObjects");
             // A missing definitions folder fails the load instead of producing an empty chest.

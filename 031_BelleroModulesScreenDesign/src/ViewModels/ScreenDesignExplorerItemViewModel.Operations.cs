@@ -648,7 +648,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 navigationRootFolderType = NavigationRootFolderType.Contents;
             }
 
-            await ExecuteUndoableCommand(new DeleteCommand(new DeleteCommandArgs
+            await ExecuteUndoableCommand(new Commands.DeleteCommand(new DeleteCommandArgs
             {
                 Service = _service,
                 ItemsToDeleteWithParentId = result.ItemsToDelete,
@@ -1146,7 +1146,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 return false;
             }
 
-            if (!clipboardInfo.ClipboardData.Metadata.TryGetValue("ScriptMode", out var scriptMode) || !scriptMode.TryParseToEnum<ScriptMode>(ref parsedScriptMode))
+            if (!clipboardInfo.ClipboardData.Metadata.TryGetValue("ScriptMode", out var scriptMode) || !scriptMode.TryParseToEnum<ScriptMode>(out parsedScriptMode))
             {
                 return false;
             }
@@ -1214,7 +1214,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 return;
             }
 
-            if (!clipboardInfo.ClipboardData.Metadata.TryGetValue("ScriptMode", out var scriptMode) || !scriptMode.TryParseToEnum<ScriptMode>(ref parsedScriptMode))
+            if (!clipboardInfo.ClipboardData.Metadata.TryGetValue("ScriptMode", out var scriptMode) || !scriptMode.TryParseToEnum<ScriptMode>(out parsedScriptMode))
             {
                 return;
             }

@@ -618,7 +618,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         }
 
         private static Task<IList<ExplorerItemBase>> GetMatchingExplorerItems(NavigateToViewEventArgs arg,
-            IList<ExplorerItemBase> matchingItems, IList<ExplorerItemBase> explorerItems)
+            IList<ExplorerItemBase> matchingItems, IEnumerable<ExplorerItemBase> explorerItems)
         {
             switch (arg.ViewKey)
             {

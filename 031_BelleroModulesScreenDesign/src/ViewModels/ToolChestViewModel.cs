@@ -70,7 +70,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         private FavoriteTypeSetting FavoriteTypeSetting => _appSettings.GetValue<FavoriteTypeSetting>(FavoriteTypeSetting.Key);
 
         protected abstract object CreateDragDropData(DragDropBeginEventArgs e);
-        protected abstract IEnumerable<(string categoryName, ToolChestElementBase item)> EnumerateItemsCategorized();
+        protected abstract IEnumerable<(string Key, ToolChestElementBase Value)> EnumerateItemsCategorized();
 
         protected ToolChestViewModel([NotNull] IUIServiceProvider uiServiceProvider)
         {
