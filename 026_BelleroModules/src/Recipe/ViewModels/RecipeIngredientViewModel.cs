@@ -11,7 +11,7 @@ using Bellero.CommonControls.Interfaces;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.Recipe;
-using Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
+using static Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Defines;
@@ -27,6 +27,7 @@ using Bellero.Modules.Recipe.RecipeUndoableCommands;
 using Bellero.Modules.Recipe.RecipeUndoableCommands.UndoRedoModels;
 using Bellero.Modules.Recipes.ViewModels;
 using Bellero.SharedInterfaces.Defines;
+using Bellero.Shared.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism;
@@ -34,7 +35,7 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using WPFLocalizeExtension.Engine;
 using WPFLocalizeExtension.Extensions;
 using Clipboard = Bellero.Infrastructure.Helpers.Clipboard;
@@ -43,6 +44,8 @@ using HorizontalAlignment = System.Windows.HorizontalAlignment;
 
 namespace Bellero.Modules.Recipe.ViewModels
 {
+    using Constants = Bellero.Infrastructure.Constants;
+
     /// <summary>
     /// View model for the ingredients tab. It mirrors the selected recipe group's ingredients as
     /// item view models, keeps one value column per chosen recipe, and records every add, insert,
@@ -184,7 +187,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 if (dataObject != null && dataObject.GetDataPresent(typeof(ICopyProjectInformation)))
                 {
                     if (dataObject.GetClipboardData(typeof(ICopyProjectInformation)) is
-                        CopyProjectInformation data && data.CopiedModelType == CopyModelType.RecipeIngredients)
+                        CopyProjectInformation data && data.CopiedModelType == CopyModelType.Ingredient)
                     {
                         return true;
                     }
@@ -373,7 +376,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 {
                     CopyInformation copyinformation = new CopyInformation
                         {ClipboardData = JsonHelper.Serialize(ingredientData, false)};
-                    copyinformation.CopyProjectDetail.CopiedModelType = CopyModelType.RecipeIngredients;
+                    copyinformation.CopyProjectDetail.CopiedModelType = CopyModelType.Ingredient;
                     copyinformation.CopyPasteAction = CopyPasteActionType.Copy;
                     // Copied ingredients are marked as pasteable across applications. The data
                     // object is passed with true so that it stays on the clipboard after the
@@ -689,7 +692,7 @@ namespace Bellero.Modules.Recipe.ViewModels
 
             // The property pattern also rejects a missing CopyProjectDetail, so a foreign
             // clipboard payload is ignored.
-            if (info?.CopyProjectDetail is {CopiedModelType: CopyModelType.RecipeIngredients})
+            if (info?.CopyProjectDetail is {CopiedModelType: CopyModelType.Ingredient})
             {
                 var clipBoardData = JsonHelper.Deserialize(info.ClipboardData as string) as List<object>;
                 if (clipBoardData != null)
@@ -806,7 +809,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 }
             }
 
-            if (args.Item2 == RecipeUpdateType.RecipeDelete)
+            if (args.Item2 == RecipeUpdateType.Removed)
             {
                 var ingredientsName = new List<string>();
                 foreach (var deletedRecipe in args.Item1)
@@ -992,7 +995,7 @@ namespace Bellero.Modules.Recipe.ViewModels
             if (ingredients.Any())
             {
                 copyinformation = new CopyInformation {ClipboardData = ingredients};
-                copyinformation.CopyProjectDetail.CopiedModelType = CopyModelType.RecipeIngredients;
+                copyinformation.CopyProjectDetail.CopiedModelType = CopyModelType.Ingredient;
             }
 
             return copyinformation;
@@ -1157,7 +1160,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 info = dataObject.GetClipboardData(typeof(CopyInformation)) as CopyInformation;
             }
 
-            if (info?.CopyProjectDetail is {CopiedModelType: CopyModelType.RecipeIngredients})
+            if (info?.CopyProjectDetail is {CopiedModelType: CopyModelType.Ingredient})
             {
                 var clipBoardData = JsonHelper.Deserialize(info.ClipboardData as string) as List<object>;
 
@@ -1264,11 +1267,11 @@ namespace Bellero.Modules.Recipe.ViewModels
                 {
                     if (eventArgs.Item3 == 0)
                     {
-                        item.LoadValues(RecipeUpdateType.IngredientUpdate, 0);
+                        item.LoadValues(RecipeUpdateType.ReloadAll, 0);
                     }
                     else
                     {
-                        item.LoadValues(RecipeUpdateType.RecipeValue, eventArgs.Item3);
+                        item.LoadValues(RecipeUpdateType.Update, eventArgs.Item3);
                         var recipeValue =
                             item.RecipeValues.Keys.FirstOrDefault(x => x.ID == eventArgs.Item3);
                         if (recipeValue != null)
@@ -1331,7 +1334,7 @@ namespace Bellero.Modules.Recipe.ViewModels
             {
                 foreach (var _ingredient in RecipeIngredients)
                 {
-                    _ingredient.LoadValues(RecipeUpdateType.IngredientUpdate, 0);
+                    _ingredient.LoadValues(RecipeUpdateType.ReloadAll, 0);
                 }
 
                 var refresh = new RefreshGridArgs(RefreshAction.ReloadAll);
@@ -1372,7 +1375,7 @@ namespace Bellero.Modules.Recipe.ViewModels
         {
             if (RecipeIngredients != null && RecipeIngredients.Count > 0)
             {
-                RecipeIngredients.FirstOrDefault(x => x.Name == eventArgs)?.LoadValues(RecipeUpdateType.IngredientUpdate
+                RecipeIngredients.FirstOrDefault(x => x.Name == eventArgs)?.LoadValues(RecipeUpdateType.ReloadAll
                     , 0);
             }
 
@@ -1514,7 +1517,7 @@ namespace Bellero.Modules.Recipe.ViewModels
             }
 
             var cmd = new RecipeUndoableCommand(new
-                RecipeUndoableCommandArgs(UndoableAction.Delete, mRecipeService,
+                RecipeUndoableCommandArgs(UndoableAction.Remove, mRecipeService,
                 mEventAggregator, GetUndoRedoModel(ingredients), RecipeObjectTypes.Ingredient, obj));
 
             if (ingredients.Count == 1)
@@ -1543,7 +1546,7 @@ namespace Bellero.Modules.Recipe.ViewModels
 
         /// <summary>
         /// Applies ingredient changes raised by the service, but only for the group shown here.
-        /// Item4 is the insert position, and it is used only for InsertAt.
+        /// Item4 is the insert position, and it is used only for InsertIngredients.
         /// </summary>
         private void UpdateIngredients(Tuple
             <IRecipeGroup, IngredientUpdateType, IList<IIngredient>, int> eventArgs)
@@ -1571,7 +1574,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 IsGridRefreshing = true;
                 switch (eventArgs.Item2)
                 {
-                    case IngredientUpdateType.Remove:
+                    case IngredientUpdateType.Removed:
                         foreach (var ingredient in eventArgs.Item3)
                         {
                             // Rows are matched by name, so a name missing from the grid is skipped
@@ -1586,7 +1589,7 @@ namespace Bellero.Modules.Recipe.ViewModels
 
                         break;
 
-                    case IngredientUpdateType.Reset:
+                    case IngredientUpdateType.InsertIngredientsRedo:
                         foreach (var ingredient in eventArgs.Item3)
                         {
                             var ingredientItem = new RecipeIngredientItemViewModel(ingredient, _unityContainer,
@@ -1597,11 +1600,11 @@ namespace Bellero.Modules.Recipe.ViewModels
 
                         break;
 
-                    case IngredientUpdateType.InsertAt:
+                    case IngredientUpdateType.InsertIngredients:
                         itemTobeSelected = InsertIngredient(eventArgs.Item3, eventArgs.Item4);
                         break;
 
-                    case IngredientUpdateType.AddToLast:
+                    case IngredientUpdateType.AddIngredients:
                         itemTobeSelected = InsertIngredient(eventArgs.Item3, null);
                         break;
                 }
@@ -1621,14 +1624,14 @@ namespace Bellero.Modules.Recipe.ViewModels
         private void UpdateSelectedItems(IngredientUpdateType item2,
             IList<RecipeIngredientItemViewModel> itemTobeSelected)
         {
-            if (item2 == IngredientUpdateType.InsertAt ||
-                item2 == IngredientUpdateType.AddToLast ||
-                item2 == IngredientUpdateType.Reset)
+            if (item2 == IngredientUpdateType.InsertIngredients ||
+                item2 == IngredientUpdateType.AddIngredients ||
+                item2 == IngredientUpdateType.InsertIngredientsRedo)
             {
                 SelectedItems = itemTobeSelected;
             }
 
-            if (item2 == IngredientUpdateType.Remove)
+            if (item2 == IngredientUpdateType.Removed)
             {
                 var item = new List<RecipeIngredientItemViewModel>();
                 if (mRecipeIngredients.Count > 0)
@@ -1657,7 +1660,7 @@ namespace Bellero.Modules.Recipe.ViewModels
             // The key is the ingredient order at the moment the command is created.
             obj.Add(ingredientDuringUndoableCommandCreation.Order, agr);
 
-            var recipeUndoableCommandArgs = new RecipeUndoableCommandArgs(UndoableAction.Edit, mRecipeService,
+            var recipeUndoableCommandArgs = new RecipeUndoableCommandArgs(UndoableAction.Set, mRecipeService,
                 mEventAggregator,
                 GetUndoRedoModel(new List<IIngredient> {ingredientDuringUndoableCommandCreation}),
                 RecipeObjectTypes.Ingredient, obj);

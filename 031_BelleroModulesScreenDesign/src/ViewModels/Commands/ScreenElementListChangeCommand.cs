@@ -5,10 +5,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using Bellero.Core;
 using Bellero.Core.CutCopyPaste;
-using Bellero.Core.Helpers;
 using Bellero.Core.Localization;
 using Bellero.Core.TabManagement;
-using Bellero.Core.Undo;
 using Bellero.Core.UndoRedo;
 using Bellero.Shared.Extensions;
 using BelleRo.ScreenDesigner.Core.Contracts;
@@ -325,7 +323,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             base.CleanUp();
         }
 
-        protected override ObjectType ObjectType => ObjectType.Element;
+        protected override ObjectType ObjectType => ObjectType.GraphicObject;
 
         /// <summary>
         /// Count the list will have after this step is applied, e.g. 5 existing items with Count 2
