@@ -1,6 +1,7 @@
 namespace Bellero.Modules.Recipe.ViewModels
 {
     using System;
+    using NameValidationHelper = Bellero.DomainLayer.Helpers.NameValidationHelper;
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Text;
@@ -9,12 +10,13 @@ namespace Bellero.Modules.Recipe.ViewModels
     using Bellero.DomainLayer.Interface.Services.Recipe;
     using Bellero.Infrastructure;
     using Bellero.Infrastructure.Constants;
+    using Localization = Bellero.Infrastructure.Constants.Localization;
     using Bellero.Infrastructure.Defines;
     using Bellero.Infrastructure.Helpers;
     using Bellero.Modules.Recipe.RecipeUndoableCommands;
     using Bellero.Modules.Recipe.RecipeUndoableCommands.UndoRedoModels;
     using Microsoft.Practices.Prism.PubSubEvents;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
     using WPFLocalizeExtension.Extensions;
 
 		/// <summary>
@@ -195,7 +197,7 @@ namespace Bellero.Modules.Recipe.ViewModels
             familyIdToRemoveIdsMap.Add(this.Model.ID, removeIds);
             // The undo model is built from this group alone, so the step refers to it by family
             // and group ID.
-            RecipeUndoableCommandArgs args = new RecipeUndoableCommandArgs(UndoableAction.PropertyChange, this.mRecipeService, this.eventAggregator, this.GetUndoRedoModel(new List<IRecipeGroup>() { this.Model }), Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums.RecipeObjectTypes.RecipeGroup, familyIdToRemoveIdsMap);
+            RecipeUndoableCommandArgs args = new RecipeUndoableCommandArgs(UndoableAction.Set, this.mRecipeService, this.eventAggregator, this.GetUndoRedoModel(new List<IRecipeGroup>() { this.Model }), Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums.RecipeObjectTypes.RecipeGroup, familyIdToRemoveIdsMap);
             args.PropertyName = propertyName;
 
             var oldValueData = UndoRedoHelper.GetValueData(oldValue);

@@ -1,20 +1,21 @@
 namespace Bellero.Modules.Recipe.ViewModels
 {
     using System;
+    using NameValidationHelper = Bellero.DomainLayer.Helpers.NameValidationHelper;
     using System.Collections.Generic;
     using System.Windows;
     using Bellero.DomainLayer.Interface.EventHandlers;
     using Bellero.DomainLayer.Interface.Helpers;
     using Bellero.DomainLayer.Interface.Models;
     using Bellero.DomainLayer.Interface.Models.Recipe;
-    using Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
+    using static Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
     using Bellero.DomainLayer.Interface.Services.Recipe;
     using Bellero.Infrastructure.Defines;
     using Bellero.Infrastructure.Helpers;
     using Bellero.Modules.Recipe.RecipeUndoableCommands;
     using Bellero.Modules.Recipe.RecipeUndoableCommands.UndoRedoModels;
     using Microsoft.Practices.Prism.PubSubEvents;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
 
     public sealed class RecipeItemViewModel : WeakViewModelBase<IRecipe>, IDisposable
     {
@@ -147,7 +148,7 @@ namespace Bellero.Modules.Recipe.ViewModels
             Dictionary<int, RecipeRemoveIds> rRemovedItems = new Dictionary<int, RecipeRemoveIds>();
             RecipeRemoveIds ids = new RecipeRemoveIds() { FamilyID = this.Model.FamilyID, GroupID = this.Model.GroupID };
             rRemovedItems.Add(this.Model.ID, ids);
-            RecipeUndoableCommandArgs rArgs = new RecipeUndoableCommandArgs(UndoableAction.Property, mRecipeService, eventAggregator, GetUndoRedoModel(new List<IRecipe>() { Model }), RecipeObjectTypes.Recipe, rRemovedItems);
+            RecipeUndoableCommandArgs rArgs = new RecipeUndoableCommandArgs(UndoableAction.Set, mRecipeService, eventAggregator, GetUndoRedoModel(new List<IRecipe>() { Model }), RecipeObjectTypes.Recipe, rRemovedItems);
             rArgs.PropertyName = propertyName;
             // The current model name is passed after the rename, so for a name change it is
             // already the new name.

@@ -5,7 +5,6 @@ namespace Bellero.Modules.Recipe.ViewModels
     using Microsoft.Practices.Prism.PubSubEvents;
     using Microsoft.Practices.Unity;
     using Bellero.SharedInterfaces.Interfaces;
-    using BRASANOCore.View;
 
     /// <summary>
     /// Builds the tab view model for a recipe universe item by resolving a named registration from
@@ -52,9 +51,9 @@ namespace Bellero.Modules.Recipe.ViewModels
                     if (recipeViewModel != null)
                     {
                         // A group screen shows ingredients as its inner view and is marked with
-                        // the Family recipe type.
+                        // the Ingredient recipe type.
                         recipeViewModel.CurrentViewModel = this.mContainer.Resolve<object>(typeof(RecipeIngredientViewModel).Name) as IRecipeTabViewModel;
-                        recipeViewModel.CurrentRecipeType = Bellero.SharedInterfaces.Defines.RecipeTypes.Family;
+                        recipeViewModel.CurrentRecipeType = Bellero.SharedInterfaces.Defines.RecipeTypes.Ingredient;
                     }
                     break;
 
