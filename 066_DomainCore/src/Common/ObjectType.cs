@@ -154,6 +154,9 @@ namespace Domain.Core.Common
         /// <summary>The screen editor's work space (its explorer of screens).</summary>
         WorkSpace,
 
+        /// <summary>A shape of the vector graphics editor placed on a screen (kept by its type string).</summary>
+        VgeShape,
+
         /// <summary>The project's global script (the scripts not bound to one screen).</summary>
         GlobalScript,
 
