@@ -7,11 +7,8 @@ using Bellero.DomainLayer.Services.ScreenDesign;
 using Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Models.ScreenDesign;
-using Bellero.ScreenDesign.Services.ViewModel;
-using Bellero.ScreenDesign.Services.ViewModel.Controls;
 using Bellero.ScriptServices.Services;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Models.TOA.Blocks;
 using Microsoft.CodeAnalysis; 
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.TOA

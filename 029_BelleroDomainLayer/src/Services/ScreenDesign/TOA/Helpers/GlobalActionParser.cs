@@ -68,21 +68,15 @@ namespace DummyUser
 		{
 			typeToStringTable = new Dictionary<VariableTypes, string>();
 
-			typeToStringTable[VariableTypes.Boolean] = "bool";
-			typeToStringTable[VariableTypes.Date] = "long";
-			typeToStringTable[VariableTypes.DateTime] = "int";
-			typeToStringTable[VariableTypes.DbBlob] = "int";
-			typeToStringTable[VariableTypes.DbBool] = "long";
-			typeToStringTable[VariableTypes.DbDouble] = "double";
-			typeToStringTable[VariableTypes.DbInt] = "int";
-			typeToStringTable[VariableTypes.DbReal] = "float";
-			typeToStringTable[VariableTypes.DbShort] = "short";
-			typeToStringTable[VariableTypes.DbText] = "string";
-			typeToStringTable[VariableTypes.DbWord] = "ushort";
-			typeToStringTable[VariableTypes.Double] = "short";
-			typeToStringTable[VariableTypes.Image] = "object";
-			typeToStringTable[VariableTypes.Object] = "object";
-			typeToStringTable[VariableTypes.Others] = "object";
+			typeToStringTable[VariableTypes.BOOL] = "bool";
+			typeToStringTable[VariableTypes.DATE] = "long";
+			typeToStringTable[VariableTypes.DATE_AND_TIME] = "int";
+			typeToStringTable[VariableTypes.LREAL] = "double";
+			typeToStringTable[VariableTypes.DINT] = "int";
+			typeToStringTable[VariableTypes.REAL] = "float";
+			typeToStringTable[VariableTypes.INT] = "short";
+			typeToStringTable[VariableTypes.STRING] = "string";
+			typeToStringTable[VariableTypes.WORD] = "ushort";
 			typeToStringTable[VariableTypes.String] = "object";
 		}
 
