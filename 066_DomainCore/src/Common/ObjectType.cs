@@ -157,6 +157,9 @@ namespace Domain.Core.Common
         /// <summary>The project's global script (the scripts not bound to one screen).</summary>
         GlobalScript,
 
+        /// <summary>The connections of script blocks, which a change to blocks can carry beside the blocks.</summary>
+        ConnectionCollection,
+
         /// <summary>The alarm of the explorer and the editors, the same kind as <see cref="AlarmObject"/> (an alias last, so that it moves no other member's value).</summary>
         Alarm = AlarmObject
     }

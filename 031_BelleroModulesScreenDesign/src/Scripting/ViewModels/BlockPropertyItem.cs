@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using Bellero.Core;
 using Bellero.Core.TabManagement;
+using Bellero.Core.UndoRedo;
 using Domain.Core.BindingSystem;
 using Domain.Core.PropertySystem;
 using Domain.Core.Scripting;
@@ -116,7 +117,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
 
         private async Task SetValueAsync(object value)
         {
-            var p = ApplyPatchParams.Create(ScriptBlock, Property.FullName, value);
+            var p = ApplyPatchParams.Create(new PropertyObject[] { ScriptBlock }, Property.FullName, value);
 
             try
             {
