@@ -580,7 +580,7 @@ namespace Bellero.Modules.ScreenDesign.Helpers
         /// <param name="graphicObject">The instance of graphic object</param>
         /// <param name="propertyFullName">The property full name</param>
         /// <param name="offset">The offset for location</param>
-        internal static void UpdateLocationProperty(GraphicObject graphicObject, string propertyFullName, int offset)
+        internal static void UpdateLocationProperty(this GraphicObject graphicObject, string propertyFullName, int offset)
         {
             var valueToBeUpdated = graphicObject.GetValue(propertyFullName);
             // For bound values the fallback is shifted and the binding kept. This assumes both the

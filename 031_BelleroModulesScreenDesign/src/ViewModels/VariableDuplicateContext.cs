@@ -13,7 +13,7 @@ using Bellero.Shared.Extensions;
 using Bellero.UI.Shared.Common;
 using Bellero.UI.Shared.Helpers;
 using BelleRo.ScreenDesigner.Core.Editor;
-using BelleRo.ScreenDesigner.Core.Engine;
+using BelleRo.ScreenDesigner.Core.Contracts;
 using Domain.Core.BindingSystem;
 using Domain.Core.BindingSystem.Bindings;
 using Domain.Core.Common;
@@ -22,6 +22,8 @@ using Domain.Core.ScreenDesign;
 using Domain.Core.SystemArchitecture;
 using Domain.Core.VariableManagement;
 using BRASANO.Core.GraphicObjects;
+using BRASANO.GalbeNor.Interfaces.Models;
+using BRASANO.MiviTia.Defines;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -211,7 +213,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
          if (ScreenCanvas.SelectedItems.Count * actualDuplicateCount > ObjectDuplicateMaxLimit)
          {
-            throw new ApplicationLimitExceededException($"Duplicate exceeds the limit: {ObjectDuplicateMaxLimit}");
+            throw new ApplicationLimitExceededException($"Duplicate exceeds the limit: {ObjectDuplicateMaxLimit}", ObjectDuplicateMaxLimit);
          }
 
          var selection = ScreenCanvas.SelectedItems
@@ -566,7 +568,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
          var equipments = await DriverService.GetByIdsAsync<Equipment>(equipmentIdsToCheck)
             .ToDictionaryAsync(x => x.UniqueId).ConfigureAwait(true);
 
-         var driverIdsToCheck = equipments.Values.Select(x => x.ParentId).ToHashSet();
+         var driverIdsToCheck = equipments.Values.Select(x => x.ParentId.Value).ToHashSet();
          var drivers = await DriverService.GetByIdsAsync<Driver>(driverIdsToCheck)
             .ToDictionaryAsync(x => x.UniqueId).ConfigureAwait(true);
 
@@ -596,7 +598,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                    } &&
                 equipments.TryGetValue(bindingValue.BindingSources.First().ObjectId.Value, out var equipment))
             {
-               var driver = drivers[equipment.ParentId];
+               var driver = drivers[equipment.ParentId.Value];
                var duplicateAddressInfo = await GetNextDeviceAddressAsync(driver, equipment, variable).ConfigureAwait(true);
 
                binding.Variable = variable;
@@ -622,11 +624,11 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                void OnAddressChanged(object sender, AddressChangedEventArgs args)
                {
                   VariableTypes dataType = default;
-                  args.VariableDataType.TryParseToEnum(ref dataType);
+                  args.VariableDataType.TryParseToEnum(out dataType);
                   int offset = -1;
                   DeviceAddressHelper.CalculateAddressOffset(
                      DeviceAddressOffsetParameters.CreateInstance(args.Equipment, args.Variable.DeviceAddress, args.DeviceAddress, 1,
-                        dataType, DriverManagerInterface, args.Driver), ref offset);
+                        dataType, DriverManagerInterface, args.Driver), out offset);
                   var address =
                      DeviceAddressHelper.GetNextDeviceAddress(DriverManagerInterface, args.Equipment, args.Variable.DeviceAddress,
                         dataType, offset, args.Driver, true);
@@ -713,7 +715,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                   DeviceAddressHelper.CalculateAddressOffset(
                      DeviceAddressOffsetParameters.CreateInstance(args.Equipment, e.DeviceAddress, childAddress, 1,
                         childVariableTypes[index], DriverManagerInterface, args.Driver)
-                     , ref offset);
+                     , out offset);
                   
                   e.NextDeviceAddress = childAddress;
                   e.DeviceAddressNextValue = DeviceAddressHelper.GetNextDeviceAddress(DriverManagerInterface, args.Equipment, e.DeviceAddress,
@@ -773,7 +775,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
          VariableTypes t = default;
          for (var i = 0; i < childVariables.Count; i++)
          {
-            if (childVariables[i].DataType.TryParseToEnum(ref t))
+            if (childVariables[i].DataType.TryParseToEnum(out t))
             {
                childVariableTypes[i] = t;
             }
@@ -820,7 +822,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
          if (!string.IsNullOrEmpty(defaultAddress))
          {
             DeviceAddressHelper.CalculateAddressOffset(DeviceAddressOffsetParameters.CreateInstance(equipment, variable.DeviceAddress,
-               defaultAddress, 1, variableType, DriverManagerInterface, driver), ref offset);
+               defaultAddress, 1, variableType, DriverManagerInterface, driver), out offset);
          }
 
          string address =
@@ -927,12 +929,12 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                   {
                      ObjectFullName = bindingValue.BindingText.Substring(0,
                         bindingValue.BindingText.LastIndexOf('.')),
-                     PropertyFullName = prop.FullName,
+                     PropertyFullName = prop,
                   }, bindInfo.UndefinedBindingSources.Count));
                }
 
-               bindInfo.AddBindingTarget(propertyObject, prop.FullName,
-                  PropertyObjectExtensions.CombineNames(GetFullName(propertyObject), prop.FullName));
+               bindInfo.AddBindingTarget(propertyObject, prop,
+                  PropertyObjectExtensions.CombineNames(GetFullName(propertyObject), prop));
             }
          }
 
@@ -1024,7 +1026,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
       {
          // [index] is supposed to be at the end anyway
          var indexName = srcChildVarName.Substring(srcChildVarName.IndexOf('['));
-         return parent.Children.FirstOrDefault(c => c.Name.EndsWith(indexName, StringComparison.Ordinal));
+         return parent.Children.OfType<LocalVariable>().FirstOrDefault(c => c.Name.EndsWith(indexName, StringComparison.Ordinal));
       }
 
       internal async Task<bool> ValidateBindings(IList<VariableBindingInfo> availableBindings)
@@ -1150,8 +1152,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
          return null;
       }
 
-      private static PropertyObject GetMatchingCopyByName(PropertyObjectCollection original,
-         PropertyObjectCollection copy, string targetName)
+      private static PropertyObject GetMatchingCopyByName(IList<PropertyObject> original,
+         IList<PropertyObject> copy, string targetName)
       {
          if (original.Count == 0 || copy.Count == 0 || (original.Count != copy.Count))
          {
