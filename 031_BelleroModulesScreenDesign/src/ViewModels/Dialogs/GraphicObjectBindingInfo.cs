@@ -101,7 +101,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
                 // wizard skip them in its next-source checks.
                 if (_bindingType == "Variable")
                 {
-                    startVariableNameIndex = DuplicateHelper.GetStartVariableNameIndex(
+                    startVariableNameIndex = Infrastructure.Helpers.DuplicateHelper.GetStartVariableNameIndex(
                     _bindingSourceProperty, out var sourceVariableName);
                     SourceVariableName = sourceVariableName;
                 }
@@ -188,7 +188,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
         {
             if (_increment != null)
             {
-                NextSource = DuplicateHelper.GetNextSources(_increment);
+                NextSource = Infrastructure.Helpers.DuplicateHelper.GetNextSources(_increment);
                 OnPropertyChanged(nameof(NextSource));
             }
         }

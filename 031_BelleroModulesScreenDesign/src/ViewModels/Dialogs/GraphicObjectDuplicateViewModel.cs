@@ -9,7 +9,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
     using DomainLayer.Interface.Helpers;
     using DomainLayer.Interface.Models.Binding;
     using Microsoft.Practices.Prism.Mvvm;
-    using BRASANO.BRASANOCore.Interfaces;
+    using BRASANO.MiviTia.Interfaces;
     using SharedInterfaces.Extensions;
     using SharedInterfaces.Interfaces;
 

@@ -106,14 +106,14 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
             {
                 isValidationErrorFound = true;
                 var error = _localizationFactory.GetLocalizedValue<string>(
-                    Constants.Localization.VariableLocalizationAssembly + Constants.Localization.ErrorDuplicateChildNotFound);
+                    Infrastructure.Constants.Localization.VariableLocalizationAssembly + Infrastructure.Constants.Localization.ErrorDuplicateChildNotFound);
                 bindingItem.SetError(error);
             }
             else if (isConflictError)
             {
                 isValidationErrorFound = true;
                 var error = _localizationFactory.GetLocalizedValue<string>(
-                    Constants.Localization.VariableLocalizationAssembly + Constants.Localization.ErrorDuplicateSameNextSource);
+                    Infrastructure.Constants.Localization.VariableLocalizationAssembly + Infrastructure.Constants.Localization.ErrorDuplicateSameNextSource);
                 bindingItem.SetError(error);
             }
             else
@@ -186,7 +186,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
             }
 
             var binadingSummaryInfo = _localizationFactory.GetLocalizedValue<string>(
-                Constants.Localization.ScreenDesignLocalizationAssembly + Constants.Localization.DuplicateObjectSummary);
+                Infrastructure.Constants.Localization.ScreenDesignLocalizationAssembly + Infrastructure.Constants.Localization.DuplicateObjectSummary);
             // duplicateCount here is the count of new variables that PopulateNextSourceCollection
             // gathered, not the number of copies.
             Summary = string.Format(CultureInfo.InvariantCulture, binadingSummaryInfo, _objectCount, duplicateCount);
@@ -217,7 +217,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
             {
                 _targetService.VariableService.VariableApplicationLimit.CreateVariableMaxLimitInfo();
                 var needMoreVariablesError = _localizationFactory.GetLocalizedValue<string>(
-                    Constants.Localization.VariableLocalizationAssembly + Constants.Localization.ErrorDuplicateVariableCount);
+                    Infrastructure.Constants.Localization.VariableLocalizationAssembly + Infrastructure.Constants.Localization.ErrorDuplicateVariableCount);
                 DuplicateErrorViewModel.AddItem(needMoreVariablesError, "Error");
                 
                 return ScreenWizardPages.BindingWarning;
@@ -283,7 +283,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
             if (sourceVariable == null)
             {
                 var warningUndefinedVariableName = _localizationFactory.GetLocalizedValue<string>(
-                    Constants.Localization.VariableLocalizationAssembly + Constants.Localization.WarningDuplicateUndefined);
+                    Infrastructure.Constants.Localization.VariableLocalizationAssembly + Infrastructure.Constants.Localization.WarningDuplicateUndefined);
                 var warningFormat = string.Format(CultureInfo.InvariantCulture, warningUndefinedVariableName,
                     bindingItem.BindingSource);
                 DuplicateErrorViewModel.AddItem(warningFormat, "Warning");
@@ -355,7 +355,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
                                 }
                             }
 
-                            var nextSourceVariableInfo = DuplicateHelper.GetNextSourceVariableInfo(
+                            var nextSourceVariableInfo = Infrastructure.Helpers.DuplicateHelper.GetNextSourceVariableInfo(
                                 _targetService.VariableService,
                                 targetSourceMapper,
                                 ref newVarCount,
@@ -384,7 +384,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
         {
             if (!isAllNextSourceExist)
             {
-                var sources = DuplicateHelper.GetAllDeviceAddressEnabledSources(sourceMappers, _targetService.VariableService, _driverService);
+                var sources = Infrastructure.Helpers.DuplicateHelper.GetAllDeviceAddressEnabledSources(sourceMappers, _targetService.VariableService, _driverService);
 
                 if (sources.Any())
                 {
@@ -429,7 +429,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
                 else
                 {
                     var error = _localizationFactory.GetLocalizedValue<string>(
-                        Constants.Localization.VariableLocalizationAssembly + Constants.Localization.ErrorDuplicateSameNextSource);
+                        Infrastructure.Constants.Localization.VariableLocalizationAssembly + Infrastructure.Constants.Localization.ErrorDuplicateSameNextSource);
 
                     targetBindingItem.SetError(error);
 
@@ -447,8 +447,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
                     var targetProperties = bindingItem.TargetProperties;
                     
                     var msg = _localizationFactory.GetLocalizedValue<string>(
-                                  Constants.Localization.VariableLocalizationAssembly + Constants.Localization.WarningDuplicateMismatch) ??
-                              Constants.Localization.WarningDuplicateMismatch;
+                                  Infrastructure.Constants.Localization.VariableLocalizationAssembly + Infrastructure.Constants.Localization.WarningDuplicateMismatch) ??
+                              Infrastructure.Constants.Localization.WarningDuplicateMismatch;
 
                     if (GetBindingErrorType(targetProperties, sourceVariable, nextSourceDataType) == ErrorLevels.NoError)
                     {
@@ -481,7 +481,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
             if (_objectCount > 1000)
             {
                 var maxObjectText = _localizationFactory
-                    .GetLocalizedValue<string>(Constants.Localization.ScreenDesignLocalizationAssembly + Constants.Localization.DuplicateMaxLimitScreen);
+                    .GetLocalizedValue<string>(Infrastructure.Constants.Localization.ScreenDesignLocalizationAssembly + Infrastructure.Constants.Localization.DuplicateMaxLimitScreen);
                 maxObjectText = string.Format(CultureInfo.InvariantCulture,
                     maxObjectText, 1000);
                 GraphicObjectDuplicateViewModel.ObjectPositionInfo.SetError(maxObjectText);
@@ -496,7 +496,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
             if (objectLimitResult != ScreenObjectLimitResult.CanAdd)
             {
                 var errorDuplicateObjectCount = _localizationFactory.GetLocalizedValue<string>(
-                    Constants.Localization.ScreenDesignLocalizationAssembly + Constants.Localization.ErrorDuplicateObjectCount);
+                    Infrastructure.Constants.Localization.ScreenDesignLocalizationAssembly + Infrastructure.Constants.Localization.ErrorDuplicateObjectCount);
                 GraphicObjectDuplicateViewModel.ObjectPositionInfo.SetError(errorDuplicateObjectCount);
 
                 return false;
@@ -504,7 +504,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
 
             GraphicObjectDuplicateViewModel.ObjectPositionInfo.ClearErrors();
             var binadingSummaryInfo = _localizationFactory.GetLocalizedValue<string>(
-                Constants.Localization.ScreenDesignLocalizationAssembly + Constants.Localization.DuplicateObjectSummary);
+                Infrastructure.Constants.Localization.ScreenDesignLocalizationAssembly + Infrastructure.Constants.Localization.DuplicateObjectSummary);
             // At this step no new variables are counted yet, so the summary shows 0 until the
             // binding step replaces it.
             Summary = string.Format(CultureInfo.InvariantCulture, binadingSummaryInfo, _objectCount, 0);
