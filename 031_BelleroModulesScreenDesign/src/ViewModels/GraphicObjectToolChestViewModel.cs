@@ -1,4 +1,5 @@
 using Bellero.Core;
+using Bellero.Core.Events;
 using Bellero.Modules.ScreenDesign.Views;
 using Bellero.Shared.Extensions;
 using Bellero.UI.Shared.Common;
@@ -15,6 +16,7 @@ using System.Linq;
 using System.Windows.Threading;
 using BelleRo.ScreenDesigner.Core.Contracts;
 using BelleRo.ScreenDesigner.Core.Editor;
+using BelleRo.ScreenDesigner.Core.Extensions;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {
@@ -23,7 +25,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         /// <summary>
         /// ClipArt definitions are skipped by type name, case-insensitively.
         /// </summary>
-        private static readonly HashSet<string> ExcludedDefinitions = new(new[] { nameof(ClipArt) }, StringComparer.OrdinalIgnoreCase);
+        private static readonly HashSet<string> ExcludedDefinitions = new(new[] { "ClipArt" }, StringComparer.OrdinalIgnoreCase);
         private readonly IPropertyObjectFactory _propertyObjectFactory;
         private readonly IAppEnvService _appEnvService;
         private readonly IThemeService _themeService;
@@ -248,7 +250,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
                 item = new GraphicVisualToolChestItem(typeName, graphicObject)
                 {
-                    IsContainer = typeName.TryParseToEnum(out ContainerType _)
+                    IsContainer = typeName.TryParseToEnum(out LayoutType _)
                 };
             }
 

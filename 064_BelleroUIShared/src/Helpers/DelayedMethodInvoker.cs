@@ -46,5 +46,20 @@ namespace Bellero.UI.Shared.Helpers
         {
             _generation++;
         }
+
+        /// <summary>Runs <paramref name="method"/> (one that is done when it returns) after the delay unless another call comes first.</summary>
+        public Task InvokeDelayed(Action method)
+        {
+            if (method == null)
+            {
+                throw new ArgumentNullException(nameof(method));
+            }
+
+            return InvokeDelayed(() =>
+            {
+                method();
+                return Task.CompletedTask;
+            });
+        }
     }
 }
