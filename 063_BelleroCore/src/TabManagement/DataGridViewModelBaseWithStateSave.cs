@@ -296,10 +296,6 @@ namespace Bellero.Core.TabManagement
         /// <summary>Whether the keyboard focus is in the editor's grid.</summary>
         protected bool IsKeyboardFocusWithin => BaseGrid?.IsKeyboardFocusWithin == true;
 
-        /// <summary>Whether the editor's store is open, so that its rows can be read.</summary>
-        protected bool IsStoreOpened() =>
-            StoreInfo != null && UiServiceProvider.Resolve<IDomainServiceProvider>()?.GetService<IAppEnvService>()?.IsStoreOpened(StoreInfo) == true;
-
         /// <summary>
         /// After the rows were read again: selects the added or changed object (an added one for editing while the grid
         /// held the focus); after a deletion keeps the selected rows that are still there.

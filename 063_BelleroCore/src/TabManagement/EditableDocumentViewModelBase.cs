@@ -84,6 +84,10 @@ namespace Bellero.Core.TabManagement
         protected bool IsFocusedView => IsActive;
 
         protected ApplicationServices.IApplicationService ApplicationService => UiServiceProvider.Resolve<ApplicationServices.IApplicationService>();
+
+        /// <summary>Whether the editor's store is open, so that its objects can be read.</summary>
+        protected bool IsStoreOpened() =>
+            StoreInfo != null && UiServiceProvider.Resolve<IDomainServiceProvider>()?.GetService<IAppEnvService>()?.IsStoreOpened(StoreInfo) == true;
     }
 
     /// <summary>The cancellable edits and the property hooks of any editor: the documents' own, else the plain edits.</summary>

@@ -185,6 +185,9 @@ namespace Bellero.Core.UndoRedo
 
         /// <summary>A step asked for by a command itself, with no user in between (no confirmation asked).</summary>
         CommandTriggeredDirectly,
+
+        /// <summary>Objects copied in place, several times over (the duplicate wizard).</summary>
+        Duplicate,
         Property = PropertyValueChange,
         EditProperty = PropertyValueChange,
         ChangeProperty = PropertyValueChange,
