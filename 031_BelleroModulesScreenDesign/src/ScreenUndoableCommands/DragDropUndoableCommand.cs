@@ -4,7 +4,7 @@ using Bellero.DomainLayer.Helpers.ScreenDesign;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.Modules.ScreenDesign.ViewModels;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.Modules.ScreenDesign.ScreenUndoableCommands
 {

@@ -12,7 +12,7 @@ using BRASANO.BRASANOCore;
 using BRASANO.BRASANOCore.GraphicsDrawing;
 using BRASANO.BRASANOCore.Helpers;
 using BRASANO.BRASANOCore.Interfaces;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Microsoft.Practices.Unity;
 using WPFLocalizeExtension.Extensions;
 

@@ -2,7 +2,7 @@ using Bellero.Infrastructure.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
 using BRASANO.BRASANOCore.GraphicsDrawing;
 using BRASANO.BRASANOCore.Interfaces;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System.Collections.Generic;
 using System.Linq;
 using WPFLocalizeExtension.Extensions;

@@ -3,7 +3,7 @@ using Bellero.SharedInterfaces.Interfaces;
 using BRASANO.BRASANOCore.GraphicsDrawing;
 using BRASANO.BRASANOCore.Helpers;
 using BRASANO.BRASANOCore.Interfaces;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System.Collections.Generic;
 using System.Linq;
 using Bellero.DomainLayer.Helpers.Extensions;

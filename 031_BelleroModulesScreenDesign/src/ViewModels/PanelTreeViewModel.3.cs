@@ -22,7 +22,7 @@ using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using BRASANO.BrandIdentity.Resources.Constant;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System.Globalization;
 using System.Collections.ObjectModel;
 using System.ComponentModel.Composition;

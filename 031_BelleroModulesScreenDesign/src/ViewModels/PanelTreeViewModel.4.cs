@@ -25,7 +25,7 @@ using Bellero.DomainLayer.Model;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.Universe;
 using Bellero.Infrastructure.Events;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using BRASANO.BRASANOCore.GraphicsDrawing;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels

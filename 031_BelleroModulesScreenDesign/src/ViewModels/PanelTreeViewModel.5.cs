@@ -30,7 +30,7 @@ using Bellero.Utilities;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using Microsoft.Practices.Prism.Mvvm;
 using BRASANO.BRASANOCore.Collections.Extensions;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using BRASANOCoreExtension;
 using Xceed.Wpf.Toolkit;
 using WPFLocalizeExtension.Extensions;

@@ -31,7 +31,7 @@ using Bellero.Utilities;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Prism.Regions;
 using BRASANO.BRASANOCore.GraphicsDrawing;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using WPFLocalizeExtension.Extensions;
 using Macro = Bellero.Infrastructure.Helpers.Macro;
 using TreeModelExtensions = Bellero.DomainLayer.Interface.Models.ScreenDesign.TreeModelExtensions;

@@ -34,7 +34,7 @@ using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.DomainLayer.Interface.Services.ContentResourcesManager;
 using BRASANO.BRASANOCore.Dialogs.Models;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign.Panel;

@@ -37,7 +37,7 @@ using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.Unity;
 using BRASANO.Core.Extensions;
 using BRASANO.Core.Extensions.Mvvm;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -34,7 +34,7 @@ using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.PubSubEvents;
 using BRASANO.BRASANOCore.GraphicsDrawing;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using WPFLocalizeExtension.Extensions;
 using InfraConst = Bellero.Infrastructure.Constants;
 using InfraHelpers = Bellero.Infrastructure.Helpers;

@@ -39,7 +39,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
     using BRASANO.BRASANOCore.Enums;
     using BRASANO.BRASANOCore.Events;
     using BRASANO.BRASANOCore.Interfaces;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
     using BRASANO.BRASANOCore.ViewModels;
 
     using WPFLocalizeExtension.Engine;

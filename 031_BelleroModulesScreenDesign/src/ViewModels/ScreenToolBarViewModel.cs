@@ -32,7 +32,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 	using Microsoft.Practices.Unity;
 	using BRASANO.BRASANOCore.Defines;
 	using BRASANO.BRASANOCore.Interfaces;
-	using BRASANO.BRASANOCore.Interfaces.Internal;
+	using BRASANO.MiviTia.Interfaces.Internal;
 	using WPFLocalizeExtension.Extensions;
 	using Expression = System.Linq.Expressions.Expression;
 

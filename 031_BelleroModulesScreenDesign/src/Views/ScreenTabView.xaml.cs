@@ -12,7 +12,7 @@ namespace Bellero.Modules.ScreenDesign.Views
 	using ViewModels.Dialogs;
 	using Microsoft.Practices.Prism.PubSubEvents;
 	using BRASANO.BRASANOCore.Interfaces;
-	using BRASANO.BRASANOCore.Interfaces.Internal;
+	using BRASANO.MiviTia.Interfaces.Internal;
 	using SharedInterfaces.Interfaces;
 	using Microsoft.Practices.Unity;
 
