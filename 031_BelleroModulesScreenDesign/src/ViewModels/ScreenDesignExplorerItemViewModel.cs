@@ -190,7 +190,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 await UpdateOnPropertyChangeAsync(propertyChanges).ConfigureAwait(true);
             }
 
-            var rangeChanges = objectModifiedEventArgs.ChangeInfo.GetChanges(ChangeType.Range);
+            var rangeChanges = objectModifiedEventArgs.ChangeInfo.GetChanges(ChangeType.UpdateBatch);
             if (rangeChanges != null)
             {
                 await UpdateOnPropertyChangeAsync(rangeChanges).ConfigureAwait(true);

@@ -127,7 +127,7 @@ namespace Bellero.Core.TabManagement
         }
 
         /// <summary>Sets the filters and reads the rows; an editor creates <see cref="PageSource"/> before it calls this.</summary>
-        protected virtual void OnInitialize()
+        protected override void OnInitialize()
         {
             if (PageSource == null)
             {
@@ -143,17 +143,6 @@ namespace Bellero.Core.TabManagement
         {
             PageSource.ClearAdditionalFilters();
             PageSource.SearchText = FilterText;
-        }
-
-        protected override void OnDeactivated(bool close)
-        {
-            OnDeactivate(close);
-            base.OnDeactivated(close);
-        }
-
-        /// <summary>The editor was hidden, or closed when <paramref name="close"/>; its filters and selection stay.</summary>
-        protected virtual void OnDeactivate(bool close)
-        {
         }
 
         public void ClearFilterText() => FilterText = null;

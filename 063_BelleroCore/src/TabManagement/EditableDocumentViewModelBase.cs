@@ -88,6 +88,36 @@ namespace Bellero.Core.TabManagement
         /// <summary>Whether the editor's store is open, so that its objects can be read.</summary>
         protected bool IsStoreOpened() =>
             StoreInfo != null && UiServiceProvider.Resolve<IDomainServiceProvider>()?.GetService<IAppEnvService>()?.IsStoreOpened(StoreInfo) == true;
+
+        /// <summary>The document became the active tab: the first time it initializes (<see cref="OnInitialize"/>).</summary>
+        protected override void OnActivate()
+        {
+            if (_isInitialized)
+            {
+                return;
+            }
+
+            _isInitialized = true;
+            OnInitialize();
+        }
+
+        private bool _isInitialized;
+
+        /// <summary>Runs once, when the document is the active tab the first time (it knows its store then).</summary>
+        protected virtual void OnInitialize()
+        {
+        }
+
+        protected override void OnDeactivated(bool close)
+        {
+            OnDeactivate(close);
+            base.OnDeactivated(close);
+        }
+
+        /// <summary>The document was hidden, or closed when <paramref name="close"/>; an editor's filters and selection stay.</summary>
+        protected virtual void OnDeactivate(bool close)
+        {
+        }
     }
 
     /// <summary>The cancellable edits and the property hooks of any editor: the documents' own, else the plain edits.</summary>
