@@ -33,6 +33,9 @@ namespace Bellero.Core.UndoRedo
         public int OldCount { get; }
 
         public int NewCount { get; }
+
+        /// <summary>Further property changes that go with the count change, applied to every object when the change is made or redone.</summary>
+        public IList<Domain.Core.Common.PatchOperation> AdditionalPatches { get; set; }
     }
 
     /// <summary>The element at <see cref="Index"/> of the list property <see cref="ApplyPatchParamsBase.PropertyFullName"/> of the objects is removed.</summary>

@@ -24,6 +24,12 @@ namespace Domain.Core.Common
 
         /// <summary>Inserts elements into a list property when the patch is applied, before the replacements: "Range.2-1" inserts one element at index 2.</summary>
         IPatch<T> Add(string listPropertyFullNameWithRange, PropertyCopyOption copyOption);
+
+        /// <summary>The patch's steps in the order they are applied: additions, replacements, removals.</summary>
+        IReadOnlyList<PatchOperation> Operations { get; }
+
+        /// <summary>Adds <paramref name="operation"/> to the patch as <see cref="Replace"/>, <see cref="Add"/> or <see cref="Remove"/> would.</summary>
+        void AddOperation(PatchOperation operation);
     }
 
     /// <summary>
@@ -126,6 +132,28 @@ namespace Domain.Core.Common
             }
 
             return elementType == typeof(string) ? string.Empty : Activator.CreateInstance(elementType);
+        }
+
+        public IReadOnlyList<PatchOperation> Operations =>
+            _additions.Select(a => new PatchOperation(PatchOperationType.Add, a.Key, a.Value))
+                .Concat(_replacements.Select(r => new PatchOperation(PatchOperationType.Set, r.Key, r.Value)))
+                .Concat(_removals.Select(r => new PatchOperation(PatchOperationType.Remove, r, null)))
+                .ToList();
+
+        public void AddOperation(PatchOperation operation)
+        {
+            switch ((operation ?? throw new ArgumentNullException(nameof(operation))).Type)
+            {
+                case PatchOperationType.Set:
+                    Replace(operation.Path, operation.Value);
+                    break;
+                case PatchOperationType.Add:
+                    Add(operation.Path, operation.Value is PropertyCopyOption copyOption ? copyOption : PropertyCopyOption.None);
+                    break;
+                default:
+                    Remove(operation.Path);
+                    break;
+            }
         }
     }
 

@@ -33,6 +33,18 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
 
         protected readonly Guid ScreenId;
 
+        /// <summary>
+        /// Adds <paramref name="graphicObjects"/> to the screen, into the container <paramref name="parentContainerId"/>;
+        /// with <paramref name="isBodyOnly"/> the objects get new ids, names and resources when they are first added.
+        /// </summary>
+        public AddWithBackupCommand(Guid screenId, Guid? parentContainerId, IList<GraphicObject> graphicObjects, UndoableAction undoableAction, bool isBodyOnly)
+            : base(null, graphicObjects, new GraphicObjectBackupData(AppContextProvider.CurrentContext.CurrentStoreInfo, screenId, graphicObjects.Select(x => x.UniqueId).ToList()), undoableAction)
+        {
+            this.ScreenId = screenId;
+            this._parentContainerId = parentContainerId;
+            this._updateIdNameAndResources = isBodyOnly;
+        }
+
         protected override async Task<ChangeInfoCollection> AddAsync(IList<GraphicObject> models, CancellationToken cancellationToken = default)
         {
             // The flag is cleared before use so new ids, names and resource paths are assigned
@@ -159,7 +171,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
                 // Each group name is joined with the "$AlarmGroup" prefix through
                 // JoinPropertyNames, and the results are joined with commas into one literal
                 // one-way binding, e.g. groups A and B give two joined names separated by a comma.
-                bindingValue ??= new BindingValue(BindingType.Literal, expression: string.Join(",", alarmGroups.Select(groupName => PropertyExtensions.JoinPropertyNames(new[] { "$AlarmGroup", groupName }))), mode: BindingMode.OneWay);
+                bindingValue ??= new BindingValue(BindingType.Explicit, string.Join(",", alarmGroups.Select(groupName => PropertyExtensions.JoinPropertyNames(new[] { "$AlarmGroup", groupName }))), BindingMode.OneWay);
 
                 model.SetValue(nameof(Domain.Core.ScreenDesign.AlarmSummary.AlarmGroups), bindingValue);
             }

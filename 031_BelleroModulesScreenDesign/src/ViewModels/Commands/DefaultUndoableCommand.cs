@@ -125,7 +125,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
                 {
                     // Group sizes are cached before the model is taken, so that the notification
                     // sees the group layout after the undo or redo.
-                    m.As<GroupGraphicVisual>()?.CacheSizes();
+                    m.To<GroupGraphicVisual>()?.CacheSizes();
 
                     return m.Model;
                 })

@@ -43,7 +43,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
         private readonly SelectScreenDesignExplorerItemInfo _itemInfoToSelectOnDelete;
 
         public DeleteCommand([NotNull] DeleteCommandArgs args)
-            : base(null, args.ScreenExplorerBackupData, args.UndoableAction)
+            : base(null, args.ScreenExplorerBackupData, args.UndoableAction ?? Bellero.Core.UndoRedo.UndoableAction.Delete)
         {
             // Service and item map are required; the other arguments may be null.
             _service = args.Service ?? throw new System.ArgumentException(nameof(DeleteCommandArgs.Service));

@@ -26,7 +26,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
         private readonly Guid _screenId;
 
         public DeleteWithBackupCommand(Guid screenId, Guid? parentContainerId, IList<IElement> elements, UndoableAction undoableAction)
-            : base(customServiceProvider: null,
+            : base(serviceBase: null,
                    new GraphicObjectBackupData(AppContextProvider.CurrentContext.CurrentStoreInfo, screenId, elements.Select(x => x.Id).ToList(), true),
                    undoableAction)
         {

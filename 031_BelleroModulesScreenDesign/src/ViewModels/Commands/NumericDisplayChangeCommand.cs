@@ -75,7 +75,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
 
         private static object GetObjectValue(IElement element, string propertyName)
         {
-            return (element as GraphicVisual)?.Model.GetValue(propertyName);
+            return (element as GraphicVisualBase)?.Model.GetValue(propertyName);
         }
 
         private static IEnumerable<(string, object)> GetDependentPropertiesForRedo(IElement element, int formatValue)

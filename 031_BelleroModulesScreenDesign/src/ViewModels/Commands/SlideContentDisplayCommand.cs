@@ -49,7 +49,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             // The backup is taken before any patch is applied, so it holds the pre-change values
             // that undo restores.
             _backupProvider = new BackupProvider(
-                new GraphicObjectBackupData(StoreInfo, ScreenId, ObjectIds, isRichText: true));
+                new GraphicObjectBackupData(StoreInfo, ScreenId, ObjectIds, true));
 
             await _backupProvider.CreateBackup().ConfigureAwait(true);
 
