@@ -127,9 +127,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
         private ErrorLevels GetBindingErrorType(System.Collections.Generic.IList<IProperty> targetProperties,
             IVariable variable, string nextSourceDataType)
         {
-            // Starts at Collection, so an empty property list, or one with no bound properties,
+            // Starts at None, so an empty property list, or one with no bound properties,
             // never yields NoError.
-            var bindingType = ErrorLevels.Collection;
+            var bindingType = ErrorLevels.None;
 
             foreach (var property in targetProperties)
             {
@@ -493,7 +493,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
                                                                              collectionCount,
                     GraphicObjectDuplicateViewModel.SelectedScreen,
                     deepLevelCount * collectionCount);
-            if (objectLimitResult != ScreenObjectLimitResult.CanAdd)
+            if (objectLimitResult != ScreenObjectLimitResult.None)
             {
                 var errorDuplicateObjectCount = _localizationFactory.GetLocalizedValue<string>(
                     Infrastructure.Constants.Localization.ScreenDesignLocalizationAssembly + Infrastructure.Constants.Localization.ErrorDuplicateObjectCount);
