@@ -704,7 +704,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                if (index >= childVariableRootAddresses.Length)
                {
                   binding.SetError(DuplicateDeviceAddressOutOfRangeErrorMessage(childVariable.Name),
-                     nameof(VariableDuplicateViewModel.Increment));
+                     nameof(VariableBindingInfo.Increment));
                   return;
                }
                else
@@ -734,7 +734,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
          if (string.IsNullOrEmpty(newDeviceAddress))
          {
             binding.SetError(DuplicateDeviceAddressOutOfRangeErrorMessage(selectedVariableKey.Name),
-               nameof(VariableDuplicateViewModel.Increment));
+               nameof(VariableBindingInfo.Increment));
             return false;
          }
 
@@ -751,7 +751,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                if (index != -1 && index >= childVariableRootAddresses.Length)
                {
                   binding.SetError(DuplicateDeviceAddressOutOfRangeErrorMessage(((PropertyObject)e).Name),
-                     nameof(VariableDuplicateViewModel.Increment));
+                     nameof(VariableBindingInfo.Increment));
                   return false;
                }
             }
@@ -1349,7 +1349,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                    .SelectMany(x => x.Value).Intersect(item.Value).Any())
             {
                item.Key.SetError(DuplicateSameSourceErrorMessage(),
-                  nameof(VariableDuplicateViewModel.Increment));
+                  nameof(VariableBindingInfo.Increment));
             }
          }
       }
@@ -1447,7 +1447,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
          if (exportBindVariable == null)
          {
             tempItem.BindingInfo.SetError(DuplicateChildNotFoundErrorMessage(),
-               nameof(VariableDuplicateViewModel.Increment));
+               nameof(VariableBindingInfo.Increment));
             return;
          }
 
