@@ -812,7 +812,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                     // are bound to them. Both lists are checked against the limits before anything
                     // is written, and a failed check writes nothing.
                     var localVariables = context.ObjectsToAdd.OfType<LocalVariable>().ToArray();
-                    var variables = context.ObjectsToAdd.OfType<Variable>().ToArray();
+                    var variables = context.ObjectsToAdd.OfType<Variable>().Where(v => !(v is LocalVariable)).ToArray();
                     if (DuplicateBaseHelper.ValidateLimits(_uiServiceProvider, context.Limits, localVariables, variables))
                     {
                         await DuplicateAsync(localVariables, variables).ConfigureAwait(true);

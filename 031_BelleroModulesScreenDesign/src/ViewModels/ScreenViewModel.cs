@@ -1735,11 +1735,11 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
                     case GraphicObject screenObject:
                         graphicObjects.Add(screenObject);
                         break;
-                    case Variable globalVariable:
-                        variables.Add(globalVariable);
-                        break;
                     case LocalVariable localVariable:
                         localVariables.Add(localVariable);
+                        break;
+                    case Variable globalVariable:
+                        variables.Add(globalVariable);
                         break;
                 }
             });

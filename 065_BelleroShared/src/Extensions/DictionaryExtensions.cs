@@ -15,5 +15,12 @@ namespace Bellero.Shared.Extensions
 
             return dictionary.TryGetValue(key, out var value) ? value : defaultValue;
         }
+
+        /// <summary>The key and the value of a dictionary entry, as <c>foreach (var (key, value) in dictionary)</c> takes them.</summary>
+        public static void Deconstruct<TKey, TValue>(this KeyValuePair<TKey, TValue> pair, out TKey key, out TValue value)
+        {
+            key = pair.Key;
+            value = pair.Value;
+        }
     }
 }

@@ -42,7 +42,7 @@ namespace Domain.Core.PropertySystem
         }
 
         /// <summary>The bound properties of the object and of its children: each property's name with its binding.</summary>
-        public IEnumerable<(string, BindingValue)> EnumerateAllBoundProperties()
+        public IEnumerable<(string PropertyFullName, BindingValue BindingValue)> EnumerateAllBoundProperties()
         {
             foreach (var item in EnumerateSelfAndAllChildren())
             {
