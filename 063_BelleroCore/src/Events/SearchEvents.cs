@@ -51,9 +51,9 @@ namespace Bellero.Core.Events
         public EditorSearchInfo SearchInfo { get; set; }
 
         /// <summary>What the script validation tells of the place in the script.</summary>
-        public string Metadata { get; set; }
+        public IDictionary<string, object> Metadata { get; set; }
 
         /// <summary>The section of the script (its init, main or terminate part) the place stands in.</summary>
-        public int SectionIndex { get; set; }
+        public int? SectionIndex { get; set; }
     }
 }

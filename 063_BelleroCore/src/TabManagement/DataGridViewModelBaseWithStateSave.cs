@@ -84,9 +84,6 @@ namespace Bellero.Core.TabManagement
             }
         }
 
-        /// <summary>Whether the property inspector edits this editor's objects.</summary>
-        public virtual bool SupportsPropertyUpdateThroughPi => true;
-
         /// <summary>The object that the next refresh selects.</summary>
         protected ObjectIdentifier PendingSelectionId { get; set; }
 
@@ -143,17 +140,6 @@ namespace Bellero.Core.TabManagement
         {
             PageSource.ClearAdditionalFilters();
             PageSource.SearchText = FilterText;
-        }
-
-        protected override void OnDeactivated(bool close)
-        {
-            OnDeactivate(close);
-            base.OnDeactivated(close);
-        }
-
-        /// <summary>The editor was hidden, or closed when <paramref name="close"/>; its filters and selection stay.</summary>
-        protected virtual void OnDeactivate(bool close)
-        {
         }
 
         public void ClearFilterText() => FilterText = null;
@@ -295,10 +281,6 @@ namespace Bellero.Core.TabManagement
 
         /// <summary>Whether the keyboard focus is in the editor's grid.</summary>
         protected bool IsKeyboardFocusWithin => BaseGrid?.IsKeyboardFocusWithin == true;
-
-        /// <summary>Whether the editor's store is open, so that its rows can be read.</summary>
-        protected bool IsStoreOpened() =>
-            StoreInfo != null && UiServiceProvider.Resolve<IDomainServiceProvider>()?.GetService<IAppEnvService>()?.IsStoreOpened(StoreInfo) == true;
 
         /// <summary>
         /// After the rows were read again: selects the added or changed object (an added one for editing while the grid

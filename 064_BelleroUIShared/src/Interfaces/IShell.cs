@@ -8,5 +8,8 @@ namespace Bellero.UI.Shared.Interfaces
         void Show();
 
         void Activate();
+
+        /// <summary>The text-script editor got (or lost) the keyboard focus: the window's own key bindings step aside (or come back).</summary>
+        void ModifyInputBindingsOnTextScriptEditorFocusChanged(bool isEditorFocused);
     }
 }

@@ -44,7 +44,7 @@ namespace Domain.Core.ValidationSystem
         public string SourceObjectType { get; set; }
 
         /// <summary>What a script validation tells of the place in the script.</summary>
-        public string Metadata { get; set; }
+        public IDictionary<string, object> Metadata { get; set; }
 
         /// <summary>The section of the script the finding stands in.</summary>
         public int ScriptIndex { get; set; }
