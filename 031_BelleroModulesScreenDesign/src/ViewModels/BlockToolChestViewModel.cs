@@ -58,7 +58,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             domainServiceProvider.GetService<IEventManager>().Subscribe<ObjectModifiedEventArgs>(OnObjectsModified);
         }
 
-        protected override IEnumerable<(string categoryName, ToolChestElementBase item)> EnumerateItemsCategorized()
+        protected override IEnumerable<(string Key, ToolChestElementBase Value)> EnumerateItemsCategorized()
         {
             string directory = Path.Combine(_appEnvService.PropertyDefinitionPath, ScriptDefinitionsDirectoryName);
             // A missing definitions folder is treated as an installation error rather than an
@@ -74,7 +74,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 // definition file never becomes a toolbox item.
                 ScriptBlockType? blockType = GetScriptBlockType(file);
 
-                var name = PathHelper.GetNameAndOrder(Path.GetFileNameWithoutExtension(file)).Name;
+                var name = PathHelper.GetNameAndOrder(Path.GetFileNameWithoutExtension(file)).name;
                 if (blockType.HasValue)
                 {
                     var itemBase = CreateToolChestItem(blockType.Value, name);
