@@ -78,6 +78,8 @@ namespace Bellero.Tests.Modules
 
             public int Count => _frames.Count;
 
+            public int ListStartIndex => 0;
+
             public IEnumerator<IProperty> GetEnumerator() => _frames.GetEnumerator();
 
             IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Bellero.Shared.Helpers;
 using Domain.Core.Common;
 
@@ -97,6 +98,9 @@ namespace Domain.Core.PropertySystem
     public interface IListProperty : IProperty, IEnumerable<IProperty>
     {
         int Count { get; }
+
+        /// <summary>The number the list's first item is shown with (its definition's <see cref="PropertyDefinition.ListStartIndex"/>).</summary>
+        int ListStartIndex { get; }
     }
 
     public static class StructPropertyExtensions
@@ -104,5 +108,8 @@ namespace Domain.Core.PropertySystem
         /// <summary>The value of the member <paramref name="name"/> as a <typeparamref name="T"/>; <paramref name="defaultValue"/> when it holds none.</summary>
         public static T GetValueOrDefault<T>(this IStructProperty property, string name, T defaultValue = default) =>
             PrimitiveValueConverter.TryConvert<T>(property.GetValue(name), out var value) ? value : defaultValue;
+
+        /// <summary>Whether the list's items are made of member properties (<see cref="IStructProperty"/>), not single values.</summary>
+        public static bool IsStructList(this IListProperty property) => property.All(item => item is IStructProperty);
     }
 }

@@ -97,5 +97,21 @@ namespace BRASANO.Core.GraphicObjects
 
         private static int? ToNumber(object value) =>
             PrimitiveValueConverter.TryConvertToNumber<int>(value is BindingValue binding ? binding.FallbackValue : value);
+
+        /// <summary>Gives the visual the width and height of its model (a size the model leaves open stays as laid out).</summary>
+        public void SetActualWidthAndHeight()
+        {
+            var width = ToNumber(Model.Width);
+            var height = ToNumber(Model.Height);
+            if (width.HasValue)
+            {
+                Width = width.Value;
+            }
+
+            if (height.HasValue)
+            {
+                Height = height.Value;
+            }
+        }
     }
 }

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Runtime.CompilerServices;
 
 namespace BelleRo.ScreenDesigner.Core.Contracts
@@ -72,6 +74,13 @@ namespace BelleRo.ScreenDesigner.Core.Contracts
             {
                 OwnerCollections.Add(item, collection);
             }
+        }
+
+        /// <summary>Removes the element whose id is <paramref name="id"/>; false when none of the collection's is.</summary>
+        public bool RemoveById(Guid id)
+        {
+            var item = this.FirstOrDefault(e => e.Id == id);
+            return item != null && Remove(item);
         }
     }
 }
