@@ -84,9 +84,6 @@ namespace Bellero.Core.TabManagement
             }
         }
 
-        /// <summary>Whether the property inspector edits this editor's objects.</summary>
-        public virtual bool SupportsPropertyUpdateThroughPi => true;
-
         /// <summary>The object that the next refresh selects.</summary>
         protected ObjectIdentifier PendingSelectionId { get; set; }
 
@@ -143,17 +140,6 @@ namespace Bellero.Core.TabManagement
         {
             PageSource.ClearAdditionalFilters();
             PageSource.SearchText = FilterText;
-        }
-
-        protected override void OnDeactivated(bool close)
-        {
-            OnDeactivate(close);
-            base.OnDeactivated(close);
-        }
-
-        /// <summary>The editor was hidden, or closed when <paramref name="close"/>; its filters and selection stay.</summary>
-        protected virtual void OnDeactivate(bool close)
-        {
         }
 
         public void ClearFilterText() => FilterText = null;
