@@ -8,6 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
+using PropertyInfo = System.Reflection.PropertyInfo;
 
 namespace Domain.Core.CrossReferenceManagement
 {

@@ -35,5 +35,9 @@ namespace Domain.Core.PropertySystem
         /// <summary>The full name of a path of property names (as <see cref="JoinPropertyNames(string[])"/>).</summary>
         public static string JoinPropertyNames(this IEnumerable<string> propertyNames) =>
             string.Join(PropertyNameSeparator.ToString(), propertyNames ?? throw new ArgumentNullException(nameof(propertyNames)));
+
+        /// <summary>The full name of the element at <paramref name="index"/> of the list property <paramref name="propertyFullName"/>.</summary>
+        public static string AppendPropertyName(this string propertyFullName, int index) =>
+            propertyFullName.AppendPropertyName(index.ToString(System.Globalization.CultureInfo.InvariantCulture));
     }
 }

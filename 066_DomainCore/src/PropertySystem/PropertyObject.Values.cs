@@ -104,5 +104,13 @@ namespace Domain.Core.PropertySystem
         /// <summary>The value of the member <paramref name="name"/> as a <typeparamref name="T"/>; <paramref name="defaultValue"/> when it holds none.</summary>
         public static T GetValueOrDefault<T>(this IStructProperty property, string name, T defaultValue = default) =>
             PrimitiveValueConverter.TryConvert<T>(property.GetValue(name), out var value) ? value : defaultValue;
+
+        /// <summary>The member <paramref name="name"/> of the property, its value read when it is asked for.</summary>
+        public static IProperty GetProperty(this IStructProperty property, string name) =>
+            new SingleValueProperty(name, property.GetValue(name)?.GetType().Name, () => property.GetValue(name))
+            {
+                FullName = property.FullName.AppendPropertyName(name),
+                Parent = property
+            };
     }
 }

@@ -43,7 +43,7 @@ namespace Domain.Core.ScreenDesign
         Task<ChangeInfoCollection> RemoveNavigationItemsAsync(ICollection<Guid> ids, CancellationToken cancellationToken = default);
 
         /// <summary>Applies the patches to the objects of kind <paramref name="objectType"/> (of the screen <paramref name="screenId"/> when they belong to one).</summary>
-        Task<ChangeInfoCollection> ApplyPatchesAsync<T>(IList<IPatch<T>> patches, ObjectType objectType, Guid? screenId, CancellationToken cancellationToken = default) where T : class;
+        Task<ChangeInfoCollection> ApplyPatchesAsync<T>(IList<IPatch<T>> patches, ObjectType objectType, Guid? screenId = null, CancellationToken cancellationToken = default) where T : class;
 
         /// <summary>Sets the property to <paramref name="value"/>: a <see cref="PropertySystem.BindingValue"/> binds it, any other value takes the binding away.</summary>
         Task<ChangeInfoCollection> SetOrRemoveBindingAsync(Guid objectId, string propertyFullName, object value, CancellationToken cancellationToken = default);

@@ -271,6 +271,6 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
         /// </summary>
         protected override NavigateToViewEventArgs GetViewToNavigateOverride() => NavigationHelper.GetBlockNavigationArgs(ScreenId, null, new[] { BlockId });
 
-        protected override ObjectType ObjectType => ObjectType.Script;
+        protected override ObjectType ObjectType => ObjectType.Block;
     }
 }

@@ -129,7 +129,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
 
                     return m.Model;
                 })
-                .ToList();
+                .ToList<PropertyObject>();
 
             await editorContext.ScreenService.NotifyPropertyChangeAsync(
                 models,

@@ -51,7 +51,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
         /// </summary>
         protected Dictionary<Guid, int> OriginalOrder { get; set; }
 
-        protected GroupUnGroupCommand(Guid screenId) : base(screenId)
+        protected GroupUnGroupCommand(Guid screenId) : base(screenId, null)
         {
         }
 
@@ -88,11 +88,11 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
 
                 if (parentContainer != null)
                 {
-                    parentContainer.Children.RemoveAll(elements);
+                    parentContainer.Children.RemoveAll(elements.Contains);
                 }
                 else
                 {
-                    screenCanvas.Children.RemoveAll(elements);
+                    screenCanvas.Children.RemoveAll(elements.Contains);
                 }
 
                 screenCanvas.SelectedItems.Clear();
@@ -199,7 +199,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             var firstParent = elements[0].GetParent();
             if (firstParent != null)
             {
-                var parentVisual = firstParent.As<ContainerGraphicVisual>();
+                var parentVisual = firstParent.To<ContainerGraphicVisual>();
                 // Grouping inside a container is allowed only when that container positions its
                 // children absolutely.
                 if (parentVisual is null || !parentVisual.DoesSupportAbsolutionPositioning())

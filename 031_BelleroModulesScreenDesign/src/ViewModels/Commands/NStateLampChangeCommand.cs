@@ -258,7 +258,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
         /// </summary>
         internal static (int diff, int propertyCount) GetOperationInfoForBitState(IElement nStateLamp, string propertyName, int newCount)
         {
-            IReadOnlyCollection<IProperty> properties = nStateLamp.GetValue(propertyName) as IListProperty ?? throw new ArgumentException("Property is not list type");
+            IListProperty properties = nStateLamp.GetValue(propertyName) as IListProperty ?? throw new ArgumentException("Property is not list type");
             int oldCount = properties.Count;
             int diffCount;
             switch (propertyName)

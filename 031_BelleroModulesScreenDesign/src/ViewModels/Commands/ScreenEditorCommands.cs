@@ -108,7 +108,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
 
                 CreateBinding(BringSelectedElementToView,ExecuteBringSelectedElementToView,CanBringSelectedElementToView),
 
-                CreateBinding(Delete, DeleteExecutor.Delete, DeleteExecutor.CanDelete),
+                CreateBinding(Delete, CopyPasteCommands.DeleteExecutor.Delete, CopyPasteCommands.DeleteExecutor.CanDelete),
 
                 CreateBinding(NinetyClockWise, RotateExecutor.NinetyClockWise, RotateExecutor.CanExecute),
                 CreateBinding(NinetyCounterClockWise, RotateExecutor.NinetyCounterClockWise, RotateExecutor.CanExecute),

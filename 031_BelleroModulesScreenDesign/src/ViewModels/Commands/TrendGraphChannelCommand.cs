@@ -57,7 +57,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             int count,
             bool remove,
             int listStartIndex)
-           : base(removeListItemPatchParams, screenId, propertyName, count, remove, listStartIndex)
+           : base(objectId, screenId, propertyName, oldCount, newCount, listStartIndex)
         {
         }
 
@@ -133,7 +133,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
                 }
                 else
                 {
-                    patch.Add(listPath);
+                    patch.Add(listPath, PropertyCopyOption.None);
                 }
 
                 // On redo, the extra operations held by the base command are replayed on each
