@@ -124,7 +124,7 @@ namespace Bellero.Core.TabManagement
         }
 
         /// <summary>Sets the filters and reads the rows; an editor creates <see cref="PageSource"/> before it calls this.</summary>
-        protected virtual void OnInitialize()
+        protected override void OnInitialize()
         {
             if (PageSource == null)
             {
