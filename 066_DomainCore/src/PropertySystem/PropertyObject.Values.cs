@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Bellero.Shared.Helpers;
 using Domain.Core.Common;
 
@@ -97,6 +98,9 @@ namespace Domain.Core.PropertySystem
     public interface IListProperty : IProperty, IEnumerable<IProperty>
     {
         int Count { get; }
+
+        /// <summary>The number the list's first item is shown with (its definition's <see cref="PropertyDefinition.ListStartIndex"/>).</summary>
+        int ListStartIndex { get; }
     }
 
     public static class StructPropertyExtensions
@@ -112,5 +116,8 @@ namespace Domain.Core.PropertySystem
                 FullName = property.FullName.AppendPropertyName(name),
                 Parent = property
             };
+
+        /// <summary>Whether the list's items are made of member properties (<see cref="IStructProperty"/>), not single values.</summary>
+        public static bool IsStructList(this IListProperty property) => property.All(item => item is IStructProperty);
     }
 }
