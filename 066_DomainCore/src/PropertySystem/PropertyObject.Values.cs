@@ -109,6 +109,14 @@ namespace Domain.Core.PropertySystem
         public static T GetValueOrDefault<T>(this IStructProperty property, string name, T defaultValue = default) =>
             PrimitiveValueConverter.TryConvert<T>(property.GetValue(name), out var value) ? value : defaultValue;
 
+        /// <summary>The member <paramref name="name"/> of the property, its value read when it is asked for.</summary>
+        public static IProperty GetProperty(this IStructProperty property, string name) =>
+            new SingleValueProperty(name, property.GetValue(name)?.GetType().Name, () => property.GetValue(name))
+            {
+                FullName = property.FullName.AppendPropertyName(name),
+                Parent = property
+            };
+
         /// <summary>Whether the list's items are made of member properties (<see cref="IStructProperty"/>), not single values.</summary>
         public static bool IsStructList(this IListProperty property) => property.All(item => item is IStructProperty);
     }
