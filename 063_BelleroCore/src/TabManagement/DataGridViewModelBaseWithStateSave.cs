@@ -84,9 +84,6 @@ namespace Bellero.Core.TabManagement
             }
         }
 
-        /// <summary>Whether the property inspector edits this editor's objects.</summary>
-        public virtual bool SupportsPropertyUpdateThroughPi => true;
-
         /// <summary>The object that the next refresh selects.</summary>
         protected ObjectIdentifier PendingSelectionId { get; set; }
 
