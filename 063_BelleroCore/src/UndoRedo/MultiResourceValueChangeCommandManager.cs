@@ -6,24 +6,22 @@ using Domain.Core.Common;
 
 namespace Bellero.Core.UndoRedo
 {
-    /// <summary>
-    /// The resource step of a command that changes a resource value of several objects: each object's value goes from
-    /// its old to its new value through <see cref="ResourceValueChangeCommandManager"/>.
-    /// </summary>
+    /// <summary>The resource step of a command that changes a resource value of several objects, each with its own value.</summary>
     public class MultiResourceValueChangeCommandManager
     {
-        private readonly ResourceValueChangeCommandManager _resourceManager;
+        private readonly ResourceValueChangeCommandManager _manager;
 
         public MultiResourceValueChangeCommandManager(IResourceProviderService resourceProviderService)
         {
-            _resourceManager = new ResourceValueChangeCommandManager(resourceProviderService);
+            _manager = new ResourceValueChangeCommandManager(resourceProviderService);
         }
 
-        public async Task UpdateResourcesAsync(IList<Guid> objectIds, UndoRedoValueCollection fromValues, UndoRedoValueCollection toValues)
+        /// <summary>Puts into the project the resources that <paramref name="toValues"/> name for the objects and the project lacks.</summary>
+        public async Task UpdateResourcesAsync(IEnumerable<Guid> objectIds, UndoRedoValueCollection fromValues, UndoRedoValueCollection toValues)
         {
             foreach (var objectId in objectIds)
             {
-                await _resourceManager.UpdateResourceAsync(fromValues.GetValue(objectId), toValues.GetValue(objectId)).ConfigureAwait(true);
+                await _manager.UpdateResourceAsync(fromValues?.GetValue(objectId), toValues?.GetValue(objectId)).ConfigureAwait(true);
             }
         }
     }

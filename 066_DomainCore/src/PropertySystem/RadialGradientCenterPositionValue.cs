@@ -2,11 +2,14 @@ using System.Collections.Generic;
 
 namespace Domain.Core.PropertySystem
 {
-    /// <summary>A radial gradient's centre as its editor gives it: the position, and the properties (by full name) set with it.</summary>
+    /// <summary>
+    /// The centre of a radial gradient as its editor gives it: the value of the edited property, and the other properties
+    /// (by full name) that move with it.
+    /// </summary>
     public class RadialGradientCenterPositionValue
     {
-        public int Value { get; set; }
+        public object Value { get; set; }
 
-        public IDictionary<string, int> AdditionalValues { get; } = new Dictionary<string, int>();
+        public IDictionary<string, object> AdditionalValues { get; } = new Dictionary<string, object>();
     }
 }
