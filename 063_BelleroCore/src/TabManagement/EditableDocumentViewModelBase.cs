@@ -88,17 +88,6 @@ namespace Bellero.Core.TabManagement
         /// <summary>Whether the property inspector edits this editor's objects.</summary>
         public virtual bool SupportsPropertyUpdateThroughPi => true;
 
-        protected override void OnDeactivated(bool close)
-        {
-            OnDeactivate(close);
-            base.OnDeactivated(close);
-        }
-
-        /// <summary>The editor was hidden, or closed when <paramref name="close"/>; its filters and selection stay.</summary>
-        protected virtual void OnDeactivate(bool close)
-        {
-        }
-
         /// <summary>Whether the editor's store is open, so that its objects can be read.</summary>
         protected bool IsStoreOpened() =>
             StoreInfo != null && UiServiceProvider.Resolve<IDomainServiceProvider>()?.GetService<IAppEnvService>()?.IsStoreOpened(StoreInfo) == true;
