@@ -85,6 +85,9 @@ namespace Bellero.Core.TabManagement
 
         protected ApplicationServices.IApplicationService ApplicationService => UiServiceProvider.Resolve<ApplicationServices.IApplicationService>();
 
+        /// <summary>Whether the property inspector edits this editor's objects.</summary>
+        public virtual bool SupportsPropertyUpdateThroughPi => true;
+
         /// <summary>Whether the editor's store is open, so that its objects can be read.</summary>
         protected bool IsStoreOpened() =>
             StoreInfo != null && UiServiceProvider.Resolve<IDomainServiceProvider>()?.GetService<IAppEnvService>()?.IsStoreOpened(StoreInfo) == true;
