@@ -12,7 +12,6 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Models;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
-using Bellero.DomainLayer.Models.Common;
 using Bellero.DomainLayer.Interface.Models.Alarm;
 using Bellero.SharedInterfaces.Defines;
 
@@ -382,9 +381,9 @@ namespace Bellero.DomainLayer.Services.Alarm
         /// <returns>IMessage</returns>
         public IMessage CreateAlarmMessage(string message, int? index = null)
         {
-            // Messages are created bindable for both property changes and notifications. The index
+            // Messages are created bindable both ways (read and write). The index
             // is optional and may be null.
-            return new AlarmMessage(message, index, Bindable.PROPERTY | Bindable.NOTIFICATION);
+            return new AlarmMessage(message, index, Bindable.ReadWrite);
         }
 
         /// <summary>

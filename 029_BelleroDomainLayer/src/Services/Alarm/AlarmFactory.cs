@@ -7,6 +7,7 @@ using Bellero.DomainLayer.Models;
 using Bellero.DomainLayer.Models.Alarm;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
+using Bellero.SharedInterfaces.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -21,9 +21,9 @@ namespace Bellero.DomainLayer.Services.Alarm
 {
   /// <summary>
   /// Validates alarm properties in the project editor. Each check is looked up by property name in
-  /// validationFunctions and returns ErrorIdentifier entries. In the shown code, a failed check
-  /// adds its key at ErrorLevels.NoError, and a passed check adds the same key at
-  /// ErrorLevels.BuildError, so every key the check owns is returned on each call.
+  /// validationFunctions and returns ErrorIdentifier entries. A failed check adds its key at
+  /// ErrorLevels.BuildError, and a passed check adds the same key at ErrorLevels.NoError, which
+  /// clears it, so every key the check owns is returned on each call.
   /// </summary>
   public class AlarmValidator
   {
@@ -73,15 +73,15 @@ namespace Bellero.DomainLayer.Services.Alarm
     }
 
     /// <summary>
-    /// Adds every name-related key at BuildError level, so a name check always reports all four
+    /// Adds every name-related key at NoError level, so a name check always reports all four
     /// keys together with whatever failures follow.
     /// </summary>
     private static void ClearNameErrors(ICollection<ErrorIdentifier> errors)
     {
-      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_VALIDATE_FILENAME_EMPTY"));
-      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_VALIDATE_FOLDERNAME_EMPTY"));
-      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_INVALIDCHARACTERS"));
-      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_STRINGLENGTHOVER"));
+      errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_VALIDATE_FILENAME_EMPTY"));
+      errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_VALIDATE_FOLDERNAME_EMPTY"));
+      errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALIDCHARACTERS"));
+      errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_STRINGLENGTHOVER"));
     }
 
     /// <summary>
@@ -121,7 +121,7 @@ namespace Bellero.DomainLayer.Services.Alarm
     /// <summary>
     /// Checks the chosen data location against the target device. A value of 2 fails when the
     /// device has no USB ports, and a value of 1 fails when it has no SD card. Any other value, an
-    /// unparsable value or a missing target adds only the BuildError entry.
+    /// unparsable value or a missing target adds only the NoError entry.
     /// </summary>
     private static IEnumerable<ErrorIdentifier> ValidateDataLocation(object arg1, IReadOnlyDictionary<string, object> arg2)
     {
@@ -135,14 +135,14 @@ namespace Bellero.DomainLayer.Services.Alarm
         // Parsing uses the invariant culture, so a boxed int and its string form give the same
         // result.
         if (ValidationHelper.ConvertValue<int>(Convert.ToString(arg1, (IFormatProvider) CultureInfo.InvariantCulture), out result) && (result == 2 && !flag2 || result == 1 && !flag1))
-          source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALID_STORAGE", new object[1]
+          source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_INVALID_STORAGE", new object[1]
           {
             (object) string.Empty
           }));
       }
-      // Guarantees the key is always present, at BuildError level, when no failure was found.
+      // Guarantees the key is always present, at NoError level, when no failure was found.
       if (!source.Any<ErrorIdentifier>())
-        source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_INVALID_STORAGE", (object[]) null));
+        source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALID_STORAGE", (object[]) null));
       return (IEnumerable<ErrorIdentifier>) source;
     }
 
@@ -168,13 +168,13 @@ namespace Bellero.DomainLayer.Services.Alarm
         int num = seriesName == "HMIST6" ? 1 : (seriesName == "ST6000" ? 1 : 0);
         int result = -1;
         if (ValidationHelper.ConvertValue<int>(Convert.ToString(arg1, (IFormatProvider) CultureInfo.InvariantCulture), out result) && ((result == 2 && num == 0 || result == 1 && !flag3 || result == 0 && !flag2) && flag1))
-          source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALID_STORAGE", new object[1]
+          source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_INVALID_STORAGE", new object[1]
           {
             (object) string.Empty
           }));
       }
       if (!source.Any<ErrorIdentifier>())
-        source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_INVALID_STORAGE", (object[]) null));
+        source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALID_STORAGE", (object[]) null));
       return (IEnumerable<ErrorIdentifier>) source;
     }
 
@@ -233,32 +233,32 @@ namespace Bellero.DomainLayer.Services.Alarm
     }
 
     /// <summary>
-    /// Adds the binding-related keys at BuildError level so they are reported as passing while
+    /// Adds the binding-related keys at NoError level so they are reported as passing while
     /// export is disabled.
     /// </summary>
     private static void GetGenericErrors(List<ErrorIdentifier> errors)
     {
-      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_SOURCE_BINDABLE", new object[1]
+      errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_SOURCE_BINDABLE", new object[1]
       {
         (object) string.Empty
       }));
-      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_SOURCE_TWOWAYBINDING", new object[1]
+      errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_SOURCE_TWOWAYBINDING", new object[1]
       {
         (object) string.Empty
       }));
-      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_TARGET_BINDABLE", new object[1]
+      errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_TARGET_BINDABLE", new object[1]
       {
         (object) string.Empty
       }));
-      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_UNDEFINED", new object[1]
+      errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_UNDEFINED", new object[1]
       {
         (object) string.Empty
       }));
-      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_TYPE_MISMATCH", new object[1]
+      errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_TYPE_MISMATCH", new object[1]
       {
         (object) string.Empty
       }));
-      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "FEEDBACKZONE_INVALID_CONVERTERMODE", new object[1]
+      errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "FEEDBACKZONE_INVALID_CONVERTERMODE", new object[1]
       {
         (object) string.Empty
       }));
@@ -284,22 +284,22 @@ namespace Bellero.DomainLayer.Services.Alarm
         ValidationHelper.UpdateErrorsForRange(ref errors);
       else if (errors.Any<ErrorIdentifier>((Func<ErrorIdentifier, bool>) (err => err.ErrorMessageKey == "ERROR_MESSAGE_RANGE")))
       {
-        errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_LEVEL_SEQUENCES", new object[1]
+        errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_LEVEL_SEQUENCES", new object[1]
         {
           (object) string.Empty
         }));
-        errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_INVALID_FORMAT", new object[1]
+        errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_INVALID_FORMAT", new object[1]
         {
           (object) string.Empty
         }));
       }
       else if (errors.Any<ErrorIdentifier>((Func<ErrorIdentifier, bool>) (err => err.ErrorMessageKey == "ERROR_MESSAGE_INVALID_FORMAT")))
       {
-        errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", new object[1]
+        errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_RANGE", new object[1]
         {
           (object) string.Empty
         }));
-        errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_LEVEL_SEQUENCES", new object[1]
+        errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_LEVEL_SEQUENCES", new object[1]
         {
           (object) string.Empty
         }));
@@ -309,7 +309,7 @@ namespace Bellero.DomainLayer.Services.Alarm
       if (errors.Any<ErrorIdentifier>())
         return;
       ValidationHelper.UpdateErrorsForRange(ref errors);
-      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_LEVEL_SEQUENCES", new object[1]
+      errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_LEVEL_SEQUENCES", new object[1]
       {
         (object) string.Empty
       }));
@@ -387,7 +387,7 @@ namespace Bellero.DomainLayer.Services.Alarm
       {
         if (result.CompareTo((object) maxRange) <= 0 && result.CompareTo((object) minRange) >= 0)
           return;
-        errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_RANGE", new object[3]
+        errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", new object[3]
         {
           (object) propertyName,
           (object) minRange,
@@ -395,7 +395,7 @@ namespace Bellero.DomainLayer.Services.Alarm
         }));
       }
       else
-        errors.Add(AlarmValidator.GetError(propertyObjectValue, ErrorLevels.NoError, "ERROR_MESSAGE_RANGE", (object) propertyName, (object) minRange, (object) maxRange));
+        errors.Add(AlarmValidator.GetError(propertyObjectValue, ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", (object) propertyName, (object) minRange, (object) maxRange));
     }
 
     /// <summary>
@@ -423,29 +423,29 @@ namespace Bellero.DomainLayer.Services.Alarm
         {
           // The limit is 256 characters. A name of exactly 256 passes, and 257 fails.
           if (folderName.Length > 256)
-            errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_STRINGLENGTHOVER"));
-          else
             errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_STRINGLENGTHOVER"));
+          else
+            errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_STRINGLENGTHOVER"));
           if (str1 == "ExportData.FolderName")
           {
             if (!AlarmValidator.ValidateFolderName(folderName))
-              errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALIDCHARACTERS"));
-            else
               errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_INVALIDCHARACTERS"));
+            else
+              errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALIDCHARACTERS"));
           }
           else if (folderName.IndexOfAny(AlarmValidator.GetInvalidCharacters(str1)) >= 0)
-            errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALIDCHARACTERS"));
-          else
             errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_INVALIDCHARACTERS"));
+          else
+            errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALIDCHARACTERS"));
         }
         else
         {
           // An empty name is reported only when the property is not a binding, since a bound value
           // is resolved elsewhere.
           if (str1 == "ExportData.OutputFileName" && string.IsNullOrWhiteSpace(folderName) && property1 != null && !ValidationHelper.IsBinding(property1.Value))
-            errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_VALIDATE_FILENAME_EMPTY"));
+            errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_VALIDATE_FILENAME_EMPTY"));
           if (str1 == "ExportData.FolderName" && string.IsNullOrWhiteSpace(folderName) && property2 != null && !ValidationHelper.IsBinding(property2.Value))
-            errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_VALIDATE_FOLDERNAME_EMPTY"));
+            errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_VALIDATE_FOLDERNAME_EMPTY"));
         }
         AlarmValidator.OnValidateBindingValue(property1);
         AlarmValidator.OnValidateBindingValue(property2);
@@ -474,13 +474,13 @@ namespace Bellero.DomainLayer.Services.Alarm
         // The return value is unused here. GetAlarmCount reads the cache again.
         service.GetCachedAlarmDictionary();
         if (AlarmValidator.GetAlarmCount(service, alarm.VariableName, "Level", alarm.AlarmType) > 1)
-          source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
+          source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
           {
             (object) "Type"
           }));
       }
       if (!source.Any<ErrorIdentifier>())
-        source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
+        source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
         {
           (object) string.Empty
         }));
@@ -503,49 +503,49 @@ namespace Bellero.DomainLayer.Services.Alarm
         string variableName = alarm.VariableName;
         if (string.IsNullOrEmpty(variableName))
         {
-          source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
+          source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
           {
             (object) string.Empty
           }));
-          source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_ALREADY_ASSIGN_BOOL", new object[1]
+          source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_ALREADY_ASSIGN_BOOL", new object[1]
           {
             (object) string.Empty
           }));
-          source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_EMPTY_VARIABLE", new object[1]
+          source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_EMPTY_VARIABLE", new object[1]
           {
             (object) "Type"
           }));
         }
         else if (!string.IsNullOrEmpty(variableName) && alarm.AlarmTypeString == "Bool")
         {
-          source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_EMPTY_VARIABLE", new object[1]
+          source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_EMPTY_VARIABLE", new object[1]
           {
             (object) "Type"
           }));
           if (AlarmValidator.GetAlarmCount(service, variableName, "Bool").Count<IAlarm>() > 1)
-            source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_ALREADY_ASSIGN_BOOL", new object[1]
+            source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_ALREADY_ASSIGN_BOOL", new object[1]
             {
               (object) "Type"
             }));
           else
-            source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_ALREADY_ASSIGN_BOOL", new object[1]
+            source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_ALREADY_ASSIGN_BOOL", new object[1]
             {
               (object) "Type"
             }));
         }
         else if (alarm.AlarmTypeString == "Level")
         {
-          source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_EMPTY_VARIABLE", new object[1]
+          source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_EMPTY_VARIABLE", new object[1]
           {
             (object) "Type"
           }));
           if (AlarmValidator.GetAlarmCount(service, variableName, "Level", alarm.AlarmType) > 1)
-            source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
+            source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
             {
               (object) "Type"
             }));
           else
-            source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
+            source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
             {
               (object) "Type"
             }));
@@ -554,11 +554,11 @@ namespace Bellero.DomainLayer.Services.Alarm
       // Reached for a null alarm, or a type other than "Bool" and "Level".
       if (!source.Any<ErrorIdentifier>())
       {
-        source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
+        source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
         {
           (object) string.Empty
         }));
-        source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_ALREADY_ASSIGN_BOOL", new object[1]
+        source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_ALREADY_ASSIGN_BOOL", new object[1]
         {
           (object) string.Empty
         }));
@@ -648,7 +648,7 @@ namespace Bellero.DomainLayer.Services.Alarm
           AlarmValidator.AddLevelErrors<T>(errors, propertyName, variable, minValue, maxValue);
           return;
         }
-        errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_RANGE", new object[3]
+        errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", new object[3]
         {
           (object) propertyName,
           (object) minRange,
@@ -656,7 +656,7 @@ namespace Bellero.DomainLayer.Services.Alarm
         }));
       }
       else
-        errors.Add(AlarmValidator.GetError(propertyObjectValue, ErrorLevels.NoError, "ERROR_MESSAGE_RANGE", (object) propertyName, (object) minRange, (object) maxRange));
+        errors.Add(AlarmValidator.GetError(propertyObjectValue, ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", (object) propertyName, (object) minRange, (object) maxRange));
     }
 
     /// <summary>
@@ -675,7 +675,7 @@ namespace Bellero.DomainLayer.Services.Alarm
         if (ulong.TryParse(input, out result))
         {
           if (result > (ulong) ushort.MaxValue || result < 0UL)
-            errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_RANGE", new object[3]
+            errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", new object[3]
             {
               (object) "Parameter",
               (object) 0UL,
@@ -683,7 +683,7 @@ namespace Bellero.DomainLayer.Services.Alarm
             }));
         }
         else
-          errors.Add(AlarmValidator.GetError(input, ErrorLevels.NoError, "ERROR_MESSAGE_RANGE", (object) "Parameter", (object) 0UL, (object) (ulong) ushort.MaxValue));
+          errors.Add(AlarmValidator.GetError(input, ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", (object) "Parameter", (object) 0UL, (object) (ulong) ushort.MaxValue));
       }
       return ValidationHelper.ClearRangeAndInvalidFormatError(ref errors);
     }
@@ -703,7 +703,7 @@ namespace Bellero.DomainLayer.Services.Alarm
         if (int.TryParse(input, out result))
         {
           if (result > 999 || result < 0)
-            errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_RANGE", new object[3]
+            errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", new object[3]
             {
               (object) "Severity",
               (object) 0,
@@ -711,7 +711,7 @@ namespace Bellero.DomainLayer.Services.Alarm
             }));
         }
         else
-          errors.Add(AlarmValidator.GetError(input, ErrorLevels.NoError, "ERROR_MESSAGE_RANGE", (object) "Severity", (object) 0, (object) 999));
+          errors.Add(AlarmValidator.GetError(input, ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", (object) "Severity", (object) 0, (object) 999));
       }
       return ValidationHelper.ClearRangeAndInvalidFormatError(ref errors);
     }
@@ -724,7 +724,7 @@ namespace Bellero.DomainLayer.Services.Alarm
     public static ErrorIdentifier GetError(string value, ErrorLevels errorlevel, string ERROR_KEY, params object[] parameter)
     {
       if (!Regex.Match(value, "^[0-9]\\d*(\\.\\d+)?$").Success)
-        return new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_INVALID_FORMAT");
+        return new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_INVALID_FORMAT");
       return new ErrorIdentifier(errorlevel, ERROR_KEY, parameter);
     }
 
@@ -772,7 +772,7 @@ namespace Bellero.DomainLayer.Services.Alarm
       }
       if (!flag)
         return;
-      errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_LEVEL_SEQUENCES", new object[1]
+      errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_LEVEL_SEQUENCES", new object[1]
       {
         (object) propertyName
       }));

@@ -34,9 +34,9 @@ namespace Bellero.DomainLayer.Services.Recipe
         {
             // Keys must match the property names that RecipeService registers and validates.
             validationFunctions = new Dictionary<string, Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>>();
-            validationFunctions.Add(nameof(ViewViewModelBase.RecipeTotalDataCount), ValidateRecipeTotalDataCount);
-            validationFunctions.Add(nameof(ViewViewModelBase.RecipeIngredientCount), ValidateRecipeIngredientCount);
-            validationFunctions.Add(nameof(ViewViewModelBase.RecipeCount), ValidateRecipeCount);
+            validationFunctions.Add(nameof(CommonStrings.RecipeTotalDataCount), ValidateRecipeTotalDataCount);
+            validationFunctions.Add(nameof(CommonStrings.RecipeIngredientCount), ValidateRecipeIngredientCount);
+            validationFunctions.Add(nameof(CommonStrings.RecipeCount), ValidateRecipeCount);
         }
 
         /// <summary>

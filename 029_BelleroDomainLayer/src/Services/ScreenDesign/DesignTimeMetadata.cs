@@ -7,6 +7,7 @@ using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.ScriptServices.ScriptHost.Wrapper;
 using Bellero.SharedInterfaces;
+using Bellero.SharedInterfaces.Defines;
 using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.DomainLayer.Services.ScreenDesign
@@ -122,13 +123,13 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 // must stay identical for lookups to match.
                 if (metaDataDict.TryGetValue(FormattableString.Invariant($"{prefix}{item.Name}"), out DesignTimePropertyMetadata metadata))
                 {
-                    // Operation target, or source together with target, gives Target; source alone
-                    // gives Source; otherwise None. The check below then turns target-only into
-                    // Input.
-                    item.Bindable = metadata.IsOperationTarget ? Defines.Bindable.Target : metadata.IsBindingSource && metadata.IsBindingTarget ? Defines.Bindable.Target : metadata.IsBindingSource ? Defines.Bindable.Source : Defines.Bindable.None;
+                    // Operation target, or source together with target, gives ReadWrite; source
+                    // alone gives ReadOnly; otherwise None. The check below then turns target-only
+                    // into WriteOnly.
+                    item.Bindable = metadata.IsOperationTarget ? Bindable.ReadWrite : metadata.IsBindingSource && metadata.IsBindingTarget ? Bindable.ReadWrite : metadata.IsBindingSource ? Bindable.ReadOnly : Bindable.None;
                     if (metadata.IsBindingTarget && !metadata.IsBindingSource)
                     {
-                        item.Bindable = Defines.Bindable.Input;
+                        item.Bindable = Bindable.WriteOnly;
                     }
 
                     // Hidden is only ever switched on here, so a property that is already hidden
@@ -148,7 +149,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 }
                 else
                 {
-                    item.Bindable = Defines.Bindable.None;
+                    item.Bindable = Bindable.None;
                     item.Hidden = false;
                 }
 
