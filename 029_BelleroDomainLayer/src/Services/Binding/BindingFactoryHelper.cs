@@ -1,6 +1,5 @@
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Binding;
-using Bellero.DomainLayer.Interface.Models.Panel;
 using Bellero.DomainLayer.Interface.Services.Binding;
 using Bellero.DomainLayer.Models.Binding;
 using Bellero.DomainLayer.Models.Binding.Alarm;

@@ -1,5 +1,5 @@
 using Bellero.DomainLayer.Interface.Models.Recipe;
-using Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
+using static Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.DomainLayer.Models.Recipe;
@@ -59,7 +59,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 
         public IRecipeFamily CloneRecipeFamily(IRecipeFamily recipeFamily)
         {
-            RecipeFamily newRecipeFamily = new RecipeFamily(propertyFactory.SharedDefaults(RecipeObjectTypes.Family), this, script, publisher);
+            RecipeFamily newRecipeFamily = new RecipeFamily(propertyFactory.SharedDefaults(RecipeObjectTypes.RecipeFamily), this, script, publisher);
             newRecipeFamily.SetProperties(propertyFactory.GetRecipeFamilyProperties(recipeFamily));
             newRecipeFamily.Name = recipeFamily.Name;
             return newRecipeFamily;
@@ -67,7 +67,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 
         public IRecipeGroup CloneRecipeGroup(IRecipeGroup recipeGroup)
         {
-            RecipeGroup newGroup = new RecipeGroup(propertyFactory.SharedDefaults(RecipeObjectTypes.Group), this, script, publisher);
+            RecipeGroup newGroup = new RecipeGroup(propertyFactory.SharedDefaults(RecipeObjectTypes.RecipeGroup), this, script, publisher);
             newGroup.SetProperties(propertyFactory.GetRecipeGroupProperties(recipeGroup));
             newGroup.Name = recipeGroup.Name;
             return newGroup;
@@ -132,7 +132,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 
         public IRecipeFamily CreateRecipeFamily(int ID)
         {
-            return new RecipeFamily(propertyFactory.SharedDefaults(RecipeObjectTypes.Family), this, script, publisher) { ID = ID };
+            return new RecipeFamily(propertyFactory.SharedDefaults(RecipeObjectTypes.RecipeFamily), this, script, publisher) { ID = ID };
         }
 
         /// <summary>
@@ -179,7 +179,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 
         public IRecipeGroup CreateRecipeGroup(int ID)
         {
-            return new RecipeGroup(propertyFactory.SharedDefaults(RecipeObjectTypes.Group), this, script, publisher) { ID = ID };
+            return new RecipeGroup(propertyFactory.SharedDefaults(RecipeObjectTypes.RecipeGroup), this, script, publisher) { ID = ID };
         }
 
         /// <summary>
@@ -251,7 +251,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 
         public IRecipeFamily CreateRecipeFamily(int ID, IDataRecord record)
         {
-            RecipeFamily newFamily = new RecipeFamily(propertyFactory.SharedDefaults(RecipeObjectTypes.Family), this, script, publisher);
+            RecipeFamily newFamily = new RecipeFamily(propertyFactory.SharedDefaults(RecipeObjectTypes.RecipeFamily), this, script, publisher);
             newFamily.Properties["ID"] = record.GetInt32(record.GetOrdinal("family_id"));
             newFamily.Properties["Label"] = record.GetString(record.GetOrdinal("label"));
             newFamily.ValidateProperties(newFamily.Properties);
@@ -262,7 +262,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 
         public IRecipeGroup CreateRecipeGroup(int ID, IDataRecord record)
         {
-            RecipeGroup newGroup = new RecipeGroup(propertyFactory.SharedDefaults(RecipeObjectTypes.Group), this, script, publisher);
+            RecipeGroup newGroup = new RecipeGroup(propertyFactory.SharedDefaults(RecipeObjectTypes.RecipeGroup), this, script, publisher);
             newGroup.Properties["ID"] = record.GetInt32(record.GetOrdinal("group_id"));
             newGroup.Properties["Label"] = record.GetString(record.GetOrdinal("label"));
             newGroup.ValidateProperties(newGroup.Properties);
@@ -294,7 +294,7 @@ namespace Bellero.DomainLayer.Services.Recipe
                     name = foundData as string;
                 }
                 GetId(data, ref id);
-                importedFamily = new RecipeFamily(propertyFactory.SharedDefaults(RecipeObjectTypes.Family), this, script, publisher);
+                importedFamily = new RecipeFamily(propertyFactory.SharedDefaults(RecipeObjectTypes.RecipeFamily), this, script, publisher);
                 importedFamily.ID = -1;
                 importedFamily.FromDictionary(data, _propFactory);
                 CreateGroupsData(data, groupsData);
@@ -323,7 +323,7 @@ namespace Bellero.DomainLayer.Services.Recipe
                     name = foundData as string;
                 }
                 GetId(data, ref id);
-                importedGroup = new RecipeGroup(propertyFactory.SharedDefaults(RecipeObjectTypes.Group), this, script, publisher);
+                importedGroup = new RecipeGroup(propertyFactory.SharedDefaults(RecipeObjectTypes.RecipeGroup), this, script, publisher);
                 importedGroup.FamilyID = ((familyID > 0) ? familyID : destinationFamilyID);
                 importedGroup.ID = -1;
                 importedGroup.FromDictionary(data, _propFactory);
