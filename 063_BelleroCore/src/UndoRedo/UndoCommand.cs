@@ -39,7 +39,7 @@ namespace Bellero.Core.UndoRedo
         }
 
         /// <summary>The store the editor edited when the step was made.</summary>
-        public StoreInfo StoreInfo { get; protected set; }
+        public StoreInfo StoreInfo { get; set; }
 
         public UndoableAction UndoActionType { get; }
 
