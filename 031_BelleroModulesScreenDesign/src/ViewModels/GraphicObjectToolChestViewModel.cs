@@ -212,7 +212,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 }
 
                 // Note: Falls die Datei nummeriert ist, du der Name ohne Nummer übergeben
-                var typeName = PathHelper.GetNameAndOrder(Path.GetFileNameWithoutExtension(file)).name;
+                var typeName = PathHelper.GetNameAndOrder(Path.GetFileNameWithoutExtension(file)).Name;
                 var categoryFullName = Path.GetDirectoryName(file);
                 // Files directly in the root folder have no category and are skipped.
                 if (directory.Equals(categoryFullName, StringComparison.OrdinalIgnoreCase)

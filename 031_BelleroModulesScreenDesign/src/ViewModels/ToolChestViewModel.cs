@@ -385,7 +385,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 if (!allCategories.TryGetValue(categoryFullNameByLevel, out ToolChestCategory category))
                 {
                     // nein, zunaechst anlegen...
-                    category = new ToolChestCategory(PathHelper.GetNameAndOrder(categoryNames[i]).name);
+                    category = new ToolChestCategory(PathHelper.GetNameAndOrder(categoryNames[i]).Name);
                     allCategories.Add(categoryFullNameByLevel, category);
 
                     // ... und als Kind der vorherigen Ebene hinzufuegen
