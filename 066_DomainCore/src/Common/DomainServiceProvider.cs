@@ -153,5 +153,39 @@ namespace Domain.Core.Common
             var arguments = constructor.GetParameters().Select(p => GetService(p.ParameterType)).ToArray();
             return constructor.Invoke(arguments);
         }
+
+        public T CreateInstance<T>(params object[] arguments)
+        {
+            var given = (arguments ?? new object[0]).Where(a => a != null).ToList();
+            foreach (var constructor in typeof(T).GetConstructors(BindingFlags.Public | BindingFlags.Instance).OrderByDescending(c => c.GetParameters().Length))
+            {
+                var unused = new List<object>(given);
+                var values = new List<object>();
+                foreach (var parameter in constructor.GetParameters())
+                {
+                    var argument = unused.FirstOrDefault(a => parameter.ParameterType.IsInstanceOfType(a));
+                    if (argument != null)
+                    {
+                        unused.Remove(argument);
+                        values.Add(argument);
+                    }
+                    else if (IsRegistered(parameter.ParameterType))
+                    {
+                        values.Add(GetService(parameter.ParameterType));
+                    }
+                    else
+                    {
+                        break;
+                    }
+                }
+
+                if (values.Count == constructor.GetParameters().Length && unused.Count == 0)
+                {
+                    return (T)constructor.Invoke(values.ToArray());
+                }
+            }
+
+            throw new InvalidOperationException($"{typeof(T).FullName} has no public constructor that takes the given arguments and registered services.");
+        }
     }
 }

@@ -26,5 +26,8 @@ namespace Domain.Core.Common
 
         /// <summary>Builds <typeparamref name="T"/> (registered or not) with its constructor's services.</summary>
         T CreateInstance<T>();
+
+        /// <summary>Builds <typeparamref name="T"/> with <paramref name="arguments"/> for the constructor's parameters of their types, and services for the others.</summary>
+        T CreateInstance<T>(params object[] arguments);
     }
 }
