@@ -2,6 +2,7 @@ namespace Bellero.Tests.ScreenDesign
 {
     using System;
     using System.Collections.Generic;
+    using System.Linq;
     using System.Threading.Tasks;
     using Bellero.Core;
     using Bellero.Tests.DomainLayer;
@@ -20,7 +21,10 @@ namespace Bellero.Tests.ScreenDesign
         [Fact]
         public async Task AMovedObjectIsPutBackFromItsBackup()
         {
-            var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
+            var events = new EventManagerImpl(new Prism.Events.EventAggregator());
+            var modified = new List<ObjectModifiedEventArgs>();
+            events.Subscribe<ObjectModifiedEventArgs>(modified.Add);
+            var provider = DomainServicesTests.StartDesigner(events);
             var factory = provider.Resolve<IServiceClientFactory>();
             var store = DomainServicesTests.OpenProject(provider);
             var screenInfo = (await factory.GetInstance<IScreenDesignService>(store).AddNavigationScreenItemAsync(ObjectType.Screen, LayoutType.Canvas, 1, 1, null))[0];
@@ -34,6 +38,7 @@ namespace Bellero.Tests.ScreenDesign
 
             await screenService.ApplyPatchesAsync(new List<IPatch<PropertyObject>> { new Patch<PropertyObject>(lamp.UniqueId).Replace("Location.Left", 50) });
             Assert.Equal(50, (await screenService.GetPropertyObjectsAsync(new[] { lamp.UniqueId }))[lamp.UniqueId].GetValue("Location.Left"));
+            Assert.Equal(screenInfo.UniqueId, modified.Last().ScreenUniqueId);
 
             await screenService.RestoreBackupAsync(new PropertyObject[] { backup }, new[] { lamp.UniqueId }, new[] { "Location.Left" });
             Assert.Equal(10, lamp.Location.Left);

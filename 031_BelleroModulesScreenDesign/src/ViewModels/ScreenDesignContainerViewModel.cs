@@ -123,6 +123,11 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             return FormattableString.Invariant($"{((IIdSupportedObjectInfo)screenObjectInfo).Id}:{screenObjectInfo.Name}");
         }
         
+        /// <summary>A change of this screen, or of the objects and local variables on it, concerns the container.</summary>
+        public override bool IsViewImpactedByChange(ObjectModifiedEventArgs objectModifiedEventArgs) =>
+            objectModifiedEventArgs != null && (objectModifiedEventArgs.ScreenUniqueId == ScreenUniqueId ||
+                                                objectModifiedEventArgs.ChangeInfo.Any(c => c.ObjectId == ScreenUniqueId || c.ParentIds.Contains(ScreenUniqueId)));
+
         public async Task OnObjectModifiedAsync(ObjectModifiedEventArgs objectModifiedEventArgs)
         {
             if (objectModifiedEventArgs == null)

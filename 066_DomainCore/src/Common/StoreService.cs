@@ -127,7 +127,8 @@ namespace Domain.Core.Common
                 {
                     ObjectTypes = changes.Select(c => c.ObjectType).Distinct().ToList(),
                     ChangeInfo = changes,
-                    StoreInfo = new StoreInfo { StoreId = _store.ProjectId, StoreType = StoreType.Project }
+                    StoreInfo = new StoreInfo { StoreId = _store.ProjectId, StoreType = StoreType.Project },
+                    ScreenUniqueId = ScreenUniqueId
                 });
             }
 
@@ -136,5 +137,8 @@ namespace Domain.Core.Common
 
         /// <summary>Whether the service serves the object (a service of one screen serves that screen's objects only).</summary>
         protected virtual bool IsInScope(PropertyObject propertyObject) => true;
+
+        /// <summary>The screen whose objects the service changes (its changes name it); null for a service of the project.</summary>
+        protected virtual Guid? ScreenUniqueId => null;
     }
 }

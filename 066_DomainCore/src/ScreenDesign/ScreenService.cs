@@ -117,6 +117,8 @@ namespace Domain.Core.ScreenDesign
         /// <summary>Marks the project changed by the screen's edits; the project's save writes them.</summary>
         public Task SaveAsync(ScreenSaveOptions options, CancellationToken cancellationToken = default) => NotifyChangesAsync();
 
+        protected override Guid? ScreenUniqueId => _screenId;
+
         private PropertyObject GetScreen() =>
             Select<PropertyObject>(o => o.UniqueId == _screenId && (o is Screen || o is Content || o is MasterScreen)).FirstOrDefault()
                 ?? throw new ObjectNotFoundException($"The project holds no screen {_screenId}.");

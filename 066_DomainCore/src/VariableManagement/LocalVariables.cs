@@ -53,6 +53,8 @@ namespace Domain.Core.VariableManagement
             return Task.FromResult(ids);
         }
 
+        protected override Guid? ScreenUniqueId => ScreenId;
+
         protected override bool IsInScope(PropertySystem.PropertyObject propertyObject) =>
             propertyObject is LocalVariable && propertyObject.ParentIds.FirstOrDefault() == ScreenId;
     }
