@@ -35,11 +35,11 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
         private readonly ObjectType[] _screenTypes =
             {
-                ObjectType.AlarmScreen,
-                ObjectType.GrooveScreen,
+                ObjectType.Screen,
                 ObjectType.MasterScreen,
-                ObjectType.PopupScreen,
-                ObjectType.WebScreen
+                ObjectType.MasterScreen,
+                ObjectType.Screen,
+                ObjectType.Screen
             };
 
         /// <summary>
@@ -103,11 +103,11 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             {
                 // With no navigation object, only the global script pseudo-id gets a title; any
                 // other unknown id yields null.
-                return ScreenUniqueId == ScriptBlockHelper.GlobalScriptId ?
+                return ScreenUniqueId == Domain.Core.Scripting.ScriptBlockHelper.GlobalScriptId ?
                     LocalizationTextProvider.Default.GetLocalizedText("Bellero.ScreenDesign.Localization", "GLOBAL_SCRIPTS") : null;
             }
 
-            if (screenObjectInfo.ObjectType == ObjectType.GrooveScreen)
+            if (screenObjectInfo.ObjectType == ObjectType.MasterScreen)
             {
                 //Need to use Master screen folder name for GrooveScreen tab title
                 string localizedMasterScreenText =
@@ -148,7 +148,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
             // Only alarm screens, popup screens and Groove screen folders can change this tab's
             // title; other types stop here.
-            if (!objectModifiedEventArgs.ObjectTypes.Any(x => x == ObjectType.AlarmScreen || x == ObjectType.PopupScreen || x == ObjectType.GroovyScreenFolder))
+            if (!objectModifiedEventArgs.ObjectTypes.Any(x => x == ObjectType.Screen || x == ObjectType.Screen || x == ObjectType.ScreenFolder))
             {
                 return;
             }
@@ -182,7 +182,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
             // A change to this screen itself settles the title update at once, so the scan stops
             // there.
-            foreach (ChangeInfo changeInfo in objectModifiedEventArgs.ChangeInfo.SelectMany(x => x.Value))
+            foreach (ChangeInfo changeInfo in objectModifiedEventArgs.ChangeInfo)
             {
                 if (changeInfo.ObjectId == ScreenUniqueId)
                 {
@@ -192,7 +192,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
                 // Changed Groove folders are collected because a folder's id is the title of the
                 // Groove screen it masters.
-                if (changeInfo.ObjectType == ObjectType.GroovyScreenFolder)
+                if (changeInfo.ObjectType == ObjectType.ScreenFolder)
                 {
                     screenIds.Add(changeInfo.ObjectId);
                 }
@@ -216,7 +216,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         {
             // The selected view was already notified in OnObjectModifiedAsync, so only a cached,
             // non-selected block editor is notified here to keep it from being notified twice.
-            if (objectModifiedEventArgs.ObjectTypes.Any(x => x == ObjectType.BlockMethod))
+            if (objectModifiedEventArgs.ObjectTypes.Any(x => x == ObjectType.Block))
             {
                 if (!(SelectedViewInfo?.ViewModel is BlockEditorViewModelBase))
                 {
