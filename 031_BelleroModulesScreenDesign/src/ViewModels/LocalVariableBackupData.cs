@@ -17,7 +17,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
     {
         private readonly ILocalVariableService _service;
 
-        public LocalVariableBackupData(ILocalVariableService service, IList<Guid> ids)
+        public LocalVariableBackupData(ILocalVariableService service, IList<Guid> ids = null)
         {
             _service = service;
             Ids = ids;

@@ -32,6 +32,7 @@ using Domain.Core.ScreenDesign;
 using Domain.Core.Serialization;
 using Domain.Core.ValidationSystem;
 using Domain.Core.VariableManagement;
+using RangeCollection = Bellero.ThemesShared.Controls.RangeCollection;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {
@@ -265,7 +266,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             return UIServiceProvider.Instance
                 .GetDomainService<IEnumDefinitionStore>().GetEnumDefinition(nameof(VariableTypes))
                 .ValueDefinitions
-                .Where(enumDef => enumDef.Name != VariableTypes.NONE.ToString() && enumDef.Name != VariableTypes.WSTRING.ToString())
+                .Where(enumDef => enumDef.Name != VariableTypes.None.ToString() && enumDef.Name != VariableTypes.WSTRING.ToString())
                 .ToList();
         }
 
@@ -386,7 +387,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             }
             else
             {
-                var selectedIds = await GetService().GetIdsByRangeAsync(PageSource.GetPageRequest(), ConvertToDomainObject(SelectedRanges), true).ConfigureAwait(true);
+                var selectedIds = await GetService().GetIdsByRangeAsync<LocalVariable>(PageSource.GetPageRequest(), ConvertToDomainObject(SelectedRanges), true).ConfigureAwait(true);
                 _isAnyParentItemsSelected = selectedIds.Any();
             }
             AppContextProvider.CurrentContext.ReevaluateGlobalCommands();
@@ -405,7 +406,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         /// </summary>
         public override async Task Delete(UndoableAction undoableAction, CancellationToken cancellationToken = default)
         {
-            var selectedIds = await _service.GetIdsByRangeAsync(PageSource.GetPageRequest(), ConvertToDomainObject(SelectedRanges), true, cancellationToken).ConfigureAwait(true);
+            var selectedIds = await _service.GetIdsByRangeAsync<LocalVariable>(PageSource.GetPageRequest(), ConvertToDomainObject(SelectedRanges), true, cancellationToken).ConfigureAwait(true);
             string name = null;
             if (!selectedIds.Any())
             {
@@ -557,7 +558,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         /// </summary>
         public override async Task<BackupData> Copy(UndoableAction undoableAction, CancellationToken cancellationToken = default)
         {
-            var selectedIds = await _service.GetIdsByRangeAsync(PageSource.GetPageRequest(), ConvertToDomainObject(SelectedRanges), true, cancellationToken).ConfigureAwait(true);
+            var selectedIds = await _service.GetIdsByRangeAsync<LocalVariable>(PageSource.GetPageRequest(), ConvertToDomainObject(SelectedRanges), true, cancellationToken).ConfigureAwait(true);
             var bkpData = new LocalVariableBackupData(_service, selectedIds);
             var localBindings = new List<BindingValue>();
             var globalBindings = new List<BindingValue>();
@@ -571,7 +572,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 }
 
                 localBindings.AddRange(bindingProperties.Where(y => y.BindingType == BindingType.LocalVariable && !y.IsUndefined));
-                globalBindings.AddRange(bindingProperties.Where(y => y.BindingType == BindingType.GlobalVariable && !y.IsUndefined));
+                globalBindings.AddRange(bindingProperties.Where(y => y.BindingType == BindingType.Variable && !y.IsUndefined));
             }, cancellationToken: cancellationToken).ConfigureAwait(true);
 
             var backupDataList = await CopyPasteWithBindingHelper.CreateManifoldBackupData(bkpData, localBindings, globalBindings, _variableService, _service, cancellationToken).ConfigureAwait(true);
@@ -716,7 +717,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             var isValid = true;
             // The id lookup passes false where the other lookups pass true, and it ignores the
             // caller's token, so it always runs to completion.
-            var selectedIds = await _service.GetIdsByRangeAsync(PageSource.GetPageRequest(), ConvertToDomainObject(SelectedRanges), false, CancellationToken.None).ConfigureAwait(true);
+            var selectedIds = await _service.GetIdsByRangeAsync<LocalVariable>(PageSource.GetPageRequest(), ConvertToDomainObject(SelectedRanges), false, CancellationToken.None).ConfigureAwait(true);
             var allLocalVariablesToBeCopied = await _service.GetByFilterAsync<LocalVariable, Guid>(v => v.ParentId == null && !v.IsArray && selectedIds.Contains(v.UniqueId), v => v.UniqueId, cancellationToken).ToHashSetAsync(cancellationToken).ConfigureAwait(true);
             var arrayElementIds = await _service.GetByFilterAsync<LocalVariable, Guid>(v => v.ParentId != null && selectedIds.Contains(v.ParentId.Value), v => v.UniqueId, cancellationToken).ToHashSetAsync(cancellationToken).ConfigureAwait(true);
             allLocalVariablesToBeCopied.AddRange(arrayElementIds);
@@ -870,7 +871,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             // The variable may have been deleted between being selected and being edited, for
             // example by an undo. A missing row yields no command instead of a patch against an
             // object that no longer exists.
-            var isDeleted = !await _service.GetByFilterAsync(x => x.UniqueId == localVariable.UniqueId, x => x.UniqueId, token: default).AnyAsync().ConfigureAwait(true);
+            var isDeleted = !await _service.GetByFilterAsync<LocalVariable, Guid>(x => x.UniqueId == localVariable.UniqueId, x => x.UniqueId, cancellationToken: default).AnyAsync().ConfigureAwait(true);
             return isDeleted ? null : GetPatchCommand(setValueParams);
         }
 

@@ -26,6 +26,13 @@ namespace Bellero.Core.DataVirtualization
         {
         }
 
+        /// <summary>A source of the rows of one screen's service (<paramref name="screenId"/>; null: the store's).</summary>
+        public HierarchicalItemsSourceProvider(StoreInfo storeInfo, IServiceClientFactory serviceClientFactory, IAppEnvService appEnvService, Func<T, GridViewItem> createItem, bool showValidationErrors, Guid? screenId)
+            : this(storeInfo, serviceClientFactory, appEnvService, createItem, showValidationErrors)
+        {
+            ScreenId = screenId;
+        }
+
         /// <summary>The parents whose children count as top rows (the folder the grid shows).</summary>
         public ICollection<Guid> InvisibleParentIds { get; set; } = Array.Empty<Guid>();
 

@@ -41,7 +41,7 @@ namespace Bellero.Core.DataVirtualization
         public bool ShowValidationErrors { get; }
 
         /// <summary>The service of the store, asked for on each read so that it is always the store's current one.</summary>
-        protected TService Service => _serviceClientFactory.GetInstance<TService>(StoreInfo);
+        protected TService Service => ScreenId.HasValue ? _serviceClientFactory.GetInstance<TService>(StoreInfo, ScreenId.Value) : _serviceClientFactory.GetInstance<TService>(StoreInfo);
 
         /// <summary>How many rows a page holds.</summary>
         public int PageSize { get; set; } = 200;
@@ -183,5 +183,8 @@ namespace Bellero.Core.DataVirtualization
         public bool IsParentFilterRequired { get; set; }
 
         private bool HasRequiredParentFilter(PageFilters filters) => !IsParentFilterRequired || filters?.Count > 0;
+
+        /// <summary>The screen whose service the rows come from (a screen's local variables); null for the store's service.</summary>
+        public Guid? ScreenId { get; protected set; }
     }
 }
