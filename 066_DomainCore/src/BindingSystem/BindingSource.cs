@@ -18,5 +18,8 @@ namespace Domain.Core.BindingSystem
 
         /// <summary>The property of the object the binding reads.</summary>
         public string PropertyFullName { get; set; }
+
+        /// <summary>The screen that holds the object read from, when it is a graphic object.</summary>
+        public System.Guid? ScreenId { get; set; }
     }
 }

@@ -139,5 +139,10 @@ namespace Domain.Core.Common
             var time = TryConvertToTimeSpan(value);
             return time.HasValue && time.Value >= TimeSpan.Zero && time.Value.TotalMilliseconds <= uint.MaxValue ? (uint)time.Value.TotalMilliseconds : (uint?)null;
         }
+
+        /// <summary>The value of <paramref name="enumDefinition"/> that <paramref name="value"/> holds (the same value, or its text); null when none is.</summary>
+        public static PropertySystem.EnumValueDefinition GetEnumValueDefinition(PropertySystem.EnumDefinition enumDefinition, object value) =>
+            value == null ? null : enumDefinition?.ValueDefinitions.FirstOrDefault(definition => Equals(definition.Value, value)
+                || string.Equals(Convert.ToString(definition.Value, CultureInfo.InvariantCulture), Convert.ToString(value, CultureInfo.InvariantCulture), StringComparison.Ordinal));
     }
 }

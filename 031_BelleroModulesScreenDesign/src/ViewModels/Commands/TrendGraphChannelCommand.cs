@@ -57,7 +57,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             int count,
             bool remove,
             int listStartIndex)
-           : base(objectId, screenId, propertyName, oldCount, newCount, listStartIndex)
+           : base(removeListItemPatchParams, screenId, propertyName, count, remove, listStartIndex)
         {
         }
 
