@@ -151,5 +151,24 @@ namespace BelleRo.ScreenDesigner.Core.Editor
                 _canvas = null;
             }
         }
+
+        private Dictionary<string, object> _commandStates;
+
+        /// <summary>The state a command kept for the canvas (its last CanExecute answer); null when it kept none since the selection or the elements last changed.</summary>
+        public object GetCommandState(string commandName) =>
+            _commandStates != null && _commandStates.TryGetValue(commandName, out var state) ? state : null;
+
+        /// <summary>Keeps <paramref name="state"/> for the command until the selection or the elements change.</summary>
+        public void SetCommandState(string commandName, object state)
+        {
+            if (_commandStates == null)
+            {
+                _commandStates = new Dictionary<string, object>(StringComparer.Ordinal);
+                SelectionChanged += (s, e) => _commandStates.Clear();
+                Children.CollectionChanged += (s, e) => _commandStates.Clear();
+            }
+
+            _commandStates[commandName] = state;
+        }
     }
 }
