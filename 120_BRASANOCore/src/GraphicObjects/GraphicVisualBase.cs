@@ -113,5 +113,9 @@ namespace BRASANO.Core.GraphicObjects
                 Height = height.Value;
             }
         }
+
+        public int X => Left ?? 0;
+
+        public int Y => Top ?? 0;
     }
 }

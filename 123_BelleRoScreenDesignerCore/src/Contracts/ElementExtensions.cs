@@ -64,5 +64,9 @@ namespace BelleRo.ScreenDesigner.Core.Contracts
                 }
             }
         }
+
+        /// <summary>The area the element takes in its parent (its place and its actual size).</summary>
+        public static System.Windows.Rect GetBounds(this IElement element) =>
+            new System.Windows.Rect(element.Left ?? 0, element.Top ?? 0, element.ActualWidth, element.ActualHeight);
     }
 }

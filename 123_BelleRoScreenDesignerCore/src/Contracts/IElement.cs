@@ -41,5 +41,14 @@ namespace BelleRo.ScreenDesigner.Core.Contracts
         object GetValue(string propertyName);
 
         Visual ToVisual();
+
+        /// <summary>The kind of the element (the name of its tool).</summary>
+        string Type { get; }
+
+        /// <summary>The left edge in the parent as a number (<see cref="Left"/>, 0 while it is not set).</summary>
+        int X { get; }
+
+        /// <summary>The top edge in the parent as a number (<see cref="Top"/>, 0 while it is not set).</summary>
+        int Y { get; }
     }
 }

@@ -41,5 +41,12 @@ namespace BelleRo.ScreenDesigner.Core.Extensions
 
         private static DependencyObject GetParent(DependencyObject current) =>
             current is Visual ? VisualTreeHelper.GetParent(current) ?? LogicalTreeHelper.GetParent(current) : LogicalTreeHelper.GetParent(current);
+
+        /// <summary>The centre of the rectangle.</summary>
+        public static Point Center(this Rect rect) => new Point(rect.X + rect.Width / 2, rect.Y + rect.Height / 2);
+
+        /// <summary>The point turned clockwise by <paramref name="angle"/> degrees around the centre of <paramref name="rect"/>.</summary>
+        public static Point RotatePointRelativeToTheCenterOfRect(this Point point, Rect rect, int angle) =>
+            new RotateTransform(angle, rect.X + rect.Width / 2, rect.Y + rect.Height / 2).Transform(point);
     }
 }
