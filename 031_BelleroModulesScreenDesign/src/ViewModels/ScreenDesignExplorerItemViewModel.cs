@@ -190,7 +190,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 await UpdateOnPropertyChangeAsync(propertyChanges).ConfigureAwait(true);
             }
 
-            var rangeChanges = objectModifiedEventArgs.ChangeInfo.GetChanges(ChangeType.Range);
+            var rangeChanges = objectModifiedEventArgs.ChangeInfo.GetChanges(ChangeType.UpdateBatch);
             if (rangeChanges != null)
             {
                 await UpdateOnPropertyChangeAsync(rangeChanges).ConfigureAwait(true);
@@ -618,7 +618,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         }
 
         private static Task<IList<ExplorerItemBase>> GetMatchingExplorerItems(NavigateToViewEventArgs arg,
-            IList<ExplorerItemBase> matchingItems, IList<ExplorerItemBase> explorerItems)
+            IList<ExplorerItemBase> matchingItems, IEnumerable<ExplorerItemBase> explorerItems)
         {
             switch (arg.ViewKey)
             {

@@ -80,9 +80,15 @@ namespace Bellero.Core.BindingManagement
 
         protected override Task<bool> ExecuteOkAsync(object obj)
         {
-            DialogContext = new BindingDialogResult(new BindingValue(Options.BindingType, BindingText)) { DialogResult = true };
+            DialogContext = new BindingDialogResult(new BindingValue(Options.BindingType, BindingText)) { DialogResult = true }.WithScreenOf(this);
             return Task.FromResult(true);
         }
+
+        /// <summary>The screen whose objects the dialog shows; null while none (a selector over one screen sets it).</summary>
+        public System.Guid? ScreenId { get; protected set; }
+
+        /// <summary>Whether several objects can be chosen at once (<see cref="BindingSelectorDialogOptions.AllowMultiSelection"/>).</summary>
+        public bool AllowMultiSelect => Options?.AllowMultiSelection == true;
     }
 
     /// <summary>The item a binding selector's list now has chosen; null for none.</summary>

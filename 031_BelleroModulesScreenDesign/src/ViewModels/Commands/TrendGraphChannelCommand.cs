@@ -133,7 +133,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
                 }
                 else
                 {
-                    patch.Add(listPath);
+                    patch.Add(listPath, PropertyCopyOption.None);
                 }
 
                 // On redo, the extra operations held by the base command are replayed on each
