@@ -13,6 +13,7 @@ namespace Bellero.DomainLayer
             public const string NameKey = "Name";
             public const string ValueKey = "Value";
             public const string TypeKey = "Type";
+            public const string ChildrenPropertyKey = "Children";
 
             /// <summary>The value type of a property that holds a binding.</summary>
             public const string BindingKey = "Binding";

@@ -1,3 +1,4 @@
+using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigrations;
 using Bellero.Infrastructure.Interfaces.Compatibility;
 using Bellero.Utilities;
