@@ -172,10 +172,10 @@ namespace Bellero.Modules.Variables.VariableUndoableCommands
             {
                 switch (type.VarTypeName)
                 {
-                    case UdtTypes.UserDefinedArrayType:
+                    case UdtTypes.Array:
                         arrayCount++;
                         break;
-                    case UdtTypes.UserDefinedStructureType:
+                    case UdtTypes.Structure:
                         structCount++;
                         break;
                     case UdtTypes.StructureElement:
@@ -188,22 +188,22 @@ namespace Bellero.Modules.Variables.VariableUndoableCommands
             {
                 // The structure fallback only applies when the list is empty, which can happen
                 // only when args.Ids is empty too.
-                udtType = typesToBeRemoved.FirstOrDefault()?.VarTypeName ?? UdtTypes.UserDefinedStructureType;
+                udtType = typesToBeRemoved.FirstOrDefault()?.VarTypeName ?? UdtTypes.Structure;
                 count = args.Ids.Count;
             }
             else
             {
                 // Members in a mixed selection are not counted. They are assumed to belong to the
                 // structures that are being counted.
-                count = typesToBeRemoved.Count(x => x.VarTypeName == UdtTypes.UserDefinedStructureType);
-                udtType = UdtTypes.UserDefinedStructureType;
+                count = typesToBeRemoved.Count(x => x.VarTypeName == UdtTypes.Structure);
+                udtType = UdtTypes.Structure;
             }
             return count;
         }
 
         private string GetMultipleVariableTypesPastedDescription(UdtTypes type, int count)
         {
-            if (type == UdtTypes.UserDefinedArrayType)
+            if (type == UdtTypes.Array)
             {
                 return LocExtension.GetLocalizedValue<string>(Localization.MainLocalizationAssembly + Localization.Paste_Label) + " " + count + " " + LocExtension.GetLocalizedValue<string>(Localization.VariableLocalizationAssembly + "ARRAYS");
             }
@@ -213,11 +213,11 @@ namespace Bellero.Modules.Variables.VariableUndoableCommands
 
         private string GetMultipleVariableTypesRemovedDescription(UdtTypes type, int count)
         {
-            if (type == UdtTypes.UserDefinedArrayType)
+            if (type == UdtTypes.Array)
             {
                 return LocExtension.GetLocalizedValue<string>(Localization.VariableLocalizationAssembly + "LABEL_DELETE") + " " + count + " " + LocExtension.GetLocalizedValue<string>(Localization.VariableLocalizationAssembly + "ARRAYS");
             }
-            if (type == UdtTypes.UserDefinedStructureType)
+            if (type == UdtTypes.Structure)
             {
                 return LocExtension.GetLocalizedValue<string>(Localization.VariableLocalizationAssembly + "LABEL_DELETE") + " " + count + " " + LocExtension.GetLocalizedValue<string>(Localization.VariableLocalizationAssembly + "STRUCTURES");
             }
@@ -282,15 +282,15 @@ namespace Bellero.Modules.Variables.VariableUndoableCommands
 
         private void HandleRedoOfVariableTypeAddition(IList<IVariableType> addedVariableTypes)
         {
-            if (args.UdtType == UdtTypes.UserDefinedArrayType)
+            if (args.UdtType == UdtTypes.Array)
             {
                 args.ArrayViewModel?.OnArrayVariableAdded(new VariableTypeAddedEvent(addedVariableTypes)
-                { AddedVariableType = AddedUdtType.NewVariable });
+                { AddedVariableType = AddedUdtType.NewVariableTypes });
             }
             else
             {
                 args.StructureViewModel?.OnStructureAdded(new VariableTypeAddedEvent(addedVariableTypes)
-                { AddedVariableType = AddedUdtType.NewVariable });
+                { AddedVariableType = AddedUdtType.NewVariableTypes });
             }
         }
 
@@ -337,9 +337,9 @@ namespace Bellero.Modules.Variables.VariableUndoableCommands
 
         private void RaiseVariableAddedEvent(IList<IVariableType> addedVariableTypes)
         {
-            // Restoring a deletion is tagged Undo. Re-adding after an add or paste was undone is
+            // Restoring a deletion is tagged as previously removed. Re-adding after an add or paste was undone is
             // tagged Redo.
-            args.Service.RaiseEventForAddedVariableTypes(addedVariableTypes, args.Action == UndoableAction.Delete ? AddedUdtType.Undo : AddedUdtType.Redo);
+            args.Service.RaiseEventForAddedVariableTypes(addedVariableTypes, args.Action == UndoableAction.Delete ? AddedUdtType.PreviouslyRemovedVariableTypes : AddedUdtType.Redo);
         }
 
         private void RedoUpdateProperty()
@@ -355,7 +355,7 @@ namespace Bellero.Modules.Variables.VariableUndoableCommands
             {
                 SaveTempLocation();
             }
-            if (args.UdtType == UdtTypes.UserDefinedArrayType)
+            if (args.UdtType == UdtTypes.Array)
             {
                 RemoveArrayType();
             }
@@ -416,7 +416,7 @@ namespace Bellero.Modules.Variables.VariableUndoableCommands
                 // A structure depends on varType when one of its children has varType as its
                 // element type. The same peeling order as for arrays then removes those structures
                 // before varType.
-                var structs = typesToBeRemoved?.Where(x => x.VarTypeName == UdtTypes.UserDefinedStructureType);
+                var structs = typesToBeRemoved?.Where(x => x.VarTypeName == UdtTypes.Structure);
                 if (structs != null && structs.Any())
                 {
                     foreach (var item in structs)
@@ -546,7 +546,7 @@ namespace Bellero.Modules.Variables.VariableUndoableCommands
         {
             if (args.Action == UndoableAction.Add || args.Action == UndoableAction.Paste)
             {
-                if (args.UdtType == UdtTypes.UserDefinedArrayType)
+                if (args.UdtType == UdtTypes.Array)
                 {
                     args.ArrayViewModel?.SubscribeVariableTypeAddition();
                 }
@@ -570,7 +570,7 @@ namespace Bellero.Modules.Variables.VariableUndoableCommands
         {
             if (args.Action == UndoableAction.Add || args.Action == UndoableAction.Paste)
             {
-                if (args.UdtType == UdtTypes.UserDefinedArrayType)
+                if (args.UdtType == UdtTypes.Array)
                 {
                     args.ArrayViewModel?.UnsubscribeVariableAddition();
                 }

@@ -275,11 +275,11 @@ namespace Bellero.Modules.Variables.VariableUndoableCommands
                 if (!mArgs.IsSymbol)
                 {
                     // On the folder path, "variable" is still the empty list created above.
-                    mArgs.VariableViewModel?.OnVariableAdded(new RefreshVariablesEvent(variable, AddedVariableType.Undo) { IsFromFolder = mArgs.IsFolder });
+                    mArgs.VariableViewModel?.OnVariableAdded(new RefreshVariablesEvent(variable, AddedVariableType.PreviouslyRemovedVariables) { IsFromFolder = mArgs.IsFolder });
                 }
                 else
                 {
-                    variableService.RaiseEventForAddedVariables(variable, AddedVariableType.Undo);
+                    variableService.RaiseEventForAddedVariables(variable, AddedVariableType.PreviouslyRemovedVariables);
                 }
                 mArgs.VariableUniverseItemViewModel?.PrepareUniverseData("");
 
@@ -345,7 +345,7 @@ namespace Bellero.Modules.Variables.VariableUndoableCommands
         /// <param name="newName">new name to be set</param>
         private void UpdateName(string currentName, string newName)
         {
-            var variable = mArgs.Service.FindByName(currentName, id: mArgs.FolderId);
+            var variable = mArgs.Service.FindByName(currentName, folderId: mArgs.FolderId);
             // Only top-level variables are renamed; child members with a Parent are left as they
             // are.
             if (variable != null && variable.Parent == null)

@@ -518,7 +518,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 return;
             }
 
-            data.CopyPasteAction = CopyPasteActionType.CopyPasteCopy;
+            data.CopyPasteAction = CopyPasteActionType.Copy;
 
             // Copied data may be pasted into another application instance. Cut leaves this flag
             // unset.
@@ -544,7 +544,7 @@ namespace Bellero.Modules.Variables.ViewModels
             {
                 return;
             }
-            data.CopyPasteAction = CopyPasteActionType.CopyPasteCut;
+            data.CopyPasteAction = CopyPasteActionType.Cut;
             var dataObject = new DataObject();
             dataObject.SetData(typeof(ICopyProjectInformation), data.CopyProjectDetail);
             dataObject.SetData(typeof(CopyInformation), data);
@@ -631,7 +631,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 if (clipData != null)
                 {
                     var projectDetail = clipData.CopyProjectDetail;
-                    if (projectDetail == null || projectDetail.CopiedModelType != CopyModelType.CopyVariable)
+                    if (projectDetail == null || projectDetail.CopiedModelType != CopyModelType.Variable)
                     {
                         return;
                     }
@@ -723,7 +723,7 @@ namespace Bellero.Modules.Variables.ViewModels
                     {
                         ClipboardData = JsonHelper.Serialize(data)
                     };
-                    copiedInformation.CopyProjectDetail.CopiedModelType = CopyModelType.CopyVariable;
+                    copiedInformation.CopyProjectDetail.CopiedModelType = CopyModelType.Variable;
                 }
             }
             catch (Exception ex)

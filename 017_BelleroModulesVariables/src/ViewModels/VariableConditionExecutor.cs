@@ -216,7 +216,7 @@ namespace Bellero.Modules.Variables.ViewModels
             }
 
             // Time, VARSTRING, VARBYTES, UDT and parent variables have no input range.
-            if ((variable?.UdtType != null || variable.DataType == VariableTypes.Time.ToString() || variable.DataType == VariableTypes.VARSTRING.ToString() || 
+            if ((variable?.UdtType != null || variable.DataType == VariableTypes.TIME.ToString() || variable.DataType == VariableTypes.VARSTRING.ToString() || 
                 variable.DataType == VariableTypes.VARBYTES.ToString() || variable.IsParent))
             {
                 absProp.IsPropertyVisible = false;

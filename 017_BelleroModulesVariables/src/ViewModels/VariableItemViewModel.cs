@@ -756,7 +756,7 @@ namespace Bellero.Modules.Variables.ViewModels
                     && this.IsVariableNameExists(value)
                     && Model.Name != value) && !string.IsNullOrWhiteSpace(value))
                 {
-                    PushPropertyChangedUndoableCommand(nameof(VariablePropertyNames.Name), Model.Name, value, isUnderPropertyCollection: false, isOnlyViewModelChange: false);
+                    PushPropertyChangedUndoableCommand(nameof(IVariable.Name), Model.Name, value, isUnderPropertyCollection: false, isOnlyViewModelChange: false);
                     Model.Name = value;
                 }
             }
@@ -1088,7 +1088,7 @@ namespace Bellero.Modules.Variables.ViewModels
         /// </summary>
         private bool CompareIfDateAndTime(string value)
         {
-            if (Type != VariableTypes.DateAndTime.ToString())
+            if (Type != VariableTypes.DATE_AND_TIME.ToString())
                 return true;
 
             DateTime time1;

@@ -320,7 +320,7 @@ namespace Bellero.Modules.Variables.ViewModels
       /// </summary>
       private void CreateVariableTypeCategorizationDictionary(Dictionary<string, PropertyInspectorMetadata> categorizationDictionary, IVariable variable)
       {
-         if (variable.VariableType == VariableTypes.Bool)
+         if (variable.VariableType == VariableTypes.BOOL)
          {
             categorizationDictionary.Add("InitialValue", new PropertyInspectorMetadata
             {
@@ -349,11 +349,11 @@ namespace Bellero.Modules.Variables.ViewModels
                SupportedBindingTypes = BindSupportedMarkerHelper.CommonIntegerBindingReadOnly
             });
          }
-         else if (variable.VariableType == VariableTypes.Byte || variable.VariableType == VariableTypes.Int
+         else if (variable.VariableType == VariableTypes.BYTE || variable.VariableType == VariableTypes.INT
                   ||
-                  variable.VariableType == VariableTypes.DInt || variable.VariableType == VariableTypes.SInt ||
-                  variable.VariableType == VariableTypes.UInt || variable.VariableType == VariableTypes.UDInt ||
-                  variable.VariableType == VariableTypes.USInt)
+                  variable.VariableType == VariableTypes.DINT || variable.VariableType == VariableTypes.SINT ||
+                  variable.VariableType == VariableTypes.UINT || variable.VariableType == VariableTypes.UDINT ||
+                  variable.VariableType == VariableTypes.USINT)
          {
             categorizationDictionary.Add("InitialValue", new PropertyInspectorMetadata
             {
@@ -380,7 +380,7 @@ namespace Bellero.Modules.Variables.ViewModels
                SupportedBindingTypes = BindSupportedMarkerHelper.CommonIntegerBindingReadOnly
             });
          }
-         else if (variable.VariableType == VariableTypes.LInt)
+         else if (variable.VariableType == VariableTypes.LINT)
          {
             categorizationDictionary.Add("InitialValue", new PropertyInspectorMetadata
             {
@@ -407,8 +407,8 @@ namespace Bellero.Modules.Variables.ViewModels
                SupportedBindingTypes = BindSupportedMarkerHelper.CommonIntegerBindingReadOnly
             });
          }
-         else if (variable.VariableType == VariableTypes.ULInt || variable.VariableType == VariableTypes.LWord
-                  || variable.VariableType == VariableTypes.Word || variable.VariableType == VariableTypes.DWord)
+         else if (variable.VariableType == VariableTypes.ULINT || variable.VariableType == VariableTypes.LWORD
+                  || variable.VariableType == VariableTypes.WORD || variable.VariableType == VariableTypes.DWORD)
          {
             categorizationDictionary.Add("InitialValue", new PropertyInspectorMetadata
             {
@@ -435,7 +435,7 @@ namespace Bellero.Modules.Variables.ViewModels
                SupportedBindingTypes = BindSupportedMarkerHelper.CommonIntegerBindingReadOnly
             });
          }
-         else if (variable.VariableType == VariableTypes.Float || variable.VariableType == VariableTypes.Double)
+         else if (variable.VariableType == VariableTypes.REAL || variable.VariableType == VariableTypes.LREAL)
          {
             categorizationDictionary.Add("InitialValue", new PropertyInspectorMetadata
             {
@@ -462,7 +462,7 @@ namespace Bellero.Modules.Variables.ViewModels
                SupportedBindingTypes = BindSupportedMarkerHelper.CommonIntegerBindingReadOnly
             });
          }
-         else if (variable.VariableType == VariableTypes.Date)
+         else if (variable.VariableType == VariableTypes.DATE)
          {
             categorizationDictionary.Add("InitialValue", new PropertyInspectorMetadata
             {
@@ -489,7 +489,7 @@ namespace Bellero.Modules.Variables.ViewModels
                SupportedBindingTypes = BindSupportedMarkerHelper.CommonIntegerBindingReadOnly
             });
          }
-         else if (variable.VariableType == VariableTypes.DateTime)
+         else if (variable.VariableType == VariableTypes.DATE_AND_TIME)
          {
             categorizationDictionary.Add("InitialValue", new PropertyInspectorMetadata
             {
@@ -516,7 +516,7 @@ namespace Bellero.Modules.Variables.ViewModels
                SupportedBindingTypes = BindSupportedMarkerHelper.CommonIntegerBindingReadOnly
             });
          }
-         else if (variable.VariableType == VariableTypes.Time)
+         else if (variable.VariableType == VariableTypes.TIME)
          {
             categorizationDictionary.Add("InitialValue", new PropertyInspectorMetadata
             {
@@ -544,7 +544,7 @@ namespace Bellero.Modules.Variables.ViewModels
             });
 
          }
-         else if (variable.VariableType == VariableTypes.TimeOfDay)
+         else if (variable.VariableType == VariableTypes.TIME_OF_DAY)
          {
             categorizationDictionary.Add("InitialValue", new PropertyInspectorMetadata
             {

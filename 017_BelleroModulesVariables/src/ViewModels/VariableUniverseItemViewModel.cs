@@ -603,7 +603,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 if (sourceData != null && sourceData.GetDataPresent(typeof(ICopyProjectInformation)))
                 {
                     var copyData = sourceData.GetClipboardData(typeof(ICopyProjectInformation)) as CopyProjectInformation;
-                    if (copyData != null && copyData.CopiedModelType == CopyModelType.VariableFolders && this.CanAddFolder)
+                    if (copyData != null && copyData.CopiedModelType == CopyModelType.VariableFolder && this.CanAddFolder)
                     {
                         return true;
                     }
@@ -1121,7 +1121,7 @@ namespace Bellero.Modules.Variables.ViewModels
             if (dataObj != null)
             {
                 copyInformation = dataObj.GetClipboardData(typeof(CopyInformation)) as CopyInformation;
-                if (copyInformation?.CopyProjectDetail?.CopiedModelType == CopyModelType.VariableFolders)
+                if (copyInformation?.CopyProjectDetail?.CopiedModelType == CopyModelType.VariableFolder)
                 {
                     actualData = copyInformation.ClipboardData as string;
                 }
@@ -1157,7 +1157,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 }
 
                 var pastedValues = new List<string>();
-                List<int> pasteIds = this._variableService.Paste(actualData, CopyModelType.VariableFolders, ref pastedValues);
+                List<int> pasteIds = this._variableService.Paste(actualData, CopyModelType.VariableFolder, ref pastedValues);
                 // Names of variables that could not be pasted come back through the ref list and
                 // are reported, while the rest of the paste still goes through.
                 if (pastedValues.Any())
@@ -1519,7 +1519,7 @@ namespace Bellero.Modules.Variables.ViewModels
             if (folderList.Any())
             {
                 copyInformation = new CopyInformation { ClipboardData = JsonHelper.Serialize(clipBoardData, false) };
-                copyInformation.CopyProjectDetail.CopiedModelType = CopyModelType.VariableFolders;
+                copyInformation.CopyProjectDetail.CopiedModelType = CopyModelType.VariableFolder;
             }
 
             return copyInformation;

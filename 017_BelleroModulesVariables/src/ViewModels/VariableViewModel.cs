@@ -1138,7 +1138,7 @@ namespace Bellero.Modules.Variables.ViewModels
             }
 
             //Push the Paste/duplicate operation onto the Undo Redo Stack
-            if (args.VariableType == AddedVariableType.Paste || args.VariableType == AddedVariableType.Duplicate)
+            if (args.VariableType == AddedVariableType.PastedVariables || args.VariableType == AddedVariableType.DuplicateVariable)
             {
                 VariableUndoableCommand undoableCommandValue = new VariableUndoableCommand(new VariableUndoableCommandArgs(UndoableAction.Add, _variableService, dictionary, container, false)) { Description = this.CreateDescription(args) };
                 this.UndoRedoStack.Push(undoableCommandValue);
@@ -1159,7 +1159,7 @@ namespace Bellero.Modules.Variables.ViewModels
         private string CreateDescription(RefreshVariablesEvent args)
         {
             string operation;
-            if (args.VariableType == AddedVariableType.Paste)
+            if (args.VariableType == AddedVariableType.PastedVariables)
             {
                 string baseDescription = _localizationFactory.GetLocalizedValue<string>(LocalizationStrings.MainLocalizationAssembly + LocalizationStrings.Paste_Label) + " ";
                 if (args.EventArgs.Count() > 1)
@@ -1202,7 +1202,7 @@ namespace Bellero.Modules.Variables.ViewModels
 
                 // Adds coming from a folder operation are not pushed here, so they do not get a
                 // second undo entry.
-                if (!args.IsFromFolder && args.VariableType == AddedVariableType.Add)
+                if (!args.IsFromFolder && args.VariableType == AddedVariableType.NewVariables)
                 {
                     VariableUndoableCommand undoableCommandValue = new VariableUndoableCommand(new VariableUndoableCommandArgs(UndoableAction.Add, _variableService,
                         new Dictionary<int, List<string>>

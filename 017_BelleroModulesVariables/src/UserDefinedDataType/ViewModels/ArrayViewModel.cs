@@ -847,7 +847,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                     // VariableTypeAddedEvent as PasteVariable, creates the rows and pushes undo.
                     bufferLibraries.Synchronize();
                     _variableTypeService.RaiseEventForAddedVariableTypes(bufferLibraries,
-                        AddedUdtType.PasteVariable);
+                        AddedUdtType.PastedVariableTypes);
                 }
             }
         }
@@ -1053,7 +1053,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
             IList<VariableTypeItemViewModel> createdViewModels, AddedUdtType arraytype)
         {
             UdtUndoableCommandArgs cmdArgs = new UdtUndoableCommandArgs(
-                    arraytype == AddedUdtType.PasteVariable
+                    arraytype == AddedUdtType.PastedVariableTypes
                         ? UndoableAction.Redo
                         : UndoableAction.Add,
                     _variableTypeService,

@@ -524,7 +524,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                     // The added event is raised only when at least one type was created.
                     // Synchronize runs first.
                     varTypes.Synchronize();
-                    _variableTypeService.RaiseEventForAddedVariableTypes(varTypes, AddedUdtType.Paste);
+                    _variableTypeService.RaiseEventForAddedVariableTypes(varTypes, AddedUdtType.PastedVariableTypes);
                 }
             }
         }
@@ -667,7 +667,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
             }
             // Element view models are not created here. They are looked up among the children of
             // their parent structure's view model by parent id and name, and skipped if not found.
-            foreach (var variableType in variableTypes.Where(x => x.VarTypeName == UdtTypes.StructElem))
+            foreach (var variableType in variableTypes.Where(x => x.VarTypeName == UdtTypes.StructureElement))
             {
                 var structArray = StructureTypes.FirstOrDefault(x => x.Model.Id == (variableType.Parent as IVariableType)?.Id);
                 var createdStructElement = structArray?.Children.FirstOrDefault(x => x.Model.Name == variableType.Name);
@@ -728,7 +728,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                 createdViewModels = CreateVariableTypeItemViewModels(target.EventArgs);
                 // Template adds are excluded from undo. The first created view model's type labels
                 // the whole command.
-                if (target.EventArgs.Any(x => x.VarTypeName == UdtTypes.Structure || x.VarTypeName == UdtTypes.StructElem) &&
+                if (target.EventArgs.Any(x => x.VarTypeName == UdtTypes.Structure || x.VarTypeName == UdtTypes.StructureElement) &&
                     target.AddedVariableType != AddedUdtType.TemplateAdded && createdViewModels.Count > 0)
                 {
                     var udtType = createdViewModels.FirstOrDefault()?.Model.VarTypeName;
@@ -898,7 +898,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
             AddedUdtType structuretype, UdtTypes udtType)
         {
             var command = new UdtUndoableCommand(new UdtUndoableCommandArgs(
-                structuretype == AddedUdtType.Paste ? UndoableAction.Paste : UndoableAction.Add,
+                structuretype == AddedUdtType.PastedVariableTypes ? UndoableAction.Paste : UndoableAction.Add,
                 _variableTypeService, variableTypes.Select(x => x.Id).ToList(), udtType)
             {
                 StructureViewModel = this
@@ -1054,7 +1054,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
         {
             // Only a single selected element becomes the selected item. Structures are selected
             // through SelectedTypeItemViewModel directly.
-            if (selectedStructureItems.Count == 1 && selectedStructureItems.FirstOrDefault()?.Type == UdtTypes.StructElem)
+            if (selectedStructureItems.Count == 1 && selectedStructureItems.FirstOrDefault()?.Type == UdtTypes.StructureElement)
             {
                 SelectedTypeItemViewModel = selectedStructureItems.FirstOrDefault() ?? (VariableTypeItemViewModel)SelectedItems.FirstOrDefault();
             }

@@ -96,14 +96,14 @@ namespace Bellero.Modules.Variables.Views.Selectors
                 case VariableTypes.DATE:
                     return this.DateTemplate;
 
-                case VariableTypes.DT:
+                case VariableTypes.DATE_AND_TIME:
                     return this.DateTimeTemplate;
 
                 case VariableTypes.TIME:
                     return this.TimeTemplate;
 
                 // TOD uses the time-and-day template. TIME gets the plain time template.
-                case VariableTypes.TOD:
+                case VariableTypes.TIME_OF_DAY:
                     return this.TimeDayTemplate;
 
                 default:
