@@ -1,6 +1,6 @@
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.Modules.Variables.ViewModels;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Bellero.DomainLayer.Interface.Models.Variable;

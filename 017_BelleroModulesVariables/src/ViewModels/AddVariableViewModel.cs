@@ -17,6 +17,7 @@ namespace Bellero.Modules.Variables.ViewModels
     using System.Collections.Generic;
     using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
     using Bellero.SharedInterfaces.Interfaces;
+    using ILocalizationFactory = Bellero.SharedInterfaces.Interfaces.ILocalizationFactory;
     using Bellero.Infrastructure.Constants;
     using Bellero.DomainLayer.Interface.EventHandlers;
 

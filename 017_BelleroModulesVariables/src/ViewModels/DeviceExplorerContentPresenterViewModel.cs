@@ -187,7 +187,7 @@ namespace Bellero.Modules.Variables.ViewModels
         #region IDialogViewModel Implementation
         public string DialogTitle
         {
-            get { return localizationFactory?.GetLocalizedValue<string>($"{Constants.Localization.VariableLocalizationAssembly}DEVICE_SELECTOR"); }
+            get { return localizationFactory?.GetLocalizedValue<string>($"{Infrastructure.Constants.Localization.VariableLocalizationAssembly}DEVICE_SELECTOR"); }
             // The title comes from localization only, so any assigned value is ignored.
             set
             {

@@ -92,7 +92,7 @@ namespace Bellero.Modules.Variables.ViewModels
         {
             get
             {
-                return localizationFactory?.GetLocalizedValue<string>(Constants.Localization.VariableLocalizationAssembly
+                return localizationFactory?.GetLocalizedValue<string>(Infrastructure.Constants.Localization.VariableLocalizationAssembly
                         + "DEVICE_SELECTOR");
             }
             set { }

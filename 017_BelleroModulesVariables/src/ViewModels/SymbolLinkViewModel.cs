@@ -16,6 +16,7 @@ using Bellero.Infrastructure.Interfaces.Variables;
 using Bellero.Infrastructure.ProgressBar;
 using Bellero.Modules.Project.ViewModels;
 using Bellero.SharedInterfaces.Interfaces;
+using ILocalizationFactory = Bellero.SharedInterfaces.Interfaces.ILocalizationFactory;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
@@ -106,7 +107,7 @@ namespace Bellero.Modules.Variables.ViewModels
             if (value <= 0)
             {
                 string message = localizationFactory?.GetLocalizedValue<string>(
-                    Constants.Localization.VariableLocalizationAssembly + "TXT_SYMBOL_IMPORT_PROGRESS_MESSAGE");
+                    Infrastructure.Constants.Localization.VariableLocalizationAssembly + "TXT_SYMBOL_IMPORT_PROGRESS_MESSAGE");
                 progressBarViewModel.Message = message;
             }
             progressBarViewModel.IsIndeterminate = false;
@@ -286,7 +287,7 @@ namespace Bellero.Modules.Variables.ViewModels
         private async void AddSymbolLinkAfterValidation(ImportSymbolFileDialog importSymbolFile)
         {
             string progressTitle = localizationFactory?.GetLocalizedValue<string>(
-                Constants.Localization.VariableLocalizationAssembly + "TXT_VARIABLE_IMPORT_PROGRESS_TITLE");
+                Infrastructure.Constants.Localization.VariableLocalizationAssembly + "TXT_VARIABLE_IMPORT_PROGRESS_TITLE");
             if (_msymbolLinkService.ValidateSymbolFormat(SelectedEquipment, SelectedFileType))
             {
                 // When IsSymbolFileEncrypted returns true the link is added straight away. When it
@@ -319,9 +320,9 @@ namespace Bellero.Modules.Variables.ViewModels
             else
             {
                 string caption = localizationFactory?.GetLocalizedValue<string>(
-                    Constants.Localization.MainLocalizationAssembly + "MSG_INFO_TITLE");
+                    Infrastructure.Constants.Localization.MainLocalizationAssembly + "MSG_INFO_TITLE");
                 var message = string.Format(provider: CultureInfo.InvariantCulture, 
-                                            format: WPFLocalizeExtension.Extensions.LocExtension.GetLocalizedValue<string>(Constants.Localization.VariableLocalizationAssembly + "DO_NOT_SUPPORT_FILE_FORMAT"), 
+                                            format: WPFLocalizeExtension.Extensions.LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.VariableLocalizationAssembly + "DO_NOT_SUPPORT_FILE_FORMAT"), 
                                             arg0: importSymbolFile.SelectedEquipmentName);
                 _messageService.ShowMessage(message, caption, Infrastructure.Defines.MessageType.Information,
                     DialogButtons.OK, DefaultMessageActionButton.Ok);
@@ -427,7 +428,7 @@ namespace Bellero.Modules.Variables.ViewModels
         {
             if (_variableUniverseItemViewModel.SelectedItems != null && _variableUniverseItemViewModel.SelectedItems.Count > 0)
             {
-                bool? result = _messageService.ShowMessage(LocExtension.GetLocalizedValue<string>(Constants.Localization.MainLocalizationAssembly + "MSG_DELETE_LABEL"), LocExtension.GetLocalizedValue<string>(Constants.Localization.MainLocalizationAssembly + "MSG_CONFIRMATION_LABEL"), MessageType.Warning, DialogButtons.YesNo, DefaultMessageActionButton.No);
+                bool? result = _messageService.ShowMessage(LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.MainLocalizationAssembly + "MSG_DELETE_LABEL"), LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.MainLocalizationAssembly + "MSG_CONFIRMATION_LABEL"), MessageType.Warning, DialogButtons.YesNo, DefaultMessageActionButton.No);
                 // Only an explicit Yes removes anything; No or a closed dialog (null) leaves the
                 // folders in place.
                 if (result.HasValue && result.Value == true)

@@ -9,7 +9,7 @@ using System.Runtime.CompilerServices;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.CommonControls.Helpers;
 using Bellero.CommonControls.Interfaces;
 using Bellero.DomainLayer.Interface;
@@ -29,6 +29,7 @@ using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
 using Bellero.Modules.Variables.Interfaces;
 using Bellero.Modules.Variables.VariableUndoableCommands;
 using Bellero.SharedInterfaces.Interfaces;
+using ILocalizationFactory = Bellero.SharedInterfaces.Interfaces.ILocalizationFactory;
 using Bellero.Utilities;
 using System.Windows;
 using WPFLocalizeExtension.Extensions;
@@ -732,7 +733,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 IMessageBoxService service = container?.Resolve<IMessageBoxService>();
                 const string warning = "TXT_ERRORS_WARNING";
                 const string failed = "WHEN_SERIALIZE_FAILS";
-                service?.ShowMessage(LocExtension.GetLocalizedValue<string>(Constants.Localization.VariableLocalizationAssembly + failed) + ex, LocExtension.GetLocalizedValue<string>(Constants.Localization.VariableLocalizationAssembly + warning), MessageType.Error);
+                service?.ShowMessage(LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.VariableLocalizationAssembly + failed) + ex, LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.VariableLocalizationAssembly + warning), MessageType.Error);
             }
 
             return copiedInformation;
@@ -1116,18 +1117,18 @@ namespace Bellero.Modules.Variables.ViewModels
             if (ids.Count == 1)
             {
                 variableUndoableService.Description =
-                    LocExtension.GetLocalizedValue<string>(Constants.Localization.VariableLocalizationAssembly +
-                                                           Constants.Localization.Button_RemoveLabel) +
+                    LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.VariableLocalizationAssembly +
+                                                           Infrastructure.Constants.Localization.Button_RemoveLabel) +
                     " " + mVariableService.FindById(ids.First()).FullName;
             }
             else
             {
                 variableUndoableService.Description =
-                   LocExtension.GetLocalizedValue<string>(Constants.Localization.VariableLocalizationAssembly +
-                                                          Constants.Localization.Button_RemoveLabel) +
+                   LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.VariableLocalizationAssembly +
+                                                          Infrastructure.Constants.Localization.Button_RemoveLabel) +
                    " " + ids.Count + " " +
-                    LocExtension.GetLocalizedValue<string>(Constants.Localization.VariableLocalizationAssembly +
-                                                            Constants.Localization.VariablesText_Universe);
+                    LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.VariableLocalizationAssembly +
+                                                            Infrastructure.Constants.Localization.VariablesText_Universe);
             }
             // The command is pushed before the service call so it is on the stack when the removal
             // runs. Only the top-level names are recorded, so undo restores only those names.
@@ -1208,7 +1209,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 VariableUndoableCommand vn = new VariableUndoableCommand(arg);
                 // If no localized text is found, the fixed English format is used, with the full
                 // variable name and then the property name.
-                vn.Description = string.Format(CultureInfo.InvariantCulture, _localizationFactory.GetLocalizedValue<string>(Constants.Localization.MainLocalizationAssembly + "UNDO_REDO_MSGFORMAT")
+                vn.Description = string.Format(CultureInfo.InvariantCulture, _localizationFactory.GetLocalizedValue<string>(Infrastructure.Constants.Localization.MainLocalizationAssembly + "UNDO_REDO_MSGFORMAT")
                                                ?? "Change Value {0} [{1}]", variableItem.FullName, propertyName);
                 UndoRedoStack.Push(vn);
             }

@@ -62,7 +62,7 @@ namespace Bellero.Modules.Variables.ViewModels
             // only an explicit Yes removes the selected folders.
             if (variableUniverseItemViewModel.SelectedItems != null && variableUniverseItemViewModel.SelectedItems.Count > 0)
             {
-               bool? result =  _messageService.ShowMessage(LocExtension.GetLocalizedValue<string>(Constants.Localization.MainLocalizationAssembly + "MSG_DELETE_LABEL"), LocExtension.GetLocalizedValue<string>(Constants.Localization.MainLocalizationAssembly + "MSG_CONFIRMATION_LABEL"), MessageType.Warning, DialogButtons.YesNo, DefaultMessageActionButton.No);
+               bool? result =  _messageService.ShowMessage(LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.MainLocalizationAssembly + "MSG_DELETE_LABEL"), LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.MainLocalizationAssembly + "MSG_CONFIRMATION_LABEL"), MessageType.Warning, DialogButtons.YesNo, DefaultMessageActionButton.No);
                 if(result.HasValue && result.Value == true)
                 {
                     variableUniverseItemViewModel.RemoveSelectedVariableFolders();

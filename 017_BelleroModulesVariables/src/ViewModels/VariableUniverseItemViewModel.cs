@@ -36,6 +36,7 @@ namespace Bellero.Modules.Variables.ViewModels
     using Bellero.Modules.Variables.Models;
     using Bellero.Modules.Variables.VariableUndoableCommands;
     using Bellero.SharedInterfaces.Interfaces;
+    using ILocalizationFactory = Bellero.SharedInterfaces.Interfaces.ILocalizationFactory;
     using Bellero.DomainLayer;
     using Bellero.DomainLayer.Interface;
     using Bellero.DomainLayer.Interface.EventHandlers;
@@ -51,7 +52,7 @@ namespace Bellero.Modules.Variables.ViewModels
     using Microsoft.Practices.Unity;
 
     using BRASANO.BRASANOCore.External.Interfaces;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
 
     using Bellero.Infrastructure.Constants;
     using Bellero.Infrastructure.Interfaces.Services;

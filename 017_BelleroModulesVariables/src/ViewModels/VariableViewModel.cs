@@ -40,7 +40,7 @@ namespace Bellero.Modules.Variables.ViewModels
     using System.Reactive.Subjects;
     using System.Windows;
     using System.Linq;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
     using System.Globalization;
     using Bellero.CommonControls.Interfaces;
     using System.Linq.Expressions;

@@ -72,7 +72,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
 
         public string Caption
         {
-            get { return $"{WPFLocalizeExtension.Extensions.LocExtension.GetLocalizedValue<string>(Constants.Localization.VariableLocalizationAssembly + Constants.Localization.Button_AddLabel)}{SelectedItem}"; }
+            get { return $"{WPFLocalizeExtension.Extensions.LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.VariableLocalizationAssembly + Infrastructure.Constants.Localization.Button_AddLabel)}{SelectedItem}"; }
         }
 
         public bool IsCandidateVisible

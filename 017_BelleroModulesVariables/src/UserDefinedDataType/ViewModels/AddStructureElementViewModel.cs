@@ -20,7 +20,7 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Bellero.Infrastructure.Events;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
@@ -109,7 +109,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
 
         public string Caption
         {
-            get { return $"{WPFLocalizeExtension.Extensions.LocExtension.GetLocalizedValue<string>(Constants.Localization.VariableLocalizationAssembly + Constants.Localization.Button_AddLabel)}{SelectedItem}"; }
+            get { return $"{WPFLocalizeExtension.Extensions.LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.VariableLocalizationAssembly + Infrastructure.Constants.Localization.Button_AddLabel)}{SelectedItem}"; }
         }
 
         public bool IsAddElementEnabled

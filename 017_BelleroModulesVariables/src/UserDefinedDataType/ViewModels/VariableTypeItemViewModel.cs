@@ -25,7 +25,7 @@ using Bellero.SharedInterfaces.Events;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.PubSubEvents;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
 {
