@@ -31,6 +31,7 @@ using Bellero.Utilities;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
+using NameValidationHelper = Bellero.DomainLayer.Helpers.NameValidationHelper;
 using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.Modules.Variables.ViewModels

@@ -26,6 +26,7 @@ namespace Bellero.Modules.Variables.ViewModels
     using Bellero.Modules.Variables.VariableUndoableCommands;
     using Bellero.PropertyInspector.Events;
     using Bellero.SharedInterfaces.Interfaces;
+    using ILocalizationFactory = Bellero.SharedInterfaces.Interfaces.ILocalizationFactory;
     using WPFLocalizeExtension.Extensions;
     using Microsoft.Practices.Prism;
     using Microsoft.Practices.Prism.Commands;

@@ -26,6 +26,7 @@ using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.PubSubEvents;
 using BRASANO.MiviTia.Interfaces.Internal;
+using NameValidationHelper = Bellero.DomainLayer.Helpers.NameValidationHelper;
 
 namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
 {
