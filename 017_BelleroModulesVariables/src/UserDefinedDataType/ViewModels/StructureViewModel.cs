@@ -216,7 +216,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                 if (data != null && data.GetDataPresent(typeof(ICopyProjectInformation)))
                 {
                     var model = data.GetClipboardData(typeof(ICopyProjectInformation)) as CopyProjectInformation;
-                    return model?.CopiedModelType == CopyModelType.UserDefinedDataType;
+                    return model?.CopiedModelType == CopyModelType.Structure;
                 }
                 return false;
             }
@@ -463,7 +463,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
             if (CanPaste && data != null)
             {
                 clipboardData = data.GetClipboardData(typeof(CopyInformation)) as CopyInformation;
-                if (clipboardData != null && clipboardData.CopyProjectDetail.CopiedModelType == CopyModelType.UserDefinedDataType)
+                if (clipboardData != null && clipboardData.CopyProjectDetail.CopiedModelType == CopyModelType.Structure)
                 {
                     var udtsStructureData = new List<Dictionary<string, object>>();
                     var arraysDictionary = new List<IDictionary<string, object>>();
@@ -634,7 +634,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                     ClipboardData = JsonHelper.Serialize(copyItemsDictionary, false)
                 };
 
-                clipboardData.CopyProjectDetail.CopiedModelType = CopyModelType.UserDefinedDataType;
+                clipboardData.CopyProjectDetail.CopiedModelType = CopyModelType.Structure;
             }
 
             return clipboardData;

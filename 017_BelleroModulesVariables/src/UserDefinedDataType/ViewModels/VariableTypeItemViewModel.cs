@@ -567,7 +567,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
             get
             {
                 // Elements and symbols cannot change their kind.
-                return (!Type.Equals(UdtTypes.Element) && !Model.IsSymbol);
+                return (!Type.Equals(UdtTypes.StructureElement) && !Model.IsSymbol);
             }
         }
 
