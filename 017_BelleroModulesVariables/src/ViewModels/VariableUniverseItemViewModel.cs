@@ -36,6 +36,7 @@ namespace Bellero.Modules.Variables.ViewModels
     using Bellero.Modules.Variables.Models;
     using Bellero.Modules.Variables.VariableUndoableCommands;
     using Bellero.SharedInterfaces.Interfaces;
+    using ILocalizationFactory = Bellero.SharedInterfaces.Interfaces.ILocalizationFactory;
     using Bellero.DomainLayer;
     using Bellero.DomainLayer.Interface;
     using Bellero.DomainLayer.Interface.EventHandlers;
@@ -51,7 +52,7 @@ namespace Bellero.Modules.Variables.ViewModels
     using Microsoft.Practices.Unity;
 
     using BRASANO.BRASANOCore.External.Interfaces;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
 
     using Bellero.Infrastructure.Constants;
     using Bellero.Infrastructure.Interfaces.Services;
@@ -603,7 +604,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 if (sourceData != null && sourceData.GetDataPresent(typeof(ICopyProjectInformation)))
                 {
                     var copyData = sourceData.GetClipboardData(typeof(ICopyProjectInformation)) as CopyProjectInformation;
-                    if (copyData != null && copyData.CopiedModelType == CopyModelType.VariableFolders && this.CanAddFolder)
+                    if (copyData != null && copyData.CopiedModelType == CopyModelType.VariableFolder && this.CanAddFolder)
                     {
                         return true;
                     }
@@ -1121,7 +1122,7 @@ namespace Bellero.Modules.Variables.ViewModels
             if (dataObj != null)
             {
                 copyInformation = dataObj.GetClipboardData(typeof(CopyInformation)) as CopyInformation;
-                if (copyInformation?.CopyProjectDetail?.CopiedModelType == CopyModelType.VariableFolders)
+                if (copyInformation?.CopyProjectDetail?.CopiedModelType == CopyModelType.VariableFolder)
                 {
                     actualData = copyInformation.ClipboardData as string;
                 }
@@ -1157,7 +1158,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 }
 
                 var pastedValues = new List<string>();
-                List<int> pasteIds = this._variableService.Paste(actualData, CopyModelType.VariableFolders, ref pastedValues);
+                List<int> pasteIds = this._variableService.Paste(actualData, CopyModelType.VariableFolder, ref pastedValues);
                 // Names of variables that could not be pasted come back through the ref list and
                 // are reported, while the rest of the paste still goes through.
                 if (pastedValues.Any())
@@ -1519,7 +1520,7 @@ namespace Bellero.Modules.Variables.ViewModels
             if (folderList.Any())
             {
                 copyInformation = new CopyInformation { ClipboardData = JsonHelper.Serialize(clipBoardData, false) };
-                copyInformation.CopyProjectDetail.CopiedModelType = CopyModelType.VariableFolders;
+                copyInformation.CopyProjectDetail.CopiedModelType = CopyModelType.VariableFolder;
             }
 
             return copyInformation;

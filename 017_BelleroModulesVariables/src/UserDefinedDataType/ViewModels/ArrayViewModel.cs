@@ -36,7 +36,7 @@ using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using BRASANO.BRASANOCore.Internal;
 using WPFLocalizeExtension.Extensions;
 
@@ -847,7 +847,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                     // VariableTypeAddedEvent as PasteVariable, creates the rows and pushes undo.
                     bufferLibraries.Synchronize();
                     _variableTypeService.RaiseEventForAddedVariableTypes(bufferLibraries,
-                        AddedUdtType.PasteVariable);
+                        AddedUdtType.PastedVariableTypes);
                 }
             }
         }
@@ -1053,7 +1053,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
             IList<VariableTypeItemViewModel> createdViewModels, AddedUdtType arraytype)
         {
             UdtUndoableCommandArgs cmdArgs = new UdtUndoableCommandArgs(
-                    arraytype == AddedUdtType.PasteVariable
+                    arraytype == AddedUdtType.PastedVariableTypes
                         ? UndoableAction.Redo
                         : UndoableAction.Add,
                     _variableTypeService,

@@ -34,7 +34,7 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using WPFLocalizeExtension.Extensions;
 using Bellero.Infrastructure.Constants;
 
@@ -216,7 +216,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                 if (data != null && data.GetDataPresent(typeof(ICopyProjectInformation)))
                 {
                     var model = data.GetClipboardData(typeof(ICopyProjectInformation)) as CopyProjectInformation;
-                    return model?.CopiedModelType == CopyModelType.UserDefinedDataType;
+                    return model?.CopiedModelType == CopyModelType.Structure;
                 }
                 return false;
             }
@@ -463,7 +463,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
             if (CanPaste && data != null)
             {
                 clipboardData = data.GetClipboardData(typeof(CopyInformation)) as CopyInformation;
-                if (clipboardData != null && clipboardData.CopyProjectDetail.CopiedModelType == CopyModelType.UserDefinedDataType)
+                if (clipboardData != null && clipboardData.CopyProjectDetail.CopiedModelType == CopyModelType.Structure)
                 {
                     var udtsStructureData = new List<Dictionary<string, object>>();
                     var arraysDictionary = new List<IDictionary<string, object>>();
@@ -524,7 +524,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                     // The added event is raised only when at least one type was created.
                     // Synchronize runs first.
                     varTypes.Synchronize();
-                    _variableTypeService.RaiseEventForAddedVariableTypes(varTypes, AddedUdtType.Paste);
+                    _variableTypeService.RaiseEventForAddedVariableTypes(varTypes, AddedUdtType.PastedVariableTypes);
                 }
             }
         }
@@ -634,7 +634,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                     ClipboardData = JsonHelper.Serialize(copyItemsDictionary, false)
                 };
 
-                clipboardData.CopyProjectDetail.CopiedModelType = CopyModelType.UserDefinedDataType;
+                clipboardData.CopyProjectDetail.CopiedModelType = CopyModelType.Structure;
             }
 
             return clipboardData;
@@ -667,7 +667,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
             }
             // Element view models are not created here. They are looked up among the children of
             // their parent structure's view model by parent id and name, and skipped if not found.
-            foreach (var variableType in variableTypes.Where(x => x.VarTypeName == UdtTypes.StructElem))
+            foreach (var variableType in variableTypes.Where(x => x.VarTypeName == UdtTypes.StructureElement))
             {
                 var structArray = StructureTypes.FirstOrDefault(x => x.Model.Id == (variableType.Parent as IVariableType)?.Id);
                 var createdStructElement = structArray?.Children.FirstOrDefault(x => x.Model.Name == variableType.Name);
@@ -728,7 +728,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                 createdViewModels = CreateVariableTypeItemViewModels(target.EventArgs);
                 // Template adds are excluded from undo. The first created view model's type labels
                 // the whole command.
-                if (target.EventArgs.Any(x => x.VarTypeName == UdtTypes.Structure || x.VarTypeName == UdtTypes.StructElem) &&
+                if (target.EventArgs.Any(x => x.VarTypeName == UdtTypes.Structure || x.VarTypeName == UdtTypes.StructureElement) &&
                     target.AddedVariableType != AddedUdtType.TemplateAdded && createdViewModels.Count > 0)
                 {
                     var udtType = createdViewModels.FirstOrDefault()?.Model.VarTypeName;
@@ -898,7 +898,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
             AddedUdtType structuretype, UdtTypes udtType)
         {
             var command = new UdtUndoableCommand(new UdtUndoableCommandArgs(
-                structuretype == AddedUdtType.Paste ? UndoableAction.Paste : UndoableAction.Add,
+                structuretype == AddedUdtType.PastedVariableTypes ? UndoableAction.Paste : UndoableAction.Add,
                 _variableTypeService, variableTypes.Select(x => x.Id).ToList(), udtType)
             {
                 StructureViewModel = this
@@ -1054,7 +1054,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
         {
             // Only a single selected element becomes the selected item. Structures are selected
             // through SelectedTypeItemViewModel directly.
-            if (selectedStructureItems.Count == 1 && selectedStructureItems.FirstOrDefault()?.Type == UdtTypes.StructElem)
+            if (selectedStructureItems.Count == 1 && selectedStructureItems.FirstOrDefault()?.Type == UdtTypes.StructureElement)
             {
                 SelectedTypeItemViewModel = selectedStructureItems.FirstOrDefault() ?? (VariableTypeItemViewModel)SelectedItems.FirstOrDefault();
             }

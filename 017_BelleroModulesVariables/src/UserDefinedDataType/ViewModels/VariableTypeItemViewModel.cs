@@ -25,7 +25,8 @@ using Bellero.SharedInterfaces.Events;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.PubSubEvents;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
+using NameValidationHelper = Bellero.DomainLayer.Helpers.NameValidationHelper;
 
 namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
 {
@@ -566,7 +567,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
             get
             {
                 // Elements and symbols cannot change their kind.
-                return (!Type.Equals(UdtTypes.Element) && !Model.IsSymbol);
+                return (!Type.Equals(UdtTypes.StructureElement) && !Model.IsSymbol);
             }
         }
 
