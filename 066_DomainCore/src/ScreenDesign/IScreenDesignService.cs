@@ -62,5 +62,20 @@ namespace Domain.Core.ScreenDesign
 
         /// <summary>Puts back the items of a backup <see cref="TakeBackUpAsync"/> wrote below their parents (the keys; <see cref="Guid.Empty"/> for the root).</summary>
         Task RestoreDataFromBackUpAsync(IReadOnlyDictionary<Guid, IReadOnlyCollection<UniqueObjectInfoBase>> itemsToAdd, NavigationRootFolderType rootFolderType, string backUpFolderPath, CancellationToken cancellationToken = default);
+
+        /// <summary>The infos of all contents of the project.</summary>
+        IList<ContentInfo> GetAllContentInfo();
+
+        /// <summary>The place (0 first) of the object among the children of its folder (of its root when it is in none); -1 when the tree holds none with the id.</summary>
+        int GetNavigationObjectIndexByUniqueId(Guid uniqueId);
+
+        /// <summary>Adds a screen folder navigated as <paramref name="navigationType"/>, with its master screen, at <paramref name="order"/> in the folder <paramref name="parentId"/> (the root when null); returns its info.</summary>
+        Task<IList<UniqueObjectInfoBase>> AddNavigationFolderAsync(NavigationType navigationType, int order, Guid? parentId, CancellationToken cancellationToken = default);
+
+        /// <summary>Adds a content folder at <paramref name="order"/> below the root of the contents; returns its info.</summary>
+        Task<IList<UniqueObjectInfoBase>> AddContentFolderAsync(int order, CancellationToken cancellationToken = default);
+
+        /// <summary>Moves a screen or screen folder right after <paramref name="targetId"/> in the target's folder (first under the root when null), or to <paramref name="order"/> there when it is not -1.</summary>
+        Task MoveScreenNavigationItemAsync(Guid sourceId, Guid? targetId, int order, CancellationToken cancellationToken = default);
     }
 }

@@ -63,6 +63,12 @@ namespace Domain.Core.ScreenDesign
     [DataContract]
     public abstract class ScreenObjectInfoBase : UniqueObjectInfoBase, IIdSupportedObjectInfo
     {
+        /// <summary>The screen folder that holds the screen (<see langword="null"/> for a content, which no screen folder holds).</summary>
+        public ScreenFolderInfo Parent
+        {
+            get => GetParentFolder() as ScreenFolderInfo;
+            set => SetParentFolder(value);
+        }
     }
 
     /// <summary>A screen (or the master screen of a folder).</summary>
@@ -71,13 +77,6 @@ namespace Domain.Core.ScreenDesign
     {
         [DataMember]
         public LayoutType LayoutType { get; set; }
-
-        /// <summary>The screen folder that holds the screen.</summary>
-        public ScreenFolderInfo Parent
-        {
-            get => GetParentFolder() as ScreenFolderInfo;
-            set => SetParentFolder(value);
-        }
     }
 
     /// <summary>A content: a part of a screen that screens show in their content displays.</summary>
@@ -88,7 +87,7 @@ namespace Domain.Core.ScreenDesign
         public LayoutType LayoutType { get; set; }
 
         /// <summary>The content folder that holds the content.</summary>
-        public ContentFolderInfo Parent
+        public new ContentFolderInfo Parent
         {
             get => GetParentFolder() as ContentFolderInfo;
             set => SetParentFolder(value);

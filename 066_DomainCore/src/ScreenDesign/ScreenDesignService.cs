@@ -248,6 +248,92 @@ namespace Domain.Core.ScreenDesign
         public Task<PropertyObject> GetSystemKeypadAsync(ObjectType keypadType, CancellationToken cancellationToken = default) =>
             Task.FromResult(Select<PropertyObject>(o => o.Type == keypadType).FirstOrDefault());
 
+        public IList<ContentInfo> GetAllContentInfo() => BuildInfos().Values.OfType<ContentInfo>().ToList();
+
+        public int GetNavigationObjectIndexByUniqueId(Guid uniqueId)
+        {
+            var infos = BuildInfos();
+            if (!infos.TryGetValue(uniqueId, out var info))
+            {
+                return -1;
+            }
+
+            var parentId = info.GetParentFolder()?.UniqueId;
+            var rootKinds = info is ContentInfo || info is ContentFolderInfo
+                ? new[] { ObjectType.Content, ObjectType.ContentFolder }
+                : new[] { ObjectType.Screen, ObjectType.ScreenFolder };
+            return infos.Values.Where(i => i.GetParentFolder()?.UniqueId == parentId && rootKinds.Contains(i.ObjectType))
+                .OrderBy(i => i.Order).ToList().IndexOf(info);
+        }
+
+        /// <summary>The folder is named after its number ("Folder2", one above the highest of the screen folders); the items at and after its order in the parent move one down.</summary>
+        public async Task<IList<UniqueObjectInfoBase>> AddNavigationFolderAsync(NavigationType navigationType, int order, Guid? parentId, CancellationToken cancellationToken = default)
+        {
+            var masterScreen = new MasterScreen { UniqueId = Guid.NewGuid(), Name = "MasterScreen" };
+            var folder = new ScreenFolder { UniqueId = Guid.NewGuid(), NavigationType = navigationType, Order = order, MasterScreenId = masterScreen.UniqueId };
+            folder.Id = Select<ScreenFolder>(null).Select(f => f.Id).DefaultIfEmpty(0).Max() + 1;
+            folder.Name = "Folder" + folder.Id.ToString(CultureInfo.InvariantCulture);
+            masterScreen.ParentIds.Add(folder.UniqueId);
+            if (parentId.HasValue)
+            {
+                folder.ParentIds.Add(parentId.Value);
+            }
+
+            await AddFolderAsync(folder, new[] { ObjectType.Screen, ObjectType.ScreenFolder }, cancellationToken).ConfigureAwait(false);
+            await AddRangeAsync(new[] { masterScreen }, new AddOperationOptions(), cancellationToken).ConfigureAwait(false);
+            return new List<UniqueObjectInfoBase> { GetNavigationObject(folder.UniqueId) };
+        }
+
+        /// <summary>The folder is named after its number ("Folder2", one above the highest of the content folders); the items at and after its order move one down.</summary>
+        public async Task<IList<UniqueObjectInfoBase>> AddContentFolderAsync(int order, CancellationToken cancellationToken = default)
+        {
+            var folder = new ContentFolder { Order = order };
+            folder.Id = Select<ContentFolder>(null).Select(f => f.Id).DefaultIfEmpty(0).Max() + 1;
+            folder.Name = "Folder" + folder.Id.ToString(CultureInfo.InvariantCulture);
+            await AddFolderAsync(folder, new[] { ObjectType.Content, ObjectType.ContentFolder }, cancellationToken).ConfigureAwait(false);
+            return new List<UniqueObjectInfoBase> { GetNavigationObject(folder.UniqueId) };
+        }
+
+        /// <summary>The items left behind in the source's old folder and those of its new folder are numbered anew from 1.</summary>
+        public Task MoveScreenNavigationItemAsync(Guid sourceId, Guid? targetId, int order, CancellationToken cancellationToken = default)
+        {
+            var source = Select<PropertyObject>(o => o.UniqueId == sourceId).Single();
+            var target = targetId.HasValue ? Select<PropertyObject>(o => o.UniqueId == targetId.Value).FirstOrDefault() : null;
+            var oldParentId = source.ParentIds.FirstOrDefault();
+            var parentId = target?.ParentIds.FirstOrDefault() ?? Guid.Empty;
+            List<PropertyObject> Children(Guid folderId) =>
+                Select<PropertyObject>(o => (o is Screen || o is ScreenFolder) && o.UniqueId != sourceId && o.ParentIds.FirstOrDefault() == folderId)
+                    .OrderBy(GetOrder).ToList();
+            var siblings = Children(parentId);
+            var index = order != -1 ? Math.Min(Math.Max(order - 1, 0), siblings.Count) : target == null ? 0 : siblings.IndexOf(target) + 1;
+            siblings.Insert(index, source);
+            var left = oldParentId == parentId ? new List<PropertyObject>() : Children(oldParentId);
+            return Change(siblings.Concat(left).ToList(), ChangeType.Update, (objects, item) =>
+            {
+                if (item == source)
+                {
+                    item.ParentIds = parentId == Guid.Empty ? new List<Guid>() : new List<Guid> { parentId };
+                }
+
+                SetOrder(item, (item.ParentIds.FirstOrDefault() == parentId ? siblings.IndexOf(item) : left.IndexOf(item)) + 1);
+                return item;
+            }, item => new[] { nameof(Screen.Order), nameof(PropertyObject.ParentIds) });
+        }
+
+        /// <summary>Adds the folder after moving its siblings (of the kinds) at and after its order one down.</summary>
+        private async Task AddFolderAsync(PropertyObject folder, ObjectType[] siblingKinds, CancellationToken cancellationToken)
+        {
+            var order = GetOrder(folder);
+            var following = Select<PropertyObject>(o => siblingKinds.Contains(o.Type) && o.ParentIds.FirstOrDefault() == folder.ParentIds.FirstOrDefault())
+                .Where(o => GetOrder(o) >= order).ToList();
+            await Change(following, ChangeType.Update, (objects, sibling) =>
+            {
+                SetOrder(sibling, GetOrder(sibling) + 1);
+                return sibling;
+            }, sibling => new[] { nameof(Screen.Order) }).ConfigureAwait(false);
+            await AddRangeAsync(new[] { folder }, new AddOperationOptions(), cancellationToken).ConfigureAwait(false);
+        }
+
         /// <summary>The objects of kind <paramref name="objectType"/> with the ids, in the project or on its screens and contents.</summary>
         private IEnumerable<PropertyObject> FindObjects(ISet<Guid> uniqueIds, ObjectType objectType) =>
             Select<PropertyObject>(null).SelectMany(o => o.EnumerateSelfAndAllChildren())
@@ -274,6 +360,12 @@ namespace Domain.Core.ScreenDesign
                     break;
                 case Content content:
                     content.Order = order;
+                    break;
+                case ScreenFolder folder:
+                    folder.Order = order;
+                    break;
+                case ContentFolder folder:
+                    folder.Order = order;
                     break;
             }
         }

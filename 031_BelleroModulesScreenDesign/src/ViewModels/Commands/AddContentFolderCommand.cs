@@ -7,6 +7,7 @@ using Bellero.Core.Events;
 using Bellero.Core.Localization;
 using Bellero.Core.UndoRedo;
 using Bellero.Modules.ScreenDesign.Helpers;
+using Bellero.Modules.ScreenDesign.Views;
 using Domain.Core;
 using Domain.Core.Common;
 using Domain.Core.ScreenDesign;
@@ -75,10 +76,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             {
                 var itemsToAdd = new MultiValueDictionary<Guid, UniqueObjectInfoBase>();
 
-                var screenObjectsInfo = ScreenObjectInfoLoader.LoadItemsFromMetaData(BackupFolderPath, NavigationRootFolderType.NotPlacedContent);
+                var screenObjectsInfo = ScreenObjectInfoLoader.LoadItemsFromMetaData(BackupFolderPath, NavigationRootFolderType.Contents);
                 // Guid.Empty places the folder at root level.
                 itemsToAdd.Add(Guid.Empty, screenObjectsInfo[_objectId]);
-                await _service.RestoreDataFromBackUpAsync(itemsToAdd, NavigationRootFolderType.NotPlacedContent, BackupFolderPath, cancellationToken).ConfigureAwait(true);
+                await _service.RestoreDataFromBackUpAsync(itemsToAdd, NavigationRootFolderType.Contents, BackupFolderPath, cancellationToken).ConfigureAwait(true);
             }
 
             return true;

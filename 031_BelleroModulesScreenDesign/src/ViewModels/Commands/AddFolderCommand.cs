@@ -7,6 +7,7 @@ using Bellero.Core.Events;
 using Bellero.Core.Localization;
 using Bellero.Core.UndoRedo;
 using Bellero.Modules.ScreenDesign.Helpers;
+using Bellero.Modules.ScreenDesign.Views;
 using Domain.Core;
 using Domain.Core.Common;
 using Domain.Core.ScreenDesign;
@@ -32,7 +33,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
 
         public override string CommandDescription => GetDefaultDescription();
 
-        protected override ObjectType ObjectType => ObjectType.NavigationFolder;
+        protected override ObjectType ObjectType => ObjectType.ScreenFolder;
 
         protected override string ModuleDescriptionSingular
             => LocalizationTextProvider.Default.GetLocalizedText("Bellero.ScreenDesign.Localization", "FOLDER_NAME");
@@ -86,7 +87,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
                 var result = (await _service.AddNavigationFolderAsync(_navigationType, _order, _parentId, cancellationToken).ConfigureAwait(true)).ToList();
                 // The service can return more than the folder, so the folder is picked by type;
                 // First throws if none comes back.
-                var added = result.First(x => x.ObjectType == ObjectType.NavigationFolder);
+                var added = result.First(x => x.ObjectType == ObjectType.ScreenFolder);
                 _objectId = added.UniqueId;
                 _name = added.Name;
                 ScreenExplorerCommandHelper.SetScreenToOpenInPreview(result);
@@ -95,12 +96,12 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             {
                 var itemsToAdd = new MultiValueDictionary<Guid, UniqueObjectInfoBase>();
 
-                var screenObjectsInfo = ScreenObjectInfoLoader.LoadItemsFromMetaData(BackupFolderPath, NavigationRootFolderType.MainContent);
+                var screenObjectsInfo = ScreenObjectInfoLoader.LoadItemsFromMetaData(BackupFolderPath, NavigationRootFolderType.Screens);
                 // A missing parent is stored under Guid.Empty, meaning the folder goes back at
                 // root level.
                 itemsToAdd.Add(_parentId ?? Guid.Empty, screenObjectsInfo[_objectId]);
                 ScreenExplorerCommandHelper.SetScreenToOpenInPreview(screenObjectsInfo.Values);
-                await _service.RestoreDataFromBackUpAsync(itemsToAdd, NavigationRootFolderType.MainContent, BackupFolderPath, cancellationToken).ConfigureAwait(true);
+                await _service.RestoreDataFromBackUpAsync(itemsToAdd, NavigationRootFolderType.Screens, BackupFolderPath, cancellationToken).ConfigureAwait(true);
             }
 
             // Runs on both the create and the restore path. On the first redo _oldParentInitialId

@@ -10,6 +10,7 @@ using Bellero.Core.Events;
 using Bellero.Core.Localization;
 using Bellero.Core.UndoRedo;
 using Bellero.Modules.ScreenDesign.Helpers;
+using Bellero.Modules.ScreenDesign.Views;
 using Domain.Core;
 using Domain.Core.Common;
 using Domain.Core.ScreenDesign;

@@ -11,6 +11,7 @@ using Bellero.Core.Events;
 using Bellero.Core.Localization;
 using Bellero.Core.UndoRedo;
 using Bellero.Modules.ScreenDesign.Helpers;
+using Bellero.Modules.ScreenDesign.Views;
 using Bellero.ScreenDesign.Localization;
 using Domain.Core;
 using Domain.Core.Common;
@@ -99,7 +100,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             ScreenExplorerCommandHelper.SetScreenToOpenInPreview(screenObjectsInfo?.Values);
 
             // Only main content keeps parent numbering, so other roots finish here.
-            if (_rootFolderType != NavigationRootFolderType.MainContent)
+            if (_rootFolderType != NavigationRootFolderType.Screens)
             {
                 return true;
             }
@@ -135,7 +136,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             // All children from all parents are removed in one call.
             await _service.RemoveNavigationItemsAsync(_itemsToDeleteWithParentId.Values.SelectMany(x => x).ToList(), cancellationToken).ConfigureAwait(true);
 
-            if (_rootFolderType == NavigationRootFolderType.MainContent)
+            if (_rootFolderType == NavigationRootFolderType.Screens)
             {
                 foreach (var folderId in _itemsToDeleteWithParentId.Keys)
                 {

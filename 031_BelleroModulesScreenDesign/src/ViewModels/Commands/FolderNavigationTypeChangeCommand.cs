@@ -8,6 +8,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
     using Bellero.Core;
     using Bellero.Core.UndoRedo;
     using Bellero.Modules.ScreenDesign.Helpers;
+    using Bellero.Modules.ScreenDesign.Views;
     using Bellero.Shared.Extensions;
     using Domain.Core.Common;
     using Domain.Core.PropertySystem;

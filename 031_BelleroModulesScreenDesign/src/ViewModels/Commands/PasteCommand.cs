@@ -14,6 +14,7 @@ using Bellero.Core.Events;
 using Bellero.Core.Localization;
 using Bellero.Core.UndoRedo;
 using Bellero.Modules.ScreenDesign.Helpers;
+using Bellero.Modules.ScreenDesign.Views;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.Commands;
 

@@ -113,7 +113,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
 			foreach (var folderInitialIdInfo in _folderInitialIdsInfo)
 			{
 				var ps = ScreenExplorerCommandHelper.CreateInitialIdPatches(folderInitialIdInfo.FolderId, isUndo ? folderInitialIdInfo.OldInitialId : folderInitialIdInfo.NewInitialId, MoveCommandArgs.PatchFactory);
-				await MoveCommandArgs.Service.ApplyPatchesAsync(ps, ObjectType.NavigationFolder, cancellationToken: cancellationToken).ConfigureAwait(true);
+				await MoveCommandArgs.Service.ApplyPatchesAsync(ps, ObjectType.ScreenFolder, cancellationToken: cancellationToken).ConfigureAwait(true);
 			}
 		}
 
