@@ -39,6 +39,18 @@ namespace Domain.Core.ScreenDesign
 
         /// <summary>The clockwise rotation in whole degrees (0 to 359).</summary>
         public int Angle { get; set; }
+
+        /// <summary>Whether the system placed the object (the navigation's switches of a master screen): its name is not the user's to edit.</summary>
+        public bool IsSystem { get; set; }
+
+        /// <summary>Whether the editor shows the object (the layer browser hides and shows it).</summary>
+        public bool IsVisible { get; set; } = true;
+
+        /// <summary>Whether the user can move the object on its screen.</summary>
+        public bool IsMovable { get; set; } = true;
+
+        /// <summary>Whether the user can put other objects into the object.</summary>
+        public bool CanUserAddChildren { get; set; } = true;
     }
 
     /// <summary>The alarm summary object: it lists the alarms of the groups it is bound to.</summary>

@@ -24,6 +24,9 @@ namespace BRASANO.Core.GraphicObjects
 
         public ElementCollection Children { get; }
 
+        /// <summary>Whether the user can put other objects into the container (its model says so).</summary>
+        public bool CanUserAddChildren => Model.CanUserAddChildren;
+
         /// <summary>Whether the model is a group of objects (the user made it and can undo it).</summary>
         public virtual bool IsGroupObject => false;
 

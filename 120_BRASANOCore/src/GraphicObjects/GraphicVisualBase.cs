@@ -117,5 +117,13 @@ namespace BRASANO.Core.GraphicObjects
         public int X => Left ?? 0;
 
         public int Y => Top ?? 0;
+
+        public bool IsSystem => Model.IsSystem;
+
+        /// <summary>Whether the user can move the visual (its model says so).</summary>
+        public bool IsMovable => Model.IsMovable;
+
+        /// <summary>Draws the visual anew (after a colour of the theme changed).</summary>
+        public void Invalidate() => InvalidateVisual();
     }
 }

@@ -50,5 +50,8 @@ namespace BelleRo.ScreenDesigner.Core.Contracts
 
         /// <summary>The top edge in the parent as a number (<see cref="Top"/>, 0 while it is not set).</summary>
         int Y { get; }
+
+        /// <summary>Whether the system placed the element (the navigation's switches of a master screen).</summary>
+        bool IsSystem { get; }
     }
 }

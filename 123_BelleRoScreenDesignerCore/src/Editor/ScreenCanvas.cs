@@ -170,5 +170,18 @@ namespace BelleRo.ScreenDesigner.Core.Editor
 
             _commandStates[commandName] = state;
         }
+
+        /// <summary>Draws the canvas anew (after a colour of the project changed), with <paramref name="includeElements"/> each element's visual too.</summary>
+        public void Invalidate(bool includeElements)
+        {
+            InvalidateVisual();
+            if (includeElements)
+            {
+                foreach (var element in ElementLookup.Enumerate())
+                {
+                    (element.ToVisual() as UIElement)?.InvalidateVisual();
+                }
+            }
+        }
     }
 }
