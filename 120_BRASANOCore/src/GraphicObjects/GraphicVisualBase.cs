@@ -123,6 +123,27 @@ namespace BRASANO.Core.GraphicObjects
         /// <summary>Whether the user can move the visual (its model says so).</summary>
         public bool IsMovable => Model.IsMovable;
 
+        /// <summary>The model's property by its dotted name (null when it has none); "ActualWidth" and "ActualHeight" set the size the visual takes while its model leaves it open.</summary>
+        public object this[string propertyName]
+        {
+            get => Model.GetProperty(propertyName);
+            set
+            {
+                switch (propertyName)
+                {
+                    case nameof(ActualWidth):
+                        Width = Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
+                        break;
+                    case nameof(ActualHeight):
+                        Height = Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture);
+                        break;
+                    default:
+                        Model.SetValue(propertyName, value);
+                        break;
+                }
+            }
+        }
+
         /// <summary>Draws the visual anew (after a colour of the theme changed).</summary>
         public void Invalidate() => InvalidateVisual();
     }

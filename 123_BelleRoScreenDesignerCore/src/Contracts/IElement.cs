@@ -53,5 +53,8 @@ namespace BelleRo.ScreenDesigner.Core.Contracts
 
         /// <summary>Whether the system placed the element (the navigation's switches of a master screen).</summary>
         bool IsSystem { get; }
+
+        /// <summary>The element's property by its (dotted) name; setting "ActualWidth" or "ActualHeight" gives the element the size it takes while its own is not set.</summary>
+        object this[string propertyName] { get; set; }
     }
 }
