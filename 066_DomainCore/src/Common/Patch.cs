@@ -171,12 +171,62 @@ namespace Domain.Core.Common
             var owner = target;
             for (var i = 0; i < names.Length - 1; i++)
             {
-                owner = ClrPropertyAccessor.CreateAccessor(owner.GetType()).GetValue(owner, names[i], true)
+                owner = Step(owner, names[i])
                     ?? throw new InvalidOperationException($"'{names[i]}' of '{propertyFullName}' is null.");
+            }
+
+            if (value is Domain.Core.PropertySystem.UnsetValue)
+            {
+                value = GetDefaultValue(target, propertyFullName);
+            }
+
+            if (owner is System.Collections.IList list && int.TryParse(names[names.Length - 1], out var index))
+            {
+                list[index] = value;
+                return;
             }
 
             ClrPropertyAccessor.CreateAccessor(owner.GetType()).SetValue(owner, names[names.Length - 1], value, true);
         }
+
+        /// <summary>
+        /// The value the property <paramref name="propertyFullName"/> holds on a new object of <paramref name="target"/>'s kind,
+        /// else (a list element the new object lacks) on a new object of the property's owner's kind, else its type's default.
+        /// </summary>
+        public static object GetDefaultValue(object target, string propertyFullName)
+        {
+            var names = Split(propertyFullName);
+            var owner = target;
+            object newOwner = New(target.GetType());
+            for (var i = 0; i < names.Length - 1; i++)
+            {
+                owner = owner == null ? null : Step(owner, names[i]);
+                newOwner = newOwner == null ? null : Step(newOwner, names[i]);
+            }
+
+            newOwner = newOwner ?? (owner == null ? null : New(owner.GetType()));
+            var name = names[names.Length - 1];
+            if (newOwner is System.Collections.IList newList && int.TryParse(name, out var index))
+            {
+                return index < newList.Count ? newList[index] : null;
+            }
+
+            if (newOwner != null)
+            {
+                return ClrPropertyAccessor.CreateAccessor(newOwner.GetType()).GetValue(newOwner, name, true);
+            }
+
+            var type = owner?.GetType().GetProperty(name)?.PropertyType;
+            return type != null && type.IsValueType ? Activator.CreateInstance(type) : null;
+        }
+
+        private static object New(Type type) => type.GetConstructor(Type.EmptyTypes) == null ? null : Activator.CreateInstance(type);
+
+        /// <summary>The member <paramref name="name"/> of <paramref name="owner"/>; the element at that index of a list.</summary>
+        private static object Step(object owner, string name) =>
+            owner is System.Collections.IList list && int.TryParse(name, out var index)
+                ? (index < list.Count ? list[index] : null)
+                : ClrPropertyAccessor.CreateAccessor(owner.GetType()).GetValue(owner, name, true);
 
         /// <summary>The value of the property <paramref name="propertyFullName"/> of <paramref name="target"/>.</summary>
         public static object GetValue(object target, string propertyFullName)
@@ -184,7 +234,7 @@ namespace Domain.Core.Common
             var owner = target;
             foreach (var name in Split(propertyFullName))
             {
-                owner = owner == null ? null : ClrPropertyAccessor.CreateAccessor(owner.GetType()).GetValue(owner, name, true);
+                owner = owner == null ? null : Step(owner, name);
             }
 
             return owner;

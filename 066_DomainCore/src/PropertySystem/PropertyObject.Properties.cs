@@ -24,7 +24,7 @@ namespace Domain.Core.PropertySystem
                 var value = clrProperty.GetValue(owner);
                 if (!IsMadeOfMembers(value))
                 {
-                    yield return new SingleValueProperty(clrProperty.Name, clrProperty.PropertyType.Name, () => GetValue(fullName)) { FullName = fullName, Parent = parent };
+                    yield return NewSingleValueProperty(clrProperty.Name, clrProperty.PropertyType.Name, fullName, parent);
                     continue;
                 }
 
@@ -64,6 +64,12 @@ namespace Domain.Core.PropertySystem
             public IProperty Parent { get; }
 
             public object GetValue(string name) => _propertyObject.GetValue(PropertyExtensions.CombinePropertyNames(FullName, name));
+
+            public int Count => EnumerateMembers().Count(member => member.Parent == this);
+
+            /// <summary>The member properties, as <see cref="EnumerateAllProperties()"/> gives those of the object.</summary>
+            public IEnumerable<IProperty> EnumerateMembers() =>
+                _propertyObject.GetValue(FullName) is object value ? _propertyObject.EnumerateProperties(value, FullName, this) : Enumerable.Empty<IProperty>();
         }
     }
 }

@@ -13,6 +13,12 @@ namespace Domain.Core.PropertySystem
             object owner = this;
             foreach (var name in fullName.Split('.'))
             {
+                if (owner is System.Collections.IList list && int.TryParse(name, out var index))
+                {
+                    owner = index < list.Count ? list[index] : null;
+                    continue;
+                }
+
                 if (owner == null || owner.GetType().GetProperty(name) == null)
                 {
                     return null;
@@ -29,17 +35,33 @@ namespace Domain.Core.PropertySystem
 
         public T GetValueOrDefault<T>(string fullName, T defaultValue = default) => TryGetValue<T>(fullName, out var value) ? value : defaultValue;
 
-        /// <summary>The property <paramref name="fullName"/> of the object; null when the object has no such property.</summary>
+        /// <summary>
+        /// The property <paramref name="fullName"/> of the object (a list as an <see cref="IListProperty"/>, an object of
+        /// member properties as an <see cref="IStructProperty"/>); null when the object has no such property.
+        /// </summary>
         public virtual IProperty GetProperty(string fullName)
         {
             var separator = fullName.LastIndexOf('.');
             var owner = separator < 0 ? this : GetValue(fullName.Substring(0, separator));
-            var property = owner?.GetType().GetProperty(fullName.Substring(separator + 1));
-            return property == null ? null : new SingleValueProperty(property.Name, property.PropertyType.Name, () => GetValue(fullName))
+            var name = fullName.Substring(separator + 1);
+            var type = owner is System.Collections.IList list && int.TryParse(name, out var index)
+                ? (index < list.Count ? list[index]?.GetType() : null)
+                : owner?.GetType().GetProperty(name)?.PropertyType;
+            if (type == null)
             {
-                FullName = fullName,
-                Parent = separator < 0 ? null : GetProperty(fullName.Substring(0, separator))
-            };
+                return null;
+            }
+
+            var parent = separator < 0 ? null : GetProperty(fullName.Substring(0, separator));
+            var value = GetValue(fullName);
+            if (value is System.Collections.IList && !(value is string))
+            {
+                return new ListValuesProperty(name, type.Name, fullName, parent, this);
+            }
+
+            return IsMadeOfMembers(value)
+                ? new MemberValuesProperty(name, type.Name, fullName, parent, this)
+                : NewSingleValueProperty(name, type.Name, fullName, parent);
         }
 
         /// <summary>The bound properties of the object and of its children: each property's name with its binding.</summary>
@@ -65,7 +87,7 @@ namespace Domain.Core.PropertySystem
     }
 
     /// <summary>A property of one value, read when it is asked for.</summary>
-    public sealed class SingleValueProperty : ISingleValueProperty
+    public sealed class SingleValueProperty : ISingleValueProperty, IDefaultValueSource
     {
         private readonly System.Func<object> _getValue;
 
@@ -85,6 +107,13 @@ namespace Domain.Core.PropertySystem
         public string FullName { get; internal set; }
 
         public IProperty Parent { get; internal set; }
+
+        /// <summary>Reads the value the property holds on a new object of its kind; null when that is not known.</summary>
+        internal System.Func<object> GetDefaultValue { get; set; }
+
+        object IDefaultValueSource.GetDefaultValue() => GetDefaultValue != null ? GetDefaultValue() : throw new System.NotSupportedException($"The default of '{FullName}' is not known.");
+
+        bool IDefaultValueSource.HasDefaultValue => GetDefaultValue != null;
     }
 
     /// <summary>A property made of named member properties (one frame of an equipment's frames, for instance).</summary>
@@ -92,6 +121,9 @@ namespace Domain.Core.PropertySystem
     {
         /// <summary>The value of the member <paramref name="name"/>; null when there is none.</summary>
         object GetValue(string name);
+
+        /// <summary>The number of members of the property.</summary>
+        int Count { get; }
     }
 
     /// <summary>A property holding a list of properties (an equipment's frames, for instance).</summary>

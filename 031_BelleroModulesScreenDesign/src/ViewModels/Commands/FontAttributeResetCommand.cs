@@ -48,7 +48,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
 			TakeBackup(elements);
 
 			ICollection<IPatch<PropertyObject>> patches = CreateDefaultValuePatches(elements, editorContext);
-			await editorContext.ScreenService.ApplyPatchesAsync(patches).ConfigureAwait(true);
+			await editorContext.ScreenService.ApplyPatchesAsync(patches.ToList()).ConfigureAwait(true);
 
 			return true;
 		}

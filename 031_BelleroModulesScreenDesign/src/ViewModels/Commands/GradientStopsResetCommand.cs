@@ -46,7 +46,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
 			TakeBackup(elements);
 
 			ICollection<IPatch<PropertyObject>> patches = CreateDefaultValuePatches(elements, editorContext);
-			await editorContext.ScreenService.ApplyPatchesAsync(patches).ConfigureAwait(true);
+			await editorContext.ScreenService.ApplyPatchesAsync(patches.ToList()).ConfigureAwait(true);
 
 			return true;
 		}
