@@ -1,5 +1,11 @@
+using System;
 using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using Bellero.Core.ApplicationServices;
+using Bellero.UI.Shared.Common;
 using Domain.Core.BindingSystem;
+using Domain.Core.Common;
 using Domain.Core.PropertySystem;
 using Domain.Core.VariableManagement;
 
@@ -54,6 +60,47 @@ namespace Bellero.Core.Duplicate
         {
             return binding != null && !string.IsNullOrEmpty(binding.BindingText) &&
                    (binding.BindingType == BindingType.Variable || binding.BindingType == BindingType.LocalVariable || binding.BindingType == BindingType.Recipe);
+        }
+
+        /// <summary>
+        /// How many variables (arrays left out, as the variables' wizard counts them) the project and how many local variables the
+        /// screen <paramref name="screenUniqueId"/> may still take before their application limits.
+        /// </summary>
+        public static async Task<DuplicateLimits> GetDuplicateLimits(IServiceClientFactory serviceClientFactory, StoreInfo store, Guid screenUniqueId, CancellationToken cancellationToken = default)
+        {
+            var applicationLimits = serviceClientFactory.GetInstance<IApplicationLimits>();
+            var variables = await serviceClientFactory.GetInstance<IVariableService>(store)
+                .GetCountAsync<Variable>(v => !v.IsArray, GetCountOptions.Optimized(), cancellationToken).ConfigureAwait(true);
+            var localVariables = await serviceClientFactory.GetInstance<ILocalVariableService>(store, screenUniqueId)
+                .GetCountAsync<LocalVariable>(v => !v.IsArray, GetCountOptions.Optimized(), cancellationToken).ConfigureAwait(true);
+            return new DuplicateLimits
+            {
+                Variables = applicationLimits.GetVariableMaxLimit() - variables,
+                LocalVariables = applicationLimits.GetLocalVariablesPerScreenLimit() - localVariables,
+            };
+        }
+
+        /// <summary>
+        /// Whether the copies fit in what <paramref name="limits"/> leaves; when they do not, the user is told the limit they
+        /// would pass (the variables' first) and nothing may be added.
+        /// </summary>
+        public static bool ValidateLimits(IUIServiceProvider uiServiceProvider, DuplicateLimits limits, ICollection<LocalVariable> localVariables, ICollection<Variable> variables)
+        {
+            var applicationLimits = uiServiceProvider.GetDomainService<IApplicationLimits>();
+            var messageDialogService = uiServiceProvider.Resolve<IApplicationService>().MessageDialogService;
+            if (variables.Count > limits.Variables)
+            {
+                ApplicationLimitMessageHelper.ShowApplicationLimitMessageDialog(messageDialogService, "APPLICATION_LIMIT_VARIABLE", applicationLimits.GetVariableMaxLimit(), "Bellero.Project.Localization");
+                return false;
+            }
+
+            if (localVariables.Count > limits.LocalVariables)
+            {
+                ApplicationLimitMessageHelper.ShowApplicationLimitMessageDialog(messageDialogService, "MSG_LOCAL_VAR_LIMIT_EXCEEDED_MESSAGE", applicationLimits.GetLocalVariablesPerScreenLimit(), "Bellero.Main.Localization");
+                return false;
+            }
+
+            return true;
         }
     }
 }

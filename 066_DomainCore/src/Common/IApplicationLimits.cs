@@ -36,6 +36,9 @@ namespace Domain.Core.Common
 
         /// <summary>Whether the target's external variables behave as the user set them in the project's limits.</summary>
         public bool ExternalVariableBehavior { get; set; }
+
+        /// <summary>The most local variables one screen may hold.</summary>
+        public int LocalVariablesPerScreen { get; set; }
     }
 
     public static class ApplicationLimitsExtensions
@@ -43,5 +46,9 @@ namespace Domain.Core.Common
         /// <summary>The most variables the project may hold: the user's limit where one is set, else the target's.</summary>
         public static int GetVariableMaxLimit(this IApplicationLimits applicationLimits) =>
             (applicationLimits.UserDefinedLimits ?? applicationLimits.DefaultLimits).Variables;
+
+        /// <summary>The most local variables one screen may hold: the user's limit where one is set, else the target's.</summary>
+        public static int GetLocalVariablesPerScreenLimit(this IApplicationLimits applicationLimits) =>
+            (applicationLimits.UserDefinedLimits ?? applicationLimits.DefaultLimits).LocalVariablesPerScreen;
     }
 }
