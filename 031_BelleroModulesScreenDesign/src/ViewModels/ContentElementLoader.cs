@@ -237,7 +237,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         private void OnChildrenChange(ObjectModifiedEventArgs e)
         {
             // A folder change matters only when the screen it concerns is itself screen content.
-            var screenId = e.ChangeInfo.ScreenUniqueId;
+            var screenId = e.ScreenUniqueId;
             if (screenId == null)
             {
                 return;
