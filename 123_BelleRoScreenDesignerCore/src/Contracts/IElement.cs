@@ -50,5 +50,11 @@ namespace BelleRo.ScreenDesigner.Core.Contracts
 
         /// <summary>The top edge in the parent as a number (<see cref="Top"/>, 0 while it is not set).</summary>
         int Y { get; }
+
+        /// <summary>Whether the system placed the element (the navigation's switches of a master screen).</summary>
+        bool IsSystem { get; }
+
+        /// <summary>The element's property by its (dotted) name; setting "ActualWidth" or "ActualHeight" gives the element the size it takes while its own is not set.</summary>
+        object this[string propertyName] { get; set; }
     }
 }
