@@ -151,7 +151,7 @@ namespace Bellero.DomainLayer.Services.PackageService
 
 		private byte[] DerivePassword(SecureString password, byte[] salt, int keySize, int spinCount)
 		{
-			using (Rfc2898DeriveBytes derive = new Rfc2898DeriveBytes(password.ToEnumerable().ToArray(), salt, spinCount))
+			using (Rfc2898DeriveBytes derive = new Rfc2898DeriveBytes(SecureStringHelper.ToEnumerable(password).ToArray(), salt, spinCount))
 			{
 				return derive.GetBytes(keySize);
 			}

@@ -144,7 +144,7 @@ namespace Bellero.DomainLayer.Services.PackageService
 			ZipCleanup();
 			if (ProjectSettings.Enable)
 			{
-				if (ProjectSettings.Password.IsNullOrEmpty())
+				if (SecureStringHelper.IsNullOrEmpty(ProjectSettings.Password))
 				{
 					throw new InvalidOperationException("User password is null or empty");
 				}
