@@ -28,11 +28,11 @@ namespace Bellero.LanreLix.Classes.V24
         public V24Project(IServiceLocator serviceLocator, string sourcePath)
         {
             _serviceLocator = serviceLocator;
-            // Any AppName other than "blue" (compared case-insensitively) selects Gold. A missing
+            // Any AppName other than "blue" (compared case-insensitively) selects Zallanex. A missing
             // AppName setting makes ToLowerInvariant throw a NullReferenceException.
             Brand brand = ConfigurationManager.AppSettings["AppName"].ToLowerInvariant() == "blue"
-                ? Brand.Blue
-                : Brand.Gold;
+                ? Brand.Peltetro
+                : Brand.Zallanex;
 
             ProjectLocationService = new ProjectLocationService(Path.GetFileName(sourcePath), Path.GetDirectoryName(sourcePath), brand);
             _serviceLocator.RegisterInstance(ProjectLocationService);
