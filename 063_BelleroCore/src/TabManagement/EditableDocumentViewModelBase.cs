@@ -121,6 +121,9 @@ namespace Bellero.Core.TabManagement
         protected virtual void OnDeactivate(bool close)
         {
         }
+
+        /// <summary>Whether the document has initialized (became the active tab once).</summary>
+        protected bool IsInitialized => _isInitialized;
     }
 
     /// <summary>The cancellable edits and the property hooks of any editor: the documents' own, else the plain edits.</summary>

@@ -38,6 +38,9 @@ namespace Domain.Core.Common
 
         /// <summary>Receives the progress of the add; null for none.</summary>
         public ProgressReporter ProgressReporter { get; set; }
+
+        /// <summary>Only the given objects are announced, not the objects below them (which were there already).</summary>
+        public bool IgnoreChildren { get; set; }
     }
 
     /// <summary>How a service updates objects; null for the defaults.</summary>

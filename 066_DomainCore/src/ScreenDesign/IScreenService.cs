@@ -59,5 +59,15 @@ namespace Domain.Core.ScreenDesign
     {
         /// <summary>The folder that holds the resource files of the backup.</summary>
         public string ResourceBackupPath { get; set; }
+
+        /// <summary>The file resources of the backed-up objects, by object id; null when the backup holds none.</summary>
+        public Dictionary<Guid, List<PropertyFileNameMap>> ResourcesBackup { get; private set; }
+
+        /// <summary>A restored property that held a file resource takes its file from the backup's "Resources" folder.</summary>
+        public PropertyObjectRestoreOptions WithResourcesBackup(Dictionary<Guid, List<PropertyFileNameMap>> resourcesBackup)
+        {
+            ResourcesBackup = resourcesBackup;
+            return this;
+        }
     }
 }

@@ -62,6 +62,15 @@ namespace Domain.Core.ScreenDesign
                     target.SetValue(name, backups[target.UniqueId].GetValue(name));
                 }
 
+                if (options?.ResourcesBackup != null && options.ResourcesBackup.TryGetValue(target.UniqueId, out var fileNameMaps))
+                {
+                    foreach (var map in fileNameMaps.Where(m => propertyFullNames.Contains(m.PropertyFullName)))
+                    {
+                        var path = System.IO.Path.Combine(options.ResourceBackupPath ?? string.Empty, "Resources", map.FileName);
+                        target.SetValue(map.PropertyFullName, new ResourceFileNameMap(path, (target.GetValue(map.PropertyFullName) as ResourceValue)?.DisplayValue));
+                    }
+                }
+
                 return target;
             }, target => propertyFullNames);
         }
@@ -73,7 +82,7 @@ namespace Domain.Core.ScreenDesign
 
         /// <summary>The editor has placed the models in the screen's tree.</summary>
         public Task<ChangeInfoCollection> NotifyAddRangeAsync(IList<PropertyObject> models, AddOperationOptions options, CancellationToken cancellationToken = default) =>
-            Change(models, ChangeType.Add, (all, model) => model);
+            Change(options?.IgnoreChildren == true ? models : models.SelectMany(m => m.EnumerateSelfAndAllChildren()), ChangeType.Add, (all, model) => model);
 
         /// <summary>The editor has taken the models out of the screen's tree.</summary>
         public Task<ChangeInfoCollection> NotifyDeleteRangeAsync(ICollection<PropertyObject> models, CancellationToken cancellationToken = default) =>
