@@ -39,6 +39,18 @@ namespace Domain.Core.PropertySystem
 
         /// <summary>The key of the editor that shows the property; empty for the editor of its type.</summary>
         public string PresentationType { get; set; }
+
+        /// <summary>The dotted name of the property from its object ("Range.Min").</summary>
+        public string PropertyFullName => Parent == null ? PropertyName : Parent.PropertyFullName.AppendPropertyName(PropertyName);
+
+        /// <summary>Whether the property is shown on each object of the kind (a block in the block editor).</summary>
+        public bool ShowAtInstance { get; set; }
+
+        /// <summary>The validations of the property's value.</summary>
+        public IList<ValidationInfo> ValidationInfo { get; set; } = new List<ValidationInfo>();
+
+        /// <summary>The kinds of binding the property can take.</summary>
+        public Domain.Core.BindingSystem.BindingTypeCollection SupportedBindingSources { get; set; } = new Domain.Core.BindingSystem.BindingTypeCollection();
     }
 
     /// <summary>The property definitions of the kinds of objects of a store.</summary>

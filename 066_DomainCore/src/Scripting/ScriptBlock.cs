@@ -80,6 +80,12 @@ namespace Domain.Core.Scripting
 
         /// <summary>The key of the template that draws blocks of this kind; empty for the template of its kind.</summary>
         public string PresentationType { get; set; }
+
+        /// <summary>The definitions of the block's properties, by full name.</summary>
+        public Dictionary<string, PropertyDefinition> Properties { get; set; } = new Dictionary<string, PropertyDefinition>();
+
+        /// <summary>How the block editor shows the block's properties, by property full name; a property without entry is shown plainly.</summary>
+        public Dictionary<string, ScriptPropertyMetadata> PropertyMetadata { get; set; } = new Dictionary<string, ScriptPropertyMetadata>();
     }
 
     /// <summary>How the block editor shows one property of a block.</summary>

@@ -183,7 +183,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
 
             // For collection properties, the name is matched against any nested property's full
             // name; only the first matching editor is refreshed.
-            PropertyEditors.FirstOrDefault(p => p.Property is not IPropertyCollection propertyCollection
+            PropertyEditors.FirstOrDefault(p => p.Property is not IStructProperty propertyCollection
                 ? p.Property.Name == propertyName
                 : propertyCollection.EnumerateAllProperties().Any(s => s.FullName == propertyName))?.Refresh();
 

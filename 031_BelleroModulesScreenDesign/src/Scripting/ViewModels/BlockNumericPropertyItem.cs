@@ -62,12 +62,12 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
 
             if (rangeValidation != null)
             {
-                if (rangeValidation.Parameters.TryGetValue("Min", out var min) && min?.Type == ValueInfoType.Static)
+                if (rangeValidation.Parameters.TryGetValue("Min", out var min) && min?.Type == ValueInfoType.Constant)
                 {
                     minValue = min.Value;
                 }
 
-                if (rangeValidation.Parameters.TryGetValue("Max", out var max) && max?.Type == ValueInfoType.Static)
+                if (rangeValidation.Parameters.TryGetValue("Max", out var max) && max?.Type == ValueInfoType.Constant)
                 {
                     maxValue = max.Value;
                 }
