@@ -36,7 +36,7 @@ namespace Domain.Core.ScreenDesign
         Task SaveAsync(ScreenSaveOptions options, CancellationToken cancellationToken = default);
 
         /// <summary>Tells the screen's listeners that the models were placed in the screen.</summary>
-        Task<ChangeInfoCollection> NotifyAddRangeAsync(IList<PropertyObject> models, AddOperationOptions options, CancellationToken cancellationToken = default);
+        Task<ChangeInfoCollection> NotifyAddRangeAsync(IList<PropertyObject> models, AddOperationOptions options = null, CancellationToken cancellationToken = default);
 
         /// <summary>Tells the screen's listeners that the models were taken out of the screen.</summary>
         Task<ChangeInfoCollection> NotifyDeleteRangeAsync(ICollection<PropertyObject> models, CancellationToken cancellationToken = default);

@@ -81,7 +81,7 @@ namespace Domain.Core.ScreenDesign
         public Task NotifyChangesAsync() => Change(new[] { GetScreen() }, ChangeType.Update, (all, screen) => screen);
 
         /// <summary>The editor has placed the models in the screen's tree.</summary>
-        public Task<ChangeInfoCollection> NotifyAddRangeAsync(IList<PropertyObject> models, AddOperationOptions options, CancellationToken cancellationToken = default) =>
+        public Task<ChangeInfoCollection> NotifyAddRangeAsync(IList<PropertyObject> models, AddOperationOptions options = null, CancellationToken cancellationToken = default) =>
             Change(options?.IgnoreChildren == true ? models : models.SelectMany(m => m.EnumerateSelfAndAllChildren()), ChangeType.Add, (all, model) => model);
 
         /// <summary>The editor has taken the models out of the screen's tree.</summary>

@@ -136,7 +136,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             MultiValueDictionary<Guid, PropertyObject> objectsWithMasterScreenIdCollection,
             CancellationToken cancellationToken)
         {
-            foreach (KeyValuePair<Guid, ICollection<PropertyObject>> objectsWithMasterScreenId in objectsWithMasterScreenIdCollection)
+            foreach (KeyValuePair<Guid, IReadOnlyCollection<PropertyObject>> objectsWithMasterScreenId in objectsWithMasterScreenIdCollection)
             {
                 // The cast requires every key to be a master screen id.
                 ICollection<PropertyObject> existingSwitches = ScreenExplorerCommandHelper.

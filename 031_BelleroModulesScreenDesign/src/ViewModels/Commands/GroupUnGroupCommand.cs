@@ -128,7 +128,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
                 var service = await UndoHelper.GetScreenServiceAsync(ScreenId).ConfigureAwait(true);
                 // IgnoreChildren is set because the children already exist in the model and only
                 // the new group object is announced.
-                await service.NotifyAddRangeAsync(new[] { groupElement.Cast<GraphicVisualBase>().Model }, new AddOperationOptions { IgnoreChildren = true }).ConfigureAwait(true);
+                await service.NotifyAddRangeAsync(new[] { groupElement.Cast<GraphicVisualBase>().Model }, new Domain.Core.Common.AddOperationOptions { IgnoreChildren = true }).ConfigureAwait(true);
 
                 return groupElement;
             }
