@@ -36,7 +36,7 @@ namespace Domain.Core.ScreenDesign
         Task SaveAsync(ScreenSaveOptions options, CancellationToken cancellationToken = default);
 
         /// <summary>Tells the screen's listeners that the models were placed in the screen.</summary>
-        Task<ChangeInfoCollection> NotifyAddRangeAsync(IList<PropertyObject> models, AddOperationOptions options, CancellationToken cancellationToken = default);
+        Task<ChangeInfoCollection> NotifyAddRangeAsync(IList<PropertyObject> models, AddOperationOptions options = null, CancellationToken cancellationToken = default);
 
         /// <summary>Tells the screen's listeners that the models were taken out of the screen.</summary>
         Task<ChangeInfoCollection> NotifyDeleteRangeAsync(ICollection<PropertyObject> models, CancellationToken cancellationToken = default);
@@ -59,5 +59,15 @@ namespace Domain.Core.ScreenDesign
     {
         /// <summary>The folder that holds the resource files of the backup.</summary>
         public string ResourceBackupPath { get; set; }
+
+        /// <summary>The file resources of the backed-up objects, by object id; null when the backup holds none.</summary>
+        public Dictionary<Guid, List<PropertyFileNameMap>> ResourcesBackup { get; private set; }
+
+        /// <summary>A restored property that held a file resource takes its file from the backup's "Resources" folder.</summary>
+        public PropertyObjectRestoreOptions WithResourcesBackup(Dictionary<Guid, List<PropertyFileNameMap>> resourcesBackup)
+        {
+            ResourcesBackup = resourcesBackup;
+            return this;
+        }
     }
 }
