@@ -5,7 +5,7 @@ using System.IO;
 using Bellero.DomainLayer.Interface.Models.Alarm;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Services.Alarm;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Helpers;
@@ -268,7 +268,7 @@ namespace Bellero.Modules.Alarm.UndoableCommands
                     {
                         if (undoableAction == UndoableAction.Create || undoableAction == UndoableAction.Paste || undoableAction == UndoableAction.Remove)
                         {
-                            alarmService.RaiseEventForAddedAlarms(alarms, DomainLayer.Interface.AddedAlarmType.UniverseBrowserGridException);
+                            alarmService.RaiseEventForAddedAlarms(alarms, DomainLayer.Interface.AddedAlarmType.PreviouslyRemovedAlarms);
                         }
                     }
                 }

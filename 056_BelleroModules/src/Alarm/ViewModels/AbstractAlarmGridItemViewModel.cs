@@ -34,7 +34,7 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using WPFLocalizeExtension.Extensions;
 
 namespace Bellero.Modules.Alarm.ViewModels
@@ -273,7 +273,7 @@ namespace Bellero.Modules.Alarm.ViewModels
                 return;
             }
 
-            var binding = BindingHelper.CreateVariableBindingData(variable.FullName, variable.Id, this.resService.BindingService, BindingMode.TwoWay, null, 0);
+            var binding = BindingHelper.CreateVariableBindingData(variable.FullName, variable.Id, this.resService.BindingService, BindingMode.TwoWay);
 
             // The old property is read before AlarmService.SetVariable replaces the binding, so
             // the undo step can restore the previous value.

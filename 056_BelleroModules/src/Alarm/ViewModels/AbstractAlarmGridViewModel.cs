@@ -17,8 +17,8 @@ using Bellero.Utilities;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.GraphicsDrawing;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.GraphicsDrawing;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,6 +26,7 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
 using System.Windows;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 using WPFLocalizeExtension.Extensions;
 using Clipboard = Bellero.Infrastructure.Helpers.Clipboard;
 #endregion using
@@ -499,7 +500,7 @@ namespace Bellero.Modules.Alarm.ViewModels
 
             // Only copied (pasted) and new alarms are pushed as one undoable command, so one undo
             // step reverts the whole batch; other added types only refresh the grid.
-            if (args.AlarmType == AddedAlarmType.Copy || args.AlarmType == AddedAlarmType.New)
+            if (args.AlarmType == AddedAlarmType.PastedAlarms || args.AlarmType == AddedAlarmType.NewAlarms)
             {
                 // The map goes from alarm id to its group id, so alarms with duplicate ids make
                 // Dictionary.Add throw.
@@ -510,7 +511,7 @@ namespace Bellero.Modules.Alarm.ViewModels
                 }
 
                 AlarmUndoableCommandArgs argument;
-                if (args.AlarmType == AddedAlarmType.New)
+                if (args.AlarmType == AddedAlarmType.NewAlarms)
                 {
                     argument = new AlarmUndoableCommandArgs(UndoableAction.Create, ResService.AlarmService, ids);
                 }
@@ -667,7 +668,7 @@ namespace Bellero.Modules.Alarm.ViewModels
 
             // Pasted alarms are reported as a Copy addition, which puts one Paste command on the
             // undo stack covering all of them.
-            AlarmsAddedEvent eventArgs = new AlarmsAddedEvent(new Tuple<IEnumerable<string>, IEnumerable<IAlarm>>(parentGroup, alarms), AddedAlarmType.Copy);
+            AlarmsAddedEvent eventArgs = new AlarmsAddedEvent(new Tuple<IEnumerable<string>, IEnumerable<IAlarm>>(parentGroup, alarms), AddedAlarmType.PastedAlarms);
 
             OnAlarmsAdded(eventArgs);
         }

@@ -5,12 +5,11 @@ namespace Bellero.Modules.Alarm.ViewModels
     using Bellero.DomainLayer.Interface.Models.Alarm;
     using Bellero.DomainLayer.Interface.Services;
     using Bellero.Infrastructure.Defines;
-    using Bellero.Modules.Alarm.Infrastructure;
 
     using Microsoft.Practices.Prism.PubSubEvents;
     using Microsoft.Practices.Unity;
 
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
 
     /// <summary>
     /// Builds alarm grid view models by condition type, and item view models for bool and level

@@ -30,7 +30,7 @@ using DomainLayer.Interface.Models.Alarm;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using WPFLocalizeExtension.Engine;
 using WPFLocalizeExtension.Extensions;
 using Bellero.DomainLayer.Interface.Models;

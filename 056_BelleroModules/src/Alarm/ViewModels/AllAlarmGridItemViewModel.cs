@@ -5,7 +5,7 @@ using Bellero.DomainLayer.Interface.Models;
 using System.Collections.Generic;
 using System.Linq;
 using IEventAggregator = Microsoft.Practices.Prism.PubSubEvents.IEventAggregator;
-using IUndoRedoStack = BRASANO.BRASANOCore.Interfaces.Internal.IUndoRedoStack;
+using IUndoRedoStack = BRASANO.MiviTia.Interfaces.Internal.IUndoRedoStack;
 
 namespace Bellero.Modules.Alarm.ViewModels
 {

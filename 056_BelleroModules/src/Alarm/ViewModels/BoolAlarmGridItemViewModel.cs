@@ -3,7 +3,7 @@ using Bellero.DomainLayer.Interface.Models.Alarm;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.PubSubEvents;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System.Collections.Generic;
 
 namespace Bellero.Modules.Alarm.ViewModels
@@ -62,7 +62,7 @@ namespace Bellero.Modules.Alarm.ViewModels
             {
                 if (this.GetModel<IBoolAlarm>().IsOnTrigger != value)
                 {
-                    this.PushPropertyChangedUndoableCommand("IsOnTrigger", this.GetModel<IBoolAlarm>().IsOnTrigger, value, setInitialState: true, setLogChange: false, validateMappedProperty: "IsOnTrigger");
+                    this.PushPropertyChangedUndoableCommand("IsOnTrigger", this.GetModel<IBoolAlarm>().IsOnTrigger, value, isUnderPropertyCollection: true, isOnlyViewModelChange: false, viewModelPropertyName: "IsOnTrigger");
 
                     this.GetModel<IBoolAlarm>().IsOnTrigger = value;
                 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.Alarm;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.Infrastructure.Interfaces;
 
 namespace Bellero.Modules.Alarm.ViewModels

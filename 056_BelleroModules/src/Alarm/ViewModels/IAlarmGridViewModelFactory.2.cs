@@ -5,7 +5,7 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.Infrastructure.Defines;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.Modules.Alarm.ViewModels
 {

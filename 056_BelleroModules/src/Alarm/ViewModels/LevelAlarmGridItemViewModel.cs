@@ -6,7 +6,7 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.PubSubEvents;
-using BRASANO.BRASANOCore.Interfaces.Internal;
+using BRASANO.MiviTia.Interfaces.Internal;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -41,7 +41,7 @@ namespace Bellero.Modules.Alarm.ViewModels
             {
                 if (this.GetModel<ILevelAlarm>().Deadband != value)
                 {
-                    this.PushPropertyChangedUndoableCommand("Deadband", this.GetModel<ILevelAlarm>().Deadband, value, setInitialState: true, setLogChange: false, validateMappedProperty: "Deadband");
+                    this.PushPropertyChangedUndoableCommand("Deadband", this.GetModel<ILevelAlarm>().Deadband, value, isUnderPropertyCollection: true, isOnlyViewModelChange: false, viewModelPropertyName: "Deadband");
 
                     this.GetModel<ILevelAlarm>().Deadband = value;
                 }
@@ -85,7 +85,7 @@ namespace Bellero.Modules.Alarm.ViewModels
                 // the old value remains.
                 if (this.GetModel<ILevelAlarm>().Level != value && !string.IsNullOrEmpty(value))
                 {
-                    this.PushPropertyChangedUndoableCommand("Level", this.GetModel<ILevelAlarm>().Level, value, setInitialState: true, setLogChange: false, validateMappedProperty: "Level");
+                    this.PushPropertyChangedUndoableCommand("Level", this.GetModel<ILevelAlarm>().Level, value, isUnderPropertyCollection: true, isOnlyViewModelChange: false, viewModelPropertyName: "Level");
 
                     this.GetModel<ILevelAlarm>().Level = value;
                 }
@@ -100,14 +100,9 @@ namespace Bellero.Modules.Alarm.ViewModels
         {
             get
             {
-                return this.VariableManager.Variables.Where(x => x.VariableType != VariableTypes.Discrete &&
-                                                                 x.VariableType != VariableTypes.BoolArray &&
-                                                                 x.VariableType != VariableTypes.UShortArray &&
-                                                                 x.VariableType != VariableTypes.IntArray &&
-                                                                 x.VariableType != VariableTypes.UIntArray &&
-                                                                 x.VariableType != VariableTypes.FloatArray &&
-                                                                 x.VariableType != VariableTypes.DoubleArray &&
-                                                                 x.VariableType != VariableTypes.Undefined).Select(x => x.FullName);
+                return this.VariableManager.Variables.Where(x => x.VariableType != VariableTypes.BOOL &&
+                                                                 x.VariableType != VariableTypes.Array &&
+                                                                 x.VariableType != VariableTypes.Undeclared).Select(x => x.FullName);
             }
         }
     }

@@ -4,7 +4,6 @@ using Bellero.DomainLayer.Interface.Models;
 using Bellero.DomainLayer.Interface.Models.Alarm;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services;
-using Bellero.Infrastructure.Dispatcher;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
 using Bellero.SharedInterfaces;
@@ -75,7 +74,7 @@ namespace Bellero.Modules.Alarm.ViewModels
         /// </summary>
         protected override ILevelAlarmGridItemViewModel CreateAlarm()
         {
-            var alarm = this.ResService.AlarmService.CreateLevelAlarm(SelectedGroup);
+            var alarm = this.ResService.AlarmService.CreateLevelAlarm(SelectedGroup, AddedAlarmType.NewAlarms);
             alarm.Message = this.ResService.AlarmService.CreateAlarmMessage(string.Empty);
 
             var x = alarm as IModelValidate;

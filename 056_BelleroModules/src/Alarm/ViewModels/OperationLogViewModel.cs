@@ -11,16 +11,16 @@ namespace Bellero.Modules.Alarm.ViewModels
     using Bellero.DomainLayer.Models.Alarm;
     using Bellero.Infrastructure.Constants;
     using Bellero.Infrastructure.Defines;
-    using Bellero.Infrastructure.Defines.UndoCommands.Events;
     using Bellero.Infrastructure.Helpers;
     using Bellero.Infrastructure.Interfaces;
     using Bellero.Infrastructure.Interfaces.Services;
     using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
     using Bellero.SharedInterfaces.Interfaces;
+    using ILocalizationFactory = Bellero.SharedInterfaces.Interfaces.ILocalizationFactory;
     using Microsoft.Practices.Prism.Mvvm;
     using Microsoft.Practices.Prism.PubSubEvents;
     using Microsoft.Practices.Unity;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using BRASANO.MiviTia.Interfaces.Internal;
     using WPFLocalizeExtension.Engine;
     using WPFLocalizeExtension.Extensions;
 
@@ -162,7 +162,7 @@ namespace Bellero.Modules.Alarm.ViewModels
                 {
                     _progressBarService?.EndProgress();
                     _messageBoxService?.ShowMessage(LocExtension.GetLocalizedValue<string>(Localization.AlarmLocalizationAssembly + "MESSAGE_OPERATIONLOG_DISABLE", null, null),
-                        LocExtension.GetLocalizedValue<string>(Localization.AlarmLocalizationAssembly + "TXT_ALARM_OPERATIONLOG", null, null), MessageType.Warning, DialogButtons.OKCancel);
+                        LocExtension.GetLocalizedValue<string>(Localization.AlarmLocalizationAssembly + "TXT_ALARM_OPERATIONLOG", null, null), MessageType.Warning, DialogButtons.OKCancel, DefaultMessageActionButton.Ok);
                 }
             }
         }
