@@ -6,13 +6,13 @@ using System.Configuration;
 using System.Globalization;
 using System.Linq;
 using System.Windows;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.Alarm;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Alarm;
-using Bellero.DomainLayer.Interface.Services.Project;
 using Bellero.Infrastructure;
 using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Defines;
@@ -26,7 +26,6 @@ using Bellero.Modules.Alarm.UndoableCommands;
 using Bellero.Modules.Alarm.Constants;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
-using DomainLayer.Interface.Models.Alarm;
 using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
@@ -35,7 +34,6 @@ using WPFLocalizeExtension.Engine;
 using WPFLocalizeExtension.Extensions;
 using Bellero.DomainLayer.Interface.Models;
 using Bellero.DomainLayer.Interface.Models.Universe;
-using Bellero.SharedInterfaces.UndoRedo;
 using Clipboard = Bellero.Infrastructure.Helpers.Clipboard;
 
 namespace Bellero.Modules.Alarm.ViewModels
@@ -243,7 +241,7 @@ namespace Bellero.Modules.Alarm.ViewModels
                 {
                     var copyInformation =
                         imported.GetClipboardData(typeof(ICopyProjectInformation)) as CopyProjectInformation;
-                    if (copyInformation != null && (copyInformation.CopiedModelType == CopyModelType.AlarmModel))
+                    if (copyInformation != null && (copyInformation.CopiedModelType == CopyModelType.AlarmGroup))
                     {
                         return true;
                     }
@@ -407,7 +405,7 @@ namespace Bellero.Modules.Alarm.ViewModels
 
                     if (parent != null &&
                         (parent.GroupType == AlarmGroupType.OperationLog ||
-                         parent.GroupType == AlarmGroupType.SysError))
+                         parent.GroupType == AlarmGroupType.SystemError))
                     {
                         return false;
                     }
@@ -578,7 +576,7 @@ namespace Bellero.Modules.Alarm.ViewModels
                     copyInformation = imported.GetClipboardData(typeof(CopyInformation)) as CopyInformation;
                 }
 
-                if (copyInformation?.CopyProjectDetail?.CopiedModelType == CopyModelType.AlarmModel)
+                if (copyInformation?.CopyProjectDetail?.CopiedModelType == CopyModelType.AlarmGroup)
                 {
                     // Anything other than a list, including invalid JSON content, makes the paste
                     // do nothing and pushes no undo entry.
@@ -958,7 +956,7 @@ namespace Bellero.Modules.Alarm.ViewModels
                         ClipboardData = JsonHelper.Serialize(alarmGroupData, false),
                     };
 
-                    copyInformation.CopyProjectDetail.CopiedModelType = CopyModelType.AlarmModel;
+                    copyInformation.CopyProjectDetail.CopiedModelType = CopyModelType.AlarmGroup;
                 }
 
                 return copyInformation;
