@@ -142,7 +142,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             var storeInfo = new StoreInfo
             {
                 StoreId = appEnvService.CurrentProjectId.Value,
-                StoreType = StoreType.Projects,
+                StoreType = StoreType.Project,
             };
 
             // The element itself is added to its descendants so its own texts are updated as well.

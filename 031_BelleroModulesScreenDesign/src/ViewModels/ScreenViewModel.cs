@@ -642,9 +642,9 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
                 return;
             }
 
-            localBindings.AddRange(propertyToCopy.Where(static y => (y.BindingType is BindingType.LocalVariableOneWay or BindingType.LocalVariableTwoWay) && !y.IsUndefined));
+            localBindings.AddRange(propertyToCopy.Where(static y => y.BindingType == BindingType.LocalVariable && !y.IsUndefined));
 
-            globalBindings.AddRange(propertyToCopy.Where(static y => (y.BindingType is BindingType.VariableOneWay or BindingType.VariableTwoWay) && !y.IsUndefined));
+            globalBindings.AddRange(propertyToCopy.Where(static y => y.BindingType == BindingType.Variable && !y.IsUndefined));
         });
 
         // Returns no backup when the parent is not a graphic visual, since the parent id stored
@@ -806,13 +806,13 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
                 // step, within the application limits.
                 await LocalVariableHelper.HandleApplicationLimitAsync(async () =>
                 {
-                    return await AppContextProvider.CurrentContext.AddToUndoStack(CreateDuplicateCommand(graphicObjects, container, variableCopyPasteInfo.Variables, localVariablesInfo.LocalVariables, folderCopyPasteInfo.NewFoldersToCreate, UndoableAction.Paste), shouldConfirm: false).ConfigureAwait(true);
+                    return await AppContextProvider.CurrentContext.AddToUndoStack(CreateDuplicateCommand(graphicObjects, container, variableCopyPasteInfo.Variables, localVariablesInfo.LocalVariables, folderCopyPasteInfo.NewFoldersToCreate, UndoableAction.Paste)).ConfigureAwait(true);
                 }).ConfigureAwait(true);
                 return;
             }
         }
 
-        await AppContextProvider.CurrentContext.AddToUndoStack(new AddWithBackupCommand(ScreenUniqueId, container.Id, graphicObjects, UndoableAction.Paste, isBodyOnly: false), shouldConfirm: false).ConfigureAwait(true);
+        await AppContextProvider.CurrentContext.AddToUndoStack(new AddWithBackupCommand(ScreenUniqueId, container.Id, graphicObjects, UndoableAction.Paste, isBodyOnly: false)).ConfigureAwait(true);
     }
 
     /// <summary>
@@ -1753,7 +1753,7 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
 
             // Selection updates are held until the command finishes, then made once.
             using var _ = BeginSelectionChange(); // Suppress selection updates until command completes.
-            await AppContextProvider.CurrentContext.AddToUndoStack(new DuplicateCommand(StoreInfo, ScreenUniqueId, container!.Id, graphicObjects, variables, localVariables, null, UndoableAction.Duplicate), shouldConfirm: false).ConfigureAwait(true);
+            await AppContextProvider.CurrentContext.AddToUndoStack(new DuplicateCommand(StoreInfo, ScreenUniqueId, container!.Id, graphicObjects, variables, localVariables, null, UndoableAction.Duplicate)).ConfigureAwait(true);
         }
         catch (ApplicationLimitExceededException error)
         {

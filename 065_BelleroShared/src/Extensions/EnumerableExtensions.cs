@@ -75,5 +75,8 @@ namespace Bellero.Shared.Extensions
 
             return -1;
         }
+
+        /// <summary>The items followed by <paramref name="item"/>.</summary>
+        public static IEnumerable<T> Concat<T>(this IEnumerable<T> items, T item) => System.Linq.Enumerable.Concat(items, new[] { item });
     }
 }

@@ -163,6 +163,18 @@ namespace Domain.Core.Common
         /// <summary>The connections of script blocks, which a change to blocks can carry beside the blocks.</summary>
         ConnectionCollection,
 
+        /// <summary>A graphic object that shows a content on a screen.</summary>
+        ContentDisplay,
+
+        /// <summary>The information of a module of the project (its texts among them).</summary>
+        ModuleInfo,
+
+        /// <summary>A user interface element placed on a screen (it keeps its own name when pasted).</summary>
+        UserInterfaceElement,
+
+        /// <summary>The scripts of a screen (their script mode among them).</summary>
+        ScreenDesignScript,
+
         /// <summary>The alarm of the explorer and the editors, the same kind as <see cref="AlarmObject"/> (an alias last, so that it moves no other member's value).</summary>
         Alarm = AlarmObject
     }

@@ -40,5 +40,8 @@ namespace Domain.Core.TargetManagement
             [SystemArchitecture.PortType.Profibus] = "Profibus",
             [SystemArchitecture.PortType.CanOpen] = "CanOpen",
         };
+
+        /// <summary>The screen resolution the panel is set to, one of <see cref="Resolutions"/>.</summary>
+        public SystemArchitecture.TargetResolution Resolution { get; set; }
     }
 }

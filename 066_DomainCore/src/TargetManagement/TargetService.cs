@@ -36,6 +36,11 @@ namespace Domain.Core.TargetManagement
                 target.Model = model;
                 target.Orientation = chosen.IsPortrait ? ScreenOrientation.Portrait : ScreenOrientation.Landscape;
                 target.SetSetting("TargetInfo.Resolution", chosen.DisplayValue);
+                if (target.TargetDeviceInfo != null)
+                {
+                    target.TargetDeviceInfo.Resolution = chosen;
+                }
+
                 return target;
             }, _ => new[] { "TargetInfo.Series", "TargetInfo.Model", "TargetInfo.Resolution" });
     }

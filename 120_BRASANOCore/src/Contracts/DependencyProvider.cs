@@ -30,5 +30,20 @@ namespace BRASANO.Core.Contracts
         public static IContentElementLoader ContentElementLoader { get; private set; }
 
         public static void SetContentElementLoader(IContentElementLoader contentElementLoader) => ContentElementLoader = contentElementLoader;
+
+        /// <summary>Converts the brush values of the objects on the screens.</summary>
+        public static Domain.Core.ScreenDesign.IBrushValueConverter BrushConverter { get; private set; }
+
+        public static void SetBrushConverter(Domain.Core.ScreenDesign.IBrushValueConverter brushConverter) => BrushConverter = brushConverter;
+
+        /// <summary>The themes the objects on the screens are drawn in.</summary>
+        public static Domain.Core.ScreenDesign.IThemeService ThemeService { get; private set; }
+
+        public static void SetThemeService(Domain.Core.ScreenDesign.IThemeService themeService) => ThemeService = themeService;
+
+        /// <summary>Where the objects on the screen open in the editor take their resources (images, fonts) from.</summary>
+        public static Domain.Core.Common.IResourceProviderService ResourceProvider { get; private set; }
+
+        public static void SetResourceProvider(Domain.Core.Common.IResourceProviderService resourceProvider) => ResourceProvider = resourceProvider;
     }
 }
