@@ -27,6 +27,14 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
 
         private readonly SelectScreenDesignExplorerItemInfo _itemInfoToSelectOnDelete;
 
+        public AddContentFolderCommand(AddContentFolderCommandArgs args)
+            : base(null, new ScreenExplorerBackupData(args.Service) { Ids = null })
+        {
+            _service = args.Service;
+            _order = args.Order;
+            _itemInfoToSelectOnDelete = args.SelectScreenDesignExplorerItemInfo;
+        }
+
         public override string CommandDescription => GetDefaultDescription();
 
         protected override ObjectType ObjectType => ObjectType.ContentFolder;

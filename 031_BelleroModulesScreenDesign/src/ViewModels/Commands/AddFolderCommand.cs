@@ -31,6 +31,17 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
 
         private readonly SelectScreenDesignExplorerItemInfo _itemInfoToSelectOnDelete;
 
+        public AddFolderCommand(AddFolderCommandArgs args)
+            : base(null, new ScreenExplorerBackupData(args.Service) { ObjectType = ObjectType.Panel, Ids = null })
+        {
+            _service = args.Service;
+            _navigationType = args.NavigationType;
+            _parentId = args.ParentId;
+            _order = args.Order;
+            _patchFactory = args.PatchFactory;
+            _itemInfoToSelectOnDelete = args.SelectScreenDesignExplorerItemInfo;
+        }
+
         public override string CommandDescription => GetDefaultDescription();
 
         protected override ObjectType ObjectType => ObjectType.ScreenFolder;
