@@ -44,6 +44,28 @@ internal class PasteCommand : UndoCommandByBackup
     private readonly StoreInfo _storeInfo;
     private readonly IServiceClientFactory _serviceFactory;
 
+    public PasteCommand(PasteCommandArgs args, UndoableAction undoableAction)
+        : base(null, new ScreenExplorerBackupData(args.Service) { ObjectType = BackupObjectType(args.NavigationRootFolderType), Ids = null }, undoableAction)
+    {
+        _service = args.Service;
+        _objectsInfo = args.ObjectsInfo;
+        _copyBackUpDirectory = args.CopyBackUpDirectory;
+        _destinationParentId = args.DestinationParentId;
+        _startingOrderForPaste = args.StartingOrderForPaste;
+        _patchFactory = args.PatchFactory;
+        _navigationRootFolderType = args.NavigationRootFolderType;
+        _backupForOverwrite = new ScreenExplorerBackupData(args.Service) { ObjectType = BackupObjectType(args.NavigationRootFolderType) };
+        _addedContentFolders = new HashSet<Guid>();
+        _removeScriptModeErrorBlocks = args.RemoveScriptModeErrorBlocks;
+        _itemInfoToSelectOnDelete = args.SelectScreenDesignExplorerItemInfo;
+        _storeInfo = args.StoreInfo;
+        _serviceFactory = args.ServiceFactory;
+    }
+
+    // The backup data reads the Screens root for a panel and the Contents root for any other kind.
+    private static ObjectType BackupObjectType(NavigationRootFolderType rootFolderType) =>
+        rootFolderType == NavigationRootFolderType.Screens ? ObjectType.Panel : ObjectType.Content;
+
     /// <summary>
     /// The counts are only set on the first redo, so the description reads zero until the paste has
     /// run.
@@ -392,7 +414,7 @@ internal class PasteCommand : UndoCommandByBackup
         foreach (var folderId in folderIds)
         {
             var folderInfo = (ScreenFolderInfo)service.GetNavigationObject(folderId);
-            var screens = ScreenObjectInfoLoader.EnumerateAllChildren(folderInfo).OfType<ScreenInfo>().Where(x => x.ObjectType == ObjectType.MasterScreen);
+            var screens = ScreenObjectInfoLoader.EnumerateAllChildren(folderInfo).OfType<Domain.Core.ScreenDesign.ScreenInfo>().Where(x => x.ObjectType == ObjectType.MasterScreen);
             foreach (var screen in screens)
             {
                 if (screen.Parent is {NavigationType: NavigationType.Popup or NavigationType.ExternalWindow})

@@ -100,7 +100,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
                 // Content ids are flagged with isContent so the receiver can tell them apart from
                 // screen ids.
                 case MasterScreen _:
-                    if (ScreenDesignContext.Instance.ScreenDesignService.GetNavigationObject(model.UniqueId) is ScreenInfo screenInfo && screenInfo.Parent != null)
+                    if (ScreenDesignContext.Instance.ScreenDesignService.GetNavigationObject(model.UniqueId) is Domain.Core.ScreenDesign.ScreenInfo screenInfo && screenInfo.Parent != null)
                     {
                         return (screenInfo.Parent.Id, false);
                     }
