@@ -38,6 +38,7 @@ using Bellero.Shared;
 using Bellero.UI.Shared.Common;
 using BelleRo.ScreenDesigner.Core.Contracts;
 using BelleRo.ScreenDesigner.Core.Editor;
+using BelleRo.ScreenDesigner.Core.Extensions;
 using BRASANO.Core;
 using BRASANO.Core.Contracts;
 using BRASANO.Core.GraphicObjects;

@@ -5,6 +5,7 @@ using Bellero.Core.Events;
 using Bellero.Core.TabManagement;
 using Bellero.Modules.ScreenDesign.Views;
 using Bellero.Shared.Extensions;
+using Bellero.ThemesShared.ExtensionMethods.DragDrop;
 using Bellero.UI.Shared.Common;
 using Domain.Core.Common;
 using System;
