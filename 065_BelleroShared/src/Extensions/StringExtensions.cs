@@ -21,5 +21,20 @@ namespace Bellero.Shared.Extensions
         /// <summary>A date and time as invariant text ("03/15/2024 14:05:09", "2024-03-15").</summary>
         public static bool TryParseToDateTime(this string value, out DateTime result) =>
             DateTime.TryParse(value?.Trim(), CultureInfo.InvariantCulture, DateTimeStyles.None, out result);
+
+        /// <summary>
+        /// The name without the index it ends with (its trailing digits), as a prefix for the next name of its kind;
+        /// its first <paramref name="keepLength"/> characters stay, digits among them.
+        /// </summary>
+        public static string TextPart(this string value, int keepLength = 0)
+        {
+            var stemLength = value.Length;
+            while (stemLength > keepLength && char.IsDigit(value[stemLength - 1]))
+            {
+                stemLength--;
+            }
+
+            return value.Substring(0, stemLength);
+        }
     }
 }
