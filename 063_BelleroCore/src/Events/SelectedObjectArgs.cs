@@ -16,6 +16,9 @@ namespace Bellero.Core.Events
         public string PropertyFullNameToNavigate { get; set; }
 
         public PropertyDisplayOptions PropertyDisplayOptions { get; set; } = new PropertyDisplayOptions();
+
+        /// <summary>The view whose navigation made the selection (the layer browser, for instance); null when the editor made it.</summary>
+        public ViewManagement.ViewNavigationTrigger? TriggerToShowProperties { get; set; }
     }
 
     /// <summary>Which parts of the property inspector show for a selection; everything shows and can be edited unless an editor says otherwise.</summary>

@@ -51,6 +51,9 @@ namespace Domain.Core.ScreenDesign
 
         /// <summary>Whether the user can put other objects into the object.</summary>
         public bool CanUserAddChildren { get; set; } = true;
+
+        /// <summary>Whether the property inspector shows the object's properties to edit when it is selected.</summary>
+        public bool ArePropertiesEditable { get; set; } = true;
     }
 
     /// <summary>The alarm summary object: it lists the alarms of the groups it is bound to.</summary>
