@@ -1187,7 +1187,7 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
         }
     }
 
-    private static bool DoesCopyExistInNextPosition(PropertyObjectCollection children, string firstPositionPropertyName, string secondPositionPropertyName, int firstPositionValue, int secondPositionValue, HashSet<Guid> ids)
+    private static bool DoesCopyExistInNextPosition(IList<PropertyObject> children, string firstPositionPropertyName, string secondPositionPropertyName, int firstPositionValue, int secondPositionValue, HashSet<Guid> ids)
     {
         return children.Any(x => GetValueOrBindingFallbackValue(x.GetValue(firstPositionPropertyName)) == firstPositionValue &&
                                  GetValueOrBindingFallbackValue(x.GetValue(secondPositionPropertyName)) == secondPositionValue &&

@@ -56,5 +56,8 @@ namespace BelleRo.ScreenDesigner.Core.Contracts
 
         /// <summary>The element's property by its (dotted) name; setting "ActualWidth" or "ActualHeight" gives the element the size it takes while its own is not set.</summary>
         object this[string propertyName] { get; set; }
+
+        /// <summary>Lays the element out again (after a change that its property notifications do not tell).</summary>
+        void InvalidateArrange();
     }
 }
