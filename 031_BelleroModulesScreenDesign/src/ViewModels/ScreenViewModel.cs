@@ -1715,7 +1715,7 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
             return;
         }
 
-        if (context.ObjectPositionInfo.SpacingSelectionType == SpacingSelectionType.Adorner)
+        if (context.ObjectPositionInfo.SpacingSelectionType == BRASANO.MiviTia.Defines.SpacingSelection.ByMouse)
         {
             if (!await ShowDuplicateAdornerAsync(context).ConfigureAwait(true))
             {
@@ -1786,7 +1786,6 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
                 _validationDataProvider,
                 StoreInfo,
                 ScreenCanvas.SelectedItems.Select(static x => x.Id).ToList(),
-                ScreenCanvas.SelectedItems.Count,
                 cancellationToken).ConfigureAwait(true);
     }
 
@@ -1806,7 +1805,7 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
             objectRect.Height * scale);
         var duplicateAdorner = new RubberBandAdorner(ScreenCanvas);
         duplicateAdorner.PlacementCompleted += OnPlacementCompleted;
-        duplicateAdorner.ShowAdorner(objectRectWithZoom, context.ObjectPositionInfo, isResizeEnabled: false);
+        duplicateAdorner.ShowAdorner(objectRectWithZoom, context.ObjectPositionInfo);
         return task.Task;
 
         void OnPlacementCompleted(object? sender, bool isCompleted)
