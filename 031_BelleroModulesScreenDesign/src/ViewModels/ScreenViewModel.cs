@@ -38,6 +38,7 @@ using Bellero.Shared;
 using Bellero.UI.Shared.Common;
 using BelleRo.ScreenDesigner.Core.Contracts;
 using BelleRo.ScreenDesigner.Core.Editor;
+using BelleRo.ScreenDesigner.Core.Extensions;
 using BRASANO.Core;
 using BRASANO.Core.Contracts;
 using BRASANO.Core.GraphicObjects;
@@ -642,9 +643,9 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
                 return;
             }
 
-            localBindings.AddRange(propertyToCopy.Where(static y => (y.BindingType is BindingType.LocalVariableOneWay or BindingType.LocalVariableTwoWay) && !y.IsUndefined));
+            localBindings.AddRange(propertyToCopy.Where(static y => y.BindingType == BindingType.LocalVariable && !y.IsUndefined));
 
-            globalBindings.AddRange(propertyToCopy.Where(static y => (y.BindingType is BindingType.VariableOneWay or BindingType.VariableTwoWay) && !y.IsUndefined));
+            globalBindings.AddRange(propertyToCopy.Where(static y => y.BindingType == BindingType.Variable && !y.IsUndefined));
         });
 
         // Returns no backup when the parent is not a graphic visual, since the parent id stored
@@ -806,13 +807,13 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
                 // step, within the application limits.
                 await LocalVariableHelper.HandleApplicationLimitAsync(async () =>
                 {
-                    return await AppContextProvider.CurrentContext.AddToUndoStack(CreateDuplicateCommand(graphicObjects, container, variableCopyPasteInfo.Variables, localVariablesInfo.LocalVariables, folderCopyPasteInfo.NewFoldersToCreate, UndoableAction.Paste), shouldConfirm: false).ConfigureAwait(true);
+                    return await AppContextProvider.CurrentContext.AddToUndoStack(CreateDuplicateCommand(graphicObjects, container, variableCopyPasteInfo.Variables, localVariablesInfo.LocalVariables, folderCopyPasteInfo.NewFoldersToCreate, UndoableAction.Paste)).ConfigureAwait(true);
                 }).ConfigureAwait(true);
                 return;
             }
         }
 
-        await AppContextProvider.CurrentContext.AddToUndoStack(new AddWithBackupCommand(ScreenUniqueId, container.Id, graphicObjects, UndoableAction.Paste, isBodyOnly: false), shouldConfirm: false).ConfigureAwait(true);
+        await AppContextProvider.CurrentContext.AddToUndoStack(new AddWithBackupCommand(ScreenUniqueId, container.Id, graphicObjects, UndoableAction.Paste, isBodyOnly: false)).ConfigureAwait(true);
     }
 
     /// <summary>
@@ -1186,7 +1187,7 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
         }
     }
 
-    private static bool DoesCopyExistInNextPosition(PropertyObjectCollection children, string firstPositionPropertyName, string secondPositionPropertyName, int firstPositionValue, int secondPositionValue, HashSet<Guid> ids)
+    private static bool DoesCopyExistInNextPosition(IList<PropertyObject> children, string firstPositionPropertyName, string secondPositionPropertyName, int firstPositionValue, int secondPositionValue, HashSet<Guid> ids)
     {
         return children.Any(x => GetValueOrBindingFallbackValue(x.GetValue(firstPositionPropertyName)) == firstPositionValue &&
                                  GetValueOrBindingFallbackValue(x.GetValue(secondPositionPropertyName)) == secondPositionValue &&
@@ -1714,7 +1715,7 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
             return;
         }
 
-        if (context.ObjectPositionInfo.SpacingSelectionType == SpacingSelectionType.Adorner)
+        if (context.ObjectPositionInfo.SpacingSelectionType == BRASANO.MiviTia.Defines.SpacingSelection.ByMouse)
         {
             if (!await ShowDuplicateAdornerAsync(context).ConfigureAwait(true))
             {
@@ -1753,7 +1754,7 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
 
             // Selection updates are held until the command finishes, then made once.
             using var _ = BeginSelectionChange(); // Suppress selection updates until command completes.
-            await AppContextProvider.CurrentContext.AddToUndoStack(new DuplicateCommand(StoreInfo, ScreenUniqueId, container!.Id, graphicObjects, variables, localVariables, null, UndoableAction.Duplicate), shouldConfirm: false).ConfigureAwait(true);
+            await AppContextProvider.CurrentContext.AddToUndoStack(new DuplicateCommand(StoreInfo, ScreenUniqueId, container!.Id, graphicObjects, variables, localVariables, null, UndoableAction.Duplicate)).ConfigureAwait(true);
         }
         catch (ApplicationLimitExceededException error)
         {
@@ -1785,7 +1786,6 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
                 _validationDataProvider,
                 StoreInfo,
                 ScreenCanvas.SelectedItems.Select(static x => x.Id).ToList(),
-                ScreenCanvas.SelectedItems.Count,
                 cancellationToken).ConfigureAwait(true);
     }
 
@@ -1805,7 +1805,7 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
             objectRect.Height * scale);
         var duplicateAdorner = new RubberBandAdorner(ScreenCanvas);
         duplicateAdorner.PlacementCompleted += OnPlacementCompleted;
-        duplicateAdorner.ShowAdorner(objectRectWithZoom, context.ObjectPositionInfo, isResizeEnabled: false);
+        duplicateAdorner.ShowAdorner(objectRectWithZoom, context.ObjectPositionInfo);
         return task.Task;
 
         void OnPlacementCompleted(object? sender, bool isCompleted)
