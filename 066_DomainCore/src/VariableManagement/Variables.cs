@@ -33,8 +33,7 @@ namespace Domain.Core.VariableManagement
         DATE,
         TIME_OF_DAY,
         DATE_AND_TIME,
-        Color,
-        StyleReference
+        Color
     }
 
     /// <summary>A variable of the project: an elementary value, an array, or a structure of a user-defined type.</summary>
