@@ -66,7 +66,7 @@ namespace Bellero.Modules.Variables.ViewModels
         public SymbolLinkViewModel(VariableUniverseItemViewModel variableUniverseItemViewModel)
         {
             _equipmentList = new ObservableCollection<IEquipment>();
-            var unityContainer = ResourceHelper.GetResource(Constants.IocContainer) as IUnityContainer;
+            var unityContainer = ResourceHelper.GetResource("IocContainer") as IUnityContainer;
             _eventAggregator = unityContainer?.Resolve<IEventAggregator>();
             _variableService = unityContainer?.Resolve<IVariableService>();
             _msymbolLinkService = unityContainer?.Resolve<ISymbolLinkService>();
@@ -162,7 +162,7 @@ namespace Bellero.Modules.Variables.ViewModels
         {
             get
             {
-                ISystemModeProperties systemModeProperties = (ResourceHelper.GetResource(Constants.IocContainer) as IUnityContainer).Resolve<ISystemModeProperties>();
+                ISystemModeProperties systemModeProperties = (ResourceHelper.GetResource("IocContainer") as IUnityContainer).Resolve<ISystemModeProperties>();
                 return systemModeProperties.IsSystemMode;
             }
         }

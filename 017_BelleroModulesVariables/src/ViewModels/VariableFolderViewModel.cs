@@ -27,7 +27,7 @@ namespace Bellero.Modules.Variables.ViewModels
             // is passed again.
             this.variableUniverseItemViewModel.UpdateButtonsEvent -= new EventHandler(OnUpdateButtonsEvent);
             this.variableUniverseItemViewModel.UpdateButtonsEvent += new EventHandler(OnUpdateButtonsEvent);
-            var unityContainer = ResourceHelper.GetResource(Constants.IocContainer) as IUnityContainer;
+            var unityContainer = ResourceHelper.GetResource("IocContainer") as IUnityContainer;
             _messageService = unityContainer?.Resolve<IMessageBoxService>();
 
             AddFolderCommand = new DelegateCommand(AddVariableFolder, () => this.variableUniverseItemViewModel.CanAddFolder);

@@ -357,7 +357,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                     // reference; the error is shown and nothing changes.
                     if (!_variableTypeService.CheckForCircularDependency(Model, value))
                     {
-                        this.ValidateElementTypeName(NameHelper.PropertyName<IUniverseData>(n => n.ElementTypeName), value);
+                        this.ValidateElementTypeName(NameHelper.PropertyName<IVariableType>(n => n.ElementTypeName), value);
                         return;
                     }
                     else

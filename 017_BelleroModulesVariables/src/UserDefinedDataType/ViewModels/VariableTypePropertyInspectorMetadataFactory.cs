@@ -2,7 +2,7 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
 using Bellero.SharedInterfaces.Interfaces;
 using System.Collections.Generic;
-using static Bellero.SharedInterfaces.Interfaces.PropertyInspectorMetadataInfo;
+using Bellero.SharedInterfaces.Interfaces.PropertyInspectorMetadataInfo;
 
 namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
 {
@@ -28,20 +28,20 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                     return new Dictionary<string, PropertyInspectorMetadata>
                     {
                         {
-                            nameof(IUniverseData.ElementTypeName),
+                            nameof(IVariableType.ElementTypeName),
                             new PropertyInspectorMetadata
                             {
                                 CategoryID = 1,
                                 //Binding source and target are false got array 
                                 IsBindingSource = false,
                                 IsBindingTarget = false,
-                                PropertyUniqueIdentifier = nameof(IUniverseData.ElementTypeName),
+                                PropertyUniqueIdentifier = nameof(IVariableType.ElementTypeName),
                                 IsConditionImpacted = true,
                                 IsConditionalDeterminer = true,
                                 ConditionExecutor = new UdtConditionExecutor(UdtConditionExecutor.RecipeConditionTypes.ElementTypeName),
-                                ConditionChangeParticipantPath = string.Concat(nameof(IVariableType.Dimensions), ",", nameof(IUniverseData.ElementTypeName)),
-                                PropertyResourceKey = nameof(Bellero.Modules.Variables.Strings.Strings.PI_ELEMENT_TYPENAME),
-                                PropertyDescriptionKey = nameof(Bellero.Modules.Variables.Strings.Strings.PI_DES_USERDATATYPE_ARRAY_DATATYPE)
+                                ConditionChangeParticipantPath = string.Concat(nameof(IVariableType.Dimensions), ",", nameof(IVariableType.ElementTypeName)),
+                                PropertyResourceKey = "PI_ELEMENT_TYPENAME",
+                                PropertyDescriptionKey = "PI_DES_USERDATATYPE_ARRAY_DATATYPE"
                             }
                         },
                         {
@@ -55,8 +55,8 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                                 IsConditionImpacted = true,
                                 PropertyUniqueIdentifier = nameof(IVariableType.Dimensions),
                                 PresentationType = "VariableDimension",
-                                PropertyResourceKey = nameof(Bellero.Modules.Variables.Strings.Strings.PI_DIMENSION),
-                                PropertyDescriptionKey = nameof(Bellero.Modules.Variables.Strings.Strings.PI_DES_USERDATATYPE_ARRAY_DIMENTIONAL)
+                                PropertyResourceKey = "PI_DIMENSION",
+                                PropertyDescriptionKey = "PI_DES_USERDATATYPE_ARRAY_DIMENTIONAL"
                             }
                         }
                     };
@@ -64,7 +64,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                     return new Dictionary<string, PropertyInspectorMetadata>
                     {
                         {
-                            nameof(IUniverseData.ElementTypeName),
+                            nameof(IVariableType.ElementTypeName),
                             new PropertyInspectorMetadata
                             {
                                 PresentationType = null,
@@ -72,7 +72,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                                 IsBindingSource = false,
                                 IsBindingTarget = false,
                                 IsPropertyVisibleDefaultValue = false,
-                                PropertyResourceKey = nameof(Bellero.Modules.Variables.Strings.Strings.PI_ELEMENT_TYPENAME)
+                                PropertyResourceKey = "PI_ELEMENT_TYPENAME"
                             }
                         }
                     };
@@ -80,19 +80,19 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                     return new Dictionary<string, PropertyInspectorMetadata>
                     {
                         {
-                            nameof(IUniverseData.ElementTypeName),
+                            nameof(IVariableType.ElementTypeName),
                             new PropertyInspectorMetadata
                             {
                                 CategoryID = 1,
                                 IsBindingSource = false,
                                 IsBindingTarget = false,
-                                PropertyUniqueIdentifier = nameof(IUniverseData.ElementTypeName),
+                                PropertyUniqueIdentifier = nameof(IVariableType.ElementTypeName),
                                 IsConditionImpacted = true,
                                 IsConditionalDeterminer = true,
                                 ConditionExecutor = new UdtConditionExecutor(UdtConditionExecutor.RecipeConditionTypes.ElementTypeName),
-                                ConditionChangeParticipantPath = string.Concat(nameof(IUniverseData.ElementTypeName)),
-                                PropertyResourceKey = nameof(Bellero.Modules.Variables.Strings.Strings.PI_ELEMENT_TYPENAME),
-                                PropertyDescriptionKey = nameof(Bellero.Modules.Variables.Strings.Strings.PI_ELEMENT_TYPENAME)
+                                ConditionChangeParticipantPath = string.Concat(nameof(IVariableType.ElementTypeName)),
+                                PropertyResourceKey = "PI_ELEMENT_TYPENAME",
+                                PropertyDescriptionKey = "PI_ELEMENT_TYPENAME"
                             }
                         }
                     };
