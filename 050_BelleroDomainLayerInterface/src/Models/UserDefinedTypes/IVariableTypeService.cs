@@ -11,7 +11,7 @@ namespace Bellero.DomainLayer.Interface.Models.UserDefinedTypes
     /// Owns every user-defined type: arrays, structures, structure elements and their folders. It
     /// covers persistence, lookup, paste and dependency checks.
     /// </summary>
-    public interface IVariableTypeService : IServiceBase
+    public interface IVariableTypeService : IServiceBase, IEventHandler
     {
         HashSet<string> DefaultTypes { get; }
 
