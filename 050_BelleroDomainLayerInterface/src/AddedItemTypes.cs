@@ -82,6 +82,26 @@ namespace Bellero.DomainLayer.Interface
         ///     Updated structure element.
         /// </summary>
         UpdatedStructureElement = 3,
+
+        /// <summary>
+        ///     A member added to a type for a variable: the grid selects it and records no step of its own.
+        /// </summary>
+        Variable = 4,
+
+        /// <summary>
+        ///     An element attached to a structure by a symbol: the grid selects it and records no undo step.
+        /// </summary>
+        SymbolAttach = 5,
+
+        /// <summary>
+        ///     Types added from a template: no undo step is recorded.
+        /// </summary>
+        TemplateAdded = 6,
+
+        /// <summary>
+        ///     A type changed to or from an array: no undo step is recorded.
+        /// </summary>
+        ChangeVariableTypeFromToArray = 7,
     }
 
     /// <summary>
@@ -134,5 +154,10 @@ namespace Bellero.DomainLayer.Interface
         ///     Array variables.
         /// </summary>
         ArrayVariables = 4,
+
+        /// <summary>
+        ///     Variables added as PLC symbols (the symbol tab lists them).
+        /// </summary>
+        Symbol = 5,
     }
 }

@@ -22,7 +22,7 @@ namespace Bellero.Modules.Variables.Helper
             {
                 return;
             }
-            info.CopyPasteAction = CopyPasteActionType.SameApplication;
+            info.CopyPasteAction = CopyPasteActionType.Copy;
             info.CopyProjectDetail.CanPasteAcrossApplication = true;
             DataObject data = new DataObject();
             data.SetData(typeof(ICopyProjectInformation), info.CopyProjectDetail);

@@ -337,9 +337,9 @@ namespace Bellero.Modules.Variables.VariableUndoableCommands
 
         private void RaiseVariableAddedEvent(IList<IVariableType> addedVariableTypes)
         {
-            // Restoring a deletion is tagged as previously removed. Re-adding after an add or paste was undone is
-            // tagged Redo.
-            args.Service.RaiseEventForAddedVariableTypes(addedVariableTypes, args.Action == UndoableAction.Delete ? AddedUdtType.PreviouslyRemovedVariableTypes : AddedUdtType.Redo);
+            // Restoring a deletion, or re-adding after an add or paste was undone: either way the types were
+            // removed before and are added again.
+            args.Service.RaiseEventForAddedVariableTypes(addedVariableTypes, AddedUdtType.PreviouslyRemovedVariableTypes);
         }
 
         private void RedoUpdateProperty()

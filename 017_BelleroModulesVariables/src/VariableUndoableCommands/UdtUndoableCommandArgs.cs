@@ -43,7 +43,7 @@ namespace Bellero.Modules.Variables.VariableUndoableCommands
             UndoableAction action
             , IVariableTypeService variableService
             , IList<int> ids
-            , UdtTypes udtType = UdtTypes.UserDefinedType)
+            , UdtTypes udtType = UdtTypes.None)
         {
             this.Action = action;
             this.Service = variableService;

@@ -970,7 +970,7 @@ namespace Bellero.Modules.Variables.ViewModels
 
             // The detail object goes on the clipboard under the interface type so that CanPaste
             // can check it, and the full data goes under CopyInformation for Paste.
-            copyInformation.CopyPasteAction = CopyPasteActionType.Paste;
+            copyInformation.CopyPasteAction = CopyPasteActionType.Copy;
             copyInformation.CopyProjectDetail.CanPasteAcrossApplication = true;
             var dataObj = new DataObject();
             dataObj.SetData(typeof(ICopyProjectInformation), copyInformation.CopyProjectDetail);

@@ -1142,7 +1142,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
             if (target is IVariableType item)
             {
                 var args = new UdtUndoableCommandArgs(UndoableAction.Modify, _variableTypeService,
-                    new List<int> { item.Id }, UdtTypes.Type);
+                    new List<int> { item.Id }, UdtTypes.None);
                 args.PropertyName = propertyName;
                 args.OldValue = UndoRedoHelper.GetValueData(oldValue);
                 args.NewValue = UndoRedoHelper.GetValueData(newValue);
