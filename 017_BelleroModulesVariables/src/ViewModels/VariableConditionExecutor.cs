@@ -36,7 +36,7 @@ namespace Bellero.Modules.Variables.ViewModels
 
         /// <summary>
         /// Maps a property name to the rule that sets its visibility or editability. A property
-        /// whose name has no entry here is left untouched by ExecuteType.
+        /// whose name has no entry here is left untouched by Execute.
         /// </summary>
         private readonly Dictionary<string, Action<IVariable, AbstractPropertyViewModel>> _variablePropertyConditionHandler = new Dictionary<string, Action<IVariable, AbstractPropertyViewModel>>();
 
@@ -51,21 +51,21 @@ namespace Bellero.Modules.Variables.ViewModels
 
         private void LoadConditionDictionaries()
         {
-            _variablePropertyConditionHandler.Add(nameof(VariableProperty.BaseAddress), BaseAddressCondiiton);
-            _variablePropertyConditionHandler.Add(nameof(VariableProperty.DataSharing), SetPropertyVisibilityForDataSharing);
-            _variablePropertyConditionHandler.Add(nameof(VariableProperty.DataType), EnableDataTypeCondition);
-            _variablePropertyConditionHandler.Add(nameof(VariableProperty.DeviceAddress), SetPropertyVisibilityForDeviceAddress);
-            _variablePropertyConditionHandler.Add(nameof(VariableProperty.EnableVariableLength), EnableVarbileLengthCondition);
+            _variablePropertyConditionHandler.Add(VariablePropertyNames.BaseAddress, BaseAddressCondiiton);
+            _variablePropertyConditionHandler.Add(VariablePropertyNames.DataSharing, SetPropertyVisibilityForDataSharing);
+            _variablePropertyConditionHandler.Add(VariablePropertyNames.DataTypeName, EnableDataTypeCondition);
+            _variablePropertyConditionHandler.Add(VariablePropertyNames.DeviceAddress, SetPropertyVisibilityForDeviceAddress);
+            _variablePropertyConditionHandler.Add(VariablePropertyNames.EnableVariableLength, EnableVarbileLengthCondition);
             // Keyed by the literal display name with a space, so it must match the property's Name
             // exactly.
             _variablePropertyConditionHandler.Add("Input Range", InputRange);
-            _variablePropertyConditionHandler.Add(nameof(VariableProperty.Size), NumberOfBytesCondition);
-            _variablePropertyConditionHandler.Add(nameof(VariableProperty.StringEncode), SetPropertyVisibilityForStringEncode);
-            _variablePropertyConditionHandler.Add(nameof(VariableProperty.Retentive), RetentiveEnabledCondition);
-            _variablePropertyConditionHandler.Add(nameof(VariableProperty.Source), SourceEnableCondition);
+            _variablePropertyConditionHandler.Add(VariablePropertyNames.Size, NumberOfBytesCondition);
+            _variablePropertyConditionHandler.Add(VariablePropertyNames.StringEncode, SetPropertyVisibilityForStringEncode);
+            _variablePropertyConditionHandler.Add(VariablePropertyNames.RetentiveEnabled, RetentiveEnabledCondition);
+            _variablePropertyConditionHandler.Add(VariablePropertyNames.Source, SourceEnableCondition);
             // InitialValue and Value share one rule, so changing CheckParentPropertyEnable affects
             // both.
-            _variablePropertyConditionHandler.Add(nameof(VariableProperty.InitialValue), CheckParentPropertyEnable);
+            _variablePropertyConditionHandler.Add(VariablePropertyNames.InitialValue, CheckParentPropertyEnable);
             _variablePropertyConditionHandler.Add("Value", CheckParentPropertyEnable);
         }
 
@@ -142,7 +142,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 return;
             }
 
-            bool? isSymbol = targetService.VariableService.FindFolderById(variable?.FolderId)?.IsSymbolFolder;
+            bool? isSymbol = targetService.VariableService.FindFolderById(variable.FolderId)?.IsSymbolFolder;
             if (isSymbol != null && isSymbol.Value)
             {
                 absProp.IsPropertyVisible = false;
@@ -156,7 +156,7 @@ namespace Bellero.Modules.Variables.ViewModels
 
         private void EnableDataTypeCondition(IVariable variable, AbstractPropertyViewModel absProp)
         {
-            bool? isSymbol = targetService.VariableService?.FindFolderById(variable?.FolderId)?.IsSymbolFolder;
+            bool? isSymbol = targetService.VariableService?.FindFolderById(variable.FolderId)?.IsSymbolFolder;
             // Data type is editable only outside symbol folders, for a top-level variable that is
             // not an array. A folder lookup that returns null counts as "not symbol".
             absProp.IsPropertyInputEnabled = (isSymbol == null || isSymbol.Value != true) && variable.VariableParent == null && !variable.IsArray;
@@ -179,7 +179,7 @@ namespace Bellero.Modules.Variables.ViewModels
             absProp.IsPropertyVisible = false;
         }
 
-        private void ExecuteType(IConditionParticipant conditionDeterminer, List<IConditionParticipant> conditionImpactedProperties)
+        public void Execute(IConditionParticipant conditionDeterminer, List<IConditionParticipant> conditionImpactedProperties)
         {
             IVariable variableTuple = (conditionDeterminer as AbstractPropertyViewModel)?.TargetObject as IVariable;
             string fullName = string.Empty;

@@ -2876,7 +2876,7 @@ namespace Bellero.Modules.Variables.ViewModels
                         }
                     }
                     var variableDuplicateDialogViewModel = new VariableDuplicateDialogViewModel(this.selectedVariables);
-                    IDuplicateWizardView wizard = container.Resolve<IDuplicateWizardView>(DuplicateType.Variable.ToString());
+                    IDuplicateWizardView wizard = container.Resolve<IDuplicateWizardView>(Bellero.Core.DuplicateType.Variable.ToString());
                     IVariableDuplicateWizardViewModel viewModel = container.Resolve<IVariableDuplicateWizardViewModel>();
                     viewModel.Initialize(container, variableDuplicateDialogViewModel);
                     wizard.DataContext = viewModel;
