@@ -19,5 +19,8 @@ namespace Bellero.Infrastructure.Interfaces
 
         /// <summary>Brings the progress window back in front when the main window is activated.</summary>
         void OnMainWindowActivated();
+
+        /// <summary>Shows <paramref name="title"/> as the running progress's title.</summary>
+        void ChangeProgressTitle(string title);
     }
 }

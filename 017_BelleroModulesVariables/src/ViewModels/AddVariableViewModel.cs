@@ -178,7 +178,7 @@ namespace Bellero.Modules.Variables.ViewModels
 
         private IVariableTypeItem GetInitialSelectedItem()
         {
-            return VariableTypeItem.Factory(VariableTypes.STRING, VariableTypes.STRING.ToString());
+            return Bellero.Infrastructure.Helpers.VariableTypeItem.Factory(VariableTypes.STRING, VariableTypes.STRING.ToString());
         }
 
         /// <summary>

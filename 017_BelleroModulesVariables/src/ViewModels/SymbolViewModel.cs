@@ -608,12 +608,12 @@ namespace Bellero.Modules.Variables.ViewModels
             //load internal types
             VariableTypeItemList.Types = new ObservableCollection<IVariableTypeItem>(
             Enum.GetValues(typeof(VariableTypes)).OfType<VariableTypes>().Where(x => x != 0)
-                .Select(x => VariableTypeItem.Factory(x, x.ToString())).ToObservableCollection());
+                .Select(x => Bellero.Infrastructure.Helpers.VariableTypeItem.Factory(x, x.ToString())).ToObservableCollection());
             //load udt types
             foreach (var name in mVariableTypeService.GetUserDefinedVariableTypes().Select(x => x.Name))
             {
                 VariableTypeItemList.Types
-                    .Add(new VariableTypeItem(VariableTypes.Undetermined, name, name));
+                    .Add(new Bellero.Infrastructure.Helpers.VariableTypeItem(VariableTypes.Undeclared, name, name));
             }
         }
 

@@ -190,7 +190,7 @@ namespace Bellero.Modules.Variables.ViewModels
 
             foreach (var varItem in VariableDuplicateDialogViewModel.VariablesToDuplicate)
             {
-                DuplicateHelper.GetCount(varItem.Model, ref duplicateVarCount, _targetService.VariableService);
+                Bellero.Infrastructure.Helpers.DuplicateHelper.GetCount(varItem.Model, ref duplicateVarCount, _targetService.VariableService);
             }
 
             // GetCount adds the copies needed for each selected variable into one running total,
@@ -411,7 +411,7 @@ namespace Bellero.Modules.Variables.ViewModels
                             // newVarCount and targetSourceMapper are accumulated across all
                             // binding items and copies, so the same dictionary and counter must be
                             // passed through every call.
-                            var nextSourceVariableInfo = DuplicateHelper.GetNextSourceVariableInfo(_targetService.VariableService, targetSourceMapper, ref newVarCount, nextSourceParent, nextSourceParentVariable, bindParentVariable, duplicateVariableNames);
+                            var nextSourceVariableInfo = Bellero.Infrastructure.Helpers.DuplicateHelper.GetNextSourceVariableInfo(_targetService.VariableService, targetSourceMapper, ref newVarCount, nextSourceParent, nextSourceParentVariable, bindParentVariable, duplicateVariableNames);
 
                             ValidateBindings(nextSourceVariableInfo, ref isAllNextSourceExist, nextSourceInfo, bindingItem, nextSource, ref isConflictError, duplicateVariableNames);
                         }
@@ -459,7 +459,7 @@ namespace Bellero.Modules.Variables.ViewModels
             // will therefore be created.
             if (!isAllNextSourceExist)
             {
-                var sources = DuplicateHelper.GetAllDeviceAddressEnabledSources(sourceMappers, _targetService.VariableService, _driverService);
+                var sources = Bellero.Infrastructure.Helpers.DuplicateHelper.GetAllDeviceAddressEnabledSources(sourceMappers, _targetService.VariableService, _driverService);
                 if (sources.Any())
                 {
                     DuplicateDeviceAddressViewModel.Initialize(sources, (uint)VariableDuplicateDialogViewModel.NumberOfDuplicates);

@@ -153,7 +153,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
 
         private IVariableTypeItem GetInitialSelectedItem()
         {
-            return VariableTypeItem.Factory(VariableTypes.Structure, VariableTypes.Structure.ToString(), null);
+            return Bellero.Infrastructure.Helpers.VariableTypeItem.Factory(VariableTypes.Structure, VariableTypes.Structure.ToString(), null);
         }
 
         /// <summary>
