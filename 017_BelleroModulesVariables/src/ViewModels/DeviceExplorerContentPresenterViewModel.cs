@@ -8,7 +8,6 @@ using Bellero.DomainLayer.Interface.Models.Device;
 using Bellero.Infrastructure;
 using Bellero.Infrastructure.Dialogs;
 using Bellero.Infrastructure.Helpers;
-using Bellero.Infrastructure.Views;
 using Bellero.Modules.Project.ViewModels;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Mvvm;

@@ -14,8 +14,6 @@ using System.Windows.Media;
 using Bellero.Modules.Variables.Views.Controls;
 using Bellero.Infrastructure.Helpers;
 using Microsoft.Practices.Unity;
-using SE.Swf.SharedKernel.DataTransferObjects;
-using SE.Swf.SharedKernel.Defines;
 
 namespace Bellero.Modules.Variables.ViewModels
 {

@@ -12,8 +12,6 @@ using Bellero.DomainLayer.Interface.Models.Device;
 using Bellero.DomainLayer.Interface.Models.Variable;
 using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Helpers;
-using Bellero.Modules.Variables.Models;
-using Bellero.Modules.Variables.Properties;
 using Bellero.Modules.Variables.ViewModels;
 using Bellero.Modules.Variables.Views;
 using Bellero.SharedInterfaces.Interfaces;
@@ -24,7 +22,6 @@ using FileDialogExtenders;
 using Microsoft.Practices.Unity;
 using Application = System.Windows.Application;
 using MessageBox = System.Windows.MessageBox;
-using Message = Bellero.Infrastructure.Messages.Message;
 
 using WPFLocalizeExtension.Extensions;
 
