@@ -1,6 +1,5 @@
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Helpers;
-using Bellero.Infrastructure.Defines.Setup;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces;
 using Bellero.Utilities;
