@@ -208,7 +208,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                 }
                 // The name is unique among the children of the target structure; it is generated
                 // before the limit check, so it may go unused.
-                var name = _udtService.GetNewNameOnDataType(elementName, CopyModelType.StructureElement, parentVariableId: _structureItem.Model.Id);
+                var name = _udtService.GetNewNameOnDataType(elementName, CopyModelType.StructureElement, parentId: _structureItem.Model.Id);
 
                 if (!_variableApplicationLimit.CanAddStructElement(_structureItem.Name, SelectedItem.Name))
                 {
@@ -230,7 +230,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                     _eventAggregator.GetEvent<LoadingProgressBar>().Publish(true);
                     // The service does not register undo itself, so the entry pushed below is the
                     // only undo record and the add is not recorded twice.
-                    var parameter = _udtService.AddStructureElement(name, _structureItem.FullName, SelectedItem.Name, registerUndoRedo: false);
+                    var parameter = _udtService.AddStructureElement(name, _structureItem.FullName, SelectedItem.Name);
 
                     if (parameter != null)
                     {
