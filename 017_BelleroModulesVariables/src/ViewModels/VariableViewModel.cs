@@ -2104,7 +2104,7 @@ namespace Bellero.Modules.Variables.ViewModels
         {
             if (target is IVariable variable)
             {
-                CreateUndoCommand(propertyName, oldValue, newValue, variable, CompositeCommandType.Create);
+                CreateUndoCommand(propertyName, oldValue, newValue, variable, CompositeCommandType.BaseCommand);
             }
         }
 
@@ -2114,7 +2114,7 @@ namespace Bellero.Modules.Variables.ViewModels
             // its visible children are cleared instead. Each cleared address gets an undo command.
             if (variable.Address != string.Empty)
             {
-                commands.Add(this.CreateUndoCommand("DeviceAddress", variable.Address, string.Empty, variable, CompositeCommandType.OnlyChange, basePropertyName));
+                commands.Add(this.CreateUndoCommand("DeviceAddress", variable.Address, string.Empty, variable, CompositeCommandType.ConditionalCommand, basePropertyName));
                 _variableService.UpdateDeviceAddressProperty(variable, string.Empty);
             }
             else
@@ -2123,7 +2123,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 {
                     if (child.Address != string.Empty)
                     {
-                        commands.Add(this.CreateUndoCommand("DeviceAddress", child.Address, string.Empty, child, CompositeCommandType.OnlyChange, basePropertyName));
+                        commands.Add(this.CreateUndoCommand("DeviceAddress", child.Address, string.Empty, child, CompositeCommandType.ConditionalCommand, basePropertyName));
                         child.Address = string.Empty;
                     }
                 }
@@ -2142,7 +2142,7 @@ namespace Bellero.Modules.Variables.ViewModels
             // Only values that differ from the type default get an undo command and are reset.
             if (defaultValue != child.InitialValue)
             {
-                commands.Add(this.CreateUndoCommand("InitialValue", child.InitialValue, defaultValue, child, CompositeCommandType.OnlyChange, basePropertyName));
+                commands.Add(this.CreateUndoCommand("InitialValue", child.InitialValue, defaultValue, child, CompositeCommandType.ConditionalCommand, basePropertyName));
                 child.InitialValue = defaultValue;
             }
         }
@@ -2155,14 +2155,14 @@ namespace Bellero.Modules.Variables.ViewModels
             if (variable.Source != VariableViewModel.INTERNAL)
             {
                 var newVariableSource = variable.Properties.FirstOrDefault(x => x.Name == "Source")?.Value;
-                commands.Add(this.CreateUndoCommand("Source", newVariableSource, INTERNAL, variable, CompositeCommandType.OnlyChange, basePropertyName));
+                commands.Add(this.CreateUndoCommand("Source", newVariableSource, INTERNAL, variable, CompositeCommandType.ConditionalCommand, basePropertyName));
             }
             foreach (var child in _variableService.GetAllVisibleChildren(variable))
             {
                 if (child.Source != VariableViewModel.INTERNAL)
                 {
                     var childSource = child.Properties.FirstOrDefault(x => x.Name == "Source")?.Value;
-                    commands.Add(this.CreateUndoCommand("Source", childSource, INTERNAL, child, CompositeCommandType.OnlyChange, basePropertyName));
+                    commands.Add(this.CreateUndoCommand("Source", childSource, INTERNAL, child, CompositeCommandType.ConditionalCommand, basePropertyName));
                 }
             }
             variable.Source = VariableViewModel.INTERNAL;
@@ -2204,7 +2204,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 {
                     Description = string.Format(CultureInfo.InvariantCulture, _localizationFactory.GetLocalizedValue<string>(LocalizationStrings.MainLocalizationAssembly + "UNDO_REDO_MSGFORMAT") ?? "Change Value {0} [{1}]", variable.FullName, propertyName)
                 };
-                undoableCommandValue.VariableUndoableCommandArgs.CommandType = CompositeCommandType.Change;
+                undoableCommandValue.VariableUndoableCommandArgs.CommandType = CompositeCommandType.BaseCommand;
                 internalCommandList.Add(undoableCommandValue);
                 GetSourceChangesStack(variable, basePropertyName, internalCommandList);
                 // When called as part of another composite operation, basePropertyName stays set
@@ -2230,7 +2230,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 {
                     Description = string.Format(CultureInfo.InvariantCulture, _localizationFactory.GetLocalizedValue<string>(LocalizationStrings.MainLocalizationAssembly + "UNDO_REDO_MSGFORMAT") ?? "Change Value {0} [{1}]", variable.FullName, propertyName)
                 };
-                undoableCommandValue.VariableUndoableCommandArgs.CommandType = CompositeCommandType.Change;
+                undoableCommandValue.VariableUndoableCommandArgs.CommandType = CompositeCommandType.BaseCommand;
                 undoBaseAddressList.Add(undoableCommandValue);
                 this.GetBaseAddressChangeStack(variable, undoBaseAddressList, "BaseAddress");
                 CreateCompositeUndoCommand(propertyName, variable, commandParameter, undoBaseAddressList, focusManager);
