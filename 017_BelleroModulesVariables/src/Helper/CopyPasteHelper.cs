@@ -1,6 +1,5 @@
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Helpers;
-using Bellero.Infrastructure.Defines.Setup;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces;
 using Bellero.Utilities;
@@ -22,7 +21,7 @@ namespace Bellero.Modules.Variables.Helper
             {
                 return;
             }
-            info.CopyPasteAction = CopyPasteActionType.SameApplication;
+            info.CopyPasteAction = CopyPasteActionType.Copy;
             info.CopyProjectDetail.CanPasteAcrossApplication = true;
             DataObject data = new DataObject();
             data.SetData(typeof(ICopyProjectInformation), info.CopyProjectDetail);
