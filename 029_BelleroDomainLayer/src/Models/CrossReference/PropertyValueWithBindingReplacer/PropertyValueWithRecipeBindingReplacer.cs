@@ -191,7 +191,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.PropertyValueWithBindingRepl
             where T1 : IEventSubscribeBase where T2 : IEventSubscribeBase
         {
             // The flag stops the fallback branch from overwriting a token that the
-            // FamilyGroupIngredient or Ingredient branch already set.
+            // family.group.ingredient or ingredient branch (both Ingredient) already set.
             bool replaced = false;
             if (recipeBindingData.TryGetValue("RecipeBindingIdentifier", out RecipeBindingType type))
             {
