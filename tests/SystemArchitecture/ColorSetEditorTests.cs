@@ -22,7 +22,7 @@ namespace Bellero.Tests.SystemArchitecture
     public class ColorSetEditorTests
     {
         /// <summary>The colour sets' script of both colour set tests (the script provider keeps a script once read).</summary>
-        internal const string ColorsScript = "return { [3] = { Name = 'Default', ColorList = { ['1'] = 255 } }, [5] = { Name = 'Dark' } }";
+        private const string ColorsScript = "return { [3] = { Name = 'Default', ColorList = { ['1'] = 255 } }, [5] = { Name = 'Dark' } }";
 
         [Fact]
         public void TheColorSetSettingShowsTheSetOfTheColorsScript()
