@@ -59,6 +59,8 @@ namespace Bellero.Tests.Modules
 
             public IProperty Parent => null;
 
+            public PropertyObject ParentPropertyObject => null;
+
             public object GetValue(string name) => TryGetValue(name, out var value) ? value : null;
         }
 
@@ -75,6 +77,8 @@ namespace Bellero.Tests.Modules
             public string FullName => Name;
 
             public IProperty Parent => null;
+
+            public PropertyObject ParentPropertyObject => null;
 
             public int Count => _frames.Count;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using Bellero.Modules.ScreenDesign.Helpers;
-using Bellero.Modules.ScreenDesign.TextScripting.Controls;
 using Bellero.Modules.ScreenDesign.TextScripting.Helpers;
 using Bellero.Modules.ScreenDesign.Views;
 using Bellero.Shared.Extensions;

@@ -212,6 +212,16 @@ namespace Bellero.Core.PropertyInspector
 
         /// <summary>Whether the user can bind the property through this editor.</summary>
         public DataBoundBehavior DataBoundBehavior { get; set; }
+
+        /// <summary>The control the property's definition names for showing it (<see cref="PropertyEditorItemContext.PresentationType"/>).</summary>
+        public string PresentationType => Context.PresentationType;
+
+        /// <summary>The text of the binding the property holds; null when it holds none. Setting it binds the property to that text (of the first kind of binding it takes).</summary>
+        public virtual string BindingText
+        {
+            get => (Value as BindingValue)?.BindingText;
+            set => Value = string.IsNullOrEmpty(value) ? null : new BindingValue(SupportedBindingTypes.FirstOrDefault(), value);
+        }
     }
 
     /// <summary>An editor of a property with one value.</summary>

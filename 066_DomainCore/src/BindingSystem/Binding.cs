@@ -52,7 +52,22 @@ namespace Domain.Core.BindingSystem
         Simple,
 
         /// <summary>An expression over variables (local ones of a screen among them).</summary>
-        Expression
+        Expression,
+
+        /// <summary>A folder of variables.</summary>
+        VariableFolder,
+
+        /// <summary>An expression of a local variable's constant value.</summary>
+        ExpressionConstant,
+
+        /// <summary>An expression of a local variable's property.</summary>
+        ExpressionProperty,
+
+        /// <summary>An object named by a keyword and its name ("$DataLogging.Group1").</summary>
+        Attribute,
+
+        /// <summary>A value that a keyword extension gives once ("$DataLogging.Group1" of a logging group editor).</summary>
+        ExtensionValue
     }
 
     /// <summary>The property of an object that a binding sets.</summary>

@@ -31,5 +31,8 @@ namespace Domain.Core.Common
         public string SubType { get; }
 
         public Guid UniqueId { get; }
+
+        /// <summary>The object's values as its editor holds them (a block not yet in its screen's script); null to read the stored object's.</summary>
+        public IPropertyInfoCollection Properties { get; set; }
     }
 }

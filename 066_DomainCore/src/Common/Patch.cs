@@ -186,6 +186,11 @@ namespace Domain.Core.Common
                 return;
             }
 
+            if (names.Length == 1 && owner is Domain.Core.PropertySystem.PropertyObject propertyObject && propertyObject.SetDefinedValue(names[0], value))
+            {
+                return;
+            }
+
             ClrPropertyAccessor.CreateAccessor(owner.GetType()).SetValue(owner, names[names.Length - 1], value, true);
         }
 

@@ -49,6 +49,9 @@ namespace Domain.Core.Intellisense
         public Kind Kind { get; }
 
         public string DisplayText { get; }
+
+        /// <summary>The kind of the object the entry names ("PictureDisplay", "TrendGraph"); empty for an entry that is a constant value.</summary>
+        public string Type { get; set; }
     }
 
     /// <summary>The entries a completion list offers for <see cref="Info"/>.</summary>

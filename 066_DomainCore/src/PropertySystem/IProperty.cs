@@ -13,5 +13,8 @@ namespace Domain.Core.PropertySystem
 
         /// <summary>The property this one is a member or element of; null for a property of the object itself.</summary>
         IProperty Parent { get; }
+
+        /// <summary>The object the property belongs to.</summary>
+        PropertyObject ParentPropertyObject { get; }
     }
 }

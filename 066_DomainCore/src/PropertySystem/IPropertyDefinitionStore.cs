@@ -51,6 +51,9 @@ namespace Domain.Core.PropertySystem
 
         /// <summary>The kinds of binding the property can take.</summary>
         public Domain.Core.BindingSystem.BindingTypeCollection SupportedBindingSources { get; set; } = new Domain.Core.BindingSystem.BindingTypeCollection();
+
+        /// <summary>The conditions on the object's values that show, hide, lock or narrow the property's editor.</summary>
+        public IList<Domain.Core.ValidationSystem.PropertyCondition> Conditions { get; set; } = new List<Domain.Core.ValidationSystem.PropertyCondition>();
     }
 
     /// <summary>The property definitions of the kinds of objects of a store.</summary>

@@ -31,7 +31,8 @@ namespace Domain.Core.PropertySystem
             {
                 FullName = fullName,
                 Parent = parent,
-                GetDefaultValue = () => PropertyPath.GetDefaultValue(this, fullName)
+                GetDefaultValue = () => PropertyPath.GetDefaultValue(this, fullName),
+                ParentPropertyObject = this
             };
 
         internal static IEnumerable<IProperty> EnumerateMemberProperties(IStructProperty property) =>
@@ -60,6 +61,8 @@ namespace Domain.Core.PropertySystem
             public string FullName { get; }
 
             public IProperty Parent { get; }
+
+            public PropertyObject ParentPropertyObject => _propertyObject;
 
             public int Count => (_propertyObject.GetValue(FullName) as IList)?.Count ?? 0;
 

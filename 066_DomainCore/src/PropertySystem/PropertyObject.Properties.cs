@@ -63,6 +63,8 @@ namespace Domain.Core.PropertySystem
 
             public IProperty Parent { get; }
 
+            public PropertyObject ParentPropertyObject => _propertyObject;
+
             public object GetValue(string name) => _propertyObject.GetValue(PropertyExtensions.CombinePropertyNames(FullName, name));
 
             public int Count => EnumerateMembers().Count(member => member.Parent == this);

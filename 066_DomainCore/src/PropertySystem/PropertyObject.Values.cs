@@ -13,6 +13,12 @@ namespace Domain.Core.PropertySystem
             object owner = this;
             foreach (var name in fullName.Split('.'))
             {
+                if (ReferenceEquals(owner, this) && TryGetDefinedValue(name, out var definedValue))
+                {
+                    owner = definedValue;
+                    continue;
+                }
+
                 if (owner is System.Collections.IList list && int.TryParse(name, out var index))
                 {
                     owner = index < list.Count ? list[index] : null;
@@ -78,6 +84,18 @@ namespace Domain.Core.PropertySystem
                 }
             }
         }
+
+        /// <summary>The value of the property <paramref name="name"/> that the object's definition gives it beside its members (a script block's).</summary>
+        protected virtual bool TryGetDefinedValue(string name, out object value)
+        {
+            value = null;
+            return false;
+        }
+
+        /// <summary>Sets the property <paramref name="name"/> that the object's definition gives it; false when it has no such property.</summary>
+        protected virtual bool TrySetDefinedValue(string name, object value) => false;
+
+        internal bool SetDefinedValue(string name, object value) => TrySetDefinedValue(name, value);
     }
 
     /// <summary>A property holding one value (no member properties, no list).</summary>
@@ -114,6 +132,8 @@ namespace Domain.Core.PropertySystem
         object IDefaultValueSource.GetDefaultValue() => GetDefaultValue != null ? GetDefaultValue() : throw new System.NotSupportedException($"The default of '{FullName}' is not known.");
 
         bool IDefaultValueSource.HasDefaultValue => GetDefaultValue != null;
+
+        public PropertyObject ParentPropertyObject { get; internal set; }
     }
 
     /// <summary>A property made of named member properties (one frame of an equipment's frames, for instance).</summary>
@@ -146,7 +166,8 @@ namespace Domain.Core.PropertySystem
             new SingleValueProperty(name, property.GetValue(name)?.GetType().Name, () => property.GetValue(name))
             {
                 FullName = property.FullName.AppendPropertyName(name),
-                Parent = property
+                Parent = property,
+                ParentPropertyObject = property.ParentPropertyObject
             };
 
         /// <summary>Whether the list's items are made of member properties (<see cref="IStructProperty"/>), not single values.</summary>

@@ -26,6 +26,23 @@ namespace Domain.Core.Scripting
 
         /// <summary>The stacking order of the block in the editor.</summary>
         public int ZIndex { get; set; }
+
+        /// <summary>The properties that the block's definition gives it, with their values.</summary>
+        public ScriptBlockPropertyCollection Properties => _properties ??= new ScriptBlockPropertyCollection(this);
+
+        private ScriptBlockPropertyCollection _properties;
+
+        /// <summary>Whether the block stands in a script (a block made for a drag preview or not yet dropped does not).</summary>
+        public bool IsAddedToSection() => ScreenUniqueId.HasValue;
+
+        /// <summary>The block's name; its definition's name when it has none of its own.</summary>
+        public string GetDisplayName() => string.IsNullOrEmpty(Name) ? ScriptTypeName : Name;
+
+        protected override bool TryGetDefinedValue(string name, out object value) => Properties.TryGetValue(name, out value);
+
+        protected override bool TrySetDefinedValue(string name, object value) => Properties.TrySetValue(name, value);
+
+        public override IProperty GetProperty(string fullName) => Properties.TryGetProperty(fullName) ?? base.GetProperty(fullName);
     }
 
     /// <summary>Which brands a script block is offered for.</summary>

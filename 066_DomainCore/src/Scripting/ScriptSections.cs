@@ -12,6 +12,9 @@ namespace Domain.Core.Scripting
 
         /// <summary>The place of the section among the script's sections.</summary>
         int Index { get; }
+
+        /// <summary>The id that a navigation (a cross-reference's entry) names the section by.</summary>
+        Guid UniqueId { get; }
     }
 
     /// <summary>The sections of a block script, in their order.</summary>
@@ -33,6 +36,12 @@ namespace Domain.Core.Scripting
         public static ScriptBlock TryGetObject(this IScriptSectionCollection sections, Guid uniqueId)
         {
             return sections.EnumerateBlocks().FirstOrDefault(block => block.UniqueId == uniqueId);
+        }
+
+        /// <summary>The section <paramref name="uniqueId"/>; null when there is none.</summary>
+        public static IScriptSection TryGetSection(this IScriptSectionCollection sections, Guid uniqueId)
+        {
+            return sections.FirstOrDefault(section => section.UniqueId == uniqueId);
         }
     }
 }

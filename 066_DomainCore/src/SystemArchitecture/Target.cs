@@ -37,7 +37,7 @@ namespace Domain.Core.SystemArchitecture
 
         /// <summary>A setting of the panel by its full name, or a property of the object; null when there is neither.</summary>
         public override IProperty GetProperty(string fullName) =>
-            _values.ContainsKey(fullName) ? new SingleValueProperty(fullName, _values[fullName]?.GetType().Name, () => GetValue(fullName)) : base.GetProperty(fullName);
+            _values.ContainsKey(fullName) ? new SingleValueProperty(fullName, _values[fullName]?.GetType().Name, () => GetValue(fullName)) { ParentPropertyObject = this } : base.GetProperty(fullName);
 
         /// <summary>The panel series of the project's panel (the catalogue's series name).</summary>
         public string Series { get; set; }

@@ -43,5 +43,17 @@ namespace Domain.Core.TargetManagement
 
         /// <summary>The screen resolution the panel is set to, one of <see cref="Resolutions"/>.</summary>
         public SystemArchitecture.TargetResolution Resolution { get; set; }
+
+        /// <summary>The number of SD card slots of the panel.</summary>
+        public int SDCard { get; set; }
+
+        /// <summary>Whether the panel keeps files in a storage of its own.</summary>
+        public bool HasLocalStorage { get; set; }
+
+        public bool IsUsbSupported() => System.Linq.Enumerable.Any(GetPorts(SystemArchitecture.PortType.USB));
+
+        public bool IsSdCardSupported() => SDCard > 0;
+
+        public bool IsLocalStorageSupported() => HasLocalStorage;
     }
 }

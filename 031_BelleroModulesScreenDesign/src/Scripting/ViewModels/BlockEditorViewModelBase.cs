@@ -910,7 +910,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
         {
             _sectionPasteCounter.Clear();
             IList<ScriptBlock> blocks = GetSelectedBlocks();
-            BackupData backupData = ScriptBlockUndoHelper.Backup(ScreenUniqueId, blocks);
+            var backupData = ScriptBlockUndoHelper.Backup(ScreenUniqueId, blocks);
             List<BindingValue> variablebindingValues = new List<BindingValue>();
             List<BindingValue> localVariablebindingValues = new List<BindingValue>();
             ILocalVariableService localVariableService = _serviceFactory.GetService<ILocalVariableService>(StoreInfo, ScreenUniqueId);
@@ -929,7 +929,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
                 }
             }
 
-            List<BackupData> manifoldData = await CopyPasteWithBindingHelper.CreateManifoldBackupData(backupData, variablebindingValues, localVariablebindingValues,
+            List<BackupData> manifoldData = await CopyPasteWithBindingHelper.CreateManifoldBackupData(backupData, localVariablebindingValues, variablebindingValues,
                                                                                           _variableService, localVariableService, cancellationToken).ConfigureAwait(true);
             return new ManifoldBackupData(backupData, manifoldData);
         }

@@ -265,9 +265,9 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
             // offered.
             if (types?.Length > 0)
             {
-                // Items with no Type are matched by Value instead, so constant entries such as
+                // Items with no Type are matched by Text instead, so constant entries such as
                 // "All" still pass the filter.
-                item.CustomFilter = i => types.Contains(string.IsNullOrEmpty(i.Type) ? i.Value : i.Type);
+                item.CustomFilter = i => types.Contains(string.IsNullOrEmpty(i.Type) ? i.Text : i.Type);
             }
 
             return item;
