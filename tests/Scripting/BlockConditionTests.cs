@@ -1,0 +1,51 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Bellero.UI.Shared.Common;
+using Bellero.Tests.DomainLayer;
+using Domain.Core.Common;
+using Domain.Core.PropertySystem;
+using Domain.Core.Scripting;
+using Domain.Core.ValidationSystem;
+using Xunit;
+
+namespace Bellero.Tests.Scripting
+{
+    /// <summary>
+    /// The block editor's conditions as it asks for them (BlockEditorViewModelBase.ApplyConditionsAsync): the condition
+    /// checker that the designer's domain services hold evaluates the conditions of the block's property definitions
+    /// against the block's values as the editor holds them, and names the actions per property.
+    /// </summary>
+    [Collection("UIServiceProvider")]
+    public class BlockConditionTests
+    {
+        [Fact]
+        public async Task AConditionOnABlocksValueHidesAnotherPropertyOnlyWhileItIsMet()
+        {
+            var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
+            var domain = provider.Resolve<IDomainServiceProvider>();
+            var threshold = new PropertyDefinition { PropertyName = "Threshold", PropertyType = "Int32", ShowAtInstance = true };
+            threshold.Conditions.Add(new PropertyCondition
+            {
+                PropertyFullName = "StorageType",
+                Values = { "USBStorage" },
+                Actions = { new ConditionAction { ActionType = ConditionActionType.NotVisible } }
+            });
+            ((PropertyDefinitionStore)domain.GetService<IPropertyDefinitionStore>()).AddPropertyDefinition(ObjectType.Block, "LowSpace", threshold);
+
+            var block = domain.GetService<IPropertyObjectFactory>().CreateScriptObject(ScriptBlockType.Trigger, "LowSpace");
+            block.Properties.Add("StorageType", "Storage", "USBStorage");
+            block.Properties.Add("Threshold", "Int32", 10);
+            var screenId = Guid.NewGuid();
+            var objectInfo = new ObjectInfo(block.Type, block.SubType, block.UniqueId, screenId) { Properties = new PropertyInfoCollectionWrapper(block, screenId) };
+            var checker = domain.GetService<IConditionChecker>();
+
+            var actions = Assert.Single(await checker.GetActionsToPerformAsync(objectInfo, null));
+            Assert.Equal("Threshold", actions.PropertyFullName);
+            Assert.Equal(ConditionActionType.NotVisible, Assert.Single(actions).ActionType);
+
+            block.SetValue("StorageType", "SDCard");
+            Assert.Empty(await checker.GetActionsToPerformAsync(objectInfo, null));
+        }
+    }
+}
