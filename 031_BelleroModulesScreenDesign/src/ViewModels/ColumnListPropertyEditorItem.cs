@@ -10,6 +10,7 @@ using Bellero.Core.Controls;
 using Bellero.Core.Localization;
 using Bellero.Core.PropertyInspector;
 using Bellero.Core.TabManagement;
+using Bellero.Core.UndoRedo;
 using Bellero.Shared.Extensions;
 using Bellero.UI.Shared.Common;
 using Domain.Core;
@@ -89,7 +90,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             }
             string newProperty = string.Join(",", vm.VisibleColumns.Select(c => c.Id.ToString()));
             var patchParams =
-                ApplyPatchParamsBase.Create(point, currentPropertyName, newProperty);
+                ApplyPatchParams.Create(new[] { point }, currentPropertyName, newProperty);
             await AppContextProvider.CurrentContext.ApplyPatchAsync(patchParams);
         }
 
@@ -170,7 +171,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 return Context.GetPrimaryPropertyDefinition();
             }
 
-            var service = ContainerExtensions.GetDomainService<IPropertyDefinitionStore>(UIServiceProvider.Instance);
+            var service = UIServiceProvider.Instance.GetDomainService<IPropertyDefinitionStore>();
             return service.GetPropertyDefinition(propertyObject.Type, AlarmSummary, propertyName, null);
         }
 

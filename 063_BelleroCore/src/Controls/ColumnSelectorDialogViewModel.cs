@@ -1,7 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows;
-using System.Windows.Input;
+using Bellero.Core.ApplicationServices;
 
 namespace Bellero.Core.Controls
 {
@@ -30,18 +30,14 @@ namespace Bellero.Core.Controls
     }
 
     /// <summary>The dialog that lets the user choose and order the columns of an editor's grid.</summary>
-    public class ColumnSelectorDialogViewModel : BindableBase
+    public class ColumnSelectorDialogViewModel : DialogViewModelBase
     {
-        public ColumnSelectorDialogViewModel()
-        {
-            OkCommand = new DelegateCommand(async o => await ExecuteOkAsync(o).ConfigureAwait(true), CanExecuteOkCommand);
-        }
-
         public ObservableCollection<ColumnInfo> VisibleColumns { get; } = new ObservableCollection<ColumnInfo>();
 
         public ObservableCollection<ColumnInfo> HiddenColumns { get; } = new ObservableCollection<ColumnInfo>();
 
-        public ICommand OkCommand { get; }
+        /// <summary>The dialog's result: true once the user took the choice.</summary>
+        public override DialogContext DialogContext { get; protected set; } = new DialogContext();
 
         /// <summary>Whether the dialog tells that many columns slow the grid down.</summary>
         public virtual Visibility PerformanceMessageVisibility => Visibility.Collapsed;
@@ -54,9 +50,17 @@ namespace Bellero.Core.Controls
         {
         }
 
-        protected virtual bool CanExecuteOkCommand(object obj) => true;
-
         /// <summary>Takes the choice; false keeps the dialog open.</summary>
-        protected virtual Task<bool> ExecuteOkAsync(object obj) => Task.FromResult(true);
+        protected override Task<bool> ExecuteOkAsync(object obj)
+        {
+            DialogContext.DialogResult = true;
+            return Task.FromResult(true);
+        }
+
+        /// <summary>Whether the dialog shows the choice of frozen columns.</summary>
+        public Visibility FrozenColumnsVisibility { get; set; } = Visibility.Visible;
+
+        /// <summary>The hidden columns in the order of the grid's definition, where a column the user hides again goes back to.</summary>
+        public ObservableCollection<ColumnInfo> OriginalOrderedColumns { get; } = new ObservableCollection<ColumnInfo>();
     }
 }

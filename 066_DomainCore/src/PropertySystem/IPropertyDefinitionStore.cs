@@ -24,7 +24,7 @@ namespace Domain.Core.PropertySystem
         public PropertyDefinition Parent { get; private set; }
 
         /// <summary>The member properties of a struct property.</summary>
-        public IReadOnlyList<PropertyDefinition> Children => _children;
+        public PropertyDefinitionCollection Children => new PropertyDefinitionCollection(_children);
 
         private readonly List<PropertyDefinition> _children = new List<PropertyDefinition>();
 
@@ -54,6 +54,9 @@ namespace Domain.Core.PropertySystem
 
         /// <summary>The conditions on the object's values that show, hide, lock or narrow the property's editor.</summary>
         public IList<Domain.Core.ValidationSystem.PropertyCondition> Conditions { get; set; } = new List<Domain.Core.ValidationSystem.PropertyCondition>();
+
+        /// <summary>The value the property holds on a new object of the kind.</summary>
+        public object DefaultValue { get; set; }
     }
 
     /// <summary>The property definitions of the kinds of objects of a store.</summary>
