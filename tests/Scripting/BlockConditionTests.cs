@@ -4,8 +4,10 @@ using System.Threading.Tasks;
 using Bellero.UI.Shared.Common;
 using Bellero.Tests.DomainLayer;
 using Domain.Core.Common;
+using Domain.Core.ProjectManagement;
 using Domain.Core.PropertySystem;
 using Domain.Core.Scripting;
+using Domain.Core.TextScripting;
 using Domain.Core.ValidationSystem;
 using Xunit;
 
@@ -46,6 +48,37 @@ namespace Bellero.Tests.Scripting
 
             block.SetValue("StorageType", "SDCard");
             Assert.Empty(await checker.GetActionsToPerformAsync(objectInfo, null));
+        }
+
+        /// <summary>
+        /// Without values from the editor the checker reads the stored object (here the project's settings), and a
+        /// member's condition names an enum value by its name.
+        /// </summary>
+        [Fact]
+        public async Task AMembersConditionIsEvaluatedAgainstTheStoredObject()
+        {
+            var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
+            var domain = provider.Resolve<IDomainServiceProvider>();
+            var scripts = new PropertyDefinition { PropertyName = "Scripts" };
+            var autoFormat = new PropertyDefinition { PropertyName = "AutoFormat" };
+            autoFormat.Conditions.Add(new PropertyCondition
+            {
+                PropertyFullName = "Scripts.ScriptMode",
+                Values = { "Blockly" },
+                Actions = { new ConditionAction { ActionType = ConditionActionType.NotEditable } }
+            });
+            scripts.AddChild(autoFormat);
+            ((PropertyDefinitionStore)domain.GetService<IPropertyDefinitionStore>()).AddPropertyDefinition(ObjectType.Project, null, scripts);
+            var settings = domain.GetService<IProjectService>().GetProjectSettings();
+            var checker = domain.GetService<IConditionChecker>();
+
+            settings.Scripts.ScriptMode = ScriptMode.Blockly;
+            var actions = Assert.Single(await checker.GetActionsToPerformAsync(new ObjectInfo(ObjectType.Project, settings.UniqueId), null));
+            Assert.Equal("Scripts.AutoFormat", actions.PropertyFullName);
+            Assert.Equal(ConditionActionType.NotEditable, Assert.Single(actions).ActionType);
+
+            settings.Scripts.ScriptMode = ScriptMode.Text;
+            Assert.Empty(await checker.GetActionsToPerformAsync(new ObjectInfo(ObjectType.Project, settings.UniqueId), null));
         }
     }
 }
