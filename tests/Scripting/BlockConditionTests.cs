@@ -36,8 +36,8 @@ namespace Bellero.Tests.Scripting
             ((PropertyDefinitionStore)domain.GetService<IPropertyDefinitionStore>()).AddPropertyDefinition(ObjectType.Block, "LowSpace", threshold);
 
             var block = domain.GetService<IPropertyObjectFactory>().CreateScriptObject(ScriptBlockType.Trigger, "LowSpace");
-            block.Properties.Add("StorageType", "Storage", "USBStorage");
-            block.Properties.Add("Threshold", "Int32", 10);
+            block.Properties.Add(new ScriptBlockProperty { Name = "StorageType", Type = "Storage", Value = "USBStorage" });
+            block.Properties.Add(new ScriptBlockProperty { Name = "Threshold", Type = "Int32", Value = 10 });
             var screenId = Guid.NewGuid();
             var objectInfo = new ObjectInfo(block.Type, block.SubType, block.UniqueId, screenId) { Properties = new PropertyInfoCollectionWrapper(block, screenId) };
             var checker = domain.GetService<IConditionChecker>();

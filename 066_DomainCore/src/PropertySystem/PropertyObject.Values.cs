@@ -13,9 +13,9 @@ namespace Domain.Core.PropertySystem
             object owner = this;
             foreach (var name in fullName.Split('.'))
             {
-                if (ReferenceEquals(owner, this) && TryGetDefinedValue(name, out var definedValue))
+                if (ReferenceEquals(owner, this) && EnumerateDefinedValues().Any(defined => defined.Name == name))
                 {
-                    owner = definedValue;
+                    owner = EnumerateDefinedValues().First(defined => defined.Name == name).Value;
                     continue;
                 }
 
@@ -82,15 +82,19 @@ namespace Domain.Core.PropertySystem
                         yield return (property.Name, binding);
                     }
                 }
+
+                foreach (var defined in item.EnumerateDefinedValues())
+                {
+                    if (defined.Value is BindingValue binding)
+                    {
+                        yield return (defined.Name, binding);
+                    }
+                }
             }
         }
 
-        /// <summary>The value of the property <paramref name="name"/> that the object's definition gives it beside its members (a script block's).</summary>
-        protected virtual bool TryGetDefinedValue(string name, out object value)
-        {
-            value = null;
-            return false;
-        }
+        /// <summary>The properties that the object's definition gives it beside its members (a script block's), with their values; none for most kinds.</summary>
+        protected virtual IEnumerable<(string Name, object Value)> EnumerateDefinedValues() => Enumerable.Empty<(string, object)>();
 
         /// <summary>Sets the property <paramref name="name"/> that the object's definition gives it; false when it has no such property.</summary>
         protected virtual bool TrySetDefinedValue(string name, object value) => false;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Domain.Core.PropertySystem;
 
 namespace Domain.Core.Scripting
@@ -27,10 +28,19 @@ namespace Domain.Core.Scripting
         /// <summary>The stacking order of the block in the editor.</summary>
         public int ZIndex { get; set; }
 
-        /// <summary>The properties that the block's definition gives it, with their values.</summary>
-        public ScriptBlockPropertyCollection Properties => _properties ??= new ScriptBlockPropertyCollection(this);
+        /// <summary>The properties that the block's definition gives it, with their values, in the definition's order.</summary>
+        public List<ScriptBlockProperty> Properties
+        {
+            get
+            {
+                // A copy or a read block holds the properties of its own: they name it as theirs.
+                _properties.ForEach(property => property.SetBlock(this));
+                return _properties;
+            }
+            set => _properties = value ?? new List<ScriptBlockProperty>();
+        }
 
-        private ScriptBlockPropertyCollection _properties;
+        private List<ScriptBlockProperty> _properties = new List<ScriptBlockProperty>();
 
         /// <summary>Whether the block stands in a script (a block made for a drag preview or not yet dropped does not).</summary>
         public bool IsAddedToSection() => ScreenUniqueId.HasValue;
@@ -38,11 +48,21 @@ namespace Domain.Core.Scripting
         /// <summary>The block's name; its definition's name when it has none of its own.</summary>
         public string GetDisplayName() => string.IsNullOrEmpty(Name) ? ScriptTypeName : Name;
 
-        protected override bool TryGetDefinedValue(string name, out object value) => Properties.TryGetValue(name, out value);
+        protected override IEnumerable<(string Name, object Value)> EnumerateDefinedValues() => _properties.Select(property => (property.Name, property.Value));
 
-        protected override bool TrySetDefinedValue(string name, object value) => Properties.TrySetValue(name, value);
+        protected override bool TrySetDefinedValue(string name, object value)
+        {
+            var property = _properties.FirstOrDefault(p => p.Name == name);
+            if (property == null)
+            {
+                return false;
+            }
 
-        public override IProperty GetProperty(string fullName) => Properties.TryGetProperty(fullName) ?? base.GetProperty(fullName);
+            property.Value = value;
+            return true;
+        }
+
+        public override IProperty GetProperty(string fullName) => (IProperty)Properties.FirstOrDefault(property => property.Name == fullName) ?? base.GetProperty(fullName);
     }
 
     /// <summary>Which brands a script block is offered for.</summary>
