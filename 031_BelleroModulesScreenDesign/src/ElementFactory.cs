@@ -10,8 +10,8 @@ using BelleRo.ScreenDesigner.Core.Extensions;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
 using Domain.Core.ScreenDesign;
-using Domain.Core.Test;
 using BRASANO.Core.GraphicObjects;
+using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 
 namespace Bellero.Modules.ScreenDesign {
 	/// <summary>

@@ -1,6 +1,5 @@
 using Bellero.Core.ScreenDesign;
 using Bellero.Core.ViewManagement;
-using Bellero.Main.Security;
 using Bellero.Modules.ScreenDesign.ViewModels;
 using Bellero.UI.Shared.Common;
 

@@ -15,7 +15,6 @@ using Bellero.Shared;
 using Bellero.Shared.Extensions;
 using Bellero.UI.Shared.Common;
 using Bellero.UI.Shared.Interfaces;
-using Bellero.UI.Shared.ViewModels;
 using Domain.Core.BindingSystem;
 using Domain.Core.Common;
 using Prism.Commands;

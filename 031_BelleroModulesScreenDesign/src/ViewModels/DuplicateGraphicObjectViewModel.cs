@@ -2,9 +2,9 @@ using System;
 using System.Threading.Tasks;
 using BelleRo.ScreenDesigner.Core.Contracts;
 using Bellero.Core.Duplicate;
-using Bellero.Core.Extensions;
 using Bellero.Core.Localization;
 using Domain.Core.Common;
+using BRASANO.Core.GraphicObjects;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {
@@ -83,7 +83,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 throw new InvalidOperationException("ScreenCanvas cannot be null");
             }
             ObjectPositionInfo =
-                new ObjectPositionInfo(((ElementBase)Context.Container).Type,
+                new ObjectPositionInfo(((GraphicVisualBase)Context.Container).Type,
                     Context.ScreenCanvas.SelectedArea);
             Context.ObjectPositionInfo = ObjectPositionInfo;
         }

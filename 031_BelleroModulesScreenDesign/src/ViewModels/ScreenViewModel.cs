@@ -813,7 +813,7 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
             }
         }
 
-        await AppContextProvider.CurrentContext.AddToUndoStack(new AddWithBackupCommand(ScreenUniqueId, container.Id, graphicObjects, UndoableAction.Paste, isBodyOnly: false)).ConfigureAwait(true);
+        await AppContextProvider.CurrentContext.AddToUndoStack(new Commands.AddWithBackupCommand(ScreenUniqueId, container.Id, graphicObjects, UndoableAction.Paste, isBodyOnly: false)).ConfigureAwait(true);
     }
 
     /// <summary>
@@ -1827,7 +1827,7 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
     {
         var loadingMsg = LocalizationTextProvider.Default.GetLocalizedText("Bellero.Main.Localization", "TXT_DUPLICATE");
         var qualifier = LocalizationTextProvider.Default.GetLocalizedText("Bellero.Main.Localization", "TXT_DUPLICATE_PROGRESS");
-        ApplicationService.ProgressService.StartProgress(loadingMsg, qualifier, canCancel: true, showCancelDisabled: false, showPercentage: false);
+        ApplicationService.ProgressService.StartProgress(loadingMsg, qualifier, indeterminate: true, canClose: true, showClose: true);
     }
 
     private static IList<ViewCompositionKey> GetDuplicatePageViews()

@@ -17,6 +17,7 @@ using Domain.Core.Common;
 using Domain.Core.PropertySystem;
 using Domain.Core.SystemArchitecture;
 using Domain.Core.VariableManagement;
+using Bellero.SharedInterfaces.Helper;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {

@@ -7,7 +7,6 @@ using Bellero.Core.Duplicate;
 using Bellero.Core.Localization;
 using Bellero.Core.PropertyInspector;
 using Bellero.Modules.ScreenDesign.Helpers;
-using Bellero.Modules.ScreenDesign.UI.ViewModels.Core.PropertyInspector;
 using Bellero.Shared;
 using Bellero.Shared.Extensions;
 using Bellero.UI.Shared.Common;
@@ -15,12 +14,12 @@ using Bellero.UI.Shared.Helpers;
 using BelleRo.ScreenDesigner.Core.Editor;
 using BelleRo.ScreenDesigner.Core.Contracts;
 using Domain.Core.BindingSystem;
-using Domain.Core.BindingSystem.Bindings;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
 using Domain.Core.ScreenDesign;
 using Domain.Core.SystemArchitecture;
 using Domain.Core.VariableManagement;
+using Bellero.SharedInterfaces.Helper;
 using BRASANO.Core.GraphicObjects;
 using BRASANO.GalbeNor.Interfaces.Models;
 using BRASANO.MiviTia.Defines;
@@ -816,7 +815,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             throw new InvalidOperationException("Size cannot be null");
          }
 
-         string defaultAddress = DeviceAddressHelper.GetDefaultStartAddress((uint)variable.Size.Value,
+         string defaultAddress = DeviceAddressHelper.GetDefaultBaseAddress((int)variable.Size.Value,
             variable.DeviceAddress, variableType, equipment, DriverManagerInterface, driver);
          int offset = -1;
          if (!string.IsNullOrEmpty(defaultAddress))
@@ -1189,7 +1188,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
          bindingSourceLocalVarNames.AddRange(
             helperItems.Where(x => x.BindingInfo.BindingType == BindingType.LocalVariable)
-               .Select(t => t.NewBindingSourceVarFullName),0);
+               .Select(t => t.NewBindingSourceVarFullName));
          var newVariablesToCreate =
             bindingSourceLocalVarNames.Except(availableVarList.Select(v => v.Name)).ToList();
 
@@ -1222,7 +1221,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
          bindingSourceLocalVarNames.AddRange(
             helperItems.Where(x => x.BindingInfo.BindingType == BindingType.Variable)
-               .Select(t => t.NewBindingSourceVarFullName),0);
+               .Select(t => t.NewBindingSourceVarFullName));
          var newVariablesToCreate =
             bindingSourceLocalVarNames.Except(availableVarList.Select(v => v.Name)).ToList();
 

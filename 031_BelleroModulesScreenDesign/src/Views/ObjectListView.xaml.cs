@@ -10,6 +10,7 @@ using Bellero.Shared.Extensions;
 using Bellero.UI.Shared.Behaviors;
 using BelleRo.ScreenDesigner.Core.Contracts;
 using BelleRo.ScreenDesigner.Core.Editor;
+using BelleRo.ScreenDesigner.Core.Extensions;
 using Domain.Core.PropertySystem;
 using BRASANO.Core.GraphicObjects;
 

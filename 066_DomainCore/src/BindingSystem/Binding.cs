@@ -76,6 +76,9 @@ namespace Domain.Core.BindingSystem
 
         /// <summary>The objects that hold that object (a logging record's group).</summary>
         public IList<Guid> ParentIds { get; set; } = new List<Guid>();
+
+        /// <summary>The screen (or content) the object stands on; null for an object on none.</summary>
+        public Guid? ScreenId { get; set; }
     }
 
     /// <summary>A binding of a property: its target, its kind and the text it shows.</summary>

@@ -45,5 +45,23 @@ namespace BRASANO.Core.Contracts
         public static Domain.Core.Common.IResourceProviderService ResourceProvider { get; private set; }
 
         public static void SetResourceProvider(Domain.Core.Common.IResourceProviderService resourceProvider) => ResourceProvider = resourceProvider;
+
+        private static int _fontType;
+
+        /// <summary>The font (a language table's font type) the objects show their texts in; a change asks the screens to draw it.</summary>
+        public static int FontType
+        {
+            get => _fontType;
+            set
+            {
+                if (_fontType == value)
+                {
+                    return;
+                }
+
+                _fontType = value;
+                RequestInvalidate?.Invoke(null, EventArgs.Empty);
+            }
+        }
     }
 }

@@ -92,5 +92,15 @@ namespace BRASANO.Core.GraphicObjects
                 Model.Children.Insert(System.Math.Min(System.Math.Max(index, 0), Model.Children.Count), child.Model);
             }
         }
+
+        /// <summary>Resets the theme of the container and of the objects in it.</summary>
+        public override void ResetTheme()
+        {
+            base.ResetTheme();
+            foreach (var child in Children.OfType<GraphicVisualBase>())
+            {
+                child.ResetTheme();
+            }
+        }
     }
 }

@@ -146,5 +146,20 @@ namespace BRASANO.Core.GraphicObjects
 
         /// <summary>Draws the visual anew (after a colour of the theme changed).</summary>
         public void Invalidate() => InvalidateVisual();
+
+        /// <summary>Lays the visual out and draws it anew in the theme the objects are drawn in now (after the theme changed).</summary>
+        public virtual void ResetTheme()
+        {
+            InvalidateMeasure();
+            InvalidateVisual();
+        }
+
+        /// <summary>Takes the model's size again and lays the visual out anew in what holds it (a tool chest's preview).</summary>
+        public void ResetHost()
+        {
+            SetActualWidthAndHeight();
+            InvalidateMeasure();
+            InvalidateArrange();
+        }
     }
 }

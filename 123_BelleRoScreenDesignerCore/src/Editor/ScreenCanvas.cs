@@ -183,5 +183,40 @@ namespace BelleRo.ScreenDesigner.Core.Editor
                 }
             }
         }
+
+        /// <summary>
+        /// Adds the elements that <paramref name="content"/> makes to the screen's root (where no drop point is given: at its origin)
+        /// as one undoable step through the undo extension, and selects them.
+        /// </summary>
+        public async System.Threading.Tasks.Task AddElement(DragDropContent content)
+        {
+            var container = RootElement;
+            if (content == null || container == null)
+            {
+                return;
+            }
+
+            var elements = content.Data.CreateElements(container, this, new Point(double.NaN, double.NaN));
+            var undoRedoStackProvider = GetExtension<IUndoRedoStackProvider>();
+            if (undoRedoStackProvider != null)
+            {
+                await undoRedoStackProvider.AddElementsWithCommand(EditorContext.FromScreen(this), container, elements, false).ConfigureAwait(true);
+            }
+            else
+            {
+                foreach (var element in elements)
+                {
+                    container.Children.Add(element);
+                }
+            }
+
+            SelectedItems.SelectOnly(elements.Where(e => e != null));
+        }
+
+        /// <summary>
+        /// Ends the moves by arrow keys still open on the canvas, so an undo or redo starts from the elements' places. The canvas
+        /// writes each move into the elements when it is made, so none is ever left open.
+        /// </summary>
+        public System.Threading.Tasks.Task CommitArrowKeyChanges() => System.Threading.Tasks.Task.CompletedTask;
     }
 }
