@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Bellero.Core.PropertyInspector;
+using Bellero.Modules.ScreenDesign.ViewModels;
 using Domain.Core.Common;
 using Domain.Core.ScreenDesign;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using Bellero.Core.PropertyInspector;
-using Bellero.Core.ViewModels;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
 

@@ -19,8 +19,6 @@ using Bellero.Core.UndoRedo;
 using Bellero.Modules.ScreenDesign.Helpers;
 using Bellero.Modules.ScreenDesign.Interfaces;
 using Bellero.Modules.ScreenDesign.ViewModels.Commands;
-using Bellero.Modules.ScreenDesign.ViewModels.Controllers;
-using Bellero.Modules.ScreenDesign.ViewModels.PropertyEditors;
 using Bellero.Shared;
 using Bellero.Shared.Extensions;
 using Bellero.UI.Shared.Common;
@@ -31,7 +29,6 @@ using Domain.Core.PropertySystem;
 using Domain.Core.ScreenDesign;
 using Domain.Core.TextScripting;
 using Bellero.UI.Shared.Interfaces;
-using BelleRo.Core.CutCopyPaste;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {

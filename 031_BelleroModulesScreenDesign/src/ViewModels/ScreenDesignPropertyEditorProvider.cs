@@ -1,5 +1,6 @@
 using System;
 using Bellero.Core.PropertyInspector;
+using Bellero.Modules.ScreenDesign.PropertyItems;
 using Domain.Core.Common;
 using Domain.Core.PropertySystem;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using Bellero.Core.Localization;
 using Domain.Core.Common;
@@ -107,5 +108,8 @@ namespace Bellero.Core.PropertyInspector
 
         /// <summary>The editors of the current editor's own properties; null for the default editors.</summary>
         public IPropertyEditorProvider CustomEditorProvider { get; set; }
+
+        /// <summary>The first of the edited objects (the one whose values the editors show first).</summary>
+        public PropertyObject PrimaryObject => PropertyObjects.FirstOrDefault();
     }
 }

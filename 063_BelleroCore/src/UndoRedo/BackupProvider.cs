@@ -26,13 +26,15 @@ namespace Bellero.Core.UndoRedo
 
         public BackupProvider(BackupData backupData)
         {
-            _backupData = backupData as PropertyObjectBackupData
-                ?? throw new ArgumentException("The backup of property objects needs their backup data.", nameof(backupData));
+            BackupData = backupData is PropertyObjectBackupData || backupData is CustomBackupData
+                ? backupData
+                : throw new ArgumentException("The backup of property objects needs their backup data.", nameof(backupData));
+            _backupData = backupData as PropertyObjectBackupData;
             _settings = new JsonSerializerSettings
             {
                 TypeNameHandling = TypeNameHandling.Auto,
                 ObjectCreationHandling = ObjectCreationHandling.Replace,
-                ContractResolver = new TransformingContractResolver(_backupData.PropertyTransformer),
+                ContractResolver = new TransformingContractResolver(_backupData?.PropertyTransformer),
             };
             BackupFolderPath = Path.Combine(Path.GetTempPath(), "Bellero", "Backup", Guid.NewGuid().ToString("N"));
         }
@@ -45,6 +47,13 @@ namespace Bellero.Core.UndoRedo
         /// <summary>Reads the objects from their service and writes them, replacing an earlier snapshot.</summary>
         public async Task CreateBackup(CancellationToken cancellationToken = default)
         {
+            if (BackupData is CustomBackupData customBackupData)
+            {
+                // A backup of its own kind writes its objects into the folder itself.
+                await customBackupData.TakeBackUpAsync(BackupFolderPath, cancellationToken).ConfigureAwait(false);
+                return;
+            }
+
             var objects = await _backupData.GetPropertyObjectsAsync(cancellationToken).ToListAsync(cancellationToken).ConfigureAwait(false);
             Directory.CreateDirectory(BackupFolderPath);
             File.WriteAllText(BackupFilePath, JsonConvert.SerializeObject(objects, typeof(List<PropertyObject>), _settings));
@@ -122,6 +131,9 @@ namespace Bellero.Core.UndoRedo
                 return result == null || result.IsIgnored ? value : (result.Value == null ? null : JToken.FromObject(result.Value));
             }
         }
+
+        /// <summary>What the backup names (the objects of the snapshot).</summary>
+        public BackupData BackupData { get; }
 
         /// <summary>Deletes the snapshot.</summary>
         public void CleanUp()

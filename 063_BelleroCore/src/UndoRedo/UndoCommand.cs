@@ -196,7 +196,10 @@ namespace Bellero.Core.UndoRedo
         Design = Edition,
 
         /// <summary>A step of an undoable action list (no confirmation asked).</summary>
-        UndoableActionList = Command
+        UndoableActionList = Command,
+
+        /// <summary>A delete that also removes the objects' texts in every language.</summary>
+        DeleteAllTranslationsFor
     }
 
     /// <summary>Published when the undo or redo history changed; <see cref="Reset"/> when whole stack contents were replaced.</summary>

@@ -40,5 +40,8 @@ namespace Bellero.UI.Shared.Common
 
         /// <summary>Adds the registrations listed in a section of the application config file; returns the view keys it lists.</summary>
         IReadOnlyList<(string List, string ViewKey, string ViewModelKey, string RegionName)> LoadConfiguration(string sectionName);
+
+        /// <summary>The registration of <paramref name="type"/> under <paramref name="name"/>.</summary>
+        object Resolve(Type type, string name);
     }
 }

@@ -82,5 +82,7 @@ namespace Bellero.UI.Shared.Common
             registrations?.Apply(_container);
             return registrations?.ViewCompositionKeys ?? Array.Empty<(string, string, string, string)>();
         }
+
+        public object Resolve(Type type, string name) => _container.Resolve(type, name);
     }
 }

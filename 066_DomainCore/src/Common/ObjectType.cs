@@ -175,6 +175,21 @@ namespace Domain.Core.Common
         /// <summary>The scripts of a screen (their script mode among them).</summary>
         ScreenDesignScript,
 
+        /// <summary>A content that shows a message (pasted among the contents, counted as a screen).</summary>
+        MessageContent,
+
+        /// <summary>A folder of message contents.</summary>
+        MessageContentFolder,
+
+        /// <summary>The navigation part of a screen folder (its master screen with the navigation's switches).</summary>
+        NavigationComponent,
+
+        /// <summary>A sub-folder of a screen folder whose screens navigate in a circle.</summary>
+        ScreenCircularNavigationFolderInfo,
+
+        /// <summary>An object embedded in a screen object (a numeric display's value part).</summary>
+        EmbeddedObject,
+
         /// <summary>The alarm of the explorer and the editors, the same kind as <see cref="AlarmObject"/> (an alias last, so that it moves no other member's value).</summary>
         Alarm = AlarmObject
     }

@@ -24,7 +24,10 @@ namespace Domain.Core.Common
         TimeOfDay,
         DateTime,
         /// <summary>A point in time as a 64-bit number.</summary>
-        Timestamp
+        Timestamp,
+
+        /// <summary>A number with a fraction, of no fixed size (a numeric display's value).</summary>
+        Number
     }
 
     public static class PrimitiveTypeExtensions

@@ -61,5 +61,17 @@ namespace Domain.Core.PropertySystem
                 }
             }
         }
+
+        /// <summary>The object below this one at the path of names ("_MainScreen.S_Home": the child "_MainScreen", then its child "S_Home"); null when there is none.</summary>
+        public PropertyObject GetChild(string namePath)
+        {
+            var current = this;
+            foreach (var name in namePath.Split('.'))
+            {
+                current = current?.Children.FirstOrDefault(child => child.Name == name);
+            }
+
+            return current;
+        }
     }
 }

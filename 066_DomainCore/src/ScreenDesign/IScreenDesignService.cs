@@ -77,5 +77,11 @@ namespace Domain.Core.ScreenDesign
 
         /// <summary>Moves a screen or screen folder right after <paramref name="targetId"/> in the target's folder (first under the root when null), or to <paramref name="order"/> there when it is not -1.</summary>
         Task MoveScreenNavigationItemAsync(Guid sourceId, Guid? targetId, int order, CancellationToken cancellationToken = default);
+
+        /// <summary>Removes the items of the keys (a folder with all in it); an item given a value is put back as the backup in <paramref name="backUpFolderPath"/> holds that value's item.</summary>
+        Task RemoveItemsWithReplaceAsync(IDictionary<Guid, UniqueObjectInfoBase> itemsToReplaceBy, NavigationRootFolderType rootFolderType, string backUpFolderPath, CancellationToken cancellationToken = default);
+
+        /// <summary>Pastes the items of a copy (a backup in <paramref name="copyBackUpDirectory"/>) into the folder <paramref name="destinationParentId"/> (the root when null) from <paramref name="startingOrder"/> on; a pasted screen (content) whose number one of the root has replaces that one. Returns the infos of the pasted items.</summary>
+        Task<IList<UniqueObjectInfoBase>> AddWithOverwriteAsync(ICollection<UniqueObjectInfoBase> objectsInfo, Guid? destinationParentId, int startingOrder, NavigationRootFolderType rootFolderType, string copyBackUpDirectory, bool removeScriptModeErrorBlocks, CancellationToken cancellationToken = default);
     }
 }

@@ -269,7 +269,7 @@ namespace Domain.Core.ScreenDesign
         /// <summary>The folder is named after its number ("Folder2", one above the highest of the screen folders); the items at and after its order in the parent move one down.</summary>
         public async Task<IList<UniqueObjectInfoBase>> AddNavigationFolderAsync(NavigationType navigationType, int order, Guid? parentId, CancellationToken cancellationToken = default)
         {
-            var masterScreen = new MasterScreen { UniqueId = Guid.NewGuid(), Name = "MasterScreen" };
+            var masterScreen = new MasterScreen { UniqueId = Guid.NewGuid(), Name = "MasterScreen", MasterScreenType = navigationType };
             var folder = new ScreenFolder { UniqueId = Guid.NewGuid(), NavigationType = navigationType, Order = order, MasterScreenId = masterScreen.UniqueId };
             folder.Id = Select<ScreenFolder>(null).Select(f => f.Id).DefaultIfEmpty(0).Max() + 1;
             folder.Name = "Folder" + folder.Id.ToString(CultureInfo.InvariantCulture);
@@ -318,6 +318,132 @@ namespace Domain.Core.ScreenDesign
                 SetOrder(item, (item.ParentIds.FirstOrDefault() == parentId ? siblings.IndexOf(item) : left.IndexOf(item)) + 1);
                 return item;
             }, item => new[] { nameof(Screen.Order), nameof(PropertyObject.ParentIds) });
+        }
+
+        public async Task RemoveItemsWithReplaceAsync(IDictionary<Guid, UniqueObjectInfoBase> itemsToReplaceBy, NavigationRootFolderType rootFolderType, string backUpFolderPath, CancellationToken cancellationToken = default)
+        {
+            await RemoveNavigationItemsAsync(itemsToReplaceBy.Keys.ToList(), cancellationToken).ConfigureAwait(false);
+            var replacements = itemsToReplaceBy.Values.Where(info => info != null).Distinct().ToList();
+            if (replacements.Count == 0 || backUpFolderPath == null)
+            {
+                return;
+            }
+
+            // A folder is put back with all in it, so an item whose folder is put back too is left to it.
+            bool IsInReplacedFolder(UniqueObjectInfoBase info)
+            {
+                for (var folder = info.GetParentFolder(); folder != null; folder = (folder as UniqueObjectInfoBase)?.GetParentFolder())
+                {
+                    if (replacements.Any(r => r.UniqueId == folder.UniqueId))
+                    {
+                        return true;
+                    }
+                }
+
+                return false;
+            }
+
+            var byParent = replacements.Where(info => !IsInReplacedFolder(info))
+                .GroupBy(info => info.GetParentFolder()?.UniqueId ?? Guid.Empty)
+                .ToDictionary(g => g.Key, g => (IReadOnlyCollection<UniqueObjectInfoBase>)g.ToList());
+            await RestoreDataFromBackUpAsync(byParent, rootFolderType, backUpFolderPath, cancellationToken).ConfigureAwait(false);
+        }
+
+        /// <summary>
+        /// The pasted objects are new objects (new unique ids, a folder with a new master screen); a pasted screen (content) keeps
+        /// its number unless another of the root has it after the replaced ones are gone, then it takes the next free one; a
+        /// folder takes the next folder number. The items at and after <paramref name="startingOrder"/> in the folder move down.
+        /// </summary>
+        public async Task<IList<UniqueObjectInfoBase>> AddWithOverwriteAsync(ICollection<UniqueObjectInfoBase> objectsInfo, Guid? destinationParentId, int startingOrder, NavigationRootFolderType rootFolderType, string copyBackUpDirectory, bool removeScriptModeErrorBlocks, CancellationToken cancellationToken = default)
+        {
+            var rootPath = Path.Combine(copyBackUpDirectory, rootFolderType == NavigationRootFolderType.Screens ? ScreensFolderName : ContentsFolderName);
+            var serializer = _domainServiceProvider.GetService<Serialization.IPropertyObjectSerializer>();
+            var itemType = ItemType(rootFolderType);
+            var pastedNumbers = new HashSet<long>(objectsInfo.Where(i => i.ObjectType == itemType && i.Id != 0).Select(i => (long)i.Id));
+            var replaced = Select<PropertyObject>(o => o.Type == itemType).Where(o => pastedNumbers.Contains(o.Id)).Select(o => o.UniqueId).ToList();
+            if (replaced.Count > 0)
+            {
+                await RemoveNavigationItemsAsync(replaced, cancellationToken).ConfigureAwait(false);
+            }
+
+            var usedNumbers = GetExistingNavigationObjectIds(rootFolderType);
+            var folderKind = rootFolderType == NavigationRootFolderType.Screens ? ObjectType.ScreenFolder : ObjectType.ContentFolder;
+            var folderNumber = Select<PropertyObject>(o => o.Type == folderKind).Select(o => o.Id).DefaultIfEmpty(0).Max();
+            var parentId = destinationParentId ?? Guid.Empty;
+            var tops = objectsInfo.Where(i => i.GetParentFolder() == null || objectsInfo.All(o => o.UniqueId != i.GetParentFolder().UniqueId)).ToList();
+            var following = Select<PropertyObject>(o => (o.ParentIds.FirstOrDefault() == parentId) && (o.Type == itemType || o.Type == folderKind))
+                .Where(o => GetOrder(o) >= startingOrder).ToList();
+            await Change(following, ChangeType.Update, (objects, sibling) =>
+            {
+                SetOrder(sibling, GetOrder(sibling) + tops.Count);
+                return sibling;
+            }, sibling => new[] { nameof(Screen.Order) }).ConfigureAwait(false);
+
+            var pasted = new List<PropertyObject>();
+            async Task PasteAsync(UniqueObjectInfoBase info, Guid parent, int order)
+            {
+                var item = await ReadCopyAsync(info.UniqueId, rootPath, serializer).ConfigureAwait(false) ?? CreateItem(info);
+                item.ParentIds = parent == Guid.Empty ? new List<Guid>() : new List<Guid> { parent };
+                SetOrder(item, order);
+                if (item.Type == itemType)
+                {
+                    item.Id = info.Id != 0 && usedNumbers.Add(info.Id) ? info.Id : usedNumbers.DefaultIfEmpty(0).Max() + 1;
+                    usedNumbers.Add(item.Id);
+                }
+                else
+                {
+                    item.Id = ++folderNumber;
+                }
+
+                pasted.Add(item);
+                if (item is ScreenFolder folder)
+                {
+                    var masterScreen = await ReadCopyAsync(folder.MasterScreenId, rootPath, serializer).ConfigureAwait(false) ?? new MasterScreen { UniqueId = Guid.NewGuid(), Name = "MasterScreen" };
+                    masterScreen.ParentIds = new List<Guid> { folder.UniqueId };
+                    folder.MasterScreenId = masterScreen.UniqueId;
+                    pasted.Add(masterScreen);
+                }
+
+                if (info is INavigationFolderObjectInfo folderInfo)
+                {
+                    var children = folderInfo.GetChildrenObjects().Concat(objectsInfo.Where(o => o.GetParentFolder()?.UniqueId == info.UniqueId))
+                        .GroupBy(c => c.UniqueId).Select(g => g.First()).OrderBy(c => c.Order).ToList();
+                    for (var i = 0; i < children.Count; i++)
+                    {
+                        await PasteAsync(children[i], item.UniqueId, i + 1).ConfigureAwait(false);
+                    }
+                }
+            }
+
+            for (var i = 0; i < tops.Count; i++)
+            {
+                await PasteAsync(tops[i], parentId, startingOrder + i).ConfigureAwait(false);
+            }
+
+            await AddRangeAsync(pasted, new AddOperationOptions(), cancellationToken).ConfigureAwait(false);
+            var infos = BuildInfos();
+            return pasted.Where(o => infos.ContainsKey(o.UniqueId)).Select(o => infos[o.UniqueId]).ToList();
+        }
+
+        /// <summary>The object a backup holds for the id, with new unique ids for it and all below it; null when the backup holds none.</summary>
+        private static async Task<PropertyObject> ReadCopyAsync(Guid id, string rootPath, Serialization.IPropertyObjectSerializer serializer)
+        {
+            var objectsPath = Path.Combine(rootPath, id.ToString(), ObjectsFileName);
+            PropertyObject item = null;
+            if (File.Exists(objectsPath))
+            {
+                await foreach (var stored in serializer.DeserializeAllNonBlockingAsync<PropertyObject>(objectsPath).ConfigureAwait(false))
+                {
+                    item = stored;
+                }
+            }
+
+            foreach (var propertyObject in item?.EnumerateSelfAndAllChildren() ?? Enumerable.Empty<PropertyObject>())
+            {
+                propertyObject.UniqueId = Guid.NewGuid();
+            }
+
+            return item;
         }
 
         /// <summary>Adds the folder after moving its siblings (of the kinds) at and after its order one down.</summary>

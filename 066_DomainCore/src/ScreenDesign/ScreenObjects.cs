@@ -54,6 +54,9 @@ namespace Domain.Core.ScreenDesign
 
         /// <summary>Whether the property inspector shows the object's properties to edit when it is selected.</summary>
         public bool ArePropertiesEditable { get; set; } = true;
+
+        /// <summary>Whether the user can delete the object from its screen.</summary>
+        public bool IsRemovable { get; set; } = true;
     }
 
     /// <summary>The alarm summary object: it lists the alarms of the groups it is bound to.</summary>
@@ -91,6 +94,9 @@ namespace Domain.Core.ScreenDesign
         {
             Type = ObjectType.MasterScreen;
         }
+
+        /// <summary>How the screens of its folder navigate (the navigation its switches serve).</summary>
+        public NavigationType MasterScreenType { get; set; }
     }
 
     /// <summary>A content: a set of graphic objects that screens show in a content holder.</summary>

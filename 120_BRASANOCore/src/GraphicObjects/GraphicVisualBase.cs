@@ -146,5 +146,8 @@ namespace BRASANO.Core.GraphicObjects
 
         /// <summary>Draws the visual anew (after a colour of the theme changed).</summary>
         public void Invalidate() => InvalidateVisual();
+
+        /// <summary>Whether the user can delete the visual (its model says so).</summary>
+        public bool IsRemovable => Model.IsRemovable;
     }
 }

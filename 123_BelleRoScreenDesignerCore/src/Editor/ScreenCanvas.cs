@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
+using System.Threading.Tasks;
 using System.Windows.Controls;
 using BelleRo.ScreenDesigner.Core.Contracts;
 using BelleRo.ScreenDesigner.Core.Extensions;
@@ -41,7 +42,19 @@ namespace BelleRo.ScreenDesigner.Core.Editor
         /// <summary>The top-level elements of the screen; the first container among them is the root.</summary>
         public ElementCollection Children { get; }
 
-        public IContainerElement RootElement => _rootElement;
+        /// <summary>The screen's root container: the first container among the top-level elements, unless set to another one of them.</summary>
+        public IContainerElement RootElement
+        {
+            get => _rootElement;
+            set
+            {
+                if (!ReferenceEquals(value, _rootElement))
+                {
+                    _rootElement = value;
+                    RootElementChanged?.Invoke(this, EventArgs.Empty);
+                }
+            }
+        }
 
         public event EventHandler RootElementChanged;
 
@@ -71,6 +84,9 @@ namespace BelleRo.ScreenDesigner.Core.Editor
         public System.Windows.Media.Visual Container => this;
 
         public T GetExtension<T>() where T : class, IEditorExtension => Extensions?.GetExtension<T>();
+
+        /// <summary>Writes the moves made with the arrow keys that still wait to be written; the canvas moves no element by arrow keys, so none wait.</summary>
+        public Task CommitArrowKeyChanges() => Task.CompletedTask;
 
         /// <summary>The innermost action in progress, None outside any.</summary>
         public EditorAction CurrentAction => _actions.Count == 0 ? EditorAction.None : _actions.Peek();

@@ -92,10 +92,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             switch (model)
             {
                 case Screen screen:
-                    return (screen.ScreenID, false);
+                    return ((int)screen.Id, false);
 
                 case Content content:
-                    return (content.ContentID, true);
+                    return ((int)content.Id, true);
 
                 // Content ids are flagged with isContent so the receiver can tell them apart from
                 // screen ids.

@@ -179,15 +179,15 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             switch (masterScreen.MasterScreenType)
             {
                 case NavigationType.Icon:
-                    if (masterScreen.Children[IconScreenSHomeSwitch] is { } prop)
+                    if (masterScreen.GetChild(IconScreenSHomeSwitch) is { } prop)
                     {
                         return new[] { prop };
                     }
 
                     break;
                 case NavigationType.Slide:
-                    if (masterScreen.Children[SlideScreenPrevSwitch] is { } propPrev &&
-                        masterScreen.Children[SlideScreenNextSwitch] is { } propNext)
+                    if (masterScreen.GetChild(SlideScreenPrevSwitch) is { } propPrev &&
+                        masterScreen.GetChild(SlideScreenNextSwitch) is { } propNext)
                     {
                         return new[] { propPrev, propNext };
                     }

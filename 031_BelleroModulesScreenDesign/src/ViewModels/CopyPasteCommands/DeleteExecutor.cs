@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Bellero.Core.UndoRedo;
+using BelleRo.ScreenDesigner.Core.Contracts;
 using BelleRo.ScreenDesigner.Core.Editor;
 using BelleRo.ScreenDesigner.Core.Extensions;
 using BRASANO.Core.GraphicObjects;
