@@ -161,5 +161,8 @@ namespace BRASANO.Core.GraphicObjects
             InvalidateMeasure();
             InvalidateArrange();
         }
+
+        /// <summary>Whether the user can delete the visual (its model says so).</summary>
+        public bool IsRemovable => Model.IsRemovable;
     }
 }
