@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using Bellero.Core.Duplicate;
-using Bellero.Core.Extensions;
 using Bellero.Core.Localization;
 using Bellero.Shared.Extensions;
 using Domain.Core;
@@ -70,7 +69,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
         private void ContextOnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(Context.IsExpanded))
+            if (e.PropertyName == nameof(VariableBindingInfo.IsExpanded))
             {
                 OnPropertyChanged(nameof(HierarchicalBindings));
             }

@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using BRASANO.MiviTia.Defines;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {

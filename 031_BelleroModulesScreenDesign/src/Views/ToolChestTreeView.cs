@@ -1,6 +1,5 @@
 using Bellero.ThemesShared.Controls;
 using Bellero.Modules.ScreenDesign.ViewModels;
-using Bellero.Core.DragDrop;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

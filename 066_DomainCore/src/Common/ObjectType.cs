@@ -175,6 +175,9 @@ namespace Domain.Core.Common
         /// <summary>The scripts of a screen (their script mode among them).</summary>
         ScreenDesignScript,
 
+        /// <summary>The screen-design explorer's own data of the user interface (what a delete there removes besides the objects).</summary>
+        ScreenExplorerUIData,
+
         /// <summary>The alarm of the explorer and the editors, the same kind as <see cref="AlarmObject"/> (an alias last, so that it moves no other member's value).</summary>
         Alarm = AlarmObject
     }

@@ -33,7 +33,10 @@ namespace Domain.Core.VariableManagement
         DATE,
         TIME_OF_DAY,
         DATE_AND_TIME,
-        Color
+        Color,
+
+        /// <summary>A unique identifier (a local variable of a screen can hold one; it is never offered for a new variable).</summary>
+        Guid
     }
 
     /// <summary>A variable of the project: an elementary value, an array, or a structure of a user-defined type.</summary>
