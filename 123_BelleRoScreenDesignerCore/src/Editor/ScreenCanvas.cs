@@ -228,11 +228,5 @@ namespace BelleRo.ScreenDesigner.Core.Editor
 
             SelectedItems.SelectOnly(elements.Where(e => e != null));
         }
-
-        /// <summary>
-        /// Ends the moves by arrow keys still open on the canvas, so an undo or redo starts from the elements' places. The canvas
-        /// writes each move into the elements when it is made, so none is ever left open.
-        /// </summary>
-        public System.Threading.Tasks.Task CommitArrowKeyChanges() => System.Threading.Tasks.Task.CompletedTask;
     }
 }
