@@ -44,5 +44,29 @@ namespace BelleRo.ScreenDesigner.Core.Editor
             area.Scale(Zoom, Zoom);
             _canvas.BringIntoView(area);
         }
+
+        /// <summary>Zooms by the keys pressed with Ctrl: 0 back to 100 %, plus and minus by 10 % (down to 10 %).</summary>
+        public void HandleKeyDown(System.Windows.Input.KeyEventArgs e)
+        {
+            switch (e.Key)
+            {
+                case System.Windows.Input.Key.D0:
+                case System.Windows.Input.Key.NumPad0:
+                    Zoom = 1d;
+                    break;
+                case System.Windows.Input.Key.Add:
+                case System.Windows.Input.Key.OemPlus:
+                    Zoom += 0.1;
+                    break;
+                case System.Windows.Input.Key.Subtract:
+                case System.Windows.Input.Key.OemMinus:
+                    Zoom = System.Math.Max(0.1, Zoom - 0.1);
+                    break;
+                default:
+                    return;
+            }
+
+            _canvas.LayoutTransform = new System.Windows.Media.ScaleTransform(Zoom, Zoom);
+        }
     }
 }
