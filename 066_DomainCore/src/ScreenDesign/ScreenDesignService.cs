@@ -382,7 +382,13 @@ namespace Domain.Core.ScreenDesign
             var pasted = new List<PropertyObject>();
             async Task PasteAsync(UniqueObjectInfoBase info, Guid parent, int order)
             {
-                var item = await ReadCopyAsync(info.UniqueId, rootPath, serializer).ConfigureAwait(false) ?? CreateItem(info);
+                var item = await ReadCopyAsync(info.UniqueId, rootPath, serializer).ConfigureAwait(false);
+                if (item == null)
+                {
+                    item = CreateItem(info);
+                    item.UniqueId = Guid.NewGuid();
+                }
+
                 item.ParentIds = parent == Guid.Empty ? new List<Guid>() : new List<Guid> { parent };
                 SetOrder(item, order);
                 if (item.Type == itemType)
@@ -396,6 +402,7 @@ namespace Domain.Core.ScreenDesign
                 }
 
                 pasted.Add(item);
+                var copiedMasterScreenId = (item as ScreenFolder)?.MasterScreenId;
                 if (item is ScreenFolder folder)
                 {
                     var masterScreen = await ReadCopyAsync(folder.MasterScreenId, rootPath, serializer).ConfigureAwait(false) ?? new MasterScreen { UniqueId = Guid.NewGuid(), Name = "MasterScreen" };
@@ -406,7 +413,9 @@ namespace Domain.Core.ScreenDesign
 
                 if (info is INavigationFolderObjectInfo folderInfo)
                 {
+                    // The folder's master screen came with the folder; the copy may list it among the children too.
                     var children = folderInfo.GetChildrenObjects().Concat(objectsInfo.Where(o => o.GetParentFolder()?.UniqueId == info.UniqueId))
+                        .Where(c => c.UniqueId != copiedMasterScreenId)
                         .GroupBy(c => c.UniqueId).Select(g => g.First()).OrderBy(c => c.Order).ToList();
                     for (var i = 0; i < children.Count; i++)
                     {
