@@ -52,7 +52,22 @@ namespace Domain.Core.BindingSystem
         Simple,
 
         /// <summary>An expression over variables (local ones of a screen among them).</summary>
-        Expression
+        Expression,
+
+        /// <summary>A folder of variables.</summary>
+        VariableFolder,
+
+        /// <summary>An expression of a local variable's constant value.</summary>
+        ExpressionConstant,
+
+        /// <summary>An expression of a local variable's property.</summary>
+        ExpressionProperty,
+
+        /// <summary>An object named by a keyword and its name ("$DataLogging.Group1").</summary>
+        Attribute,
+
+        /// <summary>A value that a keyword extension gives once ("$DataLogging.Group1" of a logging group editor).</summary>
+        ExtensionValue
     }
 
     /// <summary>The property of an object that a binding sets.</summary>
@@ -76,6 +91,9 @@ namespace Domain.Core.BindingSystem
 
         /// <summary>The objects that hold that object (a logging record's group).</summary>
         public IList<Guid> ParentIds { get; set; } = new List<Guid>();
+
+        /// <summary>The screen (or content) the object stands on; null for an object on none.</summary>
+        public Guid? ScreenId { get; set; }
     }
 
     /// <summary>A binding of a property: its target, its kind and the text it shows.</summary>

@@ -190,6 +190,9 @@ namespace Domain.Core.Common
         /// <summary>An object embedded in a screen object (a numeric display's value part).</summary>
         EmbeddedObject,
 
+        /// <summary>The screen-design explorer's own data of the user interface (what a delete there removes besides the objects).</summary>
+        ScreenExplorerUIData,
+
         /// <summary>The alarm of the explorer and the editors, the same kind as <see cref="AlarmObject"/> (an alias last, so that it moves no other member's value).</summary>
         Alarm = AlarmObject
     }
