@@ -42,6 +42,9 @@ namespace Bellero.Core.Localization
         /// <summary>The name of a kind of project object (an <see cref="ObjectType"/> name) as the views show it.</summary>
         public string GetLocalizedObjectType(string objectType) => GetLocalizedText("Bellero.Main.Localization", objectType);
 
+        /// <summary>The font type of the project's language (its default language table's), which the screens' objects show their texts in.</summary>
+        public static int GetAppLanguageFontType() => BRASANO.Core.Contracts.DependencyProvider.FontType;
+
         private static ResourceManager CreateResourceManager(string assemblyName)
         {
             try
