@@ -1,5 +1,6 @@
 using Bellero.Core;
 using Bellero.Core.Annotations;
+using Bellero.Core.Events;
 using Bellero.Core.Localization;
 using Bellero.Core.TabManagement;
 using Bellero.Core.UndoRedo;
@@ -30,6 +31,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
 using DeleteSectionsCommand = Bellero.Modules.ScreenDesign.Scripting.ViewModels.DeleteSectionsCommand;
+using GestureTypes = Bellero.DomainLayer.Interface.GestureTypes;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {
@@ -457,7 +459,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                         SelectedObjectType = graphicObjectSubType
                     };
 
-                    await textScriptEditor.PerformEventActionAsync(eventTextScriptInfo).ConfigureAwait(true);
+                    await textScriptEditor.PerformEventActionAsync(eventTextScriptInfo, false).ConfigureAwait(true);
                 }
             }
             eventObject.UpdateCount();

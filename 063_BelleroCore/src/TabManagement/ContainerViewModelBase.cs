@@ -41,7 +41,7 @@ namespace Bellero.Core.TabManagement
             ViewInfos.Select(x => x.ViewModel).OfType<DocumentViewModelBase>().Any(x => x.IsObjectHandled(currentObject));
 
         /// <summary>The child built from the key, when it was built; else <see langword="null"/>.</summary>
-        protected ViewInfo GetViewIfAvailable(ViewCompositionKey viewCompositionKey) =>
+        public ViewInfo GetViewIfAvailable(ViewCompositionKey viewCompositionKey) =>
             ViewInfos.FirstOrDefault(x => Equals(x.ViewCompositionKey, viewCompositionKey));
 
         /// <summary>The child built from the key: the one built before, else a new one that the container keeps.</summary>

@@ -178,6 +178,9 @@ namespace Domain.Core.Common
         /// <summary>The screen-design explorer's own data of the user interface (what a delete there removes besides the objects).</summary>
         ScreenExplorerUIData,
 
+        /// <summary>A popup screen (a screen shown over another one); its graphic objects belong to it as to a screen.</summary>
+        PopupScreen,
+
         /// <summary>The alarm of the explorer and the editors, the same kind as <see cref="AlarmObject"/> (an alias last, so that it moves no other member's value).</summary>
         Alarm = AlarmObject
     }

@@ -109,5 +109,8 @@ namespace Domain.Core.Scripting
     {
         /// <summary>The definition named <paramref name="scriptTypeName"/> of the kind <paramref name="type"/>; null when there is none.</summary>
         ScriptBlockDefinition GetScriptDefinition(ScriptBlockType type, string scriptTypeName);
+
+        /// <summary>Every definition of the kind <paramref name="type"/>.</summary>
+        IEnumerable<ScriptBlockDefinition> GetScriptDefinitions(ScriptBlockType type);
     }
 }

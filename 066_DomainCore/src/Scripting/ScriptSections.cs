@@ -12,6 +12,9 @@ namespace Domain.Core.Scripting
 
         /// <summary>The place of the section among the script's sections.</summary>
         int Index { get; }
+
+        /// <summary>What the text script editor keeps with the section; null for a section of blocks only.</summary>
+        ScriptExtraInfo ExtraInfo { get; }
     }
 
     /// <summary>The sections of a block script, in their order.</summary>
