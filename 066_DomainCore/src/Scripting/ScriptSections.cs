@@ -15,6 +15,9 @@ namespace Domain.Core.Scripting
 
         /// <summary>The id that a navigation (a cross-reference's entry) names the section by.</summary>
         Guid UniqueId { get; }
+
+        /// <summary>What the text script editor keeps with the section; null for a section of blocks only.</summary>
+        ScriptExtraInfo ExtraInfo { get; }
     }
 
     /// <summary>The sections of a block script, in their order.</summary>
