@@ -14,9 +14,10 @@ using Xunit;
 namespace Bellero.Tests.Scripting
 {
     /// <summary>
-    /// The block editor's conditions as it asks for them (BlockEditorViewModelBase.ApplyConditionsAsync): the condition
-    /// checker that the designer's domain services hold evaluates the conditions of the block's property definitions
-    /// against the block's values as the editor holds them, and names the actions per property.
+    /// The block editor's conditions as it asks for them (BlockEditorViewModelBase.CreateItemForDragDrop: the block made
+    /// by the domain's factory from its script definition, then ApplyConditionsAsync): the condition checker that the
+    /// designer's domain services hold evaluates the conditions of the block's property definitions against the block's
+    /// values as the editor holds them, and names the actions per property.
     /// </summary>
     [Collection("UIServiceProvider")]
     public class BlockConditionTests
@@ -26,18 +27,20 @@ namespace Bellero.Tests.Scripting
         {
             var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
             var domain = provider.Resolve<IDomainServiceProvider>();
-            var threshold = new PropertyDefinition { PropertyName = "Threshold", PropertyType = "Int32", ShowAtInstance = true };
+            var threshold = new PropertyDefinition { PropertyName = "Threshold", PropertyType = "Int32", ShowAtInstance = true, DefaultValue = 10 };
             threshold.Conditions.Add(new PropertyCondition
             {
                 PropertyFullName = "StorageType",
                 Values = { "USBStorage" },
                 Actions = { new ConditionAction { ActionType = ConditionActionType.NotVisible } }
             });
-            ((PropertyDefinitionStore)domain.GetService<IPropertyDefinitionStore>()).AddPropertyDefinition(ObjectType.Block, "LowSpace", threshold);
+            var lowSpace = new ScriptBlockDefinition { Name = "LowSpace", Type = ScriptBlockType.Trigger };
+            lowSpace.Properties["StorageType"] = new PropertyDefinition { PropertyName = "StorageType", PropertyType = "Storage", ShowAtInstance = true, DefaultValue = "USBStorage" };
+            lowSpace.Properties["Threshold"] = threshold;
+            domain.AddSingleton<IScriptDefinitionStore>(new Definitions(lowSpace));
 
+            // The editor makes the block from its definition and asks for the conditions before the block is in a section.
             var block = domain.GetService<IPropertyObjectFactory>().CreateScriptObject(ScriptBlockType.Trigger, "LowSpace");
-            block.Properties.Add(new ScriptBlockProperty { Name = "StorageType", Type = "Storage", Value = "USBStorage" });
-            block.Properties.Add(new ScriptBlockProperty { Name = "Threshold", Type = "Int32", Value = 10 });
             var screenId = Guid.NewGuid();
             var objectInfo = new ObjectInfo(block.Type, block.SubType, block.UniqueId, screenId) { Properties = new PropertyInfoCollectionWrapper(block, screenId) };
             var checker = domain.GetService<IConditionChecker>();
@@ -79,6 +82,19 @@ namespace Bellero.Tests.Scripting
 
             settings.Scripts.ScriptMode = ScriptMode.Text;
             Assert.Empty(await checker.GetActionsToPerformAsync(new ObjectInfo(ObjectType.Project, settings.UniqueId), null));
+        }
+
+        /// <summary>The script definitions of the test: the definitions the designer's store would read.</summary>
+        private sealed class Definitions : IScriptDefinitionStore
+        {
+            private readonly ScriptBlockDefinition[] _definitions;
+
+            public Definitions(params ScriptBlockDefinition[] definitions) => _definitions = definitions;
+
+            public ScriptBlockDefinition GetScriptDefinition(ScriptBlockType type, string scriptTypeName) =>
+                _definitions.FirstOrDefault(d => d.Type == type && d.Name == scriptTypeName);
+
+            public System.Collections.Generic.IEnumerable<ScriptBlockDefinition> GetScriptDefinitions(ScriptBlockType type) => _definitions.Where(d => d.Type == type);
         }
     }
 }

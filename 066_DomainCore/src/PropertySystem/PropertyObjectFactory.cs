@@ -162,8 +162,10 @@ namespace Domain.Core.PropertySystem
             }
         }
 
-        public Scripting.ScriptBlock CreateScriptObject(Scripting.ScriptBlockType type, string scriptTypeName) =>
-            new Scripting.ScriptBlock
+        /// <summary>The block takes the properties of its definition (those the domain's script definitions give), each with its default value.</summary>
+        public Scripting.ScriptBlock CreateScriptObject(Scripting.ScriptBlockType type, string scriptTypeName)
+        {
+            var block = new Scripting.ScriptBlock
             {
                 UniqueId = Guid.NewGuid(),
                 Type = ObjectType.Block,
@@ -171,5 +173,20 @@ namespace Domain.Core.PropertySystem
                 ScriptObjectType = type,
                 ScriptTypeName = scriptTypeName
             };
+            var definition = _domainServiceProvider.GetService<Scripting.IScriptDefinitionStore>()?.GetScriptDefinition(type, scriptTypeName);
+            foreach (var property in definition?.Properties.Values.Where(p => p.Parent == null) ?? Enumerable.Empty<PropertyDefinition>())
+            {
+                block.Properties.Add(new Scripting.ScriptBlockProperty { Name = property.PropertyName, Type = property.PropertyType, Value = property.DefaultValue });
+            }
+
+            return block;
+        }
+
+        private readonly IDomainServiceProvider _domainServiceProvider;
+
+        public PropertyObjectFactory(IDomainServiceProvider domainServiceProvider)
+        {
+            _domainServiceProvider = domainServiceProvider ?? throw new ArgumentNullException(nameof(domainServiceProvider));
+        }
     }
 }

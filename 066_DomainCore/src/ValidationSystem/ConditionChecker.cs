@@ -39,7 +39,7 @@ namespace Domain.Core.ValidationSystem
             }
 
             var result = new PropertyConditionActionsCollection();
-            foreach (var definition in EnumerateDefinitions(_definitionStore.GetPropertyDefinitions(objectInfo.Type, objectInfo.SubType, storeInfo).Values))
+            foreach (var definition in EnumerateDefinitions(GetDefinitions(objectInfo, values, storeInfo)).Distinct())
             {
                 var actions = new PropertyConditionActions(definition.PropertyFullName);
                 foreach (var condition in definition.Conditions.Where(c => c.IsMet(values.GetValue(c.PropertyFullName))))
@@ -54,6 +54,18 @@ namespace Domain.Core.ValidationSystem
             }
 
             return result;
+        }
+
+        /// <summary>A block's are those of its script definition, another object's those of its kind in the property definitions.</summary>
+        private IEnumerable<PropertyDefinition> GetDefinitions(ObjectInfo objectInfo, IPropertyInfoCollection values, StoreInfo storeInfo)
+        {
+            if (objectInfo.Type == ObjectType.Block && values.GetValue(nameof(ScriptBlock.ScriptObjectType)) is ScriptBlockType blockType)
+            {
+                return _domainServiceProvider.GetService<IScriptDefinitionStore>()?.GetScriptDefinition(blockType, objectInfo.SubType)?.Properties.Values
+                       ?? Enumerable.Empty<PropertyDefinition>();
+            }
+
+            return _definitionStore.GetPropertyDefinitions(objectInfo.Type, objectInfo.SubType, storeInfo).Values;
         }
 
         private static IEnumerable<PropertyDefinition> EnumerateDefinitions(IEnumerable<PropertyDefinition> definitions) =>
