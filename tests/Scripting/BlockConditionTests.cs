@@ -37,7 +37,7 @@ namespace Bellero.Tests.Scripting
             var lowSpace = new ScriptBlockDefinition { Name = "LowSpace", Type = ScriptBlockType.Trigger };
             lowSpace.Properties["StorageType"] = new PropertyDefinition { PropertyName = "StorageType", PropertyType = "Storage", ShowAtInstance = true, DefaultValue = "USBStorage" };
             lowSpace.Properties["Threshold"] = threshold;
-            domain.AddSingleton<IScriptDefinitionStore>(new Definitions(lowSpace));
+            ((ScriptDefinitionStore)domain.GetService<IScriptDefinitionStore>()).AddScriptDefinition(lowSpace);
 
             // The editor makes the block from its definition and asks for the conditions before the block is in a section.
             var block = domain.GetService<IPropertyObjectFactory>().CreateScriptObject(ScriptBlockType.Trigger, "LowSpace");
@@ -82,19 +82,6 @@ namespace Bellero.Tests.Scripting
 
             settings.Scripts.ScriptMode = ScriptMode.Text;
             Assert.Empty(await checker.GetActionsToPerformAsync(new ObjectInfo(ObjectType.Project, settings.UniqueId), null));
-        }
-
-        /// <summary>The script definitions of the test: the definitions the designer's store would read.</summary>
-        private sealed class Definitions : IScriptDefinitionStore
-        {
-            private readonly ScriptBlockDefinition[] _definitions;
-
-            public Definitions(params ScriptBlockDefinition[] definitions) => _definitions = definitions;
-
-            public ScriptBlockDefinition GetScriptDefinition(ScriptBlockType type, string scriptTypeName) =>
-                _definitions.FirstOrDefault(d => d.Type == type && d.Name == scriptTypeName);
-
-            public System.Collections.Generic.IEnumerable<ScriptBlockDefinition> GetScriptDefinitions(ScriptBlockType type) => _definitions.Where(d => d.Type == type);
         }
     }
 }

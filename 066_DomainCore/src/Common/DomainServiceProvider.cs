@@ -78,6 +78,7 @@ namespace Domain.Core.Common
             AddSingleton<PropertySystem.IPropertyDefinitionStore, PropertySystem.PropertyDefinitionStore>();
             AddSingleton<ValidationSystem.IValidationDataProviderService, ValidationSystem.ValidationDataProviderService>();
             AddSingleton<ValidationSystem.IConditionChecker, ValidationSystem.ConditionChecker>();
+            AddSingleton<Scripting.IScriptDefinitionStore, Scripting.ScriptDefinitionStore>();
             AddSingleton<SystemArchitecture.IDriverService, SystemArchitecture.DriverService>();
             AddSingleton<PropertySystem.IPropertyObjectFactory, PropertySystem.PropertyObjectFactory>();
             AddSingleton<ProjectManagement.IDataChangeTracker, ProjectManagement.DataChangeTracker>();
