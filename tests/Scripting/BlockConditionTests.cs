@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Threading.Tasks;
 using Bellero.UI.Shared.Common;
 using Bellero.Tests.DomainLayer;
