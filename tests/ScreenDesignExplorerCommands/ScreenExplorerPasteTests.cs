@@ -7,6 +7,7 @@ namespace Bellero.Tests.ScreenDesignExplorerCommands
     using System.Threading.Tasks;
     using Bellero.Core;
     using Bellero.Core.UndoRedo;
+    using Bellero.Modules.ScreenDesign.Helpers;
     using Bellero.Modules.ScreenDesign.ViewModels;
     using Bellero.Modules.ScreenDesign.Views;
     using Bellero.Tests.DomainLayer;
@@ -58,6 +59,33 @@ namespace Bellero.Tests.ScreenDesignExplorerCommands
             Assert.Null(service.GetNavigationObject(pasted.UniqueId));
             Assert.Equal(new[] { original.UniqueId }, (await service.GetScreensFolderAsync()).Children.Select(c => c.UniqueId));
             Assert.Equal(lamp.UniqueId, (await service.GetScreenAsync(original.UniqueId)).Children.Single().UniqueId);
+        }
+
+        [Fact]
+        public async Task APastedFolderIsANewFolderWithItsOwnMasterScreenAndScreens()
+        {
+            var events = new EventManagerImpl(new Prism.Events.EventAggregator());
+            var provider = DomainServicesTests.StartDesigner(events);
+            var service = provider.Resolve<IServiceClientFactory>().GetInstance<IScreenDesignService>(DomainServicesTests.OpenProject(provider));
+            var folder = (ScreenFolderInfo)(await service.AddNavigationFolderAsync(NavigationType.Icon, 1, null)).Single();
+            await service.AddNavigationScreenItemAsync(ObjectType.Screen, LayoutType.Canvas, 2, 1, folder.UniqueId);
+            Assert.Equal(ObjectType.MasterScreen, ((ScreenFolderInfo)service.GetNavigationObject(folder.UniqueId)).Children.First().ObjectType);
+
+            var copyFolder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            await new ScreenExplorerBackupData(service, new[] { folder.UniqueId }) { ObjectType = ObjectType.Panel }.TakeBackUpAsync(copyFolder);
+            var copied = ScreenObjectInfoLoader.LoadItemsFromMetaData(copyFolder, NavigationRootFolderType.Screens);
+            // The explorer numbers the copies from the paste's start number on (the folder 1 and its screen 2 become 10 and 11).
+            Assert.True(ScreenCopyPasteHelper.ValidateAndUpdateExpectedIDs(copied.Values, 10, 1).validate);
+            var pasted = await service.AddWithOverwriteAsync(copied.Values, null, 2, NavigationRootFolderType.Screens, copyFolder, false);
+
+            var newFolder = (ScreenFolderInfo)service.GetNavigationObject(pasted.OfType<ScreenFolderInfo>().Single().UniqueId);
+            Assert.NotEqual(folder.UniqueId, newFolder.UniqueId);
+            Assert.NotEqual(folder.MasterScreenId, newFolder.MasterScreenId);
+            Assert.Equal(NavigationType.Icon, ((MasterScreen)await service.GetScreenAsync(newFolder.MasterScreenId)).MasterScreenType);
+            Assert.Equal(new[] { ObjectType.MasterScreen, ObjectType.Screen }, newFolder.Children.Select(c => c.ObjectType).ToArray());
+            Assert.Equal(new[] { 10, 0, 11 }, new[] { newFolder.Id }.Concat(newFolder.Children.Select(c => c.Id)).ToArray());
+            Assert.Equal(2, await service.GetTotalCountAsync(NavigationRootFolderType.Screens));
+            Assert.Equal(new[] { folder.UniqueId, newFolder.UniqueId }, (await service.GetScreensFolderAsync()).Children.Select(c => c.UniqueId));
         }
     }
 }

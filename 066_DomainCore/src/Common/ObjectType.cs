@@ -181,9 +181,6 @@ namespace Domain.Core.Common
         /// <summary>A folder of message contents.</summary>
         MessageContentFolder,
 
-        /// <summary>The navigation part of a screen folder (its master screen with the navigation's switches).</summary>
-        NavigationComponent,
-
         /// <summary>A sub-folder of a screen folder whose screens navigate in a circle.</summary>
         ScreenCircularNavigationFolderInfo,
 

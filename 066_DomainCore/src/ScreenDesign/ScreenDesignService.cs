@@ -352,7 +352,7 @@ namespace Domain.Core.ScreenDesign
         /// <summary>
         /// The pasted objects are new objects (new unique ids, a folder with a new master screen); a pasted screen (content) keeps
         /// its number unless another of the root has it after the replaced ones are gone, then it takes the next free one; a
-        /// folder takes the next folder number. The items at and after <paramref name="startingOrder"/> in the folder move down.
+        /// folder keeps its number, or takes the next folder number when it has none. The items at and after <paramref name="startingOrder"/> in the folder move down.
         /// </summary>
         public async Task<IList<UniqueObjectInfoBase>> AddWithOverwriteAsync(ICollection<UniqueObjectInfoBase> objectsInfo, Guid? destinationParentId, int startingOrder, NavigationRootFolderType rootFolderType, string copyBackUpDirectory, bool removeScriptModeErrorBlocks, CancellationToken cancellationToken = default)
         {
@@ -398,7 +398,7 @@ namespace Domain.Core.ScreenDesign
                 }
                 else
                 {
-                    item.Id = ++folderNumber;
+                    item.Id = info.Id != 0 ? info.Id : ++folderNumber;
                 }
 
                 pasted.Add(item);
@@ -505,10 +505,10 @@ namespace Domain.Core.ScreenDesign
             }
         }
 
-        /// <summary>The infos of all screens, contents and folders by id, each in its folder (folder children in their order).</summary>
+        /// <summary>The infos of all screens, contents and folders by id, each in its folder (folder children in their order, a screen folder's master screen first).</summary>
         private Dictionary<Guid, UniqueObjectInfoBase> BuildInfos()
         {
-            var objects = Select<PropertyObject>(o => o is Screen || o is Content || o is ScreenFolder || o is ContentFolder);
+            var objects = Select<PropertyObject>(o => o is Screen || o is Content || o is ScreenFolder || o is ContentFolder || o is MasterScreen);
             var infos = objects.ToDictionary(o => o.UniqueId, CreateInfo);
             foreach (var item in objects.OrderBy(GetOrder))
             {
@@ -530,6 +530,7 @@ namespace Domain.Core.ScreenDesign
                 Screen screen => new ScreenInfo { LayoutType = screen.LayoutType, ObjectType = ObjectType.Screen },
                 Content content => new ContentInfo { LayoutType = content.LayoutType, ObjectType = ObjectType.Content },
                 ScreenFolder folder => new ScreenFolderInfo { MasterScreenId = folder.MasterScreenId, InitialScreenId = folder.InitialScreenId, NavigationType = folder.NavigationType },
+                MasterScreen _ => new ScreenInfo { ObjectType = ObjectType.MasterScreen },
                 _ => new ContentFolderInfo()
             };
             info.UniqueId = item.UniqueId;
@@ -565,7 +566,9 @@ namespace Domain.Core.ScreenDesign
             File.WriteAllText(Path.Combine(folderPath, FolderFileName), string.Empty);
             if (includeChildren)
             {
-                hierarchy.Children.AddRange(((INavigationFolderObjectInfo)info).GetChildrenObjects().Select(child => WriteBackUp(child, rootPath, true)));
+                // A folder's master screen is written with the folder; the loader lists it below the folder again.
+                hierarchy.Children.AddRange(((INavigationFolderObjectInfo)info).GetChildrenObjects().Where(child => child.ObjectType != ObjectType.MasterScreen)
+                    .Select(child => WriteBackUp(child, rootPath, true)));
             }
 
             return hierarchy;

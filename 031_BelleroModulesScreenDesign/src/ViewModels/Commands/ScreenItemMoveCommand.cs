@@ -166,7 +166,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
 				return null;
 			}
 			// First throws if the folder has no navigation component child.
-			var navigationcomponent = navigationFolder.Children.First(x => x.ObjectType == ObjectType.NavigationComponent);
+			var navigationcomponent = navigationFolder.Children.First(x => x.ObjectType == ObjectType.MasterScreen);
 			var so = (MasterScreen)await MoveCommandArgs.Service.GetPropertyObjectAsync(navigationcomponent.UniqueId, navigationcomponent.ObjectType, default).ConfigureAwait(true);
 			var esids = ScreenExplorerCommandHelper.GetEditableSystemSwitches(so).Select(x => x.UniqueId).ToList();
 			// No editable system switches means there is nothing to restore, so no backup is kept.
