@@ -23,7 +23,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
     /// <summary>
     /// The order of the copies: the first word gives the direction of the first row, the second
-    /// where the next row goes; NotDefined while the user has chosen none.
+    /// where the next row goes; NotDefined while the user has chosen none. The directions that fill a row first come
+    /// before BottomToRight, those that fill a column first from it on (ObjectPositionInfo places the copies by that order).
     /// </summary>
     public enum DuplicateDirection
     {
@@ -32,9 +33,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         LeftToBottom,
         RightToTop,
         LeftToTop,
-        BottomToLeft,
-        TopToLeft,
         BottomToRight,
-        TopToRight
+        TopToRight,
+        BottomToLeft,
+        TopToLeft
     }
 }
