@@ -353,6 +353,8 @@ namespace Domain.Core.ScreenDesign
         /// The pasted objects are new objects (new unique ids, a folder with a new master screen); a pasted screen (content) keeps
         /// its number unless another of the root has it after the replaced ones are gone, then it takes the next free one; a
         /// folder keeps its number, or takes the next folder number when it has none. The items at and after <paramref name="startingOrder"/> in the folder move down.
+        /// The copy holds the screens' objects, not their script blocks (the script service keeps those by screen), so
+        /// <paramref name="removeScriptModeErrorBlocks"/> finds no block to leave out here.
         /// </summary>
         public async Task<IList<UniqueObjectInfoBase>> AddWithOverwriteAsync(ICollection<UniqueObjectInfoBase> objectsInfo, Guid? destinationParentId, int startingOrder, NavigationRootFolderType rootFolderType, string copyBackUpDirectory, bool removeScriptModeErrorBlocks, CancellationToken cancellationToken = default)
         {
