@@ -35,8 +35,11 @@ namespace Domain.Core.VariableManagement
         DATE_AND_TIME,
         Color,
 
-        /// <summary>A unique identifier (a local variable of a screen can hold one; it is never offered for a new variable).</summary>
-        Guid
+        /// <summary>A unique identifier (a local variable of a screen can hold one; the local-variable selector offers it for no new variable).</summary>
+        Guid,
+
+        /// <summary>A reference to a style of the project (a local variable of a screen can hold one; the text-script editor creates none).</summary>
+        StyleReference
     }
 
     /// <summary>A variable of the project: an elementary value, an array, or a structure of a user-defined type.</summary>

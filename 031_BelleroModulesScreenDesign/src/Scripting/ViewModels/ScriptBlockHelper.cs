@@ -95,5 +95,11 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
 
             return string.Format(CultureInfo.CurrentCulture, msgLocalizedText, blockText);
         }
+
+        /// <summary>
+        /// The internal names of the equipment that a save action can write to. No driver catalogue of the project
+        /// names them, so the list is empty and the equipment selector offers every equipment.
+        /// </summary>
+        public static string[] SupportedSaveActionsEquipmentInternalNames { get; } = Array.Empty<string>();
     }
 }

@@ -115,7 +115,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
                 CreateBinding(OneEightyClockWise, RotateExecutor.OneEightyClockWise, RotateExecutor.CanExecute),
 
                 CreateBinding(QuickReferenceSearch, QuickReferenceSearchExecutor.Search, QuickReferenceSearchExecutor.CanSearch),
-                CreateBinding(MaskTheObject, MaskObjectExecutor.MaskTheObject, MaskObjectExecutor.CanMaskTheObject),
+                // No file holds the mask's own step (what masking does to the object): the binding has no Executed handler.
+                CreateBinding(MaskTheObject, null, MaskObjectExecutor.CanMaskTheObject),
             };
         }
 
