@@ -518,7 +518,9 @@ namespace Bellero.DomainLayer.Interface
         // Model kinds whose global property definitions have their own key (DefaultPropertyStore).
         Form,
         ImageWall,
-        Document
+        Document,
+        /// <summary>The alarm editor's document, as it tells the screen toolbar it is shown.</summary>
+        AlarmView
     }
 
     public static class ScreenPropertyNames

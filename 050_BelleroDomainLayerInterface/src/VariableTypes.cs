@@ -46,6 +46,10 @@ namespace Bellero.DomainLayer.Interface
         COctetsH,
         COctetsH1L2,
         COctetsL,
-        ClickTrigger
+        ClickTrigger,
+        /// <summary>A variable whose values are the named states of an enumeration.</summary>
+        Enumerated,
+        /// <summary>An array whose elements are BOOL.</summary>
+        ArrayBoolean
     }
 }

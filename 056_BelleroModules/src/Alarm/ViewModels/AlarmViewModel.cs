@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using Bellero.CommonControls.Interfaces;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
@@ -31,7 +33,7 @@ using IEventAggregator = Microsoft.Practices.Prism.PubSubEvents.IEventAggregator
 using IEventHandler = Bellero.DomainLayer.Interface.IEventHandler;
 using IEventSubscriptionToken = Bellero.DomainLayer.Interface.IEventSubscriptionToken;
 using IUniverseItem = Bellero.DomainLayer.Interface.Models.Universe.IUniverseItem;
-using IUndoRedoStack = BRASANO.BRASANOCore.Interfaces.Internal.IUndoRedoStack;
+using IUndoRedoStack = BRASANO.MiviTia.Interfaces.Internal.IUndoRedoStack;
 
 namespace Bellero.Modules.Alarm.ViewModels
 {
@@ -169,7 +171,7 @@ namespace Bellero.Modules.Alarm.ViewModels
 		{
 			// Runs again on every LocalizeDictionary change, so the title follows the current UI
 			// language.
-			this.DisplayName = LocExtension.GetLocalizedValue<string>("Bellero.Alarm.Localization:LocalizedStrings:" + Constants.Localization.AlarmEditorTitle);
+			this.DisplayName = LocExtension.GetLocalizedValue<string>("Bellero.Alarm.Localization:LocalizedStrings:" + Infrastructure.Constants.Localization.AlarmEditorTitle);
 			// DisplayName hides the base property and its setter raises nothing, so the change has
 			// to be announced by hand here.
 			NotifyOfPropertyChange("DisplayName");
@@ -295,7 +297,7 @@ namespace Bellero.Modules.Alarm.ViewModels
 												CurrentGridViewModel.SelectedGroup.ModelId != InvalidID;
 
 				var isCurrentlySelectedGroupValid = CurrentGridViewModel.SelectedGroup != null &&
-													CurrentGridViewModel.SelectedGroup.GroupType != AlarmGroupType.Common;
+													CurrentGridViewModel.SelectedGroup.GroupType != AlarmGroupType.AllAlarm;
 
 				var alarmEditorIsOpen = CurrentGridViewModel != null &&
 												resService.AlarmService.CanCreateAlarm && 
@@ -374,9 +376,9 @@ namespace Bellero.Modules.Alarm.ViewModels
 			CurrentGridViewModel.Cut();
 		}
 
-		public override void CanClose(Action<bool> callback)
+		public override Task<bool> CanCloseAsync(CancellationToken cancellationToken = default)
 		{
-			base.CanClose(callback);
+			return base.CanCloseAsync(cancellationToken);
 		}
 		public void DeregisterFromNotification()
 		{
@@ -410,19 +412,19 @@ namespace Bellero.Modules.Alarm.ViewModels
 			});
 		}
 
-	    protected override void OnActivate()
+	    protected override async Task OnActivateAsync(CancellationToken cancellationToken)
 		{
-			base.OnActivate();
+			await base.OnActivateAsync(cancellationToken);
 			CurrentGridViewModel?.UpdateVariableNameInEditor();
 			eventAggregator.GetEvent<AlarmViewActivated>()?.Publish(null);
 
 		    eventAggregator.GetEvent<ScreenIDChangedEvent>().Publish(new Tuple<int,string>(0,  ScreenDesignItemType.AlarmView.ToString()));
 	    }
 
-		protected override void OnDeactivate(bool close)
+		protected override async Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)
 		{
 			selectedObjectViewModel.IsNameEditEnabled = true;
-			base.OnDeactivate(close);
+			await base.OnDeactivateAsync(close, cancellationToken);
 			if (close)
 			{
 				// On close only, the grid is cleaned up; a mere deactivation keeps it for the next

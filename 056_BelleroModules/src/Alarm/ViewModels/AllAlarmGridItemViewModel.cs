@@ -124,7 +124,7 @@ namespace Bellero.Modules.Alarm.ViewModels
                     // Enumerated or ArrayBoolean. The query runs again each time the result is
                     // enumerated.
                     var triggers = this.VariableManager.Variables.Where(x => x.VariableType != VariableTypes.String
-                                                                            && x.VariableType != VariableTypes.Boolean 
+                                                                            && x.VariableType != VariableTypes.BOOL 
                                                                             && x.VariableType != VariableTypes.Enumerated 
                                                                             && x.VariableType != VariableTypes.ArrayBoolean).Select(x => x.FullName);
                     return triggers;
