@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Controls;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
@@ -12,17 +14,13 @@ using Microsoft.Practices.Unity;
 using Bellero.Infrastructure;
 using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Defines;
-using Bellero.Infrastructure.Enums;
 using Bellero.Infrastructure.Events;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces;
 using Bellero.Infrastructure.Interfaces.Services;
 using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
-using Bellero.Infrastructure.Resources.Image;
-using Bellero.Infrastructure.Resources.Image.Resource;
 using Bellero.Modules.UserManagement.FileDialog;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Utility;
 using WPFLocalizeExtension.Engine;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
@@ -32,11 +30,13 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.CommonControls.Interfaces;
 using IUser = Bellero.DomainLayer.Interface.Models.UserManagement.IUser;
 using BRASANO.MiviTia.Interfaces.Internal;
-using IFailSafeProvider = Bellero.Infrastructure.Interfaces.IFailSafeProvider;
 using Bellero.Utilities;
+using ILocalizationFactory = Bellero.SharedInterfaces.Interfaces.ILocalizationFactory;
 
 namespace Bellero.Modules.UserManagement.ViewModels
 {
+    using Constants = Bellero.Infrastructure.Constants;
+
     /// <summary>
     /// User management view model
     /// </summary>
@@ -767,9 +767,9 @@ namespace Bellero.Modules.UserManagement.ViewModels
         /// Resets all instance data and free up spaceon deactivate.
         /// </summary>
         /// <param name="close"> Indicator to determine whether the item was closed. </param>
-        protected override void OnDeactivate(bool close)
+        protected override async Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)
         {
-            base.OnDeactivate(close);
+            await base.OnDeactivateAsync(close, cancellationToken);
             if (close)
             {
                 // Closing the tab discards its undo history and the grid's data before a
