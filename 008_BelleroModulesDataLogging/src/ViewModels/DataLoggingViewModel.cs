@@ -17,9 +17,7 @@ using Microsoft.Practices.Unity;
 using BRASANO.MiviTia.Interfaces.Internal;
 using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
 using Microsoft.Practices.Prism.Commands;
-using static Bellero.Infrastructure.Extensions.ViewModelExtensions;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.PropertyInspector.Interfaces;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.EventHandlers;
@@ -28,8 +26,6 @@ using Bellero.CommonControls.Interfaces;
 using Bellero.Utilities;
 using Bellero.Infrastructure.ProgressBar;
 using Bellero.Modules.DataLogging.UndoRedoCommands;
-using Bellero.Utilities.Helpers;
-using static Bellero.DomainLayer.Interface.Runtime.IAreaEncryption;
 using Bellero.DomainLayer.Interface.Services.Binding;
 using System.Windows.Controls.Primitives;
 using Bellero.Infrastructure.Extensions;
@@ -40,10 +36,14 @@ using Bellero.Infrastructure.Controls;
 using System.ComponentModel;
 using System.Windows.Shell;
 using WPFLocalizeExtension.Engine;
-using Enums = Bellero.SharedDefines.Defines;
+using ILocalizationFactory = Bellero.SharedInterfaces.Interfaces.ILocalizationFactory;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace Bellero.Modules.DataLogging.ViewModels
 {
+    using Constants = Bellero.Infrastructure.Constants;
+
     public class DataLoggingViewModel : Caliburn.Micro.Screen, IDataLoggingViewModel, IDocument, ILayoutItem, IDocumentChangedNotification, ICopyPaste, IDisposable, IDelete, IUndoable, IFocusableView
     {
         #region Private Readonly variables
@@ -112,7 +112,7 @@ namespace Bellero.Modules.DataLogging.ViewModels
             {
                 // A null payload means no single group is picked, so the editor falls back to the
                 // all-groups grid; otherwise the given group is shown in a single-group grid.
-                UpdateSelectedGroup(e != null ? e : null, e == null ? LoggingGroupSelectionType.AllGroups : LoggingGroupSelectionType.SingleGroup, selectedObjViewModel);
+                UpdateSelectedGroup(e != null ? e : null, e == null ? LoggingGroupSelectionType.AllGroups : LoggingGroupSelectionType.GroupRecords, selectedObjViewModel);
             });
 
             _progressBarUpdate = _targetService.EventHandler?.Subscribe<CopyPasteProgressUpdated>((CopyPasteProgressUpdated args) =>
@@ -347,9 +347,9 @@ namespace Bellero.Modules.DataLogging.ViewModels
         #endregion IDocument Methods
 
         #region CaliburnScreenMethods
-        protected override void OnActivate()
+        protected override async Task OnActivateAsync(CancellationToken cancellationToken)
         {
-            base.OnActivate();
+            await base.OnActivateAsync(cancellationToken);
             CurrentGridViewModel?.UpdateVariableNameInEditor();
         }
 
@@ -357,9 +357,9 @@ namespace Bellero.Modules.DataLogging.ViewModels
         /// Clearing the history and the grid only on close keeps undo state across plain tab
         /// deactivation.
         /// </summary>
-        protected override void OnDeactivate(bool close)
+        protected override async Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)
         {
-            base.OnDeactivate(close);
+            await base.OnDeactivateAsync(close, cancellationToken);
 
             if (close)
             {
