@@ -13,6 +13,7 @@ namespace Bellero.Modules.Alarm.ViewModels
 
     using System.Windows;
     using WPFLocalizeExtension.Extensions;
+    using Constants = Bellero.Infrastructure.Constants;
 
     /// <summary>
     /// Alarm group view model.
