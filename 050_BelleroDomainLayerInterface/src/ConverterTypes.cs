@@ -30,6 +30,15 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>
         /// The noneconverter
         /// </summary>
-        [Description("PI_NONE")]NONE = 4
+        [Description("PI_NONE")]NONE = 4,
+
+        /// <summary>A converter that cuts a value's decimals off.</summary>
+        Truncate = 5,
+
+        /// <summary>A converter that rounds a value.</summary>
+        Rounding = 6,
+
+        /// <summary>A user-defined converter type, told apart by its name.</summary>
+        Custom = 7
     }
 }

@@ -1,5 +1,4 @@
 using Bellero.DomainLayer.Interface;
-using Bellero.Infrastructure.CustomExceptions;
 using Bellero.Infrastructure.Events;
 using Bellero.Infrastructure.Interfaces.Converters;
 using Microsoft.Practices.Prism.Mvvm;

@@ -20,7 +20,7 @@ namespace Bellero.Modules.Converters.ViewModels
             #region Default Converter types
             // Only the four built-in types get metadata; any other type string, or a null object,
             // falls through to null.
-            if ((propertyObject?.Type == ConverterTypes.Linear.ToString()) ||
+            if ((propertyObject?.Type == ConverterTypes.Scale.ToString()) ||
                 (propertyObject?.Type == ConverterTypes.Truncate.ToString()) ||
                 (propertyObject?.Type == ConverterTypes.Range.ToString()) ||
                 (propertyObject?.Type == ConverterTypes.Rounding.ToString()))
