@@ -49,7 +49,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
 
         private ObservableCollection<IDrawObject> _drawObjectsList;
 
-        private PositionAndConnectionManager _positionManager;
+        private Converter.PositionAndConnectionManager _positionManager;
 
         private IDrawObject _selectedTargetModel;
 
@@ -377,7 +377,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             }
         }
 
-        private void AddNameForConnection(ConnectionModel connection)
+        private void AddNameForConnection(SystemArchitectureTools.ConnectionModel connection)
         {
             if (connection != null)
             {
@@ -428,7 +428,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
 
         private void DeleteConnection(DriverModel driver)
         {
-            var connection = _drawObjectsList.OfType<ConnectionModel>().FirstOrDefault(x =>
+            var connection = _drawObjectsList.OfType<SystemArchitectureTools.ConnectionModel>().FirstOrDefault(x =>
                 x.ConnectionType == driver.PortType && x.Id == driver.ConnectionId);
             if (connection != null)
             {
@@ -446,7 +446,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                 // PortType only after this call, or the old connection is missed.
                 var _connection = _drawObjectsList.Where(x =>
                         x.Id == selectedItem.ConnectionId && x.DeviceObjectType == DeviceType.Connection)
-                    .ToList().OfType<ConnectionModel>().FirstOrDefault(x =>
+                    .ToList().OfType<SystemArchitectureTools.ConnectionModel>().FirstOrDefault(x =>
                         x.ConnectionType == selectedItem.PortType);
                 if (_connection != null)
                 {
@@ -456,7 +456,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             }
         }
 
-        private void DeleteNameForConnection(ConnectionModel connection)
+        private void DeleteNameForConnection(SystemArchitectureTools.ConnectionModel connection)
         {
             // Any Id other than 1 or -2 has no label, so nothing is removed for it.
             if (connection != null)
@@ -582,7 +582,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
 
         private bool IsConnectionInDriverArea(IDrawObject item)
         {
-            if (item is ConnectionModel || item is DriverModel) return true;
+            if (item is SystemArchitectureTools.ConnectionModel || item is DriverModel) return true;
             return false;
         }
 
@@ -650,7 +650,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                     Id = TargetUniqueDrawingId
                 };
                 //Get Position for Target
-                _positionManager = new PositionAndConnectionManager();
+                _positionManager = new Converter.PositionAndConnectionManager();
                 SelectedTargetModel.Xposition = _positionManager.TargetLeft;
                 SelectedTargetModel.Yposition = _positionManager.TargetTop;
                 _drawObjectsList.Add(SelectedTargetModel);
@@ -752,14 +752,14 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
         {
             var opcModel = _drawObjectsList.FirstOrDefault(x => x.DeviceObjectType == DeviceType.OpcClient);
             var connectionModel = _drawObjectsList.FirstOrDefault(x =>
-                x.Id == OpcUniqueDrawingId && x is ConnectionModel);
+                x.Id == OpcUniqueDrawingId && x is SystemArchitectureTools.ConnectionModel);
             // The client and its connection are removed only together, so a half-drawn OPC link is
             // left unchanged.
             if (opcModel != null && connectionModel != null)
             {
                 _drawObjectsList.Remove(opcModel);
                 _drawObjectsList.Remove(connectionModel);
-                DeleteNameForConnection(connectionModel as ConnectionModel);
+                DeleteNameForConnection(connectionModel as SystemArchitectureTools.ConnectionModel);
             }
         }
 
