@@ -5,9 +5,7 @@ namespace Bellero.Modules.SystemArchitecture.Views
     using System.Windows.Input;
 
     using Bellero.Core.CutCopyPaste;
-    using Bellero.Core.DragDrop;
     using Bellero.Core.PropertyInspector;
-    using Bellero.Core.Validation;
     using Bellero.Modules.SystemArchitecture.ViewModels;
     using Bellero.Shared.Extensions;
 
