@@ -12,6 +12,7 @@ using Bellero.SharedInterfaces.Interfaces;
 using Bellero.SharedInterfaces.Interfaces.PropertyInspectorMetadataInfo;
 using Bellero.Utilities;
 using Microsoft.Practices.Unity;
+using XmlHelper = Bellero.Infrastructure.Helpers.XmlHelper;
 
 namespace Bellero.Modules.SystemArchitecture.ViewModels
 {
@@ -103,7 +104,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             }
 
             var iecMode = (this.propertyObject.Properties as IPropertyCollectionCore)["Addressing Mode;IecAddress"] is bool b && b;
-            var addressingMode = AddressingMode.IEC;
+            var addressingMode = AddressingMode.ZeroBased;
             if ((this.propertyObject.Properties as IPropertyCollectionCore)["Addressing Mode;AddressBase"] is int i)
             {
                 // AddressBase is clamped to 0 or 1 before the cast, so an out-of-range value such
@@ -149,7 +150,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             }
 
             var startAddress = (frame as IPropertyCollectionCore)["StartAddress"] as string;
-            var addressPart = FramesViewModel.GetAddressPart(startAddress);
+            var addressPart = Bellero.PropertyInspector.ViewModels.FramesViewModel.GetAddressPart(startAddress);
             // Frames whose address part cannot be used are left untouched but still counted as
             // processed.
             if (addressPart < -1)
@@ -166,17 +167,17 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                 // 1.
                 if (startAddress.StartsWith("0", StringComparison.OrdinalIgnoreCase))
                 {
-                    updateStartAddress = "%M" + FramesViewModel.PadAddress(addressPart);
+                    updateStartAddress = "%M" + Bellero.PropertyInspector.ViewModels.FramesViewModel.PadAddress(addressPart);
                     updatedReadFunctionCode = 0;
                 }
                 else if (startAddress.StartsWith("4", StringComparison.OrdinalIgnoreCase))
                 {
-                    updateStartAddress = "%MW" + FramesViewModel.PadAddress(addressPart);
+                    updateStartAddress = "%MW" + Bellero.PropertyInspector.ViewModels.FramesViewModel.PadAddress(addressPart);
                     updatedReadFunctionCode = 1;
                 }
                 else if (index == frames.Count - 1)
                 {
-                    updateStartAddress = "%M" + FramesViewModel.PadAddress(addressPart);
+                    updateStartAddress = "%M" + Bellero.PropertyInspector.ViewModels.FramesViewModel.PadAddress(addressPart);
                     updatedReadFunctionCode = 0;
                     UpdateIecFrameWithDefault(frame);
                 }
@@ -190,9 +191,9 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
 
                 // In IEC mode with Modbus address base, the converted IEC address is shifted from
                 // Modbus base.
-                if (addressingMode == AddressingMode.Modbus)
+                if (addressingMode == AddressingMode.OneBased)
                 {
-                    updateStartAddress = FramesViewModel.GetShiftedStartAddress(updateStartAddress, AddressingMode.Modbus);
+                    updateStartAddress = Bellero.PropertyInspector.ViewModels.FramesViewModel.GetShiftedStartAddress(updateStartAddress, AddressingMode.OneBased);
                 }
             }
             else
@@ -200,20 +201,20 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                 // %MW must be tested before %M, because every %MW address also starts with %M.
                 if (startAddress.StartsWith("%MW", StringComparison.OrdinalIgnoreCase))
                 {
-                    updateStartAddress = "4" + FramesViewModel.PadAddress(addressPart);
+                    updateStartAddress = "4" + Bellero.PropertyInspector.ViewModels.FramesViewModel.PadAddress(addressPart);
                     updatedReadFunctionCode = 3;
                 }
                 else if (startAddress.StartsWith("%M", StringComparison.OrdinalIgnoreCase))
                 {
-                    updateStartAddress = "0" + FramesViewModel.PadAddress(addressPart);
+                    updateStartAddress = "0" + Bellero.PropertyInspector.ViewModels.FramesViewModel.PadAddress(addressPart);
                     updatedReadFunctionCode = 0;
                 }
 
                 // Going back to Modbus notation shifts with the IEC base, the reverse of the IEC
                 // branch.
-                if (addressingMode == AddressingMode.Modbus)
+                if (addressingMode == AddressingMode.OneBased)
                 {
-                    updateStartAddress = FramesViewModel.GetShiftedStartAddress(updateStartAddress, AddressingMode.IEC);
+                    updateStartAddress = Bellero.PropertyInspector.ViewModels.FramesViewModel.GetShiftedStartAddress(updateStartAddress, AddressingMode.ZeroBased);
                 }
             }
 

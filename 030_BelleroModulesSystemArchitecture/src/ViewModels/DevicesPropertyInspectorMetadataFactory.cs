@@ -91,7 +91,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             if (propertyObject.Type == "Target")
             {
                 var targetProperties = this.propertyFactory.GetCategorizationInformation(
-                    propertyObject.Script,
+                    propertyObject.Script as Bellero.ScriptServices.Interfaces.ScriptHost.IScriptTable,
                     CategoryDefinition);
 
                 this.SetConditionalExecutorForTarget(targetProperties);
@@ -199,7 +199,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
 
         private PropertyInspectorMetadata CreatePropertyInspectorMetadata(
             IProperty item,
-            IDictionary<string, PropertyInspectorMetadata> childDictionary,
+            Dictionary<string, PropertyInspectorMetadata> childDictionary,
             IPropertyObject propertyObject,
             string childResourceKey,
             string xmlDirectory)
@@ -223,7 +223,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                 IsBindingSource = false,
                 IsBindingTarget = false,
                 PropertyUniqueIdentifier = Item.Name,
-                LocalizationType = LocalizationType.Dynamic,
+                LocalizationType = LocalizationType.DeviceXml,
                 LocalizationResourcePath = xmlDirectory
             };
 
@@ -304,7 +304,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             }
         }
 
-        private void SetCategorizationMetadata(Dictionary<string, PropertyInspectorMetadata> targetDictionary, Dictionary<string, PropertyInspectorMetadata> parentDictionary)
+        private void SetCategorizationMetadata(IDictionary<string, PropertyInspectorMetadata> targetDictionary, Dictionary<string, PropertyInspectorMetadata> parentDictionary)
         {
             // The delegate is declared as null first so the lambda can call itself recursively for
             // nested categories.
@@ -382,7 +382,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             }
         }
 
-        private void SetConditionalExecutorForTarget(Dictionary<string, PropertyInspectorMetadata> targetPropertiesDictionary)
+        private void SetConditionalExecutorForTarget(IDictionary<string, PropertyInspectorMetadata> targetPropertiesDictionary)
         {
             // Special case where TargetInfo has a special display type
             // Is being forced to do in this way since at the level of PropertyFactoryForClr
