@@ -10,14 +10,16 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
     using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
     using Bellero.Modules.SystemArchitecture.Events;
     using Bellero.Modules.SystemArchitecture.Interfaces;
-    using Bellero.Utilities.Defines;
     using Caliburn.Micro;
     using DomainLayer.Interface.Models.Universe;
     using Microsoft.Practices.Prism.PubSubEvents;
-    using BRASANO.BRASANOCore.Interfaces.Internal;
+    using IEventAggregator = Microsoft.Practices.Prism.PubSubEvents.IEventAggregator;
+    using BRASANO.MiviTia.Interfaces.Internal;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;
+    using System.Threading;
+    using System.Threading.Tasks;
     using System.Windows;
     using WPFLocalizeExtension.Engine;
     using WPFLocalizeExtension.Extensions;
@@ -79,7 +81,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
         /// <returns>Localized text</returns>
         private string GetViewTitle()
         {
-            return LocExtension.GetLocalizedValue<string>(Localization.SystemArchitectureLocalizationAssembly + "DEVICES");
+            return LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.SystemArchitectureLocalizationAssembly + "DEVICES");
         }
 
         /// <summary>
@@ -232,18 +234,18 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
         /// <summary>
         /// Called when the screen is activated.
         /// </summary>
-        protected override void OnActivate()
+        protected override async Task OnActivateAsync(CancellationToken cancellationToken)
         {
             (this.CurrentViewModel as IActive)?.Active();
 
-            base.OnActivate();
+            await base.OnActivateAsync(cancellationToken);
         }
 
         /// <summary>
         /// Called when the screen is deactivated.
         /// </summary>
         /// <param name="close">if set to <c>true</c> if deactivation is called by closing process.</param>
-        protected override void OnDeactivate(bool close)
+        protected override async Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)
         {
             // Cleanup is done only on a real close. A plain deactivation, such as switching tabs,
             // keeps the editor and its undo history.
@@ -259,7 +261,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                 GC.Collect();
             }
 
-            base.OnDeactivate(close);
+            await base.OnDeactivateAsync(close, cancellationToken);
         }
 
         /// <summary>
