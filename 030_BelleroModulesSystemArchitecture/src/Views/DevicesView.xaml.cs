@@ -3,10 +3,6 @@ using System.Windows.Controls;
 using Xceed.Wpf.DataGrid;
 using System.Windows.Input;
 using System.Windows.Controls.Primitives;
-using Bellero.DomainLayer.FDIPXmlWrapper.SystemArchitecture;
-using Bellero.DomainLayer.FDIPXmlWrapper;
-using Bellero.DomainLayer.Interface.Models.FdipXml;
-using Bellero.DomainLayer.Interface.Controller;
 using Bellero.Infrastructure.Defines;
 using Bellero.CommonControls.Utility;
 
