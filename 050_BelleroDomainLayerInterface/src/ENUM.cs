@@ -518,7 +518,10 @@ namespace Bellero.DomainLayer.Interface
         // Model kinds whose global property definitions have their own key (DefaultPropertyStore).
         Form,
         ImageWall,
-        Document
+        Document,
+
+        /// <summary>The variable editor (published as the current item when it is selected).</summary>
+        Variable
     }
 
     public static class ScreenPropertyNames

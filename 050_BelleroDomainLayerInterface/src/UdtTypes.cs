@@ -18,6 +18,15 @@ namespace Bellero.DomainLayer.Interface
         NotSupported,
 
         /// <summary>A user-defined type whose members share one place in memory.</summary>
-        Union
+        Union,
+
+        /// <summary>A type of BOOL elements (its arrays can be switched on and sized in the variable list).</summary>
+        BOOL,
+
+        /// <summary>A type of STRING elements (its arrays can be sized in the variable list).</summary>
+        STRING,
+
+        /// <summary>A type whose kind is not known (its variables never show as arrays).</summary>
+        Unknown
     }
 }

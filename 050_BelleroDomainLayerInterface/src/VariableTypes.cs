@@ -46,6 +46,9 @@ namespace Bellero.DomainLayer.Interface
         COctetsH,
         COctetsH1L2,
         COctetsL,
-        ClickTrigger
+        ClickTrigger,
+
+        /// <summary>The type-list entry whose add shows the "adding variables" progress (the variable editor's add button).</summary>
+        Variables
     }
 }

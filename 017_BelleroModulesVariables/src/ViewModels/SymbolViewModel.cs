@@ -1113,7 +1113,7 @@ namespace Bellero.Modules.Variables.ViewModels
             {
                 return;
             }
-            var variableUndoableService = new VariableUndoableCommand(new VariableUndoableCommandArgs(UndoableAction.VariableRemoved, mVariableService, variablesToBeDeleted, unityContainer, projectCreateMode:true));
+            var variableUndoableService = new VariableUndoableCommand(new VariableUndoableCommandArgs(UndoableAction.VariableRemoved, mVariableService, variablesToBeDeleted, unityContainer, isSymbol:true));
             if (ids.Count == 1)
             {
                 variableUndoableService.Description =
@@ -1189,7 +1189,7 @@ namespace Bellero.Modules.Variables.ViewModels
         {
             if (target is IVariable variableItem)
             {
-                VariableUndoableCommandArgs arg = new VariableUndoableCommandArgs(UndoableAction.VariableModification, mVariableService, new Dictionary<int, List<string>> { { variableItem.FolderId, new List<string> { variableItem.FullName } } }, unityContainer, projectCreateMode: false);
+                VariableUndoableCommandArgs arg = new VariableUndoableCommandArgs(UndoableAction.VariableModification, mVariableService, new Dictionary<int, List<string>> { { variableItem.FolderId, new List<string> { variableItem.FullName } } }, unityContainer, isSymbol: false);
                 arg.PropertyName = propertyName;
                 if (propertyName == "Source")
                 {

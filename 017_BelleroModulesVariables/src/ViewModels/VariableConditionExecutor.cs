@@ -11,7 +11,6 @@ using Bellero.PropertyInspector.ViewModels;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.SharedInterfaces.Interfaces.PropertyInspectorMetadataInfo;
 using Microsoft.Practices.Unity;
-using VariableProperty = Bellero.ViewModels.VariableProperty;
 
 namespace Bellero.Modules.Variables.ViewModels
 {
@@ -168,8 +167,8 @@ namespace Bellero.Modules.Variables.ViewModels
 
             if (variable != null)
             {
-                // Variable length applies only to Internal VARSTRING variables.
-                if (variable.DataType == VariableTypes.VARSTRING.ToString() && variable.Source == "Internal")
+                // Variable length applies only to Internal String variables.
+                if (variable.DataType == VariableTypes.String.ToString() && variable.Source == "Internal")
                 {
                     absProp.IsPropertyVisible = true;
                     return;
@@ -215,9 +214,9 @@ namespace Bellero.Modules.Variables.ViewModels
                 return;
             }
 
-            // Time, VARSTRING, VARBYTES, UDT and parent variables have no input range.
-            if ((variable?.UdtType != null || variable.DataType == VariableTypes.TIME.ToString() || variable.DataType == VariableTypes.VARSTRING.ToString() || 
-                variable.DataType == VariableTypes.VARBYTES.ToString() || variable.IsParent))
+            // Time, String, Array, UDT and parent variables have no input range.
+            if ((variable?.UdtType != null || variable.DataType == VariableTypes.TIME.ToString() || variable.DataType == VariableTypes.String.ToString() || 
+                variable.DataType == VariableTypes.Array.ToString() || variable.IsParent))
             {
                 absProp.IsPropertyVisible = false;
                 return;
@@ -233,7 +232,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 return;
             }
 
-            // Parents are hidden here, but a VARSTRING or VARBYTES parent is made visible again by
+            // Parents are hidden here, but a String or Array parent is made visible again by
             // the checks below. Input stays disabled in that case.
             if (variable.IsParent)
             {
@@ -241,7 +240,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 absProp.IsPropertyInputEnabled = false;
             }
 
-            if (variable.DataType == VariableTypes.VARSTRING.ToString() || variable.UdtType?.ElementVariableTypes == VariableTypes.VARSTRING)
+            if (variable.DataType == VariableTypes.String.ToString() || variable.UdtType?.ElementVariableTypes == VariableTypes.String)
             {
                 // A string's byte size is shown when its length is fixed. It is also shown for any
                 // source other than Internal.
@@ -257,7 +256,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 }
             }
 
-            if (variable.DataType == VariableTypes.VARBYTES.ToString() || variable.UdtType?.ElementVariableTypes == VariableTypes.VARBYTES)
+            if (variable.DataType == VariableTypes.Array.ToString() || variable.UdtType?.ElementVariableTypes == VariableTypes.Array)
             {
                 // Byte arrays show their size only when they do not come from the Internal source.
                 absProp.IsPropertyVisible = variable.Source != "Internal";
@@ -297,9 +296,9 @@ namespace Bellero.Modules.Variables.ViewModels
 
         private void SetPropertyVisibilityForStringEncode(IVariable variable, AbstractPropertyViewModel absProp)
         {
-            // String encoding applies only to VARSTRING variables that do not come from the
+            // String encoding applies only to String variables that do not come from the
             // Internal source.
-            absProp.IsPropertyVisible = variable != null && variable.DataType == VariableTypes.VARSTRING.ToString() && variable.Source != "Internal";
+            absProp.IsPropertyVisible = variable != null && variable.DataType == VariableTypes.String.ToString() && variable.Source != "Internal";
         }
     }
 }

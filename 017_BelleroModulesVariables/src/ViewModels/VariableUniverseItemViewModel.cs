@@ -21,7 +21,6 @@ namespace Bellero.Modules.Variables.ViewModels
     using System.Windows.Data;
 
     using Bellero.Infrastructure;
-    using Bellero.Infrastructure.Convertors;
     using Bellero.Infrastructure.Defines;
     using Bellero.Infrastructure.Events;
     using Bellero.Infrastructure.Helpers;
@@ -29,11 +28,7 @@ namespace Bellero.Modules.Variables.ViewModels
     using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
     using Bellero.Infrastructure.Interfaces.Variables;
     using Bellero.Infrastructure.Universe;
-    using Bellero.Infrastructure.UniverseLimitations;
     using Bellero.Modules.Variables.Constants;
-    using Bellero.Modules.Variables.Export;
-    using Bellero.Modules.Variables.Events;
-    using Bellero.Modules.Variables.Models;
     using Bellero.Modules.Variables.VariableUndoableCommands;
     using Bellero.SharedInterfaces.Interfaces;
     using ILocalizationFactory = Bellero.SharedInterfaces.Interfaces.ILocalizationFactory;
@@ -43,7 +38,6 @@ namespace Bellero.Modules.Variables.ViewModels
     using Bellero.DomainLayer.Interface.Helpers;
     using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
     using Bellero.DomainLayer.Interface.Services.Device;
-    using Bellero.DomainLayer.Interface.Services.SymbolObjects;
     using Bellero.DomainLayer.Interface.Services.Variable;
     using Bellero.Utilities;
 
@@ -51,7 +45,6 @@ namespace Bellero.Modules.Variables.ViewModels
     using Microsoft.Practices.Prism.PubSubEvents;
     using Microsoft.Practices.Unity;
 
-    using BRASANO.BRASANOCore.External.Interfaces;
     using BRASANO.MiviTia.Interfaces.Internal;
 
     using Bellero.Infrastructure.Constants;

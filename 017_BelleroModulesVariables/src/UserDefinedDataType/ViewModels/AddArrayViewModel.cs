@@ -4,8 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Bellero.Infrastructure.Interfaces.Variables;
-using Bellero.Infrastructure.Utilities.Interface;
-using Bellero.Modules.Variables.UserDefinedDataType.Models;
 using Bellero.Modules.Variables.ViewModels;
 using Bellero.SharedInterfaces;
 using Microsoft.Practices.Prism.Commands;
@@ -14,8 +12,6 @@ using Microsoft.Practices.Prism.PubSubEvents;
 using Bellero.Infrastructure.Events;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
-using Bellero.Infrastructure.Utilities;
-using Bellero.Modules.Variables.Utilities;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
@@ -37,7 +33,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
         /// </summary>
         public AddArrayViewModel(IVariableTypeService udtService, IEventAggregator eventAggregator)
         {
-            // Starts on the Structure entry before the service is stored, so it does not depend on
+            // Starts on the UDT entry before the service is stored, so it does not depend on
             // the service being present.
             _selectedItem = GetInitialSelectedItem();
             _udtService = udtService;
@@ -55,7 +51,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                 _udtService.EventHandler.Subscribe<VariableTypeRemovedEvent>(e => OnArrayVariableModified());
             }
             // After a project is created, canAdd is set to true so that resetting the selection to
-            // Structure does not add an array at once.
+            // UDT does not add an array at once.
             eventAggregator.GetEvent<ProjectCreatedEvent>().Subscribe(e =>
             {
                 canAdd = true;
@@ -126,7 +122,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
         public void UpdateArrayTypeList()
         {
             OnPropertyChanged("Types");
-            // If the selected type has gone from the list, selection falls back to Structure with
+            // If the selected type has gone from the list, selection falls back to UDT with
             // the add suppressed, so the fallback does not create an array.
             if (SelectedItem == null || !Types.Contains(SelectedItem))
             {
@@ -153,7 +149,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
 
         private IVariableTypeItem GetInitialSelectedItem()
         {
-            return Bellero.Infrastructure.Helpers.VariableTypeItem.Factory(VariableTypes.Structure, VariableTypes.Structure.ToString(), null);
+            return Bellero.Infrastructure.Helpers.VariableTypeItem.Factory(VariableTypes.UDT, VariableTypes.UDT.ToString(), null);
         }
 
         /// <summary>

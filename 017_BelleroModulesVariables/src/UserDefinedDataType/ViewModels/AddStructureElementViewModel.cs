@@ -8,12 +8,6 @@ using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
 using Bellero.Infrastructure.Interfaces.Variables;
-using Bellero.Infrastructure.Interfaces.Widgets;
-using Bellero.Infrastructure.Utilities;
-using Bellero.Infrastructure.Utilities.Interface;
-using Bellero.Modules.Variables.UserDefinedDataType.Models;
-using Bellero.Modules.Variables.Utilities;
-using Bellero.Modules.Variables.Utilities.FindReferences.Interface;
 using Bellero.Modules.Variables.ViewModels;
 using Bellero.SharedInterfaces;
 using Microsoft.Practices.Prism.Commands;
@@ -74,7 +68,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
         {
             OnPropertyChanged("Types");
             // Unlike the selection setter, this resets the field directly and raises the change by
-            // hand, so the fallback to Structure never adds an element.
+            // hand, so the fallback to UDT never adds an element.
             if (_selectedItem == null || !Types.Contains(_selectedItem))
             {
                 _selectedItem = GetInitialSelectedItem();
@@ -280,7 +274,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
 
         private IVariableTypeItem GetInitialSelectedItem()
         {
-            return Bellero.Infrastructure.Helpers.VariableTypeItem.Factory(VariableTypes.Structure, VariableTypes.Structure.ToString(), null);
+            return Bellero.Infrastructure.Helpers.VariableTypeItem.Factory(VariableTypes.UDT, VariableTypes.UDT.ToString(), null);
         }
 
 

@@ -2,11 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Bellero.Infrastructure.Helpers;
-using Bellero.Infrastructure.Interfaces.Widgets;
-using Bellero.Infrastructure.Utilities;
-using Bellero.Infrastructure.Utilities.Interface;
-using Bellero.Modules.Variables.UserDefinedDataType.Models;
-using Bellero.Modules.Variables.Utilities;
 using Bellero.Modules.Variables.ViewModels;
 using Bellero.SharedInterfaces;
 using Microsoft.Practices.Prism.Commands;
@@ -102,7 +97,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
 
         private IVariableTypeItem GetInitialSelectedItem()
         {
-            return Bellero.Infrastructure.Helpers.VariableTypeItem.Factory(VariableTypes.Structure, VariableTypes.Structure.ToString(), null);
+            return Bellero.Infrastructure.Helpers.VariableTypeItem.Factory(VariableTypes.UDT, VariableTypes.UDT.ToString(), null);
         }
 
         private void RaiseCanExecuteChanged(IEnumerable<IVariable> target)

@@ -21,11 +21,9 @@ using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces;
 using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
 using Bellero.Infrastructure.Interfaces.Variables;
-using Bellero.Infrastructure.StructureHelpers;
 using Bellero.Modules.Variables.Constants;
 using Bellero.Modules.Variables.Helper;
 using Bellero.Modules.Variables.Interfaces;
-using Bellero.Modules.Variables.UserDefinedDataType.Services;
 using Bellero.Modules.Variables.VariableUndoableCommands;
 using Bellero.Modules.Variables.ViewModels;
 using Bellero.PropertyInspector.Events;
@@ -37,7 +35,6 @@ using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
 using BRASANO.MiviTia.Interfaces.Internal;
-using BRASANO.BRASANOCore.Internal;
 using WPFLocalizeExtension.Extensions;
 
 namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels

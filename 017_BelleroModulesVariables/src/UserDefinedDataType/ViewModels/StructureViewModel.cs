@@ -19,7 +19,6 @@ using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Events;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces;
-using Bellero.Infrastructure.Interfaces.Navigation;
 using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
 using Bellero.Infrastructure.Interfaces.Variables;
 using Bellero.Modules.Variables.Helper;

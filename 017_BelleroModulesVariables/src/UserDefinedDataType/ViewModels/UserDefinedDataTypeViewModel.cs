@@ -29,7 +29,6 @@ using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
 
-using BRASANO.BRASANOCore;
 using BRASANO.MiviTia.Interfaces.Internal;
 
 namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels

@@ -89,8 +89,8 @@ namespace Bellero.Modules.Variables.Views.Selectors
                 case VariableTypes.LREAL:
                     return this.DoubleTemplate;
 
-                case VariableTypes.CHAR:
-                case VariableTypes.WCHAR:
+                case VariableTypes.STRING:
+                case VariableTypes.WSTRING:
                     return this.StringTemplate;
 
                 case VariableTypes.DATE:
