@@ -24,7 +24,7 @@ namespace Bellero.Modules.Variables.ViewModels
         private Dictionary<string, List<string>> _errors;
         private bool? _isAllBindingsSelected;
         private int _numberOfDuplicates;
-        private VariableBindingInfo _selectedVariable;
+        private Helper.VariableBindingInfo _selectedVariable;
         private string _errorMessage;
         private bool _isReEntry;
         /// <summary>
@@ -153,7 +153,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 }
             }
         }
-        public VariableBindingInfo SelectedBindingInfo
+        public Helper.VariableBindingInfo SelectedBindingInfo
         { 
             get => _selectedVariable; 
             set => SetProperty(ref _selectedVariable, value);
@@ -212,7 +212,7 @@ namespace Bellero.Modules.Variables.ViewModels
             var groupedBindings = new Dictionary<string, IDictionary<string, BindingGroupDetails>>();
             foreach (var selectedVariable in selectedVariables)
             {
-                VariableBindingInfo binding = null;
+                Helper.VariableBindingInfo binding = null;
                 // Precedence is device address first, then the variable's own binding, then its
                 // array elements. A variable only takes the first branch that matches.
                 if (IsDeviceAddressEnabled(selectedVariable))
@@ -223,7 +223,7 @@ namespace Bellero.Modules.Variables.ViewModels
                         // The last child model is passed as the sub-array.
                         subArray = selectedVariable.Children.Last().Model;
                     }
-                    binding = new VariableBindingInfo(selectedVariable.Model, null, subArray);
+                    binding = new Helper.VariableBindingInfo(selectedVariable.Model, null, subArray);
                     bindings.Add(binding);
                 }
                 else if (BindingHelper.HasBinding(selectedVariable.Model, out IBinding bind))
@@ -239,7 +239,7 @@ namespace Bellero.Modules.Variables.ViewModels
                     {
                         if (IsDeviceAddressEnabled(arrayElement))
                         {
-                            binding = new VariableBindingInfo(arrayElement.Model, null, null);
+                            binding = new Helper.VariableBindingInfo(arrayElement.Model, null, null);
                             arrayBinding.Add(binding);
                         }
                         else if (BindingHelper.HasBinding(arrayElement.Model, out IBinding arrayBind))
@@ -249,7 +249,7 @@ namespace Bellero.Modules.Variables.ViewModels
                     }
                     if (arrayBinding.Any())
                     {
-                        binding = new VariableBindingInfo(selectedVariable.Model, arrayBinding, null);
+                        binding = new Helper.VariableBindingInfo(selectedVariable.Model, arrayBinding, null);
                         bindings.Add(binding);
                     }
                 }
@@ -264,7 +264,7 @@ namespace Bellero.Modules.Variables.ViewModels
             {
                 foreach (var variable in iDictionary)
                 {
-                    var binding = new VariableBindingInfo(variable.Value);
+                    var binding = new Helper.VariableBindingInfo(variable.Value);
                     bindings.Add(binding);
                     binding.SelectionChanged += OnBindingSelectionChanged;
                 }
