@@ -141,9 +141,9 @@ namespace Bellero.Modules.Variables.ViewModels
             {
                 if (bindingProperty?.Value is IBinding baseBinding)
                 {
-                    // unitCategoryKey and nextSourceDataType are passed by ref, so the helper can
+                    // nextSourceDataType is passed by ref and unitCategoryKey comes back, so the helper can
                     // replace the data type used by the checks below.
-                    errorType = BindingHelper.ValidateVariableBinding(bindingProperty, variable, ref nextSourceDataType, ref unitCategoryKey, baseBinding);
+                    errorType = BindingHelper.ValidateVariableBinding(bindingProperty, variable, ref nextSourceDataType, out unitCategoryKey, baseBinding);
 
                     // Deriving the error for variable with UnitCategory.
                     if (!string.IsNullOrEmpty(unitCategoryKey))

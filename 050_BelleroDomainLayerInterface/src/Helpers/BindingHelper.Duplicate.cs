@@ -2,6 +2,8 @@ namespace Bellero.DomainLayer.Interface.Helpers
 {
     using System.Collections.Generic;
     using Bellero.DomainLayer.Interface.Models.Binding;
+    using Bellero.DomainLayer.Interface.Models.Variable;
+    using Bellero.ScriptServices.Services;
     using Bellero.SharedInterfaces.Interfaces;
 
     /// <summary>
@@ -45,6 +47,34 @@ namespace Bellero.DomainLayer.Interface.Helpers
             {
                 group.TargetProperties.Add(targetProperty);
             }
+        }
+
+        /// <summary>
+        /// How a copy's next source <paramref name="variable"/> stands in <paramref name="binding"/> of <paramref name="property"/>,
+        /// as the binding's own check begins: Error for an array or structure parent (no one value; a block trend property takes
+        /// a whole array), else None, and the caller maps the types. The binding's converter gives the type the target sees
+        /// (its ToType replaces <paramref name="nextSourceDataType"/>), and a Range converter the type it takes
+        /// (<paramref name="rangeConverterFromType"/>), which the caller maps against the source's type.
+        /// </summary>
+        public static ErrorLevels ValidateVariableBinding(IProperty property, IVariable variable, ref string nextSourceDataType, out string rangeConverterFromType, IBinding binding)
+        {
+            rangeConverterFromType = null;
+            if (binding?.ConverterSource is IConverterBindingSource converterSource && converterSource.Converter != null)
+            {
+                if (converterSource.Converter.Type == ConverterTypes.Range.ToString())
+                {
+                    rangeConverterFromType = converterSource.GetConverterType("FromType");
+                }
+
+                var converterToType = converterSource.GetConverterType("ToType");
+                if (!string.IsNullOrEmpty(converterToType))
+                {
+                    nextSourceDataType = converterToType;
+                }
+            }
+
+            var isBlockTrend = ScriptAccessService.Instance.OnValidateControlProperty("IsBlockTrend", (property as IBindableProperty)?.GetPropertyObject?.Invoke()?.Type, property?.Name);
+            return variable != null && ContainsErrorsOnParentSelection(variable, isBlockTrend) ? ErrorLevels.Error : ErrorLevels.None;
         }
     }
 }
