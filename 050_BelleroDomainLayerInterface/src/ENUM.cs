@@ -520,7 +520,9 @@ namespace Bellero.DomainLayer.Interface
         ImageWall,
         Document,
         /// <summary>The alarm editor's document, as it tells the screen toolbar it is shown.</summary>
-        AlarmView
+        AlarmView,
+        /// <summary>The variable editor (published as the current item when it is selected).</summary>
+        Variable
     }
 
     public static class ScreenPropertyNames

@@ -50,6 +50,8 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>A variable whose values are the named states of an enumeration.</summary>
         Enumerated,
         /// <summary>An array whose elements are BOOL.</summary>
-        ArrayBoolean
+        ArrayBoolean,
+        /// <summary>The type-list entry whose add shows the "adding variables" progress (the variable editor's add button).</summary>
+        Variables
     }
 }
