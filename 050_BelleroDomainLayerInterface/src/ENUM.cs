@@ -518,7 +518,11 @@ namespace Bellero.DomainLayer.Interface
         // Model kinds whose global property definitions have their own key (DefaultPropertyStore).
         Form,
         ImageWall,
-        Document
+        Document,
+        /// <summary>A screen opened in the editor on its own; the screen tool bar lets its type change.</summary>
+        Infra,
+        /// <summary>A library screen opened from a block TOA screen; the screen tool bar keeps its type fixed.</summary>
+        Library
     }
 
     public static class ScreenPropertyNames

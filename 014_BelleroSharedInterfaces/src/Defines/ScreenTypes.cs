@@ -6,6 +6,9 @@ namespace Bellero.SharedInterfaces.Defines
     public enum ScreenTypes
     {
         Screen,
-        Script
+        Script,
+
+        /// <summary>Neither editor is active (the screen tool bar before a screen opens, and after a jump to a feedback entry).</summary>
+        None
     }
 }

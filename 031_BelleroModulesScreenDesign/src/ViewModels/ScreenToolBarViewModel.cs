@@ -14,7 +14,6 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 	using Bellero.Infrastructure.Events;
 	using Bellero.Infrastructure.Helpers;
 	using Bellero.Infrastructure.Interfaces;
-	using Bellero.Infrastructure.Interfaces.Logging;
 	using Bellero.Infrastructure.Interfaces.Screens;
 	using Bellero.Infrastructure.Interfaces.TOA;
 	using Bellero.Modules.ScreenDesign.Events;
@@ -23,15 +22,14 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 	using Bellero.SharedInterfaces.Defines;
 	using Bellero.SharedInterfaces.Interfaces;
 	using Bellero.Utilities;
-	using Bellero.Utilities.Logging;
 	using DomainLayer.Helpers.Extensions;
 	using Microsoft.Practices.Prism.Commands;
 	using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 	using Microsoft.Practices.Prism.Mvvm;
 	using Microsoft.Practices.Prism.PubSubEvents;
 	using Microsoft.Practices.Unity;
-	using BRASANO.BRASANOCore.Defines;
-	using BRASANO.BRASANOCore.Interfaces;
+	using BRASANO.MiviTia.Defines;
+	using BRASANO.MiviTia.Interfaces;
 	using BRASANO.MiviTia.Interfaces.Internal;
 	using WPFLocalizeExtension.Extensions;
 	using Expression = System.Linq.Expressions.Expression;
@@ -689,7 +687,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 		{
 			switch (gridSettingItem)
 			{
-				case GridSettingsItem.GridSetting:
+				case GridSettingsItem.NONE:
 					{
 						// Each assignment goes through the property setter, which writes to the
 						// screen information only when the value differs from the cached one.
@@ -705,13 +703,13 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 					}
 
 					break;
-				case GridSettingsItem.ViewRuler:
+				case GridSettingsItem.VIEW_RULER:
 					{
 						this.RulerVisible = _grdSettings.IsViewRuler;
 					}
 
 					break;
-				case GridSettingsItem.CursorWithObject:
+				case GridSettingsItem.CURSOR_LINE:
 					{
 						// Cursor and snap settings have no local property and are written straight
 						// to the screen information, which must be non-null here.
@@ -719,7 +717,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 					}
 
 					break;
-				case GridSettingsItem.GridSnap:
+				case GridSettingsItem.SNAP_GRID:
 					{
 						this.ScreenInformation.SnapGrid = _grdSettings.IsSnapGrid;
 					}
@@ -1087,12 +1085,12 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 			// ignored.
 			switch (this.CurrentScreenType)
 			{
-				case ScreenTypes.ScreenDesign:
+				case ScreenTypes.Screen:
 					this.ScreenEditorViewModel.SelectedScaleValue = e.ScaleValue;
 					// A manual zoom leaves fit-to-screen mode in the screen design editor.
 					this.ScreenEditorViewModel.IsFitToScreen = false;
 					break;
-				case ScreenTypes.BlockTOA:
+				case ScreenTypes.Script:
 					this.BlockToaEditorViewModel.SelectedScaleValue = e.ScaleValue;
 					break;
 			}
@@ -1105,10 +1103,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 		{
 			switch (this.CurrentScreenType)
 			{
-				case ScreenTypes.ScreenDesign:
+				case ScreenTypes.Screen:
 					this.ZoomBarViewModel.SelectedScaleValue = this.ScreenEditorViewModel.SelectedScaleValue;
 					break;
-				case ScreenTypes.BlockTOA:
+				case ScreenTypes.Script:
 					this.ZoomBarViewModel.SelectedScaleValue = this.BlockToaEditorViewModel.SelectedScaleValue;
 					break;
 			}
