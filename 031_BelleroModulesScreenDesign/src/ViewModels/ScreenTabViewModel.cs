@@ -9,6 +9,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
     using System.Globalization;
     using System.Linq;
     using System.Reactive.Disposables;
+    using System.Threading;
+    using System.Threading.Tasks;
     using System.Windows;
     using System.Windows.Controls;
 
@@ -22,7 +24,6 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
     using Bellero.Infrastructure.Constants;
     using Bellero.Infrastructure.Defines;
     using Bellero.Infrastructure.Events;
-    using Bellero.Infrastructure.Events.Screens;
     using Bellero.Infrastructure.Helpers;
     using Bellero.Infrastructure.Interfaces;
     using Bellero.Infrastructure.Interfaces.Screens;
@@ -36,15 +37,13 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
     using Microsoft.Practices.Prism.PubSubEvents;
     using Microsoft.Practices.Unity;
 
-    using BRASANO.BRASANOCore.Enums;
-    using BRASANO.BRASANOCore.Events;
-    using BRASANO.BRASANOCore.Interfaces;
+    using BRASANO.MiviTia.Events;
+    using BRASANO.MiviTia.Interfaces;
     using BRASANO.MiviTia.Interfaces.Internal;
-    using BRASANO.BRASANOCore.ViewModels;
+    using BRASANO.MiviTia.ViewModels;
 
     using WPFLocalizeExtension.Engine;
     using WPFLocalizeExtension.Extensions;
-    using WPFLocalizeExtension.TypeConverters;
 
     #endregion
 
@@ -526,10 +525,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         /// <summary>
         /// Method for Can Close a screen tab
         /// </summary>
-        /// <param name="callback">Call back for can close</param>
-        public override void CanClose(Action<bool> callback)
+        /// <param name="cancellationToken">Cancels the query</param>
+        public override Task<bool> CanCloseAsync(CancellationToken cancellationToken = default)
         {
-            base.CanClose(callback);
+            return base.CanCloseAsync(cancellationToken);
         }
 
         /// <summary>
@@ -729,7 +728,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         /// To Deactivate Screen tab
         /// </summary>
         /// <param name="close">set to close</param>
-        protected override void OnDeactivate(bool close)
+        protected override async Task OnDeactivateAsync(bool close, CancellationToken cancellationToken)
         {
             // The grid settings flag is cleared before the base deactivation runs. OnActivate sets
             // it back to true, so it follows the active tab.
@@ -739,7 +738,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             // When close is true, Deactivate disposes this tab before base.OnDeactivate runs. Any
             // code added after this line must tolerate a disposed instance.
             this.Deactivate(close);
-            base.OnDeactivate(close);
+            await base.OnDeactivateAsync(close, cancellationToken);
 
             // The remembered selection is dropped only after deactivation, so Focus on a later
             // activation starts with no restored selection.
@@ -750,7 +749,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         /// <summary>
         /// Method to Actvate Screen tab
         /// </summary>
-        protected override void OnActivate()
+        protected override async Task OnActivateAsync(CancellationToken cancellationToken)
         {
             // The flags are set before Activate and before the base activation, so handlers raised
             // during activation already see this tab as selected.
@@ -758,7 +757,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             this.isSelected = true;
             this.isScreenSelected = true;
             this.Activate();
-            base.OnActivate();
+            await base.OnActivateAsync(cancellationToken);
             // Header, footer and icon visibility are synced only after the base activation has
             // run.
             this.SetMasterScreenPropertiesOnActivate();
@@ -770,9 +769,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         private void Activate()
         {
             // While the project is still loading, the tab is neither registered with the designer
-            // nor invalidated. Any state other than ProjectLoading proceeds, including when
+            // nor invalidated. Any state other than Loading proceeds, including when
             // appService is null.
-            if (this.appService?.ProjectState != ProjectStates.ProjectLoading)
+            if (this.appService?.ProjectState != ProjectStates.Loading)
             {
                 this.screenDesignViewModel?.ActivateScreenTab(this.DisplayName, this.Screen.Type);
                 this.ScreenEditorViewModel?.InvalidateScreen();
@@ -1071,7 +1070,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         /// </summary>
         private void SetMasterScreenPropertiesOnActivate()
         {
-            if (this.appService?.ProjectState != ProjectStates.ProjectLoading)
+            if (this.appService?.ProjectState != ProjectStates.Loading)
             {
                 this.HandleDefaultVisibility();
                 // Header and footer are synced separately, each from its own Enable property.
