@@ -485,17 +485,17 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 if (type == ScreenDesignItemType.ScreenBlocks.ToString())
                 {
                     //open block TOA
-                    if (this.SelectedScreenTab.ScreenToolBarViewModel.CurrentScreenType != ScreenTypes.BlockTextOutputAreaScreen)
+                    if (this.SelectedScreenTab.ScreenToolBarViewModel.CurrentScreenType != ScreenTypes.Script)
                     {
                         //to change the screen type and render the block TOA
-                        this.SelectedScreenTab.ScreenToolBarViewModel.CurrentScreenType = ScreenTypes.BlockTextOutputAreaScreen;
+                        this.SelectedScreenTab.ScreenToolBarViewModel.CurrentScreenType = ScreenTypes.Script;
                     }
                     else
                     {
-                        this._eventAggregator.GetEvent<ScreenTypeChangedEvent>().Publish(new ScreenTypeChangedEventArgs(ScreenTypes.BlockTextOutputAreaScreen, viewModel.ScreenEditorViewModel, viewModel.BlockTOAPanelViewModel));
+                        this._eventAggregator.GetEvent<ScreenTypeChangedEvent>().Publish(new ScreenTypeChangedEventArgs(ScreenTypes.Script, viewModel.ScreenEditorViewModel, viewModel.BlockTOAPanelViewModel));
                     }
 
-                    this.activeScreenEditorViewModel?.ScreenTypeChangedBehavior(ScreenTypes.BlockTextOutputAreaScreen);
+                    this.activeScreenEditorViewModel?.ScreenTypeChangedBehavior(ScreenTypes.Script);
                 }
                 else if (this.SelectedScreenTab != null)
                 {
@@ -507,11 +507,11 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                         // view, even on a non-block screen.
                         if (this.activeScreenEditorViewModel.IsScreenSelected)
                         {
-                            this.activeScreenEditorViewModel.ScreenTypeChangedBehavior(ScreenTypes.GraphicsScreen);
+                            this.activeScreenEditorViewModel.ScreenTypeChangedBehavior(ScreenTypes.Screen);
                         }
                         else
                         {
-                            this.activeScreenEditorViewModel.ScreenTypeChangedBehavior(ScreenTypes.BlockTextOutputAreaScreen);
+                            this.activeScreenEditorViewModel.ScreenTypeChangedBehavior(ScreenTypes.Script);
                         }
                     }
                 }
@@ -567,7 +567,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 // The stack is cleared before the close event is published and the tab removed, so
                 // no undo entry survives that points into the closed screen.
                 viewModel.UndoRedoStack.Clear();
-                this._eventAggregator.GetEvent<ScreenTabClosed>().Publish(value: viewModel.Screen);
+                this._eventAggregator.GetEvent<ScreenTabClosed>().Publish(viewModel.Screen);
                 this.ScreenTabs.Remove(viewModel);
             }
 
@@ -806,7 +806,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                         // text and the check must be changed together.
                         duplicateMaxLimitMsg = string.Format(CultureInfo.InvariantCulture, duplicateMaxLimitMsg, 1000);
 
-                        this._messageBoxService.ShowMessage(duplicateMaxLimitMsg, messageBoxTitle, MessageType.Error, DialogButtons.Ok);
+                        this._messageBoxService.ShowMessage(duplicateMaxLimitMsg, messageBoxTitle, MessageType.Error, DialogButtons.Ok, DefaultMessageActionButton.Button1);
                         return;
                     }
 
@@ -838,7 +838,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
                     var graphicOject = new Bellero.Modules.ScreenDesign.ViewModels.Dialogs.GraphicObjectDuplicateViewModel(this.ScreenInformation.SelectedScreenViewModel.Screen, container2.Model.BaseType, screenEditorViewModel.SelectArea, ScreenInformation.SelectedObjects);
 
-                    var view = this._unityContainer.Resolve<IDuplicateWizardView>(DuplicateType.Screen.ToString());
+                    var view = this._unityContainer.Resolve<IDuplicateWizardView>(Bellero.Core.DuplicateType.Screen.ToString());
                     var viewModel = this._unityContainer.Resolve<IScreenObjectDuplicateWizardViewModel>();
                     viewModel.Initialize(_unityContainer, graphicOject);
                     view.DataContext = viewModel;
@@ -852,7 +852,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
                         // Spacing chosen by the user is placed interactively through the adorner.
                         // Any other spacing is applied by the executor straight away.
-                        if (viewModel.GraphicObjectDuplicateViewModel.ObjectPositionInfo.SpacingSelectionType == SpacingSelection.UserSpecify)
+                        if (viewModel.GraphicObjectDuplicateViewModel.ObjectPositionInfo.SpacingSelectionType == SpacingSelection.ByMouse)
                         {
                             // The adorner event carries the wizard view model; its subscriber is
                             // expected to finish the duplicate.
@@ -1042,7 +1042,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                             {
                                 // The view switches to block mode before navigating, so the target
                                 // block is in a rendered panel.
-                                this.SelectedScreenTab.ScreenToolBarViewModel.CurrentScreenType = ScreenTypes.BlockTextOutputAreaScreen;
+                                this.SelectedScreenTab.ScreenToolBarViewModel.CurrentScreenType = ScreenTypes.Script;
                             }
 
                             this.SelectedScreenTab?.BlockTOAPanelViewModel?.NavigateTargetBlock(processIndex);
@@ -1409,7 +1409,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                     {
                         // Any screen type other than these two leaves executors and undo as they
                         // are, but still refreshes the commands below.
-                        if (e.ScreenType == ScreenTypes.GraphicsScreen)
+                        if (e.ScreenType == ScreenTypes.Screen)
                         {
                             // ReSharper disable once SuspiciousTypeConversion.Global
                             this.commandGroup.DeleteGroup.SetActive(this.deleteStacks);
@@ -1420,7 +1420,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                             // graphics stack.
                             this.commandGroup.UndoGroup.SetActive(this.SelectedScreenTab?.UndoRedoStack);
                         }
-                        else if (e.ScreenType == ScreenTypes.BlockTextOutputAreaScreen)
+                        else if (e.ScreenType == ScreenTypes.Script)
                         {
                             // In block view, copy/paste and delete go to the block panel when it
                             // implements those interfaces. Otherwise the fields become null, and
