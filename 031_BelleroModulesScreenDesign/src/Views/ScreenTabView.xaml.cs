@@ -5,13 +5,12 @@ namespace Bellero.Modules.ScreenDesign.Views
 	using System.Windows.Controls;
 	using Infrastructure.Events;
 	using Infrastructure.Helpers;
-	using BRASANO.BRASANOCore;
-	using BRASANO.BRASANOCore.Events;
+	using BRASANO.MiviTia.Events;
 	using Events;
 	using ViewModels;
 	using ViewModels.Dialogs;
 	using Microsoft.Practices.Prism.PubSubEvents;
-	using BRASANO.BRASANOCore.Interfaces;
+	using BRASANO.MiviTia.Interfaces;
 	using BRASANO.MiviTia.Interfaces.Internal;
 	using SharedInterfaces.Interfaces;
 	using Microsoft.Practices.Unity;

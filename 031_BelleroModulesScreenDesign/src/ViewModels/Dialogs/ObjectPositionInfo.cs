@@ -7,9 +7,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
     using System.Linq;
     using System.Windows;
     using Microsoft.Practices.Prism.Mvvm;
-    using BRASANO.BRASANOCore.Defines;
-    using BRASANO.BRASANOCore.Interfaces;
-    using BRASANO.BRASANOCoreExtension.Interfaces.Models;
+    using BRASANO.MiviTia.Defines;
+    using BRASANO.MiviTia.Interfaces;
+    using BRASANO.GalbeNor.Interfaces.Models;
 
     /// <summary>
     /// Defines the <see cref="ObjectPositionInfo" />
@@ -89,7 +89,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
 
             // The value is set on the field, so no change notification is raised while the object
             // is being built.
-            _spacingSelectionType = SpacingSelection.UseSpacing;
+            _spacingSelectionType = SpacingSelection.Manual;
 
             // The container name picks the default values. The defaults for Grid set the step back
             // to zero after the lines above.
@@ -303,7 +303,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
         public int GetActualDuplicateCount()
         {
             // If we are the dock panel, we can use the duplicate count directly
-            if (ContainerType == ContainerTypes.DockPanel)
+            if (ContainerType == ContainerTypes.Dock)
             {
                 // The count includes the original object. For example, a count of 5 gives 4 new
                 // copies.
@@ -345,7 +345,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
             _errors.Clear();
             ErrorMessage = error;
 
-            if (ContainerType == ContainerTypes.DockPanel)
+            if (ContainerType == ContainerTypes.Dock)
             {
                 _errors[nameof(DuplicateCount)] = new List<string>
                 {
@@ -392,12 +392,12 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
             // The values are set on the fields, so no notifications or IsDirty changes happen
             // during construction.
             ContainerType = ContainerTypes.Canvas;
-            _spacingSelectionType = SpacingSelection.UseSpacing;
+            _spacingSelectionType = SpacingSelection.Manual;
             _isXDirection = true;
             _isYDirection = true;
             _xDirectionCount = 5;
             _yDirectionCount = 5;
-            _direction = DuplicateDirection.LeftRightTopToBottom;
+            _direction = DuplicateDirection.RightToBottom;
         }
 
         /// <summary>
@@ -405,7 +405,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
         /// </summary>
         private void SetDefaultDockPanelDuplicateProperties()
         {
-            ContainerType = ContainerTypes.DockPanel;
+            ContainerType = ContainerTypes.Dock;
             _duplicateCount = 5;
         }
 
@@ -423,7 +423,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
             // selection size is zero here.
             LastXPosition = 0;
             LastYPosition = 0;
-            _direction = DuplicateDirection.LeftRightTopToBottom;
+            _direction = DuplicateDirection.RightToBottom;
         }
 
         /// <summary>
@@ -465,9 +465,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
             int xDirection;
             int yDirection;
 
-            // This relies on the order of the enum. Members declared before TopBottomRightToLeft
+            // This relies on the order of the enum. Members declared before BottomToLeft
             // fill rows first, and the rest fill columns first.
-            if (Direction < DuplicateDirection.TopBottomRightToLeft)
+            if (Direction < DuplicateDirection.BottomToLeft)
             {
                 // If a direction is turned off, the divisor becomes 1. A count of zero here would
                 // throw DivideByZeroException.
@@ -485,15 +485,15 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
                 yDirection = currentDuplicate % directionCount;
             }
 
-            var isLeftRight = Direction == DuplicateDirection.LeftRightTopToBottom ||
-                              Direction == DuplicateDirection.LeftRightBottomToTop ||
-                              Direction == DuplicateDirection.TopBottomLeftToRight ||
-                              Direction == DuplicateDirection.BottomTopLeftToRight;
+            var isLeftRight = Direction == DuplicateDirection.RightToBottom ||
+                              Direction == DuplicateDirection.RightToTop ||
+                              Direction == DuplicateDirection.BottomToRight ||
+                              Direction == DuplicateDirection.TopToRight;
 
-            var isTopBottom = Direction == DuplicateDirection.LeftRightTopToBottom ||
-                              Direction == DuplicateDirection.RightLeftTopToBottom ||
-                              Direction == DuplicateDirection.TopBottomLeftToRight ||
-                              Direction == DuplicateDirection.TopBottomRightToLeft;
+            var isTopBottom = Direction == DuplicateDirection.RightToBottom ||
+                              Direction == DuplicateDirection.LeftToBottom ||
+                              Direction == DuplicateDirection.BottomToRight ||
+                              Direction == DuplicateDirection.BottomToLeft;
 
             var xDirectionSpacing = IsXDirection ? XDirectionSpacing : 0;
             var yDirectionSpacing = IsYDirection ? YDirectionSpacing : 0;
