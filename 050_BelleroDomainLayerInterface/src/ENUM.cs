@@ -522,7 +522,11 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>The alarm editor's document, as it tells the screen toolbar it is shown.</summary>
         AlarmView,
         /// <summary>The variable editor (published as the current item when it is selected).</summary>
-        Variable
+        Variable,
+        /// <summary>A screen opened in the editor on its own; the screen tool bar lets its type change.</summary>
+        Infra,
+        /// <summary>A library screen opened from a block TOA screen; the screen tool bar keeps its type fixed.</summary>
+        Library
     }
 
     public static class ScreenPropertyNames
