@@ -202,7 +202,8 @@ namespace BelleRo.ScreenDesigner.Core.Editor
 
         /// <summary>
         /// Adds the elements that <paramref name="content"/> makes to the screen's root (where no drop point is given: at its origin)
-        /// as one undoable step through the undo extension, and selects them.
+        /// as one undoable step through the undo extension (whose step puts their objects on the screen and selects them); with no
+        /// such extension the elements themselves are added and selected.
         /// </summary>
         public async System.Threading.Tasks.Task AddElement(DragDropContent content)
         {
@@ -217,16 +218,15 @@ namespace BelleRo.ScreenDesigner.Core.Editor
             if (undoRedoStackProvider != null)
             {
                 await undoRedoStackProvider.AddElementsWithCommand(EditorContext.FromScreen(this), container, elements, false).ConfigureAwait(true);
-            }
-            else
-            {
-                foreach (var element in elements)
-                {
-                    container.Children.Add(element);
-                }
+                return;
             }
 
-            SelectedItems.SelectOnly(elements.Where(e => e != null));
+            foreach (var element in elements)
+            {
+                container.Children.Add(element);
+            }
+
+            SelectedItems.SelectOnly(elements);
         }
     }
 }
