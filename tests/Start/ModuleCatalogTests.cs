@@ -29,8 +29,8 @@ namespace Bellero.Tests.Start
             Assert.EndsWith("Bellero.Modules.Project.dll", project.Ref);
             Assert.Equal(InitializationMode.WhenAvailable, project.InitializationMode);
             Assert.Contains("ProjectModule", catalog.Modules.Single(m => m.ModuleName == "DownloadModule").DependsOn);
-            Assert.Equal(new[] { "AlarmModule", "ConvertersModule", "CrossReferenceModule", "DataLoggingModule", "DownloadModule", "FeedbackZoneModule", "LanguageTableModule", "ProjectModule", "PropertyInspectorModule", "RecipeModule", "SystemArchitectureModule", "UserManagementModule", "VariablesModule" }, catalog.Modules.Select(m => m.ModuleName).OrderBy(n => n));
-            Assert.Equal(9, ProjectExplorerConstants.ProjectExplorerItemCount);
+            Assert.Equal(new[] { "AlarmModule", "ConvertersModule", "CrossReferenceModule", "DataLoggingModule", "DownloadModule", "FeedbackZoneModule", "LanguageTableModule", "ProjectModule", "PropertyInspectorModule", "RecipeModule", "ScreenDesignModule", "SystemArchitectureModule", "UserManagementModule", "VariablesModule" }, catalog.Modules.Select(m => m.ModuleName).OrderBy(n => n));
+            Assert.Equal(11, ProjectExplorerConstants.ProjectExplorerItemCount);
         }
 
         [Fact]
