@@ -20,9 +20,9 @@ namespace Bellero.Modules.CrossReference
                     TargetScope.AllScreens,
                     TargetScope.AllScripts,
                     TargetScope.AllContents,
-                    TargetScope.AllAlarms,
-                    TargetScope.AllConverters,
-                    TargetScope.AllRecipes,
+                    TargetScope.Alarm,
+                    TargetScope.Converters,
+                    TargetScope.Recipe,
                 }
             },
             {
@@ -35,10 +35,10 @@ namespace Bellero.Modules.CrossReference
                 "Converter", new List<TargetScope>
                 {
                     TargetScope.AllScreens,
-                    TargetScope.AllConverters,
+                    TargetScope.Converters,
                     TargetScope.AllContents,
-                    TargetScope.AllRecipes,
-                    TargetScope.AllAlarms
+                    TargetScope.Recipe,
+                    TargetScope.Alarm
                 }
             },
             {
@@ -46,8 +46,8 @@ namespace Bellero.Modules.CrossReference
                 {
                     TargetScope.Project,
                     TargetScope.AllScreens,
-                    TargetScope.AllConverters,
-                    TargetScope.AllAlarms,
+                    TargetScope.Converters,
+                    TargetScope.Alarm,
                     TargetScope.AllScripts
                 }
             },
@@ -56,7 +56,7 @@ namespace Bellero.Modules.CrossReference
                 {
                     TargetScope.AllContents,
                     TargetScope.AllScripts,
-                    TargetScope.AllLanguageTables
+                    TargetScope.Language
                 }
             },
             {
@@ -68,7 +68,7 @@ namespace Bellero.Modules.CrossReference
             {
                 "SecurityLevel", new List<TargetScope>
                 {
-                    TargetScope.AllConverters,
+                    TargetScope.Converters,
                     TargetScope.AllProjectViewLevels
                 }
             },
@@ -80,9 +80,9 @@ namespace Bellero.Modules.CrossReference
                     TargetScope.AllScripts,
                     TargetScope.AllContents,
                     TargetScope.AllStateTexts,
-                    TargetScope.AllAlarms,
-                    TargetScope.AllLanguageTables,
-                    TargetScope.AllRecipes
+                    TargetScope.Alarm,
+                    TargetScope.Language,
+                    TargetScope.Recipe
                 }
             },
             {
@@ -90,9 +90,9 @@ namespace Bellero.Modules.CrossReference
                 {
                     TargetScope.Project,
                     TargetScope.AllScreens,
-                    TargetScope.AllConverters,
+                    TargetScope.Converters,
                     TargetScope.AllScripts,
-                    TargetScope.AllAlarms
+                    TargetScope.Alarm
                 }
             },
             {
@@ -100,8 +100,8 @@ namespace Bellero.Modules.CrossReference
                 {
                     TargetScope.Project,
                     TargetScope.AllScreens,
-                    TargetScope.AllConverters,
-                    TargetScope.AllAlarms,
+                    TargetScope.Converters,
+                    TargetScope.Alarm,
                     TargetScope.AllScripts
                 }
             }

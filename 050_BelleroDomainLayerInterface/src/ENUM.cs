@@ -756,7 +756,25 @@ namespace Bellero.DomainLayer.Interface
         [Description("SCOPE_SCRIPTS")]
         Scripts,
         [Description("SCOPE_SYSTEMKEYPAD")]
-        SystemKeypad
+        SystemKeypad,
+        /// <summary>The project as a whole.</summary>
+        Project,
+        /// <summary>The state texts of every object.</summary>
+        AllStateTexts,
+        /// <summary>The levels of every project view.</summary>
+        AllProjectViewLevels,
+        /// <summary>A screen picked by its name.</summary>
+        ScreenName,
+        /// <summary>A content picked by its name.</summary>
+        ContentName,
+        /// <summary>A content picked by its name path.</summary>
+        ContentNamePath,
+        /// <summary>A script picked by its name.</summary>
+        ScriptName,
+        /// <summary>A script picked by its number.</summary>
+        ScriptNumber,
+        /// <summary>A script picked by its name path.</summary>
+        ScriptNamePath
     }
 
     /// <summary>

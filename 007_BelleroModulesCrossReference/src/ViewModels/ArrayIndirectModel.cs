@@ -11,5 +11,16 @@ namespace Bellero.Modules.CrossReference.ViewModels
 		{
 			get { return Name; }
 		}
+
+		private bool _isChecked;
+
+		/// <summary>
+		/// Whether this entry is the chosen array-indirect text; CrossReferenceModel keeps one checked.
+		/// </summary>
+		public bool IsChecked
+		{
+			get { return _isChecked; }
+			set { SetProperty(ref _isChecked, value); }
+		}
 	}
 }

@@ -320,7 +320,7 @@ namespace Bellero.Modules.CrossReference.ViewModels
             var screenScopeType = CrossReferenceInstanceHelper.GetScopeTypeItemInstance("Screens", "SCOPE_SCREENS", _localizationFactory, ControlType.None, new List<ScopeTypeItem>
             {
                 CrossReferenceInstanceHelper.GetScopeTypeItemInstance(_localizationFactory, TargetScope.ScreenName, ControlType.RadioButtonWithText),
-                CrossReferenceInstanceHelper.GetScopeTypeItemInstance(_localizationFactory, TargetScope.ScreenNumber, ControlType.RadioButtonWithNumeric)
+                CrossReferenceInstanceHelper.GetScopeTypeItemInstance(_localizationFactory, TargetScope.ScreenId, ControlType.RadioButtonWithNumeric)
             });
             scopeTypeItems.Add(screenScopeType);
 
