@@ -5,7 +5,7 @@ namespace BRASANO.GalbeNor.ViewModels
 	using Bellero.ScriptServices.Interfaces.ScriptHost;
 	using Bellero.SharedInterfaces.Interfaces;
 
-	using BRASANO.BRASANOCore.Interfaces;
+	using BRASANO.MiviTia.Interfaces;
 	using BRASANO.GalbeNor.Interfaces.Models;
 	using BRASANO.GalbeNor.Models;
 
@@ -56,13 +56,13 @@ namespace BRASANO.GalbeNor.ViewModels
 			graphic.SetPen(new SolidBrushValue { Value = 0x000000 }, 1);
 			// Width and height are reduced by one so the border stays within the object's actual
 			// size.
-			graphic.DrawRectangle(0, 0, obj.ActualWidth - 1, obj.ActualHeight - 1);
+			graphic.DrawRectangle(0, 0, obj.ActualWidth - 1, obj.ActualHeight - 1, 0, 0, 0, 0);
 
 			var layout = new TextLayout();
-			layout.SetLayoutProperties(1, 1);
+			layout.SetLayoutProperties(1, 1, 0, 0, 0, 0);
 
 			var font = new Font();
-			font.SetType(System.Drawing.Text.TextRenderingHint.SystemDefault);
+			font.SetType((int)System.Drawing.Text.TextRenderingHint.SystemDefault);
 			graphic.SetFont(font);
 
 			graphic.SetPen(new SolidBrushValue { Value = 0x000000 }, 1);
