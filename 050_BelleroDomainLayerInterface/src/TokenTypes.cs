@@ -206,6 +206,10 @@ namespace Bellero.DomainLayer.Interface
         NEGATIVE,
         NOT,
         GROUP,
-        DISPLAYNAME
+        DISPLAYNAME,
+        /// <summary>
+        /// The base-10 logarithm, beside Log.
+        /// </summary>
+        Log10
     }
 }

@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using Bellero.Modules.ScreenDesign.Interfaces;
 using Bellero.Modules.ScreenDesign.ViewModels;
-using BRASANO.BRASANOCore.Interfaces.ViewModels;
+using BRASANO.MiviTia.Interfaces.ViewModels;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels.Factory
 {
@@ -44,7 +44,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Factory
         /// <summary>
         /// Returns a new toolbox item for blockType, or null when no entry exists for that kind.
         /// isLocalOnly is passed straight to the view model, and each call gives a separate
-        /// instance. For example, GetTool(TokenTypes.IfToken) and GetTool(TokenTypes.IfToken, true)
+        /// instance. For example, GetTool(TokenTypes.If) and GetTool(TokenTypes.If, true)
         /// return two view models that differ only in that flag.
         /// </summary>
         public IToolChestContentsViewModel GetTool(TokenTypes blockType, bool isLocalOnly=false)
@@ -85,33 +85,33 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Factory
         {
             // Cast is the only expression here with its own model type instead of a configured
             // ExpressionSingle or ExpressionDouble.
-            _blockToolsDictionary.Add(TokenTypes.CastToken, isLocalOnly => new BlockContentsViewModel("cast", new CastExpression(), TokenTypes.CastToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.AbsToken, isLocalOnly => new BlockContentsViewModel("abs", new ExpressionSingle{ExpressionType = "abs"}, TokenTypes.AbsToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.AcosToken, isLocalOnly => new BlockContentsViewModel("acos", new ExpressionSingle { ExpressionType = "acos" }, TokenTypes.AcosToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.AsinToken, isLocalOnly => new BlockContentsViewModel("asin", new ExpressionSingle { ExpressionType = "asin" }, TokenTypes.AsinToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.AtanToken, isLocalOnly => new BlockContentsViewModel("atan", new ExpressionSingle { ExpressionType = "atan" }, TokenTypes.AtanToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.Atan2Token, isLocalOnly => new BlockContentsViewModel("atan2", new ExpressionDouble { ExpressionType = "atan2" }, TokenTypes.Atan2Token, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.CeilToken, isLocalOnly => new BlockContentsViewModel("ceil", new ExpressionSingle { ExpressionType = "ceil" }, TokenTypes.CeilToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.CosToken, isLocalOnly => new BlockContentsViewModel("cos", new ExpressionSingle { ExpressionType = "cos" }, TokenTypes.CosToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            // E and PI use the ...TokenValue members of TokenTypes rather than ...Token, so they
-            // must be looked up under those exact names.
-            _blockToolsDictionary.Add(TokenTypes.ETokenValue, isLocalOnly => new BlockContentsViewModel("E", new NamedConstant{DisplayName="E"}, TokenTypes.ETokenValue, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.ExpToken, isLocalOnly => new BlockContentsViewModel("exp", new ExpressionSingle { ExpressionType = "exp" }, TokenTypes.ExpToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.FloorToken, isLocalOnly => new BlockContentsViewModel("floor", new ExpressionSingle { ExpressionType = "floor" }, TokenTypes.FloorToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.IEEEremainderToken, isLocalOnly => new BlockContentsViewModel("IEEEremainder", new ExpressionDouble { ExpressionType = "IEEEremainder" }, TokenTypes.IEEEremainderToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.LogToken, isLocalOnly => new BlockContentsViewModel("log", new ExpressionSingle { ExpressionType = "log" }, TokenTypes.LogToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.MaxToken, isLocalOnly => new BlockContentsViewModel("max", new ExpressionDouble { ExpressionType = "max" }, TokenTypes.MaxToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.MinToken, isLocalOnly => new BlockContentsViewModel("min", new ExpressionDouble { ExpressionType = "min" }, TokenTypes.MinToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.PITokenValue, isLocalOnly => new BlockContentsViewModel("PI", new NamedConstant { DisplayName = "PI" }, TokenTypes.PITokenValue, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.PowToken, isLocalOnly => new BlockContentsViewModel("pow", new ExpressionDouble { ExpressionType = "pow" }, TokenTypes.PowToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.Cast, isLocalOnly => new BlockContentsViewModel("cast", new CastExpression(), TokenTypes.Cast, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.Abs, isLocalOnly => new BlockContentsViewModel("abs", new ExpressionSingle{ExpressionType = "abs"}, TokenTypes.Abs, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.Acos, isLocalOnly => new BlockContentsViewModel("acos", new ExpressionSingle { ExpressionType = "acos" }, TokenTypes.Acos, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.Asin, isLocalOnly => new BlockContentsViewModel("asin", new ExpressionSingle { ExpressionType = "asin" }, TokenTypes.Asin, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.Atan, isLocalOnly => new BlockContentsViewModel("atan", new ExpressionSingle { ExpressionType = "atan" }, TokenTypes.Atan, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.Atan2, isLocalOnly => new BlockContentsViewModel("atan2", new ExpressionDouble { ExpressionType = "atan2" }, TokenTypes.Atan2, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.Ceil, isLocalOnly => new BlockContentsViewModel("ceil", new ExpressionSingle { ExpressionType = "ceil" }, TokenTypes.Ceil, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.Cos, isLocalOnly => new BlockContentsViewModel("cos", new ExpressionSingle { ExpressionType = "cos" }, TokenTypes.Cos, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            // E and PI use the Napier_S_Constant and PI members of TokenTypes, so they must be
+            // looked up under those exact names.
+            _blockToolsDictionary.Add(TokenTypes.Napier_S_Constant, isLocalOnly => new BlockContentsViewModel("E", new NamedConstant{DisplayName="E"}, TokenTypes.Napier_S_Constant, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.Exp, isLocalOnly => new BlockContentsViewModel("exp", new ExpressionSingle { ExpressionType = "exp" }, TokenTypes.Exp, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.Floor, isLocalOnly => new BlockContentsViewModel("floor", new ExpressionSingle { ExpressionType = "floor" }, TokenTypes.Floor, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.IEEEremainder, isLocalOnly => new BlockContentsViewModel("IEEEremainder", new ExpressionDouble { ExpressionType = "IEEEremainder" }, TokenTypes.IEEEremainder, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.Log, isLocalOnly => new BlockContentsViewModel("log", new ExpressionSingle { ExpressionType = "log" }, TokenTypes.Log, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.Max, isLocalOnly => new BlockContentsViewModel("max", new ExpressionDouble { ExpressionType = "max" }, TokenTypes.Max, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.Min, isLocalOnly => new BlockContentsViewModel("min", new ExpressionDouble { ExpressionType = "min" }, TokenTypes.Min, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.PI, isLocalOnly => new BlockContentsViewModel("PI", new NamedConstant { DisplayName = "PI" }, TokenTypes.PI, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.Pow, isLocalOnly => new BlockContentsViewModel("pow", new ExpressionDouble { ExpressionType = "pow" }, TokenTypes.Pow, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
             // Random is registered as a NamedConstant with no arguments, even though its value is
             // not fixed.
-            _blockToolsDictionary.Add(TokenTypes.RandomToken, isLocalOnly => new BlockContentsViewModel("random", new NamedConstant { DisplayName = "random" }, TokenTypes.RandomToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.RintToken, isLocalOnly => new BlockContentsViewModel("rint", new ExpressionSingle { ExpressionType = "rint" }, TokenTypes.RintToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.RoundToken, isLocalOnly => new BlockContentsViewModel("round", new ExpressionSingle { ExpressionType = "round" }, TokenTypes.RoundToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.SinToken, isLocalOnly => new BlockContentsViewModel("sin", new ExpressionSingle { ExpressionType = "sin" }, TokenTypes.SinToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.SqrtToken, isLocalOnly => new BlockContentsViewModel("sqrt", new ExpressionSingle { ExpressionType = "sqrt" }, TokenTypes.SqrtToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.TanToken, isLocalOnly => new BlockContentsViewModel("tan", new ExpressionSingle { ExpressionType = "tan" }, TokenTypes.TanToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.Random, isLocalOnly => new BlockContentsViewModel("random", new NamedConstant { DisplayName = "random" }, TokenTypes.Random, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.Rint, isLocalOnly => new BlockContentsViewModel("rint", new ExpressionSingle { ExpressionType = "rint" }, TokenTypes.Rint, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.Round, isLocalOnly => new BlockContentsViewModel("round", new ExpressionSingle { ExpressionType = "round" }, TokenTypes.Round, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.Sin, isLocalOnly => new BlockContentsViewModel("sin", new ExpressionSingle { ExpressionType = "sin" }, TokenTypes.Sin, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.Sqrt, isLocalOnly => new BlockContentsViewModel("sqrt", new ExpressionSingle { ExpressionType = "sqrt" }, TokenTypes.Sqrt, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.Tan, isLocalOnly => new BlockContentsViewModel("tan", new ExpressionSingle { ExpressionType = "tan" }, TokenTypes.Tan, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
         }
         
         /// <summary>
@@ -120,14 +120,14 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Factory
         /// </summary>
         private void AddLogicContents()
         {
-            _blockToolsDictionary.Add(TokenTypes.IfToken, isLocalOnly => new BlockContentsViewModel("If", new If(), TokenTypes.IfToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.IfElseToken, isLocalOnly => new BlockContentsViewModel("IfElse", new IfElse(), TokenTypes.IfElseToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.MathToken, isLocalOnly => new BlockContentsViewModel("Math", new MathOperator(), TokenTypes.MathToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            // The display text "Comparison Condition" belongs to ConditionToken, not to a token
-            // named after comparison. Lookups must use ConditionToken.
-            _blockToolsDictionary.Add(TokenTypes.ConditionToken, isLocalOnly => new BlockContentsViewModel("Comparison Condition", new ComparisonOperator(), TokenTypes.ConditionToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.LogicToken, isLocalOnly => new BlockContentsViewModel("Logical Condition", new LogicalConditionOperator(), TokenTypes.LogicToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.NotToken, isLocalOnly => new BlockContentsViewModel("Not", new NotOperator(), TokenTypes.NotToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.If, isLocalOnly => new BlockContentsViewModel("If", new If(), TokenTypes.If, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.IfElse, isLocalOnly => new BlockContentsViewModel("IfElse", new IfElse(), TokenTypes.IfElse, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.IntOperatorToken, isLocalOnly => new BlockContentsViewModel("Math", new MathOperator(), TokenTypes.IntOperatorToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            // The display text "Comparison Condition" belongs to ComparisonOperator. Lookups
+            // must use ComparisonOperator.
+            _blockToolsDictionary.Add(TokenTypes.ComparisonOperator, isLocalOnly => new BlockContentsViewModel("Comparison Condition", new ComparisonOperator(), TokenTypes.ComparisonOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.LogicalConditionOperator, isLocalOnly => new BlockContentsViewModel("Logical Condition", new LogicalConditionOperator(), TokenTypes.LogicalConditionOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.NotOperator, isLocalOnly => new BlockContentsViewModel("Not", new NotOperator(), TokenTypes.NotOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
             
         }
         
@@ -138,27 +138,27 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Factory
         /// </summary>
         private void AddOperationContent()
         {
-            _blockToolsDictionary.Add(TokenTypes.RecipeOperatorToken, isLocalOnly => new BlockContentsViewModel("Recipe", new RecipeOperator(), TokenTypes.RecipeOperatorToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.SecurityToken, isLocalOnly => new BlockContentsViewModel("Security", new SecurityOperator(), TokenTypes.SecurityToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.LanguageChangeToken, isLocalOnly => new BlockContentsViewModel("Language Change", new LanguageChangeOperator(), TokenTypes.LanguageChangeToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.RuntimeApplicationToken, isLocalOnly => new BlockContentsViewModel("Runtime Application", new RuntimeApplicationOperator(), TokenTypes.RuntimeApplicationToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.ExternalDeviceToken, isLocalOnly => new BlockContentsViewModel("External Device", new ExternalDeviceOperator(), TokenTypes.ExternalDeviceToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.BeepOperatorToken, isLocalOnly => new BlockContentsViewModel("Beep", new BeepOperator(), TokenTypes.BeepOperatorToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.LaunchControlPanelToken, isLocalOnly => new BlockContentsViewModel("Launch ControlPanel", new LaunchControlPanelOperator(), TokenTypes.LaunchControlPanelToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.LaunchApplicationToken, isLocalOnly => new BlockContentsViewModel("Launch Application", new LaunchApplicationOperator(), TokenTypes.LaunchApplicationToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.FileManagementToken, isLocalOnly => new BlockContentsViewModel("File Management", new FileManagementOperator(), TokenTypes.FileManagementToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.ExportAlarmDataToken, isLocalOnly => new BlockContentsViewModel("ExportAlarmData", new ExportAlarmDataOperator(), TokenTypes.ExportAlarmDataToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.InternalStorageToken, isLocalOnly => new BlockContentsViewModel("Internal Storage", new InternalStorageOperator(), TokenTypes.InternalStorageToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.DelayToken, isLocalOnly => new BlockContentsViewModel("Delay", new DelayOperator(), TokenTypes.DelayToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.DebugPrintToken, isLocalOnly => new BlockContentsViewModel("Debug Print", new DebugPrintOperator(), TokenTypes.DebugPrintToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.RecipeOperator, isLocalOnly => new BlockContentsViewModel("Recipe", new RecipeOperator(), TokenTypes.RecipeOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.SecurityOperator, isLocalOnly => new BlockContentsViewModel("Security", new SecurityOperator(), TokenTypes.SecurityOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.LanguageChangeOperator, isLocalOnly => new BlockContentsViewModel("Language Change", new LanguageChangeOperator(), TokenTypes.LanguageChangeOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.RuntimeApplicationOperator, isLocalOnly => new BlockContentsViewModel("Runtime Application", new RuntimeApplicationOperator(), TokenTypes.RuntimeApplicationOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.ExternalDeviceOperator, isLocalOnly => new BlockContentsViewModel("External Device", new ExternalDeviceOperator(), TokenTypes.ExternalDeviceOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.BeepOperator, isLocalOnly => new BlockContentsViewModel("Beep", new BeepOperator(), TokenTypes.BeepOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.LaunchControlPanelOperator, isLocalOnly => new BlockContentsViewModel("Launch ControlPanel", new LaunchControlPanelOperator(), TokenTypes.LaunchControlPanelOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.PCApplicationOperator, isLocalOnly => new BlockContentsViewModel("Launch Application", new LaunchApplicationOperator(), TokenTypes.PCApplicationOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.FileManagement, isLocalOnly => new BlockContentsViewModel("File Management", new FileManagementOperator(), TokenTypes.FileManagement, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.ExportAlarmDataOperator, isLocalOnly => new BlockContentsViewModel("ExportAlarmData", new ExportAlarmDataOperator(), TokenTypes.ExportAlarmDataOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.InternalStorageOperator, isLocalOnly => new BlockContentsViewModel("Internal Storage", new InternalStorageOperator(), TokenTypes.InternalStorageOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.DelayOperator, isLocalOnly => new BlockContentsViewModel("Delay", new DelayOperator(), TokenTypes.DelayOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.DebugPrintOperator, isLocalOnly => new BlockContentsViewModel("Debug Print", new DebugPrintOperator(), TokenTypes.DebugPrintOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
             // OperationResult is registered among the operations even though its model type has no
             // Operator suffix.
-            _blockToolsDictionary.Add(TokenTypes.OperationResultToken, isLocalOnly => new BlockContentsViewModel("OperationResult", new OperationResult(), TokenTypes.OperationResultToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.DriverTalvizaToken, isLocalOnly => new BlockContentsViewModel("Talviza", new DriverTalvizaOperator(), TokenTypes.DriverTalvizaToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.OperationResult, isLocalOnly => new BlockContentsViewModel("OperationResult", new OperationResult(), TokenTypes.OperationResult, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.DriverTalvizaOperator, isLocalOnly => new BlockContentsViewModel("Talviza", new DriverTalvizaOperator(), TokenTypes.DriverTalvizaOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
             // The label says FTPDownload, but the token and model are SelfDownload. Callers look
-            // this block up by SelfDownloadToken.
-            _blockToolsDictionary.Add(TokenTypes.SelfDownloadToken, isLocalOnly => new BlockContentsViewModel("FTPDownload", new SelfDownloadOperator(), TokenTypes.SelfDownloadToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.PhysicalLEDToken, isLocalOnly => new BlockContentsViewModel("Physical LED", new PhysicalLEDOperator(), TokenTypes.PhysicalLEDToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            // this block up by SelfDownload.
+            _blockToolsDictionary.Add(TokenTypes.SelfDownload, isLocalOnly => new BlockContentsViewModel("FTPDownload", new SelfDownloadOperator(), TokenTypes.SelfDownload, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.PhysicalLedOperator, isLocalOnly => new BlockContentsViewModel("Physical LED", new PhysicalLEDOperator(), TokenTypes.PhysicalLedOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
         }
 
         /// <summary>
@@ -170,30 +170,30 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Factory
         {
             // There are three value-change blocks that differ by assignment type: general, bool
             // and string. Each has its own token and operator model.
-            _blockToolsDictionary.Add(TokenTypes.ValueChangeToken, isLocalOnly => new BlockContentsViewModel("Value Change", new AssignmentOperator(), TokenTypes.ValueChangeToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.BoolValueChangeToken, isLocalOnly => new BlockContentsViewModel("Value Change (bool)", new BoolAssignmentOperator(), TokenTypes.BoolValueChangeToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.StrValueChangeToken, isLocalOnly => new BlockContentsViewModel("Value Change (string)", new StringAssignmentOperator(), TokenTypes.StrValueChangeToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.ArrayToken, isLocalOnly => new BlockContentsViewModel("Array", new ArrayOperator(), TokenTypes.ArrayToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.InitializeVariableToken, isLocalOnly => new BlockContentsViewModel("Initialize Variable", new InitializeVariableOperator(), TokenTypes.InitializeVariableToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.ScreenChangeToken, isLocalOnly => new BlockContentsViewModel("Screen Change", new ScreenChangeOperator(), TokenTypes.ScreenChangeToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.ContentChangeToken, isLocalOnly => new BlockContentsViewModel("Content Change", new ContentChangeOperator(), TokenTypes.ContentChangeToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.PictureDisplayChangeToken, isLocalOnly => new BlockContentsViewModel("Change PictureDisplay", new PictureDisplayChangeOperator(), TokenTypes.PictureDisplayChangeToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.SlideFrameChangeToken, isLocalOnly => new BlockContentsViewModel("Change SlideFrame", new SlideFrameChangeOperator(), TokenTypes.SlideFrameChangeToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.DataDisplayInputModeChangeToken, isLocalOnly => new BlockContentsViewModel("Data Display", new DataDisplayInputModeChangeOperator(), TokenTypes.DataDisplayInputModeChangeToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            // TrendGraph, BlockTrend and WebBrowser are TokenTypes members without the Token
-            // suffix. Use their exact names when looking them up.
-            _blockToolsDictionary.Add(TokenTypes.TrendGraph, isLocalOnly => new BlockContentsViewModel("TrendGraph", new TrendGraphOperator(), TokenTypes.TrendGraph, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.BlockTrend, isLocalOnly => new BlockContentsViewModel("Block Trend", new BlockTrendOperator(), TokenTypes.BlockTrend, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.AssignmentOperator, isLocalOnly => new BlockContentsViewModel("Value Change", new AssignmentOperator(), TokenTypes.AssignmentOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.BoolAssignmentOperator, isLocalOnly => new BlockContentsViewModel("Value Change (bool)", new BoolAssignmentOperator(), TokenTypes.BoolAssignmentOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.StringAssignmentOperator, isLocalOnly => new BlockContentsViewModel("Value Change (string)", new StringAssignmentOperator(), TokenTypes.StringAssignmentOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.ArrayOperator, isLocalOnly => new BlockContentsViewModel("Array", new ArrayOperator(), TokenTypes.ArrayOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.InitializeVariableOperator, isLocalOnly => new BlockContentsViewModel("Initialize Variable", new InitializeVariableOperator(), TokenTypes.InitializeVariableOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.ScreenChangeOperator, isLocalOnly => new BlockContentsViewModel("Screen Change", new ScreenChangeOperator(), TokenTypes.ScreenChangeOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.ContentChangeOperator, isLocalOnly => new BlockContentsViewModel("Content Change", new ContentChangeOperator(), TokenTypes.ContentChangeOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.ChangePictureDisplayOperator, isLocalOnly => new BlockContentsViewModel("Change PictureDisplay", new PictureDisplayChangeOperator(), TokenTypes.ChangePictureDisplayOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.ChangeSlideFrameOperator, isLocalOnly => new BlockContentsViewModel("Change SlideFrame", new SlideFrameChangeOperator(), TokenTypes.ChangeSlideFrameOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.DataDisplayOperator, isLocalOnly => new BlockContentsViewModel("Data Display", new DataDisplayInputModeChangeOperator(), TokenTypes.DataDisplayOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            // WebBrowser is a TokenTypes member without the Operator suffix. Use its exact name
+            // when looking it up.
+            _blockToolsDictionary.Add(TokenTypes.TrendGraphOperator, isLocalOnly => new BlockContentsViewModel("TrendGraph", new TrendGraphOperator(), TokenTypes.TrendGraphOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.BlockTrendOperator, isLocalOnly => new BlockContentsViewModel("Block Trend", new BlockTrendOperator(), TokenTypes.BlockTrendOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
             _blockToolsDictionary.Add(TokenTypes.WebBrowser, isLocalOnly => new BlockContentsViewModel("Web Browser", new WebBrowserOperator(), TokenTypes.WebBrowser, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.ColorBlinkToken, isLocalOnly => new BlockContentsViewModel("Color Blink", new BlinkOperator(), TokenTypes.ColorBlinkToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.CancelColorBlinkToken, isLocalOnly => new BlockContentsViewModel("Cancel Color Blink", new CancelBlinkOperator(), TokenTypes.CancelColorBlinkToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.AlarmSummaryOperatorToken, isLocalOnly => new BlockContentsViewModel("Alarm Summary", new AlarmSummaryOperator(), TokenTypes.AlarmSummaryOperatorToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.AlarmGroupOperatorToken, isLocalOnly => new BlockContentsViewModel("Alarm Group", new AlarmGroupOperator(), TokenTypes.AlarmGroupOperatorToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.ExportOperationLogToken, isLocalOnly => new BlockContentsViewModel("Export Operation Log", new ExportOperationLogOperator(), TokenTypes.ExportOperationLogToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.LogCustomMessageToken, isLocalOnly => new BlockContentsViewModel("Log Custom Message", new LogCustomMessageOperator(), TokenTypes.LogCustomMessageToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.ClearOperationLogToken, isLocalOnly => new BlockContentsViewModel("Clear Operation Log", new ClearOperationLogOperator(), TokenTypes.ClearOperationLogToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.ExportLogDataToken, isLocalOnly => new BlockContentsViewModel("Export DataLogging", new ExportLogDataOperator(), TokenTypes.ExportLogDataToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.DataLoggingOperatorToken, isLocalOnly => new BlockContentsViewModel("DataLogging", new DataLoggingOperator(), TokenTypes.DataLoggingOperatorToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.ColorBlinkOperator, isLocalOnly => new BlockContentsViewModel("Color Blink", new BlinkOperator(), TokenTypes.ColorBlinkOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.CancelBlinkOperator, isLocalOnly => new BlockContentsViewModel("Cancel Color Blink", new CancelBlinkOperator(), TokenTypes.CancelBlinkOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.AlarmSummaryOperator, isLocalOnly => new BlockContentsViewModel("Alarm Summary", new AlarmSummaryOperator(), TokenTypes.AlarmSummaryOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.AlarmGroupOperator, isLocalOnly => new BlockContentsViewModel("Alarm Group", new AlarmGroupOperator(), TokenTypes.AlarmGroupOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.ExportOperationLogOperator, isLocalOnly => new BlockContentsViewModel("Export Operation Log", new ExportOperationLogOperator(), TokenTypes.ExportOperationLogOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.LogCustomMessageOperator, isLocalOnly => new BlockContentsViewModel("Log Custom Message", new LogCustomMessageOperator(), TokenTypes.LogCustomMessageOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.ClearOperationLogOperator, isLocalOnly => new BlockContentsViewModel("Clear Operation Log", new ClearOperationLogOperator(), TokenTypes.ClearOperationLogOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.ExportDataLoggingOperator, isLocalOnly => new BlockContentsViewModel("Export DataLogging", new ExportLogDataOperator(), TokenTypes.ExportDataLoggingOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.DataLoggingOperator, isLocalOnly => new BlockContentsViewModel("DataLogging", new DataLoggingOperator(), TokenTypes.DataLoggingOperator, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
             AddOperationContent();
         }
         
@@ -204,18 +204,18 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Factory
         private void AddTriggerContents()
         {
             _blockToolsDictionary.Add(TokenTypes.GestureTrigger, isLocalOnly => new BlockContentsViewModel("Touch", new GestureTrigger(), TokenTypes.GestureTrigger, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.RightClickGestureTrigger, isLocalOnly => new BlockContentsViewModel("Right Touch", new GestureTrigger(), TokenTypes.RightClickGestureTrigger, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.RightGestureTrigger, isLocalOnly => new BlockContentsViewModel("Right Touch", new GestureTrigger(), TokenTypes.RightGestureTrigger, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
             _blockToolsDictionary.Add(TokenTypes.HoverGestureTrigger, isLocalOnly => new BlockContentsViewModel("Hover", new GestureTrigger(), TokenTypes.HoverGestureTrigger, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
             _blockToolsDictionary.Add(TokenTypes.PeriodicTrigger, isLocalOnly => new BlockContentsViewModel("Periodic", new PeriodicTrigger(), TokenTypes.PeriodicTrigger, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.ScheduleTriggerYearly, isLocalOnly => new BlockContentsViewModel("Schedule(Yearly)", new ScheduleYearlyTrigger(), TokenTypes.ScheduleTriggerYearly, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.ScheduleTriggerMonthly, isLocalOnly => new BlockContentsViewModel("Schedule(Monthly)", new ScheduleMonthlyTrigger(), TokenTypes.ScheduleTriggerMonthly, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.ScheduleTriggerWeekly, isLocalOnly => new BlockContentsViewModel("Schedule(Weekly)", new ScheduleWeeklyTrigger(), TokenTypes.ScheduleTriggerWeekly, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.ScheduleTriggerDaily, isLocalOnly => new BlockContentsViewModel("Schedule(Daily)", new ScheduleDailyTrigger(), TokenTypes.ScheduleTriggerDaily, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.ScheduleTriggerHourly, isLocalOnly => new BlockContentsViewModel("Schedule(Hourly)", new ScheduleHourlyTrigger(), TokenTypes.ScheduleTriggerHourly, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            // "Value Change" is also the label of ValueChangeToken among the operations. The two
+            _blockToolsDictionary.Add(TokenTypes.ScheduleYearlyTrigger, isLocalOnly => new BlockContentsViewModel("Schedule(Yearly)", new ScheduleYearlyTrigger(), TokenTypes.ScheduleYearlyTrigger, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.ScheduleMonthlyTrigger, isLocalOnly => new BlockContentsViewModel("Schedule(Monthly)", new ScheduleMonthlyTrigger(), TokenTypes.ScheduleMonthlyTrigger, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.ScheduleWeeklyTrigger, isLocalOnly => new BlockContentsViewModel("Schedule(Weekly)", new ScheduleWeeklyTrigger(), TokenTypes.ScheduleWeeklyTrigger, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.ScheduleDailyTrigger, isLocalOnly => new BlockContentsViewModel("Schedule(Daily)", new ScheduleDailyTrigger(), TokenTypes.ScheduleDailyTrigger, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.ScheduleHourlyTrigger, isLocalOnly => new BlockContentsViewModel("Schedule(Hourly)", new ScheduleHourlyTrigger(), TokenTypes.ScheduleHourlyTrigger, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            // "Value Change" is also the label of AssignmentOperator among the operations. The two
             // entries differ only by token and model type, so labels are not unique keys.
-            _blockToolsDictionary.Add(TokenTypes.ScreenControlValueChangeTrigger, isLocalOnly => new BlockContentsViewModel("Value Change", new ValueChangeTrigger(), TokenTypes.ScreenControlValueChangeTrigger, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.VariableConditionTrigger, isLocalOnly => new BlockContentsViewModel("Condition", new ConditionTrigger(), TokenTypes.VariableConditionTrigger, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.ValueChangeTrigger, isLocalOnly => new BlockContentsViewModel("Value Change", new ValueChangeTrigger(), TokenTypes.ValueChangeTrigger, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.ConditionTrigger, isLocalOnly => new BlockContentsViewModel("Condition", new ConditionTrigger(), TokenTypes.ConditionTrigger, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
             _blockToolsDictionary.Add(TokenTypes.ScreenStatusTrigger, isLocalOnly => new BlockContentsViewModel("Screen Status", new ScreenStatusTrigger(), TokenTypes.ScreenStatusTrigger, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
             _blockToolsDictionary.Add(TokenTypes.AlarmOccurrenceTrigger, isLocalOnly => new BlockContentsViewModel("Alarm Occurrence", new AlarmOccurrenceTrigger(), TokenTypes.AlarmOccurrenceTrigger, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
             _blockToolsDictionary.Add(TokenTypes.AlarmStatusChangeTrigger, isLocalOnly => new BlockContentsViewModel("Alarm Status Change", new AlarmStatusChangeTrigger(), TokenTypes.AlarmStatusChangeTrigger, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
@@ -231,25 +231,25 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Factory
         
         /// <summary>
         /// Registers value source blocks. Apart from Constant, every entry wraps a plain Variable
-        /// model, and what it refers to is distinguished only by its token. For example, AlarmToken
-        /// and RecipeToken both produce a Variable.
+        /// model, and what it refers to is distinguished only by its token. For example, AlarmVariable
+        /// and RecipeVariable both produce a Variable.
         /// </summary>
         private void AddValueContents()
         {
-            _blockToolsDictionary.Add(TokenTypes.ConstantToken, isLocalOnly => new BlockContentsViewModel("Constant", new Constant(), TokenTypes.ConstantToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.VariableToken, isLocalOnly => new BlockContentsViewModel("Variable", new Variable(), TokenTypes.VariableToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.ScreenObjectToken, isLocalOnly => new BlockContentsViewModel("Screen Object", new Variable(), TokenTypes.ScreenObjectToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.TargetToken, isLocalOnly => new BlockContentsViewModel("Target", new Variable(), TokenTypes.TargetToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.AlarmGroupToken, isLocalOnly => new BlockContentsViewModel("AlarmGroup", new Variable(), TokenTypes.AlarmGroupToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.AlarmToken, isLocalOnly => new BlockContentsViewModel("Alarm", new Variable(), TokenTypes.AlarmToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            // "DataLogging" is also the label of DataLoggingOperatorToken among the operations.
-            // This entry is the value form, keyed by DataLoggingToken.
-            _blockToolsDictionary.Add(TokenTypes.DataLoggingToken, isLocalOnly => new BlockContentsViewModel("DataLogging", new Variable(), TokenTypes.DataLoggingToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            // "Recipe" is also the label of RecipeOperatorToken. This entry is the value form,
-            // keyed by RecipeToken.
-            _blockToolsDictionary.Add(TokenTypes.RecipeToken, isLocalOnly => new BlockContentsViewModel("Recipe", new Variable(), TokenTypes.RecipeToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.RecipeControlToken, isLocalOnly => new BlockContentsViewModel("RecipeControl", new Variable(), TokenTypes.RecipeControlToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
-            _blockToolsDictionary.Add(TokenTypes.OperationLogToken, isLocalOnly => new BlockContentsViewModel("OperationLog", new Variable(), TokenTypes.OperationLogToken, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.Constant, isLocalOnly => new BlockContentsViewModel("Constant", new Constant(), TokenTypes.Constant, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.VariableVariable, isLocalOnly => new BlockContentsViewModel("Variable", new Variable(), TokenTypes.VariableVariable, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.ScreenObjectVariable, isLocalOnly => new BlockContentsViewModel("Screen Object", new Variable(), TokenTypes.ScreenObjectVariable, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.TargetConfigurationsVariable, isLocalOnly => new BlockContentsViewModel("Target", new Variable(), TokenTypes.TargetConfigurationsVariable, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.AlarmGroupVariable, isLocalOnly => new BlockContentsViewModel("AlarmGroup", new Variable(), TokenTypes.AlarmGroupVariable, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.AlarmVariable, isLocalOnly => new BlockContentsViewModel("Alarm", new Variable(), TokenTypes.AlarmVariable, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            // "DataLogging" is also the label of DataLoggingOperator among the operations.
+            // This entry is the value form, keyed by DataLoggingVariable.
+            _blockToolsDictionary.Add(TokenTypes.DataLoggingVariable, isLocalOnly => new BlockContentsViewModel("DataLogging", new Variable(), TokenTypes.DataLoggingVariable, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            // "Recipe" is also the label of RecipeOperator. This entry is the value form,
+            // keyed by RecipeVariable.
+            _blockToolsDictionary.Add(TokenTypes.RecipeVariable, isLocalOnly => new BlockContentsViewModel("Recipe", new Variable(), TokenTypes.RecipeVariable, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.RecipeControlVariable, isLocalOnly => new BlockContentsViewModel("RecipeControl", new Variable(), TokenTypes.RecipeControlVariable, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
+            _blockToolsDictionary.Add(TokenTypes.OperationLogVariable, isLocalOnly => new BlockContentsViewModel("OperationLog", new Variable(), TokenTypes.OperationLogVariable, _eventAggregator, _settingAccessService, _scriptAccessor, isLocalOnly));
         }
 
         /// <summary>

@@ -1,11 +1,8 @@
-using Bellero.DomainLayer.Enum;
 using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 using Bellero.DomainLayer.Interface;
-using Bellero.DomainLayer.Interface.Conditions;
-using Bellero.DomainLayer.Interface.Configurations;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Services;
@@ -17,14 +14,13 @@ using Bellero.Modules.ScreenDesign.ViewModels.TOA;
 using Bellero.Modules.ScreenDesign.Views.Converters;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.SharedInterfaces.Helper;
-using Bellero.DomainLayer.Enum.TargetConfigurations;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using Bellero.Modules.ScreenDesign.Models;
 using Bellero.Infrastructure.Converters;
 using Bellero.DomainLayer.Helpers;
-using Bellero.DomainLayer.Helpers.Conditions;
-using Bellero.DomainLayer.Interface.Models.Configurations;
+using Bellero.ThemesShared.Converters;
+using BindingMode = System.Windows.Data.BindingMode;
 
 namespace Bellero.Modules.ScreenDesign.Views.Converters
 {
@@ -50,7 +46,7 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
         private static IDictionary<TokenTypes, Func<IToken, AbstractBlock>> createBlockFuncDictionary =
             new Dictionary<TokenTypes, Func<IToken, AbstractBlock>>
             {
-                { TokenTypes.IF, CreateIf },
+                { TokenTypes.If, CreateIf },
                 { TokenTypes.IfDo, CreateIfDo },
                 { TokenTypes.IfElse, CreateIfElse },
                 { TokenTypes.IfElseStatements, CreateIfElseStatements },
@@ -64,7 +60,7 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
                 { TokenTypes.UserInputTrigger, CreateUserInputTrigger },
                 { TokenTypes.KeypadTrigger, CreateKeypadTrigger },
                 { TokenTypes.GestureTrigger, CreateGestureTrigger },
-                { TokenTypes.RightButtonGestureTrigger, CreateRightButtonGestureTrigger },
+                { TokenTypes.RightGestureTrigger, CreateRightButtonGestureTrigger },
                 { TokenTypes.HoverGestureTrigger, CreateHoverGestureTrigger },
                 { TokenTypes.PeriodicTrigger, CreatePeriodicTrigger },
                 { TokenTypes.ValueChangeTrigger, CreateValueChangeTrigger },
@@ -83,16 +79,16 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
                 { TokenTypes.ScheduleDailyTrigger, CreateScheduleDailyTrigger },
                 { TokenTypes.ScheduleHourlyTrigger, CreateScheduleHourlyTrigger },
                 { TokenTypes.AddOperator, CreateBinaryOperator<MathOperator, BinaryOperatorBlockViewModel> },
-                { TokenTypes.SubtractOperator, CreateBinaryOperator<MathOperator, BinaryOperatorBlockViewModel> },
-                { TokenTypes.MultiplyOperator, CreateBinaryOperator<MathOperator, BinaryOperatorBlockViewModel> },
-                { TokenTypes.DivideOperator, CreateBinaryOperator<MathOperator, BinaryOperatorBlockViewModel> },
+                { TokenTypes.SubOperator, CreateBinaryOperator<MathOperator, BinaryOperatorBlockViewModel> },
+                { TokenTypes.MulOperator, CreateBinaryOperator<MathOperator, BinaryOperatorBlockViewModel> },
+                { TokenTypes.DivOperator, CreateBinaryOperator<MathOperator, BinaryOperatorBlockViewModel> },
                 { TokenTypes.ModOperator, CreateBinaryOperator<MathOperator, BinaryOperatorBlockViewModel> },
                 { TokenTypes.AndOperator, CreateBinaryOperator<MathOperator, BinaryOperatorBlockViewModel> },
                 { TokenTypes.OrOperator, CreateBinaryOperator<MathOperator, BinaryOperatorBlockViewModel> },
                 { TokenTypes.XorOperator, CreateBinaryOperator<MathOperator, BinaryOperatorBlockViewModel> },
                 { TokenTypes.LeftShiftOperator, CreateBinaryOperator<MathOperator, BinaryOperatorBlockViewModel> },
                 { TokenTypes.RightShiftOperator, CreateBinaryOperator<MathOperator, BinaryOperatorBlockViewModel> },
-                { TokenTypes.PowerOperator, CreateBinaryOperator<MathOperator, BinaryOperatorBlockViewModel> },
+                { TokenTypes.ExpOperator, CreateBinaryOperator<MathOperator, BinaryOperatorBlockViewModel> },
                 { TokenTypes.ComparisonOperator, CreateBinaryOperator<ComparisonOperator, ComparisonOperatorBlockViewModel> },
                 { TokenTypes.LogicalConditionOperator, CreateBinaryOperator<LogicalConditionOperator, LogicalConditionBlockViewModel> },
                 { TokenTypes.NotOperator, CreateNotOperator },
@@ -102,7 +98,7 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
                 { TokenTypes.TrendGraphOperator, CreateTrendGraphOperator },
                 { TokenTypes.BlockTrendOperator, CreateBlockTrendOperator },
                 { TokenTypes.DataLoggingOperator, CreateDataLoggingOperator },
-                { TokenTypes.ExportLogDataOperator, CreateExportLogDataOperator },
+                { TokenTypes.ExportDataLoggingOperator, CreateExportLogDataOperator },
                 { TokenTypes.ExternalDeviceOperator, CreateExternalDeviceOperator },
                 { TokenTypes.BeepOperator, CreateBeepOperator },
                 { TokenTypes.RuntimeApplicationOperator, CreateRuntimeOperator },
@@ -113,12 +109,12 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
                 { TokenTypes.StringAssignmentOperator, CreateStringAssignmentOperator },
                 { TokenTypes.DelayOperator, CreateDelayOperator },
                 { TokenTypes.DriverTalvizaOperator, CreateDriverTalvizaOperator },
-                { TokenTypes.PictureDisplayChangeOperator, CreatePictureDisplayChangeOperator },
-                { TokenTypes.SlideFrameChangeOperator, CreateSlideFrameChangeOperator },
-                { TokenTypes.DataDisplayInputModeChangeOperator, CreateDataDisplayInputModeChangeOperator },
+                { TokenTypes.ChangePictureDisplayOperator, CreatePictureDisplayChangeOperator },
+                { TokenTypes.ChangeSlideFrameOperator, CreateSlideFrameChangeOperator },
+                { TokenTypes.DataDisplayOperator, CreateDataDisplayInputModeChangeOperator },
                 { TokenTypes.LaunchControlPanelOperator, CreateLaunchControlPanelOperator },
-                { TokenTypes.LaunchApplicationOperator, CreateLaunchApplicationOperator },
-                { TokenTypes.FileManagementOperator, CreateFileManagementOperator },
+                { TokenTypes.PCApplicationOperator, CreateLaunchApplicationOperator },
+                { TokenTypes.FileManagement, CreateFileManagementOperator },
                 { TokenTypes.ExportAlarmDataOperator, CreateExportAlarmDataOperator },
                 { TokenTypes.InternalStorageOperator, CreateInternalStorageOperator },
                 { TokenTypes.ArrayOperator, CreateArrayOperator },
@@ -127,36 +123,36 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
                 { TokenTypes.LogCustomMessageOperator, CreateLogCustomMessageOperator },
                 { TokenTypes.ClearOperationLogOperator, CreateClearOperationLogOperator },
                 { TokenTypes.LanguageChangeOperator, CreateLanguageChangeOperator },
-                { TokenTypes.WebBrowserOperator, CreateWebBrowserOperator },
+                { TokenTypes.WebBrowser, CreateWebBrowserOperator },
                 { TokenTypes.DebugPrintOperator, CreateDebugPrintOperator },
                 { TokenTypes.CancelOperator, CreateCancelOperator },
                 { TokenTypes.NamedConstant, CreateNamedConstant },
-                { TokenTypes.EnumConstant, CreateNamedConstant },
+                { TokenTypes.NamedIntConstantToken, CreateNamedConstant },
                 { TokenTypes.OperationResult, CreateOperationResult },
-                { TokenTypes.AbsExpression, CreateMathExpressionSingle },
-                { TokenTypes.SqrtExpression, CreateMathExpressionSingle },
-                { TokenTypes.SinExpression, CreateMathExpressionSingle },
-                { TokenTypes.CosExpression, CreateMathExpressionSingle },
-                { TokenTypes.PowExpression, CreateMathExpressionDouble },
-                { TokenTypes.TanExpression, CreateMathExpressionSingle },
-                { TokenTypes.LogExpression, CreateMathExpressionSingle },
-                { TokenTypes.Log10Expression, CreateMathExpressionSingle },
-                { TokenTypes.ExpExpression, CreateMathExpressionSingle },
-                { TokenTypes.MaxExpression, CreateMathExpressionDouble },
-                { TokenTypes.RoundExpression, CreateMathExpressionSingle },
-                { TokenTypes.MinExpression, CreateMathExpressionDouble },
-                { TokenTypes.Atan2Expression, CreateMathExpressionDouble },
-                { TokenTypes.LogBaseExpression, CreateMathExpressionDouble },
-                { TokenTypes.MathConstant, CreateNamedConstant },
-                { TokenTypes.FloorExpression, CreateMathExpressionSingle },
-                { TokenTypes.CeilingExpression, CreateMathExpressionSingle },
-                { TokenTypes.AsinExpression, CreateMathExpressionSingle },
-                { TokenTypes.AcosExpression, CreateMathExpressionSingle },
-                { TokenTypes.AtanExpression, CreateMathExpressionSingle },
+                { TokenTypes.Abs, CreateMathExpressionSingle },
+                { TokenTypes.Sqrt, CreateMathExpressionSingle },
+                { TokenTypes.Sin, CreateMathExpressionSingle },
+                { TokenTypes.Cos, CreateMathExpressionSingle },
+                { TokenTypes.Pow, CreateMathExpressionDouble },
+                { TokenTypes.Tan, CreateMathExpressionSingle },
+                { TokenTypes.Log, CreateMathExpressionSingle },
+                { TokenTypes.Log10, CreateMathExpressionSingle },
+                { TokenTypes.Exp, CreateMathExpressionSingle },
+                { TokenTypes.Max, CreateMathExpressionDouble },
+                { TokenTypes.Round, CreateMathExpressionSingle },
+                { TokenTypes.Min, CreateMathExpressionDouble },
+                { TokenTypes.Atan2, CreateMathExpressionDouble },
+                { TokenTypes.MathExpressionLogBsToken, CreateMathExpressionDouble },
+                { TokenTypes.NamedDoubleConstantToken, CreateNamedConstant },
+                { TokenTypes.Floor, CreateMathExpressionSingle },
+                { TokenTypes.Ceil, CreateMathExpressionSingle },
+                { TokenTypes.Asin, CreateMathExpressionSingle },
+                { TokenTypes.Acos, CreateMathExpressionSingle },
+                { TokenTypes.Atan, CreateMathExpressionSingle },
                 { TokenTypes.PhysicalKeyTrigger, CreatePhysicalKeyTrigger },
-                { TokenTypes.PhysicalLEDOperator, CreatePhysicalLEDOperator },
+                { TokenTypes.PhysicalLedOperator, CreatePhysicalLEDOperator },
                 { TokenTypes.SelfDownload, CreateSelfDownload },
-                { TokenTypes.CastExpression, CreateCastExpression },
+                { TokenTypes.Cast, CreateCastExpression },
             };
 
         /// <summary>
@@ -254,7 +250,7 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
 
             switch (token.Type)
             {
-                case TokenTypes.ValueVariable:
+                case TokenTypes.VariableVariable:
                 case TokenTypes.TargetConfigurationsVariable:
                 case TokenTypes.AlarmGroupVariable:
                 case TokenTypes.AlarmVariable:
@@ -279,12 +275,12 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
                     return CreateCompoundStatements(token);
                 case TokenTypes.BlockTrendOperator:
                     return CreateBlockTrendOperator(token);
-                case TokenTypes.BlinkOperator:
+                case TokenTypes.ColorBlinkOperator:
                     return CreateBlinkOperator(token);
                 case TokenTypes.CancelBlinkOperator:
                     return CreateCancelBlinkOperator(token);
 
-                case TokenTypes.IF:
+                case TokenTypes.If:
                     return CreateIf(token);
                 case TokenTypes.IfElse:
                     return CreateIfElse(token);
@@ -1274,7 +1270,7 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
             SetPositionBinding(block, dm);
             var binding1 = new Binding(nameof(CompoundStatements.Statements)) { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.LostFocus };
             block.SetBinding(CompoundStatements.StatementsProperty, binding1);
-            var binding2 = new Binding(nameof(IActionBlockExtension.IsValid)) { Mode = BindingMode.OneWay };
+            var binding2 = new Binding(nameof(AbstractBlockViewModel.IsValid)) { Mode = BindingMode.OneWay };
             block.SetBinding(AbstractBlock.IsValidProperty, binding2);
 
             return block;
@@ -1306,8 +1302,8 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
         private static void SetPositionBinding(AbstractBlock block, IToken token)
         {
             if (token == null) return;
-            var binding1 = new Binding(nameof(BlockViewModel.Left)) { Mode = BindingMode.OneWayToSource };
-            var binding2 = new Binding(nameof(BlockViewModel.Top)) { Mode = BindingMode.OneWayToSource };
+            var binding1 = new Binding(nameof(AbstractBlockViewModel.Left)) { Mode = BindingMode.OneWayToSource };
+            var binding2 = new Binding(nameof(AbstractBlockViewModel.Top)) { Mode = BindingMode.OneWayToSource };
             // These reads must stay above the SetBinding calls; moving them below would read back
             // the overwritten coordinates.
             var left = token.Left;
