@@ -256,6 +256,8 @@ namespace Bellero.DomainLayer.Interface
         Id,
         AlarmConfig,
         AlarmInfo,
+        /// <summary>No kind given: the binding names no alarm object kind.</summary>
+        None,
     }
 
     /// <summary>

@@ -410,7 +410,10 @@ namespace Bellero.DomainLayer.Interface
         Variable, ChildVariable, StructureElement, VariableType,
 
         /// <summary>A logging record row of the data-logging export.</summary>
-        LoggingRecord
+        LoggingRecord,
+
+        /// <summary>A variable block row of the variable import.</summary>
+        VariableBlock
     }
 
     public enum RuntimeAppConditions

@@ -25,13 +25,13 @@ namespace Bellero.DomainLayer.Services.Alarm
         private static IEventPublisher _eventPublisher;
         private static IAlarmPropertyFactory _propertyFactory;
         private static IScriptAccessService _scriptService;
-        private DomainLayer.Interface.Services.ScreenDesign.IPropertyFactory _propFactory;
+        private Interface.Services.ScreenDesign.IPropertyFactory _propFactory;
 
         public AlarmFactory()
             : this(DomainServiceLocator.Default.Resolve<IAlarmPropertyFactory>(),
                    DomainServiceLocator.Default.Resolve<IScriptAccessService>(),
                    DomainServiceLocator.Default.Resolve<IEventPublisher>(),
-                   DomainServiceLocator.Default.Resolve<DomainLayer.Interface.Services.ScreenDesign.IPropertyFactory>())
+                   DomainServiceLocator.Default.Resolve<Interface.Services.ScreenDesign.IPropertyFactory>())
         {
         }
 
@@ -40,7 +40,7 @@ namespace Bellero.DomainLayer.Services.Alarm
         /// them must be set before any Create or Clone call.
         /// </summary>
         public AlarmFactory(IAlarmPropertyFactory propertyFactory, IScriptAccessService scriptService, IEventPublisher eventPublisher, 
-            DomainLayer.Interface.Services.ScreenDesign.IPropertyFactory propFactory)
+            Interface.Services.ScreenDesign.IPropertyFactory propFactory)
         {
             _propertyFactory = propertyFactory;
             _scriptService = scriptService;

@@ -12,20 +12,15 @@ using Bellero.DomainLayer.Interface.Models;
 using Bellero.DomainLayer.Interface.Models.Alarm;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
-using Bellero.DomainLayer.Interface.Models.Security;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Models.Variable;
-using Bellero.DomainLayer.Interface.Properties;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Alarm;
 using Bellero.DomainLayer.Interface.Services.Binding;
 using Bellero.DomainLayer.Interface.Services.Intellisense;
 using Bellero.DomainLayer.Interface.Services.Variable;
-using Bellero.DomainLayer.Interface.Models.DataFields;
 using Bellero.DomainLayer.Models.Events;
 using Bellero.DomainLayer.Services.Binding;
-using Bellero.DomainLayer.Utilities;
-using Bellero.DomainLayer.Services.DataFields.ProviderV2;
 using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.DomainLayer.Services.Alarm
@@ -46,25 +41,25 @@ namespace Bellero.DomainLayer.Services.Alarm
             string[] expNameList = expression.Split('.');
             var dict = new Dictionary<string, object>
             {
-                { BindingSourcePropertyNames.Type, BindingConstants.Binding },
-                { BindingSourcePropertyNames.BindingType, BindingConstants.Alarm },
-                { BindingSourcePropertyNames.Source, GraphicObjectBindingHelper.DictionaryFromStringList(expNameList.ToList()) }
+                { BindingKey.Type, BindingKey.TypeValue },
+                { BindingKey.BindingType, BindingType.Alarm },
+                { BindingKey.Source, GraphicObjectBindingHelper.DictionaryFromStringList(expNameList.ToList()) }
             };
-            var source = dict[BindingSourcePropertyNames.Source] as Dictionary<string, object>;
+            var source = dict[BindingKey.Source] as Dictionary<string, object>;
             if (source != null)
             {
-                string alarmName = source[BindingSourcePropertyNames.Name].ToString();
+                string alarmName = source[BindingKey.Name].ToString();
 
                 // The bare name "Alarm" binds to the whole alarm set. The match is case-sensitive,
                 // unlike the operation log check below.
                 if (alarmName.Equals("Alarm"))
                 {
-                    dict[BindingSourcePropertyNames.AlarmBindObjectType] = AlarmBindObjectType.Alarm.ToString();
+                    dict[BindingKey.AlarmBindObjectType] = AlarmBindObjectType.Alarm.ToString();
                 }
                 else if (OperationLogGroup.Name.Equals(alarmName, StringComparison.OrdinalIgnoreCase))
                 {
-                    source[BindingSourcePropertyNames.Expression] = OperationLogGroup.GroupId;
-                    dict[BindingSourcePropertyNames.AlarmBindObjectType] = AlarmBindObjectType.OperationLog.ToString();
+                    source[BindingKey.Expression] = OperationLogGroup.GroupId;
+                    dict[BindingKey.AlarmBindObjectType] = AlarmBindObjectType.OperationLog.ToString();
                 }
                 else
                 {
@@ -81,12 +76,12 @@ namespace Bellero.DomainLayer.Services.Alarm
                     {
                         // An unknown group is stored with the id -1, so the binding still resolves
                         // to the Alarm kind with no model behind it.
-                        source[BindingSourcePropertyNames.Expression] = alarmGroup?.ModelId ?? -1;
-                        dict[BindingSourcePropertyNames.AlarmBindObjectType] = AlarmBindObjectType.Alarm.ToString();
+                        source[BindingKey.Expression] = alarmGroup?.ModelId ?? -1;
+                        dict[BindingKey.AlarmBindObjectType] = AlarmBindObjectType.Alarm.ToString();
                     }
                     else
                     {
-                        dict[BindingSourcePropertyNames.AlarmBindObjectType] = AlarmBindObjectType.ObjectAlarmRecord.ToString();
+                        dict[BindingKey.AlarmBindObjectType] = AlarmBindObjectType.AlarmRecord.ToString();
 
                         // A record path needs at least four segments: group, one or more variable
                         // name segments, alarm type, and a trailing name. With three or fewer, the
@@ -118,11 +113,11 @@ namespace Bellero.DomainLayer.Services.Alarm
                         {
                             // Add throws if the key already exists in source. This works only
                             // because DictionaryFromStringList did not add these keys.
-                            source.Add(BindingSourcePropertyNames.AlarmGroupName, alarmName);
-                            source.Add(BindingSourcePropertyNames.Level, string.Empty);
-                            source.Add(BindingSourcePropertyNames.VariableName, string.Empty);
-                            source.Add(BindingSourcePropertyNames.AlarmGroupId, -1);
-                            source.Add(BindingSourcePropertyNames.Expression, -1);
+                            source.Add(BindingKey.AlarmGroupName, alarmName);
+                            source.Add(BindingKey.AlarmType, string.Empty);
+                            source.Add(BindingKey.VariableName, string.Empty);
+                            source.Add(BindingKey.AlarmGroupId, -1);
+                            source.Add(BindingKey.Expression, -1);
                         }
                     }
                 }
@@ -130,7 +125,7 @@ namespace Bellero.DomainLayer.Services.Alarm
 
             return new Dictionary<string, object>
             {
-                { BindingSourcePropertyNames.Source, dict }
+                { BindingKey.Source, dict }
             };
         }
 
@@ -157,10 +152,10 @@ namespace Bellero.DomainLayer.Services.Alarm
 
             if (IsAlarmGroupObjectBinding(bindingValue))
             {
-                return AlarmBindObjectType.ObjectAlarmGroup.ToString();
+                return AlarmBindObjectType.AlarmGroupObjects.ToString();
             }
 
-            return AlarmBindObjectType.ObjectAlarmRecord.ToString();
+            return AlarmBindObjectType.AlarmRecord.ToString();
         }
 
         public Dictionary<string, Dictionary<string, List<IAlarm>>> GetCachedAlarmDictionary()
@@ -315,12 +310,12 @@ namespace Bellero.DomainLayer.Services.Alarm
                     IBoolAlarm boolAlarm = SetBoolAlarmModel(item, mapping);
                     if (boolAlarm != null)
                     {
-                        onAlarmGroupBoolVariableAdded(item, isReplace, service, item.RowValues[thresholdAlarmGroup], boolAlarm, mapping, AddedAlarmType.Import);
+                        onAlarmGroupBoolVariableAdded(item, isReplace, service, item.RowValues[thresholdAlarmGroup], boolAlarm, mapping, AddedAlarmType.ImportedAlarms);
                     }
                 }
                 else
                 {
-                    CreateAlramFromImportData(isReplace, service, mapping, alarmGroupList, item, AddedAlarmType.Import);
+                    CreateAlramFromImportData(isReplace, service, mapping, alarmGroupList, item, AddedAlarmType.ImportedAlarms);
                 }
 
             }
@@ -344,7 +339,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                     if (item.Identifier?.ErrorMessageKey == "ERROR_MESSAGE_INVALID_FORMAT")
                     {
                         List<AlarmFeedbackItem> recordFeedbackItems = new List<AlarmFeedbackItem>();
-                        var feedback = new AlarmFeedbackItem(new ErrorIdentifier(ErrorLevels.WARNING, item.Identifier?.ErrorMessageKey, new object[] { string.Empty }),
+                        var feedback = new AlarmFeedbackItem(new ErrorIdentifier(ErrorLevels.Warning, item.Identifier?.ErrorMessageKey, new object[] { string.Empty }),
                                                              item.AlarmID,
                                                              item.AlarmGroupID,
                                                              item.AlarmType,
@@ -379,7 +374,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                 // The result of CreateBoolAlarm is used without a null check, and the group passed
                 // in may be null when no group has that name.
                 var alarmRecord = CreateBoolAlarm(AlarmGroups.Where(a => a.Name == alarmGroupName).FirstOrDefault(), addedAlarmType);
-                alarmRecord.Message = CreateAlarmMessage();
+                alarmRecord.Message = CreateAlarmMessage(string.Empty);
                 alarmRecord.AlarmType = boolAlarm.AlarmType;
                 alarmRecord.IsOnTrigger = boolAlarm.IsOnTrigger;
                 alarmRecord.Parameter = boolAlarm.Parameter;
@@ -424,7 +419,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                 }
                 else
                 {
-                    alarmRecord.Message = CreateAlarmMessage();
+                    alarmRecord.Message = CreateAlarmMessage(string.Empty);
                 }
 
                 alarmRecord.AlarmType = boolAlarm.AlarmType;
@@ -520,7 +515,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                         record.Id,
                         AlarmRecordHelper.GetAlarmVariableName(record),
                         record.AlarmType.ToString(),
-                        propertyName: null));
+                        oldName: null));
                 }
             }
 

@@ -26,17 +26,14 @@ namespace Bellero.DomainLayer.Services.Alarm
     using Bellero.DomainLayer.Interface.Services.Variable;
     using Bellero.DomainLayer.Interfaces;
     using Bellero.DomainLayer.Models.Events;
-    using Bellero.DomainLayer.Models.Importer;
-    using Bellero.DomainLayer.Models.Validations;
     using Bellero.DomainLayer.Services.Intellisense;
-    using Bellero.DomainLayer.Services.Localization;
-    using Bellero.DomainLayer.Services.Tags;
     using Bellero.DomainLayer.Services.Variable;
     using Bellero.Infrastructure.Helpers;
     using Bellero.ScriptServices.ScriptHost.Helper;
     using Bellero.SharedInterfaces;
     using Bellero.SharedInterfaces.Helper;
     using Bellero.SharedInterfaces.Interfaces;
+    using StringConstants = Bellero.DomainLayer.Constants.StringConstants;
 
     internal sealed partial class AlarmService : CoreServiceBase, IAlarmService
     {
@@ -87,7 +84,7 @@ namespace Bellero.DomainLayer.Services.Alarm
             {
                 // The error state is published before Synchronize and the added and changed
                 // events, so listeners see the group's errors before they react to the new group.
-                EventPublisher.Publish(ModelErrorStateChangedEvent.CreateNew(group.GetErrorsOrEmpty()));
+                EventPublisher.Publish(ModelErrorStateChangedEvent.CreateNew((group as IValidate).GetErrorsOrEmpty()));
                 group.Synchronize();
 
                 EventPublisher.Publish(new AlarmGroupsAddedEvent(new Tuple<IEnumerable<string>, IEnumerable<int>>(
@@ -338,7 +335,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                 this.RaiseEventForAddedAlarms(new List<IAlarm> { alarm }, addedAlarmType);
             }
 
-            EventPublisher.Publish(ModelErrorStateChangedEvent.CreateNew(alarm.GetErrorsOrEmpty()));
+            EventPublisher.Publish(ModelErrorStateChangedEvent.CreateNew((alarm as IValidate).GetErrorsOrEmpty()));
 
             // The alarm count is validated after AddAlarm, so it includes the new alarm.
             ValidateProperty("AlarmCount", parent?.AlarmCount, parent?.ModelId);
@@ -370,7 +367,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                 this.RaiseEventForAddedAlarms(new List<IAlarm> { alarm }, addedAlarmType);
             }
 
-            EventPublisher.Publish(ModelErrorStateChangedEvent.CreateNew(alarm.GetErrorsOrEmpty()));
+            EventPublisher.Publish(ModelErrorStateChangedEvent.CreateNew((alarm as IValidate).GetErrorsOrEmpty()));
             ValidateProperty("AlarmCount", parent?.AlarmCount, parent?.ModelId);
             alarm.PropertyChanged += Alarm_PropertyChanged;
             return alarm;
@@ -411,7 +408,7 @@ namespace Bellero.DomainLayer.Services.Alarm
 
             if (group != null)
             {
-                group.GroupType = AlarmGroupType.SystemErrorType;
+                group.GroupType = AlarmGroupType.SystemError;
             }
 
             return group;
@@ -421,9 +418,9 @@ namespace Bellero.DomainLayer.Services.Alarm
         {
             // The alarm database is removed from each of the three transfer locations; a location
             // without an Alarm.db file is skipped.
-            DeleteDatabase(DataLocation.Tag);
-            DeleteDatabase(DataLocation.Incremental);
-            DeleteDatabase(DataLocation.RPI);
+            DeleteDatabase(DataLocation.Internal);
+            DeleteDatabase(DataLocation.SDCard);
+            DeleteDatabase(DataLocation.USBStorage);
         }
 
         private void DeleteDatabase(DataLocation dataLocation)

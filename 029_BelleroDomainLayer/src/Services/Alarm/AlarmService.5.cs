@@ -11,21 +11,16 @@ namespace Bellero.DomainLayer.Services.Alarm
     using System.Resources;
     using System.Threading.Tasks;
 
-    using Bellero.DomainLayer.Globals;
     using Bellero.DomainLayer.Interface;
-    using Bellero.DomainLayer.Interface.Events;
     using Bellero.DomainLayer.Interface.EventHandlers;
     using Bellero.DomainLayer.Interface.Helpers;
     using Bellero.DomainLayer.Interface.Models;
     using Bellero.DomainLayer.Interface.Models.Alarm;
     using Bellero.DomainLayer.Interface.Models.Binding;
     using Bellero.DomainLayer.Interface.Models.Device;
-    using Bellero.DomainLayer.Interface.Models.Logger;
-    using Bellero.DomainLayer.Interface.Models.Migration;
     using Bellero.DomainLayer.Interface.Models.Project;
     using Bellero.DomainLayer.Interface.Models.Validations;
     using Bellero.DomainLayer.Interface.Models.Variable;
-    using Bellero.DomainLayer.Interface.Project;
     using Bellero.DomainLayer.Interface.Services;
     using Bellero.DomainLayer.Interface.Services.Alarm;
     using Bellero.DomainLayer.Interface.Services.Variable;
@@ -33,12 +28,10 @@ namespace Bellero.DomainLayer.Services.Alarm
     using Bellero.DomainLayer.Models;
     using Bellero.DomainLayer.Models.Events;
     using Bellero.DomainLayer.Models.Project;
-    using Bellero.DomainLayer.Models.Themes;
     using Bellero.DomainLayer.Properties;
     using Bellero.Logging;
+    using Bellero.SharedInterfaces.Extensions;
     using Bellero.SharedInterfaces.Interfaces;
-    using Bellero.SharedInterfaces.Interfaces.Enumeration;
-    using Bellero.SharedInterfaces.Interfaces.Variable;
     using Bellero.Utilities;
 
     #endregion

@@ -1,18 +1,13 @@
 namespace Bellero.DomainLayer.Services.Alarm
 {
     using Interface;
-    using Interface.Logger;
     using Interface.Models;
     using Interface.Models.Binding;
     using Interface.Models.Device;
-    using Interface.Models.File;
-    using Interface.Models.FileRecipe;
-    using Interface.Models.InputOutput;
     using Interface.Models.Recipe;
-    using Interface.Models.Translation;
-    using Interface.Models.UI;
     using Interface.Models.Validations;
     using Interface.Services.Alarm;
+    using SharedInterfaces.Extensions;
     using SharedInterfaces.Interfaces;
     using System;
     using Utilities;
@@ -80,9 +75,9 @@ namespace Bellero.DomainLayer.Services.Alarm
                 // When export is disabled the choice is not checked, so no entry is added.
                 if (isDesiredDataValue && isDataEnabled)
                 {
-                    UpdateError(model, propertyName, value, Storages.SD, isSDSupported);
-                    UpdateError(model, propertyName, value, Storages.USB, isUSBSupported);
-                    UpdateError(model, propertyName, value, Storages.INTERNALMEMORY, isIntMemSupported);
+                    UpdateError(model, propertyName, value, Storages.SDCard, isSDSupported);
+                    UpdateError(model, propertyName, value, Storages.USBStorage, isUSBSupported);
+                    UpdateError(model, propertyName, value, Storages.LocalStorage, isIntMemSupported);
                 }
             }
         }

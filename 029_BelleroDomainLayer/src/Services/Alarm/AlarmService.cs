@@ -22,13 +22,14 @@ using static Bellero.DomainLayer.Interface.Helpers.CommonHelper;
 using Bellero.DomainLayer.Models.Variable;
 using Bellero.DomainLayer.Models.Events;
 using Bellero.DomainLayer.Services.Binding;
+using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.DomainLayer.Services.Alarm
 {
     [ExcludeFromCodeCoverage]
 
     // added sealed as no inheritation should be there
-    internal sealed partial class AlarmService : CoreServiceBase, IAlarmService
+    internal sealed partial class AlarmService : CoreServiceBase, IAlarmService, INamingService
     {
         private const string ALARMGROUP_NAME_TEMPLATE = "AlarmGroup1";
 
@@ -158,7 +159,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                 ((INotifyPropertyChanged)alarm).PropertyChanged += Alarm_PropertyChanged;
 
                 EventPublisher?.Publish(new AlarmRecordModifiedBindingEvent(alarm.AlarmGroupId, parent.Name, alarm.Id,
-                    AlarmRecordHelper.GetAlarmVariableName(alarm), alarm.AlarmType.ToString()));
+                    AlarmRecordHelper.GetAlarmVariableName(alarm), alarm.AlarmType.ToString(), null));
                 alarm.Synchronize();
             }
         }
@@ -240,9 +241,9 @@ namespace Bellero.DomainLayer.Services.Alarm
             var groupId = nextId.Value;
 
             var newGroup = _alarmDbConnector.CreateAlarmGroup(groupId,
-                this.GetNextAvailableName(ALARMGROUP_NAME_TEMPLATE, int.MaxValue, CopyModelType.AlarmGroup));
+                NamingServiceHelper.GetNextAvailableName(this, ALARMGROUP_NAME_TEMPLATE, int.MaxValue, CopyModelType.AlarmGroup));
 
-            newGroup.GroupType = AlarmGroupType.CustomAlarm;
+            newGroup.GroupType = AlarmGroupType.Alarm;
             AddAlarmGroup(newGroup);
             return newGroup;
         }
@@ -256,7 +257,7 @@ namespace Bellero.DomainLayer.Services.Alarm
         {
             var legacyAlarmInfo = new List<IDictionary<string, object>>();
 
-            var alarmGroup = _alarmFactory?.CreateAlarmGroupModelFromData(data, isNew, out legacyAlarmInfo);
+            var alarmGroup = _alarmFactory?.CreateAlarmGroupModelFromData(data, isNew, ref legacyAlarmInfo);
 
             if (alarmGroup != null)
             {
@@ -269,7 +270,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                     }
 
                     alarmGroup.GroupId = newId.Value;
-                    alarmGroup.Name = this.GetNextAvailableName(alarmGroup.Name, int.MaxValue);
+                    alarmGroup.Name = NamingServiceHelper.GetNextAvailableName(this, alarmGroup.Name, int.MaxValue, CopyModelType.AlarmGroup);
                 }
                 else
                 {
@@ -300,7 +301,7 @@ namespace Bellero.DomainLayer.Services.Alarm
 
         public IAlarmGroup CreateAlarmGroupWithName(string name)
         {
-            return createAlarmGroupWithName(name);
+            return createAlarmGroupWithName(name, true);
         }
 
         public IMessage CreateAlarmMessage(string message, int? index = null)
@@ -481,13 +482,13 @@ namespace Bellero.DomainLayer.Services.Alarm
             // Encryption applies only to non-local storage; with DataLocation Local the database
             // is copied plain even if Encryption is set. A null config means no encryption.
             var usingEnc = (allAlarmConfig?.Encryption ?? false) &&
-                           allAlarmConfig?.DataLocation != DataLocation.Local;
+                           allAlarmConfig?.DataLocation != DataLocation.Internal;
             // Remote maps to "usb", SdCard to "sd", anything else (including a null config) to an
             // empty string, which later selects the plain copy back to the target path.
             var dataLocation =
-                allAlarmConfig?.DataLocation == DataLocation.Remote
+                allAlarmConfig?.DataLocation == DataLocation.USBStorage
                     ? "usb"
-                    : allAlarmConfig?.DataLocation == DataLocation.SdCard ? "sd" : string.Empty;
+                    : allAlarmConfig?.DataLocation == DataLocation.SDCard ? "sd" : string.Empty;
             try
             {
                 // Skips regeneration only when all of these hold: same output location, the target

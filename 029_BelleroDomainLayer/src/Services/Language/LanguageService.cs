@@ -15,7 +15,6 @@ namespace Bellero.DomainLayer.Services.Language
     using System.Threading.Tasks;
     using Bellero.DomainLayer.Interface;
     using Bellero.DomainLayer.Interface.EventHandlers;
-    using Bellero.DomainLayer.Interface.Models.Base;
     using Bellero.DomainLayer.Interface.Models.Language;
     using Bellero.DomainLayer.Interface.Models.Validations;
     using Bellero.DomainLayer.Interface.Services;
@@ -33,7 +32,7 @@ namespace Bellero.DomainLayer.Services.Language
     using Bellero.DomainLayer.Helpers;
     using WPFLocalizeExtension.Extensions;
 
-    internal class LanguageService : CoreServiceBase, ILanguageService
+    internal class LanguageService : CoreServiceBase, ILanguageService, INamingService
     {
         private const string _defaultDelimiter = "\t";
 
@@ -111,7 +110,7 @@ namespace Bellero.DomainLayer.Services.Language
 
         internal override ServiceType ServiceType
         {
-            get { return ServiceType.Language; }
+            get { return ServiceType.LanguageService; }
         }
 
         /// <summary>
@@ -164,7 +163,7 @@ namespace Bellero.DomainLayer.Services.Language
 
             var id = this.GetAvailableId(this._languageRegions.Select(r => r.ID), int.MaxValue);
 
-            string suggestedName = NamingServiceHelper.GetNextAvailableName(this, LANGUAGE_TABLE_NAME_TEMPLATE, this.ApplicationLimits.LanguageTables, CopyModelType.LanguageTable);
+            string suggestedName = NamingServiceHelper.GetNextAvailableName(this, LANGUAGE_TABLE_NAME_TEMPLATE, this.ApplicationLimits.LanguageTables, CopyModelType.LanguageRegion);
 
             int fontId = fontName != null ? GetFontIdByName(fontName) : 0;
            
@@ -259,7 +258,7 @@ namespace Bellero.DomainLayer.Services.Language
 
         public bool DoesSuggestedNameExist(string suggestedNewName, CopyModelType modelType, int? parentId = null, object additionalInfo = null)
         {
-            if (modelType != CopyModelType.LanguageTable)
+            if (modelType != CopyModelType.LanguageRegion)
             {
                 return false;
             }
@@ -829,7 +828,7 @@ namespace Bellero.DomainLayer.Services.Language
                 returnPastedObjects = pastedLanguageTexts;
                 this.RaiseEventForPastedLanguageTexts(pastedLanguageTexts);
             }
-            else if (parameterObject.CopyModelType == CopyModelType.LanguageTable)
+            else if (parameterObject.CopyModelType == CopyModelType.LanguageRegion)
             {
                 var pastedLanguageRegions = this.PasteLanguageRegions(parameterObject.CopiedLanguageRegions);
                 returnPastedObjects = pastedLanguageRegions;
@@ -842,7 +841,7 @@ namespace Bellero.DomainLayer.Services.Language
         public object PasteRegion(LanguageTablePasteParameter parameterObject)
         {
             object returnPastedObjects = null;
-            if (parameterObject.CopyModelType == CopyModelType.LanguageTable)
+            if (parameterObject.CopyModelType == CopyModelType.LanguageRegion)
             {
                 var pastedLanguageRegions = this.PasteLanguageTextMapsRegions(parameterObject.LanguageRegionTextMaps);
                 returnPastedObjects = pastedLanguageRegions;
@@ -1520,7 +1519,7 @@ namespace Bellero.DomainLayer.Services.Language
                 {
 
                     newLanguageItem.ID = this.GetAvailableId(this._languageRegions.Select(r => r.ID), int.MaxValue, pastedItem.ID);
-                    newLanguageItem.Name = NamingServiceHelper.GetNextAvailableName(this, selectedItem.Name, int.MaxValue, CopyModelType.LanguageTable);
+                    newLanguageItem.Name = NamingServiceHelper.GetNextAvailableName(this, selectedItem.Name, int.MaxValue, CopyModelType.LanguageRegion);
                     if (newLanguageItem.ID <= 0)
                     {
                         continue;
@@ -1607,7 +1606,7 @@ namespace Bellero.DomainLayer.Services.Language
                 if (newItem != null)
                 {
                     newItem.ID = this.GetAvailableId(this._languageRegions.Select(r => r.ID), int.MaxValue, source.ID);
-                    newItem.Name = NamingServiceHelper.GetNextAvailableName(this, source.Name, int.MaxValue, CopyModelType.LanguageTable);
+                    newItem.Name = NamingServiceHelper.GetNextAvailableName(this, source.Name, int.MaxValue, CopyModelType.LanguageRegion);
                     if (newItem.ID <= 0)
                     {
                         continue;

@@ -2,7 +2,6 @@ namespace Bellero.DomainLayer.Services.Language
 {
     using Bellero.DomainLayer.Interface.Models.Language;
     using Bellero.DomainLayer.Interface.Services.Intellisense;
-    using Bellero.SharedInterfaces.SimpleServiceLocator;
     using System;
     using System.Collections.Generic;
     using System.Globalization;

@@ -9,9 +9,6 @@ using Bellero.DomainLayer.Interface.Models.Resource;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Resource;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Interfaces.Services;
-using Bellero.SharedInterfaces.Types;
-using Bellero.Utilities.CrossCutting;
 using Image = System.Drawing.Image;
 
 namespace Bellero.DomainLayer.Services.Resource

@@ -22,15 +22,13 @@ namespace Bellero.DomainLayer.Services.UserManagement
     using Bellero.DomainLayer.Interfaces;
     using Bellero.DomainLayer.Models.Events;
     using Bellero.DomainLayer.Models.UserManagement;
-    using Bellero.DomainLayer.Models.Validations;
     using Bellero.DomainLayer.Services.UserManagement.ImportExport;
     using Bellero.DomainLayer.Services.UserManagement.Repository;
-    using Bellero.DomainLayer.Validations;
     using Bellero.Infrastructure.Constants;
     using Bellero.SharedInterfaces.Interfaces;
     using Bellero.Utilities;       
 
-    public sealed class UserManagementService : CoreServiceBase, IProjectChangeHandlers, IUserManagementService
+    public sealed class UserManagementService : CoreServiceBase, IProjectChangeHandlers, IUserManagementService, INamingService
     {
         private const string USER_NAME_TEMPLATE = "User1";
         private const string USERGROUP_NAME_TEMPLATE = "UserGroup1";
@@ -306,6 +304,11 @@ namespace Bellero.DomainLayer.Services.UserManagement
             }
 
             return userGroup;
+        }
+
+        public string GetSuggestedName(string suggestedName, CopyModelType modelType)
+        {
+            return NamingServiceHelper.GetNextAvailableName(this, suggestedName, int.MaxValue, modelType);
         }
 
         public bool DoesSuggestedNameExist(string suggestedNewName, CopyModelType modelType, int? parentId = null, object additionalInfo = null)
