@@ -13,6 +13,11 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>
         /// The Append Data to Existing file Option
         /// </summary>
-        Append = 1
+        Append = 1,
+
+        /// <summary>
+        /// The oldest data is overwritten
+        /// </summary>
+        OverWriteOldest = 2
     }
 }

@@ -68,12 +68,12 @@ namespace Bellero.DomainLayer.Services.Alarm
                                                         { "Parameter", 0 }, 
                                                         { "Message", string.Empty }, 
                                                         { "VariableName", string.Empty }, 
-                                                        { "DataLocation", (int)DataLocation.InternalFlash }, 
+                                                        { "DataLocation", (int)DataLocation.Internal }, 
                                                         { "EncryptDatabase", false }, 
                                                         { "MaxRecord", 100 }, 
-                                                        { "WhenExceedLimit", (int)WhenExceedLimit.StopSavingAndNotifyWithSF1115 }, 
+                                                        { "WhenExceedLimit", (int)WhenExceedLimit.StopLogging }, 
                                                         { "Enabled", false }, 
-                                                        { "WriteDataTo", (int)Storages.Internal },
+                                                        { "WriteDataTo", (int)Storages.LocalStorage },
                                                         { "AppendDateTime", true },
                                                         { "DetectModification", true },
                                                         { "FolderName", @"\Alarm" },
@@ -103,8 +103,8 @@ namespace Bellero.DomainLayer.Services.Alarm
                              {
                                  this.propertyFactory.GetProperty("Parameter", Infrastructure.PropertyDataType.Int, 0),
                                  this.propertyFactory.GetProperty("ActiveLabel", Infrastructure.PropertyDataType.String, AlarmState.Active.ToString(), Bindable.JustDesign),
-                                 this.propertyFactory.GetProperty("ACKLabel", Infrastructure.PropertyDataType.String, AlarmState.ACKed.ToString(), Bindable.JustDesign),
-                                 this.propertyFactory.GetProperty("RTNLabel", Infrastructure.PropertyDataType.String, AlarmState.RTNed.ToString(), Bindable.JustDesign),
+                                 this.propertyFactory.GetProperty("ACKLabel", Infrastructure.PropertyDataType.String, AlarmState.Ack.ToString(), Bindable.JustDesign),
+                                 this.propertyFactory.GetProperty("RTNLabel", Infrastructure.PropertyDataType.String, AlarmState.Return.ToString(), Bindable.JustDesign),
                                  this.propertyFactory.GetProperty("HiHiLabel", Infrastructure.PropertyDataType.String, AlarmType.HiHi.ToString(), Bindable.JustDesign),
                                  this.propertyFactory.GetProperty("HiLabel", Infrastructure.PropertyDataType.String, AlarmType.Hi.ToString(), Bindable.JustDesign),
                                  this.propertyFactory.GetProperty("LoLabel", Infrastructure.PropertyDataType.String, AlarmType.Lo.ToString(), Bindable.JustDesign),
@@ -237,7 +237,7 @@ namespace Bellero.DomainLayer.Services.Alarm
             exportData.Add(CreateBoolProperty("Enabled", false, exportDataProperty));
             // The misspelled name "WirteDataTo" is the key that ReloadOperationLogEnum matches;
             // renaming it here alone breaks that reload.
-            exportData.Add(CreateEnumProperty("WirteDataTo", (int)Storages.Internal, PropertyDataType.Enum, GetEnumValueItem(typeof(Storages)), exportDataProperty));
+            exportData.Add(CreateEnumProperty("WirteDataTo", (int)Storages.LocalStorage, PropertyDataType.Enum, GetEnumValueItem(typeof(Storages)), exportDataProperty));
             exportData.Add(CreateBoolProperty("AppendDateTime", true, exportDataProperty));
             exportData.Add(CreateBoolProperty("DetectModification", true, exportDataProperty));
             exportData.Add(CreateStringProperty("FolderName", @"\OperationLog", exportDataProperty, Bindable.Name));
@@ -256,11 +256,11 @@ namespace Bellero.DomainLayer.Services.Alarm
             properties.Add(exportStatusProperty);
 
             // These top level properties get a null Parent, the same as omitting it.
-            properties.Add(CreateEnumProperty("DataLocation", (int)DataLocation.InternalFlash, Infrastructure.PropertyDataType.Enum, GetEnumValueItem(typeof(DataLocation)), null));
+            properties.Add(CreateEnumProperty("DataLocation", (int)DataLocation.Internal, Infrastructure.PropertyDataType.Enum, GetEnumValueItem(typeof(DataLocation)), null));
 
             properties.Add(CreateBoolProperty("EncryptDatabase", false, null));
 
-            properties.Add(CreateEnumProperty("WhenExceedLimit", (int)WhenExceedLimit.StopSavingAndNotifyWithSF1115, Infrastructure.PropertyDataType.Enum, GetEnumValueItem(typeof(WhenExceedLimit)), null));
+            properties.Add(CreateEnumProperty("WhenExceedLimit", (int)WhenExceedLimit.StopLogging, Infrastructure.PropertyDataType.Enum, GetEnumValueItem(typeof(WhenExceedLimit)), null));
 
             return properties;
         }
@@ -408,7 +408,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                 // A stored enum comes back as a plain IntValue; only its integer survives, and the
                 // choice list is rebuilt around it. Any other value kind, including one that is
                 // already an EnumValue, throws, so call this only once per loaded property.
-                var value = (children.Value as IntValue)?.Data;
+                var value = (children.Value as IntValue)?.Value;
                 if (value == null)
                 {
                     throw new InvalidOperationException();
@@ -454,7 +454,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                         break;
                 }
 
-                var value = (children.Value as IntValue)?.Data;
+                var value = (children.Value as IntValue)?.Value;
                 if (value == null)
                 {
                     throw new InvalidOperationException();

@@ -11,8 +11,8 @@ using Bellero.DomainLayer.Models.Binding.Variable;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Services;
 using Bellero.Logging;
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
-using DbExecutor;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -187,7 +187,7 @@ namespace Bellero.DomainLayer.Services.Alarm
             var propertyValue = property.Value as IBinding;
             if (propertyValue != null)
             {
-                var expName = DomainLayerConstants.BindingSource_ExpressionString;
+                var expName = BindingKey.Expression;
                 if (propertyValue.Source is VariableBindingSource)
                 {
                     // The binding stores the variable id under the expression-string key; if
