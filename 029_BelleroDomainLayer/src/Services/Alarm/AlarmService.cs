@@ -479,11 +479,11 @@ namespace Bellero.DomainLayer.Services.Alarm
                     outputPath.EndsWith("\\Simulation\\application", StringComparison.OrdinalIgnoreCase)
                         ? AppEnvironmentService.CurrentSimulationPath
                         : AppEnvironmentService.CurrentTransferPath) + "\\data\\SharedBT", databaseFileName);
-            // Encryption applies only to non-local storage; with DataLocation Local the database
+            // Encryption applies only to non-local storage; with DataLocation Internal the database
             // is copied plain even if Encryption is set. A null config means no encryption.
             var usingEnc = (allAlarmConfig?.Encryption ?? false) &&
                            allAlarmConfig?.DataLocation != DataLocation.Internal;
-            // Remote maps to "usb", SdCard to "sd", anything else (including a null config) to an
+            // USBStorage maps to "usb", SDCard to "sd", anything else (including a null config) to an
             // empty string, which later selects the plain copy back to the target path.
             var dataLocation =
                 allAlarmConfig?.DataLocation == DataLocation.USBStorage
