@@ -5,18 +5,14 @@ using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models;
 using Bellero.DomainLayer.Interface.Models.Alarm;
 using Bellero.DomainLayer.Interface.Models.Binding;
-using Bellero.DomainLayer.Interface.Models.Screen;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Models.Binding.Expression;
 using Bellero.DomainLayer.Models.Binding.Variable;
-using Bellero.DomainLayer.Models.Scopes;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Services;
-using Bellero.DomainLayer.ViewModels.Controls.ExportLogRecord;
-using Bellero.DomainLayer.ViewModels.Controls.OperationLogRecord;
 using Bellero.Logging;
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
-using DbExecutor;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -191,7 +187,7 @@ namespace Bellero.DomainLayer.Services.Alarm
             var propertyValue = property.Value as IBinding;
             if (propertyValue != null)
             {
-                var expName = DomainLayerConstants.BindingSource_ExpressionString;
+                var expName = BindingKey.Expression;
                 if (propertyValue.Source is VariableBindingSource)
                 {
                     // The binding stores the variable id under the expression-string key; if
