@@ -28,5 +28,16 @@ namespace Bellero.Utilities
                 action(item);
             }
         }
+
+        /// <summary>
+        /// Adds each item of the sequence to the collection, in order.
+        /// </summary>
+        public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items)
+        {
+            foreach (var item in items)
+            {
+                collection.Add(item);
+            }
+        }
     }
 }

@@ -206,6 +206,24 @@ namespace Bellero.DomainLayer.Interface
         NEGATIVE,
         NOT,
         GROUP,
-        DISPLAYNAME
+        DISPLAYNAME,
+        /// <summary>A value expression among an action's operands (the code generator collects them).</summary>
+        VALUE_EXPRESSION,
+        /// <summary>An action that runs a script on its own thread (the Lua "Thread" object).</summary>
+        TOKEN_MULTI_THREAD_ACTION,
+        /// <summary>A call of the panel's KE API (the Lua "KEApi" object).</summary>
+        TOKEN_KE_API_FUNCTION,
+        /// <summary>A gesture on a custom object.</summary>
+        CustomObjectGesture,
+        /// <summary>Timer triggers: a variable's value changed, a recipe or table was updated, a time arrived, an idle timeout was renewed.</summary>
+        TimerValueChange,
+        TimerRecipeChange,
+        TimerTableChange,
+        TimerAccurateTime,
+        TimerTimeToHourMinute,
+        TimerTimeToHourMinuteSecond,
+        TimerAccurateDayOfWeek,
+        TimerAccurateTimeToHourMinutesec,
+        TimerIdleUpdate
     }
 }

@@ -183,10 +183,10 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator
                     { BitClickTriggerOperation.Toggle.ToString(),"Toggle"},
 
                     //word click operation
-                    { WordClickTriggerOperation.Add.ToString(),"AddTo"},
-                    { WordClickTriggerOperation.Sub.ToString(),"SubTo"},
-                    { WordClickTriggerOperation.Mul.ToString(),"MulTo"},
-                    { WordClickTriggerOperation.Div.ToString(),"DivTo"},
+                    { WordClickTriggerOperation.AddTo.ToString(),"AddTo"},
+                    { WordClickTriggerOperation.SubTo.ToString(),"SubTo"},
+                    { WordClickTriggerOperation.MulTo.ToString(),"MulTo"},
+                    { WordClickTriggerOperation.DivTo.ToString(),"DivTo"},
                     { WordClickTriggerOperation.And.ToString(),"AndTo"},
                     { WordClickTriggerOperation.Nand.ToString(),"NandTo"},
                     { WordClickTriggerOperation.Nor.ToString(),"NorTo"},
@@ -194,7 +194,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator
                     { WordClickTriggerOperation.Xor.ToString(),"XorTo"},
 
                     //string click operation
-                    { StringClickTriggerOperation.Adedup.ToString(),"Concatenation"},
+                    { StringClickTriggerOperation.Concatenate.ToString(),"Concatenation"},
                 };
 
         }

@@ -1,4 +1,3 @@
-using Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.CompoundObjectModification;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.Utilities;
 using Bellero.DomainLayer.Interface.Services;
@@ -14,8 +13,6 @@ using System.Linq;
 using System.Text;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Helpers;
-using Bellero.Utilities.Logging;
-using Bellero.Utilities.Logging.Interfaces;
 
 namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator
 {
@@ -205,8 +202,8 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator
             var systemKeypadData = new Dictionary<ScreenDesignItemType, IPropertyObject>();
             // If either keypad type is missing from the folder, the entry is still added with a
             // null value, so the keypad generator sees both keys.
-            systemKeypadData.Add(ScreenDesignItemType.SystemKeypadNumeric ,keypadFolder.Children.FirstOrDefault(x => CommonHelper.Parse(x.Type) == ScreenDesignItemType.SystemKeypadNumeric) as IPropertyObject);
-            systemKeypadData.Add(ScreenDesignItemType.SystemKeypadKeypad ,keypadFolder.Children.FirstOrDefault(x => CommonHelper.Parse(x.Type) == ScreenDesignItemType.SystemKeypadKeypad) as IPropertyObject);
+            systemKeypadData.Add(ScreenDesignItemType.SystemNumericKeypad ,keypadFolder.Children.FirstOrDefault(x => CommonHelper.Parse(x.Type) == ScreenDesignItemType.SystemNumericKeypad) as IPropertyObject);
+            systemKeypadData.Add(ScreenDesignItemType.SystemStringKeypad ,keypadFolder.Children.FirstOrDefault(x => CommonHelper.Parse(x.Type) == ScreenDesignItemType.SystemStringKeypad) as IPropertyObject);
             string content = systemKeypadGenerator.Generate(systemKeypadData, 0);
             string file = Path.Combine(outputDirectory, "SystemKeypad.lua");
 

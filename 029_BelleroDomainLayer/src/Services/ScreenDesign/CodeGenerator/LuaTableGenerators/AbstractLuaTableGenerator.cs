@@ -3,7 +3,6 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Models.ScreenDesign;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
-using Bellero.Services;
 using Bellero.SharedInterfaces.Interfaces;
 using System;
 using System.Collections.Generic;

@@ -1,18 +1,14 @@
 using Bellero.DomainLayer.Helpers.ScreenDesign;
 using Bellero.DomainLayer.Interface;
-using Bellero.DomainLayer.Interface.Exceptions;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
-using Bellero.DomainLayer.Interface.Models.ScreenDesign.ValueSuggestions;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign.CodeGenerator;
 using Bellero.DomainLayer.Properties;
 using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
-using Bellero.Utilities.Extensions;
-using Bellero.Utilities.Linq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,25 +47,25 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
         private IDictionary<PhysicalKeyTypes, string> PhysicalKeyGeneratedKey = new Dictionary<PhysicalKeyTypes, string>
         {
             { PhysicalKeyTypes.Servo, "SERVO" },
-            { PhysicalKeyTypes.GotoPoint, "GOTOPOINT" },
+            { PhysicalKeyTypes.Go_to_point, "GOTOPOINT" },
             { PhysicalKeyTypes.Play , "PLAY" },
             { PhysicalKeyTypes.Pause , "PAUSE" },
-            { PhysicalKeyTypes.MinusFirst , "MinusFirst" },
-            { PhysicalKeyTypes.PlusFirst , "PlusFirst" },
-            { PhysicalKeyTypes.MinusSecond , "MinusSecond" },
-            { PhysicalKeyTypes.PlusSecond , "PlusSecond" },
-            { PhysicalKeyTypes.MinusThird , "MinusThird" },
-            { PhysicalKeyTypes.PlusThird , "PlusThird" },
-            { PhysicalKeyTypes.MinusFourth , "MinusFourth" },
-            { PhysicalKeyTypes.PlusFourth , "PlusFourth" },
-            { PhysicalKeyTypes.MinusFifth , "MinusFifth" },
-            { PhysicalKeyTypes.PlusFifth , "PlusFifth" },
-            { PhysicalKeyTypes.MinusSixth , "MinusSixth" },
-            { PhysicalKeyTypes.PlusSixth , "PlusSixth" },
+            { PhysicalKeyTypes.Minus_1st , "MinusFirst" },
+            { PhysicalKeyTypes.Plus_1st , "PlusFirst" },
+            { PhysicalKeyTypes.Minus_2nd , "MinusSecond" },
+            { PhysicalKeyTypes.Plus_2nd , "PlusSecond" },
+            { PhysicalKeyTypes.Minus_3rd , "MinusThird" },
+            { PhysicalKeyTypes.Plus_3rd , "PlusThird" },
+            { PhysicalKeyTypes.Minus_4th , "MinusFourth" },
+            { PhysicalKeyTypes.Plus_4th , "PlusFourth" },
+            { PhysicalKeyTypes.Minus_5th , "MinusFifth" },
+            { PhysicalKeyTypes.Plus_5th , "PlusFifth" },
+            { PhysicalKeyTypes.Minus_6th , "MinusSixth" },
+            { PhysicalKeyTypes.Plus_6th , "PlusSixth" },
             { PhysicalKeyTypes.Slow , "SLOW" },
             { PhysicalKeyTypes.Fast , "FAST" },
-            { PhysicalKeyTypes.JogMode , "JOGMODE" },
-            { PhysicalKeyTypes.SmartFrame , "SMARTFRAME" }
+            { PhysicalKeyTypes.Jog_mode , "JOGMODE" },
+            { PhysicalKeyTypes.Smart_Frame , "SMARTFRAME" }
         };
         public ActionsGenerator(
             IExpressionParser expressionParser,
@@ -83,13 +79,13 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             // Event name they emit, e.g. both recipe and table changes emit "DatabaseUpdated".
             tokenGenerator = new Dictionary<TokenTypes, Func<TokenNode, IDictionary<string, object>>>();
             tokenGenerator.Add(TokenTypes.CompoundStatements, GenerateCompoundStatementsToken);
-            tokenGenerator.Add(TokenTypes.VariableChange, GenerateVariableVariableChangeTrigger);
-            tokenGenerator.Add(TokenTypes.ObjectChange, GenerateObjectVariableChangeTrigger);
-            tokenGenerator.Add(TokenTypes.ObjectGesture, GenerateGestureTrigger);
-            tokenGenerator.Add(TokenTypes.ObjectRightGesture, GenerateGestureTrigger);
+            tokenGenerator.Add(TokenTypes.VariableVariableChangeTrigger, GenerateVariableVariableChangeTrigger);
+            tokenGenerator.Add(TokenTypes.ObjectVariableChangeTrigger, GenerateObjectVariableChangeTrigger);
+            tokenGenerator.Add(TokenTypes.GestureTrigger, GenerateGestureTrigger);
+            tokenGenerator.Add(TokenTypes.RightGestureTrigger, GenerateGestureTrigger);
             tokenGenerator.Add(TokenTypes.CustomObjectGesture, GenerateGestureTrigger);
-            tokenGenerator.Add(TokenTypes.ObjectValueChange, GenerateValueChangeTrigger);
-            tokenGenerator.Add(TokenTypes.TimerIdle, node => GenerateTrigger(node, "Timeout"));
+            tokenGenerator.Add(TokenTypes.ValueChangeTrigger, GenerateValueChangeTrigger);
+            tokenGenerator.Add(TokenTypes.InactivityTrigger, node => GenerateTrigger(node, "Timeout"));
             tokenGenerator.Add(TokenTypes.TimerValueChange, node => GenerateTrigger(node, "ValueChanged"));
             tokenGenerator.Add(TokenTypes.TimerRecipeChange, node => GenerateTrigger(node, "DatabaseUpdated"));
             tokenGenerator.Add(TokenTypes.TimerTableChange, node => GenerateTrigger(node, "DatabaseUpdated"));
@@ -100,14 +96,14 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             tokenGenerator.Add(TokenTypes.TimerAccurateTimeToHourMinutesec, node => GenerateTrigger(node, "TimeArrived"));
             tokenGenerator.Add(TokenTypes.TimerIdleUpdate, node => GenerateTrigger(node, "Timeout"));
             //Setup LowSpace
-            tokenGenerator.Add(TokenTypes.TimerLowSpace, node => GenerateTrigger(node, "LowSpace"));
-            tokenGenerator.Add(TokenTypes.TimerUsbLowSpace, node => GenerateTrigger(node, "LowSpace"));
-            tokenGenerator.Add(TokenTypes.RuntimeAppChange, GenerateRuntimeAppTrigger);
-            tokenGenerator.Add(TokenTypes.InputVariableChange, GenerateInputVariableTrigger);
-            tokenGenerator.Add(TokenTypes.ObjectUserInput, GenerateUserInputTrigger);
-            tokenGenerator.Add(TokenTypes.ObjectKeypadEvent, GenerateKeypadTrigger);
-            tokenGenerator.Add(TokenTypes.ScreenStatus, GenerateScreenStatusTrigger);
-            tokenGenerator.Add(TokenTypes.PhysicalKeyGesture, GeneratePhysicalKeyTrigger);
+            tokenGenerator.Add(TokenTypes.LowSpaceInternalTrigger, node => GenerateTrigger(node, "LowSpace"));
+            tokenGenerator.Add(TokenTypes.ExternalDeviceLowSpaceTrigger, node => GenerateTrigger(node, "LowSpace"));
+            tokenGenerator.Add(TokenTypes.RuntimeApplicationTrigger, GenerateRuntimeAppTrigger);
+            tokenGenerator.Add(TokenTypes.VariableUserInputChangeTrigger, GenerateInputVariableTrigger);
+            tokenGenerator.Add(TokenTypes.UserInputTrigger, GenerateUserInputTrigger);
+            tokenGenerator.Add(TokenTypes.KeypadTrigger, GenerateKeypadTrigger);
+            tokenGenerator.Add(TokenTypes.ScreenStatusTrigger, GenerateScreenStatusTrigger);
+            tokenGenerator.Add(TokenTypes.PhysicalKeyTrigger, GeneratePhysicalKeyTrigger);
         }
 
         public override string Generate(object source, int indent)
@@ -133,7 +129,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             }
             // Property-based actions and master-screen system operations are appended after the
             // tree actions, so tree actions always come first in the table.
-            actions = actions.Concat(screen.GetTOAPropertiesData(targetService, scriptsGenerator));
+            actions = actions.Concat(TOAHelper.GetTOAPropertiesData(screen, targetService, scriptsGenerator));
             var masterScreen = screen as IMasterScreen;
             if (masterScreen != null)
             {
@@ -180,10 +176,10 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
 
             //Default
             string Event = string.Empty;
-            // Only reached when the token type has no registered generator; TimerIdle is always
+            // Only reached when the token type has no registered generator; InactivityTrigger is always
             // registered in the constructor, so in practice this fallback yields an empty Event
             // string.
-            if(node.Token.Type == TokenTypes.TimerIdle)
+            if(node.Token.Type == TokenTypes.InactivityTrigger)
             {
                 Event = "Timeout";
             }

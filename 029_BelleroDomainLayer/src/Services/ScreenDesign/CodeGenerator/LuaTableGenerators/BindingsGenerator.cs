@@ -297,7 +297,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
                 {
                     switch (bindingMode.Value)
                     {
-                        case RecipeBindingType.Control:
+                        case RecipeBindingType.RecipeControl:
                             sourceType = @"Recipes";
                             var recipeControlBindingInfo = targetServcie.RecipeService.GetRecipeControlBindingInfo();
                             GetRecipeControlProperties(binding, ref objName, ref prop);
@@ -1187,12 +1187,12 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
         {
             switch (variableType)
             {
-                case VariableTypes.Bool: return @"Bool";
+                case VariableTypes.BOOL: return @"Bool";
                 case VariableTypes.String:
-                case VariableTypes.Struct: return @"String";
-                case VariableTypes.Int64:
-                case VariableTypes.UInt64:
-                case VariableTypes.Time: return @"LInt";
+                case VariableTypes.UDT: return @"String";
+                case VariableTypes.LINT:
+                case VariableTypes.ULINT:
+                case VariableTypes.TIME: return @"LInt";
                 default: return @"Int";
             }
         }
@@ -1356,7 +1356,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
 
         private IEnumerable<object> PropertyPath(IProperty prop)
         {
-            return prop.AncestorsAndSelf().Reverse().Select(x => x.NameOrIndex());
+            return prop.AncestorsAndSelf().Reverse().Select(ExpressionHelper.NameOrIndex);
         }
 
         private bool RestrictBindingType(IProperty property)

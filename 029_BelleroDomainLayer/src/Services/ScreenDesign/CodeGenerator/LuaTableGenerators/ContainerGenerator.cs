@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Linq;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface;
-using Bellero.DomainLayer.Interface.Constants.Keys;
+using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Services;
@@ -346,7 +346,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             {
                 return this.GenerateListProperty(property, obj);
             }
-            else if (property.Type == PropertyTypeKeys.VariableString)
+            else if (property.Type == PropertyTypeNames.VariableString)
             {
                 return this.GeneratePropertyValueOfVariableString(property.Value);
             }
@@ -466,9 +466,9 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             {
                 switch (property.Name)
                 {
-                    case ScreenProperty.Width:
+                    case PropertyNames.Width:
                         return targetService.Target.TargetDeviceInfo.Resolution.ResolutionX;
-                    case ScreenProperty.Height:
+                    case PropertyNames.Height:
                         return targetService.Target.TargetDeviceInfo.Resolution.ResolutionY;
                 }
             }
@@ -591,14 +591,14 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             {
                 case BrushTypes.Solid:
                     return this.GenerateSolidBrush(brvalue);
-                case BrushTypes.Pattern:
+                case BrushTypes.FillPattern:
                     return this.GeneratePatternBrush(brvalue);
-                case BrushTypes.RectGradient:
+                case BrushTypes.RadialGradient:
                 case BrushTypes.LinearGradient:
                     return this.GenerateGradientBrush(brvalue);
                 case BrushTypes.Blink:
                     return this.GenerateBlinkBrush(brvalue);
-                case BrushTypes.No:
+                case BrushTypes.NoBrush:
                 default:
                     return this.GenerateNoBrush(brvalue);
             }
@@ -617,7 +617,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
                         "Type",
                         "ColorStops"
                     };
-            if (brushValue.Type == BrushTypes.RectGradient)
+            if (brushValue.Type == BrushTypes.RadialGradient)
             {
                 targetNames.AddRange(new[] { "HorizontalCenter", "VerticalCenter" });
             }

@@ -214,7 +214,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             {
                 var validTokens = new List<TokenTypes>()
                 {
-                    TokenTypes.RecipeControl
+                    TokenTypes.RecipeControlVariable
                 };
 
                 // Controls with the same Name collapse to the first one added, even if their
@@ -264,7 +264,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             {
                 var validTokens = new List<TokenTypes>()
                 {
-                    TokenTypes.RecipeValue
+                    TokenTypes.RecipeVariable
                 };
 
                 var recipes = new HashSet<IDictionary<string, object>>(new RecipeInfoComparer());

@@ -20,7 +20,6 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
 
     #region Namespace: Bellero.DomainLayer.Models.ScreenDesign.ScreenModel
 
-    using Bellero.DomainLayer.Models.ScreenDesign.ScreenModel;
 
     #endregion
 

@@ -7,6 +7,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
     using Bellero.DomainLayer.Interface.Services;
     using Bellero.DomainLayer.Interface.Services.ScreenDesign;
     using Bellero.DomainLayer.Interface.Services.ScreenDesign.CodeGenerator;
+    using Bellero.SharedInterfaces.Interfaces;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -46,11 +47,11 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
 
         private static Dictionary<TokenTypes, string> ScheduleTypeTable = new Dictionary<TokenTypes, string>
             {
-                { TokenTypes.TOKEN_YEARLY,"Yearly"},
-                { TokenTypes.TOKEN_MONTHLY, "Monthly" },
-                { TokenTypes.TOKEN_WEEKLY,"Weekly" },
-                { TokenTypes.TOKEN_DAILY,"Daily"},
-                { TokenTypes.TOKEN_HOURLY,"Hourly"},
+                { TokenTypes.ScheduleYearlyTrigger,"Yearly"},
+                { TokenTypes.ScheduleMonthlyTrigger, "Monthly" },
+                { TokenTypes.ScheduleWeeklyTrigger,"Weekly" },
+                { TokenTypes.ScheduleDailyTrigger,"Daily"},
+                { TokenTypes.ScheduleHourlyTrigger,"Hourly"},
             };
 
         static private Dictionary<string, object> ScheduleMonthTable = new Dictionary<string, object>
@@ -84,26 +85,26 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
         public ScriptsGenerator(ITargetService _targetService)
         {
             this.tokenGenerator = new Dictionary<TokenTypes, Func<IToken, IDictionary<string, object>>>();
-            this.tokenGenerator.Add(TokenTypes.TOKEN_PERIODIC_TRIGGER, GenerateTokenPeriodicTrigger);
-            this.tokenGenerator.Add(TokenTypes.TOKEN_GESTURE_TRIGGER, GenerateTokenGestureTrigger);
-            this.tokenGenerator.Add(TokenTypes.TOKEN_LONG_RIGHT_GESTURE_TRIGGER, GenerateTokenGestureTrigger);
-            this.tokenGenerator.Add(TokenTypes.TOKEN_TOUCHAREA_GESTURE_TRIGGER, GenerateTokenGestureTrigger);
-            this.tokenGenerator.Add(TokenTypes.TOKEN_VALUE_TRIGGER, GenerateTokenValueChangeTrigger);
-            this.tokenGenerator.Add(TokenTypes.TOKEN_CONDITION_TRIGGER, GenerateTokenConditionTrigger);
-            this.tokenGenerator.Add(TokenTypes.TOKEN_ALARM_STATUS_CHANGE_TRIGGER, GenerateTokenAlarmStatusChangeTrigger);
-            this.tokenGenerator.Add(TokenTypes.TOKEN_ALARM_OCCUR_TRIGGER, GenerateTokenAlarmOccurrenceTrigger);
-            this.tokenGenerator.Add(TokenTypes.TOKEN_YEARLY, GenerateTokenScheduleTrigger);
-            this.tokenGenerator.Add(TokenTypes.TOKEN_MONTHLY, GenerateTokenScheduleTrigger);
-            this.tokenGenerator.Add(TokenTypes.TOKEN_WEEKLY, GenerateTokenScheduleTrigger);
-            this.tokenGenerator.Add(TokenTypes.TOKEN_DAILY, GenerateTokenScheduleTrigger);
-            this.tokenGenerator.Add(TokenTypes.TOKEN_HOURLY, GenerateTokenScheduleTrigger);
-            this.tokenGenerator.Add(TokenTypes.TOKEN_INACTIVITY_TRIGGER, GenerateTokenInactivityTrigger);
-            this.tokenGenerator.Add(TokenTypes.TOKEN_LOW_STORAGE_SPACE_TRIGGER, GenerateTokenLowSpaceTrigger);
-            this.tokenGenerator.Add(TokenTypes.TOKEN_LOW_MEMORY_TRIGGER, GenerateTokenLowSpaceTrigger);
-            this.tokenGenerator.Add(TokenTypes.TOKEN_RUNTIME_APP_TRIGGER, GenerateTokenRuntimeAppTrigger);
-            this.tokenGenerator.Add(TokenTypes.TOKEN_USER_INPUT_TRIGGER, (IToken x) => this.GenerateTriggerBaseData(x, "UserInputTrigger"));
-            this.tokenGenerator.Add(TokenTypes.TOKEN_KEYPAD_TRIGGER, (IToken x) => this.GenerateTriggerBaseData(x, "KeypadTrigger"));
-            this.tokenGenerator.Add(TokenTypes.TOKEN_CONTENT_STATUS_TRIGGER, (IToken x) => this.GenerateTriggerBaseData(x, "ContentStatus"));
+            this.tokenGenerator.Add(TokenTypes.PeriodicTrigger, GenerateTokenPeriodicTrigger);
+            this.tokenGenerator.Add(TokenTypes.GestureTrigger, GenerateTokenGestureTrigger);
+            this.tokenGenerator.Add(TokenTypes.RightGestureTrigger, GenerateTokenGestureTrigger);
+            this.tokenGenerator.Add(TokenTypes.HoverGestureTrigger, GenerateTokenGestureTrigger);
+            this.tokenGenerator.Add(TokenTypes.ValueChangeTrigger, GenerateTokenValueChangeTrigger);
+            this.tokenGenerator.Add(TokenTypes.ConditionTrigger, GenerateTokenConditionTrigger);
+            this.tokenGenerator.Add(TokenTypes.AlarmStatusChangeTrigger, GenerateTokenAlarmStatusChangeTrigger);
+            this.tokenGenerator.Add(TokenTypes.AlarmOccurrenceTrigger, GenerateTokenAlarmOccurrenceTrigger);
+            this.tokenGenerator.Add(TokenTypes.ScheduleYearlyTrigger, GenerateTokenScheduleTrigger);
+            this.tokenGenerator.Add(TokenTypes.ScheduleMonthlyTrigger, GenerateTokenScheduleTrigger);
+            this.tokenGenerator.Add(TokenTypes.ScheduleWeeklyTrigger, GenerateTokenScheduleTrigger);
+            this.tokenGenerator.Add(TokenTypes.ScheduleDailyTrigger, GenerateTokenScheduleTrigger);
+            this.tokenGenerator.Add(TokenTypes.ScheduleHourlyTrigger, GenerateTokenScheduleTrigger);
+            this.tokenGenerator.Add(TokenTypes.InactivityTrigger, GenerateTokenInactivityTrigger);
+            this.tokenGenerator.Add(TokenTypes.ExternalDeviceLowSpaceTrigger, GenerateTokenLowSpaceTrigger);
+            this.tokenGenerator.Add(TokenTypes.LowSpaceInternalTrigger, GenerateTokenLowSpaceTrigger);
+            this.tokenGenerator.Add(TokenTypes.RuntimeApplicationTrigger, GenerateTokenRuntimeAppTrigger);
+            this.tokenGenerator.Add(TokenTypes.UserInputTrigger, (IToken x) => this.GenerateTriggerBaseData(x, "UserInputTrigger"));
+            this.tokenGenerator.Add(TokenTypes.KeypadTrigger, (IToken x) => this.GenerateTriggerBaseData(x, "KeypadTrigger"));
+            this.tokenGenerator.Add(TokenTypes.ContentStatusTrigger, (IToken x) => this.GenerateTriggerBaseData(x, "ContentStatus"));
             targetService = _targetService;
         }
         static private IScreenModel screen;
@@ -166,8 +167,8 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             trigers = trigers.Concat(this.GenerateInitializeVariableOperations(children));
             trigers = trigers.Concat(this.GenerateArrayVariableActionOperations(children));
             trigers = trigers.Concat(this.GenerateOperationsBase(children, "Thread", new List<TokenTypes> { TokenTypes.TOKEN_MULTI_THREAD_ACTION }));
-            trigers = trigers.Concat(this.GenerateOperationsBase(children, "Talviza", new List<TokenTypes> { TokenTypes.TOKEN_TALVIZA_FUNCTION }));
-            trigers = trigers.Concat(this.GenerateOperationsBase(children, "SelfDownload", new List<TokenTypes> { TokenTypes.TOKEN_SELF_DOWNLOAD_ACTION }));
+            trigers = trigers.Concat(this.GenerateOperationsBase(children, "Talviza", new List<TokenTypes> { TokenTypes.DriverTalvizaOperator }));
+            trigers = trigers.Concat(this.GenerateOperationsBase(children, "SelfDownload", new List<TokenTypes> { TokenTypes.SelfDownload }));
 
             var masterScreen = screen as IMasterScreen;
 
@@ -251,68 +252,68 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
         }
         private IEnumerable<IDictionary<string, object>> GenerateAlarmOperations(IEnumerable<TokenNode> tokens)
         {
-            return this.GenerateOperationsBase(tokens, "Alarm", new List<TokenTypes> { TokenTypes.TOKEN_ACK_ALL_ACTION, TokenTypes.TOKEN_ACK_GROUP_ACTION });
+            return this.GenerateOperationsBase(tokens, "Alarm", new List<TokenTypes> { TokenTypes.AlarmSummaryOperator, TokenTypes.AlarmGroupOperator });
         }
 
         private IEnumerable<IDictionary<string, object>> GenerateArrayVariableActionOperations(IEnumerable<TokenNode> tokens)
         {
-            return this.GenerateOperationsBase(tokens, "ArrayVariableAction", new List<TokenTypes> { TokenTypes.TOKEN_ARRAYVARIABLE_ACTION });
+            return this.GenerateOperationsBase(tokens, "ArrayVariableAction", new List<TokenTypes> { TokenTypes.ArrayOperator });
         }
 
         private IEnumerable<IDictionary<string, object>> GenerateBeepOperations(IEnumerable<TokenNode> tokens)
         {
-            return this.GenerateOperationsBase(tokens, "BeepAction", new List<TokenTypes> { TokenTypes.TOKEN_BEEP_ACTION });
+            return this.GenerateOperationsBase(tokens, "BeepAction", new List<TokenTypes> { TokenTypes.BeepOperator });
         }
 
         private IEnumerable<IDictionary<string, object>> GenerateBlinkOperations(IEnumerable<TokenNode> tokens)
         {
-            return this.GenerateOperationsBase(tokens, "Blink", new List<TokenTypes> { TokenTypes.TOKEN_BLINK_BY_TIME_ACTION, TokenTypes.TOKEN_BLINK_BY_TRIGGER_ACTION });
+            return this.GenerateOperationsBase(tokens, "Blink", new List<TokenTypes> { TokenTypes.ColorBlinkOperator, TokenTypes.CancelBlinkOperator });
         }
         private IEnumerable<IDictionary<string, object>> GenerateContentChangeOperations(IEnumerable<TokenNode> tokens)
         {
-            return this.GenerateOperationsBase(tokens, "ContentChange", new List<TokenTypes> { TokenTypes.TOKEN_CONTENT_CHANGE_ACTION });
+            return this.GenerateOperationsBase(tokens, "ContentChange", new List<TokenTypes> { TokenTypes.ContentChangeOperator });
         }
 
         private IEnumerable<IDictionary<string, object>> GenerateDataLoggingOperations(IEnumerable<TokenNode> tokens)
         {
-            return this.GenerateOperationsBase(tokens, "Logging", new List<TokenTypes> { TokenTypes.TOKEN_DATA_LOGGING_ACTION });
+            return this.GenerateOperationsBase(tokens, "Logging", new List<TokenTypes> { TokenTypes.DataLoggingOperator });
         }
 
         private IEnumerable<IDictionary<string, object>> GenerateDebugPrintOperations(IEnumerable<TokenNode> tokens)
         {
-            return this.GenerateOperationsBase(tokens, "Debug", new List<TokenTypes> { TokenTypes.TOKEN_DEBUG_ACTION });
+            return this.GenerateOperationsBase(tokens, "Debug", new List<TokenTypes> { TokenTypes.DebugPrintOperator });
         }
 
         private IEnumerable<IDictionary<string, object>> GenerateExportAlarmDataOperations(IEnumerable<TokenNode> tokens)
         {
             // Alarm export uses the name "Export1" with type "Export", so it can appear alongside
             // the log-data "Export" entry without sharing its name.
-            return this.GenerateOperationsBase(tokens, "Export1", "Export", new List<TokenTypes> { TokenTypes.TOKEN_EXPORT_ALARM_DATA_ACTION });
+            return this.GenerateOperationsBase(tokens, "Export1", "Export", new List<TokenTypes> { TokenTypes.ExportAlarmDataOperator });
         }
 
         private IEnumerable<IDictionary<string, object>> GenerateExportLogDataOperations(IEnumerable<TokenNode> tokens)
         {
-            return this.GenerateOperationsBase(tokens, "Export", new List<TokenTypes> { TokenTypes.TOKEN_SINGLE_EXPORT_ACTION, TokenTypes.TOKEN_EXPORT_SCHEDULE_DATA_ACTION });
+            return this.GenerateOperationsBase(tokens, "Export", new List<TokenTypes> { TokenTypes.ExportDataLoggingOperator });
         }
 
         private IEnumerable<IDictionary<string, object>> GenerateExternalDeviceOperations(IEnumerable<TokenNode> tokens)
         {
-            return this.GenerateOperationsBase(tokens, "ExternalDevice", new List<TokenTypes> { TokenTypes.TOKEN_EXTERNAL_DEVICE_ACTION });
+            return this.GenerateOperationsBase(tokens, "ExternalDevice", new List<TokenTypes> { TokenTypes.ExternalDeviceOperator });
         }
 
         private IEnumerable<IDictionary<string, object>> GenerateFileManagementOperations(IEnumerable<TokenNode> tokens)
         {
-            return this.GenerateOperationsBase(tokens, "FileManagement", new List<TokenTypes> { TokenTypes.TOKEN_FILE_MANAGEMENT_ACTION });
+            return this.GenerateOperationsBase(tokens, "FileManagement", new List<TokenTypes> { TokenTypes.FileManagement });
         }
 
         private IEnumerable<IDictionary<string, object>> GenerateInitializeVariableOperations(IEnumerable<TokenNode> tokens)
         {
-            return this.GenerateOperationsBase(tokens, "InitializeVariable", new List<TokenTypes> { TokenTypes.TOKEN_INITIALIZE_ALL_VARIABLE_ACTION });
+            return this.GenerateOperationsBase(tokens, "InitializeVariable", new List<TokenTypes> { TokenTypes.InitializeVariableOperator });
         }
 
         private IEnumerable<IDictionary<string, object>> GenerateInternalStorageOperations(IEnumerable<TokenNode> tokens)
         {
-            return this.GenerateOperationsBase(tokens, "LocalStorage", new List<TokenTypes> { TokenTypes.TOKEN_LOCAL_STORAGE_ACTION });
+            return this.GenerateOperationsBase(tokens, "LocalStorage", new List<TokenTypes> { TokenTypes.InternalStorageOperator });
         }
 
         private IEnumerable<IDictionary<string, object>> GenerateKEApiOperations(IEnumerable<TokenNode> tokens)
@@ -322,17 +323,17 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
 
         private IEnumerable<IDictionary<string, object>> GenerateLaunchApplicationOperations(IEnumerable<TokenNode> tokens)
         {
-            return this.GenerateOperationsBase(tokens, "LaunchApplication", new List<TokenTypes> { TokenTypes.TOKEN_LAUNCH_APPLICATION_ACTION });
+            return this.GenerateOperationsBase(tokens, "LaunchApplication", new List<TokenTypes> { TokenTypes.PCApplicationOperator });
         }
 
         private IEnumerable<IDictionary<string, object>> GenerateLaunchControlPanelOperations(IEnumerable<TokenNode> tokens)
         {
-            return this.GenerateOperationsBase(tokens, "LaunchControlPanel", new List<TokenTypes> { TokenTypes.TOKEN_LAUNCH_CONTROLPANEL_ACTION });
+            return this.GenerateOperationsBase(tokens, "LaunchControlPanel", new List<TokenTypes> { TokenTypes.LaunchControlPanelOperator });
         }
 
         private IEnumerable<IDictionary<string, object>> GenerateOperationLogOperations(IEnumerable<TokenNode> tokens)
         {
-            return this.GenerateOperationsBase(tokens, "OperationLog", new List<TokenTypes> { TokenTypes.TOKEN_CLEAR_SCHEDULE_DATA_ACTION, TokenTypes.TOKEN_CLEAR_INSTANT_DATA_ACTION });
+            return this.GenerateOperationsBase(tokens, "OperationLog", new List<TokenTypes> { TokenTypes.ExportOperationLogOperator, TokenTypes.LogCustomMessageOperator, TokenTypes.ClearOperationLogOperator });
         }
 
         private IEnumerable<IDictionary<string, object>> GenerateOperationsBase(IEnumerable<TokenNode> tokens, string name, IEnumerable<TokenTypes> tokenTypes)
@@ -364,17 +365,17 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
 
         private IEnumerable<IDictionary<string, object>> GenerateRuntimeApplicationOperations(IEnumerable<TokenNode> tokens)
         {
-            return this.GenerateOperationsBase(tokens, "RuntimeApp", new List<TokenTypes> { TokenTypes.TOKEN_RUNTIME_APP_ACTION });
+            return this.GenerateOperationsBase(tokens, "RuntimeApp", new List<TokenTypes> { TokenTypes.RuntimeApplicationOperator });
         }
 
         private IEnumerable<IDictionary<string, object>> GenerateScreenChangeOperations(IEnumerable<TokenNode> tokens)
         {
-            return this.GenerateOperationsBase(tokens, "ScreenChange", new List<TokenTypes> { TokenTypes.TOKEN_SCREEN_CHANGE_ACTION });
+            return this.GenerateOperationsBase(tokens, "ScreenChange", new List<TokenTypes> { TokenTypes.ScreenChangeOperator });
         }
 
         private IEnumerable<IDictionary<string, object>> GenerateSecurityOperations(IEnumerable<TokenNode> tokens)
         {
-            return this.GenerateOperationsBase(tokens, "UserManagement", new List<TokenTypes> { TokenTypes.TOKEN_SECURITY_ACTION });
+            return this.GenerateOperationsBase(tokens, "UserManagement", new List<TokenTypes> { TokenTypes.SecurityOperator });
         }
 
         /// <summary>
@@ -455,14 +456,14 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             // These casts assume the saved flags are boxed bools. A string such as "True" would
             // throw InvalidCastException, unlike the bool.TryParse used for IsHoldDelay in the
             // value-change trigger.
-            if ((bool)(data.GetValue("IsHoldDelay") ?? false))
+            if ((bool)(data.GetValue<object>("IsHoldDelay") ?? false))
             {
-                object value = data.GetValue("HoldDelayValue") ?? 0;
+                object value = data.GetValue<object>("HoldDelayValue") ?? 0;
                 result.Add("HoldDelay", value);
             }
-            if ((bool)(data.GetValue("IsDeadBand") ?? false))
+            if ((bool)(data.GetValue<object>("IsDeadBand") ?? false))
             {
-                object value = data.GetValue("DeadBandValue") ?? 0;
+                object value = data.GetValue<object>("DeadBandValue") ?? 0;
                 result.Add("Deadband", value);
             }
 

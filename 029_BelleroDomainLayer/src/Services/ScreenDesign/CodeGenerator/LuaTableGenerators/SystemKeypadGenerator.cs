@@ -6,8 +6,6 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Models.Binding.LanguageTable;
 using Bellero.DomainLayer.Models.ScreenDesign.Properties;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.Utilities.Logging;
-using Bellero.Utilities.Logging.Interfaces;
 
 namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenerators
 {
@@ -38,10 +36,10 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             // either keypad key, yields an empty string.
             var objects = source as IDictionary<ScreenDesignItemType, IPropertyObject>;
             var builder = new StringBuilder();
-            if (objects != null && objects.ContainsKey(ScreenDesignItemType.SystemKeypadNumeric) && objects.ContainsKey(ScreenDesignItemType.SystemKeypadKeypad))
+            if (objects != null && objects.ContainsKey(ScreenDesignItemType.SystemNumericKeypad) && objects.ContainsKey(ScreenDesignItemType.SystemStringKeypad))
             {
-                var numericObject = objects[ScreenDesignItemType.SystemKeypadNumeric];
-                var keypadObject = objects[ScreenDesignItemType.SystemKeypadKeypad];
+                var numericObject = objects[ScreenDesignItemType.SystemNumericKeypad];
+                var keypadObject = objects[ScreenDesignItemType.SystemStringKeypad];
                 // A null keypad object gives an empty property table rather than failing.
                 var numericKeyPropertyList = this.GetPropertiesAndValues(numericObject);
                 var keypadPropertyList = this.GetPropertiesAndValues(keypadObject);
@@ -53,7 +51,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
 
                 // The base class names the table after GeneratorType, giving "SystemKeypad =
                 // {...}".
-                builder.AppendLine(base.CreateTable(keypadObjectList, 0, addEqual: true));
+                builder.AppendLine(base.CreateTable(keypadObjectList, 0));
 				// Turns the assignment into "return {...}" so the file is a chunk that returns the
 				// table.
 				builder.Replace("SystemKeypad =", "return");

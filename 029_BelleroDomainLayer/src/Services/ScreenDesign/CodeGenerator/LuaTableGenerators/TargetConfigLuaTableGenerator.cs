@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.Device;
 using Bellero.DomainLayer.Interface.Services;
@@ -243,7 +244,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             if (autoLogoutNavigationValue == null)
             {
                 List<IProperty> allPrceprioperties = new List<IProperty>();
-                target.Properties.PropertiesDescendantsAndSelf(allPrceprioperties);
+                CommonHelper.PropertiesDescendantsAndSelf(target.Properties, allPrceprioperties);
 
                 //get security node.
                 if (securitySettings == null)
@@ -324,7 +325,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             if (opcSettings != null && isEnableOpcSetting)
             {
                 List<IProperty> properties = new List<IProperty>();
-                target.Properties.PropertiesDescendantsAndSelf(properties);
+                CommonHelper.PropertiesDescendantsAndSelf(target.Properties, properties);
                 OpcSettingProperties opcProperties = new OpcSettingProperties(properties);
                 //Adding sub property of EnableOPCSetting
                 AddOpcSettingsPropNode(opcProperties, opcSettingsPropValues);

@@ -7,6 +7,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
 
     using Bellero.DomainLayer.Helpers;
     using Bellero.DomainLayer.Helpers.ScreenDesign;
+    using Bellero.DomainLayer.Interface;
     using Bellero.DomainLayer.Interface.Models.Alarm;
     using Bellero.DomainLayer.Interface.Models.Binding;
     using Bellero.DomainLayer.Interface.Models.ScreenDesign;
@@ -118,7 +119,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             // As in Generate, indirect lookup must precede this concat because it strips direct
             // entries out of variablesTable.
             variables = variables.Concat(this.variablesTable);
-            return this.CreateTable(variables);
+            return this.CreateTable(variables, 0);
         }
 
         /// <summary>
