@@ -293,7 +293,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
 
         private IEnumerable<IDictionary<string, object>> GenerateExportLogDataOperations(IEnumerable<TokenNode> tokens)
         {
-            return this.GenerateOperationsBase(tokens, "Export", new List<TokenTypes> { TokenTypes.ExportDataLoggingOperator });
+            return this.GenerateOperationsBase(tokens, "Export", new List<TokenTypes> { TokenTypes.ExportDataLoggingOperator, TokenTypes.ExportOperationLogOperator });
         }
 
         private IEnumerable<IDictionary<string, object>> GenerateExternalDeviceOperations(IEnumerable<TokenNode> tokens)
@@ -333,7 +333,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
 
         private IEnumerable<IDictionary<string, object>> GenerateOperationLogOperations(IEnumerable<TokenNode> tokens)
         {
-            return this.GenerateOperationsBase(tokens, "OperationLog", new List<TokenTypes> { TokenTypes.ExportOperationLogOperator, TokenTypes.LogCustomMessageOperator, TokenTypes.ClearOperationLogOperator });
+            return this.GenerateOperationsBase(tokens, "OperationLog", new List<TokenTypes> { TokenTypes.ClearOperationLogOperator, TokenTypes.LogCustomMessageOperator });
         }
 
         private IEnumerable<IDictionary<string, object>> GenerateOperationsBase(IEnumerable<TokenNode> tokens, string name, IEnumerable<TokenTypes> tokenTypes)
