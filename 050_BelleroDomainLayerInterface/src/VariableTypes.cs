@@ -52,6 +52,22 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>An array whose elements are BOOL.</summary>
         ArrayBoolean,
         /// <summary>The type-list entry whose add shows the "adding variables" progress (the variable editor's add button).</summary>
-        Variables
+        Variables,
+        /// <summary>A 16-bit signed integer kept apart from INT (its own size in the runtime database).</summary>
+        Short,
+        /// <summary>A 16-bit unsigned integer kept apart from UINT (its own size in the runtime database).</summary>
+        UShort,
+        /// <summary>A long duration (IEC LTIME).</summary>
+        LTime,
+        /// <summary>A decimal number.</summary>
+        Decimal,
+        /// <summary>A number kept with its exact decimal digits.</summary>
+        PreciseValue,
+        /// <summary>A value scaled from its raw device value.</summary>
+        ScaledValue,
+        /// <summary>A value scaled from its raw device value by the smart scaling.</summary>
+        SmartScaledValue,
+        /// <summary>A length-prefixed string, a string kind beside String.</summary>
+        pString
     }
 }

@@ -15,6 +15,14 @@ namespace Bellero.SharedInterfaces.Defines
         None,
         WriteOnly,
         ReadOnly,
-        ReadWrite = ReadOnly | WriteOnly
+        ReadWrite = ReadOnly | WriteOnly,
+        /// <summary>Bindable on the screens' work area.</summary>
+        Workarea = 4,
+        /// <summary>Bindable in what is exported to the runtime.</summary>
+        Export = 8,
+        /// <summary>Bindable for display only.</summary>
+        Display = 16,
+        /// <summary>Bindable everywhere: work area, export and display.</summary>
+        All = Workarea | Export | Display
     }
 }

@@ -139,7 +139,7 @@ namespace Bellero.DomainLayer.Helpers
         /// </summary>
         /// <param name="srcFileName">The source file.</param>
         /// <param name="destFileName">The destination file.</param>
-        public static void CopyFile(string srcFileName, string destFileName)
+        public static void CopyFile(this string srcFileName, string destFileName)
         {
             if (File.Exists(srcFileName))
             {
@@ -181,7 +181,7 @@ namespace Bellero.DomainLayer.Helpers
         /// Deletes the directory.
         /// </summary>
         /// <param name="path">The file path.</param>
-        public static void DeleteDirectory(string path)
+        public static void DeleteDirectory(this string path)
         {
             DirectoryInfo folder = new DirectoryInfo(path);
 
@@ -208,7 +208,7 @@ namespace Bellero.DomainLayer.Helpers
         /// Gets the last write time.
         /// </summary>
         /// <param name="srcFileName">The file path.</param>
-        public static DateTime GetLastWriteTime(string srcFileName)
+        public static DateTime GetLastWriteTime(this string srcFileName)
         {
             return File.GetLastWriteTime(srcFileName);
         }

@@ -148,7 +148,7 @@ namespace Bellero.DomainLayer.Helpers
         /// <param name="parentId">Id of the parent.</param>
         /// <param name="additionalInfo">The additional information.</param>
         /// <returns>Get the name of the next available</returns>
-        public static string GetNextAvailableName(INamingService namingService,
+        public static string GetNextAvailableName(this INamingService namingService,
                                                       string templateName,
                                                       int maxCount,
                                                       CopyModelType modelType,

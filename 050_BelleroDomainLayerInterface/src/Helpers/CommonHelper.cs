@@ -29,7 +29,7 @@ namespace Bellero.DomainLayer.Interface.Helpers
         /// </summary>
         /// <param name="value">The value.</param>
         /// <returns>lower cased string for a boolean, otherwise the value itself</returns>
-        public static object ConvertBoolToLowCaseString(object value)
+        public static object ConvertBoolToLowCaseString(this object value)
         {
             // bool.ToString yields "True"/"False"; lowering gives "true"/"false" so script and
             // JSON consumers see literal booleans.

@@ -17,7 +17,7 @@ namespace Bellero.DomainLayer.Helpers.Extensions
         /// <param name="bindingDict">再帰的に文字列を生成する場合の基となるDictionary</param>
         /// <param name="indent">デバッグ用生成文字列インデント</param>
         /// <returns>Lua形式の文字列</returns>
-        internal static string GetLuaString(IDictionary<string, object> bindingDict, int indent = 1)
+        internal static string GetLuaString(this IDictionary<string, object> bindingDict, int indent = 1)
         {
             StringBuilder sb = new StringBuilder();
             int nowindent = indent + 1;

@@ -111,9 +111,9 @@ namespace Bellero.DomainLayer.Services.DataLogging
         /// </summary>
         private bool CheckForIgnoreMilliSec(ILoggingGroup loggingGroup)
         {
-            if (loggingGroup.SelectedUnit == Units.HourPer ||
-                 loggingGroup.SelectedUnit == Units.MinutePer ||
-                 loggingGroup.SelectedUnit == Units.SecondPer)
+            if (loggingGroup.SelectedUnit == Units.hours ||
+                 loggingGroup.SelectedUnit == Units.mins ||
+                 loggingGroup.SelectedUnit == Units.Secs)
             {
                 return true;
             }
@@ -139,7 +139,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
                 {
                     this.UpdateActionContentForPeriodicTrigger(ref actionsContent, loggingGroup);
                 }
-                else if (loggingGroup.ConditionType == ConditionTypes.OnChange)
+                else if (loggingGroup.ConditionType == ConditionTypes.ValueChange)
                 {
                     this.UpdateActionContentForValueChangeTrigger(ref actionsContent, loggingGroup);
                 }
@@ -214,16 +214,16 @@ namespace Bellero.DomainLayer.Services.DataLogging
 
             switch (loggingGroup.SelectedUnit)
             {
-                case Units.SecondPer:
+                case Units.Secs:
                     perMilliseconds = 1000;
                     break;
-                case Units.MinutePer:
+                case Units.mins:
                     perMilliseconds = 60000;
                     break;
-                case Units.HourPer:
+                case Units.hours:
                     perMilliseconds = 3600000;
                     break;
-                case Units.MilliSecondPer:
+                case Units.Hundredms:
                     perMilliseconds = 100;
                     break;
             }
@@ -689,7 +689,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
         {
             // Overwrite is true only when the service and its AllDataLogging settings exist and
             // are set to AutoOverwrite.
-            var overwrite = this.LoggingService?.AllDataLogging?.WhenExceedLimit == WhenExceedLimit.AutoOverwrite;
+            var overwrite = this.LoggingService?.AllDataLogging?.WhenExceedLimit == WhenExceedLimit.OverwriteOldData;
             var dictionary = new Dictionary<string, object>
             {
                 {"ModelType", "\"permanent\""},
@@ -713,7 +713,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
             // MaxRecord is passed on as a nullable int and written into the table's MaxRecord
             // entry.
             var maxRecord = (int?)loggingGroup.MaxRecord;
-            var overwrite = this.LoggingService?.AllDataLogging?.WhenExceedLimit == WhenExceedLimit.AutoOverwrite;
+            var overwrite = this.LoggingService?.AllDataLogging?.WhenExceedLimit == WhenExceedLimit.OverwriteOldData;
             var dictionary = new Dictionary<string, object>
             {
                 {"ModelType", "\"permanent\""},

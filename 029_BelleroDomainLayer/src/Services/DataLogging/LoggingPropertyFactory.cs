@@ -1,13 +1,9 @@
 using Bellero.DomainLayer.Interface.Services.DataLogging;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.SharedInterfaces.Defines;
-using Bellero.SharedInterfaces.Exceptions;
 using Bellero.SharedInterfaces.Helper;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
-using Bellero.Utilities.Helpers;
-using Bellero.Utilities.Language;
-using Bellero.Utilities.Properties;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -25,14 +21,10 @@ namespace Bellero.DomainLayer.Services.DataLogging
     using Bellero.DomainLayer.Models.DataLogging;
     using Bellero.DomainLayer.Models.ScreenDesign;
     using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
-    using Bellero.DomainLayer.ModelValidation.DataLogging;
-    using Bellero.DomainLayer.ModelValidation.ScreenDesign;
     using Bellero.DomainLayer.Models.ScreenDesign.Properties;
     using Bellero.DomainLayer.Services.ScreenDesign;
     using Bellero.Infrastructure.Helpers;
     using Bellero.Logging;
-    using Bellero.SharedInterfaces.Helper.Validation;
-    using Bellero.SharedInterfaces.Interfaces.Models;
 
     public class LoggingPropertyFactory : ILoggingPropertyFactory
     {

@@ -30,12 +30,11 @@ namespace Bellero.DomainLayer.Services.DataLogging
     using Bellero.DomainLayer.Models.Events;
     using Bellero.DomainLayer.Models.ScreenDesign.Properties;
     using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
-    using Bellero.DomainLayer.Models.Validations;
     using Bellero.Infrastructure.Helpers;
+    using Bellero.SharedInterfaces.Extensions;
     using Bellero.SharedInterfaces.Helper;
     using Bellero.SharedInterfaces.Interfaces;
     using Bellero.Utilities;
-    using EventHandler = Bellero.DomainLayer.Utilities.EventHandler;
     using IPropertyObject = Bellero.SharedInterfaces.Interfaces.IPropertyObject;
     using IServiceBase = Bellero.DomainLayer.Interface.IServiceBase;
     using ErrorLevels = Bellero.DomainLayer.Interface.ErrorLevels;
@@ -1187,7 +1186,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
         {
             // The storage option is always reset to USB, with the list of choices built from every
             // WriteDataTo value.
-            export.Value = new EnumValue(Convert.ToInt32(WriteDataTo.USB), this.GetWriteOptionList());
+            export.Value = new EnumValue(Convert.ToInt32(WriteDataTo.USBStorage), this.GetWriteOptionList());
         }
 
         /// <summary>
@@ -1305,7 +1304,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
                 {
                     if (property != null)
                     {
-                        property.AddError(new ErrorIdentifier(ErrorLevels.WARNING, "ERROR_INVALID_STORAGE", string.Empty));
+                        property.AddError(new ErrorIdentifier(ErrorLevels.Warning, "ERROR_INVALID_STORAGE", string.Empty));
                     }
                 }
             }
@@ -1342,8 +1341,8 @@ namespace Bellero.DomainLayer.Services.DataLogging
                 if (isStoragevalue && export)
                 {
                     this.UpdateError(model, propertyName, outvalue, Storages.SDCard, isUSBSupport);
-                    this.UpdateError(model, propertyName, outvalue, Storages.USB, isUSBPortSupport);
-                    this.UpdateError(model, propertyName, outvalue, Storages.RETAIN, isRetainSupport);
+                    this.UpdateError(model, propertyName, outvalue, Storages.USBStorage, isUSBPortSupport);
+                    this.UpdateError(model, propertyName, outvalue, Storages.LocalStorage, isRetainSupport);
                 }
             }
         }
@@ -1396,7 +1395,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
                     return;
                 }
 
-                item.AddError(new ErrorIdentifier(ErrorLevels.WARNING, "ERROR_INVALID_STORAGE", string.Empty));
+                item.AddError(new ErrorIdentifier(ErrorLevels.Warning, "ERROR_INVALID_STORAGE", string.Empty));
             }
         }
         #endregion

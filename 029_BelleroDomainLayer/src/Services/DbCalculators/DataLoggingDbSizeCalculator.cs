@@ -98,19 +98,19 @@ namespace Bellero.DomainLayer.Services.DbCalculators
 
             switch (variable.VariableType)
             {
-                case VariableTypes.Bool:
+                case VariableTypes.BOOL:
                     variableSize = 2;
                     break;
-                case VariableTypes.SInt:
+                case VariableTypes.SINT:
                     variableSize = 4;
                     break;
-                case VariableTypes.USInt:
+                case VariableTypes.USINT:
                     variableSize = 5;
                     break;
-                case VariableTypes.Int:
+                case VariableTypes.INT:
                     variableSize = 12;
                     break;
-                case VariableTypes.UInt:
+                case VariableTypes.UINT:
                     variableSize = 22;
                     break;
                 case VariableTypes.Short:
@@ -119,42 +119,42 @@ namespace Bellero.DomainLayer.Services.DbCalculators
                 case VariableTypes.UShort:
                     variableSize = 5;
                     break;
-                case VariableTypes.Byte:
+                case VariableTypes.BYTE:
                     variableSize = 4;
                     break;
-                case VariableTypes.Word:
+                case VariableTypes.WORD:
                     variableSize = 5;
                     break;
-                case VariableTypes.DInt:
+                case VariableTypes.DINT:
                     variableSize = 6;
                     break;
-                case VariableTypes.DWord:
+                case VariableTypes.DWORD:
                     variableSize = 12;
                     break;
-                case VariableTypes.UDInt:
+                case VariableTypes.UDINT:
                     variableSize = 22;
                     break;
-                case VariableTypes.ULInt:
+                case VariableTypes.ULINT:
                     variableSize = 22;
                     break;
-                case VariableTypes.Float:
+                case VariableTypes.REAL:
                     variableSize = 10;
                     break;
-                case VariableTypes.LReal:
+                case VariableTypes.LREAL:
                     variableSize = 10;
                     break;
-                case VariableTypes.WString:
+                case VariableTypes.WSTRING:
                 case VariableTypes.String:
                     // Strings store Size plus 2, for both narrow and wide strings.
                     variableSize = variable.Size + 2;
                     break;
-                case VariableTypes.IEC_TIME:
+                case VariableTypes.TIME:
                     variableSize = 6;
                     break;
-                case VariableTypes.LWord:
+                case VariableTypes.LWORD:
                     variableSize = 6;
                     break;
-                case VariableTypes.LInt:
+                case VariableTypes.LINT:
                     variableSize = 6;
                     break;
                 case VariableTypes.LTime:

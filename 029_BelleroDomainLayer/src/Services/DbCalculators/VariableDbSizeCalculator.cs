@@ -74,19 +74,19 @@ namespace Bellero.DomainLayer.Services.DbCalculators
 
             switch (variable.VariableType)
             {
-                case VariableTypes.Bool:
+                case VariableTypes.BOOL:
                     variableSize = 18;
                     break;
-                case VariableTypes.SInt:
+                case VariableTypes.SINT:
                     variableSize = 22;
                     break;
-                case VariableTypes.USInt:
+                case VariableTypes.USINT:
                     variableSize = 26;
                     break;
-                case VariableTypes.Int:
+                case VariableTypes.INT:
                     variableSize = 36;
                     break;
-                case VariableTypes.UInt:
+                case VariableTypes.UINT:
                     variableSize = 56;
                     break;
                 case VariableTypes.Short:
@@ -95,31 +95,31 @@ namespace Bellero.DomainLayer.Services.DbCalculators
                 case VariableTypes.UShort:
                     variableSize = 22;
                     break;
-                case VariableTypes.Byte:
+                case VariableTypes.BYTE:
                     variableSize = 28;
                     break;
-                case VariableTypes.Word:
+                case VariableTypes.WORD:
                     variableSize = 26;
                     break;
-                case VariableTypes.DInt:
+                case VariableTypes.DINT:
                     variableSize = 38;
                     break;
-                case VariableTypes.DWord:
+                case VariableTypes.DWORD:
                     variableSize = 36;
                     break;
-                case VariableTypes.UDInt:
+                case VariableTypes.UDINT:
                     variableSize = 56;
                     break;
-                case VariableTypes.ULInt:
+                case VariableTypes.ULINT:
                     variableSize = 56;
                     break;
-                case VariableTypes.Float:
+                case VariableTypes.REAL:
                     variableSize = 64;
                     break;
-                case VariableTypes.LReal:
+                case VariableTypes.LREAL:
                     variableSize = 64;
                     break;
-                case VariableTypes.WString:
+                case VariableTypes.WSTRING:
                     // Wide strings cost 2 per character and narrow strings 4, on top of 13. For
                     // example, a String of size 10 gives 53.
                     variableSize = 13 + (variable.Size * 2);
@@ -127,13 +127,13 @@ namespace Bellero.DomainLayer.Services.DbCalculators
                 case VariableTypes.String:
                     variableSize = 13 + (variable.Size * 4);
                     break;
-                case VariableTypes.IEC_TIME:
+                case VariableTypes.TIME:
                     variableSize = 38;
                     break;
-                case VariableTypes.LWord:
+                case VariableTypes.LWORD:
                     variableSize = 36;
                     break;
-                case VariableTypes.LInt:
+                case VariableTypes.LINT:
                     variableSize = 36;
                     break;
                 case VariableTypes.LTime:

@@ -5,15 +5,14 @@ using System.Linq;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Recipe;
 using Bellero.DomainLayer.Interface.Services;
-using Bellero.DomainLayer.Interface.Services.Communication;
 using Bellero.DomainLayer.Interface.Services.Recipe;
-using Bellero.DomainLayer.Interface.Services.ScreenDesign.Bindings;
 using Bellero.DomainLayer.Models.ScreenDesign.Properties;
 using Bellero.SharedInterfaces.Defines;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Infrastructure.Helpers;
 using Bellero.SharedInterfaces.Helper;
 using Bellero.DomainLayer.Models;
+using PropertyCollection = Bellero.DomainLayer.Models.ScreenDesign.Properties.PropertyCollection;
 
 namespace Bellero.DomainLayer.Services.Recipe
 {
@@ -53,9 +52,9 @@ namespace Bellero.DomainLayer.Services.Recipe
                 {"RecipeID", 1},
                 {"NumberOfMismatchedData", 0},
                 {"Status", RecipeEnums.RecipeControlStatus.Production},
-                {"ExportImportDataLocation", RecipeEnums.RecipeExportImportDataLocation.PendriveDrive},
+                {"ExportImportDataLocation", RecipeEnums.RecipeExportImportDataLocation.USBStorage},
                 {"ExportImportFolderName", "RecipeFamily1"},
-                {"RecipeDataDirection", RecipeEnums.RecipeDataDirectionType.Download},
+                {"RecipeDataDirection", RecipeEnums.RecipeDataDirectionType.Recipe_Ingredient},
                 {"FamilyLabel", string.Empty},
                 {"GroupLabel", string.Empty},
                 {"RecipeLabel", string.Empty},

@@ -9,23 +9,20 @@ using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.Recipe;
-using Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
+using static Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
 using Bellero.DomainLayer.Interface.Models.Recipe.RecipeImportModels;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Alarm;
 using Bellero.DomainLayer.Interface.Services.Recipe;
-using Bellero.DomainLayer.Interface.Services.Screen;
 using Bellero.DomainLayer.Interfaces.Recipe;
 using Bellero.DomainLayer.Models.Events;
 using Bellero.DomainLayer.Models.Recipe;
-using Bellero.DomainLayer.Models.Screen.ControlDesign;
 using Bellero.DomainLayer.Services;
 using Bellero.DomainLayer.Services.Alarm;
-using Bellero.DomainLayer.Services.Screen;
-using Bellero.DomainLayer.Validations.Recipe;
 using Bellero.SharedInterfaces.Interfaces;
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.Utilities;
 using VariableType = Bellero.DomainLayer.Interface.VariableTypes;
 using System.IO;
@@ -249,7 +246,7 @@ namespace Bellero.DomainLayer.Services.Recipe
                         {
                             ingredient.OverwriteInputRange = false;
 
-                            if (newType == VariableType.Double || newType == VariableType.Float)
+                            if (newType == VariableType.LREAL || newType == VariableType.REAL)
                             {
                                 ingredient.InputMax = "0.0";
                                 ingredient.InputMin = "0.0";
@@ -286,7 +283,7 @@ namespace Bellero.DomainLayer.Services.Recipe
                     if (!ingredient.OverwriteInputRange)
                     {
                         VariableType type = GetVariableType(ingredient.VariableType);
-                        if (type == VariableType.Double || type == VariableType.Float)
+                        if (type == VariableType.LREAL || type == VariableType.REAL)
                         {
                             ingredient.InputMax = "0.0";
                             ingredient.InputMin = "0.0";
@@ -371,7 +368,7 @@ namespace Bellero.DomainLayer.Services.Recipe
                     RaiseEventForReplacingRecipeValues(group);
                     break;
 
-                case ImportGroupChoice.AddAsNewRecipes:
+                case ImportGroupChoice.AddToExisting:
                     // For an add-as-new import with no recipes, nothing is raised and no
                     // validation runs. Otherwise the group's recipe count and the project-wide
                     // recipe total are revalidated.
@@ -560,7 +557,7 @@ namespace Bellero.DomainLayer.Services.Recipe
                 }
                 else
                 {
-                    bindableProperty?.AddError(new ErrorIdentifier(ErrorLevels.NONE, "ERROR_INVALID_STORAGE", string.Empty));
+                    bindableProperty?.AddError(new ErrorIdentifier(ErrorLevels.None, "ERROR_INVALID_STORAGE", string.Empty));
                 }
             }
         }

@@ -8,7 +8,6 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.Recipe;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Models.Variable;
-using Bellero.DomainLayer.Interface.Properties;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Intellisense;
 using Bellero.DomainLayer.Interface.Services.Recipe;
@@ -129,7 +128,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 
             // Encryption applies only when it is switched on and the data is not kept in the
             // system location; a null recipe control gives false.
-            bool encryptData = (recipeControl?.EncryptDatabase ?? false) && recipeControl?.DataLocation != DataLocation.System ? true : false;
+            bool encryptData = (recipeControl?.EncryptDatabase ?? false) && recipeControl?.DataLocation != DataLocation.Internal ? true : false;
 
             var recipeFileName = "Recipe.db";
             var sourcePath = Path.Combine(AppEnvironmentService.CurrentProjectCachePath, recipeFileName);
@@ -141,7 +140,7 @@ namespace Bellero.DomainLayer.Services.Recipe
                 @"\data\SharedBT", recipeFileName);
             // Only USB and SD map to an external folder name; every other location, including no
             // recipe control at all, gives an empty string and so skips the external copy.
-            string dataLoc = recipeControl?.DataLocation == DataLocation.USB ? "usb" : recipeControl?.DataLocation == DataLocation.SD ? "sd" : string.Empty;
+            string dataLoc = recipeControl?.DataLocation == DataLocation.USBStorage ? "usb" : recipeControl?.DataLocation == DataLocation.SDCard ? "sd" : string.Empty;
 
             try
             {
@@ -585,12 +584,12 @@ namespace Bellero.DomainLayer.Services.Recipe
             var TypeString = GetVariable(valueProperty)?.DataType;
             if (string.IsNullOrEmpty(TypeString))
             {
-                return VariableTypes.Boolean;
+                return VariableTypes.BOOL;
             }
             VariableTypes variableType;
             if (!Enum.TryParse<VariableTypes>(TypeString, out variableType))
             {
-                return VariableTypes.Boolean;
+                return VariableTypes.BOOL;
             }
             return variableType;
         }
@@ -636,9 +635,9 @@ namespace Bellero.DomainLayer.Services.Recipe
                 return;
             }
 
-            this.ImportBasedOnChoice(choice, new List<RecipeImportModels.IRecipeGroupImportModel> { groupsToBeImported }, family);
-            // The second flag of the success message is set only for ImportAndReplace.
-            if (choice == RecipeEnums.ImportGroupChoice.ImportAndReplace)
+            this.ImportBasedOnChoice(choice, new List<Interface.Models.Recipe.RecipeImportModels.IRecipeGroupImportModel> { groupsToBeImported }, family);
+            // The second flag of the success message is set only for ReplaceExisting.
+            if (choice == RecipeEnums.ImportGroupChoice.ReplaceExisting)
             {
                 CreateFeedbackInformation(CreateSuccessString(true, true));
             }
@@ -666,7 +665,7 @@ namespace Bellero.DomainLayer.Services.Recipe
             // before the count events and validation.
             var recipeGroup = this.UpdateGroupData(familyID, groupID, index, ingredient, out modifiedIngredients);
             this.RaiseEventForIngredientsCountChange(recipeGroup);
-            this.RaiseEventForUpdateIngredients(recipeGroup, modifiedIngredients, RecipeEnums.IngredientUpdateType.Insert, index);
+            this.RaiseEventForUpdateIngredients(recipeGroup, modifiedIngredients, RecipeEnums.IngredientUpdateType.InsertIngredients, index);
             // Count validation runs after the events, on the group's count after the insert.
             this.ValidateProperty("RecipeIngredientCount", recipeGroup.Ingredients.Count(), recipeGroup.FamilyID, recipeGroup.ID);
             return ingredient;
@@ -700,7 +699,7 @@ namespace Bellero.DomainLayer.Services.Recipe
             if (!isInternalCall)
             {
                 this.RaiseEventForIngredientsCountChange(this.FindRecipeGroupByID(destinationGroupID, destinationFamilyID));
-                this.RaiseEventForUpdateIngredients(destGroup, insertedIngredients, RecipeEnums.IngredientUpdateType.Insert, index);
+                this.RaiseEventForUpdateIngredients(destGroup, insertedIngredients, RecipeEnums.IngredientUpdateType.InsertIngredients, index);
                 this.ValidateProperty("RecipeIngredientCount", destGroup.Ingredients.Count(), destGroup.FamilyID, destGroup.ID);
             }
 

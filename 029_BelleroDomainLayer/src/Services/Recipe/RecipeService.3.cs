@@ -242,7 +242,7 @@ namespace Bellero.DomainLayer.Services.Recipe
             if (!isInternalCall)
             {
                 RaiseEventForIngredientsCountChange(FindRecipeGroupByID(destinationGroupID, destinationFamilyID));
-                RaiseEventForUpdateIngredients(group, pastedIngredients, RecipeEnums.IngredientUpdateType.Paste);
+                RaiseEventForUpdateIngredients(group, pastedIngredients, RecipeEnums.IngredientUpdateType.AddIngredients);
                 ValidateTotalRecipeDataProperty(false);
             }
 
@@ -698,7 +698,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 
             RaiseEventForIngredientsCountChange(group);
             RaiseEventForIngredientBinding(familyName, group.Name, ingredientRemoved);
-            RaiseEventForUpdateIngredients(group, ingredientRemoved, RecipeEnums.IngredientUpdateType.Delete);
+            RaiseEventForUpdateIngredients(group, ingredientRemoved, RecipeEnums.IngredientUpdateType.Removed);
 
             // Ingredient 개수 Validation
             ValidateProperty("RecipeIngredientCount", group.Ingredients.Count(), group.FamilyID, group.ID);

@@ -16,31 +16,20 @@ namespace Bellero.DomainLayer.Services.Recipe
     using Bellero.DomainLayer.Interface.Models;
     using Bellero.DomainLayer.Interface.Models.Binding;
     using Bellero.DomainLayer.Interface.Models.Device;
-    using Bellero.DomainLayer.Interface.Models.Events;
-    using Bellero.DomainLayer.Interface.Models.Interfaces;
-    using Bellero.DomainLayer.Interface.Models.Project.ProjectEvents;
     using Bellero.DomainLayer.Interface.Models.Recipe;
     using Bellero.DomainLayer.Interface.Models.Recipe.RecipeImportModels;
-    using Bellero.DomainLayer.Interface.Models.Recipe.RecipeSimulationModels;
     using Bellero.DomainLayer.Interface.Models.ScreenDesign;
-    using Bellero.DomainLayer.Interface.Models.ScreenDesign.PropertyValues;
     using Bellero.DomainLayer.Interface.Models.Validations;
     using Bellero.DomainLayer.Interface.Services;
     using Bellero.DomainLayer.Interface.Services.Recipe;
-    using Bellero.DomainLayer.Interface.Services.Recipe.SimulationServices;
     using Bellero.DomainLayer.Interfaces;
     using Bellero.DomainLayer.Interfaces.Recipe;
     using Bellero.DomainLayer.Models.Events;
     using Bellero.DomainLayer.Models.Recipe;
-    using Bellero.DomainLayer.Models.Recipe.RecipeSimulationModels;
     using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
-    using Bellero.DomainLayer.Models.Screens.Controls;
-    using Bellero.DomainLayer.Models.ScreenView;
     using Bellero.Logging;
     using Bellero.SharedInterfaces.Interfaces;
 
-    using static Bellero.DomainLayer.Helpers.ExtensionHelper;
-    using static Bellero.DomainLayer.Helpers.RecipeHelper;
 
     /// <summary>
     /// This class holds the DomainModel for RecipeControl.
@@ -310,7 +299,7 @@ namespace Bellero.DomainLayer.Services.Recipe
             if (recipeValueToSet != null)
             {
                 bool result;
-                if (GetVariableType(ingredientToSet.VariableType) == VariableTypes.Boolean && !bool.TryParse(newRecipeValue, out result))
+                if (GetVariableType(ingredientToSet.VariableType) == VariableTypes.BOOL && !bool.TryParse(newRecipeValue, out result))
                 {
                     recipeValueToSet.RecipeValueText = string.Empty;
                 }
@@ -506,7 +495,7 @@ namespace Bellero.DomainLayer.Services.Recipe
                 source = new Dictionary<string, object>
                 {
                     { "Property", property },
-                    { "RecipeBindingIdentifier", RecipeBindingType.Family },
+                    { "RecipeBindingIdentifier", RecipeBindingType.Ingredient },
                     { "IngredientName", ingredientName },
                     { "FamilyId", familyId },
                     { "FamilyName", recipeFamilyName },

@@ -1,57 +1,26 @@
-using Bellero.DataAccessLayer;
-using Bellero.DataAccessLayer.Infrastructure;
-using Bellero.DataAccessLayer.Interfaces;
-using Bellero.DomainLayer.Controllers;
-using Bellero.DomainLayer.Exceptions;
-using Bellero.DomainLayer.Extensions;
-using Bellero.DomainLayer.Extensions.StringExtensions;
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models;
-using Bellero.DomainLayer.Interface.Models.ProjectNamespace;
 using Bellero.DomainLayer.Interface.Models.Recipe;
-using Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
+using static Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
 using Bellero.DomainLayer.Interface.Models.Recipe.RecipeImportModels;
 using Bellero.DomainLayer.Interface.Models.Validations;
-using Bellero.DomainLayer.Interface.Models.Variables;
-using Bellero.DomainLayer.Interface.Models.View;
-using Bellero.DomainLayer.Interface.Services.Bindings;
-using Bellero.DomainLayer.Interface.Services.Database;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.DomainLayer.Interfaces;
 using Bellero.DomainLayer.Interfaces.Recipe;
-using Bellero.DomainLayer.Languages.Csharp.Services.Code;
-using Bellero.DomainLayer.Languages.Type;
 using Bellero.DomainLayer.Models;
-using Bellero.DomainLayer.Models.Components.Collections;
 using Bellero.DomainLayer.Models.Events;
-using Bellero.DomainLayer.Models.Projects;
 using Bellero.DomainLayer.Models.Recipe;
-using Bellero.DomainLayer.Models.Recipe.CopyModels;
-using Bellero.DomainLayer.Models.Recipe.Export;
-using Bellero.DomainLayer.Models.Recipe.Import;
-using Bellero.DomainLayer.Models.Validations;
 using Bellero.DomainLayer.Properties;
-using Bellero.DomainLayer.Services.Base;
 using Bellero.DomainLayer.Services.Recipe.ApplicationLimit;
-using Bellero.DomainLayer.Services.Recipe.Export;
-using Bellero.DomainLayer.Services.Recipe.Import;
-using Bellero.DomainLayer.Services.Recipe.Multi_Tooling;
-using Bellero.DomainLayer.Services.Recipe.Validation;
-using Bellero.DomainLayer.Services.Recipe.Validation.OverwriteRangeValidation;
-using Bellero.DomainLayer.Services.Validations;
 using Bellero.ScriptServices.ScriptHost.Helper;
 using Bellero.SharedInterfaces;
 using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Interfaces.ObservableCollection;
 using Bellero.SharedInterfaces.Models;
-using Bellero.SharedInterfaces.PreciseValue;
-using Bellero.SharedInterfaces.SharedEnums;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
-using Mvp.Xml.Common.Xsl;
 using Sqlite3CipherIF;
 using System;
 using System.Collections.Generic;
@@ -476,19 +445,19 @@ namespace Bellero.DomainLayer.Services.Recipe
                 return;
             }
 
-            // New and KeepNewNames add the groups as new groups. Value and Columns merge into
+            // The create-new choices add the groups as new groups. Replace and add merge into
             // existing recipes. Any other choice does nothing.
             switch (choice)
             {
-                case ImportGroupChoice.New:
-                case ImportGroupChoice.KeepNewNames:
+                case ImportGroupChoice.CreateNewGroups:
+                case ImportGroupChoice.CreateNewGroup:
                     IList<IRecipeGroup> recipeGroupList = ImportNewRecipeGroups(recipeGroups.ToList(), family);
                     this.RaiseEventForAddedRecipeGroups(recipeGroupList);
                     EventPublisher.Publish(new ImportRecipeProgressValueEvent(100));
                     break;
 
-                case ImportGroupChoice.Value:
-                case ImportGroupChoice.Columns:
+                case ImportGroupChoice.ReplaceExisting:
+                case ImportGroupChoice.AddToExisting:
                     UpdateRecipesWithImportedValues(choice, recipeGroups, family);
                     EventPublisher.Publish(new ImportRecipeProgressValueEvent(100));
                     break;
@@ -624,19 +593,19 @@ namespace Bellero.DomainLayer.Services.Recipe
         {
             switch (variableType)
             {
-                case VariableTypes.Byte:
-                case VariableTypes.SByte:
+                case VariableTypes.BYTE:
+                case VariableTypes.SINT:
                 case VariableTypes.Decimal:
-                case VariableTypes.Double:
-                case VariableTypes.Float:
-                case VariableTypes.Int:
-                case VariableTypes.Long:
+                case VariableTypes.LREAL:
+                case VariableTypes.REAL:
+                case VariableTypes.INT:
+                case VariableTypes.LINT:
                 case VariableTypes.PreciseValue:
                 case VariableTypes.ScaledValue:
                 case VariableTypes.Short:
                 case VariableTypes.SmartScaledValue:
-                case VariableTypes.UInt:
-                case VariableTypes.ULong:
+                case VariableTypes.UINT:
+                case VariableTypes.ULINT:
                 case VariableTypes.UShort:
                     return true;
                 default:

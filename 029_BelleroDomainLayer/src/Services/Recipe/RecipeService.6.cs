@@ -17,6 +17,7 @@ namespace Bellero.DomainLayer.Services.Recipe
     using Bellero.DomainLayer.Interface.Services.Recipe;
     using Bellero.DomainLayer.Interfaces.Recipe;
     using Bellero.SharedInterfaces.Interfaces;
+    using Bellero.SharedInterfaces.Extensions;
     using ErrorIdentifier = Bellero.DomainLayer.Interface.Models.Validations.ErrorIdentifier;
     using RecipeEnums = Bellero.DomainLayer.Interface.Models.Recipe.RecipeEnums;
 
@@ -99,10 +100,10 @@ namespace Bellero.DomainLayer.Services.Recipe
                                         // None leaves an existing recipe untouched.
                                         case RecipeEnums.ImportGroupChoice.None:
                                             break;
-                                        case RecipeEnums.ImportGroupChoice.Override:
+                                        case RecipeEnums.ImportGroupChoice.ReplaceExisting:
                                             ReplaceExistingRecipeValues(groupToBeImported, matchingGroup, recipe, recipeExists);
                                             break;
-                                        case RecipeEnums.ImportGroupChoice.Add:
+                                        case RecipeEnums.ImportGroupChoice.AddToExisting:
                                             AddToExistingRecipeValues(groupToBeImported, matchingGroup, recipe, addToExistingRecipes);
                                             break;
                                         default:
@@ -111,9 +112,9 @@ namespace Bellero.DomainLayer.Services.Recipe
                                 }
                                 else
                                 {
-                                    // A recipe missing from the group is added under both Override
-                                    // and Add; None never creates recipes.
-                                    if (choice == RecipeEnums.ImportGroupChoice.Override || choice == RecipeEnums.ImportGroupChoice.Add)
+                                    // A recipe missing from the group is added under both ReplaceExisting
+                                    // and AddToExisting; None never creates recipes.
+                                    if (choice == RecipeEnums.ImportGroupChoice.ReplaceExisting || choice == RecipeEnums.ImportGroupChoice.AddToExisting)
                                     {
                                         InternalAddToExistingRecipeValues(groupToBeImported, matchingGroup, recipe, addToExistingRecipes);
                                     }
@@ -144,9 +145,9 @@ namespace Bellero.DomainLayer.Services.Recipe
             {
                 List<string> properties = new List<string>()
                 {
-                    nameof(ViewViewModelBase.RecipeTotalDataCount),
-                    nameof(ViewViewModelBase.RecipeIngredientCount),
-                    nameof(ViewViewModelBase.RecipeCount)
+                    nameof(CommonStrings.RecipeTotalDataCount),
+                    nameof(CommonStrings.RecipeIngredientCount),
+                    nameof(CommonStrings.RecipeCount)
                 };
 
                 foreach (var item in properties)
@@ -199,14 +200,14 @@ namespace Bellero.DomainLayer.Services.Recipe
 
                 if (result)
                 {
-                    // Validate DataExportImportLocation.Local
-                    UpdateError(model, propertyName, intValue, RecipeEnums.RecipeExportImportDataLocation.Local, isSdCardSupported);
+                    // Validate DataExportImportLocation.SDCard
+                    UpdateError(model, propertyName, intValue, RecipeEnums.RecipeExportImportDataLocation.SDCard, isSdCardSupported);
 
-                    // Validate DataExportImportLocation.USB
-                    UpdateError(model, propertyName, intValue, RecipeEnums.RecipeExportImportDataLocation.USB, isUSBSupported);
+                    // Validate DataExportImportLocation.USBStorage
+                    UpdateError(model, propertyName, intValue, RecipeEnums.RecipeExportImportDataLocation.USBStorage, isUSBSupported);
 
                     // Validate HMIST6 backup target device storage
-                    UpdateError(model, propertyName, intValue, RecipeEnums.RecipeExportImportDataLocation.TargetDevice, isHMbackupTargetDeviceStorage);
+                    UpdateError(model, propertyName, intValue, RecipeEnums.RecipeExportImportDataLocation.LocalStorage, isHMbackupTargetDeviceStorage);
                 }
             }
         }
@@ -299,8 +300,8 @@ namespace Bellero.DomainLayer.Services.Recipe
                         // checked.
                         if (isSettingMaxCount)
                         {
-                            ValidateProperty(nameof(ViewViewModelBase.RecipeIngredientCount), group.Ingredients.Count(), new object[] { group.FamilyID, group.ID });
-                            ValidateProperty(nameof(ViewViewModelBase.RecipeCount), group.Recipes.Count, new object[] { group.FamilyID, group.ID });
+                            ValidateProperty(nameof(CommonStrings.RecipeIngredientCount), group.Ingredients.Count(), new object[] { group.FamilyID, group.ID });
+                            ValidateProperty(nameof(CommonStrings.RecipeCount), group.Recipes.Count, new object[] { group.FamilyID, group.ID });
                         }
 
                         // Each group adds ingredients times recipes, so 4 ingredients and 10
@@ -310,7 +311,7 @@ namespace Bellero.DomainLayer.Services.Recipe
                 }
             }
 
-            ValidateProperty(nameof(ViewViewModelBase.RecipeTotalDataCount), totalRecipeDataCount);
+            ValidateProperty(nameof(CommonStrings.RecipeTotalDataCount), totalRecipeDataCount);
         }
     }
 }

@@ -12,8 +12,6 @@ using Bellero.DomainLayer.Interface.Services.Recipe;
 using System.Linq;
 using System.Windows;
 using Bellero.ScriptServices.Interfaces;
-using Bellero.ScriptServices.Models;
-using Bellero.Utilities.Helper;
 using Bellero.SharedInterfaces.Helper;
 using Bellero.DomainLayer.Interfaces;
 using Bellero.DomainLayer.Interfaces.Recipe;
@@ -22,7 +20,6 @@ using Bellero.Utilities;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Services.Recipe.ApplicationLimit;
-using Bellero.Infrastructure.ServiceLocator;
 
 namespace Bellero.DomainLayer.Services.Recipe
 {
@@ -358,7 +355,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 				RaiseEventForUpdateIngredients(
 				group,
 				modifiedIngredients,
-				RecipeEnums.IngredientUpdateType.AddIngredient);
+				RecipeEnums.IngredientUpdateType.AddIngredients);
 				ValidateProperty("RecipeIngredientCount", group.Ingredients.Count(), group.FamilyID, group.ID);
 				ValidateTotalRecipeDataProperty(false);
 
@@ -431,7 +428,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 									{
 										// If the ingredient has no value for this recipe yet, one
 										// is created and added before its text is set.
-										RecipeValue recipeValue1 = new RecipeValue(newRecipe);
+										RecipeValue recipeValue1 = new RecipeValue(newRecipe, null);
 										ingredient.AddRecipeValue(recipeValue1);
 										recipeValue1.RecipeValueText = item.Value;
 									}
@@ -463,7 +460,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 			this.RaiseEventForUpdateIngredients(
 			modifiedGroup,
 			modifiedIngredients,
-			RecipeEnums.IngredientUpdateType.CreateIngredient);
+			RecipeEnums.IngredientUpdateType.AddIngredients);
 			ValidateProperty("RecipeIngredientCount", modifiedGroup.Ingredients.Count(), modifiedGroup.FamilyID, modifiedGroup.ID);
 			ValidateTotalRecipeDataProperty(false);
 			return ingredientObject;

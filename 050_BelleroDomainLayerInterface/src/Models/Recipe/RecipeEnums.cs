@@ -13,7 +13,9 @@ namespace Bellero.DomainLayer.Interface.Models.Recipe
             CreateNewGroups,
             ReplaceExisting,
             AddToExisting,
-            CreateNewGroup
+            CreateNewGroup,
+            /// <summary>Imports nothing into a recipe that already exists.</summary>
+            None
         }
 
         public enum IngredientUpdateType
@@ -32,7 +34,9 @@ namespace Bellero.DomainLayer.Interface.Models.Recipe
             [Description("PI_NOTRUNNING")]
             NotRunning,
             [Description("PI_RUNNING")]
-            Running
+            Running,
+            /// <summary>The status a new recipe control starts in (the recipe property factory's default).</summary>
+            Production
         }
 
         public enum RecipeDataDirectionType

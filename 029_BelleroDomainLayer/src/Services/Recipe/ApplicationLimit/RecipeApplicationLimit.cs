@@ -44,10 +44,10 @@ namespace Bellero.DomainLayer.Services.Recipe.ApplicationLimit
             int groupTotaldataCount;
             switch (choice)
             {
-                case ImportGroupChoice.Add:
-                case ImportGroupChoice.Replace:
-                    // Add and Replace count every imported group in full on top of the current
-                    // total, even for Replace.
+                case ImportGroupChoice.CreateNewGroups:
+                case ImportGroupChoice.CreateNewGroup:
+                    // Both new-group choices count every imported group in full on top of the
+                    // current total.
                     groupTotaldataCount = GetCurrentCount(0, 0, string.Empty, 0);
                     foreach (var group in recipeGroups)
                     {
@@ -60,8 +60,8 @@ namespace Bellero.DomainLayer.Services.Recipe.ApplicationLimit
                     }
 
                     break;
-                case ImportGroupChoice.MergeAsReplaceIngredients:
-                case ImportGroupChoice.Merge:
+                case ImportGroupChoice.ReplaceExisting:
+                case ImportGroupChoice.AddToExisting:
                     groupTotaldataCount = GetCurrentCount(0, 0, string.Empty, 0);
                     foreach (var group in recipeGroups)
                     {
@@ -73,7 +73,7 @@ namespace Bellero.DomainLayer.Services.Recipe.ApplicationLimit
                             int count = group.Recipes.Count;
                             // Recipes whose ID is already in the existing group are replaced, not
                             // added, so only new IDs count.
-                            if (choice == ImportGroupChoice.MergeAsReplaceIngredients)
+                            if (choice == ImportGroupChoice.ReplaceExisting)
                             {
                                 count = 0;
                                 foreach (var item in group.Recipes)
