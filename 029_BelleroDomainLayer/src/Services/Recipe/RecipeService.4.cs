@@ -568,9 +568,9 @@ namespace Bellero.DomainLayer.Services.Recipe
         /// </summary>
         private void DeleteDatabase()
         {
-            this.DeleteDatabase(DataLocation.Root);
-            this.DeleteDatabase(DataLocation.Download);
-            this.DeleteDatabase(DataLocation.Upload);
+            this.DeleteDatabase(DataLocation.Internal);
+            this.DeleteDatabase(DataLocation.SDCard);
+            this.DeleteDatabase(DataLocation.USBStorage);
         }
 
         /// <summary>
