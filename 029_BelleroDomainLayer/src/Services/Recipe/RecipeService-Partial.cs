@@ -238,7 +238,7 @@ namespace Bellero.DomainLayer.Services.Recipe
                     VariableType newType = GetVariableType(ingredient.VariableType);
 
                     // On a type change the range override is cleared and the limits are reset.
-                    // Numeric types get zero limits, with "0.0" for Double and Float so the text
+                    // Numeric types get zero limits, with "0.0" for LREAL and REAL so the text
                     // matches the type's format. Other types get empty limits.
                     if (oldVariableType != newType)
                     {

@@ -593,20 +593,20 @@ namespace Bellero.DomainLayer.Services.Recipe
         {
             switch (variableType)
             {
-                case VariableTypes.BYTE:
+                case VariableTypes.USINT:
                 case VariableTypes.SINT:
                 case VariableTypes.Decimal:
                 case VariableTypes.LREAL:
                 case VariableTypes.REAL:
-                case VariableTypes.INT:
+                case VariableTypes.DINT:
                 case VariableTypes.LINT:
                 case VariableTypes.PreciseValue:
                 case VariableTypes.ScaledValue:
-                case VariableTypes.Short:
+                case VariableTypes.INT:
                 case VariableTypes.SmartScaledValue:
-                case VariableTypes.UINT:
+                case VariableTypes.UDINT:
                 case VariableTypes.ULINT:
-                case VariableTypes.UShort:
+                case VariableTypes.UINT:
                     return true;
                 default:
                     return false;
