@@ -64,5 +64,11 @@ namespace Bellero.DomainLayer.Interface
         Panel,
 
         PanelLinked,
+
+        /// <summary>A screen copied as a sub screen; its new name is checked against the screens.</summary>
+        SubScreen,
+
+        /// <summary>A content copied as a sub content; its new name is checked against the contents.</summary>
+        SubContent,
     }
 }

@@ -526,7 +526,57 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>A screen opened in the editor on its own; the screen tool bar lets its type change.</summary>
         Infra,
         /// <summary>A library screen opened from a block TOA screen; the screen tool bar keeps its type fixed.</summary>
-        Library
+        Library,
+
+        // The item types below are the names the screen service reads and stores; they follow the ones above so no number moves.
+        /// <summary>A summary screen, placed in the screen tree beside the screens.</summary>
+        SummaryScreen,
+        /// <summary>A first-level folder below the screen root (a function block).</summary>
+        FunctionBlock,
+        /// <summary>A second-level folder below the screen root (a sub function block).</summary>
+        SubFunctionBlock,
+        /// <summary>A content placed in the contents tree beside the contents.</summary>
+        SubContent,
+        /// <summary>The sub keypad the keypad tree holds beside the main keypad.</summary>
+        KeypadSub,
+        /// <summary>The master screen a rebuilt screen tree starts with (id 1).</summary>
+        MasterScreenIdSetting,
+        /// <summary>A screen-tree item of the stop-key setting, kept with the screens.</summary>
+        StopKeySetting,
+        /// <summary>A screen-tree item of the eco setting, kept with the screens.</summary>
+        EcoSetting,
+        /// <summary>A screen-tree item of the eco start screen, kept with the screens.</summary>
+        EcoStartScreenSetting,
+        /// <summary>A search item of the script tree; the screen service does not save it.</summary>
+        Search,
+        /// <summary>A section folder of the screen tree; a folder holding one is not moved.</summary>
+        Section,
+        /// <summary>The blank content panel that the master screen is read from (id 0).</summary>
+        BlankContentPanel,
+        /// <summary>A navigation screen, kept with the screens.</summary>
+        Navigation,
+        /// <summary>A screen outside the navigation; moved into a non-navigation item it becomes a child screen.</summary>
+        NonNavigation,
+        /// <summary>A window screen, kept in the screen hierarchy and counted like screens and contents.</summary>
+        Window,
+        /// <summary>The keypad tree's header item.</summary>
+        Header,
+        /// <summary>The keypad tree's footer item.</summary>
+        Footer,
+        /// <summary>A slide folder that takes screens.</summary>
+        Slide,
+        /// <summary>A stack-panel folder that takes screens.</summary>
+        StackPanel,
+        /// <summary>A tab-view folder that takes screens.</summary>
+        Tab_View,
+        /// <summary>A grid-view folder that takes screens; one is not moved into another.</summary>
+        GridView,
+        /// <summary>A container, kept with the contents.</summary>
+        Container,
+        /// <summary>A slideshow screen, counted with the screens against the screen limit.</summary>
+        SlideshowScreen,
+        /// <summary>A slideshow popup, counted with the popups against the screen limit.</summary>
+        SlideshowPopup
     }
 
     public static class ScreenPropertyNames

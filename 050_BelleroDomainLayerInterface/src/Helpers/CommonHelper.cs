@@ -469,7 +469,7 @@ namespace Bellero.DomainLayer.Interface.Helpers
         /// </summary>
         /// <param name="type">The type.</param>
         /// <returns>Screen Design Item Type</returns>
-        public static ScreenDesignItemType Parse(string type)
+        public static ScreenDesignItemType Parse(this string type)
         {
             if (type != null)
             {

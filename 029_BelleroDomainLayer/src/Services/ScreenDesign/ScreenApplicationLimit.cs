@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using System.Windows;
+using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.Infrastructure.Constants;
@@ -140,20 +140,20 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             // allowed; only going above it fails.
             if (currentPopupCount + currentCurrentPopupCount > _applicationLimit.Popups)
             {
-                return ScreenObjectLimitResult.PopupMaxReached;
+                return ScreenObjectLimitResult.Popup;
             }
 
             if (count + currentObjectCount > _applicationLimit.ObjectPerScreen)
             {
-                return ScreenObjectLimitResult.ObjectMaxReached;
+                return ScreenObjectLimitResult.ScreenObject;
             }
 
             if (fileManagerCount + currentFileManagerCount > _applicationLimit.FileManager)
             {
-                return ScreenObjectLimitResult.FileManagerMaxReached;
+                return ScreenObjectLimitResult.FileManager;
             }
 
-            return ScreenObjectLimitResult.OK;
+            return ScreenObjectLimitResult.None;
         }
 
         public bool CanAddScreen(int count)
@@ -177,7 +177,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         /// </summary>
         public void CreateScreenObjectMaxInfo(ScreenObjectLimitResult result)
         {
-            if (result == ScreenObjectLimitResult.ObjectMaxReached)
+            if (result == ScreenObjectLimitResult.ScreenObject)
             {
                 string messageFormat = LocExtension.GetLocalizedValue<string>(Localization.ProjectLocalizationAssembly + "APPLICATION_LIMIT_SCREEN_OBJECT");
                 // The limit is formatted with the invariant culture, so the number looks the same
@@ -185,13 +185,13 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 string message = string.Format(System.Globalization.CultureInfo.InvariantCulture, messageFormat, _applicationLimit.ObjectPerScreen);
                 _applicationLimitMessageService.ShowMessage(message);
             }
-            if (result == ScreenObjectLimitResult.PopupMaxReached)
+            if (result == ScreenObjectLimitResult.Popup)
             {
                 string messageFormat = LocExtension.GetLocalizedValue<string>(Localization.ProjectLocalizationAssembly + "APPLICATION_LIMIT_CONTENT");
                 string message = string.Format(System.Globalization.CultureInfo.InvariantCulture, messageFormat, _applicationLimit.Popups);
                 _applicationLimitMessageService.ShowMessage(message);
             }
-            if (result == ScreenObjectLimitResult.FileManagerMaxReached)
+            if (result == ScreenObjectLimitResult.FileManager)
             {
                 string messageFormat = LocExtension.GetLocalizedValue<string>(Localization.ProjectLocalizationAssembly + "FileManager_LIMIT");
                 string message = string.Format(System.Globalization.CultureInfo.InvariantCulture, messageFormat, _applicationLimit.FileManager);

@@ -9,29 +9,21 @@ using System.Windows;
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Helpers.ScreenDesign;
 using Bellero.DomainLayer.Interface;
-using Bellero.DomainLayer.Interface.Adaptors;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models;
-using Bellero.DomainLayer.Interface.Models.Design;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
-using Bellero.DomainLayer.Interface.Models.ScreenDesign.SpecialPurpose;
 using Bellero.DomainLayer.Interface.Models.Validations;
-using Bellero.DomainLayer.Interface.Repositories.ScreenDesign;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.DomainLayer.Interfaces;
 using Bellero.DomainLayer.Interfaces.Helper;
 using Bellero.DomainLayer.Interfaces.ScreenDesign;
 using Bellero.DomainLayer.Services.Binding;
-using Bellero.DomainLayer.Services.ProcessFlow;
 using Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator;
 using Bellero.DomainLayer.Models.ScreenDesign;
-using Bellero.DomainLayer.Models.ScreenDesign.SpecialPurpose;
-using Bellero.DomainLayer.Models.Event;
 using Bellero.DomainLayer.Models.Events;
-using Bellero.DomainLayer.Services.Helper;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
@@ -78,7 +70,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 switch (currentType)
                 {
                     case ScreenDesignItemType.Screen:
-                    case ScreenDesignItemType.KeypadScreen:
+                    case ScreenDesignItemType.Keypad:
                     case ScreenDesignItemType.SummaryScreen:
                     case ScreenDesignItemType.FunctionBlock:
                     case ScreenDesignItemType.SubFunctionBlock:
@@ -132,7 +124,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 switch (currentType)
                 {
                     case ScreenDesignItemType.Screen:
-                    case ScreenDesignItemType.KeypadScreen:
+                    case ScreenDesignItemType.Keypad:
                     case ScreenDesignItemType.SummaryScreen:
                     case ScreenDesignItemType.FunctionBlock:
                     case ScreenDesignItemType.SubFunctionBlock:
@@ -477,7 +469,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             switch (screenDesignItemType)
             {
                 case ScreenDesignItemType.Screen:
-                case ScreenDesignItemType.KeypadScreen:
+                case ScreenDesignItemType.Keypad:
                     // In-memory state wins: a loaded id exists, and an id marked for removal
                     // counts as absent even while its file is still on disk.
                     if (this.loadedNavigationScreens.ContainsKey(id))

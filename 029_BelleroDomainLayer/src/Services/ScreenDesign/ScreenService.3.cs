@@ -5,28 +5,21 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Xml.Linq;
-using Bellero.DomainLayer.Common;
-using Bellero.DomainLayer.Exception;
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
-using Bellero.DomainLayer.Interface.Events;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Binding;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
-using Bellero.DomainLayer.Interface.Services.Validations;
 using Bellero.DomainLayer.Interfaces;
+using Bellero.DomainLayer.Interfaces.ScreenDesign;
 using Bellero.DomainLayer.Models.Events;
 using Bellero.DomainLayer.Models.ScreenDesign;
-using Bellero.DomainLayer.Models.Validations;
 using Bellero.DomainLayer.Properties;
-using Bellero.DomainLayer.Utilities;
-using Bellero.ResxControls.Utilities;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SymbolSharingEngine;
 using Bellero.Utilities;
 using ScreenFolderModel = Bellero.DomainLayer.Models.ScreenDesign.ScreenFolderModel;
 
@@ -77,7 +70,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 }
                 else
                 {
-                    isLoadTreeDataOk = LoadHierarchyDataReturn.NotFindTreeData;
+                    isLoadTreeDataOk = LoadHierarchyDataReturn.NoFile;
                 }
 
                 // Contents, scripts and keypads are loaded even when the screen tree failed or was
@@ -89,7 +82,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             }
             catch
             {
-                isLoadTreeDataOk = LoadHierarchyDataReturn.UnknownError;
+                isLoadTreeDataOk = LoadHierarchyDataReturn.Fail;
             }
 
             // On any non-success result, both the screen and content trees are recreated and

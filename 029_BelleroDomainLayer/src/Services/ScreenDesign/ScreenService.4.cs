@@ -1,49 +1,27 @@
-using Bellero.CommonControls.Layouts;
-using Bellero.DataManager.Interface.FileMigration;
-using Bellero.DomainLayer.Base;
-using Bellero.DomainLayer.Buses;
 using Bellero.DomainLayer.Constants;
-using Bellero.DomainLayer.Controls.ViewModels;
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Helpers.ScreenDesign;
-using Bellero.DomainLayer.Infrastructures.Projects;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Helpers;
-using Bellero.DomainLayer.Interface.Managers;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
-using Bellero.DomainLayer.Interface.Models.Translation;
 using Bellero.DomainLayer.Interface.Models.Universe;
 using Bellero.DomainLayer.Interface.Models.Validations;
-using Bellero.DomainLayer.Interface.Services.CompoundObject;
-using Bellero.DomainLayer.Interface.Services.FileMigration;
-using Bellero.DomainLayer.Interface.Services.GraphicsWizard;
-using Bellero.DomainLayer.Interface.Services.Keypad;
 using Bellero.DomainLayer.Interface.Services.Resource;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.DomainLayer.Interfaces;
-using Bellero.DomainLayer.Interfaces.Converters;
 using Bellero.DomainLayer.Interfaces.Helper;
-using Bellero.DomainLayer.Interfaces.Screen;
 using Bellero.DomainLayer.Interfaces.ScreenDesign;
 using Bellero.DomainLayer.Models;
-using Bellero.DomainLayer.Models.CompoundObject;
-using Bellero.DomainLayer.Models.Resources;
 using Bellero.DomainLayer.Models.ScreenDesign;
-using Bellero.DomainLayer.Models.ScreenDesign.Operations;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Services.ScreenDesign;
 using Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator;
 using Bellero.Infrastructure;
-using Bellero.Infrastructure.Selector;
-using Bellero.Infrastructure.Services.ScreenDesign;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
-using DbExecutor;
-using Mvp.Xml.Common;
-using Mvp.Xml.Xsl;
 using Sqlite3CipherIF;
 using System;
 using System.Collections.Generic;
@@ -405,7 +383,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                         break;
                     }
 
-                case ScreenDesignItemType.ApplicationContent:
+                case ScreenDesignItemType.Content:
                     {
                         //Screen exists in loaded list
                         if (this.loadedContents.ContainsScreen(id, type))
@@ -652,7 +630,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 {
                     ScreenGeneratorHelper.Instance.AddModifiedScreen(id);
                 }
-                else if (screenType == ScreenDesignItemType.ApplicationContent)
+                else if (screenType == ScreenDesignItemType.Content)
                 {
                     ScreenGeneratorHelper.Instance.AddModifiedContent(id);
                 }

@@ -6,32 +6,20 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interfaces.ScreenDesign;
-using Bellero.DomainLayer.Model; 
-using Bellero.DomainLayer.Interface.Models.Product;
 using Bellero.DomainLayer.Interfaces;
 using Bellero.DomainLayer.Interfaces.Helper;
-using Bellero.Utilities.Helper;
-using Bellero.Utilities.Helper;
 using Bellero.SharedInterfaces;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.DomainLayer.Interface.Assimilation;
 using System.Threading.Tasks;
-using Bellero.DomainLayer.Interface.Resource;
 using Bellero.DomainLayer.Interface.Models.Validations;
-using Bellero.DomainLayer.Interface.Models.InterfaceWithUniverse;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.DomainLayer.Interface.EventHandlers;
-using Bellero.DomainLayer.Interface.Models.Model;
 using Bellero.DomainLayer.Models.ScreenDesign;
-using Bellero.Utilities.Compression;
-using Bellero.DomainLayer.Interface.Models.ScreenDesign.Helper;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.Universe;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Resource;
-using Bellero.DomainLayer.Interface.Services.Universe;
 using Bellero.DomainLayer.Models.Events;
-using Bellero.Utilities.Helper;
 
 namespace Bellero.DomainLayer.Services.ScreenDesign
 {

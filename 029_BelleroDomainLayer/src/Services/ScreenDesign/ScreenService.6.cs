@@ -8,7 +8,6 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
     using System.Resources;
     using System.Runtime.CompilerServices;
     using System.Security.AccessControl;
-    using Bellero.DomainLayer.Base.Links;
     using Bellero.DomainLayer.Interface;
     using Bellero.DomainLayer.Interface.Helpers;
     using Bellero.DomainLayer.Interface.Models.ScreenDesign;
@@ -17,62 +16,22 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
     using Bellero.DomainLayer.Interface.Services;
     using Bellero.DomainLayer.Interface.Services.Intellisense;
     using Bellero.DomainLayer.Interface.Services.ScreenDesign;
-    using Bellero.DomainLayer.Interface.Services.ScreenDesign.Material;
-    using Bellero.DomainLayer.Interface.Services.TargetSetting.Panel;
-    using Bellero.DomainLayer.Interfaces.EventAggregator;
-    using Bellero.DomainLayer.Interfaces.Factories;
-    using Bellero.DomainLayer.Interfaces.MainScreenDesign;
-    using Bellero.DomainLayer.Interfaces.RootLibrary;
     using Bellero.DomainLayer.Models.ScreenDesign;
-    using Bellero.DomainLayer.Models.ToolWindow;
     using Bellero.DomainLayer.Services.Binding;
-    using Bellero.DomainLayer.Services.ScreenDesign.Material;
-    using Bellero.DomainLayer.Services.Editor.Comment;
-    using Bellero.DomainLayer.Services.File;
     using Bellero.DomainLayer.Services.Intellisense;
-    using Bellero.DomainLayer.Services.Material;
-    using Bellero.DomainLayer.Services.Mediators;
-    using Bellero.DomainLayer.Services.Properties.FileCache;
-    using Bellero.DomainLayer.Services.ToolBox;
-    using Bellero.DomainLayer.Services.ToolWindow.WindowBar;
-    using Bellero.DomainLayer.Services.Universe;
-    using Bellero.ScriptServices.OmroneDesigner;
     using Bellero.Utilities;
-    using Bellero.CommonControls.Dialog.OutPutWindow;
-    using Bellero.CommonControls.Dialog;
     using Bellero.DomainLayer.Helpers;
     using Bellero.DomainLayer.Interface.Models.Validations;
-    using Bellero.DomainLayer.Interface.Services.Feedback;
-    using Bellero.DomainLayer.Models.Events.ScreenDesign;
     using Bellero.DomainLayer.Models.ScreenDesign.TOA;
-    using Bellero.DomainLayer.Services.Events.ScreenDesign;
-    using Bellero.DomainLayer.Services.Screens;
-    using Bellero.DomainLayer.Interface.Services.TargetSetting.Panel.Pane.WellPortSetting;
     using System.Windows;
     using Bellero.SharedInterfaces.Defines;
     using Bellero.SharedInterfaces.Extensions;
     using Bellero.SharedInterfaces.Interfaces;
     using System.Security.Cryptography;
-    using Bellero.DomainLayer.Interface.Extensions;
-    using Bellero.DomainLayer.Interfaces.Feedback;
     using Bellero.DomainLayer.Interfaces.Helper;
     using Bellero.DomainLayer.Interfaces.ScreenDesign;
-    using Bellero.DomainLayer.Models.Events.ScreenDesign.Event;
-    using Bellero.DomainLayer.Models.ScreenDesign.Bind;
-    using Bellero.DomainLayer.Models.ScreenDesign.CalenderDetails;
-    using Bellero.DomainLayer.Models.ScreenDesign.DefineScreenData;
-    using Bellero.DomainLayer.Models.ScreenDesign.DefineScreenData.Factory;
-    using Bellero.DomainLayer.Models.ToolWindow.WindowDock;
-    using Bellero.DomainLayer.Services.Events.ScreenDesign.Event;
-    using Bellero.DomainLayer.Services.Events.ScreenDesign.InputEvent.Factory;
-    using Bellero.DomainLayer.Services.Events.ScreenDesign.InputEvent.Internal;
-    using Bellero.DomainLayer.Services.File.Comment;
-    using Bellero.DomainLayer.Services.Script;
-    using Bellero.DomainLayer.Services.ScriptExternal;
     using Bellero.Infrastructure.Constants;
     using Bellero.ScriptServices.ScriptHost.Helper;
-    using Bellero.SharedInterfaces.Models.ScreenDesign;
-    using Bellero.DomainLayer.Services.Properties;
 
     internal partial class ScreenService : CoreServiceBase, IScreenServiceInternal
     {
@@ -183,7 +142,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             var result = false;
             if (nextItem.Type == ScreenDesignItemType.NavigationFolder.ToString())
             {
-                if (item.Type == ScreenDesignItemType.ChildNavigation.ToString())
+                if (item.Type == ScreenDesignItemType.ChildScreen.ToString())
                 {
                     item.Type = ScreenDesignItemType.NonNavigation.ToString();
                     result = true;
@@ -193,7 +152,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             {
                 if (item.Type == ScreenDesignItemType.NonNavigation.ToString())
                 {
-                    item.Type = ScreenDesignItemType.ChildNavigation.ToString();
+                    item.Type = ScreenDesignItemType.ChildScreen.ToString();
                     result = true;
                 }
             }
@@ -314,7 +273,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             case ScreenDesignItemType.Window:
             case ScreenDesignItemType.Screen:
             case ScreenDesignItemType.NonNavigation:
-            case ScreenDesignItemType.ChildNavigation:
+            case ScreenDesignItemType.ChildScreen:
                 result = Path.Combine(ProjectFileName, "hierarchy.inf");
                 break;
             case ScreenDesignItemType.ContentFolder:
@@ -364,7 +323,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 Name = DefaultScreenName,
             };
 
-            var item = _modelFactory.CreateModel("Canvas", ModelType.Canvas);
+            var item = _modelFactory.CreateModel("Canvas", ModelType.Container);
             item.Name = "Canvas";
             defaultScreen.Add(item);
 
@@ -383,7 +342,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             case ScreenDesignItemType.Window:
             case ScreenDesignItemType.Screen:
             case ScreenDesignItemType.NonNavigation:
-            case ScreenDesignItemType.ChildNavigation:
+            case ScreenDesignItemType.ChildScreen:
             {
                 var dictionary = this.GetDictionary(ScreenDesignItemType.NavigationFolder);
                 RootScreens = this.CreateFolder(ScreenDesignItemType.NavigationFolder.ToString());
@@ -430,7 +389,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             case ScreenDesignItemType.Window:
             case ScreenDesignItemType.Screen:
             case ScreenDesignItemType.NonNavigation:
-            case ScreenDesignItemType.ChildNavigation:
+            case ScreenDesignItemType.ChildScreen:
                 dictionary.Add("FolderName", "Screens");
                 break;
             case ScreenDesignItemType.ContentFolder:
@@ -539,7 +498,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             case ScreenDesignItemType.Window:
             case ScreenDesignItemType.Screen:
             case ScreenDesignItemType.NonNavigation:
-            case ScreenDesignItemType.ChildNavigation:
+            case ScreenDesignItemType.ChildScreen:
                 // Comments are refreshed from loaded screens before the tree is serialized so the
                 // saved file holds current descriptions. Keypad trees skip this step.
                 this.RootScreens?.UpdateComment(this.loadedNavigationScreens);

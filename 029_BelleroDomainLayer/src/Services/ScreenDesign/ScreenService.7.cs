@@ -23,7 +23,6 @@ using Bellero.DomainLayer.Interfaces.ScreenDesign;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
-using EventAggregator;
 using Bellero.Infrastructure.Constants;
 using System.Xml.Linq;
 using Microsoft.CodeAnalysis;
@@ -258,7 +257,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 }
                 else
                 {
-                    errId = new ErrorIdentifier(ErrorLevels.OK, "ERROR_INVALID_STORAGE", string.Empty);
+                    errId = new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALID_STORAGE", string.Empty);
                 }
 
                 modelObject.AddErrorOnModel(propertyName, errId);

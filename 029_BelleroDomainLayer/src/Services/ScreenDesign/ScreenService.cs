@@ -272,7 +272,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
 
             // Only the scripts root is created here. RootScreens, RootContents and RootKeypad are
             // assigned elsewhere, so the readers below guard against them being null.
-            this.RootScripts = this.CreateFolder(ScreenDesignItemType.ScriptFolder.ToString(), "Scripts");
+            this.RootScripts = this.CreateFolder(ScreenDesignItemType.ScriptsFolder.ToString(), "Scripts");
             this.navigationHelper = new NavigationHelper();
             this.scriptService = script;
             this.eventPublisher = publisher;
@@ -365,7 +365,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         /// <value>The type of the service.</value>
         internal override ServiceType ServiceType
         {
-            get { return ServiceType.Screen; }
+            get { return ServiceType.ScreenService; }
         }
 
         /// <summary>
@@ -455,7 +455,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         /// </summary>
         public IPropertyObject GetScreenFolderProperty(string name)
         {
-            var rootScreenTypeName = ScreenDesignItemType.ScreenRoot.ToString();
+            var rootScreenTypeName = ScreenDesignItemType.Root.ToString();
             if (this.GetTreeModel(CommonHelper.Parse(rootScreenTypeName)) is IScreenFolderModel screenRoot)
             {
                 if (screenRoot.Name.Equals(name))
@@ -670,7 +670,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                         this.loadedContents[element.Id] = element;
                         break;
                     }
-                case ScreenDesignItemType.ScreenRoot:
+                case ScreenDesignItemType.Root:
                 case ScreenDesignItemType.Screen:
                 case ScreenDesignItemType.MasterScreen:
                 case ScreenDesignItemType.ChildScreen:

@@ -28,6 +28,16 @@ namespace Bellero.DomainLayer.Interface.Services.ScreenDesign
         /// <summary>
         /// The comment tag is description
         /// </summary>
-        CommentIsDescription
+        CommentIsDescription,
+
+        /// <summary>
+        /// Screen hierarchy data was written by an older, incompatible version
+        /// </summary>
+        CtrlVersionLowerError,
+
+        /// <summary>
+        /// Screen hierarchy data was written by a newer, incompatible version
+        /// </summary>
+        CtrlVersionNewerError
     }
 }
