@@ -286,7 +286,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             if (folderModel is IPropertyObject propertyObject)
             {
                 // The navigation label starts out equal to the folder name.
-                propertyObject.Properties["NavigationSwitch"]["Label"] = newFolder;
+                ((IPropertyCollectionCore)propertyObject.Properties["NavigationSwitch"])["Label"] = newFolder;
             }
         }
 

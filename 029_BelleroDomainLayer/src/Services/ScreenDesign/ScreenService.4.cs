@@ -20,6 +20,7 @@ using Bellero.DomainLayer.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Services.ScreenDesign;
 using Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator;
 using Bellero.Infrastructure;
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using Sqlite3CipherIF;
@@ -183,8 +184,8 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 if (properties != null)
                 {
                     nextItem.MasterScreen.UpdateScreenProperties("Label", properties.GetProperty("NavigationSwitch", "Label")?.Value, screen.Id);
-                    nextItem.MasterScreen.UpdateScreenProperties("IconPathInfo", properties["NavigationSwitch"]["IconPathInfo"], screen.Id);
-                    nextItem.MasterScreen.UpdateScreenProperties("SecurityLevel", properties["NavigationSwitch"]["SecurityLevel"], screen.Id);
+                    nextItem.MasterScreen.UpdateScreenProperties("IconPathInfo", ((IPropertyCollectionCore)properties["NavigationSwitch"])["IconPathInfo"], screen.Id);
+                    nextItem.MasterScreen.UpdateScreenProperties("SecurityLevel", ((IPropertyCollectionCore)properties["NavigationSwitch"])["SecurityLevel"], screen.Id);
                     this.ResourceService?.UpdateResource(screen);
                 }
             }

@@ -92,10 +92,10 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
 
             // 画面の個数 / 配置画面の個数を同期する
             ValidateProperty(
-                nameof(IScreenServiceInternal.ScreenCount),
+                "ScreenCount",
                 GetElementIds(ScreenDesignItemType.Screen).Count());
             ValidateProperty(
-                nameof(IScreenServiceInternal.ContentCount),
+                "ContentCount",
                 GetElementIds(ScreenDesignItemType.Content).Count());
         }
 
@@ -588,7 +588,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         }
 
         //获取panel的信息
-        private IEnumerable<IPanelIndex> GetElementPanelIndexes(IEnumerable<IScreenFolderModel> roots)
+        private IEnumerable<IPanelIndex> GetElementPanelIndexes(params IScreenFolderModel[] roots)
         {
             // Collects every panel tree node under each root's children, at any depth, as id and
             // parsed type pairs. Null roots are skipped.

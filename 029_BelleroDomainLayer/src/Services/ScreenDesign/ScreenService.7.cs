@@ -33,7 +33,7 @@ using Bellero.Utilities;
 
 namespace Bellero.DomainLayer.Services.ScreenDesign
 {
-    internal partial class ScreenService : CoreServiceBase, IScreenServiceInternal
+    internal partial class ScreenService : CoreServiceBase, IScreenServiceInternal, IScreenServiceNavigationHelper
     {
         /// <summary>
         /// Passing true stores the flag in skipDirtyTracking as is, so true means dirty tracking is
