@@ -132,7 +132,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.Theme
                 // the folder name itself is shown.
                 var localizedName = LocExtension.GetLocalizedValue<string>(name) ?? folderName;
 
-                var theme = new DomainLayer.Models.ScreenDesign.Theme()
+                var theme = new Bellero.DomainLayer.Models.ScreenDesign.Theme()
                 {
                     Name = folderName,
                     ThemeDisplayName = localizedName,
