@@ -99,6 +99,23 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             return this.GetElement(id, screenDesignItemType)?.DescendantsAndSelf().FirstOrDefault(x => x.Name == objectName);
         }
 
+        /// <summary>
+        /// The master screens among the loaded navigation screens (as GetAllNavigationSwitches
+        /// reads them) whose master screen type is the given one, e.g. "Icon".
+        /// </summary>
+        public IEnumerable<IMasterScreen> GetMasterScreens(string type)
+        {
+            return this.loadedNavigationScreens?.Values.OfType<IMasterScreen>().Where(x => x.MasterScreenType == type).ToList() ?? new List<IMasterScreen>();
+        }
+
+        /// <summary>
+        /// The loaded navigation screen of the given id when it is a master screen; otherwise null.
+        /// </summary>
+        public IMasterScreen GetMasterScreen(int id)
+        {
+            return this.loadedNavigationScreens != null && this.loadedNavigationScreens.TryGetValue(id, out var screen) ? screen as IMasterScreen : null;
+        }
+
         public IEnumerable<int> GetLoadedElementIds(ScreenDesignItemType screenDesignItemType)
         {
             return this.GetLoadedElements(screenDesignItemType)?.Keys.ToList() ?? new List<int>();
