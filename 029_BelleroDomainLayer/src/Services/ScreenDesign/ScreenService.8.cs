@@ -116,6 +116,18 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             return this.loadedNavigationScreens != null && this.loadedNavigationScreens.TryGetValue(id, out var screen) ? screen as IMasterScreen : null;
         }
 
+        /// <summary>
+        /// The screens that can be the initial screen of the screen folder whose master screen has
+        /// the given id: the folder's other panels (as the folder's HandleInitialScreenId chooses
+        /// one); null when no folder holds that master screen.
+        /// </summary>
+        public IEnumerable<int> GetInitialScreenIds(int masterScreenId)
+        {
+            var folder = this.RootScreens?.Children.OfType<IScreenFolderModel>()
+                .FirstOrDefault(x => x.Children.OfType<IPanelTreeModel>().Any(p => p.PanelId == masterScreenId));
+            return folder?.Children.OfType<IPanelTreeModel>().Where(x => x.PanelId != masterScreenId).Select(x => x.PanelId).ToList();
+        }
+
         public IEnumerable<int> GetLoadedElementIds(ScreenDesignItemType screenDesignItemType)
         {
             return this.GetLoadedElements(screenDesignItemType)?.Keys.ToList() ?? new List<int>();
