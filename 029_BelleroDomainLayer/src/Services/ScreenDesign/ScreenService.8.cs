@@ -193,6 +193,16 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 .FirstOrDefault(x => (int)(x.Value.ToValue()) == enumValue).Key;
         }
 
+        /// <summary>
+        /// The resource part of a screen's binding info: the object tree of the properties whose
+        /// value is a resource (GetBindingPropertyList), in the Name/Properties/Children form that
+        /// the unloaded-panel binding data reads back under "Resource".
+        /// </summary>
+        private Dictionary<string, object> GetGraphicalObjectsData(Dictionary<string, object> graphicalObjects)
+        {
+            return this.GetGraphicalObjects(graphicalObjects, GetBindingPropertyList);
+        }
+
         private DictionaryWrapper GetLoadedElements(ScreenDesignItemType screenDesignItemType)
         {
             switch (screenDesignItemType)
