@@ -576,7 +576,9 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>A slideshow screen, counted with the screens against the screen limit.</summary>
         SlideshowScreen,
         /// <summary>A slideshow popup, counted with the popups against the screen limit.</summary>
-        SlideshowPopup
+        SlideshowPopup,
+        /// <summary>A keypad made as a screen: kept with the screens and their files, unlike the keypad tree's Keypad.</summary>
+        KeypadScreen
     }
 
     public static class ScreenPropertyNames

@@ -70,7 +70,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 switch (currentType)
                 {
                     case ScreenDesignItemType.Screen:
-                    case ScreenDesignItemType.Keypad:
+                    case ScreenDesignItemType.KeypadScreen:
                     case ScreenDesignItemType.SummaryScreen:
                     case ScreenDesignItemType.FunctionBlock:
                     case ScreenDesignItemType.SubFunctionBlock:
@@ -124,7 +124,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 switch (currentType)
                 {
                     case ScreenDesignItemType.Screen:
-                    case ScreenDesignItemType.Keypad:
+                    case ScreenDesignItemType.KeypadScreen:
                     case ScreenDesignItemType.SummaryScreen:
                     case ScreenDesignItemType.FunctionBlock:
                     case ScreenDesignItemType.SubFunctionBlock:
@@ -469,7 +469,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             switch (screenDesignItemType)
             {
                 case ScreenDesignItemType.Screen:
-                case ScreenDesignItemType.Keypad:
+                case ScreenDesignItemType.KeypadScreen:
                     // In-memory state wins: a loaded id exists, and an id marked for removal
                     // counts as absent even while its file is still on disk.
                     if (this.loadedNavigationScreens.ContainsKey(id))
