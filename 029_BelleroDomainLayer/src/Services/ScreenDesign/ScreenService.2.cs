@@ -9,29 +9,21 @@ using System.Windows;
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Helpers.ScreenDesign;
 using Bellero.DomainLayer.Interface;
-using Bellero.DomainLayer.Interface.Adaptors;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models;
-using Bellero.DomainLayer.Interface.Models.Design;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
-using Bellero.DomainLayer.Interface.Models.ScreenDesign.SpecialPurpose;
 using Bellero.DomainLayer.Interface.Models.Validations;
-using Bellero.DomainLayer.Interface.Repositories.ScreenDesign;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.DomainLayer.Interfaces;
 using Bellero.DomainLayer.Interfaces.Helper;
 using Bellero.DomainLayer.Interfaces.ScreenDesign;
 using Bellero.DomainLayer.Services.Binding;
-using Bellero.DomainLayer.Services.ProcessFlow;
 using Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator;
 using Bellero.DomainLayer.Models.ScreenDesign;
-using Bellero.DomainLayer.Models.ScreenDesign.SpecialPurpose;
-using Bellero.DomainLayer.Models.Event;
 using Bellero.DomainLayer.Models.Events;
-using Bellero.DomainLayer.Services.Helper;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
@@ -294,7 +286,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             if (folderModel is IPropertyObject propertyObject)
             {
                 // The navigation label starts out equal to the folder name.
-                propertyObject.Properties["NavigationSwitch"]["Label"] = newFolder;
+                ((IPropertyCollectionCore)propertyObject.Properties["NavigationSwitch"])["Label"] = newFolder;
             }
         }
 
