@@ -326,7 +326,7 @@ namespace Bellero.DomainLayer.Interface.Helpers
         /// <returns>
         /// Root Parent Variable
         /// </returns>
-        public static IVariable GetRootParent(IVariable variable)
+        public static IVariable GetRootParent(this IVariable variable)
         {
             // Follows Parent links up to the top. A null variable returns null, and a parent that
             // is not an IVariable ends the walk with null.
@@ -536,7 +536,7 @@ namespace Bellero.DomainLayer.Interface.Helpers
         /// <returns>
         /// Trimmed Property
         /// </returns>
-        public static string TrimProperty(string sourceValue)
+        public static string TrimProperty(this string sourceValue)
         {
             // Drops the last member segment: "A.B.C" becomes "A.B". Text without a dot is returned
             // as is.

@@ -17,14 +17,12 @@ namespace Bellero.DomainLayer.Models.UserDefinedType
     using Bellero.DomainLayer.Interface.EventHandlers;
     using Bellero.DomainLayer.Interface.Models;
     using Bellero.DomainLayer.Interface.Models.Binding;
-    using Bellero.DomainLayer.Interface.Models.Database;
     using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
     using Bellero.DomainLayer.Interface.Models.Validations;
     using Bellero.DomainLayer.Interface.Services.ScreenDesign;
     using Bellero.DomainLayer.Interface.Services.UserDefinedTypes;
     using Bellero.DomainLayer.Interfaces.UserDefinedTypes;
     using Bellero.DomainLayer.Services;
-    using Bellero.DomainLayer.Services.DataAnalysis;
     using Bellero.DomainLayer.Services.UserDefinedType;
     using Bellero.DomainLayer.Services.Validation;
     using Bellero.DomainLayer.Services.Variable;
@@ -342,7 +340,7 @@ namespace Bellero.DomainLayer.Models.UserDefinedType
         {
             get
             {
-                return FeedbackItemType.UDT;
+                return FeedbackItemType.VariableType;
             }
         }
 
@@ -689,7 +687,7 @@ namespace Bellero.DomainLayer.Models.UserDefinedType
                 return null;
             }
 
-            IEnumerable<IFeedbackItem> items = TargetService?.GetFeedbackItemsByType(FeedbackItemType.UDT);
+            IEnumerable<IFeedbackItem> items = TargetService?.GetFeedbackItemsByType(FeedbackItemType.VariableType);
             IEnumerable<VariableTypeFeedbackItem> list = items?.OfType<VariableTypeFeedbackItem>();
             // Errors match only when the Id, the property name and the current VarTypeName text
             // all agree. If the target service is missing, the base lookup is used instead.
@@ -742,7 +740,7 @@ namespace Bellero.DomainLayer.Models.UserDefinedType
             List<IFeedbackItem> items = new List<IFeedbackItem>();
             // Elementary types skip validation before the argument check, so even an empty
             // property name is accepted for them.
-            if (VarTypeName.Equals(UdtTypes.ELEMENTARY))
+            if (VarTypeName.Equals(UdtTypes.Primitive))
             {
                 SkipValidation(propertyName);
                 return items;
@@ -1075,7 +1073,7 @@ namespace Bellero.DomainLayer.Models.UserDefinedType
             bool result = true;
             // Structs are valid only when every child reports a valid name; their own flag is
             // ignored. A struct without children is valid.
-            if (VarTypeName == UdtTypes.STRUCT && this.Children != null)
+            if (VarTypeName == UdtTypes.Structure && this.Children != null)
             {
                 foreach (var child in this.Children)
                 {

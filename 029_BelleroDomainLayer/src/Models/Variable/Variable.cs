@@ -18,6 +18,7 @@ using Bellero.SharedInterfaces.Interfaces;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.Utilities;
+using Bellero.SharedInterfaces.Extensions;
 
 namespace Bellero.DomainLayer.Models.Variable
 {

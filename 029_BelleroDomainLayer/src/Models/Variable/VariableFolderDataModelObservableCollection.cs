@@ -7,7 +7,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using Bellero.DomainLayer.Helpers;
-using Bellero.DomainLayer.Interface.Models.Element;
 using Bellero.DomainLayer.Interface.Models.Variable;
 using System.Text.RegularExpressions;
 using Bellero.DomainLayer.Interfaces.Variable;

@@ -331,7 +331,7 @@ namespace Bellero.DomainLayer.Services.Device
                             {
                                 // The node is swapped for its language-converted form, so
                                 // attribute and feature values below follow the current language.
-                                modelNode = DomainLayer.Helpers.Common.XDocLangConversionNode(modelNode, this._modelInfoList[platformName].FileNameBase, this._resourceManager.GetCurrentLanguage());
+                                modelNode = Bellero.DomainLayer.Helpers.Common.XDocLangConversionNode(modelNode, this._modelInfoList[platformName].FileNameBase, this._resourceManager.GetCurrentLanguage());
 
                                 if (modelNode != null)
                                 {
@@ -391,9 +391,9 @@ namespace Bellero.DomainLayer.Services.Device
                             {
                                 // The Identity display name is the default. The Display module's
                                 // DisplayName feature below replaces it when present.
-                                string modelDisplayName = (DomainLayer.Helpers.Common.XPathQuery(Bellero.DomainLayer.Helpers.Common.XDocLangConversionNode(target, this._modelInfoList[modelInfoKey].FileNameBase, this._resourceManager.GetCurrentLanguage()), "Identity/DisplayName/text()"));
+                                string modelDisplayName = (Bellero.DomainLayer.Helpers.Common.XPathQuery(Bellero.DomainLayer.Helpers.Common.XDocLangConversionNode(target, this._modelInfoList[modelInfoKey].FileNameBase, this._resourceManager.GetCurrentLanguage()), "Identity/DisplayName/text()"));
 
-                                XPathNavigator modules = DomainLayer.Helpers.Common.XDocLangConversionNode(target, this._modelInfoList[modelInfoKey].FileNameBase, this._resourceManager.GetCurrentLanguage());
+                                XPathNavigator modules = Bellero.DomainLayer.Helpers.Common.XDocLangConversionNode(target, this._modelInfoList[modelInfoKey].FileNameBase, this._resourceManager.GetCurrentLanguage());
                                 if (modules.SelectSingleNode("Modules/Module[@Name='Display']") != null)
                                 {
                                     // Only the first Display module that has a DisplayName feature
@@ -430,7 +430,7 @@ namespace Bellero.DomainLayer.Services.Device
                 {
                     // Series names are converted with the static HMIDeviceInfo base, unlike
                     // models, which use their own file's base.
-                    string seriesDisplayName = DomainLayer.Helpers.Common.XPathQuery(DomainLayer.Helpers.Common.XDocLangConversionNode(series.Value.RtNode, BaseDeviceInfo.hmiInfoFileNameBase, this._resourceManager.GetCurrentLanguage()), "Identity/DisplayName/text()");
+                    string seriesDisplayName = Bellero.DomainLayer.Helpers.Common.XPathQuery(Bellero.DomainLayer.Helpers.Common.XDocLangConversionNode(series.Value.RtNode, BaseDeviceInfo.hmiInfoFileNameBase, this._resourceManager.GetCurrentLanguage()), "Identity/DisplayName/text()");
                     displayInfoSeries.Add(new DisplayInfo(series.Key, seriesDisplayName));
                 }
 

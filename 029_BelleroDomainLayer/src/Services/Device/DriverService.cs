@@ -1,7 +1,5 @@
 namespace Bellero.DomainLayer.Services.Device
 {
-    using Bellero.ChangeJournal;
-    using Bellero.DomainLayer.Base;
     using Bellero.DomainLayer.Helpers;
     using Bellero.DomainLayer.Interface;
     using Bellero.DomainLayer.Interface.EventHandlers;
@@ -92,7 +90,7 @@ namespace Bellero.DomainLayer.Services.Device
         /// <summary>
         /// Gets the service type.
         /// </summary>
-        internal override ServiceType ServiceType => ServiceType.Device;
+        internal override ServiceType ServiceType => ServiceType.DriverService;
 
         /// <summary>
         /// Gets the drivers.
@@ -1015,7 +1013,7 @@ namespace Bellero.DomainLayer.Services.Device
             IFeedbackItem item = null;
             if (propertyName == "DriversTotalCount")
             {
-                item = new SystemArchitectureFeedbackItem(error, ServiceType.Device, "Driver", 0, 0, propertyName);
+                item = new SystemArchitectureFeedbackItem(error, ServiceType.DriverService, "Driver", 0, 0, propertyName);
             }
             else if (propertyName == "EquipmentsTotalCount" || propertyName == "EquipmentsCount")
             {
@@ -1027,11 +1025,11 @@ namespace Bellero.DomainLayer.Services.Device
                     int.TryParse(Convert.ToString(parameter[0], CultureInfo.InvariantCulture), out total);
                 }
 
-                item = new SystemArchitectureFeedbackItem(error, ServiceType.Device, "Equipment", total, 0, propertyName);
+                item = new SystemArchitectureFeedbackItem(error, ServiceType.DriverService, "Equipment", total, 0, propertyName);
             }
             else
             {
-                item = new SystemArchitectureFeedbackItem(error, ServiceType.Device, "Equipment", 0, 0, string.Empty);
+                item = new SystemArchitectureFeedbackItem(error, ServiceType.DriverService, "Equipment", 0, 0, string.Empty);
             }
 
             return item;
@@ -1270,7 +1268,7 @@ namespace Bellero.DomainLayer.Services.Device
 
         private IFeedbackItem CreateEquipmentFeedbackItem(string propertyName, ErrorIdentifier errorIdentifier, IEquipment equipment, int driverId)
         {
-            return new SystemArchitectureFeedbackItem(errorIdentifier, ServiceType.Device, "Equipment", driverId, equipment.ID, propertyName);
+            return new SystemArchitectureFeedbackItem(errorIdentifier, ServiceType.DriverService, "Equipment", driverId, equipment.ID, propertyName);
         }
 
         private void CreateFeedbackItems(int count, string driverInternalName)

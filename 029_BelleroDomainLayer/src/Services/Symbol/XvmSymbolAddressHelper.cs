@@ -4,7 +4,7 @@ using System.Linq;
 using Bellero.DomainLayer.Interface.Models;
 using Bellero.DomainLayer.Interface.Models.Variable;
 using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
-using Bellero.Utilities.VariableDataTypeMapper;
+using static Bellero.Utilities.VariableDataTypeMapper;
 using JaldeMex.SymbolSharing;
 
 namespace Bellero.DomainLayer.Services.Symbol

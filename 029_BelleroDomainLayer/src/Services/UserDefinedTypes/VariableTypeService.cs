@@ -11,6 +11,7 @@ using Bellero.DomainLayer.Interface.Services.UserDefinedTypes;
 using Bellero.DomainLayer.Interfaces;
 using Bellero.DomainLayer.Interfaces.UserDefinedTypes;
 using Bellero.Infrastructure.Helpers;
+using ValidationHelper = Bellero.Infrastructure.Helpers.ValidationHelper;
 using Bellero.Utilities;
 using System;
 using System.Collections;
@@ -91,7 +92,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
             }
         }
 
-        internal override ServiceType ServiceType => ServiceType.UserDefinedTypeService;
+        internal override ServiceType ServiceType => ServiceType.VariableTypeService;
 
         #endregion
 
@@ -589,7 +590,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
 
                     if (variableType.VarTypeName.Equals(UdtTypes.Structure))
                     {
-                        variableType.Name = this.GetNewNameOnDataType(variableType.Name, CopyModelType.Struct, true);
+                        variableType.Name = this.GetNewNameOnDataType(variableType.Name, CopyModelType.Structure, true);
                         udtPaste.NewName = variableType.Name;
                         foreach (var strNode in variableType.Children)
                         {
@@ -713,7 +714,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
                     // GetAllStructElementNames.
                     return _varTypeDbConnector.VariableTypeCollection.Where(x => x.VarTypeName == UdtTypes.Array).Select(x => x.Name).ToList().Contains(suggestedNewName);
 
-                case CopyModelType.Struct:
+                case CopyModelType.Structure:
                     return _varTypeDbConnector.VariableTypeCollection.Where(x => x.VarTypeName == UdtTypes.Structure).Select(x => x.Name).ToList().Contains(suggestedNewName);
 
                 case CopyModelType.Variable:

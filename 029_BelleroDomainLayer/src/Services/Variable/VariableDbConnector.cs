@@ -981,7 +981,7 @@ namespace Bellero.DomainLayer.Services.Variable
                 return false;
             }
 
-            return appService.ProjectState == ProjectStates.ProjectLoading;
+            return appService.ProjectState == ProjectStates.Loading;
         }
 
         /// <summary>

@@ -12,7 +12,6 @@ using Bellero.DomainLayer.Interface.Models.Alarm;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.DataLogging;
 using Bellero.DomainLayer.Interface.Models.Device;
-using Bellero.DomainLayer.Interface.Models.Operation;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
 using Bellero.DomainLayer.Interface.Models.Variable;
@@ -558,7 +557,7 @@ namespace Bellero.DomainLayer.Services.Variable
                 // with an empty first column.
                 if ((udtType.VarTypeName == Interface.UdtTypes.UDT) || (udtType.VarTypeName == Interface.UdtTypes.Default))
                 {
-                    rowType = RowType.UDT.ToString();
+                    rowType = RowType.VariableType.ToString();
                 }
 
                 variableLines.Append(rowType + delimiter);
@@ -577,7 +576,7 @@ namespace Bellero.DomainLayer.Services.Variable
                     foreach (IVariableType child in udtType.Children)
                     {
                         variableLines.AppendLine();
-                        variableLines.Append(RowType.UDTChild + delimiter);
+                        variableLines.Append(RowType.StructureElement + delimiter);
                         variableLines.Append(child.FullName + delimiter);
                         variableLines.Append(string.Empty + delimiter);
                         variableLines.Append(child.ElementTypeName + delimiter);
@@ -601,7 +600,7 @@ namespace Bellero.DomainLayer.Services.Variable
             {
                 // Top-level rows are marked Normal and rows nested through recursion are marked
                 // Child. Child rows leave the Type column empty.
-                string rowType = isParent ? RowType.Normal.ToString() : RowType.Child.ToString();
+                string rowType = isParent ? RowType.Variable.ToString() : RowType.ChildVariable.ToString();
 
                 List<IVariableFolder> folderModel = this.folders.Where(fItem => fItem.ID == item.FolderId).ToList();
 
@@ -711,7 +710,7 @@ namespace Bellero.DomainLayer.Services.Variable
                 foreach (var alarms in this.alarmService.AlarmGroups.Select(a => a.Alarms))
                 {
                     var alarmsOfVariable = alarms
-                            .Where(a => (((IAlarm)a).VariableName.TrimSuffix(".Value")) == item.FullName).ToList();
+                            .Where(a => (Common.TrimSuffix(((IAlarm)a).VariableName, ".Value")) == item.FullName).ToList();
 
                     boolAlarmData.AddRange(alarmsOfVariable.OfType<BoolAlarm>());
 
@@ -1233,7 +1232,7 @@ namespace Bellero.DomainLayer.Services.Variable
                 {
                     // Uses the same ".Value" trimming as the alarm lookup, so a logging record for
                     // "Tank.Level.Value" counts for variable "Tank.Level".
-                    var isExist = group.LoggingRecords.FirstOrDefault(x => x.VariableName.TrimSuffix(".Value") == item.FullName);
+                    var isExist = group.LoggingRecords.FirstOrDefault(x => Common.TrimSuffix(x.VariableName, ".Value") == item.FullName);
                     if (isExist != null)
                     {
                         logginggroupData.Append(((IPropertyObject)group).Name).Append(",");

@@ -10,6 +10,7 @@ using Bellero.DomainLayer.Interface.Models.Variable;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.DomainLayer.Interface.Services.Variable;
 using Bellero.DomainLayer.Models.ScreenDesign.Properties;
+using PropertyCollection = Bellero.DomainLayer.Models.ScreenDesign.Properties.PropertyCollection;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.Infrastructure.Helpers;
 using Bellero.SharedInterfaces.Defines;
@@ -104,18 +105,18 @@ namespace Bellero.DomainLayer.Services.Variable
                 this.propFactory.GetProperty("Source", "String", DefaultValue["Source"].ToString()),
                 this.propFactory.GetProperty("DeviceAddress", "String", DefaultValue["DeviceAddress"].ToString()),
                 this.propFactory.GetProperty("Size", "Int", DefaultValue["Size"]),
-                this.propFactory.GetProperty("InitialValue", "String", DefaultValue["InitialValue"].ToString(), Bindable.OneWay),
+                this.propFactory.GetProperty("InitialValue", "String", DefaultValue["InitialValue"].ToString(), Bindable.ReadOnly),
                 this.propFactory.GetProperty("Input Range", "Bool", DefaultValue["Input Range"]),
-                this.propFactory.GetProperty("Min", "String", DefaultValue["Min"].ToString(), Bindable.OneWay),
-                this.propFactory.GetProperty("Max", "String", DefaultValue["Max"].ToString(), Bindable.OneWay),
+                this.propFactory.GetProperty("Min", "String", DefaultValue["Min"].ToString(), Bindable.ReadOnly),
+                this.propFactory.GetProperty("Max", "String", DefaultValue["Max"].ToString(), Bindable.ReadOnly),
                 this.propFactory.GetProperty("EnableVariableLength", "Bool", DefaultValue["EnableVariableLength"]),
                 this.propFactory.GetProperty("VariableLength", "String", DefaultValue["VariableLength"].ToString()),
                 this.propFactory.GetProperty("StringEncode", "Enum", (int)DefaultValue["StringEncode"], GetVariableStringEncodeEnumValues()),
                 this.propFactory.GetProperty("Retentive", "Bool", DefaultValue["Retentive"]),
                 this.GetDataSharingProperty(DefaultValue["DataSharing"]),
                 this.propFactory.GetProperty("BaseAddress", "Bool", DefaultValue["BaseAddress"]),
-                this.propFactory.GetProperty("Value", "String", DefaultValue["Value"].ToString(), Bindable.TwoWay),
-                this.propFactory.GetProperty(VariablePropertyNames.Quality, "Int", DefaultValue[VariablePropertyNames.Quality], Bindable.OneWay),
+                this.propFactory.GetProperty("Value", "String", DefaultValue["Value"].ToString(), Bindable.ReadWrite),
+                this.propFactory.GetProperty(VariablePropertyNames.Quality, "Int", DefaultValue[VariablePropertyNames.Quality], Bindable.ReadOnly),
                 this.propFactory.GetProperty(VariablePropertyNames.Comments, "String", DefaultValue[VariablePropertyNames.Comments].ToString()),
             };
         }
@@ -151,7 +152,7 @@ namespace Bellero.DomainLayer.Services.Variable
             properties.Add(this.propFactory.GetProperty("Source", "String", source));
             properties.Add(this.propFactory.GetProperty("DeviceAddress", "String", record.GetString(record.GetOrdinal("Address"))));
             properties.Add(this.propFactory.GetProperty("Size", "Int", record.GetInt32(record.GetOrdinal("Size"))));
-            properties.Add(this.propFactory.GetProperty("InitialValue", "String", record.GetString(record.GetOrdinal("InitialValue")), Bindable.OneWay));
+            properties.Add(this.propFactory.GetProperty("InitialValue", "String", record.GetString(record.GetOrdinal("InitialValue")), Bindable.ReadOnly));
 
             var min = record.GetString(record.GetOrdinal("Lower"));
             var max = record.GetString(record.GetOrdinal("Upper"));
@@ -331,18 +332,18 @@ namespace Bellero.DomainLayer.Services.Variable
                 list.Add(this.propFactory.GetProperty("Source", "String", DefaultValue["Source"].ToString()));
                 list.Add(this.propFactory.GetProperty("DeviceAddress", "String", DefaultValue["DeviceAddress"].ToString()));
                 list.Add(this.propFactory.GetProperty("Size", "Int", DefaultValue["Size"]));
-                list.Add(this.propFactory.GetProperty("InitialValue", "String", DefaultValue["InitialValue"].ToString(), Bindable.OneWay));
+                list.Add(this.propFactory.GetProperty("InitialValue", "String", DefaultValue["InitialValue"].ToString(), Bindable.ReadOnly));
                 list.Add(this.propFactory.GetProperty("Input Range", "Bool", DefaultValue["Input Range"]));
-                list.Add(this.propFactory.GetProperty("Min", "String", DefaultValue["Min"].ToString(), Bindable.OneWay));
-                list.Add(this.propFactory.GetProperty("Max", "String", DefaultValue["Max"].ToString(), Bindable.OneWay));
+                list.Add(this.propFactory.GetProperty("Min", "String", DefaultValue["Min"].ToString(), Bindable.ReadOnly));
+                list.Add(this.propFactory.GetProperty("Max", "String", DefaultValue["Max"].ToString(), Bindable.ReadOnly));
                 list.Add(this.propFactory.GetProperty("EnableVariableLength", "Bool", DefaultValue["EnableVariableLength"]));
                 list.Add(this.propFactory.GetProperty("VariableLength", "String", DefaultValue["VariableLength"].ToString()));
                 list.Add(this.propFactory.GetProperty("StringEncode", "Enum", (int)DefaultValue["StringEncode"], GetVariableStringEncodeEnumValues()));
                 list.Add(this.propFactory.GetProperty("Retentive", "Bool", DefaultValue["Retentive"]));
                 list.Add(this.GetDataSharingProperty(DefaultValue["DataSharing"]));
                 list.Add(this.propFactory.GetProperty("BaseAddress", "Bool", DefaultValue["BaseAddress"]));
-                list.Add(this.propFactory.GetProperty("Value", "String", DefaultValue["Value"].ToString(), Bindable.TwoWay));
-                list.Add(this.propFactory.GetProperty(VariablePropertyNames.Quality, "Int", DefaultValue[VariablePropertyNames.Quality], Bindable.OneWay));
+                list.Add(this.propFactory.GetProperty("Value", "String", DefaultValue["Value"].ToString(), Bindable.ReadWrite));
+                list.Add(this.propFactory.GetProperty(VariablePropertyNames.Quality, "Int", DefaultValue[VariablePropertyNames.Quality], Bindable.ReadOnly));
                 list.Add(this.propFactory.GetProperty(VariablePropertyNames.Comments, "String", DefaultValue[VariablePropertyNames.Comments].ToString()));
 
                 // ToDefault is applied before the list is cached, so callers only ever see the

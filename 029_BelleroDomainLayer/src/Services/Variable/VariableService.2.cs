@@ -11,28 +11,21 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Models.Variable;
-using Bellero.DomainLayer.Interface.Models.ViewFile;
-using Bellero.DomainLayer.Interface.Repositories;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Alarm;
 using Bellero.DomainLayer.Interface.Services.DataLogging;
 using Bellero.DomainLayer.Interface.Services.Device;
-using Bellero.DomainLayer.Interface.Services.Message;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.DomainLayer.Interface.Services.SymbolLink;
-using Bellero.DomainLayer.Interface.Services.Target;
 using Bellero.DomainLayer.Interface.Services.Variable;
-using Bellero.DomainLayer.Interface.Services.ViewDesign;
 using Bellero.DomainLayer.Interfaces;
 using Bellero.DomainLayer.Interfaces.Variable;
 using Bellero.DomainLayer.Models;
 using Bellero.DomainLayer.Models.Events;
 using Bellero.DomainLayer.Models.Variable;
-using Bellero.DomainLayer.Models.WPF;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.ScriptServices.ScriptHost.Helper;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.Utilities.Logging;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -463,7 +456,7 @@ namespace Bellero.DomainLayer.Services.Variable
             }
 
             // Publish event after the added the created nextvariableList
-            RaiseEventForAddedVariables(duplicatedVariableList, AddedVariableType.Duplicated);
+            RaiseEventForAddedVariables(duplicatedVariableList, AddedVariableType.DuplicateVariable);
         }
 
         public bool ExportVariable(string fileName, string delimiter)

@@ -89,7 +89,7 @@ namespace Bellero.DomainLayer.Services.Variable
          {
             // Picks the first descendant that has a type or is not a parent. Falls back to the
             // variable itself.
-            return VariableHelper.FlattenChildren(variable)?.FirstOrDefault(v => v.VariableType != VariableTypes.none || !v.IsParent) ?? variable;
+            return VariableHelper.FlattenChildren(variable)?.FirstOrDefault(v => v.VariableType != VariableTypes.NONE || !v.IsParent) ?? variable;
          }
 
          return variable;
@@ -122,7 +122,7 @@ namespace Bellero.DomainLayer.Services.Variable
                a.IsSymbolFolder && a.ParentId != 0 && !variableFolders.Any(b => b.ParentId == a.ID)))
             {
                IVariable newItem = this.variableFactory.CreateVariable(variableFolder.ID);
-               this.SetVariableSize(newItem);
+               SetVariableSize(newItem);
                newItem.FolderId = variableFolder.ID;
                controlFields.Add(newItem);
             }
@@ -131,7 +131,7 @@ namespace Bellero.DomainLayer.Services.Variable
             foreach (IVariableFolder variableFolder in variableFolders.Where(x => x.IsSymbolFolder && x.ParentId == 0))
             {
                IVariable newItem = this.variableFactory.CreateVariable(variableFolder.ID);
-               this.SetVariableSize(newItem);
+               SetVariableSize(newItem);
                newItem.FolderId = variableFolder.ID;
                controlFields.Add(newItem);
             }
@@ -620,7 +620,7 @@ namespace Bellero.DomainLayer.Services.Variable
          this._dbConnector.Load(path);
 
          var clonedFolders = new ObservableCollection<IVariableFolder>(this._dbConnector
-            .LoadSymbolFolderData(path, this._dbConnector.Folders.Count));
+            .LoadSymbolFolderData(path, this._dbConnector.Folders.Count()));
 
          this._dbConnector.LoadSymbol(clonedFolders);
          // AGLink files can only be matched once the symbol folders exist, because the equipment

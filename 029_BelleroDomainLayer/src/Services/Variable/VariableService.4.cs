@@ -10,12 +10,10 @@ using Bellero.DomainLayer.Interface.Services.Device;
 using System.Windows;
 
 using Bellero.DomainLayer.Interface.Models.Binding;
-using Bellero.DomainLayer.Services.Common.Binding;
 using Bellero.DomainLayer.Interface.Models.Device;
 using Bellero.DomainLayer.Interfaces.Variable;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Helpers;
-using Bellero.DomainLayer.Interface.Generators;
 using Bellero.DomainLayer.Interface;
 
 using Bellero.SharedInterfaces.Interfaces;
@@ -23,12 +21,9 @@ using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
-using Bellero.DomainLayer.Interface.Models.Confirmation;
 using Bellero.DomainLayer.Interface.Services.SymbolLink;
 using Bellero.DomainLayer.Interface.Models.Variable;
-using Bellero.DomainLayer.Models.Project.Alarm;
 using Bellero.Utilities;
-using Bellero.DomainLayer.Models.Services.Variable;
 using Bellero.DomainLayer.Interfaces;
 
 namespace Bellero.DomainLayer.Services.Variable
@@ -598,7 +593,7 @@ namespace Bellero.DomainLayer.Services.Variable
                     }
                     return;
                 }
-                EventPublisher.Publish(new RefreshVariablesEvent(new List<IVariable>() { variable }, AddedVariableType.CreateArray));
+                EventPublisher.Publish(new RefreshVariablesEvent(new List<IVariable>() { variable }, AddedVariableType.ArrayVariables));
             }
             if (variable.BaseAddressEnabled != null && variable.IsArray)
             {

@@ -6,7 +6,6 @@ using System.Globalization;
 using System.Linq;
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Helpers.Extensions;
-using Bellero.DomainLayer.Helpers.Logger;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Helpers;
@@ -87,7 +86,7 @@ namespace Bellero.DomainLayer.Services.Variable
         case VariableTypes.TIME:
           variable.Size = 10;
           break;
-        case VariableTypes.DT:
+        case VariableTypes.DATE_AND_TIME:
           variable.Size = 5;
           break;
       }
@@ -163,7 +162,7 @@ namespace Bellero.DomainLayer.Services.Variable
 
       bool isTagNode = propertiesToBeAdded?.Children?.Any(x => x.Name.Contains("Tag")) ?? false;
       variable.IsTagNode = isTagNode;
-      if (isTagNode && variableType == VariableTypes.USERDEFINED && propertiesToBeAdded.Children.Count() == 1)
+      if (isTagNode && variableType == VariableTypes.UDT && propertiesToBeAdded.Children.Count() == 1)
       {
         return false;
       }
@@ -213,7 +212,7 @@ namespace Bellero.DomainLayer.Services.Variable
     /// An id counts as taken if it is in the pending set (which may be null) or is already stored
     /// in any folder.
     /// </summary>
-    private bool ContainsId(int id, ICollection<int> existingIDs)
+    private bool ContainsId(int id, ICollection<int> existingIDs = null)
     {
       return (existingIDs != null && existingIDs.Contains(id)) || _dbConnector.Folders.ContainsVariableId(id);
     }
@@ -242,7 +241,7 @@ namespace Bellero.DomainLayer.Services.Variable
       // The size is set before the data type is set.
       SetVariableSize(variable);
       variable.SetDataType(elementType, true);
-      if (variable.VariableType != VariableTypes.USERDEFINED)
+      if (variable.VariableType != VariableTypes.UDT)
       {
         // A user-defined element keeps its own source. Other elements take the source of the
         // source variable, or of the top-level parent when none is given.
@@ -450,7 +449,7 @@ namespace Bellero.DomainLayer.Services.Variable
       IVariable newVariable = null;
       // Creates the variable only for a known non-user-defined type or an array type string. Any
       // other type yields null, and the variable is reported as not pasted.
-      if ((Enum.TryParse(variableType, out VariableTypes varType) && varType != VariableTypes.USERDEFINED) || VariableHelper.IsArrayString(variableType))
+      if ((Enum.TryParse(variableType, out VariableTypes varType) && varType != VariableTypes.UDT) || VariableHelper.IsArrayString(variableType))
       {
         newVariable = CreateVariable(dict, folderId, newName);
       }
@@ -523,7 +522,7 @@ namespace Bellero.DomainLayer.Services.Variable
 
       userDefinedType.SetDataType(type, true);
       var variableType = VariableHelper.GetVariableType(type);
-      if (variableType == VariableTypes.USERDEFINED)
+      if (variableType == VariableTypes.UDT)
       {
         if (userDefinedType.UdtType == null ||
           (userDefinedType.UdtType != null && userDefinedType.UdtType.VarTypeName == UdtTypes.Array))

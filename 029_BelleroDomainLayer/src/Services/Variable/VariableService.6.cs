@@ -13,14 +13,10 @@ using Bellero.DomainLayer.Interfaces.Variable;
 using Bellero.DomainLayer.Models;
 using Bellero.DomainLayer.Models.Binding;
 using Bellero.DomainLayer.Models.Events;
-using Bellero.DomainLayer.Models.UserDefinedTypes;
 using Bellero.DomainLayer.Models.Variable;
-using Bellero.DomainLayer.Services.ObjectComparisonAnalysis;
 using Bellero.SharedInterfaces;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Languages;
 using Bellero.Utilities;
-using Bellero.Utilities.UniqueId;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -93,7 +89,7 @@ namespace Bellero.DomainLayer.Services.Variable
             {
                 if (childFolder.ParentId == variableFolderId)
                 {
-                    childVariableCount += Variables.Count(x => x.FolderId == childFolder.ID && (x.VariableType != VariableTypes.Structure || !x.IsParent));
+                    childVariableCount += Variables.Count(x => x.FolderId == childFolder.ID && (x.VariableType != VariableTypes.UDT || !x.IsParent));
                     GetChildVariableCount(childFolder.ID, ref childVariableCount);
                 }
             }
@@ -317,7 +313,7 @@ namespace Bellero.DomainLayer.Services.Variable
                 copiedVariableFolder = new VariableFolder(scriptService, EventPublisher)
                 {
                     ID = newFolderId,
-                    Name = NamingServiceHelper.GetNextAvailableName(this, variableFolder?.Name ?? FOLDER_NAME_TEMPLATE, int.MaxValue, CopyModelType.Folder)
+                    Name = NamingServiceHelper.GetNextAvailableName(this, variableFolder?.Name ?? FOLDER_NAME_TEMPLATE, int.MaxValue, CopyModelType.VariableFolder)
                 };
 
                 _dbConnector.AddElement(copiedVariableFolder);

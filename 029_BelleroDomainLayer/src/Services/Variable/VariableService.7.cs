@@ -14,23 +14,19 @@ namespace Bellero.DomainLayer.Services.Variable
     using Bellero.DomainLayer.Interface;
     using Bellero.DomainLayer.Interface.EventHandlers;
     using Bellero.DomainLayer.Interface.Helpers;
-    using Bellero.DomainLayer.Interface.Model.Common;
     using Bellero.DomainLayer.Interface.Models.Binding;
     using Bellero.DomainLayer.Interface.Models.Device;
     using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
     using Bellero.DomainLayer.Interface.Models.Validations;
     using Bellero.DomainLayer.Interface.Models.Variable;
     using Bellero.DomainLayer.Interface.Services;
-    using Bellero.DomainLayer.Interface.Services.Runtime;
-    using Bellero.DomainLayer.Interface.Services.ScriptBuilding;
     using Bellero.DomainLayer.Interface.Services.Variable;
     using Bellero.DomainLayer.Interfaces;
-    using Bellero.DomainLayer.Interfaces.Models.Common;
     using Bellero.DomainLayer.Interfaces.Variable;
-    using Bellero.DomainLayer.Services.Runtime;
     using Bellero.SharedInterfaces;
     using Bellero.SharedInterfaces.Interfaces;
     using Bellero.Utilities;
+    using Bellero.SharedInterfaces.Extensions;
 
     using WPFLocalizeExtension.Engine;
 
@@ -479,7 +475,7 @@ namespace Bellero.DomainLayer.Services.Variable
 
             // Member addresses are only computed for arrays and structures; other variables keep
             // their children's addresses unchanged.
-            if (variable.ArrayEnabled || variable.UdtType?.VarTypeName == UdtTypes.UDTSTRUCT)
+            if (variable.ArrayEnabled || variable.UdtType?.VarTypeName == UdtTypes.Structure)
             {
                 UpdateAddressForChildren(equipment, address, variableType, childrenVariableTypes, addressBytes, allChildren);
             }

@@ -4,10 +4,8 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using Bellero.DomainLayer.Constants;
-using Bellero.DomainLayer.Helper.Variable;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
-using Bellero.DomainLayer.Interface.Models.Base;
 using Bellero.DomainLayer.Interface.Models.Device;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
@@ -23,27 +21,18 @@ using Bellero.DomainLayer.Interfaces;
 using Bellero.DomainLayer.Interfaces.Variable;
 using Bellero.DomainLayer.Interfaces.Variable.ImportExport;
 using Bellero.DomainLayer.Models.Variable;
-using Bellero.DomainLayer.Providers;
 using Bellero.DomainLayer.Services.Alarm;
 using Bellero.DomainLayer.Services.DataLogging;
 using Bellero.DomainLayer.Services.Intellisense;
-using Bellero.DomainLayer.Services.Variable.Counting;
-using Bellero.DomainLayer.Services.Variable.D3Editor;
 using Bellero.DomainLayer.Services.Variable.Intellisense;
-using Bellero.DomainLayer.Services.Variable.Validation;
 using Bellero.Logging;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.Utilities.Common;
-using Bellero.Utilities.Events;
-using Bellero.Utilities.Networking;
 using WPFLocalizeExtension.Engine;
 
 namespace Bellero.DomainLayer.Services.Variable {
 	using System.Windows.Documents;
 	using System.Windows.Threading;
-
-	using PropertyChangedCancelEventHandler = System.Collections.Generic.IList<Bellero.Utilities.Events.PropertyChangedNonCancelEventHandler>;
 
 	/// <summary> The Variable service maintains the collection of Variables that are created by the user </summary>
 	internal partial class VariableService : CoreServiceBase,
@@ -147,7 +136,7 @@ namespace Bellero.DomainLayer.Services.Variable {
 		/// <summary> Gets the Enumerator of Variables. </summary>
 		public IEnumerable<IVariable> Variables => this.GetVariablesFromFolder();
 
-		internal override ServiceType ServiceType => ServiceType.Variable;
+		internal override ServiceType ServiceType => ServiceType.VariableService;
 
 		private IDriverService DriverService {
 			get { return DomainServiceLocator.Default.Resolve<IDriverService>(); }
@@ -229,7 +218,7 @@ namespace Bellero.DomainLayer.Services.Variable {
 		}
 
 		public IEnumerable<string> GetBoolVariableNames() {
-			return this.Variables.Where(x =>x.VariableType == VariableTypes.Bool).Select(x => x.FullName);
+			return this.Variables.Where(x =>x.VariableType == VariableTypes.BOOL).Select(x => x.FullName);
 		}
 
 		public string GetDefaultArrayPathWithProperIndex(string arrayPath, bool isSkipParentItem = false) {

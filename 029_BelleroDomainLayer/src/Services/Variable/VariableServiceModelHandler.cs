@@ -9,21 +9,15 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.Device;
-using Bellero.DomainLayer.Interface.Models.Device.Driver;
 using Bellero.DomainLayer.Interface.Models.Variable;
 using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Binding;
 using Bellero.DomainLayer.Interface.Services.Device;
 using Bellero.DomainLayer.Interface.Services.Variable;
-using Bellero.DomainLayer.Interface.Services.Main;
 using Bellero.DomainLayer.Interfaces.Variable;
-using Bellero.DomainLayer.Models.UserDefinedTypes;
 using Bellero.DomainLayer.Models.Variable;
-using Bellero.Utilities.DynamicEvent;
-using Bellero.Utilities.OptionalParameters;
 using Bellero.ScriptServices;
-using Bellero.DomainLayer.Models.Variable.HMIParameters;
 
 namespace Bellero.DomainLayer.Services.Variable
 {

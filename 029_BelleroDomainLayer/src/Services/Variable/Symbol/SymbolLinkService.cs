@@ -20,20 +20,18 @@ using Bellero.DomainLayer.Interface.Services.SymbolLink;
 using Bellero.DomainLayer.Interface.Services.Variable;
 using Bellero.DomainLayer.Models.Events;
 using Bellero.DomainLayer.Models.Variable;
-using Bellero.DomainLayer.Models.Variable.ImportExport;
 using Bellero.DomainLayer.Services.Symbol;
 using Bellero.DomainLayer.Services.Variable.ImportExport;
 using Bellero.DomainLayer.Symbol;
 using Bellero.Infrastructure.Helpers;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
-using Bellero.Utilities.Communication;
-using Bellero.Utilities.Helpers;
 using JaldeMex.SymbolSharing;
 
 namespace Bellero.DomainLayer.Services.Variable.Symbol
 {
     using Symbol = JaldeMex.SymbolSharing.Symbol;
+    using ValidationHelper = Bellero.Infrastructure.Helpers.ValidationHelper;
 
     /// <summary>
     /// Semantic Import of the symbol support library
@@ -198,7 +196,7 @@ namespace Bellero.DomainLayer.Services.Variable.Symbol
         {
             get
             {
-                return ServiceType.SymbolLink;
+                return ServiceType.SymbolLinkService;
             }
         }
 

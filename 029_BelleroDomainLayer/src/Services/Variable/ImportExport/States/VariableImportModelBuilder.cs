@@ -6,14 +6,10 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Interface.Services.Variable;
-using Bellero.DomainLayer.Interface.Services.Variable.SymbolProvider;
 using Bellero.DomainLayer.Interfaces.Variable;
 using Bellero.DomainLayer.Interfaces.Variable.ImportExport;
 using Bellero.DomainLayer.Models.Binding.Expression;
-using Bellero.DomainLayer.Models.Binding.QualifiedSymbol;
-using Bellero.DomainLayer.Models.Variable.SymbolProvider;
 using Bellero.DomainLayer.Services.Variable.ImportExport.Model;
-using Bellero.ScriptServices.Services.Binding.ValueClasses;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 
@@ -207,7 +203,7 @@ namespace Bellero.DomainLayer.Services.Variable.ImportExport.States
             {
                 // A value that cannot be parsed falls back to NotShared. A missing DataSharing
                 // column leaves the variable at its own default.
-                importedVariable.DataSharing = Enum.TryParse(item.RowValues[reader.VariableMapping["DataSharing"]], out dataSharing) ? dataSharing : DataSharing.NotShared;
+                importedVariable.DataSharing = Enum.TryParse(item.RowValues[reader.VariableMapping["DataSharing"]], out dataSharing) ? dataSharing : DataSharing.None;
             }
 
             if (reader.VariableMapping.ContainsKey("VariableLength"))
@@ -317,7 +313,7 @@ namespace Bellero.DomainLayer.Services.Variable.ImportExport.States
             // an empty Type fails to parse and becomes Unknown.
             if (row.RowValues[_reader.VariableMapping["Type"]] == string.Empty && row.RowType == "StructureElement")
             {
-                return UdtTypes.Struct;
+                return UdtTypes.Structure;
             }
 
             var variableType = UdtTypes.Unknown;
@@ -386,7 +382,7 @@ namespace Bellero.DomainLayer.Services.Variable.ImportExport.States
             {
                 if (reference.ContainsKey(item.Name))
                 {
-                    if (item.VarTypeName == UdtTypes.DUT || item.VarTypeName == UdtTypes.Union)
+                    if (item.VarTypeName == UdtTypes.Structure || item.VarTypeName == UdtTypes.Union)
                     {
                         item.Ref.AddRange(reference[item.Name]);
                         foreach (var refType in reference[item.Name])
