@@ -27,6 +27,9 @@ namespace Bellero.DomainLayer.Interface
         STRING,
 
         /// <summary>A type whose kind is not known (its variables never show as arrays).</summary>
-        Unknown
+        Unknown,
+
+        /// <summary>An enumeration type: named values over an integer.</summary>
+        Enumeration
     }
 }

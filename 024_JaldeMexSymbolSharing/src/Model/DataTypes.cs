@@ -40,6 +40,8 @@ namespace JaldeMex.SymbolSharing
         SystemNamedBasicType = 28,
         Structure32 = 29,
         NamedBasic = Undefined_NamedBasicType,
+        /// <summary>A structure held in retentive (persistent) memory.</summary>
+        PersistentStructure = 30,
     }
 
     /// <summary>An item of a data type list: a data type or a group of data types.</summary>

@@ -87,6 +87,16 @@ namespace JaldeMex.SymbolSharing
         BitField = dkBitstring,
         UnspecifiedDataTypeKind = Unknown,
         NamedBasic = NamedBasicType,
+        /// <summary>An 8-bit bit string (beside WORD and DWORD).</summary>
+        BYTE = 53,
+        /// <summary>The IEC date and time of day (short name DT).</summary>
+        DT = 54,
+        /// <summary>A double-precision floating point kind that a symbol file names apart from LREAL.</summary>
+        DOUBLE = 55,
+        /// <summary>The extended boolean of a controller (a bit with its forcing and edge state).</summary>
+        EBOOL = 56,
+        /// <summary>A structure held in retentive (persistent) memory.</summary>
+        PersistentStructure = 57,
     }
 
     /// <summary>Access that a symbol, a field or a data type grants to the panel.</summary>

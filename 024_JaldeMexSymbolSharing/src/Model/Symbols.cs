@@ -552,6 +552,7 @@ namespace JaldeMex.SymbolSharing
 
         public IEnumerator<SubSymbol> GetEnumerator() => _Items.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => _Items.GetEnumerator();
+        public SubSymbol GetByName(string Name) => _Items.FirstOrDefault(x => x.Name == Name);
     }
 
     /// <summary>The symbols and groups of a link or of a group.</summary>

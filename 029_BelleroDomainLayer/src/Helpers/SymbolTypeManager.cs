@@ -32,9 +32,9 @@ namespace Bellero.DomainLayer.Helpers
                         new symbolTypeConversion(DataTypeKind.WSTRING,  VariableTypes.WSTRING),
                         new symbolTypeConversion(DataTypeKind.EBOOL,    VariableTypes.BOOL),
                         new symbolTypeConversion(DataTypeKind.DATE,     VariableTypes.DATE),
-                        new symbolTypeConversion(DataTypeKind.DATE_AND_TIME, VariableTypes.DATE_AND_TIME),
+                        new symbolTypeConversion(DataTypeKind.DT, VariableTypes.DATE_AND_TIME),
                         new symbolTypeConversion(DataTypeKind.TIME,     VariableTypes.TIME),
-                        new symbolTypeConversion(DataTypeKind.TIME_OF_DAY, VariableTypes.TIME_OF_DAY),
+                        new symbolTypeConversion(DataTypeKind.TOD, VariableTypes.TIME_OF_DAY),
                     };
 
         /// <summary>
@@ -137,23 +137,23 @@ namespace Bellero.DomainLayer.Helpers
         /// <returns> Returns the symbol datatype </returns>
         internal static VariableTypes GetTypeFromSymbolDataTypeKind(DataTypeKind dataTypeKind, string dataTypeName)
         {
-            // Arrays are always reported as OTHER, whatever their element type.
-            if (dataTypeKind == DataTypeKind.ANY_ARRAY)
+            // Arrays are always reported as NONE, whatever their element type.
+            if (dataTypeKind == DataTypeKind.Array)
             {
-                return VariableTypes.OTHER;
+                return VariableTypes.NONE;
             }
 
             // For date and time kinds, the type name decides the result, so a DT kind named "DATE"
             // gives DATE.
             if (dataTypeKind == DataTypeKind.DT ||
                 dataTypeKind == DataTypeKind.DATE ||
-                dataTypeKind == DataTypeKind.DATE_AND_TIME ||
+                dataTypeKind == DataTypeKind.DT ||
                 dataTypeKind == DataTypeKind.TIME ||
-                dataTypeKind == DataTypeKind.TIME_OF_DAY ||
+                dataTypeKind == DataTypeKind.TOD ||
                 dataTypeKind == DataTypeKind.TOD)
             {
                 VariableTypes retType = GetDateTimeType(dataTypeName);
-                if (retType != VariableTypes.OTHER)
+                if (retType != VariableTypes.NONE)
                 {
                     return retType;
                 }
@@ -167,15 +167,15 @@ namespace Bellero.DomainLayer.Helpers
                 dataTypeKind == DataTypeKind.ULINT)
             {
                 VariableTypes retType = GetIntType(dataTypeName);
-                if (retType != VariableTypes.OTHER)
+                if (retType != VariableTypes.NONE)
                 {
                     return retType;
                 }
             }
 
-            // Kinds missing from the table come back as OTHER, since TryGetValue leaves the
+            // Kinds missing from the table come back as NONE, since TryGetValue leaves the
             // default value on a miss.
-            VariableTypes symbolVariableType = VariableTypes.OTHER;
+            VariableTypes symbolVariableType = VariableTypes.NONE;
             symbolTypeConversionDictionary.TryGetValue(dataTypeKind, out symbolVariableType);
 
             return symbolVariableType;
@@ -219,7 +219,7 @@ namespace Bellero.DomainLayer.Helpers
                 return VariableTypes.TIME_OF_DAY;
             }
 
-            return VariableTypes.OTHER;
+            return VariableTypes.NONE;
         }
 
         /// <summary>
@@ -269,7 +269,7 @@ namespace Bellero.DomainLayer.Helpers
                 return VariableTypes.LWORD;
             }
 
-            return VariableTypes.OTHER;
+            return VariableTypes.NONE;
         }
     }
 }

@@ -11,6 +11,7 @@ using Bellero.DomainLayer.Interface.Models.Variable;
 using System.Text.RegularExpressions;
 using Bellero.DomainLayer.Interfaces.Variable;
 using Bellero.Utilities;
+using Bellero.DomainLayer.Helpers.Extensions;
 
 namespace Bellero.DomainLayer.Models.Variable
 {

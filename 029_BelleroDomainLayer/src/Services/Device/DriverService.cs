@@ -299,7 +299,7 @@ namespace Bellero.DomainLayer.Services.Device
                 }
             }
 
-            RaiseEquipmentAddedEvent(driverId, result, AddedEquipmentType.AddedManualyFromDriverCatalog);
+            RaiseEquipmentAddedEvent(driverId, result, AddedEquipmentType.NewEquipments);
             return result;
         }
 
@@ -620,7 +620,7 @@ namespace Bellero.DomainLayer.Services.Device
         /// bindings
         /// </summary>
         /// <param name="driverId">driver id that needed to be added</param>
-        public void RaiseDriverAddedEvent(int driverId, string portName, AddedDriverType addeddriverType = AddedDriverType.AddedManualyFromDriverCatalog)
+        public void RaiseDriverAddedEvent(int driverId, string portName, AddedDriverType addeddriverType = AddedDriverType.NewDriver)
         {
             EventPublisher.Publish(new DriverAddedEvent(new Tuple<int, string>(driverId, portName), addeddriverType));
             EventPublisher.Publish(new DriverServiceDataChangedArgs());

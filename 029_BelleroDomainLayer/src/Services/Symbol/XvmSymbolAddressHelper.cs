@@ -84,12 +84,12 @@ namespace Bellero.DomainLayer.Services.Symbol
                     {
                         offset = subSymbolInfo.Address.UnlocatedAddress?.Offset ?? 0;
                         indirect = subSymbolInfo.Address.UnlocatedAddress?.IndirectOffset ?? 0;
-                        return subSymbolInfo.Address.Indirect == IndirectAccessMode.None;
+                        return subSymbolInfo.Address.Indirect == IndirectAccessMode.NoIndirectAccess;
                     }
                 }
             }
 
-            return symbol.Address.Indirect == IndirectAccessMode.None;
+            return symbol.Address.Indirect == IndirectAccessMode.NoIndirectAccess;
         }
 
         private DataTypeListItem GettingMatchingTypeForSymbol(JaldeMex.SymbolSharing.Symbol symbol, string structureName)

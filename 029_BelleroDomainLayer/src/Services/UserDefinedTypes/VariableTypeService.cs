@@ -11,6 +11,7 @@ using Bellero.DomainLayer.Interface.Services.UserDefinedTypes;
 using Bellero.DomainLayer.Interfaces;
 using Bellero.DomainLayer.Interfaces.UserDefinedTypes;
 using Bellero.Infrastructure.Helpers;
+using Bellero.SharedInterfaces.Interfaces;
 using ValidationHelper = Bellero.Infrastructure.Helpers.ValidationHelper;
 using Bellero.Utilities;
 using System;
@@ -23,7 +24,7 @@ using System.Linq;
 
 namespace Bellero.DomainLayer.Services.UserDefinedTypes
 {
-    internal class VariableTypeService : CoreServiceBase, IVariableTypeService
+    internal class VariableTypeService : CoreServiceBase, IVariableTypeService, INamingService
     {
         #region fields
 
@@ -251,7 +252,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
             IEnumerable errors = (type as INotifyDataErrorInfo)?.GetErrors("Name");
             // Returns true when the type reports no "Name" errors, or when it does not implement
             // INotifyDataErrorInfo at all.
-            return errors == null || !errors.Any();
+            return errors == null || !errors.Cast<object>().Any();
         }
 
         private bool HasTypeDimensionError(IVariableType type)
@@ -259,7 +260,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
             IEnumerable errors = (type as INotifyDataErrorInfo)?.GetErrors("Dimensions");
             // Returns true when the type reports no "Dimensions" errors, or when it does not
             // implement INotifyDataErrorInfo at all.
-            return errors == null || !errors.Any();
+            return errors == null || !errors.Cast<object>().Any();
         }
 
         #endregion
@@ -314,7 +315,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
             this.AddElement(arrayType);
             if (!isPublishRestricted)
             {
-                this.EventPublisher.Publish<VariableTypeAddedEvent>(new VariableTypeAddedEvent(new List<IVariableType>() { arrayType }) { AddedVariableType = AddedUdtType.Array });
+                this.EventPublisher.Publish<VariableTypeAddedEvent>(new VariableTypeAddedEvent(new List<IVariableType>() { arrayType }) { AddedVariableType = AddedUdtType.NewVariableTypes });
             }
 
             this.AddToFolder(folderId, arrayType);
@@ -346,7 +347,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
             this.AddElement(structureType);
             if (!isPublishRestricted)
             {
-                this.EventPublisher.Publish<VariableTypeAddedEvent>(new VariableTypeAddedEvent(new List<IVariableType>() { structureType }) { AddedVariableType = AddedUdtType.Array });
+                this.EventPublisher.Publish<VariableTypeAddedEvent>(new VariableTypeAddedEvent(new List<IVariableType>() { structureType }) { AddedVariableType = AddedUdtType.NewVariableTypes });
             }
 
             this.AddToFolder(folderId, structureType);
@@ -941,9 +942,9 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
                 var elementTypesList = this._variableTypeFactory.GetPropertiesFromData(dictionaryData);
                 if (varType.VarTypeName == UdtTypes.Array)
                 {
-                    var dimensions = elementTypesList.First(x => x.Name == "Dimensions")?.Value?.Data?.ToString();
+                    var dimensions = (elementTypesList.First(x => x.Name == "Dimensions")?.Value as IValueContainer)?.Data?.ToString();
                     CanReplace = varType.Dimensions == dimensions;
-                    var elementTypeName = elementTypesList.First(x => x.Name == "ElementTypeName")?.Value?.Data?.ToString();
+                    var elementTypeName = (elementTypesList.First(x => x.Name == "ElementTypeName")?.Value as IValueContainer)?.Data?.ToString();
                     CanReplace = CanReplace ? varType.ElementTypeName == elementTypeName : false;
 
                     if (!CanReplace)
@@ -957,7 +958,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
                 {
                     if (varType.VarTypeName == UdtTypes.StructureElement)
                     {
-                        string elementTypeName = elementTypesList.First(x => x.Name == "ElementTypeName")?.Value?.Data?.ToString();
+                        string elementTypeName = (elementTypesList.First(x => x.Name == "ElementTypeName")?.Value as IValueContainer)?.Data?.ToString();
                         while (elementTypeName != null)
                         {
                             if (isPaste && !this.CanShowType(varType))
@@ -968,7 +969,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
 
                             dictionaryData = varTypeContent[elementTypeName] as IDictionary<string, object>;
                             elementTypesList = this._variableTypeFactory.GetPropertiesFromData(dictionaryData);
-                            elementTypeName = elementTypesList.First(x => x.Name == "ElementTypeName")?.Value?.Data?.ToString();
+                            elementTypeName = (elementTypesList.First(x => x.Name == "ElementTypeName")?.Value as IValueContainer)?.Data?.ToString();
                         }
                     }
 
@@ -1314,7 +1315,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
         private bool CanPasteArray(IDictionary<string, object> data,
             Dictionary<string, object> udtTypesList, List<UdtPasteInfo> udtNames, List<IDictionary<string, object>> pasteableItems)
         {
-            string type = this._variableTypeFactory.GetPropertiesFromData(data).First(x => x.Name == "ElementTypeName")?.Value?.Data
+            string type = (this._variableTypeFactory.GetPropertiesFromData(data).First(x => x.Name == "ElementTypeName")?.Value as IValueContainer)?.Data
                 ?.ToString();
             var udtPasteInfo = udtNames.FirstOrDefault(x => x.Name == type);
 
@@ -1384,7 +1385,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
                     return false;
                 }
 
-                type = this._variableTypeFactory.GetPropertiesFromData(variableTypes).First(x => x.Name == "ElementTypeName")?.Value?.Data?.ToString();
+                type = (this._variableTypeFactory.GetPropertiesFromData(variableTypes).First(x => x.Name == "ElementTypeName")?.Value as IValueContainer)?.Data?.ToString();
                 if (type != null)
                 {
                     var udtPasteInfo = udtNames.FirstOrDefault(x => x.Name == type);
@@ -1500,7 +1501,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
                         variableTypes.TryGetValue("Name", out structureElementName);
                     }
 
-                    elementTypeName = properties.First(x => x.Name == "ElementTypeName")?.Value?.Data?.ToString();
+                    elementTypeName = (properties.First(x => x.Name == "ElementTypeName")?.Value as IValueContainer)?.Data?.ToString();
 
                     if (elementTypeName != null)
                     {

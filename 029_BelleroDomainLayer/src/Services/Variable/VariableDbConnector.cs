@@ -947,7 +947,7 @@ namespace Bellero.DomainLayer.Services.Variable
                 if (typeOfVariable == null)
                     index = (int)VariableDataTypeMapper.Mapper[variable.VariableType.ToString()];
 
-                if (variable.UdtType != null && variable.UdtType.VarTypeName == UdtTypes.ENUM)
+                if (variable.UdtType != null && variable.UdtType.VarTypeName == UdtTypes.Enumeration)
                     index = -1;
 
                 exec.Insert(

@@ -41,7 +41,7 @@ namespace Bellero.DomainLayer.Services.Variable
             // Nil is left out of the data type choices. The query is deferred, so it runs again
             // each time the list is enumerated.
             PrimitiveDataTypeList = Enum.GetValues(typeof(VariableTypes))
-                .OfType<VariableTypes>().Where(x => x != VariableTypes.Nil).Select(variableType => variableType.ToString());
+                .OfType<VariableTypes>().Where(x => x != VariableTypes.NONE).Select(variableType => variableType.ToString());
 
             // Keys must match the names used in GetDefaultProperties and SharedDefaults. Integer
             // entries are unboxed with (int) there, so they must stay boxed int values.

@@ -450,8 +450,8 @@ namespace Bellero.DomainLayer.Services.Variable
             // index.
             for (int copyCnt = 1; copyCnt <= numberOfDuplicates; copyCnt++)
             {
-                var variableList = CreateVariableFromData(data, folderId, ref folderSize, false, copyCnt: copyCnt,
-                    bindingInfoData: bindingInfo, deviceAddressInfoData: deviceAddressInfo, duplicateName: duplicateNames);
+                var variableList = CreateVariableFromData(data, folderId, ref folderSize, false, duplicateNumber: copyCnt,
+                    bindingInfo: bindingInfo, deviceAddressInfo: deviceAddressInfo, duplicateNames: duplicateNames);
                 duplicatedVariableList.AddRange(variableList);
             }
 
@@ -571,7 +571,7 @@ namespace Bellero.DomainLayer.Services.Variable
         public IEnumerable<IVariable> GetAllVisibleChildren(IVariable variable)
         {
             // UDT parent nodes are left out; array parents and all leaf members stay in.
-            return variable == null ? null : VariableHelper.FlattenChildren(variable).Where((v) => v.VariableType != VariableType.UDT || !v.IsParent);
+            return variable == null ? null : VariableHelper.FlattenChildren(variable).Where((v) => v.VariableType != VariableTypes.UDT || !v.IsParent);
         }
 
         /// <summary>
@@ -668,7 +668,7 @@ namespace Bellero.DomainLayer.Services.Variable
             GetChildVariableCount(variableFolderId, ref sum);
 
             // UDT parent nodes are not counted here. sum adds the members of child variables.
-            return Variables.Count(x => x.FolderId == variableFolderId && (x.VariableType != VariableType.UDT || !x.IsParent)) + sum;
+            return Variables.Count(x => x.FolderId == variableFolderId && (x.VariableType != VariableTypes.UDT || !x.IsParent)) + sum;
         }
         /// <summary>
         /// Used to get the dependent type used to update the child variables which has added for existing typename

@@ -25,6 +25,7 @@ using Bellero.DomainLayer.Interface.Services.SymbolLink;
 using Bellero.DomainLayer.Interface.Models.Variable;
 using Bellero.Utilities;
 using Bellero.DomainLayer.Interfaces;
+using Bellero.DomainLayer.Interface.Models.Validations;
 
 namespace Bellero.DomainLayer.Services.Variable
 {

@@ -441,7 +441,7 @@ namespace Bellero.DomainLayer.Services.Variable.Symbol
 
                 // Returns false only when the connection reports an unknown password; all other
                 // states, including formats with no connection, count as true.
-                if (linkFactory.Connection.Status == ConnectionStatus.PasswordUnknown)
+                if (linkFactory.Connection.Status == ConnectionStatus.NeedCredentials)
                 {
                     return false;
                 }
@@ -621,7 +621,7 @@ namespace Bellero.DomainLayer.Services.Variable.Symbol
                 linkFactory.Connection.IdentifierName = fileName;
 
                 // check if there is a password for the current link
-                if (linkFactory.Connection.Status == ConnectionStatus.PasswordUnknown)
+                if (linkFactory.Connection.Status == ConnectionStatus.NeedCredentials)
                 {
                     // For a protected file the password is written into the first connection
                     // parameter. Without a password the import stops with the not-supported
@@ -711,7 +711,7 @@ namespace Bellero.DomainLayer.Services.Variable.Symbol
                         }
                     }
 
-                    this.TheLink.UpdateMode = SymbolsLinkUpdateMode.Automatic;
+                    this.TheLink.UpdateMode = SymbolsLinkUpdateMode.AUTOMATIC;
 
                     // The factory is released once the link exists, so later calls such as
                     // SelectSymbolContainer need a new factory from IsSymbolFileEncrypted or
@@ -989,7 +989,7 @@ namespace Bellero.DomainLayer.Services.Variable.Symbol
                         this.CreateArrayFromSymbol(element as ArrayDataType, folderId, ignoredTypes);
                         break;
 
-                    case ComplexDataTypeKind.FUNCTIONBLOCK:
+                    case ComplexDataTypeKind.FunctionBlock:
                         this.CreateFunctionBlockFromSymbol(element as FunctionBlockDataType, ignoredTypes, folderId);
                         break;
 
@@ -1069,7 +1069,7 @@ namespace Bellero.DomainLayer.Services.Variable.Symbol
 
                 // For a named derived type the underlying basic type decides the variable type,
                 // not the derived name.
-                if (theSymbol.DataTypeKind == DataTypeKind.NAMED_DERIVED) //// Named Basic Data Type
+                if (theSymbol.DataTypeKind == DataTypeKind.NamedBasicType) //// Named Basic Data Type
                 {
                     type = SymbolTypeManager.GetTypeFromSymbolDataTypeKind(((NamedBasicDataType)theSymbol.AttachedType).OverridenType, theSymbol.UserVisibleTypeName);
                 }
@@ -1094,7 +1094,7 @@ namespace Bellero.DomainLayer.Services.Variable.Symbol
                         this.SetComment(theSymbol, newVariable);
                     }
                 }
-                else if (theSymbol.DataTypeKind == DataTypeKind.ARRAY || theSymbol.DataTypeKind == DataTypeKind.STRUCTURE || theSymbol.DataTypeKind == DataTypeKind.FUNCTIONBLOCK)
+                else if (theSymbol.DataTypeKind == DataTypeKind.ARRAY || theSymbol.DataTypeKind == DataTypeKind.Structure || theSymbol.DataTypeKind == DataTypeKind.FunctionBlock)
                 {
                     string typeToBeAssigned = string.Empty;
 
@@ -1200,7 +1200,7 @@ namespace Bellero.DomainLayer.Services.Variable.Symbol
 
                 // For a named derived element type, the element type is the parsed basic type. If
                 // parsing fails, TryParse leaves the enum's default value.
-                if (arrayDataType.DataTypeKind == DataTypeKind.NAMED_DERIVED)
+                if (arrayDataType.DataTypeKind == DataTypeKind.NamedBasicType)
                 {
                     Enum.TryParse((arrayDataType.AttachedType as NamedBasicDataType)?.OverridenType.ToString().ToUpperInvariant(), out VariableTypes variabletype);
                     variableType = variabletype.ToString();
@@ -1283,7 +1283,7 @@ namespace Bellero.DomainLayer.Services.Variable.Symbol
             {
                 if (field.AttachedType != null)
                 {
-                    if (field.DataTypeKind == DataTypeKind.NAMED_DERIVED) //// Local Function blocks
+                    if (field.DataTypeKind == DataTypeKind.NamedBasicType) //// Local Function blocks
                     {
                         NamedBasicDataType namedBasicDataType = field.AttachedType as NamedBasicDataType;
                         VariableTypes variableType = VariableTypes.Unknown;
@@ -1317,7 +1317,7 @@ namespace Bellero.DomainLayer.Services.Variable.Symbol
                 else
                 {
                     VariableTypes basicType = SymbolTypeManager.GetTypeFromSymbolDataTypeKind(field.DataTypeKind, field.UserVisibleTypeName);
-                    if (field.DataTypeKind == DataTypeKind.NAMED_DERIVED) //// Named Derived
+                    if (field.DataTypeKind == DataTypeKind.NamedBasicType) //// Named Derived
                     {
                         if (field.AttachedType is NamedBasicDataType namedBasicDataType)
                         {
@@ -1500,7 +1500,7 @@ namespace Bellero.DomainLayer.Services.Variable.Symbol
                 case IndirectAccessMode.Pointer:
                     address = "Pointer:";
                     break;
-                case IndirectAccessMode.Indirect:
+                case IndirectAccessMode.IndirectBeginsDirect:
                     address = "Indirect:";
                     break;
             }
