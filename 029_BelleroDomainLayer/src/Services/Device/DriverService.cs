@@ -227,7 +227,7 @@ namespace Bellero.DomainLayer.Services.Device
             // are registered with the driver manager before validation runs.
             _drivers.Add(driver);
             _driverManagerInterface.RegisterDriver(driver);
-            this.RaiseDriverAddedEvent(driver.ID, driver.PortName, AddedDriverType.AddedDriverWithProjectOpen);
+            this.RaiseDriverAddedEvent(driver.ID, driver.PortName, AddedDriverType.PreviouslyRemovedDriver);
             if (driver.Equipments != null && driver.Equipments.Any())
             {
                 foreach (var equipment in driver.Equipments)

@@ -155,7 +155,7 @@ namespace Bellero.DomainLayer.Services.Variable.ImportExport.States
             var retentiveEnabled = false;
             var variableLength = false;
             var numberOfBytes = 0;
-            var dataSharing = DataSharing.InDevice;
+            var dataSharing = DataSharing.None;
 
             var importedVariable = new ImportVariable(_factory)
             {
@@ -201,7 +201,7 @@ namespace Bellero.DomainLayer.Services.Variable.ImportExport.States
             
             if (reader.VariableMapping.ContainsKey("DataSharing"))
             {
-                // A value that cannot be parsed falls back to NotShared. A missing DataSharing
+                // A value that cannot be parsed falls back to None. A missing DataSharing
                 // column leaves the variable at its own default.
                 importedVariable.DataSharing = Enum.TryParse(item.RowValues[reader.VariableMapping["DataSharing"]], out dataSharing) ? dataSharing : DataSharing.None;
             }
