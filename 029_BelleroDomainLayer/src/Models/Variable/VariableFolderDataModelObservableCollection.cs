@@ -7,11 +7,11 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using Bellero.DomainLayer.Helpers;
-using Bellero.DomainLayer.Interface.Models.Element;
 using Bellero.DomainLayer.Interface.Models.Variable;
 using System.Text.RegularExpressions;
 using Bellero.DomainLayer.Interfaces.Variable;
 using Bellero.Utilities;
+using Bellero.DomainLayer.Helpers.Extensions;
 
 namespace Bellero.DomainLayer.Models.Variable
 {

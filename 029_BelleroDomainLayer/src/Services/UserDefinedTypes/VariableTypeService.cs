@@ -11,6 +11,8 @@ using Bellero.DomainLayer.Interface.Services.UserDefinedTypes;
 using Bellero.DomainLayer.Interfaces;
 using Bellero.DomainLayer.Interfaces.UserDefinedTypes;
 using Bellero.Infrastructure.Helpers;
+using Bellero.SharedInterfaces.Interfaces;
+using ValidationHelper = Bellero.Infrastructure.Helpers.ValidationHelper;
 using Bellero.Utilities;
 using System;
 using System.Collections;
@@ -22,7 +24,7 @@ using System.Linq;
 
 namespace Bellero.DomainLayer.Services.UserDefinedTypes
 {
-    internal class VariableTypeService : CoreServiceBase, IVariableTypeService
+    internal class VariableTypeService : CoreServiceBase, IVariableTypeService, INamingService
     {
         #region fields
 
@@ -91,7 +93,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
             }
         }
 
-        internal override ServiceType ServiceType => ServiceType.UserDefinedTypeService;
+        internal override ServiceType ServiceType => ServiceType.VariableTypeService;
 
         #endregion
 
@@ -250,7 +252,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
             IEnumerable errors = (type as INotifyDataErrorInfo)?.GetErrors("Name");
             // Returns true when the type reports no "Name" errors, or when it does not implement
             // INotifyDataErrorInfo at all.
-            return errors == null || !errors.Any();
+            return errors == null || !errors.Cast<object>().Any();
         }
 
         private bool HasTypeDimensionError(IVariableType type)
@@ -258,7 +260,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
             IEnumerable errors = (type as INotifyDataErrorInfo)?.GetErrors("Dimensions");
             // Returns true when the type reports no "Dimensions" errors, or when it does not
             // implement INotifyDataErrorInfo at all.
-            return errors == null || !errors.Any();
+            return errors == null || !errors.Cast<object>().Any();
         }
 
         #endregion
@@ -313,7 +315,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
             this.AddElement(arrayType);
             if (!isPublishRestricted)
             {
-                this.EventPublisher.Publish<VariableTypeAddedEvent>(new VariableTypeAddedEvent(new List<IVariableType>() { arrayType }) { AddedVariableType = AddedUdtType.Array });
+                this.EventPublisher.Publish<VariableTypeAddedEvent>(new VariableTypeAddedEvent(new List<IVariableType>() { arrayType }) { AddedVariableType = AddedUdtType.NewVariableTypes });
             }
 
             this.AddToFolder(folderId, arrayType);
@@ -345,7 +347,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
             this.AddElement(structureType);
             if (!isPublishRestricted)
             {
-                this.EventPublisher.Publish<VariableTypeAddedEvent>(new VariableTypeAddedEvent(new List<IVariableType>() { structureType }) { AddedVariableType = AddedUdtType.Array });
+                this.EventPublisher.Publish<VariableTypeAddedEvent>(new VariableTypeAddedEvent(new List<IVariableType>() { structureType }) { AddedVariableType = AddedUdtType.NewVariableTypes });
             }
 
             this.AddToFolder(folderId, structureType);
@@ -589,7 +591,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
 
                     if (variableType.VarTypeName.Equals(UdtTypes.Structure))
                     {
-                        variableType.Name = this.GetNewNameOnDataType(variableType.Name, CopyModelType.Struct, true);
+                        variableType.Name = this.GetNewNameOnDataType(variableType.Name, CopyModelType.Structure, true);
                         udtPaste.NewName = variableType.Name;
                         foreach (var strNode in variableType.Children)
                         {
@@ -713,7 +715,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
                     // GetAllStructElementNames.
                     return _varTypeDbConnector.VariableTypeCollection.Where(x => x.VarTypeName == UdtTypes.Array).Select(x => x.Name).ToList().Contains(suggestedNewName);
 
-                case CopyModelType.Struct:
+                case CopyModelType.Structure:
                     return _varTypeDbConnector.VariableTypeCollection.Where(x => x.VarTypeName == UdtTypes.Structure).Select(x => x.Name).ToList().Contains(suggestedNewName);
 
                 case CopyModelType.Variable:
@@ -940,9 +942,9 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
                 var elementTypesList = this._variableTypeFactory.GetPropertiesFromData(dictionaryData);
                 if (varType.VarTypeName == UdtTypes.Array)
                 {
-                    var dimensions = elementTypesList.First(x => x.Name == "Dimensions")?.Value?.Data?.ToString();
+                    var dimensions = (elementTypesList.First(x => x.Name == "Dimensions")?.Value as IValueContainer)?.Data?.ToString();
                     CanReplace = varType.Dimensions == dimensions;
-                    var elementTypeName = elementTypesList.First(x => x.Name == "ElementTypeName")?.Value?.Data?.ToString();
+                    var elementTypeName = (elementTypesList.First(x => x.Name == "ElementTypeName")?.Value as IValueContainer)?.Data?.ToString();
                     CanReplace = CanReplace ? varType.ElementTypeName == elementTypeName : false;
 
                     if (!CanReplace)
@@ -956,7 +958,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
                 {
                     if (varType.VarTypeName == UdtTypes.StructureElement)
                     {
-                        string elementTypeName = elementTypesList.First(x => x.Name == "ElementTypeName")?.Value?.Data?.ToString();
+                        string elementTypeName = (elementTypesList.First(x => x.Name == "ElementTypeName")?.Value as IValueContainer)?.Data?.ToString();
                         while (elementTypeName != null)
                         {
                             if (isPaste && !this.CanShowType(varType))
@@ -967,7 +969,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
 
                             dictionaryData = varTypeContent[elementTypeName] as IDictionary<string, object>;
                             elementTypesList = this._variableTypeFactory.GetPropertiesFromData(dictionaryData);
-                            elementTypeName = elementTypesList.First(x => x.Name == "ElementTypeName")?.Value?.Data?.ToString();
+                            elementTypeName = (elementTypesList.First(x => x.Name == "ElementTypeName")?.Value as IValueContainer)?.Data?.ToString();
                         }
                     }
 
@@ -1313,7 +1315,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
         private bool CanPasteArray(IDictionary<string, object> data,
             Dictionary<string, object> udtTypesList, List<UdtPasteInfo> udtNames, List<IDictionary<string, object>> pasteableItems)
         {
-            string type = this._variableTypeFactory.GetPropertiesFromData(data).First(x => x.Name == "ElementTypeName")?.Value?.Data
+            string type = (this._variableTypeFactory.GetPropertiesFromData(data).First(x => x.Name == "ElementTypeName")?.Value as IValueContainer)?.Data
                 ?.ToString();
             var udtPasteInfo = udtNames.FirstOrDefault(x => x.Name == type);
 
@@ -1383,7 +1385,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
                     return false;
                 }
 
-                type = this._variableTypeFactory.GetPropertiesFromData(variableTypes).First(x => x.Name == "ElementTypeName")?.Value?.Data?.ToString();
+                type = (this._variableTypeFactory.GetPropertiesFromData(variableTypes).First(x => x.Name == "ElementTypeName")?.Value as IValueContainer)?.Data?.ToString();
                 if (type != null)
                 {
                     var udtPasteInfo = udtNames.FirstOrDefault(x => x.Name == type);
@@ -1499,7 +1501,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
                         variableTypes.TryGetValue("Name", out structureElementName);
                     }
 
-                    elementTypeName = properties.First(x => x.Name == "ElementTypeName")?.Value?.Data?.ToString();
+                    elementTypeName = (properties.First(x => x.Name == "ElementTypeName")?.Value as IValueContainer)?.Data?.ToString();
 
                     if (elementTypeName != null)
                     {

@@ -11,28 +11,21 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
 using Bellero.DomainLayer.Interface.Models.UserDefinedTypes;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Models.Variable;
-using Bellero.DomainLayer.Interface.Models.ViewFile;
-using Bellero.DomainLayer.Interface.Repositories;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Alarm;
 using Bellero.DomainLayer.Interface.Services.DataLogging;
 using Bellero.DomainLayer.Interface.Services.Device;
-using Bellero.DomainLayer.Interface.Services.Message;
 using Bellero.DomainLayer.Interface.Services.Recipe;
 using Bellero.DomainLayer.Interface.Services.SymbolLink;
-using Bellero.DomainLayer.Interface.Services.Target;
 using Bellero.DomainLayer.Interface.Services.Variable;
-using Bellero.DomainLayer.Interface.Services.ViewDesign;
 using Bellero.DomainLayer.Interfaces;
 using Bellero.DomainLayer.Interfaces.Variable;
 using Bellero.DomainLayer.Models;
 using Bellero.DomainLayer.Models.Events;
 using Bellero.DomainLayer.Models.Variable;
-using Bellero.DomainLayer.Models.WPF;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.ScriptServices.ScriptHost.Helper;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.Utilities.Logging;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -457,13 +450,13 @@ namespace Bellero.DomainLayer.Services.Variable
             // index.
             for (int copyCnt = 1; copyCnt <= numberOfDuplicates; copyCnt++)
             {
-                var variableList = CreateVariableFromData(data, folderId, ref folderSize, false, copyCnt: copyCnt,
-                    bindingInfoData: bindingInfo, deviceAddressInfoData: deviceAddressInfo, duplicateName: duplicateNames);
+                var variableList = CreateVariableFromData(data, folderId, ref folderSize, false, duplicateNumber: copyCnt,
+                    bindingInfo: bindingInfo, deviceAddressInfo: deviceAddressInfo, duplicateNames: duplicateNames);
                 duplicatedVariableList.AddRange(variableList);
             }
 
             // Publish event after the added the created nextvariableList
-            RaiseEventForAddedVariables(duplicatedVariableList, AddedVariableType.Duplicated);
+            RaiseEventForAddedVariables(duplicatedVariableList, AddedVariableType.DuplicateVariable);
         }
 
         public bool ExportVariable(string fileName, string delimiter)
@@ -578,7 +571,7 @@ namespace Bellero.DomainLayer.Services.Variable
         public IEnumerable<IVariable> GetAllVisibleChildren(IVariable variable)
         {
             // UDT parent nodes are left out; array parents and all leaf members stay in.
-            return variable == null ? null : VariableHelper.FlattenChildren(variable).Where((v) => v.VariableType != VariableType.UDT || !v.IsParent);
+            return variable == null ? null : VariableHelper.FlattenChildren(variable).Where((v) => v.VariableType != VariableTypes.UDT || !v.IsParent);
         }
 
         /// <summary>
@@ -675,7 +668,7 @@ namespace Bellero.DomainLayer.Services.Variable
             GetChildVariableCount(variableFolderId, ref sum);
 
             // UDT parent nodes are not counted here. sum adds the members of child variables.
-            return Variables.Count(x => x.FolderId == variableFolderId && (x.VariableType != VariableType.UDT || !x.IsParent)) + sum;
+            return Variables.Count(x => x.FolderId == variableFolderId && (x.VariableType != VariableTypes.UDT || !x.IsParent)) + sum;
         }
         /// <summary>
         /// Used to get the dependent type used to update the child variables which has added for existing typename
