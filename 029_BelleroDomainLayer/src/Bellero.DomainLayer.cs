@@ -71,19 +71,19 @@ namespace Bellero.DomainLayer
             			{
             				// Sizes from the calculators are divided by 1024, so all totals in
             				// this class are in units 1024 times larger; e.g. 2048 becomes 2.
-            				totalAlarmDbSize = _targetService?.AlarmService?.AllAlarmConfig?.DataLocation == DataLocation.SD_CARD ? AlarmDbCalculator.CalculateDBSize(_targetService) / 1024 : 0;
+            				totalAlarmDbSize = _targetService?.AlarmService?.AllAlarmConfig?.DataLocation == DataLocation.SDCard ? AlarmDbCalculator.CalculateDBSize(_targetService) / 1024 : 0;
             			}
 
             			if (_targetService.AlarmService.OperationLogGroup != null)
             			{
-            				totalOperationLogDbSize = _targetService.AlarmService.OperationLogGroup.DataLocation == DataLocation.SD_CARD ? OperationLogDbCalculator.CalculateDBSize(_targetService) / 1024 : 0;
+            				totalOperationLogDbSize = _targetService.AlarmService.OperationLogGroup.DataLocation == DataLocation.SDCard ? OperationLogDbCalculator.CalculateDBSize(_targetService) / 1024 : 0;
             				SDCardCalculation.OperationLogDbSize = totalOperationLogDbSize;
             			}
             		}
 
             		if (_targetService.DataLoggingService != null && _targetService.DataLoggingService.AllDataLogging != null)
             		{
-            			totalDataLoggingDbSize = _targetService.DataLoggingService.AllDataLogging.DataLocation == DataLocation.SD_CARD ? DataLoggingDbCalculator.CalculateDBSize(_targetService) / 1024 : 0;
+            			totalDataLoggingDbSize = _targetService.DataLoggingService.AllDataLogging.DataLocation == DataLocation.SDCard ? DataLoggingDbCalculator.CalculateDBSize(_targetService) / 1024 : 0;
             		}
 
             		// A database stored elsewhere contributes 0, so the total only sums what is on
@@ -133,18 +133,18 @@ namespace Bellero.DomainLayer
             		{
             			if (_targetService.AlarmService.AllAlarmConfig != null)
             			{
-            				totalAlarmDbSize = _targetService.AlarmService.AllAlarmConfig.DataLocation == DataLocation.USB ? AlarmDbCalculator.CalculateDBSize(_targetService) / 1024 : 0;
+            				totalAlarmDbSize = _targetService.AlarmService.AllAlarmConfig.DataLocation == DataLocation.USBStorage ? AlarmDbCalculator.CalculateDBSize(_targetService) / 1024 : 0;
             			}
 
             			if (_targetService.AlarmService.OperationLogGroup != null)
             			{
-            				totalOperationLogDbSize = _targetService.AlarmService.OperationLogGroup.DataLocation == DataLocation.USB ? OperationLogDbCalculator.CalculateDBSize(_targetService) / 1024 : 0;
+            				totalOperationLogDbSize = _targetService.AlarmService.OperationLogGroup.DataLocation == DataLocation.USBStorage ? OperationLogDbCalculator.CalculateDBSize(_targetService) / 1024 : 0;
             			}
             		}
 
             		if (_targetService.DataLoggingService != null && _targetService.DataLoggingService.AllDataLogging != null)
             		{
-            			totalDataLoggingDbSize = _targetService.DataLoggingService.AllDataLogging.DataLocation == DataLocation.USB ? DataLoggingDbCalculator.CalculateDBSize(_targetService) / 1024 : 0;
+            			totalDataLoggingDbSize = _targetService.DataLoggingService.AllDataLogging.DataLocation == DataLocation.USBStorage ? DataLoggingDbCalculator.CalculateDBSize(_targetService) / 1024 : 0;
             		}
 
             		USBCalculation.AlarmDbSize = totalAlarmDbSize;
@@ -175,14 +175,14 @@ namespace Bellero.DomainLayer
 
             private double CalculateSramAlarmDbSize()
             {
-            	double totalAlarmDbSize = _targetService?.AlarmService?.AllAlarmConfig?.DataLocation == DataLocation.SRAM ? AlarmDbCalculator.CalculateDBSize(_targetService) / 1024 : 0.0;
+            	double totalAlarmDbSize = _targetService?.AlarmService?.AllAlarmConfig?.DataLocation == DataLocation.MemoryOnly ? AlarmDbCalculator.CalculateDBSize(_targetService) / 1024 : 0.0;
             	SRAMCalculation.AlarmDbSize = totalAlarmDbSize;
             	return totalAlarmDbSize;
             }
 
             private double CalculateSramDataloggingDbSize()
             {
-            	double totalDataLoggingDbSize = _targetService?.DataLoggingService?.AllDataLogging?.DataLocation == DataLocation.SRAM ? DataLoggingDbCalculator.CalculateDBSize(_targetService) / 1024 : 0.0;
+            	double totalDataLoggingDbSize = _targetService?.DataLoggingService?.AllDataLogging?.DataLocation == DataLocation.MemoryOnly ? DataLoggingDbCalculator.CalculateDBSize(_targetService) / 1024 : 0.0;
 
             	SRAMCalculation.DataLoggingLogDbSize = totalDataLoggingDbSize;
             	return totalDataLoggingDbSize;
@@ -190,7 +190,7 @@ namespace Bellero.DomainLayer
 
             private double CalculateSramOperationLogSize()
             {
-            	double totalOperationLogDbSize = _targetService?.AlarmService?.OperationLogGroup?.DataLocation == DataLocation.SRAM ? OperationLogDbCalculator.CalculateDBSize(_targetService) / 1024 : 0.0;
+            	double totalOperationLogDbSize = _targetService?.AlarmService?.OperationLogGroup?.DataLocation == DataLocation.MemoryOnly ? OperationLogDbCalculator.CalculateDBSize(_targetService) / 1024 : 0.0;
             	SRAMCalculation.OperationLogDbSize = totalOperationLogDbSize;
 
             	return totalOperationLogDbSize;

@@ -632,7 +632,9 @@ namespace Bellero.DomainLayer.Interface
         USERMANAGEMENT,
         BLOCK,
         SCREENSYMBOL,
-        DATALOGGING
+        DATALOGGING,
+        /// <summary>The feedback source of the target's SRAM size check.</summary>
+        SRAM
     }
 
     public static class SlideContentDisplayStrings

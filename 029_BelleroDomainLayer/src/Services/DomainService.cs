@@ -5,7 +5,6 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Alarm;
 using Bellero.DomainLayer.Interface.Services.Binding;
 using Bellero.DomainLayer.Interface.Services.Converter;
-using Bellero.DomainLayer.Interface.Services.CrossReference;
 using Bellero.DomainLayer.Interface.Services.DataLogging;
 using Bellero.DomainLayer.Interface.Services.Device;
 using Bellero.DomainLayer.Interface.Services.Language;
@@ -57,7 +56,7 @@ namespace Bellero.DomainLayer.Services
                     locator.RegisterInstance<IVariableService>(VariableServiceService);
                     return VariableServiceService;
 
-                case ServiceType.LoggingService:
+                case ServiceType.DataLoggingService:
                     // The cast to the concrete type yields null if the registered instance is of
                     // another class.
                     return locator.RegisterType<ILoggingService, LoggingService>() as LoggingService;
@@ -77,7 +76,7 @@ namespace Bellero.DomainLayer.Services
                     locator.RegisterInstance<ILanguageService>(languageService);
                     return languageService;
 
-                case ServiceType.ScreenDesignService:
+                case ServiceType.ScreenService:
                     // Every dependency here is read with Resolve, which gives null for anything
                     // not yet registered, so the target and binding services must be created
                     // before the screen design service.
@@ -94,7 +93,7 @@ namespace Bellero.DomainLayer.Services
                 case ServiceType.DriverService:
                     return locator.RegisterType<IDriverService, DriverService>() as DriverService;
 
-                case ServiceType.VariableTypeDeclarationService:
+                case ServiceType.VariableTypeService:
                     return locator.RegisterType<IVariableTypeService, VariableTypeService>() as VariableTypeService;
 
                 case ServiceType.BindingService:

@@ -37,7 +37,7 @@ namespace Bellero.DomainLayer.Services
     using Bellero.ScriptServices.Interfaces;
     using Bellero.Utilities;
 
-    using Bellero.DomainLayer.Interface.Services.Alarm;using Bellero.DomainLayer.Interface.Services.Multilanguage;using Bellero.DomainLayer.Interface.Services.PropertyMarker;using Bellero.DomainLayer.Interfaces;using Bellero.DomainLayer.Interfaces.Converter;using Bellero.DomainLayer.Interfaces.DataLogging;using Bellero.DomainLayer.Interfaces.Device;using Bellero.DomainLayer.Interfaces.UserDefinedTypes;using Bellero.DomainLayer.Interfaces.Variable;using Bellero.DomainLayer.Interfaces.Variable.ImportExport;using Bellero.DomainLayer.Models;using Bellero.DomainLayer.Models.ScreenDesign.PropertyMarker;using Bellero.DomainLayer.Models.Validations;using Bellero.DomainLayer.Services.Alarm;using Bellero.DomainLayer.Services.Converter;using Bellero.DomainLayer.Services.DataLogging;using Bellero.DomainLayer.Services.Device;using Bellero.DomainLayer.Services.Language;using Bellero.DomainLayer.Services.Multilanguage;using Bellero.DomainLayer.Services.PackageService;using Bellero.DomainLayer.Services.ProjectSetting;using Bellero.DomainLayer.Services.Recipe;using Bellero.DomainLayer.Services.Resource;using Bellero.DomainLayer.Services.ScreenDesign;using Bellero.DomainLayer.Services.ScreenDesign.GraphicObject;using Bellero.DomainLayer.Services.ScreenDesign.Property;using Bellero.DomainLayer.Services.ScreenDesign.Theme;using Bellero.DomainLayer.Services.Target;using Bellero.DomainLayer.Services.UserDefinedType;using Bellero.DomainLayer.Services.UserDefinedTypes;using Bellero.DomainLayer.Services.UserManagement;using Bellero.DomainLayer.Services.UserManagement.ImportExport;using Bellero.DomainLayer.Services.Validation;using Bellero.DomainLayer.Services.Variable;using Bellero.DomainLayer.Services.Variable.ImportExport;using Bellero.Infrastructure.Helpers;using Bellero.SharedInterfaces.Interfaces;
+    using Bellero.DomainLayer.Interface.Services.Alarm;using Bellero.DomainLayer.Interface.Services.Multilanguage;using Bellero.DomainLayer.Interface.Services.PropertyMarker;using Bellero.DomainLayer.Interfaces;using Bellero.DomainLayer.Interfaces.Converter;using Bellero.DomainLayer.Interfaces.DataLogging;using Bellero.DomainLayer.Interfaces.Device;using Bellero.DomainLayer.Interfaces.UserDefinedTypes;using Bellero.DomainLayer.Interfaces.Variable;using Bellero.DomainLayer.Interfaces.Variable.ImportExport;using Bellero.DomainLayer.Models;using Bellero.DomainLayer.Models.ScreenDesign.PropertyMarker;using Bellero.DomainLayer.Services.Alarm;using Bellero.DomainLayer.Services.Converter;using Bellero.DomainLayer.Services.DataLogging;using Bellero.DomainLayer.Services.Device;using Bellero.DomainLayer.Services.Language;using Bellero.DomainLayer.Services.Multilanguage;using Bellero.DomainLayer.Services.PackageService;using Bellero.DomainLayer.Services.ProjectSetting;using Bellero.DomainLayer.Services.Recipe;using Bellero.DomainLayer.Services.Resource;using Bellero.DomainLayer.Services.ScreenDesign;using Bellero.DomainLayer.Services.ScreenDesign.GraphicObject;using Bellero.DomainLayer.Services.ScreenDesign.Property;using Bellero.DomainLayer.Services.ScreenDesign.Theme;using Bellero.DomainLayer.Services.Target;using Bellero.DomainLayer.Services.UserDefinedType;using Bellero.DomainLayer.Services.UserDefinedTypes;using Bellero.DomainLayer.Services.UserManagement;using Bellero.DomainLayer.Services.UserManagement.ImportExport;using Bellero.DomainLayer.Services.Validation;using Bellero.DomainLayer.Services.Variable;using Bellero.DomainLayer.Services.Variable.ImportExport;using Bellero.Infrastructure.Helpers;using Bellero.SharedInterfaces.Interfaces;
 
     public class ProjectService : CoreServiceBase, IProjectService
     {
@@ -173,7 +173,7 @@ namespace Bellero.DomainLayer.Services
 
         public IVariableTypeService VariableTypeService => this._variableTypeService;
 
-        internal override ServiceType ServiceType => ServiceType.Project;
+        internal override ServiceType ServiceType => ServiceType.ProjectService;
 
         /// <summary>
         /// ToList copies the filtered list, so it can be walked while the target service changes
@@ -716,7 +716,7 @@ namespace Bellero.DomainLayer.Services
         private bool CheckForErrors(IEnumerable<IFeedbackItem> feedbackitems)
         {
             // Items with a null entry or a null identifier are not counted as errors.
-            return feedbackitems.Any(x => x?.Identifier?.Level == ErrorLevels.Errors);
+            return feedbackitems.Any(x => x?.Identifier?.Level == ErrorLevels.Error);
         }
 
         private void CleanPackageService()
@@ -839,7 +839,7 @@ namespace Bellero.DomainLayer.Services
 
             // The target service must be created before the project model, driver and variable
             // type services, and before its own InitializeServices is called.
-            this._targetService = this.AddService(ServiceType.Screen) as TargetService;
+            this._targetService = this.AddService(ServiceType.TargetService) as TargetService;
             if (this._factoryAggregator.GraphicObjectModelFactory as GraphicObjectModelFactory != null)
             {
                 ((GraphicObjectModelFactory)
@@ -851,8 +851,8 @@ namespace Bellero.DomainLayer.Services
                 DomainServiceLocator.Default.Resolve<IScriptAccessService>(), 
                 DomainServiceLocator.Default.Resolve<IEventPublisher>(), 
                 this.ApplicationEnvService.Brand);
-            this._driverService = this.AddService(ServiceType.Driver) as DriverService;
-            this._variableTypeService = this.AddService(ServiceType.VariableType) as VariableTypeService;
+            this._driverService = this.AddService(ServiceType.DriverService) as DriverService;
+            this._variableTypeService = this.AddService(ServiceType.VariableTypeService) as VariableTypeService;
             DomainServiceLocator.Default.RegisterType<IDriverServiceModelHandler, DriverServiceModelHandler>();
             serviceLocator.RegisterInstance<IVariableImport>(
                 new VariableImport(new DataProviderFactory()));

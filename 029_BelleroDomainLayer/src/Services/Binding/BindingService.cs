@@ -8,11 +8,9 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Binding;
-using Bellero.DomainLayer.Models.Binding.Property;
 using Bellero.Logging;
 using Bellero.SharedInterfaces.Extensions;
 using Bellero.Utilities;
-using Bellero.DomainLayer.Interface.Models.Binding.Variable;
 using Bellero.DomainLayer.Interfaces.Binding;
 using Bellero.DomainLayer.Models.Binding;
 using Bellero.DomainLayer.Models.Binding.Variable;
@@ -49,7 +47,7 @@ namespace Bellero.DomainLayer.Services.Binding
 
         public IPanelUnloadedBindingData PanelUnloadedBindingData { get; }
 
-        internal override ServiceType ServiceType => ServiceType.Binding;
+        internal override ServiceType ServiceType => ServiceType.BindingService;
 
         #region "Methods"
 

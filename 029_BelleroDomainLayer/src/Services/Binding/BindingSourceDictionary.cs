@@ -8,7 +8,7 @@ namespace Bellero.DomainLayer.Services.Binding
     /// keep it alive.
     /// </summary>
     internal class BindingSourceDictionary<TKey, TValue> : Dictionary<TKey, Utilities.WeakCollection<TValue>>
-        where TValue : class, DomainLayer.Interface.Models.Binding.IBindingSource
+        where TValue : class, Bellero.DomainLayer.Interface.Models.Binding.IBindingSource
     {
         public BindingSourceDictionary()
         {

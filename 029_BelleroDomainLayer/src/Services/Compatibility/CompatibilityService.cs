@@ -7,11 +7,9 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interfaces;
 using Bellero.DomainLayer.Services.Compatibility.Migrations.VersionMigration;
-using Bellero.DomainLayer.Services.ProjectBuild;
 using Bellero.Infrastructure;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces.Compatibility;
-using Bellero.Infrastructure.Interfaces.Variable;
 using Bellero.Logging.Services;
 
 namespace Bellero.DomainLayer.Services.Compatibility
@@ -60,7 +58,7 @@ namespace Bellero.DomainLayer.Services.Compatibility
         #endregion Constructor
 
         #region Override
-        internal override ServiceType ServiceType => ServiceType.Compatibility;
+        internal override ServiceType ServiceType => ServiceType.CompatibilityService;
 
         #endregion Override
 

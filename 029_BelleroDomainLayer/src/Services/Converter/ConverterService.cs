@@ -379,7 +379,7 @@ namespace Bellero.DomainLayer.Services.Converter
         /// <summary>
         /// Gets the <see cref="IService"/> related to this instance.
         /// </summary>
-        internal override ServiceType ServiceType => ServiceType.Converter;
+        internal override ServiceType ServiceType => ServiceType.ConverterService;
 
         /// <summary>
         /// Create binding contents.

@@ -181,7 +181,7 @@ namespace Bellero.DomainLayer.Services.Converter
 
         private static bool ValidateRangeLanguageText(object prop)
         {
-            if (!(prop is DomainLayer.Models.Binding.LanguageTable.LanguageTableBinding))
+            if (!(prop is Bellero.DomainLayer.Models.Binding.LanguageTable.LanguageTableBinding))
             {
                 // not langtext is NG
                 return false;

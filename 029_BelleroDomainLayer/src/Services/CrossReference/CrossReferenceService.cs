@@ -22,7 +22,7 @@ namespace Bellero.DomainLayer.Services.CrossReference
         private ScreenDesignItemType _screenType;
         private int _selectedId;
         private ITargetService _targetService;
-        internal override ServiceType ServiceType => ServiceType.CrossReference;
+        internal override ServiceType ServiceType => ServiceType.CrossReferenceService;
         public bool EnableIntellisense { get; set; }
 
         IScopeListBasedSearchingPattern searchingPattern;

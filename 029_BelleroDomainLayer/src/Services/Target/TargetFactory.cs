@@ -15,7 +15,6 @@ using System.Windows;
 using Bellero.DomainLayer;
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Helpers.Extensions;
-using Bellero.DomainLayer.Helpers.ScriptHost;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.Device;

@@ -27,7 +27,6 @@ using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Alarm;
 using Bellero.DomainLayer.Interface.Services.Binding;
 using Bellero.DomainLayer.Interface.Services.Converter;
-using Bellero.DomainLayer.Interface.Services.CrossReference;
 using Bellero.DomainLayer.Interface.Services.DataLogging;
 using Bellero.DomainLayer.Interface.Services.Device;
 using Bellero.DomainLayer.Interface.Services.Intellisense;
@@ -49,7 +48,6 @@ using Bellero.DomainLayer.Models.Events;
 using Bellero.DomainLayer.Models.ScreenDesign;
 using Bellero.DomainLayer.Models.ScreenDesign.Properties;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
-using Bellero.DomainLayer.Models.UserDefinedTypes;
 using Bellero.DomainLayer.Services.Alarm;
 using Bellero.DomainLayer.Services.Binding;
 using Bellero.DomainLayer.Services.Converter;
@@ -457,7 +455,7 @@ namespace Bellero.DomainLayer.Services.Target
         }
 
         /// <inheritdoc />
-        internal override ServiceType ServiceType => ServiceType.Target;
+        internal override ServiceType ServiceType => ServiceType.TargetService;
 
         /// <summary>
         ///     Gets the application's environment service.
@@ -615,11 +613,11 @@ namespace Bellero.DomainLayer.Services.Target
         {
             switch (dataLocation)
             {
-                case DataLocation.USB:
+                case DataLocation.USBStorage:
                     return Target.Properties["Preferences;DestinationFolderUSBStorage"];
                 case DataLocation.SDCard:
                     return Target.Properties["Preferences;DestinationFolderSDCard"];
-                case DataLocation.SRAM:
+                case DataLocation.MemoryOnly:
                 // SRAM and any unknown location have no folder and yield an empty string, which
                 // the data location file writes as a single space.
                 default:
@@ -825,7 +823,7 @@ namespace Bellero.DomainLayer.Services.Target
 
                     if (Enum.TryParse(dataLocationValue.ToString(), out dataLocationTemp))
                     {
-                        if ((dataLocationTemp == DataLocation.SDCard && !sdCardSupported) || (dataLocationTemp == DataLocation.USB && !usbSupported))
+                        if ((dataLocationTemp == DataLocation.SDCard && !sdCardSupported) || (dataLocationTemp == DataLocation.USBStorage && !usbSupported))
                         {
                             isInvalid = true;
                         }
@@ -840,7 +838,7 @@ namespace Bellero.DomainLayer.Services.Target
                     {
                         // The warning is replaced with an Ignore-level entry rather than removed,
                         // which the error-state handler filters out of the shared set.
-                        dataLocationBinding.AddError(new ErrorIdentifier(ErrorLevels.Ignore, "ERROR_INVALID_STORAGE", string.Empty));
+                        dataLocationBinding.AddError(new ErrorIdentifier(ErrorLevels.Skiped, "ERROR_INVALID_STORAGE", string.Empty));
                     }
                 }
             }
@@ -913,61 +911,61 @@ namespace Bellero.DomainLayer.Services.Target
             // The order of registration here is the order used for generation, validation, closing
             // and reset; it ends with cross-reference so that service runs after all the others.
             // Services the base returns as null or of another type are left out.
-            _bindingService = AddService(ServiceType.Binding) as BindingService;
+            _bindingService = AddService(ServiceType.BindingService) as BindingService;
             if (_bindingService != null)
             {
                 _projectHandlerServices.Add(_bindingService);
             }
 
-            _variableService = AddService(ServiceType.Variable) as VariableService;
+            _variableService = AddService(ServiceType.VariableService) as VariableService;
             if (_variableService != null)
             {
                 _projectHandlerServices.Add(_variableService);
             }
 
-            _converterService = AddService(ServiceType.Converter) as ConverterService;
+            _converterService = AddService(ServiceType.ConverterService) as ConverterService;
             if (_converterService != null)
             {
                 _projectHandlerServices.Add(_converterService);
             }
 
-            _dataLoggingService = AddService(ServiceType.DataLogging) as LoggingService;
+            _dataLoggingService = AddService(ServiceType.DataLoggingService) as LoggingService;
             if (_dataLoggingService != null)
             {
                 _projectHandlerServices.Add(_dataLoggingService);
             }
 
-            _alarmService = AddService(ServiceType.Alarm) as AlarmService;
+            _alarmService = AddService(ServiceType.AlarmService) as AlarmService;
             if (_alarmService != null)
             {
                 _projectHandlerServices.Add(_alarmService);
             }
 
-            _languageService = AddService(ServiceType.Language) as LanguageService;
+            _languageService = AddService(ServiceType.LanguageService) as LanguageService;
             if (_languageService != null)
             {
                 _projectHandlerServices.Add(_languageService);
             }
 
-            _screenService = AddService(ServiceType.Screen) as ScreenService;
+            _screenService = AddService(ServiceType.ScreenService) as ScreenService;
             if (_screenService != null)
             {
                 _projectHandlerServices.Add(_screenService);
             }
 
-            recipeService = AddService(ServiceType.Recipe) as RecipeService;
+            recipeService = AddService(ServiceType.RecipeService) as RecipeService;
             if (recipeService != null)
             {
                 _projectHandlerServices.Add(recipeService);
             }
 
-            _userManagementService = AddService(ServiceType.UserManagement) as UserManagementService;
+            _userManagementService = AddService(ServiceType.UserManagementService) as UserManagementService;
             if (_userManagementService != null)
             {
                 _projectHandlerServices.Add(_userManagementService);
             }
 
-            _crossReferenceService = AddService(ServiceType.CrossReference) as CrossReferenceService;
+            _crossReferenceService = AddService(ServiceType.CrossReferenceService) as CrossReferenceService;
             if (_crossReferenceService != null)
             {
                 _projectHandlerServices.Add(_crossReferenceService);
@@ -979,7 +977,7 @@ namespace Bellero.DomainLayer.Services.Target
             params object[] parameter)
         {
             // Every target feedback item uses row and column 0 and ignores the extra parameters.
-            return new SystemArchitectureFeedbackItem(error, ServiceType.Target, "Target", 0, 0, propertyName);
+            return new SystemArchitectureFeedbackItem(error, ServiceType.TargetService, "Target", 0, 0, propertyName);
         }
 
         /// <summary>
@@ -1375,7 +1373,7 @@ namespace Bellero.DomainLayer.Services.Target
             dataLocations.AppendChild(CreateDataLocationValue(doc, "RecipeDB", recipeLocation, recipePath,
                 recipeEncrypt));
             // SRAM is the fallback when the project has no IME data location property.
-            DataLocation dataLocation = DataLocation.SRAM;
+            DataLocation dataLocation = DataLocation.MemoryOnly;
 
             if (Target.Properties.GetProperty("IMEUsedProject", "DataLocation") != null)
             {
@@ -1450,27 +1448,27 @@ namespace Bellero.DomainLayer.Services.Target
             // stored items.
             switch (serviceType)
             {
-                case ServiceType.Variable:
+                case ServiceType.VariableService:
                     return VariableService as CoreServiceBase;
-                case ServiceType.Alarm:
+                case ServiceType.AlarmService:
                     return AlarmService as CoreServiceBase;
-                case ServiceType.UserManagement:
+                case ServiceType.UserManagementService:
                     return UserManagementService as CoreServiceBase;
-                case ServiceType.Driver:
+                case ServiceType.DriverService:
                     return DomainServiceLocator.Default.Resolve<IDriverService>() as CoreServiceBase;
-                case ServiceType.Recipe:
+                case ServiceType.RecipeService:
                     return RecipeService as CoreServiceBase;
-                case ServiceType.Target:
+                case ServiceType.TargetService:
                     return this;
-                case ServiceType.Language:
+                case ServiceType.LanguageService:
                     return LanguageService as CoreServiceBase;
-                case ServiceType.DataLogging:
+                case ServiceType.DataLoggingService:
                     return DataLoggingService as CoreServiceBase;
-                case ServiceType.Converter:
+                case ServiceType.ConverterService:
                     return ConverterService as CoreServiceBase;
-                case ServiceType.VariableType:
+                case ServiceType.VariableTypeService:
                     return DomainServiceLocator.Default.Resolve<IVariableTypeService>() as CoreServiceBase;
-                case ServiceType.CrossReference:
+                case ServiceType.CrossReferenceService:
                     return CrossReferenceService as CoreServiceBase;
             }
 
@@ -1640,9 +1638,9 @@ namespace Bellero.DomainLayer.Services.Target
                     // Ignore-level items never enter the shared set, which is how a warning is
                     // cleared by replacing it.
                     Errors.ExceptWith(e.EventArgs.OldFeedbackItems.EmptyIfDefault()
-                        ?.Where(err => err?.Identifier?.Level != ErrorLevels.Ignore));
+                        ?.Where(err => err?.Identifier?.Level != ErrorLevels.Skiped));
                     Errors.UnionWith(e.EventArgs.NewFeedbackItems.EmptyIfDefault()
-                        ?.Where(err => err?.Identifier?.Level != ErrorLevels.Ignore));
+                        ?.Where(err => err?.Identifier?.Level != ErrorLevels.Skiped));
                     // The change is forwarded to listeners only while a project is open, so
                     // loading a project does not flood them with events.
                     if (AppService?.ProjectState == ProjectStates.Opened)

@@ -32,5 +32,11 @@ namespace Bellero.DomainLayer.Interface.Models.Validations
         VariableFolder = 22,
         RecipeFamily = 23,
         GraphicObject = 24,
+        /// <summary>A function block entry (left out of the project's non-screen feedback).</summary>
+        FunctionBlockEntry = 25,
+        /// <summary>A client socket entry (left out of the project's non-screen feedback).</summary>
+        ClientSocketEntry = 26,
+        /// <summary>The details of a screen (left out of the project's non-screen feedback).</summary>
+        ScreenDetails = 27,
     }
 }
