@@ -19,13 +19,13 @@ namespace Bellero.Utilities
             DateParseHandling = DateParseHandling.None,
         };
 
-        public static string Serialize(object value, bool indented = false)
+        public static string Serialize(this object value, bool indented = false)
         {
             return JsonConvert.SerializeObject(value, indented ? Formatting.Indented : Formatting.None);
         }
 
         /// <summary>Writes the value as UTF-8 JSON to the stream, which stays open.</summary>
-        public static void Serialize(object value, Stream stream)
+        public static void Serialize(this object value, Stream stream)
         {
             using (var writer = new StreamWriter(stream, new UTF8Encoding(false), 4096, true))
             {
@@ -46,7 +46,7 @@ namespace Bellero.Utilities
         }
 
         /// <summary>Reads JSON text into an object of the given type.</summary>
-        public static T ToJson<T>(string json)
+        public static T ToJson<T>(this string json)
         {
             return JsonConvert.DeserializeObject<T>(json);
         }

@@ -88,7 +88,9 @@ namespace Bellero.DomainLayer.Interface
         Converting,
         Opened,
         NotLoaded,
-        Saving
+        Saving,
+        /// <summary>Opening the project failed.</summary>
+        OpenFailed
     }
 
     public enum ProjectType

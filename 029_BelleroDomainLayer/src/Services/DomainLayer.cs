@@ -110,11 +110,11 @@ namespace Bellero.DomainLayer.Services
             }
         }
 
-        public Interface.IPackageService PackageService
+        public Interface.Services.IPackageService PackageService
         {
             get
             {
-                return DomainServiceLocator.Default.Resolve<Interface.IPackageService>();
+                return DomainServiceLocator.Default.Resolve<Interface.Services.IPackageService>();
             }
         }
 

@@ -5,7 +5,7 @@ namespace Bellero.DomainLayer.Interface.Services
     /// <summary>
     /// Packs the project folder into the project file and unpacks it, with its password lock.
     /// </summary>
-    public interface IPackageService
+    public interface IPackageService : System.IDisposable
     {
         bool AskPassword { get; }
 

@@ -15,5 +15,8 @@ namespace Bellero.DomainLayer.Interface
         void CreateFeedbackInformation(string messageKey);
 
         void Validate();
+
+        /// <summary>Whether the runtime files need building again since the last change.</summary>
+        bool IsRTFilesOutdated { get; set; }
     }
 }

@@ -14,7 +14,6 @@ using Bellero.Utilities;
 using Bellero.DomainLayer.Interfaces.Binding;
 using Bellero.DomainLayer.Models.Binding;
 using Bellero.DomainLayer.Models.Binding.Variable;
-using Bellero.DomainLayer.Services.Binding.BindingImplementors.BindingSources;
 
 namespace Bellero.DomainLayer.Services.Binding
 {

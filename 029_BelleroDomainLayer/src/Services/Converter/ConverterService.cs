@@ -31,6 +31,7 @@ using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 
 using static Bellero.DomainLayer.Helpers.DomainLayerUtilities;
+using Bellero.SharedInterfaces.Extensions;
 
 namespace Bellero.DomainLayer.Services.Converter
 {

@@ -20,6 +20,7 @@ using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.Device;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
+using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interfaces.Device;
 using Bellero.DomainLayer.Models.Device;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
@@ -29,6 +30,8 @@ using Bellero.ScriptServices.Interfaces;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
 using Bellero.ScriptServices.ScriptHost.Helper;
 using Bellero.SharedInterfaces.Interfaces;
+using Bellero.SharedInterfaces.Extensions;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 using Bellero.Utilities;
 
 using WPFLocalizeExtension.Extensions;
@@ -37,6 +40,7 @@ using WPFLocalizeExtension.Extensions;
 
 namespace Bellero.DomainLayer.Services.Target
 {
+    using Target = Bellero.DomainLayer.Models.Device.Target;
     [CoverageExclude("Add testcases shortly")]
     internal class TargetFactory : ITargetFactory
     {

@@ -285,7 +285,7 @@ namespace Bellero.DomainLayer.Services.Target
                 // Built on first use and dropped on dispose; a new calculation is created after
                 // that if requested again.
                 return dbSizeCalculation ??
-                       (dbSizeCalculation = new DbCalculation(this, EventPublisher));
+                       (dbSizeCalculation = new DbCalculation.DbCalculation(this, EventPublisher));
             }
         }
 

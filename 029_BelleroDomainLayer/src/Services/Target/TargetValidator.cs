@@ -16,6 +16,9 @@ using System.Text.RegularExpressions;
 using System.Globalization;
 using Bellero.Infrastructure.Helpers;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
+using Bellero.SharedInterfaces.Extensions;
+using ValidationHelper = Bellero.DomainLayer.Helpers.ValidationHelper;
+using TargetHelper = Bellero.Infrastructure.Helpers.TargetHelper;
 
 namespace Bellero.DomainLayer.Services.Target
 {
