@@ -328,5 +328,6 @@ namespace Bellero.Infrastructure.Constants
         public const string PreviousScreen = @"PI_DRAWINGMODE_PREVIOUSSCREEN";
         public const string CompatibleMode = @"PI_DRAWINGMODE_COMPATIBLEMODE";
         public const string Height = @"HEIGHT";
+        public static readonly string ERROR_MESSAGE_TARGETSETTING_NOT_SUPPORTED = @"ERROR_MESSAGE_TARGETSETTING_NOT_SUPPORTED";
     }
 }

@@ -252,33 +252,33 @@ namespace Bellero.DomainLayer.Services.Converter
             // list.
             switch ((UnitConverterTypes)selectedUnitType)
             {
-                case UnitConverterTypes.TEMPERATURE:
+                case UnitConverterTypes.Temperature:
                     listTobeAdded = this.GetEnumList<UnitTempList>();
                     fromIndex = 0;
                     toIndex = 1;
                     break;
-                case UnitConverterTypes.LENGTH:
+                case UnitConverterTypes.Length:
                     listTobeAdded = this.GetEnumList<UnitLengthList>();
                     fromIndex = 2;
                     toIndex = 4;
                     break;
-                case UnitConverterTypes.WEIGHT:
+                case UnitConverterTypes.Weight:
                     listTobeAdded = this.GetEnumList<UnitWeightList>();
                     fromIndex = 2;
                     toIndex = 3;
                     break;
-                case UnitConverterTypes.AREA:
+                case UnitConverterTypes.Area:
                     listTobeAdded = this.GetEnumList<UnitAreaList>();
                     fromIndex = 0;
                     toIndex = 2;
                     break;
-                case UnitConverterTypes.PRESSURE:
+                case UnitConverterTypes.Pressure:
                     // Both defaults point at the same pressure unit.
                     listTobeAdded = this.GetEnumList<UnitPressureList>();
                     fromIndex = 0;
                     toIndex = 0;
                     break;
-                case UnitConverterTypes.VOLUME:
+                case UnitConverterTypes.Volume:
                     listTobeAdded = this.GetEnumList<UnitVolumeList>();
                     fromIndex = 3;
                     toIndex = 4;
@@ -871,7 +871,7 @@ namespace Bellero.DomainLayer.Services.Converter
             if (property != null)
             {
                 // Only a variable target can be bound; every other to-type is fixed.
-                property.Bindable = toType == (int)DataTypeFields.VARIABLE ? Bindable.YES : Bindable.NO;
+                property.Bindable = toType == (int)DataTypeFields.VARIABLE ? Bindable.ReadWrite : Bindable.None;
             }
 
             return property;
@@ -944,7 +944,7 @@ namespace Bellero.DomainLayer.Services.Converter
                         if (property["Value"] is IDictionary<string, object> sourceObject)
                         {
                             var expressionObject = (sourceObject as IDictionary<string, object>)["Source"] as IDictionary<string, object>;
-                            var bindable = Bindable.NO;
+                            var bindable = Bindable.None;
                             if (property.ContainsKey("Bindable"))
                             {
                                 // Enum.Parse throws on a Bindable name that is not a member of the
@@ -1115,7 +1115,7 @@ namespace Bellero.DomainLayer.Services.Converter
                 case (int)DataTypeFields.VARIABLE:
                     var propertyStringTo = this.CreateProperty(
                         propertyName, "String", propertyValue);
-                    propertyStringTo.Bindable = Bindable.YES;
+                    propertyStringTo.Bindable = Bindable.ReadWrite;
                     rangeProperties.Add(propertyStringTo);
                     break;
                 case (int)DataTypeFields.BOOLTOVALUE:

@@ -619,12 +619,12 @@ namespace Bellero.DomainLayer.Services.Converter
                     // leaves the dictionary empty.
                     if (!(fromUnit.Equals(toUnit)))
                     {
-                        if ((UnitTempList)fromUnit == UnitTempList.Fahrenheit)
+                        if ((UnitTempList)fromUnit == UnitTempList.F)
                         {
                             temp_dic.Add("From", "(_value*1.8)+32");
                             temp_dic.Add("To", "(_value-32)/1.8");
                         }
-                        else if ((UnitTempList)fromUnit == UnitTempList.Celcius)
+                        else if ((UnitTempList)fromUnit == UnitTempList.C)
                         {
                             temp_dic.Add("From", "(_value-32)/1.8");
                             temp_dic.Add("To", "(_value*1.8)+32");

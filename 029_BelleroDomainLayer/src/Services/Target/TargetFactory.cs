@@ -101,7 +101,7 @@ namespace Bellero.DomainLayer.Services.Target
         {
             var script = Targets[GetModelKey(target.TargetDeviceInfo)];
             target.SetScript(script);
-            target.Properties.Defaults = GetDefaultProperties(target.Script, "PropertyDefinition", "PropertyValues");
+            target.Properties.Defaults = GetDefaultProperties((IScriptTable)target.Script, "PropertyDefinition", "PropertyValues");
 
             // FirstOrDefault can return null; the result is passed to DescendantsAndSelfSafe.
             // Every TargetInfo entry is marked non-default so that the model identity is always
@@ -121,7 +121,7 @@ namespace Bellero.DomainLayer.Services.Target
             target.AdjustPropertiesToDefaults();
             ChangePreferenceIsDefaultProperty(target.Properties);
             UpdateNoOfCertificationAndCrl(target);
-            UpdateProperty(target.Properties, target.Script, "PropertyDefinition", "SpecificPropertyValues");
+            UpdateProperty(target.Properties, (IScriptTable)target.Script, "PropertyDefinition", "SpecificPropertyValues");
             UpdateEthernetPort(target);
             UpdateValidationFunctions(target, target.Properties);
             designTimeMetadata.Update(new ScriptAccessInformation(script, "CategoryDefinition"), target.Properties, target.Type);
@@ -266,7 +266,7 @@ namespace Bellero.DomainLayer.Services.Target
                     target.TargetDeviceInfo.Resolution = resolution;
                 }
 
-                designTimeMetadata?.Update(new ScriptAccessInformation(target.Script, "CategoryDefinition"), target.Properties, target.Type);
+                designTimeMetadata?.Update(new ScriptAccessInformation((IScriptTable)target.Script, "CategoryDefinition"), target.Properties, target.Type);
                 UpdateEthernetPort(target);
 
                 Task.Run(() => UpdateValidationFunctions(target, target.Properties))
@@ -531,7 +531,7 @@ namespace Bellero.DomainLayer.Services.Target
         /// "...\Target\AU\0x14000C80" gives "AU", "0x14000C80". The split uses backslash only, so
         /// this works only on Windows-style paths.
         /// </summary>
-        private static IEnumerable<string> TargetDirs(string configPath) => configPath.Split('\\').Reverse().TakeWhile(x => x != "Target").Reverse();
+        private static IEnumerable<string> TargetDirs(string configPath) => configPath.Split('\\').AsEnumerable().Reverse().TakeWhile(x => x != "Target").Reverse();
 
         /// <summary>
         /// Moves the top-level TrustedCertificates and IssuersCertificates defaults under
@@ -646,7 +646,7 @@ namespace Bellero.DomainLayer.Services.Target
             {
                 // invalidate device
                 var uiResourceKey = nameof(Localization.ERROR_MESSAGE_TARGETSETTING_NOT_SUPPORTED);
-                var uiMessage = LocExtension.GetLocalizedValue<string>(Localization.ScreenDesignLocalizationAssembly + uiResourceKey) ?? uiResourceKey;
+                var uiMessage = LocExtension.GetLocalizedValue<string>(Localization.FeedbackZoneLocalizationAssembly + uiResourceKey) ?? uiResourceKey;
                 _hiddenFeature.AddErrorMessage("Target", uiMessage);
             }
             return targetDevInfo;
@@ -824,9 +824,9 @@ namespace Bellero.DomainLayer.Services.Target
         {
             var retVal = new Target(targetType, _scriptService, _eventPublisher);
             retVal.SetScript(script);
-            var properties = GetDefaultProperties(retVal.Script, "PropertyDefinition", "PropertyValues");
+            var properties = GetDefaultProperties((IScriptTable)retVal.Script, "PropertyDefinition", "PropertyValues");
             retVal.Properties.Defaults = properties;
-            UpdateProperty(retVal.Properties, retVal.Script, "PropertyDefinition", "SpecificPropertyValues");
+            UpdateProperty(retVal.Properties, (IScriptTable)retVal.Script, "PropertyDefinition", "SpecificPropertyValues");
             UpdateNoOfCertificationAndCrl(retVal);
 
             designTimeMetadata.Update(new ScriptAccessInformation(script, "CategoryDefinition"), retVal.Properties, retVal.Type);
@@ -888,7 +888,7 @@ namespace Bellero.DomainLayer.Services.Target
         {
             foreach (var prop in properties)
             {
-                if (prop.Value is IPropertyValueCore || prop.Value == null)
+                if (prop.Value is IPropertyValue || prop.Value == null)
                 {
                     if (!retProperties.ContainsKey(prop.Name))
                     {

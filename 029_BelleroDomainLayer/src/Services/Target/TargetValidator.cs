@@ -505,7 +505,7 @@ namespace Bellero.DomainLayer.Services.Target
 				}
 				else if (service != null)
 				{
-					var isValid = service.ScreenService?.DoesIdExist(initialScreenID, ScreenDesignItemType.Base.ToString());
+					var isValid = service.ScreenService?.DoesIdExist(initialScreenID, ScreenDesignItemType.Screen.ToString());
 					// A null result, meaning there was no screen service, is not treated as a
 					// missing screen.
 					if (isValid == false)

@@ -7,7 +7,7 @@ namespace Bellero.DomainLayer.Interface.Models.Project
     /// <summary>
     ///     Represents project settings.
     /// </summary>
-    public interface IProjectSettings: IDataModel, IPropertyObject
+    public interface IProjectSettings: IDataModel, IPropertyObject, System.ComponentModel.INotifyPropertyChanged
     {
         /// <summary>
         /// Gets the boolean properties contains the settings for enabling data security.
