@@ -38,7 +38,7 @@ namespace Bellero.DomainLayer.Services.Converter
     /// <summary>
     /// Class for viewModel of converter
     /// </summary>
-    internal class ConverterService : CoreServiceBase, IProjectChangeHandlers, IConverterService, IConverterQueryProvider
+    internal class ConverterService : CoreServiceBase, IProjectChangeHandlers, IConverterService, IConverterQueryProvider, INamingService
     {
         #region Private Fields
         /// <summary>

@@ -5,7 +5,7 @@ namespace Bellero.DomainLayer.Interface.Models.Converter
     /// <summary>
     ///     Represents converter data
     /// </summary>
-    public interface IConverterData: IDataModel, IPropertyObject
+    public interface IConverterData: IDataModel, IPropertyObject, System.ComponentModel.INotifyPropertyChanged
     {
         /// <summary>
         ///     Gets or sets the description.

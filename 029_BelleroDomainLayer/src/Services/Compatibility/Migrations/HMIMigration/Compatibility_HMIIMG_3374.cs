@@ -1,3 +1,4 @@
+using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services.Validation;
 using Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigrations;
