@@ -86,13 +86,13 @@ namespace Bellero.DomainLayer.Services.Converter
             // format.
             this.rangetoPropertyMapper = new Dictionary<int, Func<string, IProperty>>
                                              {
-                                                 { (int)DataTypeFields.NUMBER, (name) => this.CreateProperty(name, (int)DataTypeFields.NUMBER) },
-                                                 { (int)DataTypeFields.STRING, (name) => this.CreateProperty(name, string.Empty) },
-                                                 { (int)DataTypeFields.BOOLTOVALUE, (name) => this.CreateProperty(name, (int)DefaultValue["ToData"], "ConverterRangeEnum", this.GetEnumList<BooleanToData>()) },
-                                                 { (int)DataTypeFields.FOREGROUNDBRUSH, (name) => this.GetColorValue(name, 16711680, false) },
-                                                 { (int)DataTypeFields.BACKGROUNDBRUSH, (name) => this.GetColorValue(name, 3, true) },
-                                                 { (int)DataTypeFields.DATE,  (name) => this.CreateProperty(name, DateTime.Now.ToString(CultureInfo.InvariantCulture)) },
-                                                 { (int)DataTypeFields.VARIABLE, (name) => this.CreateProperty(name, string.Empty) }
+                                                 { (int)RangeToFields.Numeric, (name) => this.CreateProperty(name, (int)RangeToFields.Numeric) },
+                                                 { (int)RangeToFields.String, (name) => this.CreateProperty(name, string.Empty) },
+                                                 { (int)RangeToFields.Boolean, (name) => this.CreateProperty(name, (int)DefaultValue["ToData"], "ConverterRangeEnum", this.GetEnumList<BooleanToData>()) },
+                                                 { (int)RangeToFields.ColorCode, (name) => this.GetColorValue(name, 16711680, false) },
+                                                 { (int)RangeToFields.ColorID, (name) => this.GetColorValue(name, 3, true) },
+                                                 { (int)RangeToFields.Date_Time,  (name) => this.CreateProperty(name, DateTime.Now.ToString(CultureInfo.InvariantCulture)) },
+                                                 { (int)RangeToFields.LanguageText, (name) => this.CreateProperty(name, string.Empty) }
                                              };
         }
 
@@ -568,7 +568,7 @@ namespace Bellero.DomainLayer.Services.Converter
                     var thenRangeCount = thenLength;
 
                     // When selectedFromType is BooleanToValue then its one thenRange else multiple
-                    if (selectedFromType == (int)DataTypeFields.BOOLTOVALUE)
+                    if (selectedFromType == (int)RangeToFields.Boolean)
                     {
                         thenRangeCount = 1;
                     }
@@ -871,7 +871,7 @@ namespace Bellero.DomainLayer.Services.Converter
             if (property != null)
             {
                 // Only a variable target can be bound; every other to-type is fixed.
-                property.Bindable = toType == (int)DataTypeFields.VARIABLE ? Bindable.ReadWrite : Bindable.None;
+                property.Bindable = toType == (int)RangeToFields.LanguageText ? Bindable.ReadWrite : Bindable.None;
             }
 
             return property;
@@ -888,7 +888,7 @@ namespace Bellero.DomainLayer.Services.Converter
         {
             // Only Number and Date sources get the ordering operators; other sources get "=="
             // alone.
-            if (type == (int)DataTypeFields.NUMBER || type == (int)DataTypeFields.DATE)
+            if (type == (int)RangeToFields.Numeric || type == (int)RangeToFields.Date_Time)
             {
                 return true;
             }
@@ -1077,7 +1077,7 @@ namespace Bellero.DomainLayer.Services.Converter
                 case "ConverterRangeEnum":
                     // A ConverterRangeEnum value is kept only for a Boolean-to-value source;
                     // otherwise the property is dropped and the row is left shorter.
-                    if ((propertyName == "FromData" || propertyName == "ToData") && fromType == (int)DataTypeFields.BOOLTOVALUE)
+                    if ((propertyName == "FromData" || propertyName == "ToData") && fromType == (int)RangeToFields.Boolean)
                     {
                         var enumItems = this.GetEnumList<BooleanToData>();
                         rangeProperties.Add(this.CreateProperty(propertyName, int.Parse(Convert.ToString(propertyValue, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture), "ConverterRangeEnum", enumItems));
@@ -1102,37 +1102,37 @@ namespace Bellero.DomainLayer.Services.Converter
             // A to-type with no case adds nothing, so the row has no ToData.
             switch (toType)
             {
-                case (int)DataTypeFields.NUMBER:
+                case (int)RangeToFields.Numeric:
                     rangeProperties.Add(this.CreateProperty(propertyName, int.Parse(Convert.ToString(propertyValue, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture)));
                     break;
-                case (int)DataTypeFields.STRING:
+                case (int)RangeToFields.String:
                     rangeProperties.Add(
                         this.CreateProperty(
                             propertyName,
                             Convert.ToString(propertyValue, CultureInfo.InvariantCulture)));
                     break;
                 // A variable target stays bindable, as GetToType sets for new rows.
-                case (int)DataTypeFields.VARIABLE:
+                case (int)RangeToFields.LanguageText:
                     var propertyStringTo = this.CreateProperty(
                         propertyName, "String", propertyValue);
                     propertyStringTo.Bindable = Bindable.ReadWrite;
                     rangeProperties.Add(propertyStringTo);
                     break;
-                case (int)DataTypeFields.BOOLTOVALUE:
+                case (int)RangeToFields.Boolean:
                     // Convert.ToInt16 limits the stored value to the short range before it is
                     // widened.
                     rangeProperties.Add(
                         this.CreateProperty(propertyName, (int)Convert.ToInt16(propertyValue, CultureInfo.InvariantCulture), "Enum", this.GetEnumList<BooleanToData>()));
                     break;
-                case (int)DataTypeFields.BACKGROUNDBRUSH:
+                case (int)RangeToFields.ColorID:
                     rangeProperties.Add(
                         this.GetColorValue(propertyName, this.GetColorProperty(propertyValue), true));
                     break;
-                case (int)DataTypeFields.FOREGROUNDBRUSH:
+                case (int)RangeToFields.ColorCode:
                     rangeProperties.Add(
                         this.GetColorValue(propertyName, this.GetColorProperty(propertyValue), false));
                     break;
-                case (int)DataTypeFields.DATE:
+                case (int)RangeToFields.Date_Time:
                     rangeProperties.Add(
                         this.CreateProperty(
                             propertyName,
@@ -1223,7 +1223,7 @@ namespace Bellero.DomainLayer.Services.Converter
                 {
                     // This discards rows already added, and later rows are appended after the two
                     // default rows.
-                    valueRangeParameter = this.GetRangePropertyCollectionBasedOnType((int)DataTypeFields.NUMBER, (int)DataTypeFields.NUMBER);
+                    valueRangeParameter = this.GetRangePropertyCollectionBasedOnType((int)RangeToFields.Numeric, (int)RangeToFields.Numeric);
                 }
             }
 

@@ -1258,15 +1258,15 @@ namespace Bellero.DomainLayer.Services.Converter
             {
                 switch (fromType)
                 {
-                    case (int)DataItemObject.Data_Type.BOOL:
+                    case (int)RangeToFields.Boolean:
                         {
                             return string.Format(CultureInfo.InvariantCulture, "Values[1]" + fromOperator + "{0}", CommonHelper.ConvertBoolToLowCaseString(Convert.ToBoolean(value, CultureInfo.InvariantCulture)));
                         }
-                    case (int)DataItemObject.Data_Type.DINT:
+                    case (int)RangeToFields.Numeric:
                         {
                             return string.Format(CultureInfo.InvariantCulture, "Values[1]" + fromOperator + "{0}", value);
                         }
-                    case (int)DataItemObject.Data_Type.STRING:
+                    case (int)RangeToFields.String:
                         {
                             // Backslashes are escaped before quotes, otherwise the backslash added
                             // in front of each quote would itself be doubled.
@@ -1275,7 +1275,7 @@ namespace Bellero.DomainLayer.Services.Converter
                             // script.
                             return string.Format(CultureInfo.InvariantCulture, "Values[1]" + fromOperator + "\"{0}\"", value);
                         }
-                    case (int)DataItemObject.Data_Type.TIME:
+                    case (int)RangeToFields.Date_Time:
                         {
                             uint unixDateValue = this.GetUnixEpochValue(value);
                             return string.Format(CultureInfo.InvariantCulture, "Values[1]" + fromOperator + "{0}", unixDateValue);
@@ -1295,7 +1295,7 @@ namespace Bellero.DomainLayer.Services.Converter
         private object GetToValue(IPropertyCollectionValue properties, int toType)
         {
             object toValue = null;
-            if (toType == (int)DataItemObject.Data_Type.INDEX)
+            if (toType == (int)RangeToFields.LanguageText)
             {
                 IProperty toTextProperty = properties.GetProperty(new[] { "ToData" });
                 if (toTextProperty != null)
@@ -1325,29 +1325,29 @@ namespace Bellero.DomainLayer.Services.Converter
         {
             switch (toType)
             {
-                case (int)DataItemObject.Data_Type.BOOL:
+                case (int)RangeToFields.Boolean:
                     {
                         return Convert.ToBoolean(value, CultureInfo.InvariantCulture);
                     }
 
-                case (int)DataItemObject.Data_Type.DINT:
-                case (int)DataItemObject.Data_Type.INDEX:
+                case (int)RangeToFields.Numeric:
+                case (int)RangeToFields.LanguageText:
                     {
                         return value;
                     }
 
-                case (int)DataItemObject.Data_Type.STRING:
+                case (int)RangeToFields.String:
                     {
                         return string.Format(CultureInfo.InvariantCulture, "\"{0}\"", value);
                     }
 
-                case (int)DataItemObject.Data_Type.TIME:
+                case (int)RangeToFields.Date_Time:
                     {
                         return this.GetUnixEpochValue(value);
                     }
 
-                case (int)DataItemObject.Data_Type.BACKGROUNDCOLOR:
-                case (int)DataItemObject.Data_Type.BORDERCOLOR:
+                case (int)RangeToFields.ColorID:
+                case (int)RangeToFields.ColorCode:
                     {
                         // Color targets send the brush index; a value that is not a BrushValue
                         // becomes index 0.
