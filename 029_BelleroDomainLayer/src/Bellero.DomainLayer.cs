@@ -175,14 +175,14 @@ namespace Bellero.DomainLayer
 
             private double CalculateSramAlarmDbSize()
             {
-            	double totalAlarmDbSize = _targetService?.AlarmService?.AllAlarmConfig?.DataLocation == DataLocation.MemoryOnly ? AlarmDbCalculator.CalculateDBSize(_targetService) / 1024 : 0.0;
+            	double totalAlarmDbSize = _targetService?.AlarmService?.AllAlarmConfig?.DataLocation == DataLocation.Internal ? AlarmDbCalculator.CalculateDBSize(_targetService) / 1024 : 0.0;
             	SRAMCalculation.AlarmDbSize = totalAlarmDbSize;
             	return totalAlarmDbSize;
             }
 
             private double CalculateSramDataloggingDbSize()
             {
-            	double totalDataLoggingDbSize = _targetService?.DataLoggingService?.AllDataLogging?.DataLocation == DataLocation.MemoryOnly ? DataLoggingDbCalculator.CalculateDBSize(_targetService) / 1024 : 0.0;
+            	double totalDataLoggingDbSize = _targetService?.DataLoggingService?.AllDataLogging?.DataLocation == DataLocation.Internal ? DataLoggingDbCalculator.CalculateDBSize(_targetService) / 1024 : 0.0;
 
             	SRAMCalculation.DataLoggingLogDbSize = totalDataLoggingDbSize;
             	return totalDataLoggingDbSize;
@@ -190,7 +190,7 @@ namespace Bellero.DomainLayer
 
             private double CalculateSramOperationLogSize()
             {
-            	double totalOperationLogDbSize = _targetService?.AlarmService?.OperationLogGroup?.DataLocation == DataLocation.MemoryOnly ? OperationLogDbCalculator.CalculateDBSize(_targetService) / 1024 : 0.0;
+            	double totalOperationLogDbSize = _targetService?.AlarmService?.OperationLogGroup?.DataLocation == DataLocation.Internal ? OperationLogDbCalculator.CalculateDBSize(_targetService) / 1024 : 0.0;
             	SRAMCalculation.OperationLogDbSize = totalOperationLogDbSize;
 
             	return totalOperationLogDbSize;

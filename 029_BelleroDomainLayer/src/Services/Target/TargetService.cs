@@ -617,7 +617,7 @@ namespace Bellero.DomainLayer.Services.Target
                     return Target.Properties["Preferences;DestinationFolderUSBStorage"];
                 case DataLocation.SDCard:
                     return Target.Properties["Preferences;DestinationFolderSDCard"];
-                case DataLocation.MemoryOnly:
+                case DataLocation.Internal:
                 // SRAM and any unknown location have no folder and yield an empty string, which
                 // the data location file writes as a single space.
                 default:
@@ -1373,7 +1373,7 @@ namespace Bellero.DomainLayer.Services.Target
             dataLocations.AppendChild(CreateDataLocationValue(doc, "RecipeDB", recipeLocation, recipePath,
                 recipeEncrypt));
             // SRAM is the fallback when the project has no IME data location property.
-            DataLocation dataLocation = DataLocation.MemoryOnly;
+            DataLocation dataLocation = DataLocation.Internal;
 
             if (Target.Properties.GetProperty("IMEUsedProject", "DataLocation") != null)
             {
