@@ -88,7 +88,9 @@ namespace Bellero.DomainLayer.Interface
         Converting,
         Opened,
         NotLoaded,
-        Saving
+        Saving,
+        /// <summary>Opening the project failed.</summary>
+        OpenFailed
     }
 
     public enum ProjectType
@@ -687,7 +689,9 @@ namespace Bellero.DomainLayer.Interface
         USERMANAGEMENT,
         BLOCK,
         SCREENSYMBOL,
-        DATALOGGING
+        DATALOGGING,
+        /// <summary>The feedback source of the target's SRAM size check.</summary>
+        SRAM
     }
 
     public static class SlideContentDisplayStrings

@@ -7,7 +7,6 @@ using System.Linq;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.Validations;
-using Bellero.DomainLayer.Interface.Properties;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Intellisense;
 using Bellero.DomainLayer.Interface.Services.Validation;
@@ -22,7 +21,7 @@ namespace Bellero.DomainLayer.Services
     /// validation errors keyed by property key, and an optional tree of child services created
     /// through AddService.
     /// </summary>
-    public abstract class CoreServiceBase : IServiceBase
+    public abstract class CoreServiceBase : IServiceBase, Interfaces.IProjectChangeHandlers
     {
         #region Field
 

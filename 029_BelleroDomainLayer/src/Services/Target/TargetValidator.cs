@@ -16,6 +16,9 @@ using System.Text.RegularExpressions;
 using System.Globalization;
 using Bellero.Infrastructure.Helpers;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
+using Bellero.SharedInterfaces.Extensions;
+using ValidationHelper = Bellero.DomainLayer.Helpers.ValidationHelper;
+using TargetHelper = Bellero.Infrastructure.Helpers.TargetHelper;
 
 namespace Bellero.DomainLayer.Services.Target
 {
@@ -502,7 +505,7 @@ namespace Bellero.DomainLayer.Services.Target
 				}
 				else if (service != null)
 				{
-					var isValid = service.ScreenService?.DoesIdExist(initialScreenID, ScreenDesignItemType.Base.ToString());
+					var isValid = service.ScreenService?.DoesIdExist(initialScreenID, ScreenDesignItemType.Screen.ToString());
 					// A null result, meaning there was no screen service, is not treated as a
 					// missing screen.
 					if (isValid == false)
