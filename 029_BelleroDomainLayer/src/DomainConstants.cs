@@ -30,6 +30,26 @@ namespace Bellero.DomainLayer
 
             /// <summary>A feedback item's type is the name of its class.</summary>
             public const string UserGroupFeedbackItemType = nameof(UserGroupFeedbackItem);
+
+            /// <summary>The keys of a saved screen (its binding file's "Screen" with its id and type, its graphical objects and their children) and of a saved property.</summary>
+            public const string ScreenKey = "Screen";
+            public const string ScreenIdKey = "ScreenId";
+            public const string ScreenTypeKey = "ScreenType";
+            public const string GraphicalObjectsKey = "GraphicalObjects";
+            public const string ChildrenKey = "Children";
+            public const string NameKey = "Name";
+            public const string PropertiesKey = "Properties";
+            public const string ValueKey = "Value";
+
+            /// <summary>A trend's channel list and a channel's variable ("Channels.1.Variable").</summary>
+            public const string ChannelsKey = "Channels";
+            public const string VariableKey = "Variable";
+
+            /// <summary>The properties of an N-state lamp that set its state count and its range.</summary>
+            public const string NumberOfStates = "NumberOfStates";
+            public const string VariableType = "VariableType";
+            public const string BitStateType = "BitStateType";
+            public const string WordStateType = "WordStateType";
         }
     }
 }

@@ -21,7 +21,7 @@ namespace Bellero.DomainLayer.Services
     /// validation errors keyed by property key, and an optional tree of child services created
     /// through AddService.
     /// </summary>
-    public abstract class CoreServiceBase : IServiceBase, Interfaces.IProjectChangeHandlers
+    public abstract class CoreServiceBase : IServiceBase, Interfaces.IProjectChangeHandlers, IValidate
     {
         #region Field
 

@@ -1046,7 +1046,7 @@ namespace Bellero.DomainLayer.Services
 
             // The package service receives this instance, so it is created before anything outside
             // is able to use it.
-            this.PackageService = new PackageService.PackageService(new CryptoService(), this, new CompatibilityPackageService(env, new CodecServiceFactory(new BuildModeService())));
+            this.PackageService = new PackageService.PackageService(new PackageService.CryptoService(), this, new CompatibilityPackageService(env, new CodecServiceFactory(new BuildModeService())));
             serviceLocator.RegisterInstance(this.PackageService);
             serviceLocator.RegisterInstance(this.EventPublisher);
             serviceLocator.RegisterInstance<IDesignTimeMetadata>(new DesignTimeMetadata());

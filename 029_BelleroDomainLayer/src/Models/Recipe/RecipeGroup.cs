@@ -264,7 +264,7 @@ namespace Bellero.DomainLayer.Models.Recipe
             // either, the holder is empty.
             if (data.ContainsKey("Properties"))
             {
-                DomainLayer.Helpers.Common.MergeData(holder, data["Properties"] as IList<object>);
+                Bellero.DomainLayer.Helpers.Common.MergeData(holder, data["Properties"] as IList<object>);
             }
             
             // Defaults are gathered first and the saved "Properties" list is merged over them, so

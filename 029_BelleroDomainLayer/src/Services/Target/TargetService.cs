@@ -1085,7 +1085,7 @@ namespace Bellero.DomainLayer.Services.Target
             service?.TargetChanged(Target);
             service = this.ScreenService as ITargetChanged;
             service?.TargetChanged(Target);
-            this.ApplicationLimits.UpdateLimit();
+            this.ApplicationLimits.UpdateLimit(this.ApplicationLimits.UserDefinedLimits);
         }
 
         private bool CheckDuplicateCertificates(string propertyFullName, string newFullFilePathValue)
