@@ -23,6 +23,8 @@ namespace Bellero.SharedInterfaces.Defines
         /// <summary>Bindable for display only.</summary>
         Display = 16,
         /// <summary>Bindable everywhere: work area, export and display.</summary>
-        All = Workarea | Export | Display
+        All = Workarea | Export | Display,
+        /// <summary>Takes a runtime expression (the expression converter's Expression).</summary>
+        RTEEXPRESSION = 32
     }
 }

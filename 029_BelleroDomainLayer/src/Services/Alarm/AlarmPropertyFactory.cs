@@ -102,19 +102,19 @@ namespace Bellero.DomainLayer.Services.Alarm
             var result = new List<IProperty>()
                              {
                                  this.propertyFactory.GetProperty("Parameter", Infrastructure.PropertyDataType.Int, 0),
-                                 this.propertyFactory.GetProperty("ActiveLabel", Infrastructure.PropertyDataType.String, AlarmState.Active.ToString(), Bindable.JustDesign),
-                                 this.propertyFactory.GetProperty("ACKLabel", Infrastructure.PropertyDataType.String, AlarmState.Ack.ToString(), Bindable.JustDesign),
-                                 this.propertyFactory.GetProperty("RTNLabel", Infrastructure.PropertyDataType.String, AlarmState.Return.ToString(), Bindable.JustDesign),
-                                 this.propertyFactory.GetProperty("HiHiLabel", Infrastructure.PropertyDataType.String, AlarmType.HiHi.ToString(), Bindable.JustDesign),
-                                 this.propertyFactory.GetProperty("HiLabel", Infrastructure.PropertyDataType.String, AlarmType.Hi.ToString(), Bindable.JustDesign),
-                                 this.propertyFactory.GetProperty("LoLabel", Infrastructure.PropertyDataType.String, AlarmType.Lo.ToString(), Bindable.JustDesign),
-                                 this.propertyFactory.GetProperty("LoLoLabel", Infrastructure.PropertyDataType.String, AlarmType.LoLo.ToString(), Bindable.JustDesign),
+                                 this.propertyFactory.GetProperty("ActiveLabel", Infrastructure.PropertyDataType.String, AlarmState.Active.ToString(), Bindable.Workarea),
+                                 this.propertyFactory.GetProperty("ACKLabel", Infrastructure.PropertyDataType.String, AlarmState.Ack.ToString(), Bindable.Workarea),
+                                 this.propertyFactory.GetProperty("RTNLabel", Infrastructure.PropertyDataType.String, AlarmState.Return.ToString(), Bindable.Workarea),
+                                 this.propertyFactory.GetProperty("HiHiLabel", Infrastructure.PropertyDataType.String, AlarmType.HiHi.ToString(), Bindable.Workarea),
+                                 this.propertyFactory.GetProperty("HiLabel", Infrastructure.PropertyDataType.String, AlarmType.Hi.ToString(), Bindable.Workarea),
+                                 this.propertyFactory.GetProperty("LoLabel", Infrastructure.PropertyDataType.String, AlarmType.Lo.ToString(), Bindable.Workarea),
+                                 this.propertyFactory.GetProperty("LoLoLabel", Infrastructure.PropertyDataType.String, AlarmType.LoLo.ToString(), Bindable.Workarea),
                                  this.propertyFactory.GetProperty("Enable", Infrastructure.PropertyDataType.Bool, AlarmPropertyFactory.DefaultValue["Enable"]),
-                                 this.propertyFactory.GetProperty("CurrentActiveCount", Infrastructure.PropertyDataType.Int, 0, Bindable.RGBW, true),
-                                 this.propertyFactory.GetProperty("CurrentRTNCount", Infrastructure.PropertyDataType.Int, 0, Bindable.RGBW, true),
-                                 this.propertyFactory.GetProperty("CurrentACKCount", Infrastructure.PropertyDataType.Int, 0, Bindable.RGBW, true),
-                                 this.propertyFactory.GetProperty("CurrentLogCount", Infrastructure.PropertyDataType.Int, 0, Bindable.RGBW, true),
-                                 this.propertyFactory.GetProperty("CumulativeActiveCount", Infrastructure.PropertyDataType.Int, 0, Bindable.RGBW, true)
+                                 this.propertyFactory.GetProperty("CurrentActiveCount", Infrastructure.PropertyDataType.Int, 0, Bindable.Display, true),
+                                 this.propertyFactory.GetProperty("CurrentRTNCount", Infrastructure.PropertyDataType.Int, 0, Bindable.Display, true),
+                                 this.propertyFactory.GetProperty("CurrentACKCount", Infrastructure.PropertyDataType.Int, 0, Bindable.Display, true),
+                                 this.propertyFactory.GetProperty("CurrentLogCount", Infrastructure.PropertyDataType.Int, 0, Bindable.Display, true),
+                                 this.propertyFactory.GetProperty("CumulativeActiveCount", Infrastructure.PropertyDataType.Int, 0, Bindable.Display, true)
                              };
             return result;
         }
@@ -131,7 +131,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                                      "MaxRecord",
                                      Infrastructure.PropertyDataType.Int,
                                      (int)AlarmPropertyFactory.DefaultValue["MaxRecord"],
-                                     Bindable.RGBW,
+                                     Bindable.Display,
                                      true),
                                  propertyFactory.GetProperty(
                                      "WhenExceedLimit",
@@ -158,8 +158,8 @@ namespace Bellero.DomainLayer.Services.Alarm
             exportData.Add(CreateEnumProperty("WriteDataTo", (int)AlarmPropertyFactory.DefaultValue["WriteDataTo"], Infrastructure.PropertyDataType.Enum, GetEnumValueItem(typeof(Storages)), exportDataProperty));
             exportData.Add(CreateBoolProperty("AppendDateTime", (bool)AlarmPropertyFactory.DefaultValue["AppendDateTime"], exportDataProperty));
             exportData.Add(CreateBoolProperty("DetectModification", (bool)AlarmPropertyFactory.DefaultValue["DetectModification"], exportDataProperty));
-            exportData.Add(CreateStringProperty("FolderName", AlarmPropertyFactory.DefaultValue["FolderName"].ToString(), exportDataProperty, Bindable.Name));
-            exportData.Add(CreateStringProperty("OutputFileName", AlarmPropertyFactory.DefaultValue["OutputFileName"].ToString(), exportDataProperty, Bindable.Name));
+            exportData.Add(CreateStringProperty("FolderName", AlarmPropertyFactory.DefaultValue["FolderName"].ToString(), exportDataProperty, Bindable.Export));
+            exportData.Add(CreateStringProperty("OutputFileName", AlarmPropertyFactory.DefaultValue["OutputFileName"].ToString(), exportDataProperty, Bindable.Export));
             // The collection is attached only after all children are added.
             exportDataProperty.Value = exportData;
             result.Add(exportDataProperty);
@@ -169,8 +169,8 @@ namespace Bellero.DomainLayer.Services.Alarm
             var exportStatus = new PropertyCollectionCore(false);
             var exportStatusProperty = CreateExportStatusProperty("ExportStatus");
             exportStatus.Add(CreateBoolProperty("Enabled", (bool)AlarmPropertyFactory.DefaultValue["Enabled"], exportStatusProperty));
-            exportStatus.Add(CreateIntProperty("SaveStatus", (int)AlarmPropertyFactory.DefaultValue["SaveStatus"], exportStatusProperty, Bindable.Name));
-            exportStatus.Add(CreateIntProperty("ErrorStatus", (int)AlarmPropertyFactory.DefaultValue["ErrorStatus"], exportStatusProperty, Bindable.Name));
+            exportStatus.Add(CreateIntProperty("SaveStatus", (int)AlarmPropertyFactory.DefaultValue["SaveStatus"], exportStatusProperty, Bindable.Export));
+            exportStatus.Add(CreateIntProperty("ErrorStatus", (int)AlarmPropertyFactory.DefaultValue["ErrorStatus"], exportStatusProperty, Bindable.Export));
             exportStatusProperty.Value = exportStatus;
             result.Add(exportStatusProperty);
 
@@ -240,8 +240,8 @@ namespace Bellero.DomainLayer.Services.Alarm
             exportData.Add(CreateEnumProperty("WirteDataTo", (int)Storages.LocalStorage, PropertyDataType.Enum, GetEnumValueItem(typeof(Storages)), exportDataProperty));
             exportData.Add(CreateBoolProperty("AppendDateTime", true, exportDataProperty));
             exportData.Add(CreateBoolProperty("DetectModification", true, exportDataProperty));
-            exportData.Add(CreateStringProperty("FolderName", @"\OperationLog", exportDataProperty, Bindable.Name));
-            exportData.Add(CreateStringProperty("OutputFileName", "OperationLog", exportDataProperty, Bindable.Name));
+            exportData.Add(CreateStringProperty("FolderName", @"\OperationLog", exportDataProperty, Bindable.Export));
+            exportData.Add(CreateStringProperty("OutputFileName", "OperationLog", exportDataProperty, Bindable.Export));
             exportData.Add(CreateEnumProperty("InternalMemoryFull", (int)ExportOperationLogOperationType.OverWriteOldest, PropertyDataType.Enum, GetEnumValueItem(typeof(ExportOperationLogOperationType)), exportDataProperty));
             exportData.Add(CreateEnumProperty("ExternalStorageFull", (int)ExternalStorageOverflowAction.Stop, PropertyDataType.Enum, GetEnumValueItem(typeof(ExternalStorageOverflowAction)), exportDataProperty));
             exportDataProperty.Value = exportData;
@@ -250,8 +250,8 @@ namespace Bellero.DomainLayer.Services.Alarm
             var exportStatus = new PropertyCollectionCore(false);
             var exportStatusProperty = CreateExportStatusProperty("ExportStatus");
             exportStatus.Add(CreateBoolProperty("Enabled", false, exportStatusProperty));
-            exportStatus.Add(CreateIntProperty("SaveStatus", 0, exportStatusProperty, Bindable.Name));
-            exportStatus.Add(CreateIntProperty("ErrorStatus", 0, exportStatusProperty, Bindable.Name));
+            exportStatus.Add(CreateIntProperty("SaveStatus", 0, exportStatusProperty, Bindable.Export));
+            exportStatus.Add(CreateIntProperty("ErrorStatus", 0, exportStatusProperty, Bindable.Export));
             exportStatusProperty.Value = exportStatus;
             properties.Add(exportStatusProperty);
 
@@ -495,7 +495,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                                      "MaxRecord",
                                      Infrastructure.PropertyDataType.Int,
                                      (int)AlarmPropertyFactory.DefaultValue["MaxRecord"],
-                                     Bindable.RGBW,
+                                     Bindable.Display,
                                      true),
                                  this.propertyFactory.GetProperty(
                                      "WhenExceedLimit",
@@ -527,10 +527,10 @@ namespace Bellero.DomainLayer.Services.Alarm
                                                   exportDataProperty));
                 exportData.Add(CreateStringProperty("FolderName",
                                                     AlarmPropertyFactory.DefaultValue["FolderName"].ToString(),
-                                                    exportDataProperty, Bindable.Name));
+                                                    exportDataProperty, Bindable.Export));
                 exportData.Add(CreateStringProperty("OutputFileName",
                                                     AlarmPropertyFactory.DefaultValue["OutputFileName"].ToString(),
-                                                    exportDataProperty, Bindable.Name));
+                                                    exportDataProperty, Bindable.Export));
                 exportDataProperty.Value = exportData;
                 _allAlarmDefaults.Add(exportDataProperty);
 
@@ -540,10 +540,10 @@ namespace Bellero.DomainLayer.Services.Alarm
                                                     exportStatusProperty));
                 exportStatus.Add(CreateIntProperty("SaveStatus",
                                                    (int) AlarmPropertyFactory.DefaultValue["SaveStatus"],
-                                                   exportStatusProperty, Bindable.Name));
+                                                   exportStatusProperty, Bindable.Export));
                 exportStatus.Add(CreateIntProperty("ErrorStatus",
                                                    (int) AlarmPropertyFactory.DefaultValue["ErrorStatus"],
-                                                   exportStatusProperty, Bindable.Name));
+                                                   exportStatusProperty, Bindable.Export));
                 exportStatusProperty.Value = exportStatus;
                 _allAlarmDefaults.Add(exportStatusProperty);
 
@@ -569,7 +569,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                                             "VariableName",
                                             Infrastructure.PropertyDataType.String,
                                             AlarmPropertyFactory.DefaultValue["VariableName"].ToString(),
-                                            Bindable.JustDesign),
+                                            Bindable.Workarea),
                                         this.CreateEnumProperty("Type", (int)AlarmPropertyFactory.DefaultValue["Type"], Infrastructure.PropertyDataType.Enum, this.GetAlarmTypeList()),
                                         this.propertyFactory.GetProperty(
                                             "Parameter",
@@ -579,7 +579,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                                             "Message",
                                             Infrastructure.PropertyDataType.String,
                                             AlarmPropertyFactory.DefaultValue["Message"].ToString(),
-                                            Bindable.Name),
+                                            Bindable.Export),
                                         this.propertyFactory.GetProperty(
                                             "IsOnTrigger",
                                             Infrastructure.PropertyDataType.Bool,
@@ -609,7 +609,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                                          "VariableName",
                                          Infrastructure.PropertyDataType.String,
                                          AlarmPropertyFactory.DefaultValue["VariableName"].ToString(),
-                                         Bindable.JustDesign),
+                                         Bindable.Workarea),
                                      this.CreateEnumProperty("Type", (int)AlarmPropertyFactory.DefaultValue["Type"], Infrastructure.PropertyDataType.Enum, this.GetAlarmTypeList()),
                                      this.propertyFactory.GetProperty(
                                          "Parameter",
@@ -619,7 +619,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                                          "Message",
                                          Infrastructure.PropertyDataType.String,
                                          AlarmPropertyFactory.DefaultValue["Message"].ToString(),
-                                         Bindable.Name),
+                                         Bindable.Export),
                                      this.propertyFactory.GetProperty(
                                          "Deadband",
                                          Infrastructure.PropertyDataType.Int,
@@ -763,7 +763,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                                      "VariableName",
                                      Infrastructure.PropertyDataType.String,
                                      AlarmPropertyFactory.DefaultValue["VariableName"].ToString(),
-                                     Bindable.JustDesign),
+                                     Bindable.Workarea),
                                  this.CreateEnumProperty("Type", (int)AlarmPropertyFactory.DefaultValue["Type"], Infrastructure.PropertyDataType.Enum, this.GetAlarmTypeList()),
                                  this.propertyFactory.GetProperty(
                                      "Parameter",
@@ -773,7 +773,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                                      "Message",
                                      Infrastructure.PropertyDataType.String,
                                      AlarmPropertyFactory.DefaultValue["Message"].ToString(),
-                                     Bindable.Name)
+                                     Bindable.Export)
                              };
 
             return result;
