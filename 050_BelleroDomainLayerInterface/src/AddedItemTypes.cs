@@ -159,5 +159,8 @@ namespace Bellero.DomainLayer.Interface
         ///     Variables added as PLC symbols (the symbol tab lists them).
         /// </summary>
         Symbol = 5,
+
+        /// <summary>A variable whose standard type was changed to a user-defined type.</summary>
+        StandardTypeToComplexType = 6,
     }
 }

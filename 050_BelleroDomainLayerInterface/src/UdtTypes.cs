@@ -30,6 +30,9 @@ namespace Bellero.DomainLayer.Interface
         Unknown,
 
         /// <summary>An enumeration type: named values over an integer.</summary>
-        Enumeration
+        Enumeration,
+
+        /// <summary>The type of a screenlet's parameters (its children stay when a standard type is set).</summary>
+        ScreenletParameters
     }
 }

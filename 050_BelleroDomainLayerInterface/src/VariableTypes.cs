@@ -68,6 +68,9 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>A value scaled from its raw device value by the smart scaling.</summary>
         SmartScaledValue,
         /// <summary>A length-prefixed string, a string kind beside String.</summary>
-        pString
+        pString,
+
+        /// <summary>An analog value (its Min and Max are hidden in the variable list).</summary>
+        ANALOG
     }
 }

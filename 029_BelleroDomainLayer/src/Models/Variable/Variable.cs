@@ -479,7 +479,7 @@ namespace Bellero.DomainLayer.Models.Variable
         {
             get
             {
-                return this.UdtType != null && (this.UdtType.VarTypeName == UdtTypes.ArrayGeneric || this.UdtType.VarTypeName == UdtTypes.ArraySimple);
+                return this.UdtType != null && this.UdtType.VarTypeName == UdtTypes.Array;
             }
         }
 

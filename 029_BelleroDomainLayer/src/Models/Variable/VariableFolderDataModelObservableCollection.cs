@@ -518,7 +518,7 @@ namespace Bellero.DomainLayer.Models.Variable
         /// </summary>
         private void OnVariablesListCollectionClearing(object sender, EventArgs e)
         {
-            if (sender is IEnumerable<Variable> items)
+            if (sender is IEnumerable<IVariable> items)
             {
                 foreach (var item in items)
                 {

@@ -91,5 +91,14 @@ namespace Bellero.DomainLayer.Models.Variable
             }
          }
       }
+
+      /// <summary>Raised before the items are cleared; the sender is this collection, still holding them.</summary>
+      internal event EventHandler CollectionClearing;
+
+      protected override void ClearItems()
+      {
+         CollectionClearing?.Invoke(this, EventArgs.Empty);
+         base.ClearItems();
+      }
    }
 }

@@ -130,7 +130,7 @@ namespace Bellero.DomainLayer.Services.Symbol
             var item = new ImportExportVariableType
             {
                 Name = name,
-                VarTypeName = UdtTypes.Custom,
+                VarTypeName = UdtTypes.Structure,
                 Folder = folderId,
                 ChildTypes = structureElemts,
                 IsSymbol = true
@@ -167,7 +167,7 @@ namespace Bellero.DomainLayer.Services.Symbol
                         {
                             CreateVariableType(type);
                         }
-                        if (type.VarTypeName == UdtTypes.Custom)
+                        if (type.VarTypeName == UdtTypes.Structure)
                         {
                             CreateVariableType(type);
                             // The structure is created before its elements. Each element that
@@ -207,7 +207,7 @@ namespace Bellero.DomainLayer.Services.Symbol
             {
                 if (variableRef.ContainsKey(variableRootName.Name))
                 {
-                    if (variableRootName.VarTypeName == UdtTypes.Custom || variableRootName.VarTypeName == UdtTypes.Array)
+                    if (variableRootName.VarTypeName == UdtTypes.Structure || variableRootName.VarTypeName == UdtTypes.Array)
                     {
                         variableRootName.Ref.AddRange(variableRef[variableRootName.Name]);
                         foreach (var typ in variableRef[variableRootName.Name])

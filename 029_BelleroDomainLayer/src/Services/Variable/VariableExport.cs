@@ -553,9 +553,9 @@ namespace Bellero.DomainLayer.Services.Variable
                     return;
                 }
 
-                // Only UDT and Default types get the UDT row type. Other types start their row
+                // Only array and structure types get the UDT row type. Other types start their row
                 // with an empty first column.
-                if ((udtType.VarTypeName == Interface.UdtTypes.UDT) || (udtType.VarTypeName == Interface.UdtTypes.Default))
+                if ((udtType.VarTypeName == Interface.UdtTypes.Array) || (udtType.VarTypeName == Interface.UdtTypes.Structure))
                 {
                     rowType = RowType.VariableType.ToString();
                 }
@@ -571,7 +571,7 @@ namespace Bellero.DomainLayer.Services.Variable
                 variableLines.Append(variableType.Dimensions + delimiter);
 
                 // Only Default types list their children, each on its own UDTChild row.
-                if ((udtType.VarTypeName == Interface.UdtTypes.Default) && udtType.Children?.Count > 0)
+                if ((udtType.VarTypeName == Interface.UdtTypes.Structure) && udtType.Children?.Count > 0)
                 {
                     foreach (IVariableType child in udtType.Children)
                     {

@@ -97,12 +97,12 @@ namespace Bellero.DomainLayer.Services.Variable
             properties["Min"] = record.GetString(record.GetOrdinal("Lower"));
             properties["Max"] = record.GetString(record.GetOrdinal("Upper"));
             properties["VariableLength"] = record.GetString(record.GetOrdinal("VariableLength"));
-            // Starts at ANSI, so an empty column gives ANSI.
-            Bellero.DomainLayer.Interface.VariableStringEncodeTypes varStringEncodeType = Bellero.DomainLayer.Interface.VariableStringEncodeTypes.ANSI;
+            // Starts at EquipmentSettingType, so an empty column gives EquipmentSettingType.
+            Bellero.DomainLayer.Interface.VariableStringEncodeTypes varStringEncodeType = Bellero.DomainLayer.Interface.VariableStringEncodeTypes.EquipmentSettingType;
             string value = record.GetString(record.GetOrdinal("StringEncode"));
             if (string.IsNullOrEmpty(value))
             {
-                value = Bellero.DomainLayer.Interface.VariableStringEncodeTypes.ANSI.ToString();
+                value = Bellero.DomainLayer.Interface.VariableStringEncodeTypes.EquipmentSettingType.ToString();
             }
             else
             {

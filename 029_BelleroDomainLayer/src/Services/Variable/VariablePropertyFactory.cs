@@ -166,7 +166,7 @@ namespace Bellero.DomainLayer.Services.Variable
             // enum's default (0).
             var retStringEncode = record.GetString(record.GetOrdinal("StringEncode"));
             if (string.IsNullOrEmpty( retStringEncode )) {
-                retStringEncode = VariableStringEncodeTypes.StrWithoutTermination.ToString();
+                retStringEncode = VariableStringEncodeTypes.EquipmentSettingType.ToString();
             } else {
                 // A name that does not parse also leaves stringEncode at the enum default, because
                 // TryParse sets its out argument to default on failure.

@@ -689,9 +689,9 @@ namespace Bellero.DomainLayer.Services.Variable
 
         public string[] GetDeviceAddressPropertiesForChildren(IVariable variable, IEquipment equipment, string address, VariableTypes variableType)
         {
-            // Member addresses are computed only for arrays and normal UDTs; other variables keep
+            // Member addresses are computed only for arrays and structure UDTs; other variables keep
             // their own address.
-            if (variable.ArrayEnabled || (variable.UdtType != null && variable.UdtType.VarTypeName == UdtTypes.Normal))
+            if (variable.ArrayEnabled || (variable.UdtType != null && variable.UdtType.VarTypeName == UdtTypes.Structure))
             {
                 VariableTypes[] varTypeArray;
                 uint[] arrayValue;

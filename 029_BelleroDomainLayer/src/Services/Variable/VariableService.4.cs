@@ -645,7 +645,7 @@ namespace Bellero.DomainLayer.Services.Variable
             {
                 SetSize(10, variable);
             }
-            else if (variable.VariableType == VariableTypes.Blob)
+            else if (variable.VariableType == VariableTypes.Array)
             {
                 SetSize(5, variable);
             }

@@ -653,7 +653,7 @@ namespace Bellero.DomainLayer.Services.Variable
         {
             // The property path is split on dots so nested property names are resolved level by
             // level.
-            IProperty property = variable.Properties.GetProperty(nameof(VarProperty.DeviceAddress).Split('.'));
+            IProperty property = variable.Properties.GetProperty(VariablePropertyNames.DeviceAddress.Split('.'));
             if (property != null)
             {
                 (variable as IModelValidate)?.ValidatePropertiesCollection(new List<IProperty> { property });

@@ -404,7 +404,7 @@ namespace Bellero.DomainLayer.Services.Variable
             if (_variable.ArrayEnabled)
             {
                 // Only byte and word arrays have element addresses derived from the base address.
-                if (_variable.VariableType == VariableTypes.ArrayOfByte || _variable.VariableType == VariableTypes.ArrayOfWord)
+                if (_variable.VariableType == VariableTypes.BYTE || _variable.VariableType == VariableTypes.WORD)
                 {
                     HandleDeviceAddressForParent();
                 }
