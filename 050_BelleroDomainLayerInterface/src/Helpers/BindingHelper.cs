@@ -139,5 +139,26 @@ namespace Bellero.DomainLayer.Interface.Helpers
             };
             return bindingService?.Create(BindingType.Variable, new Dictionary<string, object> { ["Source"] = source });
         }
+
+        /// <summary>
+        /// A driver binding to the device of that name and id and to its driver's id, made and synchronized by the
+        /// binding service from the dictionary a driver binding is read from (as the variable DB connector writes it).
+        /// </summary>
+        public static IBinding CreateDriverBindingData(string deviceName, int deviceId, int driverId, IBindingService bindingService)
+        {
+            var source = new Dictionary<string, object>
+            {
+                ["Type"] = "Binding",
+                ["BindingType"] = "Driver",
+                ["Source"] = new Dictionary<string, object>
+                {
+                    ["Name"] = deviceName,
+                    ["Expression"] = deviceId,
+                    ["DriverId"] = driverId
+                },
+                ["Mode"] = string.Empty
+            };
+            return bindingService?.CreateAndSync("Driver", new Dictionary<string, object> { ["Source"] = source });
+        }
     }
 }

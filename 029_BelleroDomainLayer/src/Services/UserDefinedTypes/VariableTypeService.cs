@@ -24,7 +24,7 @@ using System.Linq;
 
 namespace Bellero.DomainLayer.Services.UserDefinedTypes
 {
-    internal class VariableTypeService : CoreServiceBase, IVariableTypeService, INamingService
+    internal class VariableTypeService : CoreServiceBase, IVariableTypeService, INamingService, IVariableTypeQueryProvider
     {
         #region fields
 

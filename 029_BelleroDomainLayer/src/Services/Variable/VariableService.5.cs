@@ -469,7 +469,7 @@ namespace Bellero.DomainLayer.Services.Variable
       }
       if (source.TryGetValue("Source", out Dictionary<string, object> ruleDictionary) &&
         ruleDictionary.ContainsKey(CollectionProperties.RecipeBindingIdentifier.ToString()) &&
-        (RecipeBindingType)Enum.Parse(typeof(RecipeBindingType), ruleDictionary.GetValue(CollectionProperties.RecipeBindingIdentifier.ToString()).ToString()) == RecipeBindingType.Ingredient)
+        (RecipeBindingType)Enum.Parse(typeof(RecipeBindingType), ruleDictionary.GetValue<object>(CollectionProperties.RecipeBindingIdentifier.ToString()).ToString()) == RecipeBindingType.Ingredient)
       {
         // A formula recipe path has the shape Family.Group.Ingredient.Property, as in "F.G.I.P".
         // The parts are filled in only when the source path has more than three parts and Property

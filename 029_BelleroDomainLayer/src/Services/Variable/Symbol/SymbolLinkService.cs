@@ -1036,7 +1036,7 @@ namespace Bellero.DomainLayer.Services.Variable.Symbol
                 {
                     // Each symbol group becomes a symbol sub-folder, and its symbols are created
                     // inside it.
-                    var id = this.mvariableService.CreateFolder((element as SymbolsGroup).Name, folderid, true, managedLibraryId: -1);
+                    var id = this.mvariableService.CreateFolder((element as SymbolsGroup).Name, folderid, true);
                     foreach (object subelement in (element as SymbolsGroup).Symbols)
                     {
                         continueLoop = this.AttachedGroup_OnElementAdded(theList, subelement as IItemCommonProperties, ignoredVariables, id);
@@ -1358,7 +1358,7 @@ namespace Bellero.DomainLayer.Services.Variable.Symbol
             {
                 // Symbol folders are created at the root (parent 0). A blank source gives 0, the
                 // root ID, and no folder is made.
-                return mvariableService.CreateFolder(linkSource, 0, true, managedLibraryId: -1);
+                return mvariableService.CreateFolder(linkSource, 0, true);
             }
             else
             {
