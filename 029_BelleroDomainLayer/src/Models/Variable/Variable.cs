@@ -506,7 +506,8 @@ namespace Bellero.DomainLayer.Models.Variable
         {
             get
             {
-                return this.UdtType != null && this.UdtType.VarTypeName == UdtTypes.UdtArray;
+                // An array whose element type is a user-defined structure.
+                return this.UdtType != null && this.UdtType.VarTypeName == UdtTypes.Array && DomainServiceLocator.Default.Resolve<IVariableTypeService>()?.GetVariableTypeByName(this.UdtType.ElementTypeName)?.VarTypeName == UdtTypes.Structure;
             }
         }
 
