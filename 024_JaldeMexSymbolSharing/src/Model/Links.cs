@@ -64,6 +64,11 @@ namespace JaldeMex.SymbolSharing
 
     public partial class SymbolsContainerIdentifierList : List<SymbolsContainerIdentifier>
     {
+        /// <summary>The container of that name (the name the container lists offer), or null.</summary>
+        public SymbolsContainerIdentifier FindByIdentifier(string Identifier)
+        {
+            return Find(c => c.Name == Identifier);
+        }
     }
 
     /// <summary>What a link tells of its source: name, maker, tool, application and status.</summary>

@@ -27,6 +27,12 @@ namespace JaldeMex.SymbolSharing
         public MultiLanguageString FileOpenFilterText { get; }
         /// <summary>The pattern of the files ("*.xml").</summary>
         public string FileExtension { get; }
+
+        /// <summary>The format that reads or writes the files.</summary>
+        public LinkFormat Owner { get; internal set; }
+
+        /// <summary>The 0-based place of this kind among its format's file kinds.</summary>
+        public int FileExtensionIndex { get; internal set; }
     }
 
     public partial class LinkFormat
@@ -42,7 +48,7 @@ namespace JaldeMex.SymbolSharing
                 {
                     string Pattern = Ext.Trim();
                     if (!Pattern.StartsWith("*")) Pattern = "*" + (Pattern.StartsWith(".") ? Pattern : "." + Pattern);
-                    Result.Add(new FileSupportInformation(Name + " (" + Pattern + ")", Pattern));
+                    Result.Add(new FileSupportInformation(Name + " (" + Pattern + ")", Pattern) { Owner = this, FileExtensionIndex = Result.Count });
                 }
                 return Result;
             }

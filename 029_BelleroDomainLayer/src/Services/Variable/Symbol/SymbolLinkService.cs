@@ -525,7 +525,7 @@ namespace Bellero.DomainLayer.Services.Variable.Symbol
             this.mvariableService.RemoveFolders(folderIdsToRemove);
             // This clears the shared link list for the group of the current link. When no link is
             // held, null is passed.
-            SymbolsSharingManager.LinkList.Clear(TheLink?.BelongToGroup);
+            SymbolsSharingManager.LinkList.Clear(SymbolsSharingManager.LinkList.GroupOf(TheLink));
 
             // This always returns false; callers cannot use the result to detect success.
             return succeeded;
