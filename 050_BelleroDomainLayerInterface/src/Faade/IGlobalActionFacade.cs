@@ -5,7 +5,7 @@ using System.Collections.ObjectModel;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models;
 using Bellero.SharedInterfaces.Interfaces;
-using IActionBuilder = Bellero.DomainLayer.Interface.IBuilders.IActionBuilder;
+using IActionBuilder = Bellero.DomainLayer.Interface.Models.IActionBuilder;
 
 namespace Bellero.DomainLayer.Interface.Faade
 {
@@ -93,12 +93,12 @@ namespace Bellero.DomainLayer.Interface.Faade
         /// <summary>
         /// Gesture triggers for bits, keyed by name.
         /// </summary>
-        IDictionary<string, GestureType> BitSendGestureTrigger { get; }
+        IDictionary<string, GestureTypes> BitSendGestureTrigger { get; }
 
         /// <summary>
         /// Gesture triggers for words, keyed by name.
         /// </summary>
-        IDictionary<string, GestureType> WordSendGestureTrigger { get; }
+        IDictionary<string, GestureTypes> WordSendGestureTrigger { get; }
 
         /// <summary>
         /// Screen lists for selector controls.

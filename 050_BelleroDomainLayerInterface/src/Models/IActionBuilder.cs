@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.DomainLayer.Interface.IBuilders;
-using Bellero.ScriptServices.Interface;
 
 namespace Bellero.DomainLayer.Interface.Models
 {

@@ -1,5 +1,4 @@
 using Bellero.DomainLayer.Interface.Defines;
-using Bellero.DomainLayer.Interface.Factories;
 using Bellero.DomainLayer.Interface.Models;
 using Bellero.SharedInterfaces.Interfaces;
 
