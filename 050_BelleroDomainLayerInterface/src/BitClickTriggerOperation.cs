@@ -28,6 +28,16 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>
         /// The momentary off
         /// </summary>
-        MomentaryOff = 11
+        MomentaryOff = 11,
+
+        /// <summary>
+        /// The set of a local target (a click trigger operation of the older screen generator)
+        /// </summary>
+        LocalSet,
+
+        /// <summary>
+        /// The set of a global target (a click trigger operation of the older screen generator)
+        /// </summary>
+        GlobalSet
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using Bellero.BisTypeFactory;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Services;
@@ -11,7 +10,6 @@ using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parsers;
 using Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenerators;
 using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.ToolConstants;
 
 namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator
 {

@@ -25,7 +25,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator
             }
         }
 
-        private static ICodeGenerator CreateNewCodeGenerator(Interface.Services.ITargetService accessor)
+        internal static ICodeGenerator CreateNewCodeGenerator(Interface.Services.ITargetService accessor)
         {
             var expressionParser = ExpressionParser.CreateParser(false);
 
