@@ -22,6 +22,10 @@ namespace Bellero.SharedInterfaces.Defines
         Frame,
         Slider,
         Default,
-        RuntimeObject
+        RuntimeObject,
+        /// <summary>A theme's graphic object in the tool chest (ThemesContentsViewModel).</summary>
+        Theme,
+        /// <summary>The base element a favourite tool-chest entry stands for (FavoriteContentsViewModel).</summary>
+        BaseElement
     }
 }

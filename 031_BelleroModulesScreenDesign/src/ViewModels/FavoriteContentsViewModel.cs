@@ -15,9 +15,10 @@ using Bellero.SharedInterfaces.Interfaces;
 
 using Microsoft.Practices.Prism.PubSubEvents;
 
-using BRASANO.BRASANOCore.Interfaces.ViewModels;
-using BRASANO.BRASANOCoreExtension.Interfaces.Models;
-using BRASANO.BRASANOCoreExtension.Models;
+using BRASANO.MiviTia.Interfaces.ViewModels;
+using BRASANO.GalbeNor.Interfaces.Models;
+using BRASANO.GalbeNor.Models;
+using Localization = Bellero.Infrastructure.Constants.Localization;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {

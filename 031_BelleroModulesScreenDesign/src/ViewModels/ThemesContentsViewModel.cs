@@ -6,9 +6,7 @@ using Bellero.Utilities;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Interfaces.RuleControllers;
-using BRASANO.BRASANOCore.Models;
-using BRASANO.BRASANOCore.Interfaces.ViewModels;
+using BRASANO.MiviTia.Interfaces.ViewModels;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.SharedInterfaces.Defines;
 
