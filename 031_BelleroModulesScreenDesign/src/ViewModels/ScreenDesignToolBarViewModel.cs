@@ -12,7 +12,6 @@ using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Events;
 using Bellero.Infrastructure.Helpers;
-using Bellero.Infrastructure.Helpers.Items;
 using Bellero.Infrastructure.Interfaces;
 using Bellero.Infrastructure.Interfaces.Services;
 using Bellero.Infrastructure.Services;
@@ -31,12 +30,12 @@ using Bellero.DomainLayer.Services;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Helpers.ScreenDesign;
 using Microsoft.Practices.Prism.PubSubEvents;
-using BRASANO.BRASANOCore.Tools;
 using WPFLocalizeExtension.Extensions;
-using BRASANO.BRASANOCore.Helpers.ScreenDesign.Utility;
-using BRASANO.BRASANOCore.Helpers;
+using BRASANO.MiviTia.Helpers;
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {
+    using Constants = Bellero.Infrastructure.Constants;
+
     /// <summary>
     /// <see cref="Microsoft.Practices.Prism.Mvvm.BindableBase">BindableBase</see>
     /// から派生した、ScreenDesignToolBarViewModelクラスです。@n
@@ -263,7 +262,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                           = new ObservableCollection<IPropertyObject>();
                     foreach (var type in _Types)
                     {
-                        _Source.Add(_modelFactory.CreateModel(type, ModelType.RuleDefinition));
+                        _Source.Add(_modelFactory.CreateModel(type, ModelType.Container));
                     }
                     _ContainerModels = new ReadOnlyObservableCollection<IPropertyObject>(_Source);
                 }
@@ -376,25 +375,25 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
             // Only N and P screens get a generated name such as N1 or P3; other types keep the
             // name the factory gave them.
-            if (type == ScreenDesignItemType.N.ToString())
+            if (type == ScreenDesignItemType.Content.ToString())
             {
-                panelModel.Name = GetNextAvailableScreenName(panelModel, ScreenDesignItemType.N.ToString());
+                panelModel.Name = GetNextAvailableScreenName(panelModel, ScreenDesignItemType.Content.ToString());
             }
-            else if (type == ScreenDesignItemType.P.ToString())
+            else if (type == ScreenDesignItemType.Screen.ToString())
             {
-                panelModel.Name = GetNextAvailableScreenName(panelModel, ScreenDesignItemType.P.ToString());
+                panelModel.Name = GetNextAvailableScreenName(panelModel, ScreenDesignItemType.Screen.ToString());
             }
 
-            IPropertyObject layout = _modelFactory.CreateModel(baseType, ModelType.RuleDefinition);
+            IPropertyObject layout = _modelFactory.CreateModel(baseType, ModelType.Container);
             layout.Name = baseType;
 
             panelModel.Add(layout);
             // The NavigationSwitch label is set after AddElement and from the generated name, so
             // it matches the N screen's name.
             screenService.AddElement(panelModel, folder);
-            if (panelModel.Type == ScreenDesignItemType.N.ToString())
+            if (panelModel.Type == ScreenDesignItemType.Content.ToString())
             {
-                panelModel.Properties["NavigationSwitch"]["Label"] = panelModel.Name;
+                ((IPropertyCollectionCore)panelModel.Properties["NavigationSwitch"])["Label"] = panelModel.Name;
             }
 
             OnPropertyChanged(nameof(ScreenIds));
@@ -556,8 +555,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         private async void BindLanguage(IProgress<IProgressStatusService> reporter)
         {
             this.eventAggregator.GetEvent<BeginProgressEvent>().Publish(null);
-            var contentIds = this.screenService.GetElementIds(ScreenDesignItemType.N);
-            var screenIds = this.screenService.GetElementIds(ScreenDesignItemType.P);
+            var contentIds = this.screenService.GetElementIds(ScreenDesignItemType.Content);
+            var screenIds = this.screenService.GetElementIds(ScreenDesignItemType.Screen);
             this.progressStatusService = new ProgressStatusService()
             {
                 Minimum = 0.0,
@@ -576,7 +575,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                     this.progressStatusService.Value++;
                     this.progressStatusService.Message = "Ready to bind... content:" + id;
                     reporter.Report(this.progressStatusService);
-                    var screen = this.screenService.GetElement(id, ScreenDesignItemType.N) as IScreenModel;
+                    var screen = this.screenService.GetElement(id, ScreenDesignItemType.Content) as IScreenModel;
                     screens.Add(screen);
                 }
 
@@ -585,7 +584,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                     this.progressStatusService.Value++;
                     this.progressStatusService.Message = "Ready to bind... screen:" + id;
                     reporter.Report(this.progressStatusService);
-                    var screen = this.screenService.GetElement(id, ScreenDesignItemType.P) as IScreenModel;
+                    var screen = this.screenService.GetElement(id, ScreenDesignItemType.Screen) as IScreenModel;
                     screens.Add(screen);
                 }
 
@@ -861,7 +860,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             screenService.EventHandler.Subscribe<ScreenNameChanged>(e =>
             {
                 // Master screens (type M) do not move the selection on name or ID changes.
-                if (CommonHelper.Parse(e.EventArgs.Source.Type) != ScreenDesignItemType.M)
+                if (CommonHelper.Parse(e.EventArgs.Source.Type) != ScreenDesignItemType.MasterScreen)
                 {
                     var iplan = e.EventArgs.Source as IScreen;
                     if (iplan != null)
@@ -872,7 +871,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             });
             screenService.EventHandler.Subscribe<IdChangedEvent>(e =>
             {
-                if (CommonHelper.Parse(e.EventArgs.Type) != ScreenDesignItemType.M)
+                if (CommonHelper.Parse(e.EventArgs.Type) != ScreenDesignItemType.MasterScreen)
                 {
                     this.SelectedScreen = screenService.GetElement(e.EventArgs.NewId, CommonHelper.Parse(e.EventArgs.Type)) as IScreenModel;
                 }
@@ -908,7 +907,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         {
             // The answer is fixed to Yes, so every modified panel is treated as saved without
             // asking.
-            var dlgRet = DialogService.SaveRequestDialogReturnValue.Yes;
+            var dlgRet = DialogService.SaveRequestDialogReturnValue.Save;
 
             ShowSaveDialog(dlgRet, modifiedPanels);
         }
@@ -935,13 +934,13 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             // not exclude a panel from this check.
             ResetScreenSaveFlag();
 
-            var loadedContentScreenIds = serviceData.GetLoadedElementIds(ScreenDesignItemType.N);
-            var loadedScreenIds = serviceData.GetLoadedElementIds(ScreenDesignItemType.P);
+            var loadedContentScreenIds = serviceData.GetLoadedElementIds(ScreenDesignItemType.Content);
+            var loadedScreenIds = serviceData.GetLoadedElementIds(ScreenDesignItemType.Screen);
 
             var modifiedPanels = new List<IScreen>();
 
-            CheckAddSaveTargetPanels(loadedContentScreenIds, ScreenDesignItemType.N, modifiedPanels);
-            CheckAddSaveTargetPanels(loadedScreenIds, ScreenDesignItemType.P, modifiedPanels);
+            CheckAddSaveTargetPanels(loadedContentScreenIds, ScreenDesignItemType.Content, modifiedPanels);
+            CheckAddSaveTargetPanels(loadedScreenIds, ScreenDesignItemType.Screen, modifiedPanels);
 
             if (modifiedPanels.Any())
             {
@@ -970,8 +969,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
             // The local names are swapped relative to their types: screenIds holds N IDs and
             // contentIds holds P IDs, and each loop below reads with the matching type.
-            var screenIds = screenService.GetElementIds(ScreenDesignItemType.N);
-            var contentIds = screenService.GetElementIds(ScreenDesignItemType.P);
+            var screenIds = screenService.GetElementIds(ScreenDesignItemType.Content);
+            var contentIds = screenService.GetElementIds(ScreenDesignItemType.Screen);
 
             this.progressStatusService = new ProgressStatusService()
             {
@@ -993,7 +992,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                         this.progressStatusService.Message = LocExtension.GetLocalizedValue<string>(Constants.Localization.ScreenDesignLocalizationAssembly + "MSG_REBUILD_PANEL") + id;
                         reporter.Report(this.progressStatusService);
 
-                        var info = this.screenService.GetElement(id, ScreenDesignItemType.P);
+                        var info = this.screenService.GetElement(id, ScreenDesignItemType.Screen);
                         // Clearing the stored serialized data makes every screen differ from its
                         // saved state, so the save below writes all of them.
                         info.OriginalSerializeData = string.Empty;
@@ -1016,7 +1015,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                         this.progressStatusService.Message = LocExtension.GetLocalizedValue<string>(Constants.Localization.ScreenDesignLocalizationAssembly + "MSG_REBUILD_PANEL") + id;
                         reporter.Report(this.progressStatusService);
 
-                        var info = this.screenService.GetElement(id, ScreenDesignItemType.N);
+                        var info = this.screenService.GetElement(id, ScreenDesignItemType.Content);
                         info.OriginalSerializeData = string.Empty;
                     }
                     catch (Exception)
@@ -1112,19 +1111,19 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 return;
             }
 
-            var loadedContentScreenIds = serviceData.GetLoadedElementIds(ScreenDesignItemType.N);
-            var loadedScreenIds = serviceData.GetLoadedElementIds(ScreenDesignItemType.P);
+            var loadedContentScreenIds = serviceData.GetLoadedElementIds(ScreenDesignItemType.Content);
+            var loadedScreenIds = serviceData.GetLoadedElementIds(ScreenDesignItemType.Screen);
 
             foreach (var loadedTargetPanelID in loadedContentScreenIds)
             {
                 // Every loaded ID must resolve to an element; the flag is set without a null
                 // check.
-                screenService.GetElement(loadedTargetPanelID, ScreenDesignItemType.N).UserCancelSave = false;
+                screenService.GetElement(loadedTargetPanelID, ScreenDesignItemType.Content).UserCancelSave = false;
             }
 
             foreach (var loadedTargetPanelID in loadedScreenIds)
             {
-                screenService.GetElement(loadedTargetPanelID, ScreenDesignItemType.P).UserCancelSave = false;
+                screenService.GetElement(loadedTargetPanelID, ScreenDesignItemType.Screen).UserCancelSave = false;
             }
         }
 
@@ -1231,7 +1230,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         /// <param name="e">NavigationTypeChangeEvent</param>
         private void SubscribeNavigationChangeEvent(NavigationTypeChangeEvent e)
         {
-            ChangeSelectedScreen(e.EventArgs, ScreenDesignItemType.M.ToString());
+            ChangeSelectedScreen(e.EventArgs, ScreenDesignItemType.MasterScreen.ToString());
 
             if (SelectedScreen != null)
             {
@@ -1293,8 +1292,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
             // A null or whitespace-only argument saves with an empty string.
             screenService.Save((e != null && !string.IsNullOrWhiteSpace(e.ToString())) ? e.ToString() : string.Empty);
-            UpdateScreenName(ScreenDesignItemType.N);
-            UpdateScreenName(ScreenDesignItemType.P);
+            UpdateScreenName(ScreenDesignItemType.Content);
+            UpdateScreenName(ScreenDesignItemType.Screen);
 
             // Flags are cleared again after the save so a cancel chosen during it does not carry
             // over to the next save.
