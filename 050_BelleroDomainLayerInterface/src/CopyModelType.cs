@@ -70,5 +70,8 @@ namespace Bellero.DomainLayer.Interface
 
         /// <summary>A content copied as a sub content; its new name is checked against the contents.</summary>
         SubContent,
+
+        /// <summary>Graphic objects copied from a screen or content (the older screen editor's copy and paste).</summary>
+        GraphicObject,
     }
 }

@@ -1,4 +1,4 @@
-using BRASANO.BRASANOCore.Interfaces;
+using BRASANO.MiviTia.Interfaces;
 using BRASANO.MiviTia.Interfaces.Internal;
 using System;
 using System.Collections;
@@ -8,41 +8,28 @@ using System.Diagnostics;
 using System.Linq;
 using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Defines;
-using Bellero.Infrastructure.Defines.Binding;
 using Bellero.Infrastructure.Events;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces;
 using Bellero.Infrastructure.Interfaces.Services;
-using Bellero.Infrastructure.Models;
 using Bellero.Modules.ScreenDesign.Events;
 using Bellero.Modules.ScreenDesign.ViewModels;
-using Bellero.Modules.ScreenDesign.ViewModels.ContainerPanel.TabPanel;
 using Bellero.Modules.ScreenDesign.ViewModels.Dialogs;
-using Bellero.Modules.ScreenDesign.ViewModels.Graphics;
-using Bellero.Modules.ScreenDesign.ViewModels.Graphics.Complex;
-using Bellero.Modules.ScreenDesign.ViewModels.Graphics.HltDevice;
-using Bellero.Modules.ScreenDesign.ViewModels.Graphics.LayoutObject;
-using Bellero.Modules.ScreenDesign.ViewModels.Graphics.Simple;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
-using BRASANO.BRASANOCore.Defines;
-using BRASANO.BRASANOCore.GraphicsDrawing;
-using BRASANO.BRASANOCore.StructureProperty;
-using BRASANO.BRASANOCoreExtension.Defines;
-using BRASANO.BRASANOCoreExtension.GraphicsDrawing;
-using BRASANO.BRASANOCoreExtension.Interfaces;
-using BRASANO.BRASANOCoreExtension.Interfaces.Models;
-using BRASANO.BRASANOCoreExtension.ViewModels;
+using BRASANO.MiviTia.Defines;
+using BRASANO.MiviTia.GraphicsDrawing;
+using BRASANO.GalbeNor.Defines;
+using BRASANO.GalbeNor.Interfaces.Models;
+using BRASANO.GalbeNor.ViewModels;
 using System.Windows;
-using Bellero.Modules.ScreenDesign.ViewModels.Dialogs.ScreenObjectDuplicate;
 using WPFLocalizeExtension.Extensions;
 using Bellero.SharedInterfaces.Extensions;
 using Bellero.DomainLayer.Services.ScreenDesign;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.Infrastructure.Extensions;
-using Bellero.SharedInterfaces.Interfaces.ScreenDesign;
 using Bellero.DomainLayer.Services.Variable;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.SharedInterfaces;
@@ -51,12 +38,10 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Models.Binding;
 using Bellero.DomainLayer.Interface.Models.Variable;
-using Bellero.DomainLayer.Interface.Constant;
 using VariableHelper = Bellero.DomainLayer.Services.Variable.VariableHelper;
 using Clipboard = Bellero.Infrastructure.Helpers.Clipboard;
 using Localization = Bellero.Infrastructure.Constants.Localization;
 using Bellero.DomainLayer.Services.Binding;
-using Bellero.Modules.ScreenDesign.ViewModels.Graphics.Complex.DataModels;
 using Bellero.DomainLayer.Interface.Models;
 
 
@@ -448,7 +433,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             GetCountOf(clipboardData, ref objectCount, ref popupCount, ref fileManagerCount);
 
             var result = dataAccessService.ScreenApplicationLimit.CanAddObject(objectCount, popupCount, screen, fileManagerCount);
-            if (result != ScreenObjectLimitResult.CanAdd)
+            if (result != ScreenObjectLimitResult.None)
             {
                 // The progress bar is closed before the limit message is shown, so the message is
                 // not covered by it.
@@ -481,7 +466,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
         private ObservableCollection<IPropertyObject> DuplicateImpl
             (IList<IDictionary<string, object>> clipboardData,
-            ObjectPositionInfo objectDuplicateInfo,
+            Dialogs.ObjectPositionInfo objectDuplicateInfo,
             ContainerViewModel container,
             int duplicateCount,
             IScreenObjectDuplicateWizardViewModel wizardInfo)
@@ -519,7 +504,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         }
 
         private List<IDictionary<string, object>> CreateCopyInformation(
-            ObjectPositionInfo objectPositionInfo,
+            Dialogs.ObjectPositionInfo objectPositionInfo,
             IEnumerable<IGraphicObjectViewModel> selection, int initialCapacity)
         {
             var result = new List<IDictionary<string, object>>(initialCapacity);
@@ -550,7 +535,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         /// column 2 gives a width of 3. The minimum is updated as objects are visited, so earlier
         /// objects are measured against the minimum known at that time.
         /// </summary>
-        private void SetGridSelectedArea(IGraphicObjectViewModel selected, ObjectPositionInfo objectPositionInfo, bool isFirst, ref int minRow, ref int minColumn)
+        private void SetGridSelectedArea(IGraphicObjectViewModel selected, Dialogs.ObjectPositionInfo objectPositionInfo, bool isFirst, ref int minRow, ref int minColumn)
         {
             if (objectPositionInfo.ContainerType == ContainerTypes.Grid)
             {
@@ -602,7 +587,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             container.CopyPasteInfo.PastedObjectData = null;
         }
 
-        private void SetDuplicateObjectsPosition(IPropertyObject po, IDictionary<string, object> item, ObjectPositionInfo objectDuplicateInfo, ContainerViewModel container, int currentDuplicate)
+        private void SetDuplicateObjectsPosition(IPropertyObject po, IDictionary<string, object> item, Dialogs.ObjectPositionInfo objectDuplicateInfo, ContainerViewModel container, int currentDuplicate)
         {
             if (item["CopyPasteInfo"] is Dictionary<string, object> copyPasteInfo)
             {
@@ -691,8 +676,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
             var po = CreatePropertyObject(sourceData, screenOperation.FactoryAggregator.GraphicObjectModelFactory);
             var graphicTypes = screen.Type == "Content"
-                            ? CopyModelType.FlyOut
-                            : CopyModelType.Popup;
+                            ? CopyModelType.ContentObject
+                            : CopyModelType.ScreenObject;
             var enumPorpertyObject = po.DescendantsAndSelf();
             // The root name is captured before renaming, so the root's bindings are matched on the
             // name it had in the copied data.
