@@ -73,5 +73,11 @@ namespace Bellero.DomainLayer.Interface
 
         /// <summary>Graphic objects copied from a screen or content (the older screen editor's copy and paste).</summary>
         GraphicObject,
+
+        /// <summary>Panels copied in the screen (view) module of the older panel tree.</summary>
+        View,
+
+        /// <summary>Panels or contents copied in the older panel tree that the rule module may paste as well.</summary>
+        ViewAndRule,
     }
 }

@@ -583,7 +583,45 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>A slideshow popup, counted with the popups against the screen limit.</summary>
         SlideshowPopup,
         /// <summary>A keypad made as a screen: kept with the screens and their files, unlike the keypad tree's Keypad.</summary>
-        KeypadScreen
+        KeypadScreen,
+
+        // The item types below are the older panel tree's and screen host's; they follow the ones above so no number moves.
+        /// <summary>The scripts root of the older panel tree (its sub folders are ScriptsFolder).</summary>
+        Scripts,
+        /// <summary>The colour palette item of the older panel tree's keypad branch; it is not copied.</summary>
+        ColorPalette,
+        /// <summary>A screen link of the older panel tree's screen branch.</summary>
+        ScreenLink,
+        /// <summary>A simulation panel of the older panel tree's screen branch.</summary>
+        SimulationPanel,
+        /// <summary>A screen of the older panel tree: a new panel under the screens branch gets this type.</summary>
+        Generic,
+        /// <summary>The folder type of the older panel tree that a new folder directly under the screens root gets.</summary>
+        IconEx,
+        /// <summary>The folder type of the older panel tree that a new folder under an IconEx folder gets.</summary>
+        SlidePanel,
+        /// <summary>A content panel of the older panel tree: a new panel under the contents branch gets this type.</summary>
+        TemplatePanel,
+        /// <summary>The older panel tree's folder level below a Folder; pasted as a folder.</summary>
+        GroupScreen,
+        /// <summary>A screen set of the older panel tree; pasted as a folder.</summary>
+        ScreenSet,
+        /// <summary>A designer panel of the older panel tree; pasted as a panel, like a screen.</summary>
+        PanelDesigner,
+        /// <summary>The master screen of a child folder in the older panel tree.</summary>
+        ChildMasterScreen,
+        /// <summary>A master screen moved under another master screen in the older panel tree; nothing is dropped on it.</summary>
+        ConditionalMasterScreen,
+        /// <summary>A conditional screen of the older panel tree; screens are not dropped under it.</summary>
+        ConditionalScreen,
+        /// <summary>A conditional folder of the older panel tree; screens are not dropped under it.</summary>
+        ConditionalFolder,
+        /// <summary>The panels item of the older screen panel view; it is not deleted as a panel.</summary>
+        Panels,
+        /// <summary>A group item of the older screen panel view, deleted from its panel's folder.</summary>
+        Group,
+        /// <summary>A block TOA screen; the older screen host opens the block TOA editor for it.</summary>
+        Blocks
     }
 
     public static class ScreenPropertyNames

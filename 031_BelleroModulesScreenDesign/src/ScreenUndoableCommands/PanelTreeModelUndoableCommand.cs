@@ -123,13 +123,13 @@ namespace Bellero.Modules.ScreenDesign.ScreenUndoableCommands
 
         private static void ResetScreenProperties(IScreen undoneScreen)
         {
-            if (undoneScreen.Type == ScreenDesignItemType.ScreenElement.ToString())
+            if (undoneScreen.Type == ScreenDesignItemType.Screen.ToString())
             {
                 // Setting the label to empty and then back to its old value forces the change
                 // notification that rebuilds the navigation menu.
-                var value = undoneScreen.Properties["NavigationSwitch"]["Label"];
-                undoneScreen.Properties["NavigationSwitch"]["Label"] = string.Empty; //To re-initialize the menu
-                undoneScreen.Properties["NavigationSwitch"]["Label"] = value;
+                var value = ((IPropertyCollectionCore)undoneScreen.Properties["NavigationSwitch"])["Label"];
+                ((IPropertyCollectionCore)undoneScreen.Properties["NavigationSwitch"])["Label"] = string.Empty; //To re-initialize the menu
+                ((IPropertyCollectionCore)undoneScreen.Properties["NavigationSwitch"])["Label"] = value;
             }
         }
 
@@ -237,7 +237,7 @@ namespace Bellero.Modules.ScreenDesign.ScreenUndoableCommands
                 // Runs after the add event so the folder's initial-screen id can take account of
                 // the screen that was just restored.
                 CommonHelper.HandleInitialScreenId(eventParameter.ScreenId, (ITreeModel)
-                TreeModelHelper.GetFolder(graphicObjecktTreeModel, mFolderPath), ScreenDesignItemType.ScreenElement);
+                TreeModelHelper.GetFolder(graphicObjecktTreeModel, mFolderPath), ScreenDesignItemType.Screen);
 
                 if (mUndoableAction == UndoableAction.Add)
                 {
@@ -305,7 +305,7 @@ namespace Bellero.Modules.ScreenDesign.ScreenUndoableCommands
                     mScreenService
                         .GetTreeModel(type) as ITreeModel;
                 CommonHelper.HandleInitialScreenId(mPanelId, (ITreeModel)
-                TreeModelHelper.GetFolder(screenTreeModel, mFolderPath), ScreenDesignItemType.ScreenElement);
+                TreeModelHelper.GetFolder(screenTreeModel, mFolderPath), ScreenDesignItemType.Screen);
             }
             else
             {

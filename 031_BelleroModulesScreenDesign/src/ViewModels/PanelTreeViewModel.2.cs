@@ -16,20 +16,14 @@ using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.DomainLayer.Models.ScreenDesign;
 using Bellero.DomainLayer.Models.ScreenDesign.Constants;
 using Bellero.Infrastructure;
-using Bellero.Infrastructure.BelleroServices.TrackingActions;
-using Bellero.Infrastructure.Database;
 using Bellero.Infrastructure.Defines;
-using Bellero.Infrastructure.Defines.Constants;
 using Bellero.Infrastructure.Events;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
-using Bellero.Infrastructure.Logger;
 using Bellero.Infrastructure.Universe;
-using Bellero.Modules.ScreenDesign.Commands;
 using Bellero.Modules.ScreenDesign.Events;
 using Bellero.Modules.ScreenDesign.Helpers;
 using Bellero.Modules.ScreenDesign.Interfaces;
-using Bellero.Modules.ScreenDesign.UndoRedoActions;
 using Bellero.Modules.ScreenDesign.Views;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.ScriptServices.Interfaces.ScriptHost;
@@ -66,7 +60,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 // enumerated again by each of the Any and Count checks below.
                 var panelAndGraphicAndShapeModels = screenModels as ITreeModel[] ?? screenModels.ToArray();
                 if (panelAndGraphicAndShapeModels == null
-                    || panelAndGraphicAndShapeModels.Any(x => x.Type == ScreenDesignItemType.Panel.ToString() || x.Type == ScreenDesignItemType.Overlay_Popup.ToString()) ||
+                    || panelAndGraphicAndShapeModels.Any(x => x.Type == ScreenDesignItemType.Panel.ToString() || x.Type == ScreenDesignItemType.Popup.ToString()) ||
                     panelAndGraphicAndShapeModels.Count(
                         x => x.Type == ScreenDesignItemType.Content.ToString())
                     == panelAndGraphicAndShapeModels.Count())

@@ -13,22 +13,17 @@ using Bellero.Infrastructure.Events;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces;
 using Bellero.Infrastructure.Interfaces.Services;
-using Bellero.Infrastructure.ProjectDesign;
 using Bellero.Infrastructure.Universe;
 using Bellero.Modules.ScreenDesign.Interfaces;
 using Bellero.Modules.ScreenDesign.ScreenUndoableCommands;
-using Bellero.Modules.ScreenDesign.Universe.ViewModel.ContextMenu;
 using Bellero.SharedInterfaces.Interfaces;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.PubSubEvents;
-using BRASANO.BrandIdentity.Resources.Constant;
 using BRASANO.MiviTia.Interfaces.Internal;
 using System.Globalization;
 using System.Collections.ObjectModel;
-using System.ComponentModel.Composition;
 using System.Linq;
 using WPFLocalizeExtension.Extensions;
-using BRASANO.BRASANOCore.Logging;
 using System;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels

@@ -21,12 +21,11 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Helpers;
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Interface.Services.Resource;
-using Bellero.DomainLayer.Model;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.Universe;
 using Bellero.Infrastructure.Events;
 using BRASANO.MiviTia.Interfaces.Internal;
-using BRASANO.BRASANOCore.GraphicsDrawing;
+using BRASANO.MiviTia.GraphicsDrawing;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {
@@ -188,7 +187,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             // and RootFolder are never pasted here, and an unlisted type falls through to success.
             switch (data.Type.Parse())
             {
-                case ScreenDesignItemType.Undefined:
+                case ScreenDesignItemType.Invalid:
                 case ScreenDesignItemType.Folder:
                 case ScreenDesignItemType.GroupScreen:
                 case ScreenDesignItemType.ScreenSet:
@@ -211,7 +210,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                         break;
                     }
                 case ScreenDesignItemType.MasterScreen:
-                case ScreenDesignItemType.RootFolder:                  
+                case ScreenDesignItemType.Root:                  
                     {
                         return false;
                     }
@@ -235,7 +234,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             // Folder gives GroupScreen. Any other type gives an empty string.
             switch (screenDesignItemType)
             {
-                case ScreenDesignItemType.Undefined:
+                case ScreenDesignItemType.Invalid:
                     type_value = ScreenDesignItemType.Folder.ToString();
                     break;
                 case ScreenDesignItemType.Folder:

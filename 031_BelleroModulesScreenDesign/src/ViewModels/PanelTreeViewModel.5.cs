@@ -5,10 +5,8 @@ using System.Globalization;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Windows;
-using Bellero.CommonControls.Controls.DataGrid;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Helpers;
-using Bellero.DomainLayer.Interface.Models.Rule;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.Universe;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
@@ -16,12 +14,9 @@ using Bellero.Infrastructure;
 using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Helpers;
-using Bellero.Infrastructure.Helpers.Events;
 using Bellero.Infrastructure.Interfaces;
 using Bellero.Infrastructure.Interfaces.Services;
-using Bellero.Infrastructure.Security;
 using Bellero.Infrastructure.Universe;
-using Bellero.Infrastructure.ViewModels;
 using Bellero.Modules.ScreenDesign.Dialogs;
 using Bellero.Modules.ScreenDesign.Interfaces;
 using Bellero.Modules.ScreenDesign.ScreenUndoableCommands;
@@ -29,13 +24,12 @@ using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using Microsoft.Practices.Prism.Mvvm;
-using BRASANO.BRASANOCore.Collections.Extensions;
 using BRASANO.MiviTia.Interfaces.Internal;
-using BRASANOCoreExtension;
 using Xceed.Wpf.Toolkit;
 using WPFLocalizeExtension.Extensions;
 using Clipboard = Bellero.Infrastructure.Helpers.Clipboard;
 
+using Localization = Bellero.Infrastructure.Constants.Localization;
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {
   public sealed partial class PanelTreeViewModel : Tool, IDragDropUniverseItemViewModel, IUndoable, IPanelTree, IDeselectUniverseItem

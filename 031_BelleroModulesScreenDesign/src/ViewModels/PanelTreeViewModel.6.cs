@@ -16,28 +16,22 @@ using Bellero.Infrastructure.Constants;
 using Bellero.Infrastructure.Events;
 using Bellero.Infrastructure.Extensions;
 using Bellero.Infrastructure.Helpers;
-using Bellero.Infrastructure.Prism;
 using Bellero.Infrastructure.Universe;
 using Bellero.Modules.ScreenDesign.Interfaces;
 using Bellero.Modules.ScreenDesign.Models;
 using Bellero.Modules.ScreenDesign.Properties;
-using Bellero.Services.Interface;
-using Bellero.Services.Interface.ScreenDesign;
 using Bellero.SharedInterfaces.Events;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.ScreenDesign.Events;
-using Bellero.SharedInterfaces.Services;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Prism.Regions;
-using BRASANO.BRASANOCore.GraphicsDrawing;
+using BRASANO.MiviTia.GraphicsDrawing;
 using BRASANO.MiviTia.Interfaces.Internal;
 using WPFLocalizeExtension.Extensions;
-using Macro = Bellero.Infrastructure.Helpers.Macro;
-using TreeModelExtensions = Bellero.DomainLayer.Interface.Models.ScreenDesign.TreeModelExtensions;
 
 #endregion
 
+using Localization = Bellero.Infrastructure.Constants.Localization;
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {
   using Bellero.DomainLayer.Interface;

@@ -4,58 +4,35 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using Bellero.DomainLayer.Data;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.Universe;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
-using Bellero.DomainLayer.Interface.Services.Universe;
-using Bellero.Infrastructure.Enums;
 using Bellero.Infrastructure.Constants;
-using Bellero.Infrastructure.Dialogs.Popup.Entities;
 using Bellero.Infrastructure.Events;
-using Bellero.Infrastructure.Events.Global;
-using Bellero.Infrastructure.Events.ScreenDesign;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces.Screens;
 using Bellero.Infrastructure.Interfaces.Services;
 using Bellero.Infrastructure.ProgressBar;
-using Bellero.Infrastructure.Resource;
-using Bellero.Infrastructure.Toolbox;
 using Bellero.Infrastructure.Universe;
-using Bellero.Infrastructure.Universe.Dto;
 using Bellero.Modules.ScreenDesign.Events;
 using Bellero.Modules.ScreenDesign.Interfaces;
 using Bellero.Modules.ScreenDesign.Models;
 using Bellero.Modules.ScreenDesign.Properties;
-using Bellero.Modules.ScreenDesign.Utilities;
-using Bellero.Modules.ScreenDesign.Validation;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Unity;
 using BRASANO.MiviTia.Interfaces.Internal;
-using Bellero.DomainLayer.Interface.Services.ContentResourcesManager;
-using BRASANO.BRASANOCore.Dialogs.Models;
-using Bellero.DomainLayer.Interface.Services.ScreenDesign.Panel;
 using Bellero.Infrastructure.Properties;
-using IPropertyModel = Bellero.SharedInterfaces.Interfaces.IPropertyModel;
-using BRASANO.BRASANOCore.ModuleManagement;
-using Bellero.DomainLayer.Data.Interfaces.DataAccess;
 using Bellero.ScriptServices.Interfaces;
 using Bellero.Infrastructure.Extensions;
 using WPFLocalizeExtension.Extensions;
-using Bellero.DomainLayer.Data.DataAccess.Department.Interfaces;
-using Bellero.Modules.ScreenDesign.ViewModels.CodeGeneration;
 using Microsoft.CodeAnalysis;
-using Bellero.DomainLayer.Enums;
-using BRASANO.BRASANOCore.UndoRedo;
-using BRASANO.BRASANOCore.UndoRedo.DependencyInjection;
 using PropertyChangedEventArgs = System.ComponentModel.PropertyChangedEventArgs;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {
-    using DialogResult = Infrastructure.Dialogs.DialogResult;
 
     #region PanelTreeViewModel
 

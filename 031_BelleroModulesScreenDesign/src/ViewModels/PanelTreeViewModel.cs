@@ -6,19 +6,16 @@ using Bellero.DomainLayer.Interface.Models.Universe;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
 using Bellero.DomainLayer.Models.ScreenDesign;
-using Bellero.DomainLayer.Models.Universe;
 using Bellero.Infrastructure.Events;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces;
 using Bellero.Infrastructure.Interfaces.Services;
-using Bellero.Infrastructure.Interfaces.UndoRedo.Implement;
 using Bellero.Infrastructure.Interfaces.UndoRedo.Interface;
 using Bellero.Infrastructure.Universe;
 using Bellero.Modules.ScreenDesign.Controls;
 using Bellero.Modules.ScreenDesign.Events;
 using Bellero.Modules.ScreenDesign.Interfaces;
 using Bellero.Modules.ScreenDesign.Models;
-using Bellero.Modules.ScreenDesign.ScreenDesignUtility;
 using Bellero.Modules.ScreenDesign.Tools;
 using Bellero.Modules.ScreenDesign.ViewModels;
 using Bellero.Modules.ScreenDesign.Views.Dialogs;
@@ -35,8 +32,6 @@ using Microsoft.Practices.Prism.Mvvm;
 using Microsoft.Practices.Prism.PubSubEvents;
 using Microsoft.Practices.Prism.Regions;
 using Microsoft.Practices.Unity;
-using BRASANO.Core.Extensions;
-using BRASANO.Core.Extensions.Mvvm;
 using BRASANO.MiviTia.Interfaces.Internal;
 using System;
 using System.Collections.Generic;
@@ -47,17 +42,14 @@ using System.IO.Packaging;
 using System.Linq;
 using System.Threading;
 using System.Windows;
-using RelayCommand = BRASANO.Core.RelayCommand;
 using System.Reactive;
 using System.Reactive.Linq;
 using System.Windows.Media.Effects;
 using WPFLocalizeExtension.Engine;
 using WPFLocalizeExtension.Extensions;
 using System.ComponentModel;
-using BRASANO.BRASANOCore.Interfaces.Internal.Events;
-using BRASANO.BRASANOCore.Interfaces.Internal.Models;
 using static Bellero.Infrastructure.Constants.Localization;
-using BRASANO.Core.Commands;
+using IEventAggregator = Microsoft.Practices.Prism.PubSubEvents.IEventAggregator;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {
@@ -143,7 +135,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             RootScreensData = dataAccessService.CreateFolder("Screens", "");
             ((ITreeModel)RootScreensData).Type = ScreenDesignItemType.Screen.ToString();
             RootContentsData = dataAccessService.CreateFolder("Contents", "");
-            ((ITreeModel)RootContentsData).Type = ScreenDesignItemType.Contents.ToString();
+            ((ITreeModel)RootContentsData).Type = ScreenDesignItemType.ContentsFolder.ToString();
             RootScriptsData = dataAccessService.CreateFolder("Scripts", "");
             ((ITreeModel)RootScriptsData).Type = ScreenDesignItemType.Scripts.ToString();
             RootKeypadData = dataAccessService.CreateFolder("Keypad", "");
@@ -390,7 +382,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                                 if (infoObject.SpecialModelTypeCheck == "Both")
                                 {
                                     // if the selected item is a content folder or the contents root then paste is disabled.
-                                    if (mSelectedItem.Type == ScreenDesignItemType.ContentFolder.ToString() || mSelectedItem.Type == ScreenDesignItemType.Contents.ToString())
+                                    if (mSelectedItem.Type == ScreenDesignItemType.ContentFolder.ToString() || mSelectedItem.Type == ScreenDesignItemType.ContentsFolder.ToString())
                                     {
                                         return false;
                                     }
@@ -574,7 +566,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 {
                     switch (mSelectedItem.Type.Parse())
                     {
-                        case ScreenDesignItemType.Contents:
+                        case ScreenDesignItemType.ContentsFolder:
                         case ScreenDesignItemType.ContentFolder:
                             {
                                 return RootContentsData as IUniverseItem;
@@ -676,7 +668,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             bool execute = ((SelectedItems != null) && (SelectedItems.Count == 1) &&
                 (mSelectedItem != null) &&
                 (mSelectedItem.Type != ScreenDesignItemType.Screen.ToString() &&
-                mSelectedItem.Type != ScreenDesignItemType.Contents.ToString() &&
+                mSelectedItem.Type != ScreenDesignItemType.ContentsFolder.ToString() &&
                 mSelectedItem.Type != ScreenDesignItemType.Panel.ToString()));
 
             if (execute)
@@ -727,7 +719,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             switch (mSelectedItem.Type)
             {
                 // The item type is a string, so each case compares it against the enum name.
-                case var d when d == ScreenDesignItemType.Contents.ToString():
+                case var d when d == ScreenDesignItemType.ContentsFolder.ToString():
                 case var d1 when d1 == ScreenDesignItemType.ContentFolder.ToString():
                 case var d2 when d2 == ScreenDesignItemType.Screen.ToString():
                 case var d3 when d3 == ScreenDesignItemType.Panel.ToString():
@@ -735,7 +727,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 case var d5 when d5 == ScreenDesignItemType.ScreenLink.ToString():
                 case var d6 when d6 == ScreenDesignItemType.SimulationPanel.ToString():
                     {
-                        if (info.CopiedModelType == CopyModelType.CopiedContentPanel || info.CopiedModelType == CopyModelType.CopiedScreenPanel)
+                        if (info.CopiedModelType == CopyModelType.Content || info.CopiedModelType == CopyModelType.Screen)
                         {
                             return true;
                         }

@@ -14,18 +14,12 @@ using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.Universe;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
-using Bellero.DomainLayer.Interface.Services.Universe;
 using Bellero.DomainLayer.Services;
-using Bellero.DomainLayer.Services.Runtime;
 using Bellero.Infrastructure.Constants;
-using Bellero.Infrastructure.Constants.Universe;
 using Bellero.Infrastructure.Defines;
 using Bellero.Infrastructure.Events;
-using Bellero.Infrastructure.Events.ScreenDesignEvents;
-using Bellero.Infrastructure.Events.UniverseEvents;
 using Bellero.Infrastructure.Helpers;
 using Bellero.Infrastructure.Interfaces.Services;
-using Bellero.Infrastructure.UIHelpers;
 using Bellero.Infrastructure.Universe;
 using Bellero.Logging;
 using Bellero.Modules.ScreenDesign.Interfaces;
@@ -33,7 +27,7 @@ using Bellero.Modules.ScreenDesign.ScreenUndoableCommands;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.PubSubEvents;
-using BRASANO.BRASANOCore.GraphicsDrawing;
+using BRASANO.MiviTia.GraphicsDrawing;
 using BRASANO.MiviTia.Interfaces.Internal;
 using WPFLocalizeExtension.Extensions;
 using InfraConst = Bellero.Infrastructure.Constants;
@@ -71,7 +65,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             {
                 revertPanel = dic["Type"];
                 dic["Type"] = ScreenDesignItemType.Screen.ToString();
-                if (intType == ScreenDesignItemType.Content || intType == ScreenDesignItemType.Contents)
+                if (intType == ScreenDesignItemType.Content || intType == ScreenDesignItemType.ContentsFolder)
                 {
                     dic["Type"] = ScreenDesignItemType.Content.ToString();
                 }
@@ -304,7 +298,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                                 switch (itemtype)
                                 {
                                     case ScreenDesignItemType.Content:
-                                    case ScreenDesignItemType.Contents:
+                                    case ScreenDesignItemType.ContentsFolder:
                                         parentModel = RootContentsData;
 
                                         break;

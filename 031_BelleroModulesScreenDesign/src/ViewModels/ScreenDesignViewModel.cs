@@ -1,14 +1,11 @@
 using Bellero.DomainLayer.Helpers.Extensions;
 using Bellero.DomainLayer.Helpers.ScreenDesign;
-using Bellero.DomainLayer.Helpers.Services.ScreenDesign;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.EventHandlers;
-using Bellero.DomainLayer.Interface.Extensions;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.Universe;
 using Bellero.DomainLayer.Interface.Models.Validations;
-using Bellero.DomainLayer.Interface.Models.Variables;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Resource;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
@@ -32,7 +29,6 @@ using Bellero.Modules.ScreenDesign.Views;
 using Bellero.SharedInterfaces.Defines;
 using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
-using Bellero.SharedInterfaces.Interfaces.SelectedObjects;
 using Bellero.SharedInterfaces.Models;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.Mvvm;
@@ -56,6 +52,7 @@ using System.Windows;
 using System.Windows.Threading;
 using WPFLocalizeExtension.Extensions;
 
+using Localization = Bellero.Infrastructure.Constants.Localization;
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {
     /// <summary>
@@ -482,7 +479,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 // With no tab or screen, the type falls back to the folder type, which is not
                 // ScreenBlocks and so leads into the graphics branch.
                 var type = this.SelectedScreenTab?.Screen?.Type ?? ScreenDesignItemType.ScreenFolder.ToString();
-                if (type == ScreenDesignItemType.ScreenBlocks.ToString())
+                if (type == ScreenDesignItemType.Blocks.ToString())
                 {
                     //open block TOA
                     if (this.SelectedScreenTab.ScreenToolBarViewModel.CurrentScreenType != ScreenTypes.Script)
