@@ -22,5 +22,8 @@ namespace Bellero.Infrastructure.Interfaces
 
         /// <summary>Shows <paramref name="title"/> as the running progress's title.</summary>
         void ChangeProgressTitle(string title);
+
+        /// <summary>Whether a progress run is active.</summary>
+        bool IsRunning { get; }
     }
 }

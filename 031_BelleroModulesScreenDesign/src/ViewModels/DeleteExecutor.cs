@@ -1,7 +1,7 @@
 using Bellero.Infrastructure.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
-using BRASANO.BRASANOCore.GraphicsDrawing;
-using BRASANO.BRASANOCore.Interfaces;
+using BRASANO.MiviTia.GraphicsDrawing;
+using BRASANO.MiviTia.Interfaces;
 using BRASANO.MiviTia.Interfaces.Internal;
 using System.Collections.Generic;
 using System.Linq;
@@ -61,7 +61,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 UndoableCommand command = null;
                 foreach (var item in targets)
                 {
-                    command = new DeleteCommand(item.Model, item.Parent.Model, null);
+                    command = new BRASANO.MiviTia.GraphicsDrawing.DeleteCommand(item.Model, item.Parent.Model, null);
                     // Each deletion is applied right away. The composite pushed below is told not
                     // to execute them a second time.
                     command.Redo(false);

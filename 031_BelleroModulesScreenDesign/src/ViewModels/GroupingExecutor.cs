@@ -1,8 +1,8 @@
 using Bellero.Infrastructure.Interfaces;
 using Bellero.SharedInterfaces.Interfaces;
-using BRASANO.BRASANOCore.GraphicsDrawing;
-using BRASANO.BRASANOCore.Helpers;
-using BRASANO.BRASANOCore.Interfaces;
+using BRASANO.MiviTia.GraphicsDrawing;
+using BRASANO.MiviTia.Helpers;
+using BRASANO.MiviTia.Interfaces;
 using BRASANO.MiviTia.Interfaces.Internal;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,6 +13,7 @@ using Bellero.Modules.ScreenDesign.ScreenUndoableCommands;
 using Bellero.DomainLayer.Interface.Services.Resource;
 using Bellero.SharedInterfaces.Defines;
 using Bellero.DomainLayer.Interface.Services.ScreenDesign;
+using Bellero.DomainLayer.Interface;
 
 namespace Bellero.Modules.ScreenDesign.ViewModels
 {
@@ -147,7 +148,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         {
             IPropertyObject result;
 
-            result = _screenOperation.FactoryAggregator.GraphicObjectModelFactory.CreateModel("GroupObject", ModelType.Group);
+            result = _screenOperation.FactoryAggregator.GraphicObjectModelFactory.CreateModel("GroupObject", ModelType.GroupObject);
             // The name starts as the type plus 1. UpdateNamesIfDuplicated below then gets a chance
             // to change it if it clashes with an existing name.
             result.Name = result.Type + 1;
