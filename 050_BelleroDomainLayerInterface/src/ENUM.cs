@@ -621,7 +621,13 @@ namespace Bellero.DomainLayer.Interface
         /// <summary>A group item of the older screen panel view, deleted from its panel's folder.</summary>
         Group,
         /// <summary>A block TOA screen; the older screen host opens the block TOA editor for it.</summary>
-        Blocks
+        Blocks,
+
+        // The item types below are the older cross-reference search's; they follow the ones above so no number moves.
+        /// <summary>An extra navigation screen that the older cross-reference search loads as a screen.</summary>
+        ExtraScreen,
+        /// <summary>A navigation screen of one resolution that the older cross-reference search loads as a screen.</summary>
+        ScreenResoulution
     }
 
     public static class ScreenPropertyNames

@@ -9,6 +9,9 @@ namespace Bellero.SharedInterfaces.Defines
         Script,
 
         /// <summary>Neither editor is active (the screen tool bar before a screen opens, and after a jump to a feedback entry).</summary>
-        None
+        None,
+
+        /// <summary>A popup screen that the older cross-reference search jumps to (a normal screen is Screen).</summary>
+        Popup
     }
 }

@@ -225,12 +225,12 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.CrossReference
 
         public void DisposeLoadedScreen(int id, string type)
         {
-            // Types outside both groups, including Unknown, fall through the switch and nothing is
+            // Types outside both groups, including Invalid, fall through the switch and nothing is
             // disposed; ids that are not cached also return without action.
             switch (type.Parse())
             {
-                case ScreenDesignItemType.PanelSet:
-                case ScreenDesignItemType.UserControl:
+                case ScreenDesignItemType.Content:
+                case ScreenDesignItemType.SubContent:
                     if (!LoadedContents.ContainsKey(id))
                     {
                         return;
@@ -273,18 +273,18 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.CrossReference
         {
             var map = new Dictionary<ScreenDesignItemType, Func<int, IScreenModel>>
                       {
-                          {ScreenDesignItemType.PanelSet, GetContent},
-                          {ScreenDesignItemType.UserControl, GetContent},
+                          {ScreenDesignItemType.Content, GetContent},
+                          {ScreenDesignItemType.SubContent, GetContent},
                           {ScreenDesignItemType.Screen, GetNavigationScreen},
                           {ScreenDesignItemType.ScreenResoulution, GetNavigationScreen},
                           {ScreenDesignItemType.Popup, GetNavigationScreen},
                           {ScreenDesignItemType.Form, GetNavigationScreen},
                           {ScreenDesignItemType.ExtraScreen, GetNavigationScreen},
-                          {ScreenDesignItemType.Unknown, b => null}
+                          {ScreenDesignItemType.Invalid, b => null}
                       };
 
             // A type that parses to a value missing from the map throws KeyNotFoundException;
-            // Unknown maps to null instead.
+            // Invalid maps to null instead.
             return map[type.Parse()](id);
         }
 
@@ -312,7 +312,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.CrossReference
                     notification.TargetPosition = item.TargetPosition;
                     // Any type other than the exact string "Screen" is sent as a popup, including
                     // form and extra screen items.
-                    notification.ScreenType = item.Type == "Screen" ? ScreenTypes.Normal : ScreenTypes.Popup;
+                    notification.ScreenType = item.Type == "Screen" ? ScreenTypes.Screen : ScreenTypes.Popup;
                 }
             }
 
@@ -363,8 +363,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.CrossReference
             // editor's live instance is returned uncached, so results reflect unsaved edits.
             if (accessor.IsLoadedContent(id))
             {
-                DisposeLoadedScreen(id, ScreenDesignItemType.PanelSet.ToString());
-                return accessor.GetElement(id, ScreenDesignItemType.PanelSet) as IScreenModel;
+                DisposeLoadedScreen(id, ScreenDesignItemType.Content.ToString());
+                return accessor.GetElement(id, ScreenDesignItemType.Content) as IScreenModel;
             }
 
             if (LoadedContents.ContainsKey(id))
@@ -372,7 +372,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.CrossReference
                 return LoadedContents[id];
             }
 
-            IScreen targetScreen = accessor.GetElement(id, true, ScreenDesignItemType.PanelSet);
+            IScreen targetScreen = accessor.GetElement(id, true, ScreenDesignItemType.Content);
             if (targetScreen == null)
             {
                 return null;

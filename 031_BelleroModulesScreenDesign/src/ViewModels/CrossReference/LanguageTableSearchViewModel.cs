@@ -17,7 +17,6 @@ using Bellero.Infrastructure.Events;
 using Bellero.Infrastructure.Notification;
 using Bellero.Modules.ScreenDesign.Services;
 using Bellero.Modules.ScreenDesign.ViewModels.TOA;
-using Bellero.SharedInterfaces.Constant;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
 using Microsoft.Practices.Prism.Commands;
@@ -87,9 +86,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.CrossReference
 				.ObserveOn(SynchronizationContext.Current)
 				.Subscribe((IList<Tuple<DateTime, ReferenceItemViewModel>> _) =>
 				{
-					if (parentViewModel.CanJump())
+					if (parentViewModel.CanJump(null))
 					{
-						parentViewModel.Jump();
+						parentViewModel.Jump(null);
 					}
 				});
 		}

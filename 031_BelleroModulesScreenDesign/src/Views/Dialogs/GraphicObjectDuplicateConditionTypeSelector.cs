@@ -1,4 +1,4 @@
-using BRASANO.BRASANOCore.Defines;
+using BRASANO.MiviTia.Defines;
 using System.Windows;
 using System.Windows.Controls;
 using Bellero.Modules.ScreenDesign.ViewModels.Dialogs;
@@ -23,11 +23,11 @@ namespace Bellero.Modules.ScreenDesign.Views.Dialogs
             {
                 switch (containerType.ContainerType)
                 {
-                    case ContainerTypes.CANVAS:
+                    case ContainerTypes.Canvas:
                         return ScreenDuplicateCanvasTemplate;
-                    case ContainerTypes.GRID:
+                    case ContainerTypes.Grid:
                         return ScreenDuplicateGridTemplate;
-                    case ContainerTypes.DOCKPANEL:
+                    case ContainerTypes.Dock:
                         return ScreenDuplicateDockPanelTemplate;
                 }
                 // Container types without a dedicated editor use the canvas template rather than
