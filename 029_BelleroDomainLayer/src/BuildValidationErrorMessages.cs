@@ -13,5 +13,8 @@ namespace Bellero.DomainLayer
 
         /// <summary>A graphical object's property out of its range ({0} to {1}).</summary>
         public const string RangeMessageForGraphicalObjectPropertyInvalid = "ERROR_MESSAGE_RANGE_GRAPHICAL_OBJECT";
+
+        /// <summary>The older key of a target (of the Kanpai series) that does not support an object; saved items now take BUILD_ERROR_MESSAGE_TARGET_NOT_SUPPORTED.</summary>
+        public const string KanpaiNotSupported = "BUILD_ERROR_MESSAGE_KANPAI_NOT_SUPPORTED";
     }
 }

@@ -93,7 +93,7 @@ namespace Bellero.DomainLayer.Helpers
         {
             // Only built-in complex types are recognised; the short names DT and TOD map to their
             // long forms, and any other input gives an empty string.
-            if (dataTypeKind == ComplexDataTypeKind.BUILTINTYPE)
+            if (dataTypeKind == ComplexDataTypeKind.SystemNamedBasicType)
             {
                 if (string.Compare(dataTypeName, "DATE", System.StringComparison.Ordinal) == 0)
                 {

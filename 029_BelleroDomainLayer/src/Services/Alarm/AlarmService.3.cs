@@ -397,7 +397,7 @@ namespace Bellero.DomainLayer.Services.Alarm
         /// </summary>
         public void UpdateDataStorageValue(IProperty export)
         {
-            export.Value = new EnumValue((int)Storages.Alarm, GetEnumValueItem(typeof(Storages)));
+            export.Value = new EnumValue((int)Storages.USBStorage, GetEnumValueItem(typeof(Storages)));
         }
 
         public void UpdateSystemErrorGroup()

@@ -870,7 +870,7 @@ namespace Bellero.DomainLayer.Services.Converter
             var property = this.GetProperty("ToData", toType);
             if (property != null)
             {
-                // Only a variable target can be bound; every other to-type is fixed.
+                // Only a language-text target can be bound (to a language table text); every other to-type is fixed.
                 property.Bindable = toType == (int)RangeToFields.LanguageText ? Bindable.ReadWrite : Bindable.None;
             }
 
@@ -1111,7 +1111,7 @@ namespace Bellero.DomainLayer.Services.Converter
                             propertyName,
                             Convert.ToString(propertyValue, CultureInfo.InvariantCulture)));
                     break;
-                // A variable target stays bindable, as GetToType sets for new rows.
+                // A language-text target stays bindable, as GetToType sets for new rows.
                 case (int)RangeToFields.LanguageText:
                     var propertyStringTo = this.CreateProperty(
                         propertyName, "String", propertyValue);

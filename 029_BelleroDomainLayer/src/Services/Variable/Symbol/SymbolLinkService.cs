@@ -645,7 +645,7 @@ namespace Bellero.DomainLayer.Services.Variable.Symbol
                         EventPublisher.Publish(new SymbolContainerListAddEvent(this.GetSymbolContainerList(linkFactory)));
                     }
 
-                    this.TheLink = linkFactory.CreatesTheLink(null, helper);
+                    this.TheLink = linkFactory.CreatesTheLink(null, null);
 
                     if (this.TheLink == null)
                     {
@@ -665,7 +665,7 @@ namespace Bellero.DomainLayer.Services.Variable.Symbol
                     if (IsSiemensTIA)
                     {
                         // Check if Reason for Generation is Valid
-                        string isBlockFileValid = this.TheLink.SpecificLinkProperties.GetOtherProperties("FileNotGeneratedReason");
+                        string isBlockFileValid = this.TheLink.SpecificLinkProperties.GetIdentificationProperties("FileNotGeneratedReason");
 
                         // For the SiemensTIA equipment the export must report "FileGenerated".
                         // Only then is the AGLink file path recorded for later copying by
@@ -680,7 +680,7 @@ namespace Bellero.DomainLayer.Services.Variable.Symbol
                                 // the same equipment does not replace it.
                                 if (!this.SymbolEquipmentFilePathList.ContainsKey(iequipment))
                                 {
-                                    string agLinkFile = this.TheLink.SpecificLinkProperties.GetOtherProperties("AGLinkFile");
+                                    string agLinkFile = this.TheLink.SpecificLinkProperties.GetIdentificationProperties("AGLinkFile");
                                     if (!String.IsNullOrEmpty(agLinkFile))
                                     {
                                         this.SymbolEquipmentFilePathList.Add(iequipment, agLinkFile);
