@@ -113,9 +113,14 @@ namespace Bellero.DomainLayer.Helpers
             var result = string.Empty;
             var assembly = GetType().Assembly;
             // The resource name is the assembly's default namespace prefix plus the file name. A
-            // missing resource gives a null stream, and StreamReader then throws
-            // ArgumentNullException.
-            using (var stream = new StreamReader(assembly.GetManifestResourceStream("Bellero.DomainLayer." + fileName)))
+            // missing resource gives an empty text, as callers check for.
+            var resource = assembly.GetManifestResourceStream("Bellero.DomainLayer." + fileName);
+            if (resource == null)
+            {
+                return result;
+            }
+
+            using (var stream = new StreamReader(resource))
             {
                 result = stream.ReadToEnd();
             }
