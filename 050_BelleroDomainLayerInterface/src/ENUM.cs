@@ -70,7 +70,11 @@ namespace Bellero.DomainLayer.Interface
     public enum PictureDisplayOperations
     {
         Next,
-        Previous
+        Previous,
+        /// <summary>A V30 picture change of value 1 (Image).</summary>
+        Image,
+        /// <summary>A V30 picture change of value 2 (Animation).</summary>
+        Animation
     }
     public enum PlatformTypes
     {
@@ -254,7 +258,9 @@ namespace Bellero.DomainLayer.Interface
         All,
         Family,
         Group,
-        Recipe
+        Recipe,
+        /// <summary>A V30 recipe export/import content that is not a family, group or recipe.</summary>
+        Item
     }
 
     public static class RecipeControlFields
@@ -281,7 +287,9 @@ namespace Bellero.DomainLayer.Interface
         Snapshot,
         Compare,
         Export,
-        Import
+        Import,
+        /// <summary>No recipe operation (a V30 recipe action whose operation is none of the others).</summary>
+        None
     }
 
     public static class RecipeProperty

@@ -91,7 +91,9 @@ namespace Bellero.DomainLayer.Interface
     {
         Eject,
         Upload,
-        Download
+        Download,
+        /// <summary>No valid external device operation (a V30 operation other than upload or eject).</summary>
+        Invalid
     }
 
     public enum InternalStorageOperations

@@ -8,6 +8,8 @@ namespace Bellero.DomainLayer.Interface
         Forward,
         Back,
         Refresh,
-        Home
+        Home,
+        /// <summary>Stops loading the current page.</summary>
+        StopLoading
     }
 }

@@ -441,7 +441,7 @@ namespace Bellero.LanreLix.Classes.V24
             ICodecServiceFactory codecService = (ICodecServiceFactory)_serviceLocator.ResolveDependency(typeof(CodecServiceFactory));
             _serviceLocator.RegisterInstance(codecService);
 
-            IPackageService packageService = (IPackageService)_serviceLocator.ResolveDependency(typeof(PackageService));
+            IUnpackService packageService = (IUnpackService)_serviceLocator.ResolveDependency(typeof(CompatibilityPackageService));
             _serviceLocator.RegisterInstance(packageService);
 
             Helper.Log(EventLogEntryType.Information, "Unpacking package.");

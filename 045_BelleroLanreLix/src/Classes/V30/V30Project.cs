@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Bellero.DomainLayer.Interface.Services;
-using Bellero.DomainLayer.Interface.Services.Runtime;
 using Bellero.LanreLix.Interfaces;
 using Bellero.LanreLix.Interfaces.V30;
 

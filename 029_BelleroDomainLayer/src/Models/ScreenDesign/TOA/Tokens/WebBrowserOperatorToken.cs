@@ -147,6 +147,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                     return "Refresh";
                 case WebBrowserOperationType.Home:
                     return "Home";
+                case WebBrowserOperationType.StopLoading:
+                    return "StopLoading";
                 default:
                     // Every enum value must be listed here, or saving and writing script will
                     // throw for it.

@@ -5,7 +5,6 @@ using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
 using Bellero.DomainLayer.Services.ScreenDesign.TOA.Factories;
 using Bellero.LanreLix.Interfaces.V30;
-using Utility;
 
 namespace Bellero.LanreLix.Classes.V30.TOA.Operations
 {
