@@ -11,6 +11,9 @@ namespace Bellero.SharedInterfaces.Defines
         
         Express,
 
-        Professional
+        Professional,
+
+        /// <summary>The state the command-line utility (009) loads its projects with; no licence check lets it pass.</summary>
+        FullOff
     }
 }

@@ -11,6 +11,8 @@ using Bellero.LanreLix.Classes;
 using Bellero.SharedInterfaces.Defines;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Utilities;
+using Bellero.Utilities.Interfaces;
+using LanreLix;
 
 using BRASANOUtility.Interfaces;
 using Brand = Bellero.DomainLayer.Interface.Brand;

@@ -8,6 +8,8 @@ using Bellero.LanreLix;
 
 using BRASANOUtility.Interfaces;
 using Bellero.Utilities;
+using Bellero.Utilities.Interfaces;
+using LanreLix;
 
 namespace BRASANOUtility.Classes.Commands
 {
