@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Compression;
 using System.IO.Packaging;
 using System.Linq;
 using Bellero.DomainLayer.Interface;
@@ -80,8 +81,17 @@ namespace Bellero.LanreLix.Classes
             var projectType = ProjectType.Unknown;
             try
             {
-                // The file must be an Open Packaging Conventions archive; anything else throws and
-                // ends as Unknown.
+                // The current package service writes a plain zip that its "_metadata" entry marks.
+                using (var zip = ZipFile.OpenRead(path))
+                {
+                    if (zip.GetEntry("_metadata") != null)
+                    {
+                        return ProjectType.Current;
+                    }
+                }
+
+                // Otherwise the file must be an Open Packaging Conventions archive; anything else
+                // throws and ends as Unknown.
                 using (var archive = Package.Open(path, FileMode.Open, FileAccess.Read))
                 {
                     // Order matters: "/project/Project.XML" is tested before the root
