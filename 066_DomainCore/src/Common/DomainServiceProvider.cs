@@ -87,6 +87,7 @@ namespace Domain.Core.Common
             AddSingleton<SystemArchitecture.ITargetProvider, SystemArchitecture.TargetProvider>(p => p.GetService<SystemArchitecture.TargetProvider>());
             AddSingleton<LanguageManagement.IFontInfoProvider, LanguageManagement.FontInfoProvider>();
             AddSingleton<SystemArchitecture.ISupportedTargetProvider, SystemArchitecture.TargetProvider>(p => p.GetService<SystemArchitecture.TargetProvider>());
+            AddSingleton<IApplicationLimits, ApplicationLimits>();
             AddSingleton<ScreenDesign.IScreenDesignService, ScreenDesign.ScreenDesignService>();
             AddSingleton<BindingSystem.IBindingTextParser, BindingSystem.BindingTextParser>();
             AddSingleton<BindingSystem.IBindingService, BindingSystem.BindingService>();

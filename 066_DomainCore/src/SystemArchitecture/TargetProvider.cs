@@ -14,7 +14,8 @@ namespace Domain.Core.SystemArchitecture
     /// (<c>/RuntimeDevices/RuntimeSeries</c>, shown by <c>Identity/DisplayName</c>), each with the model files it
     /// takes its models from (<c>Models/@Name</c>, or the name of its <c>Override</c>); a model file's
     /// <c>Models/Model</c> elements are the models, with their <c>TargetType</c>, <c>TargetOS</c> and a resolution per
-    /// <c>Display</c> module (its <c>Width</c> and <c>Height</c> features' <c>Limit</c>). Read once, on first use; a
+    /// <c>Display</c> module (its <c>Width</c> and <c>Height</c> features' <c>Limit</c>) and the numeric <c>Limit</c>s of
+    /// its modules' features as its limits. Read once, on first use; a
     /// folder without <c>HMIDeviceInfo.xml</c> holds no series. The models a series may not switch to are the
     /// <c>UnsupportedTargets</c> setting's ("series:model,model;series").
     /// </summary>
@@ -123,6 +124,15 @@ namespace Domain.Core.SystemArchitecture
             foreach (var display in displays)
             {
                 deviceInfo.Resolutions.Add(new TargetResolution(Limit(display, "Width"), Limit(display, "Height")));
+            }
+
+            // Each feature of the model's modules with a numeric Limit is one of the panel's limits.
+            foreach (var feature in model.Elements("Modules").Elements("Module").Elements("Feature").Where(f => f.Attribute("Name") != null))
+            {
+                if (int.TryParse((string)feature.Attribute("Limit"), out var limit))
+                {
+                    deviceInfo.Limits[(string)feature.Attribute("Name")] = limit;
+                }
             }
 
             return new Model(new TargetDisplayInfo(name, displayName), deviceInfo);

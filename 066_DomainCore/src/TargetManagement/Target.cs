@@ -55,5 +55,8 @@ namespace Domain.Core.TargetManagement
         public bool IsSdCardSupported() => SDCard > 0;
 
         public bool IsLocalStorageSupported() => HasLocalStorage;
+
+        /// <summary>The panel's count limits by their feature names (<c>NoOfVariables</c>, <c>NumberOfObjectsPerPage</c>, <c>NumberOfPopups</c>, ...).</summary>
+        public IDictionary<string, int> Limits { get; set; } = new Dictionary<string, int>();
     }
 }
