@@ -1,10 +1,11 @@
 // Stand-in for System.Windows.Interactivity (Blend SDK behaviors; outside library, not served by NuGet):
 // behaviors and triggers attached to an element through Interaction.Behaviors / Interaction.Triggers; each is
-// attached to the element when added and detached when removed.
+// attached to the element when added and detached when removed; InvokeCommandAction runs a command when its trigger fires.
 using System;
 using System.Collections.Specialized;
 using System.Reflection;
 using System.Windows;
+using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Media.Animation;
 
@@ -483,5 +484,35 @@ namespace System.Windows.Interactivity
         }
 
         protected override string GetEventName() => EventName;
+    }
+
+    /// <summary>Runs <see cref="Command"/> with <see cref="CommandParameter"/> when its trigger fires, if the command can run.</summary>
+    public sealed class InvokeCommandAction : TriggerAction<DependencyObject>
+    {
+        public static readonly DependencyProperty CommandProperty = DependencyProperty.Register(
+            "Command", typeof(ICommand), typeof(InvokeCommandAction), new FrameworkPropertyMetadata(null));
+
+        public static readonly DependencyProperty CommandParameterProperty = DependencyProperty.Register(
+            "CommandParameter", typeof(object), typeof(InvokeCommandAction), new FrameworkPropertyMetadata(null));
+
+        public ICommand Command
+        {
+            get => (ICommand)GetValue(CommandProperty);
+            set => SetValue(CommandProperty, value);
+        }
+
+        public object CommandParameter
+        {
+            get => GetValue(CommandParameterProperty);
+            set => SetValue(CommandParameterProperty, value);
+        }
+
+        protected override void Invoke(object parameter)
+        {
+            if (AssociatedObject != null && Command?.CanExecute(CommandParameter) == true)
+            {
+                Command.Execute(CommandParameter);
+            }
+        }
     }
 }
