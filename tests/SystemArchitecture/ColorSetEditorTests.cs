@@ -1,8 +1,7 @@
 namespace Bellero.Tests.SystemArchitecture
 {
-    using System;
     using System.Collections.Generic;
-    using System.IO;
+    using System.Linq;
     using Bellero.Core.PropertyInspector;
     using Bellero.Main.Common;
     using Bellero.Modules.SystemArchitecture.ViewModels;
@@ -15,36 +14,27 @@ namespace Bellero.Tests.SystemArchitecture
     using Xunit;
 
     /// <summary>
-    /// The target's colour set setting shows the selected colour set of the CommonScripts/Colors script by its number
-    /// and name, through the colour set service that the designer's start registers.
+    /// The colour sets ship in the designer's CommonScripts/Colors script; the colour set service that the designer's start
+    /// registers reads them and selects the set that the appSetting DefaultColor names, else the first, and the target's
+    /// colour set setting shows the selected set by its number and name.
     /// </summary>
     [Collection("UIServiceProvider")]
     public class ColorSetEditorTests
     {
-        /// <summary>The colour sets' script of both colour set tests (the script provider keeps a script once read).</summary>
-        private const string ColorsScript = "return { [3] = { Name = 'Default', ColorList = { ['1'] = 255 } }, [5] = { Name = 'Dark' } }";
-
         [Fact]
-        public void TheColorSetSettingShowsTheSetOfTheColorsScript()
+        public void TheColorSetSettingShowsTheShippedSetThatTheDesignerSelects()
         {
-            var folder = Path.Combine(FilePaths.CommonScriptsPath, "Colors");
-            Directory.CreateDirectory(folder);
-            try
-            {
-                File.WriteAllText(Path.Combine(folder, "Colors.lua"), ColorsScript);
-                var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
-                var domainServices = provider.Resolve<IDomainServiceProvider>();
-                domainServices.AddSingleton<IScriptProvider>(ScriptProvider.Instance);
-                domainServices.AddSingleton<IColorSetService, ColorSetService>();
+            var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
+            var domainServices = provider.Resolve<IDomainServiceProvider>();
+            domainServices.AddSingleton<IScriptProvider>(ScriptProvider.Instance);
+            domainServices.AddSingleton<IColorSetService, ColorSetService>();
+            var colorSets = domainServices.GetService<IColorSetService>();
 
-                var editor = new ColorSetPropertyEditorItem(new PropertyEditorItemContext("ColorSet", "ColorSet", "String", new List<PropertyObject>()));
+            var editor = new ColorSetPropertyEditorItem(new PropertyEditorItemContext("ColorSet", "ColorSet", "String", new List<PropertyObject>()));
 
-                Assert.Equal("3 Default", editor.Value);
-            }
-            finally
-            {
-                Directory.Delete(FilePaths.CommonScriptsPath, true);
-            }
+            Assert.Equal(new[] { "Default" }, colorSets.ColorSets.Select(s => s.Name));
+            Assert.Equal("Default", colorSets.SelectedColorSetName);
+            Assert.Equal("1 Default", editor.Value);
         }
     }
 }
