@@ -65,7 +65,7 @@ namespace Bellero.Tests.Limits
                 await factory.GetInstance<IVariableService>(project).AddRangeAsync(new List<Variable> { new Variable { UniqueId = Guid.NewGuid(), Name = "Motor1" } }, new AddOperationOptions());
                 Assert.Equal(1999, (await DuplicateBaseHelper.GetDuplicateLimits(factory, project, Guid.NewGuid())).Variables);
 
-                limits.UserDefinedLimits = new ApplicationLimitValues { Variables = 10 };
+                limits.UserDefinedLimits = new UserDefinedLimits { Variables = 10 };
 
                 Assert.Equal(9, (await DuplicateBaseHelper.GetDuplicateLimits(factory, project, Guid.NewGuid())).Variables);
             });

@@ -7,19 +7,22 @@ namespace Domain.Core.Common
     /// <summary>
     /// The count limits of the open project. The target's are the limits the panel catalogue gives its model
     /// (<c>NoOfVariables</c>, <c>NumberOfObjectsPerPage</c>, <c>NumberOfPopups</c>), read again when the target changes, and
-    /// 255 ranges a range converter; the user's take over where set. A limit no file gives is 0.
+    /// 255 ranges a range converter; the user's, kept and saved with the open project, take over where set. A limit no
+    /// file gives is 0.
     /// </summary>
     public class ApplicationLimits : IApplicationLimits
     {
         private readonly ITargetService _targetService;
         private readonly ITargetProvider _targetProvider;
+        private readonly ProjectStore _store;
         private TargetDeviceInfo _deviceInfo;
-        private ApplicationLimitValues _defaultLimits;
+        private UserDefinedLimits _defaultLimits;
 
-        public ApplicationLimits(ITargetService targetService, ITargetProvider targetProvider)
+        public ApplicationLimits(ITargetService targetService, ITargetProvider targetProvider, ProjectStore store)
         {
             _targetService = targetService;
             _targetProvider = targetProvider;
+            _store = store;
         }
 
         public int UsbBarCodeReader { get; }
@@ -32,7 +35,7 @@ namespace Domain.Core.Common
 
         public int MaxArrayElements { get; }
 
-        public ApplicationLimitValues DefaultLimits
+        public UserDefinedLimits DefaultLimits
         {
             get
             {
@@ -40,14 +43,25 @@ namespace Domain.Core.Common
                 if (_defaultLimits == null || deviceInfo != _deviceInfo)
                 {
                     _deviceInfo = deviceInfo;
-                    _defaultLimits = new ApplicationLimitValues { RangeConverter = 255, Variables = Limit(deviceInfo, "NoOfVariables") };
+                    _defaultLimits = new UserDefinedLimits { RangeConverter = 255, Variables = Limit(deviceInfo, "NoOfVariables") };
                 }
 
                 return _defaultLimits;
             }
         }
 
-        public ApplicationLimitValues UserDefinedLimits { get; set; }
+        public UserDefinedLimits UserDefinedLimits
+        {
+            get => _store.UserDefinedLimits;
+            set => _store.UserDefinedLimits = value;
+        }
+
+        /// <summary>The user's limits become the open project's, a change that its next save keeps.</summary>
+        public void UpdateLimit(UserDefinedLimits userDefinedLimits, StoreInfo storeInfo)
+        {
+            UserDefinedLimits = userDefinedLimits;
+            _store.IsChanged = true;
+        }
 
         private TargetDeviceInfo DeviceInfo()
         {

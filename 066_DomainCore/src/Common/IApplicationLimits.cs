@@ -19,14 +19,17 @@ namespace Domain.Core.Common
         int MaxArrayElements { get; }
 
         /// <summary>The limits of the target.</summary>
-        ApplicationLimitValues DefaultLimits { get; }
+        UserDefinedLimits DefaultLimits { get; }
 
         /// <summary>The limits the user set for the project; null while the target's hold.</summary>
-        ApplicationLimitValues UserDefinedLimits { get; set; }
+        UserDefinedLimits UserDefinedLimits { get; set; }
+
+        /// <summary>Keeps <paramref name="userDefinedLimits"/> as the user's limits of the open project (saved with it), which take over the target's.</summary>
+        void UpdateLimit(UserDefinedLimits userDefinedLimits, StoreInfo storeInfo);
     }
 
     /// <summary>One set of the project's count limits.</summary>
-    public class ApplicationLimitValues
+    public class UserDefinedLimits
     {
         /// <summary>The most ranges a range converter may have.</summary>
         public int RangeConverter { get; set; }
@@ -39,6 +42,21 @@ namespace Domain.Core.Common
 
         /// <summary>The most local variables one screen may hold.</summary>
         public int LocalVariablesPerScreen { get; set; }
+
+        /// <summary>The most local variables the project may hold.</summary>
+        public int LocalVariablesInProject { get; set; }
+
+        /// <summary>The most local variables the panel may load at once.</summary>
+        public int LocalVariablesLoading { get; set; }
+
+        /// <summary>The most texts a language table may hold.</summary>
+        public int LanguageItems { get; set; }
+
+        /// <summary>The most language tables the project may hold.</summary>
+        public int LanguageTables { get; set; }
+
+        /// <summary>Whether the number of graphic objects of a screen is checked against its limit.</summary>
+        public bool CheckNumberOfGraphicObjects { get; set; }
     }
 
     public static class ApplicationLimitsExtensions

@@ -167,6 +167,11 @@ namespace Domain.Core.Common
     {
         public static void SetValue(object target, string propertyFullName, object value)
         {
+            if (!(value is Domain.Core.PropertySystem.UnsetValue) && target is Domain.Core.PropertySystem.PropertyObject definedValues && definedValues.SetDefinedValue(propertyFullName, value))
+            {
+                return;
+            }
+
             var names = Split(propertyFullName);
             var owner = target;
             for (var i = 0; i < names.Length - 1; i++)

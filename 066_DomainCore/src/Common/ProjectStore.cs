@@ -36,8 +36,11 @@ namespace Domain.Core.Common
         /// <summary>The file the open project was opened from or saved to; null while it has never been saved.</summary>
         public string FilePath { get; internal set; }
 
-        /// <summary>Opens a project under a new id with <paramref name="settings"/> and <paramref name="objects"/> in place of the one before.</summary>
-        internal void Open(ProjectSettings settings, IEnumerable<PropertyObject> objects, string filePath)
+        /// <summary>The limits the user set for the project (<see cref="IApplicationLimits.UpdateLimit"/>); null while the target's hold.</summary>
+        public UserDefinedLimits UserDefinedLimits { get; internal set; }
+
+        /// <summary>Opens a project under a new id with <paramref name="settings"/>, <paramref name="objects"/> and the user's limits in place of the one before.</summary>
+        internal void Open(ProjectSettings settings, IEnumerable<PropertyObject> objects, UserDefinedLimits userDefinedLimits, string filePath)
         {
             lock (Objects)
             {
@@ -47,6 +50,7 @@ namespace Domain.Core.Common
                 Settings = settings;
                 Objects.Clear();
                 Objects.AddRange(objects);
+                UserDefinedLimits = userDefinedLimits;
                 FilePath = filePath;
                 IsOpen = true;
                 IsChanged = false;
@@ -59,6 +63,7 @@ namespace Domain.Core.Common
             lock (Objects)
             {
                 Objects.Clear();
+                UserDefinedLimits = null;
                 FilePath = null;
                 IsOpen = false;
                 IsChanged = false;

@@ -64,14 +64,14 @@ namespace Domain.Core.ProjectManagement
             UnlockFile();
             if (string.IsNullOrEmpty(projectTemplate?.FilePath))
             {
-                _store.Open(new ProjectSettings(), new PropertyObject[0], null);
+                _store.Open(new ProjectSettings(), new PropertyObject[0], null, null);
                 return Task.CompletedTask;
             }
 
             using (var stream = File.OpenRead(projectTemplate.FilePath))
             {
                 var content = ReadPackage(stream, null, out _);
-                _store.Open(content.Settings, content.Objects, null);
+                _store.Open(content.Settings, content.Objects, content.UserDefinedLimits, null);
             }
 
             return Task.CompletedTask;
@@ -115,7 +115,7 @@ namespace Domain.Core.ProjectManagement
                 }
 
                 UnlockFile();
-                _store.Open(content.Settings, content.Objects, Path.GetFullPath(filePath));
+                _store.Open(content.Settings, content.Objects, content.UserDefinedLimits, Path.GetFullPath(filePath));
                 _lockedFile = file;
                 return Task.FromResult(result);
             }
@@ -141,7 +141,7 @@ namespace Domain.Core.ProjectManagement
                 var content = new MemoryStream();
                 lock (_store.Objects)
                 {
-                    Write(content, new ProjectPackageContent { Settings = settings, Objects = _store.Objects.ToList() });
+                    Write(content, new ProjectPackageContent { Settings = settings, Objects = _store.Objects.ToList(), UserDefinedLimits = _store.UserDefinedLimits });
                 }
 
                 using (var aes = isProtected ? CreateAes(settings.Password, metadata.Salt = Guid.NewGuid().ToByteArray()) : null)
@@ -335,11 +335,14 @@ namespace Domain.Core.ProjectManagement
         public byte[] Salt { get; set; }
     }
 
-    /// <summary>The settings and the objects of a saved project.</summary>
+    /// <summary>The settings, the objects and the user's limits of a saved project.</summary>
     public class ProjectPackageContent
     {
         public ProjectSettings Settings { get; set; }
 
         public List<PropertyObject> Objects { get; set; }
+
+        /// <summary>The limits the user set for the project; null when the target's hold.</summary>
+        public UserDefinedLimits UserDefinedLimits { get; set; }
     }
 }

@@ -49,5 +49,50 @@ namespace Domain.Core.SystemArchitecture
 
         /// <summary>Sets a setting of the panel by its full name.</summary>
         internal void SetSetting(string fullName, object value) => _values[fullName] = value;
+
+        /// <summary>A patch sets a setting of the panel by its full name ("Preferences.LanguageID").</summary>
+        protected override bool TrySetDefinedValue(string name, object value)
+        {
+            if (!_values.ContainsKey(name))
+            {
+                return false;
+            }
+
+            _values[name] = value;
+            return true;
+        }
+
+        /// <summary>The panel's settings, each by its full name.</summary>
+        public SettingCollection Properties => new SettingCollection(this);
+
+        /// <summary>The settings of a panel by their full names.</summary>
+        public sealed class SettingCollection
+        {
+            private readonly Target _target;
+
+            internal SettingCollection(Target target) => _target = target;
+
+            /// <summary>The setting <paramref name="fullName"/> of the panel; one that is not set yet holds null.</summary>
+            public Setting GetProperty(string fullName) => new Setting(_target, fullName);
+        }
+
+        /// <summary>One setting of a panel.</summary>
+        public sealed class Setting
+        {
+            private readonly Target _target;
+            private readonly string _fullName;
+
+            internal Setting(Target target, string fullName)
+            {
+                _target = target;
+                _fullName = fullName;
+            }
+
+            /// <summary>The setting's default: the default of its value's type (false for a switch), as no file gives the panel's defaults.</summary>
+            public object GetDefaultValue() => _target.GetValue(_fullName) is System.ValueType value ? System.Activator.CreateInstance(value.GetType()) : null;
+
+            /// <summary>Sets the setting back to its default.</summary>
+            public void ResetValue() => _target.SetSetting(_fullName, GetDefaultValue());
+        }
     }
 }
