@@ -1,0 +1,3 @@
+return function()
+    return {}
+end

@@ -1,0 +1,3 @@
+return {
+    TargetInfo = { RuntimeSeries = "", RuntimeModel = "", Resolution = "", Orientation = 0 }
+}
