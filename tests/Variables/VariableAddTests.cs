@@ -1,6 +1,7 @@
 namespace Bellero.Tests.Variables
 {
     using System;
+    using System.Collections.Generic;
     using System.IO;
     using System.Linq;
     using System.Threading;
@@ -32,7 +33,8 @@ namespace Bellero.Tests.Variables
     /// by an edit of its name, and refuses that name to another variable it added (a name that breaks the naming rules
     /// is refused too); the duplicate wizard's
     /// context makes copies of a variable under the next free names, which are added as one step; an L5X symbol file
-    /// is imported as symbol variables (as the symbol link's toolbar imports it), its structure as a symbol data type.
+    /// is imported as symbol variables (as the symbol link's toolbar imports it, through the formats, the format module and
+    /// the L5X definitions shipped in the SymbolBrick folder where the toolbar points the engine), its structure as a symbol data type.
     /// </summary>
     [Collection("UIServiceProvider")]
     public class VariableAddTests
@@ -117,24 +119,38 @@ namespace Bellero.Tests.Variables
         [Fact]
         public async Task AnL5XSymbolFileIsImportedAsSymbolVariables()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "symimport_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, SymbolsSharingManager.FormatsFileName),
-                "<Formats><Format ID='EX003' Name='L5X' Extension='.L5X' Manufacturer='Rockwell' Assembly='JaldeMex.SymbolSharing.L5XFormat' Type='JaldeMex.SymbolSharing.L5XFormat.Module' Access='ReadWriteTarget' /></Formats>");
-            var file = Path.Combine(folder, "line1.L5X");
+            var file = Path.Combine(Path.GetTempPath(), "line1_" + Guid.NewGuid().ToString("N") + ".L5X");
             File.WriteAllText(file,
-                "<RSLogix5000Content SchemaRevision='1.0' SoftwareRevision='20.01' TargetName='Line1' TargetType='Controller'><Controller Name='Line1'><DataTypes>" +
+                "<RSLogix5000Content SchemaRevision='1.0' SoftwareRevision='18.02' TargetName='Line1' TargetType='Controller'><Controller Name='Line1'><DataTypes>" +
                 "<DataType Name='Motor' Family='NoFamily' Class='User'><Members><Member Name='Speed' DataType='INT' Dimension='0' Radix='Decimal' Hidden='false' ExternalAccess='Read/Write' /></Members></DataType>" +
                 "</DataTypes><Tags><Tag Name='Counter' TagType='Base' DataType='DINT' Radix='Decimal' ExternalAccess='Read/Write' /><Tag Name='M1' TagType='Base' DataType='Motor' ExternalAccess='Read Only' /></Tags></Controller></RSLogix5000Content>");
-            SymbolsSharingManager.ModuleFolder = folder;
+            // The engine's errors: a formats file or an L5X definitions file (revision 18) missing from the folder.
+            var errors = new List<string>();
+            SymbolSharingManagerErrorHandler onError = (code, info) => errors.Add(info);
+            SymbolsSharingManager.OnError += onError;
             try
             {
-                var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
+                var events = new EventManagerImpl(new Prism.Events.EventAggregator());
+                var provider = DomainServicesTests.StartDesigner(events);
+                provider.RegisterSingleton<IBindingSelectorDialogManager, BindingSelectorDialogManager>();
+                provider.RegisterSingleton<IApplicationService, ApplicationService>();
+                provider.Register<IProgressService>(() => null);
+                provider.Register<IDialogService>(() => null);
+                provider.Register<IMessageDialogService>(() => null);
                 var project = DomainServicesTests.OpenProject(provider);
                 var service = provider.Resolve<IServiceClientFactory>().GetInstance<IVariableService>(project);
+                using (ShippedTypeRegister.InCurrentDirectory("Variables", "VariableTypeRegister.config"))
+                {
+                    provider.LoadConfiguration("VariableTypeRegister");
+                }
 
-                var result = await service.Import(new SymbolImportParams(file, ImportFileType.Symbol, project, null) { EquipmentName = "PLC1", FileFormat = ".L5X" });
+                // The toolbar points the engine at the folder as it is made, before it reaches WPF's Application, which Mono lacks;
+                // it names the chosen format by its ID.
+                Record.Exception(() => provider.Resolve<object>("SymbolLinkToolBarViewModel"));
+                Assert.Equal(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SymbolBrick"), SymbolsSharingManager.ModuleFolder);
+                var result = await service.Import(new SymbolImportParams(file, ImportFileType.Symbol, project, null) { EquipmentName = "PLC1", FileFormat = "EM060" });
 
+                Assert.Empty(errors);
                 Assert.True(result.Imported);
                 var variables = await service.GetByFilterAsync<Variable>().ToListAsync();
                 Assert.Equal(new[] { "Counter:DINT", "M1:Motor" }, variables.Select(v => v.Name + ":" + v.DataType).OrderBy(n => n));
@@ -144,8 +160,9 @@ namespace Bellero.Tests.Variables
             }
             finally
             {
+                SymbolsSharingManager.OnError -= onError;
                 SymbolsSharingManager.ModuleFolder = null;
-                Directory.Delete(folder, true);
+                File.Delete(file);
             }
         }
     }
