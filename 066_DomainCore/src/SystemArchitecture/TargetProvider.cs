@@ -13,9 +13,9 @@ namespace Domain.Core.SystemArchitecture
     /// The panel catalogue of the data folder's <c>DeviceInfo</c>: <c>HMIDeviceInfo.xml</c> lists the series
     /// (<c>/RuntimeDevices/RuntimeSeries</c>, shown by <c>Identity/DisplayName</c>), each with the model files it
     /// takes its models from (<c>Models/@Name</c>, or the name of its <c>Override</c>); a model file's
-    /// <c>Models/Model</c> elements are the models, with their <c>TargetType</c>, <c>TargetOS</c> and a resolution per
-    /// <c>Display</c> module (its <c>Width</c> and <c>Height</c> features' <c>Limit</c>) and the numeric <c>Limit</c>s of
-    /// its modules' features as its limits. Read once, on first use; a
+    /// <c>Models/Model</c> elements are the models, with their <c>TargetType</c>, their OS by their <c>Category</c>, a resolution per
+    /// <c>Display</c> module (its <c>Width</c> and <c>Height</c> features' <c>Limit</c>), the ports of the <c>IO</c> module and the
+    /// numeric <c>Limit</c>s of its modules' features as its limits. Read once, on first use; a
     /// folder without <c>HMIDeviceInfo.xml</c> holds no series. The models a series may not switch to are the
     /// <c>UnsupportedTargets</c> setting's ("series:model,model;series").
     /// </summary>
@@ -119,8 +119,17 @@ namespace Domain.Core.SystemArchitecture
             var deviceInfo = new TargetDeviceInfo
             {
                 TargetType = (string)model.Attribute("TargetType") ?? string.Empty,
-                TargetOS = (string)model.Attribute("TargetOS") ?? string.Empty,
+                TargetOS = Os((string)model.Attribute("Category")),
             };
+            // The IO module's features with the Limit 1 are the panel's ports ("COM1", "Ethernet1").
+            foreach (var port in model.Elements("Modules").Elements("Module").Where(m => (string)m.Attribute("Name") == "IO").Elements("Feature"))
+            {
+                if (((string)port.Attribute("Limit"))?.Trim() == "1")
+                {
+                    deviceInfo.Ports.Add((string)port.Attribute("Name"));
+                }
+            }
+
             foreach (var display in displays)
             {
                 deviceInfo.Resolutions.Add(new TargetResolution(Limit(display, "Width"), Limit(display, "Height")));
@@ -137,6 +146,9 @@ namespace Domain.Core.SystemArchitecture
 
             return new Model(new TargetDisplayInfo(name, displayName), deviceInfo);
         }
+
+        // The model's category names its operating system: an "Advance" panel runs Linux, an "Open" one Windows.
+        private static string Os(string category) => category == "Advance" ? "Linux" : category == "Open" ? "Window" : string.Empty;
 
         private static string DisplayName(XElement element) => (string)element.Element("Identity")?.Element("DisplayName");
 

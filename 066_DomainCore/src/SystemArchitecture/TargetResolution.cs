@@ -6,6 +6,7 @@ namespace Domain.Core.SystemArchitecture
     /// <summary>
     /// A screen resolution a panel offers, stored in landscape order; in portrait its width and height are swapped.
     /// </summary>
+    [Serializable]
     public class TargetResolution
     {
         private readonly int _resolutionX;

@@ -10,9 +10,12 @@ namespace Domain.Core.TargetManagement
     /// <summary>The target of the open project, kept with the project's other objects.</summary>
     public class TargetService : StoreService, ITargetService
     {
+        private readonly IDomainServiceProvider _domainServiceProvider;
+
         public TargetService(ProjectStore store, IDomainServiceProvider domainServiceProvider)
             : base(store, domainServiceProvider)
         {
+            _domainServiceProvider = domainServiceProvider;
         }
 
         public Task<Target> GetCurrentTargetAsync() => Task.FromResult(Select<Target>(null).FirstOrDefault());
@@ -36,6 +39,13 @@ namespace Domain.Core.TargetManagement
                 target.Model = model;
                 target.Orientation = chosen.IsPortrait ? ScreenOrientation.Portrait : ScreenOrientation.Landscape;
                 target.SetSetting("TargetInfo.Resolution", chosen.DisplayValue);
+                // The target takes the panel catalogue's description of its model (a copy: the chosen resolution is the project's).
+                var described = _domainServiceProvider.GetService<ITargetProvider>().GetTargetDeviceInfo(series, model);
+                if (described != null)
+                {
+                    target.TargetDeviceInfo = new TargetDeviceInfo { TargetType = described.TargetType, TargetOS = described.TargetOS, Resolutions = described.Resolutions, Ports = described.Ports, Limits = described.Limits };
+                }
+
                 if (target.TargetDeviceInfo != null)
                 {
                     target.TargetDeviceInfo.Resolution = chosen;
