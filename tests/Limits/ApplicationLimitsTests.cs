@@ -2,7 +2,6 @@ namespace Bellero.Tests.Limits
 {
     using System;
     using System.Collections.Generic;
-    using System.IO;
     using System.Linq;
     using System.Threading.Tasks;
     using Bellero.Core;
@@ -46,24 +45,31 @@ namespace Bellero.Tests.Limits
         [Fact]
         public async Task TheTargetsLimitsComeFromItsModelAndFollowATargetChange()
         {
-            await WithCatalogue(async (provider, project, limits) =>
+            // A model the catalogue does not hold has no limits; the shipped model has its model file's.
+            await WithTarget("SP5400WAD", async (provider, project, limits, catalogue) =>
             {
-                Assert.Equal(new[] { 2000, 100, 4, 255 }, new[] { limits.GetVariableMaxLimit(), limits.ObjectPerScreen, limits.Popups, limits.DefaultLimits.RangeConverter });
+                Assert.Equal(new[] { 0, 0, 0 }, new[] { limits.GetVariableMaxLimit(), limits.ObjectPerScreen, limits.Popups });
 
-                await provider.Resolve<IServiceClientFactory>().GetInstance<ITargetService>(project).ChangeTargetAsync("SP5000", "SP5500WA", new TargetResolution(800, 480));
+                var targets = provider.Resolve<IServiceClientFactory>().GetInstance<ITargetService>(project);
+                await targets.ChangeTargetAsync("SP5000", "SP5400WAD+SP5B10", new TargetResolution(800, 480));
 
-                Assert.Equal(new[] { 4000, 200, 8 }, new[] { limits.GetVariableMaxLimit(), limits.ObjectPerScreen, limits.Popups });
+                // The target takes the model's description from the catalogue (what the driver steps read of it).
+                Assert.Equal(new[] { "COM1", "Ethernet1" }, (await targets.GetCurrentTargetAsync()).TargetDeviceInfo.Ports);
+
+                Assert.Equal(new[] { catalogue["NoOfVariables"], catalogue["NumberOfObjectsPerPage"], catalogue["NumberOfPopups"], 255 },
+                    new[] { limits.GetVariableMaxLimit(), limits.ObjectPerScreen, limits.Popups, limits.DefaultLimits.RangeConverter });
+                Assert.True(limits.GetVariableMaxLimit() > 1 && limits.ObjectPerScreen > 1 && limits.Popups > 0);
             });
         }
 
         [Fact]
         public async Task TheUsersVariableLimitTakesOverTheTargetsInTheDuplicateLimits()
         {
-            await WithCatalogue(async (provider, project, limits) =>
+            await WithTarget("SP5400WAD+SP5B10", async (provider, project, limits, catalogue) =>
             {
                 var factory = provider.Resolve<IServiceClientFactory>();
                 await factory.GetInstance<IVariableService>(project).AddRangeAsync(new List<Variable> { new Variable { UniqueId = Guid.NewGuid(), Name = "Motor1" } }, new AddOperationOptions());
-                Assert.Equal(1999, (await DuplicateBaseHelper.GetDuplicateLimits(factory, project, Guid.NewGuid())).Variables);
+                Assert.Equal(catalogue["NoOfVariables"] - 1, (await DuplicateBaseHelper.GetDuplicateLimits(factory, project, Guid.NewGuid())).Variables);
 
                 limits.UserDefinedLimits = new ApplicationLimitValues { Variables = 10 };
 
@@ -71,29 +77,15 @@ namespace Bellero.Tests.Limits
             });
         }
 
-        private static async Task WithCatalogue(Func<IUIServiceProvider, StoreInfo, IApplicationLimits, Task> test)
+        /// <summary>A project whose target is a model of the shipped catalogue's series, and the limits of the catalogue's model.</summary>
+        private static async Task WithTarget(string model, Func<IUIServiceProvider, StoreInfo, IApplicationLimits, IDictionary<string, int>, Task> test)
         {
-            var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DeviceInfo");
-            Directory.CreateDirectory(folder);
-            try
-            {
-                File.WriteAllText(Path.Combine(folder, "HMIDeviceInfo.xml"), "<RuntimeDevices><RuntimeSeries Name=\"SP5000\"><Models Name=\"SP5000Models\" /></RuntimeSeries></RuntimeDevices>");
-                File.WriteAllText(Path.Combine(folder, "SP5000Models.xml"), "<Models>" + Model("SP5400WA", 2000, 100, 4) + Model("SP5500WA", 4000, 200, 8) + "</Models>");
-                var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
-                var project = DomainServicesTests.OpenProject(provider);
-                await ((IServiceBase)provider.Resolve<IServiceClientFactory>().GetInstance<ITargetService>(project))
-                    .AddRangeAsync(new List<Target> { new Target { Series = "SP5000", Model = "SP5400WA" } }, new AddOperationOptions());
+            var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
+            var project = DomainServicesTests.OpenProject(provider);
+            await ((IServiceBase)provider.Resolve<IServiceClientFactory>().GetInstance<ITargetService>(project))
+                .AddRangeAsync(new List<Target> { new Target { Series = "SP5000", Model = model } }, new AddOperationOptions());
 
-                await test(provider, project, provider.Resolve<IServiceClientFactory>().GetInstance<IApplicationLimits>());
-            }
-            finally
-            {
-                Directory.Delete(folder, true);
-            }
+            await test(provider, project, provider.Resolve<IServiceClientFactory>().GetInstance<IApplicationLimits>(), provider.GetDomainService<ITargetProvider>().GetTargetDeviceInfo("SP5000", "SP5400WAD+SP5B10").Limits);
         }
-
-        private static string Model(string name, int variables, int objectsPerPage, int popups) =>
-            $"<Model Name=\"{name}\"><Modules><Module Name=\"Variables\"><Feature Name=\"NoOfVariables\" Limit=\"{variables}\" /></Module>" +
-            $"<Module Name=\"GraphicalPanels\"><Feature Name=\"NumberOfObjectsPerPage\" Limit=\"{objectsPerPage}\" /><Feature Name=\"NumberOfPopups\" Limit=\"{popups}\" /></Module></Modules></Model>";
     }
 }

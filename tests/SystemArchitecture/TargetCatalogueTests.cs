@@ -1,52 +1,61 @@
 namespace Bellero.Tests.SystemArchitecture
 {
-    using System;
-    using System.IO;
     using System.Linq;
     using Bellero.Core;
+    using Bellero.DomainLayer.Interface.Models.Device;
+    using Bellero.DomainLayer.Services;
+    using Bellero.DomainLayer.Services.Device;
     using Bellero.Tests.DomainLayer;
     using Bellero.UI.Shared.Common;
     using global::Domain.Core.SystemArchitecture;
     using Xunit;
 
     /// <summary>
-    /// The target-change dialog offers the panel series of the data folder's DeviceInfo/HMIDeviceInfo.xml and, for a
-    /// series, the models of the model files it names, each with its kind of panel and a resolution per display.
+    /// The panel catalogue the designer ships (DeviceInfo/HMIDeviceInfo.xml and its model file beside the program, and the
+    /// same files in BelleroData/DeviceInfo for the older domain layer): the target-change dialog's series and models, and
+    /// what each reader makes of the model.
     /// </summary>
     [Collection("UIServiceProvider")]
     public class TargetCatalogueTests
     {
         [Fact]
-        public void TheSeriesAndTheirModelsComeFromTheDeviceInfoFiles()
+        public void TheShippedSeriesAndItsModelAreReadWithTheirPanel()
         {
-            var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DeviceInfo");
-            Directory.CreateDirectory(folder);
-            try
-            {
-                File.WriteAllText(Path.Combine(folder, "HMIDeviceInfo.xml"),
-                    "<RuntimeDevices><RuntimeSeries Name=\"SP5000\"><Identity><DisplayName>SP5000 Series</DisplayName></Identity>" +
-                    "<Models Name=\"SP5000Models\" /></RuntimeSeries></RuntimeDevices>");
-                File.WriteAllText(Path.Combine(folder, "SP5000Models.xml"),
-                    "<Models><Model Name=\"SP5400WA\" TargetType=\"Zenzai\"><Identity><DisplayName>SP-5400WA</DisplayName></Identity>" +
-                    "<Modules><Module Name=\"Display\"><Feature Name=\"Width\" Limit=\"800\" /><Feature Name=\"Height\" Limit=\"480\" /></Module></Modules></Model></Models>");
-                var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
-                var targets = provider.GetDomainService<ITargetProvider>();
+            var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
+            var targets = provider.GetDomainService<ITargetProvider>();
 
-                var series = Assert.Single(targets.GetSeries());
-                var model = Assert.Single(targets.GetTargetModels(series.Name));
-                var deviceInfo = targets.GetTargetDeviceInfo("SP5000", "SP5400WA");
+            var series = Assert.Single(targets.GetSeries());
+            var model = Assert.Single(targets.GetTargetModels(series.Name));
+            var deviceInfo = targets.GetTargetDeviceInfo(series.Name, model.Name);
 
-                Assert.Equal("SP5000 Series", series.DisplayName);
-                Assert.Same(model, targets.GetModelDisplayInfo("SP5000", "SP5400WA"));
-                Assert.Equal("SP-5400WA", model.DisplayName);
-                Assert.Equal("Zenzai", deviceInfo.TargetType);
-                Assert.Equal(new[] { "800 x 480" }, deviceInfo.Resolutions.Select(r => r.DisplayValue));
-                Assert.True(provider.GetDomainService<ISupportedTargetProvider>().CanSupportModel("SP5000", "SP5400WA"));
-            }
-            finally
-            {
-                Directory.Delete(folder, true);
-            }
+            Assert.Equal(new[] { "SP5000", "SP5400WAD+SP5B10", "SP5400WAD+SP5B10" }, new[] { series.DisplayName, model.Name, model.DisplayName });
+            Assert.Same(model, targets.GetModelDisplayInfo(series.Name, model.Name));
+            Assert.Equal(new[] { "Zenzai", "Linux" }, new[] { deviceInfo.TargetType, deviceInfo.TargetOS });
+            Assert.Equal(new[] { "800 x 480" }, deviceInfo.Resolutions.Select(r => r.DisplayValue));
+            Assert.Equal(new[] { "COM1", "Ethernet1" }, deviceInfo.Ports);
+            Assert.True(provider.GetDomainService<ISupportedTargetProvider>().CanSupportModel(series.Name, model.Name));
+        }
+
+        [Fact]
+        public void TheOlderDomainLayerReadsTheSameModelWithTheDefaultTargetsKey()
+        {
+            var newer = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()))
+                .GetDomainService<ITargetProvider>().GetTargetDeviceInfo("SP5000", "SP5400WAD+SP5B10");
+            // As new DomainLayer() creates it; it reads BelleroData/DeviceInfo.
+            var reader = new Bellero.DomainLayer.Services.Device.DeviceInfo(new DomainLayerResourceManager(), PLCDeviceInformationAccessorFactory.Create());
+
+            var series = Assert.Single(reader.GetTargetSeries());
+            var model = Assert.Single(reader.GetTargetModels(series.Name));
+            // TargetFactory's default model key: series code AU, baseboard 0x14000C80.
+            var older = reader.GetTargetDeviceInfo(new TargetIdentifier(series.Name, model.Name, "0x14000C80"));
+
+            Assert.Equal(new[] { "SP5000", "SP5400WAD+SP5B10", "AU" }, new[] { series.DisplayName, model.DisplayName, older.SeriesCode });
+            Assert.Equal(new[] { newer.TargetType, newer.TargetOS }, new[] { older.TargetType, older.TargetOS });
+            Assert.Equal(newer.Resolutions.Select(r => r.DisplayValue), older.Resolutions.Select(r => r.DisplayValue));
+            Assert.Equal(newer.Ports, older.SupportedPorts);
+            // The model's numeric features beside its display and ports are the older layer's limits, less its fixed converters'.
+            var unread = new[] { "Width", "Height", "COM1", "Ethernet1" };
+            Assert.Equal(newer.Limits.Where(l => !unread.Contains(l.Key)).OrderBy(l => l.Key), older.Limits.Where(l => l.Key != "NoOfConverters").OrderBy(l => l.Key));
         }
     }
 }
