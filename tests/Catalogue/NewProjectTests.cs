@@ -38,12 +38,12 @@ namespace Bellero.Tests.Catalogue
 
             var target = await CurrentTarget(provider);
 
-            Assert.Equal(new[] { "SP5000", "SP5400WAD+SP5B10" }, new[] { target.Series, target.Model });
+            Assert.Equal(new[] { "HMIST6", "HMIST6500" }, new[] { target.Series, target.Model });
             Assert.Equal(catalogue.GetTargetDeviceInfo(target.Series, target.Model).Resolutions.Single().DisplayValue, target.Resolution);
             // What ScreenDesignContext.UpdateCurrentResolutionAsync and AddDriverDialogViewModel read of the target.
-            Assert.Equal((800, 480), (target.TargetDeviceInfo.Resolution.ResolutionX, target.TargetDeviceInfo.Resolution.ResolutionY));
+            Assert.Equal((1024, 600), (target.TargetDeviceInfo.Resolution.ResolutionX, target.TargetDeviceInfo.Resolution.ResolutionY));
             Assert.Equal(new[] { "Ethernet1" }, target.TargetDeviceInfo.GetPorts(PortType.Ethernet));
-            Assert.Equal(new[] { "Zenzai", "Linux" }, new[] { target.TargetDeviceInfo.TargetType, target.TargetDeviceInfo.TargetOS });
+            Assert.Equal(new[] { "Aurora", "Linux" }, new[] { target.TargetDeviceInfo.TargetType, target.TargetDeviceInfo.TargetOS });
         }
 
         [Fact]
@@ -60,7 +60,7 @@ namespace Bellero.Tests.Catalogue
 
             Assert.Equal(ProjectOpenState.Completed, result.Status);
             var target = await CurrentTarget(provider);
-            Assert.Equal(new[] { "SP5000", "SP5400WAD+SP5B10", "800 x 480", "800 x 480" }, new[] { target.Series, target.Model, target.Resolution, target.TargetDeviceInfo.Resolution.DisplayValue });
+            Assert.Equal(new[] { "HMIST6", "HMIST6500", "1024 x 600", "1024 x 600" }, new[] { target.Series, target.Model, target.Resolution, target.TargetDeviceInfo.Resolution.DisplayValue });
             var opened = provider.Resolve<IServiceClientFactory>().GetInstance<IScreenDesignService>(DomainServicesTests.OpenProject(provider));
             Assert.Equal(screen.UniqueId, Assert.Single((await opened.GetScreenDesignHierarchyInfoAsync()).ScreensFolderInfo.Children).UniqueId);
             projectService.UnlockFile();
@@ -80,7 +80,7 @@ namespace Bellero.Tests.Catalogue
             var error = await Assert.ThrowsAsync<InvalidDataException>(() => projectService.OpenProjectAsync(path, null, null, null, false));
 
             Assert.Equal(PackageErrors.MetadataFileMissing, error.Message);
-            Assert.Equal("SP5400WAD+SP5B10", (await CurrentTarget(provider)).Model);
+            Assert.Equal("HMIST6500", (await CurrentTarget(provider)).Model);
             File.Delete(path);
         }
 

@@ -46,12 +46,12 @@ namespace Bellero.Tests.Limits
         public async Task TheTargetsLimitsComeFromItsModelAndFollowATargetChange()
         {
             // A model the catalogue does not hold has no limits; the shipped model has its model file's.
-            await WithTarget("SP5400WAD", async (provider, project, limits, catalogue) =>
+            await WithTarget("HMIST6400", async (provider, project, limits, catalogue) =>
             {
                 Assert.Equal(new[] { 0, 0, 0 }, new[] { limits.GetVariableMaxLimit(), limits.ObjectPerScreen, limits.Popups });
 
                 var targets = provider.Resolve<IServiceClientFactory>().GetInstance<ITargetService>(project);
-                await targets.ChangeTargetAsync("SP5000", "SP5400WAD+SP5B10", new TargetResolution(800, 480));
+                await targets.ChangeTargetAsync("HMIST6", "HMIST6500", new TargetResolution(1024, 600));
 
                 // The target takes the model's description from the catalogue (what the driver steps read of it).
                 Assert.Equal(new[] { "COM1", "Ethernet1" }, (await targets.GetCurrentTargetAsync()).TargetDeviceInfo.Ports);
@@ -65,7 +65,7 @@ namespace Bellero.Tests.Limits
         [Fact]
         public async Task TheUsersVariableLimitTakesOverTheTargetsInTheDuplicateLimits()
         {
-            await WithTarget("SP5400WAD+SP5B10", async (provider, project, limits, catalogue) =>
+            await WithTarget("HMIST6500", async (provider, project, limits, catalogue) =>
             {
                 var factory = provider.Resolve<IServiceClientFactory>();
                 await factory.GetInstance<IVariableService>(project).AddRangeAsync(new List<Variable> { new Variable { UniqueId = Guid.NewGuid(), Name = "Motor1" } }, new AddOperationOptions());
@@ -83,9 +83,9 @@ namespace Bellero.Tests.Limits
             var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
             var project = DomainServicesTests.OpenProject(provider);
             await ((IServiceBase)provider.Resolve<IServiceClientFactory>().GetInstance<ITargetService>(project))
-                .AddRangeAsync(new List<Target> { new Target { Series = "SP5000", Model = model } }, new AddOperationOptions());
+                .AddRangeAsync(new List<Target> { new Target { Series = "HMIST6", Model = model } }, new AddOperationOptions());
 
-            await test(provider, project, provider.Resolve<IServiceClientFactory>().GetInstance<IApplicationLimits>(), provider.GetDomainService<ITargetProvider>().GetTargetDeviceInfo("SP5000", "SP5400WAD+SP5B10").Limits);
+            await test(provider, project, provider.Resolve<IServiceClientFactory>().GetInstance<IApplicationLimits>(), provider.GetDomainService<ITargetProvider>().GetTargetDeviceInfo("HMIST6", "HMIST6500").Limits);
         }
     }
 }

@@ -28,10 +28,10 @@ namespace Bellero.Tests.SystemArchitecture
             var model = Assert.Single(targets.GetTargetModels(series.Name));
             var deviceInfo = targets.GetTargetDeviceInfo(series.Name, model.Name);
 
-            Assert.Equal(new[] { "SP5000", "SP5400WAD+SP5B10", "SP5400WAD+SP5B10" }, new[] { series.DisplayName, model.Name, model.DisplayName });
+            Assert.Equal(new[] { "HMIST6", "HMIST6500", "HMIST6500" }, new[] { series.DisplayName, model.Name, model.DisplayName });
             Assert.Same(model, targets.GetModelDisplayInfo(series.Name, model.Name));
-            Assert.Equal(new[] { "Zenzai", "Linux" }, new[] { deviceInfo.TargetType, deviceInfo.TargetOS });
-            Assert.Equal(new[] { "800 x 480" }, deviceInfo.Resolutions.Select(r => r.DisplayValue));
+            Assert.Equal(new[] { "Aurora", "Linux" }, new[] { deviceInfo.TargetType, deviceInfo.TargetOS });
+            Assert.Equal(new[] { "1024 x 600" }, deviceInfo.Resolutions.Select(r => r.DisplayValue));
             Assert.Equal(new[] { "COM1", "Ethernet1" }, deviceInfo.Ports);
             Assert.True(provider.GetDomainService<ISupportedTargetProvider>().CanSupportModel(series.Name, model.Name));
         }
@@ -40,7 +40,7 @@ namespace Bellero.Tests.SystemArchitecture
         public void TheOlderDomainLayerReadsTheSameModelWithTheDefaultTargetsKey()
         {
             var newer = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()))
-                .GetDomainService<ITargetProvider>().GetTargetDeviceInfo("SP5000", "SP5400WAD+SP5B10");
+                .GetDomainService<ITargetProvider>().GetTargetDeviceInfo("HMIST6", "HMIST6500");
             // As new DomainLayer() creates it; it reads BelleroData/DeviceInfo.
             var reader = new Bellero.DomainLayer.Services.Device.DeviceInfo(new DomainLayerResourceManager(), PLCDeviceInformationAccessorFactory.Create());
 
@@ -49,7 +49,7 @@ namespace Bellero.Tests.SystemArchitecture
             // TargetFactory's default model key: series code AU, baseboard 0x14000C80.
             var older = reader.GetTargetDeviceInfo(new TargetIdentifier(series.Name, model.Name, "0x14000C80"));
 
-            Assert.Equal(new[] { "SP5000", "SP5400WAD+SP5B10", "AU" }, new[] { series.DisplayName, model.DisplayName, older.SeriesCode });
+            Assert.Equal(new[] { "HMIST6", "HMIST6500", "AU" }, new[] { series.DisplayName, model.DisplayName, older.SeriesCode });
             Assert.Equal(new[] { newer.TargetType, newer.TargetOS }, new[] { older.TargetType, older.TargetOS });
             Assert.Equal(newer.Resolutions.Select(r => r.DisplayValue), older.Resolutions.Select(r => r.DisplayValue));
             Assert.Equal(newer.Ports, older.SupportedPorts);
