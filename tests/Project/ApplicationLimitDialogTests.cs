@@ -14,8 +14,6 @@ namespace Bellero.Tests.Project
     using Bellero.UI.Shared.Common;
     using global::Domain.Core.Common;
     using global::Domain.Core.ProjectManagement;
-    using global::Domain.Core.SystemArchitecture;
-    using global::Domain.Core.TargetManagement;
     using global::Domain.Core.VariableManagement;
     using Xunit;
 
@@ -31,77 +29,70 @@ namespace Bellero.Tests.Project
         [Fact]
         public async Task TheDialogOpensWithTheDefaultsOfTheProjectsPanel()
         {
-            await WithProject((provider, project) =>
-            {
-                var dialog = OpenDialog(provider);
+            var dialog = OpenDialog(await CreateFromTemplate());
 
-                Assert.Equal(new[] { 65535, 255, 32767, 32768, 600, 7200 }, new[] { dialog.VariableLimit, dialog.RangeLimit, dialog.LanguageTextLimit, dialog.LocalVariablesInProjectMax, dialog.LocalVariablesPerScreenMax, dialog.LocalVariablesLoadingMax });
-                Assert.Equal(new[] { false, true, true }, new[] { dialog.EnableVariableLimit, dialog.EnableLanguageTextLimit, dialog.CheckNumberOfGraphicObjects });
-                return Task.CompletedTask;
-            });
+            // The catalogue's panel is an Aurora: the dialog's defaults and maximums for that type, the range converters' 255.
+            Assert.Equal(new[] { 32768, 255, 32767, 16384, 600, 7200 }, new[] { dialog.VariableLimit, dialog.RangeLimit, dialog.LanguageTextLimit, dialog.LocalVariablesInProjectMax, dialog.LocalVariablesPerScreenMax, dialog.LocalVariablesLoadingMax });
+            Assert.Equal(new[] { false, true, true }, new[] { dialog.EnableVariableLimit, dialog.EnableLanguageTextLimit, dialog.CheckNumberOfGraphicObjects });
         }
 
         [Fact]
         public async Task OkWithALowerVariableLimitMakesItTheProjectsAndASaveKeepsIt()
         {
-            await WithProject(async (provider, project) =>
+            var provider = await CreateFromTemplate();
+            var project = DomainServicesTests.OpenProject(provider);
+            var factory = provider.Resolve<IServiceClientFactory>();
+            var variables = factory.GetInstance<IVariableService>(project);
+            await variables.AddRangeAsync(new List<Variable> { new Variable { UniqueId = Guid.NewGuid(), Name = "Speed", DataType = "INT" } }, new AddOperationOptions());
+            var dialog = OpenDialog(provider);
+            var closed = false;
+            dialog.RequestCloseDialog += (_, __) => closed = true;
+
+            dialog.VariableLimit = 1;
+            dialog.OkCommand.Execute(null);
+
+            Assert.True(closed);
+            Assert.Equal(1, factory.GetInstance<IApplicationLimits>().GetVariableMaxLimit());
+            var duplicate = new VariableDuplicateContext(variables, project)
             {
-                var factory = provider.Resolve<IServiceClientFactory>();
-                var variables = factory.GetInstance<IVariableService>(project);
-                await variables.AddRangeAsync(new List<Variable> { new Variable { UniqueId = Guid.NewGuid(), Name = "Speed", DataType = "INT" } }, new AddOperationOptions());
-                var dialog = OpenDialog(provider);
-                var closed = false;
-                dialog.RequestCloseDialog += (_, __) => closed = true;
+                NumberOfDuplicates = 1,
+                PageRequest = new PageRequest(0, 100, null, null),
+                Range = new RangeCollection { new Range(0, 0) },
+                Limits = await DuplicateBaseHelper.GetDuplicateLimits(factory, project, Guid.NewGuid())
+            };
+            await duplicate.InitializeAsync(factory);
+            Assert.False(await new VariableDuplicateStartViewModel { DuplicateContext = duplicate }.MoveNextAsync());
 
-                dialog.VariableLimit = 1;
-                dialog.OkCommand.Execute(null);
+            var projects = factory.GetInstance<IProjectService>();
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + provider.Resolve<IAppEnvService>().ProjectFileExtension);
+            try
+            {
+                await projects.SaveProjectAsync(path, false);
+                await projects.CloseProjectAsync();
+                await projects.OpenProjectAsync(path, null, null, null, false);
 
-                Assert.True(closed);
-                Assert.Equal(1, factory.GetInstance<IApplicationLimits>().GetVariableMaxLimit());
-                var duplicate = new VariableDuplicateContext(variables, project)
-                {
-                    NumberOfDuplicates = 1,
-                    PageRequest = new PageRequest(0, 100, null, null),
-                    Range = new RangeCollection { new Range(0, 0) },
-                    Limits = await DuplicateBaseHelper.GetDuplicateLimits(factory, project, Guid.NewGuid())
-                };
-                await duplicate.InitializeAsync(factory);
-                Assert.False(await new VariableDuplicateStartViewModel { DuplicateContext = duplicate }.MoveNextAsync());
-
-                var projects = factory.GetInstance<IProjectService>();
-                var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + provider.Resolve<IAppEnvService>().ProjectFileExtension);
-                try
-                {
-                    await projects.SaveProjectAsync(path, false);
-                    await projects.CloseProjectAsync();
-                    await projects.OpenProjectAsync(path, null, null, null, false);
-
-                    Assert.Equal(1, OpenDialog(provider).VariableLimit);
-                }
-                finally
-                {
-                    projects.UnlockFile();
-                    File.Delete(path);
-                }
-            });
+                Assert.Equal(1, OpenDialog(provider).VariableLimit);
+            }
+            finally
+            {
+                projects.UnlockFile();
+                File.Delete(path);
+            }
         }
 
         [Fact]
         public async Task CancelLeavesTheLimitsAsTheyWere()
         {
-            await WithProject((provider, project) =>
-            {
-                var dialog = OpenDialog(provider);
-                dialog.VariableLimit = 1;
-                dialog.RangeLimit = 2;
+            var provider = await CreateFromTemplate();
+            var dialog = OpenDialog(provider);
+            dialog.VariableLimit = 1;
+            dialog.RangeLimit = 2;
 
-                Assert.True(dialog.OnClosing());
+            Assert.True(dialog.OnClosing());
 
-                Assert.Null(provider.Resolve<IServiceClientFactory>().GetInstance<IApplicationLimits>().UserDefinedLimits);
-                var again = OpenDialog(provider);
-                Assert.Equal(new[] { 65535, 255 }, new[] { again.VariableLimit, again.RangeLimit });
-                return Task.CompletedTask;
-            });
+            Assert.Null(provider.Resolve<IServiceClientFactory>().GetInstance<IApplicationLimits>().UserDefinedLimits);
+            var again = OpenDialog(provider);
+            Assert.Equal(new[] { 32768, 255 }, new[] { again.VariableLimit, again.RangeLimit });
         }
 
         /// <summary>
@@ -117,33 +108,15 @@ namespace Bellero.Tests.Project
             }
         }
 
-        /// <summary>
-        /// The designer with an open project whose target is a panel of the catalogue. Until the shipped catalogue and template
-        /// land, the catalogue is one model written here and the target is added as a template would hold it.
-        /// </summary>
-        private static async Task WithProject(Func<IUIServiceProvider, StoreInfo, Task> test)
+        /// <summary>The designer with a new project from the shipped template (its target the catalogue's panel), as the start page creates it.</summary>
+        private static async Task<IUIServiceProvider> CreateFromTemplate()
         {
-            var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DeviceInfo");
-            Directory.CreateDirectory(folder);
-            try
-            {
-                File.WriteAllText(Path.Combine(folder, "HMIDeviceInfo.xml"), "<RuntimeDevices><RuntimeSeries Name=\"SP5000\"><Models Name=\"SP5000\" /></RuntimeSeries></RuntimeDevices>");
-                File.WriteAllText(Path.Combine(folder, "SP5000.xml"), "<Models><Model Name=\"SP5400WAD+SP5B10\" TargetType=\"Zenzai\"><Modules><Module Name=\"Variables\"><Feature Name=\"NoOfVariables\" Limit=\"2000\" /></Module></Modules></Model></Models>");
-                var events = new EventManagerImpl(new Prism.Events.EventAggregator());
-                var provider = DomainServicesTests.StartDesigner(events);
-                new ApplicationContext(events);
-                var project = DomainServicesTests.OpenProject(provider);
-                var panel = provider.Resolve<IDomainServiceProvider>().GetService<ITargetProvider>().GetTargetDeviceInfo("SP5000", "SP5400WAD+SP5B10");
-                await ((IServiceBase)provider.Resolve<IServiceClientFactory>().GetInstance<ITargetService>(project)).AddRangeAsync(
-                    new List<Target> { new Target { Series = "SP5000", Model = "SP5400WAD+SP5B10", TargetDeviceInfo = panel } },
-                    new AddOperationOptions());
-
-                await test(provider, project);
-            }
-            finally
-            {
-                Directory.Delete(folder, true);
-            }
+            var events = new EventManagerImpl(new Prism.Events.EventAggregator());
+            var provider = DomainServicesTests.StartDesigner(events);
+            new ApplicationContext(events);
+            var projects = provider.Resolve<IServiceClientFactory>().GetInstance<IProjectService>();
+            await projects.CreateProjectAsync(Assert.Single(projects.GetProjectTemplates("en-US")));
+            return provider;
         }
     }
 }
