@@ -8,6 +8,7 @@ namespace Bellero.Tests.ToolChest
     using Bellero.Tests.DomainLayer;
     using Bellero.UI.Shared.Common;
     using global::Domain.Core.Common;
+    using global::Domain.Core.ProjectManagement;
     using global::Domain.Core.ScreenDesign;
     using Xunit;
 
@@ -39,12 +40,14 @@ namespace Bellero.Tests.ToolChest
                 listed);
         }
 
-        /// <summary>The designer started with a project open (as the domain tests open one) and a screen added to it.</summary>
+        /// <summary>The designer's start, a project from the shipped template (as the start page makes it) and a screen added to it.</summary>
         private static async Task<IUIServiceProvider> OpenProjectWithScreen()
         {
             var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
-            var project = DomainServicesTests.OpenProject(provider);
-            await provider.Resolve<IServiceClientFactory>().GetInstance<IScreenDesignService>(project).AddNavigationScreenItemAsync(ObjectType.Screen, LayoutType.Canvas, 1, 1, null);
+            var projects = provider.Resolve<IServiceClientFactory>().GetInstance<IProjectService>();
+            await projects.CreateProjectAsync(Assert.Single(projects.GetProjectTemplates("en-US")));
+            await provider.Resolve<IServiceClientFactory>().GetInstance<IScreenDesignService>(DomainServicesTests.OpenProject(provider))
+                .AddNavigationScreenItemAsync(ObjectType.Screen, LayoutType.Canvas, 1, 1, null);
             return provider;
         }
     }
