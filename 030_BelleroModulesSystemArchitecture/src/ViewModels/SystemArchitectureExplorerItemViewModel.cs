@@ -845,6 +845,8 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
         {
             // Create Driver
             var driver = (Driver)_propertyObjectFactory.CreatePropertyObject(ObjectType.Driver, driverInternalName);
+            // The catalogue's driver (IOManager/Property[@ID=Driver]) names the driver's folder under IOManager/Drivers.
+            driver.ModuleName = driverInternalName;
             // The new id is assigned before the equipment is built, because the equipment's
             // ParentId is taken from it.
             driver.UniqueId = Guid.NewGuid();
