@@ -31,9 +31,8 @@ namespace Bellero.Core
 
         public T GetInstance<T>() => _uiServiceProvider.GetDomainService<T>();
 
-        /// <summary>The domain layer's services serve every open store (the project and its documents) by the store's id.</summary>
-        public T GetInstance<T>(StoreInfo storeInfo) =>
-            storeInfo == null ? throw new ArgumentNullException(nameof(storeInfo)) : _uiServiceProvider.GetDomainService<T>();
+        /// <summary>The domain layer's services serve every open store (the project and its documents) by the store's id; an editor asks before it knows its store (null).</summary>
+        public T GetInstance<T>(StoreInfo storeInfo) => _uiServiceProvider.GetDomainService<T>();
 
         /// <summary>The domain services end each call before its task is handed back, so no call is left running.</summary>
         public System.Threading.Tasks.Task WaitForAllRunningTasks() => System.Threading.Tasks.Task.CompletedTask;

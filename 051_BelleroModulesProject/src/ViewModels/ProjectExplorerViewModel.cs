@@ -29,7 +29,7 @@ namespace Bellero.Modules.Project.ViewModels
     /// result when nothing is selected.
     /// </summary>
     public class ProjectExplorerViewModel
-        : ExplorerItemViewModelManagerBase, IProjectExplorerViewModelManager, IRequiresGlobalTools, IScreenAssociated
+        : ExplorerItemViewModelManagerBase, IProjectExplorerViewModelManager, IRequiresGlobalTools, IScreenAssociated, IRequiresObjectModifiedNotification
     {
         #region Private Fields
 
@@ -255,6 +255,13 @@ namespace Bellero.Modules.Project.ViewModels
             ClearData();
             ExplorerItemViewModels.Clear();
             SelectionContext.Clear();
+        }
+
+        /// <summary>The dock hands each change on to its tools in this form.</summary>
+        public Task OnObjectModifiedAsync(ObjectModifiedEventArgs objectModifiedEventArgs)
+        {
+            OnObjectModified(objectModifiedEventArgs);
+            return Task.CompletedTask;
         }
 
         public void OnObjectModified(ObjectModifiedEventArgs objectModifiedEventArgs)

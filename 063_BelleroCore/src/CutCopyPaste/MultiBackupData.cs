@@ -49,7 +49,7 @@ namespace Bellero.Core.CutCopyPaste
             if (_models != null)
             {
                 var changes = await _service.AddRangeAsync(_models, new AddOperationOptions(), cancellationToken).ConfigureAwait(true);
-                var added = changes?.GetChanges(ChangeType.New).Where(c => c.ObjectType == ObjectType).Select(c => c.ObjectId).ToList();
+                var added = changes?.GetChanges(ChangeType.New)?.Where(c => c.ObjectType == ObjectType).Select(c => c.ObjectId).ToList();
                 if (added != null && added.Count > 0)
                 {
                     Ids = added;

@@ -161,7 +161,7 @@ namespace Bellero.Core.UndoRedo
 
         /// <summary>The ids of the objects of this step's kind that the service reports as new.</summary>
         protected virtual IList<Guid> GetAddedIdsFromChangeCollection(ChangeInfoCollection changes) =>
-            changes?.GetChanges(ChangeType.New).Where(c => c.ObjectType == ObjectType).Select(c => c.ObjectId).ToList();
+            changes?.GetChanges(ChangeType.New)?.Where(c => c.ObjectType == ObjectType).Select(c => c.ObjectId).ToList();
 
         protected override Task<bool> RedoOverrideAsync(CancellationToken cancellationToken = default) => RedoCoreAsync(cancellationToken);
 

@@ -97,7 +97,7 @@ namespace Bellero.Core.UndoRedo
         /// <summary>The objects of this step's kind that <paramref name="changes"/> reports with <paramref name="changeType"/>, and their parents.</summary>
         protected virtual ObjectSelectionArg PrepareSelectionArgs(ChangeType changeType, ChangeInfoCollection changes)
         {
-            var selected = changes?.GetChanges(changeType).Where(c => c.ObjectType == ObjectType).ToList() ?? new List<ChangeInfo>();
+            var selected = changes?.GetChanges(changeType)?.Where(c => c.ObjectType == ObjectType).ToList() ?? new List<ChangeInfo>();
             return new ObjectSelectionArg(
                 selected.Select(c => c.ObjectId),
                 selected.SelectMany(c => c.ParentIds ?? (IEnumerable<Guid>)new Guid[0]).Distinct());

@@ -85,9 +85,12 @@ namespace Domain.Core.Common
 
         public void Add(ChangeInfo change) => _changes.Add(change ?? throw new ArgumentNullException(nameof(change)));
 
-        /// <summary>The changes of one kind.</summary>
-        public IReadOnlyCollection<ChangeInfo> GetChanges(ChangeType changeType) =>
-            _changes.Where(c => c.ChangeType == changeType).ToList();
+        /// <summary>The changes of one kind; null when the call made none of that kind (the views test for null).</summary>
+        public IReadOnlyCollection<ChangeInfo> GetChanges(ChangeType changeType)
+        {
+            var changes = _changes.Where(c => c.ChangeType == changeType).ToList();
+            return changes.Count == 0 ? null : changes;
+        }
 
         public IEnumerator<ChangeInfo> GetEnumerator() => _changes.GetEnumerator();
 

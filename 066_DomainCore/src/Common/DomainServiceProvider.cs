@@ -80,6 +80,7 @@ namespace Domain.Core.Common
             AddSingleton<ValidationSystem.IConditionChecker, ValidationSystem.ConditionChecker>();
             AddSingleton<Scripting.IScriptDefinitionStore, Scripting.ScriptDefinitionStore>();
             AddSingleton<SystemArchitecture.IDriverService, SystemArchitecture.DriverService>();
+            AddSingleton<AccessoryManagement.IAccessoryService, AccessoryManagement.AccessoryService>();
             AddSingleton<SystemArchitecture.IDriverManagerInterface, SystemArchitecture.DriverManagerInterface>();
             AddSingleton<PropertySystem.IPropertyObjectFactory, PropertySystem.PropertyObjectFactory>();
             AddSingleton<ProjectManagement.IDataChangeTracker, ProjectManagement.DataChangeTracker>();

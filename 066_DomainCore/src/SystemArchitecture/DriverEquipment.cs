@@ -47,8 +47,12 @@ namespace Domain.Core.SystemArchitecture
             Type = ObjectType.Equipment;
         }
 
-        /// <summary>The driver the equipment is connected through.</summary>
-        public Guid? ParentId { get; set; }
+        /// <summary>The driver the equipment is connected through: its parent, as its changes name it (<see cref="PropertyObject.ParentIds"/>).</summary>
+        public Guid? ParentId
+        {
+            get => ParentIds.Count > 0 ? ParentIds[0] : (Guid?)null;
+            set => ParentIds = value.HasValue ? new List<Guid> { value.Value } : new List<Guid>();
+        }
 
         /// <summary>The address the panel reaches the equipment at over Ethernet ("192.168.0.1").</summary>
         public string IpAddress { get; set; }

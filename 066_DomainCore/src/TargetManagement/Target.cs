@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Domain.Core.TargetManagement
 {
@@ -16,21 +17,9 @@ namespace Domain.Core.TargetManagement
         /// <summary>The ports of the panel ("COM1", "COM2", "Ethernet1", "USB1").</summary>
         public IList<string> Ports { get; set; } = new List<string>();
 
-        /// <summary>The panel's ports of the kinds in <paramref name="portType"/>, in their order.</summary>
-        public IEnumerable<string> GetPorts(SystemArchitecture.PortType portType)
-        {
-            foreach (var port in Ports)
-            {
-                foreach (var kind in PortNamePrefixes)
-                {
-                    if (portType.HasFlag(kind.Key) && port.StartsWith(kind.Value, System.StringComparison.OrdinalIgnoreCase))
-                    {
-                        yield return port;
-                        break;
-                    }
-                }
-            }
-        }
+        /// <summary>The panel's ports of the kinds in <paramref name="portType"/>, in their order (a list: the driver added with them keeps it).</summary>
+        public List<string> GetPorts(SystemArchitecture.PortType portType) =>
+            Ports.Where(port => PortNamePrefixes.Any(kind => portType.HasFlag(kind.Key) && port.StartsWith(kind.Value, System.StringComparison.OrdinalIgnoreCase))).ToList();
 
         private static readonly IDictionary<SystemArchitecture.PortType, string> PortNamePrefixes = new Dictionary<SystemArchitecture.PortType, string>
         {
