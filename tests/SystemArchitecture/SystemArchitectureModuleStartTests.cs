@@ -29,10 +29,7 @@ namespace Bellero.Tests.SystemArchitecture
             provider.RegisterInstance<IViewManager>(new Views());
             provider.RegisterInstance<IGlobalViewNavigationService>(new Menu());
             provider.RegisterInstance<IBindingSelectorDialogManager>(selectors);
-            using (ShippedTypeRegister.InCurrentDirectory("SystemArchitecture", "SystemArchitectureTypeRegister.config"))
-            {
-                new SystemArchitectureModule(provider).OnInitialized(null);
-            }
+            SystemArchitectureStart.StartModule(provider);
 
             Assert.Equal("TargetBindingSelectorViewModel", selectors.Registered[BindingType.Target].ViewModelKey);
             Assert.Equal("EquipmentBindingSelectorViewModel", selectors.Registered[BindingType.Equipment].ViewModelKey);
