@@ -3,6 +3,8 @@ namespace Bellero.Tests.SystemArchitecture
     using System.Linq;
     using System.Threading.Tasks;
     using Bellero.Core;
+    using Bellero.DomainLayer.Services;
+    using Bellero.DomainLayer.Services.Device;
     using Bellero.Tests.DomainLayer;
     using Bellero.UI.Shared.Common;
     using global::Domain.Core.SystemArchitecture;
@@ -13,7 +15,8 @@ namespace Bellero.Tests.SystemArchitecture
     /// <summary>
     /// What the add-driver dialog's search asks the domain services (the dialog itself does not load under Mono: its
     /// localize dictionary is WPF): of the shipped PLC catalogue, the series with a model whose name (its text) holds the
-    /// searched text, in any case, and only that model, with its driver, equipment and the panel's ports of its kind.
+    /// searched text, in any case, and only that model, with its driver, equipment and the panel's ports of its kind. The
+    /// older domain layer reads the same catalogue (in BelleroData/DeviceInfo) with the same texts.
     /// </summary>
     [Collection("UIServiceProvider")]
     public class DriverSearchTests
@@ -32,6 +35,19 @@ namespace Bellero.Tests.SystemArchitecture
 
             Assert.Equal("ModbusRTU ModbusRTUEquipment COM1", $"{model.SeriesInternalName} {model.ModelInternalName} {string.Join(",", target.TargetDeviceInfo.GetPorts(model.SupportedPorts))}");
             Assert.Empty(await deviceInfo.GetPlcSeries(new SearchParams { SearchKey = "profibus", SearchType = SearchType.DisplayName }));
+        }
+
+        [Fact]
+        public void TheOlderDomainLayerReadsTheSameSeriesAndModels()
+        {
+            // As new DomainLayer() creates it; it reads BelleroData/DeviceInfo.
+            var reader = new Bellero.DomainLayer.Services.Device.DeviceInfo(new DomainLayerResourceManager(), PLCDeviceInformationAccessorFactory.Create());
+
+            var series = Assert.Single(reader.GetPlcSeries());
+            var models = reader.GetPlcModels(series.Name).Select(m => $"{m.Name} {m.DisplayName}");
+
+            Assert.Equal("Modbus Modbus", $"{series.Name} {series.DisplayName}");
+            Assert.Equal(new[] { "ModbusTCP Modbus TCP", "ModbusRTU Modbus RTU" }, models);
         }
     }
 }

@@ -1,7 +1,6 @@
 namespace Bellero.Tests.SystemArchitecture
 {
     using System.Collections;
-    using System.Collections.Generic;
     using System.Reflection;
     using System.Threading.Tasks;
     using Bellero.Core;
@@ -19,7 +18,8 @@ namespace Bellero.Tests.SystemArchitecture
     using Bellero.UI.Shared.Interfaces;
     using global::Domain.Core.Common;
     using global::Domain.Core.SystemArchitecture;
-    using global::Domain.Core.TargetManagement;
+    using global::Domain.Core.ProjectManagement;
+    using Xunit;
 
     /// <summary>
     /// The designer as its start joins the system architecture module (its shipped type register, the domain services
@@ -71,13 +71,12 @@ namespace Bellero.Tests.SystemArchitecture
             }
         }
 
-        /// <summary>The open project with the target of the shipped panel model (its type, OS and ports).</summary>
+        /// <summary>A new project from the shipped template, as the start page's create makes it (its target of the shipped panel model).</summary>
         internal static async Task<StoreInfo> CreateProjectAsync(IUIServiceProvider provider)
         {
-            var project = DomainServicesTests.OpenProject(provider);
-            var target = new Target { TargetDeviceInfo = new TargetDeviceInfo { TargetType = "Aurora", TargetOS = "Linux", Ports = { "COM1", "Ethernet1" } } };
-            await ((IServiceBase)provider.Resolve<IServiceClientFactory>().GetInstance<ITargetService>(project)).AddRangeAsync(new List<Target> { target }, new AddOperationOptions());
-            return project;
+            var projects = provider.Resolve<IServiceClientFactory>().GetInstance<IProjectService>();
+            await projects.CreateProjectAsync(Assert.Single(projects.GetProjectTemplates("en-US")));
+            return DomainServicesTests.OpenProject(provider);
         }
 
         /// <summary>The project explorer (051's needs WPF's dispatcher): it loads each branch added to it and hands the object changes on to them.</summary>
