@@ -112,7 +112,7 @@ namespace Bellero.Tests.Catalogue
         }
 
         /// <summary>The designer's start, then the start page's template list and its create, as ProjectViewModel calls them.</summary>
-        private static async Task<(IUIServiceProvider, IProjectService)> CreateFromTemplate()
+        internal static async Task<(IUIServiceProvider, IProjectService)> CreateFromTemplate()
         {
             var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
             var projectService = provider.Resolve<IServiceClientFactory>().GetInstance<IProjectService>();

@@ -9,6 +9,7 @@ namespace Bellero.Tests.Variables
     using Bellero.Core;
     using Bellero.Core.ApplicationServices;
     using Bellero.Core.BindingManagement;
+    using Bellero.Core.Duplicate;
     using Bellero.Core.UndoRedo;
     using Bellero.Core.ViewManagement;
     using Bellero.Main.Objects;
@@ -93,10 +94,9 @@ namespace Bellero.Tests.Variables
         [Fact]
         public async Task AVariableIsDuplicatedUnderNewNames()
         {
-            var events = new EventManagerImpl(new Prism.Events.EventAggregator());
-            var provider = DomainServicesTests.StartDesigner(events);
+            var (provider, _) = await Catalogue.NewProjectTests.CreateFromTemplate();
             var project = DomainServicesTests.OpenProject(provider);
-            var context = new ApplicationContext(events);
+            var context = new ApplicationContext(provider.Resolve<IEventManager>());
             context.SetCurrentEditor(new CurrentEditorTests.Editor(project));
             var service = provider.Resolve<IServiceClientFactory>().GetInstance<IVariableService>(project);
             var speed = VariableAddAction.CreateNewItemToAdd(provider.Resolve<IDomainServiceProvider>().GetService<IPropertyObjectFactory>(), "Speed", "INT");
@@ -104,11 +104,13 @@ namespace Bellero.Tests.Variables
 
             var duplicate = new VariableDuplicateContext(service, project)
             {
+                Limits = await DuplicateBaseHelper.GetDuplicateLimits(provider.Resolve<IServiceClientFactory>(), project, Guid.NewGuid()),
                 NumberOfDuplicates = 2,
                 PageRequest = new PageRequest(0, 100, null, null),
                 Range = new RangeCollection { new Range(0, 0) }
             };
             await duplicate.InitializeAsync(provider.Resolve<IServiceClientFactory>());
+            Assert.True(await new VariableDuplicateStartViewModel { DuplicateContext = duplicate }.MoveNextAsync());
             await duplicate.CreateDuplicateObjects();
             await context.AddToUndoStack(new VariablePasteCommand(service, duplicate.VariablesToCreate.ToList(), new VariableBackupData(service, null), null, UndoableAction.Paste, false));
 
