@@ -8,7 +8,9 @@ using Bellero.Core.Controls;
 using Bellero.Modules.ScreenDesign.ViewModels;
 using Bellero.Modules.ScreenDesign.ViewModels.Commands;
 using Bellero.Shared.Extensions;
+using BRASANO.Core.GraphicObjects;
 using Domain.Core.Common;
+using Domain.Core.ScreenDesign;
 
 namespace Bellero.Modules.ScreenDesign.Views
 {
@@ -81,6 +83,7 @@ namespace Bellero.Modules.ScreenDesign.Views
             var (width, height) = ScreenDesignContext.Instance.CurrentTargetResolution;
             ScreenEditor.ScreenCanvas.ScreenWidth = width;
             ScreenEditor.ScreenCanvas.ScreenHeight = height;
+            ShowRootContainer(viewModel);
             UpdateCurrentScreen();
         }
 
@@ -89,6 +92,23 @@ namespace Bellero.Modules.ScreenDesign.Views
             if (e.PropertyName == nameof(ScreenViewModel.IsActive))
             {
                 UpdateCurrentScreen();
+            }
+            else if (e.PropertyName == nameof(ScreenViewModel.RootContainer))
+            {
+                ShowRootContainer((ScreenViewModel)sender);
+            }
+        }
+
+        /// <summary>
+        /// Puts the visual of the screen's root container (with the objects in it) on the canvas in place of the one shown
+        /// before; the canvas takes it as its root, and the screen is then registered.
+        /// </summary>
+        private void ShowRootContainer(ScreenViewModel viewModel)
+        {
+            ScreenEditor.ScreenCanvas.Children.Clear();
+            if (viewModel.RootContainer is GraphicObject root)
+            {
+                ScreenEditor.ScreenCanvas.Children.Add(GraphicObjectFactory.CreateVisual(root));
             }
         }
 

@@ -173,6 +173,12 @@ namespace Bellero.Core.UndoRedo
             }
 
             var changes = await AddAsync(_models, cancellationToken).ConfigureAwait(true);
+            // An add that the service or a limit refused changes nothing, and is kept as no step.
+            if (changes?.Any() != true)
+            {
+                return false;
+            }
+
             var ids = GetAddedIdsFromChangeCollection(changes);
             if (ids != null && ids.Count > 0)
             {

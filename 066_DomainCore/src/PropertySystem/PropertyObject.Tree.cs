@@ -3,13 +3,15 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Serialization;
 using Domain.Core.Common;
 
 namespace Domain.Core.PropertySystem
 {
     public partial class PropertyObject
     {
-        /// <summary>The object this one is placed in (the screen or group of a graphic object); null for a top object.</summary>
+        /// <summary>The object this one is placed in (the screen or group of a graphic object); null for a top object. Not saved: the parent holds it among its children.</summary>
+        [IgnoreDataMember]
         public PropertyObject Parent { get; set; }
 
         /// <summary>The objects placed in this one, in their order.</summary>

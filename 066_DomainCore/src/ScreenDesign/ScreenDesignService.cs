@@ -191,13 +191,21 @@ namespace Domain.Core.ScreenDesign
             return Task.FromResult(screens);
         }
 
-        /// <summary>The new item is named after its kind and number ("Screen3"); the items at and after its order in the folder move one down.</summary>
+        /// <summary>
+        /// The new item is named after its kind and number ("Screen3"), and holds as its first child its root container, the
+        /// graphic object of its layout (named after it, "Canvas"), into which the editor places its objects; the items at and
+        /// after its order in the folder move one down.
+        /// </summary>
         public async Task<IList<UniqueObjectInfoBase>> AddNavigationScreenItemAsync(ObjectType objectType, LayoutType layoutType, int id, int order, Guid? parentId, CancellationToken cancellationToken = default)
         {
             var name = (objectType == ObjectType.Content ? "Content" : "Screen") + id.ToString(CultureInfo.InvariantCulture);
             PropertyObject item = objectType == ObjectType.Content
                 ? new Content { Name = name, Id = id, LayoutType = layoutType, Order = order }
                 : (PropertyObject)new Screen { Name = name, Id = id, LayoutType = layoutType, Order = order };
+            var root = _domainServiceProvider.GetService<IPropertyObjectFactory>().CreatePropertyObject<GraphicObject>(ObjectType.GraphicObject, layoutType.ToString());
+            root.Name = root.SubType;
+            root.Parent = item;
+            item.Children.Add(root);
             if (parentId.HasValue)
             {
                 item.ParentIds.Add(parentId.Value);

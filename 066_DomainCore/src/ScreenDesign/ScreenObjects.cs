@@ -73,7 +73,7 @@ namespace Domain.Core.ScreenDesign
         public object ScreenId { get; set; }
     }
 
-    /// <summary>A screen of the panel; its graphic objects are its <see cref="PropertyObject.Children"/>.</summary>
+    /// <summary>A screen of the panel; its first child is its root container, which holds its graphic objects.</summary>
     public class Screen : PropertyObject
     {
         public Screen()
