@@ -71,7 +71,7 @@ namespace Bellero.Tests.ScreenDesign
             var designService = factory.GetInstance<IScreenDesignService>(store);
             var info = (await designService.AddNavigationScreenItemAsync(ObjectType.Screen, LayoutType.Canvas, 3, 1, null))[0];
             var lamp = new GraphicObject { UniqueId = Guid.NewGuid(), SubType = "Lamp" };
-            (await designService.GetScreenAsync(info.UniqueId)).Children.Add(lamp);
+            (await designService.GetScreenAsync(info.UniqueId)).Children[0].Children.Add(lamp);
             var backupFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString());
 
             await designService.TakeBackUpAsync(new[] { info.UniqueId }, backupFolder, NavigationRootFolderType.Screens, true);
@@ -83,7 +83,7 @@ namespace Bellero.Tests.ScreenDesign
 
             var restored = await designService.GetScreenAsync(info.UniqueId);
             Assert.Equal("Screen3", restored.Name);
-            Assert.Equal(lamp.UniqueId, Assert.Single(restored.Children).UniqueId);
+            Assert.Equal(lamp.UniqueId, Assert.Single(restored.Children[0].Children).UniqueId);
         }
 
         [Fact]

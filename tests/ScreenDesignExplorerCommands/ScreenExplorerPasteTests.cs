@@ -33,7 +33,7 @@ namespace Bellero.Tests.ScreenDesignExplorerCommands
             var original = (await service.AddNavigationScreenItemAsync(ObjectType.Screen, LayoutType.Canvas, 1, 1, null)).Single();
             var screenService = factory.GetInstance<IScreenService>(store, original.UniqueId);
             var lamp = new GraphicObject { UniqueId = Guid.NewGuid(), Name = "Lamp1", SubType = "Lamp" };
-            (await screenService.GetScreenAsync()).Children.Add(lamp);
+            (await screenService.GetScreenAsync()).Children[0].Children.Add(lamp);
             await screenService.NotifyAddRangeAsync(new PropertyObject[] { lamp }, null);
 
             // The copy, as the explorer writes and reads it.
@@ -50,15 +50,15 @@ namespace Bellero.Tests.ScreenDesignExplorerCommands
             Assert.Equal(1, pasted.Id);
             Assert.Null(service.GetNavigationObject(original.UniqueId));
             var pastedScreen = await service.GetScreenAsync(pasted.UniqueId);
-            Assert.Equal("Lamp1", pastedScreen.Children.Single().Name);
-            Assert.NotEqual(lamp.UniqueId, pastedScreen.Children.Single().UniqueId);
+            Assert.Equal("Lamp1", pastedScreen.Children[0].Children.Single().Name);
+            Assert.NotEqual(lamp.UniqueId, pastedScreen.Children[0].Children.Single().UniqueId);
 
             var replacedBy = ScreenObjectInfoLoader.LoadItemsFromMetaData(overwritten.BackupFolderPath, NavigationRootFolderType.Screens);
             await service.RemoveItemsWithReplaceAsync(new Dictionary<Guid, UniqueObjectInfoBase> { [pasted.UniqueId] = replacedBy[original.UniqueId] }, NavigationRootFolderType.Screens, overwritten.BackupFolderPath);
 
             Assert.Null(service.GetNavigationObject(pasted.UniqueId));
             Assert.Equal(new[] { original.UniqueId }, (await service.GetScreensFolderAsync()).Children.Select(c => c.UniqueId));
-            Assert.Equal(lamp.UniqueId, (await service.GetScreenAsync(original.UniqueId)).Children.Single().UniqueId);
+            Assert.Equal(lamp.UniqueId, (await service.GetScreenAsync(original.UniqueId)).Children[0].Children.Single().UniqueId);
         }
 
         [Fact]
