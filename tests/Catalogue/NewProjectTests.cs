@@ -63,6 +63,8 @@ namespace Bellero.Tests.Catalogue
             Assert.Equal(new[] { "HMIST6", "HMIST6500", "1024 x 600", "1024 x 600" }, new[] { target.Series, target.Model, target.Resolution, target.TargetDeviceInfo.Resolution.DisplayValue });
             var opened = provider.Resolve<IServiceClientFactory>().GetInstance<IScreenDesignService>(DomainServicesTests.OpenProject(provider));
             Assert.Equal(screen.UniqueId, Assert.Single((await opened.GetScreenDesignHierarchyInfoAsync()).ScreensFolderInfo.Children).UniqueId);
+            var reopened = await provider.Resolve<IServiceClientFactory>().GetInstance<IScreenService>(DomainServicesTests.OpenProject(provider), screen.UniqueId).GetScreenAsync(new ScreenOpenOptions { ForEdit = true });
+            Assert.Same(reopened, Assert.Single(reopened.Children).Parent);
             projectService.UnlockFile();
             File.Delete(path);
         }

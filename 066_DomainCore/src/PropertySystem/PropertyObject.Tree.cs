@@ -17,6 +17,16 @@ namespace Domain.Core.PropertySystem
         /// <summary>The objects placed in this one, in their order.</summary>
         public IList<PropertyObject> Children { get; set; } = new List<PropertyObject>();
 
+        /// <summary>A loaded object is the parent of its children again (the parent is not saved).</summary>
+        [OnDeserialized]
+        private void SetChildrenParent(StreamingContext context)
+        {
+            foreach (var child in Children ?? Enumerable.Empty<PropertyObject>())
+            {
+                child.Parent = this;
+            }
+        }
+
         /// <summary>The objects below this one that <see cref="EnumerateSelfAndAllChildren"/> walks.</summary>
         protected virtual IEnumerable<PropertyObject> ChildObjects => Children;
 
