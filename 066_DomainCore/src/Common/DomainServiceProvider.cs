@@ -93,7 +93,7 @@ namespace Domain.Core.Common
             AddSingleton<ScreenDesign.IScreenDesignService, ScreenDesign.ScreenDesignService>();
             AddSingleton<BindingSystem.IBindingTextParser, BindingSystem.BindingTextParser>();
             AddSingleton<BindingSystem.IBindingService, BindingSystem.BindingService>();
-            AddSingleton<PropertySystem.IEnumDefinitionStore, PropertySystem.EnumDefinitionStore>(_ => new PropertySystem.EnumDefinitionStore(new[] { ConverterManagement.ConverterKinds.Definition }));
+            AddSingleton<PropertySystem.IEnumDefinitionStore, PropertySystem.EnumDefinitionStore>(_ => new PropertySystem.EnumDefinitionStore(new[] { ConverterManagement.ConverterKinds.Definition, Scripting.ScriptBlockKinds.Storage }));
             AddSingleton<Serialization.IPropertyObjectSerializer, Serialization.PropertyObjectSerializer>();
             AddSingleton<IResourceProviderFactory, ResourceProviderFactory>();
             AddSingleton<PropertySystem.ISourceInfoProviderFactory, PropertySystem.SourceInfoProviderFactory>();

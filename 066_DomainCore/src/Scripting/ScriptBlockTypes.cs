@@ -2,22 +2,27 @@ using System;
 
 namespace Domain.Core.Scripting
 {
-    /// <summary>The kinds of blocks of a block script: the sections of a script, and the blocks that stand in them.</summary>
+    /// <summary>
+    /// The kinds of blocks of a block script: the sections of a script, and the blocks that stand in them. The editors name
+    /// one kind under several names (the block chest Trigger, the text-script chest Triggers, the events view TriggerBlock, the
+    /// patch command Gesture for the touch and right-click triggers): these are one value, so a block is found whichever name
+    /// is asked for (which of them <see cref="Enum.ToString()"/> gives is not fixed; readers parse it back).
+    /// </summary>
     public enum ScriptBlockType
     {
         Trigger,
-        TriggerBlock,
-        Gesture,
+        TriggerBlock = Trigger,
+        Gesture = Trigger,
         Source,
         Logic,
-        LogicElement,
+        LogicElement = Logic,
         Expression,
         Operation,
         Value,
         ListPointer,
-        Triggers,
-        Operations,
-        Values
+        Triggers = Trigger,
+        Operations = Operation,
+        Values = Value
     }
 
     /// <summary>Which script editor is open: none, the block editor of a screen, or that of the project's global script.</summary>

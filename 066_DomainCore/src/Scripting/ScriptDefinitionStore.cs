@@ -9,6 +9,12 @@ namespace Domain.Core.Scripting
     {
         private readonly List<ScriptBlockDefinition> _definitions = new List<ScriptBlockDefinition>();
 
+        /// <summary>A store that holds the blocks the designer's editors name (<see cref="ScriptBlockKinds"/>).</summary>
+        public ScriptDefinitionStore()
+        {
+            _definitions.AddRange(ScriptBlockKinds.CreateDefinitions());
+        }
+
         /// <summary>Adds <paramref name="definition"/>, in place of one of the same kind and name.</summary>
         public void AddScriptDefinition(ScriptBlockDefinition definition)
         {
