@@ -25,7 +25,7 @@ namespace Bellero.Tests.SystemArchitecture
     public class AddDriverDialogTests
     {
         [Fact]
-        public async Task TheShippedSeriesIsListedWithItsTextsAndItsModelIsAddedWithItsEquipmentToTheExplorer()
+        public async Task TheShippedSeriesIsListedWithItsTextsAndItsModelIsAddedWithItsEquipmentToTheExplorerUnderTheNextFreeNames()
         {
             var start = await SystemArchitectureStart.StartAsync();
 
@@ -34,11 +34,15 @@ namespace Bellero.Tests.SystemArchitecture
             Assert.Equal("Modbus", series.DisplayName);
             Assert.Equal(new[] { "Modbus TCP", "Modbus RTU" }, models.Select(m => m.DisplayName));
             var entry = await AddAsync(start, series, models[0]);
-            Assert.StartsWith(" Modbus-", entry.DisplayName);
-            Assert.EndsWith("[Ethernet](1)", entry.DisplayName);
+            Assert.Equal(" Modbus-ModbusTCP1[Ethernet](1)", entry.DisplayName);
             var equipment = Assert.Single(await start.Drivers.GetByFilterAsync<Equipment>().ToListAsync());
-            Assert.Equal(new[] { "ModbusTCP", "Ethernet1", "ZallanexModbusTCPEquipment" }, new[] { entry.SelectedDriver.InternalName, entry.SelectedDriver.PortName, equipment.InternalName });
+            Assert.Equal(new[] { "ModbusTCP", "Ethernet1", "ZallanexModbusTCPEquipment", "ZallanexModbusTCPEquipment1" }, new[] { entry.SelectedDriver.InternalName, entry.SelectedDriver.PortName, equipment.InternalName, equipment.Name });
             Assert.Equal(entry.SelectedDriver.UniqueId, equipment.ParentId);
+
+            // A second one gets the next free names.
+            await AddAsync(start, series, models[0]);
+            Assert.Equal(new[] { "ModbusTCP1", "ModbusTCP2" }, (await start.Drivers.GetByFilterAsync<Driver>().ToListAsync()).Select(d => d.Name));
+            Assert.Equal(new[] { "ZallanexModbusTCPEquipment1", "ZallanexModbusTCPEquipment2" }, (await start.Drivers.GetByFilterAsync<Equipment>().ToListAsync()).Select(e => e.Name));
         }
 
         [Fact]
@@ -73,7 +77,7 @@ namespace Bellero.Tests.SystemArchitecture
         }
 
         /// <summary>The dialog's lists: the first series, named by the catalogue's texts, and its models.</summary>
-        private static async Task<(DisplayInfo, IList<ModelDisplayInfo>)> ListAsync(SystemArchitectureStart start)
+        internal static async Task<(DisplayInfo, IList<ModelDisplayInfo>)> ListAsync(SystemArchitectureStart start)
         {
             var deviceInfo = start.Provider.Resolve<IDeviceInfo>();
             var texts = new DriverCustomLocalizationTextProvider(Path.Combine(start.Provider.Resolve<IAppEnvService>().BelleRoDataPath, "DeviceInfo"));
@@ -82,13 +86,13 @@ namespace Bellero.Tests.SystemArchitecture
             return (new DisplayInfo(series.SeriesName, texts.GetLocalizedStringForSeries(series.DisplayId, "PLCs"), series), models);
         }
 
-        /// <summary>What the dialog's OK hands on, through the toolbar, to the explorer; the explorer's entry of the driver.</summary>
-        private static async Task<DriverExplorerItem> AddAsync(SystemArchitectureStart start, DisplayInfo series, ModelDisplayInfo model)
+        /// <summary>What the dialog's OK hands on, through the toolbar, to the explorer; the explorer's entry of the driver (its last).</summary>
+        internal static async Task<DriverExplorerItem> AddAsync(SystemArchitectureStart start, DisplayInfo series, ModelDisplayInfo model)
         {
             var target = await start.Provider.Resolve<IServiceClientFactory>().GetInstance<ITargetService>().GetCurrentTargetAsync();
             var data = new Dictionary<string, object> { { "DriverSeries", series }, { "SelectedPortList", target.TargetDeviceInfo.GetPorts(model.ModelInfo.SupportedPorts) } };
             await start.Explorer.AddDriverAsync(model.ModelInfo.SeriesInternalName, model.ModelInfo.ModelInternalName, data, series.DisplayName);
-            return Assert.Single(start.Explorer.Children[0].Children.OfType<DriverFolderExplorerItem>().Single().Children.OfType<DriverExplorerItem>());
+            return start.Explorer.Children[0].Children.OfType<DriverFolderExplorerItem>().Single().Children.OfType<DriverExplorerItem>().Last();
         }
     }
 }

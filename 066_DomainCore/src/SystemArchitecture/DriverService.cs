@@ -5,7 +5,9 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 using System.Threading.Tasks;
+using Bellero.Shared;
 using Domain.Core.Common;
+using Domain.Core.PropertySystem;
 
 namespace Domain.Core.SystemArchitecture
 {
@@ -24,13 +26,14 @@ namespace Domain.Core.SystemArchitecture
         }
 
         /// <summary>
-        /// Whether the project's panel runs the driver: not without a name or a panel; otherwise unless the data folder's
-        /// target-and-driver configuration lists it (in any case) for the panel's type and operating system. A panel the
-        /// configuration does not name, or a configuration that cannot be read, runs every driver.
+        /// Adds the drivers and, below each, the equipment it carries. A new one (without a name) is named, as 029's driver
+        /// service names it, by its catalogue name and the next index free among the project's drivers or equipment
+        /// ("ModbusTCP1", "ZallanexModbusTCPEquipment1").
         /// </summary>
-        /// <summary>Adds the drivers and, below each, the equipment it carries.</summary>
         public override async Task<ChangeInfoCollection> AddRangeAsync<T>(IList<T> models, AddOperationOptions options, System.Threading.CancellationToken cancellationToken = default)
         {
+            NameNew(models.OfType<Driver>(), Select<Driver>(null));
+            NameNew(models.OfType<Driver>().SelectMany(driver => driver.Equipments), Select<Equipment>(null));
             var changes = await base.AddRangeAsync(models, options, cancellationToken).ConfigureAwait(false);
             var equipments = models.OfType<Driver>().SelectMany(driver => driver.Equipments.Select(equipment =>
             {
@@ -45,6 +48,11 @@ namespace Domain.Core.SystemArchitecture
             return changes;
         }
 
+        /// <summary>
+        /// Whether the project's panel runs the driver: not without a name or a panel; otherwise unless the data folder's
+        /// target-and-driver configuration lists it (in any case) for the panel's type and operating system. A panel the
+        /// configuration does not name, or a configuration that cannot be read, runs every driver.
+        /// </summary>
         public Task<bool> IsDriverSupported(string driverInternalName)
         {
             var deviceInfo = Select<Target>(null).FirstOrDefault()?.TargetDeviceInfo;
@@ -56,6 +64,18 @@ namespace Domain.Core.SystemArchitecture
             var targetType = ((deviceInfo.TargetType ?? string.Empty) + (deviceInfo.TargetOS ?? string.Empty)).ToUpperInvariant();
             var notSupported = ReadTargetDriverDetails()?.FirstOrDefault(d => d.TargetType == targetType)?.DriverNotSupported;
             return Task.FromResult(notSupported == null || !notSupported.Contains(driverInternalName, StringComparer.OrdinalIgnoreCase));
+        }
+
+        /// <summary>Names each of <paramref name="objects"/> that has no name by its internal name and the first index that none of <paramref name="existing"/> or the objects named before it takes.</summary>
+        private static void NameNew(IEnumerable<DriverEquipmentBase> objects, IEnumerable<PropertyObject> existing)
+        {
+            var names = new UniqueNameGenerator();
+            names.SetUsedNames(new HashSet<string>(existing.Select(o => o.Name)));
+            foreach (var propertyObject in objects.Where(o => string.IsNullOrEmpty(o.Name)))
+            {
+                propertyObject.Name = names.GetNextName(propertyObject.InternalName);
+                names.AddUsedName(propertyObject.Name);
+            }
         }
 
         private IList<TargetDriverDetail> ReadTargetDriverDetails()
