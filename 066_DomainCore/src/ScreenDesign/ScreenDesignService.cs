@@ -202,10 +202,7 @@ namespace Domain.Core.ScreenDesign
             PropertyObject item = objectType == ObjectType.Content
                 ? new Content { Name = name, Id = id, LayoutType = layoutType, Order = order }
                 : (PropertyObject)new Screen { Name = name, Id = id, LayoutType = layoutType, Order = order };
-            var root = _domainServiceProvider.GetService<IPropertyObjectFactory>().CreatePropertyObject<GraphicObject>(ObjectType.GraphicObject, layoutType.ToString());
-            root.Name = root.SubType;
-            root.Parent = item;
-            item.Children.Add(root);
+            AddRootContainer(item, layoutType);
             if (parentId.HasValue)
             {
                 item.ParentIds.Add(parentId.Value);
@@ -220,6 +217,15 @@ namespace Domain.Core.ScreenDesign
             }, sibling => new[] { nameof(Screen.Order) }).ConfigureAwait(false);
             await AddRangeAsync(new[] { item }, new AddOperationOptions(), cancellationToken).ConfigureAwait(false);
             return new List<UniqueObjectInfoBase> { GetNavigationObject(item.UniqueId) };
+        }
+
+        /// <summary>Gives <paramref name="item"/> as its first child its root container, the graphic object of <paramref name="layoutType"/> (named after it).</summary>
+        private void AddRootContainer(PropertyObject item, LayoutType layoutType)
+        {
+            var root = _domainServiceProvider.GetService<IPropertyObjectFactory>().CreatePropertyObject<GraphicObject>(ObjectType.GraphicObject, layoutType.ToString());
+            root.Name = root.SubType;
+            root.Parent = item;
+            item.Children.Add(root);
         }
 
         /// <summary>The editors of the removed screens and contents are told that their screen expired.</summary>
@@ -274,10 +280,14 @@ namespace Domain.Core.ScreenDesign
                 .OrderBy(i => i.Order).ToList().IndexOf(info);
         }
 
-        /// <summary>The folder is named after its number ("Folder2", one above the highest of the screen folders); the items at and after its order in the parent move one down.</summary>
+        /// <summary>
+        /// The folder is named after its number ("Folder2", one above the highest of the screen folders); the items at and after its order in the parent
+        /// move one down. Its master screen holds as its first child its root container, of the master screens' layout (<see cref="LayoutType.MasterGrid"/>).
+        /// </summary>
         public async Task<IList<UniqueObjectInfoBase>> AddNavigationFolderAsync(NavigationType navigationType, int order, Guid? parentId, CancellationToken cancellationToken = default)
         {
             var masterScreen = new MasterScreen { UniqueId = Guid.NewGuid(), Name = "MasterScreen", MasterScreenType = navigationType };
+            AddRootContainer(masterScreen, LayoutType.MasterGrid);
             var folder = new ScreenFolder { UniqueId = Guid.NewGuid(), NavigationType = navigationType, Order = order, MasterScreenId = masterScreen.UniqueId };
             folder.Id = Select<ScreenFolder>(null).Select(f => f.Id).DefaultIfEmpty(0).Max() + 1;
             folder.Name = "Folder" + folder.Id.ToString(CultureInfo.InvariantCulture);
