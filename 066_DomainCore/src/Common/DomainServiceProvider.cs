@@ -99,6 +99,7 @@ namespace Domain.Core.Common
             AddSingleton<PropertySystem.ISourceInfoProviderFactory, PropertySystem.SourceInfoProviderFactory>();
             AddSingleton<Func<Guid, ScreenDesign.IScreenService>, Func<Guid, ScreenDesign.IScreenService>>(p => screenId => new ScreenDesign.ScreenService(p.GetService<ProjectStore>(), p, screenId));
             AddSingleton<Func<Guid, ILocalVariableService>, Func<Guid, ILocalVariableService>>(p => screenId => new LocalVariableService(p.GetService<ProjectStore>(), p, screenId));
+            AddSingleton<Scripting.IScriptBlockServiceFactory, Scripting.ScriptBlockServiceFactory>();
         }
 
         public void AddTransient<TService, TImplementation>() where TImplementation : TService =>

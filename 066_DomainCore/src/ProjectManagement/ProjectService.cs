@@ -251,7 +251,7 @@ namespace Domain.Core.ProjectManagement
             }
         }
 
-        private static DataContractSerializer CreateSerializer<T>() =>
+        internal static DataContractSerializer CreateSerializer<T>() =>
             new DataContractSerializer(typeof(T), new DataContractSerializerSettings { DataContractResolver = new TypeNameResolver() });
 
         private static void WriteEntry<T>(ZipArchive archive, string name, T data)
@@ -315,8 +315,10 @@ namespace Domain.Core.ProjectManagement
                 return true;
             }
 
+            /// <summary>A value of a member typed object (a script block's property value) may be written under its default contract name ("http://schemas.datacontract.org/2004/07/" and its namespace): it is one of the loaded types.</summary>
             public override Type ResolveName(string typeName, string typeNamespace, Type declaredType, DataContractResolver knownTypeResolver) =>
-                knownTypeResolver.ResolveName(typeName, typeNamespace, declaredType, null) ?? Type.GetType(typeName + ", " + typeNamespace);
+                knownTypeResolver.ResolveName(typeName, typeNamespace, declaredType, null) ?? Type.GetType(typeName + ", " + typeNamespace)
+                ?? AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeNamespace.Substring(typeNamespace.LastIndexOf('/') + 1) + "." + typeName)).FirstOrDefault(t => t != null);
         }
     }
 
