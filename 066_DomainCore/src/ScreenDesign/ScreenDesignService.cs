@@ -425,7 +425,13 @@ namespace Domain.Core.ScreenDesign
                 var copiedMasterScreenId = (item as ScreenFolder)?.MasterScreenId;
                 if (item is ScreenFolder folder)
                 {
-                    var masterScreen = await ReadCopyAsync(folder.MasterScreenId, rootPath, serializer).ConfigureAwait(false) ?? new MasterScreen { UniqueId = Guid.NewGuid(), Name = "MasterScreen" };
+                    var masterScreen = await ReadCopyAsync(folder.MasterScreenId, rootPath, serializer).ConfigureAwait(false);
+                    if (masterScreen == null)
+                    {
+                        masterScreen = new MasterScreen { UniqueId = Guid.NewGuid(), Name = "MasterScreen" };
+                        AddRootContainer(masterScreen, LayoutType.MasterGrid);
+                    }
+
                     masterScreen.ParentIds = new List<Guid> { folder.UniqueId };
                     folder.MasterScreenId = masterScreen.UniqueId;
                     pasted.Add(masterScreen);
