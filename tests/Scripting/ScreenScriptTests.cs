@@ -5,9 +5,13 @@ namespace Bellero.Tests.Scripting
     using System.IO;
     using System.Linq;
     using System.Reflection;
+    using System.Runtime.CompilerServices;
+    using System.Threading;
     using System.Threading.Tasks;
     using Bellero.Core;
+    using Bellero.Core.CutCopyPaste;
     using Bellero.Core.Events;
+    using Bellero.Core.UndoRedo;
     using Bellero.Modules.ScreenDesign.Scripting.ViewModels;
     using Bellero.Modules.ScreenDesign.ViewModels;
     using Bellero.Tests.Catalogue;
@@ -45,7 +49,7 @@ namespace Bellero.Tests.Scripting
             var onClick = _events.EventCollection.First();
 
             var (trigger, source) = await AddEventAsync(service, onClick);
-            await (Task)typeof(EventsViewModel).GetMethod("UpdateCountAsync", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_events, new object[] { service });
+            await UpdateCountAsync(service);
 
             var section = Assert.Single(await service.GetSectionsAsync());
             Assert.Same(trigger, section.Trigger);
@@ -54,6 +58,30 @@ namespace Bellero.Tests.Scripting
             Assert.Equal(new object[] { source.UniqueId, 0, "Source" }, new object[] { connection.Target, connection.Point, connection.Part });
             Assert.Equal("$GraphicObject.Pipe1", ((BindingValue)source.GetValue("Value")).BindingText);
             Assert.Equal(new[] { 1 }.Concat(Enumerable.Repeat(0, _events.EventCollection.Count - 1)), _events.EventCollection.Select(e => e.Count));
+        }
+
+        [Fact]
+        public async Task AnUndoneTouchEventComesBackFromTheBackupOnRedoWithItsGestureAndIsCountedAgain()
+        {
+            var service = await OpenScreenAsync();
+            var (trigger, source) = await AddEventAsync(service, _events.EventCollection.First());
+            var ids = new List<Guid> { trigger.UniqueId, source.UniqueId };
+            var backup = new BackupProvider(new BlockBackupData(service, ids));
+
+            // ScriptBlocksAddCommand's undo (BackupAndDeleteAsync): the backup of the blocks, then their delete.
+            await backup.CreateBackup();
+            await service.DeleteAsync(ids);
+            await UpdateCountAsync(service);
+            Assert.Equal(0, _events.EventCollection.First().Count);
+
+            // Its redo (RestoreAsync, AddImplAsync): the blocks read back and added with their ids in a new section.
+            var blocks = await backup.DeserializePropertyObjectsAsync<ScriptBlock>().ToListAsync();
+            await service.AddRangeAsync(blocks, new BlockAddOptions(await service.AddSectionAsync(new BlockAddOptions(-1))) { AssignNewIds = false });
+            await UpdateCountAsync(service);
+
+            Assert.Equal(new object[] { GestureTypes.Click, "$GraphicObject.Pipe1" }, new[] { blocks[0].GetValue("TouchType"), ((BindingValue)blocks[1].GetValue("Value")).BindingText });
+            Assert.Equal(1, _events.EventCollection.First().Count);
+            backup.CleanUp();
         }
 
         [Fact]
@@ -140,6 +168,9 @@ namespace Bellero.Tests.Scripting
             Assert.Equal(published, _modified.Count);
         }
 
+        private Task UpdateCountAsync(IScriptService service) =>
+            (Task)typeof(EventsViewModel).GetMethod("UpdateCountAsync", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_events, new object[] { service });
+
         /// <summary>The designer's start, a project from the shipped template, a screen with a pipe in its root container, the pipe selected in the events view.</summary>
         private async Task<IScriptService> OpenScreenAsync()
         {
@@ -184,6 +215,30 @@ namespace Bellero.Tests.Scripting
             await service.AddRangeAsync(new[] { trigger, source }, new BlockAddOptions(sectionIndex) { AssignNewIds = false });
             Assert.True(await service.ConnectAsync(source, trigger, new ConnectionData(0, 0, string.Empty, "Source")));
             return (trigger, source);
+        }
+    
+        /// <summary>031's ScriptBlockBackupData without the block editor: the blocks with the ids, from the script service.</summary>
+        private sealed class BlockBackupData : PropertyObjectBackupData
+        {
+            private readonly IScriptService _service;
+
+            public BlockBackupData(IScriptService service, IList<Guid> ids)
+            {
+                _service = service;
+                Ids = ids;
+            }
+
+            public override ObjectType ObjectType { get; set; } = ObjectType.Block;
+
+            public override Dictionary<string, string> Metadata { get; set; }
+
+            public override async IAsyncEnumerable<PropertyObject> GetPropertyObjectsAsync([EnumeratorCancellation] CancellationToken cancellationToken = default)
+            {
+                foreach (var block in await _service.GetByIdsAsync(Ids, cancellationToken))
+                {
+                    yield return block;
+                }
+            }
         }
     }
 }

@@ -79,7 +79,7 @@ namespace Bellero.Core.UndoRedo
         }
 
         /// <summary>Writes the properties of property objects as the backup's transformer says.</summary>
-        private sealed class TransformingContractResolver : DefaultContractResolver
+        private sealed class TransformingContractResolver : TypedObjectValueContractResolver
         {
             private readonly IPropertyValueTransformer _transformer;
 

@@ -25,6 +25,7 @@ namespace Bellero.Core.UndoRedo
         {
             TypeNameHandling = TypeNameHandling.Auto,
             ObjectCreationHandling = ObjectCreationHandling.Replace,
+            ContractResolver = new TypedObjectValueContractResolver(),
         };
 
         public static void SerializeToFile<T>(T value, string filePath)
