@@ -216,7 +216,7 @@ namespace Bellero.Tests.Scripting
             Assert.True(await service.ConnectAsync(source, trigger, new ConnectionData(0, 0, string.Empty, "Source")));
             return (trigger, source);
         }
-    
+
         /// <summary>031's ScriptBlockBackupData without the block editor: the blocks with the ids, from the script service.</summary>
         private sealed class BlockBackupData : PropertyObjectBackupData
         {
