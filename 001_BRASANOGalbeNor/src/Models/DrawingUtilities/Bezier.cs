@@ -180,7 +180,7 @@ namespace BRASANO.GalbeNor.Models.DrawingUtilities
                 return this;
             }
 
-            var other = this;
+            var other = (Bezier)this.MemberwiseClone();
             Bezier middle = new Bezier();
 
             other.parameterSplitLeft(t0, middle);
@@ -207,11 +207,11 @@ namespace BRASANO.GalbeNor.Models.DrawingUtilities
             // the whole curve.
             if (Global.qFuzzyIsNull(t1 - 1.0))
             {
-                left = this;
+                left = (Bezier)this.MemberwiseClone();
             }
             else
             {
-                right = this;
+                right = (Bezier)this.MemberwiseClone();
                 right.parameterSplitLeft(t1, left);
             }
 
