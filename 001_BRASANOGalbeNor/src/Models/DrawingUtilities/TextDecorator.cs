@@ -36,7 +36,7 @@ namespace BRASANO.GalbeNor.Models.DrawingUtilities
         /// </summary>
         public string Decorator(string text)
         {
-            if (!_displayZero)
+            if (!_displayZero && text.Length > 0)
             {
                 text = hideZero(text);
             }
@@ -121,7 +121,7 @@ namespace BRASANO.GalbeNor.Models.DrawingUtilities
                 if (_integerDigits > cut)
                 {
                     string fill = string.Concat(Enumerable.Repeat("0", _integerDigits - cut));
-                    num += fill;
+                    dec += fill;
                 }
             }
 
@@ -238,10 +238,20 @@ namespace BRASANO.GalbeNor.Models.DrawingUtilities
             }
 
             int result;
-            // A non-numeric integer part, such as hex letters or an empty part, counts as zero.
+            // An integer part outside int, such as hex letters, a large value or scientific text,
+            // is checked separately. An empty part counts as zero.
             if (!int.TryParse(num, out result))
             {
-                result = 0;
+                double value;
+                if (_format != NumericDisplayFormat.NumericDisplayFormat_Hex &&
+                    double.TryParse(num, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+                {
+                    result = value == 0 ? 0 : 1;
+                }
+                else
+                {
+                    result = num.Any(c => c != '0') ? 1 : 0;
+                }
             }
 
             if (result == 0 && int.Parse(dec, CultureInfo.InvariantCulture) == 0)
