@@ -196,7 +196,7 @@ namespace BRASANO.GalbeNor.Models.DrawingUtilities
                         {
                             lines.Add(line.Substring(start, spaceOrHyphen - start));
                             widths.Add(sw);
-                            height += width + lineSpacing;
+                            height += lineSpacing + lineHeight;
                             // The text carried over keeps the width measured after the break
                             // point.
                             w -= sw;
