@@ -131,6 +131,11 @@ namespace BRASANO.GalbeNor.Models
             this.Type = Value<int>(fontProperty, "Type");
             this.Attribute = Value<IPropertyCollectionCore>(fontProperty, "Attribute");
             this.Vertical = Value<bool>(fontProperty, "Vertical");
+            FontFileInfo info = FontList.FirstOrDefault(i => i.IsSupportTypeCode(this.Type));
+            if (info != null)
+            {
+                this.SetFamily(info.GetFontFamilyName(this.Vertical));
+            }
         }
 
         public Font()
