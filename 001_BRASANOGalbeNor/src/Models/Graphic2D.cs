@@ -320,7 +320,8 @@ namespace BRASANO.GalbeNor.Models
             {
                 using (var source = new Bitmap(img.UriSource.LocalPath))
                 {
-                    img = ConvertBitmapToBitmapImage(source.Clone(new Rectangle(0, 0, w, h), source.PixelFormat));
+                    using (var cropped = source.Clone(new Rectangle(0, 0, w, h), source.PixelFormat))
+                        img = ConvertBitmapToBitmapImage(cropped);
                 }
             }
             if (useFillLevel)
@@ -704,7 +705,7 @@ namespace BRASANO.GalbeNor.Models
         public void SetPenBT(IBrush color, int width, string dashPattern)
         {
             SetPen(color, width, null, 2/*CAP.BUTT*/, 0/*PEN.DEFAULT*/);
-            if (!string.IsNullOrEmpty(dashPattern))
+            if (strokePen != null && !string.IsNullOrEmpty(dashPattern))
             {
                 // The dash pattern is a space-separated list of numbers in invariant culture, such
                 // as "4 2". If any entry fails to parse, the whole pattern is discarded and the
