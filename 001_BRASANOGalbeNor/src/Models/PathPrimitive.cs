@@ -32,7 +32,7 @@ namespace BRASANO.GalbeNor.Models
         private PathGeometry originalPath => lazyOriginalPath.Value;
 
         public PathPrimitive()
-            : this(null, "")
+            : this(new int[0], "")
         { }
 
         public PathPrimitive(int[] cmdData, string cmdString, int moveDx = 0, int moveDy = 0)
@@ -148,10 +148,11 @@ namespace BRASANO.GalbeNor.Models
         /// </summary>
         public void AdjustSizeTo()
         {
+            var original = originalPath;
             path = new PathGeometry();
-            path.Figures = originalPath.Figures;
-            path.FillRule = originalPath.FillRule;
-            path.Transform = originalPath.Transform;
+            path.Figures = original.Figures;
+            path.FillRule = original.FillRule;
+            path.Transform = original.Transform;
         }
 
         public void AdjustSizeTo(int width, int height)
@@ -218,9 +219,9 @@ namespace BRASANO.GalbeNor.Models
 
         public void CloseSubpath()
         {
-            // This reads the shown path, which is null until the lazy build has run or a resize or
-            // edit has assigned it.
-            var figure = path.Figures.LastOrDefault();
+            // This reads the shown path, building the parsed geometry first if nothing has been
+            // shown yet.
+            var figure = Path.Figures.LastOrDefault();
             if (figure != null) figure.IsClosed = true;
         }
 
@@ -255,7 +256,7 @@ namespace BRASANO.GalbeNor.Models
 
         public int GetFillRule()
         {
-            if (path.FillRule == FillRule.Nonzero)
+            if (Path.FillRule == FillRule.Nonzero)
                 return 1;
             else
                 return 0;
@@ -361,6 +362,7 @@ namespace BRASANO.GalbeNor.Models
             // 1 selects Nonzero and any other value selects EvenOdd, matching the values
             // GetFillRule returns.
             path.FillRule = fillRule == 1 ? FillRule.Nonzero : FillRule.EvenOdd;
+            originalPath.FillRule = path.FillRule;
         }
 
         public void SetViewBox(int width, int height)
