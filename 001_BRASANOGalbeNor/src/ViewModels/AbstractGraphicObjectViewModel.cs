@@ -791,21 +791,27 @@ namespace BRASANO.GalbeNor.ViewModels
 
             // This guard stops re-entry. While the script runs, property changes it causes call
             // back into this method and return early instead of recursing. If the script throws,
-            // the flag is never reset, so later relative-property updates are ignored.
+            // the flag is still reset, so later relative-property updates keep running.
             this.IsUpdatingRelativeProperty = true;
 
-            dynamic ret = scripts.Invoke("UpdateRelativeProperty", propName, this, caller, option);
+            try
+            {
+                dynamic ret = scripts.Invoke("UpdateRelativeProperty", propName, this, caller, option);
 
-            // A plain boolean result from the script ends handling here, whether it is true or
-            // false. Only a table result goes on to be applied as property updates.
-            if (this.PostUpdateRelativeProperty(ret, propName))
+                // A plain boolean result from the script ends handling here, whether it is true or
+                // false. Only a table result goes on to be applied as property updates.
+                if (this.PostUpdateRelativeProperty(ret, propName))
+                {
+                    this.IsUpdatingRelativeProperty = false;
+                    return;
+                }
+
+                this.PostUpdateRelativePropertyAdditional(ret, propName);
+            }
+            finally
             {
                 this.IsUpdatingRelativeProperty = false;
-                return;
             }
-
-            this.PostUpdateRelativePropertyAdditional(ret, propName);
-            this.IsUpdatingRelativeProperty = false;
         }
 
 
@@ -1056,9 +1062,8 @@ namespace BRASANO.GalbeNor.ViewModels
 
             object viewBoxRequired;
             // A missing FitOnContentDisplay setting means no scaling. When present, the value is
-            // cast straight to bool. This reads Settings without a null check, so it relies on the
-            // script giving a Settings table.
-            if (!this.Settings.TryGetValue("FitOnContentDisplay", out viewBoxRequired) || !((bool)viewBoxRequired))
+            // cast straight to bool. Missing Settings also means no scaling.
+            if (this.Settings == null || !this.Settings.TryGetValue("FitOnContentDisplay", out viewBoxRequired) || !((bool)viewBoxRequired))
             {
                 return null;
             }
