@@ -222,6 +222,11 @@ namespace BRASANO.GalbeNor.ViewModels
                         // holding subscriptions.
                         foreach (var child in GraphicObjectViewModels)
                         {
+                            if (Children.Contains(child as Visual))
+                            {
+                                Children.Remove(child as Visual);
+                            }
+
                             child.Dispose();
                         }
 
@@ -310,8 +315,8 @@ namespace BRASANO.GalbeNor.ViewModels
             double dX = newFormDisplacement.X;
             double dY = newFormDisplacement.Y;
 
-            var centerX = (location.TopLeft.X + location.Width) / 2;
-            var centerY = (location.TopLeft.Y + location.Height) / 2;
+            var centerX = location.TopLeft.X + location.Width / 2;
+            var centerY = location.TopLeft.Y + location.Height / 2;
 
             double newX = location.TopLeft.X;
             double newY = location.TopLeft.Y;
