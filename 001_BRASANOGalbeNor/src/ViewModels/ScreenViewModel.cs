@@ -68,9 +68,8 @@ namespace BRASANO.GalbeNor.ViewModels
 		{
 			get
 			{
-				// Reads the "Fill" property of the first child; indexing an empty collection
-				// throws, since the null checks do not cover a count of zero.
-				return (GraphicObjectViewModels?[0]?.Model?.Properties["Fill"] as IBrush)?.ForeBrush;
+				// Reads the "Fill" property of the first child; with no child the result is null.
+				return (GraphicObjectViewModels?.FirstOrDefault()?.Model?.Properties["Fill"] as IBrush)?.ForeBrush;
 			}
 		}
 
