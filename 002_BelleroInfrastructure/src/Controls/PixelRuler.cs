@@ -218,8 +218,8 @@ namespace Bellero.Infrastructure.Controls
             {
                 drawingContext.DrawLine(
                     _redPen,
-                    new Point(Chip - CountShift, 0.0),
-                    new Point(Chip - CountShift, Height));
+                    new Point((Chip - CountShift) * Zoom, 0.0),
+                    new Point((Chip - CountShift) * Zoom, Height));
             }
 
             // Both ends are inclusive, hence + 1; e.g. 10..19 is 10 units wide. A span starting
@@ -259,7 +259,7 @@ namespace Bellero.Infrastructure.Controls
                 throw new InvalidOperationException("No glyphtypeface found");
             }
 
-            for (var i=0.0; i<Length+shift; i+=SmallStep)
+            for (var i=0.0; i<Length+countShift; i+=SmallStep)
             {
                 var shiftedI = i * Zoom;
 
@@ -285,7 +285,7 @@ namespace Bellero.Infrastructure.Controls
                 }
                 drawingContext.DrawLine(_thinPen, new Point(shiftedI - shift, s), new Point(shiftedI - shift, e));
 
-                if (!i.Equals(0.0) || i % Step != 0.0 || i >= Length + shift)
+                if (i.Equals(0.0) || i % Step != 0.0 || i >= Length + countShift)
                 {
                     continue;
                 }
