@@ -25,6 +25,10 @@ namespace Bellero.Infrastructure.Helpers
             {
                 return DependencyProperty.UnsetValue;
             }
+            if (!true.Equals(value))
+            {
+                return Binding.DoNothing;
+            }
             return Enum.Parse(targetType, parameterString);
         }
     }
