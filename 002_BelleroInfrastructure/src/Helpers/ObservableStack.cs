@@ -59,8 +59,10 @@ namespace Bellero.Infrastructure.Helpers
 
 		public object Clone()
 		{
-			// Shallow copy: the clone shares the same inner list and event handlers.
-			return (ObservableStack)MemberwiseClone();
+			// Shallow copy: the clone shares the event handlers but gets its own inner list.
+			var clone = (ObservableStack)MemberwiseClone();
+			clone.collection = new List<object>(collection);
+			return clone;
 		}
 
 		public void CopyTo(System.Array array, int index)
@@ -110,10 +112,12 @@ namespace Bellero.Infrastructure.Helpers
 		public void Remove(object item)
 		{
 			var itemIndex = collection.IndexOf(item);
-			// Raises a Remove event with index -1 when the item is absent, and no Count
-			// notification.
-			collection.Remove(item);
+			// Raises no event when the item is absent.
+			if (itemIndex < 0)
+				return;
+			collection.RemoveAt(itemIndex);
 			OnCollectionRemoved(item, itemIndex);
+			OnPropertyChanged(nameof(Count));
 		}
 
 		private void HandleOverflow()
