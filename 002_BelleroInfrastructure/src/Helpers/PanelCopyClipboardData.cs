@@ -143,12 +143,14 @@ namespace Bellero.Infrastructure.Helpers
                     StringBuilder sb = new StringBuilder();
                     byte[] myBytes = new byte[4096];
                     int byteRed = 0;
+                    Decoder decoder = Encoding.Unicode.GetDecoder();
+                    char[] myChars = new char[myBytes.Length];
                     while ((byteRed = gzip.Read(myBytes, 0, myBytes.Length)) > 0)
                     {
-                        // Each 4096-byte chunk is an even byte count unless the stream ends, and
-                        // UTF-16 units are two bytes, so chunks decode without splitting a
-                        // character.
-                        sb.Append(Encoding.Unicode.GetString(myBytes, 0, byteRed));
+                        // The decoder keeps any byte left over from one read and joins it to the
+                        // next, so a character split across reads decodes whole.
+                        int charCount = decoder.GetChars(myBytes, 0, byteRed, myChars, 0);
+                        sb.Append(myChars, 0, charCount);
                     }
 
                     gzip.Close();
