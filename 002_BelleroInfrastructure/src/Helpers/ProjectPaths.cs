@@ -11,6 +11,7 @@ namespace Bellero.Infrastructure.Helpers
 		private string mCurrentProjectFileName;
 
 		private FileStream mLockFileStream;
+		private string mTempDirectoryName = string.Empty;
 
 		public ProjectPaths(string currentProjectFileName, IApplicationEnvService envService)
 		{
@@ -46,9 +47,10 @@ namespace Bellero.Infrastructure.Helpers
 				Directory.Delete(newFolderPath, true);
 			}
 
-			TempDirectoryName = Directory.CreateDirectory(newFolderPath).FullName;
+			mTempDirectoryName = Directory.CreateDirectory(newFolderPath).FullName;
+			TempDirectoryName = mTempDirectoryName;
 
-			var fileName = TempDirectoryName + "\\" + dirName;
+			var fileName = mTempDirectoryName + "\\" + dirName;
 			// The open .dat file holds the folder while the project is open.
 			mLockFileStream = File.Open(fileName + ".dat", FileMode.Create, FileAccess.ReadWrite);
 		}
@@ -61,17 +63,17 @@ namespace Bellero.Infrastructure.Helpers
 
 		private void Delete()
 		{
-			if (Directory.Exists(TempDirectoryName))
+			if (Directory.Exists(mTempDirectoryName))
 			{
-				Directory.Delete(TempDirectoryName, true);
+				Directory.Delete(mTempDirectoryName, true);
 			}
 
 			var parentPath = TempDir(mBrand);
-			if (Directory.Exists(parentPath))
+			if (Directory.Exists(parentPath) && Directory.GetFileSystemEntries(parentPath).Length == 0)
 			{
-				// Removes the whole per-process folder, including other ProjectPaths folders from
-				// this process.
-				Directory.Delete(parentPath, true);
+				// Removes the per-process folder only once no other ProjectPaths folders from
+				// this process remain.
+				Directory.Delete(parentPath, false);
 			}
 		}
 
