@@ -22,7 +22,7 @@ namespace Bellero.Infrastructure.Helpers
         public static void Serialize(object data, string fileName)
         {
 
-            using (FileStream stream = File.Open(fileName, FileMode.Open, FileAccess.ReadWrite))
+            using (FileStream stream = File.Open(fileName, FileMode.Create, FileAccess.ReadWrite))
             {
 
                 var formtter = new BinaryFormatter();
