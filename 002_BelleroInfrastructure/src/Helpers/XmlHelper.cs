@@ -708,10 +708,9 @@ namespace Bellero.Infrastructure.Helpers
                 return EmptyDictionary;
             }
 
-            // The model node is replaced by a translated copy. When the language file cannot be
-            // read or the language is empty, XDocLangConversionNode returns null; the helper
-            // getters then get a null navigator.
-            seriesNode = XDocLangConversionNode(seriesNode, device.FileNameBase, lang);
+            // The model node is replaced by a translated copy. When XDocLangConversionNode returns
+            // null, for example for an empty language, the untranslated node is kept.
+            seriesNode = XDocLangConversionNode(seriesNode, device.FileNameBase, lang) ?? seriesNode;
 
             return new Dictionary<string, object>
             {
@@ -959,7 +958,7 @@ namespace Bellero.Infrastructure.Helpers
         /// <param name="typeDefinitions">the type definitions</param>
         private static void AddAffectedConditionProperties(IEnumerable<XElement> conditions, object conditionDeterminerData, Func<string, object> propertyDataGetter, XElement uiLayout, IList<IDictionary<string, object>> affectedProperties, XElement information, TypeDefinitions typeDefinitions = null)
         {
-            conditions = conditions.Where(x => IsConditionMatched(x, conditionDeterminerData));
+            conditions = conditions?.Where(x => IsConditionMatched(x, conditionDeterminerData));
 
             if (conditions == null || !conditions.Any())
             {
@@ -998,7 +997,7 @@ namespace Bellero.Infrastructure.Helpers
                         if (typeDefValues != null)
                         {
                             affectedProperties.Add(typeDefValues);
-                            return;
+                            continue;
                         }
                     }
 
@@ -2219,6 +2218,11 @@ namespace Bellero.Infrastructure.Helpers
             foreach (XElement field in fields.Elements("Field"))
             {
                 string fieldName = field.Attribute(XmlConditionNames.Name).Value;
+                if (fieldName != name)
+                {
+                    continue;
+                }
+
                 propType = field.Attribute(DriverExNames.Type).Value;
 
                 if (fieldName == name)
@@ -2346,7 +2350,7 @@ namespace Bellero.Infrastructure.Helpers
                 XmlEquipmentGroupInfo.IsGroupAdded = true;
             }
 
-            foreach (XElement possibility in groups.Elements("Group"))
+            foreach (XElement possibility in groups?.Elements("Group") ?? Enumerable.Empty<XElement>())
             {
                 groupName = possibility.Attribute(XmlConditionNames.Name).Value;
 
