@@ -221,19 +221,18 @@ namespace Bellero.Infrastructure.ProgressBar
                 IsOpen = false;
                 ShowPopup = false;
                 Window windowToCLose = _progressWindow;
+                _progressWindow = null;
+                _progressBarView = null;
                 // Closing is posted to the window's dispatcher, so callers on other threads can
-                // hide it; state is reset inside that callback.
+                // hide it; the main window is re-enabled there unless a new window has opened.
                 windowToCLose?.Dispatcher.InvokeAsync(() =>
                 {
                     windowToCLose.Close();
-                    _progressWindow = null;
 
-                    if (Application.Current != null && Application.Current.MainWindow != null)
+                    if (_progressWindow == null && Application.Current != null && Application.Current.MainWindow != null)
                     {
                         Application.Current.MainWindow.IsEnabled = true;
                     }
-
-                    _progressBarView = null;
                 }, DispatcherPriority.Normal);
             }
         }
