@@ -18,13 +18,13 @@ namespace Bellero.Infrastructure.PropertyMarker
         }
 
         /// <summary>
-        /// The property is typed int while the registered type is bool, so these accessors do not
-        /// match the registration.
+        /// The property is typed int while the registered type is bool, so these accessors convert
+        /// between the two (non-zero is true).
         /// </summary>
         public int IsBinding
         {
-            get => (int)GetValue(IsBindingProperty);
-            set => SetValue(IsBindingProperty, value);
+            get => (bool)GetValue(IsBindingProperty) ? 1 : 0;
+            set => SetValue(IsBindingProperty, value != 0);
         }
     }
 }
