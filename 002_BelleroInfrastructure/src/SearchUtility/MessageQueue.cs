@@ -34,6 +34,7 @@ namespace Bellero.Infrastructure.SearchUtility
         private Dictionary<T, MessageHolder> _messageQueue;
         private Timer _queueFlushTimer;
         private DispatcherOperation _dispatcherOperation;
+        private int _clearGeneration;
 
         private class MessageHolder
         {
@@ -100,6 +101,7 @@ namespace Bellero.Infrastructure.SearchUtility
                 {
                     _messageQueue = null;
                     _queueFlushTimer?.Dispose();
+                    _clearGeneration++;
                     _messages.Clear();
                     OnCollectionChanged(
                         new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
@@ -221,8 +223,14 @@ namespace Bellero.Infrastructure.SearchUtility
 
             // Only the latest operation is tracked, so HasPendingMessages reflects the newest
             // batch.
+            int generation = _clearGeneration;
             _dispatcherOperation = dispatcher.InvokeAsync(() =>
             {
+                if (generation != _clearGeneration)
+                {
+                    return;
+                }
+
                 try
                 {
                     // Exceptions from the update or from event handlers are swallowed so one bad
