@@ -210,13 +210,18 @@ namespace Bellero.Infrastructure.Services
                 }
                 else
                 {
+                    win.Closed += (s, e) => win.DataContext = null;
                     win.Show();
                 }
             }
 
             // The DataContext is detached after close to release the view model. For a modeless
-            // show this also runs while the window is still open.
-            win.DataContext = null;
+            // show this runs when the window closes.
+            if (isShowDialog)
+            {
+                win.DataContext = null;
+            }
+
             return result.HasValue && result.Value;
         }
 
