@@ -14,12 +14,12 @@ namespace Bellero.Modules.UserManagement
     /// </summary>
     internal class AddUserCommand : AddPropertyObjectUndoCommandByBackup<User>
     {
-        private readonly Guid _parentId;
+        private readonly Guid? _parentId;
 
         /// <summary>
         /// The parent id is kept only to navigate back to the group that owns the new users.
         /// </summary>
-        public AddUserCommand(IServiceBase serviceBase, IList<User> models, Guid parentId, PropertyObjectBackupData backupData, UndoableAction actionType = UndoableAction.Add) : base(serviceBase, models, backupData, actionType)
+        public AddUserCommand(IServiceBase serviceBase, IList<User> models, Guid? parentId, PropertyObjectBackupData backupData, UndoableAction actionType = UndoableAction.Add) : base(serviceBase, models, backupData, actionType)
         {
             _parentId = parentId;
         }

@@ -437,11 +437,10 @@ namespace Bellero.Modules.UserManagement.ViewModels
             string message = LocalizationTextProvider.Default.GetLocalizedText(@"Bellero.Main.Localization",
                                                                                "BTN_ADD_LABEL");
             
-            // Unlike Delete, this passes _selectedUserGroup.UniqueId with no null check, so adding
-            // while no user group is selected throws here.
+            // Like Delete, the group id is null when no user group is selected.
             await UserManagementHelper.ExecuteUndoableCommand(new AddUserCommand(service,
                                                                   new List<User>(1) {user},
-                                                                  _selectedUserGroup.UniqueId,
+                                                                  _selectedUserGroup?.UniqueId,
                                                                   backupData, UndoableAction.Add), ApplicationService.MessageDialogService,
                 "APPLICATION_LIMIT_USER", true, message).ConfigureAwait(true);
         }
@@ -459,8 +458,8 @@ namespace Bellero.Modules.UserManagement.ViewModels
         /// <summary>
         /// Returns true the first time, and again after the view was closed. After that the user
         /// group node decides: the same group picked again in the same editor skips the refresh.
-        /// Any other node refreshes only when it is reached from a different editor while the list
-        /// is unfiltered.
+        /// Any other node skips the refresh only when it is reached from the same editor while the
+        /// list is unfiltered.
         /// </summary>
         private bool IsRefreshRequiredOnInit(ExplorerItemBase selectedExplorerItem, bool isSameEditorSelectedAgain)
         {
@@ -480,7 +479,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
             }
             else
             {
-                return _selectedUserGroup == null && !isSameEditorSelectedAgain;
+                return _selectedUserGroup != null || !isSameEditorSelectedAgain;
             }
 
             return true;
