@@ -218,7 +218,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
                 // Falls back to the first top-level node that is selected or has a selected child,
                 // and then to the settings node. It returns null only when the tree is empty.
                 var item = GetSelectedUniverseItem();
-                return item ?? moduleData?[0];
+                return item ?? moduleData?.FirstOrDefault();
             }
         }
         
@@ -992,6 +992,11 @@ namespace Bellero.Modules.UserManagement.ViewModels
 
         private void UserGroup_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            if (AllUsers == null || UserGroupModuleItem == null)
+            {
+                return;
+            }
+
             if (e.Action == NotifyCollectionChangedAction.Add)
             {
                 foreach (var item in e.NewItems)
@@ -1015,13 +1020,15 @@ namespace Bellero.Modules.UserManagement.ViewModels
                         // and disposed.
                         Factory.RemoveUserGroupViewModel(userGroup);
                         AllUsers.Children.Remove(itemToRemove);
+                        _selectedItems.Remove(itemToRemove);
                         itemToRemove?.Dispose();
                     }
-
-                    // This runs once per removed entry and appends the all-groups node to the
-                    // current selection without clearing it first.
-                    SelectAllUsers();
                 }
+
+                // This runs once after all removed entries and replaces the current selection
+                // with the all-groups node.
+                ClearSelectedItems();
+                SelectAllUsers();
             }
 
             UpdateAllUserDisplayText();
