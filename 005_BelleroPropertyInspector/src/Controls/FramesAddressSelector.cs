@@ -22,8 +22,7 @@ namespace Bellero.PropertyInspector.Controls
     public class FramesAddressSelector : Control
     {
         /// <summary>
-        /// Changing the mode recomputes AddressPart, but the argument's NewValue is then the mode
-        /// rather than a string, so the parsed part is taken from null.
+        /// Changing the mode recomputes AddressPart from the current start address.
         /// </summary>
         public static readonly DependencyProperty AddressingModeProperty = DependencyProperty.Register(
                                                                        nameof(AddressingMode),
@@ -161,7 +160,7 @@ namespace Bellero.PropertyInspector.Controls
         /// </summary>
         private static void OnAddressFieldsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            int addressPart = FramesViewModel.GetAddressPart(e.NewValue as string);
+            int addressPart = FramesViewModel.GetAddressPart(d.GetValue(StartAddressProperty) as string);
             AddressingMode minAddressPart = (AddressingMode)d.GetValue(AddressingModeProperty);
             d.SetValue(AddressPartProperty, Math.Max((int)minAddressPart, addressPart));
         }
