@@ -42,13 +42,13 @@ namespace Bellero.PropertyInspector.Controls
 
         public string DisplayString { get; set; }
         /// <summary>
-        /// Depth-first search that stops at the first match. An empty collection gives false, and a
-        /// null one throws.
+        /// Depth-first search that stops at the first match. An empty or null collection gives
+        /// false.
         /// </summary>
         private bool CheckVisibility(ObservableCollection<IPropertyObject> propertyObjects, string filter)
         {
 
-            return propertyObjects.Any(x =>  x.Name.StartsWith(filter, StringComparison.OrdinalIgnoreCase) || CheckVisibility(x.PropertyObjects, filter));
+            return propertyObjects != null && propertyObjects.Any(x =>  x.Name.StartsWith(filter, StringComparison.OrdinalIgnoreCase) || CheckVisibility(x.PropertyObjects, filter));
         }
         public string BaseType
         {
