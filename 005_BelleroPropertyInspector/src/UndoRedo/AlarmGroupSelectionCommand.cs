@@ -22,6 +22,10 @@ namespace Bellero.PropertyInspector.UndoRedo
 
         private IPropertyValue _newValue;
 
+        private IDictionary<string, object> _oldSourceData;
+
+        private IDictionary<string, object> _newSourceData;
+
         /// <summary>
         /// Initializes a new instance of the <see cref="AlarmGroupSelectionCommand"/> class.
         /// </summary>
@@ -35,6 +39,8 @@ namespace Bellero.PropertyInspector.UndoRedo
             this._property = property;
             this._oldValue = oldValue;
             this._newValue = newValue;
+            this._oldSourceData = this.TakeBindingSourceData(oldValue);
+            this._newSourceData = this.TakeBindingSourceData(newValue);
 
             // Uses the localized resource when it exists. Otherwise it falls back to an English
             // format with the display name in slot {0}.
@@ -53,7 +59,7 @@ namespace Bellero.PropertyInspector.UndoRedo
         /// </summary>
         protected override void ConcreteRedo()
         {
-            this.UpdateSource(this.TakeBindingSourceData(this._newValue));
+            this.UpdateSource(this._newSourceData);
         }
 
         /// <summary>
@@ -61,7 +67,7 @@ namespace Bellero.PropertyInspector.UndoRedo
         /// </summary>
         protected override void ConcreteUndo()
         {
-            this.UpdateSource(this.TakeBindingSourceData(this._oldValue));
+            this.UpdateSource(this._oldSourceData);
         }
 
         private IDictionary<string, object> TakeBindingSourceData(IPropertyValue value)
