@@ -195,7 +195,7 @@ namespace Bellero.PropertyInspector.ViewModels
         {
             // Returning null here makes SetData and the selection handler ignore the change until
             // the list has been built.
-            if (this.stringValueDict.Count == 0)
+            if (this.stringValueDict == null || this.stringValueDict.Count == 0)
             {
                 return null;
             }
