@@ -266,11 +266,14 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
                 // When the id matches no known converter, the binding's element name is inserted
                 // at the top of the list so the existing converter still shows as selected; the
                 // Contains check keeps repeated initialisation from adding it twice.
-                if ((SelectedConverter == null || SelectedConverter.Equals(string.Empty)) &&
-                    !Converters.Contains(bindable.Binding.ConverterSource.ElementName))
+                if (SelectedConverter == null || SelectedConverter.Equals(string.Empty))
                 {
-                    Converters.Insert(0, bindable.Binding.ConverterSource.ElementName);
-                    SelectedConverter = Converters.First();
+                    if (!Converters.Contains(bindable.Binding.ConverterSource.ElementName))
+                    {
+                        Converters.Insert(0, bindable.Binding.ConverterSource.ElementName);
+                    }
+
+                    SelectedConverter = bindable.Binding.ConverterSource.ElementName;
                 }
             }
             else if (Converters != null && Converters.Count > 0)
