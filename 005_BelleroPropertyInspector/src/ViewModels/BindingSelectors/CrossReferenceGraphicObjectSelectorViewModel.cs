@@ -428,7 +428,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
             TargetObjectModel answer = null;
 
             // Matching is by name, not by reference, so the first node with an equal name wins.
-            if (root.PropertyObjectRoot.Name.Equals(target.Name))
+            if (string.Equals(root.PropertyObjectRoot.Name, target.Name))
             {
                 answer = root;
             }
@@ -447,7 +447,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
         {
             TargetObjectModel answer = null;
 
-            if (root.PropertyObjectRoot.Name.Equals(objectName))
+            if (string.Equals(root.PropertyObjectRoot.Name, objectName))
             {
                 answer = root;
             }
