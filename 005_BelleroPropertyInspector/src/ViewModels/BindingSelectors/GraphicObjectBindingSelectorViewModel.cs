@@ -306,7 +306,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
         private TargetObjectModel ExtractTargetObjectModel(TargetObjectModel root, IPropertyObject target)
         {
             TargetObjectModel result = null;
-            if (root.PropertyObjectRoot.Name.Equals(target.Name))
+            if (string.Equals(root.PropertyObjectRoot.Name, target.Name))
             {
                 result = root;
             }
