@@ -404,7 +404,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
 
         public override IDictionary<string, object> CreateBindingSource(string propertyString, string mode, IPropertyValue fallbackValue)
         {
-            var readOnlyDictionary = new Dictionary<string, object>();
+            object readOnlyDictionary;
             var sourceValue = TargetService.LanguageService.GetBindingDictionary(propertyString);
             // Mode and FallbackValue are added to the inner "Source" dictionary; the outer
             // dictionary is returned. Add throws if either key is already there.
@@ -442,6 +442,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
         protected override void SelectRespectiveProperty()
         {
             int bindingLanguageId;
+            bool boundTextSelected = false;
 
             // Only a binding of this selector's type is used, and its Expression must parse as an
             // int ID.
@@ -449,6 +450,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
                 int.TryParse(BindablePropertyObject.Binding.Source.SourceValue["Expression"].ToString(), out bindingLanguageId))
             {
                 SelectedText = AvailableTexts.FirstOrDefault(x => x.TextId == bindingLanguageId);
+                boundTextSelected = SelectedText != null;
             }
 
             // If compiled without errors in XAML.
@@ -472,7 +474,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
                     SelectedText = AvailableTexts.FirstOrDefault(x => x.TextId == languageId);
                 }
             }
-            else
+            else if (!boundTextSelected)
             {
                 SelectedText = AvailableTexts.FirstOrDefault();
             }
@@ -511,6 +513,11 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
                 {
                     // Existing IDs are updated only for the selected region; this needs
                     // SelectedLanguageRegion to be set, which CanAddText does not check.
+                    if (SelectedLanguageRegion == null)
+                    {
+                        return;
+                    }
+
                     _targetService.LanguageService.UpdateLanguageText(this.TextName, languageTextGuid, SelectedLanguageRegion.ID);
                 }
                 else
