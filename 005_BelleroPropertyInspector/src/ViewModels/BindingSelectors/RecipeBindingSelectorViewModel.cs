@@ -297,9 +297,9 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
             TargetObjectModel foreignRecipeObject = null;
             if (list != null && list.Count > 0)
             {
-                // GetRecipeObject shortens this list, but the property name stays its last
-                // element.
-                foreignRecipeObject = GetRecipeObject(RecipeObjects, list);
+                // GetRecipeObject shortens a copy of this list, so the property name stays its
+                // last element.
+                foreignRecipeObject = GetRecipeObject(RecipeObjects, list.ToList());
             }
             if (foreignRecipeObject != null)
             {
