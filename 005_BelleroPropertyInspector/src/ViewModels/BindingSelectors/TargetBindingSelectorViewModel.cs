@@ -244,13 +244,13 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
     }
 
     /// <summary>
-    /// Unlike InitializeTargetProperties, CanShowProperty is not applied here, so filtering may
-    /// list properties the default list hides. A null Filter makes StartsWith throw.
+    /// As in InitializeTargetProperties, only properties passing CanShowProperty are listed.
+    /// A null Filter makes StartsWith throw.
     /// </summary>
     private void FilterProperties()
     {
       TargetProperties?.Clear();
-      PropertiesOf(TargetService.Target).ForEach(p =>
+      PropertiesOf(TargetService.Target).Where(CanShowProperty).ForEach(p =>
       {
         if (p.Name.StartsWith(Filter, StringComparison.OrdinalIgnoreCase))
         {
