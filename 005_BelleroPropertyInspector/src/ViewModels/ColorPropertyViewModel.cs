@@ -182,9 +182,9 @@ namespace Bellero.PropertyInspector.ViewModels
                 }
             }
 
-            // The selector type is set before SelectedColor so the mode is already IndirectColor
-            // when the reset colour is written and recorded.
-            this.ColorSelectorType = ColorSelectorType.IndirectColor;
+            // The selector type is set before SelectedColor so the mode already matches the reset
+            // colour when it is written and recorded.
+            this.ColorSelectorType = isColorIndex ? ColorSelectorType.IndirectColor : ColorSelectorType.ColorSet;
             this.SelectedColor = ColorHelper.GetResetColorElement(isColorIndex, UnityContainer.Resolve<IColorSetManager>(), resetColorValue);
         }
 
