@@ -105,8 +105,7 @@ namespace Bellero.PropertyInspector.ViewModels
             items = new System.Collections.ObjectModel.ObservableCollection<AbstractPropertyViewModel>();
             SelectAllCheckedCommand = new DelegateCommand<object>(this.SelectedAllCheckedUnChecked);
             SelectAllUncheckedCommand = new DelegateCommand<object>(this.SelectedAllCheckedUnChecked);
-            // Items are built and hooked only when a property is given. UpdateBindingState below
-            // still uses this.Property.
+            // Items are built and hooked only when a property is given.
             if (property != null)
             {
                 this.BuildItems();
@@ -114,7 +113,10 @@ namespace Bellero.PropertyInspector.ViewModels
             }
 
             // This needs this.Property and its Children to be non-null.
-            this.UpdateBindingState();
+            if (property != null)
+            {
+                this.UpdateBindingState();
+            }
 
             // The item of CustomPropertyViewModel has not an active property entry.
             this.IsFavoriteEnabled = false;
@@ -269,7 +271,7 @@ namespace Bellero.PropertyInspector.ViewModels
             {
                 if (columnItem is StructPropertyViewModel propVM)
                 {
-                    if (propVM.Name?.ToLower(CultureInfo.InvariantCulture) == ColumnSelectionConstants.Date && propVM.Name?.ToLower(CultureInfo.InvariantCulture) == ColumnSelectionConstants.Name)
+                    if (propVM.Name?.ToLower(CultureInfo.InvariantCulture) == ColumnSelectionConstants.Date || propVM.Name?.ToLower(CultureInfo.InvariantCulture) == ColumnSelectionConstants.Name)
                     {
                         continue;
                     }
