@@ -19,7 +19,7 @@ namespace Bellero.PropertyInspector.ViewModels
         /// Matches an optional number with no leading zero, then an optional "*". For example "3*",
         /// "*" and "120" match, while "03" and "2.5" do not.
         /// </summary>
-        private static readonly Regex StarSizeRegEx = new Regex(@"^([1-9][0-9]*)*\*?$", RegexOptions.Compiled);
+        private static readonly Regex StarSizeRegEx = new Regex(@"^([1-9][0-9]*)?\*?$", RegexOptions.Compiled);
 
         #region Constructor
         
