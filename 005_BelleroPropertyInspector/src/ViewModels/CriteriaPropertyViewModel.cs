@@ -169,7 +169,7 @@ namespace Bellero.PropertyInspector.ViewModels
 
             // Base disposal runs first, then the item handlers are removed and the list is
             // dropped; DetachPropertyChanged accepts the null list afterwards.
-            Dispose();
+            base.Dispose(disposing);
             DetachPropertyChanged();
             alarmGloups = null;
         }
