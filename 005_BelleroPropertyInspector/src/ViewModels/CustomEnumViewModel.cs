@@ -335,6 +335,11 @@ namespace Bellero.PropertyInspector.ViewModels
 
             // Any base property change, including undo and redo, also refreshes Data and the
             // selection so the combo box shows the restored value.
+            if (this.property?.Name == CustomEnumViewModel.SecuritySetting)
+            {
+                this.comboBoxSelectedItem = this.Data?.ToString()?.ToLower(CultureInfo.InvariantCulture) == "false" ? this.DisableText : this.EnableText;
+            }
+
             base.OnPropertyChanged(() => this.Data);
             base.OnPropertyChanged(() => this.ComboBoxSelectedItem);
         }
