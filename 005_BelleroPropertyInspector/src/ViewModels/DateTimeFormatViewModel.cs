@@ -64,7 +64,7 @@ namespace Bellero.PropertyInspector.ViewModels
             {
                 if (!Equals(this.Data, value))
                 {
-                    var oldValue = PropertyHelper.GetPropertyValue(this.Data, this.Type);
+                    var oldValue = this.Property.Value is IBinding ? this.Property.Value.Clone() : PropertyHelper.GetPropertyValue(this.Data, this.Type);
                     var newValue = PropertyHelper.GetPropertyValue(value, this.Type);
 
                     // The new value is pushed to the editor before the undo branch below runs.
