@@ -95,7 +95,10 @@ namespace Bellero.PropertyInspector.ViewModels
                         // UpdatePropertyAndValue may swap Property for a clone, which is why the
                         // name for the change event is taken from localProperty first.
                         UpdatePropertyAndValue(newValue);
-                        Property.Value = newValue;
+                        if (Property != null)
+                        {
+                            Property.Value = newValue;
+                        }
                         OnPropertyModified(new PropertyChangedEventArgs(localProperty.Name));
                     }
                 }
