@@ -37,8 +37,8 @@ namespace Bellero.PropertyInspector.ViewModels
             get
             {
                 // Both overrides delegate to the placeholder, which exists only when metadata was
-                // given; otherwise they throw.
-                return this.placeholder.ParentViewModel;
+                // given; otherwise they return null.
+                return this.placeholder?.ParentViewModel;
             }
         }
 
@@ -52,7 +52,7 @@ namespace Bellero.PropertyInspector.ViewModels
         {
             get
             {
-                return this.placeholder.UIMetadata;
+                return this.placeholder?.UIMetadata;
             }
         }
 
