@@ -427,22 +427,29 @@ namespace Bellero.PropertyInspector.ViewModels
         {
             UpdatePropertyAndValue();
 
-            // Removal only applies when exactly four columns exist, and the compared-result column
-            // is assumed to be the last one.
-            if (!(Property.Value is ListValue list) || list.Count != 4)
+            // The compared-result column is located by its Name, since it may sit at index 2 or 3.
+            if (!(Property.Value is ListValue list) || list.Contents == null)
             {
                 return;
             }
 
-            // Truncating the list drops the trailing column; notifications follow so bound views
+            var resultIndex = list.Contents.Select((value, i) => new { value, i })
+                .Where(content => content.value[NameIdentifier].ToString() == IngredientColumn.Different.ToString())
+                .Select(content => content.i).DefaultIfEmpty(-1).First();
+            if (resultIndex < 0)
+            {
+                return;
+            }
+
+            // Only the compared-result column is removed; notifications follow so bound views
             // update before the item view model goes.
-            list.Count = 3;
+            list.RemoveAt(resultIndex);
             this.OnPropertyChanged(nameof(this.Property));
             this.OnPropertyChanged(nameof(this.Value));
 
-            if (Items.Count == 4)
+            if (Items.Count > resultIndex)
             {
-                RemoveItemAt(3);
+                RemoveItemAt(resultIndex);
             }
             UpdateItems();
         }
@@ -462,6 +469,11 @@ namespace Bellero.PropertyInspector.ViewModels
             list.Count = 2;
             this.OnPropertyChanged(nameof(this.Property));
             this.OnPropertyChanged(nameof(this.Value));
+            if (_isComparedResultVisible)
+            {
+                _isComparedResultVisible = false;
+                this.OnPropertyChanged(nameof(this.IsComparedResultVisible));
+            }
 
             if (Items.Count > 2)
             {
