@@ -18,7 +18,7 @@ namespace Bellero.PropertyInspector.ViewModels
 
         public ItemsSelectorViewModel(string title, IPropertyObject propObject, IProperty prop)
         {
-            this._dialogResult = false;
+            this._dialogResult = null;
 
             this.Title = title;
             // Excluded and selected items are built from clones, so edits in the dialog never
