@@ -145,9 +145,9 @@ namespace Bellero.PropertyInspector.ViewModels
                                 oldMomentaryDelayProperty.Value.GetValueData(), newValue.GetValueData(), FocusManager));
                         }
 
-                        // When CheckAndClone is present, the cached property is replaced by its
-                        // clone. Only the clone gets the new value, and only when the property is
-                        // an IPropertyExt. In every other case the new value is never written.
+                        // When CheckAndClone is present, the new value is written to its clone,
+                        // and the cached property is replaced by the clone when it is an
+                        // IPropertyExt. Without CheckAndClone the cached property gets the value.
                         if (momentaryDelayProperty.CheckAndClone != null)
                         {
                             var newMomentaryDelayProperty = momentaryDelayProperty.CheckAndClone(
@@ -162,6 +162,14 @@ namespace Bellero.PropertyInspector.ViewModels
 
                                 GraphicObject.SetPropertyValue(newMomentaryDelayProperty, newValue);
                             }
+                            else
+                            {
+                                GraphicObject.SetPropertyValue(newMomentaryDelayProperty ?? momentaryDelayProperty, newValue);
+                            }
+                        }
+                        else
+                        {
+                            GraphicObject.SetPropertyValue(momentaryDelayProperty, newValue);
                         }
                     }
                 }
