@@ -54,10 +54,10 @@ namespace Bellero.PropertyInspector.ViewModels
                     return;
                 }
 
-                // When the current data is not a property value, an empty-string value of the same
-                // type stands in as the undo "old" value, so undo restores an empty path.
+                // When the current data is not a property value, a value of the same type built from
+                // the current data (or an empty string when there is none) stands in as the undo "old" value.
                 var oldPropertyValue =
-                    Data as IPropertyValue ?? PropertyHelper.GetPropertyValue(string.Empty, Type, null, false);
+                    Data as IPropertyValue ?? PropertyHelper.GetPropertyValue(Data ?? string.Empty, Type, null, false);
                 var newPropertyValue = PropertyHelper.GetPropertyValue(value, Type, null, false);
 
                 if (this.Property == null)
