@@ -89,7 +89,7 @@ namespace Bellero.PropertyInspector.ViewModels
             set
             {
                 // Any new text stores a plain password, so the hashed flag is cleared in every
-                // branch that records undo.
+                // branch.
                 if (!Equals(PasswordPropertyValue, value))
                 {
                     var oldValue = DomainLayer.Services.ScreenDesign.Property.PropertyHelper.GetPropertyValue(this.PasswordPropertyValue, this.Type);
@@ -114,6 +114,10 @@ namespace Bellero.PropertyInspector.ViewModels
                     }
                     else
                     {
+                        if (this._userObject != null)
+                        {
+                            this._userObject.IsHashedPassword = false;
+                        }
                         this.GraphicObject.Properties[this.Property.Name] = newValue;
                     }
 
