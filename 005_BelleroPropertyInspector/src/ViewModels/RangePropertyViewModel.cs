@@ -178,7 +178,7 @@ namespace Bellero.PropertyInspector.ViewModels
             // and shows the error on that selector.
             if (Property?.GetFullName() == e.PropertyName)
             {
-                if (SelectedLeftOperator.Id == NONE)
+                if (SelectedLeftOperator?.Id == NONE)
                 {
                     OnPropertyChanged(nameof(SelectedLeftOperator));
                 }
@@ -223,9 +223,9 @@ namespace Bellero.PropertyInspector.ViewModels
             IRangeValue range = (IRangeValue)Property.Value;
 
             range.LeftValue = lhsValue;
-            // Throws if no operator is selected. This happens when the stored id is missing from
-            // the list, such as EQ on the left.
-            range.LeftOperator = selectedLhsOperator.Id;
+            // Keeps the stored operator if none is selected. This happens when the stored id is
+            // missing from the list, such as EQ on the left.
+            range.LeftOperator = selectedLhsOperator?.Id ?? range.LeftOperator;
 
             range.RightOperator = selectedRhsOperator.Id;
             range.RightValue = rhsValue;
