@@ -294,7 +294,7 @@ namespace Bellero.PropertyInspector.ViewModels
                 }
             }
 
-            Items.DetachPropertyChanged(OnMemberPropertyChanged);
+            child.Items.DetachPropertyChanged(child.OnMemberPropertyChanged);
         }
 
         private PropertyInspectorMetadata GetChildMetadata(PropertyInspectorMetadata metadata, string propertyName)
