@@ -19,8 +19,8 @@ namespace Bellero.PropertyInspector.ViewModels.TabInfo
         }
 
         /// <summary>
-        /// Notification uses the name "ChildTabSelectedItem", not this property's name, so bindings
-        /// must listen for that name.
+        /// Notification is raised under this property's name and also under "ChildTabSelectedItem"
+        /// for listeners of that name.
         /// </summary>
         private int childTabSelectedIndex;
         public int ChildTabSelectedIndex
@@ -29,6 +29,7 @@ namespace Bellero.PropertyInspector.ViewModels.TabInfo
             set
             {
                 childTabSelectedIndex = value;
+                OnPropertyChanged( "ChildTabSelectedIndex" );
                 OnPropertyChanged( "ChildTabSelectedItem" );
             }
         }
