@@ -47,12 +47,12 @@ namespace Bellero.PropertyInspector.Views.Converters
         public Path SetShadowPreset(string shadowPreset)
         {
             var shadowPresetPath = CreateShadowPresetPath();
-            // A default Color is transparent black, all channels zero.
+            // Opaque black, so the shadow is visible.
             var shadowPresetProperty = new DropShadowEffect
             {
                 BlurRadius = 1,
                 ShadowDepth = 3,
-                Color = new Color()
+                Color = Colors.Black
             };
 
             // WPF measures Direction in degrees anticlockwise from the right, so LeftTop is 135
