@@ -43,7 +43,7 @@ namespace Bellero.PropertyInspector.Views.MultilineTextBox
                 textBox.Text = textBox.Text.Insert(index, Environment.NewLine);
                 // Setting SelectionStart moves the caret past the inserted break so typing
                 // continues on the new line.
-                textBox.SelectionStart = index + 1;
+                textBox.SelectionStart = index + Environment.NewLine.Length;
                 e.Handled = true;
             }
             else if (e.Key == Key.System && e.SystemKey == Key.Return)
