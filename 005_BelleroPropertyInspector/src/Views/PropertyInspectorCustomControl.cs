@@ -138,11 +138,11 @@ namespace Bellero.PropertyInspector.Views
         }
 
         /// <summary>
-        /// The default of null for a bool property is not valid; WPF rejects a default that does
-        /// not match the property type when registering it.
+        /// The default is false; WPF rejects a default that does not match the property type when
+        /// registering it.
         /// </summary>
         public static readonly DependencyProperty ArePropertiesAvailableProperty =
-            DependencyProperty.Register("ArePropertiesAvailable", typeof(bool), typeof(PropertyInspectorCustomControl), new PropertyMetadata(null));
+            DependencyProperty.Register("ArePropertiesAvailable", typeof(bool), typeof(PropertyInspectorCustomControl), new PropertyMetadata(false));
 
 
         #region Search TextBox
@@ -320,7 +320,7 @@ namespace Bellero.PropertyInspector.Views
             DependencyProperty.Register("SelectedObjectProperties", typeof(ObservableCollection<AbstractPropertyViewModel>), typeof(PropertyInspectorCustomControl), new PropertyMetadata(null));
 
         /// <summary>
-        /// A null default does not match the int type of this property.
+        /// The default of 0 matches the int type of this property.
         /// </summary>
         public int ParentTabSelectedIndex
         {
@@ -330,7 +330,7 @@ namespace Bellero.PropertyInspector.Views
 
         [CoverageExclude]
         public static readonly DependencyProperty ParentTabSelectedIndexProperty =
-            DependencyProperty.Register("ParentTabSelectedIndex", typeof(int), typeof(PropertyInspectorCustomControl), new PropertyMetadata(null));
+            DependencyProperty.Register("ParentTabSelectedIndex", typeof(int), typeof(PropertyInspectorCustomControl), new PropertyMetadata(0));
 
         public IPropertyObject SelectedPropertyObject 
         {
@@ -350,11 +350,11 @@ namespace Bellero.PropertyInspector.Views
         }
 
         /// <summary>
-        /// A null default does not match the bool type of this property.
+        /// The default of false matches the bool type of this property.
         /// </summary>
         [CoverageExclude]
         public static readonly DependencyProperty ShowTabbedViewProperty =
-            DependencyProperty.Register("ShowTabbedView", typeof(bool), typeof(PropertyInspectorCustomControl), new PropertyMetadata(null));
+            DependencyProperty.Register("ShowTabbedView", typeof(bool), typeof(PropertyInspectorCustomControl), new PropertyMetadata(false));
 
         [CoverageExclude]
         public ObservableCollection<AbstractPropertyViewModel> FavoriteProperties
@@ -407,11 +407,11 @@ namespace Bellero.PropertyInspector.Views
                     // Bring the TabItem to view within the scroll viewer.
 
                     GeneralTransform transform = container.TransformToAncestor(scrollViewer);
-                    // The container's top left corner in scroll viewer coordinates gives the
-                    // vertical offset; a container 120 units below the viewer's top scrolls to
-                    // offset 120.
+                    // The container's top left corner in scroll viewer coordinates, added to the
+                    // current offset, gives the vertical offset; a container 120 units below the
+                    // viewer's top scrolls 120 units further down.
                     Point position = transform.Transform(new Point(0, 0));
-                    scrollViewer.ScrollToVerticalOffset(position.Y);
+                    scrollViewer.ScrollToVerticalOffset(scrollViewer.VerticalOffset + position.Y);
                 }
             }
             ), DispatcherPriority.ApplicationIdle);
