@@ -75,8 +75,8 @@ namespace JaldeMex
             }
         }
         /// <summary>
-        /// This hides the base ReadOnly. The base box stays editable, and OnKeyPress drops typed
-        /// characters instead.
+        /// This hides the base ReadOnly and passes the value on to it, and OnKeyPress also drops
+        /// typed characters.
         /// </summary>
         public new bool ReadOnly
         {
@@ -87,6 +87,7 @@ namespace JaldeMex
             set
             {
                 _OverReadOnly = value;
+                base.ReadOnly = value;
             }
         }
         public override String Text
@@ -179,9 +180,11 @@ namespace JaldeMex
         {
             // Clearing Modified before raising the event means the same edit is not reported again
             // on the next focus change.
-            if (this.Modified == true)
+            // Only a valid entry is reported here; an invalid one is left for OnValidating.
+            if (this.Modified == true && TextIsValidAddress())
             {
                 this.Modified = false;
+                InError = false;
                 if (OnValueChanged != null) OnValueChanged(this, e);
             }
             base.OnLostFocus(e);
@@ -199,17 +202,21 @@ namespace JaldeMex
         }
         protected override void OnValidated(EventArgs e)
         {
-            if (this.Modified == true)
+            if (this.Modified == true && TextIsValidAddress())
             {
                 if ((_EnterPressed == true) || (_TabPressed == true))
                 {
+                    this.Modified = false;
+                    InError = false;
                     if (OnValueChanged != null) OnValueChanged(this, e);
                 }
             }
+            if ((_EnterPressed == false) && (_TabPressed == false)) base.OnValidated(e);
         }
        
         protected override void OnValidating(System.ComponentModel.CancelEventArgs e)
         {
+            base.OnValidating(e);
             if (this.Modified == true)
             {
                 // An empty or whitespace entry counts as an error once the box has been modified.
@@ -268,6 +275,18 @@ namespace JaldeMex
             {
                 return;
             }
+        }
+
+        private Boolean TextIsValidAddress()
+        {
+            String[] Numbers = this.Text.Split('.');
+            if (Numbers.Length != 4) return false;
+            ushort TempVal;
+            foreach (String Num in Numbers)
+            {
+                if (!ushort.TryParse(Num, out TempVal) || TempVal > 255) return false;
+            }
+            return true;
         }
         #endregion
     }
