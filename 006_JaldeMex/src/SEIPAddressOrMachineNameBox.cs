@@ -78,6 +78,7 @@ namespace JaldeMex
             set
             {
                 _OverReadOnly = value;
+                base.ReadOnly = value;
             }
         }
         public override String Text
@@ -90,9 +91,9 @@ namespace JaldeMex
             {
                 base.Text = value;
                 if (!_InError) _ValueBeforeEdit = value;
-                // This writes the field directly, so the background colour is not updated to
+                // This goes through the InError property, so the background colour is updated to
                 // match.
-                _InError = !IsValidEntry(value);
+                InError = !IsValidEntry(value);
             }
         }
         #endregion
@@ -180,7 +181,7 @@ namespace JaldeMex
                 base.Text = _ValueBeforeEdit;
                 // The restored value may itself be invalid, so the error state is worked out again
                 // from it.
-                _InError = !IsValidEntry(_ValueBeforeEdit);
+                InError = !IsValidEntry(_ValueBeforeEdit);
                 if (OnEditCancelled != null) OnEditCancelled(this, null);
             }
             else
@@ -252,7 +253,7 @@ namespace JaldeMex
         /// </summary>
         private Boolean IsValidEntry(String TheEntry)
         {
-            int LocationOfDot = TheEntry.IndexOf(".");
+            int LocationOfDot = (TheEntry ?? String.Empty).IndexOf(".");
             int TempNum;
             //if there is a dot on this string and first letter is a number then assume an IP address
             if ((LocationOfDot > 0) && (Int32.TryParse(this.Text.Substring(0, LocationOfDot), out TempNum))) // is IP address
