@@ -74,6 +74,7 @@ namespace JaldeMex
             set
             {
                 _OverReadOnly = value;
+                base.ReadOnly = value;
             }
         }
         #endregion
@@ -139,6 +140,7 @@ namespace JaldeMex
                     if (OnValueChanged != null) OnValueChanged(this, e);
                 }
             }
+            base.OnValidated(e);
         }
         #endregion
     }
