@@ -224,8 +224,8 @@ namespace Bellero.Modules.CrossReference.ViewModels
                     // Setting null first forces bindings to drop the old, now disposed, items
                     // before the new list arrives.
                     ScopeTypeItems = null;
-                    // May be null when the source type has no entry in ScopeFactory.
-                    ScopeTypeItems = GetSupportedScopeTypes(selectedSourceText);
+                    // An empty list is used when the source type has no entry in ScopeFactory.
+                    ScopeTypeItems = GetSupportedScopeTypes(selectedSourceText) ?? new ObservableCollection<ScopeTypeItem>();
                     // Every new scope list starts fully selected.
                     SelectAllSelected = true;
                 }
