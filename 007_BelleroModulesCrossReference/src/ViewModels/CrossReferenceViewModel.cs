@@ -940,7 +940,7 @@ namespace Bellero.Modules.CrossReference.ViewModels
             // separately by name, and every other type is a binding marker.
             if (Enum.IsDefined(typeof(NonBindingSourceType), SelectedSourceType.Name))
             {
-                return GetNonBindingReplaceInfo(replaceText, isUndo);
+                return GetNonBindingReplaceInfo(toBeReplacedReferences, replaceText);
             }
 
             ICollection<Guid> bindingIds = new List<Guid>();
@@ -959,7 +959,7 @@ namespace Bellero.Modules.CrossReference.ViewModels
                     ReplaceText = replaceText,
                     BindingIds = bindingIds,
                     StoreInfo = StoreInfo,
-                    TargetInfo = SelectedReferenceItems.OfType<BindingReferenceItem>().ToList(),
+                    TargetInfo = toBeReplacedReferences.OfType<BindingReferenceItem>().ToList(),
                 };
 
                 return replaceInfo;
@@ -976,7 +976,7 @@ namespace Bellero.Modules.CrossReference.ViewModels
                     : ReplaceOption.Partial,
                 ObjectNameToReplace = IsArrayIndirect && !isUndo ? SelectedArrayIndirectModel.DisplayText : null,
                 StoreInfo = StoreInfo,
-                TargetInfo = SelectedReferenceItems.OfType<BindingReferenceItem>().ToList(),
+                TargetInfo = toBeReplacedReferences.OfType<BindingReferenceItem>().ToList(),
             };
 
             if (replaceInfoEx.ReplaceOption == ReplaceOption.Partial)
@@ -1073,17 +1073,15 @@ namespace Bellero.Modules.CrossReference.ViewModels
             return searchInfoEx;
         }
 
-        private ReplaceInfoBase GetNonBindingReplaceInfo(string replaceText, bool isUndo)
+        private ReplaceInfoBase GetNonBindingReplaceInfo(IList<IReferenceItem> toBeReplacedReferences, string replaceText)
         {
             if (SelectedSourceType.Name.Equals(nameof(NonBindingSourceType.DirectText), StringComparison.Ordinal))
             {
                 var replaceInfo = new NonBindingReplaceInfo();
                 replaceInfo.SourceType = NonBindingSourceType.DirectText;
-                // For undo, only the items whose original text equals this group's restore text
-                // are sent. Each group then restores its own value.
-                replaceInfo.TargetInfo = isUndo
-                    ? SelectedReferenceItems.OfType<NonBindingReferenceItem>().Where(f => f.SourcePath == replaceText).ToList()
-                    : SelectedReferenceItems.OfType<NonBindingReferenceItem>().ToList();
+                // For undo, only the items of one group, whose original text is this group's
+                // restore text, are sent. Each group then restores its own value.
+                replaceInfo.TargetInfo = toBeReplacedReferences.OfType<NonBindingReferenceItem>().ToList();
                 replaceInfo.ReplaceText = replaceText;
                 replaceInfo.StoreInfo = StoreInfo;
 
@@ -1092,7 +1090,7 @@ namespace Bellero.Modules.CrossReference.ViewModels
 
             var replaceInfoEx = new NonBindingReplaceInfo();
             replaceInfoEx.SourceType = NonBindingSourceType.SecurityLevel;
-            replaceInfoEx.TargetInfo = SelectedReferenceItems.OfType<NonBindingReferenceItem>().ToList();
+            replaceInfoEx.TargetInfo = toBeReplacedReferences.OfType<NonBindingReferenceItem>().ToList();
             // An empty replace text falls back to the numeric level, for example 5 becomes "5".
             // Undo passes the old SourcePath here instead.
             replaceInfoEx.ReplaceText = string.IsNullOrEmpty(replaceText) 
@@ -1378,6 +1376,7 @@ namespace Bellero.Modules.CrossReference.ViewModels
                 }
                 else
                 {
+                    _isSearchInProgress = _cancelSearchTokenSource != null;
                     e.CanCancelSearch = false;
                 }
             }
@@ -1571,7 +1570,7 @@ namespace Bellero.Modules.CrossReference.ViewModels
                 // whole current selection is replaced.
                 IList<IReferenceItem> toBeReplacedReferences = inconsistentReferences.Count > 0
                     ? FilterAndClearInconsistentReferences(inconsistentReferences)
-                    : _selectedReferenceItems;
+                    : _selectedReferenceItems.ToList();
 
                 int replacedItemsCount = 0;
                 // If every selected item was inconsistent, the service is not called and the
