@@ -228,7 +228,9 @@ namespace Bellero.Modules.DataLogging.UndoRedoCommands
             // Each call takes a new counter value, so a record removal that is redone again writes
             // a fresh file rather than overwriting. Example: counter 3 gives
             // "3DataLoggingRecord.dat" and leaves the counter at 4.
-            _fileName = ProjectPaths.TempDirectoryName + "\\" + _tempFileId++ + "DataLoggingRecord.dat";
+            do
+                _fileName = ProjectPaths.TempDirectoryName + "\\" + _tempFileId++ + "DataLoggingRecord.dat";
+            while (File.Exists(_fileName));
             var jsonData = GetjsonData();
             if (!String.IsNullOrEmpty(jsonData))
             {
