@@ -864,7 +864,7 @@ namespace Bellero.Modules.DataLogging.ViewModels
         private void ClearUndoRedoStack()
         {
             // clear the undo redo stack in the factory and the command group
-            this._undoRedoFactory.ClearUndoRedoStack(UndoableModule.DataLogging, UndoRedoStackType.SingleSelect);
+            this._undoRedoFactory.ClearUndoRedoStack(UndoableModule.DataLogging, UndoRedoStackType.MultipleSelect);
 
             var undoRedoGroup = this._unityContainer.Resolve<IUndoRedoGroup>();
             undoRedoGroup?.SetActive(this.UndoRedoStack);
