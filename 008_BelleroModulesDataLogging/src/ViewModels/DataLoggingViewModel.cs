@@ -171,9 +171,9 @@ namespace Bellero.Modules.DataLogging.ViewModels
 
         public bool CanAddAssignment => CurrentGridViewModel != null && CurrentGridViewModel.CanAdd;
 
-        public bool CanCopy => _currentGridViewModel.CanCopy;
+        public bool CanCopy => _currentGridViewModel != null && _currentGridViewModel.CanCopy;
 
-        public bool CanCut => _currentGridViewModel.CanCut;
+        public bool CanCut => _currentGridViewModel != null && _currentGridViewModel.CanCut;
 
         public bool CanDelete => CurrentGridViewModel != null && CurrentGridViewModel.CanRemove;
 
@@ -189,7 +189,7 @@ namespace Bellero.Modules.DataLogging.ViewModels
         /// </summary>
         public bool CanImportLogging => CurrentGridViewModel is AllDataLoggingGroupGridViewModel && _loggingService.GetLoggingGroups().Any();
 
-        public bool CanPaste => _currentGridViewModel.CanPaste;
+        public bool CanPaste => _currentGridViewModel != null && _currentGridViewModel.CanPaste;
 
         public IDataLoggingEditorViewModel CurrentGridViewModel
         {
@@ -429,6 +429,8 @@ namespace Bellero.Modules.DataLogging.ViewModels
                     // view model stop receiving language changes.
                     LocalizeDictionary.Instance.PropertyChanged -= ApplicationLanguageChanged;
                     CurrentGridViewModel.SelectionChanged -= CurrentGridViewModel_SelectionChanged;
+                    if (_removeGroupToken != null) _targetService.EventHandler?.Unsubscribe(_removeGroupToken);
+                    if (_progressBarUpdate != null) _targetService.EventHandler?.Unsubscribe(_progressBarUpdate);
                     _subscriptionTokens?.Remove(_removeGroupToken);
                     _subscriptionTokens?.Remove(_progressBarUpdate);
                     CurrentGridViewModel = null;
@@ -454,7 +456,7 @@ namespace Bellero.Modules.DataLogging.ViewModels
             IEnumerable<int> groupIds = obj.EventArgs.Item2;
             List<int> groupIDs = groupIds?.ToList();
 
-            if (groupIDs != null)
+            if (groupIDs != null && UndoRedoStack != null)
             {
                 // Undo and redo stacks are pruned separately, so that neither can replay a command
                 // against a group that no longer exists.
