@@ -209,7 +209,7 @@ namespace Bellero.Modules.DataLogging.ViewModels.Editors
         public override bool CanPaste(ClipboardInfo clipboardInfo)
         {
             // Only logging records can be pasted here. A null clipboard is rejected.
-            return clipboardInfo != null && clipboardInfo.ClipboardData.ObjectType == ObjectType.LoggingRecord;
+            return GroupDetails != null && clipboardInfo != null && clipboardInfo.ClipboardData.ObjectType == ObjectType.LoggingRecord;
         }
 
         public override bool BeforePaste(ClipboardInfo clipboardInfo)
