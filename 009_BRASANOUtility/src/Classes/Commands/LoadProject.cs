@@ -84,12 +84,14 @@ namespace BRASANOUtility.Classes.Commands
 			if (!Program.BrasanoMigrate.IsFileAndFolderHasValidPermissions(Program.SourceProjectPath))
 			{
 				ConsoleLogger.Log(EventLogEntryType.Error, "Folder/Project is readonly");
+				new CloseProject().Execute();
 				return CommandLineErrorCodes.ErrorAccessDenied;
 			}
 
 			if (!Program.BrasanoMigrate.IsValidPath(Program.SourceProjectPath))
 			{
 				ConsoleLogger.Log(EventLogEntryType.Error, "Invalid project path or Project path is too long");
+				new CloseProject().Execute();
 				return CommandLineErrorCodes.ErrorAccessDenied;
 			}
 
@@ -141,6 +143,11 @@ namespace BRASANOUtility.Classes.Commands
 			if (loadSuccessful)
 			{
 				return CommandLineErrorCodes.ErrorSuccess;
+			}
+
+			if (Program.BrasanoMigrate != null)
+			{
+				new CloseProject().Execute();
 			}
 
 			return CommandLineErrorCodes.ErrorGenFailure;
