@@ -36,6 +36,7 @@ namespace BRASANOUtility.Classes.Commands
 
 			// The first parameter is a destination only if it is not a "/" switch.
 			Program.DestinationPath = (paramStrings.Length == 0 || paramStrings[0].StartsWith("/")) ? string.Empty : paramStrings[0];
+			string keptSourcePath = null;
 			if (_createBackup)
 			{
 				Program.DestinationPath = BackupDestinationFilePath(Program.SourceProjectPath, Program.DestinationPath);
@@ -43,13 +44,41 @@ namespace BRASANOUtility.Classes.Commands
 			else
 			{
 				Program.DestinationPath = Program.SourceProjectPath;
-				// Overwrite mode deletes the source before saving; if the save then fails, the
-				// file on disk is gone.
-				File.Delete(Program.DestinationPath);
+				// Overwrite mode moves the source aside before saving; if the save then fails, the
+				// source is put back.
+				if (File.Exists(Program.DestinationPath))
+				{
+					keptSourcePath = Path.Combine(Path.GetDirectoryName(Program.DestinationPath) ?? string.Empty, Path.GetRandomFileName());
+					File.Move(Program.DestinationPath, keptSourcePath);
+				}
 			}
 			
 
-			Program.BrasanoMigrate.SaveProject(Program.DestinationPath);
+			try
+			{
+				Program.BrasanoMigrate.SaveProject(Program.DestinationPath);
+			}
+			catch
+			{
+				if (keptSourcePath != null)
+				{
+					File.Delete(Program.DestinationPath);
+					File.Move(keptSourcePath, Program.DestinationPath);
+				}
+				throw;
+			}
+
+			if (keptSourcePath != null)
+			{
+				if (File.Exists(Program.DestinationPath))
+				{
+					File.Delete(keptSourcePath);
+				}
+				else
+				{
+					File.Move(keptSourcePath, Program.DestinationPath);
+				}
+			}
 
 			//Notify the migration console and send the log path so that it can upload the log.
 			Program.ProgressReportServiceProxy?.InvokeReport(new ProgressInformation { Message = FileLogger.GetFilePath(), Id = -1 });
