@@ -188,6 +188,11 @@ namespace BRASANOUtility
 				{
 					WriteConsoleCommand("cmd>");
 					var commandText = Console.ReadLine();
+					if (commandText == null)
+					{
+						break;
+					}
+
 					if (!string.IsNullOrWhiteSpace(commandText))
 					{
 						var commandTextLower = commandText.ToLowerInvariant().Trim();
@@ -244,7 +249,7 @@ namespace BRASANOUtility
 			}
 
 
-			// Reached only after "quit" in interactive mode; any loaded project is closed before
+			// Reached only after "quit" or end of input in interactive mode; any loaded project is closed before
 			// exiting.
 			if (BrasanoMigrate != null)
 			{
