@@ -17,13 +17,8 @@ namespace JaldeMex.SutService
             Global.Log.Debug("BindToType: typename=" + typeName + ", assemblyName=" + assemblyName);
 
             // Matching is ordinal and uses the type name only; the assembly name is not checked.
-            if (!typeName.StartsWith("JaldeMex.SutService.", StringComparison.Ordinal) &&
-                !typeName.StartsWith("JaldeMex.SutContracts.", StringComparison.Ordinal) &&
-                !typeName.Equals("System.DateTime", StringComparison.Ordinal) &&
-                !typeName.Equals("System.Guid", StringComparison.Ordinal) &&
-                !typeName.StartsWith("System.Collections.Generic.List", StringComparison.Ordinal) &&
-                !typeName.StartsWith("System.Collections.Generic.GenericEqualityComparer", StringComparison.Ordinal) &&
-                !typeName.StartsWith("System.Collections.Generic.KeyValuePair", StringComparison.Ordinal))
+            if (!IsAllowedName(typeName) ||
+                (typeName.IndexOf('[') >= 0 && !IsAllowedType(Type.GetType(typeName + ", " + assemblyName, false))))
             {
                 Global.Log.Error("exception during BindToType, unexpected Type: " + typeName.ToString());
                 Global.Log.Error("exception during BindToType, assembly name was " + assemblyName.ToString());
@@ -32,6 +27,37 @@ namespace JaldeMex.SutService
 
             // Null lets the formatter resolve the permitted type in its usual way.
             return null;
+        }
+
+        private static bool IsAllowedName(string typeName)
+        {
+            return typeName.StartsWith("JaldeMex.SutService.", StringComparison.Ordinal) ||
+                typeName.StartsWith("JaldeMex.SutContracts.", StringComparison.Ordinal) ||
+                typeName.Equals("System.DateTime", StringComparison.Ordinal) ||
+                typeName.Equals("System.Guid", StringComparison.Ordinal) ||
+                typeName.StartsWith("System.Collections.Generic.List", StringComparison.Ordinal) ||
+                typeName.StartsWith("System.Collections.Generic.GenericEqualityComparer", StringComparison.Ordinal) ||
+                typeName.StartsWith("System.Collections.Generic.KeyValuePair", StringComparison.Ordinal);
+        }
+
+        private static bool IsAllowedType(Type type)
+        {
+            if (type == null)
+                return false;
+            if (type.IsPrimitive || type == typeof(string) || type == typeof(decimal))
+                return true;
+            if (type.HasElementType)
+                return IsAllowedType(type.GetElementType());
+            if (type.IsGenericType)
+            {
+                foreach (Type argument in type.GetGenericArguments())
+                {
+                    if (!IsAllowedType(argument))
+                        return false;
+                }
+                type = type.GetGenericTypeDefinition();
+            }
+            return type.FullName != null && IsAllowedName(type.FullName);
         }
 
         public static SecureSerializationBinder Instance
