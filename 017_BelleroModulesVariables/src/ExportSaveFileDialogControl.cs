@@ -32,7 +32,10 @@ namespace Bellero.Modules.Variables
         
         protected override void OnPrepareMSDialog()
         {
-            FileDlgInitialDirectory = System.Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
+            if (string.IsNullOrEmpty(FileDlgInitialDirectory))
+            {
+                FileDlgInitialDirectory = System.Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
+            }
 
             // Custom places are only set on Windows versions with a major version below 6. Newer
             // dialogs ignore them.
