@@ -123,6 +123,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                 if (IsSelected)
                 {
                     SetStructureVariables();
+                    _variableTypeService?.EventHandler.Unsubscribe(dataChangedToken);
                     // The header-update subscription is made on each folder change while the tab
                     // is selected, and dropped when it isn't. The token field keeps only the
                     // latest subscription.
