@@ -83,6 +83,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
           {
             this.SetVariableTypes();
 
+            _variableTypeService?.EventHandler.Unsubscribe(dataChangedToken);
             dataChangedToken = _variableTypeService?.EventHandler.Subscribe<VariableTypeHeaderPropertiesUpdatedEvent>(x =>
             {
               // Header property changes are forwarded to the selected item so the inspector
@@ -446,7 +447,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
           // Each token is unsubscribed from the service before it is disposed. Disposal does not
           // depend on the tab being selected.
           _variableTypeService?.EventHandler?.Unsubscribe(variableTypeServiceSubscription);
-          variableTypeServiceSubscription.Dispose();
+          variableTypeServiceSubscription?.Dispose();
         }
         variableTypeServiceSubscriptions.Clear();
 
