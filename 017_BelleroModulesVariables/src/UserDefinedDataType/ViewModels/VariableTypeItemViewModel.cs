@@ -110,8 +110,8 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
             _undoRedoFactory = undoRedoFactory;
             _variableApplicationLimit = variableApplicationLimit;
 
-            // Model can be null here, so the properties subscription is guarded; the weak handlers
-            // below are still registered unconditionally.
+            // Model can be null here, so the properties subscription and the weak handlers below
+            // are guarded.
             if (Model != null)
             {
                 Model.Properties.PropertyChanged += OnPropertiesPropertyChanged;
@@ -127,8 +127,11 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
 
             // Weak handlers keep the model from holding this view model alive if Dispose is never
             // called.
-            WeakEventManager<IDataModel, PropertyChangedCancelEventArgs>.AddHandler(Model, "PropertyChangedCancelEvent", OnCancelPropertyChanged);
-            WeakEventManager<IVariableType, EventArgs>.AddHandler(Model, "VariableTypeChanged", OnVariableTypeModified);
+            if (Model != null)
+            {
+                WeakEventManager<IDataModel, PropertyChangedCancelEventArgs>.AddHandler(Model, "PropertyChangedCancelEvent", OnCancelPropertyChanged);
+                WeakEventManager<IVariableType, EventArgs>.AddHandler(Model, "VariableTypeChanged", OnVariableTypeModified);
+            }
         }
 
         /// <summary>
@@ -156,7 +159,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                 _children.Clear();
 
                 // children is null.
-                if (Model.Children == null)
+                if (Model?.Children == null)
                 {
                     return;
                 }
@@ -757,12 +760,21 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                     Model.Children.CollectionChanged -= Children_CollectionChanged;
                 }
 
+                WeakEventManager<IDataModel, PropertyChangedCancelEventArgs>.RemoveHandler(Model, "PropertyChangedCancelEvent", OnCancelPropertyChanged);
+                WeakEventManager<IVariableType, EventArgs>.RemoveHandler(Model, "VariableTypeChanged", OnVariableTypeModified);
+
                 // Model is cleared first so the old instance is detached before the new one is
                 // assigned; the children are not rebuilt for the new model.
                 base.Model = null;
             }
 
             base.Model = variableType;
+            if (variableType != null)
+            {
+                WeakEventManager<IDataModel, PropertyChangedCancelEventArgs>.AddHandler(variableType, "PropertyChangedCancelEvent", OnCancelPropertyChanged);
+                WeakEventManager<IVariableType, EventArgs>.AddHandler(variableType, "VariableTypeChanged", OnVariableTypeModified);
+            }
+
             SubscribePropertyChange();
         }
 
