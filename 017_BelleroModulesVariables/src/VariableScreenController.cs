@@ -254,7 +254,7 @@ namespace Bellero.Modules.Variables
                 case ObjectType.VariableFolder:
                     return ViewKeys.VariableFolder;
                 case ObjectType.SymbolLink:
-                    return ViewKeys.AllVariablesFolder;
+                    return ViewKeys.SymbolLinkExplorer;
                 case ObjectType.AllUdts:
                     return ViewKeys.AllUdtExplorer;
                 case ObjectType.Udt:
