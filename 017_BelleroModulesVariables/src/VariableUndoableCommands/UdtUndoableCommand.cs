@@ -471,8 +471,12 @@ namespace Bellero.Modules.Variables.VariableUndoableCommands
             // fileName keeps any earlier value, or stays null.
             if (ProjectPaths.TempDirectoryName != null && properties.Count > 0)
             {
-                tempFileId++;
-                fileName = ProjectPaths.TempDirectoryName + @"\" + tempFileId + "Udt.dat";
+                do
+                {
+                    tempFileId++;
+                    fileName = ProjectPaths.TempDirectoryName + @"\" + tempFileId + "Udt.dat";
+                }
+                while (File.Exists(fileName));
                 File.WriteAllText(fileName, JsonHelper.Serialize(properties, false));
             }
         }
