@@ -61,6 +61,7 @@ namespace Bellero.Modules.Variables.ViewModels
             {
                 this.isClosingProject = true;
                 this.SelectedItem = this.GetInitialSelectedItem();
+                this.isClosingProject = false;
             });
 
             this.progressService = _progressService;
