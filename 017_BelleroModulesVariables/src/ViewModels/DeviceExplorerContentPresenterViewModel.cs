@@ -169,9 +169,9 @@ namespace Bellero.Modules.Variables.ViewModels
             // The sender argument is not used; the device is read from Content, which is the same
             // explorer control.
             ISystemDeviceExplorerUserControl castSenderToUserControl = Content as ISystemDeviceExplorerUserControl;
-            // Shows a fixed text in place of the path when the selected device has no symbol path.
+            // Leaves the path null when the selected device has no symbol path.
             // SymbolPath raises no change notification.
-            SymbolPath = string.IsNullOrWhiteSpace(castSenderToUserControl?.SelectedDevice?.SymbolPath) ? "No Symbol file found" : castSenderToUserControl.SelectedDevice.SymbolPath;
+            SymbolPath = string.IsNullOrWhiteSpace(castSenderToUserControl?.SelectedDevice?.SymbolPath) ? null : castSenderToUserControl.SelectedDevice.SymbolPath;
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
