@@ -101,12 +101,16 @@ namespace Bellero.Modules.Variables.ViewModels
                 return;
             }
 
-            // Lazy query, run again for each key; First throws if a source id is not found, for
-            // example one dropped by the filter above.
+            // Lazy query, run again for each key; a source id that is not found, for example one
+            // dropped by the filter above, is skipped.
             var allVariables = variables.SelectMany(x => x.EnumerateSelfAndAllChildren()).OfType<Variable>();
             bindingVarIdsBySourceVar.Keys.ForEach(x =>
             {
-                var srcVar = allVariables.First(y => x == y.UniqueId);
+                var srcVar = allVariables.FirstOrDefault(y => x == y.UniqueId);
+                if (srcVar == null)
+                {
+                    return;
+                }
                 _externalVariables[srcVar] = new HashSet<Variable>();
                 bindingVarIdsBySourceVar[x].ForEach(src => _externalVariables[srcVar].Add(src));
             });
