@@ -107,7 +107,7 @@ namespace Bellero.Modules.Variables.ViewModels.Symbol
 				//find child node we need according to system mode info
 				var childNode = itemsource?.Children.FirstOrDefault(c => c is SystemDevice device && device.Name == systemInfoSplit.Last());
 				//exit if not found - selected node is not part of the system mode, whereas system mode might be selected
-				if (childNode is not SystemDevice childDevice)
+				if (childNode is not SystemDevice childDevice || childDevice.Device == null)
 				{
 					return;
 				}
