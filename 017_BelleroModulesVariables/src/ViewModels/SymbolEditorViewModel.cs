@@ -168,18 +168,25 @@ namespace Bellero.Modules.Variables.ViewModels
             // The selection is captured before the await, because expanding reloads rows and the
             // selection can change meanwhile.
             var selectedId = SelectedObjectId;
-            // Only symbol root folders are passed; markChildrenExpanded makes the provider expand
-            // everything beneath them.
-            var symbolRootIds = await GetService().GetByFilterAsync<VariableFolder, Guid>(v => v.IsSymbol, v => v.UniqueId).ToListAsync().ConfigureAwait(true);
-            PageSource.MarkItemsExpanded(symbolRootIds, () =>
+            try
             {
-                // Reselects the earlier row after expansion finishes; nothing is selected if no
-                // row was selected before.
-                if (selectedId.HasValue)
+                // Only symbol root folders are passed; markChildrenExpanded makes the provider expand
+                // everything beneath them.
+                var symbolRootIds = await GetService().GetByFilterAsync<VariableFolder, Guid>(v => v.IsSymbol, v => v.UniqueId).ToListAsync().ConfigureAwait(true);
+                PageSource.MarkItemsExpanded(symbolRootIds, () =>
                 {
-                    SelectRowByUniqueId(selectedId.Value);
-                }
-            }, markChildrenExpanded: true);
+                    // Reselects the earlier row after expansion finishes; nothing is selected if no
+                    // row was selected before.
+                    if (selectedId.HasValue)
+                    {
+                        SelectRowByUniqueId(selectedId.Value);
+                    }
+                }, markChildrenExpanded: true);
+            }
+            catch (Exception)
+            {
+                // The rows stay as they are when the folders cannot be loaded.
+            }
         }
 
         private void ExecuteCollapseAll(object? arg)
