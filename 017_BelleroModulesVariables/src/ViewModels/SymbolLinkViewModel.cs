@@ -304,10 +304,17 @@ namespace Bellero.Modules.Variables.ViewModels
                     bool isLinkAdded = false;
                     // AddLink runs on a worker thread. The result is read only after the await,
                     // back on the calling context, before the events are published.
-                    await Task.Run(() =>
+                    try
                     {
-                        isLinkAdded = SelectedEquipment != null && _msymbolLinkService.AddLink(importSymbolFile.File, SelectedEquipment.Name, SelectedFileType, null);
-                    });
+                        await Task.Run(() =>
+                        {
+                            isLinkAdded = SelectedEquipment != null && _msymbolLinkService.AddLink(importSymbolFile.File, SelectedEquipment.Name, SelectedFileType, null);
+                        });
+                    }
+                    catch (Exception)
+                    {
+                        isLinkAdded = false;
+                    }
                     NotifyEventsAfterImport(isLinkAdded);
                 }
                 else
