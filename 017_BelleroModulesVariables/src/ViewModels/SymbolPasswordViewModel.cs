@@ -98,15 +98,23 @@ namespace Bellero.Modules.Variables.ViewModels
 
 				// AddLink runs off the UI thread so the progress bar can keep updating; the code
 				// after the await resumes on the captured context.
-				await Task.Run(() =>
+				try
 				{
-					// Password is read when the task runs, so it must not be cleared before
-					// AddLink has been called.
-					_resService.AddLink(linkInfo.FileName, linkInfo.SelectedEquipment.Name, linkInfo.SelectedFileType, Password);
-				});
+					await Task.Run(() =>
+					{
+						// Password is read when the task runs, so it must not be cleared before
+						// AddLink has been called.
+						_resService.AddLink(linkInfo.FileName, linkInfo.SelectedEquipment.Name, linkInfo.SelectedFileType, Password);
+					});
+				}
+				catch (Exception)
+				{
+					CloseProgressBar();
+					return;
+				}
 
 				// Both notifications are sent only after AddLink returns; an exception from it
-				// skips them, the password reset and closing the progress bar.
+				// skips them and the password reset.
 				_eventAggregator.GetEvent<SymbolChangedEvent>().Publish(new VariableUniverseItem(null, null, VariableUniverseItems.RootSymbolFolder));
 
 				_eventAggregator.GetEvent<SymbolLinkImportedEvent>().Publish(null);
