@@ -1034,7 +1034,7 @@ namespace Bellero.Modules.Variables.ViewModels
 
         private void OnVariableFolderAdded(IEnumerable<IVariableFolder> target)
         {
-            target?.ForEach(x => Folders.Add(x));
+            target?.Where(x => !Folders.Contains(x)).ForEach(x => Folders.Add(x));
         }
 
         /// <summary>
@@ -1045,11 +1045,10 @@ namespace Bellero.Modules.Variables.ViewModels
         {
             foreach (var id in ids)
             {
-                // The extra Contains filter also takes the first row whose own ID is in the batch,
-                // even when the current ID belongs to another row's child. The Id check below then
-                // does nothing for that ID.
-                var item = SymbolVariables.FirstOrDefault(x => ids.Contains(x.Id) && (x.Id == id ||
-                            (x.Children != null && x.Children.Any(y => y.Id == id))));
+                // A row matches when its own ID or the ID of one of its children equals the
+                // current ID.
+                var item = SymbolVariables.FirstOrDefault(x => x.Id == id ||
+                            (x.Children != null && x.Children.Any(y => y.Id == id)));
                 if (item == null)
                 {
                     // refresh because it's not safe here to add it manually as to where should it placed in the SymbolViewModels
