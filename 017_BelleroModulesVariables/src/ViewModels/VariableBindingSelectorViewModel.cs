@@ -176,6 +176,10 @@ namespace Bellero.Modules.Variables.ViewModels
                        PageSource.RequestRefresh(OpenFolder, false);
                     }
                 }
+                else
+                {
+                    PageSource.RequestRefresh();
+                }
 
                 async void OpenFolder()
                 {
