@@ -436,10 +436,10 @@ namespace Bellero.Modules.Variables.ViewModels
                     var children = bindingItem.Children;
                     if (children != null && children.Any())
                     {
-                        // The recursive call overwrites isAllNextSourceExist with the children's
-                        // result, so a false set by an earlier sibling in this loop can be
-                        // replaced by true.
-                        var childErrorsPresent = PopulateNextSourceCollection(numberOfDuplicates, children, duplicateVariableNames, ref targetSourceMapper, ref newVarCount, out isAllNextSourceExist);
+                        // The children's result is combined with isAllNextSourceExist, so a false
+                        // set by an earlier sibling in this loop is kept.
+                        var childErrorsPresent = PopulateNextSourceCollection(numberOfDuplicates, children, duplicateVariableNames, ref targetSourceMapper, ref newVarCount, out bool isAllChildNextSourceExist);
+                        isAllNextSourceExist &= isAllChildNextSourceExist;
                         isErrorsPresent |= childErrorsPresent;
                     }
                 }
