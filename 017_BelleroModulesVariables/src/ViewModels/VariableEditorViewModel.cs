@@ -275,6 +275,14 @@ namespace Bellero.Modules.Variables.ViewModels
                         ApplicationService.StatusNotificationService.ShowNotification(result.InformationKey);
                     }
                 }
+                catch (IOException)
+                {
+                    ApplicationService.StatusNotificationService.ShowNotification("ERROR_MESSAGE_FILE_IOERROR");
+                }
+                catch (Exception ex)
+                {
+                    MessageDialogHelper.ShowErrorMessageDialog(ApplicationService.MessageDialogService, ex.Message);
+                }
                 finally
                 {
                     ApplicationService.ProgressService.EndProgress();
@@ -405,10 +413,13 @@ namespace Bellero.Modules.Variables.ViewModels
 
         protected override void Dispose(bool disposing)
         {
-            // Only the selection subscription is released; the type-change and add-folder event
-            // handlers stay attached.
+            // The selection subscription and the type-change and add-folder event handlers are
+            // released.
             _selectionToken?.Dispose();
             _selectionToken = null;
+            VariableToolBarViewModel.OnAddFolder -= VariableToolBarViewModel_OnAddFolder;
+            _variableTypeProvider.VariableTypesModified -= InitVariableTypes;
+            base.Dispose(disposing);
         }
 
         public override bool IsViewImpactedByChange([NotNull] ObjectModifiedEventArgs objectModifiedEventArgs)
@@ -1056,7 +1067,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 var lclWarning = LocalizationTextProvider.Default.GetLocalizedText("Bellero.Variable.Localization", "TXT_DUPLICATE_EXISTING_ERROR_TITLE");
                 var lclWarningCaption = LocalizationTextProvider.Default.GetLocalizedText("Bellero.Variable.Localization", "TXT_DUPLICATE_EXISTING_ERROR_CAPTION");
 
-                // Any answer other than Cancel stops the duplicate, so Cancel is the choice that
+                // Any answer other than OK stops the duplicate, so OK is the choice that
                 // continues despite existing usages.
                 if (ApplicationService.MessageDialogService.ShowMessageDialog(new MessageDialogInfo
                 {
@@ -1065,7 +1076,7 @@ namespace Bellero.Modules.Variables.ViewModels
                     Image = MessageDialogImage.Error,
                     DialogButtons = MessageDialogButtonGroup.OkCancel,
                     DefaultButton = MessageDialogResult.Cancel,
-                }) != MessageDialogResult.Cancel)
+                }) != MessageDialogResult.Ok)
                 {
                     return false;
                 }
