@@ -147,8 +147,7 @@ namespace Bellero.Modules.Variables.ViewModels
 
         /// <summary>
         /// InvalidStructure, LimitExceeded and InvalidWstringVariable, which is never filled here,
-        /// count only through their own checks; a result with only structure or array-dimension
-        /// errors gives false.
+        /// count only through their own checks.
         /// </summary>
         public bool CanShowDialog()
         {
@@ -158,6 +157,8 @@ namespace Bellero.Modules.Variables.ViewModels
                 !string.IsNullOrEmpty(InvalidVariableDataType) ||
                 !string.IsNullOrEmpty(GroupsCreated) ||
                 !string.IsNullOrEmpty(GroupsUpdated) ||
+                !string.IsNullOrEmpty(InvalidStructure) ||
+                !string.IsNullOrEmpty(LimitExceeded) ||
                 !string.IsNullOrEmpty(InvalidWstringVariable);
         }
 
