@@ -1142,6 +1142,11 @@ namespace Bellero.Modules.Variables.ViewModels
         {
             // The condition executor needs IsSymbolFolder, which lives only on this view model, so
             // it is handed over before each check.
+            if (mVariabelConditionExecutor == null)
+            {
+                mVariabelConditionExecutor = mUnityContainer?.Resolve<IVariableConditionExecutor>();
+            }
+
             if (mVariabelConditionExecutor != null && Model != null)
             {
                 mVariabelConditionExecutor.AddDependentProperties(nameof(IsSymbolFolder), IsSymbolFolder);
@@ -1619,7 +1624,7 @@ namespace Bellero.Modules.Variables.ViewModels
 
             // If BaseAddressEnabled is non-zero and previously selected backing types
             // is UDT type, enable source
-            if ((!Model.BaseAddressEnabled.Value && Model.UdtType == null) || (Model.BaseAddressEnabled.Value && Model.UdtType != null))
+            if ((Model.BaseAddressEnabled == false && Model.UdtType == null) || (Model.BaseAddressEnabled == true && Model.UdtType != null))
             {
                 return true;
             }
