@@ -193,6 +193,16 @@ namespace Bellero.Modules.Variables.ViewModels
         /// </summary>
         private VariableUniverseItem udtItem;
 
+        /// <summary>
+        /// The token of the refresh universe item subscription
+        /// </summary>
+        private SubscriptionToken refreshUniverseItemToken;
+
+        /// <summary>
+        /// The token of the update count subscription
+        /// </summary>
+        private SubscriptionToken updateCountToken;
+
         #endregion Fields
 
         #region Constructors and Destructors
@@ -229,8 +239,8 @@ namespace Bellero.Modules.Variables.ViewModels
 
             this.eventAggregator.GetEvent<SymbolLinkImportedEvent>().Subscribe(this.RefreshUniverseItemAfterSymbolsAdded);
             // This event always reselects the first top node after the rebuild.
-            this.eventAggregator.GetEvent<RefreshUniverseItem>().Subscribe(x => this.RefreshUniverseItem(true));
-            this.eventAggregator.GetEvent<UpdateUniverseItemCount>().Subscribe(
+            this.refreshUniverseItemToken = this.eventAggregator.GetEvent<RefreshUniverseItem>().Subscribe(x => this.RefreshUniverseItem(true));
+            this.updateCountToken = this.eventAggregator.GetEvent<UpdateUniverseItemCount>().Subscribe(
               x =>
               {
                   this.UpdateCount();
@@ -424,21 +434,17 @@ namespace Bellero.Modules.Variables.ViewModels
                 var symbolparent = this.moduleData.First(m => (m as VariableUniverseItem)?.ItemType == VariableUniverseItems.Symbol);
                 if (symbolparent != null)
                 {
-                    // Symbol nodes are matched by a label prefix, so a folder whose name starts
-                    // with the old name also matches.
-                    var variableUniverseitem = symbolparent.Children.Where(lst => lst.DisplayLabel.StartsWith(oldName, StringComparison.CurrentCulture));
+                    // Symbol nodes are matched by the folder name shown in their label.
+                    var variableUniverseitem = symbolparent.Children.Where(lst => lst.DisplayLabel != null && this.GetActualFolderName(lst.DisplayLabel) == oldName);
 
                     foreach (var iuniverse in variableUniverseitem)
                     {
                         var displaylabel = iuniverse.DisplayLabel;
                         if (variableUniverseitem != null)
                         {
-                            // Only the first space-separated word is replaced; a name that has
-                            // spaces keeps its later words. For example, renaming "A" to "B" turns
-                            // "A (2)" into "B (2)".
-                            var strArr = displaylabel.Split(' ');
-                            strArr[0] = newName;
-                            iuniverse.DisplayLabel = string.Join(" ", strArr);
+                            // The old name is replaced and the count suffix is kept. For example,
+                            // renaming "A" to "B" turns "A (2)" into "B (2)".
+                            iuniverse.DisplayLabel = newName + displaylabel.Substring(oldName.Length);
                         }
                     }
                 }
@@ -1620,6 +1626,11 @@ namespace Bellero.Modules.Variables.ViewModels
                 });
 
                 this.variableServiceSubscriptions.Clear();
+
+                this.eventAggregator.GetEvent<SymbolLinkAdded>().Unsubscribe(this.RefreshUniverseItem);
+                this.eventAggregator.GetEvent<SymbolLinkImportedEvent>().Unsubscribe(this.RefreshUniverseItemAfterSymbolsAdded);
+                this.eventAggregator.GetEvent<RefreshUniverseItem>().Unsubscribe(this.refreshUniverseItemToken);
+                this.eventAggregator.GetEvent<UpdateUniverseItemCount>().Unsubscribe(this.updateCountToken);
 
                 this.selectedItems?.Clear();
                 this.allVariableItem?.Dispose();
