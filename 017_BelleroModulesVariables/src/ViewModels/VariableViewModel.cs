@@ -1916,6 +1916,7 @@ namespace Bellero.Modules.Variables.ViewModels
 
             if (ids.Count == 0)
             {
+                progressService?.EndProgress();
                 return;
             }
 
@@ -2243,7 +2244,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 };
                 // Nested calls with a different base property only return their command for the
                 // caller's composite. Only the top-level change is pushed.
-                if (basePropertyName == null || propertyName == basePropertyName)
+                if ((basePropertyName == null || propertyName == basePropertyName) && propertyName != "Source")
                 {
                     this.UndoRedoStack.Push(undoableCommandValue);
                 }
