@@ -153,9 +153,9 @@ namespace Bellero.Modules.PropertyInspector.Helpers
         private static IEnumerable<PropertyEditorItem> EnumerateAllChildren(string fullName, int totalCount, FlatPropertyEditorItemCollection propertyEditors)
         {
             var parts = fullName.SplitPropertyNames();
-            // Only the first non-negative numeric segment is varied; any deeper indexes are kept
-            // as they are.
-            var indexerIndex = parts.IndexOf(i => PrimitiveValueConverter.TryConvert<int>(i, out var value) && value >= 0);
+            // Only the last non-negative numeric segment (the nearest list's index) is varied; any
+            // outer indexes are kept as they are.
+            var indexerIndex = Array.FindLastIndex(parts, i => PrimitiveValueConverter.TryConvert<int>(i, out var value) && value >= 0);
             if (indexerIndex < 0)
             {
                 if (propertyEditors.TryGetValue(fullName, out var item))
