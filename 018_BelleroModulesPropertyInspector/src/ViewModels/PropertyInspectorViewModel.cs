@@ -1858,9 +1858,9 @@ namespace Bellero.Modules.PropertyInspector.ViewModels
                     // Falls back to the first child when no secondary tab matches the property's
                     // second-level category.
                     SelectedSecondaryTab =
-                        SelectedPrimaryTab?.Cast<FirstLevelTabInfo>().Children
+                        (SelectedPrimaryTab as FirstLevelTabInfo)?.Children
                         .FirstOrDefault(t => t.Category == secondLevelCategory)
-                        ?? SelectedPrimaryTab?.Cast<FirstLevelTabInfo>().Children.FirstOrDefault();
+                        ?? (SelectedPrimaryTab as FirstLevelTabInfo)?.Children.FirstOrDefault();
                 }
                 else
                 {
