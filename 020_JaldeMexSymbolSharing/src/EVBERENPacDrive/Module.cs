@@ -423,7 +423,7 @@ namespace JaldeMex.SymbolSharing.EVBERENPacDrive
 				// address when sub-symbols are built.
 				NewField.Address.UnlocatedAddress.Name = "." + NewField.Name;
 
-				if (FieldTypeEntry.IsPointer)
+				if ((FieldTypeEntry != null) && FieldTypeEntry.IsPointer)
 				{
 					NewField.Address.Indirect = IndirectAccessMode.PointerBasedMode;
 				}
@@ -483,7 +483,7 @@ namespace JaldeMex.SymbolSharing.EVBERENPacDrive
 
 				NewField.Address.UnlocatedAddress.Name = "." + NewField.Name;
 
-				if (FieldTypeEntry.IsPointer)
+				if ((FieldTypeEntry != null) && FieldTypeEntry.IsPointer)
 				{
 					NewField.Address.Indirect = IndirectAccessMode.PointerBasedMode;
 				}
@@ -790,7 +790,7 @@ namespace JaldeMex.SymbolSharing.EVBERENPacDrive
 
 				// A strict less-than test sends Unknown to the rejection branch below. Kinds above
 				// Unknown are complex types and carry SymbolDataTypeRef.
-				if (SymbolDataTypeSimple < DataTypeKind.Unknown)
+				if ((SymbolDataTypeSimple < DataTypeKind.Unknown) && (symbolDataTypeDef != null))
 				{
 					NewSymbol = new Symbol(_AssociatedLink, TheOwnerSymbolsGroup, SymbolDataTypeSimple, SymbolName);
 
@@ -805,7 +805,7 @@ namespace JaldeMex.SymbolSharing.EVBERENPacDrive
 				{
 					// Unsupported symbols are reported and skipped. This does not end the import,
 					// so the other symbols still load.
-					if (SymbolDataTypeSimple == DataTypeKind.Unknown)
+					if ((SymbolDataTypeSimple == DataTypeKind.Unknown) || (symbolDataTypeDef == null))
 					{
 						string message = "EVBEREN PacDrive : Symbol " + SymbolName + " Definition Not supported";
 						LogHelper.Error(message);
@@ -1304,6 +1304,11 @@ namespace JaldeMex.SymbolSharing.EVBERENPacDrive
 			if (ReturnValue == null)
 			{
 				ReturnValue = LoadArrayType(AFutureDataType);
+
+				if (ReturnValue == null)
+				{
+					return false;
+				}
 			}
 
 			AFutureDataType.CorrespondingLoadedType = ReturnValue;
@@ -1382,7 +1387,7 @@ namespace JaldeMex.SymbolSharing.EVBERENPacDrive
 					}
 				}
 
-				SubElement = SubElement["Name"];
+				SubElement = SubElement?["Name"];
 
 				if (SubElement != null)
 				{
