@@ -174,9 +174,9 @@ namespace Bellero.Modules.Converters.ViewModels
         {
             get
             {
-                // Throws when ModuleData is empty, for example after Clear and before
+                // Returns null when ModuleData is empty, for example after Clear and before
                 // PrepareUniverseData runs.
-                return this._moduleData?[0];
+                return this._moduleData?.FirstOrDefault();
             }
         }
 
