@@ -145,9 +145,8 @@ namespace JaldeMex.SymbolSharing
         {
             foreach (var item in _InternalList)
             {
-                // This is the == operator on object, so values are compared as references and not
-                // with the typed comparison used by Add and Insert.
-                if (item.Value == TheValueToFind)
+                // Values are compared with object.Equals, so equal values in different instances match.
+                if (object.Equals(item.Value, TheValueToFind))
                 {
                     return item;
                 }
@@ -231,6 +230,14 @@ namespace JaldeMex.SymbolSharing
             // update with equal content raises no event.
             if (ValuesAreDifferent)
             {
+                foreach (ValueOfEnumerationDataType oldItem in _InternalList)
+                {
+                    UnsubscribeToElementChangedEvent(oldItem);
+
+                    if (!ListOfValues.Contains(oldItem))
+                        oldItem.Dispose();
+                }
+
                 _InternalList.Clear();
 
                 // The incoming items go in exactly as given, without the sorting, duplicate and
@@ -238,6 +245,8 @@ namespace JaldeMex.SymbolSharing
                 foreach (ValueOfEnumerationDataType item in ListOfValues)
                 {
                     _InternalList.Add(item);
+
+                    SubscribeToElementChangedEvent(item);
                 }
 
                 RaiseEventOnElementChanged();
@@ -449,12 +458,12 @@ namespace JaldeMex.SymbolSharing
         /// <param name="TheOwner">The EnumerationDataType Object.</param>
         internal void CloneFrom(EnumerationDataType TheOwner)
         {
-            // Each item is cloned for TheOwner and goes through Add, so the copy is rebuilt
+            // Each item is cloned for this list's owner and goes through Add, so the copy is rebuilt
             // sorted, duplicates are rejected and the read-only rule of this list's owner applies.
             foreach (ValueOfEnumerationDataType item in TheOwner.Values)
             {
                 // Create item.
-                ValueOfEnumerationDataType valueToAdd = item.Clone(TheOwner);
+                ValueOfEnumerationDataType valueToAdd = item.Clone(_Owner);
                 this.Add(valueToAdd);
             }
         }
