@@ -107,9 +107,9 @@ namespace JaldeMex.SesuBrick
             {
                 try
                 {
-                    // The date is parsed with the current culture, so the same server string can
-                    // parse differently on machines with different regional settings.
-                    return Convert.ToDateTime(_notificationUpdate.AvailabilityDate, CultureInfo.CurrentCulture);
+                    // The date is parsed with the invariant culture, so the same server string
+                    // parses the same way on machines with different regional settings.
+                    return Convert.ToDateTime(_notificationUpdate.AvailabilityDate, CultureInfo.InvariantCulture);
                 }
                 catch (FormatException fe)
                 {
