@@ -350,8 +350,8 @@ namespace JaldeMex.SesuBrick
                 currentProduct.Comm.ProxyCredentials = SesuProxyDescription.ProxyCredential;
             }
 
-            // If this returned null, the foreach below would throw NullReferenceException after
-            // the log line was skipped.
+            // This can return null, in which case the log line is skipped and an empty
+            // collection is returned.
             var notifications = currentProduct.NotificationCollectionCreate(true);
             if (notifications != null)
             {
@@ -361,6 +361,10 @@ namespace JaldeMex.SesuBrick
             }
 
             var updates = new Collection<ISesuUpdate>();
+            if (notifications == null)
+            {
+                return updates;
+            }
             foreach (INotification item in notifications)
             {
                 // Notifications that are not update notifications are dropped.
