@@ -63,9 +63,8 @@ namespace Bellero.Modules.Recipe.ExportImportDialog
             // The backing fields are set directly so the first entries are selected without
             // raising change notifications during construction.
             _selectedSaveAsType = SaveAsTypes.First();
-            // Stores the first localized display name as is, not the enum name the setter would
-            // store, so the two paths can hold different kinds of value.
-            _selectedFieldDelimiterType = FieldDelimiters.First();
+            // Stores the enum name of the first display name, as the setter would.
+            _selectedFieldDelimiterType = displayNameEnumDict[FieldDelimiters.First()];
         }
         [Bellero.Utilities.CoverageExcludeAttribute]
         void HandleBrowseCommand()
