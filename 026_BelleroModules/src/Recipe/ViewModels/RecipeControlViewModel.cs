@@ -216,8 +216,8 @@ namespace Bellero.Modules.Recipe.ViewModels
 
 		public void ReloadGrid(bool fromEditor = false)
 		{
-			// Each reload appends another row for the single recipe control; the list is only
-			// emptied by CleanUp.
+			// Each reload cleans up the existing rows and adds one row for the single recipe control.
+			this.CleanUp();
 			var recipeControl = this._recipeService.RecipeControl;
 			RecipeControlItemViewModel recipeControlItemViewModel = new RecipeControlItemViewModel(recipeControl,mEventAggregator, this.UndoRedoStack, this._recipeService);
 			mRecipeControlViewModels.Add(recipeControlItemViewModel);
