@@ -254,6 +254,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 catch (Exception e)
                 {
                     LogService.LogError(e);
+                    CloseProgressBar();
                 }
             }
 
