@@ -1257,7 +1257,8 @@ namespace Bellero.Modules.Recipe.ViewModels
         /// </summary>
         private void OnRecipesValueUndoRedoUpdate(Tuple<int, int, int, string> eventArgs)
         {
-            if (eventArgs.Item1 == SelectedRecipeGroup.FamilyID && eventArgs.Item2 == SelectedRecipeGroup.ID)
+            if (SelectedRecipeGroup != null &&
+                eventArgs.Item1 == SelectedRecipeGroup.FamilyID && eventArgs.Item2 == SelectedRecipeGroup.ID)
             {
                 var item = mRecipeIngredients.FirstOrDefault(x =>
                     x.Model.FamilyID == eventArgs.Item1 &&
