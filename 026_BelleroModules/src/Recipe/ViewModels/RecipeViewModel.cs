@@ -566,7 +566,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 // dictionaries.
                 var recipeData = JsonHelper.Deserialize(copyInformation.ClipboardData as string) as List<object>;
 
-                if (recipeData != null)
+                if (recipeData != null && SelectedRecipeGroup != null)
                 {
                     List<IDictionary<string, object>> recipeDictionaryData = new List<IDictionary<string, object>>();
 
