@@ -482,12 +482,12 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
         private async void Export(object obj)
         {
             // With no family selected, GetValueOrDefault passes Guid.Empty to the lookup. A null
-            // result then throws out of this async void handler, where no caller can catch it.
+            // result then ends this async void handler without exporting.
             var selectedFamily = await _service.GetByIdAsync<RecipeFamily>(_selectedFamily.GetValueOrDefault()).ConfigureAwait(true);
 
             if (selectedFamily == null)
             {
-                throw Exceptions.InvalidOperation("selected family can not be null");
+                return;
             }
 
             var recipeDialogContext = ApplicationService.DialogService.ShowExportFolderDialog(
