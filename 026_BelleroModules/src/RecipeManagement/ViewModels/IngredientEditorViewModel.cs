@@ -524,7 +524,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
                 var columnName = objectInfoToNavigate.PropertyFullName;
                 if (recipeIdToNavigate != Guid.Empty)
                 {
-                    columnName = _allDataHeaders.FirstOrDefault(x => x.UniqueId == recipeIdToNavigate)?.Name ?? columnName;
+                    columnName = _allDataHeaders?.FirstOrDefault(x => x.UniqueId == recipeIdToNavigate)?.Name ?? columnName;
                 }
 
                 var recipeColumnName = GetRecipeColumnName(recipeIdToNavigate);
@@ -1158,7 +1158,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
                 return;
             }
 
-            var column = _allDataHeaders.FirstOrDefault(x => string.Equals(x.Name, recipeName, StringComparison.Ordinal));
+            var column = _allDataHeaders?.FirstOrDefault(x => string.Equals(x.Name, recipeName, StringComparison.Ordinal));
             if (column == null)
             {
                 return;
