@@ -80,9 +80,9 @@ namespace Bellero.Modules.RecipeManagement.Views
                         }
 
                         // Stopwatch values are seconds. Hours are not carried into days, so 90000
-                        // shows as "01:00:00", dropping the whole day.
+                        // shows as "25:00:00".
                         var timeSpan = TimeSpan.FromSeconds(uiTime);
-                        return FormattableString.Invariant($"{timeSpan.Hours:D2}:{timeSpan.Minutes:D2}:{timeSpan.Seconds:D2}");
+                        return FormattableString.Invariant($"{(int)timeSpan.TotalHours:D2}:{timeSpan.Minutes:D2}:{timeSpan.Seconds:D2}");
                     }
 
                 case Domain.Core.Common.VariableTypes.Date:
