@@ -257,9 +257,9 @@ namespace Bellero.DomainLayer
 
             private void UpdateValidationErrors(List<IFeedbackItem> errors)
             {
-            	// Any entry that is null or below error level publishes the whole list as added;
+            	// Any entry that is null or at error level publishes the whole list as added;
             	// otherwise earlier errors are published as removed.
-            	if (errors.Any(err => err is not null ? err.Identifier.Level != ErrorLevels.Error : true))
+            	if (errors.Any(err => err is not null ? err.Identifier.Level == ErrorLevels.Error : true))
             	{
             		_eventPublisher.Publish(new ModelErrorStateChangedEvent(new ErrorStateChangedEventArgs(new List<IFeedbackItem>(), errors)));
             	} else if (oldErrors != null && oldErrors.Any())
@@ -268,7 +268,7 @@ namespace Bellero.DomainLayer
             	}
 
             	// Only the entries published as added are kept, to be removed on a later run.
-            	oldErrors = errors.Where(err => err is not null ? err.Identifier.Level != ErrorLevels.Error : true).ToList();
+            	oldErrors = errors.Where(err => err is not null ? err.Identifier.Level == ErrorLevels.Error : true).ToList();
             }
 
             private void UpdateValidationFunctions()
