@@ -84,8 +84,12 @@ namespace Bellero.Modules.Simulation.Helpers
             }
             if ( !preference )
             {
-                // Inserting at index 1 assumes the first line opens the table ("return {"). A file
-                // with fewer than one line makes this Insert throw.
+                // Inserting at index 1 assumes the first line opens the table ("return {"). An empty
+                // file gets fresh contents instead.
+                if ( cleanedContents.Count == 0 )
+                {
+                    return CreateContents ( theme, colorSetId );
+                }
                 cleanedContents.Insert ( 1, "\tPreferences = {" );
                 cleanedContents.Insert ( 2, string.Format ( CultureInfo.InvariantCulture, "\t\tThemeName = '{0}',", theme ) );
                 cleanedContents.Insert ( 3, string.Format ( CultureInfo.InvariantCulture, "\t\tColorSetID = {0},", colorSetId ) );
