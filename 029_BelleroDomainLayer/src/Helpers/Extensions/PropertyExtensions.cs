@@ -326,7 +326,7 @@ namespace Bellero.DomainLayer.Helpers.Extensions
             });
 
             properties.Where(p => !defaults.Any(d => d.Name.Equals(p.Name))).ToList().ForEach(x => properties.Remove(x));
-            defaults.Where(d => !properties.Any(p => p.Name.Contains(d.Name))).ForEach(x =>
+            defaults.Where(d => !properties.Any(p => p.Name.Equals(d.Name))).ForEach(x =>
             {
                 var clone = x.Clone();
                 clone.DescendantsAndSelfSafe().ForEach(c => c.IsDefault = true);
