@@ -39,7 +39,8 @@ namespace Bellero.DomainLayer.Helpers.Extensions
                 return VariableTypes.NONE;
             }
 
-            return manager.Variables.First(x => string.Equals(x.VariableParent, parent.Name, StringComparison.Ordinal)).VariableType;
+            var child = manager.Variables.FirstOrDefault(x => string.Equals(x.VariableParent, parent.Name, StringComparison.Ordinal));
+            return child == null ? VariableTypes.NONE : child.VariableType;
         }
 
         /// <summary>
