@@ -560,14 +560,18 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
             var newparentoperations = new List<IDictionary<string, object>>();
             var newchildoperations = new List<IDictionary<string, object>>();
 
-            // Nothing is ever added to newparentoperations. Assigning Item1 therefore leaves the
-            // child with no system operations, and its navigation-switch operations move entirely
-            // to the returned child list.
+            // Non-navigation operations are kept in newparentoperations, which Item1 assigns back
+            // to the child. Its navigation-switch operations move entirely to the returned child
+            // list.
             foreach (var item in operations)
             {
                 if (this.IsNavigationOperation(item))
                 {
                     newchildoperations.Add(item);
+                }
+                else
+                {
+                    newparentoperations.Add(item);
                 }
             }
 
