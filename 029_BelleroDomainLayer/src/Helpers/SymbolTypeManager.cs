@@ -26,7 +26,7 @@ namespace Bellero.DomainLayer.Helpers
                         new symbolTypeConversion(DataTypeKind.UDINT,    VariableTypes.UDINT),
                         new symbolTypeConversion(DataTypeKind.ULINT,    VariableTypes.ULINT),
                         new symbolTypeConversion(DataTypeKind.REAL,     VariableTypes.REAL),
-                        new symbolTypeConversion(DataTypeKind.DOUBLE,   VariableTypes.REAL),
+                        new symbolTypeConversion(DataTypeKind.DOUBLE,   VariableTypes.LREAL),
                         new symbolTypeConversion(DataTypeKind.LREAL,    VariableTypes.LREAL),
                         new symbolTypeConversion(DataTypeKind.STRING,   VariableTypes.STRING),
                         new symbolTypeConversion(DataTypeKind.WSTRING,  VariableTypes.WSTRING),
