@@ -1185,6 +1185,11 @@ namespace Bellero.DomainLayer.Helpers
                     return (bool)value;
                 }
 
+                if (parent.Parent == null)
+                {
+                    return null;
+                }
+
                 // The struct is nested in another struct, then check the visible property of outside struct (VisibleTab.StRadiogrp.TwoState)
                 var keyStructOutside = string.Format(CultureInfo.InvariantCulture, "{0};{1};{2}", parent.Parent.Name, parent.Name, propertyName);
                 value = propertyObject.Properties[keyStructOutside];
