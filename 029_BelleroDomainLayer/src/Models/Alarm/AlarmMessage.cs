@@ -42,7 +42,7 @@ namespace Bellero.DomainLayer.Models.Alarm
       Bindable = bindable;
     }
 
-    public event EventHandler<ErrorIdentifierArgs> NotifyError;
+    [field: NonSerialized] public event EventHandler<ErrorIdentifierArgs> NotifyError;
 
     [field: NonSerialized] public event PropertyChangedEventHandler PropertyChanged;
 
