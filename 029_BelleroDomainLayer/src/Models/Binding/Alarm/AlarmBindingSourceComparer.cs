@@ -82,7 +82,7 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
                 return false;
             }
 
-            if (x.Id != -1 || y.Id != -1)
+            if (x.Id == -1 && y.Id == -1)
             {
                 return string.Equals(x.Name, y.Name);
             }
