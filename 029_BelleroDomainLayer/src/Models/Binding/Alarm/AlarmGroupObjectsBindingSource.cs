@@ -66,9 +66,8 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
             }
             else
             {
-                // The raw value is converted again here, so a non-numeric Expression throws
-                // instead of being treated as 0.
-                alarmGroup = BindingSource.TargetService?.AlarmService?.AlarmGroups.FirstOrDefault(x => x.ModelId == Convert.ToInt32(content["Expression"], CultureInfo.InvariantCulture));
+                // The parsed value is used here, so a non-numeric Expression is treated as 0.
+                alarmGroup = BindingSource.TargetService?.AlarmService?.AlarmGroups.FirstOrDefault(x => x.ModelId == expression);
             }
 
             return alarmGroup;
