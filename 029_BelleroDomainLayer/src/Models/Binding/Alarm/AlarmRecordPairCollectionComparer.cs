@@ -20,9 +20,9 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
  
         public int GetHashCode(AlarmRecordBindingSourceKeyValuePair obj)
         {
-            // Id is hashed but not compared in Equals; pairs that match by name yet differ in Id
-            // land in different buckets and are kept apart in hashed sets.
-            int hashcode = obj.AlarmGroupId ^ obj.Id;
+            // Id is not compared in Equals, so it is left out of the hash; pairs that match by
+            // name share a bucket even when their Id differs.
+            int hashcode = obj.AlarmGroupId;
             if (obj.AlarmGroupName != null) {
                 hashcode ^= obj.AlarmGroupName.GetHashCode();
             }
