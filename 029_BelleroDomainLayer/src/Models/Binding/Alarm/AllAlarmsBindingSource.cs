@@ -223,10 +223,10 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
 
 		private void ClearUndefinedValidationError()
 		{
-			// The error is added at Info level under the undefined message key, so a valid
-			// property is reported at low severity rather than left with no entry.
+			// The error under the undefined message key is cleared at None level, as the other
+			// binding sources clear it, so a valid property is left with no undefined error.
 			if (this.TargetProperty is IBindableProperty targetBindProperty) {
-				targetBindProperty.AddError(new ErrorIdentifier(ErrorLevels.Info, "ERROR_MESSAGE_UNDEFINED", this.TargetProperty.Name));
+				targetBindProperty.AddError(new ErrorIdentifier(ErrorLevels.None, "ERROR_MESSAGE_UNDEFINED", this.TargetProperty.Name));
 			}
 		}
 
