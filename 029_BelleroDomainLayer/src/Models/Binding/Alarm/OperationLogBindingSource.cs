@@ -27,7 +27,7 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
 		public override string ElementName =>
 			this.SourceObject != null && this.SourceProperty != null
 				? FormattableString.Invariant($"{this.SourceObject.Name}.{GraphicObjectBindingHelper.FullNameOf(this.SourceProperty)}")
-				: "[undefined]" + this.SourceValue["Name"] + "." + (this.SourceValue.ContainsKey("Property")
+				: "[undefined]" + (this.SourceValue.ContainsKey("Name") ? this.SourceValue["Name"] : string.Empty) + "." + (this.SourceValue.ContainsKey("Property")
 																	&& this.SourceValue["Property"] is Dictionary<string, object> property
 																		? property["Name"].ToString() : string.Empty);
 
@@ -46,8 +46,8 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
 		public OperationLogBindingSource(IDictionary<string, object> data, AlarmBindObjectType alarmType)
 			: base(alarmType)
 		{
-			// A null input becomes an empty dictionary. The ElementName fallback still reads the
-			// "Name" entry directly and throws when that key is absent.
+			// A null input becomes an empty dictionary. The ElementName fallback shows an empty
+			// name when the "Name" entry is absent.
 			this.SetSourceValue(data ?? new Dictionary<string, object>(), false);
 		}
 
