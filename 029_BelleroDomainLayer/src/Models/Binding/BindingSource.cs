@@ -102,9 +102,10 @@ namespace Bellero.DomainLayer.Models.Binding
 
         public void SetSourceValue(IDictionary<string, object> sourceValue, bool raiseSynchronizeEvent)
         {
-            // This wraps the given dictionary rather than copying it, so later changes made by the
-            // caller are still visible through SourceValue.
-            SourceValue = new System.Collections.ObjectModel.ReadOnlyDictionary<string, object>(sourceValue);
+            // This copies the given dictionary, so later changes made by the caller are not
+            // visible through SourceValue.
+            SourceValue = new System.Collections.ObjectModel.ReadOnlyDictionary<string, object>(
+                new Dictionary<string, object>(sourceValue, (sourceValue as Dictionary<string, object>)?.Comparer));
             if (raiseSynchronizeEvent)
             {
                 RaiseSourceValueChanged();
