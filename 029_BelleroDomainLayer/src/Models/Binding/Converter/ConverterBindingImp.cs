@@ -73,7 +73,7 @@ namespace Bellero.DomainLayer.Models.Binding.Converter
             // When "Source" is missing, dataRoot is null and the source is built from null data.
             data.TryGetValue("Source", out IDictionary<string, object> dataRoot);
             var source = new ConverterBindingSource(dataRoot);
-            if (data["Source"] is IDictionary<string, object> dictionary)
+            if (data.ContainsKey("Source") && data["Source"] is IDictionary<string, object> dictionary)
             {
                 // An unparsable "Expression" leaves id at 0, which goes to FindById rather than
                 // the name lookup; only -1 means look up by name.
@@ -315,7 +315,10 @@ namespace Bellero.DomainLayer.Models.Binding.Converter
                     };
                     if (this.ConverterObjectSourceCollection.ContainsKey(newValue))
                     {
-                        this.ConverterObjectSourceCollection[newValue] = bindingSource;
+                        foreach (var moved in bindingSource)
+                        {
+                            this.ConverterObjectSourceCollection[newValue].Add(moved);
+                        }
                     }
                     else
                     {
