@@ -226,8 +226,7 @@ namespace Bellero.DomainLayer.Models.Binding.Converter
             }
             else
             {
-                converterData = TargetService?.ConverterService?.QueryProvider.FindById(
-                    Convert.ToInt32(this.SourceValue["Expression"], CultureInfo.InvariantCulture));
+                converterData = TargetService?.ConverterService?.QueryProvider.FindById(id);
             }
 
             if (converterData == null)
