@@ -173,7 +173,8 @@ namespace Bellero.DomainLayer.Models.Binding.DataLogging
             {
                 pName = SourceValue["Property"].ToString();
             }
-            // A property that is not found leaves the previous SourceProperty in place.
+            // A property that is not found clears any earlier SourceProperty.
+            SourceProperty = null;
             if (SourceObject != null && !string.IsNullOrWhiteSpace(pName))
             {
                 var property = SourceObject.Properties.FirstOrDefault((x) => x.Name == pName.ToString());
