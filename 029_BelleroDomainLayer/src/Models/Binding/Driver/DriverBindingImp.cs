@@ -199,11 +199,14 @@ namespace Bellero.DomainLayer.Models.Binding.Driver
                     }
                     DeviceSourceCollection.Remove(keyValuePair);
                     BindingSourceKeyValuePair keyValuePair2 = new BindingSourceKeyValuePair() { Id = equipmentItem.ID };
-                    // As with removal, an existing id entry is replaced by the name-keyed
-                    // collection, not merged with it.
+                    // An existing id entry keeps its sources and gains those from the name-keyed
+                    // collection.
                     if (DeviceSourceCollection.ContainsKey(keyValuePair2))
                     {
-                        DeviceSourceCollection[keyValuePair2] = bindingSources;
+                        foreach (IBindingSource bindingSource in bindingSources)
+                        {
+                            DeviceSourceCollection[keyValuePair2].Add(bindingSource);
+                        }
                     }
                     else
                     {
