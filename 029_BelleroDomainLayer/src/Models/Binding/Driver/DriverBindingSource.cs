@@ -155,9 +155,9 @@ namespace Bellero.DomainLayer.Models.Binding.Driver
                     {
                         var saveDictionary = SourceValue.ToDictionary();
                         saveDictionary["Expression"] = item.ID;
-                        // Equipment without a driver parent stores a null DriverId, which then
-                        // fails to parse and gives 0 on the next sync.
-                        saveDictionary["DriverId"] = (item.Parent as IDriver)?.ID;
+                        // Equipment without a driver parent stores a DriverId of 0, which the
+                        // next sync reads as driver 0.
+                        saveDictionary["DriverId"] = (object)(item.Parent as IDriver)?.ID ?? 0;
                         SetSourceValue(saveDictionary);
                     }
                 }
