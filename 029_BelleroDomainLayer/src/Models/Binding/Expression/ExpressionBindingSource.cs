@@ -122,9 +122,9 @@ namespace Bellero.DomainLayer.Models.Binding.Expression
 
         public IDictionary<string, object> GetLuaString(IBinding binding)
         {
-            // This runs before the null check below, so a null node throws here. Callers need a
-            // successful Synchronize before asking for the script data.
-            var key = _expressionNode.ToString();
+            // Without a parsed node, the stored expression text is used as the key, and the
+            // placeholder substitution below is skipped.
+            var key = _expressionNode?.ToString() ?? SourceExpressionString();
 
             var isFromData = false;
 
@@ -226,6 +226,7 @@ namespace Bellero.DomainLayer.Models.Binding.Expression
 
             _bindings.Clear();
             _expressionNode = null;
+            _isStringConcatenation = false;
 
             if (SourceValue == null)
             {
@@ -526,7 +527,7 @@ namespace Bellero.DomainLayer.Models.Binding.Expression
             }
 
             // With no operators, or no members that could be typed, the flag stays as it was. It
-            // is only ever set to true in this class and never cleared.
+            // is only set to true here and is cleared at the start of Synchronize.
             if (expressionMembers.Count <= 0 || expressionOperators.Count <= 0)
             {
                 return;
