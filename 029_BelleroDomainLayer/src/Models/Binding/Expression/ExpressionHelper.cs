@@ -383,11 +383,11 @@ namespace Bellero.DomainLayer.Models.Binding.Expression
                 {
                     var binding = CreateBindingSource(accessNode.ToExpressionString(), targetService, isLangIDBinding);
                     // The binding source is synchronized before it is stored on the access node,
-                    // so the wrapper always carries a resolved source; CreateBindingSource returns
-                    // null for "Math." paths, which would fail here.
-                    binding.Source.Synchronize();
+                    // so the wrapper carries a resolved source; CreateBindingSource returns
+                    // null for "Math." paths, which are then kept as plain identifiers.
+                    binding?.Source?.Synchronize();
                     accessNode.BindingNode = binding;
-                    expressionWrapperNode = new BindSourceWrapperNode(accessNode, binding);
+                    expressionWrapperNode = binding != null ? new BindSourceWrapperNode(accessNode, binding) : new IdentifierWrapperNode(accessNode);
                 }
                 else
                 {
