@@ -529,8 +529,20 @@ namespace Bellero.DomainLayer.Models.Binding.GraphicObject
                 bindingSource.Remove(oldName);
                 if (source != null)
                 {
-                    // Add throws if another entry already holds the new name.
-                    bindingSource.Add(source.Name, weakBindingSource);
+                    // If another entry already holds the new name, the moved sources join it.
+                    if (bindingSource.ContainsKey(source.Name) && bindingSource[source.Name] != null)
+                    {
+                        var existingBindingSource = bindingSource[source.Name];
+                        foreach (var movedBindingSource in weakBindingSource)
+                        {
+                            existingBindingSource.Add(movedBindingSource);
+                        }
+                    }
+                    else
+                    {
+                        bindingSource.Remove(source.Name);
+                        bindingSource.Add(source.Name, weakBindingSource);
+                    }
                 }
             }
             else if (!string.IsNullOrEmpty(newName) && bindingSource.ContainsKey(newName) && bindingSource[newName] != null)
