@@ -171,7 +171,12 @@ namespace Bellero.DomainLayer.Models.Binding.GraphicObject
             // an earlier run.
             sourceObject = null;
 
-            // Requires "PanelId", "Type" and "Name" in SourceValue; a missing key throws.
+            // Requires "PanelId", "Type" and "Name" in SourceValue; a missing key leaves the object null.
+            if(!SourceValue.ContainsKey("PanelId") || !SourceValue.ContainsKey("Type") || !SourceValue.ContainsKey("Name"))
+            {
+                return sourceObject;
+            }
+
             var panelId = Convert.ToInt32(SourceValue["PanelId"], CultureInfo.InvariantCulture);
             var type = CommonHelper.Parse(SourceValue["Type"].ToString());
             var name = SourceValue["Name"].ToString();
