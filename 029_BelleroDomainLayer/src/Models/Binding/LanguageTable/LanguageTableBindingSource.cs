@@ -146,8 +146,12 @@ namespace Bellero.DomainLayer.Models.Binding.LanguageTable
 
                 if (languageText is not null)
                 {
-                    // Name is replaced only when the text resolves; otherwise the old Name stays.
+                    // Name takes the resolved text id; otherwise it takes the current Expression id.
                     copied["Name"] = languageText.Id.ToString(CultureInfo.InvariantCulture);
+                }
+                else
+                {
+                    copied["Name"] = id.ToString(CultureInfo.InvariantCulture);
                 }
 
                 copied["Expression"] = -1;
@@ -199,6 +203,12 @@ namespace Bellero.DomainLayer.Models.Binding.LanguageTable
         private void SynchronizeSourceObject()
         {
             ILanguageText sourceObject = null;
+
+            if (SourceValue == null || SourceValue.Count == 0)
+            {
+                SourceObject = sourceObject;
+                return;
+            }
 
             // A missing "Expression" key throws; an unparsable value gives id 0.
             int.TryParse(SourceValue["Expression"].ToString(), out var id);
