@@ -89,10 +89,10 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
                 }
 
                 // -1 means the binding refers to the control by name, compared case-insensitively;
-                // this path reads "Name" without checking that it exists.
+                // this path reads "Name" only when it exists.
                 if (controlid == -1)
                 {
-                    if (BindingSource.TargetService.RecipeService.RecipeControl.Name.Equals((SourceValue["Name"].ToString()), StringComparison.CurrentCultureIgnoreCase))
+                    if (BindingSource.TargetService.RecipeService.RecipeControl != null && SourceValue.ContainsKey("Name") && BindingSource.TargetService.RecipeService.RecipeControl.Name.Equals((SourceValue["Name"].ToString()), StringComparison.CurrentCultureIgnoreCase))
                     {
                         sourceObj = BindingSource.TargetService.RecipeService?.RecipeControl;
                     }
@@ -101,7 +101,7 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
                 {
                     if (BindingSource.TargetService.RecipeService.RecipeControl != null)
                     {
-                        if (BindingSource.TargetService.RecipeService.RecipeControl.ID.Equals((Convert.ToInt32(SourceValue["Expression"], System.Globalization.CultureInfo.InvariantCulture))))
+                        if (BindingSource.TargetService.RecipeService.RecipeControl.ID.Equals(controlid))
                         {
                             sourceObj = BindingSource.TargetService.RecipeService.RecipeControl;
                         }
