@@ -157,10 +157,9 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
                         ScreenGeneratorHelper.Instance.UpdateScreenIdFromRecipe(family.Name, group.Name, item.Key, family.ID, group.ID, -1, null, bindisd);
                     }
                     // Re-keys the group under (Id -1, name) so UpdateRecipeGroupOnRename can find
-                    // it by name. If that key was already present, the indexer overwrites it and
-                    // the earlier bindings are lost.
+                    // it by name. If that key was already present, the bindings are merged into it.
                     this._groupDictionary.Remove(bindingkeyvalue);
-                    this._groupDictionary[new BindingSourceKeyValuePair() { Id = -1, Name = group.Name }] = bindisd;
+                    this.MergeGroupBindings(new BindingSourceKeyValuePair() { Id = -1, Name = group.Name }, bindisd);
 
                 }
             }
@@ -193,9 +192,9 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
                         ScreenGeneratorHelper.Instance.UpdateScreenIdFromRecipe(familyName, group.Name, pair.Key, group.FamilyID, group.ID, -1, null, bindingSourceDictionary);
                     }
                     // The bindings must move to the name key before any other group with the same
-                    // name is processed. Otherwise the indexer replaces that group's bindings.
+                    // name is processed. Bindings already parked under that name are kept and merged.
                     this._groupDictionary.Remove(bindingkeyvalue);
-                    this._groupDictionary[new BindingSourceKeyValuePair() { Id = -1, Name = group.Name }] = bindingSourceDictionary;
+                    this.MergeGroupBindings(new BindingSourceKeyValuePair() { Id = -1, Name = group.Name }, bindingSourceDictionary);
                 }
             }
         }
@@ -281,9 +280,9 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
                         ScreenGeneratorHelper.Instance.UpdateScreenIdFromRecipe(familyName, group.Name, pair.Key, group.FamilyID, group.ID, -1, null, bindingSourceDictionary);
                     }
                     this._groupDictionary.Remove(oldBindingKey);
-                    // The indexer replaces any dictionary already stored under the ID, so bindings
-                    // registered there before the reattach are dropped.
-                    this._groupDictionary[new BindingSourceKeyValuePair() { Id = group.ID }] = bindingSourceDictionary;
+                    // Bindings registered under the ID before the reattach are kept and merged
+                    // with the reattached ones.
+                    this.MergeGroupBindings(new BindingSourceKeyValuePair() { Id = group.ID }, bindingSourceDictionary);
                 }
 
                 // Runs even when nothing was reattached, so screens showing bindings that were
@@ -296,6 +295,38 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
                     {
                         ScreenGeneratorHelper.Instance.UpdateScreenIdFromRecipe(familyName, group.Name, pair.Key, group.FamilyID, group.ID, -1, null, bindingSourceDictionary);
                     }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Stores the bindings under the key, adding them to any bindings already stored there.
+        /// </summary>
+        private void MergeGroupBindings(BindingSourceKeyValuePair key, BindingSourceDictionary<string, IBindingSource> bindings)
+        {
+            if (!this._groupDictionary.ContainsKey(key) || this._groupDictionary[key] == null || ReferenceEquals(this._groupDictionary[key], bindings))
+            {
+                this._groupDictionary[key] = bindings;
+                return;
+            }
+
+            BindingSourceDictionary<string, IBindingSource> target = this._groupDictionary[key];
+            foreach (var pair in bindings)
+            {
+                if (target.ContainsKey(pair.Key) && target[pair.Key] != null)
+                {
+                    foreach (IBindingSource binding in pair.Value)
+                    {
+                        target[pair.Key].Add(binding);
+                    }
+                }
+                else
+                {
+                    if (target.ContainsKey(pair.Key))
+                    {
+                        target.Remove(pair.Key);
+                    }
+                    target.Add(pair.Key, pair.Value);
                 }
             }
         }
@@ -339,10 +370,24 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
                         }
                         // Remove before Add: the keys are case-insensitive, so a rename that
                         // changes only letter case would throw on Add if the old key were still
-                        // present. Add also throws when a different entry already holds the new
-                        // name.
+                        // present. When a different entry already holds the new name, the
+                        // bindings are added to it.
                         bindingSourceDictionary.Remove(oldName);
-                        bindingSourceDictionary.Add(source.Name, bindings);
+                        if (bindingSourceDictionary.ContainsKey(source.Name) && bindingSourceDictionary[source.Name] != null)
+                        {
+                            foreach (IBindingSource bd in bindings)
+                            {
+                                bindingSourceDictionary[source.Name].Add(bd);
+                            }
+                        }
+                        else
+                        {
+                            if (bindingSourceDictionary.ContainsKey(source.Name))
+                            {
+                                bindingSourceDictionary.Remove(source.Name);
+                            }
+                            bindingSourceDictionary.Add(source.Name, bindings);
+                        }
                     }
                     else if (!string.IsNullOrEmpty(newName) && bindingSourceDictionary.ContainsKey(newName) && bindingSourceDictionary[newName] != null)
                     {
