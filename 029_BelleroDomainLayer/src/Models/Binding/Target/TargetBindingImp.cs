@@ -96,8 +96,19 @@ namespace Bellero.DomainLayer.Models.Binding.Target
               source.SetSourceValue(dict);
             }
           }
-          // This stores the same weak collection under the name key, so nothing is copied.
-          TargetSourceCollection[key] = wc;
+          // With nothing parked under the name key the same weak collection is stored there, so nothing
+          // is copied; otherwise its sources join the parked collection.
+          if (TargetSourceCollection.ContainsKey(key) && TargetSourceCollection[key] != null)
+          {
+            foreach (var source in wc)
+            {
+              TargetSourceCollection[key].Add(source);
+            }
+          }
+          else
+          {
+            TargetSourceCollection[key] = wc;
+          }
           ScreenGeneratorHelper.Instance.UpdateScreenIdFromTarget(-1, target.Value, targetService.BindingService, TargetSourceCollection);
         }
       }
@@ -189,7 +200,17 @@ namespace Bellero.DomainLayer.Models.Binding.Target
           }
           TargetSourceCollection.Remove(key);
           BindingSourceKeyValuePair key2 = new BindingSourceKeyValuePair() {Id = id};
-          TargetSourceCollection[key2] = wc;
+          if (TargetSourceCollection.ContainsKey(key2) && TargetSourceCollection[key2] != null)
+          {
+            foreach (var source in wc)
+            {
+              TargetSourceCollection[key2].Add(source);
+            }
+          }
+          else
+          {
+            TargetSourceCollection[key2] = wc;
+          }
         }
 
         // This runs even when no undefined sources matched the new name.
