@@ -136,13 +136,17 @@ namespace Bellero.DomainLayer.Models.Binding.Target
       var propertyData = BindingHelper.PropertyDataFrom(SourceValue.ToDictionary()) as IDictionary<string, object>;
       if (SourceObject != null)
       {
+        if (SourceProperty != null)
+        {
+          SourceProperty.PropertyChanged -= OnSourceUpdated;
+        }
         SourceProperty = propertyData != null
           ? BindingHelper.Find(SourceObject.Properties, propertyData)
           : null;
         if (SourceProperty != null)
         {
-          // Each call adds one more handler, so calling Synchronize repeatedly subscribes
-          // OnSourceUpdated more than once.
+          // The handler is removed from the previous property first, so OnSourceUpdated is
+          // subscribed once per resolved property.
           SourceProperty.PropertyChanged += OnSourceUpdated;
         }
       }
@@ -172,7 +176,8 @@ namespace Bellero.DomainLayer.Models.Binding.Target
     private bool IsRecursive()
     {
       IProperty property = sourceProperty;
-      while (property != null)
+      var visited = new HashSet<IProperty>();
+      while (property != null && visited.Add(property))
       {
         var source = Source(property);
         if (source == null)
