@@ -360,11 +360,11 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
 
             bool bl = VariableObjectSourceCollection.ContainsKey(kvp);
             if (bl)
-                VariableObjectSourceCollection[kvp].Add(variableBinding?.Source);
+                VariableObjectSourceCollection[kvp].Add(bindingSource);
             else
             {
                 WeakCollection<DomainLayer.Interface.Models.Binding.IBindingSource> bindingSourceList = new WeakCollection<DomainLayer.Interface.Models.Binding.IBindingSource>();
-                bindingSourceList.Add(variableBinding?.Source);
+                bindingSourceList.Add(bindingSource);
                 VariableObjectSourceCollection.Add(kvp, bindingSourceList);
             }
         }
