@@ -213,7 +213,7 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
                 }
                 else
                 {
-                    newSource = TargetService?.VariableService?.FindById(Convert.ToInt32(this.SourceValue["Expression"], CultureInfo.InvariantCulture));
+                    newSource = TargetService?.VariableService?.FindById(id);
                 }
                 // If the variable cannot be found, both the object and the property are cleared,
                 // so ElementName falls back to "[undefined]".
