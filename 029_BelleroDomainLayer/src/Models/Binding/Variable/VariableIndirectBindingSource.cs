@@ -121,7 +121,10 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
             {
                 _bindings.ForEach(binding =>
                 {
-                    binding.Source.BindingSourceValueUpdated -= Source_BindingSourceValueUpdated;
+                    if (binding?.Source != null)
+                    {
+                        binding.Source.BindingSourceValueUpdated -= Source_BindingSourceValueUpdated;
+                    }
                 });
 
                 _bindings.Clear();
@@ -332,7 +335,7 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
             {
                 var variableBinding = variableWrapper.Binding;
 
-                if (int.TryParse(variableBinding.Source.SourceValue["Expression"].ToString(), NumberStyles.None, CultureInfo.InvariantCulture, out var id))
+                if (variableBinding?.Source != null && int.TryParse(variableBinding.Source.SourceValue["Expression"].ToString(), NumberStyles.None, CultureInfo.InvariantCulture, out var id))
                 {
                     var variable = TargetService.VariableService.FindById(id);
 
@@ -398,7 +401,7 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
         /// </summary>
         private void ValidateVariableIndirectBindingSource()
         {
-            var variableBindingSource = _variableBinding.Source as IVariableBindingSource;
+            var variableBindingSource = _variableBinding?.Source as IVariableBindingSource;
             var targetBindableProperty = TargetProperty as IBindableProperty;
 
             if (variableBindingSource != null && targetBindableProperty != null)
