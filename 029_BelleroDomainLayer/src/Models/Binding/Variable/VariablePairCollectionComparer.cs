@@ -27,14 +27,14 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
         }
 
         /// <summary>
-        /// The hash mixes in the case-sensitive name hash, so two pairs that Equals treats as equal
-        /// can hash differently.
+        /// The hash mixes in the case-insensitive name hash only for an Id of -1, so two pairs that
+        /// Equals treats as equal hash alike.
         /// </summary>
         public int GetHashCode(BindingSourceKeyValuePair obj)
         {
-            if (obj.Name != null)
+            if (obj.Id == -1 && obj.Name != null)
             {
-                return obj.Id ^ obj.Name.GetHashCode();
+                return obj.Id ^ StringComparer.CurrentCultureIgnoreCase.GetHashCode(obj.Name);
             }
 
             return obj.Id;
