@@ -329,7 +329,7 @@ namespace Bellero.DomainLayer.Models.Converter
                 var property = (propertyName == "FromType") ? this.Properties.FirstOrDefault(x => x.Name == "FromType") : this.Properties.FirstOrDefault(x => x.Name == "ToType");
                 if (property != null)
                 {
-                    string value = (property.Value as IValueContainer)?.Data.ToString();
+                    string value = (property.Value as IValueContainer)?.Data?.ToString();
                     int id;
                     // The range default is refreshed only when the type value parses as an
                     // integer. Otherwise the existing default is kept.
@@ -430,7 +430,8 @@ namespace Bellero.DomainLayer.Models.Converter
             var List = this.Properties["Range"] as IListProperty;
             if (List != null)
             {
-                List.SelectMany(propCollection => propCollection?.Children?.Where(prop => prop?.Name == "ToData" || prop?.Name == "FromData"))
+                List.Where(propCollection => propCollection?.Children != null)
+                    .SelectMany(propCollection => propCollection.Children.Where(prop => prop?.Name == "ToData" || prop?.Name == "FromData"))
                     .ForEach(property =>
                       {
                           propertyNames.Add(property.GetFullName());
