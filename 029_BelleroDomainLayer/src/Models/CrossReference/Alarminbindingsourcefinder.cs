@@ -53,9 +53,9 @@ namespace Bellero.DomainLayer.Models.CrossReference
                 var filteredBindingSource = AlarmExpressionExtractionLogic.ExtractBindingOutOfExpression(alarmElement, source,
                     _targetService, bindingImplementation, hasNamingConvention);
 
-                // A null extraction ends the whole search rather than skipping this element.
+                // A null extraction skips this element and the search goes on with the rest.
                 if (filteredBindingSource == null)
-                    return;
+                    continue;
 
                 FindReferenceItem(scopeItems, null, filteredBindingSource, _eventPublisher,token, false);
             }
