@@ -76,6 +76,17 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
 
                     bindingData.Add(bindingDataEntry);
                 }
+
+                // The shared key -1 holds only one keyword, so a key that also matches "Alarm"
+                // gets its Alarm entry here.
+                if (expressions.TryGetValue(-1, out string sharedKeyword) && sharedKeyword != "Alarm" && ContainsSearch(key, "Alarm") != null)
+                {
+                    IDictionary<string, object> alarmEntry = GetBindingSourceFromSearchString(new KeyValuePair<int, string>(-1, "Alarm"), targetService);
+                    if (alarmEntry != null)
+                    {
+                        bindingData.Add(alarmEntry);
+                    }
+                }
             }
             else if (!SearchHelper.HasWildChar(key))
             {
@@ -526,7 +537,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
             }
 
             // update searchSource wherever required.
-            searchSource["AlarmBindObjectType"] = targetService.AlarmService.GetBindingTypeByString(expression.Value);
+            searchSource["AlarmBindObjectType"] = alarmBindObjectType;
             searchSource["AlarmGroupId"] = expression.Key;
             if (expression.Value != null)
             {
