@@ -195,8 +195,8 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
                 else if (search.Key == searchKey)
                 {
                     // An exact key keeps sources whose element name is the full dotted expression;
-                    // with no properties that is "Obj." with a trailing dot.
-                    IList<IBindingSource> sourceFormStore = SearchHelper.ConvertToList(search.Value, b => b.ElementName == searchKey + "." + string.Join(".", properties));
+                    // with no properties it keeps every source under that name, as GetBindingFromStore does.
+                    IList<IBindingSource> sourceFormStore = SearchHelper.ConvertToList(search.Value, b => !properties.Any() || b.ElementName == searchText);
 
                     if (sourceFormStore != null)
                     {
