@@ -83,9 +83,12 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
 
             // Reads the "Expression" of the nested "Source" binding as the text id; 0 is returned
             // when that entry is not a dictionary.
-            targetService.LanguageService.GetBindingDictionary(source).TryGetValue("Source", out bindingWithNegation);
+            if (!targetService.LanguageService.GetBindingDictionary(source).TryGetValue("Source", out bindingWithNegation) || bindingWithNegation == null)
+            {
+                return 0;
+            }
 
-            var bindingSource = bindingWithNegation["Source"] as Dictionary<string, object>;
+            var bindingSource = bindingWithNegation.ContainsKey("Source") ? bindingWithNegation["Source"] as Dictionary<string, object> : null;
 
             if (bindingSource == null)
             {
