@@ -203,7 +203,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
 
                 // A wildcard source is compared with the current target name only when it has a
                 // single dotted segment. Dotted wildcard sources store nothing.
-                if (targetParent != null && (!remainingsplitsofTargetParent.Any()))
+                if (targetParent != null && (!remainingsplitsofTargetParent.Any()) && targetService?.Target?.Name != null)
                 {
                     string nameWithRegularExpression = GetTargetsMatchingPattern(targetService?.Target.Name, targetParent[0]);
                     if (!string.IsNullOrEmpty(nameWithRegularExpression))
