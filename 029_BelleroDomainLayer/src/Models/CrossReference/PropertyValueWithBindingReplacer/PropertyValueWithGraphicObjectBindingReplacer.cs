@@ -94,14 +94,17 @@ namespace Bellero.DomainLayer.Models.CrossReference.PropertyValueWithBindingRepl
                     ? _targetService.ScreenService.GetBindingDictionary(panelName + "." + BindingExpression)
                     : _targetService.ScreenService.GetBindingDictionary(BindingExpression);
 
-                bindingSourceValue.TryGetValue("Source", out IDictionary<string, object> bindingSource);
-                bindingSource.TryGetValue("Source", out IDictionary<string, object> bindingSource2);
-                bindingSource2["IsExpression"] = false;
-                // A source with no Property gets one with an empty name in the indirect item's
-                // dictionary.
-                if (!bindingSource2.ContainsKey("Property"))
+                if (bindingSourceValue != null)
                 {
-                    source2["Property"] = new Dictionary<string, object> { { "Name", string.Empty } };
+                    bindingSourceValue.TryGetValue("Source", out IDictionary<string, object> bindingSource);
+                    bindingSource.TryGetValue("Source", out IDictionary<string, object> bindingSource2);
+                    bindingSource2["IsExpression"] = false;
+                    // A source with no Property gets one with an empty name in the indirect item's
+                    // dictionary.
+                    if (!bindingSource2.ContainsKey("Property"))
+                    {
+                        source2["Property"] = new Dictionary<string, object> { { "Name", string.Empty } };
+                    }
                 }
             }
 
