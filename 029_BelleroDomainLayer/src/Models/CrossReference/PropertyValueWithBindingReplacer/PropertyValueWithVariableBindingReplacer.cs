@@ -401,25 +401,24 @@ namespace Bellero.DomainLayer.Models.CrossReference.PropertyValueWithBindingRepl
             string objectName = replaceExpression.EndsWith(".Value", StringComparison.Ordinal) ? replaceExpression.Substring(0, replaceExpression.Length - ".Value".Length) : replaceExpression;
             foreach (var variableToken in variableTokens)
             {
-                // Non-indirect tokens take the plain variable name. Once this has happened, later
-                // tokens in the loop also keep that name.
+                // Non-indirect tokens take the plain variable name.
+                string tokenObjectName = objectName;
                 if (!variableToken.IsIndirect)
                 {
-                    objectName = scriptVariableName;
+                    tokenObjectName = scriptVariableName;
                 }
 
                 // An empty property and "Value" count as equal when deciding whether a token
                 // already matches.
                 string variableTokenProperty = string.IsNullOrEmpty(variableToken.Property) ? "Value" : variableToken.Property;
                 string  replaceProperty = string.IsNullOrEmpty(property) ? "Value" : property;
-                if (variableToken.SelectedObjectName.Equals(objectName) && variableTokenProperty.Equals(replaceProperty))
+                if (variableToken.SelectedObjectName.Equals(tokenObjectName) && variableTokenProperty.Equals(replaceProperty))
                 {
-                    // The first token that already matches ends the loop, so tokens after it are
-                    // not updated.
-                    return;
+                    // A token that already matches is skipped.
+                    continue;
                 }
 
-                variableToken.SelectedObjectName = objectName;
+                variableToken.SelectedObjectName = tokenObjectName;
                 variableToken.Property = string.IsNullOrEmpty(property) ? string.Empty : property;
                 variableToken.Id = id;
                 RaiseItemReplacedEvent();
