@@ -40,8 +40,8 @@ namespace Bellero.DomainLayer.Models.CrossReference.ReplaceExecutor
         protected override void InvokeReplace(SourceParameterItem toBeReplacedWith, IReferenceItem referenceItem, Action<IProperty, SourceParameterItem, IReferenceItem> replaceAction, bool isPrepareReplace, bool isUndo)
         {
             Action<IReadOnlyCollection<IToken>, SourceParameterItem> tokenReplaceAction = isUndo
-                ? new Action<IReadOnlyCollection<IToken>, SourceParameterItem>(Replacer.UndoReplace)
-                : new Action<IReadOnlyCollection<IToken>, SourceParameterItem>(Replacer.Replace);
+                ? new Action<IReadOnlyCollection<IToken>, SourceParameterItem>((t, s) => Replacer.UndoReplace(t, s))
+                : new Action<IReadOnlyCollection<IToken>, SourceParameterItem>((t, s) => Replacer.Replace(t, s));
             var tokens = GetReferenceItemTokens(referenceItem);
             // The token list is fetched before the Replacer check, so a missing screen or token is
             // reported as not replaced even when no replacer is set.
@@ -150,8 +150,10 @@ namespace Bellero.DomainLayer.Models.CrossReference.ReplaceExecutor
         /// </summary>
         private void PrepareTokenReplace(IReferenceItem referenceItem, List<IToken> tokens, string sourceItemSourceFullPath)
         {
+            var originalSourceFullPath = sourceItemSourceFullPath;
             foreach (var token in tokens)
             {
+                sourceItemSourceFullPath = originalSourceFullPath;
                 if (!(token is IVariableToken variableToken))
                 {
                     continue;
@@ -167,7 +169,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ReplaceExecutor
                         sourceItemSourceFullPath += ".Value";
                     }
 
-                    if (sourceItemSourceFullPath.EndsWith(".Value", StringComparison.Ordinal))
+                    else if (sourceItemSourceFullPath.EndsWith(".Value", StringComparison.Ordinal))
                     {
                         sourceFullPath += ".Value";
                     }
