@@ -82,6 +82,9 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScopeItem
             if (IsScreenIdNotMatched(screen.Type, screen.Id))
                 return null;
 
+            if (IsNotMatchingScope(true))
+                return null;
+
             return _referenceItemFactory.GetScriptReferenceItem(screen, token);
         }
 
