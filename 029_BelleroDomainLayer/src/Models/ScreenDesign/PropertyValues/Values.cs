@@ -293,7 +293,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 	/// Base for scalar values that notify only when the value really changes.
 	/// </summary>
 	[Serializable]
-	public abstract class ValueProperty<T> : IPropertyValue, IDictionarySerializer
+	public abstract class ValueProperty<T> : IPropertyValue, IValueContainer, IDictionarySerializer
 	{
 		[field: NonSerialized]
 		public event PropertyChangedEventHandler PropertyChanged;
