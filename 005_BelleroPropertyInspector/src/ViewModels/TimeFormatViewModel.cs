@@ -49,7 +49,7 @@ namespace Bellero.PropertyInspector.ViewModels
                 // recorded.
                 if (!Equals(Data, value))
                 {
-                    var value2 = PropertyHelper.GetPropertyValue(Data, Type);
+                    var value2 = Property.Value is IBinding ? Property.Value.Clone() : PropertyHelper.GetPropertyValue(Data, Type);
                     var value3 = PropertyHelper.GetPropertyValue(value, Type);
                     if (UndoGroup != null)
                     {
