@@ -28,7 +28,7 @@ namespace Bellero.PropertyInspector.Controls
             // name or any descendant's name starts with the filter, ignoring case. For example,
             // "bu" shows "Button" and every ancestor of it. A filter requires a non-null root.
             if (!string.IsNullOrEmpty(nodeFilterText))
-                VisibleOnTree = propObjRoot.Name.StartsWith(nodeFilterText, StringComparison.OrdinalIgnoreCase) || CheckVisibility(propObjRoot.PropertyObjects, nodeFilterText);
+                VisibleOnTree = propObjRoot.Name != null && propObjRoot.Name.StartsWith(nodeFilterText, StringComparison.OrdinalIgnoreCase) || CheckVisibility(propObjRoot.PropertyObjects, nodeFilterText);
             // Children are built recursively with the same filter, so hidden nodes still exist in
             // ChildObjects and only their VisibleOnTree differs.
             if (PropertyObjects != null && PropertyObjects.Count>0)
@@ -48,7 +48,7 @@ namespace Bellero.PropertyInspector.Controls
         private bool CheckVisibility(ObservableCollection<IPropertyObject> propertyObjects, string filter)
         {
 
-            return propertyObjects != null && propertyObjects.Any(x =>  x.Name.StartsWith(filter, StringComparison.OrdinalIgnoreCase) || CheckVisibility(x.PropertyObjects, filter));
+            return propertyObjects != null && propertyObjects.Any(x =>  x.Name != null && x.Name.StartsWith(filter, StringComparison.OrdinalIgnoreCase) || CheckVisibility(x.PropertyObjects, filter));
         }
         public string BaseType
         {
