@@ -22,7 +22,7 @@ namespace Bellero.PropertyInspector.ViewModels
 
         public List<AbstractPropertyViewModel> ShadowItems { get; set; }
 
-        public override PropertyInspectorMetadata UIMetadata => _placeholder.UIMetadata;
+        public override PropertyInspectorMetadata UIMetadata => _placeholder?.UIMetadata;
 
         public ShadowPresetStructViewModel(IProperty property, IUndoRedoGroup undoGroup, IPropertyObject graphicObj,
             IScreenFocusManager focusManager, IFactoryAggregator factoryAggregator, ITargetService targetService,
@@ -56,8 +56,8 @@ namespace Bellero.PropertyInspector.ViewModels
                 {
                     item.UIMetadata = _shadowMetadata;
                 }
-                // Without items the placeholder stays null, and UIMetadata, which reads it, would
-                // then throw.
+                // Without items the placeholder stays null, and UIMetadata, which reads it, is
+                // then null.
                 _placeholder = new PlaceholderStructViewModel(this, TargetService, _unityContainer) { UIMetadata = metadata };
                 _placeholder.ReplaceItems(ShadowItems);
             }
