@@ -66,8 +66,8 @@ namespace JaldeMex
             }
         }
         /// <summary>
-        /// This hides the base ReadOnly. The base box stays editable, and OnKeyPress drops typed
-        /// characters instead.
+        /// This hides the base ReadOnly and passes the value on to it, and OnKeyPress also drops
+        /// typed characters.
         /// </summary>
         public new bool ReadOnly
         {
@@ -78,6 +78,7 @@ namespace JaldeMex
             set
             {
                 _OverReadOnly = value;
+                base.ReadOnly = value;
             }
         }
         public override String Text
