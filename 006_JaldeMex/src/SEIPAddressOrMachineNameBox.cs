@@ -191,9 +191,11 @@ namespace JaldeMex
         }
         protected override void OnLostFocus(EventArgs e)
         {
-            if (this.Modified == true)
+            // Only a valid entry is reported here; an invalid one is left for OnValidating.
+            if (this.Modified == true && !String.IsNullOrWhiteSpace(this.Text) && IsValidEntry(this.Text))
             {
                 this.Modified = false;
+                InError = false;
                 if (OnValueChanged != null) OnValueChanged(this, e);
             }
             base.OnLostFocus(e);
@@ -214,13 +216,16 @@ namespace JaldeMex
             {
                 if ((_EnterPressed == true) || (_TabPressed == true))
                 {
+                    this.Modified = false;
                     if (OnValueChanged != null) OnValueChanged(this, e);
                 }
             }
+            if ((_EnterPressed == false) && (_TabPressed == false)) base.OnValidated(e);
         }
        
         protected override void OnValidating(System.ComponentModel.CancelEventArgs e)
         {
+            base.OnValidating(e);
             if (this.Modified == true)
             {
                 if (!String.IsNullOrWhiteSpace(this.Text))
