@@ -122,10 +122,11 @@ namespace JaldeMex
         }
         protected override void OnLostFocus(EventArgs e)
         {
-            // Modified is not cleared, so each later loss of focus raises OnValueChanged again
-            // until something resets it.
+            // Modified is cleared first, so the same edit is not reported again on the next focus
+            // change.
             if (this.Modified == true)
             {
+                this.Modified = false;
                 if (OnValueChanged != null) OnValueChanged(this, e);
             }
             base.OnLostFocus(e);
@@ -137,6 +138,7 @@ namespace JaldeMex
             {
                 if ((_EnterPressed == true) || (_TabPressed == true))
                 {
+                    this.Modified = false;
                     if (OnValueChanged != null) OnValueChanged(this, e);
                 }
             }
