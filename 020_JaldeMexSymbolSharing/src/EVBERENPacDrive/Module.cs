@@ -1725,7 +1725,7 @@ namespace JaldeMex.SymbolSharing.EVBERENPacDrive
 
 			// Unlike a fresh load, the update also writes DirectMode, so a symbol that is no
 			// longer a pointer loses its earlier pointer mode.
-			if (symbolDataTypeDef.IsPointer)
+			if ((symbolDataTypeDef != null) && symbolDataTypeDef.IsPointer)
 			{
 				TheSymbol.Address.Indirect = IndirectAccessMode.PointerBasedMode;
 			}
@@ -1736,7 +1736,7 @@ namespace JaldeMex.SymbolSharing.EVBERENPacDrive
 
 			if (TheSymbol.ManageSubElements)
 			{
-				UpdateSubSymbolAddress(TheSymbol, SymbolDataTypeKind, symbolDataTypeDef.IsPointer);
+				UpdateSubSymbolAddress(TheSymbol, SymbolDataTypeKind, (symbolDataTypeDef != null) && symbolDataTypeDef.IsPointer);
 			}
 		}
 	}
