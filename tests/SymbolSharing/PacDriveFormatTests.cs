@@ -54,6 +54,22 @@ namespace Bellero.Tests.SymbolSharing
         }
 
         [Fact]
+        public void AMemberOrASymbolOfATypeNotInTheListDoesNotStopTheLoad()
+        {
+            bool Ready;
+            ISymbolsLink Link = CreateLink("PD", WriteFile("Line2.sym", Source
+                .Replace("<Var Type='2' Flags='259'>On</Var>", "<Var Type='99' Flags='259'>On</Var>")
+                .Replace("<SymbolVarList>", "<SymbolVarList><Var Type='98' Access='98'>.Lost</Var>")), out Ready);
+
+            Assert.True(Ready);
+            Assert.Null(Link.Symbols.GetByName("Lost"));
+            Assert.NotNull(Link.Symbols.GetByName("Counter"));
+            SymbolsGroup Gvl = (SymbolsGroup)Link.Symbols.GetByName("GVL");
+            StructureDataType Motor = (StructureDataType)((Symbol)Gvl.Symbols.GetByName("M1")).AttachedType;
+            Assert.Equal(DataTypeKind.Unknown, Motor.Fields.Cast<Field>().Single(f => f.Name == "On").DataTypeKind);
+        }
+
+        [Fact]
         public void ATableWithAnotherRootIsNotAccepted()
         {
             bool Ready;

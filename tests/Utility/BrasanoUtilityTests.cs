@@ -87,6 +87,31 @@ namespace Bellero.Tests.BrasanoUtility
             Assert.Equal(34, unknown.Code);
         }
 
+        [Fact]
+        public void TheInteractivePromptEndsAtTheEndOfItsInput()
+        {
+            var mono = Type.GetType("Mono.Runtime") != null;
+            var info = new ProcessStartInfo(mono ? "mono" : Exe, mono ? "\"" + Exe + "\"" : string.Empty)
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                WorkingDirectory = Path.GetDirectoryName(Exe)
+            };
+            using (var process = Process.Start(info))
+            {
+                // No command and no "quit": the input just ends, as a piped script does.
+                process.StandardInput.Close();
+                var exited = process.WaitForExit(60000);
+                if (!exited)
+                {
+                    process.Kill();
+                }
+
+                Assert.True(exited);
+            }
+        }
+
         public void Dispose()
         {
             try { Directory.Delete(folder, true); } catch (IOException) { }
