@@ -38,8 +38,11 @@ namespace Bellero.Modules.Variables.Views
 
         protected override void OnPrepareMSDialog()
         {
-            // The file dialog starts in the user's Pictures folder.
-            FileDlgInitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
+            // The file dialog starts in the user's Pictures folder unless the caller set a folder.
+            if (string.IsNullOrEmpty(FileDlgInitialDirectory))
+            {
+                FileDlgInitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
+            }
             // Custom places are only set when the OS major version is below 6.
             if (Environment.OSVersion.Version.Major < 6)
             {
