@@ -289,14 +289,21 @@ namespace Bellero.Modules.Variables.ViewModels
             // The selection is captured before the await, so the same row can be reselected once
             // expansion has finished.
             var selectedId = this.SelectedObjectId;
-            var allStructureIds = await ((IVariableService)this.GetService()).GetAllStructureIdsAsync().ConfigureAwait(true);
-            PageSource.MarkItemsExpanded(allStructureIds, () =>
+            try
             {
-                if (selectedId.HasValue)
+                var allStructureIds = await ((IVariableService)this.GetService()).GetAllStructureIdsAsync().ConfigureAwait(true);
+                PageSource.MarkItemsExpanded(allStructureIds, () =>
                 {
-                    this.SelectRowByUniqueId(selectedId.Value);
-                }
-            });
+                    if (selectedId.HasValue)
+                    {
+                        this.SelectRowByUniqueId(selectedId.Value);
+                    }
+                });
+            }
+            catch (Exception)
+            {
+                // The rows stay as they are when the structures cannot be loaded.
+            }
         }
 
         private void ExecuteCollapseAll(object arg)
