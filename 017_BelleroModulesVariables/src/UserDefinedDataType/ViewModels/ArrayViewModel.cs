@@ -184,8 +184,8 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                     if (IsSelected)
                     {
                         SetArrayVariables();
-                        // Each time the folder changes while selected, a new token overwrites this
-                        // field, so only the latest subscription is held for a later Unsubscribe.
+                        // The earlier subscription is released before a new token is stored.
+                        _variableTypeService?.EventHandler.Unsubscribe(dataChangedToken);
                         dataChangedToken = _variableTypeService?.EventHandler.Subscribe<VariableTypeHeaderPropertiesUpdatedEvent>(x =>
                         {
                             SelectedTypeItemViewModel?.OnPropertiesPropertyChanged(this, new PropertyChangedWithNameEventArgs(x.PropertyName){ActualPropertyName = x.PropertyName});
