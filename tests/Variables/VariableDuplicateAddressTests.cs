@@ -66,12 +66,41 @@ namespace Bellero.Tests.Variables
             Assert.All(duplicate.VariablesToCreate, copy => Assert.Equal("D100", copy.DeviceAddress));
         }
 
+        [Fact]
+        public async Task CopiesBoundToAnAddressedAndToAnInternalVariableStepOnlyTheAddressedOne()
+        {
+            var (wizard, _, _, _) = await OpenWizardAsync(new WordPlc(1000), factory =>
+            {
+                var addressed = VariableAddAction.CreateNewItemToAdd(factory, "S0", "INT");
+                addressed.Source = new BindingValue(BindingType.Equipment, "PLC1");
+                addressed.DeviceAddress = "D100";
+                addressed.FullName = addressed.Name;
+                var internalOne = VariableAddAction.CreateNewItemToAdd(factory, "R0", "INT");
+                internalOne.FullName = internalOne.Name;
+                return new[] { addressed, internalOne, BoundTo(factory, "T", addressed), BoundTo(factory, "U", internalOne) };
+            }, new Range(2, 3), 2);
+            await wizard.NextAsync();
+
+            await wizard.NextAsync();
+            var page = Assert.IsType<DuplicateDeviceAddressViewModel>(wizard.CurrentPage);
+            Assert.Equal("D101, D102, D103", Assert.Single(page.AvailableBindings).NextValue);
+        }
+
+        private static Variable BoundTo(IPropertyObjectFactory factory, string name, Variable source)
+        {
+            var variable = VariableAddAction.CreateNewItemToAdd(factory, name, "INT");
+            variable.Value = new BindingValue(BindingType.Variable, source.Name + ".Value", bindingSources: new[] { new BindingSource { ObjectType = ObjectType.Variable, ObjectId = source.UniqueId, ObjectFullName = source.Name } });
+            return variable;
+        }
+
         /// <summary>
         /// A variable "Speed" at D100 of the equipment PLC1 (whose driver is <paramref name="plc"/>), and the duplicate
         /// wizard on two copies of it: its pages (start, bindings, device addresses, errors, summary) as the module's type
-        /// register gives them (their views, WPF, are left out), on its first page.
+        /// register gives them (their views, WPF, are left out), on its first page. <paramref name="variables"/> gives other
+        /// variables in place of "Speed", of which the rows <paramref name="selected"/> are duplicated.
         /// </summary>
-        private static async Task<(DuplicateViewModel, VariableDuplicateContext, ApplicationContext, IVariableService)> OpenWizardAsync(WordPlc plc)
+        private static async Task<(DuplicateViewModel, VariableDuplicateContext, ApplicationContext, IVariableService)> OpenWizardAsync(WordPlc plc,
+            System.Func<IPropertyObjectFactory, Variable[]> variables = null, Range? selected = null, int bindingCount = 1)
         {
             var events = new EventManagerImpl(new Prism.Events.EventAggregator());
             var provider = DomainServicesTests.StartDesigner(events);
@@ -91,10 +120,14 @@ namespace Bellero.Tests.Variables
             driver.Equipments.Add(new Equipment { Name = "PLC1" });
             await factory.GetInstance<IDriverService>(project).AddRangeAsync(new[] { driver }, new AddOperationOptions());
             var service = factory.GetInstance<IVariableService>(project);
-            var speed = VariableAddAction.CreateNewItemToAdd(provider.Resolve<IDomainServiceProvider>().GetService<IPropertyObjectFactory>(), "Speed", "INT");
-            speed.Source = new BindingValue(BindingType.Equipment, "PLC1");
-            speed.DeviceAddress = "D100";
-            await context.AddToUndoStack(new VariablePasteCommand(service, new[] { speed }, new VariableBackupData(service, null), null, UndoableAction.Add, false));
+            variables = variables ?? (objects =>
+            {
+                var speed = VariableAddAction.CreateNewItemToAdd(objects, "Speed", "INT");
+                speed.Source = new BindingValue(BindingType.Equipment, "PLC1");
+                speed.DeviceAddress = "D100";
+                return new[] { speed };
+            });
+            await context.AddToUndoStack(new VariablePasteCommand(service, variables(provider.Resolve<IDomainServiceProvider>().GetService<IPropertyObjectFactory>()), new VariableBackupData(service, null), null, UndoableAction.Add, false));
             IReadOnlyList<(string List, string ViewKey, string ViewModelKey, string RegionName)> keys;
             using (ShippedTypeRegister.InCurrentDirectory("Variables", "VariableTypeRegister.config"))
             {
@@ -108,7 +141,7 @@ namespace Bellero.Tests.Variables
                 Limits = new DuplicateLimits { Variables = 100 },
                 NumberOfDuplicates = 2,
                 PageRequest = new PageRequest(0, 100, null, null),
-                Range = new RangeCollection { new Range(0, 0) }
+                Range = new RangeCollection { selected ?? new Range(0, 0) }
             };
             await duplicate.InitializeAsync(factory);
             var pages = new[] { "VariableDuplicateDialogView", "VariableBindingDataGrid", "DuplicateDeviceAddressView", "DuplicateErrorView", "VariableDuplicateSummaryView" }
@@ -120,7 +153,7 @@ namespace Bellero.Tests.Variables
             }
 
             var bindings = (VariableDuplicateBindingConfigurationViewModel)pages[1].ViewModel;
-            Assert.True(SpinWait.SpinUntil(() => bindings.AvailableBindings?.Count == 1, 5000));
+            Assert.True(SpinWait.SpinUntil(() => bindings.AvailableBindings?.Count == bindingCount, 5000));
             var wizard = new DuplicateViewModel(pages);
             await wizard.StartAsync();
             return (wizard, duplicate, context, service);
