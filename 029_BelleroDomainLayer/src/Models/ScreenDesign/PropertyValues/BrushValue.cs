@@ -30,6 +30,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
         /// <summary>
         /// Raised when an error occurs while processing input from a UI component.
         /// </summary>
+        [field: NonSerialized]
         public event EventHandler<ErrorIdentifierArgs> NotifyError;
                   
         #region Public properties
