@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.Linq;
+using Bellero.DomainLayer.Helpers.Extensions;
+using Bellero.DomainLayer.Helpers.ScreenDesign;
 using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Models.Alarm;
 using Bellero.DomainLayer.Models.ScreenDesign.Properties;
@@ -44,6 +47,22 @@ namespace Bellero.Tests.DomainLayer
 
             Assert.Equal("/Device/Port", clone.GetValueOrDefault("XPathValue"));
             Assert.True(property.Value.IsSame(clone.Value));
+        }
+
+        [Fact]
+        public void AdjustingToDefaultsAddsAMissingChildWhoseNameIsPartOfAnotherChildsName()
+        {
+            var ethernet = new Property("Ethernet") { Type = "Struct", Value = new PropertyCollectionCore(new IProperty[] { IntProperty("IPAddressMode", 1) }) };
+            var properties = new PropertyCollection();
+            properties.Add(ethernet);
+            properties.Defaults = new IProperty[]
+            {
+                new Property("Ethernet") { Type = "Struct", Value = new PropertyCollectionCore(new IProperty[] { IntProperty("IPAddress", 0), IntProperty("IPAddressMode", 0) }) }
+            };
+
+            new TOAHelper.DummyPropertyObject("Target") { Properties = properties }.AdjustPropertiesToDefaults();
+
+            Assert.Equal(new[] { "IPAddressMode", "IPAddress" }, ethernet.Children.Select(c => c.Name));
         }
 
         [Fact]
