@@ -695,7 +695,7 @@ namespace Bellero.Modules.Recipe.ViewModels
             if (info?.CopyProjectDetail is {CopiedModelType: CopyModelType.Ingredient})
             {
                 var clipBoardData = JsonHelper.Deserialize(info.ClipboardData as string) as List<object>;
-                if (clipBoardData != null)
+                if (clipBoardData != null && SelectedRecipeGroup != null)
                 {
                     var ingredientsData = new List<IDictionary<string, object>>();
                     foreach (var item in clipBoardData)
