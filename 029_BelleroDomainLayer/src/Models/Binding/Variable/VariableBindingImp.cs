@@ -477,11 +477,13 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
                     }
                 }
 
-                // If entries are already parked under this name, they are replaced by this list
-                // rather than merged.
+                // If entries are already parked under this name, this list joins them.
                 if (VariableObjectSourceCollection.ContainsKey(vkvpUpdate))
                 {
-                    VariableObjectSourceCollection[vkvpUpdate] = bindingListItem;
+                    foreach (var x in bindingListItem)
+                    {
+                        VariableObjectSourceCollection[vkvpUpdate].Add(x);
+                    }
                 }
                 else
                 {
@@ -543,7 +545,7 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
 
         /// <summary>
         /// This moves the list parked under variablePair to the key for id and sets every source's
-        /// Expression to id. An existing list under id is overwritten.
+        /// Expression to id. An existing list under id takes these sources in.
         /// </summary>
         private void UpdateVariableSource(DomainLayer.Interface.Services.Binding.BindingSourceKeyValuePair variablePair, int id, string name)
         {
@@ -558,7 +560,10 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
 
                 if (VariableObjectSourceCollection.ContainsKey(vItem))
                 {
-                    VariableObjectSourceCollection[vItem] = bindingSources;
+                    foreach (var source in bindingSources)
+                    {
+                        VariableObjectSourceCollection[vItem].Add(source);
+                    }
                 }
                 else
                 {
