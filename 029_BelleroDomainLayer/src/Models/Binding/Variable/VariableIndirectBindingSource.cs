@@ -249,7 +249,7 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
 
             bindings?.ForEach(b =>
             {
-                b.Source?.Synchronize();
+                b?.Source?.Synchronize();
             });
 
             ValidateVariableIndirectBindingSource();
@@ -565,7 +565,7 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
             {
                 foreach (var bindingItem in _bindings)
                 {
-                    if (bindingItem.Source != null)
+                    if (bindingItem?.Source != null)
                     {
                         bindingItem.Source.BindingSourceValueUpdated -= Source_BindingSourceValueUpdated;
                         bindingItem.Dispose();
