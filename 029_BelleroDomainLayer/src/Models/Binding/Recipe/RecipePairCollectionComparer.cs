@@ -30,11 +30,9 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
         /// <returns>The hash code.</returns>
         public int GetHashCode(RecipeBindingSourceKeyValuePair obj)
         {
-            // Includes GroupName, which Equals does not compare, so pairs that are equal but have
-            // different group names can hash differently.
+            // Leaves out GroupName, which Equals does not compare, so equal pairs hash alike.
             var hashCode = obj.FamilyId ^ obj.GroupId ;
             if (obj.FamilyName != null) hashCode ^= obj.FamilyName.GetHashCode();
-            if (obj.GroupName != null) hashCode ^= obj.GroupName.GetHashCode();
             if (obj.IngredientName!=null) hashCode ^= obj.IngredientName.GetHashCode();
             return hashCode;
         }
