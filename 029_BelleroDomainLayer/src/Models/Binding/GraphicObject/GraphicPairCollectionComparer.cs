@@ -30,9 +30,9 @@ namespace Bellero.DomainLayer.Models.Binding.GraphicObject
 
     public int GetHashCode(BindingSourceKeyValuePair obj)
     {
-      // Name must not be null. Names that parse to the same enum value but differ in text give
-      // different hashes, so dictionary lookups can miss them.
-      return obj.Id ^ obj.Name.GetHashCode();
+      // The hash uses the parsed type, as Equals does, so names that parse alike hash alike.
+      System.Enum.TryParse(obj.Name, out ScreenDesignItemType type);
+      return obj.Id ^ type.GetHashCode();
     }
 
   }
