@@ -84,6 +84,9 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScopeItem
             if (IsScreenTypeNotMatched(screen.Type))
                 return null;
 
+            if (IsNotMatchingScope(true))
+                return null;
+
             return _referenceItemFactory.GetScriptReferenceItem(screen, token);
         }
 
