@@ -1,7 +1,11 @@
+using System.Collections.Generic;
 using System.Linq;
 using Bellero.DomainLayer.Interface;
+using Bellero.DomainLayer.Interface.Services.Binding;
 using Bellero.DomainLayer.Models;
 using Bellero.DomainLayer.Models.Alarm;
+using Bellero.DomainLayer.Models.Binding.Recipe;
+using Bellero.DomainLayer.Models.Binding.Variable;
 using Bellero.DomainLayer.Models.ScreenDesign;
 using Xunit;
 
@@ -58,6 +62,25 @@ namespace Bellero.Tests.DomainLayer
             var a2132 = SystemError.Defaults.Single(e => e.ErrorCode == "A2132");
             Assert.Equal(SystemErrorLevel.Suppress, a2132.Level);
             Assert.Equal(SystemErrorType.Connection, SystemError.Defaults.Single(e => e.ErrorCode == "COM00001").SystemErrorType);
+        }
+
+        [Fact]
+        public void BindingKeysThatCompareEqualFindEachOtherInTheirDictionaries()
+        {
+            var variables = new Dictionary<BindingSourceKeyValuePair, int>(new VariablePairCollectionComparer())
+            {
+                [new BindingSourceKeyValuePair { Id = 5, Name = "Tag1" }] = 1,
+                [new BindingSourceKeyValuePair { Id = -1, Name = "Motor.Speed" }] = 2,
+            };
+            Assert.True(variables.ContainsKey(new BindingSourceKeyValuePair { Id = 5 }));
+            Assert.True(variables.ContainsKey(new BindingSourceKeyValuePair { Id = -1, Name = "MOTOR.speed" }));
+
+            // A recipe group renamed since its key was stored keeps its id.
+            var recipes = new Dictionary<RecipeBindingSourceKeyValuePair, int>(new RecipePairCollectionComparer())
+            {
+                [new RecipeBindingSourceKeyValuePair { FamilyId = 1, FamilyName = "F", GroupId = 2, GroupName = "Old", IngredientName = "I" }] = 1,
+            };
+            Assert.True(recipes.ContainsKey(new RecipeBindingSourceKeyValuePair { FamilyId = 1, FamilyName = "F", GroupId = 2, GroupName = "New", IngredientName = "I" }));
         }
     }
 }
