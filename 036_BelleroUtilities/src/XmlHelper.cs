@@ -386,7 +386,7 @@ namespace Bellero.Utilities
                 IEnumerable<XElement> conditions;
                 if (!string.IsNullOrEmpty(xpathValue))
                 {
-                    conditions = driverElement.XPathSelectElement(xpathValue).Elements("Condition");
+                    conditions = driverElement.XPathSelectElement(xpathValue)?.Elements("Condition");
                 }
                 else
                 {
@@ -445,7 +445,7 @@ namespace Bellero.Utilities
             }
 
             // Apply regional language conversion
-            model = XDocLangConversionNode(model, series.FileNameBase, lang);
+            model = XDocLangConversionNode(model, series.FileNameBase, lang) ?? model;
 
             const string driverInternalName = "DriverInternalName";
             const string equipmentInternalName = "EquipmentInternalName";
@@ -667,7 +667,7 @@ namespace Bellero.Utilities
         /// </summary>
         private static void AddAffectedConditionProperties(IEnumerable<XElement> conditions, object conditionDeterminerData, Func<string, object> propertyDataGetter, XElement uiLayout, IList<IDictionary<string, object>> affectedProperties, XElement information)
         {
-            conditions = conditions.Where(x => IsConditionMatched(x, conditionDeterminerData));
+            conditions = conditions?.Where(x => IsConditionMatched(x, conditionDeterminerData));
             if (conditions == null || !conditions.Any())
             {
                 return;
@@ -1335,8 +1335,11 @@ namespace Bellero.Utilities
             foreach (var field in fields.Elements("Field"))
             {
                 string fieldName = field.Attribute("Name").Value;
-                // propType is overwritten for every field visited, so with no name match it ends
-                // as the last field's type.
+                if (fieldName != name)
+                {
+                    continue;
+                }
+
                 propType = field.Attribute("Type").Value;
                 if ((fieldName == name) && ((propType == "SerialType") || (propType == "SerialSpeed") || (propType == "SerialFlow") || (propType == "SerialPower")))
                 {
@@ -1432,9 +1435,7 @@ namespace Bellero.Utilities
                 XmlEquipmentGroupInfo.IsGroupAdded = true;
             }
 
-            // groups must be non-null here; callers only reach this when a UILayout with a UIPath
-            // exists.
-            foreach (XElement group in groups.Elements("Group"))
+            foreach (XElement group in groups?.Elements("Group") ?? Enumerable.Empty<XElement>())
             {
                 groupName = group.Attribute("Name").Value;
                 if (uiPaths != null && uiPaths.Any() && uiPaths[0] == groupName)
