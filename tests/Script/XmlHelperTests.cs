@@ -1,6 +1,7 @@
 namespace Bellero.Tests.Script
 {
     using System;
+    using System.Collections.Generic;
     using System.IO;
     using System.Linq;
     using Bellero.Utilities;
@@ -64,6 +65,42 @@ namespace Bellero.Tests.Script
 
             Assert.False(result.IsSuccess);
             Assert.False(File.Exists(Path.Combine(folder, "x.xml")));
+        }
+
+        private string WriteDriverDictionaryFile(string equipment)
+        {
+            var file = Path.Combine(folder, "IODriverList.xml");
+            File.WriteAllText(file,
+                "<IODriverList><Manufacturer><ManufacturerName>Acme</ManufacturerName><Driver><PropertyInfo>" +
+                "<Property Name=\"InternalName\" Type=\"String\"><Default>DrvA</Default></Property>" +
+                "<Property Name=\"ModuleName\" Type=\"String\"><Default>ModA</Default></Property>" +
+                "<Property Name=\"Station\" Type=\"String\"><Default>st1</Default></Property>" +
+                "</PropertyInfo><Information><Property ID=\"DisplayName\">A</Property><Property ID=\"DriverType\">Serial</Property>" +
+                "<Property ID=\"MaxAllowedDriver\">1</Property><Property ID=\"MaxAllowedEquipment\">2</Property></Information>" +
+                "<UILayout><Fields><Field Name=\"Timeout\" Type=\"Integer\" /></Fields></UILayout>" + equipment +
+                "</Driver></Manufacturer></IODriverList>");
+            return file;
+        }
+
+        [Fact]
+        public void ADriverPropertyWithoutLayoutFieldKeepsItsOwnType()
+        {
+            var driver = XmlHelper.CreateDriverDictionary(WriteDriverDictionaryFile(string.Empty))["DrvA"];
+
+            var station = ((IList<object>)driver["Properties"]).Cast<IDictionary<string, object>>().Single(p => (string)p["Name"] == "Station");
+            Assert.Equal("String", station["Type"]);
+            Assert.Equal("st1", station["Value"]);
+        }
+
+        [Fact]
+        public void AnEquipmentPropertyWithUiPathButNoLayoutGroupsIsRead()
+        {
+            var file = WriteDriverDictionaryFile(
+                "<Equipment><PropertyInfo><Property Name=\"InternalName\" Type=\"String\"><Default>EqA</Default></Property>" +
+                "<Property Name=\"Address\" Type=\"String\" UIPath=\"Main.Address\"><Default>1</Default></Property></PropertyInfo>" +
+                "<Information><Property ID=\"DisplayName\">E</Property></Information><UILayout><Fields /></UILayout></Equipment>");
+
+            Assert.True(XmlHelper.CreateDriverDictionary(file).ContainsKey("DrvA"));
         }
     }
 }
