@@ -201,7 +201,10 @@ namespace Bellero.DomainLayer.Models.Binding.DataLogging
                     BindingSourceKeyValuePair keyValuePair2 = new BindingSourceKeyValuePair() { Id = group.Id };
                     if (DataLoggingSourceCollection.ContainsKey(keyValuePair2))
                     {
-                        DataLoggingSourceCollection[keyValuePair2] = bindingSources;
+                        foreach (IBindingSource bindingSource in bindingSources)
+                        {
+                            DataLoggingSourceCollection[keyValuePair2].Add(bindingSource);
+                        }
                     }
                     else
                     {
