@@ -16,5 +16,17 @@ namespace Bellero.Tests.DomainLayer
             Assert.Equal(ErrorLevels.NoMatchFound, BindingMapper.GetOneWayBindingMapValue(nameof(VariableTypes.BOOL), nameof(VariableTypes.ClickTrigger)));
             Assert.Equal(ErrorLevels.NoMatchFound, BindingMapper.GetOneWayBindingMapValue("UDT_MOTOR", nameof(VariableTypes.INT)));
         }
+
+        [Fact]
+        public void AGraphicObjectSourceWithoutDataSynchronizesAsUndefined()
+        {
+            // A binding saved without its source data gets an empty source, which stays unresolved.
+            var source = new Bellero.DomainLayer.Models.Binding.GraphicObject.GraphicObjectBindingSource(null);
+
+            source.Synchronize();
+
+            Assert.Null(source.SourceObject);
+            Assert.Equal(true, source.SourceValue["IsUndefined"]);
+        }
     }
 }

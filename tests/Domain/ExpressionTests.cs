@@ -25,5 +25,16 @@ namespace Bellero.Tests.DomainLayer
             Assert.Equal(20, System.Convert.ToInt32(value.ToValue()));
             Assert.True(parser.HasParseError(parser.Parse(null, null, "(2 + * 4")));
         }
+
+        [Fact]
+        public void AMathMemberPathIsKeptAsAPlainIdentifierWithoutABinding()
+        {
+            // "Math." paths make no binding source, so the member stays a name in the expression tree.
+            var target = Bellero.Tests.ScreenDesignToa.GlobalActionParserTests.Answers.Create<Bellero.DomainLayer.Interface.Services.ITargetService>(
+                new System.Collections.Generic.Dictionary<string, object> { ["VariableService"] = null });
+            var node = Bellero.DomainLayer.Models.Binding.Expression.ExpressionHelper.GetExpressionNode(target, "Math.PI");
+
+            Assert.Equal("Math.PI", node.ToString());
+        }
     }
 }
