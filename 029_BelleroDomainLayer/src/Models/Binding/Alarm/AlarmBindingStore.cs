@@ -159,7 +159,17 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
                 _alarmGroupDictionary.Remove(alarmKeyPair);
 
                 var alarmKeyPair2 = new BindingSourceKeyValuePair { Id = alarmGroupId };
-                _alarmGroupDictionary[alarmKeyPair2] = bindingSources;
+                if (_alarmGroupDictionary.ContainsKey(alarmKeyPair2) && _alarmGroupDictionary[alarmKeyPair2] != null)
+                {
+                    foreach (var bindingSource in bindingSources)
+                    {
+                        _alarmGroupDictionary[alarmKeyPair2].Add(bindingSource);
+                    }
+                }
+                else
+                {
+                    _alarmGroupDictionary[alarmKeyPair2] = bindingSources;
+                }
 
                 // update screen id
                 ScreenGeneratorHelper.Instance.UpdateScreenIdFromAlarmGroup(
