@@ -58,10 +58,11 @@ namespace Bellero.Infrastructure.Dialogs
         /// </summary>
         protected override void OnPrepareMSDialog()
         {
-            // This runs when the native dialog is prepared, so it overrides any
-            // FileDlgInitialDirectory the caller set earlier. It is set before the base call so
+            // This runs when the native dialog is prepared; the Pictures folder is used only when
+            // the caller set no FileDlgInitialDirectory. It is set before the base call so
             // the base sees it.
-            FileDlgInitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
+            if (string.IsNullOrEmpty(FileDlgInitialDirectory))
+                FileDlgInitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
             if (Environment.OSVersion.Version.Major < 6)
                 FileDialogPlaces.SetPlaces(MSDialog, "c:\\", 17, 6, 4, 20);
 
