@@ -48,7 +48,10 @@ namespace Bellero.Modules.LanguageTable
         protected override void OnPrepareMSDialog()
         {
             // Setting up the initial desires after setting up the ms-dialog-members initially
-            FileDlgInitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
+            if (string.IsNullOrEmpty(FileDlgInitialDirectory))
+            {
+                FileDlgInitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
+            }
 
             // Make special places work for XP
             if (Environment.OSVersion.Version.Major < 6)
