@@ -41,9 +41,10 @@ namespace Bellero.Modules.Recipe.ExportImportDialog
 
         protected override void OnPrepareMSDialog()
         {
-            // Sets the Pictures folder as the initial directory at prepare time, which can replace
-            // a directory the caller set earlier.
-            FileDlgInitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
+            // Sets the Pictures folder as the initial directory at prepare time, unless the caller
+            // set a directory earlier.
+            if (string.IsNullOrEmpty(FileDlgInitialDirectory))
+                FileDlgInitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
             if (Environment.OSVersion.Version.Major < 6)
                 FileDialogPlaces.SetPlaces(MSDialog, new object[] { "c:\\", 17, 6, 4, 20 });
             base.OnPrepareMSDialog();
