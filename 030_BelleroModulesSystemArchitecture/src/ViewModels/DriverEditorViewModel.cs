@@ -295,19 +295,26 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             // The selection is captured before the await, because expanding rebuilds the rows and
             // the current selection could otherwise be lost.
             var selectedId = SelectedObjectId;
-            var ids = await _serviceClientFactory.GetInstance<IDriverService>(StoreInfo).GetByFilterAsync<Driver, Guid>(v => v.UniqueId != null, v => v.UniqueId)
-                .ToListAsync()
-                .ConfigureAwait(true);
-
-            // Every driver id is marked expanded, and the captured row is reselected once
-            // expansion has completed.
-            PageSource.MarkItemsExpanded(ids, () =>
+            try
             {
-                if (selectedId.HasValue)
+                var ids = await _serviceClientFactory.GetInstance<IDriverService>(StoreInfo).GetByFilterAsync<Driver, Guid>(v => v.UniqueId != null, v => v.UniqueId)
+                    .ToListAsync()
+                    .ConfigureAwait(true);
+
+                // Every driver id is marked expanded, and the captured row is reselected once
+                // expansion has completed.
+                PageSource.MarkItemsExpanded(ids, () =>
                 {
-                    SelectRowByUniqueId(selectedId.Value);
-                }
-            });
+                    if (selectedId.HasValue)
+                    {
+                        SelectRowByUniqueId(selectedId.Value);
+                    }
+                });
+            }
+            catch (Exception)
+            {
+                // The rows stay as they are when the drivers cannot be loaded.
+            }
         }
 
         private void ExecuteCollapseAll(object arg)
