@@ -139,9 +139,9 @@ namespace Bellero.Modules.LanguageTable.ViewModels
                     return null;
                 }
 
-                // Throws when the list is empty, so PrepareUniverseData must have run before this
-                // is read.
-                return moduleData[0];
+                // Returns null when the list is empty, for example after Clear and before
+                // PrepareUniverseData runs.
+                return moduleData.FirstOrDefault();
             }
         }
 
