@@ -157,13 +157,13 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScriptSourceFinder
 
                 data.TryGetValue("Property", out string property);
 
-                // A partial name also matches, since this is a substring test: "Mix" fits
-                // "Family.Group.Mix1".
+                // The whole qualified name, or a family or group path above it, matches; a partial
+                // name does not: "Mix" does not fit "Family.Group.Mix1".
                 var qualifiedName = familyName + "." + groupName + "." + ingredientName;
 
-                // Tokens with no object name are skipped, because every string contains the empty
-                // string.
-                if (string.IsNullOrEmpty(recipeVariableToken.SelectedObjectName) || !qualifiedName.Contains(recipeVariableToken.SelectedObjectName))
+                // Tokens with no object name are skipped.
+                if (string.IsNullOrEmpty(recipeVariableToken.SelectedObjectName) ||
+                    (qualifiedName != recipeVariableToken.SelectedObjectName && !qualifiedName.StartsWith(recipeVariableToken.SelectedObjectName + ".", StringComparison.Ordinal)))
                 {
                     continue;
                 }
