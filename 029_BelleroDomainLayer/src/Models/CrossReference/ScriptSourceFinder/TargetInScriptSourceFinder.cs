@@ -55,15 +55,14 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScriptSourceFinder
         {
             property = string.Empty;
 
-            // filterToken.Property is read here, so it must not be null when the search names a
-            // property.
-            if (!propertyValue.Equals(string.Empty) && filterToken.Property.Any() && filterToken.Property == propertyValue)
+            // filterToken.Property may be null here; that case is handled by the last check.
+            if (!propertyValue.Equals(string.Empty) && !string.IsNullOrEmpty(filterToken.Property) && filterToken.Property == propertyValue)
             {
                 property = propertyValue;
                 return true;
             }
 
-            if (propertyValue.Equals(string.Empty) && filterToken.Property.Any())
+            if (propertyValue.Equals(string.Empty) && !string.IsNullOrEmpty(filterToken.Property))
             {
                 property = filterToken.Property;
                 return true;
