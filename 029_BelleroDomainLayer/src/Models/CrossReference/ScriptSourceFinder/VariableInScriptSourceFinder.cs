@@ -118,12 +118,15 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScriptSourceFinder
 
             isPropertyMatchingRequired = false;
 
-            // Only the first entry is ever tested, since the loop returns on its first turn; an
+            // Each entry is tested in turn and the first match gives true; no match or an
             // empty dictionary gives false.
             foreach (var variable in variables)
             {
                 name = variable.Value;
-                return SearchHelper.IsVariableNameMatchingInScript(filterToken.SelectedObjectName, variable, this.targetService);
+                if (SearchHelper.IsVariableNameMatchingInScript(filterToken.SelectedObjectName, variable, this.targetService))
+                {
+                    return true;
+                }
             }
 
             return false;
