@@ -76,8 +76,8 @@ namespace Bellero.DomainLayer.Models.CrossReference.SourceObjectFinder
 
         private bool IsVariablePresent(IDictionary<string, object> sourceValues)
         {
-            // Any IsArrayIndirect entry, true or false, counts as found without a name lookup.
-            if (sourceValues.TryGetValue("IsArrayIndirect", out bool isArrayIndirect))
+            // An IsArrayIndirect entry set to true counts as found without a name lookup.
+            if (sourceValues.TryGetValue("IsArrayIndirect", out bool isArrayIndirect) && isArrayIndirect)
             {
                 return true;
             }
