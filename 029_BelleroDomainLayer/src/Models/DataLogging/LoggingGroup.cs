@@ -484,7 +484,7 @@ namespace Bellero.DomainLayer.Models.DataLogging
             {
                 // Writes the raw value; reading back through the getter may give a binding's
                 // element name instead.
-                if ((string)Properties["TriggerVariable"] != value)
+                if (!object.Equals(Properties["TriggerVariable"], value))
                 {
                     Properties["TriggerVariable"] = value;
                     OnPropertyChanged("TriggerVariable");
