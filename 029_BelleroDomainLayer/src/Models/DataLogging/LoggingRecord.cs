@@ -153,7 +153,7 @@ namespace Bellero.DomainLayer.Models.DataLogging
             set
             {
                 // Writing the same value again raises no change notification.
-                if ((string)Properties["VariableName"] != value)
+                if (!object.Equals(Properties["VariableName"], value))
                 {
                     Properties["VariableName"] = value;
                     OnPropertyChanged("VariableName");
@@ -269,9 +269,8 @@ namespace Bellero.DomainLayer.Models.DataLogging
                     return (Properties.FirstOrDefault(prop => prop.Name == propertyName)?.Value as IBinding)?.ElementName;
                 }
 
-                // Without bindings the stored VariableName is returned whatever propertyName was
-                // passed, so validation of any property receives this value.
-                return (string)Properties["VariableName"];
+                // Without bindings the stored value of the named property is returned as text.
+                return Properties[propertyName]?.ToString();
             }
 
             // With no property collection the result is an empty string rather than null.
