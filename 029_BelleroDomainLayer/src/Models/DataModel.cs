@@ -260,9 +260,8 @@ namespace Bellero.DomainLayer.Models
         /// <inheritdoc/>
         public override void ClearAllErrors()
         {
-            // Critical errors and those with no identifier are announced as cleared. Entries of
-            // any other level are removed without being announced.
-            var allFeedback = errors.Values.SelectMany(err => err.Where(e => ((e.Identifier == null) || (e.Identifier.Level != ErrorLevels.Critical)) == true));
+            // Every entry, whatever its level, is announced as cleared before it is removed.
+            var allFeedback = errors.Values.SelectMany(err => err);
             EventPublisher.Publish(ModelErrorStateChangedEvent.CreateOld(allFeedback));
             errors.Clear();
         }
