@@ -520,9 +520,9 @@ namespace Bellero.DomainLayer.Models.Device
 
         private void SetEthernetSettingsVisible()
         {
-            // When the target has its own Ethernet1 settings, the runtime EthernetSettings entry
-            // stays as it is.
-            if (this.Properties.Any(x => x.Name == "Ethernet1"))
+            // When the target has no Ethernet1 settings of its own, the runtime EthernetSettings
+            // entry stays as it is.
+            if (!this.Properties.Any(x => x.Name == "Ethernet1"))
             {
                 return;
             }
