@@ -75,9 +75,8 @@ namespace Bellero.DomainLayer.Models
         {
             lock (_syncObject)
             {
-                // The lock covers only the creation of the enumerator; the iteration itself runs
-                // outside it.
-                return _items.GetEnumerator();
+                // The lock covers the copy of the items; the iteration runs over that copy.
+                return _items.ToList().GetEnumerator();
             }
         }
 
@@ -85,7 +84,7 @@ namespace Bellero.DomainLayer.Models
         {
             lock (_syncObject)
             {
-                return ((IEnumerable)_items).GetEnumerator();
+                return _items.ToList().GetEnumerator();
             }
         }
 
@@ -100,9 +99,8 @@ namespace Bellero.DomainLayer.Models
             {
                 if (_itemTypeMap.TryGetValue(itemType, out var hMap) && hMap.ContainsKey(modelIdentifier))
                 {
-                    // This returns the live inner set, not a copy, so later adds and removes will
-                    // show through it.
-                    return hMap[modelIdentifier];
+                    // The items are copied while the lock is held.
+                    return hMap[modelIdentifier].ToList();
                 }
                 return new HashSet<IFeedbackItem>();
             }
@@ -119,9 +117,8 @@ namespace Bellero.DomainLayer.Models
             {
                 if (_itemTypeMap.TryGetValue(itemType, out var hMap))
                 {
-                    // SelectMany is deferred and reads the inner dictionaries after the lock has
-                    // been released.
-                    return hMap.Values.SelectMany(s => s);
+                    // The items are copied while the lock is held.
+                    return hMap.Values.SelectMany(s => s).ToList();
                 }
                 return new HashSet<IFeedbackItem>();
             }
