@@ -18,6 +18,7 @@ namespace Bellero.DomainLayer.Models
     using System.ComponentModel;
     using System.Linq;
     using System.Runtime.CompilerServices;
+    using System.Runtime.Serialization;
 
     #endregion
 
@@ -35,6 +36,12 @@ namespace Bellero.DomainLayer.Models
 
         [NonSerialized]
         protected HashSet<string> validatePropertyList = new HashSet<string>();
+
+        [OnDeserialized]
+        private void InitializeValidatePropertyList(StreamingContext context)
+        {
+            this.validatePropertyList = new HashSet<string>();
+        }
 
         protected abstract IEventPublisher EventPublisher { get; }
 
