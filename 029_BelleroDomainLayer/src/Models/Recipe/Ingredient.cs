@@ -929,7 +929,7 @@ namespace Bellero.DomainLayer.Models.Recipe
             ValidationHelper.AddSimulationValidationProperties("Ingredient", new List<string>
             {
                 property,
-                "InputMax",
+                "InputMin",
                 "InputMax"
             });
         }
