@@ -53,8 +53,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryAssingmentEx
         public override string ToLuaString(int tabCount)
         {
             var rightNode = this.Children.First().As<ScriptNode>();
-            // Each member access is replaced by its first child, so for "a.b" the name kept is
-            // "a", not the full path.
+            // Each member access is replaced by its first child to reach the root identifier;
+            // the full target is still used when emitting the assignment.
             while (rightNode is SimpleMemberAccessExpressionNode && rightNode.Children != null && rightNode.Children.Any())
             {
                 rightNode = rightNode.Children.First().As<ScriptNode>();
@@ -68,7 +68,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryAssingmentEx
             // The right operand is rendered with no indentation, and its Lua text is placed as-is
             // after "%".
             var variableName = this.Children.Skip(1).First().As<ScriptNode>().ToLuaString(0);
-            return $"{identifierNameNode.ToLuaString(0)} = {identifierNameNode.ToLuaString(0)}%{variableName}";
+            var targetName = this.Children.First().As<ScriptNode>().ToLuaString(0);
+            return $"{targetName} = {targetName}%{variableName}";
         }
     }
 }
