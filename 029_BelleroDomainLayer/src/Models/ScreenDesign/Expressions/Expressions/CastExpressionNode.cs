@@ -21,12 +21,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
     internal sealed class CastExpressionNode : IntermediateNode
     {
         /// <summary>
-        /// The static fields are shared by all instances. Each constructor overwrites
-        /// expressionService, so the last node built decides which service registers for every
-        /// node.
+        /// The static cast table is shared by all instances. Each node keeps its own
+        /// expressionService, taken from the target service it was built with.
         /// </summary>
         private static IDictionary<string, string> castFuncList;
-        private static IExpressionGeneratorService expressionService;
+        private IExpressionGeneratorService expressionService;
 
         static CastExpressionNode()
         {
