@@ -853,7 +853,12 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                 return string.Empty;
             }
 
-            var idf = this.Children.OfType<IdentifierNameNode>().First();
+            var idf = this.Children.OfType<IdentifierNameNode>().FirstOrDefault();
+            if (idf == null)
+            {
+                return string.Empty;
+            }
+
             var baseVariable = base.ExternalResource.VariableService.FindByName(idf.ToString());
 
             if (baseVariable == null)
