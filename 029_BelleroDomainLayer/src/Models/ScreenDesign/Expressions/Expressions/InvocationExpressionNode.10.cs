@@ -27,9 +27,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
         {
             object objectName = null;
             string method = "Refresh";
-            // The guard checks Children[0] but then also reads Children[1].Children[0]. A node
-            // that passes the guard can still fail on that second index.
-            if (node.Children.Count > 1 && node.Children[0].Children.Count > 1)
+            // The guard checks both Children[0] and Children[1] before reading their children.
+            if (node.Children.Count > 1 && node.Children[0].Children.Count > 1 && node.Children[1].Children.Count > 0)
             {
                 ScriptNode first = node.Children[1].Children[0].As<ScriptNode>();
                 objectName = first?.Children[0].As<ScriptNode>()?.ToString() ?? string.Empty;
