@@ -276,7 +276,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
             // stays hidden until shown manually, any other value re-shows it on the next alarm.
             if (methodName == "SetHideFlag")
             {
-                var value = node.Children[1]?.Children[1]?.ToString() ?? "0";
+                var value = node.Children[1]?.Children?.ElementAtOrDefault(1)?.ToString() ?? "0";
                 methodDictionary?.Add("ShowAgain", string.Equals(value, "0", StringComparison.OrdinalIgnoreCase) ? "Manual" : "NextAlarm");
             }
 
@@ -322,7 +322,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
         private static IDictionary<string, object> GetAlarmSummarySetHideFlagSourceDictionary(ScriptNode node)
         {
             // Same rule as the group variant, but compared case-sensitively.
-            var value = node.Children[1]?.Children[1]?.ToString() ?? "0";
+            var value = node.Children[1]?.Children?.ElementAtOrDefault(1)?.ToString() ?? "0";
             return new Dictionary<string, object>
             {
                 { "Object", new List<object> { "Container", GetAlarmSummaryName(node) } },
