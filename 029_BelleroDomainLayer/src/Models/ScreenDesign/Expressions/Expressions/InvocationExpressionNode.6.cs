@@ -161,12 +161,12 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                 int hourInt = 0;
                 int minuteInt = 0;
                 int secondInt = 0;
-                int.TryParse(year, out yearInt);
-                int.TryParse(month, out monthInt);
-                int.TryParse(day, out dayInt);
-                int.TryParse(hour, out hourInt);
-                int.TryParse(minute, out minuteInt);
-                int.TryParse(second, out secondInt);
+                if (!int.TryParse(year, out yearInt)) { yearInt = 1970; }
+                if (!int.TryParse(month, out monthInt)) { monthInt = 1; }
+                if (!int.TryParse(day, out dayInt)) { dayInt = 1; }
+                if (!int.TryParse(hour, out hourInt)) { hourInt = 0; }
+                if (!int.TryParse(minute, out minuteInt)) { minuteInt = 0; }
+                if (!int.TryParse(second, out secondInt)) { secondInt = 0; }
 
                 // The value is computed once here at design time and stored as a constant, so the
                 // runtime does not rebuild the date.
@@ -197,9 +197,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                 int yearInt = 1970;
                 int monthInt = 1;
                 int dayInt = 1;
-                int.TryParse(year, out yearInt);
-                int.TryParse(month, out monthInt);
-                int.TryParse(day, out dayInt);
+                if (!int.TryParse(year, out yearInt)) { yearInt = 1970; }
+                if (!int.TryParse(month, out monthInt)) { monthInt = 1; }
+                if (!int.TryParse(day, out dayInt)) { dayInt = 1; }
 
                 var unixValue = UnixTime.ToUnixTime(new DateTime(yearInt, monthInt, dayInt));
 
@@ -358,8 +358,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
         {
             string appendStatus = string.Empty;
 
-            // The append status is read from the second grandchild under the first child, not from
-            // the argument list. The guard still checks only that a second child exists.
+            // The append status is the called member's name, "Append" or "New" in
+            // "ExportOperationLog.Append()", which takes no argument.
             if (node.Children.Count > 1 && node.Children[0].Children.Count > 1)
             {
                 appendStatus = node.Children[0].Children[1].As<ScriptNode>()?.ToString() ?? string.Empty;
