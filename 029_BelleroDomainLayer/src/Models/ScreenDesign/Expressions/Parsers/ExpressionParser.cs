@@ -120,8 +120,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parsers
             {
                 var iv = GetVariable(identifier);
                 var pn = identifier.Parent as ScriptNode;
-                if (id == iv.Id ||
-                    (iv.ArrayEnabled && (id < iv.Id) && (iv.Id < id + int.Parse(iv.ArrayDimension))))
+                if (iv != null && (id == iv.Id ||
+                    (iv.ArrayEnabled && (id < iv.Id) && (iv.Id <= id + int.Parse(iv.ArrayDimension)))))
                 {
                     if (pn != null)
                         yield return pn.ToExpressionString();
@@ -408,7 +408,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parsers
                     isSuccess = TryGetRecipeString(node, luaOp, ref target, ref field, ref wrap);
                     break;
                 default: // Setter일 경우 else로 떨어지는
-                    isSuccess = TryGetRecipeString(node, luaOp, ref target, ref field, ref wrap);
+                    isSuccess = TryGetUnknownTypeString(node, luaOp, ref target, ref field, ref wrap);
                     break;
             }
 
