@@ -10,8 +10,8 @@ using Bellero.DomainLayer.Interface.Services.ScreenDesign.CodeGenerator;
 namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.PrimaryExpressions
 {
     /// <summary>
-    /// Terminal node for a numeric literal, stored as long when the text has no '.' and as double
-    /// otherwise.
+    /// Terminal node for a numeric literal, stored as long when the text has no '.' and parses as
+    /// long, and as double otherwise.
     /// </summary>
     internal class NumericLiteralExpressionNode : TerminalNode
     {
@@ -25,14 +25,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.PrimaryExpressions
 
         public override IDictionary<string, object> GetArrayIndirectSourceDictionary()
         {
-            // The presence of '.' alone picks the type, so "1e5" takes the long path, where
-            // parsing fails.
-            if (!Expression.Contains("."))
+            // Text without '.' that parses as long stays long; anything else, such as "1e5" or
+            // out-of-range digits, takes the double path.
+            long lng;
+            if (!Expression.Contains(".") && long.TryParse(Expression, out lng))
             {
-                long lng;
-                // The TryParse result is ignored: text that does not parse as long, such as
-                // out-of-range digits or an exponent form, yields 0.
-                long.TryParse(Expression, out lng);
                 return new Dictionary<string, object>() { { "ConstantValue", lng } };
             }
             double dbl = 0;
@@ -44,10 +41,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.PrimaryExpressions
 
         public override IDictionary<string, object> GetExpressionSourceDictionary()
         {
-            if (!Expression.Contains("."))
+            long lng;
+            if (!Expression.Contains(".") && long.TryParse(Expression, out lng))
             {
-                long lng;
-                long.TryParse(Expression, out lng);
                 return new Dictionary<string, object>() { { "ConstantValue", lng } };
             }
             double dbl = 0;
@@ -65,10 +61,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.PrimaryExpressions
             string formulaString;
             // Same long-or-double split as the source dictionaries, so the registered value and
             // the saved value share one type.
-            if (!Expression.Contains("."))
+            long lng;
+            if (!Expression.Contains(".") && long.TryParse(Expression, out lng))
             {
-                long lng;
-                long.TryParse(Expression, out lng);
                 src["ConstantValue"] = lng;
             }
             else
@@ -89,10 +84,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.PrimaryExpressions
 
         public override IDictionary<string, object> GetSourceDictionary()
         {
-            if (!Expression.Contains("."))
+            long lng;
+            if (!Expression.Contains(".") && long.TryParse(Expression, out lng))
             {
-                long lng;
-                long.TryParse(Expression, out lng);
                 return new Dictionary<string, object>() { { "ConstantValue", lng } };
             }
             double dbl = 0;
