@@ -24,8 +24,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.PrimaryExpressions
         }
 
         /// <summary>
-        /// Strips leading and trailing double quotes and removes every single quote anywhere; for
-        /// example "it's" becomes "its", so inner apostrophes are lost.
+        /// Strips leading and trailing double quotes and escapes every single quote, because the
+        /// formula wraps the text in single quotes; for example "it's" becomes it\'s, so the
+        /// formula holds 'it\'s' and still reads it's.
         /// </summary>
         public static void TrimStringLiteral(ref IDictionary<string, object> expressionSourceDictionary)
         {
@@ -36,7 +37,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.PrimaryExpressions
             }
             if (normalized.Contains("'"))
             {
-                normalized = normalized.Replace("'", string.Empty);
+                normalized = normalized.Replace("'", "\\'");
             }
             expressionSourceDictionary["ConstantValue"] = normalized;
         }
