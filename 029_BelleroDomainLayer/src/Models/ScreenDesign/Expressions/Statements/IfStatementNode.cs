@@ -86,9 +86,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Statements
         return Tabs(tabCount) + "IfSuccessFailAction { " + condition.Children.Skip(1).First().As<ScriptNode>().ToExpressionString() + ", NameList = names, Context = context, OnSuccess = " + this.Children.OfType<ScriptNode>().Skip(1).Aggregate(string.Empty, (acc, x) => acc = acc + x.ToLuaString(tabCount + 1)) + Tabs(tabCount) + "}, \n";
       }
 
-      // The condition is embedded inside double quotes without escaping, so a quote in its
-      // expression text would end the Lua string early.
-      return Tabs(tabCount) + "IfElseAction { If = \"" + condition.ToExpressionString() + "\", " + CreateContentNames(condition) + ", NameList = names, Context = context, ExpressionEvaluationResult = " + this.Children.OfType<ScriptNode>().Skip(1).Aggregate(string.Empty, (acc, x) => acc = acc + x.ToLuaString(tabCount + 1)) + Tabs(tabCount) + "},\n";
+      // The condition is embedded inside double quotes, with backslashes and quotes in its
+      // expression text escaped for the Lua string.
+      return Tabs(tabCount) + "IfElseAction { If = \"" + condition.ToExpressionString().Replace("\\", "\\\\").Replace("\"", "\\\"") + "\", " + CreateContentNames(condition) + ", NameList = names, Context = context, ExpressionEvaluationResult = " + this.Children.OfType<ScriptNode>().Skip(1).Aggregate(string.Empty, (acc, x) => acc = acc + x.ToLuaString(tabCount + 1)) + Tabs(tabCount) + "},\n";
     }
 
     public override string ToNormalizedString()
