@@ -46,9 +46,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.UnaryExpressions
 
         public override string ToLuaString(int tabCount)
         {
-            // The plus sign is kept in the generated text, so the output matches what the user
-            // wrote. The tab count is not passed on to the child.
-            return "+" + Children.First().As<ScriptNode>().ToLuaString(0);
+            // Lua has no unary plus, so only the child is written. The tab count is not passed
+            // on to the child.
+            return Children.First().As<ScriptNode>().ToLuaString(0);
         }
 
         public override string ToNormalizedString()
