@@ -1550,7 +1550,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
                 {
                     // The first existing entry is deep-cloned to serve as a template for entries
                     // that have no counterpart in dst.
-                    var dstCache = (dst[0] as IDictionary<string, object>)?.DeepClone();
+                    var dstCache = (dst.FirstOrDefault() as IDictionary<string, object>)?.DeepClone();
 
                     if (src2 != null)
                     {
