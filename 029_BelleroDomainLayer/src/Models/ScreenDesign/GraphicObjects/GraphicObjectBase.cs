@@ -163,11 +163,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
                 _registeredObjectName.Add(this.Theme, new List<string>());
 
             var registeredObjectNames = _registeredObjectName[this.Theme];
+            // Validators are kept by Type (the Identifier), so one registration per Type serves
+            // every instance of it; types that share a script, such as cliparts, each register.
             // Marks the type as registered before the definitions are read. If setup below throws,
             // later calls for this theme and type still skip it.
-            if (registeredObjectNames.Contains(this.ScriptType))
+            if (registeredObjectNames.Contains(this.Type))
                 return;
-            registeredObjectNames.Add(this.ScriptType);
+            registeredObjectNames.Add(this.Type);
 
             if (Script.ContainsKey("GlobalPropertyDefinition"))
             {
