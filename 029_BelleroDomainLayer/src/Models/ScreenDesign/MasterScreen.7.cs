@@ -148,10 +148,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
             // Omitting the creation of a new instance is important for being able to keep out clear property bindings in binding manager.
             if(targetProperty != null && binding != null)
             {
-                // A binding is stored as a clone on the cloned property, so the caller's binding
-                // instance is never attached to this property.
+                // The caller's binding instance is stored as is on the cloned property.
                 targetProperty = CloneProperty(targetProperty);
-                targetProperty.Value = binding.Clone();
+                targetProperty.Value = binding;
                 return;
             }
 
