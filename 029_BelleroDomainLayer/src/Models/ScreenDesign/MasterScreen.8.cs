@@ -70,6 +70,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
                         navigationSwitch.Properties["NavigationId"] = navigationId;
                         UpdatePropertyValue(navigationSwitch, "Text", labelAttributes);
                         navigationSwitch.Properties["ImagePath"] = imagePath;
+                        navigationSwitch.Properties["SecurityLevel"] = securityLevel;
                         navigationSwitches.Add(navigationSwitch);
                     }
                 }
