@@ -398,9 +398,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Properties
         {
             if (this.propValue is IBinding binding)
             {
-                // Drops the binding and restores its fallback without running the Value setter, so
-                // handlers, disposal and change notices are skipped.
-                this.propValue = binding.FallbackValue;
+                // Drops the binding and restores its fallback through the Value setter, so handlers,
+                // disposal and change notices are handled there.
+                this.Value = binding.FallbackValue;
             }
         }
         /// <summary>
