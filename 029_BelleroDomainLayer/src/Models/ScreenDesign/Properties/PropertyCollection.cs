@@ -410,7 +410,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Properties
 
               // A non-numeric or out-of-range segment falls back to the children of the first
               // element, or stops descent when the value is not a list.
-              parentItems = parent?.Value is IListProperty first ? first.ElementAt(0)?.Children : null;
+              parentItems = parent?.Value is IListProperty first && first.Count > 0 ? first.ElementAt(0)?.Children : null;
             }
           }
         }
