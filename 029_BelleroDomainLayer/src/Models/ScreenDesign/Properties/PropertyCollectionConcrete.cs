@@ -106,10 +106,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Properties
 
 		public void AddUpdate(IProperty property)
 		{
-			// A property with no CheckAndClone delegate yields null here, and that null is still
-			// added to Contents.
+			// A property with no CheckAndClone delegate yields null here, and nothing is added
+			// to Contents.
 			var prop = property.CheckAndClone?.Invoke(property, null);
-			this.Contents.Add(prop);
+			if (prop != null)
+			{
+				this.Contents.Add(prop);
+			}
 
 			if (property.IsDefault)
 			{
