@@ -450,10 +450,22 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
                 // The handler is moved off before Clear and onto the new collection afterwards, so
                 // clearing the old collection raises no changes here and the new collection is the
                 // only one being watched.
+                if (this.contents is PropertyCollectionCore oldCollectionCore)
+                {
+                    oldCollectionCore.NotifyError -= this.PropertiesCore_NotifyError;
+                }
+
                 this.contents.PropertyChanged -= this.OnItemPropertyChanged;
+                this.contentsCache.Remove(this.Type);
                 this.contents.Clear();
                 this.contents = value;
+                if (this.contents is PropertyCollectionCore newCollectionCore)
+                {
+                    newCollectionCore.NotifyError += this.PropertiesCore_NotifyError;
+                }
+
                 this.contents.PropertyChanged += this.OnItemPropertyChanged;
+                this.InitializeContentsCasch();
                 return;
             }
 
