@@ -376,7 +376,14 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
         {
             public IDictionary<string, object> GetSaveDictionary()
             {
-                return new Dictionary<string, object>();
+                var dict = new Dictionary<string, object>();
+                dict["Type"] = "OrCriteria"; // Do not change case
+                dict["Children"] = new List<IDictionary<string, object>>();
+
+                return new Dictionary<string, object>
+                {
+                    { "Value", dict }
+                };
             }
         }
 
