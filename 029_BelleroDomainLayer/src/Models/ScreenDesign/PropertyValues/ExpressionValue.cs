@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Bellero.SharedInterfaces.Interfaces;
 
 namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
@@ -53,9 +54,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 
         public IPropertyValue Clone()
         {
-            // The expression is already in C style; passing it through ToCSharp again changes only
-            // Lua-style text, so the clone keeps the same text.
-            return new ExpressionValue(expression);
+            // The expression is already in C style, so it is copied as is to keep the same text.
+            return new ExpressionValue { Value = expression };
         }
 
         public override bool Equals(object obj)
@@ -97,10 +97,20 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
                 return string.Empty;
             }
 
-            // Plain text replacement, so the words also change inside longer names: "order"
-            // becomes "||der" and "band" becomes "b&&".
-            return s.Replace(replaceFrom1, replaceTo1).Replace(replaceFrom2, replaceTo2).Replace(replaceFrom3, replaceTo3);
+            // Words are replaced only as whole words, so longer names such as "order" or "band" stay as they are.
+            return ReplaceToken(ReplaceToken(ReplaceToken(s, replaceFrom1, replaceTo1), replaceFrom2, replaceTo2), replaceFrom3, replaceTo3);
 
+        }
+
+        private static string ReplaceToken(string s, string from, string to)
+        {
+            string pattern = Regex.Escape(from);
+            if (char.IsLetter(from[0]))
+            {
+                pattern = @"\b" + pattern + @"\b";
+            }
+
+            return Regex.Replace(s, pattern, to.Replace("$", "$$"));
         }
 
         static string ToLua(string s)
