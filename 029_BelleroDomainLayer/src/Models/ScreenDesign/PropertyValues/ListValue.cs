@@ -197,7 +197,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
             if (removedItem == null)
                 return;
 
-            OnCollectionChanged(NotifyCollectionChangedAction.Remove, removedItem, _contents.Count);
+            OnCollectionChanged(NotifyCollectionChangedAction.Remove, removedItem, index);
             this.OnPropertyChanged("Value");
         }
 
