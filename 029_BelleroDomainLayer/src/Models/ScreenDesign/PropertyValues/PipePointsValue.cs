@@ -383,7 +383,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 				}
 
 				// A prepended point becomes the new head, so Root has to move to it.
-				if (!source.HasPrevious)
+				if (!source.HasPrevious && source.HasNext)
 				{
 					this.Root = source;
 				}
