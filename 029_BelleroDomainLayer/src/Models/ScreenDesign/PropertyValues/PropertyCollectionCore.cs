@@ -61,6 +61,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 		#endregion
 
 		#region collection event
+		[field: NonSerialized]
 		public event NotifyCollectionChangedEventHandler CollectionChanged;
 		#endregion
 
@@ -422,6 +423,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 							var name = difference[i];
 							var toPropcollection = toCollection as IPropertyValue;
 							var childContol = fromCollection.First(x => x.Name == name);
+							(fromCollection as ICollection<IProperty>)?.Remove(childContol);
 							toPropcollection.Add(childContol);
 						}
 
@@ -434,7 +436,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 							var findProperty = toCollection.FirstOrDefault(x => x.Name == dst_child.Name);
 							// The IsDefault flag is copied only where the incoming child has the
 							// same value as the old one.
-							if (findProperty != null && findProperty.Value.Equals(dst_child.Value))
+							if (findProperty != null && findProperty.Value != null && findProperty.Value.Equals(dst_child.Value))
 							{
 								findProperty.IsDefault = dst_child.IsDefault;
 							}
