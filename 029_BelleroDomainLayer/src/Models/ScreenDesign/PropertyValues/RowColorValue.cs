@@ -90,13 +90,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 		}
 
 		/// <summary>
-		/// base.Equals compares references, so this returns true only when obj is this same
-		/// instance.
+		/// Compares by value, so this returns true when obj is a RowColorValue holding equal
+		/// content.
 		/// </summary>
 		public override bool Equals(object obj)
 		{
-			if (!base.Equals(obj))
-				return false;
+			if (ReferenceEquals(this, obj))
+				return true;
 
 			return Equals(obj as RowColorValue);
 		}
