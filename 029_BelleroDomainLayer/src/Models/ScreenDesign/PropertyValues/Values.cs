@@ -708,8 +708,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 		/// <inheritdoc />
 		public override int GetHashCode()
 		{
-			// A null string throws here.
-			return this.propValue.GetHashCode();
+			// A null string hashes as 0.
+			return this.propValue == null ? 0 : this.propValue.GetHashCode();
 		}
 		#endregion
 	}
@@ -805,7 +805,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 		/// <inheritdoc />
 		public override int GetHashCode()
 		{
-			return this.propValue.GetHashCode();
+			return this.propValue == null ? 0 : this.propValue.GetHashCode();
 		}
 		#endregion
 	}
@@ -858,7 +858,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 		/// <inheritdoc />
 		public override int GetHashCode()
 		{
-			return this.propValue.GetHashCode();
+			return this.propValue == null ? 0 : this.propValue.GetHashCode();
 		}
 		#endregion
 	}
@@ -902,7 +902,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 		/// <inheritdoc />
 		public override int GetHashCode()
 		{
-			// A null value or a null series name throws here.
+			// A null value or a null series name hashes as 0.
+			if (this.propValue == null || this.propValue.SeriesName == null)
+				return 0;
 			return this.propValue.SeriesName.GetHashCode();
 		}
 		#endregion
@@ -956,7 +958,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 		/// <inheritdoc />
 		public override int GetHashCode()
 		{
-			return this.propValue.GetHashCode();
+			return this.propValue == null ? 0 : this.propValue.GetHashCode();
 		}
 		#endregion
 	}
