@@ -741,9 +741,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
 
         protected void InitChildren(IDictionary<string, object> data)
         {
-            // This throws KeyNotFoundException when the data has no "GraphicalObjects" key. A
-            // value that is not a dictionary just means there are no children.
-            IDictionary<string, object> dictionary = data["GraphicalObjects"] as IDictionary<string, object>;
+            // A missing "GraphicalObjects" key or a value that is not a dictionary just means
+            // there are no children.
+            IDictionary<string, object> dictionary = (data.ContainsKey("GraphicalObjects") ? data["GraphicalObjects"] : null) as IDictionary<string, object>;
             if (dictionary == null)
             {
                 return;
