@@ -51,7 +51,15 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             var operandValue = GetSourceNameFromBinding();
             if (!string.IsNullOrEmpty(operandValue))
             {
+                var loadedCondition = this.SelectedCondition;
+                var loadedSeverity = this.SeverityValue;
                 this.SelectedObjectName = operandValue;
+                if (loadedCondition != null)
+                {
+                    this.SelectedCondition = loadedCondition;
+                }
+
+                this.SeverityValue = loadedSeverity;
             }
 
             // Comment state is read last, after the binding may already have replaced the object
@@ -77,8 +85,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             set
             {
                 // Setting any group other than the system error group resets condition and
-                // severity to their defaults, so loaded values are overwritten whenever the name
-                // is set to such a group.
+                // severity to their defaults; the loading constructor puts the loaded values back
+                // after it sets the name from the binding.
                 base.SelectedObjectName = value;
 
                 if (!string.Equals(
