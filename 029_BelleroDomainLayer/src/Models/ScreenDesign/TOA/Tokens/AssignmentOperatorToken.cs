@@ -233,10 +233,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             string selectedOperatorString = GetFuncString(this.SelectedOperatorName);
 
             // 左辺スクリプト取得
-            string left = (ParentNode?.Children[(int)OperatorBranching.Left].ToTokenNode()?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
+            string left = (ParentNode?.Children.ElementAtOrDefault((int)OperatorBranching.Left)?.ToTokenNode()?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
 
             // 右辺スクリプト取得
-            string right = (ParentNode?.Children[(int)OperatorBranching.Right].ToTokenNode()?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
+            string right = (ParentNode?.Children.ElementAtOrDefault((int)OperatorBranching.Right)?.ToTokenNode()?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
 
             // ソースを生成
             StringBuilder sb = new StringBuilder(selectedOperatorString);
