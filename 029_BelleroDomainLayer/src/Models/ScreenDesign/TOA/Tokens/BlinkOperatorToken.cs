@@ -311,7 +311,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
         /// <summary>
         /// Unpacks a 0xRRGGBB integer; for example 0x336699 gives R=0x33, G=0x66, B=0x99. The alpha
-        /// channel is left at 0.
+        /// channel is set to fully opaque.
         /// </summary>
         private static Color ToColor(int color)
         {
@@ -321,6 +321,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             return new Color
             {
+                A = byte.MaxValue,
                 R = (byte)red,
                 G = (byte)green,
                 B = (byte)blue
