@@ -434,7 +434,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             // Parsing uses the enum member names written by ToScript; a value that does not parse
             // keeps the current operation.
-            string strOper = paramsNode.Children?.OfType<ScriptNode>().ElementAt(1)?.ToString() ?? "Clear";
+            string strOper = paramsNode.Children?.OfType<ScriptNode>().ElementAtOrDefault(1)?.ToString() ?? "Clear";
             BlockTrendOperations tempSelectedOper;
             if (Enum.TryParse(strOper, out tempSelectedOper))
             {
@@ -443,7 +443,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             // The channels are parsed after the trend is selected, because "-1" expands through
             // the selected trend's channel list.
-            string strChannels = paramsNode.Children?.OfType<ScriptNode>().ElementAt(2)?.ToString() ?? "-1";
+            string strChannels = paramsNode.Children?.OfType<ScriptNode>().ElementAtOrDefault(2)?.ToString() ?? "-1";
             SelectedChannels = GetSelectedChannelsFromtScriptString(strChannels);
         }
         #endregion
