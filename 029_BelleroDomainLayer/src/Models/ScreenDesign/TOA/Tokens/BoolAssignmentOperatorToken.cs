@@ -176,9 +176,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
         public override string ToScript()
         {
-            // An empty child list would throw here, because the null-conditional operator only
-            // covers ParentNode.
-            var dest = ParentNode?.Children[0].ToTokenNode()?.Token as AbstractToken;
+            // An empty child list is treated as an unset destination.
+            var dest = (ParentNode?.Children.Count > 0 ? ParentNode.Children[0].ToTokenNode()?.Token : null) as AbstractToken;
 
             // If token isn't set, add empty value.
             var destinationScript = dest?.ToScript() ?? IdentifierNameNode.DummyString;
