@@ -92,10 +92,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         protected override void GetSaveDictionaryInternal(IDictionary<string, object> dictionary, bool needValidationID)
         {
             dictionary.Add("Type", "CancelBlink");
-            // Also reads index 0 unguarded; an empty child list throws here rather than saving an
-            // incomplete block.
-            var child = this.ParentNode.Children[0].ToTokenNode();
-            if (child.Token != null)
+            // Reads index 0 only when a child is connected; an empty child list saves an
+            // incomplete block without a target.
+            var child = this.ParentNode.Children.Count > 0 ? this.ParentNode.Children[0].ToTokenNode() : null;
+            if (child?.Token != null)
             {
                 // Prefers the clone dictionary so the validation ID can be kept on request, and
                 // falls back to the serializer for tokens outside AbstractToken.
