@@ -117,9 +117,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public override string ToScript()
         {
             // A missing or non-AbstractToken operand becomes the dummy identifier string so the
-            // script still parses, but Children must hold two entries or the indexer throws.
-            var leftValue = (this.ParentNode?.Children[0].ToTokenNode()?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
-            var rightValue = (this.ParentNode?.Children[1].ToTokenNode()?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
+            // script still parses.
+            var leftValue = ((this.ParentNode?.Children.Count > 0 ? this.ParentNode.Children[0].ToTokenNode() : null)?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
+            var rightValue = ((this.ParentNode?.Children.Count > 1 ? this.ParentNode.Children[1].ToTokenNode() : null)?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
             var sb = new StringBuilder("(");
             sb.Append(leftValue);
             sb.Append(")");
