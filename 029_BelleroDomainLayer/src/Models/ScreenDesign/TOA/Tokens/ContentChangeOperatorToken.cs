@@ -76,9 +76,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         /// <returns></returns>
         public override string ToScript()
         {
-            // The operand is the first child of the parent node; this indexes Children[0] without
-            // a count check, so a parent with no children throws instead of falling back.
-            var child = ParentNode?.Children[0].ToTokenNode();
+            // The operand is the first child of the parent node; a parent with no children
+            // yields no operand, so the placeholder is used.
+            var child = ParentNode != null && ParentNode.Children.Count > 0 ? ParentNode.Children[0].ToTokenNode() : null;
 
             // A missing child or a non-AbstractToken child yields the placeholder name, so the
             // script text always has an argument.
