@@ -62,9 +62,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public override string ToScript()
         {
             // If there is no parent or no source token, IdentifierNameNode.DummyString is used, so
-            // the script still has an argument. A parent with no children still throws on
-            // Children[0].
-            var source = ((this.ParentNode?.Children[0].ToTokenNode()?.Token as AbstractToken)?.ToScript()) ?? IdentifierNameNode.DummyString;
+            // the script still has an argument. A parent with no children is treated the same
+            // way.
+            var source = ((this.ParentNode != null && this.ParentNode.Children.Count > 0 ? this.ParentNode.Children[0].ToTokenNode()?.Token as AbstractToken : null)?.ToScript()) ?? IdentifierNameNode.DummyString;
 
             var builder = new StringBuilder("DebugPrint");
 
