@@ -47,7 +47,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 }
             }
 
-            // Type is set last, after the data is read; the private constructor never sets it.
+            // Type is set last, after the data is read.
             Type = TokenTypes.ExportAlarmDataOperator;
         }
 
@@ -56,6 +56,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         /// </summary>
         private ExportAlarmDataOperatorToken(TokenNode parentNode) : base(parentNode, new Dictionary<string, object>())
         {
+            Type = TokenTypes.ExportAlarmDataOperator;
         }
 
         public bool AppendToExistingFile
