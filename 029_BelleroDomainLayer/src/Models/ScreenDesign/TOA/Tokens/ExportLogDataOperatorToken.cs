@@ -175,9 +175,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             this.SelectedObjectName = dataTableName;
 
-            // ElementAt throws when fewer than two or three arguments are present, rather than
-            // falling back to "false".
-            var isLatest = childConditionNode?.Children?.OfType<ScriptNode>()?.ElementAt(1)?.ToString();
+            // When fewer than two or three arguments are present, the missing flags fall back
+            // to "false".
+            var isLatest = childConditionNode?.Children?.OfType<ScriptNode>()?.ElementAtOrDefault(1)?.ToString();
             if (isLatest == null)
             {
                 isLatest = "false";
@@ -188,7 +188,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 this.IsLatest = latestValue;
             }
 
-            var enableAppend = childConditionNode?.Children?.OfType<ScriptNode>()?.ElementAt(2)?.ToString();
+            var enableAppend = childConditionNode?.Children?.OfType<ScriptNode>()?.ElementAtOrDefault(2)?.ToString();
             if (enableAppend == null)
             {
                 enableAppend = "false";
