@@ -82,6 +82,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         private FileManagementOperatorToken(TokenNode parentNode)
             : base(parentNode,new Dictionary<string, object>())
         {
+            Type = TokenTypes.FileManagement;
         }
 
         /// <summary>
@@ -237,11 +238,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         /// <returns>Returns the formatted script.</returns>
         public override string ToScript()
         {
-            // Child 0 supplies the source path and child 1 the destination path; when the parent
-            // or child token is missing, the dummy identifier is written in its place so the
-            // argument count stays fixed.
-            string sourcePath = (ParentNode?.Children[0].ToTokenNode()?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
-            string destinationPath = (ParentNode?.Children[1].ToTokenNode()?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
+            // Child 0 supplies the source path and child 1 the destination path; when the parent,
+            // the child or its token is missing, the dummy identifier is written in its place so
+            // the argument count stays fixed.
+            string sourcePath = ((ParentNode?.Children.Count > 0 ? ParentNode.Children[0].ToTokenNode() : null)?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
+            string destinationPath = ((ParentNode?.Children.Count > 1 ? ParentNode.Children[1].ToTokenNode() : null)?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
 
             var script = new StringBuilder();
             // The argument order here (operation, source storage, source path, destination
@@ -375,8 +376,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             var secondNode = internalNode.Children[1].As<ScriptNode>();
 
-            // At least six script-node arguments are required because indexes 0 to 5 are read
-            // below.
+            // At least six script-node arguments are required; indexes 0 to 4 are read below,
+            // and index 7 only when present.
             if (secondNode.Children.OfType<ScriptNode>().Count() <= 5)
             {
                 return;
@@ -387,10 +388,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             SourceStorage = Enum.TryParse(TOAHelper.ReturnFromParserString(TOAHelper.GetStringPropertiesFromNode(secondNode, 1)), out FileManagementStorageTypes temp1) ? temp1 : FileManagementStorageTypes.Local;
             SourcePath = TOAHelper.ReturnFromParserString(TOAHelper.GetStringPropertiesFromNode(secondNode, 2));
             DestinationStorage = Enum.TryParse(TOAHelper.ReturnFromParserString(TOAHelper.GetStringPropertiesFromNode(secondNode, 3)), out temp1) ? temp1 : FileManagementStorageTypes.External;
-            WhenConflict = Enum.TryParse(TOAHelper.ReturnFromParserString(TOAHelper.GetStringPropertiesFromNode(secondNode, 4)), out FileManagementActionsOnConflict temp2) ? temp2 : FileManagementActionsOnConflict.Ignore;
-            // Index 4 is read as the conflict policy and index 5 as the destination path, which is
-            // a different order from the one ToScript writes.
-            DestinationPath = TOAHelper.ReturnFromParserString(TOAHelper.GetStringPropertiesFromNode(secondNode, 5));
+            WhenConflict = secondNode.Children.OfType<ScriptNode>().Count() > 7 && Enum.TryParse(TOAHelper.ReturnFromParserString(TOAHelper.GetStringPropertiesFromNode(secondNode, 7)), out FileManagementActionsOnConflict temp2) ? temp2 : FileManagementActionsOnConflict.Ignore;
+            // Index 7 is read as the conflict policy and index 4 as the destination path, matching
+            // the order ToScript writes.
+            DestinationPath = TOAHelper.ReturnFromParserString(TOAHelper.GetStringPropertiesFromNode(secondNode, 4));
         }
 
         /// <summary>
