@@ -58,6 +58,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             // This path is used only by CreateDefault and does not subscribe to target changes, so
             // a default token revalidates only when validation runs by some other route.
             targetService = service;
+            Type = TokenTypes.InternalStorageOperator;
         }
         #region Properties
         /// <summary>
