@@ -42,9 +42,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
     public override string ToScript()
     {
-        // Children[0] is indexed without a count check, so an empty child list throws here rather
-        // than falling back to the placeholder.
-        var source = ParentNode?.Children[0].ToTokenNode()?.Token as AbstractToken;
+        // Children[0] is read only when a child is connected, so an empty child list falls back
+        // to the placeholder.
+        var source = (ParentNode != null && ParentNode.Children.Count > 0 ? ParentNode.Children[0].ToTokenNode() : null)?.Token as AbstractToken;
         var sourceStr = source?.ToScript() ?? IdentifierNameNode.DummyString;
         const string LanguageChangeFunction = @"LanguageChange";
 
