@@ -44,9 +44,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
     public override string ToScript()
     {
-        // The null-conditional covers a missing parent or token, but Children[0] still throws when
-        // the parent has no children.
-        var source = ParentNode?.Children[0].ToTokenNode()?.Token as AbstractToken;
+        // The checks cover a missing parent, a parent with no children, or a missing token.
+        var source = ParentNode != null && ParentNode.Children.Count > 0
+          ? ParentNode.Children[0].ToTokenNode()?.Token as AbstractToken
+          : null;
         // With nothing connected, the placeholder name keeps the emitted line syntactically
         // complete.
         var sourceStr = source?.ToScript() ?? IdentifierNameNode.DummyString;
