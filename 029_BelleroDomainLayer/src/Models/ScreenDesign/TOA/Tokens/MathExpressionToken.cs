@@ -148,9 +148,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             string right = null;
             if (this.ParentNode != null)
             {
-                // This indexes Children[0] without a count check, so a parent with no children
-                // throws here instead of falling back to the placeholder.
-                left = (this.ParentNode.Children[0].ToTokenNode()?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
+                // A parent with no children falls back to the placeholder.
+                left = this.ParentNode.Children.Count > 0 ? (this.ParentNode.Children[0].ToTokenNode()?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString : IdentifierNameNode.DummyString;
                 // When there is a second child but it has no script, the right side becomes empty
                 // and keeps its comma. With one child, right stays null and the function gets one
                 // argument, for example "Math.pow(a, b)" compared with "Math.abs(a)".
