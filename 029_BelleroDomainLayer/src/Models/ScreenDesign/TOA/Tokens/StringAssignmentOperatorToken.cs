@@ -188,12 +188,12 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
         public override string ToScript()
         {
-            var source = (this.ParentNode?.Children[0])?.ToTokenNode()?.Token as AbstractToken;
+            var source = (this.ParentNode?.Children.ElementAtOrDefault(0))?.ToTokenNode()?.Token as AbstractToken;
             // A missing or non-AbstractToken child still yields a placeholder argument, so the
             // script text always has two arguments even when HasError is true.
             var sourceCode = source?.ToScript() ?? IdentifierNameNode.DummyString;
 
-            var destination = (this.ParentNode?.Children[1])?.ToTokenNode()?.Token as AbstractToken;
+            var destination = (this.ParentNode?.Children.ElementAtOrDefault(1))?.ToTokenNode()?.Token as AbstractToken;
             var destinationCode = destination?.ToScript() ?? IdentifierNameNode.DummyString;
 
             // The generated call takes the function name first, then child 0 and child 1 as
