@@ -40,6 +40,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
         private IEventSubscriptionToken idChangedEventToken;
 
+        private IEventSubscriptionToken invalidRenameEventToken;
+
         private ScriptNode indirectNode;
 
         private IEventSubscriptionToken typeNameChangedEventToken;
@@ -272,6 +274,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             UnsubscribeEventToken(ref this.typeNameChangedEventToken);
             UnsubscribeEventToken(ref this.variableTypeChangedBindingToken);
             UnsubscribeEventToken(ref this.variableImportCompleteEventToken);
+            UnsubscribeEventToken(ref this.invalidRenameEventToken);
         }
 
         #endregion
@@ -393,9 +396,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 UpdateIdAndIndirect(this.selectedObjectName);
             });
 
-            // Unlike the other subscriptions, this one's token is not kept, so UnsubscribeEvents
-            // cannot release it.
-            this.ServiceEventHandler?.Subscribe<VariableInvalidRenameEvent>(args =>
+            // Like the other subscriptions, this one's token is kept, so UnsubscribeEvents
+            // can release it.
+            this.invalidRenameEventToken = this.ServiceEventHandler?.Subscribe<VariableInvalidRenameEvent>(args =>
             {
                 UpdateSourceOnInvalidRename(args);
             });
