@@ -116,7 +116,7 @@ namespace Bellero.DomainLayer.Models.UserManagement
             set
             {
                 // Only a real change is stored and touches LastUpdate.
-                if (!this.Properties["GroupId"].Equals(value))
+                if (!Equals(this.Properties["GroupId"], value))
                 {
                     this.Properties["GroupId"] = value;
                     UpdateLastUpdate();
