@@ -295,7 +295,7 @@ namespace Bellero.DomainLayer.Models.UserManagement
         public void AddUser(IUser user)
         {
             _users.Add(user);
-            OnCollectionChanged(NotifyCollectionChangedAction.Add, user, Users.Count());
+            OnCollectionChanged(NotifyCollectionChangedAction.Add, user, Users.Count() - 1);
         }
 
         /// <summary>
