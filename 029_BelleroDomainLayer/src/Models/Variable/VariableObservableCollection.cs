@@ -77,9 +77,11 @@ namespace Bellero.DomainLayer.Models.Variable
                      
                         //remove the original and insert it again under its new name
                         IVariable variableToChange = entry.Value; // get the variable
-                        // Replace changes every occurrence of the old name, so an element name
-                        // that contains the parent name more than once is changed in each place.
-                        variableToChange.Name = entry.Value.Name.Replace(e.OldValue, e.NewValue);
+                        // Only the leading parent name is changed, so any later occurrence of the
+                        // old name inside the element name is kept.
+                        variableToChange.Name = entry.Value.Name.StartsWith(e.OldValue, StringComparison.Ordinal)
+                           ? e.NewValue + entry.Value.Name.Substring(e.OldValue.Length)
+                           : entry.Value.Name.Replace(e.OldValue, e.NewValue);
                         InsertItem(index, variableToChange);
                      }
                   }
