@@ -52,7 +52,7 @@ namespace Bellero.DomainLayer.Services.Alarm
         public virtual IEnumerable<string> GetFilterItem(string searchTerm)
         {
             return
-                this.cache.Where(x => AlarmRecordHelper.GetAlarmVariableName(x).StartsWith(searchTerm, StringComparison.CurrentCultureIgnoreCase))
+                (this.cache ?? Enumerable.Empty<IAlarm>()).Where(x => AlarmRecordHelper.GetAlarmVariableName(x).StartsWith(searchTerm, StringComparison.CurrentCultureIgnoreCase))
                     .Select(x => AlarmRecordHelper.GetAlarmVariableName(x));
         }
 
@@ -81,7 +81,7 @@ namespace Bellero.DomainLayer.Services.Alarm
             // lazy and is re-evaluated on every read.
             if (!string.IsNullOrEmpty(token))
             {
-                this.cache = this.cache.Where(x => AlarmRecordHelper.GetAlarmVariableName(x) == token);
+                this.cache = this.cache?.Where(x => AlarmRecordHelper.GetAlarmVariableName(x) == token);
             }
 
             return this.cache ?? Enumerable.Empty<object>();
