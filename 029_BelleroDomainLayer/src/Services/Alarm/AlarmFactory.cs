@@ -410,6 +410,7 @@ namespace Bellero.DomainLayer.Services.Alarm
             ret.Properties["IsOnTrigger"] = target.IsOnTrigger;
             ret.Properties["Severity"] = target.Severity;
             ret.Properties["Parameter"] = target.Parameter;
+            ret.Properties["Message"] = target.Properties["Message"];
 
             return ret;
         }
@@ -430,6 +431,7 @@ namespace Bellero.DomainLayer.Services.Alarm
             ret.Properties["Level"] = target.Level;
             ret.Properties["Severity"] = target.Severity;
             ret.Properties["Parameter"] = target.Parameter;
+            ret.Properties["Message"] = target.Properties["Message"];
             return ret;
         }
 
