@@ -397,11 +397,11 @@ namespace Bellero.DomainLayer.Services.Alarm
                     case "DataLocation":
                         enumType = typeof(DataLocation);
                         break;
-                    // The stored export child is named "WriteDataTo" but is built from the
-                    // Storages list, while this reload uses the WriteDataTo enum type, so the
-                    // choices after load come from that type.
+                    // The stored export child is named "WriteDataTo" and is built from the
+                    // Storages list, so this reload uses the same Storages type for its
+                    // choices after load.
                     case "WriteDataTo":
-                        enumType = typeof(WriteDataTo);
+                        enumType = typeof(Storages);
                         break;
                 }
 
