@@ -191,7 +191,7 @@ namespace Bellero.DomainLayer.Services.Alarm
             var alarm = item.RowValues[mapping["ThresholdType"]];
             if (mapping.ContainsKey("ThresholdMessage"))
                 message = item.RowValues[mapping["ThresholdMessage"]];
-            if (mapping.ContainsKey("ThresholdSeverity"))
+            if (mapping.ContainsKey("ThresholdSeverity") && !string.IsNullOrWhiteSpace(item.RowValues[mapping["ThresholdSeverity"]]))
                 severity = Convert.ToInt32(item.RowValues[mapping["ThresholdSeverity"]], CultureInfo.InvariantCulture);
 
             if (mapping.ContainsKey("ThresholdParameter"))
@@ -238,7 +238,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                 deadband = Convert.ToInt32(item.RowValues[mapping["HiHiThresholdDeadBand"]], CultureInfo.InvariantCulture);
             if (mapping.ContainsKey("HiHiThresholdMessage"))
                 message = item.RowValues[mapping["HiHiThresholdMessage"]];
-            if (mapping.ContainsKey("HiHiThresholdSeverity"))
+            if (mapping.ContainsKey("HiHiThresholdSeverity") && !string.IsNullOrWhiteSpace(item.RowValues[mapping["HiHiThresholdSeverity"]]))
                 severity = Convert.ToInt32(item.RowValues[mapping["HiHiThresholdSeverity"]], CultureInfo.InvariantCulture);
 
             if (mapping.ContainsKey("HiHiThresholdParameter"))
@@ -272,7 +272,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                 deadband = Convert.ToInt32(item.RowValues[mapping["HiThresholdDeadBand"]], CultureInfo.InvariantCulture);
             if (mapping.ContainsKey("HiThresholdMessage"))
                 message = item.RowValues[mapping["HiThresholdMessage"]];
-            if (mapping.ContainsKey("HiThresholdSeverity"))
+            if (mapping.ContainsKey("HiThresholdSeverity") && !string.IsNullOrWhiteSpace(item.RowValues[mapping["HiThresholdSeverity"]]))
                 severity = Convert.ToInt32(item.RowValues[mapping["HiThresholdSeverity"]], CultureInfo.InvariantCulture);
 
             if (mapping.ContainsKey("HiThresholdParameter"))
@@ -308,7 +308,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                 deadband = Convert.ToInt32(item.RowValues[mapping["LoloThresholdDeadBand"]], CultureInfo.InvariantCulture);
             if (mapping.ContainsKey("LoloThresholdMessage"))
                 message = item.RowValues[mapping["LoloThresholdMessage"]];
-            if (mapping.ContainsKey("LoloThresholdSeverity"))
+            if (mapping.ContainsKey("LoloThresholdSeverity") && !string.IsNullOrWhiteSpace(item.RowValues[mapping["LoloThresholdSeverity"]]))
                 severity = Convert.ToInt32(item.RowValues[mapping["LoloThresholdSeverity"]], CultureInfo.InvariantCulture);
 
             if (mapping.ContainsKey("LoloThresholdParameter"))
@@ -341,7 +341,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                 deadband = Convert.ToInt32(item.RowValues[mapping["LoThresholdDeadBand"]], CultureInfo.InvariantCulture);
             if (mapping.ContainsKey("LoThresholdMessage"))
                 message = item.RowValues[mapping["LoThresholdMessage"]];
-            if (mapping.ContainsKey("LoThresholdSeverity"))
+            if (mapping.ContainsKey("LoThresholdSeverity") && !string.IsNullOrWhiteSpace(item.RowValues[mapping["LoThresholdSeverity"]]))
                 severity = Convert.ToInt32(item.RowValues[mapping["LoThresholdSeverity"]], CultureInfo.InvariantCulture);
 
             if (mapping.ContainsKey("LoThresholdParameter"))
