@@ -57,8 +57,8 @@ namespace Bellero.DomainLayer.Services.Alarm
       '.'
     };
     /// <summary>
-    /// Filled on first use by GetInvalidCharacters, then returned on every later call whatever name
-    /// is passed.
+    /// Filled on first use by GetInvalidCharacters with the file name set, then returned on later
+    /// calls for file names.
     /// </summary>
     private static char[] invalidChars = (char[]) null;
     private static IDictionary<string, Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>> validationFunctions;
@@ -85,16 +85,17 @@ namespace Bellero.DomainLayer.Services.Alarm
     }
 
     /// <summary>
-    /// Only the first call decides which set is built, "FolderName" or file name. Later calls
-    /// return the cached array.
+    /// "FolderName" builds the folder set on each call. The file name set is cached after first
+    /// use.
     /// </summary>
     private static char[] GetInvalidCharacters(string name)
     {
       char[] invalidCharacters = AlarmValidator.invalidChars;
-      if (invalidCharacters == null)
+      if (invalidCharacters == null || name.Equals("FolderName"))
       {
         invalidCharacters = name.Equals("FolderName") ? ((IEnumerable<char>) Path.GetInvalidPathChars()).Concat<char>((IEnumerable<char>) AlarmValidator.invalidPathChars).ToArray<char>() : ((IEnumerable<char>) Path.GetInvalidFileNameChars()).Concat<char>((IEnumerable<char>) AlarmValidator.invalidFileNameChars).ToArray<char>();
-        AlarmValidator.invalidChars = invalidCharacters;
+        if (!name.Equals("FolderName"))
+          AlarmValidator.invalidChars = invalidCharacters;
       }
       return invalidCharacters;
     }
@@ -227,7 +228,7 @@ namespace Bellero.DomainLayer.Services.Alarm
       return service.AlarmGroups?.SelectMany<IAlarmGroup, IAlarm>((Func<IAlarmGroup, IEnumerable<IAlarm>>) (group =>
       {
         if (group == null)
-          return (IEnumerable<IAlarm>) null;
+          return Enumerable.Empty<IAlarm>();
         return group.Alarms;
       })).Where<IAlarm>((Func<IAlarm, bool>) (x => x.AlarmTypeString == type && x.VariableName == variableName));
     }
