@@ -39,8 +39,9 @@ namespace Bellero.DomainLayer.Services.Alarm.Intellisense
         public override IEnumerable<string> GetFilterItem(string searchTerm)
         {
             // The variable name is split on dots and its segment at this folder level is matched
-            // by prefix, ignoring case, so a name with fewer segments than the level would throw.
-            return cache.Where(x => AlarmRecordHelper.GetAlarmVariableName(x).Split('.')[_folderLevel].StartsWith(
+            // by prefix, ignoring case; names with fewer segments than the level are skipped.
+            return cache.Where(x => AlarmRecordHelper.GetAlarmVariableName(x).Split('.').Length > _folderLevel
+                                    && AlarmRecordHelper.GetAlarmVariableName(x).Split('.')[_folderLevel].StartsWith(
                                                      searchTerm,
                                                      StringComparison.CurrentCultureIgnoreCase))
                         .Select(GetDisplayValue);
@@ -105,7 +106,7 @@ namespace Bellero.DomainLayer.Services.Alarm.Intellisense
                     // Only the segment at this folder depth is compared, and it must match the
                     // token exactly and case-sensitively, unlike the prefix match in
                     // GetFilterItem.
-                    if (AlarmRecordHelper.GetAlarmVariableName(item).Split('.')[_folderLevel] == token)
+                    if (AlarmRecordHelper.GetAlarmVariableName(item).Split('.').Skip(_folderLevel).FirstOrDefault() == token)
                     {
                         itemsToDisplay.Add(item);
                     }
