@@ -756,6 +756,7 @@ namespace Bellero.DomainLayer.Services.Binding
                         {strReal, ErrorLevels.Success},
                         {strLreal, ErrorLevels.Success},
                         {strByte, ErrorLevels.Success},
+                        {strDword, ErrorLevels.Success},
                         {strWord, ErrorLevels.Success},
                         {strLword, ErrorLevels.Success},
                         {strString, ErrorLevels.Error},
