@@ -117,10 +117,10 @@ namespace Bellero.DomainLayer.Services.Binding
 
         public IBinding CreateAndSync(string type, IDictionary<string, object> data)
         {
-            // Create can return null for an unknown type or missing "Source", so Synchronize would
-            // then throw NullReferenceException.
+            // Create can return null for an unknown type or missing "Source", in which case
+            // Synchronize is skipped and null is returned.
             IBinding binding = Create(type, data);
-            binding.Synchronize();
+            binding?.Synchronize();
             return binding;
         }
 
