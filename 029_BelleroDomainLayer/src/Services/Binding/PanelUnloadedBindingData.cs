@@ -773,6 +773,22 @@ namespace Bellero.DomainLayer.Services.Binding
 
 				collection.Remove(bindingPair);
 				var pair = new BindingSourceKeyValuePair { Id = id };
+				MergeGuids(collection, pair, guids);
+			}
+		}
+
+		/// <summary>
+		/// Stores the guids under the pair, added to the list that the pair already holds.
+		/// </summary>
+		private static void MergeGuids(Dictionary<BindingSourceKeyValuePair, List<Guid>> collection,
+			BindingSourceKeyValuePair pair, List<Guid> guids)
+		{
+			if (collection.TryGetValue(pair, out var existingGuids) && existingGuids != null && !ReferenceEquals(existingGuids, guids))
+			{
+				existingGuids.AddRange(guids.Where(g => !existingGuids.Contains(g)).ToList());
+			}
+			else
+			{
 				collection[pair] = guids;
 			}
 		}
@@ -845,7 +861,7 @@ namespace Bellero.DomainLayer.Services.Binding
 										bindingSource.SetSourceValue(sourceValue);
 										this.VariableSourceCollection.Remove(variableCollection.Key);
 										var varPair = new BindingSourceKeyValuePair { Id = variable.Id };
-										this.VariableSourceCollection[varPair] = guids;
+										MergeGuids(this.VariableSourceCollection, varPair, guids);
 									}
 								}
 							}
