@@ -124,11 +124,13 @@ namespace Bellero.DomainLayer.Services.Compatibility
                     }
                     _serviceFileHelper.Copy(destinationPath, destinationFilePath);
                 }
-                catch
+                catch (Exception ex)
                 {
-                    // The returned name is discarded here, so a failed copy still ends in
-                    // returning true.
+                    // The returned name is discarded here; a failed copy is logged and ends in
+                    // returning false.
+                    LogService.LogError(ex);
                     FindUnusedFileName(directory, filename, ext);
+                    return false;
                 }
             }
             else
