@@ -67,7 +67,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                         addedErrors.Add(newErrItm);
                     }
 
-                    (variable as IValidate)?.AddError(errItm.PropertyName, addedErrors);
+                    (variable as IValidate)?.AddError(errItm.PropertyName, newErrItm != null ? new List<IFeedbackItem> { newErrItm } : new List<IFeedbackItem>());
                 }
             }
 
