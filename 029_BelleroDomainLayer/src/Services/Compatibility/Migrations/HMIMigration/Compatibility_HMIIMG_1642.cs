@@ -87,7 +87,8 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                 
 
                 //Check for each "children"
-                if (UpdateBinding(CheckForEachChildrenInGraphicaObject(children), file))
+                var fonts = CheckForEachChildrenInGraphicaObject(children).ToList();
+                if (UpdateBinding(fonts, file) || fonts.Count > 0)
                 {
                     ScreenMigrator.Write(file, model);
                 }
@@ -260,9 +261,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                 screen.TryGetValue("Resource", out IDictionary<string, object> resource) &&
                 resource.TryGetValue("Children", out List<object> children))
             {
-                // Iterating here runs the lazy font extraction, which rewrites the screen model as
-                // a side effect. If the binding structure is missing, this loop never runs, the
-                // screen edits are skipped, and false is returned.
+                // If the binding structure is missing, this loop never runs and false is returned.
                 foreach (var child in objectAndFont)
                 {
                     result = true;
