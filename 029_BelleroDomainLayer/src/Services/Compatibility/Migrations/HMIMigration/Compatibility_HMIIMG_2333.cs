@@ -56,7 +56,8 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
         /// </summary>
         /// <param name="property">The property.</param>
         /// <param name="propertyName">Name of the property.</param>
-        private void ChangeDateToActiveDate(IDictionary<string, object> property, string propertyName)
+        /// <param name="isModified">if set to <c>true</c> [is modified].</param>
+        private void ChangeDateToActiveDate(IDictionary<string, object> property, string propertyName, ref bool isModified)
         {
             // Only the property whose name matches propertyName is touched; the value is expected
             // to be a list of column entries, each holding its own list of name/value pairs.
@@ -73,10 +74,8 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                             && column.TryGetValue(DataLoggingConstants.Properties.ValueKey, out string nameValue)
                             && string.Equals(nameValue, Date, StringComparison.Ordinal))
                         {
-                            // This rename does not set isModified, so on its own it is never
-                            // written back; the file is only saved when a width or sort change in
-                            // the same file also flagged it.
                             column[DataLoggingConstants.Properties.ValueKey] = ActiveDate;
+                            isModified = true;
                         }
 
                         if (column.TryGetValue(DataLoggingConstants.Properties.NameKey, out string nameProperty)
@@ -85,6 +84,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                             && string.Equals(titleNameValue, Date, StringComparison.Ordinal))
                         {
                             column[DataLoggingConstants.Properties.ValueKey] = ActiveDate;
+                            isModified = true;
                         }
                     }
                 }
@@ -146,8 +146,8 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                         continue;
                     }
 
-                    ChangeDateToActiveDate(property, AlarmSummaryConstants.XamlSerializer.Columns);
-                    ChangeDateToActiveDate(property, AlarmSummaryConstants.XamlSerializer.ColumnsActive);
+                    ChangeDateToActiveDate(property, AlarmSummaryConstants.XamlSerializer.Columns, ref isModified);
+                    ChangeDateToActiveDate(property, AlarmSummaryConstants.XamlSerializer.ColumnsActive, ref isModified);
                 }
             }
         }
@@ -271,7 +271,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                 }
 
                 var json = JsonHelper.Serialize(property, false);
-                // The file is written only when a width or sort change set isModified.
+                // The file is written only when a width, sort or column change set isModified.
                 File.WriteAllLines(file, new[] { json });
             }
         }
