@@ -216,8 +216,10 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                     return false;
                 }
 
-                if (hmiiProjectVerion.Major <= 3 &&
-                    (hmiiProjectVerion.Minor <= 1 &&
+                if (hmiiProjectVerion.Major < 3 ||
+                    hmiiProjectVerion.Major == 3 &&
+                    (hmiiProjectVerion.Minor < 1 ||
+                     hmiiProjectVerion.Minor == 1 &&
                      (hmiiProjectVerion.Build < 100 || 
                       hmiiProjectVerion.Build == 100 && 
                       hmiiProjectVerion.Revision < 101)))
@@ -362,9 +364,9 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                 string propertyName = nameValue.Substring(0, nameValue.IndexOf('['));
 
                 int index;
-                // Only the single character after '[' is parsed, so a two-digit index such as
-                // "Channels[12]" is left unchanged by this step.
-                if (propertyName.Equals("Channels") && int.TryParse(nameValue.Substring(nameValue.IndexOf('[') + 1, 1), out index))
+                // All digits after '[' are parsed, so a two-digit index such as
+                // "Channels[12]" becomes "Channels[13]".
+                if (propertyName.Equals("Channels") && int.TryParse(new string(nameValue.Substring(nameValue.IndexOf('[') + 1).TakeWhile(char.IsDigit).ToArray()), out index))
                 {
                     // Everything from the first ']' onward is kept, so the rebuilt name retains
                     // its closing bracket and any member path.
