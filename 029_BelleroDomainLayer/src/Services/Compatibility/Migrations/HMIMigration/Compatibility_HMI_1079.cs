@@ -183,9 +183,9 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                 if (resolution == null) // Portrait
                 {
                     // No exact match means the size is taken as portrait. This second lookup
-                    // matches when either field equals the swapped value, e.g. 480x640 finds
+                    // matches when both fields equal the swapped values, e.g. 480x640 finds
                     // 640x480, and portrait becomes 1 even when this lookup also fails.
-                    resolution = Resolutions.FirstOrDefault(x => (x.ResolutionY == resolutionWidth || x.ResolutionX == resolutionHeight));
+                    resolution = Resolutions.FirstOrDefault(x => (x.ResolutionY == resolutionWidth && x.ResolutionX == resolutionHeight));
                     portrait = 1;
                 }
 
