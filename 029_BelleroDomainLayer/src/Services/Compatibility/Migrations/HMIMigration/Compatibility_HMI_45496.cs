@@ -28,6 +28,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
         public void Migrate()
         {
             this.MigrateDriverAndEquipmentName();
+            this.MigrateDeviceName();
         }
 
         private void MigrateDriverAndEquipmentName()
@@ -103,13 +104,17 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                 query = @"Update 'BT_SPECIFIC_VARIABLETYPES' SET Name= replace(replace(Name, ' ',''), '/',''), FolderName= replace(replace(FolderName, ' ',''), '/','')";
                 this.VariableDbMigrator.ExecuteNonQuery(query);
             }
+        }
 
+        private void MigrateDeviceName()
+        {
+            string query;
             /* Device Name Migration for TagType */
             IList<string> equipmentTables = new List<string>();
-            var equipmentEntries = this.DriverDbMigrator.GetConnection().ExecuteReader(@"SELECT name FROM sqlite_master WHERE type='table' and name like '%_Equipment_%'").ToArray();
+            var equipmentEntries = this.DriverDbMigrator.GetConnection().ExecuteReader(@"SELECT name FROM sqlite_master WHERE type='table' and name like '%_Equipment_%'").Select(dr => dr["name"].ToString()).ToArray();
             foreach (var equipment in equipmentEntries)
             {
-                string equipmentTable = equipment["name"].ToString();
+                string equipmentTable = equipment;
                 equipmentTables.Add(equipmentTable);
             }
 
@@ -117,10 +122,10 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
             {
                 string deviceName = string.Empty;
                 // When more than one "Name" row exists, the last one read wins.
-                var deviceNameList = this.DriverDbMigrator.GetConnection().ExecuteReader(@"SELECT * from " + tableName + " where name='Name'").ToArray();
+                var deviceNameList = this.DriverDbMigrator.GetConnection().ExecuteReader(@"SELECT * from " + tableName + " where name='Name'").Select(dr => dr["Value"].ToString()).ToArray();
                 foreach (var entry in deviceNameList)
                 {
-                    deviceName = entry["Value"].ToString();
+                    deviceName = entry;
                 }
 
                 if (!string.IsNullOrWhiteSpace(deviceName))
