@@ -39,19 +39,21 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                     // master screens, or that already have Hover, keep their original bytes.
                     if (editor.Success)
                     {
-                        // The StreamWriter truncates the file as soon as it is opened. If Write
-                        // then throws, the file is left empty or partial; the catch skips only to
-                        // the next file.
-                        using (StreamWriter sw = new StreamWriter(file.FullName))
+                        // The JSON is written to a temporary file first and then replaces the
+                        // screen file, so a failed write leaves the original untouched; the catch
+                        // skips only to the next file.
+                        string tempPath = file.FullName + ".tmp";
+                        try
                         {
-                            try
+                            using (StreamWriter sw = new StreamWriter(tempPath))
                             {
                                 sw.Write(editor.Json); 
                             }
-                            catch (Exception)
-                            {
-                                continue;
-                            }
+                            File.Replace(tempPath, file.FullName, null);
+                        }
+                        catch (Exception)
+                        {
+                            continue;
                         }
                         
                     }
