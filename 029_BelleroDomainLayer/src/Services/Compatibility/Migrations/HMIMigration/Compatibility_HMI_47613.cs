@@ -44,8 +44,8 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
             var binddingFiles = Directory.GetFiles(currentProjectCachePath, "*.binding.dat");
 
             // File names are rebuilt as panel1..panelN from the count of *.binding.dat files, not
-            // taken from the listing. With gaps in the numbering, some files are missed. The first
-            // unreadable name ends the whole pass for this folder.
+            // taken from the listing. With gaps in the numbering, some files are missed. An
+            // unreadable name is skipped and the pass goes on with the next one.
             for (int i = 1; i <= binddingFiles.Length; i++)
             {
                 string panelFileName = "panel" + i + ".binding.dat";
@@ -54,7 +54,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
 
                 if (deserializedValidationFeedBackItem == null)
                 {
-                    return;
+                    continue;
                 }
 
                 bool isModified = false;
