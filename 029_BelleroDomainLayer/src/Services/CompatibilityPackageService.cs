@@ -202,7 +202,7 @@ namespace Bellero.DomainLayer.Services
                 Directory.CreateDirectory(dir);
             }
 
-            using (var destinationStream = new FileStream(fullFilePath, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+            using (var destinationStream = new FileStream(fullFilePath, FileMode.Create, FileAccess.ReadWrite))
             {
                 destinationStream.SetAccessControl(new FileSecurity(fullFilePath, AccessControlSections.Access));
                 _codecService.Decrypt(contentFile.GetStream(), destinationStream);
