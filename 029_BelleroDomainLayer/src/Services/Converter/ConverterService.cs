@@ -586,7 +586,7 @@ namespace Bellero.DomainLayer.Services.Converter
                             // When the from unit is not found its factor stays 0, evaluate becomes
                             // infinity and 1 / evaluate gives 0 here, so "From" turns into "_value
                             // *0" while "To" takes the ∞ branch below.
-                            temp_dic.Add("From", "_value *" + (1 / evaluate));
+                            temp_dic.Add("From", "_value *" + (1 / evaluate).ToString(CultureInfo.InvariantCulture));
 
                             // The infinity symbol is written into the formula text so that an
                             // infinite factor does not print as the culture-specific "Infinity"
@@ -598,7 +598,7 @@ namespace Bellero.DomainLayer.Services.Converter
                             }
                             else
                             {
-                                temp_dic.Add("To", "_value *" + evaluate);
+                                temp_dic.Add("To", "_value *" + evaluate.ToString(CultureInfo.InvariantCulture));
                             }
 
                             // The first matching category ends the search; later duplicates are
@@ -1338,7 +1338,7 @@ namespace Bellero.DomainLayer.Services.Converter
 
                 case (int)RangeToFields.String:
                     {
-                        return string.Format(CultureInfo.InvariantCulture, "\"{0}\"", value);
+                        return string.Format(CultureInfo.InvariantCulture, "\"{0}\"", Convert.ToString(value, CultureInfo.InvariantCulture).Replace("\\", "\\\\").Replace("\"", "\\\""));
                     }
 
                 case (int)RangeToFields.Date_Time:
