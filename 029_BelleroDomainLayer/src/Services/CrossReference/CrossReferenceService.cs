@@ -77,6 +77,7 @@ namespace Bellero.DomainLayer.Services.CrossReference
             if ((sourceObjectFinder != null) && !sourceObjectFinder.IsSourceObjectFound(sourceParameterItem))
             {
                 EventPublisher.Publish(new SearchCompletedEvent());
+                return;
             }
             // Kept in a field so CancelSearch can reach the running search; each call overwrites
             // it, so only the latest search can be cancelled.
