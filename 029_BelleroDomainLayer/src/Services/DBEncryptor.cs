@@ -2,8 +2,10 @@ namespace Bellero.DomainLayer.Services
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Linq;
     using System.Text;
+    using Bellero.Logging.Services;
     using Sqlite3CipherIF;
 
     /// <summary>
@@ -118,9 +120,9 @@ namespace Bellero.DomainLayer.Services
                         // non-label value is written as null.
                         if (!string.IsNullOrEmpty(value.Value))
                         {
-                            // Only the exact declared type "TEXT" is quoted; other types,
-                            // including VARCHAR, are emitted raw.
-                            if (type == "TEXT")
+                            // Values of columns with text affinity, and any value that is not
+                            // a plain numeric literal, are quoted; other values are emitted raw.
+                            if (HasTextAffinity(type) || !IsNumericLiteral(value.Value))
                             {
                                 valueStr.Append("'" + value.Value.Replace("'", "''") + "',");
                             }
@@ -149,6 +151,19 @@ namespace Bellero.DomainLayer.Services
             // Drops the trailing comma; if no column was appended the length is zero and this
             // throws.
             return valueStr.ToString(0, valueStr.Length - 1);
+        }
+
+        private static bool HasTextAffinity(string type)
+        {
+            var upper = (type ?? string.Empty).ToUpperInvariant();
+            return !upper.Contains("INT") && (upper.Contains("CHAR") || upper.Contains("CLOB") || upper.Contains("TEXT"));
+        }
+
+        private static bool IsNumericLiteral(string text)
+        {
+            double number;
+            return text.All(c => "0123456789+-.eE".IndexOf(c) >= 0)
+                && double.TryParse(text, NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint | NumberStyles.AllowExponent, CultureInfo.InvariantCulture, out number);
         }
 
         /// <summary>
@@ -193,10 +208,14 @@ namespace Bellero.DomainLayer.Services
                             return true;
                         },
                     out errMsg);
+                if (!string.IsNullOrEmpty(errMsg))
+                {
+                    LogService.LogError(errMsg);
+                }
             }
             
-            // For non-schema commands the callback adds nothing and an empty map is returned; the
-            // error message is ignored.
+            // For non-schema commands the callback adds nothing and an empty map is returned; an
+            // error message is logged.
             return sql;
         }
 
@@ -248,6 +267,10 @@ namespace Bellero.DomainLayer.Services
                         return true;
                     },
                     out errMsg);
+                if (!string.IsNullOrEmpty(errMsg))
+                {
+                    LogService.LogError(errMsg);
+                }
             }
             
             return rows;
