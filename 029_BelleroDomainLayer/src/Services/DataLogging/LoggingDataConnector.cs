@@ -101,7 +101,8 @@ namespace Bellero.DomainLayer.Services.DataLogging
                 return;
             }
 
-            this.ProjectFileName = this._appEnvService.CurrentProjectCachePath;
+            this.ProjectFileName = path_;
+            this._loggingGroups = new LoggingGroupObservableCollection();
         }
 
         /// <summary>
