@@ -145,7 +145,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
 
 			var importRows = GetFile(fileName);
 			bool isLoggingExport = true;
-			char delimiter = '\t';
+			char delimiter = string.IsNullOrEmpty(separator) ? '\t' : separator[0];
 
 			//Import only if there is sufficient data
 
@@ -163,7 +163,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
 			}
 
 			// Search for export type
-			var exportType = importRows.FirstOrDefault(x => x.StartsWith("ExportType", StringComparison.OrdinalIgnoreCase))?.Split('\t');
+			var exportType = importRows.FirstOrDefault(x => x.StartsWith("ExportType", StringComparison.OrdinalIgnoreCase))?.Split(delimiter);
 
 			if (exportType == null) // not found
 			{
@@ -402,6 +402,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
 			// import the records after the header row
 			int totalRecords = importRows.Count - importHeaderIndex + 1;
 			int current = 0;
+			ILoggingRecord lastRecord = null;
 
 			for (int idx = importHeaderIndex + 1; idx < importRows.Count; idx++)
 			{
@@ -412,11 +413,13 @@ namespace Bellero.DomainLayer.Services.DataLogging
 				EventPublisher.Publish(new ImportLoggingProgressValueEvent((int)percent));
 				loggingRecord = CreateLoggingRecordWithProperties(loggingService, importDict, loggingRecord, splitRow, current, totalRecords, ignoredGroups, varImport);
 				loggingService.ValidateLoggingRecord(loggingRecord);
+				if (loggingRecord != null)
+					lastRecord = loggingRecord;
 			}
 
 			EventPublisher.Publish(new ImportLoggingProgressValueEvent(100));
 
-			return loggingRecord;
+			return lastRecord;
 		}
 		//***Import section ends.
 	}
