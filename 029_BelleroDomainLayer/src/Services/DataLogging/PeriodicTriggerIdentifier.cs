@@ -53,7 +53,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
                 return false;
             }
 
-            return _interlockProperty?.Value.Equals(other._interlockProperty?.Value) ?? true;
+            return _interlockProperty == null || object.Equals(_interlockProperty.Value, other._interlockProperty?.Value);
         }
 
         #endregion
