@@ -1489,9 +1489,12 @@ namespace Bellero.DomainLayer.Services.Device
                         if (this._modelInfoList[platformName].MdlNode != null)
                         {
                             var modelNode = this._modelInfoList[platformName].MdlNode.SelectSingleNode(xpath);
-                            // Returns at the first platform with a loaded file. If that platform
-                            // lacks the model, the result is null, not the empty string below.
-                            return modelNode?.GetAttribute("TargetType", string.Empty);
+                            // Returns at the first platform with a loaded file that defines the
+                            // model. Platforms that lack it are skipped.
+                            if (modelNode != null)
+                            {
+                                return modelNode.GetAttribute("TargetType", string.Empty);
+                            }
                         }
                     }
                 }
