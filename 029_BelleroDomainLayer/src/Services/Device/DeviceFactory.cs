@@ -910,9 +910,11 @@ namespace Bellero.DomainLayer.Services.Device
                 }
                 // Added after all keys of the frame are seen, so the write code can be mapped
                 // against the already-resolved read code whatever the key order in the JSON. If
-                // the frame had no WriteFunctionCode key, the template property passed here is
-                // null.
-                framesTempList.Add(CreateCloneOfWriteFunctionCodeProperty(writeFunctionCodeFrameProperty, writeFunctionCodeValue, iecMode, readFunctionCodeValue));
+                // the frame had no WriteFunctionCode key, no write code property is added.
+                if (writeFunctionCodeFrameProperty != null)
+                {
+                    framesTempList.Add(CreateCloneOfWriteFunctionCodeProperty(writeFunctionCodeFrameProperty, writeFunctionCodeValue, iecMode, readFunctionCodeValue));
+                }
                 framesCollectionTempList.Add(new PropertyCollectionCore(framesTempList, false));
             }
             return new ListValue(framesCollectionTempList);
