@@ -201,8 +201,9 @@ namespace Bellero.DomainLayer.Services.Device
 			catch (Exception ex)
 			{
 				// Any failure stops loading of the remaining drivers, keeps those already added,
-				// and is only traced.
+				// and is traced and rethrown to the caller.
 				Trace.Write(ex.Message);
+				throw;
 			}
 		}
 
