@@ -234,6 +234,7 @@ namespace Bellero.DomainLayer.Services.Device
                 {
                     _driverManagerInterface.RegisterEquipment(driver, equipment);
                     this.AddToEquipmentsCollection(equipment);
+                    equipment.PropertyChanged += this.Equipment_PropertyChanged;
                     EventPublisher.Publish(ModelErrorStateChangedEvent.CreateNew((equipment as IValidate)?.GetErrorsOrEmpty()));
                     EventPublisher.Publish(new ValidateTargetPropertyEvent());
                 }
@@ -247,6 +248,7 @@ namespace Bellero.DomainLayer.Services.Device
             // Registered last, after the limits are re-validated with the new driver in the
             // collection.
             WeakEventManager<IDataModel, PropertyChangedCancelEventArgs>.AddHandler(driver, "PropertyChangedCancelEvent", OnCancelPropertyChanged);
+            driver.PropertyChanged += this.Driver_PropertyChanged;
         }
 
         /// <summary>
@@ -720,8 +722,8 @@ namespace Bellero.DomainLayer.Services.Device
 
             if (driver != null)
             {
-                // The driver's name handler is detached here even if the driver survives, so
-                // renames of it no longer publish DriverRenamedEvent.
+                // The driver's name handler is detached here and attached again below when the
+                // driver survives, so renames of it still publish DriverRenamedEvent.
                 driver.PropertyChanged -= this.Driver_PropertyChanged;
                 foreach (var id in equipmentIds)
                 {
@@ -749,6 +751,11 @@ namespace Bellero.DomainLayer.Services.Device
                         _driverManagerInterface.UnregisterDriver(driver);
                         this.RemoveDriver(new List<int> { driver.ID });
                     }
+                }
+
+                if (driver.Equipments.Any())
+                {
+                    driver.PropertyChanged += this.Driver_PropertyChanged;
                 }
 
                 RaiseEquipmentRemovedEvent(driverId, equipmentIds);
@@ -933,8 +940,9 @@ namespace Bellero.DomainLayer.Services.Device
             var defaultvalue = result.Any() ? GetDefaultValue(result, driverSpeedTypeValue) : 0;
             if (isReadSelectedValue)
             {
-                // A speed selection that is not offered falls back to 0, not to the default.
-                defaultvalue = this.GetPropertySelectedValue(driver, result, "Speed");
+                // A speed selection that is not offered falls back to the default.
+                var selecteddefaultvalue = this.GetPropertySelectedValue(driver, result, "Speed");
+                defaultvalue = result.Any(x => x.Value == selecteddefaultvalue) ? selecteddefaultvalue : defaultvalue;
             }
 
             var sioTypeProperty = driver.Properties.FirstOrDefault(x => x.Name == "Speed");
