@@ -125,7 +125,7 @@ namespace Bellero.DomainLayer.Services
             var parameterInfos = constructorInfo.GetParameters();
 
             //For a type that has no dependency, we create ane instance of the type simply by call to Activator CreateInstance.
-            if (parameterInfos.Length == 0) return Activator.CreateInstance(implementationType);
+            if (parameterInfos.Length == 0) return Activator.CreateInstance(implementationType, true);
 
             var list = new List<object>(parameterInfos.Length);
 
