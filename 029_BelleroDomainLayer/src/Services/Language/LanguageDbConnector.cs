@@ -732,10 +732,10 @@ namespace Bellero.DomainLayer.Services.Language
             exec.ExecuteNonQuery("DELETE FROM region_table_Temp", null);
 
             // Existing regions are copied into the temp tables first. Imported regions are then
-            // added or updated on top of this copy. Their font type is stored as 0.
+            // added or updated on top of this copy. Their font type is kept.
             foreach (var region in this.LanguageRegions)
             {
-                this.InsertTempLanguageRegionData(exec, region.ID.ToString(CultureInfo.InvariantCulture), region.Name, region.Font, 0.ToString(CultureInfo.InvariantCulture));
+                this.InsertTempLanguageRegionData(exec, region.ID.ToString(CultureInfo.InvariantCulture), region.Name, region.Font, region.FontType.ToString(CultureInfo.InvariantCulture));
 
                 exec.ExecuteNonQuery("CREATE TABLE IF NOT EXISTS  languageTemp" + region.ID + @" (
                                                         LanguageTextId  INTEGER PRIMARY KEY NOT NULL,
@@ -1002,9 +1002,36 @@ namespace Bellero.DomainLayer.Services.Language
 
             if (indexTextId != -1)
             {
-                var importedLanguageTextIdRows = importRows.Skip(indexTextId + 1).ToList();
+                var importedLanguageTextIdRows = this.SelectAcceptedColumns(importRows.Skip(indexTextId + 1).ToList(), importRegionIDs, importRegionFontTypes, importRegionNames);
                 this.InsertLanguageTextInDatabase(importedLanguageTextIdRows, importedRegionIDSequence);
             }
+        }
+
+        /// <summary>
+        /// Keeps the text ID column and the columns of regions accepted by the import.
+        /// </summary>
+        /// <param name="rows">Text rows</param>
+        /// <param name="importRegionIDs">Import language IDs</param>
+        /// <param name="importRegionFontTypes">Import font type</param>
+        /// <param name="importRegionNames">Import language names</param>
+        /// <returns>Rows with only the accepted columns</returns>
+        private List<string[]> SelectAcceptedColumns(List<string[]> rows, string[] importRegionIDs, string[] importRegionFontTypes, string[] importRegionNames)
+        {
+            var columns = new List<int> { 0 };
+            for (int i = 0; i < importRegionIDs.Length; i++)
+            {
+                int id;
+                var fontType = importRegionFontTypes.ElementAtOrDefault(i);
+                if (int.TryParse(importRegionIDs[i].Trim(), out id)
+                    && !string.IsNullOrEmpty(importRegionNames.ElementAtOrDefault(i))
+                    && !string.IsNullOrEmpty(fontType)
+                    && !string.IsNullOrEmpty(this.GetFontName(fontType)))
+                {
+                    columns.Add(i + 1);
+                }
+            }
+
+            return rows.Select(row => columns.TakeWhile(c => c < row.Length).Select(c => row[c]).ToArray()).ToList();
         }
 
         /// <summary>
@@ -1023,7 +1050,7 @@ namespace Bellero.DomainLayer.Services.Language
             var indexTextId = importRows.FindIndex(row => row.Any(x => x.StartsWith("Text ID", StringComparison.Ordinal)));
             if (indexTextId != -1)
             {
-                var importedLanguageTextIdRows = importRows.Skip(indexTextId + 1).ToList();
+                var importedLanguageTextIdRows = this.SelectAcceptedColumns(importRows.Skip(indexTextId + 1).ToList(), importRegionIDs, importRegionFontTypes, importRegionNames);
                 this.InsertLanguageTextInDatabase(importedLanguageTextIdRows, importedRegionIDSequence);
             }
         }
@@ -1059,19 +1086,25 @@ namespace Bellero.DomainLayer.Services.Language
             }
 
             // Text IDs are taken from the default region's table, or from the first region if the
-            // default is missing. Every other region's table must contain each of those IDs, or
-            // the indexer below throws KeyNotFoundException.
+            // default is missing. A region whose table lacks one of those IDs gets the "[Empty]"
+            // marker, as in the import loader.
             var key = languageIdDictionary.ContainsKey(this.DefaultLanguageRegionId) ? this.DefaultLanguageRegionId : languageIdDictionary.Keys.First();
             foreach (var textId in languageIdDictionary[key].Keys)
             {
                 LanguageText texts = new LanguageText { Id = textId, Publisher = publisher };
                 foreach (var region in this.LanguageRegions)
                 {
+                    string regionText;
+                    if (!languageIdDictionary[region.ID].TryGetValue(textId, out regionText))
+                    {
+                        regionText = "[Empty]";
+                    }
+
                     texts.TextDefines.Add(new TextDefine
                     {
                         RegionId = region.ID,
                         TextId = texts.Id,
-                        Text = languageIdDictionary[region.ID][textId],
+                        Text = regionText,
                         Publisher = publisher
                     });
                 }
