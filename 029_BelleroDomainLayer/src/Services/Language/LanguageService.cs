@@ -172,7 +172,7 @@ namespace Bellero.DomainLayer.Services.Language
                 region = new LanguageRegion
                 {
                     ID = id,
-                    Name = suggestedName,
+                    Name = string.IsNullOrEmpty(regionName) ? suggestedName : regionName,
                     Font = fontName,
                     FontType = fontId
                 };
@@ -1177,7 +1177,7 @@ namespace Bellero.DomainLayer.Services.Language
 
         /// <summary>
         /// Each text row holds the id followed by one cell per region, in regionIDSequence order. A
-        /// region with no entry gets a null text.
+        /// region with no entry gets an empty cell.
         /// </summary>
         private void AppendAvailablelanguageText(ref StringBuilder sb, List<string> regionIDSequence, string delimiter)
         {
@@ -1190,7 +1190,7 @@ namespace Bellero.DomainLayer.Services.Language
                 foreach (var regionID in regionIDSequence)
                 {
                     var texts = t.Texts.Where(x => x.RegionId == Convert.ToInt32(regionID, CultureInfo.InvariantCulture)).Select(a => a.Text).FirstOrDefault();
-                    stringLanguageText.Append(delimiter).Append(ParseCSVText(texts, delimiter));
+                    stringLanguageText.Append(delimiter).Append(ParseCSVText(texts ?? string.Empty, delimiter));
                 }
 
                 sb.AppendLine(stringLanguageText.ToString());
