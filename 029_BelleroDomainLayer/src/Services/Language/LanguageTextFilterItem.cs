@@ -98,13 +98,17 @@ namespace Bellero.DomainLayer.Services.Language
                 return Enumerable.Empty<object>();
             }
 
-            // The cache is rebuilt on every call, one entry per language text, in the order the
-            // language texts are listed, using only the first region of the previous step.
+            // The cache is rebuilt on every call, one entry per language text that has a text for
+            // the region, in the order the language texts are listed, using only the first region
+            // of the previous step.
             this.cache.Clear();
             foreach (var item in this.languageTexts)
             {
                 var langText = item.Texts.FirstOrDefault(x => x.RegionId == region.ID);
-                this.cache.Add(langText);
+                if (langText != null)
+                {
+                    this.cache.Add(langText);
+                }
             }
 
             if (token != string.Empty)
