@@ -414,7 +414,7 @@ namespace Bellero.DomainLayer.Services
                 return;
             }
             this.ProjectModel.InitializeData(data);
-            this.projectSettingPropertyFactory.SetValue(data, this._projectSettings);
+            this.projectSettingPropertyFactory.SetValue(data, this.ProjectSettings);
 
             // Presentation data is applied before the target, so themes, color sets and languages
             // are already in place when target items are initialised.
