@@ -218,6 +218,11 @@ namespace Bellero.DomainLayer.Services.Recipe
                 // exception.
                 IsRTFilesOutdated = false;
             }
+            catch
+            {
+                IsRTFilesOutdated = true;
+                throw;
+            }
             finally
             {
                 // Runs in the finally block, so the time stamp, data location and encryption flag
