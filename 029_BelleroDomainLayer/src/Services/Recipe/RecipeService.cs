@@ -285,10 +285,12 @@ namespace Bellero.DomainLayer.Services.Recipe
 							}
 						}
 
-						// Inside the loop this raises the event for every group collected so far,
-						// so earlier groups in the same batch are reported again each time another
-						// group is added.
-						RaiseEventForAddedRecipeGroups(newRecipeGroupList);
+						// For internal calls each group is announced once here; otherwise the
+						// whole batch is announced once after the loop.
+						if (isInternalCall)
+						{
+							RaiseEventForAddedRecipeGroups(new List<IRecipeGroup>() { newGroup });
+						}
 						WeakEventManager<IDataModel, PropertyChangedCancelEventArgs>.AddHandler(newGroup, PropertyChangedCancelEvent, OnRecipeGroupCancelPropertyChanged);
 						ValidateProperty("RecipeIngredientCount", newGroup.Ingredients.Count(), newGroup.FamilyID, newGroup.ID);
 						ValidateProperty("RecipeCount", newGroup.Recipes.Count, newGroup.FamilyID, newGroup.ID);
