@@ -476,7 +476,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 				}
 				else
 				{
-					errors.Add(GetErrorRecipeValue(propertyObjectValue, ErrorLevels.CanNotSave, "ERROR_MESSAGE_VALIDATE_RECIPEVALUE_RANGE", ingredient.InputMin, ingredient.InputMin));
+					errors.Add(GetErrorRecipeValue(propertyObjectValue, ErrorLevels.CanNotSave, "ERROR_MESSAGE_VALIDATE_RECIPEVALUE_RANGE", ingredient.InputMin, ingredient.InputMax));
 				}
 			}
 		}
@@ -539,7 +539,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 				}
 				else
 				{
-					errors.Add(GetErrorRecipeValue(propertyObjectValue, ErrorLevels.CanNotSave, "ERROR_MESSAGE_VALIDATE_RECIPEVALUE_RANGE", ingredient.InputMin, ingredient.InputMin));
+					errors.Add(GetErrorRecipeValue(propertyObjectValue, ErrorLevels.CanNotSave, "ERROR_MESSAGE_VALIDATE_RECIPEVALUE_RANGE", ingredient.InputMin, ingredient.InputMax));
 				}
 			}
 		}
@@ -588,7 +588,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 				}
 				else
 				{
-					errors.Add(GetErrorRecipeValue(propertyObjectValue, ErrorLevels.CanNotSave, "ERROR_MESSAGE_VALIDATE_RECIPEVALUE_RANGE", ingredient.InputMin, ingredient.InputMin));
+					errors.Add(GetErrorRecipeValue(propertyObjectValue, ErrorLevels.CanNotSave, "ERROR_MESSAGE_VALIDATE_RECIPEVALUE_RANGE", ingredient.InputMin, ingredient.InputMax));
 				}
 			}
 		}
@@ -636,7 +636,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 				}
 				else
 				{
-					errors.Add(GetErrorRecipeValue(propertyObjectValue, ErrorLevels.CanNotSave, "ERROR_MESSAGE_VALIDATE_RECIPEVALUE_RANGE", ingredient.InputMin, ingredient.InputMin));
+					errors.Add(GetErrorRecipeValue(propertyObjectValue, ErrorLevels.CanNotSave, "ERROR_MESSAGE_VALIDATE_RECIPEVALUE_RANGE", ingredient.InputMin, ingredient.InputMax));
 				}
 			}
 		}
@@ -685,7 +685,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 				}
 				else
 				{
-					errors.Add(GetErrorRecipeValue(propertyObjectValue, ErrorLevels.CanNotSave, "ERROR_MESSAGE_VALIDATE_RECIPEVALUE_RANGE", ingredient.InputMin, ingredient.InputMin));
+					errors.Add(GetErrorRecipeValue(propertyObjectValue, ErrorLevels.CanNotSave, "ERROR_MESSAGE_VALIDATE_RECIPEVALUE_RANGE", ingredient.InputMin, ingredient.InputMax));
 				}
 			}
 		}
@@ -734,7 +734,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 				}
 				else
 				{
-					errors.Add(GetErrorRecipeValue(propertyObjectValue, ErrorLevels.CanNotSave, "ERROR_MESSAGE_VALIDATE_RECIPEVALUE_RANGE", ingredient.InputMin, ingredient.InputMin));
+					errors.Add(GetErrorRecipeValue(propertyObjectValue, ErrorLevels.CanNotSave, "ERROR_MESSAGE_VALIDATE_RECIPEVALUE_RANGE", ingredient.InputMin, ingredient.InputMax));
 				}
 			}
 		}
@@ -783,7 +783,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 				}
 				else
 				{
-					errors.Add(GetErrorRecipeValue(propertyObjectValue, ErrorLevels.CanNotSave, "ERROR_MESSAGE_VALIDATE_RECIPEVALUE_RANGE", ingredient.InputMin, ingredient.InputMin));
+					errors.Add(GetErrorRecipeValue(propertyObjectValue, ErrorLevels.CanNotSave, "ERROR_MESSAGE_VALIDATE_RECIPEVALUE_RANGE", ingredient.InputMin, ingredient.InputMax));
 				}
 			}
 		}
@@ -832,7 +832,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 				}
 				else
 				{
-					errors.Add(GetErrorRecipeValue(propertyObjectValue, ErrorLevels.CanNotSave, "ERROR_MESSAGE_VALIDATE_RECIPEVALUE_RANGE", ingredient.InputMin, ingredient.InputMin));
+					errors.Add(GetErrorRecipeValue(propertyObjectValue, ErrorLevels.CanNotSave, "ERROR_MESSAGE_VALIDATE_RECIPEVALUE_RANGE", ingredient.InputMin, ingredient.InputMax));
 				}
 			}
 		}
@@ -880,7 +880,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 				}
 				else
 				{
-					errors.Add(GetErrorRecipeValue(propertyObjectValue, ErrorLevels.CanNotSave, "ERROR_MESSAGE_VALIDATE_RECIPEVALUE_RANGE", ingredient.InputMin, ingredient.InputMin));
+					errors.Add(GetErrorRecipeValue(propertyObjectValue, ErrorLevels.CanNotSave, "ERROR_MESSAGE_VALIDATE_RECIPEVALUE_RANGE", ingredient.InputMin, ingredient.InputMax));
 				}
 			}
 		}
@@ -929,7 +929,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 				}
 				else
 				{
-					errors.Add(GetErrorRecipeValue(propertyObjectValue, ErrorLevels.CanNotSave, "ERROR_MESSAGE_VALIDATE_RECIPEVALUE_RANGE", ingredient.InputMin, ingredient.InputMin));
+					errors.Add(GetErrorRecipeValue(propertyObjectValue, ErrorLevels.CanNotSave, "ERROR_MESSAGE_VALIDATE_RECIPEVALUE_RANGE", ingredient.InputMin, ingredient.InputMax));
 				}
 			}
 		}
