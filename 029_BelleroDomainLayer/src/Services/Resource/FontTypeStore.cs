@@ -244,7 +244,7 @@ namespace Bellero.DomainLayer.Services.Resource
         /// <returns>The Property value</returns>
         public IPropertyValue SetResource(IProperty property, IDictionary<string, object> data)
         {
-            if (property.Value is IValueContainer value)
+            if (property.Value is IValueContainer value && value.Data != null)
             {
                 // The old font is released before the new one is counted. The cast assumes the
                 // current value holds a boxed int.
@@ -262,7 +262,7 @@ namespace Bellero.DomainLayer.Services.Resource
         /// <returns>The <<see cref="IResourceValue"/> data.</returns>
         public IResourceValue SetResource(IProperty property, object data)
         {
-            if (property.Value is IValueContainer value)
+            if (property.Value is IValueContainer value && value.Data != null)
             {
                 DecrementRefCount((int)value.Data);
             }
