@@ -299,9 +299,9 @@ namespace Bellero.DomainLayer.Services.Resource
                 var value1 = Convert.ToString((property.Value as IValueContainer)?.Data, CultureInfo.InvariantCulture);
                 if (!string.IsNullOrWhiteSpace(value1) && File.Exists(value1))
                 {
-                    // The false flag means no reference is added, because the RemoveRef call at
-                    // the top has already adjusted the count for this property.
-                    return CreateResourceValueInternal(value1, false);
+                    // The true flag adds one reference for the new resource value, which a later
+                    // RemoveRef balances.
+                    return CreateResourceValueInternal(value1, true);
                 }
             }
 
