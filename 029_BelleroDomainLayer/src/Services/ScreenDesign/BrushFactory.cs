@@ -720,7 +720,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 var around = new GeometryGroup();
                 // Pattern 9 is a single cell in a 1 x 1 tile, so the fore colour covers the whole
                 // area.
-                around.Children.Add(GetRectangleGeometry(1, 1, 1, 1));
+                around.Children.Add(GetRectangleGeometry(0, 0, 1, 1));
 
                 HatchStyles.Add(9, around);
             }
