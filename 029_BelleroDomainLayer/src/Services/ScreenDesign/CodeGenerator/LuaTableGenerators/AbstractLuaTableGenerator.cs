@@ -37,9 +37,9 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
                     return "true";
                 }
 
-                // Other values use the current culture's ToString, so a decimal separator may
-                // differ between machines.
-                return value.ToString();
+                // Other values are formatted with the invariant culture, so the decimal separator
+                // is the same on every machine.
+                return Convert.ToString(value, CultureInfo.InvariantCulture);
             }
 
             /// <summary>
