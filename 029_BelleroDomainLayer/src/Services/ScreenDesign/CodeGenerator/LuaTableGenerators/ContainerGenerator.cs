@@ -145,12 +145,13 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
                             else
                             {
                                 // Rebuilds the element name with the first index of the last array
-                                // dimension. This assumes the name ends in a one-character index
-                                // before ']'. For "Arr[5]" with From 0, it gives "Arr[0]".
+                                // dimension, replacing the last index before the last ']'.
+                                // For "Arr[5]" with From 0, it gives "Arr[0]"; "Arr[1,12]" gives "Arr[1,0]".
                                 var index = parent.UdtType?.ArrayDimensions.Last()?.From;
                                 var idx = variable.Name.LastIndexOf(']');
-                                var Name = variable.Name.Substring(0, idx - 1) + index + variable.Name.Substring(idx);
-                                topVar = targetService.VariableService.FindByName(Name);
+                                var open = idx > 0 ? variable.Name.LastIndexOfAny(new[] { '[', ',' }, idx - 1) : -1;
+                                var Name = open >= 0 ? variable.Name.Substring(0, open + 1) + index + variable.Name.Substring(idx) : null;
+                                topVar = Name != null ? targetService.VariableService.FindByName(Name) : null;
                             }
 
                             if (topVar != null)
@@ -288,7 +289,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
                         {
                             if (!this.scrollSizePropertyNames.Contains(x.Name))
                             {
-                                dic.Add(scrollPropertyName + x.Name, value);
+                                dic[scrollPropertyName + x.Name] = value;
                             }
                         }
                         else if (values != null && values.Any())
