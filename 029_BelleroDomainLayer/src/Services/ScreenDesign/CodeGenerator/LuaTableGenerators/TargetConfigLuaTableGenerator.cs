@@ -137,9 +137,9 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
                     string val = value as string;
                     if (val != null)
                     {
-                        // Backslashes are doubled so Lua reads them literally. Single quotes are
-                        // not escaped, so a quote inside the value ends the Lua string early.
-                        return "'" + val.Replace("\\", @"\\") + "'";
+                        // Backslashes are doubled so Lua reads them literally. Single quotes and
+                        // line breaks are escaped so the Lua string stays intact.
+                        return "'" + val.Replace("\\", @"\\").Replace("'", @"\'").Replace("\n", @"\n").Replace("\r", @"\r") + "'";
                     }
                     // A String node whose value is not a string falls through to "nil".
                     break;
@@ -265,16 +265,15 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
                 //get target properties
                 IProperty autoLogoutNavigationIdProp = allPrceprioperties.FirstOrDefault(x => x.Name == "AutoLogoutNavigationID");
                 Dictionary<string, object> autoLogoutNavigationNode = new Dictionary<string, object>();
-                // If the property tree has no AutoLogoutNavigationID, the appended node is empty.
-                // The caller's "Value" check then skips it.
+                // If the property tree has no AutoLogoutNavigationID, no node is appended.
                 if (autoLogoutNavigationIdProp != null)
                 {
                     autoLogoutNavigationNode["Name"] = autoLogoutNavigationIdProp.Name;
                     autoLogoutNavigationNode["Type"] = autoLogoutNavigationIdProp.Type;
                     autoLogoutNavigationNode["Value"] = autoLogoutNavigationIdProp.Value;
+                    autoLogoutNavigationValue = autoLogoutNavigationNode;
+                    securitySettingsValues.Add(autoLogoutNavigationValue);
                 }
-                autoLogoutNavigationValue = autoLogoutNavigationNode;
-                securitySettingsValues.Add(autoLogoutNavigationValue);
             }
         }
 
