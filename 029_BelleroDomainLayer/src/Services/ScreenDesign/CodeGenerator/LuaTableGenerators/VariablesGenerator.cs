@@ -408,7 +408,12 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
                     lstVar = lstVar.Union(groupVariables).ToList();
                 }
 
-                // alarmGroup is dereferenced here even when the null check above skipped it.
+                // A null group has no alarms to scan.
+                if (alarmGroup == null)
+                {
+                    continue;
+                }
+
                 foreach (var alarms in alarmGroup.Alarms)
                 {
                     if (alarms != null)
@@ -567,9 +572,12 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
 
                             if (int.TryParse(exp.ToString(), out varId))
                             {
-                                // FindById may return null here; nulls are filtered later in
-                                // Generate by the Where clause.
-                                lstVar.Add(this.variableService.FindById(varId));
+                                // FindById may return null here; such ids are skipped.
+                                var childVariable = this.variableService.FindById(varId);
+                                if (childVariable != null)
+                                {
+                                    lstVar.Add(childVariable);
+                                }
                             }
                         }
                     }
