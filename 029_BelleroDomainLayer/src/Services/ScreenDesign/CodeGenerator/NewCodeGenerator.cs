@@ -235,6 +235,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator
                 // Clears PNGs left from an earlier build first, because File.Copy without
                 // overwrite throws when the target file exists.
                 this.RecursiveDeletetImage(outputDirectory);
+                Directory.CreateDirectory(outputDirectory);
             }
             this.RecursiveCopyImage(projectImagePath, outputDirectory);
         }
