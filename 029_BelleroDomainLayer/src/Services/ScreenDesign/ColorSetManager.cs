@@ -227,7 +227,10 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 // time it runs, not only on the first run.
                 if (_colorSetIds == null)
                 {
-                    InitializeColorSets();
+                    if (_colorSets == null)
+                    {
+                        InitializeColorSets();
+                    }
                     colorSetIds = colorSets.Select(s => s.Id);
                 }
                 return _colorSetIds;
