@@ -75,6 +75,10 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.GraphicObject
                 // type "Pump" it is "<dir>\Pump.dat" on Windows.
                 var path = string.Format(CultureInfo.InvariantCulture, "{0}{1}{2}.dat",
                     CompoundObjectsDir, Path.DirectorySeparatorChar, type);
+                if (!File.Exists(path))
+                {
+                    path = Directory.EnumerateFiles(CompoundObjectsDir, type + ".dat", SearchOption.AllDirectories).First();
+                }
 
                 var fileData = string.Empty;
                 using (var reader = File.OpenText(path))
