@@ -179,7 +179,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             {
                 // Whatever follows the resolved object path is the property. For
                 // "G1.Tank_HiLimit.Value" it is "Value", which gives the property "HiLimitValue".
-                var newText = text.RemoveIfStartsWith(objectName + ".");
+                var newText = text.RemoveIfStartsWith("[undefined]").RemoveIfStartsWith(objectName + ".");
                 switch (alarm.AlarmTypeString)
                 {
                     case "Level":
@@ -616,7 +616,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             // "Motor[2].Value" looks up "Motor".
             var node = text.Split('.').First().Split('[').First();
             if (string.IsNullOrEmpty(node)) return null;
-            return service.VariableService.FindByName(node);
+            return service?.VariableService?.FindByName(node);
         }
 
         public static IEnumerable<string> GetVariableProperties()
