@@ -183,9 +183,9 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.Property
                 else if (type == "Double")
                 {
                     double doubleValue;
-                    // Parsed with the current culture, so "1,5" and "1.5" can read differently
-                    // depending on the machine locale.
-                    if (double.TryParse(data.ToString(), out doubleValue))
+                    // Written and parsed with the invariant culture, so "1.5" and a boxed 1.5
+                    // read the same whatever the machine locale.
+                    if (double.TryParse(Convert.ToString(data, CultureInfo.InvariantCulture), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out doubleValue))
                     {
                         return factory.GetDoubleValue(doubleValue);
                     }
