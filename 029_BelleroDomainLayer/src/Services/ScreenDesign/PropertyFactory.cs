@@ -137,7 +137,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 // TryGetValue writes its out argument even on a miss, so the "" initialiser never
                 // survives. A missing key leaves null here.
                 dict.TryGetValue("FallbackValue", out fallbackValue);
-                property.Value = new StringList(fallbackValue.ToString());
+                property.Value = new StringList((fallbackValue ?? "").ToString());
                 string bindingType = "";
                 dict.TryGetValue("BindingType", out bindingType);
                 (property as Models.ScreenDesign.Properties.Property)?.SetBinding(bindingService.Create(bindingType, dict));
@@ -164,7 +164,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             {
                 string fallbackValue = "";
                 dict.TryGetValue("FallbackValue", out fallbackValue);
-                property.Value = new VariableDataTypeList(fallbackValue.ToString());
+                property.Value = new VariableDataTypeList((fallbackValue ?? "").ToString());
                 string bindingType = "";
                 dict.TryGetValue("BindingType", out bindingType);
                 (property as Models.ScreenDesign.Properties.Property)?.SetBinding(bindingService.Create(bindingType, dict));
@@ -889,7 +889,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             else
             {
                 double result = 0.0;
-                if (double.TryParse(data.ToString(), out result))
+                if (double.TryParse(Convert.ToString(data, CultureInfo.InvariantCulture), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result))
                 {
                     property.Value = new DoubleValue(result);
                 }
@@ -1191,7 +1191,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 var list = (brushObj as IList<object>)?.ToList();
                 var enumerable = list?.OfType<IDictionary<string, object>>();
 
-                foreach (var item in enumerable)
+                foreach (var item in enumerable ?? Enumerable.Empty<IDictionary<string, object>>())
                 {
                     IProperty prop = CreateProperty(item);
                     if (prop != null)
@@ -1352,7 +1352,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 if (dict != null)
                 {
                     List<object> children;
-                    if ((children = dict["Value"] as List<object>) != null)
+                    if (dict.TryGetValue("Value", out object childrenObj) && (children = childrenObj as List<object>) != null)
                     {
                         foreach (var item in children)
                         {
