@@ -54,24 +54,25 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             // it is not counted. The root itself never adds to objectCount.
             foreach (var child in propObject.PropertyObjects)
             {
+                var hasChildren = child.PropertyObjects != null && child.PropertyObjects.Any();
                 if ((child as ISystemProperties)?.IsSystem == false)
                 {
                     objectCount++;
-                    if (IsPopup(child.Type))
+                    if (!hasChildren && IsPopup(child.Type))
                     {
                         popupCount++;
                     }
-                    if (IsFileManagerType(child.Type))
+                    if (!hasChildren && IsFileManagerType(child.Type))
                     {
                         fileManagerCount++;
                     }
                 }
                 // Recursion does not depend on the child being counted, so children inside system
                 // containers are still counted.
-                if (child.PropertyObjects != null && child.PropertyObjects.Any())
+                if (hasChildren)
                 {
                     // The recursive call runs the popup and file-manager checks at its top on this
-                    // child again.
+                    // child, so the loop above leaves them to it.
                     GetTotalObjectsCount(child, ref objectCount, ref popupCount, ref fileManagerCount);
                 }
             }
