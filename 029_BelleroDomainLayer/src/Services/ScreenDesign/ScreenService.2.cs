@@ -687,7 +687,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             // kept as part of the property path.
             var screenName = parts[0];
 
-            var screenType = new Dictionary<int, string>();
+            Dictionary<int, string> screenType = null;
             if (this.RootScreens?.Children != null && this.RootScreens.Children.Count > 0)
             {
                 screenType = this.GetScreenInfo(this.RootScreens.Children, screenName);
