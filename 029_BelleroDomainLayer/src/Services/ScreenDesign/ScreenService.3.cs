@@ -43,7 +43,11 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 {
                     var dictionary = JsonHelper.Deserialize(ExclusiveFileAccessor.Instance.ReadToEnd(path))
                         as Dictionary<string, object>;
-                    if (dictionary != null)
+                    if (dictionary == null)
+                    {
+                        isLoadTreeDataOk = LoadHierarchyDataReturn.Fail;
+                    }
+                    else
                     {
                         RootScreens = CreateFolder(ScreenDesignItemType.Screen.ToString(), string.Empty);
                         RootScreens.SetDictionary(dictionary, out string createwithVersion);
@@ -251,12 +255,12 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                             if (this.loadedContents.ContainsKey(id))
                             {
                                 removedObject = this.loadedContents[id];
-                                if (removedObject is Screen contentTemp)
+                                if (removedObject is Screen contentTemp && (!notRemove || isDisposing))
                                 {
-                                    // A handler is attached to the object while it leaves the
-                                    // cache, so a removed content can still report cancellable
-                                    // property changes.
-                                    WeakEventManager<Screen, PropertyChangedCancelEventArgs>.AddHandler(
+                                    // The handler is detached only from an object that is being
+                                    // disposed; an object taken out to be added back under a new id
+                                    // keeps it.
+                                    WeakEventManager<Screen, PropertyChangedCancelEventArgs>.RemoveHandler(
                                         contentTemp,
                                         "PropertyChangedCancelEvent",
                                         this.OnContentCancelPropertyChanged);
@@ -308,9 +312,9 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                             if (this.loadedNavigationScreens.ContainsKey(id))
                             {
                                 removedObject = this.loadedNavigationScreens[id];
-                                if (removedObject is Screen screenTemp)
+                                if (removedObject is Screen screenTemp && (!notRemove || isDisposing))
                                 {
-                                    WeakEventManager<Screen, PropertyChangedCancelEventArgs>.AddHandler(
+                                    WeakEventManager<Screen, PropertyChangedCancelEventArgs>.RemoveHandler(
                                         screenTemp,
                                         "PropertyChangedCancelEvent",
                                         this.OnScreenCancelPropertyChanged);
@@ -403,8 +407,10 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
 
         public void Save(string downloadpath)
         {
-            this.SaveLight(downloadpath);
-            this.IsDirty = false;
+            if (this.SaveLight(downloadpath))
+            {
+                this.IsDirty = false;
+            }
         }
 
         /// <summary>
@@ -534,8 +540,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             this.SaveScreens(this.loadedScripts.Values, true);
             this.SaveScreens(this.loadedNavigationScreens.Values, true);
             this.SaveScreens(this.loadedContents.Values, true);
-            this.SaveHierarchyData();
-            return true;
+            return this.SaveHierarchyData();
         }
 
         public void SaveScreen(IScreen screen)
