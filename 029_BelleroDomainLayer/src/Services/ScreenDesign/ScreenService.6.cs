@@ -421,12 +421,12 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 var dict = new Dictionary<string, object>();
                 dict.Add("Folder", false);
                 dict.Add("PanelID", id);
-                // screen.Type is read before the null check, so a null element throws here rather
-                // than being skipped.
-                dict.Add("Type", screen.Type);
-
+                // screen.Type is read only after the null check, so a null element gets no type
+                // or description.
                 if (screen != null)
                 {
+                    dict.Add("Type", screen.Type);
+
                     if(!string.IsNullOrEmpty(screen.Description))
                     {
                         dict.Add("Description", screen.Description);
@@ -445,14 +445,13 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             }
 
             // The switch is on the item type used for GetElement (Screen, Content, Script or
-            // Keypad), so a NavigationFolder or ContentFolder case never matches; only the Script
-            // and Keypad branches can run here.
+            // Keypad), so each branch clears the cache of the elements just disposed.
             switch (type)
             {
-            case ScreenDesignItemType.NavigationFolder:
+            case ScreenDesignItemType.Screen:
                 ids.ForEach(x => this.loadedNavigationScreens.Remove(x));
                 break;
-            case ScreenDesignItemType.ContentFolder:
+            case ScreenDesignItemType.Content:
                 ids.ForEach(x => this.loadedContents.Remove(x));
                 break;
             case ScreenDesignItemType.Script:
