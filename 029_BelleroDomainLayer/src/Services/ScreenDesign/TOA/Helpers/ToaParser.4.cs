@@ -43,8 +43,12 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
 
                 switch (identifier.IdentifierType) {
                     case ObjectTypeHelper.ObjectType.Object: {
-                        // parentNode is null when the first child has no children; the object
-                        // lookup then receives a null property node.
+                        // parentNode is null when the first child has no children; no property
+                        // is named then, so the type is Unknown.
+                        if (parentNode == null) {
+                            return TokenTypes.Unknown;
+                        }
+
                         return GetTokenTypeOfScreenObject(identifier, parentNode.As<ScriptNode>());
                     }
 
