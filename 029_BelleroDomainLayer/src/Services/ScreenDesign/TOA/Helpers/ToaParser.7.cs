@@ -185,10 +185,10 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
         {
             /// <summary>
             /// Token types that get a second, "Right" operand child when parsed as a math
-            /// expression; membership is checked against the type the created token reports, not
-            /// against the stored "Type" string.
+            /// expression (the two-operand functions); membership is checked against the type the
+            /// created token reports, not against the stored "Type" string.
             /// </summary>
-            private static IList<TokenTypes> expressionDoubleList = new List<TokenTypes>() { TokenTypes.POSITIVE, TokenTypes.NEGATIVE, TokenTypes.NOT, TokenTypes.GROUP, TokenTypes.DISPLAYNAME };
+            private static IList<TokenTypes> expressionDoubleList = new List<TokenTypes>() { TokenTypes.Atan2, TokenTypes.IEEEremainder, TokenTypes.Max, TokenTypes.Min, TokenTypes.Pow };
 
             public override void Parse(TokenNode token, IDictionary<string, object> data)
             {
