@@ -345,7 +345,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                 
                 // This reuses the parameter ret, so after this call it holds the property value,
                 // not the object name.
-                if (data.TryGetValue("Property", out ret))
+                if (data.TryGetValue("Property", out ret) && ret != null)
                 {
                     temp += "." + ret.ToString();
                     // Only the success result matters here. The target and property found by the
