@@ -407,9 +407,9 @@ namespace Bellero.DomainLayer.Services
                                 {
                                     // A match on either the name or the numeric Expression is
                                     // enough; a negative id skips the Expression test, and a
-                                    // non-numeric Expression makes int.Parse throw.
+                                    // non-numeric Expression does not match.
                                     if ((!string.IsNullOrEmpty(name) && obj.TryGetValue("Name", out object keyValue) && keyValue.ToString() == name) ||
-                                        (id >= 0 && obj.TryGetValue("Expression", out object exValue) && int.Parse(exValue.ToString(), System.Globalization.CultureInfo.InvariantCulture) == id))
+                                        (id >= 0 && obj.TryGetValue("Expression", out object exValue) && int.TryParse(exValue?.ToString(), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out int exId) && exId == id))
                                     {
                                         screenKeys.Add(kvpair.Key);
                                         break;
