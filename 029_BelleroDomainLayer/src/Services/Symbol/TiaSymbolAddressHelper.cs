@@ -78,7 +78,7 @@ namespace Bellero.DomainLayer.Services.Symbol
                     else
                     {
                         // A segment such as "Sub[2]" is resolved by name and its index appended;
-                        // this ends the walk, so any later segments are not added.
+                        // the walk then goes on with any later segments.
                         if (!subChild.StartsWith(SymbolAddressHelper.OpeningSquareBracket.ToString()))
                         {
                             string childVariableArray =
@@ -86,12 +86,12 @@ namespace Bellero.DomainLayer.Services.Symbol
 
                             string subSymbolAddress = GetSubSymbolAddress(subSymbol, childVariableArray, previousKey, ref attachedType);
 
-                            address =
-                                subSymbol.Address.UnlocatedAddress.Name + variableArrayString.TrimEnd(SymbolAddressHelper.dotSeparator) + subSymbolAddress +
-                                subChild.Substring(subChild.IndexOf(SymbolAddressHelper.OpeningSquareBracket.ToString()));
+                            variableArrayString = variableArrayString.TrimEnd(SymbolAddressHelper.dotSeparator);
+                            variableArrayString += subSymbolAddress +
+                                subChild.Substring(subChild.IndexOf(SymbolAddressHelper.OpeningSquareBracket.ToString())) + SymbolAddressHelper.dotOperator;
 
-                            previousKey = subChild;
-                            return true;
+                            previousKey = childVariableArray;
+                            continue;
                         }
 
                         // A segment that is only an index, like "[1]", is copied as it is.
