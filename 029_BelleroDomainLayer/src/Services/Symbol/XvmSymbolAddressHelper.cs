@@ -213,7 +213,7 @@ namespace Bellero.DomainLayer.Services.Symbol
                     {
                         HasComplexVariableFeedbackWarning = true;
                     }
-                    else
+                    else if (symbol.SubSymbols != null)
                     {
                         foreach (SubSymbol subSymbol in symbol.SubSymbols)
                         {
