@@ -428,7 +428,7 @@ namespace Bellero.DomainLayer.Services.Target
             var targetValueSb = new StringBuilder();    //Target Value 
             // Every component listed more than once starts with a counter of 0. Its occurrences
             // are then numbered 1, 2, ... so that the generated property names stay unique.
-            var duplicate = GetDuplicate(configurationByTarget[(object)"Configurations"].ToList().OfType<IScriptTable>().Select(x => x.ToValue<string>()).ToList()).Select(x => new KeyValuePair<string, int>(x, 0)).ToDictionary(x => x.Key, x => x.Value);
+            var duplicate = GetDuplicate(configurationByTarget[(object)"Configurations"].ToList().OfType<IScriptTable>().Select(x => x.ToValue<string>()).ToList()).Distinct().Select(x => new KeyValuePair<string, int>(x, 0)).ToDictionary(x => x.Key, x => x.Value);
             //Prepare full path of lua property script
             foreach (var comp in configurationByTarget[(object)"Configurations"].ToList().OfType<IScriptTable>().Select(x => x.ToValue<string>()))
             {
@@ -596,11 +596,12 @@ namespace Bellero.DomainLayer.Services.Target
 
         /// <summary>
         /// Copies overriding values onto the base properties by matching names. A changed nested
-        /// leaf returns true right away, which stops processing of the remaining siblings at that
-        /// level. Top-level leaves have no parent, so processing continues past them.
+        /// leaf makes the call return true after all siblings at that level are processed.
+        /// Top-level leaves have no parent, so they do not affect the result.
         /// </summary>
         private static bool UpdatePropertyCore(IEnumerable<IProperty> baseProps, IEnumerable<IProperty> newProps)
         {
+            var changed = false;
             foreach (var item in baseProps.Where(x => newProps.Any(y => y.Name == x.Name)))
             {
                 var curPropValue = item.Value as IEnumerable<IProperty>;
@@ -610,18 +611,18 @@ namespace Bellero.DomainLayer.Services.Target
                     item.Value = updatedValue;
                     item.IsDefault = false;
                     if (item.Parent != null)
-                        return true;
+                        changed = true;
                 }
                 else
                 {
                     if (UpdatePropertyCore(curPropValue, updatedValue as IEnumerable<IProperty>))
                     {
                         item.IsDefault = false;
-                        return true;
+                        changed = true;
                     }
                 }
             }
-            return false;
+            return changed;
         }
 
         #endregion Private Methods
