@@ -705,13 +705,11 @@ namespace Bellero.DomainLayer.Services.Target
 							returnErrors.Add(new ErrorIdentifier(ErrorLevels.Success, "ERROR_MESSAGE_GREATERTHAN", string.Empty));
 						}
 					}
-					// This user-group check runs even when the level is out of range. When groups
-					// exist, it then adds a Success range entry next to the Error entry that was
-					// added earlier.
+					// This user-group check runs even when the level is out of range; the range entry
+					// is left to the check above.
 					var userGroup = userManagementService.GetUserGroup(securityLvl);
 					if (userGroup != null)
 					{
-						returnErrors.Add(new ErrorIdentifier(ErrorLevels.Success, "ERROR_MESSAGE_RANGE", string.Empty));
 						if (!userGroup.Any(group => group.Users?.Any() == true))
 						{
 							returnErrors.Add(new ErrorIdentifier(ErrorLevels.Error, "ERROR_SECURITYLEVEL_USERGROUP", true, securityLvl));
@@ -774,7 +772,6 @@ namespace Bellero.DomainLayer.Services.Target
 					var userGroup = userManagementService.GetUserGroup(securityLvl);
 					if (userGroup != null)
 					{
-						returnErrors.Add(new ErrorIdentifier(ErrorLevels.Success, "ERROR_MESSAGE_RANGE", string.Empty));
 						if (!userGroup.Any(group => group.Users?.Any() == true))
 						{
 							returnErrors.Add(new ErrorIdentifier(ErrorLevels.Error, "ERROR_SECURITYLEVEL_USERGROUP", true, securityLvl));
@@ -833,7 +830,6 @@ namespace Bellero.DomainLayer.Services.Target
 					}
 					if (userGroup != null)
 					{
-						returnErrors.Add(new ErrorIdentifier(ErrorLevels.Success, "ERROR_MESSAGE_RANGE", string.Empty));
 						if (!userGroup.Any(group => group.Users?.Any() == true))
 						{
 							returnErrors.Add(new ErrorIdentifier(ErrorLevels.Error, "ERROR_SECURITYLEVEL_USERGROUP", true, securityLvl));
@@ -887,8 +883,8 @@ namespace Bellero.DomainLayer.Services.Target
 			{
 				bool isValid;
 				// This is only reported when the contiguity check returns false and Ethernet
-				// download is enabled. Otherwise a single Success is returned for whichever
-				// message matches isValid. A null value returns an empty list.
+				// download is enabled. Otherwise Success is returned for both messages. A null
+				// value returns an empty list.
 				if (!SubnetMaskValidator.IsSubnetMaskContiguous(Convert.ToString(ipaddress, CultureInfo.InvariantCulture).Replace(" ", ""), out isValid))
 				{
 					if (OnDownloadEthernet1SettingsEnabled(parameter))
@@ -900,6 +896,7 @@ namespace Bellero.DomainLayer.Services.Target
 				if (!returnErrors.Any())
 				{
 					returnErrors.Add(new ErrorIdentifier(ErrorLevels.Success, isValid ? "ERROR_INVALID_SubnetMask_Contiguous_IPADDRESS" : "ERROR_INVALID_SubnetMask_IPADDRESS", string.Empty));
+					returnErrors.Add(new ErrorIdentifier(ErrorLevels.Success, isValid ? "ERROR_INVALID_SubnetMask_IPADDRESS" : "ERROR_INVALID_SubnetMask_Contiguous_IPADDRESS", string.Empty));
 				}
 			}
 			return returnErrors;
@@ -922,6 +919,7 @@ namespace Bellero.DomainLayer.Services.Target
 				if (!returnErrors.Any())
 				{
 					returnErrors.Add(new ErrorIdentifier(ErrorLevels.Success, isValid ? "ERROR_INVALID_SubnetMask_Contiguous_IPADDRESS" : "ERROR_INVALID_SubnetMask_IPADDRESS", string.Empty));
+					returnErrors.Add(new ErrorIdentifier(ErrorLevels.Success, isValid ? "ERROR_INVALID_SubnetMask_IPADDRESS" : "ERROR_INVALID_SubnetMask_Contiguous_IPADDRESS", string.Empty));
 				}
 			}
 			return returnErrors;
