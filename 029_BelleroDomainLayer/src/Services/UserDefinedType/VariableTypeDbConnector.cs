@@ -463,6 +463,7 @@ on datatype_structure.Name || '.' || datatype_structure.ElementName = BT_SPECIFI
                             return varType;
                         }
                     })
+                    .Where(t => t != null)
                     .ToArray();
             }
         }
