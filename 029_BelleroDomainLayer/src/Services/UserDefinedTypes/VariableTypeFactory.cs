@@ -102,7 +102,7 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
                 return null;
             }
 
-            Enum.TryParse(dict["VarTypeName"] as string, out UdtTypes udtType);
+            Enum.TryParse(dict["VarTypeName"]?.ToString(), out UdtTypes udtType);
             VariableType variableType = CreateVariableType(udtType);
 
             if (dict.ContainsKey("VarTypeName") && dict["VarTypeName"] != null)
