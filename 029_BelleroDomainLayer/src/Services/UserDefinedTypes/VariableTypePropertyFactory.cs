@@ -99,13 +99,14 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
 
         /// <summary>
         /// Replaces the ElementTypeName property with one listing the primitive types followed by
-        /// the given names. The selected value is the type's own Name.
+        /// the given names. The selected value is the type's ElementTypeName.
         /// </summary>
         public void RefreshElementTypeNameProperty(IVariableType varType, IList<string> typeNames)
         {
             var typeNameProperty = varType.Properties.FirstOrDefault(x => x.Name == "ElementTypeName");
+            var elementTypeName = varType.ElementTypeName;
             varType.Properties.Remove(typeNameProperty);
-            varType.Properties.Add(CreateProperty("ElementTypeName", varType.Name, "StringList", GetDataTypesList(typeNames), true));
+            varType.Properties.Add(CreateProperty("ElementTypeName", elementTypeName, "StringList", GetDataTypesList(typeNames), true));
         }
 
         /// <summary>
