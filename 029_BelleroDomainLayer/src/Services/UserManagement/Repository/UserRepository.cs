@@ -125,9 +125,15 @@ namespace Bellero.DomainLayer.Services.UserManagement.Repository
                 using (IDbCommand selectCommand = databaseConnection.CreateCommand())
                 {
                     selectCommand.CommandText =
-                        "UPDATE BT_users SET password=''";
+                        "SELECT COUNT(*) FROM sqlite_master WHERE type='table' AND name='BT_users';";
 
-                    selectCommand.ExecuteNonQuery();
+                    if (Convert.ToInt64(selectCommand.ExecuteScalar(), System.Globalization.CultureInfo.InvariantCulture) > 0)
+                    {
+                        selectCommand.CommandText =
+                            "UPDATE BT_users SET password=''";
+
+                        selectCommand.ExecuteNonQuery();
+                    }
                 }
 
                 using (IDbCommand selectCommand = databaseConnection.CreateCommand())
