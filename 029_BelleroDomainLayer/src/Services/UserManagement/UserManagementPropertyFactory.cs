@@ -53,7 +53,7 @@ namespace Bellero.DomainLayer.Services.UserManagement
                                    ["Name"] = string.Empty,
                                    ["Level"] = 0,
                                    ["Description"] = string.Empty,
-                                   ["Name"] = -1,
+                                   ["Name"] = string.Empty,
                                    ["LastUpdate"] = UnixTime.UnixEpoch,
                                    ["Password"] = string.Empty,
                                };
