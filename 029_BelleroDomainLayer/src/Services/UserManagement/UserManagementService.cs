@@ -357,7 +357,7 @@ namespace Bellero.DomainLayer.Services.UserManagement
 
             try
             {
-                using (FileStream stream = new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+                using (FileStream stream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite))
                 {
                     stream.Write(buffer, 0, buffer.Length);
                 }
