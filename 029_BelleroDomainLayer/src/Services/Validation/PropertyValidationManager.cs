@@ -587,7 +587,7 @@ namespace Bellero.DomainLayer.Services.Validation
 
             public override int GetHashCode()
             {
-                return Type.EmptyStringIfDefault().GetHashCode() ^ Property.EmptyStringIfDefault().GetHashCode();
+                return StringComparer.OrdinalIgnoreCase.GetHashCode(Type.EmptyStringIfDefault()) ^ StringComparer.OrdinalIgnoreCase.GetHashCode(Property.EmptyStringIfDefault());
             }
 
             public override string ToString()
@@ -690,7 +690,7 @@ namespace Bellero.DomainLayer.Services.Validation
 
             public override int GetHashCode()
             {
-                return Type.EmptyStringIfDefault().GetHashCode() ^ PropertyPath.EmptyStringIfDefault().GetHashCode();
+                return StringComparer.OrdinalIgnoreCase.GetHashCode(Type.EmptyStringIfDefault()) ^ StringComparer.OrdinalIgnoreCase.GetHashCode(PropertyPath.EmptyStringIfDefault());
             }
 
             public override string ToString()
@@ -765,7 +765,7 @@ namespace Bellero.DomainLayer.Services.Validation
 
             public override int GetHashCode()
             {
-                return Type.EmptyStringIfDefault().GetHashCode() ^ Property.EmptyStringIfDefault().GetHashCode();
+                return StringComparer.OrdinalIgnoreCase.GetHashCode(Type.EmptyStringIfDefault()) ^ StringComparer.OrdinalIgnoreCase.GetHashCode(Property.EmptyStringIfDefault());
             }
 
             public override string ToString()
