@@ -231,13 +231,13 @@ namespace Bellero.DomainLayer.Services.Variable.ImportExport
         internal void UpdateName(string newName)
         {
             string orgName = Name;
-            string newFolderName = string.IsNullOrEmpty(FolderName) ? Name.Replace(newName, "").TrimEnd('.') : FolderName;
+            string newFolderName = string.IsNullOrEmpty(FolderName) ? (Name.EndsWith("." + newName, System.StringComparison.Ordinal) ? Name.Substring(0, Name.Length - newName.Length).TrimEnd('.') : Name) : FolderName;
 
             if (!string.IsNullOrEmpty(FolderName))
             {
                 if (newName.Contains("."))
                 {
-                    newName = newName.Replace(newFolderName, string.Empty).TrimStart('.');
+                    newName = (newName.StartsWith(newFolderName + ".", System.StringComparison.Ordinal) ? newName.Substring(newFolderName.Length) : newName).TrimStart('.');
                 }
             }
 
