@@ -271,7 +271,7 @@ namespace Bellero.DomainLayer.Services.Variable.ImportExport.States
             {
                 Name = item.RowValues[reader.VariableMapping["Name"]],
                 VarTypeName = variableType,
-                ElementType = this.GetDataType(item.RowValues[reader.VariableMapping["ElementType"]]),
+                ElementType = reader.VariableMapping.ContainsKey("ElementType") ? this.GetDataType(item.RowValues[reader.VariableMapping["ElementType"]]) : null,
             };
 
             if (reader.VariableMapping.ContainsKey("Dimensions"))
