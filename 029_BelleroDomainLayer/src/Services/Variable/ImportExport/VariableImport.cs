@@ -195,7 +195,7 @@ namespace Bellero.DomainLayer.Services.Variable.ImportExport
             if (!reader.VariableMapping.TryGetValue(RowTypeDefaults.FolderName, out folderNameIndex)
                 && !reader.VariableMapping.TryGetValue(RowTypeDefaults.FolderName, out folderNameIndex))
             {
-                return false;
+                folderNameIndex = -1;
             }
 
             var loggingValues = false;
@@ -205,7 +205,7 @@ namespace Bellero.DomainLayer.Services.Variable.ImportExport
                 loggingValues = true;
                 foreach (var loggingValue in importRow.RowValues[loggingGroupIndex].Split(','))
                 {
-                    var variableName = (!string.IsNullOrEmpty(importRow.RowValues[folderNameIndex]) ?
+                    var variableName = (folderNameIndex >= 0 && !string.IsNullOrEmpty(importRow.RowValues[folderNameIndex]) ?
                         importRow.RowValues[folderNameIndex] + "." + importRow.RowValues[variableNameIndex] : importRow.RowValues[variableNameIndex]);
 
                     loggingService.ImportVariableLoggingData(variableName, loggingValue, isReplace);
