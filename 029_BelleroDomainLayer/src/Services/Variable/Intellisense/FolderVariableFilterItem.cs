@@ -25,7 +25,7 @@ namespace Bellero.DomainLayer.Services.Variable.Intellisense
       {
         token = VariableService.GetDefaultArrayPath( token, 0 );
         var parentFolder = ( filter.GetCache() as IEnumerable<IVariableFolder> )?.FirstOrDefault();
-        // When the previous step yields no folder, the cache is left as it was.
+        // When the previous step yields no folder, the cache is emptied.
         if ( parentFolder != null )
         {
           IVariable variable = _service.FindByName( token, parentFolder.ID );
@@ -40,6 +40,10 @@ namespace Bellero.DomainLayer.Services.Variable.Intellisense
           {
             cache = new List<IVariable>();
           }
+        }
+        else
+        {
+          cache = new List<IVariable>();
         }
       }
       else
