@@ -317,9 +317,9 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScriptSourceFinder
                             }
                         }
 
-                        // The first AlarmRecord entry settles the result; entries after it
-                        // are never examined.
-                        return false;
+                        // An AlarmRecord entry that does not match leaves the later entries to
+                        // be tested.
+                        continue;
                     }
 
                     // Other binding types fall through to the object and alarm-variable rules.
