@@ -32,7 +32,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                 var expressionData = TOAHelper.GetExpressionData(sourceDictionary1, sourceDictionary2, (x, y) => $"{x}..{y}");
                 // When expressionService is null the id stays null, yet the dictionary below still
                 // points at it.
-                var expressionId = expressionService?.RegisterExpression(expressionData);
+                var expressionId = (node as InvocationExpressionNode)?.expressionService?.RegisterExpression(expressionData);
 
                 // The caller reads the joined text from the registered expression's ResultValue,
                 // not from a constant.

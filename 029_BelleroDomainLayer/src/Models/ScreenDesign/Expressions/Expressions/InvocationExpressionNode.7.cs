@@ -305,23 +305,23 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
             };
         }
 
-        private static string GetKeyWhenRightNodeAvailable(IDictionary<string, object> left, IDictionary<string, object> right, string func)
+        private static string GetKeyWhenRightNodeAvailable(ScriptNode node, IDictionary<string, object> left, IDictionary<string, object> right, string func)
         {
             // The two operands are formatted as a two-argument call, for example func "max" gives
             // "max(x, y)".
             var arguments = TOAHelper.GetExpressionData(left, right, (x, y) => $"{func}({x}, {y})");
 
             // Returns null when no expression service is set.
-            return expressionService?.RegisterExpression(arguments);
+            return (node as InvocationExpressionNode)?.expressionService?.RegisterExpression(arguments);
         }
 
-        private static string GetKeyWhenRightNodeUnavailable(IDictionary<string, object> left,  string func)
+        private static string GetKeyWhenRightNodeUnavailable(ScriptNode node, IDictionary<string, object> left,  string func)
         {
             // The lone operand is passed in the right-hand slot, with left null, and only y is
             // formatted, for example "abs(y)".
             var arguments = TOAHelper.GetExpressionData(null, left, (x, y) => $"{func}({y})", true);
             
-            return expressionService?.RegisterExpression(arguments);
+            return (node as InvocationExpressionNode)?.expressionService?.RegisterExpression(arguments);
         }
 
         private static IDictionary<string, object> GetLanguageChangeOperatorDownloadSourceDictionary(ScriptNode node)

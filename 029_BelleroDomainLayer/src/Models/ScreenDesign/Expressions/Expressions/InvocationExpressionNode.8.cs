@@ -94,11 +94,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                 if (node.Children[1].Children.Count > 1)
                 {
                     var rightSource = node.Children[1].Children[1].As<ScriptNode>()?.GetExpressionSourceDictionary();
-                    key = GetKeyWhenRightNodeAvailable(leftSource, rightSource, mathFunc);
+                    key = GetKeyWhenRightNodeAvailable(node, leftSource, rightSource, mathFunc);
                 }
                 else
                 {
-                    key = GetKeyWhenRightNodeUnavailable(leftSource, mathFunc);
+                    key = GetKeyWhenRightNodeUnavailable(node, leftSource, mathFunc);
                 }
 
                 return new Dictionary<string, object>
@@ -128,11 +128,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                 if (node.Children[1].Children.Count > 1)
                 {
                     var rightSource = node.Children[1].Children[1].As<ScriptNode>()?.GetSourceDictionary();
-                    key = GetKeyWhenRightNodeAvailable(leftSource, rightSource, mathFunc);
+                    key = GetKeyWhenRightNodeAvailable(node, leftSource, rightSource, mathFunc);
                 }
                 else
                 {
-                    key = GetKeyWhenRightNodeUnavailable(leftSource, mathFunc);
+                    key = GetKeyWhenRightNodeUnavailable(node, leftSource, mathFunc);
                 }
 
                 return new Dictionary<string, object>

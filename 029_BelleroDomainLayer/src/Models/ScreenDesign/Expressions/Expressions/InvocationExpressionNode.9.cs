@@ -429,7 +429,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                 var expressionDict = val.GetExpressionData(shiftCount, (x, y) => string.Format(CultureInfo.InvariantCulture, "{0}({1}, {2})", "ExpLib.blrshift", x, y));
                 // The expression is registered so the result can be read from its ResultValue
                 // property; with no expression service the id is null.
-                var expressionId = expressionService?.RegisterExpression(expressionDict);
+                var expressionId = (node as InvocationExpressionNode)?.expressionService?.RegisterExpression(expressionDict);
                 return new Dictionary<string, object>
                 {
                     {

@@ -11,10 +11,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
     {
         private const string RecipeOperation = "RecipeOperation";
         /// <summary>
-        /// Static, so one instance is shared by every InvocationExpressionNode, as are the tables
-        /// below.
+        /// Each node keeps the service of the target service it was built with; the tables below
+        /// are shared by every InvocationExpressionNode.
         /// </summary>
-        private static IExpressionGeneratorService expressionService;
+        private IExpressionGeneratorService expressionService;
 
         /// <summary>
         /// Each entry pairs a builder that turns a ScriptNode into a name-to-value dictionary with
