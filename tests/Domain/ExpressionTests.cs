@@ -1,5 +1,8 @@
 namespace Bellero.Tests.DomainLayer
 {
+    using System;
+    using System.Collections.Generic;
+    using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
     using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parsers;
     using Bellero.ScriptServices.Interfaces.ScriptHost;
     using Bellero.ScriptServices.ScriptHost;
@@ -35,6 +38,35 @@ namespace Bellero.Tests.DomainLayer
             var node = Bellero.DomainLayer.Models.Binding.Expression.ExpressionHelper.GetExpressionNode(target, "Math.PI");
 
             Assert.Equal("Math.PI", node.ToString());
+        }
+
+        private static ScriptNode ParseWithoutVariables(string script) =>
+            ExpressionParser.CreateSingleLineParser(true).Parse(
+                Bellero.Tests.ScreenDesignToa.GlobalActionParserTests.Answers.Create<Bellero.DomainLayer.Interface.Services.ITargetService>(
+                    new Dictionary<string, object> { ["VariableService"] = null, ["ScreenService"] = null }),
+                null,
+                script);
+
+        [Fact]
+        public void AModuloAssignmentToAMemberWritesTheMemberBack()
+        {
+            Assert.Equal("a.b = a.b%3", ParseWithoutVariables("a.b %= 3").ToLuaString(0));
+        }
+
+        [Fact]
+        public void ExportingTheOperationLogWithAppendAppendsToTheFile()
+        {
+            var method = (IDictionary<string, object>)ParseWithoutVariables("ExportOperationLog.Append()").GetSourceDictionary()["Method"];
+
+            Assert.Equal(true, method["AppendFile"]);
+        }
+
+        [Fact]
+        public void ADateAndTimeWithAMonthThatIsNoNumberTakesJanuary()
+        {
+            var value = ParseWithoutVariables("DateAndTime(2024, Month, 5, 1, 2, 3)").GetSourceDictionary()["ConstantValue"];
+
+            Assert.Equal(Bellero.DomainLayer.Helpers.UnixTime.ToUnixTime(new DateTime(2024, 1, 5, 1, 2, 3)), value);
         }
     }
 }
