@@ -551,16 +551,22 @@ namespace Bellero.DomainLayer.Interface.Helpers
         public static void TrimStringLiteral(ref IDictionary<string, object> expressionSourceDictionary)
         {
             var constant = expressionSourceDictionary["ConstantValue"].ToString();
-            // Trim removes double quotes only at the ends, while single quotes are removed
-            // everywhere, including inside the text.
+            // Trim removes double quotes only at the ends. A character literal such as 'a' loses
+            // its own quotes, while a single quote inside a string is escaped, because the formula
+            // wraps the text in single quotes: "it's" becomes it\'s.
+            var isCharacter = constant.Length > 2 && constant[0] == '\'' && constant[constant.Length - 1] == '\'';
             if (constant.Contains("\""))
             {
                 constant = constant.Trim('\"');
             }
 
-            if (constant.Contains("'"))
+            if (isCharacter)
             {
-                constant = constant.Replace("'", string.Empty);
+                constant = constant.Substring(1, constant.Length - 2);
+            }
+            else if (constant.Contains("'"))
+            {
+                constant = constant.Replace("'", "\\'");
             }
 
             expressionSourceDictionary["ConstantValue"] = constant;
