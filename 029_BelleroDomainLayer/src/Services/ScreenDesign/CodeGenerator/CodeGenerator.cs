@@ -7,6 +7,7 @@ using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parsers;
+using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenerators;
 using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
@@ -211,15 +212,14 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator
                         if ((property["Name"].ToString() == "Forward"))
                         {
                             forwardExpression = property["Value"] as string;
-                            // These are plain substring replacements, so "and" and "or" inside
-                            // longer words are replaced too, e.g. "color" becomes "col||". "~=" is
-                            // replaced first so its "=" is not treated on its own.
-                            forwardExpression = string.IsNullOrEmpty(forwardExpression) ? string.Empty : forwardExpression.Replace("~=", "!=").Replace("and", "&&").Replace("or", "||");
+                            // The saved text has Lua operators; ExpressionValue turns them back
+                            // as whole words only, so "color" stays as it is.
+                            forwardExpression = new ExpressionValue(forwardExpression).Value;
                         }
                         else if ((property["Name"].ToString() == "Reverse"))
                         {
                             reverseExpression = property["Value"] as string;
-                            reverseExpression = string.IsNullOrEmpty(reverseExpression) ? string.Empty : reverseExpression.Replace("~=", "!=").Replace("and", "&&").Replace("or", "||");
+                            reverseExpression = new ExpressionValue(reverseExpression).Value;
                         }
                     }
                 }
