@@ -77,8 +77,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                 string isExpression = "false";
                 // CreateContentNames decides how the source is emitted. If its text holds the
                 // empty "ContentNames = {}", the value goes out as a literal. Otherwise the value
-                // names other content, so it is wrapped in double quotes, sent as an expression,
-                // and the STRING data type is dropped. For example, a source of 5 with
+                // names other content, so it is wrapped in double quotes, with backslashes and
+                // quotes in it escaped for the Lua string, sent as an expression, and the STRING
+                // data type is dropped. For example, a source of 5 with
                 // "ContentNames = {},\n " gives "Source = 5, IsExpression = false".
                 string contentNames = CreateContentNames(node.Children[1].As<ScriptNode>()) + ",\n ";
                 // The match is on the exact text "ContentNames = {}". If CreateContentNames
@@ -87,7 +88,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                 {
                     isStringType = "";
                     isExpression = "true";
-                    value = "\"" + value + "\"";
+                    value = "\"" + value.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
                 }
                 // The fields are joined in a fixed order: Target, Operation, AllElements,
                 // NumberOfElements, Source, NameList, IsExpression, then the content names, then
