@@ -3,11 +3,15 @@ namespace Bellero.Tests.DomainLayer
     using System;
     using System.Collections.Generic;
     using Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression;
+    using Bellero.DomainLayer.Interface.Services;
+    using Bellero.DomainLayer.Interface.Services.ScreenDesign;
+    using Bellero.DomainLayer.Interface.Services.ScreenDesign.CodeGenerator;
     using Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parsers;
     using Bellero.ScriptServices.Interfaces.ScriptHost;
     using Bellero.ScriptServices.ScriptHost;
     using Bellero.ScriptServices.ScriptHost.Helper;
     using Xunit;
+    using Answers = Bellero.Tests.ScreenDesignToa.GlobalActionParserTests.Answers;
 
     /// <summary>
     /// An expression set on a property is parsed (Roslyn) into the expression tree that the screen keeps, written as
@@ -67,6 +71,59 @@ namespace Bellero.Tests.DomainLayer
             var value = ParseWithoutVariables("DateAndTime(2024, Month, 5, 1, 2, 3)").GetSourceDictionary()["ConstantValue"];
 
             Assert.Equal(Bellero.DomainLayer.Helpers.UnixTime.ToUnixTime(new DateTime(2024, 1, 5, 1, 2, 3)), value);
+        }
+
+        [Fact]
+        public void AUnaryPlusIsComputedInLua()
+        {
+            var node = ExpressionParser.CreateSingleLineParser(true).Parse(null, null, "2 * +3");
+
+            Assert.Equal(6, System.Convert.ToInt32(ScriptService.CreateGlobal(ScriptLanguages.Lua).Execute("return " + node.ToLuaString()).ToValue()));
+        }
+
+        [Fact]
+        public void ANumberInExponentFormKeepsItsValue()
+        {
+            var node = ExpressionParser.CreateSingleLineParser(true).Parse(null, null, "1e3");
+
+            Assert.Equal(1000.0, node.GetSourceDictionary()["ConstantValue"]);
+        }
+
+        [Fact]
+        public void AnIfComparingWithATextIsWrittenAsLuaThatLoads()
+        {
+            var lua = ExpressionParser.CreateSingleLineParser(true).Parse(null, null, "if (Mode == \"Auto\") { }").ToLuaString();
+            var loads = ScriptService.CreateGlobal(ScriptLanguages.Lua).Execute("return load('return { ' .. code .. ' }') ~= nil", new KeyValuePair<string, object>("code", lua));
+
+            Assert.Equal(true, loads.ToValue());
+        }
+
+        [Fact]
+        public void ATextWithAnApostropheIsRegisteredAsAFormulaThatReadsIt()
+        {
+            var formulas = new FormulaRecorder();
+            var screens = Answers.Create<IScreenService>(new Dictionary<string, object> { ["ExpressionGeneratorService"] = formulas });
+            var target = Answers.Create<ITargetService>(new Dictionary<string, object> { ["ScreenService"] = screens });
+
+            ExpressionParser.CreateSingleLineParser(true).Parse(target, null, "\"it's\"").GetSingleLevelExpressionDictionary();
+
+            Assert.Equal("it's", ScriptService.CreateGlobal(ScriptLanguages.Lua).Execute("return " + formulas.Formula).ToValue());
+        }
+
+        /// <summary>Keeps the formula of the expression registered last, as the screen's expression generator receives it.</summary>
+        private sealed class FormulaRecorder : IExpressionGeneratorService
+        {
+            public string Formula { get; private set; }
+
+            public void ClearRegisteredExpressions() { }
+
+            public string RegisterExpression(IDictionary<string, object> data)
+            {
+                Formula = (string)data["Formula"];
+                return "Expression0";
+            }
+
+            public void UpdateRegisteredExpression(string name, object decimalPoint, object round, bool isUnaryMinus = false) { }
         }
     }
 }

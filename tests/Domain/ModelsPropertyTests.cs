@@ -71,5 +71,19 @@ namespace Bellero.Tests.DomainLayer
             Assert.Empty(AlarmMessage.CreateDefault() is AlarmMessage m ? m.GetSaveDictionary() : null);
             Assert.Equal(Bindable.ReadOnly, new AlarmMessage("Hot", 1, Bindable.ReadOnly).GetSaveDictionary()["Bindable"]);
         }
+
+        [Fact]
+        public void ASavedExpressionKeepsNamesHoldingAndOrOr()
+        {
+            Assert.Equal("Motor != 0 && Handle || Sensor", new ExpressionValue("Motor ~= 0 and Handle or Sensor").Value);
+        }
+
+        [Fact]
+        public void AnAlarmFilterShowingNothingClonesToTheSame()
+        {
+            var nothingShown = new CriteriaValue { ShowSystemError = false };
+
+            Assert.Equal(nothingShown, nothingShown.Clone());
+        }
     }
 }
