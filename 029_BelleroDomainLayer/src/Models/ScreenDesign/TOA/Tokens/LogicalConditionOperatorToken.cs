@@ -171,12 +171,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public override string ToScript()
         {
             // Each operand is wrapped in parentheses so that nested operators keep their grouping,
-            // for example "(a)&&(b)". An operand with no token becomes the dummy identifier. This
-            // still indexes Children[0] and Children[1] directly, so it needs at least two
-            // children.
-            var left = (ParentNode?.Children[0].ToTokenNode()?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
+            // for example "(a)&&(b)". An operand with no child or no token becomes the dummy
+            // identifier.
+            var left = ((ParentNode?.Children.Count > 0 ? ParentNode.Children[0].ToTokenNode() : null)?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
 
-            var right = (ParentNode?.Children[1].ToTokenNode()?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
+            var right = ((ParentNode?.Children.Count > 1 ? ParentNode.Children[1].ToTokenNode() : null)?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
 
             var sb = new StringBuilder("(");
 
