@@ -157,9 +157,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         /// <returns>获取的脚本</returns>
         public override string ToScript()
         {
-            // A missing operand becomes the dummy identifier. Children[0] is still indexed, so
-            // there must be at least one child.
-            var node = (ParentNode?.Children[0].ToTokenNode()?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
+            // A missing child or operand becomes the dummy identifier.
+            var node = ((ParentNode?.Children.Count > 0 ? ParentNode.Children[0].ToTokenNode() : null)?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
 
             var sb = new StringBuilder();
 
