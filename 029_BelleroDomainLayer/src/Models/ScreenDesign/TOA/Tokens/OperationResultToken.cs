@@ -83,10 +83,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
         public override string ToScript()
         {
-            // Indexes Children directly, so a parent with fewer than two children throws here. A
-            // child without a token is written as the dummy identifier.
-            var variable = (ParentNode?.Children[0].ToTokenNode()?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
-            var operation = (ParentNode?.Children[1].ToTokenNode()?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
+            // A missing child or a child without a token is written as the dummy identifier.
+            var variable = ((ParentNode?.Children.Count > 0 ? ParentNode.Children[0].ToTokenNode() : null)?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
+            var operation = ((ParentNode?.Children.Count > 1 ? ParentNode.Children[1].ToTokenNode() : null)?.Token as AbstractToken)?.ToScript() ?? IdentifierNameNode.DummyString;
 
             var sb = new StringBuilder();
             sb.Append("OperationResult");
