@@ -73,9 +73,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             if (this.SelectedCondition == AlarmConditionTypes.SetHideFlag)
             {
-                // ElementAt(1) throws if SetHideFlag was given only one argument; the "0" fallback
-                // applies only when that element's text is null.
-                var hideFlagValue = operandNode.Children?.OfType<ScriptNode>()?.ElementAt(1)?.ToString() ?? "0";
+                // When SetHideFlag was given only one argument, the "0" fallback applies.
+                var hideFlagValue = operandNode.Children?.OfType<ScriptNode>()?.ElementAtOrDefault(1)?.ToString() ?? "0";
                 int hideFlag;
                 // Text that is not an integer leaves the hide flag at its default; an integer that
                 // is not a defined enum value is still cast and kept.
