@@ -171,9 +171,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             // unknown name.
             this.SelectedObjectName = this.rootObject?.DescendantsAndSelf()?.FirstOrDefault(x => string.Equals(x.Name, sliderName, StringComparison.Ordinal))?.Name;
 
-            // ElementAt throws when the argument list has fewer than two entries; the "0" fallback
-            // only covers a null element.
-            var operatorValue = mtdChildNode.Children?.OfType<ScriptNode>().ElementAt(1)?.ToString() ?? "0";
+            // An argument list with fewer than two entries falls back to "0".
+            var operatorValue = mtdChildNode.Children?.OfType<ScriptNode>().ElementAtOrDefault(1)?.ToString() ?? "0";
             // An unparsable value keeps the current operation unchanged.
             if (Enum.TryParse(operatorValue, out SlideFrameOperations result))
             {
