@@ -325,10 +325,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
         private void UpdateDataPointFromNode(ScriptNode node)
         {
-            // This reads the third child, the count. ElementAt throws when there are fewer than
-            // three children, so the "1" fallback only applies when an element is null, not when
-            // it is absent.
-            var value = node.Children?.OfType<ScriptNode>()?.ElementAt(2)?.ToString() ?? "1";
+            // This reads the third child, the count; when it is absent the "1" fallback applies.
+            var value = node.Children?.OfType<ScriptNode>()?.ElementAtOrDefault(2)?.ToString() ?? "1";
             int dataPoint;
             if (int.TryParse(value, out dataPoint))
             {
@@ -373,7 +371,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
         private void UpdateFrequencyFromNode(ScriptNode node)
         {
-            var value = node.Children?.OfType<ScriptNode>()?.ElementAt(2)?.ToString() ?? "1";
+            var value = node.Children?.OfType<ScriptNode>()?.ElementAtOrDefault(2)?.ToString() ?? "1";
             int frequency;
             if (int.TryParse(value, out frequency))
             {
@@ -382,7 +380,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             // This reads the fourth child. Enum.TryParse also accepts numeric text, so "2" parses
             // to whatever unit has that value.
-            value = node.Children?.OfType<ScriptNode>()?.ElementAt(3)?.ToString() ?? "0";
+            value = node.Children?.OfType<ScriptNode>()?.ElementAtOrDefault(3)?.ToString() ?? "0";
             FrequencyUnits unit;
             if (Enum.TryParse(value, out unit))
             {
@@ -408,7 +406,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             // case-sensitive ordinal comparison. Otherwise SelectedObjectName becomes null.
             this.SelectedObjectName = this.rootObject?.DescendantsAndSelf()?.FirstOrDefault(x => string.Equals(x.Name, name, StringComparison.Ordinal))?.Name;
 
-            var value = dataNode.Children?.OfType<ScriptNode>()?.ElementAt(1)?.ToString() ?? "0";
+            var value = dataNode.Children?.OfType<ScriptNode>()?.ElementAtOrDefault(1)?.ToString() ?? "0";
             TrendGraphOperations operation;
             // When parsing the operation fails, the current operation is kept, which is the
             // default enum value for a new token.
