@@ -1,10 +1,16 @@
 using System.Collections.Generic;
 using Bellero.DomainLayer.Interface;
+using Bellero.DomainLayer.Interface.Models.Binding;
+using Bellero.DomainLayer.Interface.Models.ScreenDesign;
 using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
+using Bellero.DomainLayer.Interface.Services;
+using Bellero.DomainLayer.Interface.Services.Binding;
 using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
+using Bellero.DomainLayer.Services.ScreenDesign.TOA.Factories;
 using Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers;
 using Bellero.Modules.ScreenDesign.ViewModels.TOA;
 using Xunit;
+using Answers = Bellero.Tests.ScreenDesignToa.GlobalActionParserTests.Answers;
 
 namespace Bellero.Tests.Toa
 {
@@ -69,6 +75,39 @@ namespace Bellero.Tests.Toa
             var sourceNode = (TokenNode)node.Children[1];
             sourceNode.Token = new ConstantToken(sourceNode, new Dictionary<string, object> { { "Type", "Long" }, { "Value", "1" } });
             Assert.False(block.HasError);
+        }
+
+        [Fact]
+        public void ANewFileManagementAlarmExportOrInternalStorageOperationIsShownAsItsOwnBlock()
+        {
+            var info = Answers.Create<ITokenCreateInformation>(new Dictionary<string, object> { ["CurrentScreen"] = null, ["ExternalAccessor"] = null });
+
+            Assert.IsType<FileManagementOperatorBlockViewModel>(BlockViewModelFactory.Create(TokenFactory.Create(TokenTypes.FileManagement, info).Token));
+            Assert.IsType<ExportAlarmDataOperatorBlockViewModel>(BlockViewModelFactory.Create(TokenFactory.Create(TokenTypes.ExportAlarmDataOperator, info).Token));
+            Assert.IsType<InternalStorageOperatorBlockViewModel>(BlockViewModelFactory.Create(TokenFactory.Create(TokenTypes.InternalStorageOperator, info).Token));
+        }
+
+        [Fact]
+        public void AnAlarmOccurrenceTriggerKeepsItsConditionAndSeverityWhenReopened()
+        {
+            // Reopened: the alarm group comes back from the screen's binding data.
+            var source = Answers.Create<IBindingSource>(new Dictionary<string, object> { ["Synchronize"] = null, ["ElementName"] = "Line1" });
+            var binding = Answers.Create<IBindingService>(new Dictionary<string, object>
+            {
+                ["GetBindingSource"] = new Dictionary<string, object> { ["Source"] = new Dictionary<string, object>() },
+                ["CreateBindingSource"] = source,
+            });
+            var service = Answers.Create<ITargetService>(new Dictionary<string, object> { ["BindingService"] = binding, ["AlarmService"] = null });
+            var screen = Answers.Create<IScreenModel>(new Dictionary<string, object> { ["Id"] = 1, ["Identifier"] = "Screen1" });
+            var saved = new Dictionary<string, object>
+            {
+                ["Type"] = "AlarmOccurrenceTrigger", ["SelectedObjectName"] = "Line1", ["Condition"] = ">=", ["Severity"] = 5L,
+            };
+
+            var trigger = (AlarmOccurrenceTriggerToken)TriggerFactory.Create(Node(), saved, screen, service);
+
+            Assert.Equal(">=", trigger.SelectedCondition);
+            Assert.Equal(5, trigger.SeverityValue);
         }
     }
 }
