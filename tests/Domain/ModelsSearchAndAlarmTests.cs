@@ -1,12 +1,20 @@
 using System.Collections.Generic;
 using System.Linq;
 using Bellero.DomainLayer.Interface;
+using Bellero.DomainLayer.Interface.Models.Alarm;
+using Bellero.DomainLayer.Interface.Services.Alarm;
 using Bellero.DomainLayer.Interface.Services.Binding;
 using Bellero.DomainLayer.Models;
 using Bellero.DomainLayer.Models.Alarm;
 using Bellero.DomainLayer.Models.Binding.Recipe;
 using Bellero.DomainLayer.Models.Binding.Variable;
 using Bellero.DomainLayer.Models.ScreenDesign;
+using Bellero.DomainLayer.Models.ScreenDesign.Properties;
+using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
+using Bellero.DomainLayer.Services.Alarm;
+using Bellero.DomainLayer.Services.Alarm.Intellisense;
+using Bellero.SharedInterfaces.Interfaces;
+using Bellero.Tests.ScreenDesignToa;
 using Xunit;
 
 namespace Bellero.Tests.DomainLayer
@@ -81,6 +89,37 @@ namespace Bellero.Tests.DomainLayer
                 [new RecipeBindingSourceKeyValuePair { FamilyId = 1, FamilyName = "F", GroupId = 2, GroupName = "Old", IngredientName = "I" }] = 1,
             };
             Assert.True(recipes.ContainsKey(new RecipeBindingSourceKeyValuePair { FamilyId = 1, FamilyName = "F", GroupId = 2, GroupName = "New", IngredientName = "I" }));
+        }
+
+        [Fact]
+        public void TheFolderLevelsOfAlarmVariablesSuggestTheSegmentsOfTheNamesThatReachThem()
+        {
+            IAlarm Alarm(string variable) => GlobalActionParserTests.Answers.Create<IAlarm>(new Dictionary<string, object> { ["Properties"] = null, ["VariableName"] = variable });
+            var group = GlobalActionParserTests.Answers.Create<IAlarmGroup>(new Dictionary<string, object> { ["Name"] = "Motors", ["Alarms"] = new[] { Alarm("Line.Pump"), Alarm("Line.Pump.Speed") } });
+            var service = GlobalActionParserTests.Answers.Create<IAlarmService>(new Dictionary<string, object> { ["AlarmGroups"] = new[] { group } });
+
+            // "Motors.Line.Pump." typed in a search field: the group, then a folder level per segment.
+            var groupItem = new AlarmGroupFilterItem(service);
+            var line = new AlarmFolderFilterItem(service, 0);
+            Assert.True(groupItem.HasItem("Motors", null) && line.HasItem("Line", groupItem));
+            var pump = line.NextItems.OfType<AlarmFolderFilterItem>().Single();
+            Assert.True(pump.HasItem("Pump", line));
+            var member = pump.NextItems.OfType<AlarmFolderFilterItem>().Single();
+            member.GetItem(string.Empty, pump);
+
+            Assert.Equal(new[] { "Speed" }, member.GetFilterItem(string.Empty));
+        }
+
+        [Fact]
+        public void TheAlarmExportFolderMayHoldASlashWhichItsFileNameMayNot()
+        {
+            var properties = new PropertyCollection();
+            properties.Add(new Property("ExportData") { Type = "Struct", Value = new PropertyCollectionCore(new IProperty[] { new Property("Enabled") { Type = "Bool", Value = new BoolValue(true) } }) });
+            ErrorLevels Check(string path, string value) => AlarmValidator.GetValidationFunction(path)(value, new Dictionary<string, object> { ["Properties"] = properties, ["PropertyName"] = path })
+                .Last(e => e.ErrorMessageKey == "ERROR_INVALIDCHARACTERS").Level;
+
+            Assert.Equal(ErrorLevels.BuildError, Check("ExportData.OutputFileName", "Alarm/Data"));
+            Assert.Equal(ErrorLevels.NoError, Check("ExportData.FolderName", "Logs/Alarms"));
         }
     }
 }
