@@ -289,9 +289,7 @@ namespace Bellero.DomainLayer.Services
                 Directory.CreateDirectory(Path.GetDirectoryName(text));
             }
 
-            // OpenOrCreate does not truncate, so a longer existing file keeps trailing bytes past
-            // the decrypted content.
-            using (FileStream destinationStream = new FileStream(text, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+            using (FileStream destinationStream = new FileStream(text, FileMode.Create, FileAccess.ReadWrite))
             {
                 _codecService.Decrypt(contentFile.GetStream(), destinationStream);
             }
