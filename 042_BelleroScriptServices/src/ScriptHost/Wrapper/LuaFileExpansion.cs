@@ -95,9 +95,7 @@ namespace Bellero.ScriptServices.ScriptHost.Wrapper
 
             using (var inputStream = new FileStream(inputFileName, FileMode.Open, FileAccess.Read))
             {
-                // OpenOrCreate does not truncate, so a shorter output leaves stale bytes at the
-                // end of an existing file.
-                using (var outputStream = new FileStream(outputFileName, FileMode.OpenOrCreate, FileAccess.Write))
+                using (var outputStream = new FileStream(outputFileName, FileMode.Create, FileAccess.Write))
                 {
                     FileSecurity fSecurity = File.GetAccessControl(outputFileName);
                     File.SetAccessControl(outputFileName, fSecurity);
