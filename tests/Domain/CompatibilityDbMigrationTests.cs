@@ -66,6 +66,21 @@ namespace Bellero.Tests.DomainLayer
         }
 
         [Fact]
+        public void DeviceNameMigrationCleansTheDriverDbOfAProjectWithoutVariableFolderTables()
+        {
+            using (NoAmbientTransaction())
+            {
+                Sql("Variables.db", "CREATE TABLE variableFolderList (Name TEXT, TableName TEXT)");
+                Sql("DriverConfig.db", "CREATE TABLE Drv1_Equipment_1 (name TEXT, value TEXT)");
+                Sql("DriverConfig.db", "INSERT INTO Drv1_Equipment_1 VALUES ('Name', 'Pump 1/A')");
+
+                new Compatibility_HMI_45496(cache).Migrate();
+
+                Assert.Equal("Pump1A", Sql("DriverConfig.db", "SELECT value FROM Drv1_Equipment_1 WHERE name = 'Name'"));
+            }
+        }
+
+        [Fact]
         public void SystemErrorMigrationCommitsTheMessageFixOfTheCommunicationErrorsInTheAlarmDb()
         {
             using (NoAmbientTransaction())

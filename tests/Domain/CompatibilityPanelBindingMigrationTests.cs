@@ -20,7 +20,13 @@ namespace Bellero.Tests.DomainLayer
         public void Dispose()
         {
             File.Delete(BindingFile);
-            Directory.Delete(Screens, true);
+            foreach (var folder in new[] { Screens, cache })
+            {
+                if (Directory.Exists(folder))
+                {
+                    Directory.Delete(folder, true);
+                }
+            }
         }
 
         [Fact]
@@ -42,6 +48,41 @@ namespace Bellero.Tests.DomainLayer
             // The binding loader (AlarmBindingImp) parses the kind that the value holds.
             Assert.True(Enum.TryParse(value["AlarmBindObjectType"].ToString(), out AlarmBindObjectType kind));
             Assert.Equal(AlarmBindObjectType.AlarmRecord, kind);
+        }
+
+        [Fact]
+        public void TheFontOfAScreenWithoutBindingFileIsConvertedToAFontResource()
+        {
+            Directory.CreateDirectory(Screens);
+            var screenFile = Path.Combine(Screens, "panel1.dat");
+            File.WriteAllText(screenFile,
+                "{\"GraphicalObjects\":{\"Children\":[{\"Type\":\"TextBox\",\"Name\":\"Text1\",\"Properties\":[" +
+                "{\"Name\":\"Font\",\"Value\":[{\"Name\":\"Type\",\"Value\":3}]}]}]}}");
+
+            new Compatibility_HMIIMG_1642(cache).Migrate();
+
+            var saved = (IDictionary<string, object>)JsonHelper.Deserialize(File.ReadAllText(screenFile));
+            var child = (IDictionary<string, object>)((IList<object>)((IDictionary<string, object>)saved["GraphicalObjects"])["Children"])[0];
+            var font = (IDictionary<string, object>)((IList<object>)((IDictionary<string, object>)((IList<object>)child["Properties"])[0])["Value"])[0];
+            Assert.Equal("FontType", (font["Value"] as IDictionary<string, object>)?["ResourceType"]);
+        }
+
+        [Fact]
+        public void TheClickTriggerConverterIsClearedInAPanelAfterAGapInTheNumbering()
+        {
+            var panels = Path.Combine(cache, "Screens");
+            Directory.CreateDirectory(panels);
+            File.WriteAllText(Path.Combine(panels, "panel3.binding.dat"), "{\"Screen\":{\"Bindings\":[]}}");
+            File.WriteAllText(Path.Combine(panels, "panel2.binding.dat"),
+                "{\"Screen\":{\"Bindings\":[{\"Name\":\"Button1\",\"Properties\":[" +
+                "{\"Name\":\"ClickTrigger\",\"Value\":[{\"Value\":{\"Converter\":{\"Expression\":4}}}]}]}]}}");
+
+            new Compatibility_HMI_47613(cache).Migrate();
+
+            var saved = (IDictionary<string, object>)JsonHelper.Deserialize(File.ReadAllText(Path.Combine(panels, "panel2.binding.dat")));
+            var binding = (IDictionary<string, object>)((IList<object>)((IDictionary<string, object>)saved["Screen"])["Bindings"])[0];
+            var trigger = (IDictionary<string, object>)((IList<object>)((IDictionary<string, object>)((IList<object>)binding["Properties"])[0])["Value"])[0];
+            Assert.Null(((IDictionary<string, object>)trigger["Value"])["Converter"]);
         }
     }
 }
