@@ -94,7 +94,7 @@ namespace Bellero.LanreLix.Common
 
             if (parameters.Length == 0)
             {
-                return Activator.CreateInstance(implementationType);
+                return Activator.CreateInstance(implementationType, true);
             }
 
             var parameterList = new List<object>(parameters.Length);
