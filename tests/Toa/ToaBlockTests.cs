@@ -109,5 +109,33 @@ namespace Bellero.Tests.Toa
             Assert.Equal(">=", trigger.SelectedCondition);
             Assert.Equal(5, trigger.SeverityValue);
         }
+
+        [Fact]
+        public void APowBlockKeepsBothOperandsWhenReopened()
+        {
+            TokenNode Math(TokenNode node, TokenTypes type, params TokenNode[] operands)
+            {
+                node.Token = MathExpressionToken.CreateDefault(node, type);
+                foreach (var operand in operands) node.AddChild(operand);
+                return node;
+            }
+            TokenNode Constant(string value)
+            {
+                var node = Node();
+                node.Token = new ConstantToken(node, new Dictionary<string, object> { { "Type", "Long" }, { "Value", value } });
+                return node;
+            }
+
+            // set x = pow(2, abs(3))
+            var (assignmentNode, _) = Assignment("Set", null);
+            Math((TokenNode)assignmentNode.Children[1], TokenTypes.Pow, Constant("2"), Math(Node(), TokenTypes.Abs, Constant("3")));
+            var operation = Node();
+            operation.AddChild(assignmentNode);
+
+            var reopened = ToaSerializer.LoadOperation(null, ToaSerializer.GetSaveOperation(operation, null, null), null).RootToken;
+
+            var pow = (AbstractToken)((TokenNode)((TokenNode)reopened.Children[0]).Children[1]).Token;
+            Assert.Equal("Math.pow(2, Math.abs(3))", pow.ToScript());
+        }
     }
 }
