@@ -6,6 +6,7 @@ using Bellero.DomainLayer.Interface.Helpers;
 using Bellero.DomainLayer.Models.Alarm;
 using Bellero.DomainLayer.Models.ScreenDesign.Properties;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
+using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.SharedInterfaces.Defines;
 using Bellero.SharedInterfaces.Interfaces;
 using Xunit;
@@ -84,6 +85,22 @@ namespace Bellero.Tests.DomainLayer
             var nothingShown = new CriteriaValue { ShowSystemError = false };
 
             Assert.Equal(nothingShown, nothingShown.Clone());
+        }
+
+        [Fact]
+        public void ADoubleValueReadsTheSameOnAMachineWithADecimalComma()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(1.5, ((DoubleValue)PropertyHelper.GetPropertyValue("1.5", "Double")).Value);
+                Assert.Equal(1.5, ((DoubleValue)PropertyHelper.GetPropertyValue(1.5, "Double")).Value);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
