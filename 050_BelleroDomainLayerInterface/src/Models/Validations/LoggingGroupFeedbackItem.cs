@@ -95,7 +95,7 @@ namespace Bellero.DomainLayer.Interface.Models.Validations
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode() ^ this.LoggingGroupID ^ this.PropertyName.GetHashCode();
+			return base.GetHashCode() ^ this.LoggingGroupID ^ StringComparer.OrdinalIgnoreCase.GetHashCode(this.PropertyName);
 		}
 
 		/// <summary>
