@@ -735,9 +735,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
         /// </summary>
         public override void ClearAllErrors()
         {
-            // Only Error-level items are published as removed. All entries, warnings included, are
-            // then cleared.
-            var delErrors = this.errors.Values.SelectMany(err => err.Where(e => (e.Identifier?.Level == ErrorLevels.Error)));
+            // Every entry, warnings included, is published as removed before all are cleared.
+            var delErrors = this.errors.Values.SelectMany(err => err);
             this.EventPublisher.Publish(ModelErrorStateChangedEvent.CreateOld(delErrors));
             this.errors.Clear();
         }
