@@ -720,9 +720,8 @@ namespace Bellero.DomainLayer.Services.UserManagement
 
         public void UserGroupAddedEvent(IUserGroup group)
         {
-            // The index passed is the current count, which is the position of the last item once
-            // the group has been added.
-            this.OnCollectionChanged(NotifyCollectionChangedAction.Add, group, this._userGroup.Count);
+            // The index passed is the position of the last item once the group has been added.
+            this.OnCollectionChanged(NotifyCollectionChangedAction.Add, group, this._userGroup.Count - 1);
         }
 
         internal override IValidate GetErrorModel(IFeedbackItem feedbackItem)
