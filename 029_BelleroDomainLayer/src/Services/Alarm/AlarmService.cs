@@ -592,6 +592,11 @@ namespace Bellero.DomainLayer.Services.Alarm
 
                 IsRTFilesOutdated = false;
             }
+            catch
+            {
+                IsRTFilesOutdated = true;
+                throw;
+            }
             finally
             {
                 // Runs in finally, so the stamp, data location and encryption flag are recorded
