@@ -436,6 +436,11 @@ namespace Bellero.DomainLayer.Services.UserManagement
                 this.GenerateDatabase(outputPathnew, this.AppEnvironmentService, this.Context.UserRepository);
                 this.IsRTFilesOutdated = false;
             }
+            catch
+            {
+                this.IsRTFilesOutdated = true;
+                throw;
+            }
             finally
             {
                 this.LatestRTFileTimeStamp = DomainLayerUtilities.GetLastWriteTime(fileName);
