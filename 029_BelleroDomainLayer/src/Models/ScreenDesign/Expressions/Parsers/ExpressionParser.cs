@@ -375,7 +375,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parsers
             if (valueNode == null)
                 return string.Empty;
 
-            return valueNode.ToExpressionString();
+            // The text goes into a Lua double-quoted string, so backslashes and quotes are escaped.
+            return valueNode.ToExpressionString().Replace("\\", "\\\\").Replace("\"", "\\\"");
         }
 
         private static string CreatePropertyAssinmentString(ScriptNode node, string funcName, string propertyName,
