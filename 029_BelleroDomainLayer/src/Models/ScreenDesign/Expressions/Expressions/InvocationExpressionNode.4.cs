@@ -164,13 +164,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
         }
 
         /// <summary>
-        /// The alarm selector is the expression text of the node, quoted as a key into names;
-        /// ShowAgain is always "Manual" here.
+        /// The alarm selector is the expression text of the node, quoted (backslashes and quotes escaped)
+        /// as a key into names; ShowAgain is always "Manual" here.
         /// </summary>
         private static string CreateAlarmFunctionString(ScriptNode node, string operation)
         {
             return "AlarmAction{Target = Alarms, Operation = \"" + operation + "\", " +
-                              "Selector = names[\"" + node.ToExpressionString() + "\"] , " +
+                              "Selector = names[\"" + node.ToExpressionString().Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"] , " +
                               "ShowAgain = \"Manual\", }";
         }
 
