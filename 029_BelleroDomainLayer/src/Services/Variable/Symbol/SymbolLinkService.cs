@@ -740,7 +740,7 @@ namespace Bellero.DomainLayer.Services.Variable.Symbol
                     if (varFolder != null)
                     {
                         //Set the folder link properties
-                        varFolder.IsEncrypted = string.IsNullOrWhiteSpace(password);
+                        varFolder.IsEncrypted = !string.IsNullOrWhiteSpace(password);
                         varFolder.SourceName = linkSource;
                         varFolder.FileName = fileName;
                     }
@@ -779,6 +779,7 @@ namespace Bellero.DomainLayer.Services.Variable.Symbol
                 }
                 catch
                 {
+                    return this.GetSymbolNotImportedInfo();
                 }
                 finally
                 {
@@ -1293,10 +1294,10 @@ namespace Bellero.DomainLayer.Services.Variable.Symbol
                         }
 
                         string variableTypeName = variableType.ToString();
-                        // The fallback appends the enum name "Unknown", not the field's type name.
+                        // The fallback appends the field's attached type name.
                         if (variableType == VariableTypes.Unknown)
                         {
-                            variableTypeName = this.mudtService.GetFullName(folderId, true) + variableType;
+                            variableTypeName = this.mudtService.GetFullName(folderId, true) + field.AttachedType.Name;
                         }
 
                         ImportExportVariableType variableTypeElement = this._factory.CreateStructureElement(field.Name, variableTypeName, folderId, field.FullName);
@@ -1843,7 +1844,7 @@ namespace Bellero.DomainLayer.Services.Variable.Symbol
             }
             else if (dataTypes.Count() > 1)
             {
-                return this.GetStringLengthFromAttachedType(attachedType, path);
+                return this.GetStringLengthFromAttachedType(attachedType, path.Substring(path.IndexOf(dotSeparator) + 1));
             }
 
             return 0;
