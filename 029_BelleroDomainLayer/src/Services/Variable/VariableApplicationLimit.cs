@@ -74,10 +74,11 @@ namespace Bellero.DomainLayer.Services.Variable
         {
             // Mutates the caller's set: after the union it holds the imported names plus every
             // existing folder name, so the caller sees the merged set.
-            importFolders.UnionWith(new HashSet<string>(_service.QueryProvider.GetAllVariableFolderNames()));
-            // The merged count includes existing folders, and CanAddFolder(int) adds the current
-            // folder count again, so existing folders are counted twice.
-            return CanAddFolder(importFolders.Count);
+            HashSet<string> existingFolders = new HashSet<string>(_service.QueryProvider.GetAllVariableFolderNames());
+            importFolders.UnionWith(existingFolders);
+            // Only the folders that do not exist yet are passed on, since CanAddFolder(int) adds
+            // the current folder count itself.
+            return CanAddFolder(importFolders.Count - existingFolders.Count);
         }
 
         public bool CanAddFolder(int count)
