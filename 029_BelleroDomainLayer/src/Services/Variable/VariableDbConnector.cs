@@ -364,6 +364,7 @@ namespace Bellero.DomainLayer.Services.Variable
                     }
 
                     AddElement(variable);
+                    variables.Add(variable);
                     return variable;
                 }).ToArray();
             }
@@ -477,9 +478,12 @@ namespace Bellero.DomainLayer.Services.Variable
             }
 
             var databaseFileName = Path.GetFileName(FileName);
-            var destinationTestPath = Path.Combine(filepath, databaseFileName);
+            var destinationTestPath = Path.Combine(string.IsNullOrEmpty(filepath) ? buildFolderPath : filepath, databaseFileName);
             // This overwrites any existing copy at the destination.
-            File.Copy(this.FileName, destinationTestPath, true);
+            if (!string.Equals(Path.GetFullPath(this.FileName), Path.GetFullPath(destinationTestPath), StringComparison.OrdinalIgnoreCase))
+            {
+                File.Copy(this.FileName, destinationTestPath, true);
+            }
         }
 
         /// <summary>
@@ -1201,6 +1205,7 @@ namespace Bellero.DomainLayer.Services.Variable
                     if (!string.IsNullOrWhiteSpace(folder.Value))
                     {
                         int parentId = 0;
+                        var chainStarted = false;
                         // A dotted name such as "A.B.C" becomes a chain of folders. Each segment
                         // is looked up under the current parent, and only the missing segments are
                         // created, so an existing "A" is reused as the parent for a new "B".
@@ -1215,11 +1220,11 @@ namespace Bellero.DomainLayer.Services.Variable
                                 // is free, so the chain ends on Key. For example, Key 10 and
                                 // "A.B.C" (rootIndex 2) give A=8, B=9 and C=10. If the id is
                                 // taken, the ids count up from Key instead.
-                                if (this.Folders.TryFindItemById(folder.Key - rootIndex, parentId) == null)
+                                if (!chainStarted && this.Folders.TryFindItemById(folder.Key - rootIndex, parentId) == null)
                                 {
                                     folderId = folder.Key - rootIndex;
                                 }
-                                else
+                                else if (!chainStarted)
                                 {
                                     folderId = folder.Key;
                                 }
@@ -1230,6 +1235,7 @@ namespace Bellero.DomainLayer.Services.Variable
                                 // next created folder takes the following id.
                                 parentId = newFolder.ID;
                                 folderId++;
+                                chainStarted = true;
                                 Folders.AddVariableFolder(newFolder);
                                 folderList.Add(newFolder);
                             }
