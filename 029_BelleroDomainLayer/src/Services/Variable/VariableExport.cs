@@ -197,6 +197,20 @@ namespace Bellero.DomainLayer.Services.Variable
                         variableLines.Append(string.Empty + delimiter);
                     }
                 }
+                else if (boolAlarm?.Count > 0)
+                {
+                    // The level blocks are already written, so only the bool alarm's Threshold
+                    // columns are taken from the bool alarm output.
+                    StringBuilder boolLines = new StringBuilder();
+                    this.AddBoolAlarm(boolLines, delimiter, boolAlarm);
+                    StringBuilder blankLines = new StringBuilder();
+                    for (int i = 0; i < 4; i++)
+                    {
+                        this.AddBlankColumns(blankLines, delimiter);
+                    }
+
+                    variableLines.Append(boolLines.ToString(blankLines.Length, boolLines.Length - blankLines.Length));
+                }
             }
             else if ((boolAlarm != null) && (boolAlarm.Count > 0))
             {
@@ -672,7 +686,7 @@ namespace Bellero.DomainLayer.Services.Variable
                 
                 variableLines.Append(item.DataSharing + delimiter);
                 this.AddLoggingGroupInformation(variableLines, item, delimiter);
-                variableLines.Append(item.Comments + delimiter);
+                variableLines.Append(QuoteField(Convert.ToString(item.Comments, CultureInfo.InvariantCulture), delimiter) + delimiter);
 
                 if ((boolAlarmData != null) && (boolAlarmData.Count > 0))
                 {
@@ -822,7 +836,7 @@ namespace Bellero.DomainLayer.Services.Variable
             {
                 // The object path is ElementName with ".Property" removed. "Grp.Rec.Text" with
                 // property "Text" gives "Grp.Rec".
-                string searchObject = bindingSource.ElementName.Replace("." + bindingSource.SourceProperty.Name, string.Empty);
+                string searchObject = bindingSource.SourceProperty != null ? bindingSource.ElementName.Replace("." + bindingSource.SourceProperty.Name, string.Empty) : bindingSource.ElementName;
                 bindingData.Add("BindObject", searchObject);
             }
             else
@@ -990,7 +1004,7 @@ namespace Bellero.DomainLayer.Services.Variable
             {
                 // Same rule as for alarm records: ElementName without the trailing ".Property" is
                 // the object path.
-                string searchObject = bindingSource.ElementName.Replace("." + bindingSource.SourceProperty.Name, string.Empty);
+                string searchObject = bindingSource.SourceProperty != null ? bindingSource.ElementName.Replace("." + bindingSource.SourceProperty.Name, string.Empty) : bindingSource.ElementName;
                 bindingData.Add("BindObject", searchObject);
             }
             else
@@ -1080,7 +1094,7 @@ namespace Bellero.DomainLayer.Services.Variable
             }
             else
             {
-                bindingSource.SourceValue.TryGetValue("VariableName", out bindObject);
+                bindingSource.SourceValue?.TryGetValue("VariableName", out bindObject);
             }
 
             if (isArrayObject)
@@ -1103,7 +1117,7 @@ namespace Bellero.DomainLayer.Services.Variable
             else
             {
                 // Without a source property, the field falls back to the stored "Property" value.
-                bindingSource.SourceValue.TryGetValue("Property", out bindField);
+                bindingSource.SourceValue?.TryGetValue("Property", out bindField);
             }
 
             if (isArrayObject)
@@ -1247,7 +1261,24 @@ namespace Bellero.DomainLayer.Services.Variable
                 }
             }
 
-            variableLines.Append(logginggroupData + delimiter);
+            variableLines.Append(QuoteField(logginggroupData.ToString(), delimiter) + delimiter);
+        }
+
+        /// <summary>
+        /// Wraps a field in quotes when it holds the delimiter or a line break.
+        /// </summary>
+        /// <param name="value">The field value.</param>
+        /// <param name="delimiter">The delimiter.</param>
+        /// <returns>The field, quoted when needed</returns>
+        private static string QuoteField(string value, string delimiter)
+        {
+            if (!string.IsNullOrEmpty(value) &&
+                ((!string.IsNullOrEmpty(delimiter) && value.Contains(delimiter)) || value.Contains("\r") || value.Contains("\n")))
+            {
+                return "\"" + value.Replace("\"", "\"\"") + "\"";
+            }
+
+            return value;
         }
     }
 }
