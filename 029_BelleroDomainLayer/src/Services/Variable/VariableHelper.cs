@@ -229,12 +229,12 @@ namespace Bellero.DomainLayer.Services.Variable
                 return 0;
             }
 
-            if (valuePairs.Length >= 2)
+            if (valuePairs.Length >= 2 || dimension.Contains(DoubleDot))
             {
                 var splitStr = new[] { DoubleDot };
 
                 // An empty second part, as in "5,", falls to the final return of 0.
-                if (!string.IsNullOrEmpty(valuePairs[1]))
+                if (valuePairs.Length == 1 || !string.IsNullOrEmpty(valuePairs[1]))
                 {
                     foreach (var value in valuePairs)
                     {
