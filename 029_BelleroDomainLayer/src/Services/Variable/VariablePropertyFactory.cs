@@ -184,7 +184,7 @@ namespace Bellero.DomainLayer.Services.Variable
             properties.Add(this.propFactory.GetProperty("DataSharing", "Enum", record.GetInt32(record.GetOrdinal("DataSharing")), this.GetDataSharingTypeList()));
             // Comments come from the optional Description column. A null or DBNull value becomes
             // an empty string, because DBNull.ToString() returns "".
-            var value = record.GetOrdinal("Description") != -1 ? record.GetValue(record.GetOrdinal("Description"))?.ToString() ?? string.Empty : string.Empty;
+            var value = Enumerable.Range(0, record.FieldCount).Any(i => string.Equals(record.GetName(i), "Description", StringComparison.OrdinalIgnoreCase)) ? record.GetValue(record.GetOrdinal("Description"))?.ToString() ?? string.Empty : string.Empty;
             properties.Add(this.propFactory.GetProperty(VariablePropertyNames.Comments, "String", value));
 
             return properties;
