@@ -139,6 +139,10 @@ namespace Bellero.DomainLayer.Services.Variable
             // Ids are assigned from the folder's id range before the name is trimmed and events
             // are raised.
             newVariable = GenerateId(folderId, newVariable);
+            if (newVariable == null)
+            {
+                throw new ArgumentException($"Fail to create new variable. No free id is available in the folder.");
+            }
             // Only the part after the last dot is kept, e.g. "Group.Pump" becomes "Pump".
             newVariable.Name = newVariable.Name.Contains(".") ? newVariable.Name.Split('.').Last() : newVariable.Name;
 
