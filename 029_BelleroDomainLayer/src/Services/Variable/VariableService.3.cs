@@ -229,8 +229,9 @@ namespace Bellero.DomainLayer.Services.Variable
                contiguousIndexCountTempVar++;
             }
 
-            // When startIndex is not below endIndex the result is -1.
-            if (startIndex >= endIndex)
+            // When the id just checked lies past endIndex, the run cannot fit in the range and the
+            // result is -1.
+            if (temp - 1 > endIndex)
             {
                presentIndex = -1;
                break;
