@@ -217,7 +217,7 @@ namespace Bellero.DomainLayer.Services.Variable
                         UpdateBindingsForDuplicateVariables(variable, bindingVariable, parent, nextSource, out bindingValue);
                         // A binding to a variable source also needs that source variable to exist,
                         // so one is created and given an address offset from the original source.
-                        if (bindingValue.Type == "Variable")
+                        if (bindingValue != null && bindingValue.Type == "Variable")
                         {
                             IVariable createdVariable = this.CreateVariableFromBindSource(info.Value, nextSource, duplicateNames);
                             if (createdVariable != null)
