@@ -257,8 +257,8 @@ namespace Bellero.DomainLayer.Services.Variable {
 
 		public bool IsEquipmentExists(string name) {
 			if (this.DriverService?.GetEquipmentBasedOnName(name) != null) {
-				return false;
-			}			return true;
+				return true;
+			}			return false;
 		}
 
 		/// <summary>
