@@ -180,7 +180,7 @@ namespace Bellero.DomainLayer.Services.Variable
                     return errors;
                 }
 
-                System.Enum.TryParse(variable.DataType.ToString(), out VariableTypes dataType);
+                System.Enum.TryParse(variable.DataType?.ToString(), out VariableTypes dataType);
                 var propertyObjectValue = Convert.ToString(value, CultureInfo.InvariantCulture);
                 // Internal variables and variables with no data type have no device address to
                 // check. In that case the method ends up returning only the clear entries.
