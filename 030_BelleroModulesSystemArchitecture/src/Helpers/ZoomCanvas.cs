@@ -36,8 +36,8 @@ namespace Bellero.Modules.SystemArchitecture.Helpers
             {
                 // Extent is left or top plus desired size; e.g. a child at 100 with width 50 gives
                 // 150.
-                right = Math.Max(right, GetLeft(child) + child.DesiredSize.Width);
-                bottom = Math.Max(bottom, GetTop(child) + child.DesiredSize.Height);
+                right = Math.Max(right, (double.IsNaN(GetLeft(child)) ? 0 : GetLeft(child)) + child.DesiredSize.Width);
+                bottom = Math.Max(bottom, (double.IsNaN(GetTop(child)) ? 0 : GetTop(child)) + child.DesiredSize.Height);
             }
 
             Width = right;
