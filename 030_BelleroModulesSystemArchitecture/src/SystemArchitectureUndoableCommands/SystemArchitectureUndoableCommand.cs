@@ -241,10 +241,11 @@ namespace Bellero.Modules.SystemArchitecture.SystemArchitectureUndoableCommands
                                 {
                                     // If any equipment name of the driver already exists, the
                                     // restore stops here. The command leaves the redo stack, and
-                                    // the addition subscription is not renewed.
+                                    // the addition subscription is renewed first.
                                     if (mArgs.Service.GetEquipmentBasedOnName(eq.Name) != null)
                                     {
                                         CanAddToRedoStack = false;
+                                        mArgs.SystemArchitectureUniverseItemViewModel.SubscribeDriverAddition();
                                         return;
                                     }
                                 }
@@ -288,11 +289,12 @@ namespace Bellero.Modules.SystemArchitecture.SystemArchitectureUndoableCommands
             }
 
             // After redoing an Add, the file has served its purpose. It is removed and its number
-            // given back, and the next Delete saves a fresh copy.
+            // given back if it is still the latest, and the next Delete saves a fresh copy.
             if (mArgs.Action == UndoableAction.Add)
             {
                 File.Delete(mFileName);
-                tempFileId--;
+                if (Path.GetFileName(mFileName) == tempFileId + "SystemArchitecture.dat")
+                    tempFileId--;
             }
         }
 
