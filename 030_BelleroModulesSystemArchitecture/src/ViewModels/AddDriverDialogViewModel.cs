@@ -365,10 +365,10 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             catch (SystemUnexpectedBehaviorException exc)
             {
                 ShowMessageForUnexpectedError(exc.MessageKey);
+                return false;
             }
 
-            // Set even after the error message, which overrides the null set by
-            // ShowMessageForUnexpectedError.
+            // Reached only when the context was built.
             DialogResult = true;
             return true;
         }
@@ -459,8 +459,8 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                 _searchParams = new SearchParams { SearchKey = _searchString, SearchType = SearchType.DisplayName };
                 await SetDriverSeriesList().ConfigureAwait(true);
                 SelectedDriverSeries = DriverSeriesList.FirstOrDefault();
-                // Set only when the search string has been emptied while the search was running.
-                if (string.IsNullOrEmpty(_searchString))
+                // Set only when the search string is still present after the search has run.
+                if (!string.IsNullOrEmpty(_searchString))
                 {
                     _isSearchCompleted = true;
                 }
