@@ -86,7 +86,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
         /// </summary>
         private void UpdateFunctionCodeFrames(AbstractPropertyViewModel conditionDeteminer)
         {
-            if (!("IecAddress".Equals(conditionDeteminer.Name, StringComparison.OrdinalIgnoreCase) || "CustomSetting".Equals(conditionDeteminer.Name, StringComparison.OrdinalIgnoreCase)))
+            if (!("IecAddress".Equals(conditionDeteminer?.Name, StringComparison.OrdinalIgnoreCase) || "CustomSetting".Equals(conditionDeteminer?.Name, StringComparison.OrdinalIgnoreCase)))
             {
                 return;
             }
