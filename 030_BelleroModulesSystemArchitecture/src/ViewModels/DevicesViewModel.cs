@@ -522,6 +522,11 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
         private void ClearPopertyInspectorItems()
         {
             this.TryFocusMe();
+            if (this.mSelectedObjectViewModel.SelectedObjectModels == null)
+            {
+                this.mSelectedObjectViewModel.SelectedObjectModels = new ObservableCollection<IPropertyObject>();
+            }
+
             this.mSelectedObjectViewModel.SelectedObjectModels.Clear();
             this.mSelectedObjectViewModel.PresentationProperties = null;
             this.mSelectedObjectViewModel.CategoryInfo = null;
@@ -569,8 +574,8 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             SetCancelEdit(eventArgs.Item2);
             foreach (var id in eventArgs.Item2)
             {
-                // Devices is searched by ID alone, without the driver ID.
-                var eqViewModel = Devices.FirstOrDefault(x => x.ID == id);
+                // Devices is searched by ID together with the driver ID.
+                var eqViewModel = Devices.FirstOrDefault(x => x.ID == id && x.DriverId == eventArgs.Item1);
                 if (eqViewModel != null)
                 {
                     Devices.Remove(eqViewModel);
