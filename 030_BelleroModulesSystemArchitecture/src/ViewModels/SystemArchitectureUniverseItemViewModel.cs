@@ -955,8 +955,8 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
         /// <param name="e"> PropertyChangedEventArgs</param>
         private void UILocalization_Changed(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            // Throws if a language change comes after Clear has set mModuleData to null.
-            foreach (var item in this.mModuleData)
+            // After Clear has set mModuleData to null, there are no items to update.
+            foreach (var item in this.mModuleData ?? Enumerable.Empty<IUniverseItem>())
             {
                 this.UpdateUniverseItemDisplayText(item);
             }
