@@ -243,9 +243,8 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                     target.PropertyChanged -= Target_PropertyChanged;
                 }
 
-                // Target is dereferenced without a null check, so this throws when no target is
-                // loaded.
-                targetProps = Target.Properties;
+                // Properties are read only when a target is loaded.
+                targetProps = Target?.Properties;
                 if (targetProps != null)
                 {
                     targetProps.CollectionChanged -= TargetProps_CollectionChanged;
@@ -284,7 +283,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                 target.PropertyChanged += Target_PropertyChanged;
             }
 
-            targetProps = Target.Properties;
+            targetProps = Target?.Properties;
             if (targetProps != null)
             {
                 targetProps.CollectionChanged -= TargetProps_CollectionChanged;
@@ -795,7 +794,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
         {
             _eventAggregator.GetEvent<TargetDeviceChangedEvent>().Subscribe(async targetInfo =>
             {
-                ((TargetModel) SelectedTargetModel).ModelName = GetTargetInfoModelDisplayName(targetInfo);
+                ((TargetModel) SelectedTargetModel).DisplayName = GetTargetInfoModelDisplayName(targetInfo);
                 await CalculateDbSize();
             });
         }
