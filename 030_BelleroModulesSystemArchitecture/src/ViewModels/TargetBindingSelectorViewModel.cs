@@ -52,7 +52,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             if (source?.ObjectId != null)
             {
                 // Matched by name against ObjectFullName, not by ObjectId; no match selects null.
-                var initialTarget = Targets.FirstOrDefault(t => t.Name == source.ObjectFullName);
+                var initialTarget = Targets.FirstOrDefault(t => t?.Name == source.ObjectFullName);
 
                 await SetSelectedItemAsync(initialTarget).ConfigureAwait(true);
 
