@@ -547,7 +547,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                     DisplayName = driverItem.Name,
                     Type = DeviceType.Driver,
                     Id = driverItem.Id,
-                    PortType = !isDriverSupported || !supportedPorts.Any(driverItem.PortName.Contains) ? ConnectionPortType.None : GetPortType(driverItem.PortName),
+                    PortType = !isDriverSupported || driverItem.PortName == null || !supportedPorts.Any(driverItem.PortName.Contains) ? ConnectionPortType.None : GetPortType(driverItem.PortName),
                     UniqueId = driverItem.UniqueId,
                     NoOfEquipments = await driverService.GetCountAsync<Equipment>(x => x.ParentId.Equals(driverItem.UniqueId)).ConfigureAwait(true),
                     Manufacturer = seriesName ?? driverItem.Manufacturer,
