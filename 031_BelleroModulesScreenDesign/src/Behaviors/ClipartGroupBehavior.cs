@@ -99,9 +99,14 @@ namespace Bellero.Modules.ScreenDesign.Behaviors
             await System.Windows.Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
                 // The relative path resolves against the process working directory, and only
-                // top-level .png files are listed. A missing folder makes EnumerateFiles throw
-                // DirectoryNotFoundException.
-                foreach (var filename in Directory.EnumerateFiles("./BelleroData/Cliparts/" + group.Name, "*.png", SearchOption.TopDirectoryOnly).Select(f => Path.GetFileNameWithoutExtension(f)))
+                // top-level .png files are listed. A missing folder adds no clip art.
+                var folder = "./BelleroData/Cliparts/" + group.Name;
+                if (!Directory.Exists(folder))
+                {
+                    return;
+                }
+
+                foreach (var filename in Directory.EnumerateFiles(folder, "*.png", SearchOption.TopDirectoryOnly).Select(f => Path.GetFileNameWithoutExtension(f)))
                 {
                     // The file name without extension serves as both of the first two arguments.
                     // Adding runs on the UI dispatcher thread.
