@@ -251,9 +251,9 @@ namespace Bellero.Modules.ScreenDesign.Behaviors
 				if (behavior != null)
 				{
 					// Order matters: an unchanged selection produces no new collection, so no
-					// round trip through SelectedObjectChangedCallback happens. SequenceEqual
-					// throws if SelectedObject is still null.
-					if (!selectedItems.SequenceEqual(behavior.SelectedObject))
+					// round trip through SelectedObjectChangedCallback happens. A null
+					// SelectedObject always counts as a change.
+					if (behavior.SelectedObject == null || !selectedItems.SequenceEqual(behavior.SelectedObject))
 					{
 						// The flag is raised around the assignment so bound listeners see it true
 						// while the new collection arrives.
