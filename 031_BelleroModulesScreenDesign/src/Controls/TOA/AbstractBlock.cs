@@ -197,7 +197,7 @@ namespace Bellero.Modules.ScreenDesign.Controls.TOA
                 // is captured, otherwise capture is dropped.
                 if (!IsCtrlKeyPressed)
                 {
-                    if (e.LeftButton != MouseButtonState.Pressed || !Block.IsMouseCaptured)
+                    if (e != null && (e.LeftButton != MouseButtonState.Pressed || !Block.IsMouseCaptured))
                     {
                         Block.ReleaseMouseCapture();
                         return;
@@ -590,7 +590,7 @@ namespace Bellero.Modules.ScreenDesign.Controls.TOA
             {
                 // どの場合でも双方ともにコネクトする
                 srcConnector.ConnectedBlock = this;
-                dstConnector.ConnectedBlock = dst.ToBlockNode().Block;
+                dstConnector.ConnectedBlock = block;
             }
 
         }
