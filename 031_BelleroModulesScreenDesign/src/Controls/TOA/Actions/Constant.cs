@@ -142,7 +142,7 @@ namespace Bellero.Modules.ScreenDesign.Controls.TOA.Actions
             // Only float text is checked; for every other type each column reports no error.
             get
             {
-                if (SelectedConstantType?.ToString() == "Float")
+                if (SelectedConstantType?.ToString() == "Float" || SelectedConstantType?.ToString() == "Double")
                 {
                     return ValidateFloat();
                 }
