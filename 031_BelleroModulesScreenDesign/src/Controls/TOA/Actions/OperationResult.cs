@@ -301,8 +301,8 @@ namespace Bellero.Modules.ScreenDesign.Controls.TOA.Actions
                 var parameterHNode = node.Children[VariableParamId].ToBlockNode();
 
                 // Only the variable's height above 30 moves the connector down. A shorter variable
-                // moves it up.
-                variableHeight += parameterHNode.Block != null ? parameterHNode.Block.CalcHeight(parameterHNode) - DefaultParamHeight : 0;
+                // leaves it in place.
+                variableHeight += parameterHNode.Block != null ? System.Math.Max(0, parameterHNode.Block.CalcHeight(parameterHNode) - DefaultParamHeight) : 0;
             }
 
             return defaultY + variableHeight;
