@@ -413,7 +413,7 @@ namespace Bellero.Modules.ScreenDesign.Controls.TOA.Actions
                 if (node != null && node.Children.Count > id)
                 {
                     var childNode = node.Children[id].ToBlockNode();
-                    verticalPoint += (childNode.Block != null) ? childNode.Block.CalcHeight(childNode) - defaultAreaHeight : 0;
+                    verticalPoint += (childNode?.Block != null) ? childNode.Block.CalcHeight(childNode) - defaultAreaHeight : 0;
                 }
             }
             return verticalPoint;
