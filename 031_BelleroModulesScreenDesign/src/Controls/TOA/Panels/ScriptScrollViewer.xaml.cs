@@ -77,6 +77,7 @@ namespace Bellero.Modules.ScreenDesign.Controls.TOA.Panels
         [CoverageExclude]
         protected override void OnSelectionChanged(SelectionChangedEventArgs e)
         {
+            base.OnSelectionChanged(e);
             // When focus is elsewhere and the change would leave nothing selected, the removed
             // item is reselected, so clicking outside never clears the selection.
             if (!IsKeyboardFocusWithin && e.AddedItems.Count == 0)
