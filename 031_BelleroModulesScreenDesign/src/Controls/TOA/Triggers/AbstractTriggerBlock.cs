@@ -244,8 +244,9 @@ namespace Bellero.Modules.ScreenDesign.Controls.TOA.Triggers
             {
                 // The two MoveBlock calls use the same target point, so the block ends at Top -
                 // 100 and is not moved twice.
-                this.MoveBlock(new Point(Left, Top - TextBlockSize));
-                this.MoveBlock(new Point(Left, Top - TextBlockSize));
+                var closedTarget = new Point(Left, Top - TextBlockSize);
+                this.MoveBlock(closedTarget);
+                this.MoveBlock(closedTarget);
                 // Raised once, after the move, so any listeners see only the final position.
                 this.OnFinishMoving(new EventArgs());
             }
@@ -325,8 +326,9 @@ namespace Bellero.Modules.ScreenDesign.Controls.TOA.Triggers
             {
                 // Both calls use the same target, so the block ends at Top + 100, for example 30
                 // becomes 130.
-                this.MoveBlock(new Point(Left, Top + TextBlockSize));
-                this.MoveBlock(new Point(Left, Top + TextBlockSize));
+                var openTarget = new Point(Left, Top + TextBlockSize);
+                this.MoveBlock(openTarget);
+                this.MoveBlock(openTarget);
                 this.OnFinishMoving(new EventArgs());
             }
         }
