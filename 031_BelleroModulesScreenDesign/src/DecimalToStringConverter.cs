@@ -57,7 +57,7 @@ namespace Bellero.Modules.ScreenDesign
             }
 
             // Unparseable or empty text becomes null, which suits a nullable decimal source.
-            if (decimal.TryParse(value.ToString(), out decimal dec))
+            if (decimal.TryParse(value.ToString(), NumberStyles.Number, CultureInfo.InvariantCulture, out decimal dec))
             {
                 return dec;
             }
