@@ -177,10 +177,16 @@ namespace Bellero.Modules.ScreenDesign
                     MessageType.Question,
                     DialogButtons.YesNoCancel,
                     DefaultMessageActionButton.SecondButton);
-                // Yes keeps the dialog open for another name; No and Cancel both fall through and
-                // accept the taken name.
+                // Yes keeps the dialog open for another name; No falls through and accepts the
+                // taken name; Cancel closes the dialog with a negative result.
                 if (result == true)
                 {
+                    return;
+                }
+
+                if (result == null)
+                {
+                    DialogResult = false;
                     return;
                 }
             }
