@@ -54,7 +54,7 @@ namespace Bellero.Modules.ScreenDesign.Helpers
 			{
 				// For a non-folder selection, the pasted folder is searched for in the folder that
 				// contains the selection.
-				currentFolder = ScreenHelper.GetSelectedFolder(selectedItem).Children.OfType<FolderExplorerItem>().FirstOrDefault(x => x.FolderId == folderInfo.Id);
+				currentFolder = ScreenHelper.GetSelectedFolder(selectedItem)?.Children.OfType<FolderExplorerItem>().FirstOrDefault(x => x.FolderId == folderInfo.Id);
 				if (currentFolder == null)
 				{
 					return false;
@@ -248,8 +248,13 @@ namespace Bellero.Modules.ScreenDesign.Helpers
 				}
 
 				overWrite = true;
-				// currentFolder is used without a null check here, unlike in
-				// IsSameHierarchyForScreenOrContent.
+				// As in IsSameHierarchyForScreenOrContent, a missing current folder does not match
+				// the layout.
+				if (currentFolder == null)
+				{
+					return (false, true);
+				}
+
 				foreach (var child in currentFolder.Children)
 				{
 					switch (child)
