@@ -144,8 +144,12 @@ namespace Bellero.Modules.ScreenDesign.Helpers
                     }
                 }
 
-                // This throws if the previous folder is empty, because Last() needs at least one
-                // child.
+                // An empty previous folder has no last child, so the item steps over it instead.
+                if (folder.Children.Count <= 0)
+                {
+                    return itemIndex - 2 <= -1 ? parent : parent.Children[itemIndex - 2];
+                }
+
                 return folder.Children.Last();
             }
 
@@ -286,8 +290,8 @@ namespace Bellero.Modules.ScreenDesign.Helpers
                     return nextItem;
                 }
 
-                // This throws if the next folder has no children.
-                return folder.Children[0];
+                // An empty next folder has no first child, so the item goes after the folder.
+                return folder.Children.Count > 0 ? folder.Children[0] : nextItem;
             }
 
             return nextItem;
