@@ -82,7 +82,7 @@ namespace Bellero.Modules.ScreenDesign.ScreenUndoableCommands
 
             // Moving a screen back does not bring back its initial-screen status, so that status
             // is set again on the folder it returns to.
-            if (mIsSourceInitialScreen)
+            if (mIsSourceInitialScreen && targetFolder != null)
             {
                targetFolder.InitialScreenId = source;
             }
