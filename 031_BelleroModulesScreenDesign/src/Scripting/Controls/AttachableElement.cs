@@ -761,7 +761,7 @@ public class AttachableElement : Panel {
 
       if (shouldWrap) {
         y += layoutInfo.RowHeights[rowIndex];
-        x = rectLeft;
+        x = rectLeft + margin.Left + (sideInfo[LeftSideIndex].HasOutwardPoint ? AttachPointDepth : 0);
         ++rowIndex;
         columnIndex = 0;
       } else {
@@ -777,7 +777,8 @@ public class AttachableElement : Panel {
 
   /// <summary>
   /// Returns null for null or empty text, so callers skip the label entirely. The FormattedText
-  /// instance is kept and only its font and brush are updated on later calls.
+  /// instance is kept while the text stays the same, and only its font and brush are updated on
+  /// later calls.
   /// </summary>
   private FormattedText GetTextToRender () {
     string text = Text;
@@ -788,7 +789,7 @@ public class AttachableElement : Panel {
 
     var dpi = VisualTreeHelper.GetDpi(this);
 
-    if (_labelText is null) {
+    if (_labelText is null || _labelText.Text != text) {
       _labelText = new FormattedText(text, CultureInfo.CurrentCulture, FlowDirection,
                                      new Typeface(FontFamily, FontStyle, FontWeight, FontStretch), FontSize,
                                      Foreground, dpi.PixelsPerDip);
