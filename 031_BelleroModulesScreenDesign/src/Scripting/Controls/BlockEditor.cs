@@ -662,7 +662,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.Controls
             }
 
             var position = e.GetPosition(this);
-            var hitTestInfo = _dragDropHelper.HitTests;
+            var hitTestInfo = _dragDropHelper?.HitTests;
             var target = hitTestInfo?.FirstOrDefault()?.TargetElement;
             var found = target?.BlockSection;
 
