@@ -440,7 +440,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.Controls
             var (topPart, topPointIndex) = GetAttachableParts()
                 .Select(part => (part, part.AttachablePoints.TryGetPointIndex(point => point.Alignment.IsTopSide())))
                 .FirstOrDefault(part => part.Item2 >= 0);
-            if (topPointIndex < 0)
+            if (topPart == null || topPointIndex < 0)
             {
                 return (null, null);
             }
