@@ -610,9 +610,9 @@ namespace Bellero.Modules.ScreenDesign.Scripting.Controls
 
 			private bool InitializeLookup()
 			{
-				// An empty map counts as not yet initialised and reports as freshly built, so a
-				// miss then returns null without scanning.
-				if (_elementIdMap?.Count > 0)
+				// Only a map built by this call reports as freshly built, so a miss then returns
+				// null without scanning.
+				if (_elementIdMap is not null)
 				{
 					return false;
 				}
