@@ -52,9 +52,9 @@ namespace Bellero.Modules.ScreenDesign.Scripting.Controls
 
         private string GetCommentLinesText()
         {
-            // Counts only the visible lines; with no layout yet both indexes can give a count of
-            // zero, which still yields one marker.
-            int count = GetLastVisibleLineIndex() - GetFirstVisibleLineIndex() + 1;
+            // Counts every line of the text, the same count the cache is keyed on; with no layout
+            // yet the count can be -1 or 0, which still yields one marker.
+            int count = Math.Max(LineCount, 1);
 
             if (count is 0 or 1)
             {
