@@ -14,8 +14,8 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
 
         private static string GetResourceString(string key)
         {
-            // Lookups always use the invariant culture, not the current UI culture.
-            return LocalizedStrings.ResourceManager.GetString(key, CultureInfo.InvariantCulture) ?? key;
+            // Lookups use the current UI culture.
+            return LocalizedStrings.ResourceManager.GetString(key, CultureInfo.CurrentUICulture) ?? key;
         }
     }
 }
