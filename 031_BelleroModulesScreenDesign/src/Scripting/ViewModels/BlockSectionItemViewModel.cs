@@ -104,16 +104,13 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
 
             var owner = Owner;
 
-            if (owner != null)
+            // Each block is unregistered from the lookup and detached one by one, because a
+            // base clear raises only a reset with no list of removed items.
+            this.ForEach(item => 
             {
-                // Each block is unregistered from the lookup and detached one by one, because a
-                // base clear raises only a reset with no list of removed items.
-                this.ForEach(item => 
-                {
-                    owner.RemoveFromDictionary(item);
-                    item.SectionItem = null;
-                });
-            }
+                owner?.RemoveFromDictionary(item);
+                item.SectionItem = null;
+            });
 
             base.ClearItems();
         }
