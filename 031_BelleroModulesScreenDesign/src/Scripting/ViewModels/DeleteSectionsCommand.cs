@@ -138,10 +138,10 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
                 .ConfigureAwait(true);
 
             BlockItemViewModel firstItem = null;
-            // The sections are reinserted in the order the HashSet yields them. Each Insert at
+            // The sections are reinserted in ascending index order. Each Insert at
             // sectionIndex assumes the lower indexes are already in place, so the yielded order
             // matters when several sections come back.
-            foreach (int sectionIndex in _sectionIndexes)
+            foreach (int sectionIndex in _sectionIndexes.OrderBy(x => x))
             {
                 IScriptSection section = sections[sectionIndex];
                 BlockSectionItemViewModel itemViewModel = viewModel.ItemFactory.CreateSectionItem(section);
