@@ -236,7 +236,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
         {
             var typeName = ScriptTypeName;
             if (ScriptBlockType != ScriptBlockType.Gesture ||
-                (typeName != "Touch" && typeName == "MouseRightClick"))
+                (typeName != "Touch" && typeName != "MouseRightClick"))
             {
                 return;
             }
