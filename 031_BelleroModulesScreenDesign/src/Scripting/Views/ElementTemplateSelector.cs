@@ -52,9 +52,9 @@ namespace Bellero.Modules.ScreenDesign.Scripting.Views
                 if (template != null)
                 {
                     // When a later key resolves, the template is also stored under every earlier
-                    // non-empty key, so later lookups for the same definition stop at the first
-                    // key.
-                    for (var j = 0; j < i; j++)
+                    // non-empty key except the first (the presentation type, which definitions of
+                    // other types may share), so later lookups stop at the second key.
+                    for (var j = 1; j < i; j++)
                     {
                         if (!string.IsNullOrEmpty(keys[j]))
                         {
