@@ -303,9 +303,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.BindingSelector
             }
 
             var selectedVariable = await _service.GetByIdAsync<LocalVariable>(bindingSource.ObjectId.Value).ConfigureAwait(true);
-            // If the variable no longer exists, no refresh is requested here.
+            // If the variable no longer exists, a plain refresh is requested without preselection.
             if (selectedVariable is null)
             {
+                PageSource.RequestRefresh(null);
                 return;
             }
 
