@@ -49,18 +49,18 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         public static ICommand ShowColumnsSelectorDialogCommand { get; } =
             new DelegateCommand<ColumnListPropertyEditorItem>(OnShowColumnsSelectorDialog);
 
-        private static void OnShowColumnsSelectorDialog(ColumnListPropertyEditorItem item)
+        private static async void OnShowColumnsSelectorDialog(ColumnListPropertyEditorItem item)
         {
             if (item == null)
             {
                 return;
             }
 
-            item.OnShowColumnsSelectorDialog();
+            await item.OnShowColumnsSelectorDialog();
         }
 
         /// <summary>
-        /// Async void-like call site: the caller does not await this, so exceptions from the patch
+        /// Awaited from an async void call site, so exceptions from the patch
         /// surface on the dispatcher.
         /// </summary>
         private async Task OnShowColumnsSelectorDialog()
