@@ -53,7 +53,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             ObjectType = ObjectType.GraphicObject;
             var uiServiceProvider = UIServiceProvider.Instance;
             var resourceProviderFactory = uiServiceProvider.Resolve<IDomainServiceProvider>().GetService<IResourceProviderFactory>();
-            _storeInfo = uiServiceProvider.Resolve<IProjectExplorerViewModelManager>(ProjectExplorerConstants.ProjectExplorerManagerKey).StoreInfo;
+            _storeInfo = storeInfo;
             _resourceProviderService = resourceProviderFactory.GetProvider(_storeInfo);
             _serviceClientFactory = uiServiceProvider.Resolve<IServiceClientFactory>();
         }
