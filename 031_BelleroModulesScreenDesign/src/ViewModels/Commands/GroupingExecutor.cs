@@ -115,7 +115,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
         return;
       }
 
-      var allChildren = screenCanvas.SelectedItems[0].GetParent().Children;
+      var allChildren = screenCanvas.SelectedItems[0].GetParent()?.Children ?? screenCanvas.Children;
       // Ids are passed in stack order, so the group keeps the elements' relative order.
       var command = new GroupCommand(
         screenCanvas.SelectedItems.OrderBy(allChildren.IndexOf).Select(x => x.Id).ToList(),
