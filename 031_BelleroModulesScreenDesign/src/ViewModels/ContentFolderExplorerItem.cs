@@ -36,7 +36,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
         public string Name => _objectInfo.Name;
 
-        public NavigationRootFolderType NavigationRootFolderType => NavigationRootFolderType.Module;
+        public NavigationRootFolderType NavigationRootFolderType => NavigationRootFolderType.Contents;
 
         /// <summary>
         /// Only the parent reference changes; the item is re-parented in place rather than
