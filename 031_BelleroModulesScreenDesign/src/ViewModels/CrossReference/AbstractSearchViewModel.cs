@@ -240,9 +240,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.CrossReference
         }
 
         /// <summary>
-        /// The search is started on a background task, but this method does not wait for it. The
-        /// sorting and CompleteSearch below therefore see whatever the bag holds at that moment,
-        /// often nothing.
+        /// The search is started on a background task and this method waits for it, so the
+        /// sorting and CompleteSearch below see the finished results.
         /// </summary>
         protected void StartSearch(ConcurrentBag<ReferenceItemViewModel> viewModels, int searchId)
         {
@@ -280,7 +279,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.CrossReference
                 .ContinueWith(_ =>
                     {
                         this.DisposeTokenSource();
-                    });
+                    }).Wait();
 
             Progress.Reset();
 
@@ -333,9 +332,13 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.CrossReference
                             }
                         });
             }, token)
-                .ContinueWith(_ =>
+                .ContinueWith(t =>
                     {
                         DisposeTokenSource();
+                        if (t.IsFaulted)
+                        {
+                            t.GetAwaiter().GetResult();
+                        }
                     });
 
             Progress.Reset();
