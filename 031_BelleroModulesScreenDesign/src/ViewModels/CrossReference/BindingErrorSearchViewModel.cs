@@ -49,13 +49,13 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.CrossReference
                     });
 
             this.subject = new Subject<Tuple<DateTime, ReferenceItemViewModel>>();
-            // Clicks are paired as (1,2), (3,4) and so on. A pair counts as a double click only if
+            // Clicks are paired as (1,2), (2,3) and so on. A pair counts as a double click only if
             // both clicks are on the same row within 700 ms. For example, clicks at 0 ms and 500
-            // ms jump, while 0 ms and 800 ms do not. Because the pairs do not overlap, a slow
-            // first pair is not retried with the third click.
+            // ms jump, while 0 ms and 800 ms do not. Because the pairs overlap, a slow
+            // first pair is retried with the third click.
             this.subject
-                .Buffer(2, 2)
-                .Where(x => x[0].Item2 == x[1].Item2 && (x[1].Item1 - x[0].Item1) < TimeSpan.FromMilliseconds(700))
+                .Buffer(2, 1)
+                .Where(x => x.Count == 2 && x[0].Item2 == x[1].Item2 && (x[1].Item1 - x[0].Item1) < TimeSpan.FromMilliseconds(700))
                 .ObserveOn(SynchronizationContext.Current)
                 .Subscribe(
                     _ =>
