@@ -265,11 +265,13 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.CrossReference
 			// A script counts as a hit when it holds a two-child call whose callee ends in
 			// ".GetText" and whose argument parses to the searched index. An empty list means
 			// found, and a list with one empty string means not found.
+			int argumentValue;
 			if (
 				scriptNode.Flatten().Any(
 					x =>
 						x.Type == "InvocationExpression" && x.Children.Count == 2 && x.Children.First().ToString().EndsWith(".GetText", StringComparison.OrdinalIgnoreCase)
-							&& int.Parse(x.Children.Last().ToString(), System.Globalization.CultureInfo.InvariantCulture).Equals(search_id)
+							&& int.TryParse(x.Children.Last().ToString(), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out argumentValue)
+							&& argumentValue.Equals(search_id)
 					)
 				)
 			{
@@ -367,10 +369,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.CrossReference
 				SourceCandidates = ids
 					.Where(x => x.StartsWith(SearchTarget, StringComparison.OrdinalIgnoreCase));
 
-				// The id is the 1-based position of the exact text in the current filtered table.
-				// For example, a table of "Start","Stop" with target "Stop" gives id 2, and a
-				// target not present gives 0, which disables search.
-				var index = ids.ToList().IndexOf(SearchTarget) + 1;
+				// The id is the table index of the exact text in the current filtered table.
+				// A target not present gives 0, which disables search.
+				var index = text != null ? text.Index : 0;
 				searchId = index > 0 ? index : 0;
 				IsEnabledSearch = searchId > 0;
 				UpdateSearchCommand();
