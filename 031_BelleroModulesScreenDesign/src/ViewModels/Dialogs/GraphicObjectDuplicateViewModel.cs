@@ -126,9 +126,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
         /// </summary>
         public void RefreshBindings()
         {
-            // The collection is replaced, not cleared, so a view bound to BindingInfo sees the new
-            // list only if it reads the property again.
+            // The collection is replaced, not cleared, so the change is announced for the view
+            // bound to BindingInfo to read the new list.
             BindingInfo = RefreshBindingInfo(SelectedObjects);
+            OnPropertyChanged(nameof(BindingInfo));
             // The field is written directly, so no change notification is raised and the
             // per-binding selection is not pushed down.
             _isAllBindingsSelected = true;
