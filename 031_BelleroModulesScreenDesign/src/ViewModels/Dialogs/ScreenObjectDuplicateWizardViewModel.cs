@@ -450,7 +450,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
                                   Infrastructure.Constants.Localization.VariableLocalizationAssembly + Infrastructure.Constants.Localization.WarningDuplicateMismatch) ??
                               Infrastructure.Constants.Localization.WarningDuplicateMismatch;
 
-                    if (GetBindingErrorType(targetProperties, sourceVariable, nextSourceDataType) == ErrorLevels.NoError)
+                    if (GetBindingErrorType(targetProperties, sourceVariable, nextSourceDataType) != ErrorLevels.NoError)
                     {
                         var warningFormat = string.Format(CultureInfo.InvariantCulture, msg,
                             nextSource, bindingItem.BindingSource);
