@@ -93,8 +93,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         #endregion Methods
 
        /// <summary>
-       /// Plain variables count once per duplicate. Array dimensions from all arrays are multiplied
-       /// into one product, added once, and not scaled by NumberOfDuplicates.
+       /// Plain variables count once per duplicate. Each array counts as the product of its own
+       /// dimensions, also once per duplicate.
        /// </summary>
        private async Task<int> GetNumberOfVariablesToAdd()
         {
@@ -110,11 +110,11 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             variables = variables.OrderBy(v => v.Name).ToList();
             var totalVariables = variables.Count(v => !v.IsArray) * Context.NumberOfDuplicates;
             // With 2 plain variables, 5 duplicates and arrays "3,4" and "2", the result is 10 +
-            // 3*4*2 = 34. A non-numeric dimension makes Convert.ToInt32 throw.
-            var arrayDimensions = variables.Where(v => v.IsArray).SelectMany(v => v.Dimension.Split(',').Select(i => Convert.ToInt32(i))).ToArray();
+            // (3*4 + 2)*5 = 80. A non-numeric dimension makes Convert.ToInt32 throw.
+            var arrayDimensions = variables.Where(v => v.IsArray).Select(v => v.Dimension.Split(',').Select(i => Convert.ToInt32(i)).Aggregate((a, b) => a * b)).ToArray();
             if (arrayDimensions.Any())
             {
-                totalVariables += arrayDimensions.Aggregate((a, b) => a * b);
+                totalVariables += arrayDimensions.Sum() * Context.NumberOfDuplicates;
             }
 
             return totalVariables;
