@@ -307,7 +307,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             // so unconnected ones are dropped before the per-event loop.
             var triggerBlocks = sections.EnumerateBlocks().Where(b => b.ScriptObjectType == ScriptBlockType.TriggerBlock && b.Connections.Any()).ToList();
 
-            foreach (var eventObject in EventCollection)
+            foreach (var eventObject in EventCollection.ToList())
             {
                 var count = 0;
                 var selectedEventObjects = triggerBlocks.Where(b => IsSelectedTriggerType(b, eventObject.TriggerObject));
@@ -659,9 +659,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 }
 
                 var valueProperty = ((PropertyObject)triggerSourceBlock).GetProperty(Value)?.GetValue() as BindingValue;
-                // The binding must be an expression, and the name test is a substring check. For
-                // example, a binding for "Button10" also contains "Button1".
-                return valueProperty != null && valueProperty.BindingType == BindingType.Expression && valueProperty.BindingText.Contains(SelectedGraphicObject.Name);
+                // The binding must be an expression whose text is GraphicObjectKey plus the name of
+                // the selected object.
+                return valueProperty != null && valueProperty.BindingType == BindingType.Expression && valueProperty.BindingText == BindingConstants.GraphicObjectKey + SelectedGraphicObject.Name;
             }
 
             return false;
