@@ -19,11 +19,11 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Factory
     public class BlockObjectFactory : IBlockObjectFactory
     {
         /// <summary>
-        /// This field is static, so the catalogue is filled once per process and shared by every
-        /// factory instance. The lambdas stored in it read the event aggregator, settings service
-        /// and script accessor of the instance that first filled it.
+        /// This field is per instance, so each factory fills its own catalogue once. The lambdas
+        /// stored in it read the event aggregator, settings service and script accessor of this
+        /// instance.
         /// </summary>
-        private static Dictionary<TokenTypes, Func<Boolean, IToolChestContentsViewModel>> _blockToolsDictionary;
+        private Dictionary<TokenTypes, Func<Boolean, IToolChestContentsViewModel>> _blockToolsDictionary;
         private IEventAggregator _eventAggregator;
         private global::Bellero.ScriptServices.Interfaces.IScriptAccessService _scriptAccessor;
         private Interfaces.ISettingsAccessService _settingAccessService;
@@ -253,7 +253,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Factory
         }
 
         /// <summary>
-        /// Fills the shared catalogue. The Add methods call Dictionary.Add, which throws
+        /// Fills this instance's catalogue. The Add methods call Dictionary.Add, which throws
         /// ArgumentException on a duplicate key. Because of that, a TokenTypes value may be
         /// registered in only one of the methods below, across all of them.
         /// </summary>
