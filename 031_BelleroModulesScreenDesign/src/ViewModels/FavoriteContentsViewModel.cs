@@ -136,9 +136,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 		{
 			base.Dispose(disposing);
 
-			// Disposing this entry also disposes Origin when it is disposable.
+			// Disposing this entry drops its reference to Origin without disposing it.
 			if (disposing) {
-				(this.Origin as IDisposable)?.Dispose();
+				this.Origin = null;
 			}
 		}
 	}
