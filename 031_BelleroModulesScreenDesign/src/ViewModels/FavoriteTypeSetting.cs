@@ -82,9 +82,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             switch (typeKey.ObjectType)
             {
                 case ObjectType.GraphicObject:
-                    // Only the SubTypeName form is removed, so a Graphic entry stored in the full
-                    // type-string form stays in the list.
+                    // Both the SubTypeName form and the full type-string form are removed, so no
+                    // Graphic entry for the type stays in the list.
                     GraphicObjects.Remove(typeKey.SubTypeName);
+                    GraphicObjects.Remove(typeKey.ToTypeString());
                     OnPropertyChanged(nameof(GraphicObjects));
                     return;
                 case ObjectType.VgeShape:
