@@ -122,7 +122,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                         var panel = e.NewItems.OfType<IPanelTreeModel>().First();
                         // Skips reloading when the inspector already shows the screen with this
                         // panel id and type, which avoids rebuilding metadata on every reselect.
-                        if (!selectedObjViewModel.SelectedObjectModels.OfType<IScreenModel>().Any(x => x.Id == panel.PanelId && x.Type == panel.Type))
+                        if (!(selectedObjViewModel.SelectedObjectModels?.OfType<IScreenModel>().Any(x => x.Id == panel.PanelId && x.Type == panel.Type) ?? false))
                         {
                             var screen = GetSelectedScreen();
                             selectedObjViewModel.PresentationProperties = propertyInspectorMetadataFactory?.GetPresentationProperties(screen);
