@@ -509,6 +509,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         private bool RecursiveCheckForFolderName(IScreenFolderModel rootItem, string folderName)
         {
             bool isFolderNameAvailable = false;
+            if (rootItem.Children == null)
+            {
+                return isFolderNameAvailable;
+            }
             // Only folder children are compared, so panels that share a name do not block a folder
             // name.
             foreach (var item in rootItem.Children.OfType<IScreenFolderModel>())
