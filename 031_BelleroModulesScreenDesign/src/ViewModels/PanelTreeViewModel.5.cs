@@ -425,7 +425,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
           // The whole batch is checked against the screen limit before any id is assigned.
           if (!dataAccessService.ScreenApplicationLimit.CanAddScreen(items.Count))
           {
+            this._progressBarService.EndProgress();
             dataAccessService.ScreenApplicationLimit.CreateScreenMaxInfoMessage();
+            this.SetUniverseActive();
             return;
           }
 
@@ -442,7 +444,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
               if (maxLimit)
               {
+                this._progressBarService.EndProgress();
                 this.dataAccessService.CreateFeedbackInformation("INFO_PANEL_PASTE_MAXID");
+                this.SetUniverseActive();
                 return;
               }
             }
