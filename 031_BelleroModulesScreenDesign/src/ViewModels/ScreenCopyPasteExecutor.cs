@@ -532,8 +532,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         /// <summary>
         /// For grid containers, this tracks how many columns and rows the selection spans, measured
         /// from its top-left cell. For example, an object at column 2 with span 3 and minimum
-        /// column 2 gives a width of 3. The minimum is updated as objects are visited, so earlier
-        /// objects are measured against the minimum known at that time.
+        /// column 2 gives a width of 3. The minimum is updated as objects are visited, and the
+        /// extent gathered so far grows by the amount the minimum moves.
         /// </summary>
         private void SetGridSelectedArea(IGraphicObjectViewModel selected, Dialogs.ObjectPositionInfo objectPositionInfo, bool isFirst, ref int minRow, ref int minColumn)
         {
@@ -555,6 +555,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                     }
                     else
                     {
+                        if (row < minRow)
+                            objectPositionInfo.LastYPosition += minRow - row;
+                        if (column < minColumn)
+                            objectPositionInfo.LastXPosition += minColumn - column;
                         minRow = Math.Min(minRow, row);
                         minColumn = Math.Min(minColumn, column);
                     }
