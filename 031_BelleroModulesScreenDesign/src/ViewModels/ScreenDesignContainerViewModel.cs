@@ -161,10 +161,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
             if (changes != null)
             {
-                // Only removals or changes to the screen or content id can alter the "id:name"
-                // title.
+                // Only removals or changes to the screen id, content id or name can alter the
+                // "id:name" title.
                 isPropertyChanged = changes.SelectMany(x => x.PropertyFullNames)
-                    .Any(x => x == "ScreenID" || x == "ContentID" || x == "ScreenID");
+                    .Any(x => x == "ScreenID" || x == "ContentID" || x == "Name");
             }
 
             if (!isRemoved && !isPropertyChanged)
