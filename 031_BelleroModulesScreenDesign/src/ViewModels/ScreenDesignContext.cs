@@ -342,15 +342,15 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 			if (IsTargetResolutionChanged(e))
 			{
 				await UpdateCurrentResolutionAsync();
-				lock (_lock)
-				{
-					Application.Current.Dispatcher.Invoke(
-						() =>
+				Application.Current.Dispatcher.Invoke(
+					() =>
+					{
+						lock (_lock)
 						{
 							_screenEditors.Values.DoForAll(SetOpenedScreenResolution);
 							_contentLoader?.InvalidateAllContentDisplays();
-						});
-				}
+						}
+					});
 			}
 
 			// A change that touches only bitmaps needs no screen refresh, so processing stops
@@ -542,7 +542,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 				// another open screen through its fallback branch.
 				if (editor == _activeScreenEditor)
 				{
-					_activeScreenEditor = null;
+					SetActiveScreenEditor(null);
 				}
 
 				UpdateCurrentView();
@@ -642,13 +642,16 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 		/// <param name="blockEditorContext">The new <see cref="BlockEditorContext"/>.</param>
 		public void SetCurrentBlockEditor(BlockEditorContext blockEditorContext)
 		{
-			CurrentBlockEditorContext = blockEditorContext;
-
-			// Waiters for this screen are released before ScriptEditorType changes, so they see
-			// the new CurrentBlockEditorContext already assigned.
-			if (blockEditorContext is not null && _loadBlockEditorTasks.TryRemove(blockEditorContext.ScreenId, out var tcs))
+			lock (_lock)
 			{
-				tcs.SetResult(blockEditorContext);
+				CurrentBlockEditorContext = blockEditorContext;
+
+				// Waiters for this screen are released before ScriptEditorType changes, so they see
+				// the new CurrentBlockEditorContext already assigned.
+				if (blockEditorContext is not null && _loadBlockEditorTasks.TryRemove(blockEditorContext.ScreenId, out var tcs))
+				{
+					tcs.SetResult(blockEditorContext);
+				}
 			}
 
 			if (blockEditorContext is null)
@@ -731,14 +734,14 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 				{
 					return Task.FromResult(screenEditor);
 				}
-			}
 
-			// GetOrAdd makes every caller that asks for the same unopened screen share one pending
-			// task, which AddOpenedScreen completes when the editor registers. The screen-editor
-			// check and this add run outside one lock, so the lock in AddOpenedScreen is what
-			// orders registration against completion. The cancellation token is not passed here,
-			// so a waiting caller stays pending until the screen opens.
-			return _loadScreenTasks.GetOrAdd(screenId, _ => new TaskCompletionSource<ScreenEditorControl>()).Task;
+				// GetOrAdd makes every caller that asks for the same unopened screen share one pending
+				// task, which AddOpenedScreen completes when the editor registers. The screen-editor
+				// check and this add run under the same lock as AddOpenedScreen, so registration
+				// cannot happen in between. The cancellation token is not passed here,
+				// so a waiting caller stays pending until the screen opens.
+				return _loadScreenTasks.GetOrAdd(screenId, _ => new TaskCompletionSource<ScreenEditorControl>()).Task;
+			}
 		}
 
 		/// <summary>
