@@ -106,7 +106,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
       {
         case ScreenDesignExplorerItemType.ContentFolder:
         case ScreenDesignExplorerItemType.Content:
-        case ScreenDesignExplorerItemType.ScreensFolder:
+        case ScreenDesignExplorerItemType.Folder:
         case ScreenDesignExplorerItemType.Screen:
           {
             if (_selectedItem is not ExplorerItemBase eib)
