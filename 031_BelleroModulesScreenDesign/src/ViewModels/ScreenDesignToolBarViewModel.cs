@@ -1045,10 +1045,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 this.screenService.Save(string.Empty);
             });
 
-            // Called once per type list, so progress end and the rebuild event are published twice
-            // and the error message can appear twice.
-            AfterSaveProcess(isSuccess, isValidID, errorPanelId, contentIds);
-            AfterSaveProcess(isSuccess, isValidID, errorPanelId, screenIds);
+            // Called once with both type lists, so progress end and the rebuild event are
+            // published once and the error message appears at most once.
+            AfterSaveProcess(isSuccess, isValidID, errorPanelId, contentIds.Concat(screenIds));
         }
 
         /// <summary>
