@@ -1100,9 +1100,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                         if (navigateScreen != null)
                         {
                             this._eventAggregator.GetEvent<ScreenIDChangedEvent>().Publish(new Tuple<int, string>(returned.PanelId, returned.Type));
-                            // This reads SelectedScreenTab without a null check, so a
-                            // cross-reference with no open tab throws here.
-                            this._eventAggregator.GetEvent<ScreenTypeChangedEvent>().Publish(new ScreenTypeChangedEventArgs(returned.ScreenType, this.SelectedScreenTab.ScreenEditorViewModel, this.SelectedScreenTab.BlockTOAPanelViewModel));
+                            // With no open tab, the editor and block panel are passed as null.
+                            this._eventAggregator.GetEvent<ScreenTypeChangedEvent>().Publish(new ScreenTypeChangedEventArgs(returned.ScreenType, this.SelectedScreenTab?.ScreenEditorViewModel, this.SelectedScreenTab?.BlockTOAPanelViewModel));
                             if (returned.TargetObjectName != null)
                             {
                                 // Object names are compared with ordinal, case-sensitive Equals. A
@@ -1636,10 +1635,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             // stack stays in place.
             if (result.IsScreenSelected)
             {
-                // SelectedScreenTab may not have caught up with result yet, so the stack can be
-                // null or belong to the previously selected tab. The null-conditional keeps
-                // SetActive from throwing.
-                this.commandGroup.UndoGroup.SetActive(this.SelectedScreenTab?.UndoRedoStack);
+                // The stack is taken from result, because SelectedScreenTab may not have caught
+                // up with it yet.
+                this.commandGroup.UndoGroup.SetActive(result.UndoRedoStack);
                 // The advanced edit manager receives whatever stack the undo group now holds, so
                 // its edits land on the same stack that Undo and Redo use. Only the graphics
                 // branch does this.
@@ -1647,7 +1645,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             }
             else if (result.IsScriptSelected)
             {
-                this.commandGroup.UndoGroup.SetActive(this.SelectedScreenTab?.BlockTOAPanelViewModel?.UndoRedoStack);
+                this.commandGroup.UndoGroup.SetActive(result.BlockTOAPanelViewModel?.UndoRedoStack);
             }
         }
     }
