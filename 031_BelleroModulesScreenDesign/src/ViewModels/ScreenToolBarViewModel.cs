@@ -888,11 +888,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
 		private void ShowAndHideCommentExecute()
 		{
-			// The cast here is not checked. A BlockToaEditorViewModel that is null, or is not a
-			// BlockToaPanelViewModel, throws while the screen type is set, even though the pattern
-			// match below allows for it. An empty panel returns before the expanded flag is
+			// A BlockToaEditorViewModel that is null, or is not a BlockToaPanelViewModel, is left
+			// to the pattern match below. An empty panel returns before the expanded flag is
 			// toggled, so the tooltip does not change.
-			if (currentScreenType == ScreenTypes.None || ((BlockToaPanelViewModel)BlockToaEditorViewModel).PanelItemViewModels.Count == 0)
+			if (currentScreenType == ScreenTypes.None || (BlockToaEditorViewModel as BlockToaPanelViewModel)?.PanelItemViewModels?.Count == 0)
 			{
 				return;
 			}
