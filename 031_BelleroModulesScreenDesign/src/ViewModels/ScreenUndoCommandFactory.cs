@@ -297,9 +297,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 			PropertyObject propertyObject = args.Objects[0];
 			string listPropertyFullName = args.PropertyFullName;
 
-			// Unlike the count change, this casts the property value rather than the property
-			// itself to the list type.
-			var list = propertyObject.GetValue(listPropertyFullName).Cast<IListProperty>();
+			// As in the count change, this casts the property itself to the list type.
+			var list = propertyObject.GetProperty(listPropertyFullName).Cast<IListProperty>();
 
 			// The 1 and true describe the removal of a single item. Trend channels are checked
 			// before N-state lamp states.
