@@ -687,7 +687,7 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
         {
             yield return childGraphicObject;
 
-            foreach (var subChildGraphicObject in Flatten(childGraphicObject))
+            foreach (var subChildGraphicObject in Flatten(childGraphicObject).Skip(1))
             {
                 yield return subChildGraphicObject;
             }
