@@ -411,7 +411,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
 
                 // Values are compared as objects by reference, so two equal boxed values still
                 // count as a change and push a command.
-                if (changedEventArgs.OldValue != changedEventArgs.NewValue)
+                if (changedEventArgs.OldValue != changedEventArgs.NewValue && !this.SuppressStack)
                 {
                     var command = new TOAUpdatePropertyCommand(
                                              screen,
