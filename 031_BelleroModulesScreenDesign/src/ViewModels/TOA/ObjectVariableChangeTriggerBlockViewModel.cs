@@ -138,9 +138,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
         /// </summary>
         private static bool IsPropertyMode(string s, IPropertyObject screenObj)
         {
-            // Text with no dot is never in property mode. A null string would throw here, but the
-            // Value setter reaches this only after a successful SetProperty.
-            int dotCount = s.Count(c => c == '.');
+            // Text with no dot is never in property mode. A null string counts as text with no dot.
+            int dotCount = (s ?? string.Empty).Count(c => c == '.');
             if (dotCount == 0) return false;
             return ObjectTypeHelper.IsScreenObject(s.Split(new[] { '.' }).First(), screenObj);
         }
