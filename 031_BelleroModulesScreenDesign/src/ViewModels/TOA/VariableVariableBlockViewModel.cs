@@ -161,9 +161,11 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
 
         private string GetProperty(string inputStr, string targetStr)
         {
-            // Removes every occurrence of the target, not only the leading one, then takes what
-            // follows the first dot.
-            var str = inputStr.Replace(" ", string.Empty).Replace(targetStr, string.Empty);
+            // Removes the first occurrence of the target only, then takes what follows the first
+            // dot.
+            var stripped = inputStr.Replace(" ", string.Empty);
+            var index = stripped.IndexOf(targetStr, StringComparison.Ordinal);
+            var str = index < 0 ? stripped : stripped.Remove(index, targetStr.Length);
             if (str.IndexOf('.', 0) <= -1) return string.Empty;
             return str.TrimStart('.');
         }
