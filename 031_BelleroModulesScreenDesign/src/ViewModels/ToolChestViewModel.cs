@@ -274,7 +274,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
         private void ExpandOrCollapse(bool isExpanded)
         {
-            Categories.EnumerateHierarchy(c => c.Children.OfType<ToolChestCategory>())
+            Categories?.EnumerateHierarchy(c => c.Children.OfType<ToolChestCategory>())
                 .ForEach(category => category.IsExpanded = isExpanded);
         }
 
