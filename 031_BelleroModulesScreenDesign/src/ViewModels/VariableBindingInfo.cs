@@ -52,6 +52,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             set
             {
                 SetProperty(ref _isSelected, value);
+                OnPropertyChanged(nameof(IsDeviceAddressEnabled));
             }
         }
 
@@ -232,6 +233,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 // notice.
                 keys.ForEach(p => ErrorsChanged?.Invoke(this, new DataErrorsChangedEventArgs(p)));
                 OnPropertyChanged(nameof(HasErrors));
+                OnPropertyChanged(nameof(ErrorMessage));
             }
         }
     }
