@@ -22,6 +22,7 @@ namespace Bellero.Modules.ScreenDesign.Views
         /// </summary>
         private static readonly DashStyle DashStyle = new DashStyle(new double[] { 1, 3, 1 }, 3);
         private static readonly Brush DefaultBrush = Brushes.CornflowerBlue;
+        private static RubberBandAdorner _activeAdorner;
         private bool _checkPressed;
         private HorizontalDirection _horizontalDirection;
         private Bellero.Modules.ScreenDesign.ViewModels.IObjectPositionInfo _objectPositionInfo;
@@ -41,6 +42,18 @@ namespace Bellero.Modules.ScreenDesign.Views
         private int _yDirectionCount;
         private const int Two = 2;
 
+        static RubberBandAdorner()
+        {
+            // A class handler sees key presses on every UIElement, so any key cancels the active
+            // session. It is registered once for the type and forwards to the active adorner.
+            EventManager.RegisterClassHandler(typeof(UIElement), Keyboard.KeyDownEvent, new KeyEventHandler(OnAnyRubberBandAdornerKeyDown));
+        }
+
+        private static void OnAnyRubberBandAdornerKeyDown(object sender, KeyEventArgs e)
+        {
+            _activeAdorner?.OnRubberBandAdornerKeyDown(sender, e);
+        }
+
         /// <summary>Initializes a new instance of the <see cref="RubberBandAdorner"/> class.</summary>
         /// <param name="adornedElement">The element being adorned.</param>
         public RubberBandAdorner(ScreenCanvas adornedElement)
@@ -50,10 +63,8 @@ namespace Bellero.Modules.ScreenDesign.Views
             // the frame stuck on screen.
             LostMouseCapture += RubberBandAdornerLostMouseCapture;
 
-            // A class handler sees key presses on every UIElement, so any key cancels an active
-            // session. EndDrag ignores calls while inactive, so presses outside a session do
-            // nothing.
-            EventManager.RegisterClassHandler(typeof(UIElement), Keyboard.KeyDownEvent, new KeyEventHandler(OnRubberBandAdornerKeyDown));
+            // The type-wide key handler forwards to the active adorner. EndDrag ignores calls
+            // while inactive, so presses outside a session do nothing.
         }
 
         public void ShowAdorner(Rect elementBounds,
@@ -95,6 +106,7 @@ namespace Bellero.Modules.ScreenDesign.Views
             }
 
             _isEnabled = true;
+            _activeAdorner = this;
 
             // Seeds the end point from the current mouse position so the first render has a frame
             // before any mouse move.
@@ -127,6 +139,7 @@ namespace Bellero.Modules.ScreenDesign.Views
             if (_objectPositionInfo.Direction == Bellero.Modules.ScreenDesign.ViewModels.DuplicateDirection.BottomToLeft ||
                 _objectPositionInfo.Direction == Bellero.Modules.ScreenDesign.ViewModels.DuplicateDirection.BottomToRight ||
                 _objectPositionInfo.Direction == Bellero.Modules.ScreenDesign.ViewModels.DuplicateDirection.NotDefined ||
+                _objectPositionInfo.Direction == Bellero.Modules.ScreenDesign.ViewModels.DuplicateDirection.RightToBottom ||
                 _objectPositionInfo.Direction == Bellero.Modules.ScreenDesign.ViewModels.DuplicateDirection.LeftToBottom)
 
             {
@@ -142,6 +155,8 @@ namespace Bellero.Modules.ScreenDesign.Views
             // Cleared before anything else, so re-entrant calls (capture release raising
             // LostMouseCapture, or key presses) return at the guard above.
             _isEnabled = false;
+            if (_activeAdorner == this)
+                _activeAdorner = null;
 
             if (IsMouseCaptured)
             {
@@ -287,8 +302,8 @@ namespace Bellero.Modules.ScreenDesign.Views
             // moving corner. The Rect built from them below normalises their order.
             Point tempPoint = default(Point);
             Point totalBounds = default(Point);
-            var xDirectionCount = Math.Max(0, _xDirectionCount);
-            var yDirectionCount = Math.Max(0, _yDirectionCount);
+            var xDirectionCount = Math.Max(1, _xDirectionCount);
+            var yDirectionCount = Math.Max(1, _yDirectionCount);
             if (_horizontalDirection == HorizontalDirection.RightToLeft)
             {
                 tempPoint.X = elementBounds.Right;
