@@ -127,6 +127,10 @@ namespace Bellero.Modules.ScreenDesign.Views
 				&& view.Context is IToolChestContentsViewModel viewModel
 				&& viewModel.Contents is Control message)
 			{
+				if (view.block is { })
+				{
+					view.Children.Remove(view.block);
+				}
 				view.block = message;
 				message.VerticalAlignment = VerticalAlignment.Top;
 				// Disabled so the preview does not react to input.
