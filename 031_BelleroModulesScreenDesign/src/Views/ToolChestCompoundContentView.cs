@@ -64,6 +64,7 @@ namespace Bellero.Modules.ScreenDesign.Views
 				// keeps it from being added twice, which would throw.
 				if (visual is { } && !this.children.Contains(visual))
 				{
+					this.children.Clear();
 					this.children.Add(visual);
 				}
 			}
