@@ -138,11 +138,14 @@ public class Packager : IDisposable
         var files = d.GetFiles();
         for (int i = 0; i < files.Length; i++)
         {
-            // CopyTo without an overwrite flag throws when the target file exists, and any failure
-            // is ignored, so existing files stay untouched.
-            try { files[i].CopyTo(Path.Combine(destFolder, files[i].Name)); }
+            // CopyTo throws when the target file exists and overwrite is false, and any failure
+            // is ignored, so existing files then stay untouched.
+            try { files[i].CopyTo(Path.Combine(destFolder, files[i].Name), overwrite); }
             catch (Exception e) { }
         }
+        if (recursive)
+            foreach (var sub in d.GetDirectories())
+                CopyAndAssembleFiles(sub.FullName, Directory.CreateDirectory(Path.Combine(destFolder, sub.Name)).FullName, overwrite, recursive);
 
         return string.Empty;
     }
@@ -434,7 +437,10 @@ public class Packager : IDisposable
                                     var taskName = KernelFileTypeNames[kv.Key];
                                     var updaterScriptName = kernelFileNames[KernelFileTypes.updater];
                                     if (kv.Key == KernelFileTypes.kernel)
-                                        kernFiles.Add(remountCommand);
+                                    {
+                                        if (osType != TargetOS.ZenzaiOS)
+                                            kernFiles.Add(remountCommand);
+                                    }
                                     else
                                         kernFiles.Add(string.Format("{0},{1},{2}", Path.Combine("/tmp", updaterScriptName).Replace("\\", "/"), string.Concat(tmp, " ", taskName), string.Empty));
                                     break;
