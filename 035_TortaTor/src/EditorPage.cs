@@ -116,7 +116,7 @@ namespace TortaTor
             {
                 case SymbolsLinkState.CONNECTED:
                     //Display Error Message on the components
-                    if (_Link.Connection.Status != ConnectionStatus.FATAL_ERROR && _Link.Connection.Status != ConnectionStatus.ERROR)
+                    if (_Link.Connection != null && (_Link.Connection.Status == ConnectionStatus.FATAL_ERROR || _Link.Connection.Status == ConnectionStatus.ERROR))
                     {
                         MessageBox.Show("The link parameters should be checked in order to restore connection to the link");
                     }
@@ -263,7 +263,7 @@ namespace TortaTor
                         }
                         catch (Exception ex)
                         {
-                            Debugger.Break();
+                            if (Debugger.IsAttached) Debugger.Break();
                             MessageBox.Show("Internal exception in Sample Application :" + ex.Message);
                         }
                         _SourceChangeOperation = false;//To renable automatism of the treeview
@@ -518,7 +518,7 @@ namespace TortaTor
                 // The default CSV name reuses the current source file's name without its
                 // extension, placed in the temp folder; for a source "C:\\data\\plant.xml" it
                 // proposes "<temp>\\plant.csv".
-                string DefaultFileName = Path.Combine(DefaultFolder, Path.GetFileNameWithoutExtension(_Link.Connection.IdentifierName) + ".csv");
+                string DefaultFileName = Path.Combine(DefaultFolder, Path.GetFileNameWithoutExtension(_Link.Connection != null ? _Link.Connection.IdentifierName : _Link.Name) + ".csv");
                 UIPublishAsFileDialog.FileName = DefaultFileName;
                 UIPublishAsFileDialog.InitialDirectory = DefaultFolder;
                 if (UIPublishAsFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
@@ -534,7 +534,7 @@ namespace TortaTor
                     //Pre Publish Operations
                     ExportLink.EngineeringTool = "TortaTor";
                     ExportLink.Manufacturer = "Zallanex Electric";
-                    ExportLink.Comment.AddString("Export file by TortaTor, from source file :" + _Link.Connection.IdentifierName, "En-en");
+                    ExportLink.Comment.AddString("Export file by TortaTor, from source file :" + (_Link.Connection != null ? _Link.Connection.IdentifierName : _Link.Name), "En-en");
                     bool result = ExportLink.Publish();
                     //Disappear the link
                     SymbolsSharingManager.LinkList.Remove(ExportLink);
