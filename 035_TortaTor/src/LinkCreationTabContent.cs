@@ -67,8 +67,12 @@ namespace TortaTor
         /// </summary>
         public void ResetCreationProcess()
         {
-            // Passing nulls is allowed because the handler ignores sender and args; it tears down
-            // any open file-based editor, rebuilds the factory and restores the selection UI.
+            // Passing nulls is allowed because the handlers ignore sender and args; they tear down
+            // any open editor, rebuild the factory and restore the selection UI.
+            if (TheDynamicConnectionConfiguration != null)
+            {
+                DynamicConnectionConfiguration_ActionCompleted(null, null);
+            }
             TheFileBasedConnectionConfiguration_ActionCompleted(null, null);
         }
 
@@ -630,8 +634,8 @@ namespace TortaTor
         {
             UISelectEquipmentKind.Items.Clear();
 
-            // Requires a selected manufacturer; callers set one before this runs.
-            string SelectedManufacturer = UISelectManufacturer.SelectedItem.ToString();
+            // With no selected manufacturer, the "None Selected" entry is used.
+            string SelectedManufacturer = UISelectManufacturer.SelectedItem != null ? UISelectManufacturer.SelectedItem.ToString() : "None Selected";
 
             UISelectEquipmentKind.Items.Add("Any");
             UISelectEquipmentKind.Items.AddRange(FormatUtility.GetListOfEquipmentPerManufacturer(SelectedManufacturer));
