@@ -379,9 +379,13 @@ namespace TortaTor
         {
             LinkInfo.OnStateChanged -= this.Link_OnStateChanged;
             LinkInfo.OnLinkUpdated -= this.Link_OnLinkUpdated;
-            // Saving stays enabled while any link is left, but NeedToSaveProject is not changed
-            // here.
-            CanSaveProject = SymbolsSharingManager.LinkList.Count > 0;
+            // A removal is an unsaved change, so saving stays enabled even when no link is left.
+            // Links added without an editor (export and import copies) are not part of it.
+            if (!DoNotAddEditorForAddedLinks)
+            {
+                _NeedToSaveProject = true;
+                CanSaveProject = true;
+            }
         }
         private void Link_OnStateChanged(Object Obj, ISymbolsLink LinkInfo)
         {
