@@ -299,7 +299,7 @@ namespace TortaTor
                         if (_CornerBottomLeftSelected == true)
                         {
                             ParentForm.Location = new Point(Offset.X, Location.Y);
-                            ParentForm.Size = new Size(ParentForm.Width, Size.Height + OffsetSize.Height);
+                            ParentForm.Size = new Size(Size.Width - OffsetSize.Width, Size.Height + OffsetSize.Height);
                         }
                         else if (_CornerBottomRightSelected == true)
                         {
