@@ -3136,7 +3136,7 @@ namespace JaldeMex.SymbolSharing.SoMachineFormat
                                 object Max = Utilities.MakeValueForType(StringValueMax, ForType);
                                 // Reuses the first range when it is a SimpleRange. Otherwise a new
                                 // range is created.
-                                SimpleRange _TheRangeDefinition = TheResolvedType.RangeDefinition[0] as SimpleRange;
+                                SimpleRange _TheRangeDefinition = TheResolvedType.RangeDefinition.Count > 0 ? TheResolvedType.RangeDefinition[0] as SimpleRange : null;
                                 if (_TheRangeDefinition != null)
                                 {
                                     _TheRangeDefinition.SetBothLowerAndUpperValues(Min, Max);
