@@ -36,9 +36,10 @@ namespace SymbolsConverter
 
         static bool ParseCommandLine()
         {
-            // The first token is the program path; a path containing spaces would leak its later
-            // pieces into the input file name.
+            // The first token is the program path; a quoted path containing spaces is skipped
+            // until the token that closes its quote.
             bool first = true;
+            bool appQuoted = false;
             bool success = true;
 
             // Parse command line
@@ -51,7 +52,15 @@ namespace SymbolsConverter
                 foreach (string s in Environment.CommandLine.Split(' '))
                 {
                     if (first)
-                    { first = false; } // skip app name
+                    { // skip app name
+                        if (appQuoted || s.StartsWith("\""))
+                        {
+                            first = !(s.EndsWith("\"") && (appQuoted || s.Length > 1));
+                            appQuoted = true;
+                        }
+                        else
+                            first = false;
+                    }
                     else
                     {
                         string p = s;  
@@ -66,10 +75,12 @@ namespace SymbolsConverter
                             }
                             else if (flagFileNameOut)
                             {
+                                if (Program.OutputFileName.StartsWith("\""))
+                                    Program.OutputFileName += " ";
                                 Program.OutputFileName += p;
                                 // A quoted output name keeps collecting tokens until one ends with
-                                // a quote, e.g. "C:\My Lib.x" arrives as "C:\My and Lib.x" joined
-                                // to "C:\MyLib.x"; the separating space is not restored.
+                                // a quote, e.g. "C:\My Lib.x" arrives as "C:\My and Lib.x" and is
+                                // rejoined with the separating space.
                                 if (!Program.OutputFileName.StartsWith("\"") || p.EndsWith("\""))
                                 { flagFileNameOut = flagFormat=false; }
                             }
