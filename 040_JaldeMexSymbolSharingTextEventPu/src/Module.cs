@@ -302,6 +302,8 @@ namespace JaldeMex.SymbolSharing.TextEventPublisher
 		public void Dispose()
 		{
 
+			if( _AssociatedLink != null )
+				DetachFromLink();
 			// Closes the window with _CanClose set, so the form allows the close.
 			if( _DisplayOutputForm != null )
 			{
@@ -522,8 +524,11 @@ namespace JaldeMex.SymbolSharing.TextEventPublisher
 		
 		void								DetachFromLink()
 		{
-			// Only the root lists are unsubscribed here; handlers on groups, symbols and data
-			// types stay attached to those items.
+			// Only the link events and the root lists are unsubscribed here; handlers on groups,
+			// symbols and data types stay attached to those items.
+			_AssociatedLink.OnSymbolsLinkSourceApplicativeStatusChanged -= WhenAssociatedLink_OnSymbolsLinkSourceApplicativeStatusChanged;
+			_AssociatedLink.OnNameChanged -= AssociatedLinkNameChanged;
+			_AssociatedLink.OnLinkInformationChanged -= AssociatedLinkLinkInformationChanged;
 			_AssociatedLink.DataTypes.OnElementAdded -= DataTypeList_OnElementAdded;
 			_AssociatedLink.DataTypes.OnElementRemoving -= DataTypeList_OnElementRemoving;
 			_AssociatedLink.Symbols.OnElementAdded -= SymbolList_OnElementAdded;
