@@ -101,8 +101,7 @@ namespace Bellero.Modules.Download.Controllers
 
             if (_eventAggregator != null)
             {
-                // Closing the download from elsewhere only hides the progress bar. It does not
-                // stop the worker or the transfer.
+                // Closing the download from elsewhere cancels the run and hides the progress bar.
                 _eventAggregator.GetEvent<CloseDownloadEvent>().Subscribe(e => Cancel());
             }
 
@@ -364,6 +363,11 @@ namespace Bellero.Modules.Download.Controllers
         /// </summary>
         public void Cancel()
         {
+            if (!this._backgroundWorkerProgressCompleted)
+            {
+                Application.Current?.Dispatcher?.Invoke(new Action(this.UpdateDownloadCanceledStatus));
+            }
+
             this.CloseProgressBar();
         }
 
@@ -449,6 +453,11 @@ namespace Bellero.Modules.Download.Controllers
                 if (!this._backgroundWorkerProgressCompleted)
                 {
                     this._progressBackGroundWorker.ReportProgress(100);
+                }
+                else
+                {
+                    this.OnNotifyUpdateProgress(100, this._progressData.AssociatedInfo, "Red");
+                    this.DownloadCompleted?.Invoke(this, new DownloadCompletedEventArgs());
                 }
             }
         }
@@ -1947,11 +1956,12 @@ namespace Bellero.Modules.Download.Controllers
                 }
                 else
                 {
-                    // The status is set without ReportProgress, so the failure message appears
-                    // only if the worker later reports it or finishes through the Error branch.
+                    // The failure is shown at once and the target disconnected, so the completion
+                    // message below is not shown.
                     this._downloadProgressStatus = DownloadProgressStatus.Error;
 
                     this.ProgressData.AssociatedInfo = DownloadExtensions.ToLocalize("DEPLOYMENT_ON_TARGET_FAILED");
+                    Application.Current?.Dispatcher?.Invoke(new Action(() => this.UpdateDownloadErrorStatus(this.ProgressData.AssociatedInfo)));
                 }
 
                 if (string.Compare(eventArgs.Type, TransferContentTypes.app.ToString().ToUpperInvariant(), StringComparison.OrdinalIgnoreCase) == 0
