@@ -1187,8 +1187,10 @@ namespace Bellero.Modules.Download
             {
                 response.AddRange(info.Informations.Select(targetFile => new ActionResponse { Key = targetFile, Value = RuntimeDataManagement.SET_TO_APPLY_TO_CURRENT.ToString() }));
             }
-
-            this.PerformActionForKeepManagementNotSupportCase(response, brandTitle, info, resPrep, out isCancelled);
+            else
+            {
+                this.PerformActionForKeepManagementNotSupportCase(response, brandTitle, info, resPrep, out isCancelled);
+            }
 
             if (this.PerformActionForCancelledEthernetCommunicationStatus(res, isCancelled))
             {
@@ -1777,6 +1779,7 @@ namespace Bellero.Modules.Download
             {
                 this._downloadProgressStatus = DownloadProgressStatus.DownloadFailed;
                 this.ProgressData.AssociatedInfo = ToLocalize("DEPLOYMENT_ON_TARGET_FAILED");
+                return;
             }
 
             if (!string.Equals(eventArgs.Type, nameof(TransferContentTypes.ApplicationData), StringComparison.OrdinalIgnoreCase)
