@@ -31,15 +31,24 @@ namespace Bellero.Modules.Download.Helpers
 
             using (SHA256CryptoServiceProvider sha256 = new SHA256CryptoServiceProvider())
             {
+                IntPtr bstr = IntPtr.Zero;
                 try
                 {
                     // The password is hashed as UTF-8 bytes. SoapHexBinary prints uppercase hex,
                     // which is lowered here, so the result is always 64 lowercase characters.
-                    return (new SoapHexBinary(sha256.ComputeHash(Encoding.UTF8.GetBytes(Marshal.PtrToStringBSTR(Marshal.SecureStringToBSTR(stringToHash)))))).ToString().ToLower(CultureInfo.CurrentCulture);
+                    bstr = Marshal.SecureStringToBSTR(stringToHash);
+                    return (new SoapHexBinary(sha256.ComputeHash(Encoding.UTF8.GetBytes(Marshal.PtrToStringBSTR(bstr))))).ToString().ToLower(CultureInfo.CurrentCulture);
                 }
                 catch (OutOfMemoryException)
                 {
                     return HashCodeFail;
+                }
+                finally
+                {
+                    if (bstr != IntPtr.Zero)
+                    {
+                        Marshal.ZeroFreeBSTR(bstr);
+                    }
                 }
             }
         }
@@ -53,16 +62,25 @@ namespace Bellero.Modules.Download.Helpers
 
             using (SHA1CryptoServiceProvider sha1 = new SHA1CryptoServiceProvider())
             {
+                IntPtr bstr = IntPtr.Zero;
                 try
                 {
                     // Same steps as HashSecureString but with SHA-1, giving 40 lowercase hex
                     // characters. The two digests can never be equal, so a stored value only
                     // matches the method that produced it.
-                    return (new SoapHexBinary(sha1.ComputeHash(Encoding.UTF8.GetBytes(Marshal.PtrToStringBSTR(Marshal.SecureStringToBSTR(stringToHash)))))).ToString().ToLower(CultureInfo.CurrentCulture);
+                    bstr = Marshal.SecureStringToBSTR(stringToHash);
+                    return (new SoapHexBinary(sha1.ComputeHash(Encoding.UTF8.GetBytes(Marshal.PtrToStringBSTR(bstr))))).ToString().ToLower(CultureInfo.CurrentCulture);
                 }
                 catch (OutOfMemoryException)
                 {
                     return HashCodeFail;
+                }
+                finally
+                {
+                    if (bstr != IntPtr.Zero)
+                    {
+                        Marshal.ZeroFreeBSTR(bstr);
+                    }
                 }
             }
         }
@@ -73,15 +91,24 @@ namespace Bellero.Modules.Download.Helpers
                 return string.Empty;
             }
 
+            IntPtr bstr = IntPtr.Zero;
             try
             {
                 // Returns the password as an ordinary managed string, so it leaves SecureString
                 // protection from here on.
-                return Marshal.PtrToStringBSTR(Marshal.SecureStringToBSTR(stringToDecode));
+                bstr = Marshal.SecureStringToBSTR(stringToDecode);
+                return Marshal.PtrToStringBSTR(bstr);
             }
             catch (OutOfMemoryException)
             {
                 return HashCodeFail;
+            }
+            finally
+            {
+                if (bstr != IntPtr.Zero)
+                {
+                    Marshal.ZeroFreeBSTR(bstr);
+                }
             }
         }
     }
