@@ -36,6 +36,10 @@ namespace Bellero.Modules.Download.Helpers
                         {
                             preparedIP = preparedIP + number + ".";
                         }
+                        else
+                        {
+                            preparedIP = preparedIP + value.Trim() + ".";
+                        }
                     }
                     preparedIP = preparedIP.TrimEnd('.');
                 }
