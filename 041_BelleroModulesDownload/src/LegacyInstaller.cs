@@ -365,6 +365,7 @@ namespace Bellero.Modules.Download
                 if (_retVal != 0)
                 {
                     Logout();
+                    return _retVal;
                 }
             }
 
@@ -689,12 +690,12 @@ namespace Bellero.Modules.Download
         }
 
         /// <summary>
-        /// The existence check applies to KANPAI only.
+        /// The existence check applies to every target that reads an x-loader.
         /// </summary>
         protected byte[] ReadXLoader()
         {
             var targetPath = Path.Combine(_fileSystemPath, _xLoader);
-            if ((_targetOs == TargetModelsHelper.TargetOS.KANPAI) && (!File.Exists(targetPath)))
+            if (!File.Exists(targetPath))
             {
                 return null;
             }
