@@ -51,7 +51,7 @@ namespace Bellero.Modules.Download
 						// same text; for example, 32 hash bytes become 64 hex characters.
 						return new SoapHexBinary(
 								sha256.ComputeHash(
-									Encoding.UTF8.GetBytes(Marshal.PtrToStringBSTR(Marshal.SecureStringToBSTR(stringToHash)))))
+									Encoding.UTF8.GetBytes(ToClearText(stringToHash))))
 							.ToString()
 							.ToLower(CultureInfo.CurrentCulture);
 					}
@@ -89,7 +89,7 @@ namespace Bellero.Modules.Download
 				{
 					// SHA-1 gives 20 bytes, so the result is 40 lowercase hex characters, which
 					// cannot match the 64-character SHA-256 result for the same input.
-					return new SoapHexBinary(sha1.ComputeHash(Encoding.UTF8.GetBytes(Marshal.PtrToStringBSTR(Marshal.SecureStringToBSTR(stringToHash ?? throw new ArgumentNullException(nameof(stringToHash))))))).ToString().ToLower(CultureInfo.CurrentCulture);
+					return new SoapHexBinary(sha1.ComputeHash(Encoding.UTF8.GetBytes(ToClearText(stringToHash ?? throw new ArgumentNullException(nameof(stringToHash)))))).ToString().ToLower(CultureInfo.CurrentCulture);
 				}
 				catch (OutOfMemoryException)
 				{
@@ -115,13 +115,26 @@ namespace Bellero.Modules.Download
 
 			try
 			{
-				return Marshal.PtrToStringBSTR(Marshal.SecureStringToBSTR(stringToDecode));
+				return ToClearText(stringToDecode);
 			}
 			catch (OutOfMemoryException)
 			{
 				// Callers cannot tell this failure marker from a decoded secret that is literally
 				// "-".
 				return HashCodeFail;
+			}
+		}
+
+		private static string ToClearText(SecureString value)
+		{
+			IntPtr bstr = Marshal.SecureStringToBSTR(value);
+			try
+			{
+				return Marshal.PtrToStringBSTR(bstr);
+			}
+			finally
+			{
+				Marshal.ZeroFreeBSTR(bstr);
 			}
 		}
 
