@@ -983,9 +983,9 @@ namespace Bellero.Modules.Download.Services
         protected byte[] ReadXLoader()
         {
             string fullpath = Path.Combine(_fileSystemPath, _xloader);
-            // The existence check applies only to KANPAI. For any other OS, ReadAllBytes is
-            // reached directly and throws if the file is missing.
-            if (_targetOS == TargetModelsHelper.TargetOS.KANPAI && !File.Exists(fullpath))
+            // A null return means the file is missing. ReadTransferModules treats null as a
+            // failure and clears _core.
+            if (!File.Exists(fullpath))
             {
                 return null;
             }
