@@ -574,11 +574,9 @@ namespace Bellero.Modules.Download
                     break;
                 }
 
-                Application.Current.Dispatcher.Invoke(async () =>
-                {
-                    CommunicationInformation result = await this.ConnectHmiTarget(targetIpAddress, targetName, targetBuildPath, brandName, true).ConfigureAwait(true);
-                    res = result;
-                });
+                Task<CommunicationInformation> connectTask = Application.Current.Dispatcher.Invoke(() =>
+                    this.ConnectHmiTarget(targetIpAddress, targetName, targetBuildPath, brandName, true));
+                res = connectTask.GetAwaiter().GetResult();
 
                 if (res.Status == CommunicationReturnStatus.Failure)
                 {
