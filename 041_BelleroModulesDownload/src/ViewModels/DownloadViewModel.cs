@@ -208,7 +208,7 @@ namespace Bellero.Modules.Download.ViewModels
                 // reads TargetTransferType from it.
                 await InitializeDownloadController().ConfigureAwait(true);
 
-                if (IsTransferEthernetType())
+                if (_controller.TargetTransferType == TransferTypes.Ethernet && !IsTransferEthernetType())
                     return;
 
                 // The progress display starts only after every dialog that may appear before the
@@ -463,7 +463,7 @@ namespace Bellero.Modules.Download.ViewModels
             // login dialog.
             Application.Current.MainWindow.SetEnableBlur(true);
             // A closed or cancelled dialog also leaves e.DataCollection unset.
-            if (result == null || !result.DialogResult.HasValue)
+            if (result == null || result.DialogResult != true)
             {
                 return;
             }
