@@ -7,7 +7,7 @@ using Microsoft.Practices.Prism.Mvvm;
 namespace Bellero.Modules.Download.ViewModels
 {
     /// <summary>
-    /// Bindable progress state for one download entry; every other setter raises PropertyChanged so
+    /// Bindable progress state for one download entry; every setter raises PropertyChanged so
     /// the bound view updates as soon as a value is assigned.
     /// </summary>
     public class ProgressData : BindableBase, IProgressData
@@ -86,9 +86,13 @@ namespace Bellero.Modules.Download.ViewModels
             // Falls back to the "Color_SeedingGreen" application resource while no brush has been
             // set; TryFindResource returns null rather than throwing when the key is absent.
             get { return _associatedProgressStatusColour ?? Application.Current.TryFindResource("Color_SeedingGreen") as Brush; }
-            // This setter raises no change notification, so a bound view keeps the brush it
-            // already read until some other refresh happens.
-            set { _associatedProgressStatusColour = value; }
+            // This setter raises a change notification, so a bound view picks up the new brush
+            // as soon as it is assigned.
+            set
+            {
+                _associatedProgressStatusColour = value;
+                OnPropertyChanged(() => AssociatedProgressStatusColour);
+            }
         }
 
         /// <summary>Gets or sets the property name.</summary>
