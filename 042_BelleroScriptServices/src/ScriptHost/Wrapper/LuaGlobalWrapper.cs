@@ -147,9 +147,12 @@ namespace Bellero.ScriptServices.ScriptHost.Wrapper
                 {
                     // Cache lookup is by the exact path string, so two spellings of one file load
                     // it twice.
-                    if (luaTableWrapperCache.TryGetValue(path, out var lua))
+                    lock (luaTableWrapperCache)
                     {
-                        return lua;
+                        if (luaTableWrapperCache.TryGetValue(path, out var lua))
+                        {
+                            return lua;
+                        }
                     }
                     // LoadScript or a compile error throws here out of Require; only run errors
                     // are caught in DoChunk.
@@ -195,9 +198,12 @@ namespace Bellero.ScriptServices.ScriptHost.Wrapper
                 LuaTableWrapper wrapped = res != null ? new LuaTableWrapper(res) : null;
                 if (cache && res != null)
                 {
-                    // Add throws on a duplicate key; the caller's lookup under the same lock
-                    // prevents that for cached requires.
-                    luaTableWrapperCache.Add(path, wrapped);
+                    // The cache is shared by all wrappers; a concurrent load of the same path
+                    // replaces the earlier entry.
+                    lock (luaTableWrapperCache)
+                    {
+                        luaTableWrapperCache[path] = wrapped;
+                    }
                 }
                 return wrapped;
             }
