@@ -428,9 +428,23 @@ namespace Bellero.ScriptServices.ScriptHost.Wrapper
         /// </summary>
         private object _Mapping(object obj)
         {
+            return _Mapping(obj, new HashSet<LuaTable>());
+        }
+
+        /// <summary>
+        /// convert nested tables, leaving a table that is already on the current path as it is
+        /// </summary>
+        private object _Mapping(object obj, HashSet<LuaTable> path)
+        {
             var tbl = obj as LuaTable;
-            // Recurses into nested tables; a table that contains itself would recurse without end.
-            return tbl?.Values.ToDictionary(x => x.Key.ToString(), x => _Mapping(x.Value)) ?? obj;
+            // Recurses into nested tables; a table already being mapped higher up is returned unmapped.
+            if (tbl == null || !path.Add(tbl))
+            {
+                return obj;
+            }
+            var map = tbl.Values.ToDictionary(x => x.Key.ToString(), x => _Mapping(x.Value, path));
+            path.Remove(tbl);
+            return map;
         }
 
         /// <summary>
@@ -464,23 +478,19 @@ namespace Bellero.ScriptServices.ScriptHost.Wrapper
             // values are skipped.
             foreach (var table in args)
             {
-                foreach (var t in table.ToDictionary())
+                var src = table.GetWrappedTable() as LuaTable;
+                if (src == null)
                 {
-                    // ContainsKey compares string keys, so a numeric key 1 in this table does not
-                    // block a merged key "1"; the key then lands under its string form.
-                    if (!ContainsKey(t.Key))
+                    continue;
+                }
+                foreach (var t in src.Values.ToArray())
+                {
+                    // Keys are compared and stored with their original type, and nested tables
+                    // are stored as the underlying LuaTable.
+                    var tbl = luaObject as LuaTable;
+                    if (tbl != null && !tbl.Values.ContainsKey(t.Key))
                     {
-                        var tbl = luaObject as LuaTable;
-                        if (t.Value.IsTable())
-                        {
-                            // Nested tables are stored as the wrapper object rather than the
-                            // underlying LuaTable.
-                            tbl?.SetMemberValue(t.Key, t.Value, false, true);
-                        }
-                        else
-                        {
-                            tbl?.SetMemberValue(t.Key, t.Value.ToValue(), false, true);
-                        }
+                        tbl[t.Key] = t.Value;
                     }
                 }
             }
