@@ -230,8 +230,8 @@ namespace Bellero.ScriptServices.Services
         {
             if (key == null || targetTable == null)
             {
-                // Both arguments are checked before any lookup; the cache key is only the key, so
-                // a second call with another targetTable returns the first result.
+                // Both arguments are checked before any lookup; the cache key combines the key and
+                // targetTable.
                 throw new ArgumentNullException();
             }
             if (!CheckAPIVersion(null))
@@ -243,14 +243,15 @@ namespace Bellero.ScriptServices.Services
             {
                 this.enumValueTable = new Dictionary<string , IEnumerable<IEnumValueItem>>();
             }
-            if (enumValueTable.ContainsKey(key))
+            string cacheKey = key + "\0" + targetTable;
+            if (enumValueTable.ContainsKey(cacheKey))
             {
-                return this.enumValueTable[key];
+                return this.enumValueTable[cacheKey];
             }
 
             // The helper may return null, and that null is cached and returned for this key later.
-            enumValueTable[key] = EnumValuesHelper.GetEnumValues(scriptGlobalForStruct , key , targetTable);
-            return enumValueTable[key];
+            enumValueTable[cacheKey] = EnumValuesHelper.GetEnumValues(scriptGlobalForStruct , key , targetTable);
+            return enumValueTable[cacheKey];
         }
 
         public bool OnValidateControlProperty(string methodName, string type, string propertyName)
