@@ -143,8 +143,7 @@ namespace LinkCreationUI.Connections
           _ValueCellEditor = new InspectorTextBoxCell(this, _Parameter);
           break;
       }
-      // The new cell is not added to the values column here, so a cell rebuilt after a type change
-      // is not attached by this method.
+      // The new cell is not added to the values column here; the callers attach it.
       _ValueCellEditor.Dock = System.Windows.Forms.DockStyle.Top;
     }
 
@@ -169,8 +168,14 @@ namespace LinkCreationUI.Connections
       // that share an editor keeps the existing cell.
       if ((Sender != null) && !TypeIsCompatibleWithCell(Sender.Type))
       {
+        // The new cell takes the old cell's place in the column and the row's visibility.
+        Control cells = _ValueCellEditor.Parent;
+        int place = cells.Controls.GetChildIndex(_ValueCellEditor);
         _ValueCellEditor.Dispose();
         CreatesEditorCell();
+        _Owner.ValuesColumn.AddValueRow(_ValueCellEditor);
+        cells.Controls.SetChildIndex(_ValueCellEditor, place);
+        WhenParameterSettingsChanged(null);
       }
     }
 
