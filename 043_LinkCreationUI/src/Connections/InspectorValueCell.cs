@@ -75,6 +75,7 @@ namespace LinkCreationUI.Connections
       // constructor runs, so we need to call OnParameterSet to grab the value.
       OnParameterSet();
       WhenParameterSettingsChanged(null);
+      OnParameterReadOnlyChanged();
       WhenParameterValueChanged(null);
     }
 
@@ -159,6 +160,7 @@ namespace LinkCreationUI.Connections
       //Lock status can be changed internally when parameter value is received
       if (_LastLockedState != _Parameter.Locked)
       {
+        _LastLockedState = _Parameter.Locked;
         OnParameterReadOnlyChanged();
       }
       OnParameterSettingsChanged();
