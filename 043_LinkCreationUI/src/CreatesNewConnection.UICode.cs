@@ -70,7 +70,7 @@ namespace LinkCreationUI
             else
                 this.UIFileName.Text = "No Connection";
 
-            // Subscribing includes Connection.OnStatusChange, so this line reads Connection.
+            // Subscribing includes Connection.OnStatusChange when there is a connection.
             AttachToLinkFactory();
             SelectIdentifierTextInstruction();
 
@@ -96,7 +96,8 @@ namespace LinkCreationUI
             TheLinkFactory.OnNeedToSelectLinkContainerChanged += this.TheLinkFactory_OnNeedToSelectLinkContainerChanged;
             TheLinkFactory.OnSupportedFormatsChanged += this.TheLinkFactory_OnSupportedFormatsChanged;
             TheLinkFactory.OnSelectedFormatChanged += this.TheLinkFactory_OnSelectedFormatChanged;
-            TheLinkFactory.Connection.OnStatusChange += this.Connection_OnStatusChange;
+            if (TheLinkFactory.Connection != null)
+                TheLinkFactory.Connection.OnStatusChange += this.Connection_OnStatusChange;
         }
 
         void DetachFromLinkFactory()
@@ -105,7 +106,8 @@ namespace LinkCreationUI
             TheLinkFactory.OnNeedToSelectLinkContainerChanged -= this.TheLinkFactory_OnNeedToSelectLinkContainerChanged;
             TheLinkFactory.OnSupportedFormatsChanged -= this.TheLinkFactory_OnSupportedFormatsChanged;
             TheLinkFactory.OnSelectedFormatChanged -= this.TheLinkFactory_OnSelectedFormatChanged;
-            TheLinkFactory.Connection.OnStatusChange -= this.Connection_OnStatusChange;
+            if (TheLinkFactory.Connection != null)
+                TheLinkFactory.Connection.OnStatusChange -= this.Connection_OnStatusChange;
         }
 
         void FillLinkContainers()
@@ -286,7 +288,7 @@ namespace LinkCreationUI
 
         void SelectIdentifierTextInstruction()
         {
-            if (TheLinkFactory != null)
+            if (TheLinkFactory != null && TheLinkFactory.Connection != null)
             {
                 // Ready leaves the previous instruction text in place. Statuses not listed here
                 // also change nothing.
