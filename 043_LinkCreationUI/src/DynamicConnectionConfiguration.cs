@@ -84,6 +84,7 @@ namespace LinkCreationUI
         /// </summary>
         void AttachToConnectionIndentifierParameter()
         {
+            if (_LinkFactory.Connection == null) return;
             _LinkFactory.Connection.OnIdentifierNameChanged += Connection_OnIdentifierNameChanged;
             foreach (ConnectionParameter oneparam in _LinkFactory.Connection.Parameters)
             {
@@ -118,7 +119,8 @@ namespace LinkCreationUI
                 TheLinkFactory.OnSupportedFormatsChanged -= TheLinkFactory_OnSupportedFormatsChanged;
                 TheLinkFactory.OnSelectedFormatChanged -= TheLinkFactory_OnSelectedFormatChanged;
 
-                _LinkFactory.Connection.OnIdentifierNameChanged -= Connection_OnIdentifierNameChanged;
+                if (_LinkFactory.Connection != null)
+                    _LinkFactory.Connection.OnIdentifierNameChanged -= Connection_OnIdentifierNameChanged;
                 if (_ConnectionIdentifier != null)
                     _ConnectionIdentifier.OnConnectionParameterValueChanged -= _ConnectionIdentifier_OnConnectionParameterValueChanged;
                 UIConnectionParameterInspector.ParameterList = null;
