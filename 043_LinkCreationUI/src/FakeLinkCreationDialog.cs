@@ -77,6 +77,7 @@ using JaldeMex.SymbolSharing;
 
                 TheLinkFactory.OnSelectedFormatChanged         += OnTheLinkFactorySelectedFormatChanged;
                 TheLinkFactory.OnSupportedFormatsChanged       += OnTheLinkFactorySupportedFormatsChanged;
+                TheLinkFactory.OnReadyToAccessSymbolsChanged   += OnTheLinkFactoryReadyToAccessSymbolsChanged;
                 return true;
             }
             /// <summary>
@@ -87,6 +88,7 @@ using JaldeMex.SymbolSharing;
             {
                 TheLinkFactory.OnSelectedFormatChanged         -= OnTheLinkFactorySelectedFormatChanged;
                 TheLinkFactory.OnSupportedFormatsChanged       -= OnTheLinkFactorySupportedFormatsChanged;
+                TheLinkFactory.OnReadyToAccessSymbolsChanged   -= OnTheLinkFactoryReadyToAccessSymbolsChanged;
                 TheLinkFactory.Dispose();
                 TheLinkFactory = null;
             }
