@@ -156,10 +156,9 @@ namespace Bellero.LanreLix.Classes.V24
             try
             {
                 var graphicalPanelNamesList = GraphicalPanelNamesList();
-                // The path is built by string concatenation and passed through Uri to normalize
-                // the relative segment, unlike the escaped target name used when a single panel
-                // file is opened.
-                var files = Directory.GetFiles(new Uri(Path.Combine(_projectLocationService.CurrentProjectCachePath, @".\Project\" + _targetName + @"\panels\")).AbsolutePath, "*.xml");
+                // The target name is URI-escaped to match the folder name used in the cache, as when
+                // a single panel file is opened.
+                var files = Directory.GetFiles(Path.Combine(_projectLocationService.CurrentProjectCachePath, @"Project\" + Uri.EscapeUriString(_targetName) + @"\panels\"), "*.xml");
                 _panelItems = new Dictionary<int, PanelItem>(files.Length);
                 _panelNameToIdMapping = new Dictionary<string, int>(files.Length);
                 foreach (var file in files)
