@@ -46,6 +46,8 @@ namespace Bellero.LanreLix.Classes.V30
             // exist.
             if (loggingGroups.Count == 0) return;
             MigrateLoggingGroups(loggingGroups);
+            if (_domainLayer.ProjectService.TargetService.DataLoggingService.AllDataLogging == null)
+                _domainLayer.ProjectService.TargetService.DataLoggingService.CreateAllDataLogging();
             
             ((IProperties)_domainLayer.ProjectService.TargetService.DataLoggingService.AllDataLogging.Properties)["MaxRecord"] = _totalMaxRecords; // write the MaxRecord back to the target service
             
