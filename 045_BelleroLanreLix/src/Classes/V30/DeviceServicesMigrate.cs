@@ -181,7 +181,15 @@ namespace Bellero.LanreLix.Classes.V30
                                         // ValueAs converts with the type chosen by
                                         // GetPropertyType. A null result leaves the driver default
                                         // in place.
-                                        var propertyValue = driverProperty.ValueAs(GetPropertyType(driverPropertyObject?.Type));
+                                        object propertyValue;
+                                        try
+                                        {
+                                            propertyValue = driverProperty.ValueAs(GetPropertyType(driverPropertyObject?.Type));
+                                        }
+                                        catch (FormatException)
+                                        {
+                                            propertyValue = null;
+                                        }
                                         if (propertyValue != null)
                                         {
                                             driver.Properties[propertyId] = propertyValue;
@@ -375,14 +383,14 @@ namespace Bellero.LanreLix.Classes.V30
         {
             var propertyValue = driver.Properties?.FirstOrDefault(x => x.Name == "Flow")?.Value;
             EnumValue enumValue = propertyValue as EnumValue;
-            // If the display text matches an existing Flow item, the driver property named by
-            // item.DisplayText is set to that item's value. If nothing matches, the Flow value is
+            // If the display text matches an existing Flow item, the Flow driver property is set
+            // to that item's value. If nothing matches, the Flow value is
             // replaced with a single item of value -1 that carries the old text, so the text is
             // kept.
             if (enumValue?.EnumItems?.Any(x => x.DisplayText.Equals(displayText)) == true)
             {
                 var newValue = enumValue.EnumItems?.FirstOrDefault(x => x.DisplayText.Equals(displayText));
-                driver.Properties[item.DisplayText] = newValue.Value;
+                driver.Properties["Flow"] = newValue.Value;
             }
             else
             {
@@ -413,7 +421,7 @@ namespace Bellero.LanreLix.Classes.V30
             var enumValue = enumItems?.FirstOrDefault(x => x.DisplayText.Equals(displayText));
 
             if (enumValue != null)
-                driver.Properties[item.DisplayText] = enumValue.Value;
+                driver.Properties["VCC"] = enumValue.Value;
         }
 
         private bool GetBoolValue(XPathNavigator propertyNavigator, string propertyName)
