@@ -81,9 +81,9 @@ namespace Bellero.LanreLix.Classes.V30
             }
 
 
-            // The switch compares case-sensitively, while the lookup above ignores case. A name
-            // admitted above with different casing matches no case and reaches the default, which
-            // throws.
+            // The switch compares case-sensitively, while the lookup above ignores case, so the
+            // admitted name is first mapped to its spelling in SupportedObjects.
+            type = SupportedObjects.First(s => string.Equals(s, type, StringComparison.InvariantCultureIgnoreCase));
             switch (type)
             {
                 case "Arc":
