@@ -77,7 +77,8 @@ namespace Bellero.LanreLix.Classes.V30
                 // so the content row takes the remaining space whatever height the old panel
                 // stored. If Rows is not a ListValue, prop is null and the row height is left
                 // unchanged.
-                var prop = (gridPanel.Properties["Rows"] as ListValue)?[i++].Children.FirstOrDefault();
+                i++;
+                var prop = (gridPanel.Properties["Rows"] as ListValue)?[i - 1].Children.FirstOrDefault();
                 if (prop != null)
                     prop.Value = PropertyHelper.GetPropertyValue(k == 2 ? "*" : rowData.Value, "String", null);
                 // Row 1 of the old grid is the header and row 3 is the footer. Any rows after the
@@ -117,9 +118,12 @@ namespace Bellero.LanreLix.Classes.V30
                 var headerContainer = gridPanel.PropertyObjects.First(x => x.Name == "_HeaderCanvas");
                 // The fill is set before the children are added so that HeaderFill below can read
                 // it from the container.
-                SetRootCanvasFillColor(node, headerContainer);
-                //Add children from svc if exists
-                MigrateChildren(node, headerContainer);
+                if (node != null)
+                {
+                    SetRootCanvasFillColor(node, headerContainer);
+                    //Add children from svc if exists
+                    MigrateChildren(node, headerContainer);
+                }
                 screen.Properties["EnableHeader"] = true;
                 // The screen's HeaderFill takes the same value as the header canvas Fill. If the
                 // old canvas had no fill, this is whatever Fill the container already held.
