@@ -49,11 +49,11 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects
             var fontNode = PropertyFactory.GetProperty("TextFontType").Migrate();
             // A key that is present but not a dictionary gives null through the cast and is
             // skipped.
-            properties.AddIfNotNull(fontNode.ContainsKey("TextMode")
+            properties.AddIfNotNull(fontNode != null && fontNode.ContainsKey("TextMode")
                 ? fontNode["TextMode"] as IDictionary<string, object>
                 : null);
 
-            properties.AddIfNotNull(fontNode.ContainsKey("FontType")
+            properties.AddIfNotNull(fontNode != null && fontNode.ContainsKey("FontType")
                 ? fontNode["FontType"] as IDictionary<string, object>
                 : null);
             properties.AddIfNotNull(PropertyFactory.GetProperty("SelectedParameter").Migrate());
