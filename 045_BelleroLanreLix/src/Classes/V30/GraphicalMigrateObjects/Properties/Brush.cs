@@ -406,9 +406,11 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
             var colorStopValue = new List<object>();
             foreach (XPathNavigator gradientStop in gradientStops)
             {
+                double offset;
+                double.TryParse(gradientStop.GetStringValueFromProperty("Offset"), NumberStyles.Float, CultureInfo.InvariantCulture, out offset);
                 var value = new List<object>()
                 {
-                    Utility.GetDictionary("Offset", PropertyValueType.Int, gradientStop.GetIntValueFromProperty("Offset") * 100)
+                    Utility.GetDictionary("Offset", PropertyValueType.Int, (int)Math.Round(offset * 100))
                 };
                 var color = gradientStop.SelectNode("{Color}/Color");
                 if (color != null)
