@@ -28,19 +28,31 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
         public IDictionary<string, object> Migrate()
         {
             // The system error flag is true only when that group is enabled and some filter
-            // criteria's data equals its name exactly, since this XPath comparison is case
-            // sensitive.
+            // criteria's data names it, matched the same way as the binding list skips it.
             List<object> contents = new List<object>
             {
                 Utility.GetDictionary("SystemErrorGroup",
                     PropertyValueType.Bool,
                     (_alarmServiceReader.IsSystemErrorGroupEnabled &&
-                    PropertyNavigator.SelectNode("{Columns}/SpreadSheetColumns/{Filter}//Criteria[{Data}='" +
-                        _alarmServiceReader.SystemErrorGroupName + "']") != null)),
+                    HasSystemErrorGroupCriteria())),
                 Utility.GetDictionary("AlarmGroups", PropertyValueType.String, GetAlarmGroupBinding())
             };
 
             return Utility.GetDictionary("ColumnFilter", PropertyValueType.Struct, contents);
+        }
+
+        private bool HasSystemErrorGroupCriteria()
+        {
+            foreach (XPathNavigator criteria in PropertyNavigator.Select("Property[@ID='Columns']/SpreadSheetColumns/Property[@ID='Filter']//Criteria"))
+            {
+                string groupName = criteria.GetStringValueFromProperty("Data").RemoveIfStartsWith("[Undefined]", StringComparison.InvariantCultureIgnoreCase);
+                if (groupName.Equals(_alarmServiceReader.SystemErrorGroupName, StringComparison.OrdinalIgnoreCase))
+                {
+                    return true;
+                }
+            }
+
+            return false;
         }
 
         /// <summary>
