@@ -42,10 +42,10 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
             if (node == null)
             {
                 migrateValue.Add("Style", PropertyValueType.Enum, 0);
+                return Utility.GetDictionary("CornerRadius", PropertyValueType.Struct, migrateValue);
             }
             // Later queries, including those inside MigrateProperty, run against the corner node.
-            // When no node was found, the navigator becomes null and the radius check below takes
-            // the default path.
+            // When no node was found, the method has already returned with a style of 0.
             PropertyNavigator = node;
             // With no radius, only a style of 0 is written and no corner values are added.
             if (PropertyNavigator?.SelectSingleNode(Utility.ConvertToXmlQuery("{Radius}")) == null)
@@ -76,16 +76,16 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
                     // and BottomRight.
                     var radius = PropertyNavigator.GetIntValueFromProperty("Radius");
                     migrateValue.Add(Utility.GetDictionary("TopLeft",
-                        PropertyValueType.Enum,
+                        PropertyValueType.Int,
                         radius));
                     migrateValue.Add(Utility.GetDictionary("TopRight",
-                        PropertyValueType.Enum,
+                        PropertyValueType.Int,
                         radius));
                     migrateValue.Add(Utility.GetDictionary("BottomLeft",
-                        PropertyValueType.Enum,
+                        PropertyValueType.Int,
                         radius));
                     migrateValue.Add(Utility.GetDictionary("BottomRight",
-                        PropertyValueType.Enum,
+                        PropertyValueType.Int,
                         radius));
                 }
             }
