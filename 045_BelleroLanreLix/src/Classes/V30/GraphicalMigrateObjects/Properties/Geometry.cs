@@ -216,9 +216,9 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
                       : node.Value.Substring(indexOfCommands[i] + 1).Split(new char[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     dataArray.AddRange(data);
                     // A command taking 6 values followed by 12 values is written twice, as "CC"; a
-                    // lowercase command is written lowercase but is still looked up by its own
-                    // character.
-                    commands += new string(node.Value[indexOfCommands[i]], data.Count() / dataCount[node.Value[indexOfCommands[i]]]);
+                    // lowercase command is written lowercase but is looked up by its uppercase
+                    // character, and a Z is always written once.
+                    commands += new string(node.Value[indexOfCommands[i]], char.ToUpper(node.Value[indexOfCommands[i]]) == 'Z' ? 1 : data.Count() / dataCount[char.ToUpper(node.Value[indexOfCommands[i]])]);
                 }
             }
             if (!isOpenPath && !commands.EndsWith("Z"))
