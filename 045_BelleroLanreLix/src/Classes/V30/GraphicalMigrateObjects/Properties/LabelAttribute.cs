@@ -127,7 +127,7 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
                     break;
             }
 
-            return Utility.GetDictionary("HorizontalAlignment", PropertyValueType.Struct, horizontalAlignment.Value);
+            return Utility.GetDictionary("HorizontalAlignment", PropertyValueType.Enum, horizontalAlignment.Value);
         }
     }
 }
