@@ -53,8 +53,8 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
 
             foreach (XPathNavigator channelNavigator in rangeItems)
             {
-                // If the Input RangeValue is missing, rangeValue is null. The helpers below then
-                // dereference it.
+                // If the Input RangeValue is missing, rangeValue is null and the helpers below give
+                // their defaults, so the item keeps its place in the list.
                 var rangeValue = channelNavigator.SelectNode("Property[@ID = 'Input'] / RangeValue");
 
                 var rule = new List<object>();
@@ -88,7 +88,7 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
         /// </summary>
         private IDictionary<string, object> MigrateLhsValue(XPathNavigator channelNavigator)
         {
-            if (!int.TryParse(channelNavigator.SelectSingleNode("Property[@ID = 'LowLevel']")?.InnerXml, out int value))
+            if (!int.TryParse(channelNavigator?.SelectSingleNode("Property[@ID = 'LowLevel']")?.InnerXml, out int value))
             {
                 value = 0;
             }
@@ -101,14 +101,14 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
         /// </summary>
         private IDictionary<string, object> MigrateLhsOperator(XPathNavigator channelNavigator)
         {
-            var condition = channelNavigator.SelectSingleNode("Property[@ID = 'LowCondition']")?.InnerXml;
+            var condition = channelNavigator?.SelectSingleNode("Property[@ID = 'LowCondition']")?.InnerXml;
 
             return CeateProperty("LhsOperator", GetOperatorCode(condition));
         }
 
         private IDictionary<string, object> MigrateRhsOperator(XPathNavigator channelNavigator)
         {
-            var condition = channelNavigator.SelectSingleNode("Property[@ID = 'HighCondition']")?.InnerXml;
+            var condition = channelNavigator?.SelectSingleNode("Property[@ID = 'HighCondition']")?.InnerXml;
 
             return CeateProperty("RhsOperator", GetOperatorCode(condition));
         }
@@ -118,7 +118,7 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
         /// </summary>
         private IDictionary<string, object> MigrateRhsValue(XPathNavigator channelNavigator)
         {
-            if (!int.TryParse(channelNavigator.SelectSingleNode("Property[@ID = 'HighLevel']")?.InnerXml, out int value))
+            if (!int.TryParse(channelNavigator?.SelectSingleNode("Property[@ID = 'HighLevel']")?.InnerXml, out int value))
             {
                 value = 0;
             }
