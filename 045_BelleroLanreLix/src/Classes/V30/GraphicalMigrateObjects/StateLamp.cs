@@ -74,9 +74,9 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects
                         if (!prop.Any(p => (p as IDictionary<string, object>)["Name"].ToString() == "Fill"))
                         {
                             // The first state gets fill 26 and every later one gets 29, because
-                            // noOfIterations equals noOfStates - 1 only after the first decrement.
+                            // noOfIterations equals noOfStates only before the first decrement.
                             prop.Add(Brush.GetColorNode("Fill",
-                                noOfIterations == noOfStates - 1 ? 26 : 29));
+                                noOfIterations == noOfStates ? 26 : 29));
                         }
 
                         // When the counter reaches zero, the current state is beyond the normal
