@@ -50,9 +50,9 @@ namespace Bellero.LanreLix.Classes.V30
             NavigationItem navigationItem =
                 _navigationService.NavigationItems.Find(x => x.Id == _targetServiceReader.InitialScreenNavigationId);
             // Find returns null when no navigation item carries the target's initial-screen
-            // navigation id, so construction needs that item to exist. Its panel id is later
+            // navigation id; the id then stays 0, which no panel carries. Its panel id is later
             // compared with each panel's id to pick the initial screen.
-            _sourceInitialScreenId = navigationItem.PanelId;
+            _sourceInitialScreenId = navigationItem?.PanelId ?? 0;
             // The script definition is set once per instance, before any panel is migrated.
             ScriptAccessService.SetDefinition("DesignTimeScripts/Definition");
         }
@@ -616,12 +616,12 @@ namespace Bellero.LanreLix.Classes.V30
 
             var stateNavigator = new StateProperties(iconNavigator);
             var stateData = stateNavigator.Migrate();
-            // The same stateData dictionary is added twice and renamed in between. Both list
-            // entries are one object, and that object ends up named "Release".
+            // Separate state dictionaries are built for the "Press" and "Release" entries.
             stateData["Name"] = "Press";
             properties?.Add(stateData);
-            stateData["Name"] = "Release";
-            properties?.Add(stateData);
+            var releaseData = stateNavigator.Migrate();
+            releaseData["Name"] = "Release";
+            properties?.Add(releaseData);
 
             data["Name"] = switchName;
 
@@ -681,8 +681,8 @@ namespace Bellero.LanreLix.Classes.V30
 
             var initialPanelItem = _serviceLocator.Resolve<INavigationServiceReader>()
                 .NavigationItems.Find(x => x.Name == initialPanelNav);
-            // Find returns null for an unknown name, so the Id access needs a matching item.
-            return initialPanelItem.Id == 0 ? 0 : initialPanelItem.PanelId;
+            // Find returns null for an unknown name, which is treated like a missing InitialPanelID.
+            return initialPanelItem == null ? -1 : initialPanelItem.Id == 0 ? 0 : initialPanelItem.PanelId;
         }
 
         private IPropertyObject GetSwitchObject(IMasterScreen masterScreen, string switchName)
@@ -1007,9 +1007,9 @@ namespace Bellero.LanreLix.Classes.V30
                 {
                     isSuccess &= CreateChildScreen(navigationItem);
                     // The child that is this master's initial panel sets the folder's initial
-                    // screen from its new id. Find needs a mapping for this item, which is missing
-                    // when CreateChildScreen returned early.
-                    if (navigationItem.PanelId == res)
+                    // screen from its new id. A child with no mapping, which happens when
+                    // CreateChildScreen returned early, is skipped.
+                    if (navigationItem.PanelId == res && _panelIdMappings.Exists(x => x.OldNavigationId == navigationItem.Id))
                     {
                         masterScreenFolder.HandleInitialScreenId(0, _panelIdMappings.Find(x=> x.OldNavigationId == navigationItem.Id).NewPanelId);
                     }
