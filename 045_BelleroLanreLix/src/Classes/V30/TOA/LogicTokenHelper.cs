@@ -69,8 +69,8 @@ namespace Bellero.LanreLix.Classes.V30.TOA
                     {
                         TokenNode interlockConditionalToken;
                         // A nested conditional can return a separate interlock If token. Its body
-                        // receives the same operation node that is also added here, so one node
-                        // instance sits under two parents.
+                        // receives the operation node, and the interlock token is added here in
+                        // its place.
                         var operationBody = operationsFactory.GetOperationToken(child, tokenCreateInformation.CurrentScreen, out interlockConditionalToken);
                         if (operationBody != null)
                         {
@@ -78,7 +78,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA
                             {
                                 // ConditionalOperationの結果をインタロックしていたことに対応したIfTokenの生成（Ifのbodyにはアイテムコピーしかなく何もせず、Endの前に挿入する）
                                 interlockConditionalToken.Children[2].AddChild(operationBody);
-                                thenTokens.AddChild(operationBody);
+                                thenTokens.AddChild(interlockConditionalToken);
                             }
                             else
                             {
@@ -106,7 +106,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA
                         {
                             // ConditionalOperationの結果をインタロックしていたことに対応したIfTokenの生成（Ifのbodyにはアイテムコピーしかなく何もせず、Endの前に挿入する）
                             interlockConditionalToken.Children[2].AddChild(operationBody);
-                            thenTokens2.AddChild(operationBody);
+                            thenTokens2.AddChild(interlockConditionalToken);
                         }
                         else
                         {
