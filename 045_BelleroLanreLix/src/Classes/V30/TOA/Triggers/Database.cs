@@ -89,11 +89,11 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Triggers
 
             // A severity-only trigger has no group criteria, so it targets every alarm group.
             var value = "All";
-            if (columnName != "Alarm Severity")
+            var groupNameNode = triggerNavigator.SelectSingleNode(
+                "Property[@ID='Criteria']//Criteria[Property[@ID='Column']='Group Name']/Property[@ID='Data']");
+            if (columnName != "Alarm Severity" || groupNameNode != null)
             {
-                value =
-                   triggerNavigator.SelectSingleNode(
-                       "Property[@ID='Criteria']//Criteria[Property[@ID='Column']='Group Name']/Property[@ID='Data']").Value;
+                value = groupNameNode.Value;
             }
 
             // "[Undefined]" means no group was chosen, so the token keeps its default selection.
