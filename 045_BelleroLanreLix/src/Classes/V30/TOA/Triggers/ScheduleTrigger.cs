@@ -98,7 +98,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Triggers
         /// <returns>Returns a string like "1st,2nd,3rd,5th"</returns>
         private string GetSelectedDates(string selectedDates)
         {
-            var dates = selectedDates.Split('|');
+            var dates = selectedDates.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
             if (dates.Length == 0)
             {
                 return string.Empty;
