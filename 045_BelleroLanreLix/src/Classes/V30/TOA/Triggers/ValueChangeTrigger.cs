@@ -197,12 +197,18 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Triggers
                 var highLevel = GetLevelValueMapping(rangeValueNavigator.GetStringValueFromProperty("HighLevel"));
 
                 string dataType = string.Empty;
+                string lowDataType;
 
-                // Both levels must parse; the data type from the high level is the one used for
-                // both constants, so low "5" with high "5.5" gives REAL for both.
-                if (!TryParseBindingDataType(bindingDataType, lowLevel, out dataType) || !TryParseBindingDataType(bindingDataType, highLevel, out dataType))
+                // Both levels must parse; if either level needs REAL, REAL is used for both
+                // constants, so low "5" with high "5.5" gives REAL for both.
+                if (!TryParseBindingDataType(bindingDataType, lowLevel, out lowDataType) || !TryParseBindingDataType(bindingDataType, highLevel, out dataType))
                 {
                     return null;
+                }
+
+                if (lowDataType == "REAL")
+                {
+                    dataType = lowDataType;
                 }
 
                 // Child 1 holds the low bound and child 2 the high bound; absent slots are left
