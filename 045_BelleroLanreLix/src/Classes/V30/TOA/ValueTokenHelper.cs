@@ -475,7 +475,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA
                             // check if the source string can convert to an int
                             if (!int.TryParse(sourceString, out intValue))
                             {
-                                isValid = true;
+                                isValid = false;
                             }
                         }
                         else if (dataType.ToUpper().Equals("REAL"))
