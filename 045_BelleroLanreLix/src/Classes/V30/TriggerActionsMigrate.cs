@@ -175,8 +175,10 @@ namespace Bellero.LanreLix.Classes.V30
             var globalActionServiceReader = _serviceLocator.Resolve<IGlobalActionServiceReader>();
             var operationFactory = _serviceLocator.Resolve<IMigrateOperationsFactory>();
 
+            var ownScreen = currentScreen;
             foreach (var action in actions)
             {
+                currentScreen = ownScreen;
                 //To exclude MasterScreen Load and Cleanup triggers
                 if (currentScreen.Name == "MasterScreen" && (action.Key == "Action1" || action.Key == "Action2"))
                 {
