@@ -694,7 +694,7 @@ namespace Bellero.LanreLix.Classes.V30
                 // before "atan(" so the shorter key cannot match inside it first.
                 if (v24Expression.ToLower().Contains(mapExpression.Key.ToLower()))
                 {
-                    v24Expression = v24Expression.Replace(mapExpression.Key, mapExpression.Value);
+                    v24Expression = Regex.Replace(v24Expression, @"(?<![\w.])" + Regex.Escape(mapExpression.Key), mapExpression.Value);
                 }
             }
 
@@ -964,9 +964,10 @@ namespace Bellero.LanreLix.Classes.V30
                 if (DomainLayer.ProjectService.TargetService.VariableService.Folders.Any(x => x.Name.Equals(part, StringComparison.InvariantCultureIgnoreCase)))
                 {
                     // Removes only the first occurrence of "<folder>." in the path. A folder name
-                    // that matches the last segment, which has no dot after it, makes IndexOf
-                    // return -1 and Remove throw.
-                    variable = variable.Remove(variable.IndexOf(part + "."), part.Length + 1);
+                    // with no dot after it is left in place.
+                    var folderIndex = variable.IndexOf(part + ".");
+                    if (folderIndex >= 0)
+                        variable = variable.Remove(folderIndex, part.Length + 1);
                 }
             }
             return variable;
