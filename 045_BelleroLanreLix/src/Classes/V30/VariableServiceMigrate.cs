@@ -428,7 +428,7 @@ namespace Bellero.LanreLix.Classes.V30
 
                             lastNodeLength += splitName.Length + 1;
                         }
-                        var subInputName = inputName.Substring(lastNodeLength);
+                        var subInputName = inputName.Substring(Math.Min(lastNodeLength, inputName.Length));
 
                         variable = this._domainLayer.ProjectService.TargetService.VariableService.Create(typeShortName, parentFolderID, subInputName, true);
                     }
