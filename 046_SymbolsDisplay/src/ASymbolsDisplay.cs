@@ -178,6 +178,8 @@ namespace SymbolsDisplay
       {
       // Data types are searched before symbols, so a name present in both lists selects the data
       // type node.
+      if (_Link == null)
+        return;
       DataTypeListItem aDataTypeListItem = _Link.DataTypes.GetByName(tbFindText.Text);
 
       // Selecting through the node's own TreeView raises AfterSelect, which fills the details
@@ -449,6 +451,8 @@ namespace SymbolsDisplay
       this.AutoScaleDimensions = new System.Drawing.SizeF(9F, 20F);
       this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
       this.ClientSize = new System.Drawing.Size(1068, 698);
+      this.Controls.Add(this.FormContent);
+      this.Controls.Add(this.seInformationText1);
       this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
       this.Logo = SymbolsDisplay.Properties.Resources.logo;
       this.Margin = new System.Windows.Forms.Padding(4, 5, 4, 5);
