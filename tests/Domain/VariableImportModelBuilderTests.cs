@@ -1,5 +1,10 @@
+using System.Collections.Generic;
 using System.Linq;
+using Bellero.DomainLayer.Interface.Services;
+using Bellero.DomainLayer.Interface.Services.Variable;
+using Bellero.DomainLayer.Services.Variable;
 using Bellero.DomainLayer.Services.Variable.ImportExport;
+using Bellero.Tests.ScreenDesignToa;
 using Xunit;
 
 namespace Bellero.Tests.DomainLayer
@@ -28,6 +33,18 @@ namespace Bellero.Tests.DomainLayer
             var type = Read("RowType\tType\tName", "VariableType\tStructure\tMotor").Types.Single();
 
             Assert.Equal("Motor", type.Name);
+        }
+
+        [Fact]
+        public void AnImportIntoAProjectNearTheFolderLimitCountsOnlyItsNewFolders()
+        {
+            // Three folders of a limit of five; the import brings one of them and two new ones.
+            var queries = GlobalActionParserTests.Answers.Create<IVariableQueryProvider>(new Dictionary<string, object> { ["GetAllVariableFolderNames"] = new[] { "Line", "Tank", "Pump" } });
+            var variables = GlobalActionParserTests.Answers.Create<IVariableService>(new Dictionary<string, object> { ["QueryProvider"] = queries, ["GetFolderCount"] = 3 });
+            var limits = GlobalActionParserTests.Answers.Create<IApplicationLimits>(new Dictionary<string, object> { ["VariableFolder"] = 5 });
+
+            // As VariableImport asks it before it imports.
+            Assert.True(new VariableApplicationLimit(variables, null, limits, null).CanAddFolder(new HashSet<string> { "Line", "Valve", "Motor" }));
         }
     }
 }
