@@ -15,7 +15,7 @@ public sealed class ComparisonOperator : BinaryOperator
         AddConnector(new Connector(ConnectAreaId.Parameter, true, new Point(0, 20)));
         AddConnector(new Connector(ConnectAreaId.AfterConnector, false, new Point(15, 20)));
         // The right operand slot starts at 165, assuming a default-width left operand.
-        AddConnector(new Connector(ConnectAreaId.RhsParameter, false, new Point(165, 20)));
+        AddConnector(new Connector(ConnectAreaId.RightParameter, false, new Point(165, 20)));
 
         Width = BaseWidth;
         Height = 40;
