@@ -13,9 +13,9 @@ namespace Bellero.Modules.ScreenDesign.Controls.TOA.Actions
             this.AddConnector(new Connector(ConnectAreaId.Parameter, true, new System.Windows.Point(0, 20)));
 
             // 右辺側
-            this.AddConnector(new Connector(ConnectAreaId.Action, false, new System.Windows.Point(15, 20), BlockValidator.NoConditionValidator));
+            this.AddConnector(new Connector(ConnectAreaId.AfterConnector, false, new System.Windows.Point(15, 20), BlockValidator.NoConditionValidator));
             // NoConditionValidator keeps condition blocks out of the arithmetic operands.
-            this.AddConnector(new Connector(ConnectAreaId.Action2, false, new System.Windows.Point(165, 20), BlockValidator.NoConditionValidator));
+            this.AddConnector(new Connector(ConnectAreaId.RightParameter, false, new System.Windows.Point(165, 20), BlockValidator.NoConditionValidator));
 
             this.Width = BaseWidth;
             this.Height = 40;
