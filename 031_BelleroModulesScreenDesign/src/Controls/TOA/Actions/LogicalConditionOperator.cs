@@ -13,9 +13,9 @@ namespace Bellero.Modules.ScreenDesign.Controls.TOA.Actions
             this.AddConnector(new Connector(ConnectAreaId.Parameter, true, new System.Windows.Point(0, 20)));
 
             // 右辺側
-            this.AddConnector(new Connector(ConnectAreaId.Action, false, new System.Windows.Point(15, 20), BlockValidator.ConditionOrVariable));
+            this.AddConnector(new Connector(ConnectAreaId.AfterConnector, false, new System.Windows.Point(15, 20), BlockValidator.ConditionOrVariable));
             // The right operand accepts a condition or a variable; its slot starts at x = 165.
-            this.AddConnector(new Connector(ConnectAreaId.Action2, false, new System.Windows.Point(165, 20), BlockValidator.ConditionOrVariable));
+            this.AddConnector(new Connector(ConnectAreaId.RightParameter, false, new System.Windows.Point(165, 20), BlockValidator.ConditionOrVariable));
 
             this.Width = BaseWidth;
             this.Height = 40;
