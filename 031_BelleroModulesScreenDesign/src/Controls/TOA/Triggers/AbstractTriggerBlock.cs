@@ -407,8 +407,9 @@ namespace Bellero.Modules.ScreenDesign.Controls.TOA.Triggers
             // comment needs.
             if (IsCommentOpen && Top < TextBlockSize)
             {
-                MoveBlock(new Point(Left, Top + TextBlockSize));
-                MoveBlock(new Point(Left, Top + TextBlockSize));
+                var openTarget = new Point(Left, Top + TextBlockSize);
+                MoveBlock(openTarget);
+                MoveBlock(openTarget);
             }
         }
 
