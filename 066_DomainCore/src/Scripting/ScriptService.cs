@@ -216,7 +216,7 @@ namespace Domain.Core.Scripting
             await MarkDirtyAndPublishChangesAsync(cancellationToken).ConfigureAwait(false);
         }
 
-        /// <summary>The sections of the file go back, in the order they were saved, each to its index of <see cref="SectionRestoreOptions.SectionIndexes"/>.</summary>
+        /// <summary>The sections of the file (saved in the order of <see cref="SectionRestoreOptions.SectionIndexes"/>) go back each to its index, the lowest first.</summary>
         public async Task RestoreSectionsAsync(string fileName, SectionRestoreOptions options, CancellationToken cancellationToken = default)
         {
             List<ScriptSection> sections;
@@ -228,7 +228,7 @@ namespace Domain.Core.Scripting
             var script = GetScript();
             lock (_store.Objects)
             {
-                foreach (var (section, index) in sections.Zip(options.SectionIndexes, (section, index) => (section, index)))
+                foreach (var (section, index) in sections.Zip(options.SectionIndexes, (section, index) => (section, index)).OrderBy(pair => pair.index))
                 {
                     var ids = section.Blocks.ToDictionary(block => block.UniqueId, block => options.AssignNewIds ? Guid.NewGuid() : block.UniqueId);
                     foreach (var block in section.Blocks)
