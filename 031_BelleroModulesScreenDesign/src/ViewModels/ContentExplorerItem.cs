@@ -58,7 +58,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
         public string Name => _contentObjectInfo.Name;
 
-        public NavigationRootFolderType NavigationRootFolderType => NavigationRootFolderType.Module;
+        public NavigationRootFolderType NavigationRootFolderType => NavigationRootFolderType.Contents;
 
         public void UpdateParentOnMove(ExplorerItemBase newParent)
         {
