@@ -276,9 +276,13 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.CrossReference
                                     }
                                 });
                     }, token)
-                .ContinueWith(_ =>
+                .ContinueWith(t =>
                     {
                         this.DisposeTokenSource();
+                        if (t.IsFaulted)
+                        {
+                            t.GetAwaiter().GetResult();
+                        }
                     }).Wait();
 
             Progress.Reset();
