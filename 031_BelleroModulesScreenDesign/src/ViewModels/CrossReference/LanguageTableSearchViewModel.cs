@@ -78,11 +78,11 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.CrossReference
 
 			subject = new Subject<Tuple<DateTime, ReferenceItemViewModel>>();
 
-			// Clicks are paired in fixed twos, so a jump fires only when both clicks of a pair hit
-			// the same result within 700 ms. A stray single click shifts the pairing and swallows
-			// the next double-click.
-			subject.Buffer(2, 2)
-				.Where((IList<Tuple<DateTime, ReferenceItemViewModel>> x) => ReferenceEquals(x[0].Item2, x[1].Item2) && x[1].Item1 - x[0].Item1 < TimeSpan.FromMilliseconds(700.0))
+			// Each click is paired with the one before it, so a jump fires when two clicks in a row
+			// hit the same result within 700 ms, and a stray single click does not shift the
+			// pairing.
+			subject.Buffer(2, 1)
+				.Where((IList<Tuple<DateTime, ReferenceItemViewModel>> x) => x.Count == 2 && ReferenceEquals(x[0].Item2, x[1].Item2) && x[1].Item1 - x[0].Item1 < TimeSpan.FromMilliseconds(700.0))
 				.ObserveOn(SynchronizationContext.Current)
 				.Subscribe((IList<Tuple<DateTime, ReferenceItemViewModel>> _) =>
 				{
