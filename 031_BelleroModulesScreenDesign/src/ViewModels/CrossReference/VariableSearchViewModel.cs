@@ -86,10 +86,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.CrossReference
 
 			subject = new Subject<Tuple<DateTime, ReferenceItemViewModel>>();
 
-			// Fixed pairs of clicks jump only when both clicks are on the same result less than
-			// 700 ms apart. An odd click shifts the pairing.
-			subject.Buffer(2, 2)
-				.Where((IList<Tuple<DateTime, ReferenceItemViewModel>> x) => ReferenceEquals(x[0].Item2, x[1].Item2) && x[1].Item1 - x[0].Item1 < TimeSpan.FromMilliseconds(700.0))
+			// Each click is paired with the one before it, and a pair jumps only when both clicks
+			// are on the same result less than 700 ms apart. An odd click does not shift the pairing.
+			subject.Buffer(2, 1)
+				.Where((IList<Tuple<DateTime, ReferenceItemViewModel>> x) => x.Count == 2 && ReferenceEquals(x[0].Item2, x[1].Item2) && x[1].Item1 - x[0].Item1 < TimeSpan.FromMilliseconds(700.0))
 				.ObserveOn(SynchronizationContext.Current)
 				.Subscribe((IList<Tuple<DateTime, ReferenceItemViewModel>> _) =>
 				{
