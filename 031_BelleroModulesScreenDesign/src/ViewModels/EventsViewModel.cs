@@ -26,6 +26,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
@@ -342,10 +343,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             foreach (var eventObject in EventCollection)
             {
                 // The key is the trigger text, "($GraphicObject." and the object name, for example
-                // "onPress($GraphicObject.Pump1". Being a substring test, it also matches any
-                // longer name that starts with the same text.
+                // "onPress($GraphicObject.Pump1". A name character after it means a longer name,
+                // such as "Pump10", which does not match.
                 var triggerString = eventObject.TriggerObject.TextScriptTriggerText + "($GraphicObject." + SelectedGraphicObject.Name;
-                var count = scripts.Count(x => x.Contains(triggerString));
+                var count = scripts.Count(x => Regex.IsMatch(x, Regex.Escape(triggerString) + @"(?!\w)"));
                 eventObject.SetCount(eventObject.Count + count);
             }
         }
@@ -826,7 +827,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             // tested against the script with spaces removed.
             var triggerString = eventObjectModel.TriggerObject.TextScriptTriggerText + "($GraphicObject." + objectName;
             var replacedString = sectionExtraInfo.TextScript.Replace(" ", string.Empty);
-            return replacedString.Contains(triggerString);
+            return Regex.IsMatch(replacedString, Regex.Escape(triggerString) + @"(?!\w)");
         }
 
         public override void OnApplicationLanguageChanged()
