@@ -262,9 +262,24 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                         {
                            minRow = rowInt;
                            minColumn = columnInt;
+                           // Each page of the wizard builds the copies again, so the extent is
+                           // measured anew from the first object.
+                           objectPositionInfo.LastXPosition = 0;
+                           objectPositionInfo.LastYPosition = 0;
                         }
                         else
                         {
+                           // The extent gathered so far grows by the amount the minimum moves.
+                           if (rowInt < minRow)
+                           {
+                              objectPositionInfo.LastYPosition += minRow - rowInt;
+                           }
+
+                           if (columnInt < minColumn)
+                           {
+                              objectPositionInfo.LastXPosition += minColumn - columnInt;
+                           }
+
                            minRow = Math.Min(minRow, rowInt);
                            minColumn = Math.Min(minColumn, columnInt);
                         }
