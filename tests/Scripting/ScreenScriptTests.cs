@@ -60,6 +60,23 @@ namespace Bellero.Tests.Scripting
             Assert.Equal(new[] { 1 }.Concat(Enumerable.Repeat(0, _events.EventCollection.Count - 1)), _events.EventCollection.Select(e => e.Count));
         }
 
+        /// <summary>
+        /// The events view's count on two objects whose names share a start: a touch event whose screen-object source the
+        /// property inspector binds to "Pipe10" is not one of Pipe1's events.
+        /// </summary>
+        [Fact]
+        public async Task ATouchEventOfAnObjectWhoseNameStartsWithThePipesIsNotCountedForThePipe()
+        {
+            var service = await OpenScreenAsync();
+            var (_, source) = await AddEventAsync(service, _events.EventCollection.First());
+
+            var patch = _provider.GetDomainService<IPatchFactory>().CreatePatch<ScriptBlock>(source.UniqueId);
+            await service.ApplyPatchAsync(patch.Replace("Value", new BindingValue(BindingType.Expression, BindingConstants.GraphicObjectKey + "Pipe10")));
+            await UpdateCountAsync(service);
+
+            Assert.Equal(0, _events.EventCollection.First().Count);
+        }
+
         [Fact]
         public async Task AnUndoneTouchEventComesBackFromTheBackupOnRedoWithItsGestureAndIsCountedAgain()
         {
