@@ -34,5 +34,21 @@ namespace Bellero.Tests.ScreenDesign
             Assert.False(reopened.HasFavorite(TypeKey.Create(ObjectType.GraphicObject, "Switch")));
             Assert.Equal(new[] { "Lamp" }, reopened.GraphicObjects);
         }
+
+        /// <summary>
+        /// A tool that the settings keep in the full type form ("GraphicObject.Lamp", which HasFavorite reads as well) is no
+        /// favourite once the user removes it.
+        /// </summary>
+        [Fact]
+        public void ToolKeptInTheFullTypeFormIsNoFavoriteOnceRemoved()
+        {
+            var lamp = TypeKey.Create(ObjectType.GraphicObject, "Lamp");
+            var settings = new AppSettings(_settingsFile).GetValue<FavoriteTypeSetting>(FavoriteTypeSetting.Key);
+            settings.GraphicObjects.Add("GraphicObject.Lamp");
+
+            settings.Remove(lamp);
+
+            Assert.False(settings.HasFavorite(lamp));
+        }
     }
 }
