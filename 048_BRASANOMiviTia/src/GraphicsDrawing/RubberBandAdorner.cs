@@ -127,6 +127,7 @@ namespace BRASANO.MiviTia.GraphicsDrawing
     private IObjectPositionInfo _objectPositionInfo;
     private VerticalDirection _verticalDirection;
     private readonly HostContainer _hostContainer;
+    private static RubberBandAdorner _activeAdorner;
 
     private Rect? _elementBounds;
     private GridLineBrushCreator _elementBrush;
@@ -137,13 +138,22 @@ namespace BRASANO.MiviTia.GraphicsDrawing
     private int _xDirectionCount;
     private int _yDirectionCount;
 
+    static RubberBandAdorner()
+    {
+      // This is a class handler on every UIElement, registered once for the type. Any key pressed
+      // anywhere in the application cancels the active drag.
+      EventManager.RegisterClassHandler(typeof(UIElement), KeyDownEvent, new KeyEventHandler(OnAnyRubberBandAdornerKeyDown));
+    }
+
     public RubberBandAdorner(HostContainer adornedElement) : base(adornedElement)
     {
       _hostContainer = adornedElement;
       LostMouseCapture += RubberBandAdornerLostMouseCapture;
-      // This is a class handler on every UIElement. Any key pressed anywhere in the application
-      // cancels an active drag, and the handler stays registered for the life of the process.
-      EventManager.RegisterClassHandler(typeof(UIElement), KeyDownEvent, new KeyEventHandler(this.OnRubberBandAdornerKeyDown));
+    }
+
+    private static void OnAnyRubberBandAdornerKeyDown(object sender, KeyEventArgs e)
+    {
+      _activeAdorner?.OnRubberBandAdornerKeyDown(sender, e);
     }
 
     public void ShowAdorner(Rect elementBounds, IObjectPositionInfo objectPositionInfo, bool pressed = false)
@@ -173,6 +183,7 @@ namespace BRASANO.MiviTia.GraphicsDrawing
         CaptureMouse();
 
       _isEnabled = true;
+      _activeAdorner = this;
 
       // The end point is seeded from the current mouse position so the first render shows a
       // rectangle before any move occurs.
@@ -216,6 +227,7 @@ namespace BRASANO.MiviTia.GraphicsDrawing
       // calls EndDrag again.
       if (!_isEnabled) return;
       _isEnabled = false;
+      if (_activeAdorner == this) _activeAdorner = null;
 
       if (IsMouseCaptured)
         ReleaseMouseCapture();
@@ -330,10 +342,9 @@ namespace BRASANO.MiviTia.GraphicsDrawing
       var startCoord = new Point();
       var endCoord = new Point();
 
-      // A count of 0 gets through the Math.Max and is then used as a divisor in the spacing.
-      // Dividing doubles by zero yields Infinity or NaN rather than throwing.
-      var countOfX = Math.Max(0, _xDirectionCount);
-      var countOfY = Math.Max(0, _yDirectionCount);
+      // A count of 0 is treated as a single copy, so it is never used as a divisor in the spacing.
+      var countOfX = Math.Max(1, _xDirectionCount);
+      var countOfY = Math.Max(1, _yDirectionCount);
 
       if (_horizontalDirection == HorizontalDirection.RightToLeft)
       {
