@@ -283,6 +283,7 @@ public class VariableBindingInfo : BindableBase, INotifyDataErrorInfo
             this.errors.Clear();
             propertiesToClear.ForEach(p => this.ErrorsChanged?.Invoke(this, new DataErrorsChangedEventArgs(p)));
             this.OnPropertyChanged(nameof(this.HasErrors));
+            this.OnPropertyChanged(nameof(this.ErrorMessage));
         }
     }
 
