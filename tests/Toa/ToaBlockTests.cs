@@ -78,6 +78,21 @@ namespace Bellero.Tests.Toa
         }
 
         [Fact]
+        public void TheObjectNameOfAnObjectChangeTriggerCanBeCleared()
+        {
+            var node = Node();
+            var trigger = new ObjectVariableChangeTriggerToken(node, new Dictionary<string, object> { { "Target", "Lamp1" }, { "Property", "Color" } });
+            node.Token = trigger;
+            var block = new ObjectVariableChangeTriggerBlockViewModel(trigger);
+            Assert.Equal("Lamp1.Color", block.Value);
+
+            // The editor clears its text.
+            block.Value = null;
+
+            Assert.Null(block.Value);
+        }
+
+        [Fact]
         public void ANewFileManagementAlarmExportOrInternalStorageOperationIsShownAsItsOwnBlock()
         {
             var info = Answers.Create<ITokenCreateInformation>(new Dictionary<string, object> { ["CurrentScreen"] = null, ["ExternalAccessor"] = null });
