@@ -3257,7 +3257,7 @@ namespace JaldeMex.SymbolSharing.SoMachineFormat
                         {
                             object Min = Utilities.MakeValueForType(StringValueMin, ForType);
                             object Max = Utilities.MakeValueForType(StringValueMax, ForType);
-                            SimpleRange _TheRangeDefinition = TheResolvedType.RangeDefinition[0] as SimpleRange;
+                            SimpleRange _TheRangeDefinition = TheResolvedType.RangeDefinition.Count > 0 ? TheResolvedType.RangeDefinition[0] as SimpleRange : null;
                             if (_TheRangeDefinition != null)
                             {
                                 _TheRangeDefinition.SetBothLowerAndUpperValues(Min, Max);
