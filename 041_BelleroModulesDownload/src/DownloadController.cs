@@ -365,6 +365,7 @@ namespace Bellero.Modules.Download
             {
                 this._downloadProgressStatus = DownloadProgressStatus.DownloadFailed;
                 this.ProgressData.AssociatedInfo = ToLocalize("DOWNLOAD_FAILED");
+                this.UpdateDownloadFailureProgress();
             }
         }
 
