@@ -1586,7 +1586,7 @@ namespace Bellero.Utilities
                 fields = uiLayout.Element("Fields");
             }
 
-            propertyField = fields?.XPathSelectElements(FormattableString.Invariant($"//Field[@Name=\"{propName}\"]"))?.FirstOrDefault();
+            propertyField = fields?.XPathSelectElements(FormattableString.Invariant($"Field[@Name=\"{propName}\"]"))?.FirstOrDefault();
         }
 
         private static IDictionary<string, object> GetPropertyObject(string propName, string defaultValue, string propType, List<EnumValueItem> choiceList)
