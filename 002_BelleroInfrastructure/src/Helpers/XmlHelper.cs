@@ -2630,7 +2630,7 @@ namespace Bellero.Infrastructure.Helpers
                 fields = uiLayout.Element(XmlConditionNames.Fields);
             }
 
-            propertyField = fields?.XPathSelectElements($"//{XmlConditionNames.Field}[@{XmlConditionNames.Name}=\"{propName}\"]").FirstOrDefault();
+            propertyField = fields?.XPathSelectElements($"{XmlConditionNames.Field}[@{XmlConditionNames.Name}=\"{propName}\"]").FirstOrDefault();
         }
 
         /// <summary>
