@@ -45,6 +45,28 @@ namespace Bellero.Tests.SymbolSharing
                 Written.SelectNodes("/RSLogix5000Content/Controller/DataTypes/DataType[@Name='Motor']/Members/Member").Cast<XmlElement>().Select(m => m.GetAttribute("Name") + ":" + m.GetAttribute("DataType")));
         }
 
+        [Fact]
+        public void AQuotedOutputNameWithASpaceIsWrittenThere()
+        {
+            string Input = Path.Combine(Folder, "line1.sym");
+            File.WriteAllText(Input,
+                "<CoDeSysSymbolTable><SymbolHeader><ProjectId>4711</ProjectId></SymbolHeader><SymbolTypeList>" +
+                "<TypeSimple TypeId='1'>INT</TypeSimple></SymbolTypeList>" +
+                "<SymbolVarList><Var Type='1' Access='98'>.Counter</Var></SymbolVarList></CoDeSysSymbolTable>");
+            string Output = Path.Combine(Directory.CreateDirectory(Path.Combine(Folder, "out dir")).FullName, "line1.L5X");
+
+            // The program as a user starts it: mono hands the spaced name on in quotes.
+            var Start = new System.Diagnostics.ProcessStartInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SymbolsConverter.exe"),
+                "\"" + Input + "\" /FORMAT EX001 /OUT \"" + Output + "\"") { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
+            using (var Converter = System.Diagnostics.Process.Start(Start))
+            {
+                Converter.StandardInput.Close();
+                Assert.True(Converter.WaitForExit(60000));
+            }
+
+            Assert.True(File.Exists(Output));
+        }
+
         public void Dispose()
         {
             try { Directory.Delete(Folder, true); } catch (IOException) { }
