@@ -74,6 +74,26 @@ namespace Bellero.Tests.TortaTor
             Assert.False(ProjectManager.CanSaveProject);
         }
 
+        [Fact]
+        public void RemovingTheLastLinkOfASavedProjectLeavesTheRemovalToBeSaved()
+        {
+            string SourceFile = WriteL5XSource();
+            string ProjectFile = Path.Combine(Folder, "plant.SSEConf");
+            new ProjectManager();
+            ProjectManager.NewProject();
+            LinkFactory Factory = SymbolsSharingManager.GetNewLinkFactory(SymbolsFormatAccess.ToSubscriber, FormatVisibility.HOST_APPLICATION);
+            Assert.True(Factory.SelectLinkFormat("EM060"));
+            Factory.Connection.IdentifierName = SourceFile;
+            Factory.CreatesTheLink(null, null);
+            SymbolsSharingManager.SaveSharingContent(ProjectFile);
+            ProjectManager.OpenProject(ProjectFile);
+
+            SymbolsSharingManager.LinkList.Remove(SymbolsSharingManager.LinkList.Cast<ISymbolsLink>().Single());
+
+            Assert.True(ProjectManager.NeedToSaveProject);
+            Assert.True(ProjectManager.CanSaveProject);
+        }
+
         public void Dispose()
         {
             if (ProjectManager.Editors != null)
