@@ -31,5 +31,27 @@ namespace Bellero.Tests.SymbolSharing
                 SymbolsSharingManager.LinkList.Remove(Link);
             }
         }
+
+        [Fact]
+        public void AWatchedLinkPublishedAsAnotherFormatCanStillBeChanged()
+        {
+            ISymbolsLink Link = SymbolsSharingManager.CreatesInternalSourceLink("Plant", "TEP", "events.txt", new ConnectionParameterSettingList());
+            try
+            {
+                new Symbol((IInternalSymbolsLink)Link, null, DataTypeKind.INT, "Counter");
+                LinkFormat L5X = SymbolsSharingManager.ListOfSupportedFormat.GetByID("L5X");
+                IConnectionTo Target = Link.GetVirginConnection(L5X, SymbolsFormatAccess.ReadWriteTarget);
+                Target.IdentifierName = System.IO.Path.Combine(Folder, "plant.L5X");
+                // Kept as the link's target: the publisher's module is let go and its window closed.
+                Assert.True(Link.PublishAs(L5X, Target, true));
+
+                Link.Name = "Plant 2";
+                new Symbol((IInternalSymbolsLink)Link, null, DataTypeKind.BOOL, "Running");
+            }
+            finally
+            {
+                SymbolsSharingManager.LinkList.Remove(Link);
+            }
+        }
     }
 }
