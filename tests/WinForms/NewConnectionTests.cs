@@ -29,5 +29,20 @@ namespace Bellero.Tests.WinForms
                 Assert.Equal("Selected File Name :", Instruction.Text);
             }
         }
+
+        [Fact]
+        public void TheNewConnectionScreenTakesAFactoryWithoutConnection()
+        {
+            // No format is selected yet, so the factory has no connection.
+            LinkFactory Factory = SymbolsSharingManager.GetNewLinkFactory(SymbolsFormatAccess.ToSubscriber, FormatVisibility.HOST_APPLICATION);
+            using (Form Host = new Form())
+            {
+                FileBasedConnectionConfiguration Screen = new FileBasedConnectionConfiguration();
+                Host.Controls.Add(Screen);
+                Screen.TheLinkFactory = Factory;
+
+                Assert.Equal("No Connection", Find<TextBox>(Screen, "UIFileName").Text);
+            }
+        }
     }
 }
