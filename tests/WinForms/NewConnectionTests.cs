@@ -1,8 +1,12 @@
 namespace Bellero.Tests.WinForms
 {
+    using System.Collections.Generic;
+    using System.Linq;
     using System.Windows.Forms;
+    using JaldeMex;
     using JaldeMex.SymbolSharing;
     using LinkCreationUI;
+    using LinkCreationUI.Connections;
     using Xunit;
 
     public class NewConnectionTests : WinFormsTestBase
@@ -43,6 +47,30 @@ namespace Bellero.Tests.WinForms
 
                 Assert.Equal("No Connection", Find<TextBox>(Screen, "UIFileName").Text);
             }
+        }
+
+        [Fact]
+        public void TheParameterInspectorShowsAnOutputValueReadOnlyAndKeepsTheChosenSelection()
+        {
+            ConnectionParametersList Parameters = new ConnectionParametersList();
+            Parameters.Add(new ConnectionParameter { Name = "Station", Label = "Station", Type = "String", Value = "PLC1", Direction = ParameterDirection.Out });
+            Parameters.Add(new ConnectionParameter { Name = "Speed", Label = "Speed", Type = "Selection", ValueList = new[] { "Slow", "Fast" }, Value = "Fast" });
+            using (Form Host = new Form())
+            {
+                ConnectionParameterInspector Inspector = new ConnectionParameterInspector();
+                Inspector.Dock = DockStyle.Fill;
+                Host.Controls.Add(Inspector);
+                Inspector.ParameterList = Parameters;
+                Host.Show();
+
+                Assert.True(Inside<SETextBox>(Inspector).Single().ReadOnly);
+                Assert.Equal("Fast", Inside<SEComboBox>(Inspector).Single().SelectedItem);
+            }
+        }
+
+        private static IEnumerable<T> Inside<T>(Control Parent) where T : Control
+        {
+            return Parent.Controls.Cast<Control>().SelectMany(c => c is T ? new[] { (T)c } : Inside<T>(c));
         }
     }
 }
