@@ -65,16 +65,19 @@ namespace Bellero.ScriptServices.ScriptHost.Wrapper
 
                 // The cache is checked under both the given path and its .luae form, because
                 // preloaded scripts are cached under the encrypted path.
-                if (luaTableWrapperCache.TryGetValue(path, out var luaTableWrapper))
-                {
-                    return luaTableWrapper;
-                }
-
                 string luaePath = Path.ChangeExtension(path, "luae");
 
-                if (luaTableWrapperCache.TryGetValue(luaePath, out luaTableWrapper))
+                lock (luaTableWrapperCache)
                 {
-                    return luaTableWrapper;
+                    if (luaTableWrapperCache.TryGetValue(path, out var luaTableWrapper))
+                    {
+                        return luaTableWrapper;
+                    }
+
+                    if (luaTableWrapperCache.TryGetValue(luaePath, out luaTableWrapper))
+                    {
+                        return luaTableWrapper;
+                    }
                 }
 
                 if (File.Exists(luaePath))
@@ -102,9 +105,12 @@ namespace Bellero.ScriptServices.ScriptHost.Wrapper
                 addCacheFromAllFilesComplete = true;
                 foreach (var filePath in decryptionAndExpansion.GetPrepareAddCacheFiles())
                 {
-                    if (luaTableWrapperCache.TryGetValue(filePath.EncryptFilePath, out var luaTableWrapper))
+                    lock (luaTableWrapperCache)
                     {
-                        continue;
+                        if (luaTableWrapperCache.TryGetValue(filePath.EncryptFilePath, out var luaTableWrapper))
+                        {
+                            continue;
+                        }
                     }
 
                     try
