@@ -143,8 +143,11 @@ namespace Bellero.LanreLix.Classes.V30
                 var footerNode = serviceXml.SelectSingleNode(ServicePath + path);
                 var footerContainer = gridPanel.PropertyObjects.First(x => x.Name == "_FooterCanvas");
 
-                SetRootCanvasFillColor(footerNode, footerContainer);
-                MigrateChildren(footerNode, footerContainer);
+                if (footerNode != null)
+                {
+                    SetRootCanvasFillColor(footerNode, footerContainer);
+                    MigrateChildren(footerNode, footerContainer);
+                }
                 screen.Properties["EnableFooter"] = true;
                 screen.Properties["FooterFill"] = footerContainer.Properties["Fill"];
             }
