@@ -124,6 +124,20 @@ namespace Bellero.Tests.Script
         }
 
         [Fact]
+        public void MergeTakesInNestedTablesAndArrayItemsUnderTheirOwnKeys()
+        {
+            var global = ScriptService.CreateGlobal(ScriptLanguages.Lua);
+            var first = global.Execute("return { 'a' }");
+            var second = global.Execute("return { 'x', 'y', Settings = { Width = 5 } }");
+
+            first.Merge(second);
+
+            Assert.Equal(new object[] { "a", "y" }, first.Children.Select(x => x.ToValue()));
+            Assert.Equal(3, first.ToList().Count);
+            Assert.Equal(5, first["Settings"]["Width"].ToValue<int>());
+        }
+
+        [Fact]
         public void ToValueRefusesATable()
         {
             var table = NeoLuaHelper.CreateTable();
