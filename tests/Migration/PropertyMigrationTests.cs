@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
@@ -34,6 +36,22 @@ namespace Bellero.Tests.Migration
             Assert.Equal("Width", rectangle.Name);
             Assert.Equal(120, ((IntValue)rectangle.Value).Value);
             Assert.Equal(6, ((IntValue)line.Value).Value);
+        }
+
+        [Fact]
+        public void AGradientStopKeepsAFractionalOffset()
+        {
+            Utility.Init(null, new ServiceLocator());
+            var fill = XElement.Parse("<Property ID='Fill'><LinearGradientBrush><Property ID='Gradient'><GradientStops>" +
+                "<GradientStop><Property ID='Offset'>0.5</Property></GradientStop></GradientStops></Property></LinearGradientBrush></Property>");
+            var rectangle = new XDocument(new XElement("Rectangle", fill)).CreateNavigator().SelectSingleNode("Rectangle");
+
+            var brush = new Brush(rectangle).Migrate("{Fill}");
+
+            var stops = ((List<object>)brush["Value"]).OfType<IDictionary<string, object>>().Single(x => (string)x["Name"] == "ColorStops");
+            var stop = (IDictionary<string, object>)((List<object>)stops["Value"]).Single();
+            var offset = ((List<object>)stop["Value"]).OfType<IDictionary<string, object>>().Single(x => (string)x["Name"] == "Offset");
+            Assert.Equal(50, offset["Value"]);
         }
     }
 }
