@@ -24,6 +24,11 @@ namespace Bellero.Tests.Migration
             return new XDocument(node).CreateNavigator().SelectSingleNode(element);
         }
 
+        private static object ValueOf(IDictionary<string, object> property, string name)
+        {
+            return ((List<object>)property["Value"]).Cast<IDictionary<string, object>>().Single(x => (string)x["Name"] == name)["Value"];
+        }
+
         [Fact]
         public void AV24WidthBecomesTheCurrentIntPropertyAndALineTakesTheSpanOfItsEnds()
         {
@@ -52,6 +57,16 @@ namespace Bellero.Tests.Migration
             var stop = (IDictionary<string, object>)((List<object>)stops["Value"]).Single();
             var offset = ((List<object>)stop["Value"]).OfType<IDictionary<string, object>>().Single(x => (string)x["Name"] == "Offset");
             Assert.Equal(50, offset["Value"]);
+        }
+
+        [Fact]
+        public void AClosedPathWithLowercaseCommandsAndTwoSubpathsKeepsEveryCommand()
+        {
+            Utility.Init(null, new ServiceLocator());
+            var path = new Path(V24Object("ClosedPath", ("Type", "ClosedPath"), ("Width", "96"), ("Height", "96"),
+                ("Data", "M 0,0 l 96,96 Z M 0,96 L 96,0 Z"))).Migrate();
+
+            Assert.Equal("MlZMLZ", ValueOf(path, "Commands"));
         }
     }
 }
