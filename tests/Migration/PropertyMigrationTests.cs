@@ -68,5 +68,23 @@ namespace Bellero.Tests.Migration
 
             Assert.Equal("MlZMLZ", ValueOf(path, "Commands"));
         }
+
+        [Fact]
+        public void AStateRangeItemWithoutARangeValueKeepsItsPlaceAmongTheConditions()
+        {
+            Utility.Init(null, new ServiceLocator());
+            var lamp = new XElement("StateLamp", new XElement("Property", new XAttribute("ID", "State"),
+                new XElement("Binding", new XElement("Property", new XAttribute("ID", "Converter"),
+                    new XElement("RangeConverter",
+                        new XElement("RangeItem", new XElement("Property", new XAttribute("ID", "Input"), "5")),
+                        new XElement("RangeItem", new XElement("Property", new XAttribute("ID", "Input"),
+                            new XElement("RangeValue", new XElement("Property", new XAttribute("ID", "LowLevel"), "100")))))))));
+
+            var conditions = (List<object>)new StateConditions(new XDocument(lamp).CreateNavigator().SelectSingleNode("StateLamp")).Migrate()["Value"];
+
+            Assert.Equal(2, conditions.Count);
+            var second = (IDictionary<string, object>)((List<object>)((IDictionary<string, object>)conditions[1])["Value"]).Single();
+            Assert.Equal(100, ValueOf(second, "LhsValue"));
+        }
     }
 }
