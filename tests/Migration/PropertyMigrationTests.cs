@@ -86,5 +86,11 @@ namespace Bellero.Tests.Migration
             var second = (IDictionary<string, object>)((List<object>)((IDictionary<string, object>)conditions[1])["Value"]).Single();
             Assert.Equal(100, ValueOf(second, "LhsValue"));
         }
+
+        [Fact]
+        public void AV24ExpressionWithAsinAndSinBecomesTwoMathCalls()
+        {
+            Assert.Equal("Math.asin(x)+Math.sin(y)", Utility.Convertv24ExpressionTov30("asin(x) + sin(y)"));
+        }
     }
 }
