@@ -28,5 +28,14 @@ namespace Bellero.Tests.WinForms
                 Assert.All(Symbols.Nodes.Cast<TreeNode>(), n => Assert.IsType<Symbol>(n.Tag));
             }
         }
+
+        [Fact]
+        public void TheSymbolsViewerWindowHoldsItsTree()
+        {
+            using (ASymbolsDisplay Display = new ASymbolsDisplay())
+            {
+                Assert.Single(Display.Controls.Find("LinkContent", true));
+            }
+        }
     }
 }
