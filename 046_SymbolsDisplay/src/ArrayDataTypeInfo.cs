@@ -562,14 +562,21 @@ namespace SymbolsDisplay
         
 			DetachEvents();
 
-			// When the replacement is not an ArrayDataType this becomes null, AttachEvents
-			// subscribes nothing, and UpdateDisplay is then called with no item.
+			// When the replacement is not an ArrayDataType this becomes null, nothing is
+			// subscribed here, and the host panel shows the new type in the view of its kind.
 			_DisplayedItem= ByNewDataType as ArrayDataType;
 
-			AttachEvents();
-			UpdateDisplay();
+			if(_DisplayedItem != null)
+			{
+				InitializeUI();
+				AttachEvents();
+				UpdateDisplay();
+			}
 
 			this.ResumeLayout();
+
+			if(_DisplayedItem == null)
+				(this.Parent as SymbolsDisplay.InfoPanel).InformationToView = ByNewDataType;
 		}
 		
 		private void WhenBlockModeChanged(DataTypeListItem TheItem)
