@@ -328,7 +328,7 @@ namespace SymbolsDisplay
                     CalculateFlatIndexOfArray(
                       FoundArray.Dimensions[0],
                       FoundArray.Dimensions.Count,
-                      (FoundArray as DataTypeListItem).Name + "[",
+                      ArrayPostString + "][",
                       DataTypeDepthLevel);
                   }
                   break;
