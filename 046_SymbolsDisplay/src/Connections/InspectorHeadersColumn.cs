@@ -66,7 +66,7 @@ namespace SymbolsDisplay.Connections
         internal void GridScroll(ScrollEventType scrollEventType, int p)
         {
             _CellContainer.AutoScrollPosition = new Point(0, p);
-            _CellContainer.VerticalScroll.Value += p;
+            _CellContainer.VerticalScroll.Value = p;
         }
 
         protected override void OnResize(EventArgs eventargs)
