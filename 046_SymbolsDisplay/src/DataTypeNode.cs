@@ -66,9 +66,11 @@ namespace SymbolsDisplay
 			}
 			else
 			{
-				// For kinds other than array, only Tag 1 is handled and it deletes the type. For
+				// For kinds other than array, only the last entry is handled and it deletes the type. For
 				// structures and function blocks, the remaining menu entries do nothing here.
-				if (aTag == 1)
+				int DeleteTag = (AKind == ComplexDataTypeKind.cdtkStructure) ? 2 :
+					((AKind == ComplexDataTypeKind.cdtkFunctionBlock) ? 4 : 1);
+				if (aTag == DeleteTag)
 				{
 					_AttachedDataType.Remove();
 				}
