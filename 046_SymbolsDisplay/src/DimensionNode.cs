@@ -220,7 +220,8 @@ namespace SymbolsDisplay
                 {
                 ParentNode.Nodes.Remove(this);
                 ParentNode.Nodes.Insert(TheDimension.Order, this);
-                ContextuateMenu();
+                if (_ContextualMenu != null && _ContextualMenu.Items.Count > 0)
+                    { ContextuateMenu(); }
                 }
             }
 
