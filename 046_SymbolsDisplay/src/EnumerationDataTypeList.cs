@@ -44,8 +44,8 @@ namespace SymbolsDisplay {
           // Add to new object
           if (_EnumerationDataType != null) {
             AttachTolist();
-            // Items are not cleared first here; they are cleared only on a change event or a null
-            // assignment.
+            // Items of the previous enumeration are cleared before the new values are listed.
+            Items.Clear();
             BuildList();
           } else {
             // Delete all
