@@ -192,7 +192,13 @@ namespace SymbolsDisplay
                     // The Field constructor is given the owner list, so creating the field is
                     // enough to add it; the new node comes from the list's own events. The name
                     // uses the current order, e.g. "NewField2" for the field at order 2.
-                    new Field(_AttachedField.OwnerList, null, "NewField" + _AttachedField.FieldOrder);
+                    // It is then moved from the end to the current order, so it sits before this
+                    // field, and the orders from there on are numbered again to match the list.
+                    FieldList Fields = _AttachedField.OwnerList;
+                    uint Order = _AttachedField.FieldOrder;
+                    new Field(Fields, null, "NewField" + Order);
+                    Fields.MoveField((uint)(Fields.Count - 1), Order);
+                    for (int i = (int)Order; i < Fields.Count; i++) Fields[i].FieldOrder = (uint)i;
                 break;
             case 6: // Add New
                     // The name uses the count before the add, e.g. "NewField3" when the list held
