@@ -353,14 +353,15 @@ namespace SymbolsDisplay
 		}
 
 		/// <summary>
-		/// Shows the length row only for string and wide string kinds, and writes the length as
-		/// text, for example 32 gives "32".
+		/// Keeps the extra row shown for string, wide string, union and bitstring kinds, and writes
+		/// the length as text for string kinds, for example 32 gives "32".
 		/// </summary>
 		private void WhenStringLengthChanged(IItemCommonProperties TheItem)
 		{
 			bool IsStringType = _DisplayedItem.DataTypeKind == DataTypeKind.dkString || _DisplayedItem.DataTypeKind == DataTypeKind.dkWString ;
-			UIStringLength.Visible = IsStringType ;
-			UIStringLengthLabel.Visible = IsStringType ;
+			bool ShowsRow = IsStringType || _DisplayedItem.DataTypeKind == DataTypeKind.dkUnion || _DisplayedItem.DataTypeKind == DataTypeKind.dkBitstring ;
+			UIStringLength.Visible = ShowsRow ;
+			UIStringLengthLabel.Visible = ShowsRow ;
 			if( IsStringType )
 				UIStringLength.Text = _DisplayedItem.StringLength.ToString();
 		}
