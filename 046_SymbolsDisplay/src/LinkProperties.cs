@@ -285,6 +285,11 @@ namespace SymbolsDisplay
 
         private void LinkPropertiesList_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
+            // A cell left without a value has nothing to write back.
+            if (LinkPropertiesList.Rows[e.RowIndex].Cells[1].Value == null)
+            {
+                return;
+            }
             switch (e.RowIndex)
             {
                 case 1:
