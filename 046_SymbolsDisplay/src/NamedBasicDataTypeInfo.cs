@@ -74,6 +74,7 @@ namespace SymbolsDisplay
             WhenNameChanged(null);
             WhenCommentChanged(null);
             WhenOriginChanged(null);
+            WhenSignatureChanged(null);
             WhenSynchronousChanged(null);
             WhenAccessChanged(null);
             WhenUnitChanged(null);
