@@ -56,7 +56,7 @@ namespace SymbolsDisplay.SpecificControls
          }
          set
          {
-            if (_LocalAccessIndicator != value)
+            if (_LocalAccessIndicator != value || (!value && !this.Controls.ContainsKey("$")))
             {
                _LocalAccessIndicator = value;
                DisplayLocalAccessIndicator();
@@ -92,7 +92,8 @@ namespace SymbolsDisplay.SpecificControls
       private void DisplayLocalAccessIndicator()
       {
          // The "$" label exists only while the indicator is false. It is added or removed only
-         // when the value changes, so it never duplicates.
+         // when the value changes, or when false is set and the label is not there yet, so it
+         // never duplicates.
          if (_LocalAccessIndicator)
          {
             if (this.Controls.ContainsKey("$"))
