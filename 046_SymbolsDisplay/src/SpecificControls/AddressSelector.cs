@@ -377,6 +377,9 @@ namespace SymbolsDisplay.SpecificControls
                 components.Dispose();
             }
 
+            //Stop listening to the address
+            DetachFromAddressEvents();
+
             //Remove the UI control
             DeleteEditionControls();
 
