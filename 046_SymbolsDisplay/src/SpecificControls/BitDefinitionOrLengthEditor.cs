@@ -200,7 +200,7 @@ namespace SymbolsDisplay.SpecificControls
       base.OnResize(e);
 
       // Only the start-bit box has a computed width; the length box fills what is left by docking.
-      if (_DisplayMode == DisplayModeType.BitsDefinition)
+      if (_DisplayMode == DisplayModeType.BitsDefinition && _StartBitEditor != null)
       {
         // Half the width minus the label, e.g. Width 123 with a 50-pixel label gives 11.
         _StartBitEditor.Width = Width / 2 - _StartBitLabel.Width;
@@ -245,8 +245,8 @@ namespace SymbolsDisplay.SpecificControls
 
     private void BuildBitsDefinitionEditor()
     {
-      // With no bit definition nothing is built, and DeleteBitsDefinitionEditor would then hit
-      // null fields if the mode later changes away from BitsDefinition.
+      // With no bit definition nothing is built, and DeleteBitsDefinitionEditor then has
+      // nothing to remove if the mode later changes away from BitsDefinition.
       if (_BitsDefinition == null)
       {
         return;
@@ -294,6 +294,11 @@ namespace SymbolsDisplay.SpecificControls
 
     private void DeleteBitsDefinitionEditor()
     {
+      if (_StartBitEditor == null)
+      {
+        return;
+      }
+
       SuspendLayout();
 
       _StartBitEditor.OnValueChanged -= StartBitEditor_OnValueChanged;
@@ -317,12 +322,12 @@ namespace SymbolsDisplay.SpecificControls
     private void StringLengthEditor_OnValueChanged(Object sender, EventArgs e)
     {
       // A failed parse sets _StringLength to 0 through the out argument, and the box is then reset
-      // to "0"; a successful parse raises no event.
+      // to "0"; either way the change event is raised.
       if (!Int32.TryParse(_StringLengthEditor.Text, out _StringLength))
       {
         _StringLengthEditor.Text = _StringLength.ToString();
-        OnStringLengthChanged?.Invoke(this, null);
       }
+      OnStringLengthChanged?.Invoke(this, null);
     }
 
     private void StartBitEditor_OnValueChanged(Object sender, EventArgs e)
