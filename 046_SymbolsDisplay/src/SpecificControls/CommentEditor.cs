@@ -108,7 +108,7 @@ namespace SymbolsDisplay.SpecificControls
     private void UpdateUI()
     {
       // Suppresses the selection handler while the list is rebuilt, so clearing and reselecting
-      // does not overwrite the text box or _InitialLanguage.
+      // does not overwrite _InitialLanguage; the text box is refreshed once at the end.
       _InternalLanguageChange = true;
 
       UILanguageList.Items.Clear();
@@ -161,6 +161,8 @@ namespace SymbolsDisplay.SpecificControls
           UILanguageList.SelectedIndex = index;
         }
       }
+      var shownItem = UILanguageList.SelectedItem as LanguageListEntry;
+      UICommentText.Text = (_Comment != null && shownItem != null) ? _Comment.ToString(shownItem.Culture) : "";
       _InternalLanguageChange = false;
     }
 
@@ -204,7 +206,11 @@ namespace SymbolsDisplay.SpecificControls
     {
       var selectedItem = UILanguageList.SelectedItem as LanguageListEntry;
 
-      // Assumes an item is selected; UpdateUI selects one whenever the list is non-empty.
+      // UpdateUI selects an item whenever the list is non-empty.
+      if (_Comment == null || selectedItem == null)
+      {
+        return;
+      }
       _Comment.SetString(UICommentText.Text, selectedItem.SSBCode);
     }
 
@@ -265,9 +271,9 @@ namespace SymbolsDisplay.SpecificControls
     private void removeCurrentLanguageToolStripMenuItem_Click(Object sender, EventArgs e)
     {
       var selectedItem = UILanguageList.SelectedItem as LanguageListEntry;
-      // The list is not rebuilt here; it changes at the next Comment, ReadOnly or InitialLanguage
-      // assignment or UpdateValue call.
+      // The list is rebuilt right after the removal.
       _Comment.RemoveLanguage(selectedItem.SSBCode);
+      UpdateUI();
     }
     #endregion
 
