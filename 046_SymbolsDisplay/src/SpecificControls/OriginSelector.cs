@@ -136,6 +136,7 @@ namespace SymbolsDisplay.SpecificControls
                _Origin = OriginType.DEFINED_BY_SYSTEM;
             else
                _Origin = OriginType.UDEF;
+            DisplayText();
             if (OnOriginModified != null)
                OnOriginModified(this, null);
          }
