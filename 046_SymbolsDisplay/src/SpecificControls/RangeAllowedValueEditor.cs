@@ -94,6 +94,8 @@ namespace SymbolsDisplay.SpecificControls
                 {
                     _SimpleRange = value;
                     UIValueTypeSelector.Visible = false;
+                    UISimpleValueView.Visible = false;
+                    UISimpleRangeView.Visible = true;
                     _EditAsSimpleRange = true;
                     _Creation = false;
                 }
@@ -154,17 +156,26 @@ namespace SymbolsDisplay.SpecificControls
         {
             // Only a new single value is built; range entry and editing an existing value close
             // without building anything.
-            if ((this._EditAsSimpleValue) && (this._Creation))
+            if ((!this._EditAsSimpleRange) && (this._Creation))
             {
+                UISimpleValue_Validated(UISimpleValue, EventArgs.Empty);
+                if (!ValidationResult)
+                {
+                    return;
+                }
                 MultiLanguageString tmpS = new MultiLanguageString(1);
-                // Throws if the text does not fit the data type; the error provider reports this
-                // only once the value box has been left.
+                // The text has just been checked against the data type, so this conversion
+                // succeeds.
                 dynamic tmpDyn = Utility.Utilities.MakeValueForType(UISimpleValue.Text, _Ranges.RangeValueDataType);
                 // The comment is stored under the single language key "EN-en".
                 tmpS.SetString(UISimpleValueComment.Text, "EN-en");
                 _SimpleValue = new SimpleValue(_Ranges, tmpDyn, tmpS);
             }
             RemoveThisControl();
+            if (OnClose != null)
+            {
+                OnClose(this, null);
+            }
         }
 
         private void UISimpleValue_Validated(object sender, EventArgs e)
