@@ -151,10 +151,12 @@ namespace SymbolsDisplay.SpecificControls
 
 		private void UIDelete_Click(object sender, EventArgs e)
 		{
-			// Only the underlying definition is changed; the list shows the removal only after
-			// UpdateDisplay runs again.
+			// The entry is removed from the underlying definition and the list is then rebuilt.
 			if (UIRangeListBox.SelectedIndex > -1)
+			{
 				_Ranges.Remove((UIRangeListBox.SelectedItem as RangeValueItem).Item);
+				UpdateDisplay();
+			}
 		}
 
 		private void UIAddSimpleValueMenu_Click(object sender, EventArgs e)
