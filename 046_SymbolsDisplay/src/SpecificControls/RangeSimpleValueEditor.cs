@@ -108,22 +108,26 @@ namespace SymbolsDisplay.SpecificControls
       }
       private void UICancel_Click(object sender, EventArgs e)
       {
+         _SimpleValue.Value = _InitialValue;
          RemoveThisControl();
          if (OnClose != null)
             OnClose(this, null);
       }
       private void UIOk_Click(object sender, EventArgs e)
       {
+         RemoveThisControl();
+         if (OnClose != null)
+            OnClose(this, null);
       }
       private void UISimpleValue_Validating(object sender, System.ComponentModel.CancelEventArgs e)
       {
          try
          {
-            // This only checks that the text converts. It never cancels, so focus may leave, and
+            // This checks that the text converts and that the value is valid. It never cancels, so focus may leave, and
             // it writes nothing to the value. Ranges must be set before editing starts.
             object o = Utilities.MakeValueForType(this.UISimpleValue.Text, _Ranges.RangeValueDataType);
             UIValueErrorProvider.SetError(this.UISimpleValue, string.Empty);
-            ValidationResult = true;
+            ValidationResult = _SimpleValue.IsValid;
          }
          catch
          {
@@ -153,8 +157,8 @@ namespace SymbolsDisplay.SpecificControls
 
       private void UISimpleValue_OnEditCancelled(object sender, EventArgs e)
       {
-         // The value is cast to string, so any other runtime type throws here.
-         this.UISimpleValue.Text = (string)_SimpleValue.Value;
+         // The value is converted to its string form, whatever its runtime type.
+         this.UISimpleValue.Text = Convert.ToString(_SimpleValue.Value);
       }
 
       protected override void Dispose(bool disposing)
