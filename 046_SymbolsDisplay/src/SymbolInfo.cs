@@ -196,8 +196,8 @@ namespace SymbolsDisplay
         {
             if (_DisplayedItem != null)
             {
-				// SuspendLayout has no matching ResumeLayout here; CompleteDisplay resumes layout
-				// only on its first call.
+				// Layout stays suspended while the controls are cleared and resumes at the end of
+				// this block.
 				SuspendLayout();
                 _DisplayedItem.OnNameChanged -= new ItemCommonPropertiesEventHandler(WhenNameChanged);
 				_DisplayedItem.OnCommentChanged -= new ItemCommonPropertiesEventHandler(WhenCommentChanged);
@@ -223,6 +223,7 @@ namespace SymbolsDisplay
 				UIStringLengthOrBitsDefinition.BitsDefinition = null;
 				UIValueModificationRateEditor.ModificationRate = null;
 				UIDataStateExtensionDisplay.DataStateExtension = null;
+				ResumeLayout();
 			}
         }
 
@@ -910,8 +911,7 @@ namespace SymbolsDisplay
 
 		private void CompleteDisplay()
 		{
-			// InitializeComponent already resumed these layouts; this repeat runs once per control
-			// and balances the SuspendLayout in DetachEvents on the first Symbol switch.
+			// InitializeComponent already resumed these layouts; this repeat runs once per control.
 			if (_DisplayCompleted==false)
 			{
 				_DisplayCompleted=true;
