@@ -270,7 +270,19 @@ namespace SymbolsDisplay
             // Turning sub-elements off only unsubscribes; nodes that were already built stay in
             // place.
             if(_AttachedSymbol.ManageSubElements)
+            {
+                // Rebuilds from scratch so nodes left from an earlier build are not duplicated.
+                DetachFromSubSymbols();
+                foreach(TreeNode _child in Nodes)
+                {
+                    if(_child is StructureSubSymbolNode)
+                        (_child as StructureSubSymbolNode).Detach();
+                    else if(_child is ArraySubSymbolNode)
+                        (_child as ArraySubSymbolNode).Detach();
+                }
+                Nodes.Clear();
                 BuildSubNodes();
+            }
             else
                 DetachFromSubSymbols();
         }
