@@ -62,13 +62,16 @@ namespace SymbolsDisplay
 			}
 			set
 			{
-				// Ignored unless DataTypesOnly is true, so set DataTypesOnly first. Unlike
-				// DataTypesOnly, this rebuilds even when no link is set.
+				// Ignored unless DataTypesOnly is true, so set DataTypesOnly first. Like
+				// DataTypesOnly, this rebuilds only once a link is set.
 				if (_DataTypesOnly && _DisplayBasicDataTypes != value)
 				{
 					_DisplayBasicDataTypes = value;
-					DetachNodes();
-					BuildTree();
+					if (_TheLink != null)
+					{
+						DetachNodes();
+						BuildTree();
+					}
 				}
 			}
 		}
