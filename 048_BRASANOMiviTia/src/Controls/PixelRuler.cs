@@ -72,7 +72,7 @@ namespace BRASANO.MiviTia.Controls
         /// OnZoomChanged.
         /// </summary>
         public static readonly DependencyProperty ZoomProperty = DependencyProperty.Register(nameof(Zoom),
-            typeof(double), typeof(PixelRuler), new FrameworkPropertyMetadata(1.0, OnZoomChanged));
+            typeof(double), typeof(PixelRuler), new FrameworkPropertyMetadata(1.0, OnZoomChanged, CoerceZoom));
 
         private const int DefaultMajorScaleStep = 100;
 
@@ -244,6 +244,12 @@ namespace BRASANO.MiviTia.Controls
                 ruler.Zoom = value;
                 ruler.UpdateControl();
             }
+        }
+
+        private static object CoerceZoom(DependencyObject obj, object baseValue)
+        {
+            // Returning UnsetValue rejects the change, so the previous zoom is kept.
+            return ((double)baseValue).Equals(0.0) ? DependencyProperty.UnsetValue : baseValue;
         }
 
         private static void OnMousePositionChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
