@@ -30,15 +30,15 @@ namespace BRASANO.MiviTia.GraphicsDrawing
 			=> new List<IPropertyObject> { so.Model };
 
 		/// <summary>
-		/// Merging replaces this offset with the later one rather than adding them, so consecutive
-		/// nudges keep only the last delta.
+		/// Merging adds the later offset to this one, so consecutive
+		/// nudges of the same object keep the total delta.
 		/// </summary>
 		public override bool MergeWith(UndoableCommand cmd)
 		{
-			if (cmd is AdjustCommand c)
+			if (cmd is AdjustCommand c && ReferenceEquals(c.so, so))
 			{
-				x = c.x;
-				y = c.y;
+				x += c.x;
+				y += c.y;
 				return true;
 			}
 			return false;
