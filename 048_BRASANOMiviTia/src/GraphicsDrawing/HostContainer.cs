@@ -1952,7 +1952,7 @@ namespace BRASANO.MiviTia.GraphicsDrawing
                 }
             }
 
-            if (hc != null)
+            if (hc.Context != null)
             {
                 hc.disposables.Add(hc.Context.PropertyChangedAsObservable().Subscribe(
                    args =>
@@ -2211,8 +2211,11 @@ namespace BRASANO.MiviTia.GraphicsDrawing
             hc.currentScreen = screen;
 
             hc.InitGrid();
-            var gridIndex = hc.children.IndexOf(hc.grid);
-            hc.children.Insert(gridIndex, hc.currentScreen.GraphicObjectViewModels[0] as Visual);
+            if (hc.currentScreen.GraphicObjectViewModels.Count > 0)
+            {
+                var gridIndex = hc.children.IndexOf(hc.grid);
+                hc.children.Insert(gridIndex, hc.currentScreen.GraphicObjectViewModels[0] as Visual);
+            }
 
             hc.EraseSelectHandles();
 
@@ -2417,7 +2420,7 @@ namespace BRASANO.MiviTia.GraphicsDrawing
             }
             else
             {
-                var groupObject = (result.VisualHit as IGraphicObjectViewModel).GetAncestorGroupObject();
+                var groupObject = FindOwnerGraphicObject(result.VisualHit)?.GetAncestorGroupObject();
 
                 if (groupObject != null
                     && !selectObjs.Contains(groupObject)
@@ -2429,6 +2432,22 @@ namespace BRASANO.MiviTia.GraphicsDrawing
             }
 
             return HitTestResultBehavior.Continue;
+        }
+
+        /// <summary>
+        ///     Finds the nearest graphic object that owns the specified visual.
+        /// </summary>
+        /// <param name="visual">The visual.</param>
+        /// <returns>The owning graphic object, or <c>null</c>.</returns>
+        private static IGraphicObjectViewModel FindOwnerGraphicObject(DependencyObject visual)
+        {
+            var current = visual;
+            while (current != null && !(current is IGraphicObjectViewModel))
+            {
+                current = VisualTreeHelper.GetParent(current);
+            }
+
+            return current as IGraphicObjectViewModel;
         }
 
         /// <summary>
@@ -3531,9 +3550,12 @@ namespace BRASANO.MiviTia.GraphicsDrawing
         [CoverageExclude]
         private void HostContainer_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            var res = this.Context.TargetResolution;
-            this.ScreenW = res.ResolutionX;
-            this.ScreenH = res.ResolutionY;
+            if (this.Context != null)
+            {
+                var res = this.Context.TargetResolution;
+                this.ScreenW = res.ResolutionX;
+                this.ScreenH = res.ResolutionY;
+            }
 
             this.NotifyPropertyChanged(nameof(this.ScreenX));
             this.NotifyPropertyChanged(nameof(this.LeftStartPixel));
@@ -3541,7 +3563,7 @@ namespace BRASANO.MiviTia.GraphicsDrawing
             this.NotifyPropertyChanged(nameof(this.TopStartPixel));
 
             if ((e != null && e.PreviousSize.Height == 0 && e.PreviousSize.Width == 0) ||
-                !this.Context.IsUserSetting)
+                (this.Context != null && !this.Context.IsUserSetting))
             {
                 this.FitToScreen();
             }
