@@ -49,12 +49,12 @@ namespace BRASANO.MiviTia.GraphicsDrawing
         }
 
         /// <summary>
-        /// Keeps the newer offset so a whole drag becomes one undo step; handle is not compared, so
-        /// drags of different handles also merge.
+        /// Keeps the newer offset so a whole drag becomes one undo step; only drags of the same
+        /// handle on the same object merge.
         /// </summary>
         public override bool MergeWith(UndoableCommand cmd)
         {
-            if (cmd is MoveHandleCommand c)
+            if (cmd is MoveHandleCommand c && ReferenceEquals(c.so, so) && c.handle == handle)
             {
                 // 移動距離をカレントを使って更新する
                 dx = c.dx;
