@@ -175,7 +175,7 @@ namespace BRASANO.MiviTia.Helpers
 			// Pairs each ancestor, outermost first, with its rotation angle.
 			var infos = parameters.TargetObject.GetAncestries().Reverse().Select(obj =>
 			{
-				var p = GetCenterPoint(parameters);
+				var p = GetCenterPoint(new ObjectHandleHelperParameters { Screen = parameters.Screen, Offset = parameters.Offset, TargetObject = obj });
 				var angle = GetRotationAngle(obj);
 				return Tuple.Create(p, angle);
 			}).ToList();
