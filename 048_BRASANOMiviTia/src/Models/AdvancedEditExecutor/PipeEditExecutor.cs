@@ -88,6 +88,7 @@ namespace BRASANO.MiviTia.Models.AdvancedEditExecutor
             if (Command != null)
             {
                 // The command is pushed only if the first mouse move has created it.
+                Command = CreateCommand(hostContainer);
                 this.UndoRedoStack?.Push(Command);
             }
 
@@ -255,6 +256,44 @@ namespace BRASANO.MiviTia.Models.AdvancedEditExecutor
             return response;
         }
         
+        /// <summary>
+        /// 현재 속성 값으로 명령 생성
+        /// </summary>
+        /// <param name="hostContainer">HostContainer</param>
+        /// <returns>명령</returns>
+        private AdditionalHandlerCommand CreateCommand(IHostContainer hostContainer)
+        {
+            string operationName = hostContainer.Editor.LocalizeOperationName(GraphicObject, OperationKey);
+            List<UndoableCommand> commands = new List<UndoableCommand>();
+            if (hostContainer.Editor.CreateUndoableCommand != null)
+            {
+                var propData = Model.Properties.First(x => x.Name.Equals("Path")).Children.First(x => x.Name.Equals("Data"));
+                commands.Add(hostContainer.Editor.CreateUndoableCommand(new UndoableCommandArgs
+                {
+                    Type = "CommonUpdatePropertyCommand",
+                    PropertyObject = Model,
+                    Property = propData,
+                    OldValue = OriginalData,
+                    NewValue = Model.Properties["Path;Data"] as IPropertyValue,
+                }));
+
+                var propCommands = Model.Properties.First(x => x.Name.Equals("Path")).Children.First(x => x.Name.Equals("Commands"));
+                commands.Add(hostContainer.Editor.CreateUndoableCommand(new UndoableCommandArgs
+                {
+                    Type = "CommonUpdatePropertyCommand",
+                    PropertyObject = Model,
+                    Property = propCommands,
+                    OldValue = OriginalCommands,
+                    NewValue = Model.Properties["Path;Commands"] as IPropertyValue,
+                }));
+            }
+
+            return new AdditionalHandlerCommand(commands, hostContainer.Editor.SelectedObjVM)
+            {
+                Description = operationName
+            };
+        }
+
         /// <summary>
         /// 갱신
         /// </summary>
