@@ -368,8 +368,8 @@ namespace Bellero.CommonControls
         /// <returns>比較結果</returns>
         private bool EqualsBrush(Brush brush1, Brush brush2)
         {
-            // Only two solid brushes or two linear brushes can compare equal; every other
-            // combination, null included, yields false.
+            // Two solid brushes, two linear brushes, two radial brushes or two null brushes can
+            // compare equal; every other combination yields false.
             if (brush1 is SolidColorBrush
                 && brush2 is SolidColorBrush)
             {
@@ -412,9 +412,23 @@ namespace Bellero.CommonControls
 
                 return true;
             }
+            else if (brush1 is RadialGradientBrush
+                && brush2 is RadialGradientBrush)
+            {
+                var radialGradientBrush1 = (RadialGradientBrush)brush1;
+                var radialGradientBrush2 = (RadialGradientBrush)brush2;
+
+                return radialGradientBrush1.Center == radialGradientBrush2.Center
+                    && radialGradientBrush1.GradientOrigin == radialGradientBrush2.GradientOrigin
+                    && radialGradientBrush1.RadiusX == radialGradientBrush2.RadiusX
+                    && radialGradientBrush1.RadiusY == radialGradientBrush2.RadiusY
+                    && radialGradientBrush1.GradientStops.Count == radialGradientBrush2.GradientStops.Count
+                    && radialGradientBrush1.GradientStops.OrderBy(x => x.Offset).SequenceEqual(
+                        radialGradientBrush2.GradientStops.OrderBy(x => x.Offset), new GradientStopComparer());
+            }
             else
             {
-                return false;
+                return brush1 == null && brush2 == null;
             }
         }
 
