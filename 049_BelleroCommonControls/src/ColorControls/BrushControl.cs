@@ -247,11 +247,11 @@ namespace Bellero.CommonControls.ColorControls
         }
 
         /// <summary>
-        /// A null SelectedItem (for example after ItemsSource is replaced) makes this cast throw.
+        /// A null SelectedItem (for example after ItemsSource is replaced) is ignored.
         /// </summary>
         private void OnBrushTypeSelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
-            if (SelectedBrushType != (BrushType)brushTypeList.SelectedItem)
+            if (brushTypeList.SelectedItem != null && SelectedBrushType != (BrushType)brushTypeList.SelectedItem)
             {
                 SelectedBrushType = (BrushType)brushTypeList.SelectedItem;
             }
@@ -266,7 +266,7 @@ namespace Bellero.CommonControls.ColorControls
                 {
                     // Pushed only when it differs, so the editor's own change event is not raised
                     // again in a loop.
-                    if (!SelectedBrush.Equals(actualContorl.SelectedBrush))
+                    if (SelectedBrush != null && !SelectedBrush.Equals(actualContorl.SelectedBrush))
                     {
                         actualContorl.SelectedBrush = SelectedBrush;
                     }
