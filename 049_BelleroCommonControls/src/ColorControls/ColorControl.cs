@@ -207,7 +207,12 @@ namespace Bellero.CommonControls.ColorControls
 
         private void OnColorSelectorTypeSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            SelectedColorSelectorType = (ColorSelectorType)colorSelectorTypeList.SelectedItem;
+            var selectedType = colorSelectorTypeList.SelectedItem as ColorSelectorType?;
+
+            if (selectedType.HasValue)
+            {
+                SelectedColorSelectorType = selectedType.Value;
+            }
         }
 
         private void OnInjectedColorControlSelectedColorChanged(object sender, EventArgs e)
@@ -232,7 +237,7 @@ namespace Bellero.CommonControls.ColorControls
         /// </summary>
         private void ValidateSelectedColorSelectorType()
         {
-            if (SelectedColor.IsIndirect)
+            if (SelectedColor != null && SelectedColor.IsIndirect)
             {
                 // Setting the type runs OnSelectedColorSelectorTypeChanged, which activates the
                 // matching child.
