@@ -119,10 +119,11 @@ namespace Bellero.CommonControls.ColorControls
 
             var selectedColor = (Color)e.NewValue;
 
-            // Before the template is applied, a new color is stored but ColorCode is not updated
-            // and SelectedColorChanged is not raised.
+            // Before the template is applied, a new color updates ColorCode and raises
+            // SelectedColorChanged; the HSV field picks it up when the template is applied.
             if (colorPicker.hsvControl == null)
             {
+                colorPicker.OnSelectedColorChanged();
                 return;
             }
 
