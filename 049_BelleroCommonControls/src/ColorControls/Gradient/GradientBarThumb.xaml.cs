@@ -35,7 +35,7 @@ namespace Bellero.CommonControls.ColorControls.Gradient
 			get
 			{
 				var elem = brushElement.ColorList.FirstOrDefault();
-				return elem.Offset;
+				return elem == null ? 0.0 : elem.Offset;
 			}
 			set
 			{
