@@ -349,8 +349,8 @@ namespace Bellero.CommonControls.DataGrid
                 {
                     foreach (var column in dataGridControl.Columns)
                     {
-                        if (column.Title.ToString().Equals(columnName, StringComparison.OrdinalIgnoreCase) ||
-                        column.FieldName.Equals(columnName, StringComparison.OrdinalIgnoreCase))
+                        if (string.Equals(column.Title?.ToString(), columnName, StringComparison.OrdinalIgnoreCase) ||
+                        string.Equals(column.FieldName, columnName, StringComparison.OrdinalIgnoreCase))
                         {
                             dataGridControl.CurrentColumn = column;
                             var currentItemContainer = dataGridControl.GetContainerFromItem(dataGridControl.SelectedItem) as DataRow;
