@@ -85,9 +85,6 @@ namespace Bellero.CommonControls.Helpers
             DependencyProperty.RegisterAttached("HighlightItem", typeof(object), typeof(DataGridHelpers),
                 new PropertyMetadata(OnValidatedChanged));
 
-        private static object highlightItem;
-
-
         public static object GetHighlightItem(DependencyObject obj)
         {
             return obj.GetValue(HighlightItemProperty);
@@ -106,15 +103,14 @@ namespace Bellero.CommonControls.Helpers
             if (dataGrid == null)
                 return;
 
-            // The item is kept in one static field shared by every grid, so the last value set on
-            // any grid wins when the deferred call runs.
-            highlightItem = e.NewValue;
-
+            // The deferred call reads the item set on this grid, so each grid highlights its own
+            // item.
             dataGrid.Dispatcher.BeginInvoke(new Action(() => { SelectAndHighlightItem(dataGrid); }), DispatcherPriority.Loaded);
         }
 
         private static void SelectAndHighlightItem(DataGridControl dataGrid)
         {
+            var highlightItem = GetHighlightItem(dataGrid);
             int index = dataGrid.Items.IndexOf(highlightItem);
 
 
