@@ -218,7 +218,7 @@ namespace Bellero.CommonControls.MultipleSelectComboBox
         /// </summary>
         internal void SetText()
         {
-            if (SelectedItems != null)
+            if (SelectedItems != null && ItemsSource != null)
             {
                 var displayText = new StringBuilder();
 
