@@ -137,9 +137,14 @@ namespace Bellero.CommonControls.TextTable
             TableGrid.SelectedCells.Clear();
 
             // Region entries are mapped to the last columns in order. With 5 columns and 2
-            // selected items, the first region selects column 3 and the next selects column 4. If
-            // SelectedItems is null, this throws.
-            int columnOffset = TableGrid.Columns.Count() - this.SelectedItems.Count;
+            // selected regions, the first region selects column 3 and the next selects column 4. If
+            // SelectedItems is null, nothing is selected.
+            if (this.SelectedItems == null)
+            {
+                return;
+            }
+
+            int columnOffset = TableGrid.Columns.Count() - this.SelectedItems.OfType<ILanguageRegion>().Count();
             foreach (var selectedItem in SelectedItems)
             {
                 if (selectedItem is ILanguageText)
@@ -234,7 +239,7 @@ namespace Bellero.CommonControls.TextTable
 
         /// <summary>
         /// Rebuilds every column from LanguageRegions and resets ItemsSource. If LanguageRegions is
-        /// null, the loop throws.
+        /// null, no columns are added.
         /// </summary>
         public void SettingColumn()
         {
@@ -254,7 +259,7 @@ namespace Bellero.CommonControls.TextTable
                 this.columnInfo = new List<ColumnInformation>();
             }
 
-            foreach (var region in LanguageRegions)
+            foreach (var region in LanguageRegions ?? Enumerable.Empty<ILanguageRegion>())
             {
                 // Each header subscribes to this control's handlers, so the Select button and
                 // title or font edits are routed back here.
