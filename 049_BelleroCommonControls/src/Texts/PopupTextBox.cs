@@ -322,6 +322,12 @@ namespace Bellero.CommonControls.Texts
         /// </summary>
         private void OnListBoxTargetPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
+            if (e.OriginalSource is DependencyObject source &&
+                ItemsControl.ContainerFromElement(listBoxTarget, source) is ListBoxItem clickedItem)
+            {
+                listBoxTarget.SelectedItem = listBoxTarget.ItemContainerGenerator.ItemFromContainer(clickedItem);
+            }
+
             DetermineInputText();
         }
 
