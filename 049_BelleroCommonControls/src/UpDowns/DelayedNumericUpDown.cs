@@ -106,9 +106,13 @@ namespace Bellero.CommonControls.UpDowns
 
 		protected override void OnTextChanged(string oldValue, string newValue)
 		{
-			// Empty text skips the delay, and the base text handling is not called for it.
+			// Empty text skips the delay: any pending change is replaced and the base handles it at once.
 			if (string.IsNullOrEmpty(newValue))
+			{
+				source.OnNext(() => { });
+				base.OnTextChanged(oldValue, newValue);
 				return;
+			}
 
 			// Each change replaces the pending one; only the last change in a quiet period of
 			// Delay milliseconds reaches the base.
