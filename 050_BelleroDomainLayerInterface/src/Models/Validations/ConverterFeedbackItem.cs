@@ -154,7 +154,7 @@ namespace Bellero.DomainLayer.Interface.Models.Validations
         {
             return base.GetHashCode() ^
                 this.ConverterID ^
-                StringComparer.OrdinalIgnoreCase.GetHashCode(this.PropertyName);
+                (this.PropertyName == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(this.PropertyName));
         }
 
         /// <summary>
