@@ -35,12 +35,12 @@ namespace Bellero.DomainLayer.Interface.Models.Validations
 
 		public override bool Equals(object obj)
 		{
-			return false;
+			return Equals(obj as InformationFeedbackItem);
 		}
 
 		public bool Equals(InformationFeedbackItem other)
 		{
-			return false;
+			return (object)other != null && base.Equals(other);
 		}
 
 		public override int GetHashCode()
