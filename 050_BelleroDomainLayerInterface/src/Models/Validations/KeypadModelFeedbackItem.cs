@@ -45,7 +45,7 @@ namespace Bellero.DomainLayer.Interface.Models.Validations
 		}
 
 		/// <summary>
-		/// KeypadID is not restored from the dictionary here, so it stays null after loading.
+		/// KeypadID is restored from the extension section of the dictionary.
 		/// </summary>
 		public KeypadModelFeedbackItem(IDictionary<string, object> data) :
 			base(data)
@@ -54,7 +54,12 @@ namespace Bellero.DomainLayer.Interface.Models.Validations
 			{
 				throw new ArgumentNullException("data");
 			}
-			GetExtensionSectionFromDictionary(data);
+			var extension = GetExtensionSectionFromDictionary(data);
+			object keypadId;
+			if (extension != null && extension.TryGetValue("KeypadID", out keypadId))
+			{
+				p_keyPadID = keypadId as string;
+			}
 		}
 
 		public override bool Equals(object obj)
@@ -64,7 +69,7 @@ namespace Bellero.DomainLayer.Interface.Models.Validations
 		}
 
 		/// <summary>
-		/// Equality compares the base fields and the property name only. KeypadID is not compared.
+		/// Equality compares the base fields, the property name and the KeypadID.
 		/// </summary>
 		public bool Equals(KeypadModelFeedbackItem other)
 		{
@@ -79,6 +84,11 @@ namespace Bellero.DomainLayer.Interface.Models.Validations
 			}
 
 			if (!string.Equals(this.PropertyName, other.PropertyName, StringComparison.Ordinal))
+			{
+				return false;
+			}
+
+			if (!string.Equals(this.KeypadID, other.KeypadID, StringComparison.Ordinal))
 			{
 				return false;
 			}
