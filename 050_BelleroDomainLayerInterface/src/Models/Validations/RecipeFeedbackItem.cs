@@ -164,7 +164,7 @@ namespace Bellero.DomainLayer.Interface.Models.Validations
 			return base.GetHashCode() ^
 				this.FamilyID ^
 				this.GroupID ^
-				this.IngredientName.GetHashCode() ^
+				(this.IngredientName ?? string.Empty).GetHashCode() ^
 				this.RecipeID ^
 				this.PropertyName.GetHashCode();
 		}
