@@ -34,13 +34,14 @@ namespace Bellero.DomainLayer.Interface.Models.Validations
         public ScreenFeedbackItem(IDictionary<string, object> data)
             : base(data)
         {
-            // PanelType has no default here and stays null when "PanelType" is absent, so
-            // GetHashCode would throw.
+            // PanelType defaults to empty here when "PanelType" is absent, so
+            // GetHashCode does not throw.
             var extension = GetExtensionSectionFromDictionary(data);
 
             // -1 and an empty name mark values absent from the saved data.
             ScreenId = -1;
             ModelName = string.Empty;
+            PanelType = string.Empty;
 
             long longInput;
             if (extension.TryGetValue<long>("ScreenId", out longInput))
