@@ -92,7 +92,7 @@ namespace Bellero.DomainLayer.Interface.Models.Validations
 				return false;
 			}
 
-			if (other != null && (GroupId != other.GroupId && Name != other.Name))
+			if (other != null && (GroupId != other.GroupId || Name != other.Name))
 			{
 				return false;
 			}
