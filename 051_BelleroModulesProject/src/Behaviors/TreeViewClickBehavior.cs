@@ -34,8 +34,8 @@ namespace Bellero.Modules.Project.Behaviors
                                                 typeof(TreeViewClickBehavior), new UIPropertyMetadata(false));
 
         /// <summary>
-        /// The default collection is built once in metadata, so every behavior that does not bind
-        /// SelectedItems shares that same instance.
+        /// The constructor gives each behavior its own collection, which a binding on
+        /// SelectedItems replaces.
         /// </summary>
         public static readonly DependencyProperty SelectedItemsProperty =
             DependencyProperty.Register(nameof(SelectedItems), typeof(ObservableCollection<IUniverseItem>),
@@ -56,6 +56,7 @@ namespace Bellero.Modules.Project.Behaviors
         #region Constructors
         public TreeViewClickBehavior()
         {
+            this.SetValue(SelectedItemsProperty, new ObservableCollection<IUniverseItem>());
             this._timer = new DispatcherTimer();
             this._timer.IsEnabled = false;
             // The interval equals the system double-click time, so a single click fires only after
