@@ -494,7 +494,7 @@ public class HmiToolConnector : IHmiToolConnector
         }
 
         var hasNoProjectFiles = ParticipantProjectService.GetProjectFiles(participantProject.ParticipantProjectReference)
-            .All(x => x.ParticipantProjectReference != participantProject.ParticipantProjectReference);
+            .All(x => !Equals(x.ParticipantProjectReference, participantProject.ParticipantProjectReference));
 
         if (hasNoProjectFiles)
         {
