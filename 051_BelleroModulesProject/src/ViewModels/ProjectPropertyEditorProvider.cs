@@ -13,7 +13,7 @@ namespace Bellero.Modules.Project.ViewModels
         /// Relative pack URI built from this assembly's own name, so the templates load from
         /// whichever assembly defines this type.
         /// </summary>
-        private static readonly Uri TemplateUriShared = new Uri($"/{typeof(ProjectPropertyEditorProvider).Assembly.FullName};component/Resources/CustomTemplatesResources.xaml", UriKind.Relative);
+        private static readonly Uri TemplateUriShared = new Uri($"/{typeof(ProjectPropertyEditorProvider).Assembly.GetName().Name};component/Resources/CustomTemplatesResources.xaml", UriKind.Relative);
 
         #endregion
 
