@@ -839,9 +839,11 @@ namespace Bellero.Modules.Project.ViewModels
                     string simDataPath = Path.GetDirectoryName(Settings.Default.lastProjectFile);
                     string targetDirectory = Path.Combine(powercodeDir, "application");
                     FileAccessHelper.CopyDirectory(Path.Combine(simDataPath, "Simulation", "application"), targetDirectory);
-                    // Drivers are removed from the copied application folder. Directory.Delete
-                    // throws if it is missing, and that is swallowed by the catch below.
-                    Directory.Delete(Path.Combine(targetDirectory, "Drivers"), true);
+                    // Drivers are removed from the copied application folder when it is present.
+                    if (Directory.Exists(Path.Combine(targetDirectory, "Drivers")))
+                    {
+                        Directory.Delete(Path.Combine(targetDirectory, "Drivers"), true);
+                    }
                     File.Copy(Path.Combine(hmiRootPath, "Scripts", "DownloadFromUSB.sh"), Path.Combine(destDir, "DownloadFromUSB.sh"), true);
                 }
                 catch
@@ -1261,17 +1263,25 @@ namespace Bellero.Modules.Project.ViewModels
             // The export runs off the UI thread. Progress goes through reporter, a Progress
             // created on the UI thread in the constructor, so its reports are posted back to that
             // thread.
-            await Task.Run(() =>
+            try
             {
-                /* progress init */
-                progressStatusService.Value++;
-                progressStatusService.Message = LocExtension.GetLocalizedValue<string>(Constants.Localization.ProjectLocalizationAssembly + "MSG_PROGRESS_EXPORT");
-                this.reporter.Report(progressStatusService);
-                this.extService.MultiLanguageManager.Export(regionId, sfd.FileName);
-                progressStatusService.IsIndeterminate = true;
-                progressStatusService.Message = string.Empty;
-                this.reporter.Report(progressStatusService);
-            });
+                await Task.Run(() =>
+                {
+                    /* progress init */
+                    progressStatusService.Value++;
+                    progressStatusService.Message = LocExtension.GetLocalizedValue<string>(Constants.Localization.ProjectLocalizationAssembly + "MSG_PROGRESS_EXPORT");
+                    this.reporter.Report(progressStatusService);
+                    this.extService.MultiLanguageManager.Export(regionId, sfd.FileName);
+                    progressStatusService.IsIndeterminate = true;
+                    progressStatusService.Message = string.Empty;
+                    this.reporter.Report(progressStatusService);
+                });
+            }
+            catch (Exception)
+            {
+                // Suppressing the exception and ending the progress.
+            }
+
             this.eventAggregator.GetEvent<EndProgressEvent>().Publish(progressStatusService);
         }
 
@@ -1435,17 +1445,25 @@ namespace Bellero.Modules.Project.ViewModels
                         IsIndeterminate = false
                     };
             bool success = false;
-            await Task.Run(() =>
+            try
             {
-                /* progress init */
-                progressStatusService.Value++;
-                progressStatusService.Message = LocExtension.GetLocalizedValue<string>(Constants.Localization.ProjectLocalizationAssembly + "MSG_PROGRESS_IMPORT");
-                this.reporter.Report(progressStatusService);
-                success = this.extService.MultiLanguageManager.Import(ofd.FileName);
-                progressStatusService.IsIndeterminate = true;
-                progressStatusService.Message = string.Empty;
-                this.reporter.Report(progressStatusService);
-            });
+                await Task.Run(() =>
+                {
+                    /* progress init */
+                    progressStatusService.Value++;
+                    progressStatusService.Message = LocExtension.GetLocalizedValue<string>(Constants.Localization.ProjectLocalizationAssembly + "MSG_PROGRESS_IMPORT");
+                    this.reporter.Report(progressStatusService);
+                    success = this.extService.MultiLanguageManager.Import(ofd.FileName);
+                    progressStatusService.IsIndeterminate = true;
+                    progressStatusService.Message = string.Empty;
+                    this.reporter.Report(progressStatusService);
+                });
+            }
+            catch (Exception)
+            {
+                // Suppressing the exception and ending the progress.
+            }
+
             this.eventAggregator.GetEvent<EndProgressEvent>().Publish(progressStatusService);
             // The region and text tables are announced only when the import reports success.
             if (success)
@@ -2094,6 +2112,8 @@ namespace Bellero.Modules.Project.ViewModels
             this.ImportLanguageCommand?.RaiseCanExecuteChanged();
             this.ExportLanguageCommand?.RaiseCanExecuteChanged();
             this.CloseProjectCommand?.RaiseCanExecuteChanged();
+            this.SaveAsProjectCommand?.RaiseCanExecuteChanged();
+            this.ApplicationLimitChangedCommand?.RaiseCanExecuteChanged();
         }
         /// <summary>
         /// Refreshes the toolbar buttons.
