@@ -1197,6 +1197,11 @@ namespace Bellero.Modules.Project.ViewModels
             PropertyChangeCommitHelper.CommitChanges(true);
             if (!CanSaveToRepository(null)) return;
 
+            UploadToRepository();
+        }
+
+        private void UploadToRepository()
+        {
             // Without an explorer session or a participant reference there is nothing to upload
             // to.
             if (_hmiToolConnector == null || _systemModeProperties?.ParticipantProjectReference == null) return;
@@ -1248,6 +1253,19 @@ namespace Bellero.Modules.Project.ViewModels
                 return false;
             }
 
+            // In system mode the user is offered to push local changes to the repository
+            // and then to release the lock, unless the project was removed from the
+            // repository. This happens while the project is still open.
+            if (_systemModeProperties.IsSystemMode && !_hmiToolConnector.IsSystemProjectDeletedFromRepository())
+            {
+                if (IsSaveToRepoEnabled && !_hmiToolConnector.IsProjectUpdated(out var updatedResult) && string.IsNullOrEmpty(updatedResult))
+                {
+                    UpdateSystemProject();
+                }
+
+                UnlockSystemProjectOnClosing();
+            }
+
             try
             {
                 // The store is marked closed before CloseProjectAsync runs and before the closing
@@ -1261,18 +1279,6 @@ namespace Bellero.Modules.Project.ViewModels
                     // A script that was running when the project closed must not keep the commands
                     // disabled.
                     TextScriptProcessingStatus.IsProcessingScript = false;
-                    // In system mode the user is offered to push local changes to the repository
-                    // and then to release the lock, unless the project was removed from the
-                    // repository.
-                    if (_systemModeProperties.IsSystemMode && !_hmiToolConnector.IsSystemProjectDeletedFromRepository())
-                    {
-                        if (IsSaveToRepoEnabled && !_hmiToolConnector.IsProjectUpdated(out var updatedResult) && string.IsNullOrEmpty(updatedResult))
-                        {
-                            UpdateSystemProject();
-                        }
-
-                        UnlockSystemProjectOnClosing();
-                    }
 
                     ResetSystemModeProperties(false);
                     _eventManager.Publish<ProjectClosedEventArgs>(null);
@@ -1303,7 +1309,7 @@ namespace Bellero.Modules.Project.ViewModels
             var result = _messageService.ShowMessageDialog(messageDialogInfo);
             if (result == MessageDialogResult.Ok || result == MessageDialogResult.Yes)
             {
-                SaveToRepository(null);
+                UploadToRepository();
             }
         }
 
