@@ -31,7 +31,7 @@ public class ScriptModePropertyEditorItem : EnumPropertyEditorItem
             return;
         }
 
-        await Application.Current.Dispatcher.InvokeAsync(async () =>
+        await await Application.Current.Dispatcher.InvokeAsync(async () =>
         {
             // Captured before the switch because a declined switch may clear PreviousValue, and it
             // is needed to restore it before reverting.
