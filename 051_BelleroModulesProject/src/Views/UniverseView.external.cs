@@ -69,6 +69,8 @@ namespace Bellero.Modules.Project.Views
         /// </summary>
         void UniverseView_Loaded(object sender, RoutedEventArgs e)
         {
+            this.Unloaded -= UniverseView_Unloaded;
+            this.Unloaded += UniverseView_Unloaded;
             if (localDataContext != null)
             {
                 localDataContext.RegisterRegion(UniverseToolbar, "UniverseToolbarRegion");
@@ -118,6 +120,7 @@ namespace Bellero.Modules.Project.Views
                         args.Effects = DragDropEffects.Move;
                         // A new adorner is created on every allowed drag-over event, and only the
                         // latest one is kept in the field.
+                        mDropTargetInsertionAdorner?.Remove();
                         mDropTargetInsertionAdorner = new DropTargetInsertionAdorner(targetTreeViewItem, mTreeView);
                         return;
                     }
@@ -336,8 +339,8 @@ namespace Bellero.Modules.Project.Views
             {
                 localDataContext.UnregisterRegion(UniverseToolbar);
             }
-            // Detached after the first unload, so a view that is loaded again will not unregister
-            // the toolbar a second time.
+            // Detached on each unload and attached again on load, so each load is paired with a
+            // single unregister of the toolbar.
             this.Unloaded -= UniverseView_Unloaded;
         }
 
