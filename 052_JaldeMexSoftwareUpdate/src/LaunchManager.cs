@@ -55,9 +55,9 @@ namespace JaldeMex.SoftwareUpdate {
         }
 
         /// <summary>
-        /// Unnamed mutex, so it serializes callers within this process only.
+        /// Named per user session, so it serializes callers across launcher processes.
         /// </summary>
-        static readonly System.Threading.Mutex Mutex = new System.Threading.Mutex();
+        static readonly System.Threading.Mutex Mutex = new System.Threading.Mutex(false, "Sesu_" + Environment.UserName + "_Session" + Process.GetCurrentProcess().SessionId);
 
         /// <summary>
         /// Forwards this process's own command line to an existing instance; any failure, including
@@ -153,7 +153,7 @@ namespace JaldeMex.SoftwareUpdate {
                         for (int i = 0; i < 80 && readyToConnect == false; ++i) {
                             // wait 40 seconds
                             System.Threading.Thread.Sleep(500);
-                            if (TryPing()) {
+                            if (TryPing() && _lastStartedServiceHost != null) {
                                 readyToConnect = true;
                             }
                         }
