@@ -34,9 +34,9 @@ namespace JaldeMex.SoftwareUpdate.ViewModels.TabSettings
                    // According to specification (23.08.2016) default behaviour should be allowed.
                    // Also check for empty or invalid values.
                    ResetSetting();
-                   // ResetSetting has written "True" to the registry, so this second read normally
-                   // returns true and repairs the stored value.
-                   return IsActivated;
+                   // ResetSetting writes "True" to the registry to repair the stored value,
+                   // and the default value is returned directly.
+                   return true;
                 }
             }
 
