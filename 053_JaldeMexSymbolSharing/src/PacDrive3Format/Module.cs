@@ -234,7 +234,7 @@ namespace JaldeMex.SymbolSharing.PacDrive3Format
 					NewField.Limits.Add(MyRange);
 				}
 
-				XmlNode TheComment = TheField.SelectSingleNode("Comment"); if (TheComment != null) NewField.Comment.AddString(TheComment.InnerText, _Language);
+				XmlNode TheComment = TheField.SelectSingleNode("s:Comment", _NameSpaceManager); if (TheComment != null) NewField.Comment.AddString(TheComment.InnerText, _Language);
 			}
 
 			NewLoadedType.IsBlockMode = true; // impose fixed 0 and 1 for all actual possibilities of the datatype
@@ -382,13 +382,13 @@ namespace JaldeMex.SymbolSharing.PacDrive3Format
 			XmlAttribute TheName = TheNode.Attributes["name"];
 			string SymbolName = TheName.Value;
 			string DataTypeName = TheNode.Attributes["type"].Value;
-			// An unknown type name gives null, and the Kind access below then throws.
+			// An unknown type name gives null, and the symbol then falls back to Ptr below.
 			SourceDataTypeElement MatchingDataType = ResolveDataType(DataTypeName);
 
 			Symbol TheSymbol;
 			// A symbol whose complex type has no loaded type, such as a pointer, is created as Ptr
 			// and keeps the raw type name for display.
-			if (((int)MatchingDataType.Kind <= (int)DataTypeKind.LastDatatype) || (MatchingDataType.CorrespondingLoadedType != null))
+			if (MatchingDataType != null && (((int)MatchingDataType.Kind <= (int)DataTypeKind.LastDatatype) || (MatchingDataType.CorrespondingLoadedType != null)))
 			{
 				if ((int)MatchingDataType.Kind <= (int)DataTypeKind.LastDatatype)
 				{
@@ -414,7 +414,7 @@ namespace JaldeMex.SymbolSharing.PacDrive3Format
 
 			// The range bounds come from the subrange type and are copied onto each symbol,
 			// because the type itself is reduced to its base kind.
-			if (MatchingDataType.AsRange)
+			if (MatchingDataType != null && MatchingDataType.AsRange)
 			{
 				MultiLanguageString MiniComment = null; MultiLanguageString MaxiComment = null;
 				SimpleRange MyRange = new SimpleRange(typeof(SimpleRange), TheSymbol.Limits, RangeSetType.Allowed, 1, null, MatchingDataType.MinRange, MiniComment, MatchingDataType.MaxRange, MaxiComment);
@@ -880,7 +880,7 @@ namespace JaldeMex.SymbolSharing.PacDrive3Format
 			// The cast gives null if the existing entry under this name is a group, so later
 			// assignments would throw.
 			Symbol TheSymbol = ExSym.TheSymbol as Symbol;
-			if (((int)MatchingDataType.Kind <= (int)DataTypeKind.LastDatatype) || (MatchingDataType.CorrespondingLoadedType != null))
+			if (MatchingDataType != null && (((int)MatchingDataType.Kind <= (int)DataTypeKind.LastDatatype) || (MatchingDataType.CorrespondingLoadedType != null)))
 			{
 				if ((int)MatchingDataType.Kind <= (int)DataTypeKind.LastDatatype)
 				{
@@ -904,7 +904,7 @@ namespace JaldeMex.SymbolSharing.PacDrive3Format
 			TheSymbol.SymbolAddress.IsLocated = false;
 			TheSymbol.SymbolAddress.UnlocatedAddress.Name = AddressRootPath + TheSymbol.Name;
 
-			if (MatchingDataType.AsRange)
+			if (MatchingDataType != null && MatchingDataType.AsRange)
 			{
 				MultiLanguageString MiniComment = null; MultiLanguageString MaxiComment = null;
 				if (TheSymbol.Limits.Count == 0)
