@@ -145,13 +145,13 @@ public class CustomTimeSpanUpDown : Control
     }
 
     /// <summary>
-    /// Falls back to DefaultValue while the current text is empty, provided a default is set.
+    /// Falls back to DefaultValue when the incoming text is empty, provided a default is set.
     /// </summary>
     private static object? CoerceTimeDuration(DependencyObject d, object? baseValue)
     {
         var control = d as CustomTimeSpanUpDown ?? throw new InvalidOperationException("Expected type is CustomTimeSpanUpDown");
 
-        if (string.IsNullOrEmpty(control.TimeDuration) && !string.IsNullOrEmpty(control.DefaultValue))
+        if (string.IsNullOrEmpty(baseValue as string) && !string.IsNullOrEmpty(control.DefaultValue))
         {
             return control.DefaultValue;
         }
