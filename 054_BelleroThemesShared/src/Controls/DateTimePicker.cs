@@ -56,9 +56,10 @@ namespace Bellero.ThemesShared.Controls
 
 		protected override void OnPreviewKeyDown(KeyEventArgs e)
 		{
-			// Other keys return before base handling, so the base picker never sees them.
+			// Other keys, and Enter with no value, go straight to base handling.
 			if (e.Key != Key.Return || Value == null)
 			{
+				base.OnPreviewKeyDown(e);
 				return;
 			}
 
