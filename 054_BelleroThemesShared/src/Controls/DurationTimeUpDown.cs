@@ -68,9 +68,9 @@ namespace Bellero.ThemesShared.Controls
 
     private void OnDayValueChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
     {
-      // The day spinner is collapsed in TimeOfDay mode, so only that mode turns a day change into
+      // The day spinner is collapsed in TimeOfDay mode, so only Time mode turns a day change into
       // a new DurationTime.
-      if (this.Type != DurationTimeUpDown.DurationType.TimeOfDay)
+      if (this.Type == DurationTimeUpDown.DurationType.TimeOfDay)
         return;
       this.SetCurrentValue(DurationTimeUpDown.DurationTimeProperty, (object) this.ToDurationTime());
     }
@@ -127,8 +127,8 @@ namespace Bellero.ThemesShared.Controls
     }
 
     /// <summary>
-    /// Returns null when the time spinner is empty, when the spinners already match the stored
-    /// value to the second, or when the result cannot fit a uint.
+    /// Returns null when the time spinner is empty or when the result cannot fit a uint, and the
+    /// stored value when the spinners already match it to the second (to the millisecond in Time mode).
     /// </summary>
     private uint? ToDurationTime()
     {
@@ -169,12 +169,11 @@ namespace Bellero.ThemesShared.Controls
       int hours2 = 0;
       int minutes2 = 0;
       int seconds2 = 0;
-      // Matching whole units means the spinners just echo the stored value, so null is returned
-      // instead of rewriting it.
-      if (this.GetCurrentValues(ref days, ref hours2, ref minutes2, ref seconds2) && num1 == days && hours1 == hours2 && minutes1 == minutes2 && seconds1 == seconds2)
+      // Matching whole units (and milliseconds in Time mode) means the spinners just echo the
+      // stored value, so the stored value is returned unchanged.
+      if (this.GetCurrentValues(ref days, ref hours2, ref minutes2, ref seconds2) && num1 == days && hours1 == hours2 && minutes1 == minutes2 && seconds1 == seconds2 && (this.Type != DurationTimeUpDown.DurationType.Time || (uint) milliseconds1 == this.DurationTime.Value % 1000U))
       {
-        nullable4 = new uint?();
-        return nullable4;
+        return this.DurationTime;
       }
       // Milliseconds are dropped when they would shift the total by a second or more from the
       // stored value.
