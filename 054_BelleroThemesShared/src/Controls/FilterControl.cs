@@ -198,12 +198,12 @@ namespace Bellero.ThemesShared.Controls
                 var currentlyAppliedFilters = GetFilterItems(Column);
                 _selectedCount = currentlyAppliedFilters?.Count ?? 0;
                 // Cancelled tasks and empty or null results give a null list, so the panel shows
-                // nothing and ApplyFilter takes the clear path. A faulted task throws from
-                // t.Result inside the continuation.
+                // nothing and ApplyFilter takes the clear path. A faulted task gives a null list
+                // as well.
                 _filterItems = await filterableControl.GetFilterValuesAsync(Column).ContinueWith(
                     t =>
                     {
-                        if (t.IsCanceled)
+                        if (t.IsCanceled || t.Exception != null)
                         {
                             return null;
                         }
