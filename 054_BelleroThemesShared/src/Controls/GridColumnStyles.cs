@@ -108,6 +108,9 @@ namespace Bellero.ThemesShared.Controls
                     // Not focusable while read-only, so keyboard focus stays on the cell rather
                     // than moving into the check box.
                     style.Setters.Add(new Setter(UIElement.FocusableProperty, false));
+                    // Display check box ignores hit testing so that clicks go through to the cell,
+                    // which handles selection and starting the edit.
+                    style.Setters.Add(new Setter(UIElement.IsHitTestVisibleProperty, false));
                     style.Setters.Add(new Setter(FrameworkElement.MarginProperty, new Thickness(6, 0, 6, 0)));
                     style.Setters.Add(new Setter(FrameworkElement.HorizontalAlignmentProperty, HorizontalAlignment.Stretch));
                     style.Setters.Add(new Setter(FrameworkElement.VerticalAlignmentProperty, VerticalAlignment.Center));
