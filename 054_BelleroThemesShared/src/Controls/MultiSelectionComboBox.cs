@@ -102,6 +102,13 @@ namespace Bellero.ThemesShared.Controls
             base.OnItemTemplateChanged(oldItemTemplate, newItemTemplate);
         }
 
+        protected override void OnItemTemplateSelectorChanged(DataTemplateSelector oldItemTemplateSelector, DataTemplateSelector newItemTemplateSelector)
+        {
+            // Keeps the selection-box template selector in step when it falls back to ItemTemplateSelector.
+            CoerceValue(SelectionBoxTemplateSelectorProperty);
+            base.OnItemTemplateSelectorChanged(oldItemTemplateSelector, newItemTemplateSelector);
+        }
+
         private static object CoerceSelectionBoxTemplate(DependencyObject d, object baseValue)
         {
             return baseValue != null
@@ -267,6 +274,7 @@ namespace Bellero.ThemesShared.Controls
                 _updatingSelection = true;
 
                 // Assigns the live SelectedItems collection, not a copy.
+                SelectedValues = null;
                 SelectedValues = SelectedItems;
             }
             finally
