@@ -421,6 +421,7 @@ namespace Bellero.ThemesShared.Controls
             }
 
             EditingCell.EndEdit();
+            EditingCell = null;
             IsInEditMode = false;
         }
 
