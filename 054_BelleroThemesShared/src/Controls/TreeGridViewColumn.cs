@@ -437,7 +437,7 @@ namespace Bellero.ThemesShared.Controls
                 base.Width = _width;
             }
 
-            this.CoerceValue(WidthProperty);
+            this.CoerceValue(GridViewColumn.WidthProperty);
 
             OwnerCollection?.UpdateVisibilityIndex(this);
         }
