@@ -62,13 +62,14 @@ namespace Bellero.ThemesShared.Controls
         {
             // The side lists are updated before base.RemoveItem, while this[index] still refers to
             // the removed column.
-            this[index].OwnerCollection = null;
-            _columnsByActualIndex.RemoveAt(index);
-            _columnVisibilityCache.RemoveAt(index);
-
-            UpdateIndices(index);
+            var removedColumn = this[index];
+            removedColumn.OwnerCollection = null;
+            _columnsByActualIndex.Remove(removedColumn);
+            _columnVisibilityCache.Remove(removedColumn);
 
             base.RemoveItem(index);
+
+            UpdateIndices(index);
         }
 
         /// <summary>
