@@ -178,6 +178,7 @@ namespace Bellero.ThemesShared.Controls
             // rows are matched, because Index counts only within the parent.
             if (!(DataContext is ISelectable))
             {
+                _index = -1;
                 IsSelected = Level == 0 && OwnerTreeGridView?.SelectedRanges.Contains(Index) == true;
             }
         }
