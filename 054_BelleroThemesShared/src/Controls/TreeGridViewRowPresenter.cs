@@ -121,7 +121,7 @@ namespace Bellero.ThemesShared.Controls
             // and skip the cells, which keeps dragging over large virtualized data cheap.
             if (OwnerTreeGridView?.ScrollViewer?.SuspendArrange is true)
             {
-                return new System.Windows.Size(OwnerTreeGridView.ItemHeight, OwnerTreeGridView.ScrollViewer.ExtentWidth);
+                return new System.Windows.Size(OwnerTreeGridView.ScrollViewer.ExtentWidth, OwnerTreeGridView.ItemHeight);
             }
 
             return base.MeasureOverride(constraint);
@@ -131,7 +131,7 @@ namespace Bellero.ThemesShared.Controls
         {
             if (OwnerTreeGridView?.ScrollViewer?.SuspendArrange is true)
             {
-                return new System.Windows.Size(OwnerTreeGridView.ItemHeight, OwnerTreeGridView.ScrollViewer.ExtentWidth);
+                return new System.Windows.Size(OwnerTreeGridView.ScrollViewer.ExtentWidth, OwnerTreeGridView.ItemHeight);
             }
 
             return base.ArrangeOverride(arrangeSize);
