@@ -498,6 +498,7 @@ namespace Bellero.ThemesShared
 
         Text = tmpStr.ToString();
         CaretIndex = newCaretIndex;
+        e.Handled = true;
       }
       else if (CaretIndex > 1 && Text[CaretIndex - 1] == '.' && SelectionLength == 0)
       {
@@ -535,6 +536,7 @@ namespace Bellero.ThemesShared
 
         Text = tmpStr.ToString();
         CaretIndex = newCaretIndex;
+        e.Handled = true;
       }
       else if (CaretIndex == Text.Length)
       {
@@ -627,11 +629,11 @@ namespace Bellero.ThemesShared
         }
         else
         {
-          // The -1 keeps the trailing dot out of the selection for middle octets; octet 0 starts
-          // at 0 and adds the 1 back. The result is clamped to the text and never falls before the
-          // start.
+          // The -1 and the increment below cancel, so the selection covers the octet's digits and
+          // stops before its trailing dot. The result is clamped to the text and never falls before
+          // the start.
           var octetEnd = SelectionStart + octetSplit[octet].Length - 1;
-          if (octet == 0)
+          if (octet < 3)
           {
             octetEnd++;
           }
