@@ -175,13 +175,13 @@ namespace Bellero.Modules.Alarm
 
                 var targetAlarmGroup = GetAlarmGroupUniverseItem(alarmUniverseItem.Children, alarmFeedback.AlarmGroupID);
                 // Relies on child order: index 0 is taken as the Bool condition and index 1 as the
-                // Level condition. A "Level" alarm in a group with one child throws. Other types
+                // Level condition. A "Level" alarm in a group with one child selects the group. Other types
                 // select the group; a missing group falls back to the top alarm item.
                 var targetItem = targetAlarmGroup != null && targetAlarmGroup.Children.Any()
                     ? alarmFeedback.AlarmType == "Bool"
                         ? targetAlarmGroup.Children.ElementAt(0)
                         : (alarmFeedback.AlarmType == "Level"
-                            ? targetAlarmGroup.Children.ElementAt(1)
+                            ? targetAlarmGroup.Children.ElementAtOrDefault(1) ?? targetAlarmGroup
                             : targetAlarmGroup)
                     : alarmUniverseItem;
 
