@@ -1162,6 +1162,7 @@ namespace Bellero.Modules.Alarm.ViewModels
                 {
                     SelectedItemViewModel = (IAlarmGridItemViewModel)listItems.First();
                     SelectedItems = listItems;
+                    selectedAlarms = OrderBasedOnCollection(listItems.OfType<T>()).Select(x => x.AlarmModel).ToList();
                     // The suppress flag is raised before the SelectedItems notification so the
                     // grid's resulting selection callback does not rebuild selectedAlarms from the
                     // same list; the finally block always lowers it again, even if a handler
