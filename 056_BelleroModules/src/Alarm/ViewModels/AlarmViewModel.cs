@@ -58,6 +58,8 @@ namespace Bellero.Modules.Alarm.ViewModels
 		private AlarmConditionType selectedConditionType;
 		private ISelectedObjectViewModel selectedObjectViewModel;
 		private IEventSubscriptionToken token;
+		private IEventSubscriptionToken alarmsAddedToken;
+		private IEventSubscriptionToken alarmsRemovedToken;
 		private IUndoRedoFactory undoRedoFactory;
 		private string displayName;
 		private IUnityContainer unityContainer;
@@ -86,8 +88,8 @@ namespace Bellero.Modules.Alarm.ViewModels
 			deleteGroup = unityContainer.Resolve<IDeleteGroup>();
 			InitializeEvents();
 
-			// CanAdd dereferences CurrentGridViewModel before its null check, so this command must
-			// not be queried before SelectedConditionType has created a grid.
+			// CanAdd checks CurrentGridViewModel for null, so this command may be queried before
+			// SelectedConditionType has created a grid.
 			AddCommand = new DelegateCommand(() => Add(), () => CanAdd);
 			CopyCommand = new DelegateCommand(() => Copy(), () => CanCopy);
 			PasteCommand = new DelegateCommand(() => Paste(), () => true);
@@ -151,12 +153,12 @@ namespace Bellero.Modules.Alarm.ViewModels
 
 		private void LoadSubscriptions()
 		{
-			resService.EventHandler?.Subscribe<AlarmsAddedEvent>(e =>
+			alarmsAddedToken = resService.EventHandler?.Subscribe<AlarmsAddedEvent>(e =>
 			{
 				CurrentGridViewModel.OnAlarmsAdded(e);
 			});
 
-			resService.EventHandler?.Subscribe<AlarmsRemovedEvent>(e =>
+			alarmsRemovedToken = resService.EventHandler?.Subscribe<AlarmsRemovedEvent>(e =>
 			{
 				CurrentGridViewModel.OnAlarmsRemoved(e.EventArgs);
 			});
@@ -293,10 +295,10 @@ namespace Bellero.Modules.Alarm.ViewModels
 			{
 				// Adding needs a stored group (ModelId not -1) that is not a common group, and a
 				// Bool or Level grid; the All and OperationLog grids never allow it.
-				var selectedAlarmGroupIsValid = CurrentGridViewModel.SelectedGroup != null &&
+				var selectedAlarmGroupIsValid = CurrentGridViewModel?.SelectedGroup != null &&
 												CurrentGridViewModel.SelectedGroup.ModelId != InvalidID;
 
-				var isCurrentlySelectedGroupValid = CurrentGridViewModel.SelectedGroup != null &&
+				var isCurrentlySelectedGroupValid = CurrentGridViewModel?.SelectedGroup != null &&
 													CurrentGridViewModel.SelectedGroup.GroupType != AlarmGroupType.AllAlarm;
 
 				var alarmEditorIsOpen = CurrentGridViewModel != null &&
@@ -395,6 +397,18 @@ namespace Bellero.Modules.Alarm.ViewModels
 		public void Dispose()
 		{
 			LocalizeDictionary.Instance.PropertyChanged -= Instance_PropertyChanged;
+			if (alarmsAddedToken != null)
+			{
+				resService.EventHandler?.Unsubscribe(alarmsAddedToken);
+				alarmsAddedToken.Dispose();
+				alarmsAddedToken = null;
+			}
+			if (alarmsRemovedToken != null)
+			{
+				resService.EventHandler?.Unsubscribe(alarmsRemovedToken);
+				alarmsRemovedToken.Dispose();
+				alarmsRemovedToken = null;
+			}
 		}
 
 		public IList<object> GetToolboxViewModels()
