@@ -25,7 +25,7 @@ namespace Bellero.Modules.Alarm.ViewModels
 
             // A value whose type has no selected entry passes, so a trigger selection leaves the
             // message column unfiltered and the reverse.
-            if (FilterItems.All(g => g.GetType() != value.GetType()))
+            if (FilterItems.All(g => g.GetType() != value?.GetType()))
             {
                 return true;
             }
