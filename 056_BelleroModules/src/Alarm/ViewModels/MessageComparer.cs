@@ -47,8 +47,8 @@ namespace Bellero.Modules.Alarm.ViewModels
         }
 
         /// <summary>
-        /// An index that does not parse counts as 0. The result is second minus first, so a larger
-        /// index sorts first: indexes 3 and 7 give 4, putting 3 after 7.
+        /// An index that does not parse counts as 0. Indexes compare in ascending order, so a smaller
+        /// index sorts first: indexes 3 and 7 put 3 before 7.
         /// </summary>
         private static int CompareByIndex(IMessageViewModel a, IMessageViewModel b)
         {
@@ -62,7 +62,7 @@ namespace Bellero.Modules.Alarm.ViewModels
                 second = 0;
             }
 
-            return second - first;
+            return first.CompareTo(second);
         }
     }
 }
