@@ -69,7 +69,7 @@ namespace Bellero.Modules.Alarm.ViewModels
             set
             {
                 // Setting the same value again pushes no undo entry.
-                if (Value == value)
+                if (_opertationLogGroup == null || Value == value)
                 {
                     return;
                 }
