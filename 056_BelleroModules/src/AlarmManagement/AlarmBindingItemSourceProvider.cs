@@ -142,7 +142,8 @@ namespace Bellero.Modules.AlarmManagement
 
             // Slot 0 gets the group row even on later pages, where alarmStartIndex is 0 and the
             // copy below overwrites it with the first alarm whenever items exist.
-            array[0] = group;
+            if (array.Length > 0)
+                array[0] = group;
 
             if (items.Count > 0)
             {
