@@ -364,10 +364,10 @@ namespace Bellero.Modules.AlarmManagement.ViewModels.Editors
                 {
                     alarms.Add(CreateAlarm(bindingValue, alarmType, AlarmType.None, alarmGroup));
                 }
-                else
+                else if (selectedAlarmTypes != null)
                 {
                     // selectedAlarmTypes comes from an optional cast of the dialog result and can
-                    // be null here for non-analog types.
+                    // be null for non-analog types, in which case no alarm is added here.
                     alarms.AddRange(selectedAlarmTypes.Select(selectedAlarmType =>
                         CreateAlarm(bindingValue, alarmType, selectedAlarmType, alarmGroup)));
                 }
