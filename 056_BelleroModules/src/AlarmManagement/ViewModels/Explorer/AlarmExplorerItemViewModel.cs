@@ -503,7 +503,7 @@ namespace Bellero.Modules.AlarmManagement.ViewModels.Explorer
             }
 
             // A rejected name returns null, so no command is created and the edit is not applied.
-            if (propertyFullName == "Name" && !await ValidateName(value.ToString()).ConfigureAwait(true))
+            if (propertyFullName == "Name" && (value == null || !await ValidateName(value.ToString()).ConfigureAwait(true)))
             {
                 return null;
             }
