@@ -65,10 +65,28 @@ namespace Bellero.Modules.LanguageTable
 			TextBox tb = sender as TextBox;
 			if ( tb != null )
 			{
-				// Both handlers are removed on Unloaded so a TextBox that leaves the tree keeps no
-				// static handlers.
+				// Both handlers are removed on Unloaded so a TextBox that leaves the tree keeps only
+				// a Loaded handler that attaches them again.
 				tb.PreviewKeyDown -= multiLanguageTextBox_PreviewKeyDown;
 				tb.Unloaded -= multiLanguageTextBox_Unloaded;
+				tb.Loaded -= multiLanguageTextBox_Loaded;
+				tb.Loaded += multiLanguageTextBox_Loaded;
+			}
+		}
+
+		/// <summary>
+		///     Event handler for Loaded event after an Unloaded event
+		/// </summary>
+		private static void multiLanguageTextBox_Loaded ( object sender, RoutedEventArgs e )
+		{
+			TextBox tb = sender as TextBox;
+			if ( tb != null )
+			{
+				tb.Loaded -= multiLanguageTextBox_Loaded;
+				tb.PreviewKeyDown -= multiLanguageTextBox_PreviewKeyDown;
+				tb.PreviewKeyDown += multiLanguageTextBox_PreviewKeyDown;
+				tb.Unloaded -= multiLanguageTextBox_Unloaded;
+				tb.Unloaded += multiLanguageTextBox_Unloaded;
 			}
 		}
 
