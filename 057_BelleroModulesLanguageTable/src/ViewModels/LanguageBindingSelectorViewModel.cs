@@ -206,6 +206,11 @@ namespace Bellero.Modules.LanguageTable.ViewModels
             }
 
             var text = await _service.GetByIdAsync(id).ConfigureAwait(true);
+            if (id != LanguageId)
+            {
+                return text?.UniqueId;
+            }
+
             return SetLanguageTextAndGetId(text);
         }
 
@@ -459,6 +464,7 @@ namespace Bellero.Modules.LanguageTable.ViewModels
                 // A table change affects whether saving is allowed, so both fields are checked
                 // again.
                 ValidateAddOrUpdate();
+                SelectedLanguageTextAsync(LanguageId);
             }
         }
 
