@@ -42,8 +42,8 @@ namespace Bellero.Modules.LanguageTable.ViewModels
             mEventAggregator.GetEvent<RegionIDChangedEvent>().Subscribe(e => { SelectedRegionInfo = RegionInfoList.FirstOrDefault(x => x.RegionID == e); });
             // The collection object itself is not replaced here, so the change is raised by name
             // to make bindings read it again.
-            mEventAggregator.GetEvent<ProjectCreatedEvent>().Subscribe(e => { OnPropertyChanged("RegionInfoList"); mProjectLoaded = true; });
-            mEventAggregator.GetEvent<ClosingProjectEvent>().Subscribe(e => mProjectLoaded = false);
+            mEventAggregator.GetEvent<ProjectCreatedEvent>().Subscribe(e => { OnPropertyChanged("RegionInfoList"); ProjectLoaded = true; });
+            mEventAggregator.GetEvent<ClosingProjectEvent>().Subscribe(e => ProjectLoaded = false);
         }
         public bool ProjectLoaded
         {
