@@ -155,7 +155,17 @@ namespace Bellero.Modules.LanguageTable.ViewModels
                 return;
             }
 
-            if (await AppContextProvider.CurrentContext.SetValueAsync(this, propertyFullName, value).ConfigureAwait(true))
+            bool saved;
+            try
+            {
+                saved = await AppContextProvider.CurrentContext.SetValueAsync(this, propertyFullName, value).ConfigureAwait(true);
+            }
+            catch (Exception)
+            {
+                saved = false;
+            }
+
+            if (saved)
             {
                 // On success the text goes into the model before the pending entry is removed, so
                 // a read in between never falls back to the old value.
