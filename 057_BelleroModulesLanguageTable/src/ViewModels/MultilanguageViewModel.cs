@@ -20,6 +20,7 @@ namespace Bellero.Modules.LanguageTable.ViewModels
         private IEventAggregator eventAggregator;
 
         private IEventSubscriptionToken langAddedToken;
+        private IEventSubscriptionToken langRemovedToken;
         private bool projectLoaded;
         private ILanguageRegion selectedLanguage;
 
@@ -125,8 +126,7 @@ namespace Bellero.Modules.LanguageTable.ViewModels
         }
 
         /// <summary>
-        /// The same token field is assigned by both service subscriptions, so only the later one,
-        /// language removed, is unsubscribed here.
+        /// Each service subscription keeps its own token, and both are unsubscribed here.
         /// </summary>
         public void Dispose()
         {
@@ -137,6 +137,12 @@ namespace Bellero.Modules.LanguageTable.ViewModels
                 LanguageService.EventHandler.Unsubscribe(langAddedToken);
                 langAddedToken.Dispose();
                 langAddedToken = null;
+            }
+            if (langRemovedToken != null)
+            {
+                LanguageService.EventHandler.Unsubscribe(langRemovedToken);
+                langRemovedToken.Dispose();
+                langRemovedToken = null;
             }
             GC.SuppressFinalize(instance);
         }
@@ -216,7 +222,7 @@ namespace Bellero.Modules.LanguageTable.ViewModels
 
         private void SubscribeToLanguageRemoved()
         {
-            langAddedToken = LanguageService.EventHandler.Subscribe((Bellero.DomainLayer.Interface.EventHandlers.LanguageRegionRemovedEvent args) =>
+            langRemovedToken = LanguageService.EventHandler.Subscribe((Bellero.DomainLayer.Interface.EventHandlers.LanguageRegionRemovedEvent args) =>
             {
                 // The removed-event payload is adopted only when nothing is selected; an existing
                 // selection is never replaced.
