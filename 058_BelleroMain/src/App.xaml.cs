@@ -253,13 +253,20 @@ namespace Bellero.Main
 
         private static bool IsSameVersion(Process process, string buildVersion)
         {
-            if (process.MainModule == null)
+            try
+            {
+                if (process.MainModule == null)
+                {
+                    return false;
+                }
+
+                bool? isSameVersion = process.MainModule.FileVersionInfo.FileVersion?.StartsWith(buildVersion, StringComparison.OrdinalIgnoreCase);
+                return isSameVersion.HasValue && isSameVersion.Value;
+            }
+            catch (System.ComponentModel.Win32Exception)
             {
                 return false;
             }
-
-            bool? isSameVersion = process.MainModule.FileVersionInfo.FileVersion?.StartsWith(buildVersion, StringComparison.OrdinalIgnoreCase);
-            return isSameVersion.HasValue && isSameVersion.Value;
         }
 
         #region Regions - Prism
