@@ -84,7 +84,7 @@ namespace Bellero.Main.ApplicationServices
         return;
       }
 
-      dialogViewManagerViewModel.OnClosing();
+      e.Cancel = !dialogViewManagerViewModel.OnClosing();
     }
 
     /// <summary>
