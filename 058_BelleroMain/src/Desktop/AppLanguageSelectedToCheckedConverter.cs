@@ -11,7 +11,7 @@ namespace Bellero.Main.Desktop
 	{
 		public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
 		{
-			if (values[0] != null && values[1] != null)
+			if (values[0] is CultureInfo && values[1] is CultureInfo)
 			{
 				return ((CultureInfo)values[0]).Name == ((CultureInfo)values[1]).Name;
 			}
