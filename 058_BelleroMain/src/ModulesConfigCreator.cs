@@ -72,9 +72,8 @@ namespace Bellero.Main
             string closeModuleTag = "</module>";
             String modules = "<modules>";
             string modulesEnd = "</modules>";
-            // Relative path, so this resolves against the current directory, not the base
-            // directory.
-            string modulesText = File.ReadAllText(@".\Modules.config");
+            // Resolved against the application base directory, not the current directory.
+            string modulesText = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Modules.config"));
             StringBuilder mainString = new StringBuilder();
             mainString.Append(modulesText);
             StringBuilder modulesPaths = new StringBuilder();

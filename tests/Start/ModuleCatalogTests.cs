@@ -61,7 +61,8 @@ namespace Bellero.Tests.Start
         }
 
         /// <summary>
-        /// The merge reads <c>.\Modules.config</c> from the current directory (on Linux a file of that very name).
+        /// Runs the action from a fresh current directory holding a <c>Modules.config</c> (on Linux named <c>.\Modules.config</c>);
+        /// the merge reads the one in the base directory, so a start from any folder merges the same file.
         /// </summary>
         private static T InDirectoryHoldingModulesConfig<T>(string modulesConfig, Func<T> action)
         {
