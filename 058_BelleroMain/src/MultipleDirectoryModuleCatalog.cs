@@ -17,7 +17,7 @@ namespace Bellero.Main
                 foreach (var moduleDirectory in rootModuleDirectories.GetDirectories())
                 {
                     // ModulePath ends pointing at the last subfolder. Any exception stops loading
-                    // of the remaining folders without being reported.
+                    // of the remaining folders and is passed on to the caller.
                     ModulePath = moduleDirectory.FullName;
                     //Then go to normal directories and load all modules
                     base.InnerLoad();
@@ -25,7 +25,7 @@ namespace Bellero.Main
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
     }
