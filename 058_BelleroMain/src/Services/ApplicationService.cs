@@ -8,7 +8,15 @@ namespace Bellero.Main.Services
     {
         private readonly IUIServiceProvider _uiServiceProvider;
 
-        public IApplicationInfo ApplicationInfo { get; }
+        private IApplicationInfo _applicationInfo;
+
+        public IApplicationInfo ApplicationInfo
+        {
+            get
+            {
+                return this._applicationInfo ?? (this._applicationInfo = this._uiServiceProvider.Resolve<IApplicationInfo>());
+            }
+        }
 
         private IDialogService _dialogService;
         private IMessageDialogService _messageDialogService;
