@@ -179,7 +179,7 @@ namespace Bellero.Main.ViewModels
                     }
                     else
                     {
-                        RemoveExistingPreview(existingMatchingPreviewTab, preViewTabToBeDisposed);
+                        await RemoveExistingPreview(existingMatchingPreviewTab, preViewTabToBeDisposed).ConfigureAwait(true);
                     }
                 }
 
@@ -268,6 +268,11 @@ namespace Bellero.Main.ViewModels
         }
 
         public async void RemoveDocument(ViewCompositionKey viewCompositionKey, bool isClosed = true)
+        {
+            await RemoveDocumentAsync(viewCompositionKey, isClosed).ConfigureAwait(true);
+        }
+
+        private async Task RemoveDocumentAsync(ViewCompositionKey viewCompositionKey, bool isClosed)
         {
             if (!Documents.TryGetValue(viewCompositionKey, out ViewInfo documentViewInfo))
             {
@@ -579,7 +584,7 @@ namespace Bellero.Main.ViewModels
             _eventManager.Publish(null as ActiveContentChangedEventArgs);
         }
 
-        private void RemoveExistingPreview(DocumentViewInfo documentViewInfo, bool previewTabToBeDisposed)
+        private async Task RemoveExistingPreview(DocumentViewInfo documentViewInfo, bool previewTabToBeDisposed)
         {
             if (documentViewInfo == null)
             {
@@ -590,7 +595,7 @@ namespace Bellero.Main.ViewModels
             // DisposeDocumentIfRequired reads it there.
             documentViewInfo.ToBeDisposedWhileRemoved = previewTabToBeDisposed;
             _previewTabBehavior.BeforeRemoveView(documentViewInfo);
-            RemoveDocument(documentViewInfo.ViewCompositionKey, previewTabToBeDisposed);
+            await RemoveDocumentAsync(documentViewInfo.ViewCompositionKey, previewTabToBeDisposed).ConfigureAwait(true);
         }
 
         private void OnApplicationLanguageChanged(object sender, PropertyChangedEventArgs e)
