@@ -982,7 +982,11 @@ namespace Bellero.Main.ViewModels
                 // Verify checksum of readme file
                 if (SignatureValidator.Instance.VerifyChecksum(readMeSubFolderPath))
                 {
-                    Process.Start(readMeFilePath);
+                    Process.Start(new ProcessStartInfo
+                    {
+                        FileName = readMeFilePath,
+                        UseShellExecute = true
+                    });
                     return;
                 }
             }
