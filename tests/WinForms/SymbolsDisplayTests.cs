@@ -1,9 +1,11 @@
 namespace Bellero.Tests.WinForms
 {
+    using System.Drawing;
     using System.Linq;
     using System.Windows.Forms;
     using JaldeMex.SymbolSharing;
     using SymbolsDisplay;
+    using SymbolsDisplay.SpecificControls;
     using Xunit;
 
     public class SymbolsDisplayTests : WinFormsTestBase
@@ -35,6 +37,27 @@ namespace Bellero.Tests.WinForms
             using (ASymbolsDisplay Display = new ASymbolsDisplay())
             {
                 Assert.Single(Display.Controls.Find("LinkContent", true));
+            }
+        }
+
+        [Fact]
+        public void AnArrayTypeShownInTheInfoPanelThatBecomesAStructureIsShownAsAStructure()
+        {
+            SymbolsLink Link = new SymbolsLink(null, null);
+            ArrayDataType Table = new ArrayDataType(Link, null, "AR1", "Table");
+            new ArrayDimension(Table, 0, 3);
+
+            using (Form Host = new Form())
+            {
+                InfoPanel Panel = new InfoPanel();
+                Host.Controls.Add(Panel);
+                Host.Show();
+                Panel.InformationToView = Table;
+                Assert.IsType<ArrayDataTypeInfo>(Panel.Controls.Cast<Control>().Single());
+
+                Table.ReplaceThisTypeByNewKind(ComplexDataTypeKind.Structure);
+
+                Assert.IsType<StructureDataTypeInfo>(Panel.Controls.Cast<Control>().Single());
             }
         }
     }
