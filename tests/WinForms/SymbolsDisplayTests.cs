@@ -60,5 +60,32 @@ namespace Bellero.Tests.WinForms
                 Assert.IsType<StructureDataTypeInfo>(Panel.Controls.Cast<Control>().Single());
             }
         }
+
+        [Fact]
+        public void InsertBeforeOnAFieldPutsTheNewFieldBeforeIt()
+        {
+            SymbolsLink Link = new SymbolsLink(null, null);
+            StructureDataType Motor = new StructureDataType(Link, null, "ST1", "Motor");
+            new Field(Motor.Fields, null, "Speed");
+            new Field(Motor.Fields, null, "Torque");
+
+            using (Form Host = new Form())
+            {
+                TreeView Tree = new TreeView();
+                Host.Controls.Add(Tree);
+                Host.Show();
+                StructureDataTypeNode Node = new StructureDataTypeNode(Tree.Nodes.Add("Types"), Motor, false, false);
+                FieldNode Torque = Node.Nodes.OfType<FieldNode>().Single(n => n.AttachedToField.Name == "Torque");
+
+                Torque.ContextMenuStrip.Show();
+                Torque.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Insert Before").PerformClick();
+                Torque.ContextMenuStrip.Close();
+
+                string[] Expected = { "Speed", "NewField1", "Torque" };
+                Assert.Equal(Expected, Motor.Fields.Cast<Field>().Select(f => f.Name));
+                Assert.Equal(new uint[] { 0, 1, 2 }, Motor.Fields.Cast<Field>().Select(f => f.FieldOrder));
+                Assert.Equal(Expected, Node.Nodes.OfType<FieldNode>().Select(n => n.AttachedToField.Name));
+            }
+        }
     }
 }
