@@ -87,5 +87,24 @@ namespace Bellero.Tests.WinForms
                 Assert.Equal(Expected, Node.Nodes.OfType<FieldNode>().Select(n => n.AttachedToField.Name));
             }
         }
+
+        [Fact]
+        public void TheEnumerationListShowsOnlyTheValuesOfTheEnumerationLastGiven()
+        {
+            SymbolsLink Link = new SymbolsLink(null, null);
+            EnumerationDataType Colors = new EnumerationDataType(Link, null, "E1", "Colors");
+            Colors.Values.Add(new ValueOfEnumerationDataType("Red", 1));
+            Colors.Values.Add(new ValueOfEnumerationDataType("Green", 2));
+            EnumerationDataType States = new EnumerationDataType(Link, null, "E2", "States");
+            States.Values.Add(new ValueOfEnumerationDataType("Open", 1));
+
+            using (EnumerationDataTypeList List = new EnumerationDataTypeList())
+            {
+                List.EnumerationDataType = Colors;
+                List.EnumerationDataType = States;
+
+                Assert.Equal(new[] { "Open:1" }, List.Items.Cast<object>().Select(i => i.ToString()));
+            }
+        }
     }
 }
