@@ -106,5 +106,19 @@ namespace Bellero.Tests.WinForms
                 Assert.Equal(new[] { "Open:1" }, List.Items.Cast<object>().Select(i => i.ToString()));
             }
         }
+
+        [Fact]
+        public void AnAccessSelectorToldItHasNoLocalAccessShowsASquareDollarLabel()
+        {
+            using (AccessModeSelector Selector = new AccessModeSelector())
+            {
+                Selector.Size = new Size(131, 20);
+                Selector.LocalAccessIndicator = false;
+
+                Control Dollar = Selector.Controls["$"];
+                Assert.NotNull(Dollar);
+                Assert.Equal(20, Dollar.Width);
+            }
+        }
     }
 }
