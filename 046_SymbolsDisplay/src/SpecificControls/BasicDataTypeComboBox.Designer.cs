@@ -27,7 +27,7 @@ namespace SymbolsDisplay.SpecificControls
 			{
 				foreach(DataTypeKind TheKind in Enum.GetValues(typeof(DataTypeKind)))
 				{
-					if((int)TheKind > 0 && TheKind < DataTypeKind.Undefined)
+					if((int)TheKind > 0 && TheKind < DataTypeKind.LastBasicType && !_Combo.Items.Contains(TheKind.ToString()))
 						_Combo.Items.Add(TheKind.ToString());
 				}
 			}
