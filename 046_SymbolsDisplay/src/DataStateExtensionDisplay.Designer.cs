@@ -17,6 +17,10 @@ namespace SymbolsDisplay
             {
                 components.Dispose();
             }
+            if (_DataStateProvider != null)
+            {
+                _DataStateProvider.OnDataQualityChanged -= WhenDataQualityChanged;
+            }
             base.Dispose(disposing);
         }
 
