@@ -1,8 +1,10 @@
 namespace Bellero.Tests.WinForms
 {
     using System.Drawing;
+    using System.IO;
     using System.Linq;
     using System.Windows.Forms;
+    using JaldeMex;
     using JaldeMex.SymbolSharing;
     using SymbolsDisplay;
     using SymbolsDisplay.SpecificControls;
@@ -118,6 +120,46 @@ namespace Bellero.Tests.WinForms
                 Control Dollar = Selector.Controls["$"];
                 Assert.NotNull(Dollar);
                 Assert.Equal(20, Dollar.Width);
+            }
+        }
+
+        [Fact]
+        public void ASymbolGivenAnotherStructureShowsOnlyTheFieldsOfTheNewOne()
+        {
+            LinkFactory Factory = SymbolsSharingManager.GetNewLinkFactory(SymbolsFormatAccess.ToSubscriber, FormatVisibility.HOST_APPLICATION);
+            Assert.True(Factory.SelectLinkFormat("EM060"));
+            Factory.Connection.IdentifierName = Path.Combine(Folder, "plant.L5X");
+            File.WriteAllText(Factory.Connection.IdentifierName,
+                "<?xml version='1.0' encoding='UTF-8' standalone='yes'?>" +
+                "<RSLogix5000Content SchemaRevision='1.0' SoftwareRevision='18.00' TargetName='Plant' TargetType='Controller'>" +
+                "<Controller><DataTypes>" +
+                "<DataType Name='Motor' Family='NoFamily' Class='User'><Members>" +
+                "<Member Name='Speed' DataType='INT' Dimension='0' Radix='Decimal' Hidden='false' ExternalAccess='Read/Write' />" +
+                "<Member Name='Power' DataType='REAL' Dimension='0' Radix='Float' Hidden='false' ExternalAccess='Read/Write' />" +
+                "</Members></DataType>" +
+                "<DataType Name='Pump' Family='NoFamily' Class='User'><Members>" +
+                "<Member Name='Flow' DataType='REAL' Dimension='0' Radix='Float' Hidden='false' ExternalAccess='Read/Write' />" +
+                "<Member Name='Pressure' DataType='REAL' Dimension='0' Radix='Float' Hidden='false' ExternalAccess='Read/Write' />" +
+                "<Member Name='Running' DataType='BOOL' Dimension='0' Radix='Decimal' Hidden='false' ExternalAccess='Read/Write' />" +
+                "</Members></DataType>" +
+                "</DataTypes><Tags>" +
+                "<Tag Name='M1' TagType='Base' DataType='Motor' ExternalAccess='Read/Write' />" +
+                "<Tag Name='P1' TagType='Base' DataType='Pump' ExternalAccess='Read/Write' />" +
+                "</Tags></Controller></RSLogix5000Content>");
+            ISymbolsLink Link = Factory.CreatesTheLink(null, null);
+            Symbol M1 = (Symbol)Link.Symbols.GetByName("M1");
+            Symbol P1 = (Symbol)Link.Symbols.GetByName("P1");
+
+            using (Form Host = new Form())
+            {
+                SymbolsTreeView Tree = new SymbolsTreeView();
+                Host.Controls.Add(Tree);
+                Tree.TheLink = Link;
+                SymbolNode Node = Tree.Nodes.OfType<MainSymbolsNode>().Single().Nodes.OfType<SymbolNode>().Single(n => n.Tag == M1);
+
+                M1.AttachedType = P1.AttachedType;
+
+                Assert.Equal(new[] { "Flow", "Pressure", "Running" }, Node.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
             }
         }
     }
