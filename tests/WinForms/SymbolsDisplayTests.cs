@@ -162,5 +162,19 @@ namespace Bellero.Tests.WinForms
                 Assert.Equal(new[] { "Flow", "Pressure", "Running" }, Node.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
             }
         }
+
+        [Fact]
+        public void TheBaseTypeBoxOfAnEnumerationShowsItsKind()
+        {
+            using (Form Host = new Form())
+            {
+                BasicDataTypeComboBox Box = new BasicDataTypeComboBox();
+                Host.Controls.Add(Box);
+
+                Box.Kind = DataTypeKind.INT;
+
+                Assert.Equal(DataTypeKind.INT.ToString(), Box.Controls.OfType<SEComboBox>().Single().SelectedItem);
+            }
+        }
     }
 }
