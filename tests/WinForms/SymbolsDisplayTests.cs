@@ -176,5 +176,20 @@ namespace Bellero.Tests.WinForms
                 Assert.Equal(DataTypeKind.INT.ToString(), Box.Controls.OfType<SEComboBox>().Single().SelectedItem);
             }
         }
+
+        [Fact]
+        public void TheBaseTypeBoxTakesAKindThatItDoesNotList()
+        {
+            using (Form Host = new Form())
+            {
+                BasicDataTypeComboBox Box = new BasicDataTypeComboBox();
+                Host.Controls.Add(Box);
+
+                Box.Kind = DataTypeKind.BYTE;
+
+                Assert.Equal(DataTypeKind.BYTE, Box.Kind);
+                Assert.Equal(-1, Box.Controls.OfType<SEComboBox>().Single().SelectedIndex);
+            }
+        }
     }
 }
