@@ -191,5 +191,21 @@ namespace Bellero.Tests.WinForms
                 Assert.Equal(-1, Box.Controls.OfType<SEComboBox>().Single().SelectedIndex);
             }
         }
+
+        [Fact]
+        public void TheCommentEditorShowsTheCommentItIsGiven()
+        {
+            MultiLanguageString Comment = new MultiLanguageString();
+            Comment.SetString("Speed of the conveyor", "en");
+            using (Form Host = new Form())
+            {
+                CommentEditor Editor = new CommentEditor();
+                Host.Controls.Add(Editor);
+
+                Editor.Comment = Comment;
+
+                Assert.Equal("Speed of the conveyor", Find<SETextBox>(Editor, "UICommentText").Text);
+            }
+        }
     }
 }
