@@ -207,5 +207,30 @@ namespace Bellero.Tests.WinForms
                 Assert.Equal("Speed of the conveyor", Find<SETextBox>(Editor, "UICommentText").Text);
             }
         }
+
+        [Fact]
+        public void AnEditedStringLengthIsReported()
+        {
+            using (Form Host = new Form())
+            {
+                BitDefinitionOrLengthEditor Editor = new BitDefinitionOrLengthEditor();
+                TextBox Other = new TextBox();
+                Host.Controls.Add(Editor);
+                Host.Controls.Add(Other);
+                Editor.StringLength = 80;
+                Editor.DataTypeKind = DataTypeKind.STRING;
+                int Reported = 0;
+                Editor.OnStringLengthChanged += (s, e) => Reported = Editor.StringLength;
+                Host.Show();
+
+                SETextBox Length = Editor.Controls.OfType<SETextBox>().Single();
+                Length.Focus();
+                Length.Text = "32";
+                Length.Modified = true;
+                Other.Focus();
+
+                Assert.Equal(32, Reported);
+            }
+        }
     }
 }
