@@ -232,5 +232,31 @@ namespace Bellero.Tests.WinForms
                 Assert.Equal(32, Reported);
             }
         }
+
+        [Fact]
+        public void ADeletedAllowedValueLeavesTheList()
+        {
+            LinkFactory Factory = SymbolsSharingManager.GetNewLinkFactory(SymbolsFormatAccess.ToSubscriber, FormatVisibility.HOST_APPLICATION);
+            Assert.True(Factory.SelectLinkFormat("EM060"));
+            Factory.Connection.IdentifierName = WriteSymbolFile();
+            ISymbolsLink Link = Factory.CreatesTheLink(null, null);
+            RangeDefinition Ranges = ((Symbol)Link.Symbols.GetByName("Counter")).RangeDefinition;
+            Ranges.Add(new SimpleValue(Ranges, (short)5, null));
+            using (Form Host = new Form())
+            {
+                RangeListView View = new RangeListView();
+                Host.Controls.Add(View);
+                View.InitialLanguage = "en";
+                View.Ranges = Ranges;
+                View.UpdateDisplay();
+                Host.Show();
+                ListBox List = Find<ListBox>(View, "UIRangeListBox");
+                List.SelectedIndex = 0;
+
+                Find<Button>(View, "btDelete").PerformClick();
+
+                Assert.Equal(0, List.Items.Count);
+            }
+        }
     }
 }
