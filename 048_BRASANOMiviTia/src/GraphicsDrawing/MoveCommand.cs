@@ -61,7 +61,7 @@ namespace BRASANO.MiviTia.GraphicsDrawing
         {
             // Merging keeps the original start and takes the newer command's offset, so a drag of
             // many small steps undoes in one step back to where it began.
-            if (cmd is MoveCommand c)
+            if (cmd is MoveCommand c && ReferenceEquals(c.so, so))
             {
                 // 移動距離をカレントを使って更新する
                 dx = c.dx;
