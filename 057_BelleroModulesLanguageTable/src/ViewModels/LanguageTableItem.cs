@@ -167,9 +167,19 @@ namespace Bellero.Modules.LanguageTable.ViewModels
 
         private async Task SetValueAsync(object value, string propertyFullName)
         {
+            bool saved;
+            try
+            {
+                saved = await AppContextProvider.CurrentContext.SetValueAsync(this, propertyFullName, value).ConfigureAwait(true);
+            }
+            catch (Exception)
+            {
+                saved = false;
+            }
+
             // When the context rejects the value, the field is reset from Model, which still holds
             // the last saved value, and the grid is notified.
-            if (!await AppContextProvider.CurrentContext.SetValueAsync(this, propertyFullName, value).ConfigureAwait(true))
+            if (!saved)
             {
                 switch (propertyFullName)
                 {
