@@ -181,7 +181,16 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
         {
             // ConfigureAwait(true) resumes on the UI thread, which the revert and its change
             // notice rely on.
-            bool applied = await AppContextProvider.CurrentContext.SetValueAsync(Model, recipeId, value).ConfigureAwait(true);
+            bool applied;
+            try
+            {
+                applied = await AppContextProvider.CurrentContext.SetValueAsync(Model, recipeId, value).ConfigureAwait(true);
+            }
+            catch (Exception)
+            {
+                applied = false;
+            }
+
             if(applied)
                 return;
 
