@@ -233,6 +233,11 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
                 // The text list follows the region; with no region selected it keeps its current
                 // content.
                 FilterLanguageTexts();
+                int parsedValue;
+                if (int.TryParse(this._textId, out parsedValue))
+                {
+                    this.SetTextNameOnValidId(parsedValue);
+                }
             }
         }
 
