@@ -53,6 +53,29 @@ namespace Bellero.Tests.BindingSelectors
             Assert.Equal((BindingType.Language, "1:Anfang"), (binding.BindingType, binding.BindingText));
         }
 
+        [Fact]
+        public async Task AnotherTableShowsItsOwnTextOfTheId()
+        {
+            var provider = DomainServicesTests.StartDesigner(new EventManagerImpl(new Prism.Events.EventAggregator()));
+            provider.RegisterInstance<IApplicationService>(new NoDialogs());
+            var project = DomainServicesTests.OpenProject(provider);
+            var service = provider.Resolve<IServiceClientFactory>().GetInstance<ILanguageService>(project);
+            var english = new Language { UniqueId = Guid.NewGuid(), Name = "English" };
+            var german = new Language { UniqueId = Guid.NewGuid(), Name = "German" };
+            await service.AddRangeAsync(new List<Language> { english, german }, new AddOperationOptions());
+            var start = new LanguageText { Id = 1 };
+            start.Texts[english.UniqueId] = "Start";
+            start.Texts[german.UniqueId] = "Anfang";
+            await service.AddRangeAsync(new List<LanguageText> { start }, new AddOperationOptions());
+
+            var selector = new LanguageBindingSelectorViewModel(provider, provider.Resolve<IServiceClientFactory>());
+            await selector.InitializeAsync(new BindingSelectorDialogOptions(BindingType.Language, project));
+            Assert.Equal("Start", selector.LanguageText);
+            selector.SelectedTable = selector.LanguageTables.Single(t => t.Name == "German");
+
+            Assert.Equal("Anfang", selector.LanguageText);
+        }
+
         /// <summary>The application's services without its WPF dialogs, which do not load here (none is shown on this path).</summary>
         private sealed class NoDialogs : IApplicationService
         {
