@@ -95,7 +95,7 @@ namespace Bellero.DomainLayer.Interface.Models.Validations
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode() ^ this.LoggingGroupID ^ StringComparer.OrdinalIgnoreCase.GetHashCode(this.PropertyName);
+			return base.GetHashCode() ^ this.LoggingGroupID ^ (this.PropertyName == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(this.PropertyName));
 		}
 
 		/// <summary>
