@@ -186,7 +186,7 @@ namespace Bellero.DomainLayer.Interface.Models.Validations
             // still compare unequal.
             return base.GetHashCode() ^
                 this.LoggingRecordID ^
-                StringComparer.OrdinalIgnoreCase.GetHashCode(this.PropertyName);
+                (this.PropertyName == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(this.PropertyName));
         }
 
         /// <summary>
