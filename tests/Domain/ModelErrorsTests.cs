@@ -4,6 +4,7 @@ namespace Bellero.Tests.DomainLayer
     using System.Linq;
     using System.Reflection;
     using Bellero.DomainLayer.EventHandlers;
+    using Bellero.DomainLayer.Helpers;
     using Bellero.DomainLayer.Interface;
     using Bellero.DomainLayer.Interface.Models.Validations;
     using Bellero.DomainLayer.Models;
@@ -61,6 +62,17 @@ namespace Bellero.Tests.DomainLayer
             }
 
             Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void AKeypadsValidationMessageReadBackFromTheProjectIsFoundUnderItsKeypad()
+        {
+            var label = new KeypadModelFeedbackItem(new ErrorIdentifier(ErrorLevels.Error, "LABEL_EMPTY"), "Label", "NumBox");
+            var errors = new FeedbackItemCollection();
+
+            errors.UnionWith(ValidationDataSerializer.Deserialize(ValidationDataSerializer.Serialize(new[] { label })));
+
+            Assert.Single(errors.GetFeedbackItemsByModel(FeedbackItemType.Keypad, label.ModelIdentifier));
         }
     }
 }
