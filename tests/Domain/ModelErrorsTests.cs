@@ -74,5 +74,17 @@ namespace Bellero.Tests.DomainLayer
 
             Assert.Single(errors.GetFeedbackItemsByModel(FeedbackItemType.Keypad, label.ModelIdentifier));
         }
+
+        [Fact]
+        public void AnInformationMessageCanBeClearedAgain()
+        {
+            var info = new InformationFeedbackItem(new ErrorIdentifier(ErrorLevels.Information, "BUILD_DONE"), ServiceType.TargetService);
+            var errors = new FeedbackItemCollection();
+            errors.UnionWith(new[] { info });
+
+            errors.ExceptWith(new[] { info });
+
+            Assert.Empty(errors);
+        }
     }
 }
