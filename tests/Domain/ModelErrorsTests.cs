@@ -86,5 +86,14 @@ namespace Bellero.Tests.DomainLayer
 
             Assert.Empty(errors);
         }
+
+        [Fact]
+        public void TwoUserGroupsOfTheSameNameDoNotShareAMessage()
+        {
+            var first = new UserGroupFeedbackItem(new ErrorIdentifier(ErrorLevels.Error, "NAME_DUPLICATE"), 1, "Operators", "Name");
+            var second = new UserGroupFeedbackItem(new ErrorIdentifier(ErrorLevels.Error, "NAME_DUPLICATE"), 2, "Operators", "Name");
+
+            Assert.NotEqual(first, second);
+        }
     }
 }
