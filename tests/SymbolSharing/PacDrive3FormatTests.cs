@@ -87,6 +87,21 @@ namespace Bellero.Tests.SymbolSharing
         }
 
         [Fact]
+        public void AStructureFieldKeepsItsComment()
+        {
+            string FileName = WriteFile("plc.xml", Source.Replace("<UserDefElement iecname='Speed' type='T_INT' />",
+                "<UserDefElement iecname='Speed' type='T_INT'><Comment>rpm</Comment></UserDefElement>"));
+            bool Ready;
+            SymbolsLink Link = (SymbolsLink)CreateLink("PD3", FileName, out Ready);
+
+            Assert.True(Link.UpdateNow());
+
+            Symbol M1 = Link.GetSymbolsGroupByName("GVL").Symbols.AllSymbols().Single(s => s.Name == "M1");
+            Field Speed = ((StructureDataType)M1.AttachedType).Fields.Cast<Field>().Single(f => f.Name == "Speed");
+            Assert.Equal("rpm", Speed.Comment.ToString());
+        }
+
+        [Fact]
         public void ReadRefusesACallerWithoutTheExpectedSignature()
         {
             string FileName = WriteFile("plc.xml", Source);
