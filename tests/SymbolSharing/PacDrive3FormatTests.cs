@@ -102,6 +102,22 @@ namespace Bellero.Tests.SymbolSharing
         }
 
         [Fact]
+        public void ASymbolOfATypeNotInTheTypeListIsReadAsPointer()
+        {
+            string FileName = WriteFile("plc.xml", Source.Replace("<Node name='GVL'>",
+                "<Node name='Ref' type='T_POINTER_TO_INT' access='Read' /><Node name='GVL'>"));
+            bool Ready;
+            SymbolsLink Link = (SymbolsLink)CreateLink("PD3", FileName, out Ready);
+
+            Assert.True(Link.UpdateNow());
+
+            Symbol Ref = Link.Symbols.AllSymbols().Single(s => s.Name == "Ref");
+            Assert.Equal(DataTypeKind.Ptr, Ref.DataTypeKind);
+            Assert.Equal("T_POINTER_TO_INT", Ref.UserVisibleTypeName);
+            Assert.Contains(Link.Symbols.AllSymbols(), s => s.Name == "Counter");
+        }
+
+        [Fact]
         public void ReadRefusesACallerWithoutTheExpectedSignature()
         {
             string FileName = WriteFile("plc.xml", Source);
