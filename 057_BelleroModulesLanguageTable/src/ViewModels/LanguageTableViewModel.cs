@@ -906,8 +906,7 @@ namespace Bellero.Modules.LanguageTable.ViewModels
 
             if (propertyFullName == "Name")
             {
-                // value.ToString() throws on a null value.
-                var errors = NameValidationHelper.ValidateName(ObjectType.LanguageTable, value.ToString());
+                var errors = NameValidationHelper.ValidateName(ObjectType.LanguageTable, value?.ToString());
                 if (errors.Any())
                 {
                     // Returning null means no command is created, so an invalid name is neither
