@@ -494,9 +494,9 @@ namespace Bellero.Modules.Project.ViewModels
             if (ptn.ParticipantProjectReference != null)
             {
                 IParticipantProject participantProject = participantProjectService.GetProject(ptn.ParticipantProjectReference);
-                // Reference equality with == decides whether the file is already registered, so
-                // repeated publishes do not add it twice.
-                if (participantProject != null && !participantProjectService.GetProjectFiles(participantProject.ParticipantProjectReference).Any(x => x.ParticipantProjectReference == participantProject.ParticipantProjectReference))
+                // Equals decides whether the file is already registered, so repeated publishes do
+                // not add it twice.
+                if (participantProject != null && !participantProjectService.GetProjectFiles(participantProject.ParticipantProjectReference).Any(x => Equals(x.ParticipantProjectReference, participantProject.ParticipantProjectReference)))
                 {
                     // Only the file name is stored as the relative path, and it is not shared.
                     // This matches the save above, which puts the design directly in the project
