@@ -60,6 +60,30 @@ namespace Bellero.Tests.Start
             }
         }
 
+        [Fact]
+        public void ModuleFilesMergeWhenTheDesignerStartsFromAnotherFolder()
+        {
+            var previous = Directory.GetCurrentDirectory();
+            var startFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+            var modulesDirectory = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+            try
+            {
+                File.WriteAllText(Path.Combine(modulesDirectory, "ModuleA.config"), "<m><module assemblyFile=\"a.dll\" moduleType=\"A, a\" moduleName=\"A\"></module></m>");
+                Directory.SetCurrentDirectory(startFolder);
+
+                var merged = File.ReadAllText(new ModulesConfigCreator().CreateModulesConfigFile(modulesDirectory));
+
+                Assert.Contains("Prism.Modularity.ModulesConfigurationSection", merged);
+                Assert.Contains("moduleName=\"A\"", merged);
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(previous);
+                Directory.Delete(startFolder, true);
+                Directory.Delete(modulesDirectory, true);
+            }
+        }
+
         /// <summary>
         /// Runs the action from a fresh current directory holding a <c>Modules.config</c> (on Linux named <c>.\Modules.config</c>);
         /// the merge reads the one in the base directory, so a start from any folder merges the same file.
