@@ -540,9 +540,8 @@ namespace Bellero.Main
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
             // Compares culture names, so two CultureInfo objects for the same language count as
-            // equal. A null values array or null entry yields false. Entries that are not
-            // CultureInfo throw.
-            return values != null && values[0] != null && values[1] != null &&
+            // equal. A null values array or an entry that is not a CultureInfo yields false.
+            return values != null && values[0] is CultureInfo && values[1] is CultureInfo &&
                    ((CultureInfo)values[0]).Name == ((CultureInfo)values[1]).Name;
         }
 
