@@ -807,7 +807,7 @@ namespace Bellero.Modules.Project.ViewModels
                     {
                         FileAccessHelper.CopyDirectory(elRootPath, powercodeDir);
                         FileAccessHelper.CopyDirectory(Path.Combine(hmiRootPath, "Scripts", "core"), Path.Combine(powercodeDir, "core"));
-                        FileAccessHelper.CopyDirectory("./CommonScripts", Path.Combine(powercodeDir, "CommonScripts"));
+                        FileAccessHelper.CopyDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CommonScripts"), Path.Combine(powercodeDir, "CommonScripts"));
                         Directory.CreateDirectory(Path.Combine(destDir, "mnt", "data"));
                         // Directory.Move fails when the destination exists. In that case the
                         // source is merged by copying, then deleted, so a copy into a folder that
