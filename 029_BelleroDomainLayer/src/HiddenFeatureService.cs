@@ -16,7 +16,7 @@ namespace Bellero.DomainLayer
     /// Hidden features are identified as those that are NOT available in a particular brand.
     /// Note : Please provide proper exception error message if you are going to change this code
     /// as this service rely on the data under Data/Configs/HiddenFeatures.dat to find out
-    /// whether the functionality is applicable for this project or not (MPT-1457)
+    /// whether the functionality is applicable for this project or not
     /// </summary>
     public class HiddenFeatureService : IHiddenFeatureService
     {
@@ -61,7 +61,7 @@ namespace Bellero.DomainLayer
             using (var reader = new StreamReader(featureFile, true))
             {
                 var document = XDocument.Load(reader);
-                // MPT-1457: rewritten the condition to add clarity on the reasons this logic is failing
+                // Rewritten the condition to add clarity on the reasons this logic is failing
                 if (null == document.Element("Features"))
                 {
                     // This should have not happened either! There seems to be something wrong with the data file.

@@ -64,7 +64,6 @@ namespace Bellero.DomainLayer.Constants
         public const string FilePath = "FilePath";
 
         #region Drivers
-        // MPT-149
         public static readonly string SerialPort = @"COM";
         public static readonly string UsbPort = @"USB";
         public static readonly string EthernetPort = @"ETHERNET";

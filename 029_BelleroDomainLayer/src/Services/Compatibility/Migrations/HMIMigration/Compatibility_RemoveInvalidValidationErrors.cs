@@ -8,7 +8,7 @@ using Bellero.DomainLayer.Interface;
 
 namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
 {
-    //Compatibility for Errors that are invalid but already available in validation.dat [MANTIS-47616]
+    //Compatibility for Errors that are invalid but already available in validation.dat
     class Compatibility_RemoveInvalidValidationErrors : BaseCompatibilityMigrator, ICompatibilityMigrator
     {
         private readonly string _projectPath;

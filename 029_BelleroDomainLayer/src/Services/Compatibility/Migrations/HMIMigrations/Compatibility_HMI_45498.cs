@@ -150,7 +150,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigrations
           }
   
       }
-      //  replace typeName for variables in variableRoot- PW-6709 applied for datatype_array, datatype_structure and variable_root
+      //  replace typeName for variables in variableRoot, applied for datatype_array, datatype_structure and variable_root
 
       foreach (var variableFolderData in VariableDbMigrator.GetConnection()
         .ExecuteReader("select * from VariableFolderList", null, CommandType.Text, CommandBehavior.Default))
