@@ -44,57 +44,57 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
 
         public override IDictionary<string, object> GetArrayIndirectSourceDictionary()
         {
-            IDictionary<string, object> dictionary1 = this.Children.First().As<ScriptNode>().GetArrayIndirectSourceDictionary();
-            IDictionary<string, object> dictionary2 = this.Children.Last().As<ScriptNode>().GetArrayIndirectSourceDictionary();
-            string @string1 = dictionary1.GetString("ObjectType", "");
-            string @string2 = dictionary1.GetString("ObjectName", "");
-            IList<object> source1 = dictionary1.GetValue("TargetProperty", (IList<object>)new List<object>());
-            IList<object> source2 = dictionary1.GetValue("ElementAccess", (IList<object>)new List<object>());
-            IList<object> value = dictionary1.GetValue("TargetProperty", (IList<object>)new List<object>());
+            IDictionary<string, object> objectDictionary = this.Children.First().As<ScriptNode>().GetArrayIndirectSourceDictionary();
+            IDictionary<string, object> memberDictionary = this.Children.Last().As<ScriptNode>().GetArrayIndirectSourceDictionary();
+            string objectType = objectDictionary.GetString("ObjectType", "");
+            string objectName = objectDictionary.GetString("ObjectName", "");
+            IList<object> source1 = objectDictionary.GetValue("TargetProperty", (IList<object>)new List<object>());
+            IList<object> source2 = objectDictionary.GetValue("ElementAccess", (IList<object>)new List<object>());
+            IList<object> value = objectDictionary.GetValue("TargetProperty", (IList<object>)new List<object>());
             IdentifierNameNode identifierNameNode = this.Children.First().Flatten<ScriptNode>().OfType<IdentifierNameNode>().FirstOrDefault();
             if (identifierNameNode != null)
             {
-                bool flag = TOAHelper.IsIndirectVariable(this);
+                bool isIndirect = TOAHelper.IsIndirectVariable(this);
                 // Spaces are removed so the dotted text matches stored variable names; indirect
                 // variables use their default name instead.
-                string str1 = flag ? TOAHelper.GetDefaultNameIndirect(this) : this.ToString().Replace(" ", string.Empty);
-                IVariable variable = this.ExternalResource.VariableService.FindByName(str1);
+                string variableName = isIndirect ? TOAHelper.GetDefaultNameIndirect(this) : this.ToString().Replace(" ", string.Empty);
+                IVariable variable = this.ExternalResource.VariableService.FindByName(variableName);
                 if (variable != null)
                 {
-                    if (flag)
+                    if (isIndirect)
                     {
-                        this.ExternalResource?.ScreenService?.VariablesGeneratorService.SetVarProperties(@string2, variable);
+                        this.ExternalResource?.ScreenService?.VariablesGeneratorService.SetVarProperties(objectName, variable);
                     }
                     else
                     {
-                        @string1 = ((ScriptNode)identifierNameNode).GetSourceDictionary().GetString("ObjectType", "");
-                        @string2 = str1;
+                        objectType = ((ScriptNode)identifierNameNode).GetSourceDictionary().GetString("ObjectType", "");
+                        objectName = variableName;
                         // A found direct variable becomes the object itself, so its property path
                         // starts empty.
                         value = (IList<object>)new List<object>();
                     }
                 }
                 else
-                    value.Add((object)dictionary2.GetString("ObjectName", ""));
+                    value.Add((object)memberDictionary.GetString("ObjectName", ""));
             }
             else
             {
                 // Without any identifier the object name is cleared and the path is built from
                 // element access plus the member name.
-                @string2 = string.Empty;
-                IEnumerable<object> collection = dictionary1.GetValue("ElementAccess", (IEnumerable<object>)new List<object>());
+                objectName = string.Empty;
+                IEnumerable<object> collection = objectDictionary.GetValue("ElementAccess", (IEnumerable<object>)new List<object>());
                 (value as List<object>)?.AddRange(collection);
-                value.Add((object)dictionary2.GetString("ObjectName", ""));
+                value.Add((object)memberDictionary.GetString("ObjectName", ""));
             }
             return (IDictionary<string, object>)new Dictionary<string, object>()
       {
         {
           "ObjectType",
-          (object) @string1
+          (object) objectType
         },
         {
           "ObjectName",
-          (object) @string2
+          (object) objectName
         },
         {
           "TargetProperty",
@@ -150,14 +150,14 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
         {
             // A leading "@" identifier makes the right child's dictionary the base for the result
             // instead of the left child's.
-            bool flag = this.Children.First() is IdentifierNameNode firstNode && firstNode.ToString()?.StartsWith("@", StringComparison.Ordinal) == true;
-            IDictionary<string, object> dictionary1 = this.Children.Last().As<ScriptNode>().GetSourceDictionary();
-            IDictionary<string, object> dictionary2 = flag ? dictionary1 : (IDictionary<string, object>)this.Children.First().As<ScriptNode>().GetSourceDictionary();
-            string @string1 = dictionary2.GetString("ObjectType", "");
-            string @string2 = dictionary2.GetString("ObjectName", "");
-            IList<object> source1 = dictionary2.GetValue("TargetProperty", (IList<object>)new List<object>());
-            IList<object> source2 = dictionary2.GetValue("ElementAccess", (IList<object>)new List<object>());
-            IList<object> value = dictionary2.GetValue("TargetProperty", (IList<object>)new List<object>());
+            bool startsWithAt = this.Children.First() is IdentifierNameNode firstNode && firstNode.ToString()?.StartsWith("@", StringComparison.Ordinal) == true;
+            IDictionary<string, object> memberDictionary = this.Children.Last().As<ScriptNode>().GetSourceDictionary();
+            IDictionary<string, object> baseDictionary = startsWithAt ? memberDictionary : (IDictionary<string, object>)this.Children.First().As<ScriptNode>().GetSourceDictionary();
+            string objectType = baseDictionary.GetString("ObjectType", "");
+            string objectName = baseDictionary.GetString("ObjectName", "");
+            IList<object> source1 = baseDictionary.GetValue("TargetProperty", (IList<object>)new List<object>());
+            IList<object> source2 = baseDictionary.GetValue("ElementAccess", (IList<object>)new List<object>());
+            IList<object> value = baseDictionary.GetValue("TargetProperty", (IList<object>)new List<object>());
             // Identifiers starting with "@" are skipped when looking for the identifier that
             // decides the object type.
             IdentifierNameNode identifierNameNode = this.Children.First().Flatten<ScriptNode>().OfType<IdentifierNameNode>().Where<IdentifierNameNode>((Func<IdentifierNameNode, bool>)(x => !(x.ToString()?.StartsWith("@", StringComparison.Ordinal) ?? false))).FirstOrDefault<IdentifierNameNode>();
@@ -165,51 +165,51 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
             {
                 if (identifierNameNode.IdentifierType == ObjectTypeHelper.ObjectType.Variable)
                 {
-                    bool flag1 = TOAHelper.IsIndirectVariable(this);
-                    string str1 = flag1 ? TOAHelper.GetDefaultNameIndirect(this) : this.ToString().Replace(" ", string.Empty);
+                    bool isIndirect = TOAHelper.IsIndirectVariable(this);
+                    string variableName = isIndirect ? TOAHelper.GetDefaultNameIndirect(this) : this.ToString().Replace(" ", string.Empty);
                     // Drops "@" segments from the dotted name before lookup; example:
                     // "@p.Motor.Speed" is looked up as "Motor.Speed".
-                    string str2 = string.Join(".", ((IEnumerable<string>)str1.Split(new char[1] { '.' })).Where<string>((Func<string, bool>)(x => !x.StartsWith("@", StringComparison.Ordinal))));
-                    IVariable variable = this.ExternalResource.VariableService.FindByName(str2);
+                    string lookupName = string.Join(".", ((IEnumerable<string>)variableName.Split(new char[1] { '.' })).Where<string>((Func<string, bool>)(x => !x.StartsWith("@", StringComparison.Ordinal))));
+                    IVariable variable = this.ExternalResource.VariableService.FindByName(lookupName);
                     if (variable != null)
                     {
                         // For indirect variables the found variable's properties are applied under
                         // the base object name, and the base dictionary is returned with its name
                         // and property list kept.
-                        if (flag1)
+                        if (isIndirect)
                         {
-                            this.ExternalResource?.ScreenService?.VariablesGeneratorService?.SetVarProperties(@string2, variable);
+                            this.ExternalResource?.ScreenService?.VariablesGeneratorService?.SetVarProperties(objectName, variable);
                         }
                         else
                         {
-                            @string1 = ((ScriptNode)identifierNameNode).GetSourceDictionary().GetString("ObjectType", "");
-                            @string2 = str2;
+                            objectType = ((ScriptNode)identifierNameNode).GetSourceDictionary().GetString("ObjectType", "");
+                            objectName = lookupName;
                             value = (IList<object>)new List<object>();
                         }
                     }
                     else
-                        value.Add((object)dictionary1.GetString("ObjectName", ""));
+                        value.Add((object)memberDictionary.GetString("ObjectName", ""));
                 }
                 else
                 {
                     // For non-variable identifiers, element-access entries are appended before the
                     // member name, so indexes stay in path order.
                     if (identifierNameNode.HideObjectName)
-                        @string2 = string.Empty;
-                    IEnumerable<object> collection = dictionary2.GetValue("ElementAccess", (IEnumerable<object>)new List<object>());
+                        objectName = string.Empty;
+                    IEnumerable<object> collection = baseDictionary.GetValue("ElementAccess", (IEnumerable<object>)new List<object>());
                     (value as List<object>)?.AddRange(collection);
-                    value.Add((object)dictionary1.GetString("ObjectName", ""));
+                    value.Add((object)memberDictionary.GetString("ObjectName", ""));
                 }
             }
             return (IDictionary<string, object>)new Dictionary<string, object>()
       {
         {
           "ObjectType",
-          (object) @string1
+          (object) objectType
         },
         {
           "ObjectName",
-          (object) @string2
+          (object) objectName
         },
         {
           "TargetProperty",
