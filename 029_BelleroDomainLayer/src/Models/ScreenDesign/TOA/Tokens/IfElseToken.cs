@@ -136,30 +136,30 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 dictionary.Add("Condition", (condition as AbstractToken)?.GetCloneDictionary(needValidationID) ?? condition.GetSaveDictionary());
             }
 
-            var list1 = new List<object>();
+            var ifStatements = new List<object>();
             // Tokens that are null are skipped, so an empty slot in the designer is not saved.
             foreach (var token in this.ParentNode.Children[2].Children.OfType<TokenNode>().Select(x => x.Token).Where(x => x != null))
             {
-                list1.Add((token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? token.GetSaveDictionary());
+                ifStatements.Add((token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? token.GetSaveDictionary());
             }
 
             // Statements1 is added only when it has entries; a loader must treat a missing key as
             // an empty if branch.
-            if (list1.Any())
+            if (ifStatements.Any())
             {
-                dictionary.Add("Statements1", list1);
+                dictionary.Add("Statements1", ifStatements);
             }
 
-            var list2 = new List<object>();
+            var elseStatements = new List<object>();
             foreach (var token in this.ParentNode.Children[3].Children.OfType<TokenNode>().Select(x => x.Token).Where(x => x != null))
             {
-                list2.Add((token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? token.GetSaveDictionary());
+                elseStatements.Add((token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? token.GetSaveDictionary());
             }
 
             // In the same way, Statements2 is missing when the else branch is empty.
-            if (list2.Any())
+            if (elseStatements.Any())
             {
-                dictionary.Add("Statements2", list2);
+                dictionary.Add("Statements2", elseStatements);
             }
         }
 
