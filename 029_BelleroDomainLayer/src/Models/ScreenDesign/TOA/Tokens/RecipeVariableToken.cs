@@ -53,90 +53,90 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 			base.IsBindingSupport = true;
 			base.Type = TokenTypes.RecipeVariable;
 			InitializeAdditionalEvent();
-			string text = default(string);
-			TOAHelper.GetStringPropertiesFromDictionary("SelectedObjectName", data, out text);
-			string recipeTargetName = ObjectTypeHelper.GetRecipeTargetName(text, base.Service);
+			string selectedObjectName = default(string);
+			TOAHelper.GetStringPropertiesFromDictionary("SelectedObjectName", data, out selectedObjectName);
+			string recipeTargetName = ObjectTypeHelper.GetRecipeTargetName(selectedObjectName, base.Service);
 			if (!string.IsNullOrEmpty(recipeTargetName))
 			{
 				base.Target = recipeTargetName;
 			}
-			string text2 = string.Empty;
-			bool flag = false;
-			string text3 = string.Empty;
+			string targetPath = string.Empty;
+			bool pathEnded = false;
+			string familyName = string.Empty;
 			// The target path is built as "Family[.Group[.Ingredient]]". Each level is taken by
 			// name first, then by looking up its id, and a missing level stops the deeper ones
 			// from being read.
-			if (!TOAHelper.GetStringPropertiesFromDictionary("FamilyName", data, out text3))
+			if (!TOAHelper.GetStringPropertiesFromDictionary("FamilyName", data, out familyName))
 			{
-				int num = default(int);
-				if (TOAHelper.GetIntPropertiesFromDictionary("FamilyId", data, out num))
+				int familyId = default(int);
+				if (TOAHelper.GetIntPropertiesFromDictionary("FamilyId", data, out familyId))
 				{
-					text3 = base.Service?.RecipeService?.FindRecipeFamilyByID(num)?.Name;
+					familyName = base.Service?.RecipeService?.FindRecipeFamilyByID(familyId)?.Name;
 				}
 				else
 				{
-					flag = true;
+					pathEnded = true;
 				}
 			}
-			if (!string.IsNullOrEmpty(text3))
+			if (!string.IsNullOrEmpty(familyName))
 			{
-				text2 = text3;
+				targetPath = familyName;
 			}
 			else
 			{
-				flag = true;
+				pathEnded = true;
 			}
-			if (!flag)
+			if (!pathEnded)
 			{
-				string text4 = string.Empty;
-				if (!TOAHelper.GetStringPropertiesFromDictionary("GroupName", data, out text4))
+				string groupName = string.Empty;
+				if (!TOAHelper.GetStringPropertiesFromDictionary("GroupName", data, out groupName))
 				{
-					int num2 = default(int);
-					if (TOAHelper.GetIntPropertiesFromDictionary("GroupId", data, out num2))
+					int groupId = default(int);
+					if (TOAHelper.GetIntPropertiesFromDictionary("GroupId", data, out groupId))
 					{
-						text4 = base.Service?.RecipeService?.FindRecipeFamilyByName(text2)
+						groupName = base.Service?.RecipeService?.FindRecipeFamilyByName(targetPath)
 							?.Groups
-							.FirstOrDefault((IRecipeGroup x) => x.ID == num2)
+							.FirstOrDefault((IRecipeGroup x) => x.ID == groupId)
 							?.Name;
 					}
 					else
 					{
-						flag = true;
+						pathEnded = true;
 					}
 				}
-				if (!string.IsNullOrEmpty(text4))
+				if (!string.IsNullOrEmpty(groupName))
 				{
 					// A family followed by a group key whose name cannot be resolved clears the
 					// whole path, so a partial "Family" target is never kept when the group was
 					// meant.
-					text2 += $".{text4}";
+					targetPath += $".{groupName}";
 				}
-				else if (!flag)
+				else if (!pathEnded)
 				{
-					text2 = string.Empty;
-					flag = true;
+					targetPath = string.Empty;
+					pathEnded = true;
 				}
 			}
-			if (!flag)
+			if (!pathEnded)
 			{
-				string text5 = string.Empty;
-				if (TOAHelper.GetStringPropertiesFromDictionary("IngredientName", data, out text5))
+				string ingredientName = string.Empty;
+				if (TOAHelper.GetStringPropertiesFromDictionary("IngredientName", data, out ingredientName))
 				{
-					if (!string.IsNullOrEmpty(text5))
+					if (!string.IsNullOrEmpty(ingredientName))
 					{
-						text2 += $".{text5}";
+						targetPath += $".{ingredientName}";
 					}
 					else
 					{
-						text2 = string.Empty;
-						flag = true;
+						targetPath = string.Empty;
+						pathEnded = true;
 					}
 				}
 			}
 			// When no path could be built, the target from SelectedObjectName set above is kept.
-			if (!string.IsNullOrEmpty(text2))
+			if (!string.IsNullOrEmpty(targetPath))
 			{
-				base.Target = text2;
+				base.Target = targetPath;
 			}
 			GetSourceName();
 		}
