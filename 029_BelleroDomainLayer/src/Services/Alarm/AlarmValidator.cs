@@ -130,12 +130,12 @@ namespace Bellero.DomainLayer.Services.Alarm
       ITargetService service = (ITargetService) null;
       if (arg2.TryGetValue<ITargetService>("TargetService", out service) && service.Target != null && service.Target.TargetDeviceInfo != null)
       {
-        bool flag1 = service.Target.TargetDeviceInfo.SDCard > 0;
-        bool flag2 = service.Target.TargetDeviceInfo.UsbPortCount > 0;
+        bool hasSDCard = service.Target.TargetDeviceInfo.SDCard > 0;
+        bool hasUsbPort = service.Target.TargetDeviceInfo.UsbPortCount > 0;
         int result = -1;
         // Parsing uses the invariant culture, so a boxed int and its string form give the same
         // result.
-        if (ValidationHelper.ConvertValue<int>(Convert.ToString(arg1, (IFormatProvider) CultureInfo.InvariantCulture), out result) && (result == 2 && !flag2 || result == 1 && !flag1))
+        if (ValidationHelper.ConvertValue<int>(Convert.ToString(arg1, (IFormatProvider) CultureInfo.InvariantCulture), out result) && (result == 2 && !hasUsbPort || result == 1 && !hasSDCard))
           source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_INVALID_STORAGE", new object[1]
           {
             (object) string.Empty
@@ -155,20 +155,20 @@ namespace Bellero.DomainLayer.Services.Alarm
     private static IEnumerable<ErrorIdentifier> ValidateDataStorage(object arg1, IReadOnlyDictionary<string, object> arg2)
     {
       List<ErrorIdentifier> source = new List<ErrorIdentifier>();
-      ITargetService service1 = (ITargetService) null;
+      ITargetService service = (ITargetService) null;
       IPropertyCollection propertyCollection;
-      if (arg2.TryGetValue<ITargetService>("TargetService", out service1) && arg2.TryGetValue<IPropertyCollection>("Properties", out propertyCollection) && service1.Target != null && service1.Target.TargetDeviceInfo != null)
+      if (arg2.TryGetValue<ITargetService>("TargetService", out service) && arg2.TryGetValue<IPropertyCollection>("Properties", out propertyCollection) && service.Target != null && service.Target.TargetDeviceInfo != null)
       {
         // A direct cast, so the property must hold a bool. Both TryGetValue calls must succeed
         // before this line runs.
-        bool flag1 = (bool) ((IPropertyCollectionCore) propertyCollection)["ExportData;Enabled"];
-        bool flag2 = service1.Target.TargetDeviceInfo.SDCard > 0;
-        bool flag3 = service1.Target.TargetDeviceInfo.UsbPortCount > 0;
-        string seriesName = service1.Target.TargetDeviceInfo.SeriesName;
+        bool exportEnabled = (bool) ((IPropertyCollectionCore) propertyCollection)["ExportData;Enabled"];
+        bool hasSDCard = service.Target.TargetDeviceInfo.SDCard > 0;
+        bool hasUsbPort = service.Target.TargetDeviceInfo.UsbPortCount > 0;
+        string seriesName = service.Target.TargetDeviceInfo.SeriesName;
         // num is 1 only for the two named series.
         int num = seriesName == "HMIST6" ? 1 : (seriesName == "ST6000" ? 1 : 0);
         int result = -1;
-        if (ValidationHelper.ConvertValue<int>(Convert.ToString(arg1, (IFormatProvider) CultureInfo.InvariantCulture), out result) && ((result == 2 && num == 0 || result == 1 && !flag3 || result == 0 && !flag2) && flag1))
+        if (ValidationHelper.ConvertValue<int>(Convert.ToString(arg1, (IFormatProvider) CultureInfo.InvariantCulture), out result) && ((result == 2 && num == 0 || result == 1 && !hasUsbPort || result == 0 && !hasSDCard) && exportEnabled))
           source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_INVALID_STORAGE", new object[1]
           {
             (object) string.Empty
@@ -407,17 +407,17 @@ namespace Bellero.DomainLayer.Services.Alarm
     {
       List<ErrorIdentifier> errors = new List<ErrorIdentifier>();
       string folderName = Convert.ToString(arg1, (IFormatProvider) CultureInfo.InvariantCulture);
-      string str1;
-      arg2.TryGetValue<string>("PropertyName", out str1);
+      string propertyName;
+      arg2.TryGetValue<string>("PropertyName", out propertyName);
       IPropertyCollection properties;
       arg2.TryGetValue<IPropertyCollection>("Properties", out properties);
-      bool result1;
+      bool exportEnabled;
       // Enabled must be an IValueContainer whose data parses as a bool. Anything else leaves
-      // result1 false.
-      bool.TryParse(properties?.GetProperty("ExportData", "Enabled")?.Value is IValueContainer ? (properties.GetProperty("ExportData", "Enabled")?.Value as IValueContainer)?.Data?.ToString() : (string) null, out result1);
-      IProperty property1 = properties?.GetProperty("ExportData", "OutputFileName");
-      IProperty property2 = properties?.GetProperty("ExportData", "FolderName");
-      if (result1)
+      // exportEnabled false.
+      bool.TryParse(properties?.GetProperty("ExportData", "Enabled")?.Value is IValueContainer ? (properties.GetProperty("ExportData", "Enabled")?.Value as IValueContainer)?.Data?.ToString() : (string) null, out exportEnabled);
+      IProperty outputFileNameProperty = properties?.GetProperty("ExportData", "OutputFileName");
+      IProperty folderNameProperty = properties?.GetProperty("ExportData", "FolderName");
+      if (exportEnabled)
       {
         AlarmValidator.ClearNameErrors(errors);
         if (!string.IsNullOrEmpty(folderName) && !string.IsNullOrWhiteSpace(folderName))
@@ -427,14 +427,14 @@ namespace Bellero.DomainLayer.Services.Alarm
             errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_STRINGLENGTHOVER"));
           else
             errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_STRINGLENGTHOVER"));
-          if (str1 == "ExportData.FolderName")
+          if (propertyName == "ExportData.FolderName")
           {
             if (!AlarmValidator.ValidateFolderName(folderName))
               errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_INVALIDCHARACTERS"));
             else
               errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALIDCHARACTERS"));
           }
-          else if (folderName.IndexOfAny(AlarmValidator.GetInvalidCharacters(str1)) >= 0)
+          else if (folderName.IndexOfAny(AlarmValidator.GetInvalidCharacters(propertyName)) >= 0)
             errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_INVALIDCHARACTERS"));
           else
             errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALIDCHARACTERS"));
@@ -443,13 +443,13 @@ namespace Bellero.DomainLayer.Services.Alarm
         {
           // An empty name is reported only when the property is not a binding, since a bound value
           // is resolved elsewhere.
-          if (str1 == "ExportData.OutputFileName" && string.IsNullOrWhiteSpace(folderName) && property1 != null && !ValidationHelper.IsBinding(property1.Value))
+          if (propertyName == "ExportData.OutputFileName" && string.IsNullOrWhiteSpace(folderName) && outputFileNameProperty != null && !ValidationHelper.IsBinding(outputFileNameProperty.Value))
             errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_VALIDATE_FILENAME_EMPTY"));
-          if (str1 == "ExportData.FolderName" && string.IsNullOrWhiteSpace(folderName) && property2 != null && !ValidationHelper.IsBinding(property2.Value))
+          if (propertyName == "ExportData.FolderName" && string.IsNullOrWhiteSpace(folderName) && folderNameProperty != null && !ValidationHelper.IsBinding(folderNameProperty.Value))
             errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_VALIDATE_FOLDERNAME_EMPTY"));
         }
-        AlarmValidator.OnValidateBindingValue(property1);
-        AlarmValidator.OnValidateBindingValue(property2);
+        AlarmValidator.OnValidateBindingValue(outputFileNameProperty);
+        AlarmValidator.OnValidateBindingValue(folderNameProperty);
       }
       else
       {
@@ -744,14 +744,14 @@ namespace Bellero.DomainLayer.Services.Alarm
       IOrderedEnumerable<IAlarm> source = AlarmValidator.GetAlarmCount(DomainServiceLocator.Default.Resolve<IAlarmService>(), variable, "Level").OrderBy<IAlarm, AlarmType>((Func<IAlarm, AlarmType>) (x => x.AlarmType));
       T left = maxValue;
       bool flag = false;
-      int num1 = 0;
-      int num2 = 0;
+      int comparedCount = 0;
+      int previousAlarmType = 0;
       if (source != null)
       {
         foreach (ILevelAlarm levelAlarm in source.OfType<ILevelAlarm>())
         {
-          int num3 = (int) levelAlarm.AlarmType;
-          if (num2 != num3)
+          int alarmType = (int) levelAlarm.AlarmType;
+          if (previousAlarmType != alarmType)
           {
             T result;
             // The conversion result is not checked. A level that does not convert is compared as
@@ -759,16 +759,16 @@ namespace Bellero.DomainLayer.Services.Alarm
             ValidationHelper.ConvertValue<T>(levelAlarm.Level, out result);
             // The first level starts against maxValue. Reaching or passing it fails unless that
             // level equals minValue.
-            if (result.CompareTo((object) left) >= 0 && (result.CompareTo((object) minValue) != 0 || num1 != 0))
+            if (result.CompareTo((object) left) >= 0 && (result.CompareTo((object) minValue) != 0 || comparedCount != 0))
             {
               flag = true;
               break;
             }
             left = result;
             flag = false;
-            ++num1;
+            ++comparedCount;
           }
-          num2 = num3;
+          previousAlarmType = alarmType;
         }
       }
       if (!flag)
