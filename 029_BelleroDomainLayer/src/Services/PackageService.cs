@@ -304,10 +304,7 @@ namespace Bellero.DomainLayer.Services
             // as a file and keep it in the result.
             if (!endPath.EndsWith(directorySeparatorChar.ToString(), StringComparison.OrdinalIgnoreCase))
             {
-                string str1 = folder;
-                directorySeparatorChar = Path.DirectorySeparatorChar;
-                string str2 = directorySeparatorChar.ToString();
-                folder = str1 + str2;
+                folder += directorySeparatorChar.ToString();
             }
             Uri result = new Uri(folder);
             // Unescaping turns %20 and similar sequences back into plain characters before the
