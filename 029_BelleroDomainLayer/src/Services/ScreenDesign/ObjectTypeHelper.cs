@@ -440,14 +440,14 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
 
         public static string GetRecipeTargetCodeGenerateName(string text)
         {
-            var text1 = string.Empty;
+            var codeGenerateName = string.Empty;
             if (!string.IsNullOrEmpty(text))
             {
                 // Every dot becomes an underscore. For example, "Fam.G1.Ing" becomes "Fam_G1_Ing".
                 // Null or empty input gives an empty string.
-                text1 = text.Replace('.', '_');
+                codeGenerateName = text.Replace('.', '_');
             }
-            return text1;
+            return codeGenerateName;
         }
 
         public static string GetRecipeTargetName(string text, ITargetService service)
