@@ -130,10 +130,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
 
         private void MainScreenPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e is PropertyChangedWithNameEventArgs e1)
+            if (e is PropertyChangedWithNameEventArgs namedArgs)
             {
                 // Only size changes affect the target resolution.
-                if (e1.ActualPropertyName == "Height" || e1.ActualPropertyName == "Width")
+                if (namedArgs.ActualPropertyName == "Height" || namedArgs.ActualPropertyName == "Width")
                 {
                     TargetResolutionUpdate();
                 }
@@ -159,9 +159,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
             if (property != null && property.CheckAndClone != null)
             {
                 var cloneProperty = property.CheckAndClone(property, null);
-                if (property is IPropertyExt property1)
+                if (property is IPropertyExt propertyExt)
                 {
-                    property1.RaiseDefaultUpdateEvent(cloneProperty);
+                    propertyExt.RaiseDefaultUpdateEvent(cloneProperty);
                     return cloneProperty;
                 }
             }
