@@ -48,8 +48,6 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
             IDictionary<string, object> memberDictionary = this.Children.Last().As<ScriptNode>().GetArrayIndirectSourceDictionary();
             string objectType = objectDictionary.GetString("ObjectType", "");
             string objectName = objectDictionary.GetString("ObjectName", "");
-            IList<object> source1 = objectDictionary.GetValue("TargetProperty", (IList<object>)new List<object>());
-            IList<object> source2 = objectDictionary.GetValue("ElementAccess", (IList<object>)new List<object>());
             IList<object> value = objectDictionary.GetValue("TargetProperty", (IList<object>)new List<object>());
             IdentifierNameNode identifierNameNode = this.Children.First().Flatten<ScriptNode>().OfType<IdentifierNameNode>().FirstOrDefault();
             if (identifierNameNode != null)
@@ -155,8 +153,6 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
             IDictionary<string, object> baseDictionary = startsWithAt ? memberDictionary : (IDictionary<string, object>)this.Children.First().As<ScriptNode>().GetSourceDictionary();
             string objectType = baseDictionary.GetString("ObjectType", "");
             string objectName = baseDictionary.GetString("ObjectName", "");
-            IList<object> source1 = baseDictionary.GetValue("TargetProperty", (IList<object>)new List<object>());
-            IList<object> source2 = baseDictionary.GetValue("ElementAccess", (IList<object>)new List<object>());
             IList<object> value = baseDictionary.GetValue("TargetProperty", (IList<object>)new List<object>());
             // Identifiers starting with "@" are skipped when looking for the identifier that
             // decides the object type.
@@ -313,8 +309,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
         {
             // Array-indirect expression text takes the child-based array dictionary; any other
             // expression is resolved through the binding.
-            IDictionary<string, object> dictionary = !BindingHelper.IsArrayIndirect(this.Expression) ? ExpressionHelper.GetLuaDictionaryforBindSource(this.BindingNode, this._targetService) : this.GetArrayIndirectSourceDictionary();
-            return dictionary;
+            return !BindingHelper.IsArrayIndirect(this.Expression) ? ExpressionHelper.GetLuaDictionaryforBindSource(this.BindingNode, this._targetService) : this.GetArrayIndirectSourceDictionary();
         }
     }
 }
