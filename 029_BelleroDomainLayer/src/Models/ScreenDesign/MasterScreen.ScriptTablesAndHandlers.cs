@@ -109,8 +109,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
             if (Script.ContainsKey("GetSystemExpressions"))
             {
                 var wrappedParserExpressions = Script.GetWrappedTable(Script.Invoke("GetSystemExpressions", new object[] { this }));
-                var result = ParseTable(wrappedParserExpressions);
-                return result;
+                return ParseTable(wrappedParserExpressions);
             }
             // A screen whose script lacks the function gets an empty list instead of null.
             return new List<IDictionary<string, object>>();
@@ -121,8 +120,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
             if (Script.ContainsKey("GetSystemOperations"))
             {
                 var wrappedParserOperations = Script.GetWrappedTable(Script.Invoke("GetSystemOperations", new object[] { this }));
-                var result = ParseTable(wrappedParserOperations);
-                return result;
+                return ParseTable(wrappedParserOperations);
             }
             // A screen whose script lacks the function gets an empty list instead of null.
             return new List<IDictionary<string, object>>();
