@@ -10,9 +10,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
     using Bellero.DomainLayer.Interface.Models.ScreenDesign.TOA;
 
     using ScriptNode = Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression.ScriptNode;
-    using TreeNode = Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression.IntermediateNode;
+    using IntermediateNode = Bellero.DomainLayer.Interface.Models.ScreenDesign.Expression.IntermediateNode;
 
-    internal partial class InvocationExpressionNode : TreeNode
+    internal partial class InvocationExpressionNode : IntermediateNode
     {
         private static IDictionary<string, object> GetSecuritySourceDictionary(ScriptNode node)
         {
