@@ -127,7 +127,7 @@ namespace Bellero.DomainLayer.Services.Alarm
     private static IEnumerable<ErrorIdentifier> ValidateDataLocation(object arg1, IReadOnlyDictionary<string, object> arg2)
     {
       List<ErrorIdentifier> source = new List<ErrorIdentifier>();
-      ITargetService service = (ITargetService) null;
+      ITargetService service = null;
       if (arg2.TryGetValue<ITargetService>("TargetService", out service) && service.Target != null && service.Target.TargetDeviceInfo != null)
       {
         bool hasSDCard = service.Target.TargetDeviceInfo.SDCard > 0;
@@ -144,7 +144,7 @@ namespace Bellero.DomainLayer.Services.Alarm
       // Guarantees the key is always present, at NoError level, when no failure was found.
       if (!source.Any<ErrorIdentifier>())
         source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALID_STORAGE", (object[]) null));
-      return (IEnumerable<ErrorIdentifier>) source;
+      return source;
     }
 
     /// <summary>
@@ -155,7 +155,7 @@ namespace Bellero.DomainLayer.Services.Alarm
     private static IEnumerable<ErrorIdentifier> ValidateDataStorage(object arg1, IReadOnlyDictionary<string, object> arg2)
     {
       List<ErrorIdentifier> source = new List<ErrorIdentifier>();
-      ITargetService service = (ITargetService) null;
+      ITargetService service = null;
       IPropertyCollection propertyCollection;
       if (arg2.TryGetValue<ITargetService>("TargetService", out service) && arg2.TryGetValue<IPropertyCollection>("Properties", out propertyCollection) && service.Target != null && service.Target.TargetDeviceInfo != null)
       {
@@ -176,7 +176,7 @@ namespace Bellero.DomainLayer.Services.Alarm
       }
       if (!source.Any<ErrorIdentifier>())
         source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALID_STORAGE", (object[]) null));
-      return (IEnumerable<ErrorIdentifier>) source;
+      return source;
     }
 
     /// <summary>
@@ -456,7 +456,7 @@ namespace Bellero.DomainLayer.Services.Alarm
         AlarmValidator.GetGenericErrors(errors);
         AlarmValidator.ClearNameErrors(errors);
       }
-      return (IEnumerable<ErrorIdentifier>) errors;
+      return errors;
     }
 
     /// <summary>
@@ -485,7 +485,7 @@ namespace Bellero.DomainLayer.Services.Alarm
         {
           (object) string.Empty
         }));
-      return (IEnumerable<ErrorIdentifier>) source;
+      return source;
     }
 
     /// <summary>
@@ -564,7 +564,7 @@ namespace Bellero.DomainLayer.Services.Alarm
           (object) string.Empty
         }));
       }
-      return (IEnumerable<ErrorIdentifier>) source;
+      return source;
     }
 
     private static IEnumerable<ErrorIdentifier> ValidateLevel(object value, IReadOnlyDictionary<string, object> parameter)
@@ -586,7 +586,7 @@ namespace Bellero.DomainLayer.Services.Alarm
       if (levelAlarm == null)
       {
         AlarmValidator.UpdateErrorsForLevelProperty(errors);
-        return (IEnumerable<ErrorIdentifier>) errors;
+        return errors;
       }
       IVariable variable = DomainServiceLocator.Default.Resolve<IVariableService>().FindByName(AlarmRecordHelper.GetAlarmVariableName(levelAlarm));
       if (variable != null)
@@ -632,7 +632,7 @@ namespace Bellero.DomainLayer.Services.Alarm
         }
       }
       AlarmValidator.UpdateErrorsForLevelProperty(errors);
-      return (IEnumerable<ErrorIdentifier>) errors;
+      return errors;
     }
 
     /// <summary>
