@@ -69,11 +69,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
                         objectName = variableName;
                         // A found direct variable becomes the object itself, so its property path
                         // starts empty.
-                        value = (IList<object>)new List<object>();
+                        value = new List<object>();
                     }
                 }
                 else
-                    value.Add((object)memberDictionary.GetString("ObjectName", ""));
+                    value.Add(memberDictionary.GetString("ObjectName", ""));
             }
             else
             {
@@ -82,21 +82,21 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
                 objectName = string.Empty;
                 IEnumerable<object> collection = objectDictionary.GetValue("ElementAccess", (IEnumerable<object>)new List<object>());
                 (value as List<object>)?.AddRange(collection);
-                value.Add((object)memberDictionary.GetString("ObjectName", ""));
+                value.Add(memberDictionary.GetString("ObjectName", ""));
             }
-            return (IDictionary<string, object>)new Dictionary<string, object>()
+            return new Dictionary<string, object>()
       {
         {
           "ObjectType",
-          (object) objectType
+          objectType
         },
         {
           "ObjectName",
-          (object) objectName
+          objectName
         },
         {
           "TargetProperty",
-          (object) value
+          value
         }
       };
         }
@@ -113,32 +113,32 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
         {
             var expresserv = this.ExternalResource?.ScreenService?.ExpressionGeneratorService;
             Dictionary<string, object> dictionary = new Dictionary<string, object>();
-            dictionary["Type"] = (object)"Formula";
+            dictionary["Type"] = "Formula";
             List<object> valueList = new List<object>();
             // Values found in the target data are collected into valueList, and the formula text
             // is wrapped in parentheses.
             string data = TOAHelper.CheckAndRegisterValues(TOAHelper.GetTargetData(this.CreateLuaDictionary()), ref valueList);
-            dictionary["Formula"] = (object)string.Format((IFormatProvider)CultureInfo.InvariantCulture, "({0})", (object)data);
-            dictionary["Values"] = (object)valueList;
+            dictionary["Formula"] = string.Format((IFormatProvider)CultureInfo.InvariantCulture, "({0})", (object)data);
+            dictionary["Values"] = valueList;
             // Without an expression generator service the unique name is empty, so the reference
             // points at an unnamed expression.
             string uniqueName = expresserv?.RegisterExpression(dictionary) ?? string.Empty;
             // The result refers to the registered expression's ResultValue rather than to the
             // source itself.
-            return (IDictionary<string, object>)new Dictionary<string, object>()
+            return new Dictionary<string, object>()
       {
         {
           "Object",
-          (object) new List<object>() {
-            (object) "Expressions",
-            (object) uniqueName
+          new List<object>() {
+            "Expressions",
+            uniqueName
           }
         },
         {
           "Property",
-          (object) new List<object>()
+          new List<object>()
           {
-            (object) "ResultValue"
+            "ResultValue"
           }
         }
       };
@@ -180,11 +180,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
                         {
                             objectType = ((ScriptNode)identifierNameNode).GetSourceDictionary().GetString("ObjectType", "");
                             objectName = lookupName;
-                            value = (IList<object>)new List<object>();
+                            value = new List<object>();
                         }
                     }
                     else
-                        value.Add((object)memberDictionary.GetString("ObjectName", ""));
+                        value.Add(memberDictionary.GetString("ObjectName", ""));
                 }
                 else
                 {
@@ -194,22 +194,22 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
                         objectName = string.Empty;
                     IEnumerable<object> collection = baseDictionary.GetValue("ElementAccess", (IEnumerable<object>)new List<object>());
                     (value as List<object>)?.AddRange(collection);
-                    value.Add((object)memberDictionary.GetString("ObjectName", ""));
+                    value.Add(memberDictionary.GetString("ObjectName", ""));
                 }
             }
-            return (IDictionary<string, object>)new Dictionary<string, object>()
+            return new Dictionary<string, object>()
       {
         {
           "ObjectType",
-          (object) objectType
+          objectType
         },
         {
           "ObjectName",
-          (object) objectName
+          objectName
         },
         {
           "TargetProperty",
-          (object) value
+          value
         }
       };
         }
