@@ -208,7 +208,7 @@ namespace BRASANO.GalbeNor.Models.DrawingUtilities
             }
             if (format == NumericDisplayFormat.NumericDisplayFormat_Decimal)
             {
-                // (Bug 15116) Convert to interger.
+                // Convert to integer.
                 double data = Math.Floor(value);
                 return data.ToString(CultureInfo.InvariantCulture);
             }
