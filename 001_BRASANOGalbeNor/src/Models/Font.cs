@@ -579,12 +579,12 @@ namespace BRASANO.GalbeNor.Models
         /// </summary>
         private static T Value<T>(IPropertyCollectionCore props, string key)
         {
-            object obj2 = props[key];
-            if (obj2 == null)
+            object value = props[key];
+            if (value == null)
             {
-                obj2 = default(T);
+                value = default(T);
             }
-            return (T)obj2;
+            return (T)value;
         }
 
         private class FontFileInfo
