@@ -187,8 +187,7 @@ namespace BRASANO.GalbeNor.ViewModels
             // (0,0), b = (1,0) and p = (5,3), the result is (5,0). If a equals b, len is zero and
             // the coordinates become NaN.
             var d = ab.X * bp.X + ab.Y * bp.Y;
-            var xy = new Point(a.X + ab.X * d, a.Y + ab.Y * d);
-            return xy;
+            return new Point(a.X + ab.X * d, a.Y + ab.Y * d);
         }
 
         /// <summary>

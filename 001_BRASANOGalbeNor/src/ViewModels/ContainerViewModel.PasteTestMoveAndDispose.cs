@@ -54,8 +54,7 @@ namespace BRASANO.GalbeNor.ViewModels
                 // The script gets the prepared move data from PreMoveHandle, not the raw
                 // coordinates and deltas.
                 var p = PreMoveHandle(obj, location, handle, positionX, positionY, deltaX, deltaY, false, null);
-                var result = scriptTable.Invoke(nameof(TestMoveHandle), this, obj, handle, p).GetWrappedTable();
-                return result;
+                return scriptTable.Invoke(nameof(TestMoveHandle), this, obj, handle, p).GetWrappedTable();
             }
             return null;
         }
@@ -68,8 +67,7 @@ namespace BRASANO.GalbeNor.ViewModels
                 Model.PropertyObjects.Contains(obj))
             {
                 var p = PreMoveTo(obj, location, positionX, positionY, deltaX, deltaY);
-                var result = scriptTable.Invoke(nameof(TestMoveTo), this, obj, p).GetWrappedTable();
-                return result;
+                return scriptTable.Invoke(nameof(TestMoveTo), this, obj, p).GetWrappedTable();
             }
             return null;
         }
