@@ -56,14 +56,12 @@ namespace Bellero.PropertyInspector.Views.BindingSelectors
             }
         }
 
-        #region CV-3822
         /// <summary>
         /// BindValueChanged is not raised here: raising it when the variable control first loads enabled the apply button.
         /// </summary>
         private void RaiseBindingValueChanged(bool updateIsland = false)
         {
         }
-        #endregion CV-3822
 
         protected override void OnKeyDown(KeyEventArgs e)
         {
