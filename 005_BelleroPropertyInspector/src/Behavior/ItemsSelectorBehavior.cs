@@ -253,28 +253,28 @@ namespace Bellero.PropertyInspector.Behavior
                 }
                 // ToList snapshots the payload, which is a lazy filter on IsSelected; clearing
                 // IsSelected would otherwise shrink the sequence during the loop.
-                foreach (var obj in movedItems.ToList())
+                foreach (var movedItem in movedItems.ToList())
                 {
                     // Cleared before the move so the entry is no longer part of a later selection.
-                    obj.IsSelected = false;
-                    dest.Move(dest.IndexOf(obj), index);
+                    movedItem.IsSelected = false;
+                    dest.Move(dest.IndexOf(movedItem), index);
                 }
             }
             else
             {
                 // Across lists a drop outside any entry appends; otherwise each entry is inserted
                 // at the same index, so entries processed later end up ahead of earlier ones.
-                foreach (var obj2 in movedItems.ToList())
+                foreach (var movedItem in movedItems.ToList())
                 {
-                    obj2.IsSelected = false;
-                    source.Remove(obj2);
+                    movedItem.IsSelected = false;
+                    source.Remove(movedItem);
                     if (index < 0)
                     {
-                        dest.Add(obj2);
+                        dest.Add(movedItem);
                     }
                     else
                     {
-                        dest.Insert(index, obj2);
+                        dest.Insert(index, movedItem);
                     }
                 }
             }
