@@ -280,7 +280,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 }
                 if (selectedSymbolVariables.Any())
                 {
-                    // NA-152787: user should not be able to delete child of array variable
+                    // User should not be able to delete child of array variable
                     return selectedSymbolVariables.All(x => string.IsNullOrEmpty(x.Parent));
                 }
                 return false;
