@@ -355,8 +355,8 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             // flow table.
             var selectedSioType = (int)sioTypeProperty.Data;
 
-            var selectedSioType1 = sioTypeProperty.EnumItems.FirstOrDefault(x => x.Value == selectedSioType)?.DefaultDisplayText;
-            if (!string.IsNullOrEmpty(selectedSioType1) && driver.PortName != null &&
+            var selectedSioTypeText = sioTypeProperty.EnumItems.FirstOrDefault(x => x.Value == selectedSioType)?.DefaultDisplayText;
+            if (!string.IsNullOrEmpty(selectedSioTypeText) && driver.PortName != null &&
                 allFlowsDictionary.TryGetValue(driver.PortName, out var selectedPortDictionary))
             {
                 var selectedData = selectedPortDictionary as Dictionary<string, IList<string>>;
@@ -365,7 +365,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                     return;
                 }
 
-                if (selectedData.TryGetValue(selectedSioType1, out var typedDictionary))
+                if (selectedData.TryGetValue(selectedSioTypeText, out var typedDictionary))
                 {
                     targetFlows = typedDictionary;
                 }
