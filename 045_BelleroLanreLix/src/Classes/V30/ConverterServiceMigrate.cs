@@ -609,7 +609,7 @@ namespace Bellero.LanreLix.Classes.V30
 
                 // Handle output type for DateTime override as teh fetched datatime fromate is in V2.4 which gets litrally override in V3.0 at Output
                 // Get the output type
-                if (category != "Color") // added fix RVT-11009
+                if (category != "Color")
                 {
                     string rangeItemDefaultOutput = node.GetStringValueFromProperty("Default");
                     if (toType == RangeToFields.Date_Time)
@@ -629,7 +629,7 @@ namespace Bellero.LanreLix.Classes.V30
                 // This is always added after the loop, so the fallback entry always ends the range
                 // list. For Range converters it comes from Default. For Color converters it comes
                 // from the last "Else" item, or from the template when there is no Else.
-                getRangeProperty.Add(rangeProperty); // added fix RVT-11009
+                getRangeProperty.Add(rangeProperty);
             }
             return converterData;
         }

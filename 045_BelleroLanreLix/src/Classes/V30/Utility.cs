@@ -615,7 +615,7 @@ namespace Bellero.LanreLix.Classes.V30
                 case "Enum":
                 // IntProperty is mapped to int because JogIncrementButton properties use it in
                 // their default property ids.
-                case "IntProperty": // Issue #97100 - Need to add IntProperty here just because of default Property Ids given to JogIncrementButton Properties 
+                case "IntProperty": // Need to add IntProperty here just because of default Property Ids given to JogIncrementButton Properties 
                     return typeof(int);
                 case "Bool":
                     return typeof(bool);
