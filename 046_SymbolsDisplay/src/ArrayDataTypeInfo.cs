@@ -468,7 +468,7 @@ namespace SymbolsDisplay
 			// Dispose or by a replacement that is not an array type.
 			if(_DisplayedItem == null)
 			{
-				return; // see Bug #24415, Mantis 417
+				return;
 			}
 
 			// Refreshes the internal kind, the element picker, the string length or bits editor
