@@ -207,9 +207,9 @@ namespace JaldeMex.SymbolSharing
 			XmlReader xmlReader = XmlReader.Create(FromStream, xmlReaderSettings);
 			if (xmlReader.IsStartElement() && xmlReader.Name == "Symbolconfiguration")
 			{
-				bool flag = xmlReader.ReadToFollowing("Header");
-				bool flag2 = xmlReader.ReadToFollowing("NodeList");
-				if (flag && flag2)
+				bool hasHeader = xmlReader.ReadToFollowing("Header");
+				bool hasNodeList = xmlReader.ReadToFollowing("NodeList");
+				if (hasHeader && hasNodeList)
 				{
 					result = SourceValidateConnectionStatus.WellFormatted;
 				}
@@ -283,20 +283,20 @@ namespace JaldeMex.SymbolSharing
 					if (symbol == null)
 					{
 						SymbolsGroup symbolsGroup = (SymbolsGroup)item;
-						ExistingSymbol value = new ExistingSymbol
+						ExistingSymbol existingGroup = new ExistingSymbol
 						{
 							TheSymbol = item
 						};
 						CollectExistingSymbols(symbolsGroup.Symbols, symbolsGroup);
-						_ExistingSymbols.Add(item.FullName, value);
+						_ExistingSymbols.Add(item.FullName, existingGroup);
 						continue;
 					}
 					string fullName = item.FullName;
-					ExistingSymbol value2 = new ExistingSymbol
+					ExistingSymbol existingSymbol = new ExistingSymbol
 					{
 						TheSymbol = symbol
 					};
-					_ExistingSymbols.Add(fullName, value2);
+					_ExistingSymbols.Add(fullName, existingSymbol);
 				}
 				catch
 				{
@@ -449,10 +449,10 @@ namespace JaldeMex.SymbolSharing
 			SimpleFileConnection simpleFileConnection = WithConnection as SimpleFileConnection;
 			if (simpleFileConnection == null)
 			{
-				string text = "Bad Connection for " + WithConnection.IdentifierName;
-				LogHelper.Error(text);
-				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataAccessError, text);
-				OnError(this, ErrorCodes.ModuleInternalError, text);
+				string message = "Bad Connection for " + WithConnection.IdentifierName;
+				LogHelper.Error(message);
+				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataAccessError, message);
+				OnError(this, ErrorCodes.ModuleInternalError, message);
 				return PublishResult.BadProduct;
 			}
 			try
@@ -477,43 +477,43 @@ namespace JaldeMex.SymbolSharing
 			}
 			catch (IOException ex)
 			{
-				string text2 = "IO Error in the Publish process";
-				LogHelper.Error(text2, ex);
-				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataAccessError, text2);
-				OnError(this, ErrorCodes.ModulePublishError, text2);
+				string message = "IO Error in the Publish process";
+				LogHelper.Error(message, ex);
+				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataAccessError, message);
+				OnError(this, ErrorCodes.ModulePublishError, message);
 				simpleFileConnection.ConnectionError();
 			}
-			catch (UnauthorizedAccessException ex2)
+			catch (UnauthorizedAccessException ex)
 			{
 				simpleFileConnection.SourceAccessDenied();
-				string text3 = "Access denied while Publishing for " + simpleFileConnection.IdentifierName;
-				LogHelper.Error(text3, ex2);
-				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataAccessError, text3);
-				OnError(this, ErrorCodes.ModulePublishError, text3);
+				string message = "Access denied while Publishing for " + simpleFileConnection.IdentifierName;
+				LogHelper.Error(message, ex);
+				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataAccessError, message);
+				OnError(this, ErrorCodes.ModulePublishError, message);
 			}
-			catch (NotSupportedException ex3)
+			catch (NotSupportedException ex)
 			{
 				simpleFileConnection.SourceAccessDenied();
-				string text4 = "Bad Connection / Invalid path for Publishing " + simpleFileConnection.IdentifierName;
-				LogHelper.Error(text4, ex3);
-				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataAccessError, text4);
-				OnError(this, ErrorCodes.ModulePublishError, text4);
+				string message = "Bad Connection / Invalid path for Publishing " + simpleFileConnection.IdentifierName;
+				LogHelper.Error(message, ex);
+				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataAccessError, message);
+				OnError(this, ErrorCodes.ModulePublishError, message);
 			}
 			catch (UserCodeException)
 			{
 				RaiseError(ErrorCodes.ApplicationException, "Exception in Application : Update not completed");
 				throw;
 			}
-			catch (Exception ex4)
+			catch (Exception ex)
 			{
-				if (!IsInternalException(ex4) && !IsEngineException(ex4))
+				if (!IsInternalException(ex) && !IsEngineException(ex))
 				{
-					throw new UserCodeException(ex4);
+					throw new UserCodeException(ex);
 				}
-				string text5 = "Error in the Publish process for " + simpleFileConnection.IdentifierName;
-				LogHelper.Error(text5, ex4);
-				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataAccessError, text5);
-				OnError(this, ErrorCodes.ModulePublishError, text5);
+				string message = "Error in the Publish process for " + simpleFileConnection.IdentifierName;
+				LogHelper.Error(message, ex);
+				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataAccessError, message);
+				OnError(this, ErrorCodes.ModulePublishError, message);
 				simpleFileConnection.ConnectionError();
 			}
 			finally
@@ -676,16 +676,16 @@ namespace JaldeMex.SymbolSharing
 		/// </summary>
 		protected bool IsInternalException(Exception TheException)
 		{
-			bool flag2 = false;
+			bool isFormatAssembly = false;
 			string name = TheException.TargetSite.Module.Name;
-			string name2 = Assembly.GetExecutingAssembly().ManifestModule.Name;
+			string ownModuleName = Assembly.GetExecutingAssembly().ManifestModule.Name;
 			if (_AssociatedLinkFormat != null)
 			{
-				flag2 = _AssociatedLinkFormat.IsAssemblyIsThisFormat(name);
+				isFormatAssembly = _AssociatedLinkFormat.IsAssemblyIsThisFormat(name);
 			}
-			if (name != "mscorlib.dll" && name != "<In Memory Module>" && name != name2)
+			if (name != "mscorlib.dll" && name != "<In Memory Module>" && name != ownModuleName)
 			{
-				return flag2;
+				return isFormatAssembly;
 			}
 			return true;
 		}
@@ -775,37 +775,37 @@ namespace JaldeMex.SymbolSharing
 			}
 			catch (IOException ex)
 			{
-				string text = "IO error wile reading the file";
-				LogHelper.Error(text + " " + FileName, ex);
-				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataAccessError, text);
-				OnError(this, ErrorCodes.ModuleDataError, text);
+				string message = "IO error wile reading the file";
+				LogHelper.Error(message + " " + FileName, ex);
+				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataAccessError, message);
+				OnError(this, ErrorCodes.ModuleDataError, message);
 				_ConnectionInfo.ConnectionError();
 				return result;
 			}
-			catch (UnauthorizedAccessException ex2)
+			catch (UnauthorizedAccessException ex)
 			{
 				_ConnectionInfo.SourceAccessDenied();
-				string text2 = "Access denied while reading the file";
-				LogHelper.Error(text2 + " " + FileName, ex2);
-				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataAccessError, text2);
-				OnError(this, ErrorCodes.ModuleDataError, text2 + " " + FileName);
+				string message = "Access denied while reading the file";
+				LogHelper.Error(message + " " + FileName, ex);
+				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataAccessError, message);
+				OnError(this, ErrorCodes.ModuleDataError, message + " " + FileName);
 				return result;
 			}
-			catch (NotSupportedException ex3)
+			catch (NotSupportedException ex)
 			{
-				string text3 = "Bad Connection / Invalid path";
-				LogHelper.Error(text3 + " for " + FileName, ex3);
-				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataAccessError, text3);
-				OnError(this, ErrorCodes.ModuleDataError, text3 + " for " + FileName);
+				string message = "Bad Connection / Invalid path";
+				LogHelper.Error(message + " for " + FileName, ex);
+				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataAccessError, message);
+				OnError(this, ErrorCodes.ModuleDataError, message + " for " + FileName);
 				_ConnectionInfo.ConnectionError();
 				result = false;
 				return result;
 			}
 			catch (Exception)
 			{
-				string text4 = "Could not correctly load the file";
-				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataSyntaxError, text4);
-				OnError(this, ErrorCodes.ModuleDataError, text4);
+				string message = "Could not correctly load the file";
+				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataSyntaxError, message);
+				OnError(this, ErrorCodes.ModuleDataError, message);
 				_ConnectionInfo.ConnectionError();
 				return result;
 			}
