@@ -198,8 +198,7 @@ namespace JaldeMex.SymbolSharing
 		/// </summary>
 		private static SourceValidateConnectionStatus OnValidateConnection(Stream FromStream, IConnectionTo TheConnection)
 		{
-			SourceValidateConnectionStatus sourceValidateConnectionStatus = SourceValidateConnectionStatus.Unknown;
-			SourceValidateConnectionStatus result = sourceValidateConnectionStatus;
+			SourceValidateConnectionStatus result = SourceValidateConnectionStatus.Unknown;
 			XmlReaderSettings xmlReaderSettings = new XmlReaderSettings();
 			xmlReaderSettings.CloseInput = true;
 			xmlReaderSettings.IgnoreComments = true;
