@@ -31,9 +31,9 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
             {
                 // The new node is attached to the parent before the token is built, so the token
                 // receives a node already placed in the tree.
-                var tokenNode2 = new TokenNode();
-                tokenNode.AddChild(tokenNode2);
-                tokenNode2.Token = new InitializeVariableOperatorToken(tokenNode2, rootNode);
+                var childTokenNode = new TokenNode();
+                tokenNode.AddChild(childTokenNode);
+                childTokenNode.Token = new InitializeVariableOperatorToken(childTokenNode, rootNode);
             }
 
             private static void CreateLanguageChange(ScriptNode rootNode, TokenNode tokenNode)
@@ -58,28 +58,28 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
 
             private static void CreateMathExpression(ScriptNode rootNode, TokenNode tokenNode)
             {
-                var tokenNode2 = new TokenNode();
-                tokenNode.AddChild(tokenNode2);
-                tokenNode2.Token = new MathExpressionToken(tokenNode2, rootNode);
+                var childTokenNode = new TokenNode();
+                tokenNode.AddChild(childTokenNode);
+                childTokenNode.Token = new MathExpressionToken(childTokenNode, rootNode);
 
                 // The math token is filled by parsing the whole root node under it, not a chosen
                 // child statement.
-                ParseRootScriptNode(rootNode, tokenNode2);
+                ParseRootScriptNode(rootNode, childTokenNode);
             }
 
             private static void CreateOneLineFreehand(ScriptNode rootNode, TokenNode tokenNode)
             {
-                var tokenNode2 = new TokenNode();
-                tokenNode.AddChild(tokenNode2);
+                var childTokenNode = new TokenNode();
+                tokenNode.AddChild(childTokenNode);
                 // This token is the only one here that also receives the accessor and root object.
-                tokenNode2.Token = new OneLineFreehandToken(accessor, rootObject, tokenNode2, rootNode);
+                childTokenNode.Token = new OneLineFreehandToken(accessor, rootObject, childTokenNode, rootNode);
             }
 
             private static void CreateOperationResult(ScriptNode rootNode, TokenNode tokenNode)
             {
-                var tokenNode2 = new TokenNode();
-                tokenNode.AddChild(tokenNode2);
-                tokenNode2.Token = new OperationResultToken(tokenNode2, rootNode);
+                var childTokenNode = new TokenNode();
+                tokenNode.AddChild(childTokenNode);
+                childTokenNode.Token = new OperationResultToken(childTokenNode, rootNode);
 
                 var blockStatementNode = rootNode.Children.FirstOrDefault();
                 if (blockStatementNode == null || blockStatementNode.Children.Count <= 1) return;
@@ -90,8 +90,8 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                 if (compoundStatementScriptNode.Children.Count <= 1) return;
 
                 // The first child is parsed before the invocation, so its tokens come first under
-                // tokenNode2.
-                ParseFromCompoundStatement(compoundStatementScriptNode.Children[0] as ScriptNode, tokenNode2);
+                // childTokenNode.
+                ParseFromCompoundStatement(compoundStatementScriptNode.Children[0] as ScriptNode, childTokenNode);
                 // The second child is searched depth-first for the first node whose runtime type
                 // name is exactly "InvocationExpressionNode"; renaming that type silently stops
                 // this match.
@@ -103,7 +103,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                 // the first child parsed above.
                 var statementNode = new ExpressionStatementNode(item.ExternalResource, item.RootNode, new Dictionary<string, object>(), item.Parser);
                 statementNode.AddChild(item);
-                ParseFromCompoundStatement(statementNode, tokenNode2);
+                ParseFromCompoundStatement(statementNode, childTokenNode);
             }
 
             private static void CreatePhysicalLedOperator(ScriptNode rootNode, TokenNode tokenNode)
@@ -117,41 +117,41 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
             }
 
             private static void CreateRecipe(ScriptNode rootNode, TokenNode tokenNode) {
-                var tokenNode2 = new TokenNode();
-                tokenNode.AddChild(tokenNode2);
-                tokenNode2.Token = new RecipeOperatorToken(tokenNode2, rootNode);
+                var childTokenNode = new TokenNode();
+                tokenNode.AddChild(childTokenNode);
+                childTokenNode.Token = new RecipeOperatorToken(childTokenNode, rootNode);
             }
 
             private static void CreateRuntimeApp(ScriptNode rootNode, TokenNode tokenNode) {
-                var tokenNode2 = new TokenNode();
-                tokenNode.AddChild(tokenNode2);
-                tokenNode2.Token = new RuntimeApplicationOperatorToken(tokenNode2, rootNode);
+                var childTokenNode = new TokenNode();
+                tokenNode.AddChild(childTokenNode);
+                childTokenNode.Token = new RuntimeApplicationOperatorToken(childTokenNode, rootNode);
             }
 
             private static void CreateScreenChange(ScriptNode rootNode, TokenNode tokenNode)
             {
-                var tokenNode2 = new TokenNode();
-                tokenNode.AddChild(tokenNode2);
-                tokenNode2.Token = new ScreenChangeOperatorToken(tokenNode2, rootNode);
+                var childTokenNode = new TokenNode();
+                tokenNode.AddChild(childTokenNode);
+                childTokenNode.Token = new ScreenChangeOperatorToken(childTokenNode, rootNode);
 
                 // FirstOrDefault is dereferenced directly, so a root with no ScriptNode child
                 // throws here rather than returning early as the other builders do.
                 foreach (var item in rootNode.Children.OfType<ScriptNode>().FirstOrDefault().Children.OfType<ScriptNode>())
                 {
-                    ParseFromCompoundStatement(item, tokenNode2);
+                    ParseFromCompoundStatement(item, childTokenNode);
                 }
             }
 
             private static void CreateSecurity(ScriptNode rootNode, TokenNode tokenNode) {
-                var tokenNode2 = new TokenNode();
-                tokenNode.AddChild(tokenNode2);
-                tokenNode2.Token = new SecurityOperatorToken(tokenNode2, rootNode);
+                var childTokenNode = new TokenNode();
+                tokenNode.AddChild(childTokenNode);
+                childTokenNode.Token = new SecurityOperatorToken(childTokenNode, rootNode);
             }
 
             private static void CreateSelfDownload(ScriptNode rootNode, TokenNode tokenNode) {
-                var tokenNode2 = new TokenNode();
-                tokenNode.AddChild(tokenNode2);
-                tokenNode2.Token = new SelfDownloadToken(tokenNode2, rootNode);
+                var childTokenNode = new TokenNode();
+                tokenNode.AddChild(childTokenNode);
+                childTokenNode.Token = new SelfDownloadToken(childTokenNode, rootNode);
 
                 var blockStatementNode = rootNode.Children.FirstOrDefault();
                 if (blockStatementNode == null || blockStatementNode.Children.Count <= 1) return;
@@ -167,7 +167,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                     // Only the first four ScriptNode children are parsed, in order; any further
                     // children are ignored. If some of the first four children are not
                     // ScriptNodes, ElementAt throws.
-                    ParseFromCompoundStatement(compoundStatementScriptNode.Children.OfType<ScriptNode>().ElementAt(i), tokenNode2);
+                    ParseFromCompoundStatement(compoundStatementScriptNode.Children.OfType<ScriptNode>().ElementAt(i), childTokenNode);
                 }
             }
 
@@ -183,12 +183,12 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
 
             private static void CreateToken<T>(ScriptNode rootNode, TokenNode tokenNode)
             {
-                var tokenNode2 = new TokenNode();
-                tokenNode.AddChild(tokenNode2);
+                var childTokenNode = new TokenNode();
+                tokenNode.AddChild(childTokenNode);
                 // The token type must have a public constructor taking (TokenNode, ScriptNode) in
                 // that order; with "as", a type that is not an IToken leaves Token null instead of
                 // throwing.
-                tokenNode2.Token = Activator.CreateInstance(typeof(T), new object[] { tokenNode2, rootNode }) as IToken;
+                childTokenNode.Token = Activator.CreateInstance(typeof(T), new object[] { childTokenNode, rootNode }) as IToken;
             }
             private static TokenNode CreateTokenNode<T>(ScriptNode rootNode, TokenNode tokenNode)
             {
@@ -222,9 +222,9 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
             }
 
             private static void CreateTrendGraph(ScriptNode rootNode, TokenNode tokenNode) {
-                var tokenNode2 = new TokenNode();
-                tokenNode.AddChild(tokenNode2);
-                tokenNode2.Token = new TrendGraphOperatorToken(tokenNode2, rootNode);
+                var childTokenNode = new TokenNode();
+                tokenNode.AddChild(childTokenNode);
+                childTokenNode.Token = new TrendGraphOperatorToken(childTokenNode, rootNode);
             }
 
             private static void CreateWebBrowserChange(ScriptNode rootNode, TokenNode tokenNode)

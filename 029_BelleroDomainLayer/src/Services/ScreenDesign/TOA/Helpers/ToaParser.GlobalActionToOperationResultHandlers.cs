@@ -299,12 +299,12 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                 {
                     case "If":
                         token.Token = new IfToken(token, data, accessor, rootObject);
-                        var child1 = new TokenNode();
+                        var ifDoNode = new TokenNode();
                         // The first child always carries an IfDoToken built from an empty
                         // dictionary, so child positions stay fixed: IfDo, then the condition,
                         // then the statement block.
-                        child1.Token = new IfDoToken(child1, new Dictionary<string, object>(), accessor, rootObject);
-                        token.AddChild(child1);
+                        ifDoNode.Token = new IfDoToken(ifDoNode, new Dictionary<string, object>(), accessor, rootObject);
+                        token.AddChild(ifDoNode);
                         IDictionary<string, object> expressionToken;
                         if (data.TryGetValue("Condition", out expressionToken))
                         {
@@ -320,7 +320,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                             token.AddChild(new TokenNode());
                         }
 
-                        var child2 = new TokenNode();
+                        var statementsNode = new TokenNode();
                         IList<object> parseToken;
                         if (data.TryGetValue("Statements", out parseToken))
                         {
@@ -328,21 +328,21 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                             // remaining statement is appended to the block in stored order.
                             foreach (var nodeToken in parseToken.OfType<IDictionary<string, object>>())
                             {
-                                ToaParser.Parse(child2, accessor, rootObject, nodeToken, false, false, true);
+                                ToaParser.Parse(statementsNode, accessor, rootObject, nodeToken, false, false, true);
                             }
                         }
 
                         // The statement block is attached after its contents are parsed, so it
                         // always ends up as the last child even when it is empty.
-                        token.AddChild(child2);
+                        token.AddChild(statementsNode);
                         break;
                     case "IfElse":
                         token.Token = new IfElseToken(token, data, accessor, rootObject);
-                        var child10 = new TokenNode();
+                        var ifElseDoNode = new TokenNode();
                         // Same fixed layout as "If": IfDo, condition, "Statements1" block, then
                         // the else block carrying an IfElseStatementsToken.
-                        child10.Token = new IfDoToken(child10, new Dictionary<string, object>(), accessor, rootObject);
-                        token.AddChild(child10);
+                        ifElseDoNode.Token = new IfDoToken(ifElseDoNode, new Dictionary<string, object>(), accessor, rootObject);
+                        token.AddChild(ifElseDoNode);
                         if (data.TryGetValue("Condition", out expressionToken))
                         {
                             ToaParser.Parse(token, accessor, rootObject, expressionToken, false, false, true);
@@ -352,28 +352,28 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                             token.AddChild(new TokenNode());
                         }
 
-                        var child20 = new TokenNode();
+                        var thenStatementsNode = new TokenNode();
                         if (data.TryGetValue("Statements1", out parseToken))
                         {
                             foreach (var nodeToken in parseToken.OfType<IDictionary<string, object>>())
                             {
-                                ToaParser.Parse(child20, accessor, rootObject, nodeToken, false, false, true);
+                                ToaParser.Parse(thenStatementsNode, accessor, rootObject, nodeToken, false, false, true);
                             }
                         }
-                        token.AddChild(child20);
+                        token.AddChild(thenStatementsNode);
 
                         // The else block gets its own marker token so it can be told apart from
                         // the "Statements1" block, which has no token of its own.
-                        var child3 = new TokenNode();
-                        child3.Token = new IfElseStatementsToken(child3, new Dictionary<string, object>(), accessor, rootObject);
+                        var elseStatementsNode = new TokenNode();
+                        elseStatementsNode.Token = new IfElseStatementsToken(elseStatementsNode, new Dictionary<string, object>(), accessor, rootObject);
                         if (data.TryGetValue("Statements2", out parseToken))
                         {
                             foreach (var nodeToken in parseToken.OfType<IDictionary<string, object>>())
                             {
-                                ToaParser.Parse(child3, accessor, rootObject, nodeToken, false, false, true);
+                                ToaParser.Parse(elseStatementsNode, accessor, rootObject, nodeToken, false, false, true);
                             }
                         }
-                        token.AddChild(child3);
+                        token.AddChild(elseStatementsNode);
                         break;
                     default:
                         if (Next != null)
@@ -432,18 +432,18 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                     token.Token = new OperationResultToken(token, data);
                     // Child layout is fixed: the variable first, the operation second, each
                     // present even when its key is missing.
-                    var child1 = new TokenNode();
-                    token.AddChild(child1);
+                    var variableNode = new TokenNode();
+                    token.AddChild(variableNode);
                     IDictionary<string, object> expressionToken;
                     if (data.TryGetValue("Variable", out expressionToken))
                     {
-                        ToaParser.parser.Parse(child1, expressionToken);
+                        ToaParser.parser.Parse(variableNode, expressionToken);
                     }
-                    var child2 = new TokenNode();
-                    token.AddChild(child2);
+                    var operationNode = new TokenNode();
+                    token.AddChild(operationNode);
                     if (data.TryGetValue("Operation", out expressionToken))
                     {
-                        ToaParser.parser.Parse(child2, expressionToken);
+                        ToaParser.parser.Parse(operationNode, expressionToken);
                     }
                 }
                 else

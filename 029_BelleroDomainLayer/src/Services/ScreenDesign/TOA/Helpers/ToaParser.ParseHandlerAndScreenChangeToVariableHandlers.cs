@@ -320,9 +320,9 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                                 // selected object name from here on.
                                 if (data.TryGetValue("SelectedObjectName", out obj))
                                 {
-                                    if (CreateVariableToken(acc_service, token, data,obj, out IToken token1))
+                                    if (CreateVariableToken(acc_service, token, data,obj, out IToken variableToken))
                                     {
-                                        return token1;
+                                        return variableToken;
                                     }
                                 }
                                 break;
@@ -336,30 +336,30 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                 return new VariableVariableToken(acc_service, token, data, rootObject);
             }
 
-            private static bool CreateVariableToken(ITargetService accService, TokenNode token, IDictionary<string, object> data, object ret, out IToken token1)
+            private static bool CreateVariableToken(ITargetService accService, TokenNode token, IDictionary<string, object> data, object ret, out IToken variableToken)
             {
                 // Builds "Name.Property" for the alarm-group lookup. For example,
                 // SelectedObjectName "G1" with Property "Msg" gives "G1.Msg". A null name gives
                 // ".Msg".
-                var temp = (ret == null ? null : ret.ToString()) ?? string.Empty;
+                var selectedObjectProperty = (ret == null ? null : ret.ToString()) ?? string.Empty;
                 
                 // This reuses the parameter ret, so after this call it holds the property value,
                 // not the object name.
                 if (data.TryGetValue("Property", out ret) && ret != null)
                 {
-                    temp += "." + ret.ToString();
+                    selectedObjectProperty += "." + ret.ToString();
                     // Only the success result matters here. The target and property found by the
                     // helper are thrown away.
-                    if (ObjectTypeHelper.GetAlarmGroupMessageAlarmTargetAndProperty(temp,accService,out _, out _))
+                    if (ObjectTypeHelper.GetAlarmGroupMessageAlarmTargetAndProperty(selectedObjectProperty,accService,out _, out _))
                     {
-                        token1 = new AlarmGroupVariableToken(accService,token, data, rootObject);
+                        variableToken = new AlarmGroupVariableToken(accService,token, data, rootObject);
                         return true;
                     }
                 }
 
-                // On the false path token1 is null, and the caller falls through to the generic
+                // On the false path variableToken is null, and the caller falls through to the generic
                 // variable token.
-                token1 = null;
+                variableToken = null;
                 return false;
             }
         }
