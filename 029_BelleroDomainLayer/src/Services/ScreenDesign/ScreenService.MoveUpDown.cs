@@ -33,7 +33,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         {
             Dictionary<string, object> mainProperties = properties as Dictionary<string, object>;
             Dictionary<string, object> result = new Dictionary<string, object>();
-            List<object> properties1 = new List<object>();
+            List<object> categories = new List<object>();
             if (mainProperties != null && mainProperties.ContainsKey("Properties"))
             {
                 (mainProperties?["Properties"] as List<object>)?.ForEach(item =>
@@ -41,13 +41,13 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                     Dictionary<string, object> categoryProperties = GetPropertyList(item);
                     if (categoryProperties.Count > 0)
                     {
-                        properties1.Add(categoryProperties);
+                        categories.Add(categoryProperties);
                     }
                 });
-                if (properties1.Count > 0)
+                if (categories.Count > 0)
                 {
                     result.Add("Name", mainProperties?["Name"]);
-                    result.Add("Properties", properties1);
+                    result.Add("Properties", categories);
                 }
             }
             return result;

@@ -333,8 +333,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
 
             public int CountOfCandidate(ScreenDesignItemType type)
             {
-                var count = this.dict.Keys.Where(x => x.Item2 == ScreenService.ConvertDesignItemType2OutputNameDefinition(type)).Count();
-                return count;
+                return this.dict.Keys.Where(x => x.Item2 == ScreenService.ConvertDesignItemType2OutputNameDefinition(type)).Count();
             }
 
             /// <summary>
