@@ -76,7 +76,7 @@ namespace Bellero.DomainLayer.Services.Recipe
             {
                 foreach (IRecipeGroupImportModel groupToBeImported in recipeGroups)
                 {
-                    if ((importedFamily.FindRecipeGroupById(groupToBeImported.ID) as IRecipeGroupInternal) is IRecipeGroupInternal matchingGroup)
+                    if (importedFamily.FindRecipeGroupById(groupToBeImported.ID) is IRecipeGroupInternal matchingGroup)
                     {
                         // A group is imported only when both its ID and its name match, so a
                         // renamed group is skipped entirely.
@@ -88,7 +88,7 @@ namespace Bellero.DomainLayer.Services.Recipe
                                 // Progress is computed before the recipe is handled, so the last
                                 // recipe reports 100 percent before its values are written.
                                 progressBarValue = (((double)(currentRecipeCount + 1) / (double)totalRecipeCount) * 100);
-                                currentRecipeCount = (int)currentRecipeCount + 1;
+                                currentRecipeCount = currentRecipeCount + 1;
                                 EventPublisher.Publish(new ImportRecipeProgressValueEvent((int)progressBarValue));
                                 // Recipes are matched by ID alone; the first match wins if IDs
                                 // repeat.
@@ -131,7 +131,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 
             // Always published, so listeners see completion even when nothing matched or the
             // family was not internal.
-            EventPublisher.Publish(new ImportRecipeProgressValueEvent((int)100));
+            EventPublisher.Publish(new ImportRecipeProgressValueEvent(100));
         }
 
         /// <summary>
