@@ -563,8 +563,7 @@ namespace Bellero.DomainLayer.Services.Variable
             {
                 return null;
             }
-            variable = AssignIdForChild(ref nextSeq, variable);
-            return variable;
+            return AssignIdForChild(ref nextSeq, variable);
         }
         /// <summary>
         /// This method return all the visible member varibles of parent variable,

@@ -685,7 +685,7 @@ namespace Bellero.DomainLayer.Services.Variable
         return 1;
       }
       int symbolFolderId = 1;
-      for (int i = 1; i <= 10; i++)
+      for (int i = 1; i <= MAX_SYMBOLFOLDER_COUNT; i++)
       {
         symbolFolderId = i;
         if (!_dbConnector.Folders.Any(x => x.SymbolFolderId.Equals(symbolFolderId)))

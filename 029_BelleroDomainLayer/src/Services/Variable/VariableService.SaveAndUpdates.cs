@@ -643,7 +643,7 @@ namespace Bellero.DomainLayer.Services.Variable
             // Only strings and blobs get a default size; every other type resets the size to 0.
             if (variable.VariableType == VariableTypes.String)
             {
-                SetSize(10, variable);
+                SetSize(InitialStringLength, variable);
             }
             else if (variable.VariableType == VariableTypes.Array)
             {
@@ -657,16 +657,15 @@ namespace Bellero.DomainLayer.Services.Variable
 
         public void UpdateVariableTypeChange(IVariable variable)
         {
-            var current = variable as IVariable;
-            UpdateChildren(current, current.Name);
+            UpdateChildren(variable, variable.Name);
 
-            GenerateId(current.FolderId, current);
+            GenerateId(variable.FolderId, variable);
             // Member addresses are rebuilt when the base address is on or when an address already
             // exists.
-            if ((current.BaseAddressEnabled ?? false) == true || !string.IsNullOrEmpty(current.Address))
+            if ((variable.BaseAddressEnabled ?? false) == true || !string.IsNullOrEmpty(variable.Address))
             {
                 var equipment = DriverService.GetEquipmentBasedOnName(variable.Source);
-                UpdateDeviceAddressForChildren(current, equipment);
+                UpdateDeviceAddressForChildren(variable, equipment);
             }
         }
     }
