@@ -43,7 +43,7 @@ namespace Bellero.DomainLayer.Services.Recipe
                 // Dividing as double keeps fractional progress, so 3 of 8 gives 37.5, which the
                 // cast below truncates to 37. A total of zero gives NaN or infinity rather than an
                 // exception.
-                double progressBar = (((double)current / (double)total) * 100);
+                double progressBar = (((double)current / total) * 100);
 
                 EventPublisher.Publish(new CopyPasteProgressUpdated((int)progressBar));
             }
@@ -87,7 +87,7 @@ namespace Bellero.DomainLayer.Services.Recipe
                             {
                                 // Progress is computed before the recipe is handled, so the last
                                 // recipe reports 100 percent before its values are written.
-                                progressBarValue = (((double)(currentRecipeCount + 1) / (double)totalRecipeCount) * 100);
+                                progressBarValue = (((double)(currentRecipeCount + 1) / totalRecipeCount) * 100);
                                 currentRecipeCount = currentRecipeCount + 1;
                                 EventPublisher.Publish(new ImportRecipeProgressValueEvent((int)progressBarValue));
                                 // Recipes are matched by ID alone; the first match wins if IDs

@@ -359,7 +359,7 @@ namespace Bellero.DomainLayer.Services.Recipe
                 recipeFamilies.Add(pastedRecipeFamily);
                 // Progress is the share of families done. For example, the 2nd of 4 gives 50.
                 // Groups pasted internally do not report progress.
-                var progress = ((double)count / (double)totalCount) * 100;
+                var progress = ((double)count / totalCount) * 100;
                 count++;
                 EventPublisher.Publish(new CopyPasteProgressUpdated((int)progress));
             }

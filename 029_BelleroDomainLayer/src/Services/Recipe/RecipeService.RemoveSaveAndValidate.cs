@@ -456,7 +456,7 @@ namespace Bellero.DomainLayer.Services.Recipe
             {
                 if (property.Value is IBinding)
                 {
-                    propertyValuePair.Add(property.Name, ((IDictionarySerializer)property.Value).GetSaveDictionary());
+                    propertyValuePair.Add(property.Name, property.Value.GetSaveDictionary());
                 }
             }
 
