@@ -99,7 +99,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 // The rebuilt tree always starts with one master screen with id 1, labelled with
                 // the default screen name on its navigation switch.
                 var master = this.CreateDefaultScreen(ScreenDesignItemType.MasterScreenIdSetting, 1);
-                ((IPropertyCollectionCore)((IPropertyCollectionCore)((IPropertyObject)master).Properties)["NavigationSwitch"])
+                ((IPropertyCollectionCore)((IPropertyCollectionCore)master.Properties)["NavigationSwitch"])
                     ["Label"] = DefaultScreenName;
                 this.AddElement(master, this.RootScreens.Name);
 
@@ -186,9 +186,9 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             // Removes the model from memory and disk, then revalidates because removing a screen
             // can bring its counts back inside the limits.
             this.RemoveElementAt(
-                ((IScreen)element).Id,
+                element.Id,
                 false,
-                CommonHelper.Parse((string)((IPropertyObject)element).Type));
+                CommonHelper.Parse(element.Type));
             element.ValidateScreenObjectCount();
             this.ValidateProperty("ScreenCount", this.GetElementIds(ScreenDesignItemType.MasterScreenIdSetting).Count());
             this.ValidateProperty("ContentCount", this.GetElementIds(ScreenDesignItemType.Content).Count());
@@ -249,7 +249,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
 
                                 // delete invalidate error 
                                 this.EventPublisher.Publish(ModelErrorStateChangedEvent.CreateOld((loadedContents[id] as IValidate).GetErrorsOrEmpty()));
-                                ((IDisposable)this.loadedContents[id]).Dispose();
+                                this.loadedContents[id].Dispose();
                             }
 
                             if (this.loadedContents.ContainsKey(id))
@@ -306,7 +306,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                                     new ScreenOnDeletedArgs(this.loadedNavigationScreens[id]));
                                 // delete invalidate error 
                                 this.EventPublisher.Publish(ModelErrorStateChangedEvent.CreateOld((loadedNavigationScreens[id] as IValidate).GetErrorsOrEmpty()));
-                                ((IDisposable)this.loadedNavigationScreens[id]).Dispose();
+                                this.loadedNavigationScreens[id].Dispose();
                             }
 
                             if (this.loadedNavigationScreens.ContainsKey(id))
@@ -356,7 +356,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                             id,
                             removedObject != null ? removedObject.Name : null,
                             screenDesignItemType.ToString(),
-                            (IPropertyObject)removedObject));
+                            removedObject));
                 }
             }
         }
@@ -423,11 +423,11 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             {
                 // This call also deletes the panel's data and binding files; SaveScreen right
                 // after rewrites them, so the order must stay as it is.
-                this.RemoveElementAt(((IScreen)element).Id, true, element.Type.Parse(), true, false);
+                this.RemoveElementAt(element.Id, true, element.Type.Parse(), true, false);
                 this.SaveScreen(element);
                 this.UpdateUnloadedPanelBindingInfo(element);
 
-                ((IDisposable)element).Dispose();
+                element.Dispose();
             }
         }
 
@@ -758,7 +758,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 if (this.disposer != null)
                 {
                     this.disposer.StateChanged -= this.OnDisposerStateChanged;
-                    ((IDisposable)this.disposer).Dispose();
+                    this.disposer.Dispose();
                     this.disposer = null;
                 }
             }

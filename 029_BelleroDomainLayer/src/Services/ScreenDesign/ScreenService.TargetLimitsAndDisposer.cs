@@ -165,7 +165,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         /// </summary>
         public void UpdateFeedbackMessage(IScreen screen)
         {
-            EventPublisher?.Publish<PropertyObjectNameChanged>(new PropertyObjectNameChanged(new PropertyObjectNameChangedArgs((IPropertyObject)screen, ((IPropertyObject)screen).Name)));
+            EventPublisher?.Publish<PropertyObjectNameChanged>(new PropertyObjectNameChanged(new PropertyObjectNameChangedArgs(screen, screen.Name)));
         }
 
         /// <summary>
@@ -188,7 +188,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 Path.ChangeExtension(Path.Combine(screenSvPath, "panel" + screenModel.Id.ToString(CultureInfo.InvariantCulture)), BindingDataFileExtension);
                 // Binding info is built from the same dictionary the model saves with, so it
                 // matches what was written to disk.
-                var savedDict = ((IDictionarySerializer)screenModel).GetSaveDictionary() as Dictionary<string, object>;
+                var savedDict = screenModel.GetSaveDictionary() as Dictionary<string, object>;
                 Dictionary<string, object> dataDict = this.PrepareBindingInfo(savedDict, screenModel);
                 // An empty result leaves the binding service untouched.
                 if (dataDict.Count > 0)
