@@ -35,7 +35,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                 if (IsValidChildrenCount(rootNode))
                 {
                     // スクリプトトークンの子要素を取得
-                    var blockNode = ((TreeNodeBase<ScriptNode>)rootNode).Children.OfType<ScriptNode>()
+                    var blockNode = rootNode.Children.OfType<ScriptNode>()
                             .FirstOrDefault();
 
                     // The statements node is the second child of the block node. ElementAt(1)
@@ -44,16 +44,16 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                     // the next line fail.
                     var statementsScriptNode = blockNode == null
                         ? null
-                        : ((TreeNodeBase<ScriptNode>)blockNode).Children.OfType<ScriptNode>().ElementAt(1);
+                        : blockNode.Children.OfType<ScriptNode>().ElementAt(1);
 
                     // 子要素が2つ(CompoundStatement以外を想定)の場合は次の解析処理へ
-                    if (((TreeNodeBase<ScriptNode>)statementsScriptNode).Children.OfType<ScriptNode>().Count() > 1)
+                    if (statementsScriptNode.Children.OfType<ScriptNode>().Count() > 1)
                     {
                         // ルートとなる要素の子要素から解析処理開始
-                        ParseFromCompoundStatement(((TreeNodeBase<ScriptNode>)statementsScriptNode).Children.OfType<ScriptNode>().ElementAt(0), t);
+                        ParseFromCompoundStatement(statementsScriptNode.Children.OfType<ScriptNode>().ElementAt(0), t);
                         // Only the first two statement children are parsed, in order; a third or
                         // later child is ignored, and a single child produces no tokens at all.
-                        ParseFromCompoundStatement(((TreeNodeBase<ScriptNode>)statementsScriptNode).Children.OfType<ScriptNode>().ElementAt(1), t);
+                        ParseFromCompoundStatement(statementsScriptNode.Children.OfType<ScriptNode>().ElementAt(1), t);
                     }
                 }
             }
@@ -68,12 +68,12 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                 // Index 1 is used on purpose: the first script-node child is skipped and the
                 // statements are taken from the second. A root with fewer than two children yields
                 // null and adds nothing.
-                var firstChild = ((TreeNodeBase<ScriptNode>)rootNode).Children.OfType<ScriptNode>().ElementAtOrDefault(1);
+                var firstChild = rootNode.Children.OfType<ScriptNode>().ElementAtOrDefault(1);
                 if (firstChild != null)
                 {
                     // Every child of the statements node is parsed in document order, so the token
                     // children keep the script's statement order.
-                    foreach (var child in ((TreeNodeBase<ScriptNode>)firstChild).Children.OfType<ScriptNode>())
+                    foreach (var child in firstChild.Children.OfType<ScriptNode>())
                     {
                         ParseFromCompoundStatement(child, tokenNode);
                     }
@@ -88,7 +88,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
             private static void ParseSimpleMemberAccessExpressionNode(ScriptNode rootNode, TokenNode tokenNode)
             {
                 // 最も深い子要素を取得
-                var node = ((TreeNodeBase<ScriptNode>)rootNode).Children.FirstOrDefault();
+                var node = rootNode.Children.FirstOrDefault();
                 // Stays null when rootNode has no children, which leads to an empty expression and
                 // an Unknown type, so no token is added.
                 ScriptNode lastChild = null;
@@ -98,7 +98,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                 while (node != null)
                 {
                     lastChild = node.As<ScriptNode>();
-                    node = ((TreeNodeBase<ScriptNode>)node).Children.FirstOrDefault();
+                    node = node.Children.FirstOrDefault();
                 }
 
                 // The deepest node's expression is used as the left-hand name when checking for an
@@ -133,17 +133,17 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                         tokenNode.AddChild(variableTokenNode);
 
                         // 左辺が警報グループAndもしくは警報グループOrで、右辺がメッセージAndもしくはメッセージOrのとき
-                        if (((TreeNodeBase<ScriptNode>)rootNode).Children.Count > 1)
+                        if (rootNode.Children.Count > 1)
                         {
                             // The second child is walked down its first-child chain the same way
                             // as the left side to reach its deepest expression.
-                            var second = ((TreeNodeBase<ScriptNode>)rootNode).Children[1];
+                            var second = rootNode.Children[1];
                             ScriptNode secondChild = null;
 
                             while (second != null)
                             {
                                 secondChild = second.As<ScriptNode>();
-                                second = ((TreeNodeBase<ScriptNode>)second).Children.FirstOrDefault();
+                                second = second.Children.FirstOrDefault();
                             }
 
                             var secondExpression = secondChild?.Expression ?? string.Empty;
@@ -500,7 +500,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                                 // Recurses into this same handler, not the full parser, so the
                                 // wrapped value goes through this handler's cases and then the
                                 // chain after it, never the handlers that come before it.
-                                Parse(((TreeNodeBase<TokenNode>)token).Children[0].ToTokenNode(), dic);
+                                Parse(token.Children[0].ToTokenNode(), dic);
                             }
                             break;
 
