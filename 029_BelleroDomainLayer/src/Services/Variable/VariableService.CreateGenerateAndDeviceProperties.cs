@@ -312,7 +312,7 @@ namespace Bellero.DomainLayer.Services.Variable
             EventPublisher.Publish(ModelErrorStateChangedEvent.CreateNew((folder as IValidate).GetErrorsOrEmpty()));
 
             // A weak handler keeps this service from holding the folder alive through the event.
-            WeakEventManager<IDataModel, PropertyChangedCancelEventArgs>.AddHandler((IDataModel)folder, PropertyChangedCancelEvent, OnVariableFolderCancelPropertyChanged);
+            WeakEventManager<IDataModel, PropertyChangedCancelEventArgs>.AddHandler(folder, PropertyChangedCancelEvent, OnVariableFolderCancelPropertyChanged);
 
             IsModified = true;
 

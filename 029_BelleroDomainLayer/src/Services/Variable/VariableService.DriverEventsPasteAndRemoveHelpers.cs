@@ -433,7 +433,7 @@ namespace Bellero.DomainLayer.Services.Variable
             {
                 foreach (IVariable variable in variablesToChangeSource)
                 {
-                    IPropertyObject propertyObject = (IPropertyObject)variable;
+                    IPropertyObject propertyObject = variable;
                     // Variables whose driver or equipment is gone fall back to internal and get an
                     // initial value of "0".
                     propertyObject.Properties[nameof(IVariable.Source)] = INTERNAL;

@@ -637,7 +637,7 @@ namespace Bellero.DomainLayer.Services.Variable
          foreach (var item in this._dbConnector.Folders)
          {
             WeakEventManager<IDataModel, PropertyChangedCancelEventArgs>.AddHandler(
-               (IDataModel)item, PropertyChangedCancelEvent, this.OnVariableFolderCancelPropertyChanged);
+               item, PropertyChangedCancelEvent, this.OnVariableFolderCancelPropertyChanged);
          }
 
          // The alarm and logging services are resolved again for each project, and the alarm

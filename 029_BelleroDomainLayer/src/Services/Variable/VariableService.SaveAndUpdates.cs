@@ -527,25 +527,25 @@ namespace Bellero.DomainLayer.Services.Variable
                 {
                     // The saved state is captured before the children are deleted. It is the only
                     // copy used below to carry values over to the rebuilt elements.
-                    var saveDictionary = (variable as IDictionarySerializer).GetSaveDictionary();
+                    var saveDictionary = variable.GetSaveDictionary();
                     DeleteChildren(variable);
 
                     var dimensionDimensions = PrepareArrayDimension(propertyDimensionValue);
                     var indexs = GetStringIndexs(dimensionDimensions);
                     string[] propertyValues = indexs.ToArray();
-                    var children1 = GetVariableChildFromCacheDictionary(saveDictionary);
+                    var cachedChildren = GetVariableChildFromCacheDictionary(saveDictionary);
                     if (propertyValues.Any())
                     {
                         var names = indexs.Select(s => variable.Name + s);
                         // The last cached child whose name matches one of the new index names is
                         // used as the template for every new element.
-                        IVariable variable2 = children1.LastOrDefault(cache => names.Contains(cache.Name));
+                        IVariable templateChild = cachedChildren.LastOrDefault(cache => names.Contains(cache.Name));
                         int size = variable.Size;
                         var list = new List<IVariable>();
                         foreach (var s in indexs)
                         {
                             string childNameDimension = variable.Name + s;
-                            list.Add(CreateElement(variable, childNameDimension, variable.VariableType.ToString(), size, true, true, variable2));
+                            list.Add(CreateElement(variable, childNameDimension, variable.VariableType.ToString(), size, true, true, templateChild));
                         }
                         // IDs are generated only after all elements are created, so the new
                         // elements are numbered together with the parent.
@@ -558,24 +558,24 @@ namespace Bellero.DomainLayer.Services.Variable
                     }
 
                     //Update the Child Property values
-                    UpdateChildPropertyValue(children1, variable);
+                    UpdateChildPropertyValue(cachedChildren, variable);
 
                     // Member addresses are derived here only when the base address is off and the
                     // parent has an address.
                     if (!(variable.BaseAddressEnabled ?? false) && !string.IsNullOrEmpty(variable.Address))
                     {
-                        UpdateDeviceAddressForChildren(variable, children1);
+                        UpdateDeviceAddressForChildren(variable, cachedChildren);
                     }
 
                     var pvalue = variable.Properties?.FirstOrDefault(x => x.Name == nameof(IVariable.Value));
                     if (pvalue != null)
                     {
-                        (variable as IVariable).Properties[nameof(IVariable.Value)] = variable.DefaultOf(pvalue).Value;
+                        variable.Properties[nameof(IVariable.Value)] = variable.DefaultOf(pvalue).Value;
                     }
 
                     // The cached children were only templates. They are disposed here, after their
                     // values have been copied.
-                    children1.ForEach(x =>
+                    cachedChildren.ForEach(x =>
                     {
                         (x as IModelValidate)?.ClearAllErrors();
                         x.Dispose();

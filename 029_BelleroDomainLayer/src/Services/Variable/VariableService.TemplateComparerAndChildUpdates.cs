@@ -302,7 +302,7 @@ namespace Bellero.DomainLayer.Services.Variable
             }
 
             IDictionary<string, object> dictionary = BindingHelper.GetBindingDictionary(bindingValue.Type, newSource, bindingValue, _targetService, true);
-            properties.Value = (IPropertyValue)_targetService.BindingService.Create(bindingValue.Type, dictionary);
+            properties.Value = _targetService.BindingService.Create(bindingValue.Type, dictionary);
         }
 
         /// <summary>
