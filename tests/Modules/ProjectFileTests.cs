@@ -15,7 +15,7 @@ namespace Bellero.Tests.Modules
     using Xunit;
 
     /// <summary>
-    /// The designer's first job, through the calls 051's ProjectViewModel makes (the view model itself needs the WPF
+    /// A project's file, through the calls 051's ProjectViewModel makes (the view model itself needs the WPF
     /// runtime: progress window, dialogs, the application's dispatcher): a new project is created, saved to the file the user names,
     /// closed and opened again; a file that is no project fails with the package error the view model tells apart.
     /// </summary>

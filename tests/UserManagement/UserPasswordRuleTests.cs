@@ -4,7 +4,7 @@ namespace Bellero.Tests.UserManagement
     using Xunit;
 
     /// <summary>
-    /// Job 2 of the users module: a password that breaks the users' rule is refused. The users' export (the user editor's
+    /// In the users module a password that breaks the users' rule is refused. The users' export (the user editor's
     /// export command) refuses to write the security file while a user's password breaks the rule of the project's
     /// complexity setting, and the password dialog it opens asks for one by the same setting: a simple password needs
     /// three characters, a complex one eight with a digit, a small and a capital letter and a special character.

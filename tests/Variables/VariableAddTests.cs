@@ -29,7 +29,7 @@ namespace Bellero.Tests.Variables
     using Xunit;
 
     /// <summary>
-    /// Job 1 of the variables module, started as the designer's start does (its shipped type register): the structure editor adds a structure, the array editor an array type of the
+    /// The variables module, started as the designer's start does (its shipped type register): the structure editor adds a structure, the array editor an array type of the
     /// chosen element type, each as an undoable step; the variable editor adds a variable of the chosen type and names it
     /// by an edit of its name, and refuses that name to another variable it added (a name that breaks the naming rules
     /// is refused too); the duplicate wizard's

@@ -29,7 +29,7 @@ namespace Bellero.Tests.Variables
     using VariableTypes = global::Domain.Core.VariableManagement.VariableTypes;
 
     /// <summary>
-    /// Job 1 of the variables module: the duplicate wizard (its pages as the module's type register gives them) steps the
+    /// In the variables module the duplicate wizard (its pages as the module's type register gives them) steps the
     /// device address of a variable of a PLC for each copy on its binding page, from the address the PLC's driver gives
     /// after the variable's own, so the copies added take new addresses; a duplicate whose last copy the PLC has no
     /// address for is refused there, and no copy takes a new address.
