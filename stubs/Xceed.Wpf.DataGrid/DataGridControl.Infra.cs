@@ -27,7 +27,7 @@ namespace Xceed.Wpf.DataGrid
 
     public partial class DataGridSelectionChangedEventArgs
     {
-        /// <summary>One entry per grid level whose selection changed; this stand-in selects on the master level only.</summary>
+        /// <summary>One entry per grid level whose selection changed; this grid selects on the master level only.</summary>
         public IList<SelectionInfo> SelectionInfos => new List<SelectionInfo>
         {
             new SelectionInfo(null, AddedItems.Cast<object>().ToList(), RemovedItems.Cast<object>().ToList()),
@@ -41,7 +41,7 @@ namespace Xceed.Wpf.DataGrid
 
     public partial class DataGridControl
     {
-        /// <summary>The context of the level that holds the current item: the master level, the only one this stand-in shows.</summary>
+        /// <summary>The context of the level that holds the current item: the master level, the only one this grid shows.</summary>
         public DataGridContext CurrentContext => GetDataGridContext(this);
 
         /// <summary>The index of SelectedItem among the items, -1 when none; an index out of range clears the selection.</summary>
@@ -66,7 +66,7 @@ namespace Xceed.Wpf.DataGrid
         }
 
         /// <summary>
-        /// The context of the details of a parent item: this stand-in shows no detail levels (it only keeps which items
+        /// The context of the details of a parent item: this grid shows no detail levels (it only keeps which items
         /// are expanded), so there is none and null is returned.
         /// </summary>
         public DataGridContext GetChildContext(object parentItem, DetailConfiguration detailConfiguration) => null;

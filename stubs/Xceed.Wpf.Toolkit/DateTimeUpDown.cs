@@ -157,7 +157,7 @@ namespace Xceed.Wpf.Toolkit
         }
     }
 
-    /// <summary>A date and time up-down (the calendar drop-down of the original is not part of this stand-in).</summary>
+    /// <summary>A date and time up-down (the original's calendar drop-down is left out).</summary>
     public class DateTimePicker : DateTimeUpDown
     {
     }
