@@ -148,7 +148,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
       CopyModelType copyType = CopyModelType.View;//Set the default value for current module
       // Panels and content are marked as usable by both view and rule modules so they can be
       // pasted there as well.
-      if (type == ScreenDesignItemType.Panel || type == ScreenDesignItemType.Content)//Fix for bug 6114: Copying an application in screens module, pasting in rules module, cannot paste the copied application from screens module//Fix for bug 6218:Copying content includes screens and layers, pasting in rule or dataentry module, cannot paste the copied content
+      if (type == ScreenDesignItemType.Panel || type == ScreenDesignItemType.Content)//Fix: copying an application in screens module, pasting in rules module, cannot paste the copied application from screens module//Fix: copying content includes screens and layers, pasting in rule or dataentry module, cannot paste the copied content
       {
         copyType = CopyModelType.ViewAndRule;
       }
@@ -297,7 +297,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
           {
             isDropAllowed = false;
           }  
-          else if (CommonHelper.Parse(parentFolder.Type) == ScreenDesignItemType.MasterScreen && itemFolder.Children.OfType<IScreenFolderModel>().Any())//Issue 5847: To handle Drag and drop operation of the sub screen to master screen
+          else if (CommonHelper.Parse(parentFolder.Type) == ScreenDesignItemType.MasterScreen && itemFolder.Children.OfType<IScreenFolderModel>().Any())//To handle Drag and drop operation of the sub screen to master screen
           {
             isDropAllowed = false;
           }
@@ -372,7 +372,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         }
         else
         {
-          //Fix for bug 5769: movements of  screens to different sub folder does not reset Initial Screen setting of application manager
+          //Fix: movements of  screens to different sub folder does not reset Initial Screen setting of application manager
           if(sourceFolder.Id != targetFolder.Id)
           {
             // Moving a panel to another folder re-evaluates the source folder's initial screen,

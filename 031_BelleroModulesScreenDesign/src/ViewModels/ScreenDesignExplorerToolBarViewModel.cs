@@ -87,7 +87,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
     public bool CanMoveUp => CanMove(false);
 
     /// <summary>
-    ///  Return the movability [EX-1088]
+    ///  Return the movability
     /// </summary>
     /// <param name="moveDown"></param>
     /// <returns>
@@ -147,7 +147,6 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
     public bool CanAddNewPanel => CanAddPanel(_selectedItemsCount, _selectedItem);
 
-    // EX-1089
     internal static bool CanAddFolder(int selectedItemsCount, IScreenDesignExplorerItem screenDesignExplorerItem)
     {
       if (selectedItemsCount <= 0)
@@ -178,9 +177,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
       }
     }
 
-    // EX-1091
     /// <summary>
-    /// [EX-3018] - Override restrictions on Panel creation
+    /// Override restrictions on Panel creation
     /// </summary>
     internal static bool CanAddPanel(int selectedItemsCount, IScreenDesignExplorerItem screenDesignExplorerItem)
     {
@@ -199,7 +197,6 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
     private void NewPanel()
     {
-      // EX-1085 - Review the New feature UI/UX:
       var dialogInfo = _selectedItem.GetPanelDialogViewInfo(true, _screenDesignService);
       var result = _dialogService.ShowDialog(dialogInfo, System.Windows.Application.Current.MainWindow);
 
@@ -251,7 +248,6 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
     public void ScreenDesignMessageFromMediator(object message)
     {
-      // EX-1086
       _selectedItemsCount = 1;
       // A message without a collection counts as a single selection; a collection reports its own
       // count and hands on its last item as the selection.

@@ -531,7 +531,7 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
         }
 
         // if root is not the selected element, we dont want to show NAME property in editable mode.
-        // PROJ-59777 Name property of Group and Root should not be editable
+        // Name property of Group and Root should not be editable
         foreach (var propertyObject in selectedObjects.OfType<GraphicObject>())
         {
             if (!propertyObject.ArePropertiesEditable)
@@ -1583,7 +1583,7 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
             throw new ArgumentNullException(nameof(arg));
         }
 
-        // PROJ-14059 - There can only be screen object at a time, so ignore other objects if present.
+        // There can only be screen object at a time, so ignore other objects if present.
         var objectIdentifier = arg.ObjectsToNavigate.FirstOrDefault(static x => x.ObjectType == ObjectType.GraphicObject);
         if (objectIdentifier is null)
         {
@@ -1894,7 +1894,7 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
             // Needs at least two items, none of them immovable.
             if (ScreenCanvas!.SelectedItems.Count < MinimumNoOfElementsForAlignment ||
 
-                // PROJ-59366 Should not be enabled when any of the selected elements are immovable
+                // Should not be enabled when any of the selected elements are immovable
                 ScreenCanvas.SelectedItems.ImmovableObjectCount > 0)
             {
                 return false;

@@ -140,7 +140,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
         private void OnProjectClosed(object obj)
         {
-            //BUG-80212: Suche darf sich nicht ueber Projekte hinweg fortsetzen.
+            //Suche darf sich nicht ueber Projekte hinweg fortsetzen.
             SearchText = null;
         }
 
