@@ -2054,8 +2054,8 @@ namespace Bellero.Modules.Project.ViewModels
                             // completes.
                             if (isPublishDone)
                             {
-                                var obj1 = this.RecentProjectsList.FirstOrDefault();
-                                this.RemoveFromRecentList(obj1);
+                                var mostRecentProject = this.RecentProjectsList.FirstOrDefault();
+                                this.RemoveFromRecentList(mostRecentProject);
                             }
 
                             // System mode follows whether a publish happened. Without a publish
