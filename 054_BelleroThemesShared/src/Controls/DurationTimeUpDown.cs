@@ -132,65 +132,65 @@ namespace Bellero.ThemesShared.Controls
     /// </summary>
     private uint? ToDurationTime()
     {
-      int num1 = 0;
-      int hours1;
-      int minutes1;
-      int seconds1;
-      int milliseconds1;
-      int? nullable2 = this._day.Value;
-      if (nullable2.HasValue)
+      int spinnerDays = 0;
+      int spinnerHours;
+      int spinnerMinutes;
+      int spinnerSeconds;
+      int spinnerMilliseconds;
+      int? dayValue = this._day.Value;
+      if (dayValue.HasValue)
       {
-        nullable2 = this._day.Value;
-        num1 = nullable2.Value;
+        dayValue = this._day.Value;
+        spinnerDays = dayValue.Value;
       }
-      DateTime? nullable3 = this._time.Value;
-      uint? nullable4;
-      if (nullable3.HasValue)
+      DateTime? timeValue = this._time.Value;
+      uint? newDurationTime;
+      if (timeValue.HasValue)
       {
-        nullable3 = this._time.Value;
-        DateTime dateTime = nullable3.Value;
-        hours1 = dateTime.Hour;
-        nullable3 = this._time.Value;
-        dateTime = nullable3.Value;
-        minutes1 = dateTime.Minute;
-        nullable3 = this._time.Value;
-        dateTime = nullable3.Value;
-        seconds1 = dateTime.Second;
-        nullable3 = this._time.Value;
-        dateTime = nullable3.Value;
-        milliseconds1 = dateTime.Millisecond;
+        timeValue = this._time.Value;
+        DateTime dateTime = timeValue.Value;
+        spinnerHours = dateTime.Hour;
+        timeValue = this._time.Value;
+        dateTime = timeValue.Value;
+        spinnerMinutes = dateTime.Minute;
+        timeValue = this._time.Value;
+        dateTime = timeValue.Value;
+        spinnerSeconds = dateTime.Second;
+        timeValue = this._time.Value;
+        dateTime = timeValue.Value;
+        spinnerMilliseconds = dateTime.Millisecond;
       }
       else
       {
-        nullable4 = new uint?();
-        return nullable4;
+        newDurationTime = new uint?();
+        return newDurationTime;
       }
-      int days = 0;
-      int hours2 = 0;
-      int minutes2 = 0;
-      int seconds2 = 0;
+      int storedDays = 0;
+      int storedHours = 0;
+      int storedMinutes = 0;
+      int storedSeconds = 0;
       // Matching whole units (and milliseconds in Time mode) means the spinners just echo the
       // stored value, so the stored value is returned unchanged.
-      if (this.GetCurrentValues(ref days, ref hours2, ref minutes2, ref seconds2) && num1 == days && hours1 == hours2 && minutes1 == minutes2 && seconds1 == seconds2 && (this.Type != DurationTimeUpDown.DurationType.Time || (uint) milliseconds1 == this.DurationTime.Value % 1000U))
+      if (this.GetCurrentValues(ref storedDays, ref storedHours, ref storedMinutes, ref storedSeconds) && spinnerDays == storedDays && spinnerHours == storedHours && spinnerMinutes == storedMinutes && spinnerSeconds == storedSeconds && (this.Type != DurationTimeUpDown.DurationType.Time || (uint) spinnerMilliseconds == this.DurationTime.Value % 1000U))
       {
         return this.DurationTime;
       }
       // Milliseconds are dropped when they would shift the total by a second or more from the
       // stored value.
-      if (milliseconds1 > 0)
-        milliseconds1 = this.UpdateMilliseconds(num1, hours1, minutes1, seconds1, milliseconds1);
+      if (spinnerMilliseconds > 0)
+        spinnerMilliseconds = this.UpdateMilliseconds(spinnerDays, spinnerHours, spinnerMinutes, spinnerSeconds, spinnerMilliseconds);
       try
       {
-        TimeSpan timeSpan = new TimeSpan(num1, hours1, minutes1, seconds1, milliseconds1);
+        TimeSpan timeSpan = new TimeSpan(spinnerDays, spinnerHours, spinnerMinutes, spinnerSeconds, spinnerMilliseconds);
         // Time mode yields total milliseconds and TimeOfDay total seconds, matching how
         // ApplyDurationTime reads the value back; Convert rounds fractional seconds.
-        nullable4 = new uint?(Convert.ToUInt32(Type == DurationTimeUpDown.DurationType.Time ? timeSpan.TotalMilliseconds : timeSpan.TotalSeconds));
+        newDurationTime = new uint?(Convert.ToUInt32(Type == DurationTimeUpDown.DurationType.Time ? timeSpan.TotalMilliseconds : timeSpan.TotalSeconds));
       }
       catch
       {
-        nullable4 = new uint?();
+        newDurationTime = new uint?();
       }
-      return nullable4;
+      return newDurationTime;
     }
 
     /// <summary>
