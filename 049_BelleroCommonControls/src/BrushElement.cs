@@ -379,19 +379,19 @@ namespace Bellero.CommonControls
                 && brush2 is LinearGradientBrush)
             {
                 var linearGradientBrush1 = brush1 as LinearGradientBrush;
-                var linearGradianBrush2 = brush2 as LinearGradientBrush;
+                var linearGradientBrush2 = brush2 as LinearGradientBrush;
 
-                if (linearGradientBrush1.StartPoint != linearGradianBrush2.StartPoint)
+                if (linearGradientBrush1.StartPoint != linearGradientBrush2.StartPoint)
                 {
                     return false;
                 }
 
-                if (linearGradientBrush1.EndPoint != linearGradianBrush2.EndPoint)
+                if (linearGradientBrush1.EndPoint != linearGradientBrush2.EndPoint)
                 {
                     return false;
                 }
 
-                if (linearGradientBrush1.GradientStops.Count != linearGradianBrush2.GradientStops.Count)
+                if (linearGradientBrush1.GradientStops.Count != linearGradientBrush2.GradientStops.Count)
                 {
                     return false;
                 }
@@ -403,7 +403,7 @@ namespace Bellero.CommonControls
                 var linearGradientBrush1SortedStops =
                     linearGradientBrush1.GradientStops.OrderBy(x => x.Offset);
                 var linearGradientBrush2SortedStops =
-                    linearGradianBrush2.GradientStops.OrderBy(x => x.Offset);
+                    linearGradientBrush2.GradientStops.OrderBy(x => x.Offset);
 
                 if (!linearGradientBrush1SortedStops.SequenceEqual(linearGradientBrush2SortedStops, comparer))
                 {
@@ -435,13 +435,13 @@ namespace Bellero.CommonControls
         /// <summary>
         /// ColorElement保持しているリストの比較
         /// </summary>
-        /// <param name="obj1">比較基準1</param>
-        /// <param name="obj2">比較基準2</param>
+        /// <param name="colorList1">比較基準1</param>
+        /// <param name="colorList2">比較基準2</param>
         /// <returns>比較結果</returns>
-        private bool EqualsColorList(IList<ColorElement> obj1, IList<ColorElement> obj2)
+        private bool EqualsColorList(IList<ColorElement> colorList1, IList<ColorElement> colorList2)
         {
             // IList<ColorElement> のColorElementそれぞれを比較する
-            foreach (var colors in obj1.Zip(obj2, (element1, element2) => new { element1, element2 }))
+            foreach (var colors in colorList1.Zip(colorList2, (element1, element2) => new { element1, element2 }))
             {
                 if (!colors.element1.Equals(colors.element2))
                 {
