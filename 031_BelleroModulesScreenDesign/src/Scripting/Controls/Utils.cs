@@ -189,9 +189,9 @@ namespace Bellero.Modules.ScreenDesign.Scripting.Controls
 
 				if (isMatch)
 				{
-					if (result.VisualHit is T resultT2)
+					if (result.VisualHit is T resultT)
 					{
-						list.Add(resultT2);
+						list.Add(resultT);
 					}
 				}
 
