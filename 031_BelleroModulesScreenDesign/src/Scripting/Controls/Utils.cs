@@ -280,9 +280,9 @@ namespace Bellero.Modules.ScreenDesign.Scripting.Controls
 		/// <summary>
 		/// Null and empty count as equal to each other; other strings compare ordinally.
 		/// </summary>
-		public static bool EqualOrEmpty(string str1, string str2)
+		public static bool EqualOrEmpty(string text, string otherText)
 		{
-			return (string.IsNullOrEmpty(str1) && string.IsNullOrEmpty(str2)) || string.Equals(str1, str2, StringComparison.Ordinal);
+			return (string.IsNullOrEmpty(text) && string.IsNullOrEmpty(otherText)) || string.Equals(text, otherText, StringComparison.Ordinal);
 		}
 	}
 }
