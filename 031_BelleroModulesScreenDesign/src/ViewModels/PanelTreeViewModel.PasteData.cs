@@ -169,7 +169,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         {
             // Searches upward from the requested id to 19999. If every id in that range is taken,
             // the requested id is returned unchanged even though it is already in use.
-            for (int i = newId; i <= 19999; i++)
+            for (int i = newId; i <= Helpers.ScreenHelper.MaxScreenId; i++)
             {
                 if (!ids.Contains(i))
                 {

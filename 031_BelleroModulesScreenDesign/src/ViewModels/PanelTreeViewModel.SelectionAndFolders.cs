@@ -458,7 +458,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         {
             var ids = dataAccessService.GetElementIds(type);
             var uniqueId = -1;
-            for (var i = 1; i <= 19999; i++)
+            for (var i = 1; i <= Helpers.ScreenHelper.MaxScreenId; i++)
             {
                 if (ids.Contains(i) == false)
                 {

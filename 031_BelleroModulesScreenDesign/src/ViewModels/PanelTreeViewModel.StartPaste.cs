@@ -434,7 +434,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
       else
       {
         int id = this.GetExpectedID(data.PanelId, minID);
-        if (id > 19999)
+        if (id > Helpers.ScreenHelper.MaxScreenId)
         {
           isExpectedIDGreaterMaxScreenId = true;
           return;
