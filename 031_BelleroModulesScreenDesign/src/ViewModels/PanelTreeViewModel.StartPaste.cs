@@ -518,8 +518,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         }
       }
 
-      var description = LocExtension.GetLocalizedValue<string>(Localization.ScreenDesignLocalizationAssembly + resourceKey);
-      return description;
+      return LocExtension.GetLocalizedValue<string>(Localization.ScreenDesignLocalizationAssembly + resourceKey);
     }
 
     private static string GetDescriptionForPaste(
