@@ -126,7 +126,7 @@ namespace BRASANO.GalbeNor.Models
         {
             // An offset of (0,0) gives a NaN angle, but the depth is then 0. A vertical offset
             // with x = 0 gives a ±90 degree angle.
-            var val = Math.Atan((double)positionY / (double)positionX) * 180.0 / Math.PI;
+            var val = Math.Atan(positionY / (double)positionX) * 180.0 / Math.PI;
             if (positionX < 0)
             {
                 // Atan only covers ±90 degrees, so offsets to the left are reflected about 180

@@ -403,7 +403,7 @@ namespace BRASANO.GalbeNor.ViewModels
                     }
 
                     handlers.Add(
-                        ((INotifyPropertyChanged)this._model.Properties).PropertyChangedAsObservable().Subscribe(e =>
+                        this._model.Properties.PropertyChangedAsObservable().Subscribe(e =>
                         {
                             this.OnPropertyChanged(e);
                         })
@@ -637,7 +637,7 @@ namespace BRASANO.GalbeNor.ViewModels
 
         public virtual IDictionary<string, object> GetSaveDictionary()
         {
-            return ((IDictionarySerializer)this.Model).GetSaveDictionary();
+            return this.Model.GetSaveDictionary();
         }
         public System.Windows.Media.Transform GetTransform()
         {

@@ -52,7 +52,7 @@ namespace BRASANO.GalbeNor.ViewModels
 			set
 			{
 				base.IsHidden = value;
-				((IGraphicObjectViewModel)this).DescendantsAndSelf().Skip(1).ForEach(x1 => { x1.IsHidden = value; });
+				this.DescendantsAndSelf().Skip(1).ForEach(x1 => { x1.IsHidden = value; });
 			}
 		}
 

@@ -69,7 +69,7 @@ namespace BRASANO.GalbeNor.ViewModels
             undoRedoGroup.Push(new PrimitiveValueUpdateCommand<T>(child.Model, prop, oldValue, newValue, null), false, false);
 
             property = subProps.LastOrDefault();
-            SetIndicatorValue(child, property, (object)newValue);
+            SetIndicatorValue(child, property, newValue);
         }
     }
 }

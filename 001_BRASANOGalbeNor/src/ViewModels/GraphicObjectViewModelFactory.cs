@@ -82,7 +82,7 @@ namespace BRASANO.GalbeNor.ViewModels
 					break;
 
 				case ObjectType.CompoundObject:
-					vm = GetCompoundObject((Bellero.SharedInterfaces.Interfaces.IPropertyObject) model);
+					vm = GetCompoundObject(model);
 					break;
 
 				// Any unrecognised object type falls back to a plain graphic object.

@@ -21,7 +21,7 @@ namespace BRASANO.GalbeNor.ViewModels
 
             if (table == null) return paths;
 
-            var mapping = ((IDictionary<string, object>)table.Mapping())
+            var mapping = table.Mapping()
                 .Values
                 .Select(x => x as IDictionary<string, object>);
 

@@ -344,7 +344,7 @@ namespace BRASANO.GalbeNor.ViewModels
 
 		public IDictionary<string, object> GetSaveDictionary()
 		{
-			return ((IDictionarySerializer)Model).GetSaveDictionary();
+			return Model.GetSaveDictionary();
 		}
 
 		public Transform GetTransform()
@@ -451,7 +451,7 @@ namespace BRASANO.GalbeNor.ViewModels
 		public override string ToString()
 		{
 			// Assumes the model also implements IDescription; the cast throws otherwise.
-			return $"{Screen.Id}:{((IDescription)Screen).Description}";
+			return $"{Screen.Id}:{Screen.Description}";
 		}
 
 		public bool TryGetContextMenuFilter(object hitObject, object parameters, out IDictionary<string, object> filter)
@@ -582,14 +582,14 @@ namespace BRASANO.GalbeNor.ViewModels
 			// bindings to the screen update.
 			handlers = new CompositeDisposable
 			{
-				((INotifyPropertyChanged)_model.Properties)
+				_model.Properties
 					.PropertyChangedAsObservable()
 					.Subscribe(e =>
 					{
 						OnPropertyChanged(e.PropertyName);
 					}),
 
-				((IPropertyObject)_model).PropertyObjects
+				_model.PropertyObjects
 					.CollectionChangedAsObservable()
 					.Subscribe(e => OnModelCollectionChanged(e))
 			};

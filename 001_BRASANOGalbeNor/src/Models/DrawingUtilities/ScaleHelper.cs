@@ -39,8 +39,8 @@ namespace BRASANO.GalbeNor.Models.DrawingUtilities
 
 			// Label value step; e.g. min 0, max 100 and 4 divisions give 25 per label. The loop
 			// adds it even when the start label is hidden, so later values stay aligned.
-			double integerPerDivison = ((double)max - (double)min) / (double)calc.majorDivisions;
-			double integer = (int)min;
+			double integerPerDivison = (max - (double)min) / calc.majorDivisions;
+			double integer = min;
 
 			// The widest of the min and max labels is the common column width that every label is
 			// positioned and aligned against.
@@ -136,7 +136,7 @@ namespace BRASANO.GalbeNor.Models.DrawingUtilities
 						throw new System.Exception();
 					}
 			}
-			double degreesPerDivision = (double)calc.scaleWidth / (double)calc.majorDivisions;
+			double degreesPerDivision = calc.scaleWidth / (double)calc.majorDivisions;
 
 			double position = calc.startAngle;
 			double majoLength = calc.majorScaleHeight;
@@ -384,8 +384,8 @@ namespace BRASANO.GalbeNor.Models.DrawingUtilities
 
 				if (!hideEndIndicator)
 				{
-					path.MoveTo((int)calc.scaleWidth, 0);
-					path.LineTo((int)calc.scaleWidth, (int)calc.majorScaleHeight);
+					path.MoveTo(calc.scaleWidth, 0);
+					path.LineTo(calc.scaleWidth, (int)calc.majorScaleHeight);
 				}
 			}
 			else
