@@ -44,7 +44,7 @@ namespace Bellero.Infrastructure.FeedbackMessages
                 case ServiceType.VariableService:
                     // The string passed here becomes the message source, and UDT and
                     // recipe-control information items are given the same "Variable" source.
-                    message = item is InformationFeedbackItem ? new InformationFeedbackMessage(targetService, item, "Variable", localizationFactory) : (FeedbackMessage)new VariableFeedbackMessage(targetService, item, "Variable", localizationFactory);
+                    message = item is InformationFeedbackItem ? new InformationFeedbackMessage(targetService, item, "Variable", localizationFactory) : new VariableFeedbackMessage(targetService, item, "Variable", localizationFactory);
                     break;
 
                 case ServiceType.BlockScriptService:
@@ -53,17 +53,17 @@ namespace Bellero.Infrastructure.FeedbackMessages
 
                 // System architecture and target service items are handled identically.
                 case ServiceType.SystemArchitectureService:
-                    message = item is InformationFeedbackItem ? new InformationFeedbackMessage(targetService, item, "Target", localizationFactory) : (FeedbackMessage)new SystemArchitectureFeedbackMessage(targetService, item, "Target", localizationFactory);
+                    message = item is InformationFeedbackItem ? new InformationFeedbackMessage(targetService, item, "Target", localizationFactory) : new SystemArchitectureFeedbackMessage(targetService, item, "Target", localizationFactory);
                     break;
 
                 case ServiceType.TargetService:
-                    message = item is InformationFeedbackItem ? new InformationFeedbackMessage(targetService, item, "Target", localizationFactory) : (FeedbackMessage)new SystemArchitectureFeedbackMessage(targetService, item, "Target", localizationFactory);
+                    message = item is InformationFeedbackItem ? new InformationFeedbackMessage(targetService, item, "Target", localizationFactory) : new SystemArchitectureFeedbackMessage(targetService, item, "Target", localizationFactory);
                     break;
 
                 case ServiceType.AlarmService:
                     // Alarm service items are either operation log entries or alarms; operation
                     // log messages take their arguments in a different order.
-                    message = item is OperationLogFeedbackItem ? new OperationLogFeedbackMessage(item, "OperationLog", targetService, localizationFactory) : (FeedbackMessage)new AlarmFeedbackMessage(targetService, item, "Alarm", localizationFactory);
+                    message = item is OperationLogFeedbackItem ? new OperationLogFeedbackMessage(item, "OperationLog", targetService, localizationFactory) : new AlarmFeedbackMessage(targetService, item, "Alarm", localizationFactory);
                     break;
 
                 case ServiceType.LoggingManagementService:
@@ -75,7 +75,7 @@ namespace Bellero.Infrastructure.FeedbackMessages
                     break;
 
                 case ServiceType.UserManagementService:
-                    message = item is InformationFeedbackItem ? new InformationFeedbackMessage(targetService, item, "UserManagement", localizationFactory) : (FeedbackMessage)new UserManagementFeedbackMessage(targetService, item, "UserManagement", localizationFactory);
+                    message = item is InformationFeedbackItem ? new InformationFeedbackMessage(targetService, item, "UserManagement", localizationFactory) : new UserManagementFeedbackMessage(targetService, item, "UserManagement", localizationFactory);
                     break;
 
                 case ServiceType.ArchiveConverterService:
@@ -83,7 +83,7 @@ namespace Bellero.Infrastructure.FeedbackMessages
                     break;
 
                 case ServiceType.UDTTypeService:
-                    message = item is InformationFeedbackItem ? new InformationFeedbackMessage(targetService, item, "Variable", localizationFactory) : (FeedbackMessage)new VariableTypeFeedbackMessage(targetService, item, "Variable", localizationFactory);
+                    message = item is InformationFeedbackItem ? new InformationFeedbackMessage(targetService, item, "Variable", localizationFactory) : new VariableTypeFeedbackMessage(targetService, item, "Variable", localizationFactory);
                     break;
                 case ServiceType.RecipeControl:
                     if (item is InformationFeedbackItem)

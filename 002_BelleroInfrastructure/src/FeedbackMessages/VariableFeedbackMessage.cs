@@ -22,8 +22,8 @@ namespace Bellero.Infrastructure.FeedbackMessages
                 var variable = TargetService.VariableService?.QueryProvider.FindById(variableFeedbackItem.VariableID);
                 var variableFolder = TargetService.VariableService?.Folders?.FirstOrDefault(folder => folder.ID == variableFeedbackItem.FolderID);
                 var path = new StringBuilder();
-                path.Append(variableFolder != null ? ((IVariableFolder)variableFolder).Name + "." : "All Variables.");
-                path.Append(variable != null ? ((IVariable)variable).Name : variableFeedbackItem.Name);
+                path.Append(variableFolder != null ? variableFolder.Name + "." : "All Variables.");
+                path.Append(variable != null ? variable.Name : variableFeedbackItem.Name);
                 Path = path.ToString();
             }
             else

@@ -26,7 +26,7 @@ namespace Bellero.Infrastructure.FeedbackMessages
                 {
                     // Structure items are resolved as structure elements and all others as
                     // variable types, both by the same ID.
-                    var variableType = variableFeedbackItem.Type == UdtTypes.Structure.ToString() ? (IVariableType)variableTypeService.GetStructureElementById(variableFeedbackItem.VariableID) : variableTypeService.GetVariableTypeById(variableFeedbackItem.VariableID);
+                    var variableType = variableFeedbackItem.Type == UdtTypes.Structure.ToString() ? variableTypeService.GetStructureElementById(variableFeedbackItem.VariableID) : variableTypeService.GetVariableTypeById(variableFeedbackItem.VariableID);
                     var path = new StringBuilder();
                     if (!string.IsNullOrEmpty(variableFeedbackItem.Type))
                     {
