@@ -53,28 +53,28 @@ namespace Bellero.Modules.UserManagement
             if (UsersContainerViewInCompositionKey == null)
             {
                 throw Exceptions.InvalidFormat(
-                    "UsersContainerViewInCompositionKey is not found in the TypeRegister.config", (Exception)null);
+                    "UsersContainerViewInCompositionKey is not found in the TypeRegister.config", null);
             }
 
             UserViewInViewCompositionKey =
                 OnDemandLoadViewCompositionKeys.FirstOrDefault(x => x.ViewModelKey == "UserEditorViewModel");
             if (UserViewInViewCompositionKey == null)
             {
-                throw Exceptions.InvalidFormat("UserViewInViewCompositionKey is not found in the TypeRegister.config", (Exception)null);
+                throw Exceptions.InvalidFormat("UserViewInViewCompositionKey is not found in the TypeRegister.config", null);
             }
 
             AllUserViewInViewCompositionKey =
                 OnDemandLoadViewCompositionKeys.FirstOrDefault(x => x.ViewModelKey == "AllUserEditorViewModel");
             if (AllUserViewInViewCompositionKey == null)
             {
-                throw Exceptions.InvalidFormat("AllUserViewInViewCompositionKey is not found in the TypeRegister.config", (Exception)null);
+                throw Exceptions.InvalidFormat("AllUserViewInViewCompositionKey is not found in the TypeRegister.config", null);
             }
 
             UserToolbarViewInViewCompositionKey = RegionLoadViewCompositionKeys.FirstOrDefault(
                 x => x.ViewModelKey == "UserToolBarViewModel");
             if (UserToolbarViewInViewCompositionKey == null)
             {
-                throw Exceptions.InvalidFormat("UserToolbarViewInViewCompositionKey is not found in TypeRegister.config", (Exception)null);
+                throw Exceptions.InvalidFormat("UserToolbarViewInViewCompositionKey is not found in TypeRegister.config", null);
             }
 
             // Only these four keys get the container. Any other supported key, such as the user

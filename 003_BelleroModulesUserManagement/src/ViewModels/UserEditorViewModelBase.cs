@@ -783,7 +783,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
             else
             {
                 // The value is cast to int, so any fractional part is dropped before it is shown.
-                ApplicationService.ProgressService.UpdateProgress((int)progressEventArgs.Value, progressMessage);
+                ApplicationService.ProgressService.UpdateProgress(progressEventArgs.Value, progressMessage);
             }
            
         }

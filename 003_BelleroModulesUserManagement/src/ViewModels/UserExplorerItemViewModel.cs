@@ -426,7 +426,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
                     // while 0, 2 or a value that does not convert all become false. The
                     // unconverted value is still what gets patched into the user settings.
                     var valueToUpdate = propertyFullName == nameof(UserSettings.PasswordComplexity)
-                        ? (object)(PrimitiveValueConverter.TryConvert<int>(value, out var intPasswordComplexity) && intPasswordComplexity == 1)
+                        ? (PrimitiveValueConverter.TryConvert<int>(value, out var intPasswordComplexity) && intPasswordComplexity == 1)
                         : value;
                     // The target device is patched first, before the undo command is built. If the
                     // current target has no single-value property under this name, the device is
@@ -616,7 +616,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
                     // The dialog is queued on the dispatcher of the current thread, not shown
                     // inline, so the change-notification handler returns before the user closes
                     // the dialog.
-                    Dispatcher.CurrentDispatcher.BeginInvoke((Action)InvokeAsync);
+                    Dispatcher.CurrentDispatcher.BeginInvoke(InvokeAsync);
                     // At most one warning is shown per notification. The method returns after
                     // queuing the first dialog, even if more changes would also warrant one.
                     return;

@@ -559,7 +559,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
         private void RemoveUndoableCommands(IObservableStack observableStack, IUserGroup group)
         {
             var undoableCommands = new List<UserUndoableCommand>();
-            var border = ((ICollection)observableStack).Count - 1;
+            var border = observableStack.Count - 1;
             for (var i = border; i >= 0; i--)
             {
                 var command = observableStack[i];
