@@ -886,13 +886,13 @@ namespace Bellero.PropertyInspector.ViewModels
                 if (_property != null)
                 {
                     RemoveHandler();
-                    ((INotifyPropertyChanged)_property).PropertyChanged -= OnPropertyChanged;
+                    _property.PropertyChanged -= OnPropertyChanged;
                 }
 
                 if (value != null)
                 {
                     AddHandler(value);
-                    ((INotifyPropertyChanged)value).PropertyChanged += OnPropertyChanged;
+                    value.PropertyChanged += OnPropertyChanged;
                     BindableProperty = value as IBindableProperty;
                 }
 
@@ -1055,7 +1055,7 @@ namespace Bellero.PropertyInspector.ViewModels
 
         public virtual IDictionary<string, object> GetSaveDictionary()
         {
-            return ((IDictionarySerializer)this.Property).GetSaveDictionary();
+            return this.Property.GetSaveDictionary();
         }
 
         public virtual int IndexOf(IListPropertyInfo viewModel)
@@ -1216,7 +1216,7 @@ namespace Bellero.PropertyInspector.ViewModels
                         // assigned, so the binding lands on the replacement property rather than
                         // on a shared instance.
                         UpdatePropertyAndValue(null);
-                        Property.Value = (IPropertyValue)binding;
+                        Property.Value = binding;
                         this.UndoRedo(oldValue, this.Value, false, false);
                     }
                 }
@@ -1482,7 +1482,7 @@ namespace Bellero.PropertyInspector.ViewModels
                 WeakEventManager<IPropertyExt, PropertyValueChangedEventArgs>.RemoveHandler(this.Property as IPropertyExt, nameof(IPropertyExt.DefaultUpdate), this.UpdatePropertyHandler);
                 if (Property != null)
                 {
-                    ((INotifyPropertyChanged)Property).PropertyChanged -= OnPropertyChanged;
+                    Property.PropertyChanged -= OnPropertyChanged;
                 }
 
                 if (ErrorSource != null)

@@ -428,7 +428,7 @@ namespace Bellero.PropertyInspector.ViewModels
                 {
                     // Only BrushType.None gets a label, the localized "PI_NONE" text. Every other
                     // type shows no label.
-                    return brushValue.Type == (int)BrushType.None ? LocExtension.GetLocalizedValue<string>(Constants.Localization.PropertyInspectorLocalizationAssembly + "PI_NONE", (IValueConverter)null, null) : string.Empty;
+                    return brushValue.Type == (int)BrushType.None ? LocExtension.GetLocalizedValue<string>(Constants.Localization.PropertyInspectorLocalizationAssembly + "PI_NONE", null, null) : string.Empty;
                 }
                 return string.Empty;
             }

@@ -291,7 +291,7 @@ namespace Bellero.PropertyInspector.ViewModels
             // OneBased (1) adds one, with the result clamped to the lowest offset that mode
             // allows. For example "400001" shifted to ZeroBased gives "400000", and "400000"
             // shifted to OneBased gives "400001".
-            offset = Math.Max((int)addressingMode, offset + ((int)addressingMode == 0 ? -1 : 1));
+            offset = Math.Max((int)addressingMode, offset + (addressingMode == 0 ? -1 : 1));
 
             return startAddress.Substring(0, startAddress.Length - 5)
                    + PadAddress(offset);

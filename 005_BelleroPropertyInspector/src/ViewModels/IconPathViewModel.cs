@@ -268,7 +268,7 @@ namespace Bellero.PropertyInspector.ViewModels
                 var e = oItem.GetEnumerator();
                 while (e != null && e.MoveNext())
                 {
-                    items.Add((IProperty)e.Current.CreateViewModel(UndoGroup, GraphicObject, FocusManager, Factories,
+                    items.Add(e.Current.CreateViewModel(UndoGroup, GraphicObject, FocusManager, Factories,
                                 TargetService, PropertyMarkerContainer, _unityContainer));
                 }
             }

@@ -296,7 +296,7 @@ namespace Bellero.PropertyInspector.ViewModels
                     else
                     {
                         // Fetches the localized "changed to" text that goes into the undo command.
-                        var changedTo = LocExtension.GetLocalizedValue<string>(Localization.MainLocalizationAssembly + Localization.ChangedTo, (IValueConverter)null, null);
+                        var changedTo = LocExtension.GetLocalizedValue<string>(Localization.MainLocalizationAssembly + Localization.ChangedTo, null, null);
                         var command = new UpdateDescriptionCommand(this.Model.Name, descriptionModel, oldValue, changedValue, this.FocusManager, "Description", changedTo);
                         this.UndoRedoGroup.Push(command);
                     }
@@ -335,7 +335,7 @@ namespace Bellero.PropertyInspector.ViewModels
                         else
                         {
 
-                            var changedTo = LocExtension.GetLocalizedValue<string>(Localization.MainLocalizationAssembly + Localization.ChangedTo, (IValueConverter)null, null);
+                            var changedTo = LocExtension.GetLocalizedValue<string>(Localization.MainLocalizationAssembly + Localization.ChangedTo, null, null);
                             var command = new UpdateNameCommand(this.Model, oldValue, oldValueForUndo, changedValue, this.FocusManager, "Name", changedTo);
                             this.UndoRedoGroup.Push(command);
                         }
@@ -376,7 +376,7 @@ namespace Bellero.PropertyInspector.ViewModels
                         }
                         else
                         {
-                            var changedTo = LocExtension.GetLocalizedValue<string>(Localization.MainLocalizationAssembly + Localization.ChangedTo, (IValueConverter)null, null);
+                            var changedTo = LocExtension.GetLocalizedValue<string>(Localization.MainLocalizationAssembly + Localization.ChangedTo, null, null);
                             var command = new UpdateNameCommand(this.Model, oldValue, oldValueForUndo, changedValue, this.FocusManager, "Name", changedTo);
                             this.UndoRedoGroup.Push(command);
                         }

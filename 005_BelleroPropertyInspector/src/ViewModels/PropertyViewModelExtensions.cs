@@ -706,7 +706,7 @@ namespace Bellero.PropertyInspector.ViewModels
 				// Runs the script's "PropertyDefinition" function with no arguments. Its mapped
 				// result is a table of property definitions.
 				var propDef = (objectModel.Script as IScriptTable)?.Invoke("PropertyDefinition", null);
-				IDictionary<string, object> ScriptTable = (IDictionary<string, object>)propDef.Mapping();
+				IDictionary<string, object> ScriptTable = propDef.Mapping();
 				// Each value is one property definition. Values that are not dictionaries are
 				// skipped.
 				var prop1 = ScriptTable.Values;

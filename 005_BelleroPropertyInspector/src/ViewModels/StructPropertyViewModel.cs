@@ -80,7 +80,7 @@ namespace Bellero.PropertyInspector.ViewModels
         /// This lighter constructor builds no items and attaches no handlers.
         /// </summary>
         public StructPropertyViewModel(IProperty property, ITargetService targetService, IUnityContainer unityContainer)
-            : base(property, targetService, (IScreenFocusManager)null)
+            : base(property, targetService, null)
         {
             _unityContainer = unityContainer;
             ShowPropertyExpander = false;

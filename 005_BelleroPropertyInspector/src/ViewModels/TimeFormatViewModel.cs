@@ -39,7 +39,7 @@ namespace Bellero.PropertyInspector.ViewModels
                 var binding = Property.Value as IBinding;
                 var text = TargetService?.LanguageService;
                 if (binding != null && binding.Type == "LanguageTable" && text != null)
-                    return text.GetLanguageTextFromDefault((int)((IValueContainer)binding).Data);
+                    return text.GetLanguageTextFromDefault((int)binding.Data);
                 var container = Property.Value as IValueContainer;
                 return container?.Data;
             }

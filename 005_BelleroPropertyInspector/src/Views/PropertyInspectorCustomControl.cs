@@ -394,7 +394,7 @@ namespace Bellero.PropertyInspector.Views
 
             // Deferred to ApplicationIdle so layout and container generation for a newly selected
             // item finish before the container is looked up and measured.
-            Dispatcher.BeginInvoke((System.Action)(() =>
+            Dispatcher.BeginInvoke(() =>
             {
                 // Find associated objectUI container for the selected item.
 
@@ -413,8 +413,7 @@ namespace Bellero.PropertyInspector.Views
                     Point position = transform.Transform(new Point(0, 0));
                     scrollViewer.ScrollToVerticalOffset(scrollViewer.VerticalOffset + position.Y);
                 }
-            }
-            ), DispatcherPriority.ApplicationIdle);
+            }, DispatcherPriority.ApplicationIdle);
         }
     }
 }

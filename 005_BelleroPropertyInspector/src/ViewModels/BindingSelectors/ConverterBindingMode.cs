@@ -22,7 +22,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
         {
             // The enum's description attribute supplies the localization key for the display text.
             string key = EnumHelper.GetEnumDescriptionAttributeValue(Value);
-            string result = LocExtension.GetLocalizedValue<string>(Localization.PropertyInspectorLocalizationAssembly + key, (IValueConverter)null, null);
+            string result = LocExtension.GetLocalizedValue<string>(Localization.PropertyInspectorLocalizationAssembly + key, null, null);
             // Falls back to the enum name when no localized text exists for the key.
             if (result == null)
             {

@@ -194,7 +194,7 @@ namespace Bellero.PropertyInspector.Views.Converters
                     case "Name":
                     {
                         // The cast selects the Name member from IPropertyObject.
-                        return ((IPropertyObject)v).Name;
+                        return v.Name;
                     }
 
                     case "Type":

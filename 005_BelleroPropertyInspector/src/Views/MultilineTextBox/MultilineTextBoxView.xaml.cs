@@ -136,7 +136,7 @@ namespace Bellero.PropertyInspector.Views.MultilineTextBox
             // handle is nullable.
             HwndSource source = (HwndSource)PresentationSource.FromVisual(popup.Child);
 
-            return source == null ? (IntPtr?)null : source.Handle;
+            return source == null ? null : source.Handle;
         }
 
         /// <summary>
