@@ -120,7 +120,7 @@ namespace JaldeMex
             set
             {
                 if (this.ParentForm == null) return;
-                if ((Boolean)value == true)
+                if (value == true)
                 {
                     this.ParentForm.WindowState = FormWindowState.Maximized;
                     // Maximizing also shows the form, so a hidden form becomes visible when
