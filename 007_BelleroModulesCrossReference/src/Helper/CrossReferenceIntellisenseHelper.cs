@@ -87,7 +87,7 @@ namespace Bellero.Modules.CrossReference.Helper
 				case "Target":
 					// The cast throws if the target service returns a dictionary of another
 					// concrete type.
-					bindingDictionary = (Dictionary<string, object>)_targetService.GetBindingDictionary(expression);
+					bindingDictionary = _targetService.GetBindingDictionary(expression);
 					break;
 				case "GraphicObject":
 					bindingDictionary = _targetService.ScreenService.GetBindingDictionary(expression);

@@ -878,7 +878,7 @@ namespace Bellero.Modules.CrossReference.ViewModels
             // Select-all is three-state. It becomes checked or unchecked only when every scope has
             // the state just set, and otherwise it is indeterminate.
             SelectAllSelected = ScopeTypeItems.Count != GetSelectedUnselectedScopeItems(selectedScopeItem.SelectedScopeType)
-                ? (bool?)null
+                ? null
                 : selectedScopeItem.SelectedScopeType;
 
             SelectChildScopes(selectedScopeItem);
