@@ -135,7 +135,7 @@ namespace Bellero.Modules.DataLogging.ViewModels
                     // Each child gets a fresh record with no group; the child's Variable is then
                     // set by the initializer, after its constructor ran its own lookup on that
                     // empty record.
-                    var record = _loggingService.CreateLoggingRecord((ILoggingGroup)null);
+                    var record = _loggingService.CreateLoggingRecord(null);
                     Children.Add(new AllLoggingGroupItemViewModel(_group, record, _targetService) { Variable = variable });
                 });
             }

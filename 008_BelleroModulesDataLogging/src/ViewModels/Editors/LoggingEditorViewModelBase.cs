@@ -503,7 +503,7 @@ namespace Bellero.Modules.DataLogging.ViewModels.Editors
             else
             {
                 ApplicationService.ProgressService.ToggleProgressState(false);
-                ApplicationService.ProgressService.UpdateProgress((int)progressEventArgs.Value, message);
+                ApplicationService.ProgressService.UpdateProgress(progressEventArgs.Value, message);
             }
         }
 
@@ -572,7 +572,7 @@ namespace Bellero.Modules.DataLogging.ViewModels.Editors
                 errorInfo.ErrorMessageKey = "FILE_IMPORT_FAILED";
             }
 
-            var informationParams = (IList<object>)result.InformationParams;
+            var informationParams = result.InformationParams;
             // If Import is set and the result names items, they are shown joined with commas, for
             // example "A,B". This notification appears whether or not HasError is set.
             if (status.HasFlag(LoggingImportResultStatus.Import) && informationParams != null && informationParams.Any())
