@@ -70,7 +70,7 @@ namespace Bellero.SharedInterfaces.Helper
                 digitsStart--;
             }
 
-            long increment = (long)count * Step;
+            long increment = count * Step;
             if (digitsStart == digitsEnd)
             {
                 return Text.Insert(end, increment.ToString(CultureInfo.InvariantCulture));
