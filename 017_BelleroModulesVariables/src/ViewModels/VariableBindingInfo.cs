@@ -221,7 +221,7 @@ public class VariableBindingInfo : BindableBase, INotifyDataErrorInfo
     /// <summary>
     /// Only two depths are told apart: 0 for a root model, 1 for any model with a parent.
     /// </summary>
-    public int Level => ((PropertyObject)this.Model).Parent == null ? 0 : 1;
+    public int Level => this.Model.Parent == null ? 0 : 1;
 
     public bool HasItems => this.children.Any();
 

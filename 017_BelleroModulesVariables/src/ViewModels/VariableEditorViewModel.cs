@@ -304,7 +304,7 @@ namespace Bellero.Modules.Variables.ViewModels
             else
             {
                 ApplicationService.ProgressService.ToggleProgressState(false);
-                ApplicationService.ProgressService.UpdateProgress((int)progressEventArgs.Value, progressMessage);
+                ApplicationService.ProgressService.UpdateProgress(progressEventArgs.Value, progressMessage);
             }
         }
 

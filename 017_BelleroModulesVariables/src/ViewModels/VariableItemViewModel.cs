@@ -733,7 +733,7 @@ namespace Bellero.Modules.Variables.ViewModels
         {
             get
             {
-                return (IVariable)base.Model;
+                return base.Model;
             }
         }
 
@@ -1291,7 +1291,7 @@ namespace Bellero.Modules.Variables.ViewModels
                     // value the dictionary stays empty and children get no bound source.
                     if (sourceValue != null && sourceValue is IBinding)
                     {
-                        dictionary = ((IDictionarySerializer)(sourceValue)).GetSaveDictionary();
+                        dictionary = (sourceValue).GetSaveDictionary();
                     }
 
                     SetSource(Model.Source, dictionary);

@@ -2085,11 +2085,11 @@ namespace Bellero.Modules.Variables.ViewModels
                 eventAggregator.GetEvent<UnselectObjectEvent>()?.Publish(null);
 
             selectedObjectViewModel.PresentationProperties = null;
-            selectedObjectViewModel.CategoryInfo = propertyInspectorMetadataFactory?.CreateCategorizationMetadata((IPropertyObject)selectedModel);
+            selectedObjectViewModel.CategoryInfo = propertyInspectorMetadataFactory?.CreateCategorizationMetadata(selectedModel);
             // The models are set to null before the new list, so a change is raised even when the
             // new list holds an equal object.
             selectedObjectViewModel.SelectedObjectModels = null;
-            var list = new ObservableCollection<IPropertyObject> { (IPropertyObject)selectedModel };
+            var list = new ObservableCollection<IPropertyObject> { selectedModel };
             selectedObjectViewModel.SelectedObjectModels = list;
             // Edits made in the inspector are routed back here to create the undo commands.
             selectedObjectViewModel.UpdateUndoStack = this.UpdateUndoStackFromPropertyInspector;

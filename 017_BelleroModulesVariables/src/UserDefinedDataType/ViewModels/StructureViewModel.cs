@@ -1075,7 +1075,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                 // The inspector gets one model at a time, so IsSameVariableTypeInPi only has to
                 // check for a count of 1.
                 selectedObjectViewModel.SelectedObjectModels = new ObservableCollection<IPropertyObject> { model };
-                ((IScreenFocusManager)selectedObjectViewModel).UpdateUndoStack = UpdateUndoStackFromPropertyInspector;
+                selectedObjectViewModel.UpdateUndoStack = UpdateUndoStackFromPropertyInspector;
             }
         }
 

@@ -593,7 +593,7 @@ namespace Bellero.Modules.Variables.ViewModels.Symbol
             {
                 _progressService.ToggleProgressState(false);
                 // The cast truncates, so 42.9 becomes 42.
-                _progressService.UpdateProgress((int)progressEventArgs.Value, localizedProgressMessage);
+                _progressService.UpdateProgress(progressEventArgs.Value, localizedProgressMessage);
             }
         }
 
