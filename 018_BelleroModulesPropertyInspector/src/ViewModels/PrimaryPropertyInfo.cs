@@ -49,7 +49,7 @@ namespace Bellero.Modules.PropertyInspector.ViewModels
 
             // Several variables are counted as "variables", any other first type as "objects",
             // e.g. 3 locals give the SELECTED_VARIABLES text with 3.
-            switch ((Domain.Core.Common.ObjectType)firstProperty.Type)
+            switch (firstProperty.Type)
             {
                 // Table variable types
                 case Domain.Core.Common.ObjectType.Argument:
