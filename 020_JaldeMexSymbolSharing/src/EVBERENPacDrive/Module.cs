@@ -104,10 +104,10 @@ namespace JaldeMex.SymbolSharing.EVBERENPacDrive
 			XmlNode FirstNode = ((XmlDocument)SourceContent).DocumentElement.SelectSingleNode("SymbolHeader");
 
 			// from exisiting connection
-			((ISymbolsLinkInformation)_AssociatedLink).Name = (_ConnectionInfo as EVBERENPacDriveFileConnection).ConnectionLinkName;
+			_AssociatedLink.Name = (_ConnectionInfo as EVBERENPacDriveFileConnection).ConnectionLinkName;
 			_AssociatedLink.Manufacturer = "EVBEREN";
 			
-			((ISymbolsLinkInformation)_AssociatedLink).ApplicativeID = FirstNode.SelectSingleNode("ProjectId").InnerText;
+			_AssociatedLink.ApplicativeID = FirstNode.SelectSingleNode("ProjectId").InnerText;
 
 			return true;
 		}
@@ -675,7 +675,7 @@ namespace JaldeMex.SymbolSharing.EVBERENPacDrive
 					TheEntry.Kind = DataTypeKind.Unknown;
 					TheEntry.IsPointer = true;
 					string message = TheEntry.ID + " Pointer of Pointer not supported";
-					LogHelper.Info(((ConnectionBase)_ConnectionInfo).IdentifierName + "->" + message);
+					LogHelper.Info(_ConnectionInfo.IdentifierName + "->" + message);
 					_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.CommunicationFailure, message);
 
 					return;
@@ -1376,7 +1376,7 @@ namespace JaldeMex.SymbolSharing.EVBERENPacDrive
 							AFutureDataType.Kind = DataTypeKind.Unknown;
 							AFutureDataType.IsPointer = true;
 							string message = AFutureDataType.ID + " Pointer of Pointer not supported";
-							LogHelper.Info(((ConnectionBase)_ConnectionInfo).IdentifierName + "->" + message);
+							LogHelper.Info(_ConnectionInfo.IdentifierName + "->" + message);
 							_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.CommunicationFailure, message);
 						}
 						else
@@ -1548,7 +1548,7 @@ namespace JaldeMex.SymbolSharing.EVBERENPacDrive
 
 			foreach (FieldSetting AListItem in NewData)
 			{
-				Field ExistingField = (Field)AListItem.ExistingField;
+				Field ExistingField = AListItem.ExistingField;
 				string FieldName = AListItem.ID;
 
 				if (ExistingField == null) // New field has to be created
