@@ -23,7 +23,7 @@ namespace Bellero.Modules.Converters.ViewModels
     {
       return propertyFullName switch
       {
-        nameof(ConverterType) => (object)Model.ConverterType,
+        nameof(ConverterType) => Model.ConverterType,
         "ConverterTypeDisplayName" => Model.ConverterTypeDisplayName,
         _ => base.GetValueOverride(propertyFullName)
       };

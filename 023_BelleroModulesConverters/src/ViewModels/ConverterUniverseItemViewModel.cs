@@ -73,7 +73,7 @@ namespace Bellero.Modules.Converters.ViewModels
             this.converterService = converterService;
             // The node is rebuilt whenever a ConverterChangedEvent is raised; if the handler is
             // missing, a null token is stored in the list.
-            this._subscriptionTokens.Add(((IEventHandler)targetService).EventHandler?.Subscribe<ConverterChangedEvent>(e => this.PrepareUniverseData()));
+            this._subscriptionTokens.Add(targetService.EventHandler?.Subscribe<ConverterChangedEvent>(e => this.PrepareUniverseData()));
             // A missing or non-numeric setting leaves the order at 0.
             int.TryParse(ConfigurationManager.AppSettings["ConverterUniverseOrder"], out this.orderId);
             this.SelectedItems = new ObservableCollection<IUniverseItem>();
