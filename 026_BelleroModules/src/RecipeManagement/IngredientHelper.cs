@@ -38,16 +38,16 @@ namespace Bellero.Modules.RecipeManagement
             switch (variableType)
             {
                 case VariableTypes.Boolean:
-                    return TryParseToBool(value, out var boolValue) ? boolValue : (object)null;
+                    return TryParseToBool(value, out var boolValue) ? boolValue : null;
                 case VariableTypes.Time:
                 case VariableTypes.Timer:
                 case VariableTypes.StopWatch:
                 case VariableTypes.FormattedTime:
                 case VariableTypes.UtcDateTime:
                 case VariableTypes.RawDateTime:
-                    return value.TryParseToUInt32(out var uintValue) ? uintValue : (object)null;
+                    return value.TryParseToUInt32(out var uintValue) ? uintValue : null;
                 case VariableTypes.Quantity:
-                    return double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var number) ? number : (object)null;
+                    return double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var number) ? number : null;
                 default:
                     return value;
             }

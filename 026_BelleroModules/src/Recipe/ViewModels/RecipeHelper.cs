@@ -51,7 +51,7 @@ namespace Bellero.Modules.Recipe.ViewModels
             sb.Append(" ");
             sb.Append(newValueClone);
 
-            ((UndoableCommand)undoableCommand).Description = sb.ToString();
+            undoableCommand.Description = sb.ToString();
 
             return undoableCommand;
         }

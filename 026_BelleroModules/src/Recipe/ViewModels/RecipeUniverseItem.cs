@@ -131,13 +131,13 @@ namespace Bellero.Modules.Recipe.ViewModels
 				IRecipeGroup recipeGroup = groupModel;
 				if (recipeGroup != null)
 				{
-					((INotifyPropertyChanged)recipeGroup).PropertyChanged -= OnModelPropertyChanged;
+					recipeGroup.PropertyChanged -= OnModelPropertyChanged;
 				}
 				groupModel = value;
 				recipeGroup = groupModel;
 				if (recipeGroup != null)
 				{
-					((INotifyPropertyChanged)recipeGroup).PropertyChanged += OnModelPropertyChanged;
+					recipeGroup.PropertyChanged += OnModelPropertyChanged;
 				}
 			}
 		}
@@ -203,13 +203,13 @@ namespace Bellero.Modules.Recipe.ViewModels
 				IRecipeFamily recipeFamily = model;
 				if (recipeFamily != null)
 				{
-					((INotifyPropertyChanged)recipeFamily).PropertyChanged -= OnModelPropertyChanged;
+					recipeFamily.PropertyChanged -= OnModelPropertyChanged;
 				}
 				model = value;
 				recipeFamily = model;
 				if (recipeFamily != null)
 				{
-					((INotifyPropertyChanged)recipeFamily).PropertyChanged += OnModelPropertyChanged;
+					recipeFamily.PropertyChanged += OnModelPropertyChanged;
 				}
 			}
 		}
@@ -270,12 +270,12 @@ namespace Bellero.Modules.Recipe.ViewModels
 			}
 			if (model != null)
 			{
-				((INotifyPropertyChanged)model).PropertyChanged -= OnModelPropertyChanged;
+				model.PropertyChanged -= OnModelPropertyChanged;
 				model = default(IRecipeFamily);
 			}
 			if (groupModel != null)
 			{
-				((INotifyPropertyChanged)groupModel).PropertyChanged -= OnModelPropertyChanged;
+				groupModel.PropertyChanged -= OnModelPropertyChanged;
 				groupModel = default(IRecipeGroup);
 			}
 			if (moduleItem != null)

@@ -385,7 +385,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                         mEventAggregator, GetUndoRedoModel(new List<IRecipe>() { recipe }), RecipeObjectTypes.Recipe, recipeIDs));
 
                     recipeUC.Description = GetDescriptionHelper.GetDescription(LocExtension.GetLocalizedValue<string>(
-                        Constants.Localization.MainLocalizationAssembly + Constants.Localization.Button_AddLabel, (IValueConverter)null, null)
+                        Constants.Localization.MainLocalizationAssembly + Constants.Localization.Button_AddLabel, null, null)
                         , recipe.Name, false, 0).ToString();
                     // The command is pushed after CreateRecipe has already run. The two false
                     // flags are passed as they are to the stack.
@@ -526,16 +526,16 @@ namespace Bellero.Modules.Recipe.ViewModels
             {
                 recipeUC.Description =
                     GetDescriptionHelper.GetDescription(LocExtension.GetLocalizedValue<string>(
-                        Constants.Localization.MainLocalizationAssembly + Constants.Localization.Button_RemoveLabel, (IValueConverter)null, null),
+                        Constants.Localization.MainLocalizationAssembly + Constants.Localization.Button_RemoveLabel, null, null),
                         recipes.First().Name, false, 0).ToString();
             }
             else if (recipes.Count > 1)
             {
                 recipeUC.Description =
                                     GetDescriptionHelper.GetDescription(LocExtension.GetLocalizedValue<string>(
-                                        Constants.Localization.MainLocalizationAssembly + Constants.Localization.Button_RemoveLabel, (IValueConverter)null, null)
+                                        Constants.Localization.MainLocalizationAssembly + Constants.Localization.Button_RemoveLabel, null, null)
                                         , LocExtension.GetLocalizedValue<string>(Constants.Localization.RecipeLocalizationAssembly
-                                        + Constants.Localization.Recipes, (IValueConverter)null, null), false, 0).ToString();
+                                        + Constants.Localization.Recipes, null, null), false, 0).ToString();
             }
             // The undo command is pushed before RemoveRecipes, while the recipe values still exist
             // in the group. CreateRecipeValuesAndRemoveDictionary reads those values from the
@@ -601,16 +601,16 @@ namespace Bellero.Modules.Recipe.ViewModels
                         {
                             recipeUC.Description =
                                 GetDescriptionHelper.GetDescription(LocExtension.GetLocalizedValue<string>(
-                                    Constants.Localization.MainLocalizationAssembly + Constants.Localization.Paste_Label, (IValueConverter)null, null),
+                                    Constants.Localization.MainLocalizationAssembly + Constants.Localization.Paste_Label, null, null),
                                     recipes.First().Name, false, 0).ToString();
                         }
                         else if (recipes.Count > 1)
                         {
                             recipeUC.Description =
                                 GetDescriptionHelper.GetDescription(LocExtension.GetLocalizedValue<string>(
-                                    Constants.Localization.MainLocalizationAssembly + Constants.Localization.Paste_Label, (IValueConverter)null, null)
+                                    Constants.Localization.MainLocalizationAssembly + Constants.Localization.Paste_Label, null, null)
                                     , LocExtension.GetLocalizedValue<string>(Constants.Localization.RecipeLocalizationAssembly
-                                    + Constants.Localization.Recipes, (IValueConverter)null, null), true, recipes.Count).ToString();
+                                    + Constants.Localization.Recipes, null, null), true, recipes.Count).ToString();
                         }
                         UndoRedoStack.Push(recipeUC, false, false);
                     }
@@ -887,7 +887,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 recipeUC.Description = string.Format(
                     CultureInfo.InvariantCulture,
                     LocExtension.GetLocalizedValue<string>(Constants.Localization.MainLocalizationAssembly
-                    + "UNDO_REDO_MSGFORMAT", (IValueConverter)null, null) ?? "Change Value {0} [{1}]",
+                    + "UNDO_REDO_MSGFORMAT", null, null) ?? "Change Value {0} [{1}]",
                     str,
                     propertyName);
                 UndoRedoStack.Push(recipeUC, false, false);

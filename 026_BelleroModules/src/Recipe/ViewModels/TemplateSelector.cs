@@ -56,7 +56,7 @@ namespace Bellero.Modules.Recipe.ViewModels
 
             // Columns are matched to recipes by comparing the column title with the recipe's Name;
             // the first match wins.
-            var recipe = recipeIngredientViewModel.RecipeValues.Keys.FirstOrDefault(x => Equals(((IPropertyObject)x).Name, cell.ParentColumn.Title));
+            var recipe = recipeIngredientViewModel.RecipeValues.Keys.FirstOrDefault(x => Equals(x.Name, cell.ParentColumn.Title));
 
             if (recipe == null)
             {

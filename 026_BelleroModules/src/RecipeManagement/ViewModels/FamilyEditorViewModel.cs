@@ -546,7 +546,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
             {
                 ApplicationService.ProgressService.ToggleProgressState(isIndeterminate: false);
                 // The progress value is truncated to int, so 42.9 is shown as 42.
-                ApplicationService.ProgressService.UpdateProgress((int)progressEventArgs.Value, message);
+                ApplicationService.ProgressService.UpdateProgress(progressEventArgs.Value, message);
             }
         }
 

@@ -886,7 +886,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
             }
 
             ApplicationService.ProgressService.ToggleProgressState(false);
-            ApplicationService.ProgressService.UpdateProgress((int)progressEventArgs.Value, progressMessage);
+            ApplicationService.ProgressService.UpdateProgress(progressEventArgs.Value, progressMessage);
         }
 
         private async void Import(object obj)

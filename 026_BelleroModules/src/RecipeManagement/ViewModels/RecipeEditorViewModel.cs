@@ -76,7 +76,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
             var appEnvService = applicationServiceProvider.GetService<IAppEnvService>();
             // Each loaded recipe is wrapped as a RecipeItem row for the grid.
             PageSource = new ItemsSourceProvider<Recipe, IRecipeService>(StoreInfo, serviceClientFactory,
-                appEnvService, (Func<Recipe, GridViewItem>)CreateRecipeItem) { IsParentFilterRequired = true };
+                appEnvService, CreateRecipeItem) { IsParentFilterRequired = true };
             _applicationLimits = serviceClientFactory.GetInstance<IApplicationLimits>();
             if (_applicationLimits == null)
             {
@@ -472,7 +472,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
             {
                 ApplicationService.ProgressService.ToggleProgressState(false);
                 // The progress value is cast to int, so any fractional part is truncated.
-                ApplicationService.ProgressService.UpdateProgress((int)progressEventArgs.Value, localizedMessage);
+                ApplicationService.ProgressService.UpdateProgress(progressEventArgs.Value, localizedMessage);
             }
         }
 

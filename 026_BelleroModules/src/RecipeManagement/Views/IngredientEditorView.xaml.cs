@@ -64,7 +64,7 @@ namespace Bellero.Modules.RecipeManagement.Views
 		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
 		{
 			// Returns null when the selection cannot be read as a bool.
-			return PrimitiveValueConverter.TryConvert(value, out bool boolValue) ? (object)boolValue : null;
+			return PrimitiveValueConverter.TryConvert(value, out bool boolValue) ? boolValue : null;
 		}
 	}
 }
