@@ -152,7 +152,7 @@ namespace Bellero.DomainLayer.Helpers
             foreach (var item in items)
             {
                 if (item != null)
-                    list.Add(((IDictionarySerializer)item).GetSaveDictionary());
+                    list.Add(item.GetSaveDictionary());
             }
 
             data[FeedbakItemsKey] = list;

@@ -451,7 +451,7 @@ namespace Bellero.DomainLayer.Helpers
 
             // The row is cast straight to IPropertyCollectionCore. A row with no match makes this
             // cast give null, and GetProperty is then called on it.
-            var scaleProp = property == null ? null : ((IPropertyCollectionCore)property.Contents.FirstOrDefault(x => x.Children.Any(y => y.Parent.Name == prop.Parent.Name))).GetProperty("Format");
+            var scaleProp = property == null ? null : property.Contents.FirstOrDefault(x => x.Children.Any(y => y.Parent.Name == prop.Parent.Name)).GetProperty("Format");
 
             var propertyValue = scaleProp?.Value as IntValue;
 

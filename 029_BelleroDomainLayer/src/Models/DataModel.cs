@@ -231,7 +231,7 @@ namespace Bellero.DomainLayer.Models
         {
             // Union drops duplicates, so an object that appears both as a child and as a property
             // is validated once.
-            get { return ((IEnumerable)PropertyObjects).OfType<IValidate>().Union(((IEnumerable)Properties).OfType<IValidate>()); }
+            get { return PropertyObjects.OfType<IValidate>().Union(Properties.OfType<IValidate>()); }
         }
 
         /// <summary>

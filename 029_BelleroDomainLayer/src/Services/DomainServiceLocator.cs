@@ -70,7 +70,7 @@ namespace Bellero.DomainLayer.Services
             // The implementation class is never cached. Only the interface key gets the instance,
             // so a later RegisterType of the same pair builds a fresh object.
             RegisterInstance((TInterface)resolveDependency);
-            return (TInterface)resolveDependency;
+            return resolveDependency;
         }
 
         /// <summary>

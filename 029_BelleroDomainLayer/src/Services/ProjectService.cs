@@ -222,22 +222,14 @@ namespace Bellero.DomainLayer.Services
 
         public bool CheckIsDirty()
         {
-            if (((IServiceBase)
-                    this.TargetService.ScreenService).IsDirty
-                || ((IServiceBase)
-                    this.TargetService.ConverterService).IsDirty
-                || ((IServiceBase)
-                    this.TargetService.DataLoggingService).IsDirty
-                || ((IServiceBase)
-                    this.TargetService.LanguageService).IsDirty
-                || ((IServiceBase)
-                    this.TargetService.AlarmService).IsDirty
-                || ((IServiceBase)
-                    this.TargetService.RecipeService).IsDirty
-                || ((IServiceBase)
-                    this.TargetService).IsDirty
-                || ((IServiceBase)
-                    this.VariableTypeService).IsDirty
+            if (this.TargetService.ScreenService.IsDirty
+                || this.TargetService.ConverterService.IsDirty
+                || this.TargetService.DataLoggingService.IsDirty
+                || this.TargetService.LanguageService.IsDirty
+                || this.TargetService.AlarmService.IsDirty
+                || this.TargetService.RecipeService.IsDirty
+                || (this.TargetService).IsDirty
+                || this.VariableTypeService.IsDirty
                 || ((IServiceBase)
                     this.TargetService.VariableService).IsDirty
                 || ((IServiceBase)
@@ -300,7 +292,7 @@ namespace Bellero.DomainLayer.Services
             if (!string.IsNullOrEmpty(outputPath))
             {
                 string currentTransferPath =
-                    ((IProjectLocationService)this.ApplicationEnvService).CurrentTransferPath;
+                    this.ApplicationEnvService.CurrentTransferPath;
                 if (!string.IsNullOrEmpty(currentTransferPath)
                     && outputPath.Equals(currentTransferPath))
                 {
@@ -330,14 +322,14 @@ namespace Bellero.DomainLayer.Services
                 Directory.CreateDirectory(sharedBTOutputPath);
             }
 
-            var transferPath = ((IProjectLocationService)this.ApplicationEnvService).CurrentTransferPath;
+            var transferPath = this.ApplicationEnvService.CurrentTransferPath;
             var sharedBTTransferPath = Path.Combine(transferPath, "data\\SharedBT");
             if (!Directory.Exists(sharedBTTransferPath))
             {
                 Directory.CreateDirectory(sharedBTTransferPath);
             }
 
-            var simulationPath = ((IProjectLocationService)this.ApplicationEnvService).CurrentSimulationPath;
+            var simulationPath = this.ApplicationEnvService.CurrentSimulationPath;
             var sharedBTSimulationPath = Path.Combine(simulationPath, "data\\SharedBT");
             if (!Directory.Exists(sharedBTSimulationPath))
             {
@@ -373,8 +365,7 @@ namespace Bellero.DomainLayer.Services
             this._resourceService.Generate(outputPath, isIncremental, hasError);
 
             this.EventPublisher?.Publish(new SimulateProgressUpdateEvent(new ProgressBarInfo(60, "MSG_GENERATE_TARGETS", progressBarTitle)));
-            ((ICodeGenerateService)
-                    this.TargetService).Generate(
+            (this.TargetService).Generate(
                                        outputPath, 
                                        isIncremental, 
                                        hasError,
@@ -395,14 +386,14 @@ namespace Bellero.DomainLayer.Services
                                            // 20-point band between the 60 and 80 steps, e.g. 50
                                            // becomes 10 and is shown as 70, so the bar never goes
                                            // backwards.
-                                           int newProgress = (int)((((double)20 / (double)100) * progress));
+                                           int newProgress = (int)(((20 / (double)100) * progress));
                                            EventPublisher?.Publish<SimulateProgressUpdateEvent>(
                                                new SimulateProgressUpdateEvent(
                                                    new ProgressBarInfo(newProgress + 60, msg, progressBarTitle, msgarg)));
                                        });
 
             this.EventPublisher?.Publish(new SimulateProgressUpdateEvent(new ProgressBarInfo(80, "MSG_GENERATE_DRIVERINFO", progressBarTitle)));
-            ((ICodeGenerateService)this.DriverService).Generate(outputPath, isIncremental, hasError);
+            this.DriverService.Generate(outputPath, isIncremental, hasError);
 
             this.EventPublisher?.Publish(new SimulateProgressUpdateEvent(new ProgressBarInfo(100, "MSG_GENERATE_DRIVERINFO", progressBarTitle)));
         }
@@ -563,7 +554,7 @@ namespace Bellero.DomainLayer.Services
         private static string BootMode(ITarget target)
         {
             var screenProp =
-                ((IPropertyCollection)target.Properties)["WindowSettings"] as
+                target.Properties["WindowSettings"] as
                     IPropertyCollectionValue;
             if (screenProp == null)
             {
@@ -589,7 +580,7 @@ namespace Bellero.DomainLayer.Services
         /// </summary>
         private static string Connect(ITarget target)
         {
-            object propVal = ((IPropertyCollection)target.Properties)["Transfer;Connect"];
+            object propVal = target.Properties["Transfer;Connect"];
             if (!(propVal is bool))
             {
                 return "False"; // default value
@@ -610,7 +601,7 @@ namespace Bellero.DomainLayer.Services
         /// </summary>
         private static string DisplayPosition(ITarget target)
         {
-            var screenProp = ((IPropertyCollection)target.Properties)["WindowSettings"] as IPropertyCollectionValue;
+            var screenProp = target.Properties["WindowSettings"] as IPropertyCollectionValue;
             if (screenProp == null || BootMode(target) == "FullScreen")
             {
                 return "Center";
@@ -637,7 +628,7 @@ namespace Bellero.DomainLayer.Services
         private static string Height(ITarget target)
         {
             var screenProp =
-                ((IPropertyCollection)target.Properties)["WindowSettings"] as
+                target.Properties["WindowSettings"] as
                     IPropertyCollectionValue;
             if (screenProp == null || BootMode(target) == "FullScreen")
             {
@@ -653,7 +644,7 @@ namespace Bellero.DomainLayer.Services
         private static string PosX(ITarget target)
         {
             var screenProp =
-                ((IPropertyCollection)target.Properties)["WindowSettings"] as
+                target.Properties["WindowSettings"] as
                     IPropertyCollectionValue;
             if (screenProp == null)
             {
@@ -671,7 +662,7 @@ namespace Bellero.DomainLayer.Services
         private static string PosY(ITarget target)
         {
             var screenProp =
-                ((IPropertyCollection)target.Properties)["WindowSettings"] as
+                target.Properties["WindowSettings"] as
                     IPropertyCollectionValue;
             if (screenProp == null)
             {
@@ -704,7 +695,7 @@ namespace Bellero.DomainLayer.Services
         private static string Width(ITarget target)
         {
             var screenProp =
-                ((IPropertyCollection)target.Properties)["WindowSettings"] as
+                target.Properties["WindowSettings"] as
                     IPropertyCollectionValue;
             if (screenProp == null || BootMode(target) == "FullScreen")
             {
@@ -724,7 +715,7 @@ namespace Bellero.DomainLayer.Services
         {
             ((IUnpackService)this.PackageService)?.Close();
 
-            var topLevelProjectCachePath = ((IProjectLocationService)this.ApplicationEnvService).GetTopLevelProjectCachePath();
+            var topLevelProjectCachePath = this.ApplicationEnvService.GetTopLevelProjectCachePath();
             if (!string.IsNullOrEmpty(topLevelProjectCachePath)
                 && Directory.Exists(topLevelProjectCachePath))
             {
@@ -879,14 +870,14 @@ namespace Bellero.DomainLayer.Services
         private void InitPackageService()
         {
             // Make a temp folder for *.btp files
-            string projCache = ((IProjectLocationService)this.ApplicationEnvService).CurrentProjectCachePath;
+            string projCache = this.ApplicationEnvService.CurrentProjectCachePath;
             if (!string.IsNullOrEmpty(projCache) && !Directory.Exists(projCache))
             {
                 Directory.CreateDirectory(projCache);
             }
 
-            if (string.IsNullOrWhiteSpace(((IProjectLocationService)this.ApplicationEnvService).CurrentProjectPath) ||
-                string.IsNullOrWhiteSpace(((IProjectLocationService)this.ApplicationEnvService).CurrentProjectFileName))
+            if (string.IsNullOrWhiteSpace(this.ApplicationEnvService.CurrentProjectPath) ||
+                string.IsNullOrWhiteSpace(this.ApplicationEnvService.CurrentProjectFileName))
             {
                 return;
             }
@@ -895,7 +886,7 @@ namespace Bellero.DomainLayer.Services
             ((IUnpackService)
                 this.PackageService).UnpackOrCreateProjectFile(
                                          ProjectPathValidationHelper.IsProjectFileReadOnly(
-                                             ((IProjectLocationService)this.ApplicationEnvService).CurrentProjectFullFilePath, false));
+                                             this.ApplicationEnvService.CurrentProjectFullFilePath, false));
         }
 
         private void RegisterCodeGens(DomainServiceLocator serviceLocator)
@@ -1073,7 +1064,7 @@ namespace Bellero.DomainLayer.Services
         {
             // The limit file sits in the project cache, so packing includes it. When there are no
             // user-defined limits it is deleted, so a stale copy is not packed.
-            var limitFile = Path.Combine(((IProjectLocationService)this.AppEnvironmentService).CurrentProjectCachePath, "ApplicationLimitSettings.dat");
+            var limitFile = Path.Combine(this.AppEnvironmentService.CurrentProjectCachePath, "ApplicationLimitSettings.dat");
             if (this._applicationLimit?.UserDefinedLimits != null)
             {
                 using (FileStream fs = File.Create(limitFile))
@@ -1098,7 +1089,7 @@ namespace Bellero.DomainLayer.Services
 
             // Services are told to save even when there is no cache path; only the project data
             // file is skipped then. Either way IsDirty is cleared.
-            if (((IProjectLocationService)this.AppEnvironmentService).CurrentProjectCachePath != null)
+            if (this.AppEnvironmentService.CurrentProjectCachePath != null)
             {
                 IDictionary<string, object> data = this.ProjectModel.Save();
                 data[@"AppVersion"] = ProductVersion();

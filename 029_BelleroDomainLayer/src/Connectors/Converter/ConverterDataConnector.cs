@@ -132,7 +132,7 @@ namespace Bellero.DomainLayer.Connectors.Converter
             elements = Converters;
             if (elements != null)
             {
-                var convertersDictionary = elements.Select(item => (IDictionary<string, object>)item.GetSaveDictionary()).ToList();
+                var convertersDictionary = elements.Select(item => item.GetSaveDictionary()).ToList();
                 var serializedConverters = JsonHelper.Serialize(convertersDictionary, false);
                 File.WriteAllText(FileName, serializedConverters);
             }

@@ -2082,8 +2082,8 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
             }
 
             int cpmOperation, cmpOperationType;
-            int.TryParse(((object)((IPropertyCollectionCore)properties)["Operation"]).ToString(), out cpmOperation);
-            int.TryParse(((object)((IPropertyCollectionCore)properties)["OperationType"]).ToString(), out cmpOperationType);
+            int.TryParse(((IPropertyCollectionCore)properties)["Operation"].ToString(), out cpmOperation);
+            int.TryParse(((IPropertyCollectionCore)properties)["OperationType"].ToString(), out cmpOperationType);
             // First throws when a property is missing. Destination and Source are guaranteed by
             // the check above, but Screen and Content are not.
             var destination = properties.First(x => x.Name == "Destination");
@@ -2376,7 +2376,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
             IList<IDictionary<string, object>> lst = new List<IDictionary<string, object>>();
 
             int cpmOperation;
-            int.TryParse(((object)((IPropertyCollectionCore)prop)["Operation"]).ToString(), out cpmOperation);
+            int.TryParse(((IPropertyCollectionCore)prop)["Operation"].ToString(), out cpmOperation);
             // Operations 10 and 11 are the momentary on and off buttons. Each one produces two
             // entries, a Press entry and a Release entry, instead of the single Click entry that
             // every other operation gets.
@@ -2434,27 +2434,27 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
             // The order of the tries matters. Integers are tried first so "5" stays "5", then
             // bools keep their own text, then doubles are written in invariant culture. Anything
             // else non-empty is quoted as a parser string.
-            if (int.TryParse(((object)target.Data)?.ToString(), out intResult))
+            if (int.TryParse(target.Data?.ToString(), out intResult))
             {
                 return intResult.ToString(CultureInfo.InvariantCulture);
             }
 
             bool boolResult = false;
-            if (bool.TryParse(((object)target.Data)?.ToString(), out boolResult))
+            if (bool.TryParse(target.Data?.ToString(), out boolResult))
             {
-                return ((object)target.Data)?.ToString();
+                return target.Data?.ToString();
             }
 
             double floatResult = 0;
             // This parse uses the current culture, while the output uses the invariant culture.
-            if (double.TryParse(((object)target.Data)?.ToString(), out floatResult))
+            if (double.TryParse(target.Data?.ToString(), out floatResult))
             {
                 return floatResult.ToString(CultureInfo.InvariantCulture);
             }
 
-            if (!string.IsNullOrEmpty(((object)target.Data)?.ToString()))
+            if (!string.IsNullOrEmpty(target.Data?.ToString()))
             {
-                return ConvertToParserString(((object)target.Data)?.ToString());
+                return ConvertToParserString(target.Data?.ToString());
             }
 
             return string.Empty;
@@ -2484,7 +2484,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
             var delayItemProperty = prop.FirstOrDefault(x => x.Name == "MomentaryBitDelay")?.Value as IntValue;
             // The delay setting is multiplied by 100 before it becomes KeepTime. A setting of 5
             // becomes 500. A missing or non-int setting leaves KeepTime null.
-            int? delayItem = (delayItemProperty != null) ? (int?)(delayItemProperty.Value * 100)
+            int? delayItem = (delayItemProperty != null) ? (delayItemProperty.Value * 100)
                                                          : null;
             var delayTriggerData = new Dictionary<string, object>
                                                {

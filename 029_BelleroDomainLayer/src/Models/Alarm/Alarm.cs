@@ -377,7 +377,7 @@ namespace Bellero.DomainLayer.Models.Alarm
                 // not written.
                 foreach (IProperty property in this.Properties.Where(x => x.Value != null))
                 {
-                    properties.Add(((IDictionarySerializer)property).GetSaveDictionary());
+                    properties.Add(property.GetSaveDictionary());
                 }
             }
 
@@ -391,7 +391,7 @@ namespace Bellero.DomainLayer.Models.Alarm
 
                 foreach (IPropertyObject dataObject in this.PropertyObjects)
                 {
-                    children.Add(((IDictionarySerializer)dataObject).GetSaveDictionary());
+                    children.Add(dataObject.GetSaveDictionary());
                 }
 
                 result.Add("Children", children);
@@ -521,7 +521,7 @@ namespace Bellero.DomainLayer.Models.Alarm
                 new Dictionary<string, object>()
                 {
                     { "Name", property.Name },
-                    { "Value", ((IDictionarySerializer)property.Value).GetSaveDictionary() }
+                    { "Value", property.Value.GetSaveDictionary() }
                 };
         }
 

@@ -342,7 +342,7 @@ namespace Bellero.DomainLayer.Models.Alarm
                 var alarms = new List<object>();
                 foreach (var alarm in Alarms)
                 {
-                    var saveAlarm = ((IAlarm)alarm).GetBindingSaveDictionary();
+                    var saveAlarm = alarm.GetBindingSaveDictionary();
                     // Alarms returning null or an empty map are left out, so "Alarms" appears only
                     // when some alarm has bindings.
                     if (saveAlarm != null && saveAlarm.Count > 0)
@@ -378,7 +378,7 @@ namespace Bellero.DomainLayer.Models.Alarm
             if (Properties != null)
             {
                 foreach (var prop in Properties.Where(x => x.Value != null))
-                    props.Add(((IDictionarySerializer) prop).GetSaveDictionary());
+                    props.Add(prop.GetSaveDictionary());
             }
 
             map.Add("Properties", props);
@@ -388,7 +388,7 @@ namespace Bellero.DomainLayer.Models.Alarm
             {
                 var children = new List<object>();
                 foreach (var child in Alarms)
-                    children.Add(((IDictionarySerializer)child).GetSaveDictionary());
+                    children.Add(child.GetSaveDictionary());
                 map.Add("Children", children);
             }
 
@@ -521,7 +521,7 @@ namespace Bellero.DomainLayer.Models.Alarm
             return new Dictionary<string, object>()
             {
                 { "Name", property.Name },
-                { "Value",((IDictionarySerializer)property.Value).GetSaveDictionary()}
+                { "Value",property.Value.GetSaveDictionary()}
             };
 
         }

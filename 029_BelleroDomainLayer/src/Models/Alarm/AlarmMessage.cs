@@ -267,7 +267,7 @@ namespace Bellero.DomainLayer.Models.Alarm
     public Func<IPropertyObject> GetPropertyObject
     {
       // Never returns null; with nothing set, the function yields a null object.
-      get { if (_getPropertyObjectFunc != null) return _getPropertyObjectFunc; return () => { return (IPropertyObject)null; }; }
+      get { if (_getPropertyObjectFunc != null) return _getPropertyObjectFunc; return () => { return null; }; }
       set { _getPropertyObjectFunc = value; }
     }
 

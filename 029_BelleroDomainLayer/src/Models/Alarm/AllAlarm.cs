@@ -282,7 +282,7 @@ namespace Bellero.DomainLayer.Models.Alarm
             alarm["Name"] = Name;
             foreach (var prop in Properties)
             {
-                props.Add((IDictionary<string, object>)prop.GetSaveDictionary());
+                props.Add(prop.GetSaveDictionary());
             }
 
             // Add throws if the key already exists; "Properties" is not set earlier in this

@@ -192,7 +192,7 @@ namespace Bellero.DomainLayer.Models.Alarm
             alarm["Name"] = Name;
             foreach (var prop in Properties)
             {
-                props.Add((IDictionary<string, object>)prop.GetSaveDictionary());
+                props.Add(prop.GetSaveDictionary());
             }
 
             alarm.Add("Properties", props);
@@ -339,7 +339,7 @@ namespace Bellero.DomainLayer.Models.Alarm
             if (property.Value != null && property.Value is IBinding)
             {
                 propertyDictionary["Name"] = property.Name;
-                propertyDictionary["Value"] = (IDictionary<string, object>)((IDictionarySerializer)property.Value).GetSaveDictionary();
+                propertyDictionary["Value"] = property.Value.GetSaveDictionary();
             }
 
             return propertyDictionary;

@@ -91,7 +91,7 @@ namespace Bellero.DomainLayer.Models.DataLogging
 			saveDictionary["Name"] = Name;
 
 			// Each property must implement IDictionarySerializer or the cast throws.
-			foreach (var prop in Properties) propList.Add(((IDictionarySerializer) prop).GetSaveDictionary());
+			foreach (var prop in Properties) propList.Add(prop.GetSaveDictionary());
 
 			saveDictionary.Add("Properties", propList);
 			return saveDictionary;

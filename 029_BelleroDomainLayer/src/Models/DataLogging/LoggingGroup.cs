@@ -820,7 +820,7 @@ namespace Bellero.DomainLayer.Models.DataLogging
                         { nameof(Properties), Properties },
                         { "PropertyName", propertyName }
                     };
-                    UpdatePropertyErrors((IPropertyObject)this, errs, property, parameter);
+                    UpdatePropertyErrors(this, errs, property, parameter);
                 }
             }
             // Runs after validation in both branches, even when no property matched.

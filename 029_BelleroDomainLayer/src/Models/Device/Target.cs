@@ -238,7 +238,7 @@ namespace Bellero.DomainLayer.Models.Device
                 // property reset to its default drops out of the file.
                 foreach (var p in this.Properties.Where(x => !x.IsDefault && x.Value != null))
                 {
-                    var IDicSerial = ((IDictionarySerializer)p).GetSaveDictionary();
+                    var IDicSerial = p.GetSaveDictionary();
                     foreach (var input in IDicSerial)
                     {
                         var choice = new List<object>();
@@ -285,7 +285,7 @@ namespace Bellero.DomainLayer.Models.Device
                     var children = new List<object>();
                     foreach (var child in this.PropertyObjects)
                     {
-                        children.Add(((IDictionarySerializer)child).GetSaveDictionary());
+                        children.Add(child.GetSaveDictionary());
                     }
 
                     dataModelSaveObj.Add("Children", children);
@@ -405,7 +405,7 @@ namespace Bellero.DomainLayer.Models.Device
             var errors = this.TargetService?.GetFeedbackItemsByType(FeedbackItemType.Sav)
                 ?.Cast<SystemArchitectureFeedbackItem>()?.Where(
                     feedback => feedback.DriverID == 0 && feedback.EquipmentID == 0 && feedback.Type == this.Type
-                                                       && ((FeedbackItem)feedback).PropertyName == propertyName);
+                                                       && feedback.PropertyName == propertyName);
             return errors ?? base.GetExistingErrors(propertyName);
         }
 

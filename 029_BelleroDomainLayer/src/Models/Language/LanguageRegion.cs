@@ -191,7 +191,7 @@ namespace Bellero.DomainLayer.Models.Language
             // TargetService is used without a null check here. Only language items for this ID and
             // property count.
             var errors = this.TargetService.GetFeedbackItemsByType(FeedbackItemType.Language)?.Cast<LanguageFeedbackItem>().Where(
-                    languageFeedbackItem => languageFeedbackItem.ID == this.ID && ((FeedbackItem)languageFeedbackItem).PropertyName == propertyName);
+                    languageFeedbackItem => languageFeedbackItem.ID == this.ID && languageFeedbackItem.PropertyName == propertyName);
             return errors ?? base.GetExistingErrors(propertyName);
         }
 

@@ -513,7 +513,7 @@ namespace Bellero.DomainLayer.Models.Recipe
             {
                 foreach (var property in Properties.Where(x => x.Value != null))
                 {
-                    propertiesList.Add(((IDictionarySerializer)property).GetSaveDictionary());
+                    propertiesList.Add(property.GetSaveDictionary());
                 }
             }
 
@@ -647,7 +647,7 @@ namespace Bellero.DomainLayer.Models.Recipe
                     IPropertyValueExtensions.ConsiderEnumItemsOnGetSaveDictionary = true;
                     foreach (var prop in Properties.Defaults.Where(x => x.Value != null))
                     {
-                        defaults.Add(((IDictionarySerializer)prop).GetSaveDictionary());
+                        defaults.Add(prop.GetSaveDictionary());
                     }
                 }
                 finally
@@ -754,7 +754,7 @@ namespace Bellero.DomainLayer.Models.Recipe
 
                 // Dotted names are split so nested properties can be resolved, for example "A.B"
                 // becomes ["A","B"].
-                var property = PropertyCollectionExtensions.GetProperty((IPropertyCollectionCore)Properties, propertyName.Split('.'));
+                var property = PropertyCollectionExtensions.GetProperty(Properties, propertyName.Split('.'));
                 // Bound properties are not validated here. Their previously stored errors are
                 // returned as they are instead.
                 if (Name != null && property != null && !(property.Value is IBinding))

@@ -41,7 +41,7 @@ namespace Bellero.DomainLayer.Models.Recipe
 
         public string Description
         {
-            get { return ((object)Properties["Description"]).ToString(); }
+            get { return Properties["Description"].ToString(); }
             set
             {
                 Properties["Description"] = value;
@@ -82,7 +82,7 @@ namespace Bellero.DomainLayer.Models.Recipe
 
         public string Label
         {
-            get { return ((object)Properties["Label"]).ToString(); }
+            get { return Properties["Label"].ToString(); }
             set
             {
                 Properties["Label"] = value;

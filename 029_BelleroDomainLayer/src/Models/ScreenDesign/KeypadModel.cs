@@ -335,7 +335,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
         {
           // A plain value is turned into a font resource, which replaces the property's value.
           existingProperty.Value =
-            (IPropertyValue)this.resourceService.SetResource(
+            this.resourceService.SetResource(
               existingProperty,
               valueContainer.Data,
               "FontType");
@@ -411,7 +411,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
         // resource service returns an equivalent value.
         existingProperty.Value = null;
         existingProperty.Value =
-          (IPropertyValue)this.resourceService.SetResource(existingProperty, data, "FontType");
+          this.resourceService.SetResource(existingProperty, data, "FontType");
       }
     }
 

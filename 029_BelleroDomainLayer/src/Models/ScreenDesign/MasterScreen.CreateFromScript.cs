@@ -47,7 +47,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
             {
                 // The script and section name are wrapped so the factory can read the
                 // PropertyDefinition section.
-                IList<IProperty> propByFile = propFactory.GetProperties((IScriptAccessInfo)new ScriptAccessInformation(Script, "PropertyDefinition"));
+                IList<IProperty> propByFile = propFactory.GetProperties(new ScriptAccessInformation(Script, "PropertyDefinition"));
                 AddProperties(propByFile);
             }
         }

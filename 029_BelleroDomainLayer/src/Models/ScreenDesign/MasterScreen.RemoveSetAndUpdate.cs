@@ -37,9 +37,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
             // Navigation reordering is done entirely by the script; if it has no
             // "MoveNavigationPosition" entry this call does nothing. The indices are passed
             // through without range checks.
-            if (((dynamic)this.Script).ContainsKey("MoveNavigationPosition"))
+            if (this.Script.ContainsKey("MoveNavigationPosition"))
             {
-                ((dynamic)this.Script).Invoke("MoveNavigationPosition", new object[] { this, oldIndex, newIndex });
+                this.Script.Invoke("MoveNavigationPosition", new object[] { this, oldIndex, newIndex });
             }
         }
 
@@ -49,9 +49,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
         public void RemoveChildrenForNavigationTypeChange()
         {
             // Without a script entry, no children are removed when the navigation type changes.
-            if (((dynamic)this.Script).ContainsKey("RemoveChildrenForNavigationTypeChange"))
+            if (this.Script.ContainsKey("RemoveChildrenForNavigationTypeChange"))
             {
-                ((dynamic)this.Script).Invoke("RemoveChildrenForNavigationTypeChange", new object[] { this });
+                this.Script.Invoke("RemoveChildrenForNavigationTypeChange", new object[] { this });
             }
         }
 
@@ -65,9 +65,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
         {
             // The id is passed to the script unchanged; without a script entry no screen is
             // removed.
-            if (((dynamic)this.Script).ContainsKey("RemoveNavigationScreen"))
+            if (this.Script.ContainsKey("RemoveNavigationScreen"))
             {
-                ((dynamic)this.Script).Invoke("RemoveNavigationScreen", new object[] { this, id });
+                this.Script.Invoke("RemoveNavigationScreen", new object[] { this, id });
             }
         }
 
@@ -181,9 +181,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
         {
             // The script hook runs first and receives only the screens object, not this master
             // screen; when the script has no "SetScreens" entry the local steps still run.
-            if (((dynamic)this.Script).ContainsKey("SetScreens"))
+            if (this.Script.ContainsKey("SetScreens"))
             {
-                ((dynamic)this.Script).Invoke("SetScreens", new object[] { screens });
+                this.Script.Invoke("SetScreens", new object[] { screens });
             }
 
             // this is single root object
@@ -193,7 +193,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
             // attached, so their removal does not reach MainScreenPropertyChanged.
             this.RemoveClickTriggerProperties(mainScreen);
 
-            ((INotifyPropertyChanged)mainScreen.Properties).PropertyChanged += this.MainScreenPropertyChanged;
+            mainScreen.Properties.PropertyChanged += this.MainScreenPropertyChanged;
 
             // Target resolutions are applied after the script has set the screens and the root is
             // wired up, so the script sees the final object tree.
@@ -260,9 +260,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
         {
             // Resolution targets are computed only by the script; without the entry nothing
             // changes.
-            if (((dynamic)this.Script).ContainsKey("TargetResolutionUpdate"))
+            if (this.Script.ContainsKey("TargetResolutionUpdate"))
             {
-                ((dynamic)this.Script).Invoke("TargetResolutionUpdate", new object[] { this });
+                this.Script.Invoke("TargetResolutionUpdate", new object[] { this });
             }
         }
 
@@ -283,9 +283,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
         {
             // Forwards the name and value to the script untouched; without an "UpdateProperties"
             // entry the update is dropped.
-            if (((dynamic)this.Script).ContainsKey("UpdateProperties"))
+            if (this.Script.ContainsKey("UpdateProperties"))
             {
-                ((dynamic)this.Script).Invoke("UpdateProperties", new object[] { this, propertyName, value });
+                this.Script.Invoke("UpdateProperties", new object[] { this, propertyName, value });
             }
         }
 

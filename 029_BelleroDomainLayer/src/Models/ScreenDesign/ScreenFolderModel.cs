@@ -1725,7 +1725,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
                             {
                                 // Brushes keep their sub-values under Children, which are walked
                                 // like nested collections.
-                                IPropertyCollectionCore childBrush = ((IPropertyValue)parentBrush).Children as IPropertyCollectionCore;
+                                IPropertyCollectionCore childBrush = parentBrush.Children as IPropertyCollectionCore;
                                 if (childBrush != null)
                                 {
                                     UpdateMasterScreenProperties(childBrush);

@@ -220,14 +220,14 @@ namespace Bellero.DomainLayer.Models.UserManagement
             if (Properties != null)
             {
                 propertyList.AddRange(
-                    (from item in Properties.Where(x=>x.Value!=null) select (IDictionary<string, object>) item.GetSaveDictionary()).Cast<object>());
+                    (from item in Properties.Where(x=>x.Value!=null) select item.GetSaveDictionary()).Cast<object>());
             }
             groupDictionary.Add(nameof(Properties), propertyList);
             if (PropertyObjects != null && PropertyObjects.Count > 0)
             {
                 var childList =
                     (from childCondition in PropertyObjects
-                        select (IDictionary<string, object>) childCondition.GetSaveDictionary()).Cast<object>().ToList();
+                        select childCondition.GetSaveDictionary()).Cast<object>().ToList();
                 groupDictionary.Add("Children", childList);
             }
             return groupDictionary;

@@ -386,7 +386,7 @@ namespace Bellero.DomainLayer.Models.Variable
                 // implement IDictionarySerializer, or the cast throws.
                 foreach (IProperty property in this.Properties.Where(x => x.Value != null))
                 {
-                    pCollection.Add(((IDictionarySerializer)property).GetSaveDictionary());
+                    pCollection.Add(property.GetSaveDictionary());
                 }
             }
 
@@ -400,7 +400,7 @@ namespace Bellero.DomainLayer.Models.Variable
 
                 foreach (IPropertyObject h in this.PropertyObjects)
                 {
-                    hCollection.Add(((IDictionarySerializer)h).GetSaveDictionary());
+                    hCollection.Add(h.GetSaveDictionary());
                 }
 
                 saveDictionary.Add("Children", hCollection);

@@ -29,7 +29,7 @@ namespace Bellero.DomainLayer.Services.Alarm
         {
             // Prefix match ignores case; the null-conditional never triggers because Where never
             // returns null.
-            var names = _cache.Where(x => ((IPropertyObject)x).Name.StartsWith(searchTerm,StringComparison.CurrentCultureIgnoreCase))?.Select(x=>((IPropertyObject)x).Name);
+            var names = _cache.Where(x => x.Name.StartsWith(searchTerm,StringComparison.CurrentCultureIgnoreCase))?.Select(x=>x.Name);
             return names;
         }
 
@@ -39,7 +39,7 @@ namespace Bellero.DomainLayer.Services.Alarm
             {
                 // The narrowed sequence replaces the cache, so later calls on this instance only
                 // see groups matching every token passed so far.
-                _cache = _cache?.Where(x => ((IPropertyObject)x).Name.Equals(token, StringComparison.CurrentCulture));
+                _cache = _cache?.Where(x => x.Name.Equals(token, StringComparison.CurrentCulture));
             }
 
             return _cache ?? Enumerable.Empty<object>();

@@ -105,7 +105,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                 if (UInt64.TryParse(strValue, out var valueUI64))
                 {
                     // The lower bound is 0, so only the upper test can fire.
-                    if (valueUI64 > ushort.MaxValue || valueUI64 < (ulong)ushort.MinValue)
+                    if (valueUI64 > ushort.MaxValue || valueUI64 < ushort.MinValue)
                     {
                         errors.Add(new ErrorIdentifier(ErrorLevels.ERROR, "ERROR_MESSAGE_RANGE", "Parameter", (ulong)ushort.MinValue, (ulong)ushort.MaxValue));
                     }

@@ -252,7 +252,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                 // A binding with no source gives index 0. The cast assumes SourceValue is a
                 // string-keyed dictionary holding "Expression". A value that does not parse also
                 // leaves 0, since TryParse writes 0 on failure.
-                int.TryParse(source == null ? null : ((IReadOnlyDictionary<string, object>)source.SourceValue)["Expression"].ToString(), out value);
+                int.TryParse(source == null ? null : source.SourceValue["Expression"].ToString(), out value);
                 messageIndex = value;
                 // For a bound message the text comes from the binding's Data, which may be null.
                 message = (alarmMessage.Value as IBinding)?.Data?.ToString();

@@ -156,7 +156,7 @@ namespace Bellero.DomainLayer.Services.Alarm
                 EventPublisher.Publish(ModelErrorStateChangedEvent.CreateNew((alarm as IValidate).GetErrorsOrEmpty()));
                 ValidateProperty("AlarmCount", parent.AlarmCount, parent.ModelId);
 
-                ((INotifyPropertyChanged)alarm).PropertyChanged += Alarm_PropertyChanged;
+                alarm.PropertyChanged += Alarm_PropertyChanged;
 
                 EventPublisher?.Publish(new AlarmRecordModifiedBindingEvent(alarm.AlarmGroupId, parent.Name, alarm.Id,
                     AlarmRecordHelper.GetAlarmVariableName(alarm), alarm.AlarmType.ToString(), null));
@@ -174,10 +174,10 @@ namespace Bellero.DomainLayer.Services.Alarm
             {
                 foreach (var alarm in alarmGroup.Alarms)
                 {
-                    ((INotifyPropertyChanged)alarm).PropertyChanged -= Alarm_PropertyChanged;
+                    alarm.PropertyChanged -= Alarm_PropertyChanged;
                 }
                 EventPublisher.Publish(ModelErrorStateChangedEvent.CreateOld((alarmGroup as IValidate).GetErrorsOrEmpty()));
-                ((INotifyPropertyChanged)alarmGroup).PropertyChanged -= new PropertyChangedEventHandler(OnGroupPropertyChanged);
+                alarmGroup.PropertyChanged -= new PropertyChangedEventHandler(OnGroupPropertyChanged);
                 alarmGroup?.Dispose();
             }
             alarmGroups.Clear();

@@ -60,7 +60,7 @@ namespace Bellero.DomainLayer.Services.Alarm
     /// Filled on first use by GetInvalidCharacters with the file name set, then returned on later
     /// calls for file names.
     /// </summary>
-    private static char[] invalidChars = (char[]) null;
+    private static char[] invalidChars = null;
     private static IDictionary<string, Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>> validationFunctions;
 
     /// <summary>
@@ -93,7 +93,7 @@ namespace Bellero.DomainLayer.Services.Alarm
       char[] invalidCharacters = AlarmValidator.invalidChars;
       if (invalidCharacters == null || name.Equals("FolderName"))
       {
-        invalidCharacters = name.Equals("FolderName") ? ((IEnumerable<char>) Path.GetInvalidPathChars()).Concat<char>((IEnumerable<char>) AlarmValidator.invalidPathChars).ToArray<char>() : ((IEnumerable<char>) Path.GetInvalidFileNameChars()).Concat<char>((IEnumerable<char>) AlarmValidator.invalidFileNameChars).ToArray<char>();
+        invalidCharacters = name.Equals("FolderName") ? Path.GetInvalidPathChars().Concat<char>(AlarmValidator.invalidPathChars).ToArray<char>() : Path.GetInvalidFileNameChars().Concat<char>(AlarmValidator.invalidFileNameChars).ToArray<char>();
         if (!name.Equals("FolderName"))
           AlarmValidator.invalidChars = invalidCharacters;
       }
@@ -106,7 +106,7 @@ namespace Bellero.DomainLayer.Services.Alarm
     /// </summary>
     private static void SetValidatorFunctions()
     {
-      AlarmValidator.validationFunctions = (IDictionary<string, Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>>) new Dictionary<string, Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>>();
+      AlarmValidator.validationFunctions = new Dictionary<string, Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>>();
       AlarmValidator.validationFunctions.Add("Deadband", new Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>(AlarmValidator.ValidateDeadBand));
       AlarmValidator.validationFunctions.Add("Severity", new Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>(AlarmValidator.ValidateSeverity));
       AlarmValidator.validationFunctions.Add("Level", new Func<object, IReadOnlyDictionary<string, object>, IEnumerable<ErrorIdentifier>>(AlarmValidator.ValidateLevel));
@@ -135,15 +135,15 @@ namespace Bellero.DomainLayer.Services.Alarm
         int result = -1;
         // Parsing uses the invariant culture, so a boxed int and its string form give the same
         // result.
-        if (ValidationHelper.ConvertValue<int>(Convert.ToString(arg1, (IFormatProvider) CultureInfo.InvariantCulture), out result) && (result == 2 && !hasUsbPort || result == 1 && !hasSDCard))
+        if (ValidationHelper.ConvertValue<int>(Convert.ToString(arg1, CultureInfo.InvariantCulture), out result) && (result == 2 && !hasUsbPort || result == 1 && !hasSDCard))
           source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_INVALID_STORAGE", new object[1]
           {
-            (object) string.Empty
+            string.Empty
           }));
       }
       // Guarantees the key is always present, at NoError level, when no failure was found.
       if (!source.Any<ErrorIdentifier>())
-        source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALID_STORAGE", (object[]) null));
+        source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALID_STORAGE", null));
       return source;
     }
 
@@ -168,14 +168,14 @@ namespace Bellero.DomainLayer.Services.Alarm
         // num is 1 only for the two named series.
         int num = seriesName == "HMIST6" ? 1 : (seriesName == "ST6000" ? 1 : 0);
         int result = -1;
-        if (ValidationHelper.ConvertValue<int>(Convert.ToString(arg1, (IFormatProvider) CultureInfo.InvariantCulture), out result) && ((result == 2 && num == 0 || result == 1 && !hasUsbPort || result == 0 && !hasSDCard) && exportEnabled))
+        if (ValidationHelper.ConvertValue<int>(Convert.ToString(arg1, CultureInfo.InvariantCulture), out result) && ((result == 2 && num == 0 || result == 1 && !hasUsbPort || result == 0 && !hasSDCard) && exportEnabled))
           source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_INVALID_STORAGE", new object[1]
           {
-            (object) string.Empty
+            string.Empty
           }));
       }
       if (!source.Any<ErrorIdentifier>())
-        source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALID_STORAGE", (object[]) null));
+        source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_INVALID_STORAGE", null));
       return source;
     }
 
@@ -195,7 +195,7 @@ namespace Bellero.DomainLayer.Services.Alarm
         string[] source = folderName.Split(new char[1]{ ch });
         // Empty segments such as those from "a\\\\b" are allowed here. Only non-empty blank
         // segments are rejected.
-        if (((IEnumerable<string>) source).Any<string>((Func<string, bool>) (x => string.IsNullOrWhiteSpace(x) && x != string.Empty)) || ((IEnumerable<string>) source).Any<string>((Func<string, bool>) (x => x.EndsWith(" ", StringComparison.OrdinalIgnoreCase))))
+        if (source.Any<string>(x => string.IsNullOrWhiteSpace(x) && x != string.Empty) || source.Any<string>(x => x.EndsWith(" ", StringComparison.OrdinalIgnoreCase)))
           return false;
       }
       return true;
@@ -207,7 +207,7 @@ namespace Bellero.DomainLayer.Services.Alarm
     /// </summary>
     private static int GetAlarmCount(IAlarmService service, string variableName, string type, AlarmType alarmType)
     {
-      return AlarmValidator.GetAlarmCount(service, variableName, type).Where<IAlarm>((Func<IAlarm, bool>) (x => x.AlarmType == alarmType)).Count<IAlarm>();
+      return AlarmValidator.GetAlarmCount(service, variableName, type).Where<IAlarm>(x => x.AlarmType == alarmType).Count<IAlarm>();
     }
 
     /// <summary>
@@ -221,16 +221,16 @@ namespace Bellero.DomainLayer.Services.Alarm
       {
         List<IAlarm> collection = new List<IAlarm>();
         if (alarmDictionary == null)
-          return (IEnumerable<IAlarm>) collection;
+          return collection;
         Dictionary<string, List<IAlarm>> dictionary;
-        return alarmDictionary.TryGetValue(variableName, out dictionary) && dictionary.TryGetValue(type, out collection) ? (IEnumerable<IAlarm>) collection : (IEnumerable<IAlarm>) new List<IAlarm>();
+        return alarmDictionary.TryGetValue(variableName, out dictionary) && dictionary.TryGetValue(type, out collection) ? collection : new List<IAlarm>();
       }
-      return service.AlarmGroups?.SelectMany<IAlarmGroup, IAlarm>((Func<IAlarmGroup, IEnumerable<IAlarm>>) (group =>
+      return service.AlarmGroups?.SelectMany<IAlarmGroup, IAlarm>(group =>
       {
         if (group == null)
           return Enumerable.Empty<IAlarm>();
         return group.Alarms;
-      })).Where<IAlarm>((Func<IAlarm, bool>) (x => x.AlarmTypeString == type && x.VariableName == variableName));
+      }).Where<IAlarm>(x => x.AlarmTypeString == type && x.VariableName == variableName);
     }
 
     /// <summary>
@@ -241,27 +241,27 @@ namespace Bellero.DomainLayer.Services.Alarm
     {
       errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_SOURCE_BINDABLE", new object[1]
       {
-        (object) string.Empty
+        string.Empty
       }));
       errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_SOURCE_TWOWAYBINDING", new object[1]
       {
-        (object) string.Empty
+        string.Empty
       }));
       errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_TARGET_BINDABLE", new object[1]
       {
-        (object) string.Empty
+        string.Empty
       }));
       errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_UNDEFINED", new object[1]
       {
-        (object) string.Empty
+        string.Empty
       }));
       errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_TYPE_MISMATCH", new object[1]
       {
-        (object) string.Empty
+        string.Empty
       }));
       errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "FEEDBACKZONE_INVALID_CONVERTERMODE", new object[1]
       {
-        (object) string.Empty
+        string.Empty
       }));
     }
 
@@ -281,28 +281,28 @@ namespace Bellero.DomainLayer.Services.Alarm
     /// </summary>
     private static void UpdateErrorsForLevelProperty(List<ErrorIdentifier> errors)
     {
-      if (errors.Any<ErrorIdentifier>((Func<ErrorIdentifier, bool>) (err => err.ErrorMessageKey == "ERROR_ALARM_LEVEL_SEQUENCES")))
+      if (errors.Any<ErrorIdentifier>(err => err.ErrorMessageKey == "ERROR_ALARM_LEVEL_SEQUENCES"))
         ValidationHelper.UpdateErrorsForRange(ref errors);
-      else if (errors.Any<ErrorIdentifier>((Func<ErrorIdentifier, bool>) (err => err.ErrorMessageKey == "ERROR_MESSAGE_RANGE")))
+      else if (errors.Any<ErrorIdentifier>(err => err.ErrorMessageKey == "ERROR_MESSAGE_RANGE"))
       {
         errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_LEVEL_SEQUENCES", new object[1]
         {
-          (object) string.Empty
+          string.Empty
         }));
         errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_INVALID_FORMAT", new object[1]
         {
-          (object) string.Empty
+          string.Empty
         }));
       }
-      else if (errors.Any<ErrorIdentifier>((Func<ErrorIdentifier, bool>) (err => err.ErrorMessageKey == "ERROR_MESSAGE_INVALID_FORMAT")))
+      else if (errors.Any<ErrorIdentifier>(err => err.ErrorMessageKey == "ERROR_MESSAGE_INVALID_FORMAT"))
       {
         errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_MESSAGE_RANGE", new object[1]
         {
-          (object) string.Empty
+          string.Empty
         }));
         errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_LEVEL_SEQUENCES", new object[1]
         {
-          (object) string.Empty
+          string.Empty
         }));
       }
       // Runs only when nothing was recorded, for example when there is no level alarm or the
@@ -312,7 +312,7 @@ namespace Bellero.DomainLayer.Services.Alarm
       ValidationHelper.UpdateErrorsForRange(ref errors);
       errors.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_LEVEL_SEQUENCES", new object[1]
       {
-        (object) string.Empty
+        string.Empty
       }));
     }
 
@@ -328,35 +328,35 @@ namespace Bellero.DomainLayer.Services.Alarm
     private static IEnumerable<ErrorIdentifier> ValidateDeadBandProperty(object value, IReadOnlyDictionary<string, object> parameter, string propertyName)
     {
       List<ErrorIdentifier> errors = new List<ErrorIdentifier>();
-      ILevelAlarm levelAlarm = (ILevelAlarm) null;
-      string propertyObjectValue = value is IValueContainer ? Convert.ToString((value as IValueContainer).Data, (IFormatProvider) CultureInfo.InvariantCulture) : Convert.ToString(value, (IFormatProvider) CultureInfo.InvariantCulture);
+      ILevelAlarm levelAlarm = null;
+      string propertyObjectValue = value is IValueContainer ? Convert.ToString((value as IValueContainer).Data, CultureInfo.InvariantCulture) : Convert.ToString(value, CultureInfo.InvariantCulture);
       parameter.TryGetValue<ILevelAlarm>("Alarm", out levelAlarm);
-      IVariable variable = DomainServiceLocator.Default.Resolve<IVariableService>().FindByName(levelAlarm != null ? AlarmRecordHelper.GetAlarmVariableName(levelAlarm) : (string) null);
+      IVariable variable = DomainServiceLocator.Default.Resolve<IVariableService>().FindByName(levelAlarm != null ? AlarmRecordHelper.GetAlarmVariableName(levelAlarm) : null);
       if (variable != null)
       {
         switch (variable.VariableType)
         {
           case VariableTypes.SINT:
-            AlarmValidator.ValidateDeadbandValue<long>(errors, propertyObjectValue, propertyName, (long) sbyte.MinValue, (long) sbyte.MaxValue);
+            AlarmValidator.ValidateDeadbandValue<long>(errors, propertyObjectValue, propertyName, sbyte.MinValue, sbyte.MaxValue);
             break;
           case VariableTypes.BYTE:
           // Byte and word share the byte range, 0 to 255.
           case VariableTypes.WORD:
-            AlarmValidator.ValidateDeadbandValue<int>(errors, propertyObjectValue, propertyName, 0, (int) byte.MaxValue);
+            AlarmValidator.ValidateDeadbandValue<int>(errors, propertyObjectValue, propertyName, 0, byte.MaxValue);
             break;
           case VariableTypes.INT:
-            AlarmValidator.ValidateDeadbandValue<int>(errors, propertyObjectValue, propertyName, (int) short.MinValue, (int) short.MaxValue);
+            AlarmValidator.ValidateDeadbandValue<int>(errors, propertyObjectValue, propertyName, short.MinValue, short.MaxValue);
             break;
           case VariableTypes.UINT:
           case VariableTypes.DATE:
-            AlarmValidator.ValidateDeadbandValue<ulong>(errors, propertyObjectValue, propertyName, 0UL, (ulong) ushort.MaxValue);
+            AlarmValidator.ValidateDeadbandValue<ulong>(errors, propertyObjectValue, propertyName, 0UL, ushort.MaxValue);
             break;
           case VariableTypes.DINT:
-            AlarmValidator.ValidateDeadbandValue<long>(errors, propertyObjectValue, propertyName, (long) int.MinValue, (long) int.MaxValue);
+            AlarmValidator.ValidateDeadbandValue<long>(errors, propertyObjectValue, propertyName, int.MinValue, int.MaxValue);
             break;
           case VariableTypes.DWORD:
           case VariableTypes.TIME:
-            AlarmValidator.ValidateDeadbandValue<ulong>(errors, propertyObjectValue, propertyName, 0UL, (ulong) uint.MaxValue);
+            AlarmValidator.ValidateDeadbandValue<ulong>(errors, propertyObjectValue, propertyName, 0UL, uint.MaxValue);
             break;
           case VariableTypes.LINT:
             AlarmValidator.ValidateDeadbandValue<long>(errors, propertyObjectValue, propertyName, long.MinValue, long.MaxValue);
@@ -367,7 +367,7 @@ namespace Bellero.DomainLayer.Services.Alarm
             break;
           case VariableTypes.REAL:
             // Real uses the float limits, held as double.
-            AlarmValidator.ValidateDeadbandValue<double>(errors, propertyObjectValue, propertyName, (double) float.MinValue, (double) float.MaxValue);
+            AlarmValidator.ValidateDeadbandValue<double>(errors, propertyObjectValue, propertyName, float.MinValue, float.MaxValue);
             break;
           case VariableTypes.LREAL:
             AlarmValidator.ValidateDeadbandValue<double>(errors, propertyObjectValue, propertyName, double.MinValue, double.MaxValue);
@@ -386,17 +386,17 @@ namespace Bellero.DomainLayer.Services.Alarm
       T result;
       if (ValidationHelper.ConvertValue<T>(propertyObjectValue, out result))
       {
-        if (result.CompareTo((object) maxRange) <= 0 && result.CompareTo((object) minRange) >= 0)
+        if (result.CompareTo(maxRange) <= 0 && result.CompareTo(minRange) >= 0)
           return;
         errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", new object[3]
         {
-          (object) propertyName,
-          (object) minRange,
-          (object) maxRange
+          propertyName,
+          minRange,
+          maxRange
         }));
       }
       else
-        errors.Add(AlarmValidator.GetError(propertyObjectValue, ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", (object) propertyName, (object) minRange, (object) maxRange));
+        errors.Add(AlarmValidator.GetError(propertyObjectValue, ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", propertyName, minRange, maxRange));
     }
 
     /// <summary>
@@ -406,7 +406,7 @@ namespace Bellero.DomainLayer.Services.Alarm
     private static IEnumerable<ErrorIdentifier> ValidateFolderName(object arg1, IReadOnlyDictionary<string, object> arg2)
     {
       List<ErrorIdentifier> errors = new List<ErrorIdentifier>();
-      string folderName = Convert.ToString(arg1, (IFormatProvider) CultureInfo.InvariantCulture);
+      string folderName = Convert.ToString(arg1, CultureInfo.InvariantCulture);
       string propertyName;
       arg2.TryGetValue<string>("PropertyName", out propertyName);
       IPropertyCollection properties;
@@ -414,7 +414,7 @@ namespace Bellero.DomainLayer.Services.Alarm
       bool exportEnabled;
       // Enabled must be an IValueContainer whose data parses as a bool. Anything else leaves
       // exportEnabled false.
-      bool.TryParse(properties?.GetProperty("ExportData", "Enabled")?.Value is IValueContainer ? (properties.GetProperty("ExportData", "Enabled")?.Value as IValueContainer)?.Data?.ToString() : (string) null, out exportEnabled);
+      bool.TryParse(properties?.GetProperty("ExportData", "Enabled")?.Value is IValueContainer ? (properties.GetProperty("ExportData", "Enabled")?.Value as IValueContainer)?.Data?.ToString() : null, out exportEnabled);
       IProperty outputFileNameProperty = properties?.GetProperty("ExportData", "OutputFileName");
       IProperty folderNameProperty = properties?.GetProperty("ExportData", "FolderName");
       if (exportEnabled)
@@ -477,13 +477,13 @@ namespace Bellero.DomainLayer.Services.Alarm
         if (AlarmValidator.GetAlarmCount(service, alarm.VariableName, "Level", alarm.AlarmType) > 1)
           source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
           {
-            (object) "Type"
+            "Type"
           }));
       }
       if (!source.Any<ErrorIdentifier>())
         source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
         {
-          (object) string.Empty
+          string.Empty
         }));
       return source;
     }
@@ -506,49 +506,49 @@ namespace Bellero.DomainLayer.Services.Alarm
         {
           source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
           {
-            (object) string.Empty
+            string.Empty
           }));
           source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_ALREADY_ASSIGN_BOOL", new object[1]
           {
-            (object) string.Empty
+            string.Empty
           }));
           source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_EMPTY_VARIABLE", new object[1]
           {
-            (object) "Type"
+            "Type"
           }));
         }
         else if (!string.IsNullOrEmpty(variableName) && alarm.AlarmTypeString == "Bool")
         {
           source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_EMPTY_VARIABLE", new object[1]
           {
-            (object) "Type"
+            "Type"
           }));
           if (AlarmValidator.GetAlarmCount(service, variableName, "Bool").Count<IAlarm>() > 1)
             source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_ALREADY_ASSIGN_BOOL", new object[1]
             {
-              (object) "Type"
+              "Type"
             }));
           else
             source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_ALREADY_ASSIGN_BOOL", new object[1]
             {
-              (object) "Type"
+              "Type"
             }));
         }
         else if (alarm.AlarmTypeString == "Level")
         {
           source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_EMPTY_VARIABLE", new object[1]
           {
-            (object) "Type"
+            "Type"
           }));
           if (AlarmValidator.GetAlarmCount(service, variableName, "Level", alarm.AlarmType) > 1)
             source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
             {
-              (object) "Type"
+              "Type"
             }));
           else
             source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
             {
-              (object) "Type"
+              "Type"
             }));
         }
       }
@@ -557,11 +557,11 @@ namespace Bellero.DomainLayer.Services.Alarm
       {
         source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_ALREADY_ASSIGN_LEVEL", new object[1]
         {
-          (object) string.Empty
+          string.Empty
         }));
         source.Add(new ErrorIdentifier(ErrorLevels.NoError, "ERROR_ALARM_ALREADY_ASSIGN_BOOL", new object[1]
         {
-          (object) string.Empty
+          string.Empty
         }));
       }
       return source;
@@ -580,8 +580,8 @@ namespace Bellero.DomainLayer.Services.Alarm
     private static IEnumerable<ErrorIdentifier> ValidateLevelProperty(object value, IReadOnlyDictionary<string, object> parameter, string propertyName)
     {
       List<ErrorIdentifier> errors = new List<ErrorIdentifier>();
-      ILevelAlarm levelAlarm = (ILevelAlarm) null;
-      string propertyObjectValue = value is IValueContainer ? Convert.ToString((value as IValueContainer).Data, (IFormatProvider) CultureInfo.InvariantCulture) : Convert.ToString(value, (IFormatProvider) CultureInfo.InvariantCulture);
+      ILevelAlarm levelAlarm = null;
+      string propertyObjectValue = value is IValueContainer ? Convert.ToString((value as IValueContainer).Data, CultureInfo.InvariantCulture) : Convert.ToString(value, CultureInfo.InvariantCulture);
       parameter.TryGetValue<ILevelAlarm>("Alarm", out levelAlarm);
       if (levelAlarm == null)
       {
@@ -596,25 +596,25 @@ namespace Bellero.DomainLayer.Services.Alarm
           case VariableTypes.SINT:
             // The last two values bound this level. The two before them are the starting limits
             // for the order check in AddLevelErrors.
-            AlarmValidator.ValidateLevelValue<long>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, long.MinValue, long.MaxValue, (long) sbyte.MinValue, (long) sbyte.MaxValue);
+            AlarmValidator.ValidateLevelValue<long>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, long.MinValue, long.MaxValue, sbyte.MinValue, sbyte.MaxValue);
             break;
           case VariableTypes.BYTE:
           case VariableTypes.WORD:
-            AlarmValidator.ValidateLevelValue<int>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, 0, int.MaxValue, 0, (int) byte.MaxValue);
+            AlarmValidator.ValidateLevelValue<int>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, 0, int.MaxValue, 0, byte.MaxValue);
             break;
           case VariableTypes.INT:
-            AlarmValidator.ValidateLevelValue<int>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, int.MinValue, int.MaxValue, (int) short.MinValue, (int) short.MaxValue);
+            AlarmValidator.ValidateLevelValue<int>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, int.MinValue, int.MaxValue, short.MinValue, short.MaxValue);
             break;
           case VariableTypes.UINT:
           case VariableTypes.DATE:
-            AlarmValidator.ValidateLevelValue<ulong>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, 0UL, ulong.MaxValue, 0UL, (ulong) ushort.MaxValue);
+            AlarmValidator.ValidateLevelValue<ulong>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, 0UL, ulong.MaxValue, 0UL, ushort.MaxValue);
             break;
           case VariableTypes.DINT:
-            AlarmValidator.ValidateLevelValue<long>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, long.MinValue, long.MaxValue, (long) int.MinValue, (long) int.MaxValue);
+            AlarmValidator.ValidateLevelValue<long>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, long.MinValue, long.MaxValue, int.MinValue, int.MaxValue);
             break;
           case VariableTypes.DWORD:
           case VariableTypes.TIME:
-            AlarmValidator.ValidateLevelValue<ulong>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, 0UL, ulong.MaxValue, 0UL, (ulong) uint.MaxValue);
+            AlarmValidator.ValidateLevelValue<ulong>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, 0UL, ulong.MaxValue, 0UL, uint.MaxValue);
             break;
           case VariableTypes.LINT:
             AlarmValidator.ValidateLevelValue<long>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, long.MinValue, long.MaxValue, long.MinValue, long.MaxValue);
@@ -624,7 +624,7 @@ namespace Bellero.DomainLayer.Services.Alarm
             AlarmValidator.ValidateLevelValue<ulong>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, 0UL, ulong.MaxValue, 0UL, ulong.MaxValue);
             break;
           case VariableTypes.REAL:
-            AlarmValidator.ValidateLevelValue<double>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, double.MinValue, double.MaxValue, (double) float.MinValue, (double) float.MaxValue);
+            AlarmValidator.ValidateLevelValue<double>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, double.MinValue, double.MaxValue, float.MinValue, float.MaxValue);
             break;
           case VariableTypes.LREAL:
             AlarmValidator.ValidateLevelValue<double>(errors, propertyObjectValue, propertyName, levelAlarm.VariableName, double.MinValue, double.MaxValue, double.MinValue, double.MaxValue);
@@ -644,20 +644,20 @@ namespace Bellero.DomainLayer.Services.Alarm
       T result;
       if (ValidationHelper.ConvertValue<T>(propertyObjectValue, out result))
       {
-        if (result.CompareTo((object) maxRange) <= 0 && result.CompareTo((object) minRange) >= 0)
+        if (result.CompareTo(maxRange) <= 0 && result.CompareTo(minRange) >= 0)
         {
           AlarmValidator.AddLevelErrors<T>(errors, propertyName, variable, minValue, maxValue);
           return;
         }
         errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", new object[3]
         {
-          (object) propertyName,
-          (object) minRange,
-          (object) maxRange
+          propertyName,
+          minRange,
+          maxRange
         }));
       }
       else
-        errors.Add(AlarmValidator.GetError(propertyObjectValue, ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", (object) propertyName, (object) minRange, (object) maxRange));
+        errors.Add(AlarmValidator.GetError(propertyObjectValue, ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", propertyName, minRange, maxRange));
     }
 
     /// <summary>
@@ -667,24 +667,24 @@ namespace Bellero.DomainLayer.Services.Alarm
     private static IEnumerable<ErrorIdentifier> ValidateParameter(object value, IReadOnlyDictionary<string, object> parameter)
     {
       List<ErrorIdentifier> errors = new List<ErrorIdentifier>();
-      IAlarm alarm = (IAlarm) null;
-      string input = value is IValueContainer ? Convert.ToString((value as IValueContainer).Data, (IFormatProvider) CultureInfo.InvariantCulture) : Convert.ToString(value, (IFormatProvider) CultureInfo.InvariantCulture);
+      IAlarm alarm = null;
+      string input = value is IValueContainer ? Convert.ToString((value as IValueContainer).Data, CultureInfo.InvariantCulture) : Convert.ToString(value, CultureInfo.InvariantCulture);
       parameter.TryGetValue<IAlarm>("Alarm", out alarm);
       if (alarm != null)
       {
         ulong result;
         if (ulong.TryParse(input, out result))
         {
-          if (result > (ulong) ushort.MaxValue || result < 0UL)
+          if (result > ushort.MaxValue || result < 0UL)
             errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", new object[3]
             {
-              (object) "Parameter",
-              (object) 0UL,
-              (object) (ulong) ushort.MaxValue
+              "Parameter",
+              0UL,
+              (ulong) ushort.MaxValue
             }));
         }
         else
-          errors.Add(AlarmValidator.GetError(input, ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", (object) "Parameter", (object) 0UL, (object) (ulong) ushort.MaxValue));
+          errors.Add(AlarmValidator.GetError(input, ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", "Parameter", 0UL, (ulong) ushort.MaxValue));
       }
       return ValidationHelper.ClearRangeAndInvalidFormatError(ref errors);
     }
@@ -695,8 +695,8 @@ namespace Bellero.DomainLayer.Services.Alarm
     private static IEnumerable<ErrorIdentifier> ValidateSeverity(object value, IReadOnlyDictionary<string, object> parameter)
     {
       List<ErrorIdentifier> errors = new List<ErrorIdentifier>();
-      IAlarm alarm = (IAlarm) null;
-      string input = value is IValueContainer ? Convert.ToString((value as IValueContainer).Data, (IFormatProvider) CultureInfo.InvariantCulture) : Convert.ToString(value, (IFormatProvider) CultureInfo.InvariantCulture);
+      IAlarm alarm = null;
+      string input = value is IValueContainer ? Convert.ToString((value as IValueContainer).Data, CultureInfo.InvariantCulture) : Convert.ToString(value, CultureInfo.InvariantCulture);
       parameter.TryGetValue<IAlarm>("Alarm", out alarm);
       if (alarm != null)
       {
@@ -706,13 +706,13 @@ namespace Bellero.DomainLayer.Services.Alarm
           if (result > 999 || result < 0)
             errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", new object[3]
             {
-              (object) "Severity",
-              (object) 0,
-              (object) 999
+              "Severity",
+              0,
+              999
             }));
         }
         else
-          errors.Add(AlarmValidator.GetError(input, ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", (object) "Severity", (object) 0, (object) 999));
+          errors.Add(AlarmValidator.GetError(input, ErrorLevels.BuildError, "ERROR_MESSAGE_RANGE", "Severity", 0, 999));
       }
       return ValidationHelper.ClearRangeAndInvalidFormatError(ref errors);
     }
@@ -741,7 +741,7 @@ namespace Bellero.DomainLayer.Services.Alarm
     /// </summary>
     private static void AddLevelErrors<T>(List<ErrorIdentifier> errors, string propertyName, string variable, T minValue, T maxValue) where T : IComparable
     {
-      IOrderedEnumerable<IAlarm> source = AlarmValidator.GetAlarmCount(DomainServiceLocator.Default.Resolve<IAlarmService>(), variable, "Level").OrderBy<IAlarm, AlarmType>((Func<IAlarm, AlarmType>) (x => x.AlarmType));
+      IOrderedEnumerable<IAlarm> source = AlarmValidator.GetAlarmCount(DomainServiceLocator.Default.Resolve<IAlarmService>(), variable, "Level").OrderBy<IAlarm, AlarmType>(x => x.AlarmType);
       T left = maxValue;
       bool flag = false;
       int comparedCount = 0;
@@ -759,7 +759,7 @@ namespace Bellero.DomainLayer.Services.Alarm
             ValidationHelper.ConvertValue<T>(levelAlarm.Level, out result);
             // The first level starts against maxValue. Reaching or passing it fails unless that
             // level equals minValue.
-            if (result.CompareTo((object) left) >= 0 && (result.CompareTo((object) minValue) != 0 || comparedCount != 0))
+            if (result.CompareTo(left) >= 0 && (result.CompareTo(minValue) != 0 || comparedCount != 0))
             {
               flag = true;
               break;
@@ -775,7 +775,7 @@ namespace Bellero.DomainLayer.Services.Alarm
         return;
       errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_LEVEL_SEQUENCES", new object[1]
       {
-        (object) propertyName
+        propertyName
       }));
     }
 

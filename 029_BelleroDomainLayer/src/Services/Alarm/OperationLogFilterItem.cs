@@ -31,7 +31,7 @@ namespace Bellero.DomainLayer.Services.Alarm
 
         public IEnumerable<string> GetFilterItem(string searchTerm)
         {
-            var names = cache.Where(x => ((IPropertyObject)x).Name.StartsWith(searchTerm, System.StringComparison.CurrentCultureIgnoreCase))?.Select(x => ((IPropertyObject)x).Name);
+            var names = cache.Where(x => x.Name.StartsWith(searchTerm, System.StringComparison.CurrentCultureIgnoreCase))?.Select(x => x.Name);
             return names;
         }
 
@@ -41,7 +41,7 @@ namespace Bellero.DomainLayer.Services.Alarm
             {
                 // A non-empty token must equal the group name with case-sensitive current-culture
                 // comparison, otherwise nothing matches.
-                if(!((IPropertyObject)operationLog).Name.Equals(token, System.StringComparison.CurrentCulture))
+                if(!operationLog.Name.Equals(token, System.StringComparison.CurrentCulture))
                 {
                     // A new empty list is returned so the cache is never exposed for a mismatch.
                     return new List<object>();

@@ -495,7 +495,7 @@ namespace Bellero.DomainLayer.Services.Binding
 							if (bindingSource.SourceValue != null)
 							{
 								var sourceValue =
-									((IReadOnlyDictionary<string, object>)bindingSource.SourceValue)
+									bindingSource.SourceValue
 									.ToDictionary();
 								sourceValue[nameKey] = name;
 								sourceValue[idKey] = -1;
@@ -604,7 +604,7 @@ namespace Bellero.DomainLayer.Services.Binding
 										if (bindingSource.SourceValue != null)
 										{
 											var sourceValue =
-												((IReadOnlyDictionary<string, object>)bindingSource.SourceValue)
+												bindingSource.SourceValue
 												.ToDictionary();
 											sourceValue["Expression"] = variable.Id;
 											bindingSource.SetSourceValue(sourceValue);
@@ -634,7 +634,7 @@ namespace Bellero.DomainLayer.Services.Binding
 									if(bindingSource.SourceValue != null)
 									{
 										var sourceValue =
-											((IReadOnlyDictionary<string, object>)bindingSource.SourceValue)
+											bindingSource.SourceValue
 											.ToDictionary();
 										bindingSource.SetSourceValue(sourceValue);
 									}
@@ -716,7 +716,7 @@ namespace Bellero.DomainLayer.Services.Binding
 							if (bindingSource.SourceValue != null)
 							{
 								var sourceValue =
-									((IReadOnlyDictionary<string, object>)bindingSource.SourceValue)
+									bindingSource.SourceValue
 										.ToDictionary();
 								sourceValue["Expression"] = newId;
 								bindingSource.SetSourceValue(sourceValue);
@@ -762,7 +762,7 @@ namespace Bellero.DomainLayer.Services.Binding
 							if (bindingSource.SourceValue != null)
 							{
 								var sourceValue =
-									((IReadOnlyDictionary<string, object>)bindingSource.SourceValue).ToDictionary();
+									bindingSource.SourceValue.ToDictionary();
 								sourceValue[nameKey] = newName;
 								sourceValue[idKey] = id;
 								bindingSource.SetSourceValue(sourceValue);
@@ -844,7 +844,7 @@ namespace Bellero.DomainLayer.Services.Binding
 								if (bindingSource.SourceValue != null)
 								{
 									var sourceValue =
-										((IReadOnlyDictionary<string, object>)bindingSource.SourceValue)
+										bindingSource.SourceValue
 											.ToDictionary();
 									var variableName = sourceValue["VariableName"].ToString();
 									var variable = this.targetService.VariableService.FindByName(variableName.ToString(), true);
@@ -1310,7 +1310,7 @@ namespace Bellero.DomainLayer.Services.Binding
 			var name = variablesource.SourceValue["VariableName"].ToString();
 			var variablePair = new BindingSourceKeyValuePair();
 
-			var updatedSourceValue = ((IReadOnlyDictionary<string, object>)variablesource.SourceValue).ToDictionary();
+			var updatedSourceValue = variablesource.SourceValue.ToDictionary();
 			if (id == -1)
 			{
 				var variable = this.targetService.VariableService.FindByName(name);
@@ -1366,7 +1366,7 @@ namespace Bellero.DomainLayer.Services.Binding
 					if (sourceMapper != null && sourceMapper.ContainsKey(sourceTypeProperty.Value))
 					{
 						childDict[sourceTypeProperty.Key] =
-							((IDictionarySerializer)sourceMapper[sourceTypeProperty.Value]).GetSaveDictionary();
+							sourceMapper[sourceTypeProperty.Value].GetSaveDictionary();
 					}
 				}
 			}
@@ -1409,7 +1409,7 @@ namespace Bellero.DomainLayer.Services.Binding
 						foreach (var variableSource in gboundSource.VariableBindingSources)
 						{
 							var updatedSourceValue =
-								((IReadOnlyDictionary<string, object>)variableSource.SourceValue).ToDictionary();
+								variableSource.SourceValue.ToDictionary();
 							var variableName = updatedSourceValue["VariableName"].ToString();
 
 							if (variableName.Contains('['))
@@ -1461,7 +1461,7 @@ namespace Bellero.DomainLayer.Services.Binding
 		private IReadOnlyDictionary<string, object> GetBindingSourceValue(IBindingSource bindingSource)
 		{
 			var indirectBindingSource = bindingSource as IVariableIndirectBindingSource;
-			return !(bindingSource is IVariableIndirectBindingSource) ? bindingSource.SourceValue : new Dictionary<string, object>(((IReadOnlyDictionary<string, object>)bindingSource.SourceValue).ToDictionary()) { ["Expression"] = indirectBindingSource.ResolvedExpressionString() };
+			return !(bindingSource is IVariableIndirectBindingSource) ? bindingSource.SourceValue : new Dictionary<string, object>(bindingSource.SourceValue.ToDictionary()) { ["Expression"] = indirectBindingSource.ResolvedExpressionString() };
 		}
 
 		/// <summary>

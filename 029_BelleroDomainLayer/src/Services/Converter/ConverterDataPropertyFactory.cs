@@ -1122,7 +1122,7 @@ namespace Bellero.DomainLayer.Services.Converter
                     // Convert.ToInt16 limits the stored value to the short range before it is
                     // widened.
                     rangeProperties.Add(
-                        this.CreateProperty(propertyName, (int)Convert.ToInt16(propertyValue, CultureInfo.InvariantCulture), "Enum", this.GetEnumList<BooleanToData>()));
+                        this.CreateProperty(propertyName, Convert.ToInt16(propertyValue, CultureInfo.InvariantCulture), "Enum", this.GetEnumList<BooleanToData>()));
                     break;
                 case (int)RangeToFields.ColorID:
                     rangeProperties.Add(

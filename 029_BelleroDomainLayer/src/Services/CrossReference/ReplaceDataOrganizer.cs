@@ -16,7 +16,7 @@ namespace Bellero.DomainLayer.Services.CrossReference
         {
             return toBeReplacedItemList.Select(toBeReplacedItem => new {ItemType = toBeReplacedItem.TargetItem.ItemType.ToString(), ToBeReplaced = toBeReplacedItem})
                                     .GroupBy(a => a.ItemType)
-                                    .Select(g => new Models.CrossReference.OrganizedData((OrganizedDataType)(System.Enum.TryParse(g.Key, out OrganizedDataType res) ? res : 0), g.Select(x => x.ToBeReplaced)))
+                                    .Select(g => new Models.CrossReference.OrganizedData(System.Enum.TryParse(g.Key, out OrganizedDataType res) ? res : 0, g.Select(x => x.ToBeReplaced)))
                                     .ToList();
         }
     }

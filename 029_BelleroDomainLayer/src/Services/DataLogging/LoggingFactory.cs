@@ -248,7 +248,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
 
                         item.FromDictionary(dict, this._propFactory);
                         loggingRecords.Add(item);
-                        var progressPercent = ((double)counter / (double)totalLoggingRecordCount) * 100;
+                        var progressPercent = (counter / (double)totalLoggingRecordCount) * 100;
                         counter++;
                         _eventPublisher.Publish(new CopyPasteProgressUpdated((int)progressPercent));
                     }

@@ -168,7 +168,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
                 return;
             }
 
-            ((INotifyPropertyChanged)group).PropertyChanged += this.OnGroupPropertyChanged;
+            group.PropertyChanged += this.OnGroupPropertyChanged;
             // The group is subscribed before it is added, so no property change made after the add
             // is missed.
             this.loggingDataConnector.LoggingGroups.Add(group);
@@ -194,7 +194,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
 
             EventPublisher.Publish(new LoggingRecordAddedEvent(new LoggingRecordEventArgs(record.Id, record.LoggingGroupId)));
 
-            this.ValidateProperty("LoggingRecordCount", (((IPropertyObject)record).Parent as ILoggingGroup)?.LoggingRecordCount, record.LoggingGroupId);
+            this.ValidateProperty("LoggingRecordCount", (record.Parent as ILoggingGroup)?.LoggingRecordCount, record.LoggingGroupId);
             this.ValidateProperty("TargetLoggingRecordCount", GetAllDataLoggingRecordCount());
 
         }
@@ -297,7 +297,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
             if (record != null)
             {
                 record.PropertyChanged += this.LoggingRecord_PropertyChanged;
-                ((IPropertyObject)record).Parent = parent;
+                record.Parent = parent;
                 // Validation runs before the record is added to the group, so the counts are
                 // checked as they will be after the add, which is why one is added to each. For
                 // example, a group holding 4 records is checked against 5.
@@ -520,7 +520,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
                 {                    
                     // Progress is reported per item as a percentage of the list: with 4 items the
                     // values published are 25, 50, 75 and 100.
-                    double progressStatus = ((double)progress / (double)test) * 100;
+                    double progressStatus = (progress / (double)test) * 100;
                     progress++;
 
                     EventPublisher.Publish(new CopyPasteProgressUpdated((int)progressStatus));
@@ -612,7 +612,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
                             // callback is what can add the record.
                             var loggingId = this.GetNextAvailableLoggingID(loggingGroup);
                             record.Id = loggingId;
-                            ((IPropertyObject)record).Parent = loggingGroup;
+                            record.Parent = loggingGroup;
 
                             if (pasteRecordCallback != null)
                             {
@@ -630,7 +630,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
                         {
                             int loggingId = 0;
                             loggingId = this.GetNextAvailableLoggingID(loggingGroup);
-                            ((IPropertyObject)record).Parent = loggingGroup;
+                            record.Parent = loggingGroup;
                             record.Id = loggingId;
                             EventPublisher.Publish(ModelErrorStateChangedEvent.CreateNew(((IValidate)record).GetErrors()));
                         }

@@ -1510,7 +1510,7 @@ namespace Bellero.DomainLayer.Services.Language
             {
                 // Progress is counted per item before its outcome is known. For example, the 2nd
                 // of 4 reports 50.
-                double progress = (copiedLanguageRegionCountPasted / (double)copiedLanguageRegionCount) * (double)100;
+                double progress = (copiedLanguageRegionCountPasted / (double)copiedLanguageRegionCount) * 100;
                 copiedLanguageRegionCountPasted++;
                 this.EventPublisher.Publish(new CopyPasteProgressUpdated((int)progress));
                 var selectedItem = pastedItem as LanguageRegion;
@@ -1572,7 +1572,7 @@ namespace Bellero.DomainLayer.Services.Language
                 if (this.ValidateLanguageTextPaste(source, newItem, notFoundRegions))
                 {
                     /*Progress Bar update Event*/
-                    double progress = (copiedLanguageTextCountPasted / (double)copiedLanguageTextCount) * (double)100;
+                    double progress = (copiedLanguageTextCountPasted / (double)copiedLanguageTextCount) * 100;
                     copiedLanguageTextCountPasted++;
                     this.EventPublisher.Publish(new CopyPasteProgressUpdated((int)progress));
                     this._languageTexts.Add(newItem);
@@ -1598,7 +1598,7 @@ namespace Bellero.DomainLayer.Services.Language
             foreach (var item in copiedLanguageList)
             {
                 /*Progress Bar update Event*/
-                double progress = (progressCounter / (double)totalLanguageToPaste) * (double)100;
+                double progress = (progressCounter / (double)totalLanguageToPaste) * 100;
                 progressCounter++;
                 this.EventPublisher.Publish(new CopyPasteProgressUpdated((int)progress));
                 LanguageRegion source = item.Key as LanguageRegion;

@@ -486,7 +486,7 @@ namespace Bellero.DomainLayer.Services.Multilanguage
 
                     // Numeric keys become boxed ints so they match the text indexes in TextTable.
                     // Other keys, such as RegionName or FontSize, stay strings as metadata.
-                    var key = int.TryParse(values[0], out id) ? (object)id : (object)values[0];
+                    var key = int.TryParse(values[0], out id) ? id : (object)values[0];
                     // A row with only a key gets an empty string as its value.
                     var value = values.Length >= 2 ? (object)values[1] : string.Empty;
 
@@ -1292,7 +1292,7 @@ namespace Bellero.DomainLayer.Services.Multilanguage
 
                         // Numeric keys become ints so they are treated as text indexes, matching
                         // how imported data is keyed.
-                        return int.TryParse(x.Key, out k) ? (object)k : (object)x.Key;
+                        return int.TryParse(x.Key, out k) ? k : (object)x.Key;
                     }, x => x.Value);
 
                     TextTable table = new TextTable(regionID, dic);

@@ -538,7 +538,7 @@ namespace Bellero.DomainLayer.Services.Recipe
             foreach (var item in recipeTuples)
             {
                 // Matched by reference equality on the recipe instance, not by name or ID.
-                var recipe = pastedInstance.RecipeValues.FirstOrDefault(x => (object)x.Recipe == (object)item.Item1);
+                var recipe = pastedInstance.RecipeValues.FirstOrDefault(x => x.Recipe == item.Item1);
                 if (recipe != null)
                     recipe.RecipeValueText = item.Item2;
             }

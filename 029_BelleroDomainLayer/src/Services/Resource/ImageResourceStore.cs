@@ -55,7 +55,7 @@ namespace Bellero.DomainLayer.Services.Resource
         /// </summary>
         [SuppressMessage("Microsoft.Performance", "CA1811",
             Justification = "This property will be used in later commits.")]
-        private string ResourceFolderPath => Path.Combine(((IProjectLocationService)_appEnvService).CurrentProjectCachePath, "Resource");
+        private string ResourceFolderPath => Path.Combine(_appEnvService.CurrentProjectCachePath, "Resource");
 
         /// <summary>
         /// Unknown IDs are ignored and the count never goes below zero, so disposing an object
@@ -475,7 +475,7 @@ namespace Bellero.DomainLayer.Services.Resource
                 {
                     // The property is rebuilt from its own saved dictionary; SetResource first
                     // releases the old reference.
-                    item.Value = SetResource(item, ((IDictionarySerializer)item).GetSaveDictionary());
+                    item.Value = SetResource(item, item.GetSaveDictionary());
                 }
 
                 UpdateResource(item.Children);

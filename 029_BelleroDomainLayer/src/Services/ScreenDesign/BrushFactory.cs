@@ -255,7 +255,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             // int.TryParse writes 0 on failure, so a non-numeric Pattern becomes 0 (dashed), not
             // the -1 set here.
             var pattern = -1;
-            int.TryParse(((object)value["Pattern"]).ToString(), out pattern);
+            int.TryParse(value["Pattern"].ToString(), out pattern);
 
             return BackDashStyle(pattern);
         }
@@ -268,7 +268,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             }
 
             var pattern = -1;
-            int.TryParse(((object)value["Pattern"]).ToString(), out pattern);
+            int.TryParse(value["Pattern"].ToString(), out pattern);
 
             return DashStyle(pattern);
         }
@@ -282,7 +282,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         {
             var offset = 0.0;
             // ToString on a null Offset throws here, so every stop must carry an Offset.
-            double.TryParse(((object)value["Offset"]).ToString(), out offset);
+            double.TryParse(value["Offset"].ToString(), out offset);
 
             var color = value["Color"] as IGradientBrush;
             var colorBrush = (color != null) ? (color.ForeBrush as SolidColorBrush) : Brushes.White;
@@ -301,7 +301,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         private Brush CreateBlinkBrush(IPropertyCollectionValue value)
         {
             // Only Color1 supplies the fill. Any other blink colour is not read here.
-            return (value != null && (value["Color1"] is IBrush)) ? ((IBrush)(object)value["Color1"]).ForeBrush : null;
+            return (value != null && (value["Color1"] is IBrush)) ? ((IBrush)value["Color1"]).ForeBrush : null;
         }
 
         private Brush CreateLinearGradientBrush(IPropertyCollectionValue value)
@@ -370,7 +370,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
 
             var pattern = 0;
             // A failed parse yields pattern 0.
-            int.TryParse(((object)value["Pattern"]).ToString(), out pattern);
+            int.TryParse(value["Pattern"].ToString(), out pattern);
             
             var size = getPatternSize(pattern);
             // The indexer throws KeyNotFoundException for patterns outside 0 to 9.
@@ -511,12 +511,12 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 if (useColorId)
                 {
                     var id = 1;
-                    int.TryParse(((object)value["Value"]).ToString(), out id);
+                    int.TryParse(value["Value"].ToString(), out id);
                     color = ColorSetManager.GetColorSet(ColorSetManager.SelectedColorSetId).GetColorValue(id);
                 }
                 else
                 {
-                    int.TryParse(((object)value["Value"]).ToString(), out color);
+                    int.TryParse(value["Value"].ToString(), out color);
                 }
 
                 // The int holds 0xRRGGBB. On little-endian hosts byte 0 is blue, so 0x123456 gives
@@ -550,7 +550,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 return 255;
             }
             var alpha = 0;
-            int.TryParse(((object)values["Transparency"]).ToString(), out alpha);
+            int.TryParse(values["Transparency"].ToString(), out alpha);
 
             return (byte)((100.0 - alpha) / 100.0 * 255);
         }

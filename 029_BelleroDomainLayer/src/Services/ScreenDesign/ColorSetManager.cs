@@ -162,7 +162,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 ColorSets.ForEach(x =>
                 {
                     var targetName = x.Name?.ToString().Replace(" ", string.Empty);
-                    x.ColorSetDisplayName = LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.ScreenDesignLocalizationAssembly + targetName, (System.Windows.Data.IValueConverter)null, null) ?? targetName;
+                    x.ColorSetDisplayName = LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.ScreenDesignLocalizationAssembly + targetName, null, null) ?? targetName;
                 });
             }
         }
@@ -197,7 +197,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                     // looked up as the prefix plus "DarkBlue", and "DarkBlue" is shown if no
                     // translation exists.
                     var targetName = x.Name?.ToString().Replace(" ", string.Empty);
-                    x.ColorSetDisplayName = LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.ScreenDesignLocalizationAssembly + targetName, (System.Windows.Data.IValueConverter)null, null) ?? targetName;
+                    x.ColorSetDisplayName = LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.ScreenDesignLocalizationAssembly + targetName, null, null) ?? targetName;
                 });
                 var defaultColor = ConfigurationManager.AppSettings["DefaultColor"];
                 // SingleOrDefault throws if two sets share the configured name. A missing or
@@ -208,7 +208,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 if (!colorSetId.HasValue)
                 {
                     var errorMessageKey = "ERROR_MESSAGE_COLORSETTING_NOT_SUPPORTED";
-                    var errorMessageValue = LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.ScreenDesignLocalizationAssembly + errorMessageKey, (System.Windows.Data.IValueConverter)null, null) ?? errorMessageKey;
+                    var errorMessageValue = LocExtension.GetLocalizedValue<string>(Infrastructure.Constants.Localization.ScreenDesignLocalizationAssembly + errorMessageKey, null, null) ?? errorMessageKey;
                     hiddenFeature.AddErrorMessage("ColorSet", errorMessageValue);
                 }
             }

@@ -111,7 +111,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             string resourceType;
             if (dict!=null && isResourceValue(dict, out resourceType))
             {
-                property.Value = (IPropertyValue) GetResourceValue(dict, resourceType);
+                property.Value = GetResourceValue(dict, resourceType);
             }
 
             return property;
@@ -645,7 +645,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 string resourceType = string.Empty;
                 if (isResourceValue(dict, out resourceType))
                 {
-                    property.Value = (IPropertyValue)GetResourceValue(dict, resourceType);
+                    property.Value = GetResourceValue(dict, resourceType);
                     return property;
                 }
 
@@ -907,7 +907,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 string resourceType = string.Empty;
                 if (isResourceValue(dict, out resourceType))
                 {
-                    property.Value = (IPropertyValue)GetResourceValue(dict, resourceType);
+                    property.Value = GetResourceValue(dict, resourceType);
                     return property;
                 }
                 
@@ -998,7 +998,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 string resourceType = string.Empty;
                 if (isResourceValue(dict, out resourceType))
                 {
-                    property.Value = (IPropertyValue)GetResourceValue(dict, resourceType);
+                    property.Value = GetResourceValue(dict, resourceType);
                     return property;
                 }
                 object newValue = null;
@@ -1078,7 +1078,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             {
                 if (isResourceValue(dict, out var resourceType))
                 {
-                    property.Value = (IPropertyValue)GetResourceValue(dict, resourceType);
+                    property.Value = GetResourceValue(dict, resourceType);
                     return property;
                 }
                 dict.TryGetValue("FallbackValue", out var newValue);
@@ -1216,7 +1216,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 string resourceType = string.Empty;
                 if (isResourceValue(dict, out resourceType))
                 {
-                    property.Value = (IPropertyValue)GetResourceValue(dict, resourceType);
+                    property.Value = GetResourceValue(dict, resourceType);
                     return property;
                 }
                 string fallbackValue = "";
@@ -1292,7 +1292,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 {
                     // The index is passed only when sorting is active, so binding targets are
                     // addressed by position rather than by the sorted name.
-                    UnloadedBindingUpdate(child, objDictionary["Value"] as IList<object>, sortList != null ? item.index : (int?)null);
+                    UnloadedBindingUpdate(child, objDictionary["Value"] as IList<object>, sortList != null ? item.index : null);
 
                 }
             }

@@ -180,7 +180,7 @@ namespace Bellero.DomainLayer.Services.Symbol
 
             // A group owner name is prefixed, e.g. "Group.Var".
             string drivername =
-                symbol.GroupOwner == null ? variable.Name : $"{((SymbolsListItem)symbol.GroupOwner).Name}.{variable.Name}";
+                symbol.GroupOwner == null ? variable.Name : $"{symbol.GroupOwner.Name}.{variable.Name}";
 
             string symbolAddress = string.Empty;
 

@@ -217,7 +217,7 @@ namespace Bellero.DomainLayer.Services.Target
                 // with their default values.
                 foreach (var defaultProperty in target.Properties.Defaults.Where(x => x.Value != null))
                 {
-                    propertyData.Add((IDictionary<string, object>)((IDictionarySerializer)defaultProperty).GetSaveDictionary());
+                    propertyData.Add(defaultProperty.GetSaveDictionary());
                 }
             }
 
@@ -428,9 +428,9 @@ namespace Bellero.DomainLayer.Services.Target
             var targetValueSb = new StringBuilder();    //Target Value 
             // Every component listed more than once starts with a counter of 0. Its occurrences
             // are then numbered 1, 2, ... so that the generated property names stay unique.
-            var duplicate = GetDuplicate(configurationByTarget[(object)"Configurations"].ToList().OfType<IScriptTable>().Select(x => x.ToValue<string>()).ToList()).Distinct().Select(x => new KeyValuePair<string, int>(x, 0)).ToDictionary(x => x.Key, x => x.Value);
+            var duplicate = GetDuplicate(configurationByTarget["Configurations"].ToList().OfType<IScriptTable>().Select(x => x.ToValue<string>()).ToList()).Distinct().Select(x => new KeyValuePair<string, int>(x, 0)).ToDictionary(x => x.Key, x => x.Value);
             //Prepare full path of lua property script
-            foreach (var comp in configurationByTarget[(object)"Configurations"].ToList().OfType<IScriptTable>().Select(x => x.ToValue<string>()))
+            foreach (var comp in configurationByTarget["Configurations"].ToList().OfType<IScriptTable>().Select(x => x.ToValue<string>()))
             {
                 var defPath = Path.Combine(envService.CommonScriptsRootPath, "TargetConfigurations", "Base", comp);
                 try
@@ -508,7 +508,7 @@ namespace Bellero.DomainLayer.Services.Target
                 // The base definitions come first, followed by the model's PropertyDefinition and
                 // CategoryDefinition. The same script file is loaded three times here.
                 var combinedTablePropDef = NeoLuaHelper.MergeAndSortTable(basePropTable.Invoke("PropertyDefinition"), scriptService.Get(dstCateScript, false).Invoke("PropertyDefinition"), scriptService.Get(dstCateScript, false).Invoke("CategoryDefinition"));
-                var combinedTableValueDef = NeoLuaHelper.MergeTable(basePropTable[(object)"PropertyValues"], specTable[(object)"PropertyValues"]);
+                var combinedTableValueDef = NeoLuaHelper.MergeTable(basePropTable["PropertyValues"], specTable["PropertyValues"]);
                 var combinedCate = NeoLuaHelper.MergeAndSortTable(scriptService.Get(dstScript, false).Invoke("CategoryDefinition"));
 
                 finalTable.SetMemberFunction("CategoryDefinition", combinedCate);
@@ -517,7 +517,7 @@ namespace Bellero.DomainLayer.Services.Target
                 // ConfigurationByTarget's own PropertyValues are kept apart as
                 // SpecificPropertyValues. They are applied later as overrides on top of the merged
                 // defaults.
-                finalTable.SetMemberValue("SpecificPropertyValues", configurationByTarget[(object)"PropertyValues"].GetWrappedTable());
+                finalTable.SetMemberValue("SpecificPropertyValues", configurationByTarget["PropertyValues"].GetWrappedTable());
                 return finalTable;
             }
             catch (Exception)

@@ -1056,7 +1056,7 @@ namespace Bellero.DomainLayer.Services.Target
             {
                 // Only an image source is registered as a resource; other start screen source
                 // types are ignored.
-                var value = ((IDictionarySerializer)startScreenProperty.Value).GetSaveDictionary()["Value"] as IDictionary<string, object>;
+                var value = startScreenProperty.Value.GetSaveDictionary()["Value"] as IDictionary<string, object>;
                 if (value != null
                     && value.TryGetValue("Source", out IDictionary<string, object> source)
                     && source.TryGetValue("Type", out string type)
@@ -1159,7 +1159,7 @@ namespace Bellero.DomainLayer.Services.Target
             string parentProperty)
         {
             var projectTempPath =
-                Path.Combine(((IProjectLocationService)AppEnvironmentService).CurrentProjectCachePath, parentProperty,
+                Path.Combine(AppEnvironmentService.CurrentProjectCachePath, parentProperty,
                     "Certificate");
             if (!Directory.Exists(projectTempPath))
             {
@@ -1220,7 +1220,7 @@ namespace Bellero.DomainLayer.Services.Target
             string parentProperty)
         {
             var projectTempPath =
-                Path.Combine(((IProjectLocationService)AppEnvironmentService).CurrentProjectCachePath, parentProperty,
+                Path.Combine(AppEnvironmentService.CurrentProjectCachePath, parentProperty,
                     "Crl");
             if (!Directory.Exists(projectTempPath))
             {
@@ -1808,7 +1808,7 @@ namespace Bellero.DomainLayer.Services.Target
                     userSecuritySetting.FirstOrDefault(x => x.Name == "EnableAutoLogout");
                 IProperty property = enableAutoLogoutProperty;
                 // The event is raised only when auto logout has just been disabled.
-                if (enableAutoLogoutProperty != null && !(bool)((BoolValue)property.Value).Value)
+                if (enableAutoLogoutProperty != null && !((BoolValue)property.Value).Value)
                 {
                     DomainServiceLocator.Default.Resolve<IEventPublisher>().Publish(new AutoLogoutDisabledEvent());
                 }

@@ -239,7 +239,7 @@ namespace Bellero.DomainLayer.Services.Variable
             if ((levelAlarmSeq != null) && levelAlarmSeq.Any())
             {
                 // If several alarms share a type, only the first one is exported.
-                var levelAlarmData = levelAlarmSeq.FirstOrDefault(x => ((IAlarm)x).AlarmType == alarmType);
+                var levelAlarmData = levelAlarmSeq.FirstOrDefault(x => x.AlarmType == alarmType);
                 if (levelAlarmData != null)
                 {
                     this.AddLevelAlarmColumns(variableLines, delimiter, levelAlarmData);
@@ -297,16 +297,16 @@ namespace Bellero.DomainLayer.Services.Variable
             // Only the first bool alarm of the variable is exported.
             var boolAlarmData = boolAlarm.FirstOrDefault();
             variableLines.Append((boolAlarmData.IsOnTrigger ? "Enabled" : "Disable") + delimiter);
-            variableLines.Append(((IAlarm)boolAlarmData).AlarmType + delimiter);
+            variableLines.Append(boolAlarmData.AlarmType + delimiter);
 
             // The condition comes from IsOnTrigger, the same flag that drives the state column
             // above.
             variableLines.Append((boolAlarmData.IsOnTrigger ? "WhenHigh" : "WhenLow") + delimiter);
 
-            var availableAlarmData = this.alarmService.AlarmGroups?.FirstOrDefault(a => a.ModelId == ((IAlarm)boolAlarmData).AlarmGroupId);
+            var availableAlarmData = this.alarmService.AlarmGroups?.FirstOrDefault(a => a.ModelId == boolAlarmData.AlarmGroupId);
             if (availableAlarmData != null)
             {
-                variableLines.Append(((IPropertyObject)availableAlarmData).Name + delimiter);
+                variableLines.Append(availableAlarmData.Name + delimiter);
             }
 
             var textID = this.GetAlarmMessageBindingTextId(boolAlarmData);
@@ -318,11 +318,11 @@ namespace Bellero.DomainLayer.Services.Variable
             else
             {
                 variableLines.Append("Direct" + delimiter);
-                variableLines.Append(((IAlarm)boolAlarmData).Message?.Message + delimiter);
+                variableLines.Append(boolAlarmData.Message?.Message + delimiter);
             }
 
-            variableLines.Append(((IAlarm)boolAlarmData).Severity + delimiter);
-            variableLines.Append(((IAlarm)boolAlarmData).Parameter + delimiter);
+            variableLines.Append(boolAlarmData.Severity + delimiter);
+            variableLines.Append(boolAlarmData.Parameter + delimiter);
         }
 
         /// <summary>
@@ -500,14 +500,14 @@ namespace Bellero.DomainLayer.Services.Variable
         private void AddLevelAlarmColumns(StringBuilder variableLines, string delimiter, ILevelAlarm levelAlarm)
         {
             variableLines.Append("Enabled" + delimiter);
-            variableLines.Append(((IAlarm)levelAlarm).AlarmType + delimiter);
+            variableLines.Append(levelAlarm.AlarmType + delimiter);
             variableLines.Append(levelAlarm.Level + delimiter);
             variableLines.Append(levelAlarm.Deadband + delimiter);
 
-            var availableAlarmData = this.alarmService.AlarmGroups.FirstOrDefault(a => a.ModelId == ((IAlarm)levelAlarm).AlarmGroupId);
+            var availableAlarmData = this.alarmService.AlarmGroups.FirstOrDefault(a => a.ModelId == levelAlarm.AlarmGroupId);
             if (availableAlarmData != null)
             {
-                variableLines.Append(((IPropertyObject)availableAlarmData).Name + delimiter);
+                variableLines.Append(availableAlarmData.Name + delimiter);
             }
 
             var textID = this.GetAlarmMessageBindingTextId(levelAlarm);
@@ -519,11 +519,11 @@ namespace Bellero.DomainLayer.Services.Variable
             else
             {
                 variableLines.Append("Direct" + delimiter);
-                variableLines.Append(((IPropertyObject)levelAlarm).Properties["Message"] + delimiter);
+                variableLines.Append(levelAlarm.Properties["Message"] + delimiter);
             }
 
-            variableLines.Append(((IAlarm)levelAlarm).Severity + delimiter);
-            variableLines.Append(((IAlarm)levelAlarm).Parameter + delimiter);
+            variableLines.Append(levelAlarm.Severity + delimiter);
+            variableLines.Append(levelAlarm.Parameter + delimiter);
         }
 
         /// <summary>
@@ -637,13 +637,13 @@ namespace Bellero.DomainLayer.Services.Variable
                 }
 
                 variableLines.Append(rowType + delimiter);
-                variableLines.Append(((IPropertyObject)item).Name + delimiter);
+                variableLines.Append(item.Name + delimiter);
 
                 if (isParent)
                 {
                     if (item.UdtType != null)
                     {
-                        variableLines.Append(((IPropertyObject)item.UdtType).Name + delimiter);
+                        variableLines.Append(item.UdtType.Name + delimiter);
                     }
                     else
                     {
@@ -724,7 +724,7 @@ namespace Bellero.DomainLayer.Services.Variable
                 foreach (var alarms in this.alarmService.AlarmGroups.Select(a => a.Alarms))
                 {
                     var alarmsOfVariable = alarms
-                            .Where(a => (Common.TrimSuffix(((IAlarm)a).VariableName, ".Value")) == item.FullName).ToList();
+                            .Where(a => (Common.TrimSuffix(a.VariableName, ".Value")) == item.FullName).ToList();
 
                     boolAlarmData.AddRange(alarmsOfVariable.OfType<BoolAlarm>());
 
@@ -908,7 +908,7 @@ namespace Bellero.DomainLayer.Services.Variable
             {
                 // The path is built from the leaf upward, with each parent name put in front.
                 // Folder B inside folder A gives "B" first and then "A.B".
-                folderName = string.IsNullOrWhiteSpace(previousValue) ? ((IPropertyObject)variableFolder).Name : ((IPropertyObject)variableFolder).Name + "." + previousValue;
+                folderName = string.IsNullOrWhiteSpace(previousValue) ? variableFolder.Name : variableFolder.Name + "." + previousValue;
 
                 // Only a ParentId above zero means the folder has a parent. Zero or a negative
                 // value ends the climb.
@@ -1249,7 +1249,7 @@ namespace Bellero.DomainLayer.Services.Variable
                     var isExist = group.LoggingRecords.FirstOrDefault(x => Common.TrimSuffix(x.VariableName, ".Value") == item.FullName);
                     if (isExist != null)
                     {
-                        logginggroupData.Append(((IPropertyObject)group).Name).Append(",");
+                        logginggroupData.Append(group.Name).Append(",");
                     }
                 }
 

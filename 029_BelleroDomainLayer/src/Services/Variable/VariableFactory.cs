@@ -82,7 +82,7 @@ namespace Bellero.DomainLayer.Services.Variable
                 Id = id
             };
             variable.FolderId = folderId;
-            Bellero.SharedInterfaces.Interfaces.IPropertyCollectionCore properties = (Bellero.SharedInterfaces.Interfaces.IPropertyCollectionCore)variable.Properties;
+            Bellero.SharedInterfaces.Interfaces.IPropertyCollectionCore properties = variable.Properties;
             // A qualified source such as "X.Y" keeps only the part after the first dot; "Internal"
             // and names without a dot stay as they are.
             string text = record.GetString(record.GetOrdinal("Source"));

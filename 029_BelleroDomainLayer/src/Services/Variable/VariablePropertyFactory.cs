@@ -139,7 +139,7 @@ namespace Bellero.DomainLayer.Services.Variable
             var properties = new PropertyCollection();
             VariableStringEncodeTypes stringEncode = default(VariableStringEncodeTypes);
 
-            var source = ((string)record.GetString(record.GetOrdinal("Source")));
+            var source = (record.GetString(record.GetOrdinal("Source")));
 
             // Only the part after the first dot is kept for sources other than "Internal". For
             // example, "Plc1.Tag.A" becomes "Tag.A", while "Internal" and names without a dot stay

@@ -41,12 +41,12 @@ namespace Bellero.DomainLayer.Models.Binding.Expression
             var variableId = -1;
             // NumberStyles.None rejects signs, spaces and separators, so only plain digits count
             // as an id; anything else leaves -1.
-            if (!int.TryParse(((IReadOnlyDictionary<string, object>)_binding.Source.SourceValue)["Expression"].ToString(), NumberStyles.None, CultureInfo.InvariantCulture, out variableId))
+            if (!int.TryParse(_binding.Source.SourceValue["Expression"].ToString(), NumberStyles.None, CultureInfo.InvariantCulture, out variableId))
             {
                 variableId = -1;
             }
             // The stored name is the fallback when no variable with this id is found.
-            var variableName = ((IReadOnlyDictionary<string, object>)_binding.Source.SourceValue)["VariableName"].ToString();
+            var variableName = _binding.Source.SourceValue["VariableName"].ToString();
             if (variableId != -1)
             {
                 // A found variable's FullName replaces the stored name, so renamed variables

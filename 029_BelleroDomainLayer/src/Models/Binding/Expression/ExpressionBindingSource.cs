@@ -918,7 +918,7 @@ namespace Bellero.DomainLayer.Models.Binding.Expression
             _bindings.ForEach(binding =>
             {
                 binding.Source.BindingSourceValueUpdated -= Source_BindingSourceValueUpdated;
-                ((IDisposable) binding).Dispose();
+                binding.Dispose();
             });
 
             _bindings.Clear();

@@ -348,11 +348,11 @@ namespace Bellero.DomainLayer.Models.Binding.GraphicObject
                     {
                         if(dataItem.ContainsKey("Property"))
                         {
-                            return Find(((IPropertyValue)((IEnumerable<IPropertyCollectionValue>)lp).ElementAtOrDefault(item.Index))?.Children.FirstOrDefault(p => p.Name == name), dataItem["Property"]);
+                            return Find(((IPropertyValue)lp.ElementAtOrDefault(item.Index))?.Children.FirstOrDefault(p => p.Name == name), dataItem["Property"]);
                         }
                     }
 
-                    return ((IPropertyValue)((IEnumerable<IPropertyCollectionValue>)lp).ElementAtOrDefault(item.Index))?.Children.FirstOrDefault(p => p.Name == name);
+                    return ((IPropertyValue)lp.ElementAtOrDefault(item.Index))?.Children.FirstOrDefault(p => p.Name == name);
                 }
             }
 

@@ -137,7 +137,7 @@ namespace Bellero.DomainLayer.Models.Binding.Target
         if (result == -1)
         {
           // A name equal to the current target's name, ignoring case, is stored as id 1 (Self).
-          if (((IPropertyObject)targetService.Target).Name.Equals(name, StringComparison.OrdinalIgnoreCase))
+          if (targetService.Target.Name.Equals(name, StringComparison.OrdinalIgnoreCase))
           {
             key.Id = 1; // Self
             dict["Expression"] = key.Id;

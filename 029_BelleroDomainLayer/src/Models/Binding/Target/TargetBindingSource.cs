@@ -102,7 +102,7 @@ namespace Bellero.DomainLayer.Models.Binding.Target
         {
           if (TargetService.Target != null)
           {
-            dict["Name"] = ((IPropertyObject)TargetService.Target).Name;
+            dict["Name"] = TargetService.Target.Name;
           }
           dict["Expression"] = -1;
         }
@@ -221,7 +221,7 @@ namespace Bellero.DomainLayer.Models.Binding.Target
 
       if (val == -1)
       {
-        if (((IPropertyObject)TargetService.Target).Name.Equals(name, StringComparison.OrdinalIgnoreCase))
+        if (TargetService.Target.Name.Equals(name, StringComparison.OrdinalIgnoreCase))
         {
           sourceObject = TargetService.Target;
         }

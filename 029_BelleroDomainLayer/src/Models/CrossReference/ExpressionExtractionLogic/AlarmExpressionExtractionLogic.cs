@@ -543,7 +543,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
             {
                 // The group name is the text before the first dot. For example,
                 // "Group1.Level.Prop" gives "Group1", and "Alarm" stays "Alarm".
-                string alarmGroupName = ((string)expression.Value).Split('.')[0];
+                string alarmGroupName = expression.Value.Split('.')[0];
                 searchSource["AlarmGroupName"] = alarmGroupName;
             }
 

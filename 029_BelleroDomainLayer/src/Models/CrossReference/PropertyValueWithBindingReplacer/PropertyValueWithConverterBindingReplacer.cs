@@ -45,7 +45,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.PropertyValueWithBindingRepl
                 return;
             }
 
-            ((IDictionary<string, object>)value.GetSaveDictionary()).TryGetValue("Value", out IDictionary<string, object> objectValue);
+            value.GetSaveDictionary().TryGetValue("Value", out IDictionary<string, object> objectValue);
             objectValue.TryGetValue("BindingType", out string bindingType);
             objectValue.TryGetValue("Converter", out IDictionary<string, object> converter);
             // Bindings without a converter entry are skipped, so the save dictionary is written

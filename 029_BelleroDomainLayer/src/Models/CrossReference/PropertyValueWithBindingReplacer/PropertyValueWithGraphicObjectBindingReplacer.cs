@@ -87,7 +87,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.PropertyValueWithBindingRepl
             // "Panel1" and "Btn" give "Panel1.Btn".
             if (toBeReplacedWith is ReplaceIndirectBindingParameterItem { SourceType: Interface.SourceType.GraphicObject } replaceIndirectBindingParameterItem)
             {
-                ((IDictionary<string, object>)replaceIndirectBindingParameterItem.BindingSource).TryGetValue("BindingSourceValue", out IDictionary<string, object> objectValue);
+                replaceIndirectBindingParameterItem.BindingSource.TryGetValue("BindingSourceValue", out IDictionary<string, object> objectValue);
                 objectValue.TryGetValue("Source", out IDictionary<string, object> source);
                 source.TryGetValue("Source", out IDictionary<string, object> source2);
                 bindingSourceValue = source2.TryGetValue("PanelName", out string panelName)

@@ -38,7 +38,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.PropertyValueWithBindingRepl
             // nothing is rewritten and no replacement is recorded.
             if (bindingDictionary is IBinding binding)
             {
-                ((IReadOnlyDictionary<string, object>)binding.Source.SourceValue).TryGetValue("Expression", out int sourceValueExpression);
+                binding.Source.SourceValue.TryGetValue("Expression", out int sourceValueExpression);
                 if (bindingSourceValue.TryGetValue("Source", out IDictionary<string, object> source) && source.TryGetValue("Source", out IDictionary<string, object> source2) && source2.TryGetValue("Expression", out int expression) && sourceValueExpression == expression)
                 {
                     return;

@@ -126,7 +126,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.PropertyValueWithBindingRepl
 
             // The cast assumes GetBindingDictionary returns a Dictionary instance; another
             // IDictionary type would throw here.
-            IDictionary<string, object> bindingSource = (Dictionary<string, object>)this._targetService?.GetBindingDictionary(this.BindingExpression);
+            IDictionary<string, object> bindingSource = this._targetService?.GetBindingDictionary(this.BindingExpression);
 
             bindingSource = this.RetainConverterSource(property, bindingSource);
 

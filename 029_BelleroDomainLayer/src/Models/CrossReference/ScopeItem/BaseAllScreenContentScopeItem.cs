@@ -55,7 +55,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScopeItem
             {
                 // Rejects screens whose type differs from this scope's ScreenType, see
                 // IsScreenTypeNotMatched.
-                if (IsScreenTypeNotMatched(((IPropertyObject) root.Root()).Type))
+                if (IsScreenTypeNotMatched(root.Root().Type))
                     return null;
 
                 return bindingSource is IConverterBindingSource ? _referenceItemFactory.GetReferenceItem<AbstractGraphicObjectModel>(root as AbstractGraphicObjectModel, property.GetFullName(), property.Binding.ConverterSource.ElementName) : _referenceItemFactory.GetReferenceItem(root.Root() as IScreen, property);
@@ -66,9 +66,9 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScopeItem
             if (root != null && root.Root() is IScreenFolderModel)
             {
                 var root1 = root.Root() as IScreenFolderModel;
-                if (((ITreeModel) root1).Type != ScreenDesignItemType.SystemFolder.ToString() &&
-                    ((ITreeModel) root1).Type != ScreenDesignItemType.UserFolder.ToString() &&
-                    ((ITreeModel) root1).Type != ScreenDesignItemType.Root.ToString())
+                if (root1.Type != ScreenDesignItemType.SystemFolder.ToString() &&
+                    root1.Type != ScreenDesignItemType.UserFolder.ToString() &&
+                    root1.Type != ScreenDesignItemType.Root.ToString())
                     return null;
 
                 return bindingSource is IConverterBindingSource ? _referenceItemFactory.GetReferenceItem<AbstractGraphicObjectModel>(root as AbstractGraphicObjectModel, property.GetFullName(), property.Binding.ConverterSource.ElementName) : _referenceItemFactory.GetReferenceItem(root1, property);

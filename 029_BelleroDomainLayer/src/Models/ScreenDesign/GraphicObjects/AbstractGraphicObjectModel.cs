@@ -857,7 +857,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
         protected override IFeedbackItem CreateFeedbackItem(string propertyName, ErrorIdentifier errorIdentifier)
         {
             // This needs RootScreen. Callers check it before creating items.
-            return new ScreenFeedbackItem(errorIdentifier, this.RootScreen.Id, 0, this.Name, propertyName, ((IPropertyObject)this.RootScreen).Type);
+            return new ScreenFeedbackItem(errorIdentifier, this.RootScreen.Id, 0, this.Name, propertyName, this.RootScreen.Type);
         }
 
         protected override IEnumerable<IFeedbackItem> GetExistingErrors(string propertyName)
@@ -875,7 +875,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
                                 screenFeedback.ScreenId == this.RootScreen.Id
                                 && screenFeedback.ModelName == this.Name
                                 && screenFeedback.PropertyName == propertyName
-                                && screenFeedback.PanelType == ((IPropertyObject)this.RootScreen).Type);
+                                && screenFeedback.PanelType == this.RootScreen.Type);
 
                 if (errors != null)
                 {
@@ -993,7 +993,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
                         errors.AddRange(ValidationHelper.ValidateName(
                             this.ValidateNameFunc,
                             this.Name,
-                            x => new ScreenFeedbackItem(x, root.Id, 0, this.Name, propertyName, ((IPropertyObject)root).Type)));
+                            x => new ScreenFeedbackItem(x, root.Id, 0, this.Name, propertyName, root.Type)));
                     }
                 }
                 else
@@ -1199,7 +1199,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
             DomainServiceLocator.Default.Resolve<IPropertyValidationManager>();
             // The returned instance is not used.
             var dummy = new Property("Dummy");
-            dummy.Value = new PropertyCollectionCore(((IEnumerable<IProperty>)collection).ToArray(), true);
+            dummy.Value = new PropertyCollectionCore(collection.ToArray(), true);
             // A wrapper property holds the whole collection, so the top-level definitions can be
             // paired with the real properties by the same child-walk.
             var containers = new LocalContainer { Item1 = definitionsTable, Item2 = dummy }.Descendants(x => GetChildren(x));
@@ -1213,7 +1213,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
                         this.eventPublisher.Publish(new ValidationAddedEvent(
                             this,
                             x.Item2,
-                            new ReadOnlyDictionary<string, object>((IDictionary<string, object>)x.Item1["Validation"].Mapping())));
+                            new ReadOnlyDictionary<string, object>(x.Item1["Validation"].Mapping())));
                     });
                 },
                 8,
@@ -1258,7 +1258,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
         {
             this.designTimeMetadata?.Update(new ScriptAccessInformation(this.Script, "CategoryDefinition"), this.Properties.GlobalDefaults, this.Type);
             this.designTimeMetadata?.Update(new ScriptAccessInformation(this.Script, "CategoryDefinition"), this.Properties.Defaults, this.Type);
-            this.designTimeMetadata?.Update(new ScriptAccessInformation(this.Script, "CategoryDefinition"), (IEnumerable<IProperty>)this.Properties, this.Type);
+            this.designTimeMetadata?.Update(new ScriptAccessInformation(this.Script, "CategoryDefinition"), this.Properties, this.Type);
         }
 
         private void AddPanelInformationForBinding(IList<object> data, IDictionary<string, object> bindingDict)

@@ -206,7 +206,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
                 var errors = new List<IFeedbackItem>();
                 // Returns an empty list for system components, so their slide number is never
                 // reported.
-                if (((ISystemProperties)this).IsSystem)
+                if (this.IsSystem)
                     return errors;
                 var property = Properties.FirstOrDefault(prop => prop.Name == propertyName);
                 // A bound slide number has no fixed value to compare, so it goes to the base

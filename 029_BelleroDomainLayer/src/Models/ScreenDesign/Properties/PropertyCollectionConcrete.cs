@@ -245,7 +245,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Properties
 
 					// Round-tripping through the save dictionary builds a new instance, so the
 					// stored copy shares no objects with the default.
-					var dict = ((IDictionarySerializer)prop).GetSaveDictionary();
+					var dict = prop.GetSaveDictionary();
 					IProperty propNew = this._propFactory.CreateProperty(dict);
 					if (propNew != null)
 					{

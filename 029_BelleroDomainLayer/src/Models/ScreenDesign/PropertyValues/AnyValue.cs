@@ -74,7 +74,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
         {
             return new Dictionary<string, object>
             {
-                {"Value", (IDictionary<string, object>)property.GetSaveDictionary()}
+                {"Value", property.GetSaveDictionary()}
             };
         }
 

@@ -199,7 +199,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
                 throw new ArgumentNullException();
             }
 
-            ((IPropertyValue)this.contents).Add(item);
+            this.contents.Add(item);
             // Refreshes the cache so that the added item is kept for the current type.
             this.InitializeContentsCasch();
         }
@@ -355,7 +355,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
             // Packs the colour as ARGB into one int, alpha in the top byte: opaque red (A=255,
             // R=255, G=0, B=0) gives 0xFFFF0000, which is negative as a signed int because the
             // alpha bit lands in the sign bit.
-            return ((((int)targetColor.A << 24) | ((int)targetColor.R << 16)) | ((int)targetColor.G << 8)) | ((int)targetColor.B);
+            return (((targetColor.A << 24) | (targetColor.R << 16)) | (targetColor.G << 8)) | (targetColor.B);
         }
 
         /// <summary>

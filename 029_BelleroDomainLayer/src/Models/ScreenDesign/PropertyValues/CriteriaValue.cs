@@ -159,7 +159,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
         public override bool Equals(object obj)
         {
             var value = obj as CriteriaValue;
-            if ((object)value == null) return false;
+            if (value == null) return false;
 
             // Reference comparison on object, so the == operator is not called here.
             if (this == obj) return true;

@@ -216,7 +216,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
             // The entry is unwired and disposed only after it has left the collection.
             removedItem.PropertyChanged -= this.OnItemPropertyChanged;
             UnsubscribePropertyValidationMethods(removedItem);
-            ((IDisposable)removedItem).Dispose();
+            removedItem.Dispose();
 
             return removedItem;
         }
@@ -314,7 +314,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
                         UnsubscribePropertyForError(child as IBindableProperty);
                     }
                     item.PropertyChanged -= this.OnItemPropertyChanged;
-                    ((IDisposable)item).Dispose();
+                    item.Dispose();
                 }
 
                 _contents?.Clear();
@@ -363,7 +363,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 
             for (int i = 0; i < this.Count; ++i)
             {
-                if (((IPropertyValue)this[i]).IsSame(other[i]) == false)
+                if (this[i].IsSame(other[i]) == false)
                     return false;
             }
 
@@ -474,7 +474,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
             var root = ((IPropertyValue)first)?.Children?.FirstOrDefault()?.Parent?.Parent;
             for (var index = startindex; index < startindex + count; ++index)
             {
-                var clone = ((IPropertyValue)first).Clone() as IPropertyCollectionValue;
+                var clone = first.Clone() as IPropertyCollectionValue;
                 // Under a root named "Channels" the names start at one, otherwise at zero, so with
                 // 2 entries the next name is "3" or "2".
                 var property = new Property(root != null && root.Name.Equals("Channels") ? (index + 1).ToString(System.Globalization.CultureInfo.InvariantCulture) : index.ToString(System.Globalization.CultureInfo.InvariantCulture));

@@ -124,21 +124,21 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 		private object GetRequiredPropertyValue(string lookup)
 		{
 			var pathes = lookup.Split(new char[] { '.', ';' });
-			var p = ((IPropertyCollectionCore)this).GetProperty(pathes);
+			var p = this.GetProperty(pathes);
 			if (p == null)
 				return null;
 
 			// Value containers are unwrapped, so callers get the raw data and not the wrapper.
 			var vc = p.Value as IValueContainer;
 			return vc != null
-				? (object)vc.Data
-				: (object)p.Value;
+				? vc.Data
+				: p.Value;
 		}
 
 		private void SetRequiredProperty(string lookup, object value)
 		{
 			var pathes = lookup.Split(new char[] { '.', ';' });
-			var target = ((IPropertyCollectionCore)this).GetProperty(pathes);
+			var target = this.GetProperty(pathes);
 			if (target == null)
 				return;
 

@@ -47,7 +47,7 @@ namespace Bellero.DomainLayer.Services.Alarm.ApplicationLimit
         /// </summary>
         public bool CanAddAlarm(string groupName, int count)
         {
-            var group = _alarmService.AlarmGroups.FirstOrDefault(x => ((IPropertyObject)x).Name == groupName);
+            var group = _alarmService.AlarmGroups.FirstOrDefault(x => x.Name == groupName);
             if (group == null)
             {
                 return false;

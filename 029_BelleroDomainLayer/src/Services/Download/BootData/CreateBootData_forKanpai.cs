@@ -189,7 +189,7 @@ namespace Bellero.DomainLayer.Services.Download.BootData
             this.MakeHeader(5, 10, 10, 0);
             //-------------------------------------------------
 
-            return (this.OutputFile_create((string)m_pucDirectoryPathforOutput, OutputFile));
+            return (this.OutputFile_create(m_pucDirectoryPathforOutput, OutputFile));
         }
 
 

@@ -276,9 +276,9 @@ namespace Bellero.DomainLayer.Services.Download.BootData
                     }
 
                     // BPP16の場合の処理
-                    AddData_8((Byte)(data[startPoint + 0]));                   // 最下位バイトの値を編集し変更したものを格納
+                    AddData_8(data[startPoint + 0]);                   // 最下位バイトの値を編集し変更したものを格納
                     // The low byte is written first, so each pixel is stored little-endian.
-                    AddData_8((Byte)(data[startPoint + 1]));                   // 第二バイトの値を編集し変更したものを格納
+                    AddData_8(data[startPoint + 1]);                   // 第二バイトの値を編集し変更したものを格納
                     // The 555 repack moves bits 5 to 14 up one place into bits 6 to 15 and leaves
                     // green's lowest bit at zero. For example, 0x7FFF becomes 0xFFDF. The buffer
                     // is changed in place, and each pixel is visited only once.
@@ -310,7 +310,7 @@ namespace Bellero.DomainLayer.Services.Download.BootData
             FillData_8(DATA_OFFSET_RESERVED, 0xFF, DATA_SIZE_RESERVED);        // DATA_OFFSET_RESERVED：リザーブデータ・オフセット,DATA_SIZE_RESERVED：リザーブデータ・サイズ
 
             // 起動順序リスト
-            Byte[] bootOrderData = {(Byte)0x00};                               // データのbyte配列
+            Byte[] bootOrderData = {0x00};                               // データのbyte配列
             // The boot order list holds one entry, 0x00, and the other 1023 bytes are filled with
             // 0xFF.
             for (int count = 0; count < bootOrderData.Length; count++)         // bootorder分

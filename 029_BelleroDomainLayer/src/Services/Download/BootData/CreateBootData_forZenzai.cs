@@ -303,9 +303,9 @@ namespace Bellero.DomainLayer.Services.Download.BootData
                     }
 
                     // BPP16の場合の処理
-                    AddData_8((Byte)(data[startPoint + 0]));                   // 最下位バイトの値を編集し変更したものを格納
+                    AddData_8(data[startPoint + 0]);                   // 最下位バイトの値を編集し変更したものを格納
                     // The low byte is written first, so each pixel is stored little-endian.
-                    AddData_8((Byte)(data[startPoint + 1]));                   // 第二バイトの値を編集し変更したものを格納
+                    AddData_8(data[startPoint + 1]);                   // 第二バイトの値を編集し変更したものを格納
                     // The 555 repack shifts bits 5 to 14 up by one into 565 layout with green's
                     // lowest bit at zero. For example, 0x7FFF becomes 0xFFDF.
                     startPoint += 2;                                           // 最下位第二バイトのpixelまで終わったらスタートポイントを次のpixelに変更
@@ -333,13 +333,13 @@ namespace Bellero.DomainLayer.Services.Download.BootData
                 {
                     // 1pixelごと処理 3バイトのpixelを4バイトに拡張して格納する
 
-                    AddData_8((Byte)(data[startPoint + 0]));                   // 1バイト目を格納
+                    AddData_8(data[startPoint + 0]);                   // 1バイト目を格納
                     startPoint += 1;                                           // 位置を変更
 
-                    AddData_8((Byte)(data[startPoint + 0]));                   // 2バイト目を格納
+                    AddData_8(data[startPoint + 0]);                   // 2バイト目を格納
                     startPoint += 1;                                           // 位置を変更
 
-                    AddData_8((Byte)(data[startPoint + 0]));                   // 3バイト目を格納
+                    AddData_8(data[startPoint + 0]);                   // 3バイト目を格納
                     startPoint += 1;                                           // 位置を変更
 
                     // The zero fourth byte makes each output pixel 4 bytes, so a 1366-wide row

@@ -109,18 +109,18 @@ namespace Bellero.DomainLayer.Services.Language.ApplicationLimit
 
         public void CreateImportLimitMessage()
         {
-            _applicationLimitMessageService.ShowMessage(LocExtension.GetLocalizedValue<string>(Localization.ProjectLocalizationAssembly + "APPLICATION_LIMIT_TABLE_IMPORT", (IValueConverter)null, null));
+            _applicationLimitMessageService.ShowMessage(LocExtension.GetLocalizedValue<string>(Localization.ProjectLocalizationAssembly + "APPLICATION_LIMIT_TABLE_IMPORT", null, null));
         }
 
         public void CreateTableItemLimitInfo()
         {
-            string message = string.Format(CultureInfo.InvariantCulture, LocExtension.GetLocalizedValue<string>(Localization.ProjectLocalizationAssembly + "APPLICATION_LIMIT_TABLE_ITEM", (IValueConverter)null, null), _applicationLimits.UserDefinedLimits?.LanguageItems ?? _applicationLimits.LanguageItems);
+            string message = string.Format(CultureInfo.InvariantCulture, LocExtension.GetLocalizedValue<string>(Localization.ProjectLocalizationAssembly + "APPLICATION_LIMIT_TABLE_ITEM", null, null), _applicationLimits.UserDefinedLimits?.LanguageItems ?? _applicationLimits.LanguageItems);
             _applicationLimitMessageService.ShowMessage(message);
         }
 
         public void CreateTableMaxLimitInfo()
         {
-            string message = string.Format(CultureInfo.InvariantCulture, LocExtension.GetLocalizedValue<string>(Localization.ProjectLocalizationAssembly + "APPLICATION_LIMIT_TABLE", (IValueConverter)null, null), _applicationLimits.UserDefinedLimits?.LanguageTables ?? _defaultMaxLanguageTables);
+            string message = string.Format(CultureInfo.InvariantCulture, LocExtension.GetLocalizedValue<string>(Localization.ProjectLocalizationAssembly + "APPLICATION_LIMIT_TABLE", null, null), _applicationLimits.UserDefinedLimits?.LanguageTables ?? _defaultMaxLanguageTables);
             _applicationLimitMessageService.ShowMessage(message);
         }
     }

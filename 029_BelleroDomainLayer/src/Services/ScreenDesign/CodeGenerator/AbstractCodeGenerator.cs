@@ -64,7 +64,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator
         /// Names are resolved against the first object of the cached compound object, else of the
         /// screen.
         /// </summary>
-        private IPropertyObject RootObject => cachedCompoundObject != null ? cachedCompoundObject.CompoundPropertyObjects.First() : ((IPropertyObject)cachedScreen).PropertyObjects.First();
+        private IPropertyObject RootObject => cachedCompoundObject != null ? cachedCompoundObject.CompoundPropertyObjects.First() : cachedScreen.PropertyObjects.First();
 
         public abstract void Begin();
 

@@ -127,7 +127,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator
             string content = GenerateScreen(data);
             // The file name comes from the screen Id, e.g. Id 7 gives Panel7.lua; screens with the
             // same Id overwrite each other's file.
-            File.WriteAllText(Path.Combine(outputDirectory, string.Format(CultureInfo.InvariantCulture, "Panel{0}.lua", ((IScreen)screen).Id.ToString(CultureInfo.InvariantCulture))), content);
+            File.WriteAllText(Path.Combine(outputDirectory, string.Format(CultureInfo.InvariantCulture, "Panel{0}.lua", screen.Id.ToString(CultureInfo.InvariantCulture))), content);
         }
 
         public override void GenerateCompoundObjectTemplates(string outputDirectory)
@@ -151,7 +151,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator
                     // The matching compound object is cached so expression parsing resolves names
                     // against it rather than the screen; the finally block clears it even if
                     // writing throws.
-                    this.cachedCompoundObject = ((IPropertyObject)kvp.Value).DescendantsAndSelf().FirstOrDefault(x => string.Equals(x.Type, kvp.Key, StringComparison.Ordinal)) as ICompoundObject;
+                    this.cachedCompoundObject = kvp.Value.DescendantsAndSelf().FirstOrDefault(x => string.Equals(x.Type, kvp.Key, StringComparison.Ordinal)) as ICompoundObject;
                     string content = GenerateCompoundObjectTemplate(data);
                     // An empty template produces no file, so stale files from earlier runs are not
                     // removed.
@@ -236,14 +236,14 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator
             {
                 // Names are resolved against the first property object of the cached compound
                 // object, otherwise of the screen; First throws if that collection is empty.
-                var node = expParser.Parse(externalAccessor, this.cachedCompoundObject != null ? this.cachedCompoundObject.CompoundPropertyObjects.First() : ((IPropertyObject)cachedScreen).PropertyObjects.First(), forwardExpression);
+                var node = expParser.Parse(externalAccessor, this.cachedCompoundObject != null ? this.cachedCompoundObject.CompoundPropertyObjects.First() : cachedScreen.PropertyObjects.First(), forwardExpression);
                 expressionConverter += "ExpressionConverter { Forward = ExpressionWrapperEX { Expression = \"";
                 expressionConverter += node.ToExpressionString();
                 expressionConverter += "\" }, ";
             }
             if (!string.IsNullOrEmpty(reverseExpression))
             {
-                var node = expParser.Parse(externalAccessor, this.cachedCompoundObject != null ? this.cachedCompoundObject.CompoundPropertyObjects.First() : ((IPropertyObject)cachedScreen).PropertyObjects.First(), reverseExpression);
+                var node = expParser.Parse(externalAccessor, this.cachedCompoundObject != null ? this.cachedCompoundObject.CompoundPropertyObjects.First() : cachedScreen.PropertyObjects.First(), reverseExpression);
                 expressionConverter += "Reverse = ExpressionWrapperEX { Expression = \"";
                 expressionConverter += node.ToExpressionString();
                 expressionConverter += "\" }, ";

@@ -71,19 +71,19 @@ namespace Bellero.DomainLayer.Services.UserManagement.ApplicationLimit
 
         public void CreateImportLimitInfo()
         {
-            _applicationLimitMessageService.ShowMessage(LocExtension.GetLocalizedValue<string>(Localization.ProjectLocalizationAssembly + "APPLICATION_LIMIT_USER_IMPORT", (IValueConverter)null, null));
+            _applicationLimitMessageService.ShowMessage(LocExtension.GetLocalizedValue<string>(Localization.ProjectLocalizationAssembly + "APPLICATION_LIMIT_USER_IMPORT", null, null));
         }
 
         public void CreateUserGroupMaxLimitInfo()
         {
             // The localized text is expected to take the group limit as its {0} placeholder.
-            string message = string.Format(CultureInfo.InvariantCulture, LocExtension.GetLocalizedValue<string>(Localization.ProjectLocalizationAssembly + "APPLICATION_LIMIT_USER_GROUP", (IValueConverter)null, null), _applicationLimits.UserGroup);
+            string message = string.Format(CultureInfo.InvariantCulture, LocExtension.GetLocalizedValue<string>(Localization.ProjectLocalizationAssembly + "APPLICATION_LIMIT_USER_GROUP", null, null), _applicationLimits.UserGroup);
             _applicationLimitMessageService.ShowMessage(message);
         }
 
         public void CreateUserMaxLimitInfo()
         {
-            string message = string.Format(CultureInfo.InvariantCulture, LocExtension.GetLocalizedValue<string>(Localization.ProjectLocalizationAssembly + "APPLICATION_LIMIT_USER", (IValueConverter)null, null), _applicationLimits.UserPerGroup);
+            string message = string.Format(CultureInfo.InvariantCulture, LocExtension.GetLocalizedValue<string>(Localization.ProjectLocalizationAssembly + "APPLICATION_LIMIT_USER", null, null), _applicationLimits.UserPerGroup);
             _applicationLimitMessageService.ShowMessage(message);
         }
 

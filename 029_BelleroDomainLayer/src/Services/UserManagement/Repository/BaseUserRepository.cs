@@ -81,7 +81,7 @@ namespace Bellero.DomainLayer.Services.UserManagement.Repository
                             "                             VALUES (@GroupId,@UserName,@Password,@LastUpdate,@Description,@hashedPassword,@userId);select last_insert_rowid()";
 
                         selectCommand.Parameters.Add(new SQLiteParameter("@GroupId", row.GroupId));
-                        selectCommand.Parameters.Add(new SQLiteParameter("@UserName", ((IPropertyObject)row).Name));
+                        selectCommand.Parameters.Add(new SQLiteParameter("@UserName", row.Name));
                         selectCommand.Parameters.Add(new SQLiteParameter("@Password", row.Password));
                         selectCommand.Parameters.Add(new SQLiteParameter("@LastUpdate", UnixTime.ToUtcUnixTime(row.LastUpdate)));
                         selectCommand.Parameters.Add(new SQLiteParameter("@Description", row.Description));

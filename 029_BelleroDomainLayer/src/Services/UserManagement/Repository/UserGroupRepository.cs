@@ -121,7 +121,7 @@ namespace Bellero.DomainLayer.Services.UserManagement.Repository
                         "                               security_level,group_id)\n" +
                         "                            VALUES (@GroupName,@SecurityLevel,@groupId); select last_insert_rowid()";
 
-                        selectCommand.Parameters.Add(new SQLiteParameter("@GroupName", ((IPropertyObject)row).Name));
+                        selectCommand.Parameters.Add(new SQLiteParameter("@GroupName", row.Name));
                         selectCommand.Parameters.Add(new SQLiteParameter("@SecurityLevel", row.SecurityLevel));
                         selectCommand.Parameters.Add(new SQLiteParameter("@groupId", row.GroupId));
 

@@ -53,7 +53,7 @@ namespace Bellero.DomainLayer.Services.UserManagement.Repository
                         "                             VALUES (@GroupId,@UserName,@Password,@LastUpdate,@userId);";
 
                         selectCommand.Parameters.Add(new SQLiteParameter("@GroupId", row.GroupId));
-                        selectCommand.Parameters.Add(new SQLiteParameter("@UserName", ((IPropertyObject)row).Name));
+                        selectCommand.Parameters.Add(new SQLiteParameter("@UserName", row.Name));
                         selectCommand.Parameters.Add(new SQLiteParameter("@Password", this.GetHashValueForProperty(row)));
                         selectCommand.Parameters.Add(new SQLiteParameter("@LastUpdate", -1));
                         selectCommand.Parameters.Add(new SQLiteParameter("@userId", row.UserId));

@@ -246,7 +246,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryAssingmentEx
 
                     return string.Equals(variable.Type, "Bool", StringComparison.Ordinal);
                 case ObjectTypeHelper.ObjectType.Variable:
-                    var address = ((ScriptNode) identifierNameNode).ExternalResource.VariableService.FindByName(identifierNameNode.ToString());
+                    var address = identifierNameNode.ExternalResource.VariableService.FindByName(identifierNameNode.ToString());
 
                     // A variable counts as boolean if it is Bool itself or is an array whose
                     // element type is Bool; non-array, non-Bool variables are not.

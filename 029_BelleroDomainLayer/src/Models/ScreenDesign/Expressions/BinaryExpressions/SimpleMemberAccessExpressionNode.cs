@@ -65,7 +65,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
                     }
                     else
                     {
-                        objectType = ((ScriptNode)identifierNameNode).GetSourceDictionary().GetString("ObjectType", "");
+                        objectType = identifierNameNode.GetSourceDictionary().GetString("ObjectType", "");
                         objectName = variableName;
                         // A found direct variable becomes the object itself, so its property path
                         // starts empty.
@@ -118,7 +118,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
             // Values found in the target data are collected into valueList, and the formula text
             // is wrapped in parentheses.
             string data = TOAHelper.CheckAndRegisterValues(TOAHelper.GetTargetData(this.CreateLuaDictionary()), ref valueList);
-            dictionary["Formula"] = string.Format((IFormatProvider)CultureInfo.InvariantCulture, "({0})", (object)data);
+            dictionary["Formula"] = string.Format(CultureInfo.InvariantCulture, "({0})", data);
             dictionary["Values"] = valueList;
             // Without an expression generator service the unique name is empty, so the reference
             // points at an unnamed expression.
@@ -150,13 +150,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
             // instead of the left child's.
             bool startsWithAt = this.Children.First() is IdentifierNameNode firstNode && firstNode.ToString()?.StartsWith("@", StringComparison.Ordinal) == true;
             IDictionary<string, object> memberDictionary = this.Children.Last().As<ScriptNode>().GetSourceDictionary();
-            IDictionary<string, object> baseDictionary = startsWithAt ? memberDictionary : (IDictionary<string, object>)this.Children.First().As<ScriptNode>().GetSourceDictionary();
+            IDictionary<string, object> baseDictionary = startsWithAt ? memberDictionary : this.Children.First().As<ScriptNode>().GetSourceDictionary();
             string objectType = baseDictionary.GetString("ObjectType", "");
             string objectName = baseDictionary.GetString("ObjectName", "");
             IList<object> value = baseDictionary.GetValue("TargetProperty", (IList<object>)new List<object>());
             // Identifiers starting with "@" are skipped when looking for the identifier that
             // decides the object type.
-            IdentifierNameNode identifierNameNode = this.Children.First().Flatten<ScriptNode>().OfType<IdentifierNameNode>().Where<IdentifierNameNode>((Func<IdentifierNameNode, bool>)(x => !(x.ToString()?.StartsWith("@", StringComparison.Ordinal) ?? false))).FirstOrDefault<IdentifierNameNode>();
+            IdentifierNameNode identifierNameNode = this.Children.First().Flatten<ScriptNode>().OfType<IdentifierNameNode>().Where<IdentifierNameNode>(x => !(x.ToString()?.StartsWith("@", StringComparison.Ordinal) ?? false)).FirstOrDefault<IdentifierNameNode>();
             if (identifierNameNode != null)
             {
                 if (identifierNameNode.IdentifierType == ObjectTypeHelper.ObjectType.Variable)
@@ -165,7 +165,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
                     string variableName = isIndirect ? TOAHelper.GetDefaultNameIndirect(this) : this.ToString().Replace(" ", string.Empty);
                     // Drops "@" segments from the dotted name before lookup; example:
                     // "@p.Motor.Speed" is looked up as "Motor.Speed".
-                    string lookupName = string.Join(".", ((IEnumerable<string>)variableName.Split(new char[1] { '.' })).Where<string>((Func<string, bool>)(x => !x.StartsWith("@", StringComparison.Ordinal))));
+                    string lookupName = string.Join(".", variableName.Split(new char[1] { '.' }).Where<string>(x => !x.StartsWith("@", StringComparison.Ordinal)));
                     IVariable variable = this.ExternalResource.VariableService.FindByName(lookupName);
                     if (variable != null)
                     {
@@ -178,7 +178,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
                         }
                         else
                         {
-                            objectType = ((ScriptNode)identifierNameNode).GetSourceDictionary().GetString("ObjectType", "");
+                            objectType = identifierNameNode.GetSourceDictionary().GetString("ObjectType", "");
                             objectName = lookupName;
                             value = new List<object>();
                         }
@@ -244,12 +244,12 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
             {
                 // Keeps the identifiers from "Ingredient" onward; the match is case-sensitive,
                 // unlike the "Family" and "RecipeControls" checks.
-                IEnumerable<IdentifierNameNode> identifierNameNodes = this.Flatten<ScriptNode>()?.OfType<IdentifierNameNode>().SkipWhile<IdentifierNameNode>((Func<IdentifierNameNode, bool>)(a => !string.Equals(a.ToString(), "Ingredient")))?.ToArray<IdentifierNameNode>();
+                IEnumerable<IdentifierNameNode> identifierNameNodes = this.Flatten<ScriptNode>()?.OfType<IdentifierNameNode>().SkipWhile<IdentifierNameNode>(a => !string.Equals(a.ToString(), "Ingredient"))?.ToArray<IdentifierNameNode>();
                 if (identifierNameNodes == null)
                     return string.Empty;
                 // Keeps only argument lists that are not nested inside another argument list, so
                 // an index expression such as [a[1]] counts once.
-                BracketedArgumentListNode[] argumentListNodeArray = this.Flatten<ScriptNode>().OfType<BracketedArgumentListNode>().Where<BracketedArgumentListNode>((Func<BracketedArgumentListNode, bool>)(x =>
+                BracketedArgumentListNode[] argumentListNodeArray = this.Flatten<ScriptNode>().OfType<BracketedArgumentListNode>().Where<BracketedArgumentListNode>(x =>
                 {
                     bool flag = true;
                     for (ScriptNode parent = x.As<ScriptNode>(); !(parent.Parent == this) && parent.Parent != null; parent = parent.Parent.As<ScriptNode>())
@@ -258,28 +258,28 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
                             return false;
                     }
                     return flag;
-                })).ToArray<BracketedArgumentListNode>();
+                }).ToArray<BracketedArgumentListNode>();
                 // A family ingredient reference needs at least three identifiers from "Ingredient"
                 // on and two top-level argument lists; otherwise an empty string is returned.
-                if (identifierNameNodes.Count<IdentifierNameNode>() < 3 || ((IEnumerable<BracketedArgumentListNode>)argumentListNodeArray).Count<BracketedArgumentListNode>() < 2)
+                if (identifierNameNodes.Count<IdentifierNameNode>() < 3 || argumentListNodeArray.Count<BracketedArgumentListNode>() < 2)
                     return string.Empty;
                 stringBuilder.Append("RecipeService.Object");
-                stringBuilder.Append(((ScriptNode)((IEnumerable<BracketedArgumentListNode>)argumentListNodeArray).ElementAt<BracketedArgumentListNode>(0)).ToExpressionString());
-                stringBuilder.Append(((ScriptNode)((IEnumerable<BracketedArgumentListNode>)argumentListNodeArray).ElementAt<BracketedArgumentListNode>(1)).ToExpressionString());
+                stringBuilder.Append(argumentListNodeArray.ElementAt<BracketedArgumentListNode>(0).ToExpressionString());
+                stringBuilder.Append(argumentListNodeArray.ElementAt<BracketedArgumentListNode>(1).ToExpressionString());
                 stringBuilder.Append(".Ingredient");
                 // A third argument list indexes the ingredient directly; without it the ingredient
                 // is named by the identifier after "Ingredient".
                 if (argumentListNodeArray.Length == 3)
                 {
-                    stringBuilder.Append(((ScriptNode)((IEnumerable<BracketedArgumentListNode>)argumentListNodeArray).ElementAt<BracketedArgumentListNode>(2)).ToExpressionString());
+                    stringBuilder.Append(argumentListNodeArray.ElementAt<BracketedArgumentListNode>(2).ToExpressionString());
                 }
                 else
                 {
                     stringBuilder.Append(".");
-                    stringBuilder.Append(((IEnumerable<IdentifierNameNode>)identifierNameNodes).ElementAt<IdentifierNameNode>(1).ToString());
+                    stringBuilder.Append(identifierNameNodes.ElementAt<IdentifierNameNode>(1).ToString());
                 }
                 stringBuilder.Append(".");
-                stringBuilder.Append(((IEnumerable<IdentifierNameNode>)identifierNameNodes).Last<IdentifierNameNode>().ToString());
+                stringBuilder.Append(identifierNameNodes.Last<IdentifierNameNode>().ToString());
                 return stringBuilder.ToString();
             }
             // Any recipe identifier that is neither a family nor a recipe-control reference falls
@@ -292,7 +292,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
             if (argumentListNode == null)
                 return string.Empty;
             stringBuilder.Append("RecipeControls");
-            stringBuilder.Append(((ScriptNode)argumentListNode).ToExpressionString());
+            stringBuilder.Append(argumentListNode.ToExpressionString());
             stringBuilder.Append(".");
             stringBuilder.Append(this.Flatten<ScriptNode>().OfType<IdentifierNameNode>().Last<IdentifierNameNode>().ToString());
             return stringBuilder.ToString();

@@ -22,17 +22,17 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions {
         public override IDictionary<string, object> GetArrayIndirectSourceDictionary() {
             // Makes one dictionary per ScriptNode child, in child order, under "BracketedArgs".
             // With no children the list is empty but the key is still present.
-            var list = Children.OfType<ScriptNode>().Select(x => (IDictionary<string, object>)x.GetArrayIndirectSourceDictionary()).ToList();
+            var list = Children.OfType<ScriptNode>().Select(x => x.GetArrayIndirectSourceDictionary()).ToList();
             return new Dictionary<string, object> { { "BracketedArgs", list } };
         }
 
         public override IDictionary<string, object> GetExpressionSourceDictionary() {
-            var list = Children.OfType<ScriptNode>().Select(x => (IDictionary<string, object>)x.GetExpressionSourceDictionary()).ToList();
+            var list = Children.OfType<ScriptNode>().Select(x => x.GetExpressionSourceDictionary()).ToList();
             return new Dictionary<string, object> { { "BracketedArgs", list } };
         }
 
         public override IDictionary<string, object> GetSourceDictionary() {
-            var list = Children.OfType<ScriptNode>().Select(x => (IDictionary<string, object>)x.GetSourceDictionary()).ToList();
+            var list = Children.OfType<ScriptNode>().Select(x => x.GetSourceDictionary()).ToList();
             return new Dictionary<string, object> {{"BracketedArgs", list}};
         }
 

@@ -100,7 +100,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
             var dic = child.GetArrayIndirectSourceDictionary();
 
             var array = elems
-                .Select(x => ((ScriptNode)x).GetArrayIndirectSourceDictionary().GetValue<IList<IDictionary<string, object>>>("BracketedArgs", new List<IDictionary<string, object>>()))
+                .Select(x => x.GetArrayIndirectSourceDictionary().GetValue<IList<IDictionary<string, object>>>("BracketedArgs", new List<IDictionary<string, object>>()))
                 .Select(
                     x =>
                         {
@@ -168,7 +168,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                 var indirect = false;
                 var dic = child.GetExpressionSourceDictionary();
 
-                var array = elems.Select(x => ((ScriptNode)x).GetExpressionSourceDictionary().GetValue<IList<IDictionary<string, object>>>("BracketedArgs", new List<IDictionary<string, object>>())).Select(
+                var array = elems.Select(x => x.GetExpressionSourceDictionary().GetValue<IList<IDictionary<string, object>>>("BracketedArgs", new List<IDictionary<string, object>>())).Select(
                     x =>
                         {
                             if (x.Count == 1)
@@ -259,7 +259,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                 var indirect = false;
                 var dic = child.GetSourceDictionary();
 
-                var array = elems.Select(x => ((ScriptNode)x).GetSourceDictionary().GetValue<IList<IDictionary<string, object>>>("BracketedArgs", new List<IDictionary<string, object>>()))
+                var array = elems.Select(x => x.GetSourceDictionary().GetValue<IList<IDictionary<string, object>>>("BracketedArgs", new List<IDictionary<string, object>>()))
                     .Select(
                         x =>
                             {

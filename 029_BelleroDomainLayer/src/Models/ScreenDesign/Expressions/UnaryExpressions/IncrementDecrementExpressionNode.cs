@@ -71,8 +71,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.UnaryExpressions
       // path as any other expression.
       var node = new Dictionary<string, object>();
 
-      node["Type"] = (object)"NumericLiteralExpression";
-      node["Expression"] = (object)"1";
+      node["Type"] = "NumericLiteralExpression";
+      node["Expression"] = "1";
       var expressionNode = this.Parser.Parse(this.ExternalResource, this.RootNode, node);
       // tabCount is not used; layout is left to CreateAssignmentString.
       return this.Parser.CreateAssignmentString(this, this.FunctionName, "Value", this.LuaOperator, expressionNode);

@@ -42,7 +42,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.UnaryExpressions
 
     protected override string ToStringInternal()
     {
-      return "--" + ((object) this.Children.First().As<ScriptNode>()).ToString();
+      return "--" + this.Children.First().As<ScriptNode>().ToString();
     }
 
     /// <summary>

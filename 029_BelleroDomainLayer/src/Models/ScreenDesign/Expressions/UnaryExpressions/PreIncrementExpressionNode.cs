@@ -44,7 +44,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.UnaryExpressions
     /// </summary>
     protected override string ToStringInternal()
     {
-      return "++" + ((object) this.Children.First().As<ScriptNode>()).ToString();
+      return "++" + this.Children.First().As<ScriptNode>().ToString();
     }
   }
 }

@@ -707,8 +707,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 			// Each group's value is expected to be a dictionary keyed by token type name. When a
 			// trigger token finds no trigger collection, the operation collection is searched
 			// instead.
-			var trigger = (Dictionary<string, object>)this.SupportedTokenCollection?.Trigger;
-			var operation = (Dictionary<string, object>)this.SupportedTokenCollection?.Operation;
+			var trigger = this.SupportedTokenCollection?.Trigger;
+			var operation = this.SupportedTokenCollection?.Operation;
 			if (trigger != null && this.IsTrigger)
 			{
 				foreach (var node in trigger)

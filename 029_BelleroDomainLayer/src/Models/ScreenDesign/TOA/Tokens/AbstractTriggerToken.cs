@@ -80,7 +80,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         {
             // Assumes the parent node is always a TokenNode; any other node type makes this cast
             // throw.
-            var parent = (TokenNode)ParentNode;
+            var parent = ParentNode;
             if (parent.Parent != null)
             {
                 // A grandparent with only one child means this branch sits alone and nothing

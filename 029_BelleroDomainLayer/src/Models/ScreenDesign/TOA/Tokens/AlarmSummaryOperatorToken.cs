@@ -46,7 +46,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 throw new ArgumentException("node");
             }
 
-            var call = ((ScriptNode)node).Children.First().As<ScriptNode>();
+            var call = node.Children.First().As<ScriptNode>();
             var name = call.Children[0].As<ScriptNode>().ToString();
             // Any name other than Delete or SetHideFlag, including "AlarmSummary.Ack", falls back
             // to acknowledge, matching the default branch of ToScript.

@@ -114,8 +114,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             dictionary.Add("Type", TypeString);
             // Child 0 is read as the destination and child 1 as the source; the parent must
             // already have both children or indexing throws.
-            var destination = ((TokenNode)ParentNode).Children[0].ToTokenNode();
-            var source = ((TokenNode)ParentNode).Children[1].ToTokenNode();
+            var destination = ParentNode.Children[0].ToTokenNode();
+            var source = ParentNode.Children[1].ToTokenNode();
             if (destination.Token != null)
             {
                 // AbstractToken operands are saved through their clone dictionary so that
@@ -123,7 +123,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 // IDictionarySerializer or the cast throws.
                 dictionary.Add("Destination",
                     (destination.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ??
-                    ((IDictionarySerializer)destination.Token).GetSaveDictionary());
+                    destination.Token.GetSaveDictionary());
             }
             // An empty operand slot writes no key at all, so loading code has to allow Destination
             // or Source to be missing.
@@ -131,7 +131,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             {
                 dictionary.Add("Source",
                     (source.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ??
-                    ((IDictionarySerializer)source.Token).GetSaveDictionary());
+                    source.Token.GetSaveDictionary());
             }
             // Length is saved but LeftBlockWidth and RightBlockWidth are not, so the widths fall
             // back to 0 after a reload.

@@ -103,7 +103,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             // The first child of the statement is taken as the assignment or call expression; a
             // statement without children makes First throw.
-            ScriptNode expr = ((ScriptNode)node).Children.First().As<ScriptNode>();
+            ScriptNode expr = node.Children.First().As<ScriptNode>();
             // Set is the starting value, so an expression whose node type matches no case, or a
             // call with an unknown function name, stays a plain set.
             SelectedOperatorName = OperatorKind.Set;

@@ -100,7 +100,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 // Prefers the clone dictionary so the validation ID can be kept on request, and
                 // falls back to the serializer for tokens outside AbstractToken.
                 dictionary["BlinkTarget"] = (child.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ??
-                                            ((IDictionarySerializer)child.Token).GetSaveDictionary();
+                                            child.Token.GetSaveDictionary();
             }
         }
 

@@ -132,7 +132,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             {
                 // Non-AbstractToken children are saved through IDictionarySerializer; the cast
                 // throws if the token implements neither.
-                dictionary.Add("Target", (child.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? ((Bellero.SharedInterfaces.Interfaces.IDictionarySerializer)child.Token).GetSaveDictionary());
+                dictionary.Add("Target", (child.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? child.Token.GetSaveDictionary());
             }
 
             dictionary.Add("CastType", SelectedCastType);

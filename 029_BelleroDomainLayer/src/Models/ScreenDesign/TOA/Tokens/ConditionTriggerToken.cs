@@ -184,17 +184,17 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             {
                 // AbstractToken children keep their validation IDs through GetCloneDictionary;
                 // other tokens fall back to a plain save dictionary.
-                dictionary.Add("Target", (targetNode.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? ((IDictionarySerializer)targetNode.Token).GetSaveDictionary());
+                dictionary.Add("Target", (targetNode.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? targetNode.Token.GetSaveDictionary());
             }
 
             if (constValNode != null && constValNode.Token != null)
             {
-                dictionary.Add("LeftValue", (constValNode.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? ((IDictionarySerializer)constValNode.Token).GetSaveDictionary());
+                dictionary.Add("LeftValue", (constValNode.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? constValNode.Token.GetSaveDictionary());
             }
 
             if (rightValueNode != null && rightValueNode.Token != null)
             {
-                dictionary.Add("RightValue", (rightValueNode.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? ((IDictionarySerializer)rightValueNode.Token).GetSaveDictionary());
+                dictionary.Add("RightValue", (rightValueNode.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? rightValueNode.Token.GetSaveDictionary());
             }
         }
 

@@ -122,7 +122,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 // validation ID flag passes down; other tokens must implement
                 // IDictionarySerializer or the cast throws.
                 dictionary.Add("Source", (child.Token as AbstractToken)?.GetCloneDictionary(needValidationID)
-                    ?? (IDictionary<string, object>)((IDictionarySerializer)child.Token).GetSaveDictionary());
+                    ?? child.Token.GetSaveDictionary());
             }
         }
         /// <summary>

@@ -32,7 +32,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             // Only the first child statement is read; a node with no children leaves the name and
             // operation at their defaults.
-            var actionNode = node.Children.Count > 0 ? ((IList<TreeNodeBase<ScriptNode>>)node.Children).First().As<ScriptNode>() : null;
+            var actionNode = node.Children.Count > 0 ? node.Children.First().As<ScriptNode>() : null;
             if (actionNode != null)
             {
                 this.UpdatePropertiesFromNode(actionNode);
@@ -122,7 +122,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 return;
             }
 
-            var valueNode = ((IList<TreeNodeBase<ScriptNode>>)node.Children).ElementAt(1).As<ScriptNode>();
+            var valueNode = node.Children.ElementAt(1).As<ScriptNode>();
             this.SelectedObjectName = valueNode.Children?.OfType<ScriptNode>().FirstOrDefault()?.ToString() ?? string.Empty;
             // A missing operation argument becomes "0", which Enum.TryParse reads as the enum
             // value 0.

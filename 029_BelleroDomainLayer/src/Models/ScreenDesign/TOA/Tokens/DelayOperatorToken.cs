@@ -124,7 +124,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             {
                 // The connected child is saved under "Source", through its clone dictionary when
                 // it is an AbstractToken and otherwise through its own save dictionary.
-                dictionary.Add("Source", (child.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? ((IDictionarySerializer)child.Token).GetSaveDictionary());
+                dictionary.Add("Source", (child.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? child.Token.GetSaveDictionary());
             }
         }
 

@@ -307,11 +307,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             {
                 // An AbstractToken child is stored through its clone dictionary; any other child
                 // must implement IDictionarySerializer or the cast throws.
-                dictionary.Add("SourcePath", (sourcePathToken.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? (IDictionary<string, object>)((IDictionarySerializer)sourcePathToken.Token).GetSaveDictionary());
+                dictionary.Add("SourcePath", (sourcePathToken.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? sourcePathToken.Token.GetSaveDictionary());
             }
             if (destPathToken.Token != null)
             {
-                dictionary.Add("DestinationPath", (destPathToken.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? (IDictionary<string, object>)((IDictionarySerializer)destPathToken.Token).GetSaveDictionary());
+                dictionary.Add("DestinationPath", (destPathToken.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? destPathToken.Token.GetSaveDictionary());
             }
         }
 

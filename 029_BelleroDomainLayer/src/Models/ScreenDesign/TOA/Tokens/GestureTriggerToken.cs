@@ -191,7 +191,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             {
                 // The child is saved under Target, not Source, following the rule above.
                 dictionary.Add("Target", (child.Token as AbstractToken)?.GetCloneDictionary(needValidationID)
-                    ?? (IDictionary<string, object>)((IDictionarySerializer)child.Token).GetSaveDictionary());
+                    ?? child.Token.GetSaveDictionary());
             }
         }
 

@@ -62,7 +62,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 // The inner action is saved under Value, using the clone dictionary when possible
                 // so the validation ID flag passes down.
                 dictionary.Add("Value", (node.Token as AbstractToken)?.GetCloneDictionary(needValidationID)
-                    ?? (IDictionary<string, object>)((IDictionarySerializer)node.Token).GetSaveDictionary());
+                    ?? node.Token.GetSaveDictionary());
             }
         }
     }

@@ -134,7 +134,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             if (condition != null)
             {
                 dictionary.Add("Condition", (condition as AbstractToken)?.GetCloneDictionary(needValidationID)
-                    ?? (IDictionary<string, object>)((IDictionarySerializer)condition).GetSaveDictionary());
+                    ?? condition.GetSaveDictionary());
             }
 
             // Empty statement slots are skipped, and the Statements key is omitted entirely when
@@ -145,7 +145,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 foreach (var token in this.ParentNode.Children[2].Children.OfType<TokenNode>().Select(x => x.Token).Where(x => x != null))
                 {
                     statements.Add((token as AbstractToken)?.GetCloneDictionary(needValidationID)
-                        ?? (IDictionary<string, object>)((IDictionarySerializer)token).GetSaveDictionary());
+                        ?? token.GetSaveDictionary());
                 }
             }
             if (statements.Any())

@@ -200,13 +200,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             TokenNode leftNode = this.ParentNode.Children.Count > 0 ? this.ParentNode.Children[0].ToTokenNode() : null;
             if (leftNode?.Token != null)
             {
-                dictionary.Add("Left", (leftNode.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? (IDictionary<string, object>)((IDictionarySerializer)leftNode.Token).GetSaveDictionary());
+                dictionary.Add("Left", (leftNode.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? leftNode.Token.GetSaveDictionary());
             }
 
             TokenNode rightNode = this.ParentNode.Children.Count > 1 ? this.ParentNode.Children[1].ToTokenNode() : null;
             if (rightNode?.Token != null)
             {
-                dictionary.Add("Right", (rightNode.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? (IDictionary<string, object>)((IDictionarySerializer)rightNode.Token).GetSaveDictionary());
+                dictionary.Add("Right", (rightNode.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? rightNode.Token.GetSaveDictionary());
             }
 
             // ExpressionType holds the short name that the data constructor reads back. The script

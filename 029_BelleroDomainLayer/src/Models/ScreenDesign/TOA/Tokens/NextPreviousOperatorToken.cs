@@ -61,7 +61,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 // AbstractToken children are serialized through their clone dictionary so the
                 // validation ID flag passes down; other tokens fall back to their plain save
                 // dictionary.
-                dictionary.Add("Destination", (tokenNode.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? ((IDictionarySerializer)tokenNode.Token).GetSaveDictionary());
+                dictionary.Add("Destination", (tokenNode.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? tokenNode.Token.GetSaveDictionary());
             }
         }
     }

@@ -35,7 +35,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             TokenNode tokenNode2 = base.ParentNode.Children[1].ToTokenNode();
             if (tokenNode.Token != null)
             {
-                dictionary.Add("Destination", (tokenNode.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? ((IDictionarySerializer)tokenNode.Token).GetSaveDictionary());
+                dictionary.Add("Destination", (tokenNode.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? tokenNode.Token.GetSaveDictionary());
             }
 
             if (tokenNode2.Token == null)
@@ -43,7 +43,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 return;
             }
 
-            dictionary.Add("Source", (tokenNode2.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? ((IDictionarySerializer)tokenNode2.Token).GetSaveDictionary());
+            dictionary.Add("Source", (tokenNode2.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? tokenNode2.Token.GetSaveDictionary());
         }
     }
 }

@@ -176,7 +176,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 {
                     // The binding is assumed to implement IDictionarySerializer; the cast throws
                     // otherwise.
-                    IDictionary<string, object> bindingData = ((IDictionarySerializer)binding).GetSaveDictionary();
+                    IDictionary<string, object> bindingData = binding.GetSaveDictionary();
                     // Add throws if the serialized binding already holds a "Name" key. "Script"
                     // and "TokenId" are set through the indexer, so they overwrite any existing
                     // entries.

@@ -51,7 +51,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         protected override bool ValidateConnection(ref IList<ErrorIdentifier> errors)
         {
             // Assumes ParentNode derives from TreeNodeBase<TokenNode>; the cast throws otherwise.
-            TreeNodeBase<TokenNode> parent = ((TreeNodeBase<TokenNode>)ParentNode).Parent;
+            TreeNodeBase<TokenNode> parent = ParentNode.Parent;
             // A trigger that is the only child of its grandparent has nothing connected after it,
             // so it is reported as a warning and not as an error.
             if(parent !=null&& (parent.Children.Count == 1))

@@ -74,7 +74,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             {
                 // The child is saved as nested data; a child token that is neither AbstractToken
                 // nor IDictionarySerializer throws here.
-                dictionary.Add("Target", (child.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? ((Bellero.SharedInterfaces.Interfaces.IDictionarySerializer)child.Token).GetSaveDictionary());
+                dictionary.Add("Target", (child.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? child.Token.GetSaveDictionary());
             }
         }
 

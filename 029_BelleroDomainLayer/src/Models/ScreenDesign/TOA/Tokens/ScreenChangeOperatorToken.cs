@@ -122,7 +122,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 dictionary.Add(
                     "Source",
                     (node.Token as AbstractToken)?.GetCloneDictionary(needValidationID)
-                    ?? (IDictionary<string, object>)((IDictionarySerializer)node.Token).GetSaveDictionary());
+                    ?? node.Token.GetSaveDictionary());
             }
         }
 

@@ -54,7 +54,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             // The statement's first child decides the operator: a "+=" expression means AddTo, a
             // call is read by its function name, and anything else keeps New.
-            var childNode = ((ScriptNode)node).Children.First().As<ScriptNode>();
+            var childNode = node.Children.First().As<ScriptNode>();
             this.SelectedOperatorName = OperatorNames.New;
             switch (childNode.GetType().Name)
             {
@@ -231,12 +231,12 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             var source = this.ParentNode.Children.Count > 1 ? this.ParentNode.Children[1].ToTokenNode() : null;
             if (destination?.Token != null)
             {
-                dictionary.Add("Destination", (destination.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? (IDictionary<string, object>)((IDictionarySerializer)destination.Token).GetSaveDictionary());
+                dictionary.Add("Destination", (destination.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? destination.Token.GetSaveDictionary());
             }
 
             if (source?.Token != null)
             {
-                dictionary.Add("Source", (source.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? (IDictionary<string, object>)((IDictionarySerializer)source.Token).GetSaveDictionary());
+                dictionary.Add("Source", (source.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? source.Token.GetSaveDictionary());
             }
         }
 

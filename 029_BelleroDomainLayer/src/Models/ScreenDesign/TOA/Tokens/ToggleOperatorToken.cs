@@ -66,7 +66,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             TokenNode tokenNode = base.ParentNode.Children[0].ToTokenNode();
             if (tokenNode.Token != null)
             {
-                dictionary.Add("Destination", (tokenNode.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? ((IDictionarySerializer)tokenNode.Token).GetSaveDictionary());
+                dictionary.Add("Destination", (tokenNode.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? tokenNode.Token.GetSaveDictionary());
             }
         }
     }

@@ -87,7 +87,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 // Blocks derived from AbstractToken use their clone dictionary so the validation
                 // ID option passes through; others fall back to their plain save dictionary.
                 dictionary.Add("Target", (childNode.Token as AbstractToken)?.GetCloneDictionary(needValidationID)
-                    ?? (IDictionary<string, object>)((IDictionarySerializer)childNode.Token).GetSaveDictionary());
+                    ?? childNode.Token.GetSaveDictionary());
             }
         }
 

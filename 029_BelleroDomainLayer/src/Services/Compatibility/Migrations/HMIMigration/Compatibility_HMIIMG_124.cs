@@ -23,7 +23,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
 
         public void Migrate()
         {
-            IDictionary<string, object> deserializedDictionary = ((ICompatibilityFileMigrator)ScreenMigrator).Read(FileName);
+            IDictionary<string, object> deserializedDictionary = ScreenMigrator.Read(FileName);
             if (deserializedDictionary == null)
             {
                 return;
@@ -89,7 +89,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
             // Write modified file
             if (isFileModified)
             {
-                ((ICompatibilityFileMigrator)ScreenMigrator).Write(FileName, deserializedDictionary);
+                ScreenMigrator.Write(FileName, deserializedDictionary);
             }
         }
 

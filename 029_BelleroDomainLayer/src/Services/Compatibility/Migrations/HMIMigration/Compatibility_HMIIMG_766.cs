@@ -144,7 +144,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
         /// </summary>
         public void UpdateChannelsNoInValidation()
         {
-            IDictionary<string, object> deserializedDictionary = ((ICompatibilityFileMigrator)ScreenMigrator).Read("Validations.dat");
+            IDictionary<string, object> deserializedDictionary = ScreenMigrator.Read("Validations.dat");
             if (deserializedDictionary == null)
             {
                 return;
@@ -170,7 +170,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
 
             if (isFileModified)
             {
-                ((ICompatibilityFileMigrator)ScreenMigrator).Write("Validations.dat", deserializedDictionary);
+                ScreenMigrator.Write("Validations.dat", deserializedDictionary);
             }
         }
 

@@ -40,7 +40,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
         {
             // Removes every screen folder error on the Name property.
             string feedbackItemType = "ScreenFolderFeedbackItem";
-            var deserializedValidationFeedBackItem = ((ICompatibilityFileMigrator)ScreenMigrator).Read(FileName);
+            var deserializedValidationFeedBackItem = ScreenMigrator.Read(FileName);
             List<object> invalidErrors = new List<object>();
             if (deserializedValidationFeedBackItem == null)
             {
@@ -81,7 +81,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                 if (isModified)
                 {
 
-                    ((ICompatibilityFileMigrator)ScreenMigrator).Write(FileName, deserializedValidationFeedBackItem);
+                    ScreenMigrator.Write(FileName, deserializedValidationFeedBackItem);
                 }
             }
         }

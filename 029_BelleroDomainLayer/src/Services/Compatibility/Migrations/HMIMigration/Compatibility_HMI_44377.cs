@@ -45,7 +45,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
             string feedbackItemType = "RecipeFeedbackItem";
             // A null result means the file is absent or unreadable, and the migration does
             // nothing.
-            var deserializedValidationFeedBackItem = ((ICompatibilityFileMigrator)RecipeMigrator).Read(FileName);
+            var deserializedValidationFeedBackItem = RecipeMigrator.Read(FileName);
             List<object> invalidError = new List<object>();
             if (deserializedValidationFeedBackItem == null)
             {
@@ -101,7 +101,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                 // The file is written only if at least one item was removed.
                 if (isModified)
                 {
-                    ((ICompatibilityFileMigrator)RecipeMigrator).Write(FileName, deserializedValidationFeedBackItem);
+                    RecipeMigrator.Write(FileName, deserializedValidationFeedBackItem);
                 }
             }
         }

@@ -32,7 +32,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
             Parallel.ForEach(fileNames, file =>
             {
                 bool isModified = false;
-                var dataHastable = ((ICompatibilityFileMigrator)this.ScreenMigrator).Read(file);
+                var dataHastable = this.ScreenMigrator.Read(file);
                 IDictionary<string, object> graphicalObjects;
                 List<object> children;
                 // A null result from Read would throw here; the check only guards the missing
@@ -66,7 +66,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
 
                 if (isModified)
                 {
-                    ((ICompatibilityFileMigrator)this.ScreenMigrator).Write(file, dataHastable);
+                    this.ScreenMigrator.Write(file, dataHastable);
                 }
             });
         }

@@ -27,7 +27,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
         public void Migrate()
         {
             string feedbackItemType = "VariableFeedbackItem";
-            IDictionary<string, object> validationDat = (IDictionary<string, object>)this.ScreenMigrator.Read(this.FileName);
+            IDictionary<string, object> validationDat = this.ScreenMigrator.Read(this.FileName);
 
             if (validationDat == null)
             {
@@ -86,7 +86,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
         /// </summary>
         public bool GetValue(out IDictionary<string, object> validationDat)
         {
-            validationDat = (IDictionary<string, object>)this.ScreenMigrator.Read(this.FileName);
+            validationDat = this.ScreenMigrator.Read(this.FileName);
             if (validationDat == null)
             {
                 return true;

@@ -30,7 +30,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
             // Downgrades the two language count errors from level 1 to level 0. Other levels and
             // other keys are left alone.
             string feedbackItemType = "LanguageFeedbackItem";
-            var deserializedValidationFeedBackItem = ((ICompatibilityFileMigrator)ScreenMigrator).Read(ValidationFileName);
+            var deserializedValidationFeedBackItem = ScreenMigrator.Read(ValidationFileName);
             if (deserializedValidationFeedBackItem == null)
             {
                 return;
@@ -75,7 +75,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                 // Storing the file after modifications
                 if (isModified)
                 {
-                    ((ICompatibilityFileMigrator)ScreenMigrator).Write(ValidationFileName, deserializedValidationFeedBackItem);
+                    ScreenMigrator.Write(ValidationFileName, deserializedValidationFeedBackItem);
                 }
             }
         }

@@ -27,7 +27,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
             // Defaults to false when the file, the setting or its value is absent, so the live
             // flag is then forced off.
             var enableAutoLogout = false;
-            var targetData = ((ICompatibilityFileMigrator)ScreenMigrator).Read(FileName);
+            var targetData = ScreenMigrator.Read(FileName);
             if (targetData != null && targetData.ContainsKey("Properties"))
             {
                 foreach (var item in (List<object>)targetData["Properties"])

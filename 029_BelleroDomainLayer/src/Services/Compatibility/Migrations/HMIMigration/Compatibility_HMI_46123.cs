@@ -38,7 +38,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
         public void Migrate()
         {
             string feedbackItemType = "ScreenFeedbackItem";
-            IDictionary<string, object> validationDat = (IDictionary<string, object>)this.ScreenMigrator.Read(this.FileName);
+            IDictionary<string, object> validationDat = this.ScreenMigrator.Read(this.FileName);
             var errorsToRemove = new List<object>();
 
             if (validationDat == null)

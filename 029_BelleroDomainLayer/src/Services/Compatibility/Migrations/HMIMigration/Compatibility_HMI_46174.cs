@@ -29,7 +29,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
         {
             // Removes the maximum-equipment architecture errors from the validation file.
             string feedbackItemType = "SystemArchitectureFeedbackItem";
-            var deserializedValidationFeedBackItem = ((ICompatibilityFileMigrator)ScreenMigrator).Read(FileName);
+            var deserializedValidationFeedBackItem = ScreenMigrator.Read(FileName);
             List<object> invalidErrors = new List<object>();
             if (deserializedValidationFeedBackItem == null)
             {
@@ -75,7 +75,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
 
             if (isModified)
             { 
-                    ((ICompatibilityFileMigrator)ScreenMigrator).Write(FileName, deserializedValidationFeedBackItem);
+                    ScreenMigrator.Write(FileName, deserializedValidationFeedBackItem);
             }
         }
     }

@@ -30,7 +30,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
         {
             // Removes the initial-screen-ID target error for Preferences.InitialScreenID.
             string feedbackItemType = "SystemArchitectureFeedbackItem";
-            var deserializedValidationFeedBackItem = ((ICompatibilityFileMigrator)ScreenMigrator).Read(FileName);
+            var deserializedValidationFeedBackItem = ScreenMigrator.Read(FileName);
             List<object> invalidErrors = new List<object>();
             if (deserializedValidationFeedBackItem == null)
             {
@@ -78,7 +78,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                 if (isModified)
                 {
                     this.RemoveErrorFromFeedbackItems(feedbackItems, invalidErrors);
-                    ((ICompatibilityFileMigrator)ScreenMigrator).Write(FileName, deserializedValidationFeedBackItem);
+                    ScreenMigrator.Write(FileName, deserializedValidationFeedBackItem);
                 }
             }
         }

@@ -21,7 +21,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
             // Removes every "%s:" occurrence from the detail messages of the three listed error
             // codes. Rerunning it changes nothing more.
             var query = "UPDATE syserr_definition set detail_msg= replace(detail_msg,'%s:','') where error_code in ('COM00084','COM00085','COM00086')";
-            ((ICompatibilityDbMigrator)this.AlarmDbMigrator).ExecuteNonQuery(query);
+            this.AlarmDbMigrator.ExecuteNonQuery(query);
         }
     }
 }

@@ -215,7 +215,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
         /// <returns></returns>
         private IDictionary<string, object> GenerateRuntimeAppTrigger(TokenNode node)
         {
-            var saveData = ((IDictionarySerializer)node.Token).GetSaveDictionary();
+            var saveData = node.Token.GetSaveDictionary();
             var result = GetScriptsNameData(saveData);
             // Without a Condition the trigger carries only the script reference and no Event.
             if (saveData.ContainsKey("Condition"))
@@ -235,7 +235,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
         /// <returns></returns>
         private IDictionary<string, object> GenerateTrigger(TokenNode node, string eventName)
         {
-            var saveData = ((IDictionarySerializer)node.Token).GetSaveDictionary();
+            var saveData = node.Token.GetSaveDictionary();
             var result = GetScriptsNameData(saveData);
             result.Add("Event", eventName);
             return result;
@@ -299,7 +299,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
         /// <returns></returns>
         private IDictionary<string, object> GenerateInputVariableTrigger(TokenNode node)
         {
-            var saveData = ((IDictionarySerializer)node.Token).GetSaveDictionary();
+            var saveData = node.Token.GetSaveDictionary();
             if (saveData.TryGetValue("Target", out var targetObj))
             {
                 IDictionary<string, object> result = new Dictionary<string, object>
@@ -323,7 +323,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
         /// <returns></returns>
         private IDictionary<string, object> GenerateKeypadTrigger(TokenNode node)
         {
-            var saveData = ((IDictionarySerializer)node.Token).GetSaveDictionary();
+            var saveData = node.Token.GetSaveDictionary();
             if (saveData.TryGetValue("EventType", out var eventTypeObj))
             {
                 var result = GetScriptsNameData(saveData);
@@ -344,7 +344,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
         /// <returns></returns>
         private IDictionary<string, object> GenerateScreenStatusTrigger(TokenNode node)
         {
-            var saveData = ((IDictionarySerializer)node.Token).GetSaveDictionary();
+            var saveData = node.Token.GetSaveDictionary();
             if (saveData.TryGetValue("Condition", out var eventTypeObj))
             {
                 var result = GetScriptsNameData(saveData);
@@ -363,7 +363,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
         /// <returns></returns>
         private IDictionary<string, object> GenerateUserInputTrigger(TokenNode node)
         {
-            var saveData = ((IDictionarySerializer)node.Token).GetSaveDictionary();
+            var saveData = node.Token.GetSaveDictionary();
             if (saveData.TryGetValue("EventType", out var eventTypeObj))
             {
                 var result = GetScriptsNameData(saveData);
@@ -382,7 +382,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
         /// <returns></returns>
         private IDictionary<string, object> GenerateGestureTrigger(TokenNode node)
         {
-            var saveData = ((IDictionarySerializer)node.Token).GetSaveDictionary();
+            var saveData = node.Token.GetSaveDictionary();
             var eventType = saveData.GetString("EventType", "");
             // A gesture with a delay or a hold is routed to its generated script; a plain press,
             // release or mouse enter/leave binds directly to the target object.
@@ -428,7 +428,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             Dictionary<string, object> result = new Dictionary<string, object>();
             // Unlike the other generators, this one tolerates a null node or token and falls back
             // to an empty save dictionary.
-            var saveData = (IDictionary<string, object>)node?.Token?.GetSaveDictionary() ?? new Dictionary<string, object>();
+            var saveData = node?.Token?.GetSaveDictionary() ?? new Dictionary<string, object>();
 
             // A missing key parses "0"; a value that does not parse leaves the enum at its
             // default. The enum is then used as a dictionary key below, so a value with no entry
@@ -455,7 +455,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
         /// <returns></returns>
         private IDictionary<string, object> GenerateValueChangeTrigger(TokenNode node)
         {
-            var saveData = ((IDictionarySerializer)node.Token).GetSaveDictionary();
+            var saveData = node.Token.GetSaveDictionary();
             // With IsHoldDelay true the change goes to the named script; otherwise it binds to the
             // target, and with neither an empty dictionary is returned so the action is dropped.
             if (IsValueChangeScripts(saveData))
@@ -485,7 +485,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
         /// <returns></returns>
         private IDictionary<string, object> GenerateObjectVariableChangeTrigger(TokenNode node)
         {
-            var saveData = ((IDictionarySerializer)node.Token).GetSaveDictionary();
+            var saveData = node.Token.GetSaveDictionary();
             // An absent Target or Property becomes an empty string rather than skipping the
             // trigger.
             var target = saveData.GetString("Target", "");
@@ -507,7 +507,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
         /// <returns></returns>
         private IDictionary<string, object> GenerateVariableVariableChangeTrigger(TokenNode node)
         {
-            var saveData = ((IDictionarySerializer)node.Token).GetSaveDictionary();
+            var saveData = node.Token.GetSaveDictionary();
             var sourceDic = saveData.GetValue<IDictionary<string, object>>("Target", null);
             // With no Target the empty result makes GenerateAction drop the whole action.
             if (sourceDic is null)

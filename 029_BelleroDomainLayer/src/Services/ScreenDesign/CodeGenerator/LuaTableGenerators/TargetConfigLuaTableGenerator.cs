@@ -48,7 +48,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             // The save dictionary must hold a "Target" entry, or the indexer throws
             // KeyNotFoundException. If that entry is not a Dictionary<string, object>, the method
             // throws at the end instead.
-            var template = ((IDictionary<string, object>)((IDictionarySerializer)obj).GetSaveDictionary())["Target"] as Dictionary<string, object>;
+            var template = obj.GetSaveDictionary()["Target"] as Dictionary<string, object>;
             if (template != null)
             {
                 var propCount = template["Properties"] as IList<object>;

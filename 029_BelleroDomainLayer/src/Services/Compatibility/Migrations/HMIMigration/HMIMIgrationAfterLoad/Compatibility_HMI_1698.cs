@@ -34,7 +34,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration.HMI
         {
             IDictionary<int, string> targetCertificationValues = new Dictionary<int, string>();
             // Reads the raw Target.dat so the old layout is still visible after load.
-            IDictionary<string, object> targetData = ((ICompatibilityFileMigrator)ScreenMigrator).Read(FileName);
+            IDictionary<string, object> targetData = ScreenMigrator.Read(FileName);
             IPropertyValue newCerProperty = null;
             if (targetData != null && targetData.ContainsKey("Properties"))
             {
