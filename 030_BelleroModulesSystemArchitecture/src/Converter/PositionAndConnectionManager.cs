@@ -434,7 +434,7 @@ namespace Bellero.Modules.SystemArchitecture.Converter
 
             // Only connections of the same port type count, so each type has its own 1..maxCount
             // pool.
-            List<T> connections = drawObjects.FindAll(x => x is ConnectionModel && ((ConnectionModel)(x as ConnectionModel)).ConnectionType == connectionType);
+            List<T> connections = drawObjects.FindAll(x => x is ConnectionModel && (x as ConnectionModel).ConnectionType == connectionType);
 
             if (connections.Count > 0)
             {

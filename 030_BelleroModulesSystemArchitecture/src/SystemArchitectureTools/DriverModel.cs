@@ -104,7 +104,7 @@ namespace Bellero.Modules.SystemArchitecture.SystemArchitectureTools
             if (e.PropertyName.Equals("Name", StringComparison.OrdinalIgnoreCase))
             {
                 var driver = sender as IDriver;
-                if (driver != null) this.DisplayName = ((IPropertyObject)driver).Name;
+                if (driver != null) this.DisplayName = driver.Name;
             }
         }
 

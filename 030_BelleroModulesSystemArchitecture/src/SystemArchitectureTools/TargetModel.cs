@@ -63,7 +63,7 @@ namespace Bellero.Modules.SystemArchitecture.SystemArchitectureTools
         {
             if (this._targetInfo != null)
             {
-                ((INotifyPropertyChanged)(this._targetInfo as INotifyPropertyChanged)).PropertyChanged -= this.Target_PropertyChanged;
+                (this._targetInfo as INotifyPropertyChanged).PropertyChanged -= this.Target_PropertyChanged;
                 // Clearing the reference turns a second Dispose into a no-op.
                 this._targetInfo = null;
             }

@@ -344,7 +344,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                 return;
             }
 
-            var allFlowsDictionary = (Dictionary<string, object>)targetService?.Target?.TargetDeviceInfo?.FlowTypes;
+            var allFlowsDictionary = targetService?.Target?.TargetDeviceInfo?.FlowTypes;
 
             if (allFlowsDictionary == null)
             {

@@ -44,7 +44,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
 
 		public void UpdateDisplayText()
 		{
-			this.DisplayName = this.GetEnumDisplayText(PortTypeValue.GetEnumDescriptionAttributeValue((object)this.PortType));
+			this.DisplayName = this.GetEnumDisplayText(PortTypeValue.GetEnumDescriptionAttributeValue(this.PortType));
 		}
 
 		public override bool Equals(object obj)

@@ -939,7 +939,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             {
                 // The exception parameters are passed as an object array to fill the placeholders
                 // of the localized message.
-                var info = new StatusNotificationInfo(ex.Key) { MessageParameters = (object[])ex.Parameters };
+                var info = new StatusNotificationInfo(ex.Key) { MessageParameters = ex.Parameters };
                 _applicationService.StatusNotificationService.ShowNotification(info);
             }
             catch (Exception)

@@ -197,7 +197,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                     // Unsubscribe from driver PropertyChanged
                     if (item is DriverModel driver)
                     {
-                        ((INotifyPropertyChanged) driver.localDriverInstance).PropertyChanged -=
+                        driver.localDriverInstance.PropertyChanged -=
                             Driver_PropertyChanged;
                     }
 

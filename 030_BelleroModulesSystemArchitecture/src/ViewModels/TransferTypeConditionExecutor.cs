@@ -110,7 +110,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             // false.
             if (enumPropertyViewModel != null && enumPropertyViewModel.Items?.Count() == 3)
             {
-                return (int)((EnumPropertyViewModel)enumPropertyViewModel).Data == 0;
+                return (int)enumPropertyViewModel.Data == 0;
             }
 
             return false;
