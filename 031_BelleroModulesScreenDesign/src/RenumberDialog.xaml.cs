@@ -70,7 +70,7 @@ namespace Bellero.Modules.ScreenDesign
             // The localized title takes the panel type as {0}.
             this.DialogTitle = string.Format(
                 CultureInfo.InvariantCulture,
-                ((string)LocExtension.GetLocalizedValue<string>(
+                (LocExtension.GetLocalizedValue<string>(
                     Localization.ScreenDesignLocalizationAssembly + "WND_RENUMBER_TITLE")),
                 type);
 
@@ -237,11 +237,11 @@ namespace Bellero.Modules.ScreenDesign
                 {
                     string message = string.Format(
                             CultureInfo.InvariantCulture,
-                            ((string)LocExtension.GetLocalizedValue<string>(
+                            (LocExtension.GetLocalizedValue<string>(
                                 Localization.ScreenDesignLocalizationAssembly + "PANEL_ID_CANNOT_RENUMBER")),
                                 this.type,
                                 this.NewIdNumber);
-                    _messageService.ShowMessage(message, ((string)LocExtension.GetLocalizedValue<string>(
+                    _messageService.ShowMessage(message, (LocExtension.GetLocalizedValue<string>(
                             Localization.MainLocalizationAssembly + "MSG_ERROR")),
                         MessageType.Error, DialogButtons.Ok, DefaultMessageActionButton.Button1, null);
                     return;
@@ -255,12 +255,12 @@ namespace Bellero.Modules.ScreenDesign
                 {
                     string message = string.Format(
                            CultureInfo.InvariantCulture,
-                           ((string)LocExtension.GetLocalizedValue<string>(
+                           (LocExtension.GetLocalizedValue<string>(
                                Localization.ScreenDesignLocalizationAssembly + "PANEL_ID_CANNOT_RENUMBER")),
                                this.type,
                                this.NewIdNumber);
 
-                    _messageService.ShowMessage(message, ((string)LocExtension.GetLocalizedValue<string>(
+                    _messageService.ShowMessage(message, (LocExtension.GetLocalizedValue<string>(
                             Localization.MainLocalizationAssembly + "MSG_ERROR")),
                         MessageType.Error, DialogButtons.Ok, DefaultMessageActionButton.Button1, null);
 

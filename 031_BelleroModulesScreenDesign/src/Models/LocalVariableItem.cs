@@ -137,7 +137,7 @@ namespace Bellero.Modules.ScreenDesign.Models
             {
                 // Primitive types report no element count, so the column stays empty for them;
                 // other types cast the model count to a nullable int.
-                return Model.IsPrimitiveType ? null : (int?)Model.NoOfElements;
+                return Model.IsPrimitiveType ? null : Model.NoOfElements;
             }
 
             return base.GetValueOverride(propertyFullName);

@@ -236,8 +236,7 @@ namespace Bellero.Modules.ScreenDesign.ScreenUndoableCommands
                         .GetTreeModel(CommonHelper.Parse(undoneScreen.Type)) as ITreeModel;
                 // Runs after the add event so the folder's initial-screen id can take account of
                 // the screen that was just restored.
-                CommonHelper.HandleInitialScreenId(eventParameter.ScreenId, (ITreeModel)
-                TreeModelHelper.GetFolder(graphicObjecktTreeModel, mFolderPath), ScreenDesignItemType.Screen);
+                CommonHelper.HandleInitialScreenId(eventParameter.ScreenId, TreeModelHelper.GetFolder(graphicObjecktTreeModel, mFolderPath), ScreenDesignItemType.Screen);
 
                 if (mUndoableAction == UndoableAction.Add)
                 {
@@ -304,8 +303,7 @@ namespace Bellero.Modules.ScreenDesign.ScreenUndoableCommands
                 var screenTreeModel =
                     mScreenService
                         .GetTreeModel(type) as ITreeModel;
-                CommonHelper.HandleInitialScreenId(mPanelId, (ITreeModel)
-                TreeModelHelper.GetFolder(screenTreeModel, mFolderPath), ScreenDesignItemType.Screen);
+                CommonHelper.HandleInitialScreenId(mPanelId, TreeModelHelper.GetFolder(screenTreeModel, mFolderPath), ScreenDesignItemType.Screen);
             }
             else
             {
@@ -338,7 +336,7 @@ namespace Bellero.Modules.ScreenDesign.ScreenUndoableCommands
                 }
 
                 var screenJson =
-                    JsonHelper.Serialize((IDictionary<string, object>) undoneScreenModel.GetSaveDictionary());
+                    JsonHelper.Serialize(undoneScreenModel.GetSaveDictionary());
                 File.WriteAllText(mScreenFileName, screenJson);
             }
             // A folder gets its own snapshot of its tree dictionary in a separate file, in
@@ -359,7 +357,7 @@ namespace Bellero.Modules.ScreenDesign.ScreenUndoableCommands
                             Path.Combine(ProjectPaths.TempDirectoryName, tempFileId + folder.Name + mPanelId), "dat");
                     }
 
-                    var folderJson = JsonHelper.Serialize((IDictionary<string, object>) folder.GetTreeDictionary());
+                    var folderJson = JsonHelper.Serialize(folder.GetTreeDictionary());
                     File.WriteAllText(mFolderFileName, folderJson);
                 }
             }

@@ -21,7 +21,7 @@ namespace Bellero.Modules.ScreenDesign.Services
                 var elementValue = element.ToValue();
                 var dictionarySerializer = elementValue as IDictionarySerializer;
                 if (dictionarySerializer == null) continue;
-                list.Add((IDictionary<string, object>)dictionarySerializer.GetSaveDictionary());
+                list.Add(dictionarySerializer.GetSaveDictionary());
             }
 
             Dictionary<string, object> dictionary = new Dictionary<string, object>

@@ -39,7 +39,7 @@ namespace Bellero.Modules.ScreenDesign.Services
                 else
                 {
                     var v = elementValue[keyString].ToValue();
-                    dictionary.Add("Value", ((IDictionary<string, object>)((IDictionarySerializer)v).GetSaveDictionary())["Value"]);
+                    dictionary.Add("Value", ((IDictionarySerializer)v).GetSaveDictionary()["Value"]);
                 }
                 list.Add(dictionary);
             }

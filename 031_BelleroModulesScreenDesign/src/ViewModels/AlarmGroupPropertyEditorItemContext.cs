@@ -139,7 +139,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
             // A key no edited object had reads as false, giving the third tri-state value next to
             // true (all) and null (some).
-            return _bindingSourceSelectionState.TryGetValue((objectType, name), out var state) ? state.IsSelected : (bool?)false;
+            return _bindingSourceSelectionState.TryGetValue((objectType, name), out var state) ? state.IsSelected : false;
         }
 
         /// <summary>

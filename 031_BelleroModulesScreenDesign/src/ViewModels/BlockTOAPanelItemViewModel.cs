@@ -340,7 +340,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             // Right after AddAction, the move that follows a drop is merged into the add step
             // (merge flag true), so one undo reverts both. This only happens when the undo stack
             // already has an entry to merge into.
-            if (addedToken && ((ICollection)_undoGroup.ActiveUndoStack).Count > 0)
+            if (addedToken && _undoGroup.ActiveUndoStack.Count > 0)
             {
                 var command = new UpdateCommand<string, TokenNode>(this, string.Empty, oldModel, newModel);
                 command.Description = Invariant($"Move Block {parentViewModel?.SelectedName}");

@@ -1071,7 +1071,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             // Descendants skips the panel roots, which hold no token, and the first block with a
             // matching id wins.
             TokenNode target = ModelNodes
-                .SelectMany(x => x.Descendants(y => ((TokenNode)y).Children.OfType<TokenNode>()))
+                .SelectMany(x => x.Descendants(y => y.Children.OfType<TokenNode>()))
                 .Where(x => x.Token != null)
                 .FirstOrDefault(vm => vm.Token.TokenId == targetId);
 
@@ -1250,8 +1250,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 Point point = new Point();
                 // Taking the click offset away from the drop point keeps the block under the
                 // cursor where the user grabbed it.
-                point.X = ((IDropData)param.Item1).DropPoint.X - ((IDropData)param.Item1).ClickPoint.X;
-                point.Y = ((IDropData)param.Item1).DropPoint.Y - ((IDropData)param.Item1).ClickPoint.Y;
+                point.X = param.Item1.DropPoint.X - param.Item1.ClickPoint.X;
+                point.Y = param.Item1.DropPoint.Y - param.Item1.ClickPoint.Y;
 
                 viewModel.DropObject(param.Item1.Type, point, param.Item2);
             }

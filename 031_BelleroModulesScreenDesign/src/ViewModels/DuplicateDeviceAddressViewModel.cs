@@ -113,7 +113,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             int index = 1;
             foreach (Variable var in selectedVariable)
             {
-                var parent = (Variable)VariableDuplicateContext.GetSelfOrRootParent(selectedBindingInfo.DeviceAddressSourceVariable);
+                var parent = VariableDuplicateContext.GetSelfOrRootParent(selectedBindingInfo.DeviceAddressSourceVariable);
                 var deviceAddress = selectedBindingInfo.DeviceAddressSourceVariable.DeviceAddress;
                 // For a base-address root, the address of the whole copy is recalculated and its
                 // primitive children take consecutive addresses in enumeration order; the child

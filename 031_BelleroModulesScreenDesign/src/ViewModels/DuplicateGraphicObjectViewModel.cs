@@ -83,7 +83,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 throw new InvalidOperationException("ScreenCanvas cannot be null");
             }
             ObjectPositionInfo =
-                new ObjectPositionInfo(((GraphicVisualBase)Context.Container).Type,
+                new ObjectPositionInfo(Context.Container.Type,
                     Context.ScreenCanvas.SelectedArea);
             Context.ObjectPositionInfo = ObjectPositionInfo;
         }

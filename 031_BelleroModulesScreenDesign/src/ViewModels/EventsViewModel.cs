@@ -633,8 +633,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
             // A missing property gives null, which never equals the expected string, so such a
             // block is not a match.
-            var properties = ((PropertyObject)block).GetValue(trigObj.PropertyName)?.ToString();
-            var enableDelayValue = ((PropertyObject)block).GetValue(EnableDelay)?.ToString();
+            var properties = block.GetValue(trigObj.PropertyName)?.ToString();
+            var enableDelayValue = block.GetValue(EnableDelay)?.ToString();
             return properties == trigObj.GestureTypes.ToString()  && enableDelayValue == trigObj.EnableDelay.ToString();
         }
 
@@ -659,7 +659,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                     continue;
                 }
 
-                var valueProperty = ((PropertyObject)triggerSourceBlock).GetProperty(Value)?.GetValue() as BindingValue;
+                var valueProperty = triggerSourceBlock.GetProperty(Value)?.GetValue() as BindingValue;
                 // The binding must be an expression whose text is GraphicObjectKey plus the name of
                 // the selected object.
                 return valueProperty != null && valueProperty.BindingType == BindingType.Expression && valueProperty.BindingText == BindingConstants.GraphicObjectKey + SelectedGraphicObject.Name;

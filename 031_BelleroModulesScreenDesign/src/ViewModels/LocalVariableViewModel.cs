@@ -467,7 +467,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         private UpdateByBackupCommand CreateUpdateByBackupCommand(ApplyPatchParams setValueParams)
         {
             var patches = setValueParams.Objects
-                                      .Select(model => (IPatch<LocalVariable>) GetPatchFactory()
+                                      .Select(model => GetPatchFactory()
                                                        .CreatePatch<LocalVariable>(model.UniqueId)
                                                        .Replace(setValueParams.PropertyFullName, setValueParams.GetValue(model.UniqueId)))
                                       .ToList();

@@ -126,7 +126,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
       foreach (IUniverseItem item in SelectedItems)
       {
         progressInstance = progressInstance + 1;
-        this.PublishCopyPasteProgressValueUpdatedEvent(((double)progressInstance / (double)totalCount) * 100);
+        this.PublishCopyPasteProgressValueUpdatedEvent((progressInstance / (double)totalCount) * 100);
         // The id counter is passed by reference so every item continues from the previous one; its
         // final value is stored as "MinID" for paste.
         panelData = CreateClipboardData(item as ITreeModel, ref id);
@@ -171,7 +171,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
           // Advance by half of the reserved share (270 total -> +10); integer division makes this
           // zero when fewer than 100 items were copied.
           progressInstance = progressInstance + ((totalCount / 100) * 5);
-          this.PublishCopyPasteProgressValueUpdatedEvent(((double)progressInstance / (double)totalCount) * 100);
+          this.PublishCopyPasteProgressValueUpdatedEvent((progressInstance / (double)totalCount) * 100);
         }
       }
 

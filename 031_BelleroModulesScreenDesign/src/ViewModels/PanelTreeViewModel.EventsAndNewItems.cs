@@ -81,7 +81,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 ClearAndAddToSelectedItems(rootPanel as IUniverseItem);
                 // The root folder of the master screen records that screen's id in its "ScreenID"
                 // property.
-                var rootFolder = ((ITreeModel)rootPanel).RootItem as IScreenFolderModel as IPropertyObject;
+                var rootFolder = rootPanel.RootItem as IScreenFolderModel as IPropertyObject;
                 if (rootFolder != null)
                 {
                     rootFolder.Properties["ScreenID"] = rootPanel.PanelId;

@@ -133,13 +133,13 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
             // The four roots are created and typed before InitializePanelItem runs.
             RootScreensData = dataAccessService.CreateFolder("Screens", "");
-            ((ITreeModel)RootScreensData).Type = ScreenDesignItemType.Screen.ToString();
+            RootScreensData.Type = ScreenDesignItemType.Screen.ToString();
             RootContentsData = dataAccessService.CreateFolder("Contents", "");
-            ((ITreeModel)RootContentsData).Type = ScreenDesignItemType.ContentsFolder.ToString();
+            RootContentsData.Type = ScreenDesignItemType.ContentsFolder.ToString();
             RootScriptsData = dataAccessService.CreateFolder("Scripts", "");
-            ((ITreeModel)RootScriptsData).Type = ScreenDesignItemType.Scripts.ToString();
+            RootScriptsData.Type = ScreenDesignItemType.Scripts.ToString();
             RootKeypadData = dataAccessService.CreateFolder("Keypad", "");
-            ((ITreeModel)RootKeypadData).Type = ScreenDesignItemType.Keypad.ToString();
+            RootKeypadData.Type = ScreenDesignItemType.Keypad.ToString();
 
             InitializePanelItem(true);
             InitializeEvent();

@@ -1174,7 +1174,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
             SelectedScreen = null;
             OnPropertyChanged(() => ScreenIds);
-            ((IServiceBase)screenService).IsDirty = false;
+            screenService.IsDirty = false;
         }
 
         /// <summary>
@@ -1298,7 +1298,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             // over to the next save.
             ResetScreenSaveFlag();
 
-            ((IServiceBase)screenService).IsDirty = false;
+            screenService.IsDirty = false;
         }
 
         /// <summary>

@@ -671,7 +671,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 // changed.
                 if (args.ScreenId == Screen.Id && string.Equals(
                     args.Identifier,
-                    ((IPropertyObject)Screen).Identifier,
+                    Screen.Identifier,
                     StringComparison.Ordinal)
                     && args.PropertyName != "Watermark")
                 {
@@ -794,7 +794,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                     this.ScreenToolBarViewModel.StartDispose(this.DisplayName);
                 }
 
-                this.screenDesignViewModel?.CloseScreenTab(this.DisplayName, ((IPropertyObject)this.Screen).Identifier);
+                this.screenDesignViewModel?.CloseScreenTab(this.DisplayName, this.Screen.Identifier);
                 this.Dispose();
             }
         }
@@ -830,7 +830,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             {
                 disposables.Add(this._serviceEventHandler.Subscribe<ScreenDescriptionUpdate>((ScreenDescriptionUpdate e) =>
                 {
-                    IScreen screen = (IScreen)e?.ScreenModel;
+                    IScreen screen = e?.ScreenModel;
                     if (screen == null)
                     {
                         return;

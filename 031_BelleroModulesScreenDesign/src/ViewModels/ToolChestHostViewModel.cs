@@ -56,7 +56,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             {
                 ScreenDesignComponent.Screen => GraphicObjectToolChest,
                 ScreenDesignComponent.Blocks => BlockToolChest,
-                ScreenDesignComponent.Script => (ToolChestViewModel)TextScriptToolChest,
+                ScreenDesignComponent.Script => TextScriptToolChest,
                 _ => ActiveViewModel,
             };
 

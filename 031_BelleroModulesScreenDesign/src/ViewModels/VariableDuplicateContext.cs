@@ -385,8 +385,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
       // so calculate new values based on the current values of the duplicated element and the margin.
       internal (object newRow, object newColumn) GetNextRowColumn(object row, object column, IDuplicatePositionInfo info)
       {
-         var rows = ((GraphicVisualBase)Container).Model.GetValue("Rows") as IListProperty;
-         var colums = ((GraphicVisualBase)Container).Model.GetValue("Columns") as IListProperty;
+         var rows = Container.Model.GetValue("Rows") as IListProperty;
+         var colums = Container.Model.GetValue("Columns") as IListProperty;
          if (rows == null || colums == null)
          {
             return (row, column);
@@ -710,7 +710,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
          foreach (VariableBindingInfo e in binding.Children)
          {
             // Update specific child variable offsets
-            var index = childVariables.IndexOf((Variable)e.Variable);
+            var index = childVariables.IndexOf(e.Variable);
             var childVariable = e.Variable;
 
             if (index != -1)
@@ -764,7 +764,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                var index = childVariables.IndexOf(e);
                if (index != -1 && index >= childVariableRootAddresses.Length)
                {
-                  binding.SetError(DuplicateDeviceAddressOutOfRangeErrorMessage(((PropertyObject)e).Name),
+                  binding.SetError(DuplicateDeviceAddressOutOfRangeErrorMessage(e.Name),
                      nameof(VariableBindingInfo.Increment));
                   return false;
                }
@@ -830,7 +830,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             throw new InvalidOperationException("Size cannot be null");
          }
 
-         string defaultAddress = DeviceAddressHelper.GetDefaultBaseAddress((int)variable.Size.Value,
+         string defaultAddress = DeviceAddressHelper.GetDefaultBaseAddress(variable.Size.Value,
             variable.DeviceAddress, variableType, equipment, DriverManagerInterface, driver);
          int offset = -1;
          if (!string.IsNullOrEmpty(defaultAddress))

@@ -137,7 +137,7 @@ namespace Bellero.Modules.ScreenDesign.Views
                     // Non-folder items are deserialized with no depth check of their own.
                     UniqueObjectInfoBase navigationObject = rootFolderType == NavigationRootFolderType.Screen
                                                                 ? Serializer.DeserializeFromFile<ScreenInfo>(metaDataFile)
-                                                                : (UniqueObjectInfoBase)Serializer.DeserializeFromFile<ContentInfo>(metaDataFile);
+                                                                : Serializer.DeserializeFromFile<ContentInfo>(metaDataFile);
 
                     navigationObject.UniqueId = hierarchy.ObjectId;
                     // At the top level parentFolder is null, so the item is only added to the

@@ -256,7 +256,7 @@ namespace Bellero.Modules.ScreenDesign.Controls.TOA
             "Left", typeof(double), typeof(AbstractBlock), new PropertyMetadata(double.NaN));
 
         public static readonly DependencyProperty RootNodeProperty = DependencyProperty.Register(
-            nameof(RootNode), typeof(BlockNode), typeof(AbstractBlock), new PropertyMetadata((PropertyChangedCallback)null));
+            nameof(RootNode), typeof(BlockNode), typeof(AbstractBlock), new PropertyMetadata(null));
 
         public static readonly DependencyProperty StrokeProperty = DependencyProperty.Register(
             "Stroke", typeof(Brush), typeof(AbstractBlock), new PropertyMetadata(new SolidColorBrush(Colors.Black)));

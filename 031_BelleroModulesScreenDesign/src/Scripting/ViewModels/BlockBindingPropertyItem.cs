@@ -46,7 +46,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
                     _bindingTextCache = CreateCache(value);
                     // Empty text, and any entry listed in NonBindingValues, are stored as plain
                     // strings. Any other text is stored as a one-way binding.
-                    Value = value.Length != 0 &&  NonBindingValues?.Contains(value) != true ? (object)CreateBindingInfo(value) : value;
+                    Value = value.Length != 0 &&  NonBindingValues?.Contains(value) != true ? CreateBindingInfo(value) : value;
                 }
                 finally
                 {

@@ -210,7 +210,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
         {
             // The channel list comes from the trend block that the first binding source points to,
             // looked up by screen and object id.
-            var blockTrendInfo = ((PropertyObject)ScriptBlock).GetValue("BlockTrend")
+            var blockTrendInfo = ScriptBlock.GetValue("BlockTrend")
                 as Domain.Core.PropertySystem.BindingValue;
             var bindingParticipant = blockTrendInfo?.BindingSources?.FirstOrDefault();
 

@@ -109,7 +109,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
             RefreshChangedConnections(context, changes);
 
             // Update backup with actually added ids.
-            backupData.Ids = (IList<Guid>)changes
+            backupData.Ids = changes
                 .GetChanges(ChangeType.Added)
                 ?.Where(c => c.ObjectType != ObjectType.ConnectionCollection)
                 .Select(c => c.ObjectId)
@@ -128,7 +128,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
         /// </summary>
         /// <param name="changes">The change information.</param>
         protected override void UpdateBackupIdsFromChangeInfo(ChangeInfoCollection changes) =>
-            PropertyObjectBackupData.Ids = (IList<Guid>)changes
+            PropertyObjectBackupData.Ids = changes
                 .GetChanges(ChangeType.Added)
                 ?.Where(c => c.ObjectType != ObjectType.ConnectionCollection)
                 .Select(c => c.ObjectId)
@@ -342,7 +342,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
         {
             // The Ids are the ones refreshed by the last add, so navigation targets the blocks
             // that really exist.
-            IList<Guid> blockIds = ((PropertyObjectBackupData)BackupData).Ids;
+            IList<Guid> blockIds = BackupData.Ids;
             return NavigationHelper.GetBlockNavigationArgs(ScreenId, null, blockIds);
         }
 

@@ -70,7 +70,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             // were already floored.
             _dependentBackup ??= elements.ToDictionary(
                 e => e.Id,
-                e => ((object)GetObjectValue(e, "CurrentValue"), GetObjectValue(e, "InputMin"), GetObjectValue(e, "InputMax")));
+                e => (GetObjectValue(e, "CurrentValue"), GetObjectValue(e, "InputMin"), GetObjectValue(e, "InputMax")));
         }
 
         private static object GetObjectValue(IElement element, string propertyName)

@@ -51,7 +51,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             ((IStructProperty)this._commandParams.OldValue).EnumerateAllProperties()
                              .OfType<ISingleValueProperty>()
                              .Where(p => !p.IsDefault())
-                             .ForEach(p => patch.Replace(p.FullName, (object)UnsetValue.Value));
+                             .ForEach(p => patch.Replace(p.FullName, UnsetValue.Value));
 
             await this.CommandParams.Service.ApplyPatchesAsync(
                                                         new List<IPatch<PropertyObject>> { patch },

@@ -234,7 +234,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.CrossReference
                 {
                     // The screen model is cast to IScreen, so a model that does not also implement
                     // IScreen throws here.
-                    this.AddResult(viewModels, position, (IScreen)screen, "Script", sourceName, resultMessage);
+                    this.AddResult(viewModels, position, screen, "Script", sourceName, resultMessage);
                 }
             }
         }

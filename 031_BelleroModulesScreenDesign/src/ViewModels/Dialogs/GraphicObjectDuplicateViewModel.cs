@@ -233,13 +233,13 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
 
                     var bindableProperties = propertyObject.EnumerateProperties()
                         .OfType<IBindableProperty>()
-                        .Where(p => ((IProperty)p).Value is IBinding);
+                        .Where(p => p.Value is IBinding);
 
                     foreach (var bindableProperty in bindableProperties)
                     {
                         // The value is checked again here because the earlier filter is only a
                         // lazy query. Only bindings that support incrementing get into the groups.
-                        if (((IProperty)bindableProperty).Value is IBinding binding &&
+                        if (bindableProperty.Value is IBinding binding &&
                             BindingHelper.IsBindingIncrementSupported(binding))
                         {
                             // The dictionary is passed by ref so the helper can add to it or

@@ -16,7 +16,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
             {
                 // Validity follows the token's error state instead of the base default of always
                 // true.
-                return !((AbstractToken)this.Model).HasError;
+                return !this.Model.HasError;
             }
         }
 

@@ -81,7 +81,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
             set { SetProperty(ref currentScreen, value);
             // A new parser is built for every screen set here, and the script is checked at once
             // instead of after the pause.
-            parser = new GlobalActionParser(this.Model.Service, (IScreen)CurrentScreen);
+            parser = new GlobalActionParser(this.Model.Service, CurrentScreen);
             // Parse at once so that IsValid is right as soon as a screen is attached.
             isValid = parser.ParseText(strValue);
             this.OnPropertyChanged(() => IsValid); }

@@ -73,7 +73,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
 			get
 			{
 				// Candidates are built from the current text, so they narrow as the user types.
-				return AutoCompleteCandidateHelper.GetScreenObjectSourceCandidate(this.Value, (SharedInterfaces.Interfaces.IPropertyObject)this.CurrentScreen);
+				return AutoCompleteCandidateHelper.GetScreenObjectSourceCandidate(this.Value, this.CurrentScreen);
 			}
 		}
 

@@ -16,7 +16,7 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
         {
             if (value is StringValue)
             {
-                return ((ValueProperty<string>)(value as StringValue)).Data;
+                return (value as StringValue).Data;
             }
 
             if (value is IBinding)

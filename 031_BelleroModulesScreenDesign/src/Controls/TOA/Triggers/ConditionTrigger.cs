@@ -16,7 +16,7 @@ namespace Bellero.Modules.ScreenDesign.Controls.TOA.Triggers
             "LeftParameterWidth",
             typeof(double),
             typeof(ConditionTrigger),
-                new PropertyMetadata((double)defaultParamWidth));
+                new PropertyMetadata(defaultParamWidth));
 
         /// <summary>
         /// The registered name is spelled "RrightParameterWidth" and differs from the property
@@ -26,7 +26,7 @@ namespace Bellero.Modules.ScreenDesign.Controls.TOA.Triggers
             "RrightParameterWidth",
             typeof(double),
             typeof(ConditionTrigger),
-                new PropertyMetadata((double)defaultParamWidth));
+                new PropertyMetadata(defaultParamWidth));
 
         public static readonly DependencyProperty TopHeightProperty = DependencyProperty.Register(
             "TopHeight",
@@ -38,7 +38,7 @@ namespace Bellero.Modules.ScreenDesign.Controls.TOA.Triggers
                     DependencyProperty.Register("VariableParameterWidth",
                     typeof(double),
                     typeof(ConditionTrigger),
-                    new PropertyMetadata((double)defaultParamWidth));
+                    new PropertyMetadata(defaultParamWidth));
 
         /// <summary>
         /// Offsets of the slots inside the block: the variable at (78, 20), LHS and RHS at y 60,

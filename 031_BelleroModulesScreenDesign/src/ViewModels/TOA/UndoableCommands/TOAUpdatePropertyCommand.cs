@@ -115,14 +115,14 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA.UndoableCommands
             // SuppressStack is raised so the property write does not push a new undo command while
             // replaying; without it the undo stack would grow on every undo.
             TargetToken.SuppressStack = true;
-            propertyInfo?.SetValue(_isDirectTokenUndoRedo ? (IToken) TargetToken : _viewModel, newValue);
+            propertyInfo?.SetValue(_isDirectTokenUndoRedo ? TargetToken : _viewModel, newValue);
             TargetToken.SuppressStack = false;
         }
 
         protected override void ConcreteUndo()
         {
             TargetToken.SuppressStack = true;
-            propertyInfo?.SetValue(_isDirectTokenUndoRedo ? (IToken) TargetToken : _viewModel, oldValue);
+            propertyInfo?.SetValue(_isDirectTokenUndoRedo ? TargetToken : _viewModel, oldValue);
             TargetToken.SuppressStack = false;
             // Impacted commands are undone only after this command's own value is restored; redo
             // does not replay them.
