@@ -150,7 +150,7 @@ namespace TortaTor
         {
             // Empties the shared link list before the settings are saved when the application
             // exits.
-            SymbolsSharingManager.LinkList.Clear((SymbolsLinkGroup)null);
+            SymbolsSharingManager.LinkList.Clear(null);
             WriteRegistry();
         }
         public static void ClearEditors()
