@@ -1363,7 +1363,7 @@ namespace JaldeMex.SymbolSharing.SoMachineFormat
             FunctionBlockDataType TheResolvedType = new FunctionBlockDataType(_AssociatedLink, null, TheEntry.ID, TheEntry.Name);
             // The native size is parsed as Int16, so a function block of 32768 bytes or more
             // throws OverflowException, which LoadSourceDataType catches.
-            TheResolvedType.ExternDataSize = (Int16)Convert.ToInt16(TheEntry.SourceLocation.Attributes["nativesize"].Value);
+            TheResolvedType.ExternDataSize = Convert.ToInt16(TheEntry.SourceLocation.Attributes["nativesize"].Value);
 
             bool IsCompact=true;
             // All three lists share IsCompact, so the block mode result depends on every input,
