@@ -608,7 +608,7 @@ namespace JaldeMex.SymbolSharing.L5XFormat {
 			foreach(SourceDataTypeElement FutureDataType in SourceDataTypeToLoad) {
 				// Module-defined types and predefined arrays are not loaded here. They are loaded
 				// later, on demand, when ResolveDataType meets a reference to them.
-				if(!FutureDataType.Done && (int)FutureDataType.KindOfDataType != (int)OriginOfDataType.Unknown && FutureDataType.KindOfDataType != OriginOfDataType.ModuleDefined) {
+				if(!FutureDataType.Done && FutureDataType.KindOfDataType != (int)OriginOfDataType.Unknown && FutureDataType.KindOfDataType != OriginOfDataType.ModuleDefined) {
 					if (FutureDataType.KindOfDataType != OriginOfDataType.PreDefinedArray) {
 						Success &= LoadASourceDataType(FutureDataType);
 					}
