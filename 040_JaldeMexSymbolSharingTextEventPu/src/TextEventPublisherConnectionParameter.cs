@@ -4,7 +4,7 @@ namespace JaldeMex.SymbolSharing.TextEventPublisher
     public enum EventPublisherConnectionEventCodeType
     {
         /// <summary>The identifier of the connection has been set.</summary>
-        IdentifierNameDefined = (int)ConnectionBase.ConnectionManagementTransition.X_IdentifierSet,
+        IdentifierNameDefined = ConnectionBase.ConnectionManagementTransition.X_IdentifierSet,
     }
 
     /// <summary>A setting of the text event publisher's connection; a Boolean one starts at "false".</summary>

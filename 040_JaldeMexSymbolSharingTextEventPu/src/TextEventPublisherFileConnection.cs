@@ -30,7 +30,7 @@ namespace JaldeMex.SymbolSharing.TextEventPublisher
         {
             // The publisher event code is cast through int into the base transition enum, so both
             // enums must keep the same numeric value for this event.
-            EvaluateState((ConnectionBase.ConnectionManagementTransition)(int)EventPublisherConnectionEventCodeType.IdentifierNameDefined);
+            EvaluateState((int)EventPublisherConnectionEventCodeType.IdentifierNameDefined);
         }
 
         protected override void WhenValidating(SourceValidateConnectionStatus Result)
