@@ -392,7 +392,7 @@ namespace Bellero.Modules.Download
 
             // If not Indeterminate, then toggle off the IsIndeterminate flag and set the message & progress value.
             this._progressService.ToggleProgressState(false);
-            var value = (int)progressEventArgs.Value;
+            var value = progressEventArgs.Value;
             if (string.IsNullOrEmpty(message))
             {
                 this._progressService.UpdateProgressValue(value);
@@ -784,12 +784,12 @@ namespace Bellero.Modules.Download
 
             // This is queued on the UI thread because it can be called from transfer-service
             // threads.
-            Application.Current?.Dispatcher?.BeginInvoke((Action)(() =>
+            Application.Current?.Dispatcher?.BeginInvoke(() =>
                 {
                     var cancelButtonVisibility = isAllowed ? Visibility.Visible : Visibility.Collapsed;
                     this.ProgressData.CancelButtonVisibility = cancelButtonVisibility;
                     this.CancelAllowedChanged?.Invoke(this, EventArgs.Empty);
-                }));
+                });
         }
 
         private async Task ConnectHmiToTarget()
@@ -1104,7 +1104,7 @@ namespace Bellero.Modules.Download
                     TargetName = this.TargetName,
                     Type = nameof(TransferContentTypes.ControllerConfigurationAndProjectData),
                 };
-                Application.Current?.Dispatcher?.BeginInvoke((Action)(() => { this.UpdateFinalizeTransfer(this, args); }));
+                Application.Current?.Dispatcher?.BeginInvoke(() => { this.UpdateFinalizeTransfer(this, args); });
             }
 
             return false;

@@ -118,8 +118,8 @@ namespace Bellero.Modules.Download.Extensions
             // The key is the download localization assembly prefix plus self, then the suffix when
             // one is given; null or empty suffix gives the same key as no suffix.
             return string.IsNullOrEmpty(suffix)
-                ? LocExtension.GetLocalizedValue<string>(Constants.DownloadLocalizationAssembly + self, (IValueConverter)null, (object)null)
-                : LocExtension.GetLocalizedValue<string>(Constants.DownloadLocalizationAssembly + self + suffix, (IValueConverter)null, (object)null);
+                ? LocExtension.GetLocalizedValue<string>(Constants.DownloadLocalizationAssembly + self, null, null)
+                : LocExtension.GetLocalizedValue<string>(Constants.DownloadLocalizationAssembly + self + suffix, null, null);
         }
 
 

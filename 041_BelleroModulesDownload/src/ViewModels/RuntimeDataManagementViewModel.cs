@@ -77,7 +77,7 @@ namespace Bellero.Modules.Download.ViewModels
             OnPropertyChanged(nameof(ClearAllChecked));
         }
 
-        private static bool? AllOrNone(int selected, int count) => selected == count ? true : selected == 0 ? false : (bool?)null;
+        private static bool? AllOrNone(int selected, int count) => selected == count ? true : selected == 0 ? false : null;
     }
 
     /// <summary>A group of rows under one header.</summary>
