@@ -33,8 +33,8 @@ namespace Bellero.Modules.FeedbackZone.ViewModels
                 {
                     // A Type equal to the Structure name resolves the ID as a structure element;
                     // any other value resolves it as a variable type.
-                    var variableType = item.Type == UdtTypes.Structure.ToString() ? ( IVariableType ) variableTypeService.GetStructureElementById( item.VariableID ) :
-                         ( IVariableType ) variableTypeService.GetVariableTypeById( item.VariableID );
+                    var variableType = item.Type == UdtTypes.Structure.ToString() ? variableTypeService.GetStructureElementById( item.VariableID ) :
+                         variableTypeService.GetVariableTypeById( item.VariableID );
 
                     var path = new StringBuilder();
 
