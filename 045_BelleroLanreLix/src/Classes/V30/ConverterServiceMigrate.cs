@@ -671,7 +671,7 @@ namespace Bellero.LanreLix.Classes.V30
             // The unit type name must match an enum member exactly, because this parse is
             // case-sensitive. An unknown name throws and stops the migration.
             var unitType = (UnitConverterTypes)Enum.Parse(typeof(UnitConverterTypes), xPathNavigator.GetStringValueFromProperty("UnitType"));
-            converterData.Properties["Category"] = (UnitConverterTypes)unitType;
+            converterData.Properties["Category"] = unitType;
             string fromUnit = xPathNavigator.SelectSingleNode("Property[@ID='From']/Unit/Property[@ID='Unit']").Value;
             string toUnit = xPathNavigator.SelectSingleNode("Property[@ID='To']/Unit/Property[@ID='Unit']").Value;
             // Unit types not listed here leave FromUnit and ToUnit at the values the new converter

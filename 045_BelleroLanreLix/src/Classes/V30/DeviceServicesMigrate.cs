@@ -394,7 +394,7 @@ namespace Bellero.LanreLix.Classes.V30
             }
             else
             {
-                ((ValueProperty<int>)enumValue).Data = -1;
+                enumValue.Data = -1;
                 enumValue.EnumItems = new List<EnumValueItem>
                 {
                     new EnumValueItem(-1, displayText, null)

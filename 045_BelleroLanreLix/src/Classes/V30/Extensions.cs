@@ -321,8 +321,8 @@ namespace Bellero.LanreLix.Classes.V30
                 { "BindingType", "Target" },
                 {
                     "Source",
-                        (IDictionary<string, object>)GraphicObjectBindingHelper.DictionaryFrom(
-                            (IPropertyObject)Utility.DomainLayer.ProjectService.TargetService.Target, property)
+                        GraphicObjectBindingHelper.DictionaryFrom(
+                            Utility.DomainLayer.ProjectService.TargetService.Target, property)
                 },
                 { "Mode", bindingMode },
             };

@@ -1255,7 +1255,7 @@ namespace Bellero.LanreLix.Classes.V30
                                 if (navigator.InnerXml.Contains("<Binding>"))
                                 {
                                     var labelProperty =
-                                        ((IPropertyObject) element).Properties.GetProperty(
+                                        element.Properties.GetProperty(
                                             "NavigationSwitch",
                                             "Label");
                                     var textProperty = navigationProperty.Properties.GetProperty("Text");

@@ -192,7 +192,7 @@ namespace Bellero.LanreLix.Classes.V30
                 return;
             }
 
-            _domainLayer.ProjectService.TargetService.RecipeService.RecipeControl.Name = ((System.Xml.XPath.XPathNavigator)recipeControlNavigator).GetStringValueFromProperty("Name");
+            _domainLayer.ProjectService.TargetService.RecipeService.RecipeControl.Name = recipeControlNavigator.GetStringValueFromProperty("Name");
             SetIntValueOrSetBinding(recipeControlNavigator, "FamilyID");
             SetIntValueOrSetBinding(recipeControlNavigator, "GroupID");
             SetIntValueOrSetBinding(recipeControlNavigator, "RecipeID");
@@ -221,20 +221,20 @@ namespace Bellero.LanreLix.Classes.V30
             int exportImportDataLocation;
             // The parsed integer is cast directly to the enum with no range check, so it relies on
             // the legacy numbering matching.
-            if (int.TryParse(((System.Xml.XPath.XPathNavigator)recipeFamily).GetStringValueFromProperty("ExportImportDataLocation"), out exportImportDataLocation))
+            if (int.TryParse(recipeFamily.GetStringValueFromProperty("ExportImportDataLocation"), out exportImportDataLocation))
             {
                 _domainLayer.ProjectService.TargetService.RecipeService.RecipeControl.ExportImportDataLocation =
                     (RecipeEnums.RecipeExportImportDataLocation)exportImportDataLocation;
             }
 
-            _domainLayer.ProjectService.TargetService.RecipeService.RecipeControl.ExportImportFolderName = ((System.Xml.XPath.XPathNavigator)recipeFamily).GetStringValueFromProperty("ExportImportFolderName");
+            _domainLayer.ProjectService.TargetService.RecipeService.RecipeControl.ExportImportFolderName = recipeFamily.GetStringValueFromProperty("ExportImportFolderName");
         }
 
         private void MigrateRecipeFamilies(XPathNodeIterator recipeFamilies)
         {
             foreach (System.Xml.XPath.XPathNavigator recipeFamilyNavigator in recipeFamilies)
             {
-                var recipeName = ((System.Xml.XPath.XPathNavigator)recipeFamilyNavigator).GetStringValueFromProperty("Name");
+                var recipeName = recipeFamilyNavigator.GetStringValueFromProperty("Name");
                 var recipeFamilyItem = _domainLayer.ProjectService.TargetService.RecipeService.CreateRecipeFamily(recipeName);
                 // A null family is logged and skipped together with all of its groups.
                 if (recipeFamilyItem == null)
@@ -243,8 +243,8 @@ namespace Bellero.LanreLix.Classes.V30
                     continue;
                 }
 
-                recipeFamilyItem.Label = ((System.Xml.XPath.XPathNavigator)recipeFamilyNavigator).GetStringValueFromProperty("Label");
-                recipeFamilyItem.Description = ((System.Xml.XPath.XPathNavigator)recipeFamilyNavigator).GetStringValueFromProperty("Description");
+                recipeFamilyItem.Label = recipeFamilyNavigator.GetStringValueFromProperty("Label");
+                recipeFamilyItem.Description = recipeFamilyNavigator.GetStringValueFromProperty("Description");
 
                 var recipeGroupsNode = recipeFamilyNavigator.Select("RecipeGroups/RecipeGroup");
                 if (recipeGroupsNode.Count == 0)
@@ -262,9 +262,9 @@ namespace Bellero.LanreLix.Classes.V30
             {
                 var recipeGroupItem = _domainLayer.ProjectService.TargetService.RecipeService.CreateRecipeGroup(
                     familyId, null);
-                recipeGroupItem.Name = ((System.Xml.XPath.XPathNavigator)recipeGroupNavigator).GetStringValueFromProperty("Name");
-                recipeGroupItem.Label = ((System.Xml.XPath.XPathNavigator)recipeGroupNavigator).GetStringValueFromProperty("Label");
-                recipeGroupItem.Description = ((System.Xml.XPath.XPathNavigator)recipeGroupNavigator).GetStringValueFromProperty("Description");
+                recipeGroupItem.Name = recipeGroupNavigator.GetStringValueFromProperty("Name");
+                recipeGroupItem.Label = recipeGroupNavigator.GetStringValueFromProperty("Label");
+                recipeGroupItem.Description = recipeGroupNavigator.GetStringValueFromProperty("Description");
 
                 // Recipes must be migrated before ingredients, because MigrateIngredients reads
                 // the values that this call collects.
@@ -283,10 +283,10 @@ namespace Bellero.LanreLix.Classes.V30
             {
                 var recipeItem = _domainLayer.ProjectService.TargetService.RecipeService.CreateRecipe(familyId, groupId, null);
                 // The recipe ID from the XML replaces the one that CreateRecipe assigned.
-                recipeItem.ID = ((System.Xml.XPath.XPathNavigator)recipeNavigator).GetIntValueFromProperty("ID");
-                recipeItem.Name = ((System.Xml.XPath.XPathNavigator)recipeNavigator).GetStringValueFromProperty("Name");
-                recipeItem.Description = ((System.Xml.XPath.XPathNavigator)recipeNavigator).GetStringValueFromProperty("Description");
-                recipeItem.Label = ((System.Xml.XPath.XPathNavigator)recipeNavigator).GetStringValueFromProperty("Label");
+                recipeItem.ID = recipeNavigator.GetIntValueFromProperty("ID");
+                recipeItem.Name = recipeNavigator.GetStringValueFromProperty("Name");
+                recipeItem.Description = recipeNavigator.GetStringValueFromProperty("Description");
+                recipeItem.Label = recipeNavigator.GetStringValueFromProperty("Label");
                 recipes.Add(recipeItem);
 
                 var recipeValuesNode = recipeNavigator.Select("RecipeValue");
@@ -339,7 +339,7 @@ namespace Bellero.LanreLix.Classes.V30
             // migrated as a binding; otherwise the value is parsed as an int.
             if (valueNavigator.InnerXml.Contains("<Binding>"))
             {
-                var binding = ((System.Xml.XPath.XPathNavigator)recipeControlNavigator).MigratePropertyBinding("{" + property + "}");
+                var binding = recipeControlNavigator.MigratePropertyBinding("{" + property + "}");
                 if (binding == null)
                 {
                     // A binding that cannot be migrated leaves the property unchanged.

@@ -79,7 +79,7 @@ namespace Bellero.LanreLix.Classes.V30
         {
             m_oDomainLayer.ProjectService.Close();
 
-            var l_sProjectCachePath = ((IProjectLocationService)m_oDomainLayer.ProjectService.ApplicationEnvService).CurrentProjectCachePath;
+            var l_sProjectCachePath = m_oDomainLayer.ProjectService.ApplicationEnvService.CurrentProjectCachePath;
             // The cache is deleted only after the project service has closed, so nothing still
             // writes into the folder while it is removed.
             if (Directory.Exists(l_sProjectCachePath)) Directory.Delete(l_sProjectCachePath, true);

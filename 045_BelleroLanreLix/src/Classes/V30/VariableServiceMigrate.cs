@@ -156,8 +156,8 @@ namespace Bellero.LanreLix.Classes.V30
                         string currentVariableName = node.GetStringValueFromProperty("Name");
                         // First throws if no imported variable has this name or it has no Value
                         // property.
-                        this._domainLayer.ProjectService.TargetService.VariableService.Variables.First(x => ((IPropertyObject)x).Name == currentVariableName).
-                            Properties.First(x => x.Name == "Value").Value = (IPropertyValue)migratedBinding;
+                        this._domainLayer.ProjectService.TargetService.VariableService.Variables.First(x => x.Name == currentVariableName).
+                            Properties.First(x => x.Name == "Value").Value = migratedBinding;
                         // Synchronize runs after the binding is attached to the variable's Value
                         // property.
                         migratedBinding.Synchronize();
@@ -323,7 +323,7 @@ namespace Bellero.LanreLix.Classes.V30
                 {
                     // When the first segment names an equipment of any driver, that prefix is
                     // removed once, so "Eq1.Speed" becomes "Speed".
-                    if (this._domainLayer.ProjectService.DriverService.Drivers.Any(x => x.Equipments.Any(e => ((IPropertyObject)e).Name == bindObject.Split('.')[0])))
+                    if (this._domainLayer.ProjectService.DriverService.Drivers.Any(x => x.Equipments.Any(e => e.Name == bindObject.Split('.')[0])))
                     {                        
                         Regex regex = new Regex(Regex.Escape(bindObject.Split('.')[0] + "."));
                         bindObject = regex.Replace(bindObject, "", 1);

@@ -235,7 +235,7 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
                         if (screen != null)
                         {
                             onUi.Add("PanelId", screen.Id.ToString());
-                            onUi.Add("Type", ((IPropertyObject)screen).Type);
+                            onUi.Add("Type", screen.Type);
                         }
                     }
                     else
@@ -337,7 +337,7 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
                 case "Target":
                     // Target bindings reuse the general migration extension and take only its
                     // Value.Source part. A missing part yields a null source.
-                    onUi = (((IDictionary<string, object>)((IDictionarySerializer)propertyNavigator.MigratePropertyBinding(Utility.ConvertToXmlQuery(xmlPath))).GetSaveDictionary())["Value"] as Dictionary<string, object>)?["Source"] as Dictionary<string, object>;
+                    onUi = (propertyNavigator.MigratePropertyBinding(Utility.ConvertToXmlQuery(xmlPath)).GetSaveDictionary()["Value"] as Dictionary<string, object>)?["Source"] as Dictionary<string, object>;
                     break;
 
                 #endregion Target
@@ -440,9 +440,9 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
 
                         onUi.Add("IngredientName", objects.Last());
                         onUi.Add("FamilyId", recipeFamily.ID);
-                        onUi.Add("FamilyName", ((IPropertyObject)recipeFamily).Name);
+                        onUi.Add("FamilyName", recipeFamily.Name);
                         onUi.Add("GroupId", recipeGroup.ID);
-                        onUi.Add("GroupName", ((IPropertyObject)recipeGroup).Name);
+                        onUi.Add("GroupName", recipeGroup.Name);
                     }
 
                     alarmBindObjectType = "Recipe";

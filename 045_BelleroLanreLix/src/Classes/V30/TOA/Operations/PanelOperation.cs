@@ -125,8 +125,8 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
         {
             // The folder of the current screen in its tree model is used to choose between panels
             // that share an old id.
-            var screenType = CommonHelper.Parse(((IPropertyObject)tokenCreateInformation.CurrentScreen).Type);
-            var panelFolder = TreeModelHelper.GetPanelFolder(Utility.DomainLayer.ProjectService.TargetService.ScreenService.GetTreeModel(screenType) as ITreeModel, ((IScreen)tokenCreateInformation.CurrentScreen).Id);
+            var screenType = CommonHelper.Parse(tokenCreateInformation.CurrentScreen.Type);
+            var panelFolder = TreeModelHelper.GetPanelFolder(Utility.DomainLayer.ProjectService.TargetService.ScreenService.GetTreeModel(screenType) as ITreeModel, tokenCreateInformation.CurrentScreen.Id);
             var folderPath = panelFolder == null ? string.Empty : TreeModelHelper.GetFolderPath(panelFolder);
 
             var panelIdMappings = ServiceLocator.Resolve<IMigrateServicePanel>().PanelIdMappings;
