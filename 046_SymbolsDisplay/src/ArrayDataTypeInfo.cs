@@ -106,7 +106,7 @@ namespace SymbolsDisplay
 			WhenOriginChanged(null);
 			// The cast selects the DataTypeListItem overload, because a bare null would match both
 			// WhenSynchronousChanged overloads.
-			WhenSynchronousChanged((DataTypeListItem)null);
+			WhenSynchronousChanged(null);
 			WhenAccessChanged(null);
             WhenOnExternDataSizeChanged(null);
             WhenBlockModeChanged(null);
@@ -382,7 +382,7 @@ namespace SymbolsDisplay
 		{
 			// The element type's ReferenceTag is expected to be a TreeNode that already belongs to
 			// a TreeView; the cross link selects that node.
-			TreeNode ElementNode = ((DataTypeListItem) this._DisplayedItem.AttachedType).ReferenceTag as TreeNode;
+			TreeNode ElementNode = this._DisplayedItem.AttachedType.ReferenceTag as TreeNode;
             ElementNode.TreeView.SelectedNode = ElementNode;
 		}
 

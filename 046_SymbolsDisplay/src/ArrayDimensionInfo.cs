@@ -99,7 +99,7 @@ namespace SymbolsDisplay
             // Editability follows the read-only flag of the library link that owns this dimension,
             // reached by casting BelongsTo to DataTypeListItem; any other owner type makes the
             // cast throw.
-            Boolean DisplayedItemIsNotReadOnly = !((DataTypeListItem)_DisplayedItem.BelongsTo).AttachedToLink.ReadOnly;
+            Boolean DisplayedItemIsNotReadOnly = !_DisplayedItem.BelongsTo.AttachedToLink.ReadOnly;
 
             // The ID is unlocked here too, yet no handler writes ID edits back, so they stay in
             // the text box only.

@@ -78,14 +78,14 @@ namespace SymbolsDisplay
             // a type that is no longer shown cannot trigger a refresh of this list.
             if (_DataTypeToFlat != null)
             {
-              ((DataTypeListItem)_DataTypeToFlat).OnItemModified -= WhenDataTypeToFlatOnItemModified;
+              _DataTypeToFlat.OnItemModified -= WhenDataTypeToFlatOnItemModified;
             }
             _DataTypeToFlat = value;
             // Both the old and the new value are cast to DataTypeListItem, so any data type
             // assigned here must derive from it or the setter throws InvalidCastException.
             if (_DataTypeToFlat != null)
             {
-              ((DataTypeListItem)_DataTypeToFlat).OnItemModified += WhenDataTypeToFlatOnItemModified;
+              _DataTypeToFlat.OnItemModified += WhenDataTypeToFlatOnItemModified;
             }
             TryPopulate();
           }
@@ -210,8 +210,8 @@ namespace SymbolsDisplay
               // The nested type is looked up by ID in the data type collection of the link that
               // owns the flattened type; if nothing is found, or the result is not a structure,
               // the field's children are skipped.
-              StructureDataType FoundStruct = ((DataTypeListItem)_DataTypeToFlat).AttachedToLink.DataTypes.GetByID(
-                      ((DataTypeListItem)field.AttachedType).ID) as StructureDataType;
+              StructureDataType FoundStruct = _DataTypeToFlat.AttachedToLink.DataTypes.GetByID(
+                      field.AttachedType.ID) as StructureDataType;
               if (FoundStruct != null)
               {
                 string STRFieldPrefixString = PrefixString;
@@ -241,8 +241,8 @@ namespace SymbolsDisplay
               DecrementPreStringLevel();
               break;
             case DataTypeKind.FunctionBlock:
-              FunctionBlockDataType FoundFB = ((DataTypeListItem)_DataTypeToFlat).AttachedToLink.DataTypes.GetByID(
-                      ((DataTypeListItem)field.AttachedType).ID) as FunctionBlockDataType;
+              FunctionBlockDataType FoundFB = _DataTypeToFlat.AttachedToLink.DataTypes.GetByID(
+                      field.AttachedType.ID) as FunctionBlockDataType;
               if (FoundFB != null)
               {
                 string FBFieldPrefixString = PrefixString;
@@ -300,7 +300,7 @@ namespace SymbolsDisplay
                 case DataTypeKind.Structure:
                   StructureDataType FoundStruct =
                     (CurrentDimensionLevel.BelongsTo as DataTypeListItem).AttachedToLink.DataTypes.GetByID(
-                      ((DataTypeListItem)CurrentDimensionLevel.BelongsTo.AttachedType).ID) as StructureDataType;
+                      CurrentDimensionLevel.BelongsTo.AttachedType.ID) as StructureDataType;
                   if (FoundStruct != null)
                   {
                     // For each element, the closing bracket and a dot are put in front of the
@@ -311,7 +311,7 @@ namespace SymbolsDisplay
                 case DataTypeKind.FunctionBlock:
                   FunctionBlockDataType FoundFB =
                     (CurrentDimensionLevel.BelongsTo as DataTypeListItem).AttachedToLink.DataTypes.GetByID(
-                      ((DataTypeListItem)CurrentDimensionLevel.BelongsTo.AttachedType).ID) as FunctionBlockDataType;
+                      CurrentDimensionLevel.BelongsTo.AttachedType.ID) as FunctionBlockDataType;
                   if (FoundFB != null)
                   {
                     RecursivePrintFields(DataTypeDepthLevel + 1, FoundFB.InputFields, ArrayPostString + "].");
@@ -322,7 +322,7 @@ namespace SymbolsDisplay
                 case DataTypeKind.Array:
                   ArrayDataType FoundArray =
                     (CurrentDimensionLevel.BelongsTo as DataTypeListItem).AttachedToLink.DataTypes.GetByID(
-                      ((DataTypeListItem)CurrentDimensionLevel.BelongsTo.AttachedType).ID) as ArrayDataType;
+                      CurrentDimensionLevel.BelongsTo.AttachedType.ID) as ArrayDataType;
                   if (FoundArray != null)
                   {
                     CalculateFlatIndexOfArray(

@@ -53,7 +53,7 @@ namespace SymbolsDisplay.SpecificControls
 				// Kind in code neither raises OnDataTypeKindChanged nor updates Text.
 				if(_Kind != value)
 				{
-					_Kind = (int)value > _Combo.Items.Count ? (DataTypeKind)0 : value;
+					_Kind = (int)value > _Combo.Items.Count ? 0 : value;
 					// Entry i holds kind value i + 1, because the list is filled with kinds from 1
 					// up to but excluding LastBasicType. For example, index 0 is kind 1. 0 and
 					// the kinds from LastBasicType on have no entry and select nothing.
