@@ -821,7 +821,7 @@ namespace BRASANO.MiviTia.GraphicsDrawing
                 if (result.VisualHit is IGraphicObjectViewModel hitLayer)
                 {
                     // 모든 계층의 Parent를 순차적으로 탐색하여 상위로 이동
-                    var groupParentObject = (IGraphicObjectViewModel)hitLayer.GetTopGroupObject();
+                    var groupParentObject = hitLayer.GetTopGroupObject();
                     if (groupParentObject != null)
                     {
                         this.Select(groupParentObject.Parent);

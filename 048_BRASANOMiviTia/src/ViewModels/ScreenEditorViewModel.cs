@@ -799,7 +799,7 @@ namespace BRASANO.MiviTia.ViewModels
             }
 
             // Each copied model must be IDisposable, or the cast throws.
-            this.copiedObjects.ForEach(e => ((IDisposable)e).Dispose());
+            this.copiedObjects.ForEach(e => e.Dispose());
             this.copiedObjects.Clear();
             this.copiedObjects = null;
         }
@@ -2480,7 +2480,7 @@ namespace BRASANO.MiviTia.ViewModels
                 this.SelectedObjects.Clear();
                 if (this.SelectedScreenViewModel != null)
                 {
-                    ((IDisposable)this.SelectedScreenViewModel).Dispose();
+                    this.SelectedScreenViewModel.Dispose();
                     this.SelectedScreenViewModel = null;
                 }
 
@@ -2492,7 +2492,7 @@ namespace BRASANO.MiviTia.ViewModels
                 // object is made fixed and not removable.
                 if (this.SelectedScreenViewModel != null)
                 {
-                    ((IDisposable)this.SelectedScreenViewModel).Dispose();
+                    this.SelectedScreenViewModel.Dispose();
                 }
 
                 IGraphicObjectViewModel factory = this.graphicObjectViewModelFactory.GetObject(target);

@@ -179,7 +179,7 @@ namespace BRASANO.MiviTia.ViewModels.IndicatorControl
                     var oldValue = intValue;
                     intValue = tmp;
 
-                    valueChange.OnNext((object)null);
+                    valueChange.OnNext(null);
 
                     // The previous value is passed so the parent can record the old and new pair.
                     SetIndicatorValue(oldValue);
