@@ -75,7 +75,7 @@ namespace Bellero.CommonControls.ColorControls
         public ColorComboBox()
         {
             var cType = typeof(System.Windows.Media.Colors);
-            _colorCollection = cType.GetProperties().Select(p => (Color)cType.GetColor(p.Name, bFlags));
+            _colorCollection = cType.GetProperties().Select(p => cType.GetColor(p.Name, bFlags));
         }
 
         protected virtual void OnSelectedColorChanged()

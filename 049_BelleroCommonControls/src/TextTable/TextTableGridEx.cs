@@ -26,7 +26,7 @@ namespace Bellero.CommonControls.TextTable
         /// </summary>
         private List<ColumnInformation> columnInfo;
 
-        public static readonly DependencyProperty IsColumnSelectedProperty = DependencyProperty.Register("IsColumnSelected", typeof(bool), typeof(TextTableGridEx), new FrameworkPropertyMetadata((PropertyChangedCallback)null));
+        public static readonly DependencyProperty IsColumnSelectedProperty = DependencyProperty.Register("IsColumnSelected", typeof(bool), typeof(TextTableGridEx), new FrameworkPropertyMetadata(null));
 
         public bool IsColumnSelected
         {
@@ -50,7 +50,7 @@ namespace Bellero.CommonControls.TextTable
             set { SetValue(LanguageTextsProperty, value); }
         }
 
-        public static readonly DependencyProperty SelectedDataColumnsProperty = DependencyProperty.Register("SelectedDataColumns", typeof(IList<DataGridCellInfo>), typeof(TextTableGridEx), new FrameworkPropertyMetadata((PropertyChangedCallback)null));
+        public static readonly DependencyProperty SelectedDataColumnsProperty = DependencyProperty.Register("SelectedDataColumns", typeof(IList<DataGridCellInfo>), typeof(TextTableGridEx), new FrameworkPropertyMetadata(null));
 
         public IList<DataGridCellInfo> SelectedDataColumns
         {
@@ -58,7 +58,7 @@ namespace Bellero.CommonControls.TextTable
             set { SetValue(SelectedDataColumnsProperty, value); }
         }
 
-        public static readonly DependencyProperty SelectedDataRowsProperty = DependencyProperty.Register("SelectedDataRows", typeof(System.Collections.IList), typeof(TextTableGridEx), new FrameworkPropertyMetadata((PropertyChangedCallback)null));
+        public static readonly DependencyProperty SelectedDataRowsProperty = DependencyProperty.Register("SelectedDataRows", typeof(System.Collections.IList), typeof(TextTableGridEx), new FrameworkPropertyMetadata(null));
 
         public System.Collections.IList SelectedDataRows
         {

@@ -14,7 +14,7 @@ namespace Bellero.CommonControls.UpDowns
         static DelayedByteUpDown()
         {
             // 値の最大最小をセットする。
-            CommonNumericUpDown<byte>.UpdateMetadata(typeof(DelayedByteUpDown), (byte)1, (byte)0, (byte)0xFF);
+            CommonNumericUpDown<byte>.UpdateMetadata(typeof(DelayedByteUpDown), 1, 0, 0xFF);
         }
 
         /// <summary>

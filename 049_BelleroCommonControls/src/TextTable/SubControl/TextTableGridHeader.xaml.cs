@@ -16,7 +16,7 @@ namespace Bellero.CommonControls.TextTable.SubControl
 
         public event UpdateSettingFunction UpdateSettingFunc;
 
-        public static readonly DependencyProperty LanguageSourceProperty = DependencyProperty.Register("LanguageSource", typeof(string[]), typeof(TextTableGridHeader), new FrameworkPropertyMetadata((PropertyChangedCallback)null));
+        public static readonly DependencyProperty LanguageSourceProperty = DependencyProperty.Register("LanguageSource", typeof(string[]), typeof(TextTableGridHeader), new FrameworkPropertyMetadata(null));
 
         public string[] LanguageSource
         {
