@@ -359,7 +359,7 @@ namespace Bellero.DomainLayer.Interface.Helpers
                 // implement IDictionarySerializer, or the cast throws.
                 properties.AddRange(model.Properties.Where(x => x.Value != null).Select(item =>
                 {
-                    return ((IDictionarySerializer)item).GetSaveDictionary();
+                    return item.GetSaveDictionary();
                 }));
             }
 
@@ -371,7 +371,7 @@ namespace Bellero.DomainLayer.Interface.Helpers
             {
                 var children = model.PropertyObjects.Select(item =>
                 {
-                    return ((IDictionarySerializer)item).GetSaveDictionary();
+                    return item.GetSaveDictionary();
                 }).ToList();
 
                 data.Add("Children", children);

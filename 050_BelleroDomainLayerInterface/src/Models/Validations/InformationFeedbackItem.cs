@@ -40,7 +40,7 @@ namespace Bellero.DomainLayer.Interface.Models.Validations
 
 		public bool Equals(InformationFeedbackItem other)
 		{
-			return (object)other != null && base.Equals(other);
+			return other != null && base.Equals(other);
 		}
 
 		public override int GetHashCode()
