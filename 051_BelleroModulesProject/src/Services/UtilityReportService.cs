@@ -78,7 +78,7 @@ namespace Bellero.Modules.Project.Services
             // and shown asynchronously. Every other id goes to ReportInvokeHandler.
             if(progressInformation.Id == -1)
             {
-                _messageBoxService.ShowMessageAsync(string.Format((IFormatProvider)CultureInfo.CurrentCulture, LocExtension.GetLocalizedValue<string>(Localization.ProjectLocalizationAssembly + "MSG_COMPATIBILITY_INFORMATION_LOG_PATH"), progressInformation.Message), LocExtension.GetLocalizedValue<string>(Localization.ProjectLocalizationAssembly + "MSG_INFORMATION"), MessageType.Information);
+                _messageBoxService.ShowMessageAsync(string.Format(CultureInfo.CurrentCulture, LocExtension.GetLocalizedValue<string>(Localization.ProjectLocalizationAssembly + "MSG_COMPATIBILITY_INFORMATION_LOG_PATH"), progressInformation.Message), LocExtension.GetLocalizedValue<string>(Localization.ProjectLocalizationAssembly + "MSG_INFORMATION"), MessageType.Information);
             }
             else
             {

@@ -107,7 +107,7 @@ namespace Bellero.Modules.Project.ViewModels
         private List<Models.RecentProjectInfo> DataDeserialize(string xmlData)
         {
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(List<Models.RecentProjectInfo>));
-            return (List<Models.RecentProjectInfo>)xmlSerializer.Deserialize((TextReader)new StringReader(xmlData));
+            return (List<Models.RecentProjectInfo>)xmlSerializer.Deserialize(new StringReader(xmlData));
         }
 
         private string DataSerialize(object recentProjectsList)
