@@ -172,7 +172,7 @@ namespace JaldeMex.SoftwareUpdate
             lock (Lock)
             {
                 var infoTime = State.LastInfoTimes.FirstOrDefault(t => t.Kind == kind);
-                return infoTime == null ? (DateTime?)null : infoTime.Time;
+                return infoTime == null ? null : infoTime.Time;
             }
         }
 
