@@ -33,13 +33,13 @@ namespace Bellero.ThemesShared {
 
             //make sure the LayoutItem is active and selected this ensures that the 
             //DataContext of the document is set correctly
-            Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+            Application.Current.Dispatcher.BeginInvoke(() =>
                                        {
                                            layoutAnchorable.LayoutItem?
                                                            .SetValue(LayoutItem.IsActiveProperty, true);
                                            layoutAnchorable.LayoutItem?
                                                            .SetValue(LayoutItem.IsSelectedProperty, true);
-                                       }),
+                                       },
                                        DispatcherPriority.Send);
         }
     }

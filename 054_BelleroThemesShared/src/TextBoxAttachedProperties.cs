@@ -17,7 +17,7 @@ namespace Bellero.ThemesShared {
                 "Watermark",
                 typeof(string),
                 typeof(TextBoxAttachedProperties),
-                new FrameworkPropertyMetadata((PropertyChangedCallback)null));
+                new FrameworkPropertyMetadata(null));
 
         public static string GetWatermark(UIElement element) => element?.GetValue(TextBoxAttachedProperties.WaterMarkProperty) as string;
 

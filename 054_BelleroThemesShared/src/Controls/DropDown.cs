@@ -42,7 +42,7 @@ namespace Bellero.ThemesShared.Controls
       bool oldValue = (bool) e.OldValue;
       RoutedPropertyChangedEventArgs<bool> routedPropertyChangedEventArgs = new RoutedPropertyChangedEventArgs<bool>(oldValue, newValue, DropDown.IsDropDownOpenChangedEvent);
       routedPropertyChangedEventArgs.Source = d;
-      ((UIElement) d).RaiseEvent((RoutedEventArgs) routedPropertyChangedEventArgs);
+      ((UIElement) d).RaiseEvent(routedPropertyChangedEventArgs);
     }
 
     public bool IsDropDownOpen
@@ -125,7 +125,7 @@ namespace Bellero.ThemesShared.Controls
       }
       set
       {
-        SetValue(DropDown.PopupCustomPlacementProperty, (object) value);
+        SetValue(DropDown.PopupCustomPlacementProperty, value);
       }
     }
 
@@ -159,19 +159,19 @@ namespace Bellero.ThemesShared.Controls
       DropDown.IsDropDownOpenChangedEvent = EventManager.RegisterRoutedEvent("IsDropDownOpenChanged", RoutingStrategy.Bubble, typeof (RoutedPropertyChangedEventHandler<bool>), DropDown.OwnerType);
       // Every change, from code, binding or the keyboard handlers, raises IsDropDownOpenChanged
       // through the callback.
-      DropDown.IsDropDownOpenProperty = DependencyProperty.Register("IsDropDownOpen", typeof (bool), DropDown.OwnerType, (PropertyMetadata) new FrameworkPropertyMetadata((object) false, new PropertyChangedCallback(DropDown.OnIsDropDownOpenChangedCallback)));
+      DropDown.IsDropDownOpenProperty = DependencyProperty.Register("IsDropDownOpen", typeof (bool), DropDown.OwnerType, new FrameworkPropertyMetadata(false, new PropertyChangedCallback(DropDown.OnIsDropDownOpenChangedCallback)));
       DropDown.UseCustomPopupBorderProperty = DependencyProperty.Register("UseCustomPopupBorder", typeof (bool), DropDown.OwnerType);
       DropDown.ShowDropDownButtonOnMouseOverProperty = DependencyProperty.Register("ShowDropDownButtonOnMouseOver", typeof (bool), DropDown.OwnerType);
-      DropDown.ApplyMinWidthProperty = DependencyProperty.Register("ApplyMinWidth", typeof (bool), DropDown.OwnerType, (PropertyMetadata) new FrameworkPropertyMetadata((object) true));
+      DropDown.ApplyMinWidthProperty = DependencyProperty.Register("ApplyMinWidth", typeof (bool), DropDown.OwnerType, new FrameworkPropertyMetadata(true));
       // Shares the ComboBox property, so it takes that property's default and can be set by styles
       // aimed at it.
       DropDown.MaxDropDownHeightProperty = ComboBox.MaxDropDownHeightProperty.AddOwner(DropDown.OwnerType);
       DropDown.PopupContentProperty = DependencyProperty.Register("PopupContent", typeof (object), DropDown.OwnerType);
-      DropDown.PopupCustomPlacementProperty = DependencyProperty.Register("PopupCustomPlacement", typeof (CustomPlacement), DropDown.OwnerType, (PropertyMetadata) new FrameworkPropertyMetadata((object) CustomPlacement.None, new PropertyChangedCallback(DropDown.OnCustomPlacementChanged)));
-      DropDown.PopupHorizontalOffsetProperty = DependencyProperty.Register("PopupHorizontalOffset", typeof (double), DropDown.OwnerType, (PropertyMetadata) new FrameworkPropertyMetadata((object) 0.0));
-      DropDown.PopupVerticalOffsetProperty = DependencyProperty.Register("PopupVerticalOffset", typeof (double), DropDown.OwnerType, (PropertyMetadata) new FrameworkPropertyMetadata((object) 0.0));
-      FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(DropDown.OwnerType, (PropertyMetadata) new FrameworkPropertyMetadata((object) DropDown.OwnerType));
-      UIElement.FocusableProperty.OverrideMetadata(DropDown.OwnerType, (PropertyMetadata) new FrameworkPropertyMetadata((object) true));
+      DropDown.PopupCustomPlacementProperty = DependencyProperty.Register("PopupCustomPlacement", typeof (CustomPlacement), DropDown.OwnerType, new FrameworkPropertyMetadata(CustomPlacement.None, new PropertyChangedCallback(DropDown.OnCustomPlacementChanged)));
+      DropDown.PopupHorizontalOffsetProperty = DependencyProperty.Register("PopupHorizontalOffset", typeof (double), DropDown.OwnerType, new FrameworkPropertyMetadata(0.0));
+      DropDown.PopupVerticalOffsetProperty = DependencyProperty.Register("PopupVerticalOffset", typeof (double), DropDown.OwnerType, new FrameworkPropertyMetadata(0.0));
+      FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(DropDown.OwnerType, new FrameworkPropertyMetadata(DropDown.OwnerType));
+      UIElement.FocusableProperty.OverrideMetadata(DropDown.OwnerType, new FrameworkPropertyMetadata(true));
     }
 
     public override void OnApplyTemplate()
@@ -196,14 +196,14 @@ namespace Bellero.ThemesShared.Controls
     {
       if (this._popup == null)
         return;
-      BehaviorCollection behaviors = Interaction.GetBehaviors((DependencyObject) this._popup);
-      ((FreezableCollection<Behavior>) behaviors).Clear();
+      BehaviorCollection behaviors = Interaction.GetBehaviors(this._popup);
+      behaviors.Clear();
       CustomPlacement popupCustomPlacement = this.PopupCustomPlacement;
       // None leaves the popup with no behavior, so its own placement settings from the template
       // apply.
       if (popupCustomPlacement == CustomPlacement.None)
         return;
-      ((FreezableCollection<Behavior>) behaviors).Add((Behavior) new CustomPopupPlacements()
+      behaviors.Add(new CustomPopupPlacements()
       {
         CustomPlacement = popupCustomPlacement
       });

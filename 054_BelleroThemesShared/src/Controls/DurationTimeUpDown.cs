@@ -18,8 +18,8 @@ namespace Bellero.ThemesShared.Controls
     static DurationTimeUpDown()
     {
       DurationTimeUpDown.DurationTimeProperty = DependencyProperty.Register("DurationTime", typeof (uint?), typeof (DurationTimeUpDown), new PropertyMetadata(new PropertyChangedCallback(DurationTimeUpDown.OnDurationTimeChanged)));
-      DurationTimeUpDown.TypeProperty = DependencyProperty.Register("Type", typeof (DurationTimeUpDown.DurationType), typeof (DurationTimeUpDown), new PropertyMetadata((object) DurationTimeUpDown.DurationType.Time));
-      FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof (DurationTimeUpDown), (PropertyMetadata) new FrameworkPropertyMetadata((object) typeof (DurationTimeUpDown)));
+      DurationTimeUpDown.TypeProperty = DependencyProperty.Register("Type", typeof (DurationTimeUpDown.DurationType), typeof (DurationTimeUpDown), new PropertyMetadata(DurationTimeUpDown.DurationType.Time));
+      FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof (DurationTimeUpDown), new FrameworkPropertyMetadata(typeof (DurationTimeUpDown)));
     }
 
     public uint? DurationTime
@@ -72,7 +72,7 @@ namespace Bellero.ThemesShared.Controls
       // a new DurationTime.
       if (this.Type == DurationTimeUpDown.DurationType.TimeOfDay)
         return;
-      this.SetCurrentValue(DurationTimeUpDown.DurationTimeProperty, (object) this.ToDurationTime());
+      this.SetCurrentValue(DurationTimeUpDown.DurationTimeProperty, this.ToDurationTime());
     }
 
     private static void OnDurationTimeChanged(
@@ -103,14 +103,14 @@ namespace Bellero.ThemesShared.Controls
         {
           // Time mode stores milliseconds, so days come from the value, e.g. 90061001 ms gives 1
           // day, 01:01:01.001.
-          timeSpan = TimeSpan.FromMilliseconds((double) this.DurationTime.Value);
+          timeSpan = TimeSpan.FromMilliseconds(this.DurationTime.Value);
           this._day.Value = new int?(timeSpan.Days);
         }
         else
         {
           // TimeOfDay mode stores seconds with no day part; any whole days in the value are
           // dropped from the display, e.g. 90061 s shows as 01:01:01.
-          timeSpan = TimeSpan.FromSeconds((double) this.DurationTime.Value);
+          timeSpan = TimeSpan.FromSeconds(this.DurationTime.Value);
           this._day.Value = new int?(0);
         }
         // Only the time of day is used; the fixed date just carries hours to milliseconds in the
@@ -123,7 +123,7 @@ namespace Bellero.ThemesShared.Controls
 
     private void OnTimeValueChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
     {
-      this.SetCurrentValue(DurationTimeUpDown.DurationTimeProperty, (object) this.ToDurationTime());
+      this.SetCurrentValue(DurationTimeUpDown.DurationTimeProperty, this.ToDurationTime());
     }
 
     /// <summary>
@@ -208,17 +208,17 @@ namespace Bellero.ThemesShared.Controls
         uint current;
         // Round-trips through an invariant string so a null value fails to parse and counts as no
         // stored value.
-        if (!Convert.ToString(this.GetValue(DurationTimeUpDown.DurationTimeProperty), (IFormatProvider) CultureInfo.InvariantCulture).TryParseToUInt32(out current))
+        if (!Convert.ToString(this.GetValue(DurationTimeUpDown.DurationTimeProperty), CultureInfo.InvariantCulture).TryParseToUInt32(out current))
           return false;
         TimeSpan timeSpan;
         if (this.Type == DurationTimeUpDown.DurationType.Time)
         {
-          timeSpan = TimeSpan.FromMilliseconds((double) current);
+          timeSpan = TimeSpan.FromMilliseconds(current);
           days = timeSpan.Days;
         }
         else
         {
-          timeSpan = TimeSpan.FromSeconds((double) current);
+          timeSpan = TimeSpan.FromSeconds(current);
           days = 0;
         }
         hours = timeSpan.Hours;
@@ -235,7 +235,7 @@ namespace Bellero.ThemesShared.Controls
     private int UpdateMilliseconds(int day, int hour, int minute, int second, int milliseconds)
     {
       uint current;
-      if (!Convert.ToString(this.GetValue(DurationTimeUpDown.DurationTimeProperty), (IFormatProvider) CultureInfo.InvariantCulture).TryParseToUInt32(out current))
+      if (!Convert.ToString(this.GetValue(DurationTimeUpDown.DurationTimeProperty), CultureInfo.InvariantCulture).TryParseToUInt32(out current))
         return milliseconds;
       TimeSpan timeSpan = new TimeSpan(day, hour, minute, second, milliseconds);
       double totalMilliseconds = timeSpan.TotalMilliseconds;
@@ -243,7 +243,7 @@ namespace Bellero.ThemesShared.Controls
       {
         // Stored values a second or more away from the spinner total mean a new time was typed, so
         // its milliseconds are zeroed.
-        if (Math.Abs(totalMilliseconds - (double) current) >= 1000.0)
+        if (Math.Abs(totalMilliseconds - current) >= 1000.0)
           return 0;
       }
       catch (System.OverflowException)

@@ -22,7 +22,7 @@ public class LongUpDown : Xceed.Wpf.Toolkit.LongUpDown, INumericControl<long>, I
         }
         set
         {
-            SetValue(LongUpDown.DelayProperty, (object)value);
+            SetValue(LongUpDown.DelayProperty, value);
         }
     }
 
@@ -34,23 +34,23 @@ public class LongUpDown : Xceed.Wpf.Toolkit.LongUpDown, INumericControl<long>, I
         }
         set
         {
-            SetValue(LongUpDown.UpdateOnLostFocusProperty, (object)value);
+            SetValue(LongUpDown.UpdateOnLostFocusProperty, value);
         }
     }
 
     static LongUpDown()
     {
-        LongUpDown.DelayProperty = System.Windows.DependencyProperty.Register(nameof(Delay), typeof(int), typeof(LongUpDown), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)NumericUpDownDelayedUpdateHandler.DefaultDelay, new System.Windows.PropertyChangedCallback(LongUpDown.OnDelayChanged)));
-        LongUpDown.UpdateOnLostFocusProperty = System.Windows.DependencyProperty.Register(nameof(UpdateOnLostFocus), typeof(bool), typeof(LongUpDown), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)false));
+        LongUpDown.DelayProperty = System.Windows.DependencyProperty.Register(nameof(Delay), typeof(int), typeof(LongUpDown), new System.Windows.FrameworkPropertyMetadata(NumericUpDownDelayedUpdateHandler.DefaultDelay, new System.Windows.PropertyChangedCallback(LongUpDown.OnDelayChanged)));
+        LongUpDown.UpdateOnLostFocusProperty = System.Windows.DependencyProperty.Register(nameof(UpdateOnLostFocus), typeof(bool), typeof(LongUpDown), new System.Windows.FrameworkPropertyMetadata(false));
         // Runs once per type, before any instance exists, so every LongUpDown works with the
         // delayed handler.
         NumericUpDownDelayedUpdateHandler<long>.Register<LongUpDown>();
-        System.Windows.FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(LongUpDown), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)typeof(LongUpDown)));
+        System.Windows.FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(LongUpDown), new System.Windows.FrameworkPropertyMetadata(typeof(LongUpDown)));
     }
 
     public LongUpDown()
     {
-        this.DelayChangeHandler = new NumericUpDownDelayedUpdateHandler<long>((INumericControl<long>)this);
+        this.DelayChangeHandler = new NumericUpDownDelayedUpdateHandler<long>(this);
     }
 
     public override void OnApplyTemplate()
@@ -142,7 +142,7 @@ public class LongUpDown : Xceed.Wpf.Toolkit.LongUpDown, INumericControl<long>, I
     public bool TryConvertToValue(string text, out long value)
     {
         // Text beyond the long range fails to parse instead of wrapping around.
-        return long.TryParse(text, this.ParsingNumberStyle, (System.IFormatProvider)this.CultureInfo, out value);
+        return long.TryParse(text, this.ParsingNumberStyle, this.CultureInfo, out value);
     }
 
     protected override void OnLostFocus(System.Windows.RoutedEventArgs e)

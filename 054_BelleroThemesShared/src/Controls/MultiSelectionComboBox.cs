@@ -146,7 +146,7 @@ namespace Bellero.ThemesShared.Controls
         /// </summary>
         public static readonly DependencyProperty SelectedValuesInternalProperty =
             DependencyProperty.Register("SelectedValuesInternal", typeof(IList), typeof(MultiSelectionComboBox),
-                                        new FrameworkPropertyMetadata((object)null, null, ValidateInternalChange));
+                                        new FrameworkPropertyMetadata(null, null, ValidateInternalChange));
 
         /// <summary>
         /// Three states: false for nothing selected or an empty list, true for all selected, null

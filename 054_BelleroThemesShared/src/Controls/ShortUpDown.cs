@@ -22,7 +22,7 @@ public class ShortUpDown : Xceed.Wpf.Toolkit.ShortUpDown, INumericControl<short>
         }
         set
         {
-            SetValue(ShortUpDown.DelayProperty, (object)value);
+            SetValue(ShortUpDown.DelayProperty, value);
         }
     }
 
@@ -34,7 +34,7 @@ public class ShortUpDown : Xceed.Wpf.Toolkit.ShortUpDown, INumericControl<short>
         }
         set
         {
-            SetValue(ShortUpDown.UpdateOnLostFocusProperty, (object)value);
+            SetValue(ShortUpDown.UpdateOnLostFocusProperty, value);
         }
     }
 
@@ -42,21 +42,21 @@ public class ShortUpDown : Xceed.Wpf.Toolkit.ShortUpDown, INumericControl<short>
     {
         // Changing Delay after construction calls OnDelayChanged, which makes the handler pick up
         // the new value.
-        ShortUpDown.DelayProperty = System.Windows.DependencyProperty.Register(nameof(Delay), typeof(int), typeof(ShortUpDown), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)NumericUpDownDelayedUpdateHandler.DefaultDelay, new System.Windows.PropertyChangedCallback(ShortUpDown.OnDelayChanged)));
-        ShortUpDown.UpdateOnLostFocusProperty = System.Windows.DependencyProperty.Register(nameof(UpdateOnLostFocus), typeof(bool), typeof(ShortUpDown), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)false));
+        ShortUpDown.DelayProperty = System.Windows.DependencyProperty.Register(nameof(Delay), typeof(int), typeof(ShortUpDown), new System.Windows.FrameworkPropertyMetadata(NumericUpDownDelayedUpdateHandler.DefaultDelay, new System.Windows.PropertyChangedCallback(ShortUpDown.OnDelayChanged)));
+        ShortUpDown.UpdateOnLostFocusProperty = System.Windows.DependencyProperty.Register(nameof(UpdateOnLostFocus), typeof(bool), typeof(ShortUpDown), new System.Windows.FrameworkPropertyMetadata(false));
         // Runs once per type, before any instance is built, so every ShortUpDown is set up for the
         // delayed handler.
         NumericUpDownDelayedUpdateHandler<short>.Register<ShortUpDown>();
         // Without this override the control would keep the base toolkit style instead of the
         // theme's own style for this type.
-        System.Windows.FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(ShortUpDown), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)typeof(ShortUpDown)));
+        System.Windows.FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(ShortUpDown), new System.Windows.FrameworkPropertyMetadata(typeof(ShortUpDown)));
     }
 
     public ShortUpDown()
     {
         // Each instance owns one handler, which is created before the template is applied and
         // before any input event arrives.
-        this.DelayChangeHandler = new NumericUpDownDelayedUpdateHandler<short>((INumericControl<short>)this);
+        this.DelayChangeHandler = new NumericUpDownDelayedUpdateHandler<short>(this);
     }
 
     public override void OnApplyTemplate()
@@ -156,7 +156,7 @@ public class ShortUpDown : Xceed.Wpf.Toolkit.ShortUpDown, INumericControl<short>
     {
         // Parsing uses the control's own number style and culture, so the handler and the base
         // control accept the same text.
-        return short.TryParse(text, this.ParsingNumberStyle, (System.IFormatProvider)this.CultureInfo, out value);
+        return short.TryParse(text, this.ParsingNumberStyle, this.CultureInfo, out value);
     }
 
     protected override void OnLostFocus(System.Windows.RoutedEventArgs e)

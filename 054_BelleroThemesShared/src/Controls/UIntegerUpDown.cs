@@ -22,7 +22,7 @@ public class UIntegerUpDown : Xceed.Wpf.Toolkit.UIntegerUpDown, INumericControl<
         }
         set
         {
-            SetValue(UIntegerUpDown.DelayProperty, (object)value);
+            SetValue(UIntegerUpDown.DelayProperty, value);
         }
     }
 
@@ -34,23 +34,23 @@ public class UIntegerUpDown : Xceed.Wpf.Toolkit.UIntegerUpDown, INumericControl<
         }
         set
         {
-            SetValue(UIntegerUpDown.UpdateOnLostFocusProperty, (object)value);
+            SetValue(UIntegerUpDown.UpdateOnLostFocusProperty, value);
         }
     }
 
     static UIntegerUpDown()
     {
-        UIntegerUpDown.DelayProperty = System.Windows.DependencyProperty.Register(nameof(Delay), typeof(int), typeof(UIntegerUpDown), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)NumericUpDownDelayedUpdateHandler.DefaultDelay, new System.Windows.PropertyChangedCallback(UIntegerUpDown.OnDelayChanged)));
-        UIntegerUpDown.UpdateOnLostFocusProperty = System.Windows.DependencyProperty.Register(nameof(UpdateOnLostFocus), typeof(bool), typeof(UIntegerUpDown), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)false));
+        UIntegerUpDown.DelayProperty = System.Windows.DependencyProperty.Register(nameof(Delay), typeof(int), typeof(UIntegerUpDown), new System.Windows.FrameworkPropertyMetadata(NumericUpDownDelayedUpdateHandler.DefaultDelay, new System.Windows.PropertyChangedCallback(UIntegerUpDown.OnDelayChanged)));
+        UIntegerUpDown.UpdateOnLostFocusProperty = System.Windows.DependencyProperty.Register(nameof(UpdateOnLostFocus), typeof(bool), typeof(UIntegerUpDown), new System.Windows.FrameworkPropertyMetadata(false));
         // Runs once per type, before any instance exists, so every UIntegerUpDown works with the
         // delayed handler.
         NumericUpDownDelayedUpdateHandler<uint>.Register<UIntegerUpDown>();
-        System.Windows.FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(UIntegerUpDown), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)typeof(UIntegerUpDown)));
+        System.Windows.FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(UIntegerUpDown), new System.Windows.FrameworkPropertyMetadata(typeof(UIntegerUpDown)));
     }
 
     public UIntegerUpDown()
     {
-        this.DelayChangeHandler = new NumericUpDownDelayedUpdateHandler<uint>((INumericControl<uint>)this);
+        this.DelayChangeHandler = new NumericUpDownDelayedUpdateHandler<uint>(this);
     }
 
     public override void OnApplyTemplate()
@@ -142,7 +142,7 @@ public class UIntegerUpDown : Xceed.Wpf.Toolkit.UIntegerUpDown, INumericControl<
     public bool TryConvertToValue(string text, out uint value)
     {
         // Text above 4294967295 or below zero fails to parse and counts as invalid.
-        return uint.TryParse(text, this.ParsingNumberStyle, (System.IFormatProvider)this.CultureInfo, out value);
+        return uint.TryParse(text, this.ParsingNumberStyle, this.CultureInfo, out value);
     }
 
     protected override void OnLostFocus(System.Windows.RoutedEventArgs e)

@@ -22,7 +22,7 @@ public class ULongUpDown : Xceed.Wpf.Toolkit.ULongUpDown, INumericControl<ulong>
         }
         set
         {
-            SetValue(ULongUpDown.DelayProperty, (object)value);
+            SetValue(ULongUpDown.DelayProperty, value);
         }
     }
 
@@ -34,23 +34,23 @@ public class ULongUpDown : Xceed.Wpf.Toolkit.ULongUpDown, INumericControl<ulong>
         }
         set
         {
-            SetValue(ULongUpDown.UpdateOnLostFocusProperty, (object)value);
+            SetValue(ULongUpDown.UpdateOnLostFocusProperty, value);
         }
     }
 
     static ULongUpDown()
     {
-        ULongUpDown.DelayProperty = System.Windows.DependencyProperty.Register(nameof(Delay), typeof(int), typeof(ULongUpDown), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)NumericUpDownDelayedUpdateHandler.DefaultDelay, new System.Windows.PropertyChangedCallback(ULongUpDown.OnDelayChanged)));
-        ULongUpDown.UpdateOnLostFocusProperty = System.Windows.DependencyProperty.Register(nameof(UpdateOnLostFocus), typeof(bool), typeof(ULongUpDown), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)false));
+        ULongUpDown.DelayProperty = System.Windows.DependencyProperty.Register(nameof(Delay), typeof(int), typeof(ULongUpDown), new System.Windows.FrameworkPropertyMetadata(NumericUpDownDelayedUpdateHandler.DefaultDelay, new System.Windows.PropertyChangedCallback(ULongUpDown.OnDelayChanged)));
+        ULongUpDown.UpdateOnLostFocusProperty = System.Windows.DependencyProperty.Register(nameof(UpdateOnLostFocus), typeof(bool), typeof(ULongUpDown), new System.Windows.FrameworkPropertyMetadata(false));
         // Runs once per type, before any instance exists, so every ULongUpDown works with the
         // delayed handler.
         NumericUpDownDelayedUpdateHandler<ulong>.Register<ULongUpDown>();
-        System.Windows.FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(ULongUpDown), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)typeof(ULongUpDown)));
+        System.Windows.FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(ULongUpDown), new System.Windows.FrameworkPropertyMetadata(typeof(ULongUpDown)));
     }
 
     public ULongUpDown()
     {
-        this.DelayChangeHandler = new NumericUpDownDelayedUpdateHandler<ulong>((INumericControl<ulong>)this);
+        this.DelayChangeHandler = new NumericUpDownDelayedUpdateHandler<ulong>(this);
     }
 
     public override void OnApplyTemplate()
@@ -142,7 +142,7 @@ public class ULongUpDown : Xceed.Wpf.Toolkit.ULongUpDown, INumericControl<ulong>
     public bool TryConvertToValue(string text, out ulong value)
     {
         // Negative text, or text above 18446744073709551615, fails to parse and counts as invalid.
-        return ulong.TryParse(text, this.ParsingNumberStyle, (System.IFormatProvider)this.CultureInfo, out value);
+        return ulong.TryParse(text, this.ParsingNumberStyle, this.CultureInfo, out value);
     }
 
     protected override void OnLostFocus(System.Windows.RoutedEventArgs e)

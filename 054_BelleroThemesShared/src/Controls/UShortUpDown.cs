@@ -22,7 +22,7 @@ public class UShortUpDown : Xceed.Wpf.Toolkit.UShortUpDown, INumericControl<usho
         }
         set
         {
-            SetValue(UShortUpDown.DelayProperty, (object)value);
+            SetValue(UShortUpDown.DelayProperty, value);
         }
     }
 
@@ -34,23 +34,23 @@ public class UShortUpDown : Xceed.Wpf.Toolkit.UShortUpDown, INumericControl<usho
         }
         set
         {
-            SetValue(UShortUpDown.UpdateOnLostFocusProperty, (object)value);
+            SetValue(UShortUpDown.UpdateOnLostFocusProperty, value);
         }
     }
 
     static UShortUpDown()
     {
-        UShortUpDown.DelayProperty = System.Windows.DependencyProperty.Register(nameof(Delay), typeof(int), typeof(UShortUpDown), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)NumericUpDownDelayedUpdateHandler.DefaultDelay, new System.Windows.PropertyChangedCallback(UShortUpDown.OnDelayChanged)));
-        UShortUpDown.UpdateOnLostFocusProperty = System.Windows.DependencyProperty.Register(nameof(UpdateOnLostFocus), typeof(bool), typeof(UShortUpDown), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)false));
+        UShortUpDown.DelayProperty = System.Windows.DependencyProperty.Register(nameof(Delay), typeof(int), typeof(UShortUpDown), new System.Windows.FrameworkPropertyMetadata(NumericUpDownDelayedUpdateHandler.DefaultDelay, new System.Windows.PropertyChangedCallback(UShortUpDown.OnDelayChanged)));
+        UShortUpDown.UpdateOnLostFocusProperty = System.Windows.DependencyProperty.Register(nameof(UpdateOnLostFocus), typeof(bool), typeof(UShortUpDown), new System.Windows.FrameworkPropertyMetadata(false));
         // Runs once per type, before any instance exists, so every UShortUpDown works with the
         // delayed handler.
         NumericUpDownDelayedUpdateHandler<ushort>.Register<UShortUpDown>();
-        System.Windows.FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(UShortUpDown), (System.Windows.PropertyMetadata)new System.Windows.FrameworkPropertyMetadata((object)typeof(UShortUpDown)));
+        System.Windows.FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(UShortUpDown), new System.Windows.FrameworkPropertyMetadata(typeof(UShortUpDown)));
     }
 
     public UShortUpDown()
     {
-        this.DelayChangeHandler = new NumericUpDownDelayedUpdateHandler<ushort>((INumericControl<ushort>)this);
+        this.DelayChangeHandler = new NumericUpDownDelayedUpdateHandler<ushort>(this);
     }
 
     public override void OnApplyTemplate()
@@ -142,7 +142,7 @@ public class UShortUpDown : Xceed.Wpf.Toolkit.UShortUpDown, INumericControl<usho
     public bool TryConvertToValue(string text, out ushort value)
     {
         // Negative text such as "-1" fails to parse here and counts as invalid.
-        return ushort.TryParse(text, this.ParsingNumberStyle, (System.IFormatProvider)this.CultureInfo, out value);
+        return ushort.TryParse(text, this.ParsingNumberStyle, this.CultureInfo, out value);
     }
 
     protected override void OnLostFocus(System.Windows.RoutedEventArgs e)
@@ -167,7 +167,7 @@ public class UShortUpDown : Xceed.Wpf.Toolkit.UShortUpDown, INumericControl<usho
     protected override ushort? OnCoerceMinimum(ushort? baseValue)
     {
         // A null Minimum is coerced to 0, so the range always has both ends.
-        return new ushort?(baseValue ?? (ushort)0);
+        return new ushort?(baseValue ?? 0);
     }
 
     System.Windows.Threading.Dispatcher INumericControl<ushort>.Dispatcher
