@@ -97,7 +97,7 @@ namespace Bellero.Modules.Alarm.UndoableCommands
                     var alarm = alarmService.FindById(id);
                     if (alarm != null)
                     {
-                        data.Add((IDictionary<string, object>) alarm.GetSaveDictionary());
+                        data.Add(alarm.GetSaveDictionary());
                     }
                 }
 

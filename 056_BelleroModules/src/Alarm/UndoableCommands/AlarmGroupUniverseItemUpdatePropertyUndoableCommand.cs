@@ -19,7 +19,7 @@ namespace Bellero.Modules.Alarm.UndoableCommands
         private string mPropertyName;
 
         public AlarmGroupUniverseItemUpdatePropertyUndoableCommand(int groupId, IAlarmService alarmService, string propertyName, object oldValue, object newValue)
-            : base((IScreenFocusManager)null)
+            : base(null)
         {
             this.mGroupId = groupId;
             this.mAlarmService = alarmService;

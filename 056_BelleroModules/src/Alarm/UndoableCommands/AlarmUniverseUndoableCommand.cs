@@ -169,7 +169,7 @@ namespace Bellero.Modules.Alarm.UndoableCommands
                     var group = alarmService.FindGroupById(groupId);
                     if (group != null)
                     {
-                        data.Add((IDictionary<string, object>) group.GetSaveDictionary());
+                        data.Add(group.GetSaveDictionary());
                     }
                 }
 

@@ -234,7 +234,7 @@ namespace Bellero.Modules.Alarm.ViewModels
             // not INotifyPropertyChanged makes the cast throw.
             if (((IPropertyObject)this.Model)?.Properties != null)
             {
-                ((INotifyPropertyChanged)((IPropertyObject)this.Model).Properties).PropertyChanged += OnPropertiesPropertyChanged;
+                this.Model.Properties.PropertyChanged += OnPropertiesPropertyChanged;
             }
         }
 
@@ -242,7 +242,7 @@ namespace Bellero.Modules.Alarm.ViewModels
         {
             if (((IPropertyObject)this.Model)?.Properties != null)
             {
-                ((INotifyPropertyChanged)((IPropertyObject)this.Model).Properties).PropertyChanged -= OnPropertiesPropertyChanged;
+                this.Model.Properties.PropertyChanged -= OnPropertiesPropertyChanged;
             }
         }
 
@@ -268,7 +268,7 @@ namespace Bellero.Modules.Alarm.ViewModels
         {
             // Alarm kinds without a VariableName property have no trigger binding; the variable is
             // then ignored, no undo step is pushed, and Variable keeps the value it was given.
-            if (!((IPropertyObject)this.Model).Properties.Any(x => x.Name == "VariableName"))
+            if (!this.Model.Properties.Any(x => x.Name == "VariableName"))
             {
                 return;
             }
@@ -277,7 +277,7 @@ namespace Bellero.Modules.Alarm.ViewModels
 
             // The old property is read before AlarmService.SetVariable replaces the binding, so
             // the undo step can restore the previous value.
-            var oldProperty = ((IPropertyObject)this.Model).Properties.FirstOrDefault(x => x.Name == "VariableName");
+            var oldProperty = this.Model.Properties.FirstOrDefault(x => x.Name == "VariableName");
 
             this.resService.AlarmService.SetVariable(this.Model, binding);
 

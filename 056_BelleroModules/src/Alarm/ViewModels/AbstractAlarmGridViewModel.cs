@@ -1043,7 +1043,7 @@ namespace Bellero.Modules.Alarm.ViewModels
                 {
                     selectedAlarms.ForEach((alarm) =>
                     {
-                        alarmData.Add(((IDictionarySerializer)alarm).GetSaveDictionary());
+                        alarmData.Add(alarm.GetSaveDictionary());
                         if (!hasBoolAlarms)
                         {
                             hasBoolAlarms = alarm is IBoolAlarm;

@@ -524,7 +524,7 @@ namespace Bellero.Modules.AlarmManagement.ViewModels.Editors
                 }
                 else
                 {
-                    PageSource.RequestRefresh((Action)null, true);
+                    PageSource.RequestRefresh(null, true);
                 }
             }
         }

@@ -232,7 +232,7 @@ namespace Bellero.Modules.AlarmManagement.ViewModels.Editors
         protected override void RefreshEditor(Action action)
         {
             // A null filter list makes the refresh apply no page filters.
-            RefreshEditor((IEnumerable<PageFilterItem>)null, action);
+            RefreshEditor(null, action);
         }
 
         /// <summary>
