@@ -394,7 +394,7 @@ namespace Bellero.Modules.LanguageTable.ViewModels
             else
             {
                 ApplicationService.ProgressService.ToggleProgressState(false);
-                ApplicationService.ProgressService.UpdateProgress((int)progressEventArgs.Value, message);
+                ApplicationService.ProgressService.UpdateProgress(progressEventArgs.Value, message);
             }
         }
 
