@@ -29,7 +29,7 @@ namespace Bellero.Core.PropertyInspector
             new PropertyChangeInfo
             {
                 StoreInfo = storeInfo,
-                ScreenUniqueId = screenId == Guid.Empty ? (Guid?)null : screenId,
+                ScreenUniqueId = screenId == Guid.Empty ? null : screenId,
                 ObjectUniqueIds = (patchParams as ApplyPatchParams)?.Objects.Select(o => o.UniqueId).ToList() ?? new List<Guid>(),
                 ChangeType = PropertyChangeType.Edit
             };

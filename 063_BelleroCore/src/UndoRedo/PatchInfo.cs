@@ -96,7 +96,7 @@ namespace Bellero.Core.UndoRedo
 
         /// <summary>The patches that set the new values (a redo), or with <paramref name="reverse"/> the old ones (an undo).</summary>
         public static IList<IPatch<T>> ConvertToPatches<T>(IEnumerable<PatchInfo> patchInfos, IPatchFactory patchFactory, bool reverse = false) where T : class =>
-            ConvertToPatches<T>(patchInfos, patchFactory, reverse ? (Func<PatchPropertyInfo, object>)(p => p.OldValue) : p => p.NewValue);
+            ConvertToPatches<T>(patchInfos, patchFactory, reverse ? (p => p.OldValue) : p => p.NewValue);
 
         private static IList<IPatch<T>> ConvertToPatches<T>(IEnumerable<PatchInfo> patchInfos, IPatchFactory patchFactory, Func<PatchPropertyInfo, object> value) where T : class
         {
