@@ -19,7 +19,7 @@ namespace Domain.Core.Common
             IsPelteTro = brandName != null && brandName != "Zallanex";
         }
 
-        public Guid? CurrentProjectId => _store.IsOpen ? _store.ProjectId : (Guid?)null;
+        public Guid? CurrentProjectId => _store.IsOpen ? _store.ProjectId : null;
 
         public bool IsPelteTro { get; }
 

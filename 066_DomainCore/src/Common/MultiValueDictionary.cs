@@ -9,7 +9,7 @@ namespace Domain.Core.Common
     {
         private readonly Dictionary<TKey, List<TValue>> _values = new Dictionary<TKey, List<TValue>>();
 
-        public IReadOnlyCollection<TValue> this[TKey key] => _values.TryGetValue(key, out var values) ? values : (IReadOnlyCollection<TValue>)new TValue[0];
+        public IReadOnlyCollection<TValue> this[TKey key] => _values.TryGetValue(key, out var values) ? values : new TValue[0];
 
         public int Count => _values.Count;
 

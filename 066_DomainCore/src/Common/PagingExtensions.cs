@@ -64,7 +64,7 @@ namespace Domain.Core.Common
             if (pageRequest == null) throw new ArgumentNullException(nameof(pageRequest));
             var all = await GetFilteredAsync<T>(service, pageRequest.Filters, pageRequest.SortDescriptions, cancellationToken).ConfigureAwait(false);
             var index = all.FindIndex(o => (o as PropertyObject)?.UniqueId == id);
-            return index < 0 ? (int?)null : index;
+            return index < 0 ? null : index;
         }
 
         /// <summary>The distinct values of <paramref name="property"/> among the objects that pass the filters (a column's filter choices).</summary>

@@ -59,13 +59,13 @@ namespace Domain.Core.Common
         /// <summary>The value as invariant text; null gives an empty text.</summary>
         public static string ConvertToString(this object value) => value == null ? string.Empty : Convert.ToString(value, CultureInfo.InvariantCulture);
 
-        public static T? TryConvertToNumber<T>(this object value) where T : struct => TryConvert<T>(value, out var result) ? result : (T?)null;
+        public static T? TryConvertToNumber<T>(this object value) where T : struct => TryConvert<T>(value, out var result) ? result : null;
 
-        public static bool? TryConvertToBool(object value) => TryConvert<bool>(value, out var result) ? result : (bool?)null;
+        public static bool? TryConvertToBool(object value) => TryConvert<bool>(value, out var result) ? result : null;
 
-        public static DateTime? TryConvertToDateTime(object value) => TryConvert<DateTime>(value, out var result) ? result : (DateTime?)null;
+        public static DateTime? TryConvertToDateTime(object value) => TryConvert<DateTime>(value, out var result) ? result : null;
 
-        public static TimeSpan? TryConvertToTimeSpan(object value) => TryConvert<TimeSpan>(value, out var result) ? result : (TimeSpan?)null;
+        public static TimeSpan? TryConvertToTimeSpan(object value) => TryConvert<TimeSpan>(value, out var result) ? result : null;
 
         /// <summary>Whether <paramref name="value"/> holds nothing: null, or an empty text.</summary>
         public static bool IsEmpty(object value) => value == null || (value is string text && text.Length == 0);
@@ -137,7 +137,7 @@ namespace Domain.Core.Common
             }
 
             var time = TryConvertToTimeSpan(value);
-            return time.HasValue && time.Value >= TimeSpan.Zero && time.Value.TotalMilliseconds <= uint.MaxValue ? (uint)time.Value.TotalMilliseconds : (uint?)null;
+            return time.HasValue && time.Value >= TimeSpan.Zero && time.Value.TotalMilliseconds <= uint.MaxValue ? (uint)time.Value.TotalMilliseconds : null;
         }
 
         /// <summary>The value of <paramref name="enumDefinition"/> that <paramref name="value"/> holds (the same value, or its text); null when none is.</summary>

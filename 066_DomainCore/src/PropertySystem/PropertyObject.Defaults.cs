@@ -82,7 +82,7 @@ namespace Domain.Core.PropertySystem
                     var name = i.ToString(System.Globalization.CultureInfo.InvariantCulture);
                     yield return IsMadeOfMembers(element)
                         ? new MemberValuesProperty(name, element.GetType().Name, elementFullName, this, _propertyObject)
-                        : (IProperty)_propertyObject.NewSingleValueProperty(name, element?.GetType().Name, elementFullName, this);
+                        : _propertyObject.NewSingleValueProperty(name, element?.GetType().Name, elementFullName, this);
                 }
             }
 

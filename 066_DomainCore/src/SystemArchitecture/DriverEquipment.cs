@@ -50,7 +50,7 @@ namespace Domain.Core.SystemArchitecture
         /// <summary>The driver the equipment is connected through: its parent, as its changes name it (<see cref="PropertyObject.ParentIds"/>).</summary>
         public Guid? ParentId
         {
-            get => ParentIds.Count > 0 ? ParentIds[0] : (Guid?)null;
+            get => ParentIds.Count > 0 ? ParentIds[0] : null;
             set => ParentIds = value.HasValue ? new List<Guid> { value.Value } : new List<Guid>();
         }
 
