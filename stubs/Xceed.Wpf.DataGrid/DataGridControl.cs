@@ -256,7 +256,7 @@ namespace Xceed.Wpf.DataGrid
             }
 
             SelectionChanged?.Invoke(this, new DataGridSelectionChangedEventArgs(
-                (IList)e.NewItems ?? Array.Empty<object>(), (IList)e.OldItems ?? Array.Empty<object>()));
+                e.NewItems ?? Array.Empty<object>(), e.OldItems ?? Array.Empty<object>()));
         }
     }
 

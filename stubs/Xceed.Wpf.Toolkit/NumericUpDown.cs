@@ -228,7 +228,7 @@ namespace Xceed.Wpf.Toolkit
 
     public class ShortUpDown : CommonNumericUpDown<short>
     {
-        static ShortUpDown() => UpdateMetadata(typeof(ShortUpDown), (short)1, short.MinValue, short.MaxValue);
+        static ShortUpDown() => UpdateMetadata(typeof(ShortUpDown), 1, short.MinValue, short.MaxValue);
 
         public ShortUpDown() : base(short.Parse, decimal.ToInt16, (v1, v2) => v1 < v2, (v1, v2) => v1 > v2) { }
 
@@ -239,7 +239,7 @@ namespace Xceed.Wpf.Toolkit
 
     public class UShortUpDown : CommonNumericUpDown<ushort>
     {
-        static UShortUpDown() => UpdateMetadata(typeof(UShortUpDown), (ushort)1, ushort.MinValue, ushort.MaxValue);
+        static UShortUpDown() => UpdateMetadata(typeof(UShortUpDown), 1, ushort.MinValue, ushort.MaxValue);
 
         public UShortUpDown() : base(ushort.Parse, decimal.ToUInt16, (v1, v2) => v1 < v2, (v1, v2) => v1 > v2) { }
 
@@ -250,7 +250,7 @@ namespace Xceed.Wpf.Toolkit
 
     public class ByteUpDown : CommonNumericUpDown<byte>
     {
-        static ByteUpDown() => UpdateMetadata(typeof(ByteUpDown), (byte)1, byte.MinValue, byte.MaxValue);
+        static ByteUpDown() => UpdateMetadata(typeof(ByteUpDown), 1, byte.MinValue, byte.MaxValue);
 
         public ByteUpDown() : base(byte.Parse, decimal.ToByte, (v1, v2) => v1 < v2, (v1, v2) => v1 > v2) { }
 
@@ -261,7 +261,7 @@ namespace Xceed.Wpf.Toolkit
 
     public class SByteUpDown : CommonNumericUpDown<sbyte>
     {
-        static SByteUpDown() => UpdateMetadata(typeof(SByteUpDown), (sbyte)1, sbyte.MinValue, sbyte.MaxValue);
+        static SByteUpDown() => UpdateMetadata(typeof(SByteUpDown), 1, sbyte.MinValue, sbyte.MaxValue);
 
         public SByteUpDown() : base(sbyte.Parse, decimal.ToSByte, (v1, v2) => v1 < v2, (v1, v2) => v1 > v2) { }
 
