@@ -23,7 +23,7 @@ namespace Bellero.Tests.WinForms
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RSLogix5000Definitions.xml"), Path.Combine(Folder, "RSLogix5000Definitions.xml"));
             SymbolsSharingManager.ModuleFolder = Folder;
             // Links that earlier tests left in the engine's static list are no part of this one.
-            SymbolsSharingManager.LinkList.Clear((SymbolsLinkGroup)null);
+            SymbolsSharingManager.LinkList.Clear(null);
         }
 
         /// <summary>An L5X export with a structure type, a tag of it and two tags of basic types.</summary>
