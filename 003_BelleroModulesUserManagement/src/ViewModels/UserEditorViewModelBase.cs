@@ -297,9 +297,9 @@ namespace Bellero.Modules.UserManagement.ViewModels
             // both changes sit in one PatchInfo and are undone together.
             if (propertyFullName == nameof(User.Password))
             {
-                var patchPropertyInfo1 = PatchPropertyInfo.Create(user,
+                var hashedPasswordPatch = PatchPropertyInfo.Create(user,
                                                                   nameof(User.HasHashedPassword), false);
-                patchInfo.PatchPropertyInfos.Add(patchPropertyInfo1);
+                patchInfo.PatchPropertyInfos.Add(hashedPasswordPatch);
                 
                 return new UpdateUserManagementDataByPatchCommand<User>(service, new List<PatchInfo>()
                                                                                   {

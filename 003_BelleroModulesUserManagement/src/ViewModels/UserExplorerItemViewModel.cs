@@ -518,20 +518,20 @@ namespace Bellero.Modules.UserManagement.ViewModels
                 return;
             }
 
-            if (!objectModifiedEventArgs.ObjectTypes.Any(obj =>
-                obj == ObjectType.User || obj == ObjectType.UserGroup || obj == ObjectType.UserSettings))
+            if (!objectModifiedEventArgs.ObjectTypes.Any(objectType =>
+                objectType == ObjectType.User || objectType == ObjectType.UserGroup || objectType == ObjectType.UserSettings))
             {
                 return;
             }
 
             // A User change refreshes every group's member count and the total count, not just the
             // count of the group that changed.
-            if (objectModifiedEventArgs.ObjectTypes.Any(obj => obj == ObjectType.User))
+            if (objectModifiedEventArgs.ObjectTypes.Any(objectType => objectType == ObjectType.User))
             {
                 await HandleUserAddedAsync().ConfigureAwait(true);
             }
 
-            if (objectModifiedEventArgs.ObjectTypes.Any(obj => obj == ObjectType.UserSettings))
+            if (objectModifiedEventArgs.ObjectTypes.Any(objectType => objectType == ObjectType.UserSettings))
             {
                 // Only updated settings can trigger warnings. Added or deleted changes for
                 // UserSettings are ignored.
@@ -543,7 +543,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
 
             // The group-specific handling below runs only when UserGroup is among the modified
             // types. User and settings changes were already handled above.
-            if (objectModifiedEventArgs.ObjectTypes.All(obj => obj != ObjectType.UserGroup))
+            if (objectModifiedEventArgs.ObjectTypes.All(objectType => objectType != ObjectType.UserGroup))
             {
                 return;
             }

@@ -405,7 +405,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
 
         private void AddUsertoSource(UsersAddedEvent obj)
         {
-            var temp = new List<IUserViewModel>();
+            var addedUsers = new List<IUserViewModel>();
             foreach (var user in obj.EventArgs.Item1)
             {
                 if (CanAddOrDelete(obj.EventArgs.Item2))
@@ -413,12 +413,12 @@ namespace Bellero.Modules.UserManagement.ViewModels
                     if (_selectedGroup == null || user.GroupId == _selectedGroup.GroupId)
                     {
                         var userViewModel = new UserViewModel(user, this);
-                        temp.Add(userViewModel);
+                        addedUsers.Add(userViewModel);
                         Users.Add(userViewModel);
                     }
                 }
             }
-            SelectRow(temp);
+            SelectRow(addedUsers);
         }
 
         private bool CanAddOrDelete(bool isGroupChanged)
@@ -491,18 +491,18 @@ namespace Bellero.Modules.UserManagement.ViewModels
             CopyInformation copyInfo = null;
             var userlist = new List<IDictionary<string, object>>();
             var groupname = new Dictionary<int, string>();
-            foreach (var obj in SelectedItems)
+            foreach (var selectedItem in SelectedItems)
             {
-                if (!groupname.ContainsKey(obj.GroupId))
+                if (!groupname.ContainsKey(selectedItem.GroupId))
                 {
-                    var userGroup = service.UserManagementService.FindUserGroupById(obj.GroupId);
+                    var userGroup = service.UserManagementService.FindUserGroupById(selectedItem.GroupId);
                     if (userGroup != null)
                     {
-                        groupname.Add(obj.GroupId, userGroup.Name);
+                        groupname.Add(selectedItem.GroupId, userGroup.Name);
                     }
                 }
-                var user = obj.User.GetSaveDictionary();
-                user.Add("GroupName", groupname[obj.GroupId]);
+                var user = selectedItem.User.GetSaveDictionary();
+                user.Add("GroupName", groupname[selectedItem.GroupId]);
                 userlist.Add(user);
             }
             if(userlist.Any())

@@ -198,9 +198,9 @@ namespace Bellero.Modules.UserManagement.ViewModels
             {
                 if (SelectedItems != null && SelectedItems.Any())
                 {
-                    if (SelectedItems.FirstOrDefault() is UserManagementUniverseItem obj)
+                    if (SelectedItems.FirstOrDefault() is UserManagementUniverseItem selectedItem)
                     {
-                        if (obj.Type == UserGroupConditionType.UserManagementSettingItem)
+                        if (selectedItem.Type == UserGroupConditionType.UserManagementSettingItem)
                         {
                             // The index order is fixed by PrepareUniverseItem: index 0 is the
                             // settings node and index 1 is the all-user-groups node. The settings
@@ -280,7 +280,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
             {
                 foreach (var item in _selectedItems)
                 {
-                    if (item is UserManagementUniverseItem obj) obj.Dispose();
+                    if (item is UserManagementUniverseItem universeItem) universeItem.Dispose();
                 }
 
                 _selectedItems.Clear();
@@ -508,10 +508,10 @@ namespace Bellero.Modules.UserManagement.ViewModels
         public void UpdateUndoStackFromPropertyInspector(IPropertyObject target, string propertyName, object oldValue,
             object newValue)
         {
-            if (target is IUserGroup obj)
+            if (target is IUserGroup userGroup)
             {
                 var undoTarget = new UserGroupUniverseUndoableCommand(UndoableAction.UserGroupChanged,
-                    _userManagementService, new List<int> {obj.GroupId},
+                    _userManagementService, new List<int> {userGroup.GroupId},
                     propertyName, UndoRedoHelper.GetValueData(oldValue),
                     UndoRedoHelper.GetValueData(newValue), this, null) 
                 {
@@ -612,9 +612,9 @@ namespace Bellero.Modules.UserManagement.ViewModels
             return universeItem;
         }
 
-        private void Dispose(bool flag)
+        private void Dispose(bool disposing)
         {
-            if (flag)
+            if (disposing)
             {
                 Clear();
                 foreach (var item in mDisposables)
@@ -953,11 +953,11 @@ namespace Bellero.Modules.UserManagement.ViewModels
                 // A leading "SecuritySettings" segment is removed from the property path. For
                 // example, "SecuritySettings.AutoLogout.Timeout" becomes "AutoLogout.Timeout". The
                 // description still shows the full path.
-                var list = propName.Split('.').ToList();
-                if (list.Any() && list[0] == "SecuritySettings")
+                var pathSegments = propName.Split('.').ToList();
+                if (pathSegments.Any() && pathSegments[0] == "SecuritySettings")
                 {
-                    list.RemoveAt(0);
-                    propName = string.Join(".", list);
+                    pathSegments.RemoveAt(0);
+                    propName = string.Join(".", pathSegments);
                 }
 
                 var undoTarget = new SettingsUndoableCommand(propName, UndoRedoHelper.GetValueData(oldValue),
