@@ -3462,7 +3462,7 @@ namespace Bellero.Modules.PropertyInspector.ViewModels
             state.ExpandedProperties.AddRange(_propertyEditorsInfo.PropertyEditors.Where(p => p.IsExpanded).Select(p => p.FullName));
             // The same state object is shared by every type and subtype in the selection, so a
             // mixed selection writes it to all of them.
-            _selectedObjects.ForEach(obj => _viewState.SetViewState(TypeKey.Create(obj.Type, obj.SubType), state));
+            _selectedObjects.ForEach(selectedObject => _viewState.SetViewState(TypeKey.Create(selectedObject.Type, selectedObject.SubType), state));
         }
 
         /// <summary>
