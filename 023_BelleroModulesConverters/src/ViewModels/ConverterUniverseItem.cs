@@ -159,10 +159,10 @@ namespace Bellero.Modules.Converters.ViewModels
         /// <summary>
         /// Dispose Object
         /// </summary>
-        /// <param name="flag">flag to indicate whether this object is disposed </param>
-        private void Dispose(bool flag)
+        /// <param name="disposing">flag to indicate whether this object is disposed </param>
+        private void Dispose(bool disposing)
         {
-            if (flag)
+            if (disposing)
             {
                 this.Parent = null;
 
