@@ -80,8 +80,7 @@ namespace JaldeMex.SesuBrick
             {
                 // Throws NullReferenceException if the server sent no description. TrimEnd removes
                 // trailing whitespace and line breaks.
-                string tmp = _notificationUpdate.Description.TrimEnd();
-                return tmp;
+                return _notificationUpdate.Description.TrimEnd();
             }
         }
 
@@ -128,32 +127,32 @@ namespace JaldeMex.SesuBrick
         {
             get
             {
-                Uri temp = null;
+                Uri additionalInfoUri = null;
                 // The null check already rules out ArgumentNullException. The catches make any bad
                 // address give null instead of throwing.
                 if (_notificationUpdate.AdditionalInfoURL != null)
                 {
                     try
                     {
-                        temp = new Uri(_notificationUpdate.AdditionalInfoURL);
+                        additionalInfoUri = new Uri(_notificationUpdate.AdditionalInfoURL);
                     }
                     catch (ArgumentNullException ae)
                     {
                         Logger.Error("ArgumentNullException in AdditionalInfoUri, Message = " + ae.Message);
-                        temp = null;
+                        additionalInfoUri = null;
                     }
                     catch (UriFormatException ue)
                     {
                         Logger.Error("UriFormatException in AdditionalInfoUri, Message = " + ue.Message);
-                        temp = null;
+                        additionalInfoUri = null;
                     }
                     catch (Exception e)
                     {
                         Logger.Error("Exception in AdditionalInfoUri, Message = " + e.Message);
-                        temp = null;
+                        additionalInfoUri = null;
                     }
                 }
-                return temp;
+                return additionalInfoUri;
             }
         }
 
