@@ -231,7 +231,7 @@ public class Packager : IDisposable
         // file is sent to USB, SD or application entries by its path.
         foreach (var folder in Directory.GetDirectories(Directory.GetParent(sourcePath).ToString()))
         {
-            string path2;
+            string externalFolder;
             string listAdd;
             string itemName;
             var total = Directory.GetFiles(folder, "*.*", SearchOption.AllDirectories);
@@ -258,11 +258,11 @@ public class Packager : IDisposable
                     // multi partition support
                     if (fileInfo.FullName.Contains("external\\usb"))
                     {
-                        path2 = "external\\usb";
+                        externalFolder = "external\\usb";
                         // Remove "external/usb" from the relative path, strip any remaining root,
                         // then rebuild the path under the USB storage path as
                         // <strCombine>/external/<rest>.
-                        fpath = fpath.Replace(path2.Replace("\\", "/"), string.Empty);
+                        fpath = fpath.Replace(externalFolder.Replace("\\", "/"), string.Empty);
                         if (Path.IsPathRooted(fpath))
                         {
                             fpath = fpath.Substring(Path.GetPathRoot(fpath).Length);
@@ -281,8 +281,8 @@ public class Packager : IDisposable
                     }
                     else if (fileInfo.FullName.Contains("external\\sd"))
                     {
-                        path2 = "external\\sd";
-                        fpath = fpath.Replace(path2.Replace("\\", "/"), string.Empty);
+                        externalFolder = "external\\sd";
+                        fpath = fpath.Replace(externalFolder.Replace("\\", "/"), string.Empty);
                         if (Path.IsPathRooted(fpath))
                         {
                             fpath = fpath.Substring(Path.GetPathRoot(fpath).Length);
@@ -337,8 +337,8 @@ public class Packager : IDisposable
         // The list file starts with five header lines in a fixed order: application, system,
         // kernel, external USB, external SD. The USB and SD headers are empty strings when those
         // folders are absent or empty, so they add no line. System and kernel fall back to "0,0,".
-        string[] text = new string[] { applicationHeader, systemHeaderTxt, kernelHeaderTxt, externalUSBHeader, externalSDHeader };
-        File.AppendAllText(projectListFile, string.Concat(text));
+        string[] headerLines = new string[] { applicationHeader, systemHeaderTxt, kernelHeaderTxt, externalUSBHeader, externalSDHeader };
+        File.AppendAllText(projectListFile, string.Concat(headerLines));
         File.AppendAllLines(projectListFile, application);
         File.AppendAllLines(projectListFile, externalUSB);
         File.AppendAllLines(projectListFile, externalSD);
@@ -403,8 +403,8 @@ public class Packager : IDisposable
                         {
                             // On the target, each kernel file is staged under /tmp with its own
                             // name.
-                            string tmp = Path.Combine("/tmp", fileInfo.Name).Replace("\\", "/");
-                            kernFiles.Add(string.Format("{0},{1},{2},{3}", fileInfo.FullName.Replace("\\", "/"), tmp, fileInfo.Length.ToString(), fileHash));
+                            string stagedPath = Path.Combine("/tmp", fileInfo.Name).Replace("\\", "/");
+                            kernFiles.Add(string.Format("{0},{1},{2},{3}", fileInfo.FullName.Replace("\\", "/"), stagedPath, fileInfo.Length.ToString(), fileHash));
                             string cfgName;
                             switch (kv.Key)
                             {
@@ -413,12 +413,12 @@ public class Packager : IDisposable
                                     // used later when the kernel entry comes up. This relies on
                                     // Init adding pivot before kernel. If kernel were seen first,
                                     // an empty line would be written in its place.
-                                    remountCommand = string.Format("{0},{1},{2}", tmp, KernelFileTypeNames[KernelFileTypes.kernel], "240");
+                                    remountCommand = string.Format("{0},{1},{2}", stagedPath, KernelFileTypeNames[KernelFileTypes.kernel], "240");
                                     if (osType == TargetOS.ZenzaiOS)
                                     {
                                         // ZenzaiOS writes its remount line right after the pivot
                                         // file instead of waiting for the kernel entry.
-                                        remountCommand = string.Format("{0},{1},{2}", tmp, "remount", "240");
+                                        remountCommand = string.Format("{0},{1},{2}", stagedPath, "remount", "240");
                                         kernFiles.Add(remountCommand);
                                     }
                                     break;
@@ -442,7 +442,7 @@ public class Packager : IDisposable
                                             kernFiles.Add(remountCommand);
                                     }
                                     else
-                                        kernFiles.Add(string.Format("{0},{1},{2}", Path.Combine("/tmp", updaterScriptName).Replace("\\", "/"), string.Concat(tmp, " ", taskName), string.Empty));
+                                        kernFiles.Add(string.Format("{0},{1},{2}", Path.Combine("/tmp", updaterScriptName).Replace("\\", "/"), string.Concat(stagedPath, " ", taskName), string.Empty));
                                     break;
                             }
                         }
