@@ -19,10 +19,10 @@ namespace Bellero.Modules.FeedbackZone.ViewModels
                 var pathBuilder = new StringBuilder();
 
                 var languageRegion = targetService?.LanguageService?.GetLanguageRegions()?.FirstOrDefault(language => language.ID == languageTextFeedbackItem.RegionID);
-                var text = targetService?.LanguageService?.GetLanguageTexts()?.FirstOrDefault(lt => lt.Id == languageTextFeedbackItem.TextID);
+                var languageText = targetService?.LanguageService?.GetLanguageTexts()?.FirstOrDefault(lt => lt.Id == languageTextFeedbackItem.TextID);
                 // The text entry must match both the text ID and the region ID, so the text is in
                 // the language of the region named.
-                var textValue = text?.Texts.FirstOrDefault(td => td.TextId == languageTextFeedbackItem.TextID && td.RegionId == languageTextFeedbackItem.RegionID);
+                var textValue = languageText?.Texts.FirstOrDefault(td => td.TextId == languageTextFeedbackItem.TextID && td.RegionId == languageTextFeedbackItem.RegionID);
 
                 // The dot is always added, so with nothing found Path is "." and with both found
                 // it reads "Region.Text".

@@ -58,14 +58,14 @@ namespace Bellero.Modules.FeedbackZone.ViewModels
         {
             // An event is raised only when the item was really added, so adding a duplicate
             // notifies no one.
-            var flag = this.localData.Add(newItem);
+            var added = this.localData.Add(newItem);
 
-            if (flag)
+            if (added)
             {
                 this.OnCollectionChanged(NotifyCollectionChangedAction.Add, newItem);
             }
 
-            return flag;
+            return added;
         }
         #endregion
 
@@ -94,14 +94,14 @@ namespace Bellero.Modules.FeedbackZone.ViewModels
         {
             // Removal raises Reset instead of Remove, so bound views reload the whole list. The
             // item argument is ignored for Reset.
-            var flag = this.localData.Remove(removeItem);
+            var removed = this.localData.Remove(removeItem);
 
-            if (flag)
+            if (removed)
             {
                 this.OnCollectionChanged(NotifyCollectionChangedAction.Reset, removeItem);
             }
 
-            return flag;
+            return removed;
         }
         #endregion
 
