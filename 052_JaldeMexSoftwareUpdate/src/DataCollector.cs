@@ -465,10 +465,10 @@ namespace JaldeMex.SoftwareUpdate
                     var mainWindow = currentApp.MainWindow;
                     if (mainWindow != null)
                     {
-                        var source1 = PresentationSource.FromVisual(Application.Current.MainWindow);
-                        if (source1 != null)
+                        var presentationSource = PresentationSource.FromVisual(Application.Current.MainWindow);
+                        if (presentationSource != null)
                         {
-                            result = source1.CompositionTarget.TransformToDevice.M11;
+                            result = presentationSource.CompositionTarget.TransformToDevice.M11;
                         }
                     }
                 }
@@ -519,16 +519,16 @@ namespace JaldeMex.SoftwareUpdate
 
                 // The low 16 bits of the layout handle are the language identifier. The high word,
                 // which identifies the device layout, is discarded.
-                var keyboardLayout16 = ((IntPtr)keyboardLayout).ToInt32() & 0xffff;
+                var languageId = ((IntPtr)keyboardLayout).ToInt32() & 0xffff;
 
-                if (keyboardLayout16 == 0)
+                if (languageId == 0)
                 {
                     result = "keyboardLayout was 0";
                 }
                 else
                 {
-                    var ci = new CultureInfo(keyboardLayout16);
-                    result = ci.ToString(); // like keyboardLayout16 = 1036 -> fr-FR
+                    var ci = new CultureInfo(languageId);
+                    result = ci.ToString(); // like languageId = 1036 -> fr-FR
                 }
             }
             catch (Exception e)

@@ -115,13 +115,13 @@ namespace JaldeMex.SoftwareUpdate
             if (JaldeMex.SoftwareUpdate.MainWindow.IsMainWindowClosed)
             {
                 Icon.Icon = FrameDownloading;
-                string text = Resources.General_SesuProductName + "\n" + Resources.Systray_DownloadsStartedInTheBackground; 
+                string toolTipText = Resources.General_SesuProductName + "\n" + Resources.Systray_DownloadsStartedInTheBackground; 
                 // The tooltip text is cut to 127 characters, the tray tooltip limit.
-                if (text.Length > 127)
+                if (toolTipText.Length > 127)
                 {
-                    text = text.Substring(0, 127);
+                    toolTipText = toolTipText.Substring(0, 127);
                 }
-                Icon.Text = text;
+                Icon.Text = toolTipText;
                 Icon.ContextMenu = MenuDownloading;
                 Icon.IconVisibility = NotifyIconVisibility.Visible;
             }

@@ -40,7 +40,7 @@ namespace JaldeMex.SoftwareUpdate.Popups
         /// <returns>true ... Content was filled</returns>
         public bool UpdateContent(InformOnUpdateKind kind)
         {
-            string text;
+            string headerText;
             bool hasDownload = false;
             ReadOnlyCollection<ISesuUpdate> newCriticalUpdates = PopupManager.Instance.NewCriticalUpdates;
             ReadOnlyCollection<ISesuUpdate> availableCriticalUpdates = PopupManager.Instance.AvailableCriticalUpdates;
@@ -48,9 +48,9 @@ namespace JaldeMex.SoftwareUpdate.Popups
 
             // Each flag stays true unless its section is both requested by kind and has at least
             // one update; hidden sections are shrunk to height 0 at the end.
-            bool is1Hidden = true;
-            bool is2Hidden = true;
-            bool is3Hidden = true;
+            bool isNewCriticalHidden = true;
+            bool isAvailableCriticalHidden = true;
+            bool isNewNormalHidden = true;
 
             // The three sections are filled independently; any combination of flags in kind may be
             // set.
@@ -58,12 +58,12 @@ namespace JaldeMex.SoftwareUpdate.Popups
             {
                 if (newCriticalUpdates.Count > 0)
                 {
-                    text = newCriticalUpdates.Count == 1 ? Properties.Resources.PopupManager_NewCriticalUpdateAvailable : Properties.Resources.PopupManager_NewCriticalUpdatesAvailable;
+                    headerText = newCriticalUpdates.Count == 1 ? Properties.Resources.PopupManager_NewCriticalUpdateAvailable : Properties.Resources.PopupManager_NewCriticalUpdatesAvailable;
                     // The "ready to be installed" header replaces the "available" header only when
                     // every update in the section is fully downloaded.
                     if (AreAllUpdatesDownloaded(newCriticalUpdates))
                     {
-                        text = newCriticalUpdates.Count == 1 ? Properties.Resources.PopupManager_NewCriticalUpdateReadyToBeInstalled : Properties.Resources.PopupManager_NewCriticalUpdatesReadyToBeInstalled;
+                        headerText = newCriticalUpdates.Count == 1 ? Properties.Resources.PopupManager_NewCriticalUpdateReadyToBeInstalled : Properties.Resources.PopupManager_NewCriticalUpdatesReadyToBeInstalled;
                     }
                     else if (IsOneUpdateDownloadable(newCriticalUpdates))
                     {
@@ -72,10 +72,10 @@ namespace JaldeMex.SoftwareUpdate.Popups
                         hasDownload = true;
                     }
                     
-                    tblContentNewCritical.Text = GetText(text, newCriticalUpdates);
-                    tblContentNewCritical.Tag = GetTagForToolTip(text, newCriticalUpdates);
+                    tblContentNewCritical.Text = GetText(headerText, newCriticalUpdates);
+                    tblContentNewCritical.Tag = GetTagForToolTip(headerText, newCriticalUpdates);
 
-                    is1Hidden = false;
+                    isNewCriticalHidden = false;
                 }
                 else
                 {
@@ -87,19 +87,19 @@ namespace JaldeMex.SoftwareUpdate.Popups
             {
                 if (availableCriticalUpdates.Count > 0)
                 {
-                    text = availableCriticalUpdates.Count == 1 ? Properties.Resources.PopupManager_CriticalUpdateAvailable : Properties.Resources.PopupManager_CriticalUpdatesAvailable;
+                    headerText = availableCriticalUpdates.Count == 1 ? Properties.Resources.PopupManager_CriticalUpdateAvailable : Properties.Resources.PopupManager_CriticalUpdatesAvailable;
                     if (AreAllUpdatesDownloaded(availableCriticalUpdates))
                     {
-                        text = availableCriticalUpdates.Count == 1 ? Properties.Resources.PopupManager_CriticalUpdateReadyToBeInstalled : Properties.Resources.PopupManager_CriticalUpdatesReadyToBeInstalled;
+                        headerText = availableCriticalUpdates.Count == 1 ? Properties.Resources.PopupManager_CriticalUpdateReadyToBeInstalled : Properties.Resources.PopupManager_CriticalUpdatesReadyToBeInstalled;
                     }
                     else if (IsOneUpdateDownloadable(availableCriticalUpdates))
                     {
                         hasDownload = true;
                     }
-                    tblContentAvailableCritical.Text = GetText(text, availableCriticalUpdates);
-                    tblContentAvailableCritical.Tag = GetTagForToolTip(text, availableCriticalUpdates);
+                    tblContentAvailableCritical.Text = GetText(headerText, availableCriticalUpdates);
+                    tblContentAvailableCritical.Tag = GetTagForToolTip(headerText, availableCriticalUpdates);
 
-                    is2Hidden = false;
+                    isAvailableCriticalHidden = false;
                 }
                 else
                 {
@@ -111,20 +111,20 @@ namespace JaldeMex.SoftwareUpdate.Popups
             {
                 if (newNormalUpdates.Count > 0)
                 {
-                    text = newNormalUpdates.Count == 1 ? Properties.Resources.PopupManager_NewNormalUpdateAvailable : Properties.Resources.PopupManager_NewNormalUpdatesAvailable;
+                    headerText = newNormalUpdates.Count == 1 ? Properties.Resources.PopupManager_NewNormalUpdateAvailable : Properties.Resources.PopupManager_NewNormalUpdatesAvailable;
                     if (AreAllUpdatesDownloaded(newNormalUpdates))
                     {
-                        text = newNormalUpdates.Count == 1 ? Properties.Resources.PopupManager_NewNormalUpdateReadyToBeInstalled : Properties.Resources.PopupManager_NewNormalUpdatesReadyToBeInstalled;
+                        headerText = newNormalUpdates.Count == 1 ? Properties.Resources.PopupManager_NewNormalUpdateReadyToBeInstalled : Properties.Resources.PopupManager_NewNormalUpdatesReadyToBeInstalled;
                     }
                     else if (IsOneUpdateDownloadable(newNormalUpdates))
                     {
                         hasDownload = true;
                     }
 
-                    tblContentNewNormal.Text = GetText(text, newNormalUpdates);
-                    tblContentNewNormal.Tag = GetTagForToolTip(text, newNormalUpdates);
+                    tblContentNewNormal.Text = GetText(headerText, newNormalUpdates);
+                    tblContentNewNormal.Tag = GetTagForToolTip(headerText, newNormalUpdates);
 
-                    is3Hidden = false;
+                    isNewNormalHidden = false;
                 }
                 else
                 {
@@ -134,17 +134,17 @@ namespace JaldeMex.SoftwareUpdate.Popups
 
             // The separator line and the content line are both set to height 0 so a skipped
             // section leaves no gap.
-            if (is1Hidden)
+            if (isNewCriticalHidden)
             {
                 tblMinusNewCritical.Height = 0;
                 tblContentNewCritical.Height = 0;
             }
-            if (is2Hidden)
+            if (isAvailableCriticalHidden)
             {
                 tblMinusAvailableCritical.Height = 0;
                 tblContentAvailableCritical.Height = 0;
             }
-            if (is3Hidden)
+            if (isNewNormalHidden)
             {
                 tblMinusNewNormal.Height = 0;
                 tblContentNewNormal.Height = 0;
@@ -161,7 +161,7 @@ namespace JaldeMex.SoftwareUpdate.Popups
 
             // False means no requested section had updates; the caller then does not show the
             // popup at all.
-            return !is1Hidden || !is2Hidden || !is3Hidden;
+            return !isNewCriticalHidden || !isAvailableCriticalHidden || !isNewNormalHidden;
         }
 
         /// <summary>
