@@ -76,9 +76,9 @@ namespace Bellero.Core.ApplicationServices
 
         private T ReadValue<T>(string key)
         {
-            if (_values.TryGetValue(key, out var text))
+            if (_values.TryGetValue(key, out var serializedValue))
             {
-                using (var reader = new StringReader(text))
+                using (var reader = new StringReader(serializedValue))
                 {
                     return (T)new XmlSerializer(typeof(T)).Deserialize(reader);
                 }

@@ -9,7 +9,7 @@ namespace Bellero.Core.ApplicationServices
     {
         public MessageDialogResult ShowMessageDialog(MessageDialogInfo messageDialogInfo, MessageDialogOptions messageDialogOptions = null, Window ownerWindow = null)
         {
-            var text = string.IsNullOrEmpty(messageDialogInfo.Message)
+            var messageText = string.IsNullOrEmpty(messageDialogInfo.Message)
                 ? messageDialogInfo.Caption
                 : string.IsNullOrEmpty(messageDialogInfo.Caption) ? messageDialogInfo.Message : messageDialogInfo.Caption + "\n\n" + messageDialogInfo.Message;
             var owner = ownerWindow ?? Application.Current?.MainWindow;
@@ -17,8 +17,8 @@ namespace Bellero.Core.ApplicationServices
             var image = ToImage(messageDialogInfo.Image);
             var defaultResult = ToResult(messageDialogInfo.DefaultButton);
             var result = owner != null && owner.IsLoaded
-                ? MessageBox.Show(owner, text, messageDialogInfo.Title, buttons, image, defaultResult)
-                : MessageBox.Show(text, messageDialogInfo.Title, buttons, image, defaultResult);
+                ? MessageBox.Show(owner, messageText, messageDialogInfo.Title, buttons, image, defaultResult)
+                : MessageBox.Show(messageText, messageDialogInfo.Title, buttons, image, defaultResult);
             return FromResult(result);
         }
 

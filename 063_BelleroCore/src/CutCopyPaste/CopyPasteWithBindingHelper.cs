@@ -223,11 +223,11 @@ namespace Bellero.Core.CutCopyPaste
 
             foreach (var (_, binding) in objects.SelectMany(o => o.EnumerateAllBoundProperties()))
             {
-                var text = binding.BindingText;
-                var separator = text?.IndexOf('.') ?? -1;
-                if (separator > 0 && renamedFolderNames.TryGetValue(text.Substring(0, separator), out var newName))
+                var bindingText = binding.BindingText;
+                var separator = bindingText?.IndexOf('.') ?? -1;
+                if (separator > 0 && renamedFolderNames.TryGetValue(bindingText.Substring(0, separator), out var newName))
                 {
-                    binding.BindingText = newName + text.Substring(separator);
+                    binding.BindingText = newName + bindingText.Substring(separator);
                 }
             }
         }

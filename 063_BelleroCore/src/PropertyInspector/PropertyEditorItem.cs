@@ -275,8 +275,8 @@ namespace Bellero.Core.PropertyInspector
         /// <summary>The value of <paramref name="definition"/> with the text of its key (its name when it has no key or no text).</summary>
         protected EnumDisplayValue ConvertToDisplayValue(EnumValueDefinition definition)
         {
-            var text = string.IsNullOrEmpty(definition.LocalizationKey) ? null : Context.LocalizationProvider?.GetLocalizedText(LocalizationAssembly, definition.LocalizationKey);
-            return new EnumDisplayValue(definition.Name, definition.Value, string.IsNullOrEmpty(text) ? definition.Name : text);
+            var localizedText = string.IsNullOrEmpty(definition.LocalizationKey) ? null : Context.LocalizationProvider?.GetLocalizedText(LocalizationAssembly, definition.LocalizationKey);
+            return new EnumDisplayValue(definition.Name, definition.Value, string.IsNullOrEmpty(localizedText) ? definition.Name : localizedText);
         }
     }
 
