@@ -33,9 +33,9 @@ namespace Bellero.UI.Shared.CustomSettingsProvider
             foreach (SettingsProperty property in collection)
             {
                 var value = new SettingsPropertyValue(property) { IsDirty = false };
-                if (stored != null && stored.TryGetValue(property.Name, out var text))
+                if (stored != null && stored.TryGetValue(property.Name, out var serializedValue))
                 {
-                    value.SerializedValue = text;
+                    value.SerializedValue = serializedValue;
                 }
 
                 values.Add(value);
