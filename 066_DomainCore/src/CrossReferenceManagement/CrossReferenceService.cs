@@ -73,7 +73,7 @@ namespace Domain.Core.CrossReferenceManagement
                 }
 
                 var value = model.GetType().GetProperty(item.TargetPropertyName)?.GetValue(model);
-                var text = replaceInfo is BindingReplaceInfo { ReplaceOption: ReplaceOption.Partial } partial
+                var replacementText = replaceInfo is BindingReplaceInfo { ReplaceOption: ReplaceOption.Partial } partial
                     ? NamePattern(partial.ObjectNameToReplace ?? ((BindingReferenceItem)item).BindingSourceInfo.First().Expression, true)
                         .Replace(TextOf(value) ?? string.Empty, replaceInfo.ReplaceText.Replace("$", "$$"))
                     : replaceInfo.ReplaceText;
@@ -82,7 +82,7 @@ namespace Domain.Core.CrossReferenceManagement
                     patches[model.UniqueId] = patch = new Patch<PropertyObject>(model.UniqueId);
                 }
 
-                patch.Replace(item.TargetPropertyName, WithText(value, text));
+                patch.Replace(item.TargetPropertyName, WithText(value, replacementText));
                 count++;
             }
 

@@ -102,21 +102,21 @@ namespace Domain.Core.LanguageManagement
                     continue;
                 }
 
-                var text = new LanguageText { UniqueId = isHeld ? heldText.UniqueId : Guid.NewGuid(), Id = id, Name = heldText?.Name, Order = heldText?.Order ?? 0 };
+                var importedText = new LanguageText { UniqueId = isHeld ? heldText.UniqueId : Guid.NewGuid(), Id = id, Name = heldText?.Name, Order = heldText?.Order ?? 0 };
                 foreach (var translation in heldText?.Texts ?? new Dictionary<Guid, string>())
                 {
-                    text.Texts[translation.Key] = translation.Value;
+                    importedText.Texts[translation.Key] = translation.Value;
                 }
 
                 for (var column = 0; column < columns.Count && column + 1 < row.Length; column++)
                 {
                     if (columns[column] != null)
                     {
-                        text.Texts[columns[column].UniqueId] = row[column + 1];
+                        importedText.Texts[columns[column].UniqueId] = row[column + 1];
                     }
                 }
 
-                (isHeld ? changedTexts : newTexts).Add(text);
+                (isHeld ? changedTexts : newTexts).Add(importedText);
             }
 
             await AddRangeAsync(newTables, new AddOperationOptions(), cancellationToken).ConfigureAwait(false);

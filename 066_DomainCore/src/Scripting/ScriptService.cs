@@ -251,18 +251,18 @@ namespace Domain.Core.Scripting
         public Task<string> GetSerializeAsStringAsync(ScriptSectionAdditionalData data, CancellationToken cancellationToken = default)
         {
             var script = GetScript();
-            using (var text = new StringWriter(System.Globalization.CultureInfo.InvariantCulture))
+            using (var stringWriter = new StringWriter(System.Globalization.CultureInfo.InvariantCulture))
             {
                 lock (_store.Objects)
                 {
                     var sections = data?.SectionsToInclude?.Select(index => script.Sections[index]).ToList() ?? script.Sections;
-                    using (var writer = XmlWriter.Create(text, new XmlWriterSettings { OmitXmlDeclaration = true }))
+                    using (var writer = XmlWriter.Create(stringWriter, new XmlWriterSettings { OmitXmlDeclaration = true }))
                     {
                         ProjectService.CreateSerializer<List<ScriptSection>>().WriteObject(writer, sections);
                     }
                 }
 
-                return Task.FromResult(text.ToString());
+                return Task.FromResult(stringWriter.ToString());
             }
         }
 

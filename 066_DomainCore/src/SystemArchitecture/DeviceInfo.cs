@@ -137,8 +137,8 @@ namespace Domain.Core.SystemArchitecture
         private bool Matches(string file, string displayId, SearchParams searchParams)
         {
             var texts = DeviceInfoTexts.Read(Path.Combine(_appEnvService.BelleRoDataPath, DeviceInfoFolder), file);
-            var text = displayId != null && texts.TryGetValue(displayId, out var found) ? found : displayId;
-            return string.IsNullOrEmpty(searchParams.SearchKey) || (text ?? string.Empty).IndexOf(searchParams.SearchKey, StringComparison.OrdinalIgnoreCase) >= 0;
+            var displayText = displayId != null && texts.TryGetValue(displayId, out var found) ? found : displayId;
+            return string.IsNullOrEmpty(searchParams.SearchKey) || (displayText ?? string.Empty).IndexOf(searchParams.SearchKey, StringComparison.OrdinalIgnoreCase) >= 0;
         }
 
         private static string DisplayName(XElement element) => (string)element.Element("Identity")?.Element("DisplayName");

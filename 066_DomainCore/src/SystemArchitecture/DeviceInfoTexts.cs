@@ -33,12 +33,12 @@ namespace Domain.Core.SystemArchitecture
                 return texts;
             }
 
-            foreach (var text in XDocument.Load(path).Descendants("String"))
+            foreach (var stringElement in XDocument.Load(path).Descendants("String"))
             {
-                var id = (string)text.Attribute("ID") ?? (string)text.Attribute("StringID");
+                var id = (string)stringElement.Attribute("ID") ?? (string)stringElement.Attribute("StringID");
                 if (!string.IsNullOrWhiteSpace(id) && !texts.ContainsKey(id))
                 {
-                    texts.Add(id, text.Value);
+                    texts.Add(id, stringElement.Value);
                 }
             }
 
