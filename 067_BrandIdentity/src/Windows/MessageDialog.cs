@@ -86,15 +86,15 @@ namespace JaldeMex.BrandIdentity.Windows
             _result = buttons == MessageDialogButtonGroup.Ok ? MessageDialogResult.Ok
                 : buttons == MessageDialogButtonGroup.YesNoCancel ? MessageDialogResult.Cancel : MessageDialogResult.None;
 
-            var text = new StackPanel { Margin = new Thickness(12, 0, 0, 0), VerticalAlignment = VerticalAlignment.Center };
+            var textPanel = new StackPanel { Margin = new Thickness(12, 0, 0, 0), VerticalAlignment = VerticalAlignment.Center };
             if (!string.IsNullOrEmpty(caption))
             {
-                text.Children.Add(new TextBlock { Text = caption, FontWeight = FontWeights.Bold, TextWrapping = TextWrapping.Wrap });
+                textPanel.Children.Add(new TextBlock { Text = caption, FontWeight = FontWeights.Bold, TextWrapping = TextWrapping.Wrap });
             }
 
             if (!string.IsNullOrEmpty(message))
             {
-                text.Children.Add(new TextBlock { Text = message, TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 6, 0, 0) });
+                textPanel.Children.Add(new TextBlock { Text = message, TextWrapping = TextWrapping.Wrap, Margin = new Thickness(0, 6, 0, 0) });
             }
 
             var body = new DockPanel { Margin = new Thickness(16) };
@@ -105,7 +105,7 @@ namespace JaldeMex.BrandIdentity.Windows
                 body.Children.Add(symbol);
             }
 
-            body.Children.Add(text);
+            body.Children.Add(textPanel);
 
             var captions = Captions.TryGetValue(LocalizationManager.Instance.CurrentCulture.TwoLetterISOLanguageName, out var found) ? found : Captions["en"];
             var bar = new DockPanel { Margin = new Thickness(16, 0, 16, 12), LastChildFill = false };
