@@ -606,8 +606,8 @@ namespace Bellero.Modules.Download
                     return confirmSwitch;
                 }
 
-                var message2 = ToLocalize("THE_TARGET_SYSTEM_CANNOT_CHANGE_DUE_TO_OS_TYPE_IS_X86");
-                this.GetMessageDialogResult(message2, MessageDialogImage.Question, MessageDialogResult.OK, MessageDialogButtonGroup.Ok);
+                var cannotChangeMessage = ToLocalize("THE_TARGET_SYSTEM_CANNOT_CHANGE_DUE_TO_OS_TYPE_IS_X86");
+                this.GetMessageDialogResult(cannotChangeMessage, MessageDialogImage.Question, MessageDialogResult.OK, MessageDialogButtonGroup.Ok);
                 return false;
             });
             // Anything but Yes or OK, including a null result when no dispatcher exists, cancels
@@ -1387,8 +1387,8 @@ namespace Bellero.Modules.Download
 
             if (commInfo.Status == CommunicationReturnStatus.NORMAL_COMPLETION)
             {
-                var targetBuildPath1 = this.TargetBuildPath;
-                commInfo = this.DomainTransferService.PollConnectHmiTarget(DownloadManagementHelper.PrepareAndGetValidIP(this.TargetIpAddress), this.TargetName, targetBuildPath1, brandName);
+                var targetBuildPath = this.TargetBuildPath;
+                commInfo = this.DomainTransferService.PollConnectHmiTarget(DownloadManagementHelper.PrepareAndGetValidIP(this.TargetIpAddress), this.TargetName, targetBuildPath, brandName);
             }
 
             switch (commInfo.Status)

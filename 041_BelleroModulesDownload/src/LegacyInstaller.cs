@@ -799,7 +799,7 @@ namespace Bellero.Modules.Download
         /// </summary>
         private string CheckBuiltKernelFiles()
         {
-            var tmp = Empty;
+            var builtKernelFilesPath = Empty;
             var strPath = Path.Combine(Environment.CurrentDirectory, ConfigurationPath);
             if (File.Exists(strPath))
             {
@@ -808,15 +808,15 @@ namespace Bellero.Modules.Download
                 var childNode = doc.DocumentElement?["KernelGenFilesPath"];
                 if (childNode != null)
                 {
-                    var temp = Path.Combine(_localTempPath, childNode.InnerText);
+                    var kernelGenFilesPath = Path.Combine(_localTempPath, childNode.InnerText);
                     //変数テンプリストが存在し、指定されたパス以下のファイルを検索して返します。BootDataが存在するかを検索。(対象のBootDataが存在しない場合、strSystemPathを渡す)
-                    if (!IsNullOrEmpty(temp) && Directory.Exists(temp) && Directory.GetFiles(Path.Combine(Environment.CurrentDirectory, temp), _bootData, SearchOption.TopDirectoryOnly).Length > 0)
+                    if (!IsNullOrEmpty(kernelGenFilesPath) && Directory.Exists(kernelGenFilesPath) && Directory.GetFiles(Path.Combine(Environment.CurrentDirectory, kernelGenFilesPath), _bootData, SearchOption.TopDirectoryOnly).Length > 0)
                     {
-                        tmp = temp;
+                        builtKernelFilesPath = kernelGenFilesPath;
                     }
                 }
             }
-            return tmp;
+            return builtKernelFilesPath;
         }
 
         /// <summary>

@@ -533,11 +533,11 @@ namespace Bellero.Modules.Download
 
             // Check the low byte of box id
             // If the box id is 0x0A80 or 0x0A00 return TRUE
-            UInt64 tmp = (machineID & 0xFF);
+            UInt64 lowByte = (machineID & 0xFF);
             // Only the two low bytes are tested; bits 16 and up are ignored. For example,
             // 0x8200A80 has low byte 0x80 and second byte 0x0A, so it returns true. The value
             // 0xA02 fails because its low byte 0x02 is neither 0x80 nor 0x00.
-            if (tmp == 0x80 || tmp == 0x00)
+            if (lowByte == 0x80 || lowByte == 0x00)
             {
                 // The second byte must be 0x0A in addition to the low-byte test. Only the 7xxx and
                 // 5xxx board ids in TargetBaseBoardId pass both tests. The 18xxx and 19xxx ids

@@ -373,8 +373,8 @@ namespace Bellero.Modules.Download
                     }
 
                     returnValue.Status = CommunicationReturnStatus.ConnectReady;
-                    TransferManagerInterface.CommunicationInformation communicationInformation2 = tmInstance.CheckSystemVersion(targetName);
-                    this.UpdateStatus(targetName, communicationInformation2, ref returnValue);
+                    TransferManagerInterface.CommunicationInformation bootloaderVersionInfo = tmInstance.CheckSystemVersion(targetName);
+                    this.UpdateStatus(targetName, bootloaderVersionInfo, ref returnValue);
                     break;
                 // Any other connect result returns Failure with the polling timer still running.
                 default:
