@@ -934,13 +934,10 @@ namespace Bellero.Modules.Download
                 case CommunicationReturnStatus.BRAND_PROTOCOL_ERROR:
                 {
                     var output = await this.GetCommunicationStatusForConnectionFailed(brandName, commInfo, updateSystem).ConfigureAwait(true);
-                    (bool shouldReturn, CommunicationInformation info, bool updateSystem1) = output;
-                    var updateSystem1_ = updateSystem1;
-                    var info_ = info;
-                    var shouldReturn_ = shouldReturn;
-                    updateSystem = updateSystem1_;
-                    commInfo.Status = info_.Status;
-                    isHandled = shouldReturn_;
+                    (bool shouldReturn, CommunicationInformation info, bool shouldUpdateSystem) = output;
+                    updateSystem = shouldUpdateSystem;
+                    commInfo.Status = info.Status;
+                    isHandled = shouldReturn;
                     break;
                 }
 
