@@ -56,13 +56,13 @@ namespace Bellero.DomainLayer.Services.Alarm
         {          
             if (isLevelAlarm)
             {
-                var target1 = target as ILevelAlarm;
-                return CloneLevelAlarm(target1);
+                var levelAlarm = target as ILevelAlarm;
+                return CloneLevelAlarm(levelAlarm);
             }
             else
             {
-                var target1 = target as IBoolAlarm;
-                return CloneBoolAlarm(target1);
+                var boolAlarm = target as IBoolAlarm;
+                return CloneBoolAlarm(boolAlarm);
             }            
         }
 

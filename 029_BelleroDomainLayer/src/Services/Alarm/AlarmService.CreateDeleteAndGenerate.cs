@@ -55,9 +55,9 @@ namespace Bellero.DomainLayer.Services.Alarm
             {
                 return null;
             }
-            if (int.TryParse(value, out var val))
+            if (int.TryParse(value, out var parsedValue))
             {
-                return val;
+                return parsedValue;
             }
             return null;
         }

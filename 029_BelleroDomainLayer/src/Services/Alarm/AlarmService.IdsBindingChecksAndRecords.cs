@@ -459,13 +459,13 @@ namespace Bellero.DomainLayer.Services.Alarm
                     EventPublisher.Publish(new ServiceValidationAddedEvent(this, "AlarmCount", validationFunction, new ReadOnlyDictionary<string, object>(summary)));
                 }
 
-                var validationFunction2 = AlarmServiceValidator.GetValidationFunction("AlarmGroupCount");
-                Dictionary<string, object> summary2 = new Dictionary<string, object>();
+                var groupCountValidation = AlarmServiceValidator.GetValidationFunction("AlarmGroupCount");
+                Dictionary<string, object> groupCountSummary = new Dictionary<string, object>();
 
-                summary2.Add("Service", this);
-                if (validationFunction2 != null)
+                groupCountSummary.Add("Service", this);
+                if (groupCountValidation != null)
                 {
-                    EventPublisher.Publish(new ServiceValidationAddedEvent(this, "AlarmGroupCount", validationFunction2, new ReadOnlyDictionary<string, object>(summary2)));
+                    EventPublisher.Publish(new ServiceValidationAddedEvent(this, "AlarmGroupCount", groupCountValidation, new ReadOnlyDictionary<string, object>(groupCountSummary)));
                 }
             });
         }

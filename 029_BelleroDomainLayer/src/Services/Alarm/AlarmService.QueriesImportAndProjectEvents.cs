@@ -93,15 +93,15 @@ namespace Bellero.DomainLayer.Services.Alarm
                             // trailing name is "Msg", the type is "High" and the variable is
                             // "Tank.Level".
                             string groupName = expNameList.Last();
-                            string text = expression;
-                            text = text.RemoveIfStartsWith(alarmName, StringComparison.OrdinalIgnoreCase);
-                            text = text.TrimStart('.');
-                            text = text.RemoveIfEndsWith(groupName, StringComparison.OrdinalIgnoreCase);
-                            text = text.TrimEnd('.');
-                            string alarmType = text.Substring(text.LastIndexOf('.') + 1);
-                            text = text.RemoveIfEndsWith(alarmType, StringComparison.OrdinalIgnoreCase);
-                            text = text.TrimEnd('.');
-                            string variableName = text;
+                            string remainder = expression;
+                            remainder = remainder.RemoveIfStartsWith(alarmName, StringComparison.OrdinalIgnoreCase);
+                            remainder = remainder.TrimStart('.');
+                            remainder = remainder.RemoveIfEndsWith(groupName, StringComparison.OrdinalIgnoreCase);
+                            remainder = remainder.TrimEnd('.');
+                            string alarmType = remainder.Substring(remainder.LastIndexOf('.') + 1);
+                            remainder = remainder.RemoveIfEndsWith(alarmType, StringComparison.OrdinalIgnoreCase);
+                            remainder = remainder.TrimEnd('.');
+                            string variableName = remainder;
                             // Stored variable names carry a value suffix, so it is trimmed before
                             // the comparison. The result is null when the group is unknown or
                             // nothing matches.

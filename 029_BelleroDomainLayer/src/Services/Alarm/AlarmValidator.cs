@@ -165,10 +165,10 @@ namespace Bellero.DomainLayer.Services.Alarm
         bool hasSDCard = service.Target.TargetDeviceInfo.SDCard > 0;
         bool hasUsbPort = service.Target.TargetDeviceInfo.UsbPortCount > 0;
         string seriesName = service.Target.TargetDeviceInfo.SeriesName;
-        // num is 1 only for the two named series.
-        int num = seriesName == "HMIST6" ? 1 : (seriesName == "ST6000" ? 1 : 0);
+        // st6Series is 1 only for the two named series.
+        int st6Series = seriesName == "HMIST6" ? 1 : (seriesName == "ST6000" ? 1 : 0);
         int result = -1;
-        if (ValidationHelper.ConvertValue<int>(Convert.ToString(arg1, CultureInfo.InvariantCulture), out result) && ((result == 2 && num == 0 || result == 1 && !hasUsbPort || result == 0 && !hasSDCard) && exportEnabled))
+        if (ValidationHelper.ConvertValue<int>(Convert.ToString(arg1, CultureInfo.InvariantCulture), out result) && ((result == 2 && st6Series == 0 || result == 1 && !hasUsbPort || result == 0 && !hasSDCard) && exportEnabled))
           source.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_INVALID_STORAGE", new object[1]
           {
             string.Empty
@@ -222,8 +222,8 @@ namespace Bellero.DomainLayer.Services.Alarm
         List<IAlarm> collection = new List<IAlarm>();
         if (alarmDictionary == null)
           return collection;
-        Dictionary<string, List<IAlarm>> dictionary;
-        return alarmDictionary.TryGetValue(variableName, out dictionary) && dictionary.TryGetValue(type, out collection) ? collection : new List<IAlarm>();
+        Dictionary<string, List<IAlarm>> alarmsByType;
+        return alarmDictionary.TryGetValue(variableName, out alarmsByType) && alarmsByType.TryGetValue(type, out collection) ? collection : new List<IAlarm>();
       }
       return service.AlarmGroups?.SelectMany<IAlarmGroup, IAlarm>(group =>
       {
@@ -743,7 +743,7 @@ namespace Bellero.DomainLayer.Services.Alarm
     {
       IOrderedEnumerable<IAlarm> source = AlarmValidator.GetAlarmCount(DomainServiceLocator.Default.Resolve<IAlarmService>(), variable, "Level").OrderBy<IAlarm, AlarmType>(x => x.AlarmType);
       T left = maxValue;
-      bool flag = false;
+      bool outOfSequence = false;
       int comparedCount = 0;
       int previousAlarmType = 0;
       if (source != null)
@@ -761,17 +761,17 @@ namespace Bellero.DomainLayer.Services.Alarm
             // level equals minValue.
             if (result.CompareTo(left) >= 0 && (result.CompareTo(minValue) != 0 || comparedCount != 0))
             {
-              flag = true;
+              outOfSequence = true;
               break;
             }
             left = result;
-            flag = false;
+            outOfSequence = false;
             ++comparedCount;
           }
           previousAlarmType = alarmType;
         }
       }
-      if (!flag)
+      if (!outOfSequence)
         return;
       errors.Add(new ErrorIdentifier(ErrorLevels.BuildError, "ERROR_ALARM_LEVEL_SEQUENCES", new object[1]
       {

@@ -158,9 +158,9 @@ namespace Bellero.DomainLayer.Services.Alarm
                     // which gives an empty quoted string "".
                     return string.Format(CultureInfo.InvariantCulture, "\"{0}\"", Enum.GetName(enumType, intValue));
                 }
-                else if (propertyValue is Models.ScreenDesign.PropertyValues.IntValue intValue1)
+                else if (propertyValue is Models.ScreenDesign.PropertyValues.IntValue intPropertyValue)
                 {
-                    int intValue = Convert.ToInt32(intValue1.Data, CultureInfo.InvariantCulture);
+                    int intValue = Convert.ToInt32(intPropertyValue.Data, CultureInfo.InvariantCulture);
                     return string.Format(CultureInfo.InvariantCulture, "\"{0}\"", Enum.GetName(enumType, intValue));
                 }
             }
@@ -196,11 +196,11 @@ namespace Bellero.DomainLayer.Services.Alarm
                     var variable = _targetService.VariableService.FindById(Id);
 
                     var sourceObject = propertyValue.Source.SourceValue["ObjectType"];
-                    var property1 = propertyValue.Source.SourceValue["Property"];
+                    var propertyName = propertyValue.Source.SourceValue["Property"];
 
                     // Produces a Lua table literal that refers to the variable, for example {
                     // Object = {"Variables", "Speed"}, Property = {"Value"} }.
-                    return string.Format(CultureInfo.InvariantCulture, @"{{ Object = {{""Variables"", ""{0}""}}, Property = {{""{1}""}} }}", variable.Name, property1);
+                    return string.Format(CultureInfo.InvariantCulture, @"{{ Object = {{""Variables"", ""{0}""}}, Property = {{""{1}""}} }}", variable.Name, propertyName);
                 }
                 else if (propertyValue.Source is VariableIndirectBindingSource)
                 {
