@@ -450,11 +450,11 @@ namespace Bellero.DomainLayer.Services.Binding
                             Id = -1,
                             Name = record.AlarmRecordVarName + "-" + record.AlarmRecordLevel
                         };
-                        var val = _panelUnloadedBindingData.AlarmSourceCollection[key];
+                        var bindingIds = _panelUnloadedBindingData.AlarmSourceCollection[key];
                         _panelUnloadedBindingData.AlarmSourceCollection.Remove(key);
                         // Assigning through the indexer overwrites any list already stored under
                         // the name key.
-                        _panelUnloadedBindingData.AlarmSourceCollection[newKey] = val;
+                        _panelUnloadedBindingData.AlarmSourceCollection[newKey] = bindingIds;
                     }
                 }
             }
@@ -486,9 +486,9 @@ namespace Bellero.DomainLayer.Services.Binding
                 {
                     AlarmGroupId = id,
                 };
-                var val = _panelUnloadedBindingData.AlarmSourceCollection[key];
+                var bindingIds = _panelUnloadedBindingData.AlarmSourceCollection[key];
                 _panelUnloadedBindingData.AlarmSourceCollection.Remove(key);
-                _panelUnloadedBindingData.AlarmSourceCollection[putKey] = val;
+                _panelUnloadedBindingData.AlarmSourceCollection[putKey] = bindingIds;
             }
             // Each record is matched by the new group name plus "VariableName-Level". A record
             // whose variable or level changed since deletion will not match.
@@ -508,9 +508,9 @@ namespace Bellero.DomainLayer.Services.Binding
                         AlarmGroupId = id,
                         Id = record.AlarmRecordId,
                     };
-                    var val = _panelUnloadedBindingData.AlarmSourceCollection[recordKey];
+                    var bindingIds = _panelUnloadedBindingData.AlarmSourceCollection[recordKey];
                     _panelUnloadedBindingData.AlarmSourceCollection.Remove(recordKey);
-                    _panelUnloadedBindingData.AlarmSourceCollection[putKey] = val;
+                    _panelUnloadedBindingData.AlarmSourceCollection[putKey] = bindingIds;
                 }
             }
         }
@@ -546,9 +546,9 @@ namespace Bellero.DomainLayer.Services.Binding
                     AlarmGroupId = alarmGroupId,
                     Id = alarmRecordId
                 };
-                var val = _panelUnloadedBindingData.AlarmSourceCollection[loadedKey];
+                var bindingIds = _panelUnloadedBindingData.AlarmSourceCollection[loadedKey];
                 _panelUnloadedBindingData.AlarmSourceCollection.Remove(loadedKey);
-                _panelUnloadedBindingData.AlarmSourceCollection[putKey] = val;
+                _panelUnloadedBindingData.AlarmSourceCollection[putKey] = bindingIds;
             }
         }
     }

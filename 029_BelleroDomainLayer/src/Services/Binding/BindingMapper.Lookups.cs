@@ -35,16 +35,16 @@ namespace Bellero.DomainLayer.Services.Binding
 
         public static string GetNumericType(string type)
         {
-            string str = string.Empty;
+            string numericType = string.Empty;
             // TryGetValue leaves null on a miss, so an unknown type returns null rather than an
             // empty string.
-            numericTypeDictionary.TryGetValue(type.ToUpperInvariant(), out str);
+            numericTypeDictionary.TryGetValue(type.ToUpperInvariant(), out numericType);
             // Click triggers never count as numeric, even if the dictionary lists them.
             if (type.Equals(VariableTypes.ClickTrigger.ToString()))
             {
-                str = string.Empty;
+                numericType = string.Empty;
             }
-            return str;
+            return numericType;
         }
 
         public static ErrorLevels GetOneWayBindingMapValue(string source, string target)
@@ -59,7 +59,7 @@ namespace Bellero.DomainLayer.Services.Binding
         /// </summary>
         public static string GetPropertyType(IProperty property, ITargetService service)
         {
-            string str = null;
+            string resolvedType = null;
             // Non-bindable properties always yield null.
             if (property is IBindableProperty)
             {
@@ -111,15 +111,15 @@ namespace Bellero.DomainLayer.Services.Binding
                 }
                 // Falls back to the declared type; when it is not in the mapper, enums become
                 // "int" and anything else is returned as written.
-                propertyTypeMapper.TryGetValue(property.Type.ToUpperInvariant(), out str);
-                if (str == null)
+                propertyTypeMapper.TryGetValue(property.Type.ToUpperInvariant(), out resolvedType);
+                if (resolvedType == null)
                 {
-                    str = GetComplexPropertyType(property);
+                    resolvedType = GetComplexPropertyType(property);
                 }
             }
 
 
-            return str;
+            return resolvedType;
         }
 
         public static ErrorLevels GetRangeConverterBindingMapValue(string source, string target)
@@ -205,14 +205,14 @@ namespace Bellero.DomainLayer.Services.Binding
         private static IDictionary<int, string> GetOperationTypes()
         {
             var retValue = DomainServiceLocator.Default.Resolve<IScriptAccessService>().GetGlobal("ClickTriggerOperationType").ToDictionary();
-            var dictionary = new Dictionary<int, string>();
+            var operationTypes = new Dictionary<int, string>();
             foreach (KeyValuePair<string, IScriptTable> keyValuePair in retValue)
             {
                 int operationValue = (int)keyValuePair.Value.ToValue();
                 string key = keyValuePair.Key;
-                dictionary.Add(operationValue, key);
+                operationTypes.Add(operationValue, key);
             }
-            return dictionary;
+            return operationTypes;
         }
 
         private static string getPropertyObjectValueType(IProperty property, ITargetService service)
@@ -245,9 +245,9 @@ namespace Bellero.DomainLayer.Services.Binding
         private static string GetPropertyTypeForClickTriggerOperationType(IPropertyObject targetObject)
         {
             IDictionary<int, string> operationTypes = GetOperationTypes();
-            if (int.TryParse((((IPropertyCollectionCore)(targetObject.Properties))["ClickTrigger;OperationType"])?.ToString(), out int num) && operationTypes.ContainsKey(num))
+            if (int.TryParse((((IPropertyCollectionCore)(targetObject.Properties))["ClickTrigger;OperationType"])?.ToString(), out int operationValue) && operationTypes.ContainsKey(operationValue))
             {
-                switch (operationTypes[num].ToUpperInvariant())
+                switch (operationTypes[operationValue].ToUpperInvariant())
                 {
                     case "BIT":
                         {

@@ -314,9 +314,9 @@ namespace Bellero.DomainLayer.Services.Binding
             // entries before clearing, e.g. {Name:A} becomes {Source:{Name:A}}.
             if (bindingSource != null && !bindingSource.ContainsKey("Source"))
             {
-                var tmp = new Dictionary<string, object>(bindingSource);
+                var originalEntries = new Dictionary<string, object>(bindingSource);
                 bindingSource.Clear();
-                bindingSource["Source"] = tmp;
+                bindingSource["Source"] = originalEntries;
             }
         }
         #endregion

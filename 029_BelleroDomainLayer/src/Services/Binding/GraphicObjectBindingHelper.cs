@@ -68,8 +68,8 @@ namespace Bellero.DomainLayer.Services.Binding
         public static Dictionary<string, object> DictionaryFromStringList(List<string> stringList)
         {
             var data = new Dictionary<string, object>();
-            int num = stringList?.Count ?? 0;
-            switch (num)
+            int stringCount = stringList?.Count ?? 0;
+            switch (stringCount)
             {
                 case 0: break;
                 case 1:

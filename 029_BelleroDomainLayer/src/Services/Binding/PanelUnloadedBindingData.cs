@@ -592,15 +592,15 @@ namespace Bellero.DomainLayer.Services.Binding
 						#pragma warning restore TcAnalysis5036 // ArgumentCheckAnalyzer
 						if (variable != null)
 						{
-							foreach (var item1 in item.Value)
+							foreach (var bindingGuid in item.Value)
 							{
 								foreach (var bindingMapper in this.BindingSourceMapper)
 								{
 									var screenSourceMap = this.BindingSourceMapper[bindingMapper.Key];
 
-									if (screenSourceMap.ContainsKey(item1) && screenSourceMap[item1] != null)
+									if (screenSourceMap.ContainsKey(bindingGuid) && screenSourceMap[bindingGuid] != null)
 									{
-										var bindingSource = screenSourceMap[item1];
+										var bindingSource = screenSourceMap[bindingGuid];
 										if (bindingSource.SourceValue != null)
 										{
 											var sourceValue =
@@ -622,15 +622,15 @@ namespace Bellero.DomainLayer.Services.Binding
 					}
 					else
 					{
-						foreach (var item1 in item.Value)
+						foreach (var bindingGuid in item.Value)
 						{
 							foreach (var bindingMapper in this.BindingSourceMapper)
 							{
 								var screenSourceMap = this.BindingSourceMapper[bindingMapper.Key];
 
-								if (screenSourceMap.ContainsKey(item1)&& screenSourceMap[item1] != null)
+								if (screenSourceMap.ContainsKey(bindingGuid)&& screenSourceMap[bindingGuid] != null)
 								{
-									var bindingSource = screenSourceMap[item1];
+									var bindingSource = screenSourceMap[bindingGuid];
 									if(bindingSource.SourceValue != null)
 									{
 										var sourceValue =

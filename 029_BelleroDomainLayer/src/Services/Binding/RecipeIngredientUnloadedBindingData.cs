@@ -480,14 +480,14 @@ namespace Bellero.DomainLayer.Services.Binding
 
                         // The source values are copied, changed and set back as a whole, not
                         // edited in place.
-                        var temp = value.SourceValue.ToDictionary();
-                        temp[nameKey] = name;
+                        var sourceValue = value.SourceValue.ToDictionary();
+                        sourceValue[nameKey] = name;
                         // Unresolved entries store -1 as the id, the same marker the key gets
                         // below. A stored source and its key therefore agree once the element's
                         // panel loads.
-                        temp[idKey] = -1;
+                        sourceValue[idKey] = -1;
 
-                        value.SetSourceValue(temp);
+                        value.SetSourceValue(sourceValue);
                     }
                 }
 
@@ -534,11 +534,11 @@ namespace Bellero.DomainLayer.Services.Binding
                         if (value.SourceValue == null)
                             continue;
 
-                        var temp = value.SourceValue.ToDictionary();
-                        temp[nameKey] = name;
-                        temp[idKey] = iD;
+                        var sourceValue = value.SourceValue.ToDictionary();
+                        sourceValue[nameKey] = name;
+                        sourceValue[idKey] = iD;
 
-                        value.SetSourceValue(temp);
+                        value.SetSourceValue(sourceValue);
                     }
                 }
 
