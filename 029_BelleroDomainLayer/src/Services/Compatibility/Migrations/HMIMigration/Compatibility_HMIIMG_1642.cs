@@ -137,12 +137,12 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                                 {
                                     if ((item as IDictionary<string, object>).TryGetValue("Value", out List<object> itemProperties))
                                     {
-                                        var parsedProperty2 =
+                                        var parsedStateProperty =
                                             ExtractFontTypeAndUpdate(_fontSupportedDict[objectType].Item1, itemProperties, objectName);
 
-                                        if (parsedProperty2 != null)
+                                        if (parsedStateProperty != null)
                                         {
-                                            yield return parsedProperty2.Value;
+                                            yield return parsedStateProperty.Value;
                                         }
                                     }
                                 }
@@ -150,12 +150,12 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                             else
                             {
                                 //get the font included in the property value & update
-                                var parsedProperty3 =
+                                var parsedProperty =
                                     ExtractFontTypeAndUpdate(_fontSupportedDict[objectType].Item1, propertyItem, objectName);
 
-                                if (parsedProperty3 != null)
+                                if (parsedProperty != null)
                                 {
-                                    yield return parsedProperty3.Value;
+                                    yield return parsedProperty.Value;
                                 }
                             }
                         }
@@ -277,12 +277,12 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                     {
                         // A control with no binding entry yet gets a new one holding only the font
                         // binding, keyed by the control's Name.
-                        var val = new Dictionary<string, object> {
+                        var childBinding = new Dictionary<string, object> {
                             { "Name", child.Key },
                             { "Properties", new List<object>() { fontProperty }}
                         };
 
-                        children.Add(val);
+                        children.Add(childBinding);
                     }
                     else
                     {

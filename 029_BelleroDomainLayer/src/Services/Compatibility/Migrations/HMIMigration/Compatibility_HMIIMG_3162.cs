@@ -130,8 +130,8 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
             {
                 foreach (IDictionary<string, object> child in Children)
                 {
-                    IList<object> child2;
-                    if (child.TryGetValue("Children", out child2))
+                    IList<object> grandChildren;
+                    if (child.TryGetValue("Children", out grandChildren))
                     {
                         IterateChildrenRecursive(child);
                     }

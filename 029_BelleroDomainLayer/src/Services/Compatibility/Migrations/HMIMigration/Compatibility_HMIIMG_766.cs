@@ -296,8 +296,8 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
             {
                 foreach (IDictionary<string, object> child in children)
                 {
-                    IList<object> child2;
-                    if (child.TryGetValue("Children", out child2))
+                    IList<object> grandChildren;
+                    if (child.TryGetValue("Children", out grandChildren))
                     {
                         IterateChildrenRecursive(child, ref isModified);
                     }

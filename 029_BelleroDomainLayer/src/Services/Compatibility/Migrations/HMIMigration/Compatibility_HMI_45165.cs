@@ -45,13 +45,13 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                     if (item.Identifier?.ErrorMessageKey == "ERROR_INVALIDCHARACTERS")
                     {
                         ILanguageText languagetext = this.TargetService?.LanguageService?.GetLanguageText(item.TextID);
-                        ITextDefine text = languagetext?.Texts?.FirstOrDefault(x => x.RegionId == item.RegionID);
+                        ITextDefine regionText = languagetext?.Texts?.FirstOrDefault(x => x.RegionId == item.RegionID);
                         // Empty texts are skipped, since they cannot contain invalid characters.
-                        if (text != null && !string.IsNullOrEmpty(text.Text))
+                        if (regionText != null && !string.IsNullOrEmpty(regionText.Text))
                         {
                             // Texts that do not implement IValidate cannot take errors and are
                             // skipped.
-                            if (!(text is IValidate validate))
+                            if (!(regionText is IValidate validate))
                             {
                                 continue;
                             }

@@ -32,11 +32,11 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
             {
                 foreach (var item in (List<object>)targetData["Properties"])
                 {
-                    var obj = item as IDictionary<string, object>;
-                    if (obj != null && obj.TryGetValue("Name", out string propName) && propName == "SecuritySettings")
+                    var property = item as IDictionary<string, object>;
+                    if (property != null && property.TryGetValue("Name", out string propName) && propName == "SecuritySettings")
                     {
                         List<object> lstValues;
-                        if (!obj.TryGetValue("Value", out lstValues))
+                        if (!property.TryGetValue("Value", out lstValues))
                         {
                             // Without a value list there is nothing to search; stop scanning
                             // properties.

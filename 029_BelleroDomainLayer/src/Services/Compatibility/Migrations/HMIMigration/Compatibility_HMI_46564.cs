@@ -50,17 +50,17 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                         var objItem = item as IDictionary<string, object>;
                         if (objItem.ContainsKey("Name") && objItem["Name"].ToString() == "NavigationSwitch")
                         {
-                            var value1 = new List<object>();
-                            if (objItem.TryGetValue(@"Value", out value1))
+                            var switchProperties = new List<object>();
+                            if (objItem.TryGetValue(@"Value", out switchProperties))
                             {
-                                foreach (var properties in value1)
+                                foreach (var properties in switchProperties)
                                 {
-                                    var objItem1 = properties as IDictionary<string, object>;
+                                    var switchProperty = properties as IDictionary<string, object>;
                                     // An existing Bindable key is never overwritten, so running
                                     // the migration twice changes nothing.
-                                    if (objItem1["Name"].ToString() == "Label" && !objItem1.ContainsKey("Bindable"))
+                                    if (switchProperty["Name"].ToString() == "Label" && !switchProperty.ContainsKey("Bindable"))
                                     {
-                                        objItem1.Add("Bindable", 1);
+                                        switchProperty.Add("Bindable", 1);
                                         isModified = true;
                                         break;
                                     }

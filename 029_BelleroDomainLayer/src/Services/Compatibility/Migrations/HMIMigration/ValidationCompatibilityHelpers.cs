@@ -65,19 +65,19 @@ using Bellero.DomainLayer.Interface;
                 return null;
             }
 
-            string text = string.Empty;
+            string fileContent = string.Empty;
 
             using (StreamReader reader = File.OpenText(validationFilePath))
             {
-                text = reader.ReadToEnd();
+                fileContent = reader.ReadToEnd();
             }
 
-            if (string.IsNullOrEmpty(text))
+            if (string.IsNullOrEmpty(fileContent))
             {
                 return null;
             }
 
-            return JsonHelper.Deserialize(text) as IDictionary<string, object>;
+            return JsonHelper.Deserialize(fileContent) as IDictionary<string, object>;
         }
 
         /// <summary>
@@ -87,21 +87,21 @@ using Bellero.DomainLayer.Interface;
         internal static List<object> TryGetFeedbackItems(IDictionary<string, object> validationData, out bool result)
         {
             object value = new object();
-            List<object> list = new List<object>();
+            List<object> feedbackItems = new List<object>();
 
             result = false;
             if (validationData == null)
             {
-                return list;
+                return feedbackItems;
             }
 
             if (validationData.TryGetValue("FeedbackItems", out value))
             {
-                list = value as List<object>;
-                result = list != null;
+                feedbackItems = value as List<object>;
+                result = feedbackItems != null;
             }
 
-            return list;
+            return feedbackItems;
         }
     }
 }

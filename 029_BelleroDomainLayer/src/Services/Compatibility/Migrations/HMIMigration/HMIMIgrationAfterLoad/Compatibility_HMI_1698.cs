@@ -50,11 +50,11 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration.HMI
                         }
                         foreach (var opcSettings in lstValues)
                         {
-                            var obj = opcSettings as IDictionary<string, object>;
-                            if (obj.TryGetValue("Name", out propName) && propName == "SecurityPolicy")
+                            var opcSetting = opcSettings as IDictionary<string, object>;
+                            if (opcSetting.TryGetValue("Name", out propName) && propName == "SecurityPolicy")
                             {
                                 List<object> lstSecuritySettingsValues;
-                                if (!obj.TryGetValue("Value", out lstSecuritySettingsValues))
+                                if (!opcSetting.TryGetValue("Value", out lstSecuritySettingsValues))
                                 {
                                     break;
                                 }
@@ -130,8 +130,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration.HMI
         {
             foreach (var securitySetting in lstValues)
             {
-                var obj = securitySetting as IDictionary<string, object>;
-                var settings = obj;
+                var settings = securitySetting as IDictionary<string, object>;
                 string propName;
                 if (settings != null && settings.TryGetValue("Name", out propName) && propName == "NoOfCertification")
                 {
