@@ -616,13 +616,13 @@ namespace Bellero.DomainLayer.Services.Converter
         /// <param name="toType">Type of to.</param>
         public void UpdateRangeProperties(IList<IPropertyCollectionValue> propValueCollection, IProperty property, int fromType, int toType)
         {
-            var list = property.Value as IListProperty;
+            var rangeList = property.Value as IListProperty;
             var itemIndex = 0;
-            if (list != null)
+            if (rangeList != null)
             {
                 // A Value that is not an IListProperty is not cleared, so new rows are added after
                 // the existing ones.
-                list.Clear();
+                rangeList.Clear();
             }
 
             foreach (var item in propValueCollection)
