@@ -690,7 +690,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
             // Overwrite is true only when the service and its AllDataLogging settings exist and
             // are set to AutoOverwrite.
             var overwrite = this.LoggingService?.AllDataLogging?.WhenExceedLimit == WhenExceedLimit.OverwriteOldData;
-            var dictionary = new Dictionary<string, object>
+            return new Dictionary<string, object>
             {
                 {"ModelType", "\"permanent\""},
                 {"Overwrite", overwrite.ConvertBoolToLowCaseString()},
@@ -704,8 +704,6 @@ namespace Bellero.DomainLayer.Services.DataLogging
                     }
                 },
             };
-
-            return dictionary;
         }
 
         private IDictionary<string, object> GetLoggingGroupTable(ILoggingGroup loggingGroup, IDictionary<string, object> fields)
@@ -714,7 +712,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
             // entry.
             var maxRecord = (int?)loggingGroup.MaxRecord;
             var overwrite = this.LoggingService?.AllDataLogging?.WhenExceedLimit == WhenExceedLimit.OverwriteOldData;
-            var dictionary = new Dictionary<string, object>
+            return new Dictionary<string, object>
             {
                 {"ModelType", "\"permanent\""},
                 {"MaxRecord", maxRecord},
@@ -722,8 +720,6 @@ namespace Bellero.DomainLayer.Services.DataLogging
                 {"TableName", this.FormattableInvariant($"\"{loggingGroup.Name}\"")},
                 {"Fields", fields},
             };
-
-            return dictionary;
         }
 
         private IDictionary<string, object> GetLoggingGroupViewTable(ILoggingGroup loggingGroup, IDictionary<string, object> fields)
@@ -753,7 +749,7 @@ namespace Bellero.DomainLayer.Services.DataLogging
                 return unionItems.ToString();
             }
 
-            var dictionary = new Dictionary<string, object>
+            return new Dictionary<string, object>
             {
                 {"ModelType", "\"permanent\""},
                 {"TableName", this.FormattableInvariant($"\"{loggingGroup.Name}_View\"")},
@@ -775,8 +771,6 @@ namespace Bellero.DomainLayer.Services.DataLogging
                         .Append("}")
                 },
             };
-
-            return dictionary;
         }
     }
 }

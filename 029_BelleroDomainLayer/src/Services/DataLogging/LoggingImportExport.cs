@@ -299,15 +299,15 @@ namespace Bellero.DomainLayer.Services.DataLogging
 			SBA.Add("Expression", id);
 			SBA.Add("ObjectType", "Variable");
 			SBA.Add("Property", "Value");
-			var dic1 = new Dictionary<string, object>
+			var bindingSource = new Dictionary<string, object>
 				{
 					{ "Type", "Binding" },
 					{ "BindingType", "Variable" },
 					{ "Source", SBA },
 					{ "Mode", BindingMode.OneWay }
 				};
-			dic1.Add("VariableName", variableName);
-			dic.Add("Source", dic1);
+			bindingSource.Add("VariableName", variableName);
+			dic.Add("Source", bindingSource);
 			return dic;
 		}
 
@@ -343,9 +343,9 @@ namespace Bellero.DomainLayer.Services.DataLogging
 				// record is created only once the group column is read.
 				if (loggingRecord != null)
 				{
-					var prop1 = loggingRecord.GetType()?.GetProperty(d.Value);
-					if (prop1 != null)
-						prop1.SetValue(loggingRecord, splitRow[d.Key]);
+					var columnProperty = loggingRecord.GetType()?.GetProperty(d.Value);
+					if (columnProperty != null)
+						columnProperty.SetValue(loggingRecord, splitRow[d.Key]);
 
 					if (d.Value == "VariableName")
 					{
