@@ -506,8 +506,8 @@ namespace Bellero.DomainLayer.Services.Device
                 else
                 {
                     var FlowEnumValue = new List<EnumValueItem>();
-                    EnumValueItem value1 = new EnumValueItem(-1, item.Value.ToString(), null, null);
-                    FlowEnumValue.Add(value1);
+                    EnumValueItem unknownFlowItem = new EnumValueItem(-1, item.Value.ToString(), null, null);
+                    FlowEnumValue.Add(unknownFlowItem);
                     flowEnumyValue.Data = -1;
                     flowEnumyValue.EnumItems = FlowEnumValue;
                 }
@@ -575,10 +575,10 @@ namespace Bellero.DomainLayer.Services.Device
                     IDictionary<string, object> ipAddress = protocolConfigProperties.FirstOrDefault(p =>
                                  p is IDictionary<string, object> d && d.TryGetValue("Name", out string name)
                                  && name == "IpAddress") as IDictionary<string, object>;
-                    string val;
-                    if (ipAddress != null && ipAddress.TryGetValue("Value", out val))
+                    string ipAddressValue;
+                    if (ipAddress != null && ipAddress.TryGetValue("Value", out ipAddressValue))
                     {
-                        if (string.IsNullOrEmpty(val))
+                        if (string.IsNullOrEmpty(ipAddressValue))
                         {
                             ipAddress["Value"] = "127.0.0.1";
                         }
@@ -1007,8 +1007,8 @@ namespace Bellero.DomainLayer.Services.Device
             if (func != null && driver != null)
             {
                 _eventPublisher.Publish(new CustomValidationAddedEvent(driver.GetType().Name, "PortName", func, new ReadOnlyDictionary<string, object>(new Dictionary<string, object>())));
-                var func1 = DeviceValidator.GetValidationFunction("InternalName");
-                _eventPublisher.Publish(new CustomValidationAddedEvent(driver.GetType().Name, "InternalName", func1, new ReadOnlyDictionary<string, object>(new Dictionary<string, object>())));
+                var internalNameValidation = DeviceValidator.GetValidationFunction("InternalName");
+                _eventPublisher.Publish(new CustomValidationAddedEvent(driver.GetType().Name, "InternalName", internalNameValidation, new ReadOnlyDictionary<string, object>(new Dictionary<string, object>())));
             }
         }
 
@@ -1120,10 +1120,10 @@ namespace Bellero.DomainLayer.Services.Device
                 {
                     var propertyDetail = properties?.FirstOrDefault((object propDic) =>
                     {
-                        object val = null;
+                        object propertyName = null;
                         if (propDic is Dictionary<string, object> dict
-                                    && dict.TryGetValue("Name", out val)
-                                    && Convert.ToString(val, CultureInfo.InvariantCulture) == property.Name)
+                                    && dict.TryGetValue("Name", out propertyName)
+                                    && Convert.ToString(propertyName, CultureInfo.InvariantCulture) == property.Name)
                         {
                             return true;
                         }

@@ -475,12 +475,12 @@ namespace Bellero.DomainLayer.Services.Device
                 {
                     foreach (XPathNavigator item in dataItemList)
                     {
-                        var val = item.GetAttribute("Value", string.Empty);
+                        var valueText = item.GetAttribute("Value", string.Empty);
                         var identityNode = item.SelectSingleNode("Identity");
                         var resourceKey = identityNode?.Value;
                         // A non-numeric Value becomes 0. A missing Identity leaves the resource
                         // key null.
-                        int.TryParse(val, out var data);
+                        int.TryParse(valueText, out var data);
                         enumList.Add(new EnumValueItem(data, resourceKey, null, null));
                     }
                 }

@@ -336,15 +336,15 @@ namespace Bellero.DomainLayer.Services.Device
 			{
 				IValueContainer valueContainer;
 				SharedInterfaces.Interfaces.IPropertyCollectionCore childPropertyCore;
-				ListValue list;
+				ListValue frames;
 				if ((valueContainer = p.Value as IValueContainer) != null)
 				{
 					if (p.Name == "StringEncode" ||
 						p.Name == "StringMode")
 					{
 						// Save the localization key instead of the display text where one exists
-						var str = SaveStringModeAndEncodeProperties(valueContainer);
-						exec.Insert(equipmentConfigurationConfigTableName, new { p.Name, Value = str ?? DBNull.Value });
+						var savedValue = SaveStringModeAndEncodeProperties(valueContainer);
+						exec.Insert(equipmentConfigurationConfigTableName, new { p.Name, Value = savedValue ?? DBNull.Value });
 					}
 					else
 					{
@@ -357,11 +357,11 @@ namespace Bellero.DomainLayer.Services.Device
 					// multi propertyGrid
 					AddPropertiesToDatabase(exec, equipmentConfigurationConfigTableName, childPropertyCore, iecMode);
 				}
-				else if ((list = p.Value as ListValue) != null && p.Name == "Frames")
+				else if ((frames = p.Value as ListValue) != null && p.Name == "Frames")
 				{
 					// Convert frames list to json string 
 					exec.Insert(equipmentConfigurationConfigTableName,
-						new { p.Name, Value = ConvertFrameListToJson(list, iecMode) });
+						new { p.Name, Value = ConvertFrameListToJson(frames, iecMode) });
 				}
 			}
 		}

@@ -1666,13 +1666,13 @@ namespace Bellero.DomainLayer.Services.Device
             // of the device info.
             var matchingDrivers = Drivers.Where(d => d.InternalName == plcDeviceInfo.DriverInternalName && d.ManufacturerName == plcDeviceInfo.Manufacturer);
             int count = 0;
-            bool flag = false;
+            bool maxCountRead = false;
             foreach (var _ in matchingDrivers)
             {
-                if (!flag)
+                if (!maxCountRead)
                 {
                     maxCount = GetSpecificMaxDrivers(plcDeviceInfo.DriverInternalName);
-                    flag = true;
+                    maxCountRead = true;
                 }
 
                 count++;
