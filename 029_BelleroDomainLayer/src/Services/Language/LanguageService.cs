@@ -434,24 +434,24 @@ namespace Bellero.DomainLayer.Services.Language
         /// </summary>
         public IEnumerable<ITextDefine> GetFilteredTexts(string filter, int selectedRegionId)
         {
-            ObservableCollection<ITextDefine> list = new ObservableCollection<ITextDefine>();
+            ObservableCollection<ITextDefine> regionTexts = new ObservableCollection<ITextDefine>();
             if (this._languageRegions != null && this._languageRegions.Count > 0 && selectedRegionId > 0)
             {
-                list = this.GetTextsByRegionID(selectedRegionId) as ObservableCollection<ITextDefine>;
+                regionTexts = this.GetTextsByRegionID(selectedRegionId) as ObservableCollection<ITextDefine>;
 
                 if (string.IsNullOrEmpty(filter))
                 {
-                    return list;
+                    return regionTexts;
                 }
                 int filterInt;
                 if (int.TryParse(filter, out filterInt))
                 {
-                    return list.Where(x => x.Text.ToLowerInvariant().Contains(filter.ToLowerInvariant()) || x.TextId == filterInt).ToObservableCollection();
+                    return regionTexts.Where(x => x.Text.ToLowerInvariant().Contains(filter.ToLowerInvariant()) || x.TextId == filterInt).ToObservableCollection();
                 }
-                return list.Where(x => x.Text.ToLowerInvariant().Contains(filter.ToLowerInvariant())).ToObservableCollection();
+                return regionTexts.Where(x => x.Text.ToLowerInvariant().Contains(filter.ToLowerInvariant())).ToObservableCollection();
             }
 
-            return list;
+            return regionTexts;
         }
 
         /// <summary>
@@ -725,7 +725,7 @@ namespace Bellero.DomainLayer.Services.Language
         /// </summary>
         public bool IsInvalidError(IFeedbackItem FeedbackItem)
         {
-            List<FeedbackItem> list = new List<FeedbackItem>();
+            List<FeedbackItem> invalidItems = new List<FeedbackItem>();
 
             var item = FeedbackItem as LanguageTextFeedbackItem;
 
@@ -734,8 +734,8 @@ namespace Bellero.DomainLayer.Services.Language
                 var texts = this.GetTextsByRegionID(item.RegionID);
                 if (texts == null || (texts != null && texts.Count() == 0))
                 {
-                    list.Add(item);
-                    this.RemoveInvalidError(list);
+                    invalidItems.Add(item);
+                    this.RemoveInvalidError(invalidItems);
                     return true;
                 }
             }
@@ -746,8 +746,8 @@ namespace Bellero.DomainLayer.Services.Language
                 {
                     if (this._languageRegions.FirstOrDefault(x => x.ID == languagetablefeedbackitem.ID) == null)
                     {
-                        list.Add(languagetablefeedbackitem);
-                        this.RemoveInvalidError(list);
+                        invalidItems.Add(languagetablefeedbackitem);
+                        this.RemoveInvalidError(invalidItems);
                         return true;
                     }
                 }
@@ -1302,28 +1302,28 @@ namespace Bellero.DomainLayer.Services.Language
         {
             int result = LanguageService.MinimumId;
 
-            var list = ids?.ToList();
-            if (list != null)
+            var usedIds = ids?.ToList();
+            if (usedIds != null)
             {
-                if (list.Count >= maxCount)
+                if (usedIds.Count >= maxCount)
                 {
                     result = 0;
                 }
 
                 // The currentId check comes before the dense-range check, so a requested id that
                 // is free wins even when the count limit has already been reached.
-                if (currentId != -1 && !list.Contains(currentId))
+                if (currentId != -1 && !usedIds.Contains(currentId))
                 {
                     return currentId;
                 }
 
-                if (!list.Any())
+                if (!usedIds.Any())
                 {
                     result = LanguageService.MinimumId;
                 }
-                else if (list.Count == list.Max())
+                else if (usedIds.Count == usedIds.Max())
                 {
-                    return list.Max() + 1;
+                    return usedIds.Max() + 1;
                 }
                 else
                 {
@@ -1331,9 +1331,9 @@ namespace Bellero.DomainLayer.Services.Language
                     // The list is walked once per candidate, so the search tries candidates
                     // 1..Count. When Count differs from Max there is a gap somewhere in that
                     // range, and the loop finds it.
-                    foreach (var id in list)
+                    foreach (var id in usedIds)
                     {
-                        if (!list.Any(x => x == availableId))
+                        if (!usedIds.Any(x => x == availableId))
                         {
                             result = availableId;
                             break;
