@@ -560,27 +560,27 @@ namespace Bellero.DomainLayer.Services.Multilanguage
                 this.RegionID = regionID;
                 // The font size defaults to 16 when the script gives none.
                 this.FontSize = 16;
-                object obj;
+                object setting;
 
-                if (data.TryGetValue("RegionName", out obj))
+                if (data.TryGetValue("RegionName", out setting))
                 {
-                    this.RegionName = obj.ToString();
+                    this.RegionName = setting.ToString();
                 }
 
-                if (data.TryGetValue("LanguageName", out obj))
+                if (data.TryGetValue("LanguageName", out setting))
                 {
-                    this.LanguageName = obj.ToString();
+                    this.LanguageName = setting.ToString();
                 }
 
-                if (data.TryGetValue("FontType", out obj))
+                if (data.TryGetValue("FontType", out setting))
                 {
                     // FontType and FontSize must be boxed ints, or the casts throw.
-                    this.FontType = (int)obj;
+                    this.FontType = (int)setting;
                 }
 
-                if (data.TryGetValue("FontSize", out obj))
+                if (data.TryGetValue("FontSize", out setting))
                 {
-                    this.FontSize = (int)obj;
+                    this.FontSize = (int)setting;
                 }
             }
 
@@ -696,13 +696,13 @@ namespace Bellero.DomainLayer.Services.Multilanguage
 
             internal IList<IIndexedText> GetIndexedTextList()
             {
-                List<IIndexedText> list = new List<IIndexedText>();
+                List<IIndexedText> indexedTexts = new List<IIndexedText>();
                 foreach (var item in this.Contents.Where(x => x.Key is int && x.Value is string))
                 {
-                    list.Add(new IndexedText((int)item.Key, (string)item.Value));
+                    indexedTexts.Add(new IndexedText((int)item.Key, (string)item.Value));
                 }
 
-                return list;
+                return indexedTexts;
             }
 
             internal string GetScriptString()
@@ -719,12 +719,12 @@ namespace Bellero.DomainLayer.Services.Multilanguage
 
                 // Text entries are written in ascending index order, followed by the remaining
                 // string-keyed metadata.
-                foreach (var text in this.Contents.Where(x => x.Key is int).OrderBy(x => x.Key))
+                foreach (var entry in this.Contents.Where(x => x.Key is int).OrderBy(x => x.Key))
                 {
-                    var key = "[" + text.Key.ToString() + "]";
-                    var value = text.Value.ToString();
+                    var key = "[" + entry.Key.ToString() + "]";
+                    var value = entry.Value.ToString();
 
-                    if (text.Value is string)
+                    if (entry.Value is string)
                     {
                         // Newlines and double quotes are escaped so the result stays a valid Lua
                         // string literal. For example, He said "hi" becomes "He said \"hi\"".
@@ -734,12 +734,12 @@ namespace Bellero.DomainLayer.Services.Multilanguage
                     sb.AppendLine(string.Format(CultureInfo.InvariantCulture, FORMAT, key, value));
                 }
 
-                foreach (var text in this.Contents.Where(x => x.Key is string && x.Key.ToString() != "RegionID"))
+                foreach (var entry in this.Contents.Where(x => x.Key is string && x.Key.ToString() != "RegionID"))
                 {
-                    var key = text.Key.ToString();
-                    var value = text.Value.ToString();
+                    var key = entry.Key.ToString();
+                    var value = entry.Value.ToString();
 
-                    if (text.Value is string)
+                    if (entry.Value is string)
                     {
                         value = "\"" + value.Replace("\n", @"\n").Replace("\"", @"\""") + "\"";
                     }
