@@ -174,13 +174,13 @@ namespace Bellero.DomainLayer.Services.Recipe
         {
             var errorList = new List<ErrorIdentifier>();
             IRecipeControl recipeControl;
-            string val = GetPropertyObjectValue(value);
+            string valueText = GetPropertyObjectValue(value);
             int targetValue;
             // A missing RecipeControl, or a value that is not an integer, skips all checks and
             // ends in the None result below.
             if (parameter.TryGetValue("RecipeControl", out recipeControl)
                 && recipeControl != null
-                && int.TryParse(val, out targetValue))
+                && int.TryParse(valueText, out targetValue))
             {
                 var recipeService = DomainServiceLocator.Default.Resolve<IRecipeService>();
 
@@ -274,11 +274,11 @@ namespace Bellero.DomainLayer.Services.Recipe
         {
             var errorList = new List<ErrorIdentifier>();
             IRecipeControl recipeControl;
-            string val = GetPropertyObjectValue(value);
+            string valueText = GetPropertyObjectValue(value);
             int targetValue;
             if (parameter.TryGetValue("RecipeControl", out recipeControl)
                 && recipeControl != null
-                && int.TryParse(val, out targetValue))
+                && int.TryParse(valueText, out targetValue))
             {
                 var recipeService = DomainServiceLocator.Default.Resolve<IRecipeService>();
                 // (1 ～ 65535)内
@@ -322,11 +322,11 @@ namespace Bellero.DomainLayer.Services.Recipe
         {
             var errorList = new List<ErrorIdentifier>();
             IRecipeControl recipeControl;
-            string val = GetPropertyObjectValue(value);
+            string valueText = GetPropertyObjectValue(value);
             int targetValue;
             if (parameter.TryGetValue("RecipeControl", out recipeControl)
                 && recipeControl != null
-                && int.TryParse(val, out targetValue))
+                && int.TryParse(valueText, out targetValue))
             {
                 var recipeService = DomainServiceLocator.Default.Resolve<IRecipeService>();
                 // (1 ～ 65535)内

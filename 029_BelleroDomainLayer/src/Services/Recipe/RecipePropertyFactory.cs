@@ -127,7 +127,7 @@ namespace Bellero.DomainLayer.Services.Recipe
 	    /// </summary>
 	    public IPropertyCollection GetIngredientPropertiesWithVariableBinding(IIngredient ingredient, string variableName)
 	    {
-		    var list = new PropertyCollection();
+		    var properties = new PropertyCollection();
 
 			var variableService = DomainServiceLocator.Default.Resolve<Interface.Services.Variable.IVariableService>();
 			var targetService = DomainServiceLocator.Default.Resolve<ITargetService>();
@@ -151,9 +151,9 @@ namespace Bellero.DomainLayer.Services.Recipe
 
 				property.SetBinding(targetService?.BindingService.CreateAndSync("Variable", variableDictionary));
 			}
-			list.Add(variableProperty);
+			properties.Add(variableProperty);
 
-		    return list;
+		    return properties;
 	    }
 
         /// <summary>

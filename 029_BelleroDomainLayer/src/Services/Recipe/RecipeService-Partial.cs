@@ -190,9 +190,9 @@ namespace Bellero.DomainLayer.Services.Recipe
 
             // Reordering needs an indexable list. A group whose ingredients are not an IList is
             // left as it is.
-            var list = group.Ingredients as IList<IIngredient>;
+            var ingredients = group.Ingredients as IList<IIngredient>;
 
-            if (list == null)
+            if (ingredients == null)
             {
                 return;
             }
@@ -200,10 +200,10 @@ namespace Bellero.DomainLayer.Services.Recipe
             // Both orders are zero-based positions. The item is removed first, so nextOrder
             // indexes the shortened list. With 3 items, moving 0 to 2 puts it last. Out-of-range
             // orders throw.
-            IIngredient itemAtOrderCurrent = list[currentOrder];
+            IIngredient itemAtOrderCurrent = ingredients[currentOrder];
 
-            list.RemoveAt(currentOrder);
-            list.Insert(nextOrder, itemAtOrderCurrent);
+            ingredients.RemoveAt(currentOrder);
+            ingredients.Insert(nextOrder, itemAtOrderCurrent);
         }
 
         /// <summary>

@@ -264,12 +264,12 @@ namespace Bellero.DomainLayer.Services.Recipe
 							foreach (var ingredientData in ingredientsDataList)
 							{
 								var recipeValues = new List<IRecipeValue>();
-								string name1 = string.Empty;
-								var ingredient = this.factory?.CreateIngredientFromData(ingredientData, newGroup.FamilyID, newGroup.ID, recipeValues, this, ref name1);
+								string ingredientName = string.Empty;
+								var ingredient = this.factory?.CreateIngredientFromData(ingredientData, newGroup.FamilyID, newGroup.ID, recipeValues, this, ref ingredientName);
 
 								if (ingredient != null)
 								{
-									ingredient.Name = name1;
+									ingredient.Name = ingredientName;
 									ingredient.PropertyChanged += OnPropertyChanged;
 									newGroup.InsertIngredient(newIngredientIndex, ingredient);
 									EventPublisher.Publish(new RecipeIngredientBindingAddEvent(new RecipeIngredientBindingChangedArgs(ingredient, string.Empty)));
@@ -430,9 +430,9 @@ namespace Bellero.DomainLayer.Services.Recipe
 									{
 										// If the ingredient has no value for this recipe yet, one
 										// is created and added before its text is set.
-										RecipeValue recipeValue1 = new RecipeValue(newRecipe, null);
-										ingredient.AddRecipeValue(recipeValue1);
-										recipeValue1.RecipeValueText = item.Value;
+										RecipeValue newRecipeValue = new RecipeValue(newRecipe, null);
+										ingredient.AddRecipeValue(newRecipeValue);
+										newRecipeValue.RecipeValueText = item.Value;
 									}
 								}
 							}

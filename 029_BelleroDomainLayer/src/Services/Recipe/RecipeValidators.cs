@@ -336,8 +336,8 @@ namespace Bellero.DomainLayer.Services.Recipe
 				// Values are matched by recipe name, not by reference. With duplicate names, only
 				// the existence of the first match matters, because the checked text still comes
 				// from the value passed in.
-				IRecipeValue recipeValue2 = recipe.RecipeValues.Where(x => x.Recipe.Name == recipeValue?.Recipe?.Name).FirstOrDefault();
-				if (recipeValue2 != null)
+				IRecipeValue matchingRecipeValue = recipe.RecipeValues.Where(x => x.Recipe.Name == recipeValue?.Recipe?.Name).FirstOrDefault();
+				if (matchingRecipeValue != null)
 				{
 					// An unresolved variable leaves the type at its default. Types without a case
 					// here add nothing before the list is completed.
