@@ -127,7 +127,7 @@ namespace Bellero.DomainLayer.Services
             //For a type that has no dependency, we create ane instance of the type simply by call to Activator CreateInstance.
             if (parameterInfos.Length == 0) return Activator.CreateInstance(implementationType, true);
 
-            var list = new List<object>(parameterInfos.Length);
+            var arguments = new List<object>(parameterInfos.Length);
 
             foreach (var paramType in parameterInfos)
             {
@@ -135,9 +135,9 @@ namespace Bellero.DomainLayer.Services
                 // cycle between uncached types recurses until the stack overflows.
                 var resolveDependency = ResolveDependency(paramType.ParameterType);
                 
-                list.Add(resolveDependency);
+                arguments.Add(resolveDependency);
             }
-            return constructorInfo.Invoke(list.ToArray());
+            return constructorInfo.Invoke(arguments.ToArray());
 
         }
     }

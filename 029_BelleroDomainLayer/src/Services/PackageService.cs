@@ -283,13 +283,13 @@ namespace Bellero.DomainLayer.Services
         {
             // The leading slash is trimmed so Path.Combine does not treat the part path as rooted;
             // colons are removed so a part name cannot carry a drive letter.
-            string text = Path.Combine(ProjectLocalPath, contentFile.Uri.OriginalString.TrimStart(new char[1] { '/' }).Replace(":", string.Empty));
-            if (!Directory.Exists(Path.GetDirectoryName(text)))
+            string destinationPath = Path.Combine(ProjectLocalPath, contentFile.Uri.OriginalString.TrimStart(new char[1] { '/' }).Replace(":", string.Empty));
+            if (!Directory.Exists(Path.GetDirectoryName(destinationPath)))
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(text));
+                Directory.CreateDirectory(Path.GetDirectoryName(destinationPath));
             }
 
-            using (FileStream destinationStream = new FileStream(text, FileMode.Create, FileAccess.ReadWrite))
+            using (FileStream destinationStream = new FileStream(destinationPath, FileMode.Create, FileAccess.ReadWrite))
             {
                 _codecService.Decrypt(contentFile.GetStream(), destinationStream);
             }

@@ -66,13 +66,13 @@ namespace Bellero.DomainLayer.Services.Intellisense
             switch (filter.GetCache())
             {
                 case IEnumerable<IPropertyObject> objects:
-                    var obj = objects.FirstOrDefault();
-                    if (obj == null)
+                    var propertyObject = objects.FirstOrDefault();
+                    if (propertyObject == null)
                     {
                         return Enumerable.Empty<object>();
                     }
 
-                    _cache = obj.Properties.Where(x => _helper.CanShowProperty(obj, x));
+                    _cache = propertyObject.Properties.Where(x => _helper.CanShowProperty(propertyObject, x));
                     break;
                 case IEnumerable<IProperty> cache:
                     _cache = cache.Where(x => _helper.CanShowProperty(null, x));
@@ -92,9 +92,9 @@ namespace Bellero.DomainLayer.Services.Intellisense
 
                 if (_cache.Any())
                 {
-                    if (_cache.First().Value is IPropertyCollectionCore list)
+                    if (_cache.First().Value is IPropertyCollectionCore childProperties)
                     {
-                        _cache = list;
+                        _cache = childProperties;
                         this.NextItems = new List<IFilterItem> { new PropertyFilterItem(_helper) };
                     }
                 }
