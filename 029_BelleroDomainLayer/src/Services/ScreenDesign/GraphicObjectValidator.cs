@@ -64,13 +64,13 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         private static IEnumerable<ErrorIdentifier> ValidateTransparency(object transparencyValue, IReadOnlyDictionary<string, object> parameters)
         {
             var validationResults = new List<ErrorIdentifier>();
-            var tmp = 0d;
+            var transparency = 0d;
             // Null or empty input passes as a valid 0; any other value that cannot be parsed
             // as a number is reported as out of range.
-            var text = Convert.ToString(transparencyValue, System.Globalization.CultureInfo.InvariantCulture);
-            var parsed = string.IsNullOrWhiteSpace(text) || double.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out tmp);
+            var transparencyText = Convert.ToString(transparencyValue, System.Globalization.CultureInfo.InvariantCulture);
+            var parsed = string.IsNullOrWhiteSpace(transparencyText) || double.TryParse(transparencyText, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out transparency);
             // The valid range is 0 to 100 inclusive. For example, 100 passes and 101 fails.
-            if (!parsed || double.IsNaN(tmp) || tmp < 0 || tmp > 100)
+            if (!parsed || double.IsNaN(transparency) || transparency < 0 || transparency > 100)
             {
                 // The "0, 100" arguments appear to fill the bounds in the range message.
                 validationResults.Add(new ErrorIdentifier(ErrorLevels.Error, "WARNING_MESSAGE_RANGE", "Transparency", 0, 100));

@@ -319,7 +319,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         public static string GetLanguageBindingObject(string text)
         {
             if (string.IsNullOrEmpty(text)) return null;
-            IList<string> list = new List<string>
+            IList<string> bindingObjects = new List<string>
             {
                 "LanguageTable"
             };
@@ -327,7 +327,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             // "LanguageTable".
             var name = text.Split('.').First();
             if (string.IsNullOrEmpty(name)) return null;
-            return list.FirstOrDefault(x => x == name);
+            return bindingObjects.FirstOrDefault(x => x == name);
         }
 
         public static IPropertyObject GetObjectBindingObject(string text, IPropertyObject propertyObject)
@@ -740,10 +740,10 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         {
             return (target as IAlarmGroup)?.Alarms?.FirstOrDefault(x =>
                 {
-                    var str = GetAlarmName(x);
+                    var alarmName = GetAlarmName(x);
                     // Unless allowUndefine is set, only alarms whose VariableName is non-null and
                     // does not start with "[undefined]" (ignoring case) can match.
-                    return !string.IsNullOrEmpty(str) && string.CompareOrdinal(str, name)== 0 && (allowUndefine || x.VariableName?.StartsWith("[undefined]", StringComparison.OrdinalIgnoreCase) == false);
+                    return !string.IsNullOrEmpty(alarmName) && string.CompareOrdinal(alarmName, name)== 0 && (allowUndefine || x.VariableName?.StartsWith("[undefined]", StringComparison.OrdinalIgnoreCase) == false);
                 });
         }
 

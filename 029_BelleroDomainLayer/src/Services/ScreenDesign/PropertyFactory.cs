@@ -682,27 +682,27 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         private IProperty CreateBrushProperty(object data, IProperty property)
         {
             property.Type = "Brush";
-            IList<object> list = null;
+            IList<object> brushEntries = null;
 
             if (data is IList<object> castedList)
-                list = castedList;
+                brushEntries = castedList;
             else if (data is IDictionary<string, object> dict)
             {
-                list = BrushHelper.ConvertBrushData(dict, true);
+                brushEntries = BrushHelper.ConvertBrushData(dict, true);
             }
 
-            if (list != null)
+            if (brushEntries != null)
             {
                 var value = new BrushValue(new PropertyCollectionCore());
                 property.Value = value;
 
-                foreach (IDictionary<string, object> item in list.ToList().OfType<IDictionary<string, object>>())
+                foreach (IDictionary<string, object> item in brushEntries.ToList().OfType<IDictionary<string, object>>())
                 {
                     IProperty prop = CreateProperty(item);
 
                     if (prop != null)
                         property.Add(prop);
-                    UnloadedBindingUpdate(prop,list);
+                    UnloadedBindingUpdate(prop,brushEntries);
                 }
 
                 // Runs after all children are attached, so it sees the complete set when excluding
@@ -804,10 +804,10 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             item.TryGetValue("Items", out items);
             if (items != null)
             {
-                if (items is IList<object> list)
+                if (items is IList<object> childItems)
                 {
                     children = new Dictionary<string, PropertyInspectorMetadata>();
-                    foreach (IDictionary<string, object> child in list.ToList().OfType<IDictionary<string, object>>())
+                    foreach (IDictionary<string, object> child in childItems.ToList().OfType<IDictionary<string, object>>())
                     {
                         children.Add(CreateCategoryItem(child));
                     }
@@ -832,10 +832,10 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         private IProperty CreateColorProperty(object data, IProperty property)
         {
             property.Type = "Color";
-            if (!(data is IList<object> list)) return property;
+            if (!(data is IList<object> colorEntries)) return property;
             var value = new BrushValue(new PropertyCollectionCore());
             property.Value = value;
-            foreach (IDictionary<string, object> item in list.ToList().OfType<IDictionary<string, object>>())
+            foreach (IDictionary<string, object> item in colorEntries.ToList().OfType<IDictionary<string, object>>())
             {
                 IProperty prop = CreateProperty(item);
                 if (prop != null) property.Add(prop);
@@ -1032,10 +1032,10 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         private IProperty CreateListProperty(object data, string subType, IProperty property)
         {
             property.Type = "List";
-            if (!(data is IList<object> list)) return property;
+            if (!(data is IList<object> listItems)) return property;
             property.Value = new ListValue(new List<IPropertyCollectionValue>(), subType);
 
-            foreach (var item in list.ToList().OfType<IDictionary<string, object>>()
+            foreach (var item in listItems.ToList().OfType<IDictionary<string, object>>()
                 .Select((v, i) => new { value = v, index = i }))
             {
                 IList<object> dataList = null;
@@ -1162,12 +1162,12 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             // The range always gets a value, even when data is not a list.
             var value = new RangeValue(new PropertyCollectionCore());
             property.Value = value;
-            IList<object> list = data as IList<object>;
-            if (list == null) return property;
+            IList<object> rangeItems = data as IList<object>;
+            if (rangeItems == null) return property;
             // Passed by ref, so the list may be replaced before the children are built from it.
-            value.SynchronizeRangeValue(ref list);
+            value.SynchronizeRangeValue(ref rangeItems);
 
-            var enumerable = list.OfType<IDictionary<string, object>>().Select(v => CreateProperty(v));
+            var enumerable = rangeItems.OfType<IDictionary<string, object>>().Select(v => CreateProperty(v));
             foreach (IProperty child in enumerable)
                 property.Add(child);
             return property;
@@ -1188,8 +1188,8 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             else
             {
                 property.Value = new RowColorValue();
-                var list = (brushObj as IList<object>)?.ToList();
-                var enumerable = list?.OfType<IDictionary<string, object>>();
+                var rowColorEntries = (brushObj as IList<object>)?.ToList();
+                var enumerable = rowColorEntries?.OfType<IDictionary<string, object>>();
 
                 foreach (var item in enumerable ?? Enumerable.Empty<IDictionary<string, object>>())
                 {
@@ -1254,7 +1254,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         {
             property.Type = "StructList";
 
-            if (!(data is IList<object> list))
+            if (!(data is IList<object> structItems))
             {
                 return property;
             }
@@ -1265,7 +1265,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
 
             // Here the index counts every item, including non-dictionaries, unlike
             // CreateListProperty.
-            foreach (var item in list.Select((v, i) => new { value = v, index = i }))
+            foreach (var item in structItems.Select((v, i) => new { value = v, index = i }))
             {
                 string name;
                 // Children of a property named "Channels" are numbered from 1 instead of 0, and
@@ -1317,9 +1317,9 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         {
             property.Type = type;
             property.Value = new PropertyCollectionCore();
-            if (data is IList<object> list)
+            if (data is IList<object> structItems)
             {
-                foreach (var item in list.ToList())
+                foreach (var item in structItems.ToList())
                 {
                     IDictionary<string, object> dict;
                     if ((dict = item as IDictionary<string, object>) != null)
@@ -1333,18 +1333,18 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                     }
                     else
                     {
-                        IPropertyValue val = item as IPropertyValue;
-                        if (val != null)
+                        IPropertyValue propertyValue = item as IPropertyValue;
+                        if (propertyValue != null)
                         {
                             // Raw values in the list are wrapped as unnamed Brush children.
-                            property.Add(new Models.ScreenDesign.Properties.Property("") { Type = "Brush", Value = val });
+                            property.Add(new Models.ScreenDesign.Properties.Property("") { Type = "Brush", Value = propertyValue });
                         }
                     }
 
                 }
                 // Runs after all children exist, because it walks the descendants to find
                 // bindings.
-                UnloadedBindingUpdate(property, list);
+                UnloadedBindingUpdate(property, structItems);
             }
             else
             {
@@ -1416,10 +1416,10 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 for (int i = 0; i < list.Count; i++)
                 {
                     var dict = list[i] as IDictionary<string, object>;
-                    string text;
+                    string displayText;
                     object value;
 
-                    if (dict != null && dict.TryGetValue<string>("DisplayText", out text) &&
+                    if (dict != null && dict.TryGetValue<string>("DisplayText", out displayText) &&
                                 dict.TryGetValue("Value", out value))
                     {
                         string key=null;
@@ -1428,12 +1428,12 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                         string resourceDictionaryPath;
                         if (dict.TryGetValue<string>("ResourcePath", out resourceDictionaryPath) && !string.IsNullOrEmpty(resourceDictionaryPath))
                         {
-                            text = dict["DefaultDisplayText"] as string;
-                            items.Add(new EnumValueItem(newValue, text, key, resourceDictionaryPath));
+                            displayText = dict["DefaultDisplayText"] as string;
+                            items.Add(new EnumValueItem(newValue, displayText, key, resourceDictionaryPath));
                         }
                         else
                         {
-                            items.Add(new EnumValueItem(newValue, text, key));
+                            items.Add(new EnumValueItem(newValue, displayText, key));
                         }
                     }
                 }

@@ -429,8 +429,8 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                     {
                         foreach (var item in lists)
                         {
-                            var list = item as Dictionary<string, object>;
-                            bindingListInfo.Add(list);
+                            var bindingInfo = item as Dictionary<string, object>;
+                            bindingListInfo.Add(bindingInfo);
                         }
                     }
 
@@ -475,8 +475,8 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             {
                 foreach (var item in bindingList)
                 {
-                    var list = item as Dictionary<string, object>;
-                    bindingListInfo.Add(list);
+                    var bindingInfo = item as Dictionary<string, object>;
+                    bindingListInfo.Add(bindingInfo);
                 }
             }
         }

@@ -626,9 +626,9 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                     });
             }
 
-            var dictionary = new Dictionary<int, IScreenFolderModel>();
+            var foldersById = new Dictionary<int, IScreenFolderModel>();
             // The folder map is filled by id and passed to navigation generation.
-            this.CreateIScreenFolderModelwithChildId(this.RootScreens, ref dictionary);
+            this.CreateIScreenFolderModelwithChildId(this.RootScreens, ref foldersById);
 
             this.RootScreens.Descendants(x => x.Children.OfType<IScreenFolderModel>()).ForEach(
                 x =>
@@ -657,7 +657,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                     this.codeGenerator.Generate(model, applicationScreensPath);
                     this.codeGenerator.GenerateResources(model, app);
                 }
-            }, this, dictionary, progressNotification, counter);
+            }, this, foldersById, progressNotification, counter);
 
             this.GenerateInternal(isValidationError, app);
 
@@ -724,8 +724,8 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 source.Add("Property", new Dictionary<string, object> { { "Name", string.Empty } });
             }
 
-            var dictionary = new Dictionary<string, object> { { "Type", "Binding" }, { "BindingType", "GraphicObject" }, { "Source", source } };
-            var objSource = dictionary["Source"] as Dictionary<string, object>;
+            var binding = new Dictionary<string, object> { { "Type", "Binding" }, { "BindingType", "GraphicObject" }, { "Source", source } };
+            var objSource = binding["Source"] as Dictionary<string, object>;
             if (screenType != null)
             {
                 // Only the first entry of the lookup result is used for the panel id and type.
@@ -738,8 +738,8 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                     objSource["IsExpression"] = true.ToString();
                 }
 
-                dictionary["PanelId"] = kpId;
-                dictionary["ScreenDesignItemType"] = kpType;
+                binding["PanelId"] = kpId;
+                binding["ScreenDesignItemType"] = kpType;
             }
             else
             {
@@ -760,8 +760,8 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                     objSource["IsExpression"] = false.ToString();
                 }
 
-                dictionary["PanelId"] = screen.Id;
-                dictionary["ScreenDesignItemType"] = screen.Type;
+                binding["PanelId"] = screen.Id;
+                binding["ScreenDesignItemType"] = screen.Type;
             }
 
             if (objSource != null)
@@ -771,7 +771,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 objSource["PanelName"] = screenName;
             }
 
-            return new Dictionary<string, object> { { "Source", dictionary } };
+            return new Dictionary<string, object> { { "Source", binding } };
         }
 
         /// <summary>

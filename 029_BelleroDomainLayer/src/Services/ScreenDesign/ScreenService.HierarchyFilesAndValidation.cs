@@ -303,11 +303,11 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             {
                 // A file that does not deserialize to a dictionary leaves folder unchanged and
                 // returns false.
-                var dictionary = JsonHelper.Deserialize(ExclusiveFileAccessor.Instance.ReadToEnd(inf)) as Dictionary<string, object>;
-                if (dictionary != null)
+                var folderData = JsonHelper.Deserialize(ExclusiveFileAccessor.Instance.ReadToEnd(inf)) as Dictionary<string, object>;
+                if (folderData != null)
                 {
                     folder = this.CreateFolder(type.ToString());
-                    folder.SetDictionary(dictionary, out _);
+                    folder.SetDictionary(folderData, out _);
                     return true;
                 }
             }
@@ -344,31 +344,31 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             case ScreenDesignItemType.NonNavigation:
             case ScreenDesignItemType.ChildScreen:
             {
-                var dictionary = this.GetDictionary(ScreenDesignItemType.NavigationFolder);
+                var treeData = this.GetDictionary(ScreenDesignItemType.NavigationFolder);
                 RootScreens = this.CreateFolder(ScreenDesignItemType.NavigationFolder.ToString());
-                RootScreens.SetTreeDictionary(dictionary);
+                RootScreens.SetTreeDictionary(treeData);
             }
                 break;
             case ScreenDesignItemType.ContentFolder:
             case ScreenDesignItemType.Content:
             {
-                var dictionary = this.GetDictionary(ScreenDesignItemType.ContentFolder);
+                var treeData = this.GetDictionary(ScreenDesignItemType.ContentFolder);
                 RootContents = this.CreateFolder(ScreenDesignItemType.ContentFolder.ToString());
-               RootContents.SetTreeDictionary(dictionary);
+               RootContents.SetTreeDictionary(treeData);
             }
                 break;
             case ScreenDesignItemType.Script:
             {
-                var dictionary = this.GetDictionary(ScreenDesignItemType.Script);
+                var treeData = this.GetDictionary(ScreenDesignItemType.Script);
                 RootScripts = this.CreateFolder(ScreenDesignItemType.Script.ToString());
-               RootScripts.SetTreeDictionary(dictionary);
+               RootScripts.SetTreeDictionary(treeData);
             }
                 break;
             case ScreenDesignItemType.Keypad:
             {
-                var dictionary = this.GetDictionary(ScreenDesignItemType.Keypad);
+                var treeData = this.GetDictionary(ScreenDesignItemType.Keypad);
                 RootKeypad = this.CreateFolder(ScreenDesignItemType.Keypad.ToString());
-                RootKeypad.SetTreeDictionary(dictionary);
+                RootKeypad.SetTreeDictionary(treeData);
             }
                 break;
             }
@@ -600,14 +600,14 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
 
              };
 
-            var list = new List<IPanelIndex>();
+            var panelIndexes = new List<IPanelIndex>();
 
             foreach (var item in roots.Where(x => x != null))
             {
-                list.AddRange(func(item));
+                panelIndexes.AddRange(func(item));
             }
 
-            return list;
+            return panelIndexes;
         }
 
         /// <summary>

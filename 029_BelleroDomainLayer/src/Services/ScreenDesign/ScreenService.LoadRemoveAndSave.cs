@@ -41,16 +41,16 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 if (!string.IsNullOrEmpty(path)
                     && _serviceFileHelper.IsFileExist(path))
                 {
-                    var dictionary = JsonHelper.Deserialize(ExclusiveFileAccessor.Instance.ReadToEnd(path))
+                    var treeData = JsonHelper.Deserialize(ExclusiveFileAccessor.Instance.ReadToEnd(path))
                         as Dictionary<string, object>;
-                    if (dictionary == null)
+                    if (treeData == null)
                     {
                         isLoadTreeDataOk = LoadHierarchyDataReturn.Fail;
                     }
                     else
                     {
                         RootScreens = CreateFolder(ScreenDesignItemType.Screen.ToString(), string.Empty);
-                        RootScreens.SetDictionary(dictionary, out string createwithVersion);
+                        RootScreens.SetDictionary(treeData, out string createwithVersion);
 
                         // Only the two version strings "0.00" and "0.01" are treated as
                         // incompatible; any other value, including one the caller leaves unset, is
@@ -557,18 +557,18 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
 
             // A save dictionary that is not a Dictionary serializes as null but is still written;
             // binding data is saved only for a non-empty dictionary.
-            var dictionary = screen.GetSaveDictionary() as Dictionary<string, object>;
-            var source = JsonHelper.Serialize(dictionary);
+            var saveData = screen.GetSaveDictionary() as Dictionary<string, object>;
+            var source = JsonHelper.Serialize(saveData);
             ExclusiveFileAccessor.Instance.WriteAllText(dataPath, source);
             // The saved text is kept as the baseline against which later changes are detected.
             screen.OriginalSerializeData = source;
-            if (dictionary != null && dictionary.Count > 0)
+            if (saveData != null && saveData.Count > 0)
             {
                 var bindingDataPath = Path.ChangeExtension(
                     Path.Combine(folderPath, $"panel{screen.Id.ToString(CultureInfo.InvariantCulture)}"),
                     BindingDataFileExtension);
 
-                var savedict = PrepareBindingInfo(dictionary, screen);
+                var savedict = PrepareBindingInfo(saveData, screen);
 
                 if (savedict.Count > 0)
                 {
@@ -581,7 +581,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             IEnumerable<IScreenModel> targetPanels,
             bool isForceSave = false)
         {
-            var list = new List<IScreenModel>();
+            var savedScreens = new List<IScreenModel>();
 
             foreach (var item in targetPanels)
             {
@@ -591,11 +591,11 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                     // on disk.
                     item.OriginalId = item.Id;
                     this.SaveScreen(item);
-                    list.Add(item);
+                    savedScreens.Add(item);
                 }
             }
 
-            return list;
+            return savedScreens;
         }
 
         public void SetImageResolutionLimit(bool ipc)

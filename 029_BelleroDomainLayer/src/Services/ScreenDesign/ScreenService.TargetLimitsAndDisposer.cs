@@ -124,10 +124,10 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         /// </summary>
         public void UpdateChildrenErrors(IScreen screen)
         {
-            IModelValidate obj = screen as IModelValidate;
+            IModelValidate screenValidate = screen as IModelValidate;
             if (screen != null)
             {
-                obj.ValidateAll();
+                screenValidate.ValidateAll();
                 screen.Descendants().OfType<IModelValidate>().ForEach(x =>
                 {
                     // Containers are validated through ValidateAllProperties and not ValidateAll;
@@ -267,8 +267,8 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         private void ValidateDataDriveLocationProperty(ITarget target, IPropertyObject prop)
         {
             var pro = prop.Properties.GetProperty("DataDriveInRuntime");
-            var flag = ValidationHelper.ValidateDataDriveLocationProperty(target, prop, pro);
-            AddErrorToObject(flag, "DataDriveInRuntime", prop);
+            var showError = ValidationHelper.ValidateDataDriveLocationProperty(target, prop, pro);
+            AddErrorToObject(showError, "DataDriveInRuntime", prop);
         }
 
         /// <summary>
@@ -278,8 +278,8 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         private void ValidateStorageLocationProperty(ITarget target, IPropertyObject prop, string properytName)
         {
             var pro = prop.Properties.GetProperty(properytName.Split('.'));
-            var flag = ValidationHelper.ValidateStorageLocationProperty(target, prop, pro);
-            AddErrorToObject(flag, properytName, prop);
+            var showError = ValidationHelper.ValidateStorageLocationProperty(target, prop, pro);
+            AddErrorToObject(showError, properytName, prop);
         }
 
         internal class PanelIndex : IPanelIndex

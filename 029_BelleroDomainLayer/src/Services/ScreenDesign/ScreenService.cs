@@ -642,8 +642,8 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
 
             // Read through the shared exclusive accessor rather than File directly. If the JSON
             // root is not an object, deserialized is null and that null is passed to the factory.
-            var text = ExclusiveFileAccessor.Instance.ReadToEnd(file);
-            var deserialized = JsonHelper.Deserialize(text) as IDictionary<string, object>;
+            var fileText = ExclusiveFileAccessor.Instance.ReadToEnd(file);
+            var deserialized = JsonHelper.Deserialize(fileText) as IDictionary<string, object>;
             // When the factory is not registered this yields null. A result that is not an
             // IScreenModel is also returned as null.
             IScreen screenModel = DomainServiceLocator.Default.Resolve<IFactoryAggregator>()

@@ -50,12 +50,12 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             // The service is read from the "Service" key. When it is missing, the check is skipped
             // and the result is empty.
             parameters.TryGetValue("Service", out IScreenService screenService);
-            var tmp = 0;
+            var parsedCount = 0;
             // Unparsable counts become 0, which never exceeds a maximum that is not negative.
-            int.TryParse(Convert.ToString(screenCount, System.Globalization.CultureInfo.InvariantCulture), out tmp);
+            int.TryParse(Convert.ToString(screenCount, System.Globalization.CultureInfo.InvariantCulture), out parsedCount);
             // Only counts strictly above the maximum fail. For example, with a maximum of 10, a
             // count of 10 passes and 11 fails.
-            if (screenService != null && tmp > screenService.GetMaximumScreens())
+            if (screenService != null && parsedCount > screenService.GetMaximumScreens())
             {
                 // The maximum is passed along, apparently for the error text. The service is
                 // queried again here, once more than needed.
@@ -75,11 +75,11 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
         {
             var validationResults = new List<ErrorIdentifier>();
             parameters.TryGetValue("Service", out IScreenService screenService);
-            var tmp = 0;
-            int.TryParse(Convert.ToString(contentsCount, System.Globalization.CultureInfo.InvariantCulture), out tmp);
+            var parsedCount = 0;
+            int.TryParse(Convert.ToString(contentsCount, System.Globalization.CultureInfo.InvariantCulture), out parsedCount);
             // The rule is the same as for screens: fail only when the count is strictly greater
             // than GetMaxContents.
-            if (screenService != null && tmp > screenService.GetMaxContents())
+            if (screenService != null && parsedCount > screenService.GetMaxContents())
             {
                 validationResults.Add(new ErrorIdentifier(ErrorLevels.Error, "ERRORS_MAX_CONTENTS", screenService.GetMaxContents()));
             }

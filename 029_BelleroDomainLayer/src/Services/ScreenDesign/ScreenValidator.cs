@@ -213,8 +213,8 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
                 // 5000 + 200 = 5200.
                 foreach (var resourceid in resourceIDs.GroupBy(x => x).ToDictionary(y => y.Key, y => y.Count()))
                 {
-                    string val = resourceService.GetResourcePath(resourceid.Key, StringConstants.ImageResourceType);
-                    int[] resolutions = resourceService.GetCurrentImageResolution(val);
+                    string imagePath = resourceService.GetResourcePath(resourceid.Key, StringConstants.ImageResourceType);
+                    int[] resolutions = resourceService.GetCurrentImageResolution(imagePath);
                     // The total is the sum of width times height of each distinct image, in
                     // pixels, compared against the per-screen limit.
                     totalImageResolutionSum += resolutions[0] * resolutions[1];
@@ -378,11 +378,11 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             var contents = (property.Value as ListValue)?.Contents;
             if (contents != null)
             {
-                foreach (IPropertyCollectionValue val in contents)
+                foreach (IPropertyCollectionValue row in contents)
                 {
                     IProperty showImageProp = null;
                     IProperty imagePathProp = null;
-                    foreach (IProperty prop in val.Children)
+                    foreach (IProperty prop in row.Children)
                     {
                         if (prop.Name == StringConstants.ShowImageProperty)
                         {

@@ -207,10 +207,10 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator
                 }
                 else if (pair.Key == "Converter" && pair.Value is IDictionary<string, object> converter)
                 {
-                    var text = GenerateConverter(converter);
-                    if (text.Length > 0)
+                    var converterText = GenerateConverter(converter);
+                    if (converterText.Length > 0)
                     {
-                        yield return Field(pair.Key, "{\n" + Indent(indent + 1) + text + Indent(indent) + "}");
+                        yield return Field(pair.Key, "{\n" + Indent(indent + 1) + converterText + Indent(indent) + "}");
                     }
                 }
                 else
@@ -286,7 +286,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator
                 fields.Add(Field("Properties", PropertiesValue(propertyList, indent)));
             }
 
-            var children = (data.TryGetValue("Children", out var list) ? list as IEnumerable<object> : null)
+            var children = (data.TryGetValue("Children", out var childList) ? childList as IEnumerable<object> : null)
                 ?? (data.TryGetValue("GraphicalObjects", out var root) && root != null ? new[] { root } : null);
             if (children != null)
             {

@@ -29,8 +29,8 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
 
                 if (value is bool)
                 {
-                    var flag = (bool)value;
-                    if (!flag)
+                    var boolValue = (bool)value;
+                    if (!boolValue)
                     {
                         return "false";
                     }
@@ -213,27 +213,27 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
 
         protected static IEnumerable<string> BelleroCotainerGeneratePropertyNames(IPropertyObject propObj)
         {
-            var list = new List<string>();
+            var propertyNames = new List<string>();
             var contants = propObj?.Script as IScriptTable;
             if (contants == null || !contants.ContainsKey("BelleroContainerGeneratePropertyNames"))
-                return list;
+                return propertyNames;
             // A key present but not holding a table also yields an empty list.
             var table = contants["BelleroContainerGeneratePropertyNames"]?.ToValue() as IScriptTable;
             if (table != null)
-                list = table.Children.Select(x => x.ToValue().ToString()).ToList();
-            return list;
+                propertyNames = table.Children.Select(x => x.ToValue().ToString()).ToList();
+            return propertyNames;
         }
 
         protected static IEnumerable<string> BelleroBindingsGeneratePropertyNames(IPropertyObject propObj)
         {
-            var list = new List<string>();
+            var propertyNames = new List<string>();
             var contants = propObj?.Script as IScriptTable;
             if (contants == null || !contants.ContainsKey("BelleroBindingsGeneratePropertyNames"))
-                return list;
+                return propertyNames;
             var table = contants["BelleroBindingsGeneratePropertyNames"]?.ToValue() as IScriptTable;
             if (table != null)
-                list = table.Children.Select(x => x.ToValue().ToString()).ToList();
-            return list;
+                propertyNames = table.Children.Select(x => x.ToValue().ToString()).ToList();
+            return propertyNames;
         }
     }
 }

@@ -114,12 +114,10 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
         {
             if (converterSource.SourceValue != null && converterSource.SourceValue.ContainsKey("Expression"))
             {
-                string test = name;
-                var source1 = new Dictionary<string, object> {
-                  { "Object", new List<string> { @"Expressions", $"{test}" } },
+                return new Dictionary<string, object> {
+                  { "Object", new List<string> { @"Expressions", $"{name}" } },
                   { "Property", new List<object> { @"ResultValue" } }
                 };
-                return source1;
             }
             return null;
         }
@@ -412,23 +410,23 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
                     }
                 }
 
-                var objs2 = AppendTargetVariables(targetServcie.Target, @"TargetConfigurations", screen.Id);
-                results.AddRange(objs2);
+                var targetConfigurationBindings = AppendTargetVariables(targetServcie.Target, @"TargetConfigurations", screen.Id);
+                results.AddRange(targetConfigurationBindings);
 
-                var objs3 = AppendRecipeVariables(screen);
-                results.AddRange(objs3);
+                var recipeBindings = AppendRecipeVariables(screen);
+                results.AddRange(recipeBindings);
 
-                var objs4 = AppendAlarmVariables(screen);
-                results.AddRange(objs4);
+                var alarmBindings = AppendAlarmVariables(screen);
+                results.AddRange(alarmBindings);
 
-                var objs5 = AppendOperationLog(screen);
-                results.AddRange(objs5);
+                var operationLogBindings = AppendOperationLog(screen);
+                results.AddRange(operationLogBindings);
 
                 var exportObjs = AppendExportAlarmData();
                 results.AddRange(exportObjs);
 
-                var objs6 = AppendDataLogging(screen);
-                results.AddRange(objs6);
+                var dataLoggingBindings = AppendDataLogging(screen);
+                results.AddRange(dataLoggingBindings);
 
             }
             return CreateTable(results, indent, false);
@@ -594,7 +592,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             }
 
             var mode = binding.Mode == BindingMode.TwoWay ? "TwoWay" : null;
-            var dictionary = new Dictionary<string, object>();
+            var bindingEntry = new Dictionary<string, object>();
             // Without a screen root only the mode is written, so the entry has no Target or
             // Source.
             if (root != null)
@@ -602,7 +600,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
                 var screen = root as IScreen;
                 if (screen != null)
                 {
-                    dictionary.Add(@"Target", CreateTarget(obj, property, targetType, screen.Id));
+                    bindingEntry.Add(@"Target", CreateTarget(obj, property, targetType, screen.Id));
                     if (binding.ConverterSource != null)
                     {
                         // The expression entry is written only for screens prepared by Generate.
@@ -614,28 +612,28 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
                             // Throws when CreateExpression returns null or an entry without
                             // "Name", such as a Range, Scale or Unit converter, or a missing
                             // converter id.
-                            dictionary.Add(@"Source", CreateConverterSource(binding.ConverterSource, iDictExpression[@"Name"].ToString()));
+                            bindingEntry.Add(@"Source", CreateConverterSource(binding.ConverterSource, iDictExpression[@"Name"].ToString()));
                         }
                         var converter = CreateConverter(binding, obj, property);
                         if (!string.IsNullOrEmpty(converter))
                         {
                             var converterDictionary = new Dictionary<string, object>();
                             converterDictionary.Add(@"Type", converter);
-                            dictionary.Add(@"Converters", new List<object> { converterDictionary });
+                            bindingEntry.Add(@"Converters", new List<object> { converterDictionary });
                         }
 
                     }
                     else
                     {
-                        dictionary.Add(@"Source", CreateSource(obj, property, screen.Id));
+                        bindingEntry.Add(@"Source", CreateSource(obj, property, screen.Id));
                     }
                 }
             }
             if (mode != null)
             {
-                dictionary.Add(@"Mode", mode);
+                bindingEntry.Add(@"Mode", mode);
             }
-            return dictionary;
+            return bindingEntry;
         }
 
         /// <summary>

@@ -239,9 +239,9 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             // emitted even at its default value, keeping the items complete for the runtime; the
             // flag is cleared afterwards.
             forceGenerate = true;
-            var list = property.Value as IListProperty;
+            var listValue = property.Value as IListProperty;
 
-            var ret = list?.Contents.Select(x => GenerateProperties(x.Children, obj)).ToArray();
+            var ret = listValue?.Contents.Select(x => GenerateProperties(x.Children, obj)).ToArray();
             forceGenerate = false;
             return ret;
         }

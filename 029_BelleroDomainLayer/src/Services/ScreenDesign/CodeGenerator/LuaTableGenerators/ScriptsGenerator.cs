@@ -350,11 +350,11 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
         {
             if (tokens != null)
             {
-                foreach (var obj in tokens)
+                foreach (var token in tokens)
                 {
                     // Searches the whole subtree, including the node itself, so actions nested at
                     // any depth count. Nodes without a token are skipped.
-                    if (obj.DescendantsAndSelf(x => x.Children.OfType<TokenNode>()).Any(x => x.Token!=null && tokenTypes.Contains(x.Token.Type)))
+                    if (token.DescendantsAndSelf(x => x.Children.OfType<TokenNode>()).Any(x => x.Token!=null && tokenTypes.Contains(x.Token.Type)))
                     {
                         return new List<IDictionary<string, object>> { ScriptsGenerator.GenerateBase(name, type) };
                     }
@@ -433,25 +433,25 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             Dictionary<string, object> result = new Dictionary<string, object>();
             result.Add("Type", "Conditions");
             bool ignore = false;
-            IList<object> list = new List<object>();
+            IList<object> conditions = new List<object>();
             if (data.ContainsKey("RightOperator"))
             {
                 // The right-hand comparison is tried first. If it is "==", the returned flag is
                 // true and the left-hand comparison is skipped, so an equality condition only ever
                 // yields one entry.
-                ignore = this.GetConditionItem(data, "RightOperator", "RightValue", ScriptsGenerator.RightConditionTable, ref list);
+                ignore = this.GetConditionItem(data, "RightOperator", "RightValue", ScriptsGenerator.RightConditionTable, ref conditions);
             }
             if (!ignore)
             {
                 if (data.ContainsKey("LeftOperator"))
                 {
-                    this.GetConditionItem(data, "LeftOperator", "LeftValue", ScriptsGenerator.LeftConditionTable, ref list);
+                    this.GetConditionItem(data, "LeftOperator", "LeftValue", ScriptsGenerator.LeftConditionTable, ref conditions);
                 }
             }
 
-            if (list.Count > 0)
+            if (conditions.Count > 0)
             {
-                result.Add("Conditions", list);
+                result.Add("Conditions", conditions);
             }
             // These casts assume the saved flags are boxed bools. A string such as "True" would
             // throw InvalidCastException, unlike the bool.TryParse used for IsHoldDelay in the
@@ -831,7 +831,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
 
         private static IList<object> GetDayList(object data)
         {
-            List<object> list = new List<object>();
+            List<object> days = new List<object>();
             // Each comma-separated item is stripped to its digits, so "1st" and " 15" give 1 and
             // 15. "End of Month" must match exactly, with no surrounding spaces, and becomes -1.
             // Items with no digits are skipped.
@@ -841,7 +841,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             {
                 if (day == "End of Month")
                 {
-                    list.Add(-1);
+                    days.Add(-1);
                 }
                 else
                 {
@@ -849,11 +849,11 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
                     int result = 1;
                     if (int.TryParse(rgx.Replace(day, ""), out result))
                     {
-                        list.Add(result);
+                        days.Add(result);
                     }
                 }
             }
-            return list;
+            return days;
         }
 
         /// <summary>
@@ -863,25 +863,25 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
         /// </summary>
         private static IList<object> GetScheduleList(object data, IDictionary<string, object> table)
         {
-            List<object> list = new List<object>();
+            List<object> schedule = new List<object>();
             string[] dates = data?.ToString()?.Split(',') ?? new string[0];
 
             foreach (var day in dates)
             {
                 if (table != null && table.ContainsKey(day))
                 {
-                    list.Add(table[day]);
+                    schedule.Add(table[day]);
                 }
             }
-            return list;
+            return schedule;
         }
 
         private static void SetValue(string getKey, string setKey, IDictionary<string, object> source, ref IDictionary<string, object> data)
         {
-            object temp;
-            if (source.TryGetValue(getKey, out temp))
+            object value;
+            if (source.TryGetValue(getKey, out value))
             {
-                data.Add(setKey, temp);
+                data.Add(setKey, value);
             }
         }
 

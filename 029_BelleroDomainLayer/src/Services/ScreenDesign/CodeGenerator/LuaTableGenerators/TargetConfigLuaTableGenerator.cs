@@ -43,12 +43,12 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             {
                 throw new ArgumentNullException("source");
             }
-            var obj = target.Target;
+            var targetModel = target.Target;
             StringBuilder sb = new StringBuilder();
             // The save dictionary must hold a "Target" entry, or the indexer throws
             // KeyNotFoundException. If that entry is not a Dictionary<string, object>, the method
             // throws at the end instead.
-            var template = obj.GetSaveDictionary()["Target"] as Dictionary<string, object>;
+            var template = targetModel.GetSaveDictionary()["Target"] as Dictionary<string, object>;
             if (template != null)
             {
                 var propCount = template["Properties"] as IList<object>;
@@ -61,8 +61,8 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
                 RemoveAutoLogoutTimeInSecurityNode(propCount);
                 // This must run before the ignored-property filter below. A node it adds is still
                 // dropped if its name is in IgnoredProperties.
-                SetAutoLogoutNavigationId(propCount, obj);
-                AddOpcSettingsProperties(propCount, obj);
+                SetAutoLogoutNavigationId(propCount, targetModel);
+                AddOpcSettingsProperties(propCount, targetModel);
                 sb.Append("return {\n");
                 // Only top-level nodes are filtered against IgnoredProperties. Nested nodes are
                 // always written.
@@ -134,12 +134,12 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
             switch (type)
             {
                 case "String":
-                    string val = value as string;
-                    if (val != null)
+                    string stringValue = value as string;
+                    if (stringValue != null)
                     {
                         // Backslashes are doubled so Lua reads them literally. Single quotes and
                         // line breaks are escaped so the Lua string stays intact.
-                        return "'" + val.Replace("\\", @"\\").Replace("'", @"\'").Replace("\n", @"\n").Replace("\r", @"\r") + "'";
+                        return "'" + stringValue.Replace("\\", @"\\").Replace("'", @"\'").Replace("\n", @"\n").Replace("\r", @"\r") + "'";
                     }
                     // A String node whose value is not a string falls through to "nil".
                     break;
@@ -179,14 +179,14 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
                         // Octets are folded from the last one down, so each earlier octet ends up
                         // one byte lower. The split must yield at least four parts, and each part
                         // must parse as an int, or this throws.
-                        var val = int.Parse(ipV4[2].Trim(), CultureInfo.InvariantCulture) + (int.Parse(ipV4[3].Trim(), CultureInfo.InvariantCulture) * 256);
+                        var ipAddressNumber = int.Parse(ipV4[2].Trim(), CultureInfo.InvariantCulture) + (int.Parse(ipV4[3].Trim(), CultureInfo.InvariantCulture) * 256);
                         //Converting from **little endian system** and not from network byte ordering **big endian system**
-                        val = int.Parse(ipV4[1].Trim(), CultureInfo.InvariantCulture) + (val * 256);
-                        val = int.Parse(ipV4[0].Trim(), CultureInfo.InvariantCulture) + (val * 256);
+                        ipAddressNumber = int.Parse(ipV4[1].Trim(), CultureInfo.InvariantCulture) + (ipAddressNumber * 256);
+                        ipAddressNumber = int.Parse(ipV4[0].Trim(), CultureInfo.InvariantCulture) + (ipAddressNumber * 256);
                         // The node's type changes to "Int" so that FormatString writes the number
                         // without quotes.
                         ethernetProp["Type"] = "Int";
-                        ethernetProp["Value"] = val;
+                        ethernetProp["Value"] = ipAddressNumber;
                     }
                 }
             }

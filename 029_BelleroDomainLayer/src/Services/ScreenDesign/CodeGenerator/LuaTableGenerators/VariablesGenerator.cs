@@ -382,9 +382,9 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
         /// </summary>
         private static IDictionary<string, object> GetVarIdData(IDictionary<string, object> data)
         {
-            if (data != null && data.TryGetValue(GeneratorConstant.VarId, out var obj))
+            if (data != null && data.TryGetValue(GeneratorConstant.VarId, out var varIdValue))
             {
-                if (obj is IDictionary<string, object> dict)
+                if (varIdValue is IDictionary<string, object> dict)
                 {
                     return GetVarIdData(dict);
                 }

@@ -212,10 +212,10 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                 {
                     // A Destination that is not a dictionary is ignored, which leaves Children[0]
                     // as an empty node.
-                    var temp = leftData as IDictionary<string, object>;
-                    if (temp != null)
+                    var destination = leftData as IDictionary<string, object>;
+                    if (destination != null)
                     {
-                        ParseInternal(token.Children[0].ToTokenNode(), temp);
+                        ParseInternal(token.Children[0].ToTokenNode(), destination);
                     }
                 }
 
@@ -225,10 +225,10 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                 {
                     // A Source that is not a dictionary is ignored, which leaves Children[1] as an
                     // empty node.
-                    var temp = rightData as IDictionary<string, object>;
-                    if (temp != null)
+                    var source = rightData as IDictionary<string, object>;
+                    if (source != null)
                     {
-                        ParseInternal(token.Children[1].ToTokenNode(), temp);
+                        ParseInternal(token.Children[1].ToTokenNode(), source);
                     }
                 }
 

@@ -34,9 +34,9 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                 // destination is missing or is not a dictionary. In that case it stays an empty
                 // node.
                 token.AddChild(new TokenNode());
-                if (data.TryGetValue("Destination", out var obj))
+                if (data.TryGetValue("Destination", out var destination))
                 {
-                    if (obj is IDictionary<string, object> dic)
+                    if (destination is IDictionary<string, object> dic)
                     {
                         ParseInternal(token.Children[0].ToTokenNode(),dic);
                     }
@@ -271,9 +271,9 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                 // Unlike the other handlers, this one reads "Type" as an object. A non-string type
                 // is still passed down the chain, but a missing "Type" stops the chain with no
                 // token set.
-                if (data.TryGetValue("Type", out var obj))
+                if (data.TryGetValue("Type", out var typeValue))
                 {
-                    if (obj is string type)
+                    if (typeValue is string type)
                     {
                         if (type == "Dynamic")
                         {
@@ -292,10 +292,10 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
             /// </summary>
             private static IToken Create(ITargetService acc_service, TokenNode token, IDictionary<string, object> data)
             {
-                if (data.TryGetValue("TargetType", out var obj))
+                if (data.TryGetValue("TargetType", out var targetTypeValue))
                 {
                     
-                    if (obj is string target_type)
+                    if (targetTypeValue is string target_type)
                     {
                         switch (target_type)
                         {
@@ -318,9 +318,9 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
                             case "Variable":
                                 // This reuses obj, so the TargetType string is replaced by the
                                 // selected object name from here on.
-                                if (data.TryGetValue("SelectedObjectName", out obj))
+                                if (data.TryGetValue("SelectedObjectName", out targetTypeValue))
                                 {
-                                    if (CreateVariableToken(acc_service, token, data,obj, out IToken variableToken))
+                                    if (CreateVariableToken(acc_service, token, data,targetTypeValue, out IToken variableToken))
                                     {
                                         return variableToken;
                                     }

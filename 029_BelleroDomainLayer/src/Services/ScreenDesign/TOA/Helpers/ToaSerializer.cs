@@ -136,7 +136,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
         {
             if (!nodes.Any()) return new Dictionary<string, object>();
 
-            var dictionary = new Dictionary<string, object>();
+            var saveActions = new Dictionary<string, object>();
 
             var parser = ExpressionParser.CreateParser(true);
             StringBuilder builder = new StringBuilder();
@@ -154,9 +154,9 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.TOA.Helpers
             data.Add("Type", "CompoundStatements");
             data.Add("Statements", root.GetSaveDictionary());
 
-            dictionary.Add("Children", new object[] { data });
+            saveActions.Add("Children", new object[] { data });
 
-            return dictionary;
+            return saveActions;
         }
 
         public static IOperation LoadOperation(IPropertyObject rootObject, IDictionary<string, object> data, ITargetService service)
