@@ -72,9 +72,9 @@ namespace Bellero.DomainLayer.Services.Symbol
             var dimensions = dimensionString.Split(new[] { "," }, StringSplitOptions.RemoveEmptyEntries);
             foreach (var dimension in dimensions)
             {
-                var val = dimension.Split(':').First();
+                var bound = dimension.Split(':').First();
                 // A part that does not parse as an integer does not make the string invalid.
-                if (int.TryParse(val, out var result) && result > _variableService.GetMaximumVariableCount())
+                if (int.TryParse(bound, out var result) && result > _variableService.GetMaximumVariableCount())
                 {
                     return false;
                 }

@@ -42,11 +42,11 @@ namespace Bellero.DomainLayer.Services.Symbol
                         }
                     }
 
-                    SymbolBase temp = GetSubSymbol(symbol, typeName);
+                    SymbolBase foundSymbol = GetSubSymbol(symbol, typeName);
 
-                    if (temp != null)
+                    if (foundSymbol != null)
                     {
-                        return temp;
+                        return foundSymbol;
                     }
                 }
             }
