@@ -483,10 +483,10 @@ namespace Bellero.DomainLayer.Services.Target
 
             var basePropTable = NeoLuaHelper.CreateTable();
             using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(targetPropertyScript.ToString())))
-            using (var stream1 = new MemoryStream(Encoding.UTF8.GetBytes(targetPropValueScript.ToString())))
+            using (var propValueStream = new MemoryStream(Encoding.UTF8.GetBytes(targetPropValueScript.ToString())))
             {
                 var basePropTableScriptProp = scriptService.Get(stream);
-                var basePropTableScriptValue = scriptService.Get(stream1);
+                var basePropTableScriptValue = scriptService.Get(propValueStream);
                 basePropTable.SetMemberValue("PropertyDefinition", basePropTableScriptProp.ToValue());
                 basePropTable.SetMemberValue("PropertyValues", basePropTableScriptValue.GetWrappedTable());
             }
@@ -697,9 +697,7 @@ namespace Bellero.DomainLayer.Services.Target
                 var tDir = new List<string>() { "TargetConfigurations", "Target" };
                 tDir.AddRange(TargetDirs(configPath));
                 var scriptName = FilePath(file, tDir);
-                var list = _scriptService.Get(scriptName, false).ToDictionary().Select(x => x.Key).ToList();
-
-                return list;
+                return _scriptService.Get(scriptName, false).ToDictionary().Select(x => x.Key).ToList();
             }
             catch (Exception)
             {
@@ -714,9 +712,7 @@ namespace Bellero.DomainLayer.Services.Target
                 var file = "PropertyValues";
                 var tDir = new string[] { "TargetConfigurations", "Target" };
                 var scriptName = ScriptFilePathHelper.GetBelleroScriptFilePath(file, tDir);
-                var list = _scriptService.Get(scriptName, false).ToDictionary().Select(x => x.Key).ToList();
-
-                return list;
+                return _scriptService.Get(scriptName, false).ToDictionary().Select(x => x.Key).ToList();
             }
             catch (Exception)
             {
@@ -743,10 +739,10 @@ namespace Bellero.DomainLayer.Services.Target
                 return key;
             }
 
-            var temp = Targets.Keys.FirstOrDefault(x => string.Equals(x.Series, info.SeriesCode, StringComparison.Ordinal));
-            if (temp != default(HmiModelKey))
+            var seriesKey = Targets.Keys.FirstOrDefault(x => string.Equals(x.Series, info.SeriesCode, StringComparison.Ordinal));
+            if (seriesKey != default(HmiModelKey))
             {
-                return temp;
+                return seriesKey;
             }
 
             return new HmiModelKey("Default", string.Empty);
@@ -909,8 +905,8 @@ namespace Bellero.DomainLayer.Services.Target
             {
                 // The port names are upper-cased with the invariant culture before the check, so
                 // TargetDefines.Ethernet must be upper case to ever match.
-                var item1 = target.TargetDeviceInfo.SupportedPorts.FirstOrDefault(x => x.ToUpper(CultureInfo.InvariantCulture).Contains(TargetDefines.Ethernet));
-                target.Properties[TargetDefines.IsEthernetSupport] = (item1 != null ? true : false);
+                var ethernetPort = target.TargetDeviceInfo.SupportedPorts.FirstOrDefault(x => x.ToUpper(CultureInfo.InvariantCulture).Contains(TargetDefines.Ethernet));
+                target.Properties[TargetDefines.IsEthernetSupport] = (ethernetPort != null ? true : false);
             }
         }
 
@@ -1088,10 +1084,10 @@ namespace Bellero.DomainLayer.Services.Target
                             return res.Script;
                         }
 
-                        IScriptTable temp = PrepareScript(_scriptAccessService, _applicationEnvService,
+                        IScriptTable preparedScript = PrepareScript(_scriptAccessService, _applicationEnvService,
                             res.BaseTable, res.Path);
-                        res.Script = temp;
-                        return temp;
+                        res.Script = preparedScript;
+                        return preparedScript;
                     }
                 }
             }

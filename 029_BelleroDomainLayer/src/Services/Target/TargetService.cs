@@ -858,9 +858,9 @@ namespace Bellero.DomainLayer.Services.Target
                 // is saved and restored around each child validation.
                 IServiceBase service = serviceIgnoringRTFileCheck as IServiceBase;
                 if (serviceIgnoringRTFileCheck == null || service == null) continue;
-                var temp = service.IsRTFilesOutdated;
+                var wasRTFilesOutdated = service.IsRTFilesOutdated;
                 service.Validate();
-                service.IsRTFilesOutdated = temp;
+                service.IsRTFilesOutdated = wasRTFilesOutdated;
             }
 
             ValidateTarget();

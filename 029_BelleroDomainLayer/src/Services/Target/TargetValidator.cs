@@ -1061,9 +1061,9 @@ namespace Bellero.DomainLayer.Services.Target
 			var returnErrors = new List<ErrorIdentifier>();
 			var propertyName = "";
 			parameter.TryGetValue("PropertyName", out propertyName);
-			var val = 0;
-			int.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture), out val);
-			if (min > val || val > max)
+			var parsedValue = 0;
+			int.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture), out parsedValue);
+			if (min > parsedValue || parsedValue > max)
 			{
 				returnErrors.Add(new ErrorIdentifier(ErrorLevels.Warning, "WARNING_MESSAGE_RANGE", propertyName, min, max));
 			}
