@@ -579,7 +579,7 @@ namespace Bellero.DomainLayer.Services.UserManagement
             int count = 1;
             int totalGroup = clipBoardData.Count;
 
-            foreach (var obj in clipBoardData)
+            foreach (var entry in clipBoardData)
             {
                 // Progress is the share of entries reached so far. For example, 4 entries give 25,
                 // 50, 75 and 100. Entries that are not dictionaries still advance the count.
@@ -587,7 +587,7 @@ namespace Bellero.DomainLayer.Services.UserManagement
                 count++;
 
                 this.EventPublisher.Publish(new CopyPasteProgressUpdated((int)progress));
-                var properties = obj as Dictionary<string, object>;
+                var properties = entry as Dictionary<string, object>;
 
                 if (properties != null)
                 {
