@@ -85,12 +85,12 @@ namespace Bellero.DomainLayer.Services.Variable
             Bellero.SharedInterfaces.Interfaces.IPropertyCollectionCore properties = variable.Properties;
             // A qualified source such as "X.Y" keeps only the part after the first dot; "Internal"
             // and names without a dot stay as they are.
-            string text = record.GetString(record.GetOrdinal("Source"));
-            if (text != null && text != "Internal" && text.Contains("."))
+            string sourceName = record.GetString(record.GetOrdinal("Source"));
+            if (sourceName != null && sourceName != "Internal" && sourceName.Contains("."))
             {
-                text = text.Substring(text.IndexOf('.') + 1);
+                sourceName = sourceName.Substring(sourceName.IndexOf('.') + 1);
             }
-            properties["Source"] = text;
+            properties["Source"] = sourceName;
             properties["DeviceAddress"] = record.GetString(record.GetOrdinal("Address"));
             properties["Size"] = record.GetInt32(record.GetOrdinal("Size"));
             properties["InitialValue"] = record.GetString(record.GetOrdinal("InitialValue"));

@@ -326,30 +326,30 @@ namespace Bellero.DomainLayer.Services.Variable
             if (_defaults == null)
             {
 
-                var list = new List<IProperty>();
+                var properties = new List<IProperty>();
 
-                list.Add(GetDataTypeProperty(DefaultValue["DataType"].ToString()));
-                list.Add(this.propFactory.GetProperty("Source", "String", DefaultValue["Source"].ToString()));
-                list.Add(this.propFactory.GetProperty("DeviceAddress", "String", DefaultValue["DeviceAddress"].ToString()));
-                list.Add(this.propFactory.GetProperty("Size", "Int", DefaultValue["Size"]));
-                list.Add(this.propFactory.GetProperty("InitialValue", "String", DefaultValue["InitialValue"].ToString(), Bindable.ReadOnly));
-                list.Add(this.propFactory.GetProperty("Input Range", "Bool", DefaultValue["Input Range"]));
-                list.Add(this.propFactory.GetProperty("Min", "String", DefaultValue["Min"].ToString(), Bindable.ReadOnly));
-                list.Add(this.propFactory.GetProperty("Max", "String", DefaultValue["Max"].ToString(), Bindable.ReadOnly));
-                list.Add(this.propFactory.GetProperty("EnableVariableLength", "Bool", DefaultValue["EnableVariableLength"]));
-                list.Add(this.propFactory.GetProperty("VariableLength", "String", DefaultValue["VariableLength"].ToString()));
-                list.Add(this.propFactory.GetProperty("StringEncode", "Enum", (int)DefaultValue["StringEncode"], GetVariableStringEncodeEnumValues()));
-                list.Add(this.propFactory.GetProperty("Retentive", "Bool", DefaultValue["Retentive"]));
-                list.Add(this.GetDataSharingProperty(DefaultValue["DataSharing"]));
-                list.Add(this.propFactory.GetProperty("BaseAddress", "Bool", DefaultValue["BaseAddress"]));
-                list.Add(this.propFactory.GetProperty("Value", "String", DefaultValue["Value"].ToString(), Bindable.ReadWrite));
-                list.Add(this.propFactory.GetProperty(VariablePropertyNames.Quality, "Int", DefaultValue[VariablePropertyNames.Quality], Bindable.ReadOnly));
-                list.Add(this.propFactory.GetProperty(VariablePropertyNames.Comments, "String", DefaultValue[VariablePropertyNames.Comments].ToString()));
+                properties.Add(GetDataTypeProperty(DefaultValue["DataType"].ToString()));
+                properties.Add(this.propFactory.GetProperty("Source", "String", DefaultValue["Source"].ToString()));
+                properties.Add(this.propFactory.GetProperty("DeviceAddress", "String", DefaultValue["DeviceAddress"].ToString()));
+                properties.Add(this.propFactory.GetProperty("Size", "Int", DefaultValue["Size"]));
+                properties.Add(this.propFactory.GetProperty("InitialValue", "String", DefaultValue["InitialValue"].ToString(), Bindable.ReadOnly));
+                properties.Add(this.propFactory.GetProperty("Input Range", "Bool", DefaultValue["Input Range"]));
+                properties.Add(this.propFactory.GetProperty("Min", "String", DefaultValue["Min"].ToString(), Bindable.ReadOnly));
+                properties.Add(this.propFactory.GetProperty("Max", "String", DefaultValue["Max"].ToString(), Bindable.ReadOnly));
+                properties.Add(this.propFactory.GetProperty("EnableVariableLength", "Bool", DefaultValue["EnableVariableLength"]));
+                properties.Add(this.propFactory.GetProperty("VariableLength", "String", DefaultValue["VariableLength"].ToString()));
+                properties.Add(this.propFactory.GetProperty("StringEncode", "Enum", (int)DefaultValue["StringEncode"], GetVariableStringEncodeEnumValues()));
+                properties.Add(this.propFactory.GetProperty("Retentive", "Bool", DefaultValue["Retentive"]));
+                properties.Add(this.GetDataSharingProperty(DefaultValue["DataSharing"]));
+                properties.Add(this.propFactory.GetProperty("BaseAddress", "Bool", DefaultValue["BaseAddress"]));
+                properties.Add(this.propFactory.GetProperty("Value", "String", DefaultValue["Value"].ToString(), Bindable.ReadWrite));
+                properties.Add(this.propFactory.GetProperty(VariablePropertyNames.Quality, "Int", DefaultValue[VariablePropertyNames.Quality], Bindable.ReadOnly));
+                properties.Add(this.propFactory.GetProperty(VariablePropertyNames.Comments, "String", DefaultValue[VariablePropertyNames.Comments].ToString()));
 
                 // ToDefault is applied before the list is cached, so callers only ever see the
                 // list after that step.
-                list.ToDefault();
-                _defaults = list;
+                properties.ToDefault();
+                _defaults = properties;
             }
             return _defaults;
         }

@@ -706,15 +706,15 @@ namespace Bellero.DomainLayer.Services.Variable
 
                 if (varAddressForAllChildren != null && childEnumerator != null)
                 {
-                    IEnumerator enumerator = varAddressForAllChildren.GetEnumerator();
+                    IEnumerator addressEnumerator = varAddressForAllChildren.GetEnumerator();
 
                     // Children and driver addresses are paired in order. Pairing stops at
                     // whichever list ends first, and the remaining children are left unchanged.
-                    while (childEnumerator.MoveNext() && enumerator.MoveNext())
+                    while (childEnumerator.MoveNext() && addressEnumerator.MoveNext())
                     {
                         if (childEnumerator.Current != null)
                         {
-                            childEnumerator.Current.Address = System.Convert.ToString(enumerator.Current, CultureInfo.CurrentCulture);
+                            childEnumerator.Current.Address = System.Convert.ToString(addressEnumerator.Current, CultureInfo.CurrentCulture);
                         }
                     }
                 }

@@ -608,9 +608,9 @@ namespace Bellero.DomainLayer.Services.Variable
             // entry yet. An existing entry is never overwritten.
             if (oldName != null && _deviceAddressProperties.ContainsKey(oldName) && !_deviceAddressProperties.ContainsKey(newName))
             {
-                var temp = _deviceAddressProperties[oldName];
+                var addressProperties = _deviceAddressProperties[oldName];
                 _deviceAddressProperties.Remove(oldName);
-                _deviceAddressProperties[newName] = temp;
+                _deviceAddressProperties[newName] = addressProperties;
             }
 
             if (FindFolderByName(oldName) is IVariableFolderInternal folder && folder.IsSymbolFolder)

@@ -177,8 +177,8 @@ namespace Bellero.DomainLayer.Services.Variable
          // With parent folder "Motors" and name "Speed_1", the full name becomes "Motors.Speed_1".
          if (parentId != null && parentId != 0)
          {
-            int val = parentId.HasValue ? parentId.Value : 0;
-            parentfolder = FindFolderById(val).Name;
+            int parentFolderId = parentId.HasValue ? parentId.Value : 0;
+            parentfolder = FindFolderById(parentFolderId).Name;
          }
 
          string variableName = NamingServiceHelper.GetNextAvailableDuplicateName(this, templateName, int.MaxValue, type, existingCollection, parentId);
@@ -212,16 +212,16 @@ namespace Bellero.DomainLayer.Services.Variable
          // is taken so the run restarts at 7, then 7, 8 and 9 are free and 7 is returned.
          int presentIndex = startIndex;
 
-         int temp = presentIndex;
+         int candidateId = presentIndex;
          int contiguousIndexCountTempVar = 0;
          while (contiguousIndexCountTempVar < count)
          {
             // An id in use resets the run to start just after it, so the ids counted so far are
             // discarded.
-            if (ContainsId(temp++))
+            if (ContainsId(candidateId++))
             {
-               presentIndex = temp;
-               temp = presentIndex;
+               presentIndex = candidateId;
+               candidateId = presentIndex;
                contiguousIndexCountTempVar = 0;
             }
             else
@@ -231,7 +231,7 @@ namespace Bellero.DomainLayer.Services.Variable
 
             // When the id just checked lies past endIndex, the run cannot fit in the range and the
             // result is -1.
-            if (temp - 1 > endIndex)
+            if (candidateId - 1 > endIndex)
             {
                presentIndex = -1;
                break;
@@ -506,14 +506,14 @@ namespace Bellero.DomainLayer.Services.Variable
       /// <returns>The flag indicating whether the variable is a symbol variable.</returns>
       public bool IsSymbolVariable(IVariable variable)
       {
-         var flag = false;
+         var isSymbolFolder = false;
          var folder = this.FindFolderById(variable.FolderId);
          if (folder != null)
          {
-            flag = folder.IsSymbolFolder;
+            isSymbolFolder = folder.IsSymbolFolder;
          }
 
-         return flag;
+         return isSymbolFolder;
       }
 
       /// <summary>
@@ -552,8 +552,8 @@ namespace Bellero.DomainLayer.Services.Variable
       /// <returns>Deserialized Variables</returns>
       public IEnumerable<IVariable> JsonDeserializeVariables(string data, int folderId = 0)
       {
-         var temp = new List<string>();
-         return this.CreateVariableFrom(data, folderId, false, ref temp);
+         var unPastedVariables = new List<string>();
+         return this.CreateVariableFrom(data, folderId, false, ref unPastedVariables);
       }
 
       /// <summary>

@@ -443,17 +443,17 @@ namespace Bellero.DomainLayer.Services.Variable
                 // treeAddress is consumed in step with the non-parent members in Flatten order, so
                 // the driver must return one address per leaf in that same order. If it returns
                 // fewer, the remaining leaves keep their old address; extra addresses are ignored.
-                var enumerator = treeAddress.GetEnumerator();
+                var addressEnumerator = treeAddress.GetEnumerator();
                 foreach (var toAssign in toAssigns)
                 {
-                    if (enumerator.MoveNext() == false)
+                    if (addressEnumerator.MoveNext() == false)
                     {
                         break;
                     }
 
                     if (toAssign != null)
                     {
-                        toAssign.Address = Convert.ToString(enumerator.Current, System.Globalization.CultureInfo.CurrentCulture);
+                        toAssign.Address = Convert.ToString(addressEnumerator.Current, System.Globalization.CultureInfo.CurrentCulture);
                     }
                 }
             }
@@ -541,17 +541,17 @@ namespace Bellero.DomainLayer.Services.Variable
                         // used as the template for every new element.
                         IVariable templateChild = cachedChildren.LastOrDefault(cache => names.Contains(cache.Name));
                         int size = variable.Size;
-                        var list = new List<IVariable>();
+                        var elements = new List<IVariable>();
                         foreach (var s in indexs)
                         {
                             string childNameDimension = variable.Name + s;
-                            list.Add(CreateElement(variable, childNameDimension, variable.VariableType.ToString(), size, true, true, templateChild));
+                            elements.Add(CreateElement(variable, childNameDimension, variable.VariableType.ToString(), size, true, true, templateChild));
                         }
                         // IDs are generated only after all elements are created, so the new
                         // elements are numbered together with the parent.
                         GenerateId(variable.FolderId, variable);
 
-                        foreach (var var in list)
+                        foreach (var var in elements)
                         {
                             CopyValueProperty(var, variable);
                         }

@@ -418,17 +418,17 @@ namespace Bellero.DomainLayer.Services.Variable {
 			var listDefaultArrayPathSplit = new List<string>();
 			var isStringAdded = false;
 			string propertyString = string.Empty;
-			foreach (var val in defaultArrayPathSplit) {
+			foreach (var segment in defaultArrayPathSplit) {
 				if (!isStringAdded) {
-					propertyString = propertyString + val + ".";
-					if (val.Contains("[")) {
+					propertyString = propertyString + segment + ".";
+					if (segment.Contains("[")) {
 						isStringAdded = true;
 						listDefaultArrayPathSplit.Add(propertyString.RemoveIfEndsWith(".",
 							System.StringComparison.OrdinalIgnoreCase));
 					}
 					continue;
 				}
-				listDefaultArrayPathSplit.Add(val);
+				listDefaultArrayPathSplit.Add(segment);
 			}
 			return listDefaultArrayPathSplit;
 		}
@@ -460,15 +460,15 @@ namespace Bellero.DomainLayer.Services.Variable {
 						var matchArr = System.Text.RegularExpressions.Regex.Split(variablePath, "(?<=[\\]])")
 							.Where(s => s != String.Empty).ToArray();
 						foreach (var finalstr in matchArr) {
-							var str = finalstr.Substring(0, finalstr.IndexOf('['));
+							var groupName = finalstr.Substring(0, finalstr.IndexOf('['));
 							string fullName = null;
 							// A group with no name before '[' is a further dimension of the
 							// current variable.
-							if (string.IsNullOrEmpty(str)) {
+							if (string.IsNullOrEmpty(groupName)) {
 								fullName = variables?.FullName;
 							}
 							else {
-								fullName = variables == null ? str : variables.FullName + "." + str;
+								fullName = variables == null ? groupName : variables.FullName + "." + groupName;
 							}
 							variables = this.FindByName(fullName);
 							if (variables != null) {
