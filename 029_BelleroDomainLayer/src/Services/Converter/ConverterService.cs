@@ -550,9 +550,9 @@ namespace Bellero.DomainLayer.Services.Converter
                 string categoryName = ((UnitConverterTypes)converterTypes).ToString();
                 if (FormulaObjects?["Categories"] is List<object> categoryList)
                 {
-                    foreach (object item1 in categoryList)
+                    foreach (object category in categoryList)
                     {
-                        Dictionary<string, object> itemsDic = item1 as Dictionary<string, object>;
+                        Dictionary<string, object> itemsDic = category as Dictionary<string, object>;
                         // Category and unit names are compared without regard to case.
                         if (itemsDic != null && (itemsDic["Category"]).ToString().Equals(categoryName, StringComparison.CurrentCultureIgnoreCase))
                         {

@@ -296,12 +296,12 @@ namespace Bellero.DomainLayer.Services.Resource
 
             if (property.Value != null)
             {
-                var value1 = Convert.ToString((property.Value as IValueContainer)?.Data, CultureInfo.InvariantCulture);
-                if (!string.IsNullOrWhiteSpace(value1) && File.Exists(value1))
+                var imagePath = Convert.ToString((property.Value as IValueContainer)?.Data, CultureInfo.InvariantCulture);
+                if (!string.IsNullOrWhiteSpace(imagePath) && File.Exists(imagePath))
                 {
                     // The true flag adds one reference for the new resource value, which a later
                     // RemoveRef balances.
-                    return CreateResourceValueInternal(value1, true);
+                    return CreateResourceValueInternal(imagePath, true);
                 }
             }
 
@@ -504,10 +504,10 @@ namespace Bellero.DomainLayer.Services.Resource
                 return;
             }
 
-            var value1 = Convert.ToString((item.Value as IValueContainer)?.Data, CultureInfo.InvariantCulture);
-            if (!string.IsNullOrWhiteSpace(value1) && File.Exists(value1))
+            var imagePath = Convert.ToString((item.Value as IValueContainer)?.Data, CultureInfo.InvariantCulture);
+            if (!string.IsNullOrWhiteSpace(imagePath) && File.Exists(imagePath))
             {
-                item.Value = CreateResource(value1);
+                item.Value = CreateResource(imagePath);
             }
         }
 
