@@ -403,13 +403,13 @@ namespace Bellero.DomainLayer.Services
                             var objList = contents as IList<Object>;
                             if (objList != null)
                             {
-                                foreach(var obj in objList.OfType<IDictionary<string, object>>())
+                                foreach(var content in objList.OfType<IDictionary<string, object>>())
                                 {
                                     // A match on either the name or the numeric Expression is
                                     // enough; a negative id skips the Expression test, and a
                                     // non-numeric Expression does not match.
-                                    if ((!string.IsNullOrEmpty(name) && obj.TryGetValue("Name", out object keyValue) && keyValue.ToString() == name) ||
-                                        (id >= 0 && obj.TryGetValue("Expression", out object exValue) && int.TryParse(exValue?.ToString(), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out int exId) && exId == id))
+                                    if ((!string.IsNullOrEmpty(name) && content.TryGetValue("Name", out object keyValue) && keyValue.ToString() == name) ||
+                                        (id >= 0 && content.TryGetValue("Expression", out object exValue) && int.TryParse(exValue?.ToString(), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out int exId) && exId == id))
                                     {
                                         screenKeys.Add(kvpair.Key);
                                         break;
