@@ -308,12 +308,12 @@ namespace Bellero.Modules.ScreenDesign.Behaviors
 				{
 					if (behavior?.StartTreeViewItem != null)
 					{
-						var parent1 = FindTreeViewItem(VisualTreeHelper.GetParent(behavior.StartTreeViewItem));
-						var parent2 = FindTreeViewItem(VisualTreeHelper.GetParent(item));
+						var startParent = FindTreeViewItem(VisualTreeHelper.GetParent(behavior.StartTreeViewItem));
+						var clickedParent = FindTreeViewItem(VisualTreeHelper.GetParent(item));
 
 						// A modified click on an item under a different parent is ignored, and the
 						// existing selection stays as it is.
-						if (object.Equals(parent1, parent2))
+						if (object.Equals(startParent, clickedParent))
 						{
 							if (Keyboard.Modifiers == ModifierKeys.Control)
 							{
@@ -396,10 +396,10 @@ namespace Bellero.Modules.ScreenDesign.Behaviors
 
 			if (parent.Items.Count > 0)
 			{
-				var list = parent.Items.ToItemsControlCollection(parent);
-				if (list != null)
+				var itemContainers = parent.Items.ToItemsControlCollection(parent);
+				if (itemContainers != null)
 				{
-					foreach (ItemsControl parentItem in list)
+					foreach (ItemsControl parentItem in itemContainers)
 					{
 						if (SelectItem(parentItem, itemsToSelect))
 						{

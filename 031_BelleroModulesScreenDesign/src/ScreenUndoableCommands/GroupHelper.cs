@@ -71,9 +71,9 @@ namespace Bellero.Modules.ScreenDesign.ScreenUndoableCommands
         /// </summary>
         public static void AdjustPropertyObjectsPosition(IEnumerable<IPropertyObject> objects, int left, int top)
         {
-            foreach (IPropertyObject obj in objects)
+            foreach (IPropertyObject propertyObject in objects)
             {
-                dynamic location = ((IPropertyCollectionCore)obj.Properties)["Location"];
+                dynamic location = ((IPropertyCollectionCore)propertyObject.Properties)["Location"];
                 location["Left"] -= left;
                 location["Top"] -= top;
             }
@@ -358,9 +358,9 @@ namespace Bellero.Modules.ScreenDesign.ScreenUndoableCommands
 
             group.SetWidth((int)groupboundsRect.Width);
             group.SetHeight((int)groupboundsRect.Height);
-            foreach (var obj in group.PropertyObjects)
+            foreach (var child in group.PropertyObjects)
             {
-                var objBounds = graphicObjects.FirstOrDefault(i => i.Context.Model == obj);
+                var objBounds = graphicObjects.FirstOrDefault(i => i.Context.Model == child);
                 if (objBounds != null)
                 {
                     // The group's left is updated only on this branch. The child's left is then
@@ -368,25 +368,25 @@ namespace Bellero.Modules.ScreenDesign.ScreenUndoableCommands
                     if (objBounds.Bounds.X == objBounds.Context.x)
                     {
                         group.SetLeft((int)groupboundsRect.X);
-                        obj.SetLeft((int)(objBounds.Bounds.X - group.Left()));
+                        child.SetLeft((int)(objBounds.Bounds.X - group.Left()));
                     }
                     else
                     {
-                        obj.SetLeft((int)objBounds.Bounds.X);
+                        child.SetLeft((int)objBounds.Bounds.X);
                     }
 
                     // The top edge follows the same two branches as the left edge above.
                     if (objBounds.Bounds.Y == objBounds.Context.y)
                     {
                         group.SetTop((int)groupboundsRect.Y);
-                        obj.SetTop((int)(objBounds.Bounds.Y - group.Top()));
+                        child.SetTop((int)(objBounds.Bounds.Y - group.Top()));
                     }
                     else
                     {
-                        obj.SetTop((int)objBounds.Bounds.Y);
+                        child.SetTop((int)objBounds.Bounds.Y);
                     }
 
-                    obj.SetAngle(obj.Angle() - group.Angle());
+                    child.SetAngle(child.Angle() - group.Angle());
                 }
             }
         }

@@ -13,14 +13,14 @@ namespace Bellero.Modules.ScreenDesign.Services
         /// </summary>
         public static IDictionary<string, object> GetDictionary(IScriptTable table)
         {
-            List<object> list = new List<object>();
+            List<object> entries = new List<object>();
             foreach (IScriptTable element in table.ToList())
             {
                 var elementValue = element;
                 
-                Dictionary<string, object> dictionary = new Dictionary<string, object>();
-                dictionary.Add("Name", elementValue["Name"].ToValue());
-                dictionary.Add("Type", elementValue["Type"].ToValue());
+                Dictionary<string, object> entry = new Dictionary<string, object>();
+                entry.Add("Name", elementValue["Name"].ToValue());
+                entry.Add("Type", elementValue["Type"].ToValue());
                 string keyString = string.Empty;
                 if (elementValue.ContainsKey("Value"))
                 {
@@ -34,19 +34,19 @@ namespace Bellero.Modules.ScreenDesign.Services
                 // serializer, and only its saved "Value" entry is kept.
                 if (elementValue[keyString].ToValue() is IValueContainer)
                 {
-                    dictionary.Add("Value", elementValue[keyString].ToValue());
+                    entry.Add("Value", elementValue[keyString].ToValue());
                 }
                 else
                 {
                     var v = elementValue[keyString].ToValue();
-                    dictionary.Add("Value", ((IDictionarySerializer)v).GetSaveDictionary()["Value"]);
+                    entry.Add("Value", ((IDictionarySerializer)v).GetSaveDictionary()["Value"]);
                 }
-                list.Add(dictionary);
+                entries.Add(entry);
             }
 
             Dictionary<string, object> result = new Dictionary<string, object>
             {
-                { "Value", list }
+                { "Value", entries }
             };
 
             return result;

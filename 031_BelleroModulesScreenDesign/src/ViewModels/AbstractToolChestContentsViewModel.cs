@@ -51,13 +51,13 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
                 // Throws a NullReferenceException when there is no model, since Properties is then
                 // null.
-                var val = Properties[lookup];
-                if (val != null) return val;
+                var propertyValue = Properties[lookup];
+                if (propertyValue != null) return propertyValue;
 
                 if (model is IPrivateProperties)
                 {
-                    val = ((IPrivateProperties)model).PrivateProperties?[lookup];
-                    if (val != null) return val;
+                    propertyValue = ((IPrivateProperties)model).PrivateProperties?[lookup];
+                    if (propertyValue != null) return propertyValue;
                 }
 
                 return null;
@@ -66,7 +66,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             {
                 // Doubles are truncated to int before being stored, so 12.9 is written as 12 and
                 // -3.7 as -3.
-                object val = value is double dVal ? (int)dVal : value;
+                object valueToStore = value is double dVal ? (int)dVal : value;
                 // X and Y are never written through the indexer; writes to them are dropped
                 // silently.
                 if (lookup == "X") return;
@@ -75,14 +75,14 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 var findProp = GetType().GetProperty(lookup);
                 if (findProp != null)
                 {
-                    findProp.SetValue(this, val);
+                    findProp.SetValue(this, valueToStore);
                     return;
                 }
 
                 var exProp = Properties[lookup];
                 // Only properties already present in the collection are updated; an unknown name
                 // is not added.
-                if (exProp != null) Properties[lookup] = val;
+                if (exProp != null) Properties[lookup] = valueToStore;
             }
         }
 

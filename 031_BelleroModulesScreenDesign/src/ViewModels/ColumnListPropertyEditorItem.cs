@@ -119,10 +119,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             List<ColumnInfo> columns = columnsDefinition.Children
                 .Select(c =>
                 {
-                    var text = LocalizationTextProvider.Default.GetLocalizedText("Bellero.PropertyInspector.Localization",
+                    var header = LocalizationTextProvider.Default.GetLocalizedText("Bellero.PropertyInspector.Localization",
                         c.LocalizationKey);
                     var id = c.Children["Name"].DefaultValue.ToString();
-                    return viewModel.CreateColumnInfo(text, false, 0, id);
+                    return viewModel.CreateColumnInfo(header, false, 0, id);
                 }).ToList();
             
             // Visible columns keep the stored order, not the definition order; stored ids with no

@@ -238,18 +238,18 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 return false;
             }
 
-            foreach (var obj in this.screenOperation.ScreenInformation.SelectedObjects)
+            foreach (var selectedObject in this.screenOperation.ScreenInformation.SelectedObjects)
             {
-                if (!obj.IsRemovable)
+                if (!selectedObject.IsRemovable)
                 {
                     return false;
                 }
             }
-            foreach (var obj in this.screenOperation.ScreenInformation.SelectedObjects)
+            foreach (var selectedObject in this.screenOperation.ScreenInformation.SelectedObjects)
             {
                 // A parent with fewer than two children has no order to change, so one such object
                 // disables every order action for the whole selection.
-                if (obj.Parent.Model.PropertyObjects.Count < 2)
+                if (selectedObject.Parent.Model.PropertyObjects.Count < 2)
                 {
                     return false;
                 }

@@ -55,8 +55,8 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         {
             get
             {
-                var list = _screenOperation.ScreenInformation.SelectedObjects;
-                return GetTopGroupObjects(list).Any();
+                var selectedObjects = _screenOperation.ScreenInformation.SelectedObjects;
+                return GetTopGroupObjects(selectedObjects).Any();
             }
         }
 
@@ -80,10 +80,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
         public void Ungroup()
         {
-            var list = _screenOperation.ScreenInformation.SelectedObjects.ToList();
+            var selectedObjects = _screenOperation.ScreenInformation.SelectedObjects.ToList();
             // Items in the same outermost group resolve to one target, so each group is ungrouped
             // only once. Items not in any group are skipped.
-            var targetList = GetTopGroupObjects(list);
+            var targetList = GetTopGroupObjects(selectedObjects);
             List<UndoableCommand> commandList = new List<UndoableCommand>();
             foreach (var target in targetList)
             {
@@ -104,17 +104,17 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         private static int DesiredHeight(IDictionary<string, object> settings)
         {
             if (!settings.ContainsKey("DesiredHeight")) return 200;
-            var val = settings["DesiredHeight"] as int?;
-            if (val == null) return 200;
-            return val.Value;
+            var height = settings["DesiredHeight"] as int?;
+            if (height == null) return 200;
+            return height.Value;
         }
 
         private static int DesiredWidth(IDictionary<string, object> settings)
         {
             if (!settings.ContainsKey("DesiredWidth")) return 250;
-            var val = settings["DesiredWidth"] as int?;
-            if (val == null) return 250;
-            return val.Value;
+            var width = settings["DesiredWidth"] as int?;
+            if (width == null) return 250;
+            return width.Value;
         }
         private static IPropertyValue IntValue(int val, IPropertyFactory factory)
         {

@@ -351,21 +351,21 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         {
             foreach (var control in copiedObject)
             {
-                var dictionary = control as IDictionary<string, object>;
+                var controlData = control as IDictionary<string, object>;
                 IEnumerable<object> children;
 
-                if (dictionary.TryGetValue("Type", out string type))
+                if (controlData.TryGetValue("Type", out string type))
                 {
                     if (dataAccessService.ScreenApplicationLimit.IsPopup(type))
                     {
                         popupCount++;
                     }
                 }
-                if (dictionary.TryGetValue("Children", out children))
+                if (controlData.TryGetValue("Children", out children))
                 {
                     GetCountOf(children, ref objectCount, ref popupCount, ref fileManagerCount);
                 }
-                if (dictionary.TryGetValue("Type", out type))
+                if (controlData.TryGetValue("Type", out type))
                 {
                     if (dataAccessService.ScreenApplicationLimit.IsFileManagerType(type))
                     {

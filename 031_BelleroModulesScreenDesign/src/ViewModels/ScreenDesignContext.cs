@@ -559,9 +559,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 			{
 				// This returns a copy, so callers can iterate over it without holding the lock
 				// while editors are added or removed.
-				var list = new List<ScreenCanvas>(_screenEditors.Count);
-				list.AddRange(_screenEditors.Select(s => s.Value.ScreenCanvas));
-				return list;
+				var canvases = new List<ScreenCanvas>(_screenEditors.Count);
+				canvases.AddRange(_screenEditors.Select(s => s.Value.ScreenCanvas));
+				return canvases;
 			}
 		}
 

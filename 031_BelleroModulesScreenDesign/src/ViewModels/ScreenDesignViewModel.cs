@@ -1313,20 +1313,20 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                 .Do(e =>
                     {
                         // ReSharper disable once SuspiciousTypeConversion.Global
-                        var obj = this.ScreenInformation.SelectedScreenViewModel.DescendantsAndSelf().FirstOrDefault(x => e.PropertyObject == x.Model);
-                        if (obj == null)
+                        var graphicObject = this.ScreenInformation.SelectedScreenViewModel.DescendantsAndSelf().FirstOrDefault(x => e.PropertyObject == x.Model);
+                        if (graphicObject == null)
                         {
                             return;
                         }
 
-                        if (obj.IsHidden != e.IsHidden)
+                        if (graphicObject.IsHidden != e.IsHidden)
                         {
-                            obj.IsHidden = e.IsHidden;
+                            graphicObject.IsHidden = e.IsHidden;
                         }
 
-                        if (obj.IsLocked != e.IsLocked)
+                        if (graphicObject.IsLocked != e.IsLocked)
                         {
-                            obj.IsLocked = e.IsLocked;
+                            graphicObject.IsLocked = e.IsLocked;
                         }
                     })
                 .Throttle(TimeSpan.FromMilliseconds(100))

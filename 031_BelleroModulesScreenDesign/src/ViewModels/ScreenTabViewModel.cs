@@ -879,26 +879,26 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
         /// <param name="args">event args</param>
         private void OnContextMenuOpening(object sender, ContextMenuOpeningEventArgs args)
         {
-            var obj = args.StateParameter.StartingPointObject;
+            var startingObject = args.StateParameter.StartingPointObject;
             IGraphicObjectViewModel graphicObject = null;
             IDictionary<string, object> filterDictionary = null;
             object filterParams = null;
             // A handle layer resolves to the graphic object of its parent select layer. Any other
             // starting object leaves graphicObject null and the menu unchanged.
-            if (obj is IHandlePathLayer)
+            if (startingObject is IHandlePathLayer)
             {
-                graphicObject = ((IHandlePathLayer)obj).ParentSelectLayer.GraphicObject;
+                graphicObject = ((IHandlePathLayer)startingObject).ParentSelectLayer.GraphicObject;
                 filterParams = new { Type = "IHandlePathLayer" };
             }
-            else if (obj is ISelectLayer)
+            else if (startingObject is ISelectLayer)
             {
-                graphicObject = ((ISelectLayer)obj).GraphicObject;
+                graphicObject = ((ISelectLayer)startingObject).GraphicObject;
                 filterParams = new { Type = "ISelectLayer", HandleIndex = args.StateParameter.HandleIndex };
             }
 
-            if (graphicObject != null && graphicObject.TryGetContextMenuFilter(obj, filterParams, out filterDictionary))
+            if (graphicObject != null && graphicObject.TryGetContextMenuFilter(startingObject, filterParams, out filterDictionary))
             {
-                this.RebuildContextMenuItems(obj, filterDictionary, args);
+                this.RebuildContextMenuItems(startingObject, filterDictionary, args);
             }
         }
 

@@ -278,13 +278,13 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 			PropertyObject propertyObject = args.Objects[0];
 			string listPropertyFullName = args.PropertyFullName;
 
-			var list = propertyObject.GetProperty(listPropertyFullName).Cast<IListProperty>();
+			var listProperty = propertyObject.GetProperty(listPropertyFullName).Cast<IListProperty>();
 
 			// Trend graph channels get their own command; every other list uses the generic list
 			// change, starting at the list's own start index.
 			return !IsTrendChannelProperty(args.Objects[0], listPropertyFullName)
-				? new ScreenElementListChangeCommand(_screenUniqueId, args, list.ListStartIndex)
-				: new TrendGraphChannelCommand(_screenUniqueId, args, list.ListStartIndex);
+				? new ScreenElementListChangeCommand(_screenUniqueId, args, listProperty.ListStartIndex)
+				: new TrendGraphChannelCommand(_screenUniqueId, args, listProperty.ListStartIndex);
 		}
 
 		public UndoCommand RemoveAtCommand([NotNull] RemoveListItemPatchParams args)
@@ -298,15 +298,15 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 			string listPropertyFullName = args.PropertyFullName;
 
 			// As in the count change, this casts the property itself to the list type.
-			var list = propertyObject.GetProperty(listPropertyFullName).Cast<IListProperty>();
+			var listProperty = propertyObject.GetProperty(listPropertyFullName).Cast<IListProperty>();
 
 			// The 1 and true describe the removal of a single item. Trend channels are checked
 			// before N-state lamp states.
 			return IsTrendChannelProperty(propertyObject, listPropertyFullName)
-				? new TrendGraphChannelCommand(args, _screenUniqueId, listPropertyFullName, 1, true, list.ListStartIndex)
+				? new TrendGraphChannelCommand(args, _screenUniqueId, listPropertyFullName, 1, true, listProperty.ListStartIndex)
 				: IsNStateLampStatesProperty(propertyObject, listPropertyFullName)
-					? new NStateStatesChangeCommand(args, _screenUniqueId, listPropertyFullName, 1, true, list.ListStartIndex)
-					: new ScreenElementListChangeCommand(args, _screenUniqueId, listPropertyFullName, 1, true, list.ListStartIndex);
+					? new NStateStatesChangeCommand(args, _screenUniqueId, listPropertyFullName, 1, true, listProperty.ListStartIndex)
+					: new ScreenElementListChangeCommand(args, _screenUniqueId, listPropertyFullName, 1, true, listProperty.ListStartIndex);
 		}
 
 		private static bool IsTrendChannelProperty(PropertyObject propertyObject, string listPropertyFullName)

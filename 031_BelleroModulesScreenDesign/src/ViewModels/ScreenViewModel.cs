@@ -830,17 +830,17 @@ public class ScreenViewModel : EditableDocumentViewModelBase, IScreenDesignCompo
 
         var graphicObjects = await _propertyObjectSerializer.DeserializeAllNonBlockingAsync<GraphicObject>(graphicObjectFilePath).ToListAsync(cancellationToken).ConfigureAwait(true);
         var indexMapDictionary = UndoHelper.GetIndexValueFromFile(clipboardFolderPath);
-        var list = indexMapDictionary.Count == 0
+        var orderedObjects = indexMapDictionary.Count == 0
             ? graphicObjects
             : graphicObjects.OrderBy(m => indexMapDictionary.TryGetValue(m.UniqueId, out var index) ? index : int.MaxValue).ToList();
 
         if (resourcesInfo is not null)
         {
-            UpdateResourceValue(list, resourcesInfo, clipboardFolderPath);
+            UpdateResourceValue(orderedObjects, resourcesInfo, clipboardFolderPath);
         }
 
-        UpdateGraphicObjectForPasteAsync(list, metadata);
-        return list;
+        UpdateGraphicObjectForPasteAsync(orderedObjects, metadata);
+        return orderedObjects;
     }
 
     private static void UpdateResourceValue(IList<GraphicObject> graphicObjects, Dictionary<Guid, List<PropertyFileNameMap>> resourcesInfo, string clipboardFolderPath)

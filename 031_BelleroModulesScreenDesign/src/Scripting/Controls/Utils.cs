@@ -140,7 +140,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.Controls
 			_ = source ?? throw new ArgumentNullException(nameof(source));
 			_ = parameters ?? throw new ArgumentNullException(nameof(parameters));
 
-			var list = new List<T>();
+			var hits = new List<T>();
 			VisualTreeHelper.HitTest(
 			                         source,
 			                         potentialHitTestObject =>
@@ -164,7 +164,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.Controls
 			                         },
 			                         RecordResult,
 			                         parameters);
-			return list;
+			return hits;
 			
 			HitTestResultBehavior RecordResult(HitTestResult result)
 			{
@@ -180,7 +180,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.Controls
 				{
 					if (result.VisualHit is T resultT)
 					{
-						list.Add(resultT);
+						hits.Add(resultT);
 					}
 					return HitTestResultBehavior.Continue;
 				}
@@ -191,7 +191,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.Controls
 				{
 					if (result.VisualHit is T resultT)
 					{
-						list.Add(resultT);
+						hits.Add(resultT);
 					}
 				}
 

@@ -53,8 +53,8 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
                 // the UTC wall-clock time.
                 if (type == PrimitiveType.DateTime && value is DateTime)
                 {
-                    var val = (DateTime) value;
-                    return ChangeDateTimeKind(val.ToUniversalTime(), DateTimeKind.Local);
+                    var dateTime = (DateTime) value;
+                    return ChangeDateTimeKind(dateTime.ToUniversalTime(), DateTimeKind.Local);
                 }
 
                 return value;

@@ -47,10 +47,10 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
                     string templateString = _undoableAction == UndoableAction.Cut ?
                         LocalizationTextProvider.Default.GetLocalizedText("Bellero.ScreenDesign.Localization", "CUT_BLOCK") :
                         LocalizationTextProvider.Default.GetLocalizedText("Bellero.ScreenDesign.Localization", "REMOVE_BLOCK");
-                    string text = LocalizationTextProvider.Default.GetLocalizedText("Bellero.ScreenDesign.Localization", BlockLocalizationKey);
+                    string blockName = LocalizationTextProvider.Default.GetLocalizedText("Bellero.ScreenDesign.Localization", BlockLocalizationKey);
                     // The localized template receives the localized block name as its only
                     // argument.
-                    return string.Format(CultureInfo.CurrentCulture, templateString, text);
+                    return string.Format(CultureInfo.CurrentCulture, templateString, blockName);
                 }
 
                 return _undoableAction == UndoableAction.Cut ?

@@ -36,11 +36,11 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
         {
             get
             {
-                var text = LocalizationTextProvider.Default.GetLocalizedText(
+                var descriptionFormat = LocalizationTextProvider.Default.GetLocalizedText(
                         "Bellero.ScreenDesign.Localization", nameof(MOVE_SECTION));
                 // The description always shows the original source and target, whichever way the
                 // command last ran.
-                return string.Format(CultureInfo.CurrentCulture, text, SourceSectionIndex, TargetSectionIndex);
+                return string.Format(CultureInfo.CurrentCulture, descriptionFormat, SourceSectionIndex, TargetSectionIndex);
             }
         }
 

@@ -149,37 +149,37 @@ internal class PasteCommand : UndoCommandByBackup
         var objectsToRemove = backup.Ids;
         var screenObjectsInfo = _service.GetNavigationObjects(objectsToRemove);
         var ignorePastedScreenFolders = new Dictionary<Guid, UniqueObjectInfoBase>();
-        foreach (var obj in screenObjectsInfo)
+        foreach (var entry in screenObjectsInfo)
         {
-            var val = obj.Value;
+            var objectInfo = entry.Value;
                 // A pasted item with no original is removed (null value). A content folder the
                 // paste did not add is kept, and swapped for its backup only if it holds replaced
                 // content.
-                if (val is not IIdSupportedObjectInfo {Id: not 0} idSupportedObjectInfo || !replaceItemsById.TryGetValue(idSupportedObjectInfo.Id, out var uniqueObjectInfoBase))
+                if (objectInfo is not IIdSupportedObjectInfo {Id: not 0} idSupportedObjectInfo || !replaceItemsById.TryGetValue(idSupportedObjectInfo.Id, out var uniqueObjectInfoBase))
                 {
-                    if (val is ContentFolderInfo contentFolderInfo)
+                    if (objectInfo is ContentFolderInfo contentFolderInfo)
                     {
-                        if (_addedContentFolders.Contains(obj.Key))
+                        if (_addedContentFolders.Contains(entry.Key))
                         {
-                            ignorePastedScreenFolders.Add(obj.Key, null);
+                            ignorePastedScreenFolders.Add(entry.Key, null);
                         }
                         else if (contentFolderInfo.GetChildrenObjects().OfType<ContentInfo>().Any(x => replaceItemsById.ContainsKey(x.Id)))
                         {
                             // This assumes the folder's Guid is in the overwrite backup, which
                             // holds when CreateBackupForOverwrite added the parent of a replaced
                             // content item.
-                            ignorePastedScreenFolders.Add(obj.Key, itemsToReplaceBy[obj.Key]);
+                            ignorePastedScreenFolders.Add(entry.Key, itemsToReplaceBy[entry.Key]);
                         }
                     }
                     else
                     {
-                        ignorePastedScreenFolders.Add(obj.Key, null);
+                        ignorePastedScreenFolders.Add(entry.Key, null);
                     }
 
                     continue;
                 }
 
-            ignorePastedScreenFolders.Add(obj.Key, uniqueObjectInfoBase);
+            ignorePastedScreenFolders.Add(entry.Key, uniqueObjectInfoBase);
         }
 
         await _service.RemoveItemsWithReplaceAsync(ignorePastedScreenFolders, _navigationRootFolderType, _backupProviderFoOverwrite?.BackupFolderPath, cancellationToken).ConfigureAwait(true);
@@ -301,10 +301,10 @@ internal class PasteCommand : UndoCommandByBackup
         var replaceByInfo = new Dictionary<Guid, UniqueObjectInfoBase>();
         foreach (var item in navigationObjects)
         {
-            var val = item.Value;
-            if (val is not IIdSupportedObjectInfo { Id: not 0 } idSupportedObjectInfo || !replaceItemsById.TryGetValue(idSupportedObjectInfo.Id, out var uniqueObjectInfoBase))
+            var objectInfo = item.Value;
+            if (objectInfo is not IIdSupportedObjectInfo { Id: not 0 } idSupportedObjectInfo || !replaceItemsById.TryGetValue(idSupportedObjectInfo.Id, out var uniqueObjectInfoBase))
             {
-                if (val is ContentFolderInfo contentFolderInfo)
+                if (objectInfo is ContentFolderInfo contentFolderInfo)
                 {
                     if (contentFolderInfo.GetChildrenObjects().OfType<ContentInfo>().Any(x => replaceItemsById.ContainsKey(x.Id)))
                     {

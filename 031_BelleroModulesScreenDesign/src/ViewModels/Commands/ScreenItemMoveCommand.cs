@@ -197,15 +197,15 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
 					// -1 means no initial screen, which is used when the moved screen was the only
 					// child left.
 					var oldInitialId = -1;
-					var array = sourceInfo.Children.OrderBy(x => x.Order).ToArray();
-					if (array.Length > 1)
+					var siblings = sourceInfo.Children.OrderBy(x => x.Order).ToArray();
+					if (siblings.Length > 1)
 					{
 						// The item has already left the folder, so the sibling that moved into its
 						// old position becomes the initial screen. For example, moving the child
 						// at index 3 of 3 remaining siblings picks the last one.
-						oldInitialId = currentIndex >= array.Length
-							? array.Last().Id
-							: array[currentIndex].Id;
+						oldInitialId = currentIndex >= siblings.Length
+							? siblings.Last().Id
+							: siblings[currentIndex].Id;
 					}
 					var folderSourceInitialIdPatches = ScreenExplorerCommandHelper.CreateInitialIdPatches(sourceInfo.UniqueId, oldInitialId, MoveCommandArgs.PatchFactory);
 					_folderInitialIdsInfo.Add(new FolderInitialIdInfo(sourceInfo.UniqueId, sourceInfo.InitialScreenId, oldInitialId));

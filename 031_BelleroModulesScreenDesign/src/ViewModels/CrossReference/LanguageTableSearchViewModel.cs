@@ -346,10 +346,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.CrossReference
 		{
 			// An exact text match also sets SelectedText, which sets SearchTarget again. That
 			// assignment is the same value, so it does not recurse further.
-			var text = TextTable.FirstOrDefault(x => x.Text == SearchTarget);
-			if (text != null)
+			var matchingText = TextTable.FirstOrDefault(x => x.Text == SearchTarget);
+			if (matchingText != null)
 			{
-				SelectedText = text;
+				SelectedText = matchingText;
 			}
 
 			if (SearchTarget.Equals(string.Empty))
@@ -371,7 +371,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.CrossReference
 
 				// The id is the table index of the exact text in the current filtered table.
 				// A target not present gives 0, which disables search.
-				var index = text != null ? text.Index : 0;
+				var index = matchingText != null ? matchingText.Index : 0;
 				searchId = index > 0 ? index : 0;
 				IsEnabledSearch = searchId > 0;
 				UpdateSearchCommand();

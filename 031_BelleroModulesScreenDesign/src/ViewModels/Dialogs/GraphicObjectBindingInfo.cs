@@ -57,11 +57,11 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
 
         private IList<string> GetTargetPropertyNames()
         {
-            var list = new List<string>(TargetProperties.Count);
+            var names = new List<string>(TargetProperties.Count);
 
             // Target properties that aren't IBindableProperty, or whose property object is null,
             // are dropped, so this list can be shorter than TargetProperties.
-            list.AddRange(TargetProperties.Select(targetProperty =>
+            names.AddRange(TargetProperties.Select(targetProperty =>
                 {
                     var propertyObject = (targetProperty as IBindableProperty)?.GetPropertyObject.Invoke();
                     if (propertyObject != null)
@@ -72,7 +72,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Dialogs
                 })
             .Where(p => p != null));
 
-            return list.AsReadOnly();
+            return names.AsReadOnly();
         }
 
         public event EventHandler<DataErrorsChangedEventArgs> ErrorsChanged;

@@ -93,9 +93,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
                     string objectName;
                     // Resolves the typed text into an alarm group object and its name; the last
                     // argument is passed as false here, unlike the alarm variant's call.
-                    var obj = ObjectTypeHelper.GetAlarmGroupTargetObject(Value, Model?.Service, out objectName, false);
+                    var targetObject = ObjectTypeHelper.GetAlarmGroupTargetObject(Value, Model?.Service, out objectName, false);
                     string targetAlarm, propertyValue;
-                    var isValidated = AutoCompleteCandidateHelper.IsValidateSelectedValue(Value, obj, objectName, out targetAlarm, out propertyValue);
+                    var isValidated = AutoCompleteCandidateHelper.IsValidateSelectedValue(Value, targetObject, objectName, out targetAlarm, out propertyValue);
                     // Target and property are written only when the text validates, so partly
                     // typed text keeps the last valid binding.
                     if (isValidated)

@@ -88,9 +88,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
                         return;
                     }
                     string objectName;
-                    var obj = ObjectTypeHelper.GetAlarmTargetObject(Value, Model?.Service, out objectName);
+                    var targetObject = ObjectTypeHelper.GetAlarmTargetObject(Value, Model?.Service, out objectName);
                     string targetAlarm, propertyValue;
-                    var isValidated = AutoCompleteCandidateHelper.IsValidateSelectedValue(Value, obj, objectName, out targetAlarm, out propertyValue);
+                    var isValidated = AutoCompleteCandidateHelper.IsValidateSelectedValue(Value, targetObject, objectName, out targetAlarm, out propertyValue);
                     if (isValidated)
                     {
                         if (Model == null)

@@ -72,9 +72,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
                         return;
                     }
                     string objectName;
-                    var obj = ObjectTypeHelper.GetDataLoggingTargetObject(Value, Model?.Service, out objectName);
+                    var targetObject = ObjectTypeHelper.GetDataLoggingTargetObject(Value, Model?.Service, out objectName);
                     string targetAlarm, propertyValue;
-                    var isValidated = AutoCompleteCandidateHelper.IsValidateSelectedValue(Value, obj, objectName, out targetAlarm, out propertyValue);
+                    var isValidated = AutoCompleteCandidateHelper.IsValidateSelectedValue(Value, targetObject, objectName, out targetAlarm, out propertyValue);
                     // Target and property are written only on successful validation; a null part
                     // keeps its earlier value.
                     if (isValidated)

@@ -153,10 +153,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
 
             // Catches empty or half-filled index brackets like "a[]", "a[1,]" or "a[,1]", checked
             // with spaces removed.
-            var result2 = new[] { "[]", ",]", "[," }.Any(x => inputStr.Replace(" ", string.Empty).Contains(x));
+            var hasIncompleteIndex = new[] { "[]", ",]", "[," }.Any(x => inputStr.Replace(" ", string.Empty).Contains(x));
             // An open bracket with no closing one means the user is still typing the index.
-            var result3 = inputStr.Contains("[") && !inputStr.Contains("]");
-            return result2 || result3;
+            var hasOpenBracket = inputStr.Contains("[") && !inputStr.Contains("]");
+            return hasIncompleteIndex || hasOpenBracket;
         }
 
         private string GetProperty(string inputStr, string targetStr)
@@ -165,9 +165,9 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
             // dot.
             var stripped = inputStr.Replace(" ", string.Empty);
             var index = stripped.IndexOf(targetStr, StringComparison.Ordinal);
-            var str = index < 0 ? stripped : stripped.Remove(index, targetStr.Length);
-            if (str.IndexOf('.', 0) <= -1) return string.Empty;
-            return str.TrimStart('.');
+            var withoutTarget = index < 0 ? stripped : stripped.Remove(index, targetStr.Length);
+            if (withoutTarget.IndexOf('.', 0) <= -1) return string.Empty;
+            return withoutTarget.TrimStart('.');
         }
 
         private void UpdateProperty(object sender)

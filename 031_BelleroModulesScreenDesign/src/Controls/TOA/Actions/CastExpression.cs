@@ -154,8 +154,8 @@ public sealed class CastExpression : AbstractBlock
             {
                 // Child height plus 10 leaves 5 above and 5 below the child, which is placed at
                 // Top + 5.
-                var temp = paramNode.Block.CalcHeight(paramNode) + 10;
-                result = result < temp ? temp : result;
+                var paramHeight = paramNode.Block.CalcHeight(paramNode) + 10;
+                result = result < paramHeight ? paramHeight : result;
             }
         }
 

@@ -212,8 +212,8 @@ public sealed class ExpressionDouble : AbstractBlock
             var node1 = node.Children[RightParamId].ToBlockNode();
             if (node1.Block != null)
             {
-                var temp = node1.Block.CalcHeight(node1) + 10;
-                result = result < temp ? temp : result;
+                var rightHeight = node1.Block.CalcHeight(node1) + 10;
+                result = result < rightHeight ? rightHeight : result;
             }
         }
 

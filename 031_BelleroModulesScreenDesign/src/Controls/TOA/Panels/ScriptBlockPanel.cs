@@ -488,25 +488,25 @@ namespace Bellero.Modules.ScreenDesign.Controls.TOA.Panels
                 );
                 // Only the first connectable pair per block is used, and a pair is rejected if
                 // either connector refuses the other block.
-                var list =
+                var connectorPair =
                     blockConnectors.SelectMany(c => itemConnectors, (c1, c2) => new ConnectorListObj(c1, c2))
                         .FirstOrDefault(x => x.c1.Connectable(x.c2) 
                                              && !x.c1.InvalidBlock(item.Block) 
                                              && !x.c2.InvalidBlock(block));
-                if (list == null)
+                if (connectorPair == null)
                 {
                     continue;
                 }
-                if (GetContinueCondition(list, block, item))
+                if (GetContinueCondition(connectorPair, block, item))
                 {
                     continue;
                 }
-                if (IsVerticalConnected(list.c1.AreaId, list.c2.AreaId))
+                if (IsVerticalConnected(connectorPair.c1.AreaId, connectorPair.c2.AreaId))
                 {
-                    ConnectBlockVertical(list.c1, list.c2, item, block);
+                    ConnectBlockVertical(connectorPair.c1, connectorPair.c2, item, block);
                     continue;
                 }
-                ConnectParameterBlock(list.c1, list.c2, item, block);
+                ConnectParameterBlock(connectorPair.c1, connectorPair.c2, item, block);
             }
             // The position is cached before Invalidate, because pushing RootBlockNode back to the
             // source may rebuild the tree. The rebuild then re-selects this block by type and
