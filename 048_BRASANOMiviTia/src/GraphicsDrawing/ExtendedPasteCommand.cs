@@ -20,10 +20,10 @@ namespace BRASANO.MiviTia.GraphicsDrawing
 
 		protected override void ConcreteRedo()
 		{
-			foreach (var obj in _objects)
+			foreach (var pastedObject in _objects)
 			{
-				_parent.Add(obj);
-				Synchronize(obj);
+				_parent.Add(pastedObject);
+				Synchronize(pastedObject);
 			}
 		}
 
@@ -32,10 +32,10 @@ namespace BRASANO.MiviTia.GraphicsDrawing
 		/// </summary>
 		protected override void ConcreteUndo()
 		{
-			foreach (var obj in _objects)
+			foreach (var pastedObject in _objects)
 			{
-				_parent.PropertyObjects.Remove(obj);
-				Synchronize(obj);
+				_parent.PropertyObjects.Remove(pastedObject);
+				Synchronize(pastedObject);
 			}
 		}
 	}

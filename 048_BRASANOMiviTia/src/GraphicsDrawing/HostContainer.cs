@@ -889,13 +889,13 @@ namespace BRASANO.MiviTia.GraphicsDrawing
                 return default(Point);
             }
 
-            var obj = layer.ParentSelectLayer.GraphicObject;
-            var parameter = this.GetHostContainerState(obj);
+            var graphicObject = layer.ParentSelectLayer.GraphicObject;
+            var parameter = this.GetHostContainerState(graphicObject);
             var absoluteLocation = ObjectHandleHelper.GetAbsoluteLocation(parameter);
 
             var transformedClickPoint = new Point(stateParameter.ClickPoint.X, stateParameter.ClickPoint.Y);
 
-            var angle = ObjectHandleHelper.GetAncestriesRotationAngle(obj.Parent) * -1;
+            var angle = ObjectHandleHelper.GetAncestriesRotationAngle(graphicObject.Parent) * -1;
             if (angle != 0)
             {
                 var didReverseGroupTransformForDrawing = new RotateTransform(angle, absoluteLocation.Center.X, absoluteLocation.Center.Y);
@@ -905,13 +905,13 @@ namespace BRASANO.MiviTia.GraphicsDrawing
             transformedClickPoint =
                 new Point(transformedClickPoint.X - absoluteLocation.TopLeft.X, transformedClickPoint.Y - absoluteLocation.TopLeft.Y);
 
-            angle = ObjectHandleHelper.GetRotationAngle(obj) * -1;
+            angle = ObjectHandleHelper.GetRotationAngle(graphicObject) * -1;
             if (angle != 0)
             {
                 var didReverseTransformForDrawing = new RotateTransform(
                     angle,
-                    obj.ActualWidth / 2,
-                    obj.ActualHeight / 2);
+                    graphicObject.ActualWidth / 2,
+                    graphicObject.ActualHeight / 2);
                 transformedClickPoint = didReverseTransformForDrawing.Transform(transformedClickPoint);
             }
 
@@ -2582,18 +2582,18 @@ namespace BRASANO.MiviTia.GraphicsDrawing
                     {
                         this.RemoveListenersFrom(this.Context.SelectedScreenViewModel);
 
-                        var listObj = new List<IGraphicObjectViewModel>();
-                        foreach (var obj in this.children.OfType<IGraphicObjectViewModel>())
+                        var graphicObjects = new List<IGraphicObjectViewModel>();
+                        foreach (var graphicObject in this.children.OfType<IGraphicObjectViewModel>())
                         {
-                            if (obj != null)
+                            if (graphicObject != null)
                             {
-                                listObj.Add(obj);
+                                graphicObjects.Add(graphicObject);
                             }
                         }
 
-                        foreach (var obj in listObj)
+                        foreach (var graphicObject in graphicObjects)
                         {
-                            this.children.Remove(obj as Visual);
+                            this.children.Remove(graphicObject as Visual);
                         }
                     }
 
@@ -3822,26 +3822,26 @@ namespace BRASANO.MiviTia.GraphicsDrawing
         private void OnControlAPressed()
         {
             var membersInGroup = new ObservableCollection<IGraphicObjectViewModel>();
-            var obj = this.Context.SelectedObjects.FirstOrDefault();
+            var firstSelected = this.Context.SelectedObjects.FirstOrDefault();
 
-            if (obj == null)
+            if (firstSelected == null)
             {
                 return;
             }
 
             // 부모 객체가 Screen이가나 그룹객체가 선택된 경우
-            var isParentScreenOrGroup = obj.IsContainer && obj.Parent == this.SelectedScreen;
+            var isParentScreenOrGroup = firstSelected.IsContainer && firstSelected.Parent == this.SelectedScreen;
 
             // 부모가 Screen인 객체가 선택된 경우
-            var isParentScreen = obj != null && obj == this.SelectedScreen;
+            var isParentScreen = firstSelected != null && firstSelected == this.SelectedScreen;
 
             if (isParentScreenOrGroup || isParentScreen)
             {
-                membersInGroup = obj.GraphicObjectViewModels;
+                membersInGroup = firstSelected.GraphicObjectViewModels;
             }
-            else if (obj.Parent != null)
+            else if (firstSelected.Parent != null)
             {
-                membersInGroup = obj.Parent.GraphicObjectViewModels;
+                membersInGroup = firstSelected.Parent.GraphicObjectViewModels;
             }
 
             this.Context.UnselectAllObjects();
@@ -4248,9 +4248,9 @@ namespace BRASANO.MiviTia.GraphicsDrawing
                 this.CreateIndicatorControls();
             }
 
-            var obj = this.Context.SelectedObjects.First();
-            this.DrawIndicator(dc, rect, obj);
-            this.ShowIndicatorControls(obj, rect);
+            var selectedObject = this.Context.SelectedObjects.First();
+            this.DrawIndicator(dc, rect, selectedObject);
+            this.ShowIndicatorControls(selectedObject, rect);
 
             this.children.Remove(this.indicatorControlsCanvas);
             this.children.Add(this.indicatorControlsCanvas);
@@ -4412,21 +4412,21 @@ namespace BRASANO.MiviTia.GraphicsDrawing
             double top = 0;
             this.Context.GetLayers().ForEach(layer =>
             {
-                var obj = layer.GraphicObject;
+                var graphicObject = layer.GraphicObject;
 
-                if (obj == null)
+                if (graphicObject == null)
                 {
                     return;
                 }
 
-                if (this.IsGroupObjectSelectionMode() && obj.IsGroupObject)
+                if (this.IsGroupObjectSelectionMode() && graphicObject.IsGroupObject)
                 {
                     return;
                 }
 
                 var loc = layer.GetLocation(!stateParameter.Dragging);
 
-                var ancestriesXY = obj.GetAncestriesTopLeft();
+                var ancestriesXY = graphicObject.GetAncestriesTopLeft();
                 var objTopLeft = new TopLeft
                 {
                     X = loc.TopLeft.X + ancestriesXY.X,

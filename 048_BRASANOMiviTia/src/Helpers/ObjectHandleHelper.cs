@@ -145,23 +145,23 @@ namespace BRASANO.MiviTia.Helpers
 			rect.X = 0;
 			rect.Y = 0;
 
-			var list = new List<Handle>();
+			var handles = new List<Handle>();
 			// Ids follow a numeric-keypad layout with Y down: 1-3 on the bottom edge, 4 and 6 at
 			// the middle of the sides, 7-9 on the top edge; 5, the middle key, is used for
 			// rotation.
-			list.Add(new Handle(1, (int)rect.Left, (int)rect.Bottom));
-			list.Add(new Handle(2, (int)((rect.Left + rect.Right) / 2), (int)rect.Bottom));
-			list.Add(new Handle(3, (int)rect.Right, (int)rect.Bottom));
-			list.Add(new Handle(4, (int)rect.Left, (int)((rect.Top + rect.Bottom) / 2)));
-			list.Add(new Handle(6, (int)rect.Right, (int)((rect.Top + rect.Bottom) / 2)));
-			list.Add(new Handle(7, (int)rect.Left, (int)rect.Top));
-			list.Add(new Handle(8, (int)((rect.Left + rect.Right) / 2), (int)rect.Top));
-			list.Add(new Handle(9, (int)rect.Right, (int)rect.Top));
+			handles.Add(new Handle(1, (int)rect.Left, (int)rect.Bottom));
+			handles.Add(new Handle(2, (int)((rect.Left + rect.Right) / 2), (int)rect.Bottom));
+			handles.Add(new Handle(3, (int)rect.Right, (int)rect.Bottom));
+			handles.Add(new Handle(4, (int)rect.Left, (int)((rect.Top + rect.Bottom) / 2)));
+			handles.Add(new Handle(6, (int)rect.Right, (int)((rect.Top + rect.Bottom) / 2)));
+			handles.Add(new Handle(7, (int)rect.Left, (int)rect.Top));
+			handles.Add(new Handle(8, (int)((rect.Left + rect.Right) / 2), (int)rect.Top));
+			handles.Add(new Handle(9, (int)rect.Right, (int)rect.Top));
 
 			// 回転ハンドル
 			if (withRotateHandle)
-				list.Add(new Handle(5, (int)((rect.Left + rect.Right) / 2), (int)(rect.Top + RotationHandleOffsetY / scale)));
-			return list;
+				handles.Add(new Handle(5, (int)((rect.Left + rect.Right) / 2), (int)(rect.Top + RotationHandleOffsetY / scale)));
+			return handles;
 		}
 
 		/// <summary>
@@ -219,31 +219,31 @@ namespace BRASANO.MiviTia.Helpers
 		public static Rect GetObjectRect(this ObjectHandleHelperParameters parameters)
 		{
 			var screen = parameters.Screen;
-			var obj = parameters.TargetObject;
+			var targetObject = parameters.TargetObject;
 
-			if (screen == null || obj == null)
+			if (screen == null || targetObject == null)
 				return default(Rect);
 
 			try
 			{
 				// Group objects get an 8-unit margin on every side, so the box grows by 16 in each
 				// size, e.g. 100 wide becomes 116; a zero or negative size stays 0 with no margin.
-				if (obj.IsGroupObject)
+				if (targetObject.IsGroupObject)
 				{
 					// Group object
 					return new Rect(
-						screen.GetAbsolutePositionOf(obj).Item1 + parameters.Offset.X - GroupObjectMargin,
-						screen.GetAbsolutePositionOf(obj).Item2 + parameters.Offset.Y - GroupObjectMargin,
-						obj.ActualWidth > 0 ? obj.ActualWidth + GroupObjectMargin * 2 : 0,
-						obj.ActualHeight > 0 ? obj.ActualHeight + GroupObjectMargin * 2 : 0);
+						screen.GetAbsolutePositionOf(targetObject).Item1 + parameters.Offset.X - GroupObjectMargin,
+						screen.GetAbsolutePositionOf(targetObject).Item2 + parameters.Offset.Y - GroupObjectMargin,
+						targetObject.ActualWidth > 0 ? targetObject.ActualWidth + GroupObjectMargin * 2 : 0,
+						targetObject.ActualHeight > 0 ? targetObject.ActualHeight + GroupObjectMargin * 2 : 0);
 				}
 
 				// Others
 				return new Rect(
-					screen.GetAbsolutePositionOf(obj).Item1 + parameters.Offset.X,
-					screen.GetAbsolutePositionOf(obj).Item2 + parameters.Offset.Y,
-					obj.ActualWidth > 0 ? obj.ActualWidth : 0,
-					obj.ActualHeight > 0 ? obj.ActualHeight : 0);
+					screen.GetAbsolutePositionOf(targetObject).Item1 + parameters.Offset.X,
+					screen.GetAbsolutePositionOf(targetObject).Item2 + parameters.Offset.Y,
+					targetObject.ActualWidth > 0 ? targetObject.ActualWidth : 0,
+					targetObject.ActualHeight > 0 ? targetObject.ActualHeight : 0);
 			}
 			catch
 			{

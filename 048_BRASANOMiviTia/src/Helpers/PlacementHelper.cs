@@ -193,41 +193,41 @@ namespace BRASANO.MiviTia.Helpers
 		{
 			var result = new List<KeyValuePair<IGraphicObjectViewModel, int>>();
 
-			var list = objectList.OrderBy((x) => GetPosition(x, orientation)).ToArray();
+			var sortedObjects = objectList.OrderBy((x) => GetPosition(x, orientation)).ToArray();
 			// A single object is centered within its parent's size on this axis, in the parent's
 			// own coordinates; exactly two objects give no moves.
-			if (list.Count() == 1)
+			if (sortedObjects.Count() == 1)
 			{
 				// 1個の場合は対象グループの中央を指定
 
-				var parent = list.First().Parent;
+				var parent = sortedObjects.First().Parent;
 				if (parent != null)
 				{
 					var size = GetSize(parent, orientation);
-					var center = CalculatePositionFromCenter(orientation, list.First(), size / 2);
+					var center = CalculatePositionFromCenter(orientation, sortedObjects.First(), size / 2);
 					if (center.HasValue)
-						result.Add(new KeyValuePair<IGraphicObjectViewModel, int>(list.First(), center.Value));
+						result.Add(new KeyValuePair<IGraphicObjectViewModel, int>(sortedObjects.First(), center.Value));
 				}
 			}
-			else if (list.Count() > 2)
+			else if (sortedObjects.Count() > 2)
 			{
 				// 3つ以上の場合は先頭と末尾の空間に対してフィットするように中間を均等する
 
-				int beginPos = GetPosition(list.First(), orientation) + GetSize(list.First(), orientation);
-				int endPos = GetPosition(list.Last(), orientation);
+				int beginPos = GetPosition(sortedObjects.First(), orientation) + GetSize(sortedObjects.First(), orientation);
+				int endPos = GetPosition(sortedObjects.Last(), orientation);
 
 				// 先頭と末尾を除いたオブジェクトのサイズの合計
-				int restSize = list.Skip(1).Reverse().Skip(1).Sum((x) => GetSize(x, orientation));
+				int restSize = sortedObjects.Skip(1).Reverse().Skip(1).Sum((x) => GetSize(x, orientation));
 
 				// The free length is divided by Count-1 gaps, e.g. gap 100 with 40 of middle sizes
 				// over two gaps gives 30; the remainder from integer division is dropped.
-				int space = (endPos - beginPos - restSize) / list.Skip(1).Count();
+				int space = (endPos - beginPos - restSize) / sortedObjects.Skip(1).Count();
 				int dest = beginPos;
-				for (int i = 1; i < list.Count() - 1; i++)
+				for (int i = 1; i < sortedObjects.Count() - 1; i++)
 				{
 					dest += space;
-					result.Add(new KeyValuePair<IGraphicObjectViewModel, int>(list[i], dest));
-					dest += GetSize(list[i], orientation);
+					result.Add(new KeyValuePair<IGraphicObjectViewModel, int>(sortedObjects[i], dest));
+					dest += GetSize(sortedObjects[i], orientation);
 				}
 			}
 

@@ -607,15 +607,15 @@ namespace BRASANO.MiviTia.ViewModels
 
             if (cmds.Any())
             {
-                var temp = new AdditionalHandlerCommand(cmds, this.selectedObjVM);
+                var handlerCommand = new AdditionalHandlerCommand(cmds, this.selectedObjVM);
                 if (string.IsNullOrEmpty(operation))
                 {
                     operation = "ADD_POINT";
                 }
 
-                temp.Description = this.LocalizeOperationName(obj, operation);
+                handlerCommand.Description = this.LocalizeOperationName(obj, operation);
 
-                this.undoRedoStack.Push(temp, false, false);
+                this.undoRedoStack.Push(handlerCommand, false, false);
             }
         }
 
@@ -962,12 +962,12 @@ namespace BRASANO.MiviTia.ViewModels
         {
             List<UndoableCommand> cmds = new List<UndoableCommand>();
             bool canceled = false;
-            IGraphicObjectViewModel obj = null;
+            IGraphicObjectViewModel graphicObject = null;
             layers.ForEach(layer =>
             {
-                obj = layer.GraphicObject;
+                graphicObject = layer.GraphicObject;
                 IObjectLocation loc = layer.GetLocation(true);
-                if (obj == null || obj.Parent == null || loc == null)
+                if (graphicObject == null || graphicObject.Parent == null || loc == null)
                 {
                     return;
                 }
@@ -977,13 +977,13 @@ namespace BRASANO.MiviTia.ViewModels
                     canceled = cancel;
                     if (!canceled)
                     {
-                        CollectUpdatePropertyCommands(obj, props, data, cmds);
+                        CollectUpdatePropertyCommands(graphicObject, props, data, cmds);
                     }
                 };
 
-                obj.Parent.DropAdditionalHandle(obj, loc, stateParameter, interrupter);
+                graphicObject.Parent.DropAdditionalHandle(graphicObject, loc, stateParameter, interrupter);
 
-                Rescale(obj);
+                Rescale(graphicObject);
             });
 
             // Commands are only settled when no advanced edit executor is active, or once it
@@ -1000,8 +1000,8 @@ namespace BRASANO.MiviTia.ViewModels
                     // empty.
                     if (cmds.Any() && !(this.undoRedoStack.UndoStack.Peek() is GroupObjectRescaleCommand))
                     {
-                        var temp = new AdditionalHandlerCommand(cmds, this.selectedObjVM);
-                        this.undoRedoStack.Push(temp, true, false);
+                        var handlerCommand = new AdditionalHandlerCommand(cmds, this.selectedObjVM);
+                        this.undoRedoStack.Push(handlerCommand, true, false);
                     }
                 }
                 else
@@ -1033,16 +1033,16 @@ namespace BRASANO.MiviTia.ViewModels
 
             layers.ForEach(layer =>
             {
-                IGraphicObjectViewModel obj = layer.GraphicObject;
+                IGraphicObjectViewModel graphicObject = layer.GraphicObject;
                 IObjectLocation loc = layer.GetLocation(true);
-                if (obj == null || obj.Parent == null || loc == null)
+                if (graphicObject == null || graphicObject.Parent == null || loc == null)
                 {
                     return;
                 }
 
-                Rescale(obj);
+                Rescale(graphicObject);
 
-                obj.Parent.DropHandle(obj, loc, stateParameter);
+                graphicObject.Parent.DropHandle(graphicObject, loc, stateParameter);
             });
         }
 
@@ -1064,7 +1064,7 @@ namespace BRASANO.MiviTia.ViewModels
 
             if (cmds.Any())
             {
-                var temp = new AdditionalHandlerCommand(cmds, this.selectedObjVM);
+                var handlerCommand = new AdditionalHandlerCommand(cmds, this.selectedObjVM);
 
                 if (parameters.ContainsKey("StateParameter"))
                 {
@@ -1076,10 +1076,10 @@ namespace BRASANO.MiviTia.ViewModels
                         operation = command;
                     }
 
-                    temp.Description = this.LocalizeOperationName(obj, operation);
+                    handlerCommand.Description = this.LocalizeOperationName(obj, operation);
                 }
 
-                this.undoRedoStack.Push(temp, false, false);
+                this.undoRedoStack.Push(handlerCommand, false, false);
             }
         }
 
@@ -1155,27 +1155,27 @@ namespace BRASANO.MiviTia.ViewModels
             var rect = Rect.Empty;
             layers.ForEach(layer =>
             {
-                IGraphicObjectViewModel obj = layer.GraphicObject;
+                IGraphicObjectViewModel graphicObject = layer.GraphicObject;
                 IObjectLocation loc = layer.GetLocation(firstTime);
-                if (obj == null || loc == null)
+                if (graphicObject == null || loc == null)
                 {
                     return;
                 }
 
-                TopLeft topleft = GraphicObjectHelper.GetAncestriesTopLeft(obj);
+                TopLeft topleft = GraphicObjectHelper.GetAncestriesTopLeft(graphicObject);
                 TopLeft actual = new TopLeft
                 {
                     X = loc.TopLeft.X + topleft.X,
                     Y = loc.TopLeft.Y + topleft.Y,
                 };
-                var temp = new Rect(actual.X, actual.Y, loc.Width, loc.Height);
+                var layerRect = new Rect(actual.X, actual.Y, loc.Width, loc.Height);
                 if (rect.IsEmpty)
                 {
-                    rect = temp;
+                    rect = layerRect;
                 }
                 else
                 {
-                    rect.Union(temp);
+                    rect.Union(layerRect);
                 }
             });
 
@@ -1338,16 +1338,16 @@ namespace BRASANO.MiviTia.ViewModels
         {
             layers.ForEach(layer =>
             {
-                IGraphicObjectViewModel obj = layer.GraphicObject;
+                IGraphicObjectViewModel graphicObject = layer.GraphicObject;
                 IObjectLocation loc = layer.GetLocation(true);
-                if (obj == null || obj.Parent == null || loc == null)
+                if (graphicObject == null || graphicObject.Parent == null || loc == null)
                 {
                     return;
                 }
 
-                Rescale(obj);
+                Rescale(graphicObject);
 
-                obj.Parent.DragEnd(obj, loc, stateParameter);
+                graphicObject.Parent.DragEnd(graphicObject, loc, stateParameter);
             });
         }
 
@@ -1390,16 +1390,16 @@ namespace BRASANO.MiviTia.ViewModels
 
             if (cmds.Any())
             {
-                var temp = new AdditionalHandlerCommand(cmds, this.selectedObjVM);
+                var handlerCommand = new AdditionalHandlerCommand(cmds, this.selectedObjVM);
 
                 if (string.IsNullOrEmpty(operation))
                 {
                     operation = "DELETE_POINT";
                 }
 
-                temp.Description = this.LocalizeOperationName(obj, operation);
+                handlerCommand.Description = this.LocalizeOperationName(obj, operation);
 
-                this.undoRedoStack.Push(temp, false, false);
+                this.undoRedoStack.Push(handlerCommand, false, false);
             }
         }
 
@@ -1696,9 +1696,9 @@ namespace BRASANO.MiviTia.ViewModels
                 }
             }
 
-            IGraphicObjectViewModel obj = this.GetGraphicObjectViewModel(this.SelectedScreenViewModel, model);
+            IGraphicObjectViewModel graphicObject = this.GetGraphicObjectViewModel(this.SelectedScreenViewModel, model);
 
-            this.selectLayerContainer.RemoveLayer(obj);
+            this.selectLayerContainer.RemoveLayer(graphicObject);
 
             // Removal is by model; if the model isn't selected, Remove gets null and nothing
             // changes.
@@ -2070,23 +2070,23 @@ namespace BRASANO.MiviTia.ViewModels
             // starting location and names the undo entry.
             bool firstTime = !stateParameter.Dragging; // first time after drag and drop start
             List<UndoableCommand> cmds = new List<UndoableCommand>();
-            IGraphicObjectViewModel obj = null;
+            IGraphicObjectViewModel graphicObject = null;
             // Group outline layers are skipped so only the real objects get their handles moved.
             layers.Where(layer => !layer.IsGroupOutline).ForEach(layer =>
             {
-                obj = layer.GraphicObject;
+                graphicObject = layer.GraphicObject;
                 IObjectLocation loc = layer.GetLocation(firstTime);
-                if (obj == null || loc == null)
+                if (graphicObject == null || loc == null)
                 {
                     return;
                 }
 
                 Action<IPropertyCollectionCore, IDictionary<string, object>> interrupter = (props, data) =>
                 {
-                    CollectUpdatePropertyCommands(obj, props, data, cmds);
+                    CollectUpdatePropertyCommands(graphicObject, props, data, cmds);
                 };
 
-                move(obj, loc, handleIds, deltaX, deltaY, firstTime, stateParameter, interrupter);
+                move(graphicObject, loc, handleIds, deltaX, deltaY, firstTime, stateParameter, interrupter);
             });
 
             if (cmds.Any())
@@ -2096,20 +2096,20 @@ namespace BRASANO.MiviTia.ViewModels
                 // when pushed.
                 bool redoOnPushed = stateParameter.OldObject != null || firstTime == false;
 
-                var temp = new AdditionalHandlerCommand(cmds, this.selectedObjVM);
-                if (redoOnPushed == false && obj != null)
+                var handlerCommand = new AdditionalHandlerCommand(cmds, this.selectedObjVM);
+                if (redoOnPushed == false && graphicObject != null)
                 {
                     stateParameter.Operation = operation;
-                    string actualOperation = obj.GetOperationKey(stateParameter);
+                    string actualOperation = graphicObject.GetOperationKey(stateParameter);
                     if (string.IsNullOrEmpty(actualOperation))
                     {
                         actualOperation = defaultOperationKey;
                     }
 
-                    temp.Description = this.LocalizeOperationName(obj, actualOperation);
+                    handlerCommand.Description = this.LocalizeOperationName(graphicObject, actualOperation);
                 }
 
-                this.undoRedoStack.Push(temp, redoOnPushed, false);
+                this.undoRedoStack.Push(handlerCommand, redoOnPushed, false);
             }
         }
 
@@ -2216,19 +2216,19 @@ namespace BRASANO.MiviTia.ViewModels
 
             layers.ForEach(layer =>
             {
-                IGraphicObjectViewModel obj = layer.GraphicObject;
+                IGraphicObjectViewModel graphicObject = layer.GraphicObject;
 
                 Point movePoint = point;
                 Point moveDeltaPoint = new Point(deltaX, deltaY);
-                this.AdjustPointByObjectRotation(screen, offset, obj, ref movePoint, ref moveDeltaPoint);
+                this.AdjustPointByObjectRotation(screen, offset, graphicObject, ref movePoint, ref moveDeltaPoint);
 
                 if (!stateParameter.Dragging)
                 {
-                    ghosts.Add(this.SetOriginalGhostObject(obj));
+                    ghosts.Add(this.SetOriginalGhostObject(graphicObject));
                 }
 
                 IObjectLocation loc = layer.GetLocation(!stateParameter.Dragging);
-                cmds.Add(new MoveCommand(obj, screen, loc, (int)movePoint.X, (int)movePoint.Y, (int)moveDeltaPoint.X, (int)moveDeltaPoint.Y, this.selectedObjVM));
+                cmds.Add(new MoveCommand(graphicObject, screen, loc, (int)movePoint.X, (int)movePoint.Y, (int)moveDeltaPoint.X, (int)moveDeltaPoint.Y, this.selectedObjVM));
             });
 
             IGraphicObjectViewModel startObject = stateParameter.StartingPointObject as IGraphicObjectViewModel;
@@ -2399,7 +2399,7 @@ namespace BRASANO.MiviTia.ViewModels
                 // The paste target is the parent of the first selected object, so a selection must
                 // exist and its first item must have a parent, or this throws.
                 var parent = this.SelectedObjects.First().Parent.Model;
-                var commands = from obj in copiedObjects select new PasteCommand(obj, parent);
+                var commands = from copiedObject in copiedObjects select new PasteCommand(copiedObject, parent);
                 this.undoRedoStack.Push(
                     new CompositeCommand(commands, this.selectedObjVM)
                     {
@@ -2412,9 +2412,9 @@ namespace BRASANO.MiviTia.ViewModels
                 // end up as the only selection.
                 this.UnselectAllObjects();
 
-                foreach (IPropertyObject obj in copiedObjects)
+                foreach (IPropertyObject copiedObject in copiedObjects)
                 {
-                    IGraphicObjectViewModel act = this.GetGraphicObjectViewModel(SelectedScreenViewModel, obj);
+                    IGraphicObjectViewModel act = this.GetGraphicObjectViewModel(SelectedScreenViewModel, copiedObject);
                     this.SelectObject(act);
 
                     // Update the startpoint. Startpont may be lost, as the object is pasted and the object retained in memory is deleted.
@@ -2423,7 +2423,7 @@ namespace BRASANO.MiviTia.ViewModels
                     // It seems that the perspectives are set in them then.
                     stateParameter.StartingPointObject = act;
 
-                    this.targetScreen.UpdatePropertyBindingInfo(obj);
+                    this.targetScreen.UpdatePropertyBindingInfo(copiedObject);
                 }
 
                 // The copied list is emptied but kept, so a second paste needs a new copy.

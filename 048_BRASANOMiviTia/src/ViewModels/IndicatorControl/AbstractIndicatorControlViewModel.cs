@@ -174,10 +174,10 @@ namespace BRASANO.MiviTia.ViewModels.IndicatorControl
 
                 // Text that does not parse, or a value equal to the current one, causes no
                 // write-back. For example, "12.5" fails TryParse.
-                if (int.TryParse(value.ToString(), out int tmp) && intValue != tmp)
+                if (int.TryParse(value.ToString(), out int parsedValue) && intValue != parsedValue)
                 {
                     var oldValue = intValue;
-                    intValue = tmp;
+                    intValue = parsedValue;
 
                     valueChange.OnNext(null);
 
