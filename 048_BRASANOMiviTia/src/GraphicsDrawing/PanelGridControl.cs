@@ -45,8 +45,8 @@ namespace BRASANO.MiviTia.GraphicsDrawing
           return;
         }
 
-        var pen2 = new Pen(brush, 1.0);
-        dc.DrawLine(pen2, pt1, pt2);
+        var solidPen = new Pen(brush, 1.0);
+        dc.DrawLine(solidPen, pt1, pt2);
       }
 
       private void DrawGridCenterCross(DrawingContext dc, Rect area, Brush brush)
@@ -80,21 +80,21 @@ namespace BRASANO.MiviTia.GraphicsDrawing
         // Each tile holds a single 1x1 pixel at its top-left corner. Tiling it every gridSize
         // produces the dots, e.g. one dot every 20 px for a 20x20 grid.
         var s = new GeometryDrawing(brush, null, new RectangleGeometry(new Rect(0, 0, 1, 1)));
-        var brush2 = new DrawingBrush();
+        var tileBrush = new DrawingBrush();
         // Aliased edges keep each 1x1 dot as one solid pixel instead of an anti-aliased smudge.
-        brush2.SetValue(RenderOptions.EdgeModeProperty, EdgeMode.Aliased);
-        brush2.AlignmentX = AlignmentX.Left;
-        brush2.AlignmentY = AlignmentY.Top;
+        tileBrush.SetValue(RenderOptions.EdgeModeProperty, EdgeMode.Aliased);
+        tileBrush.AlignmentX = AlignmentX.Left;
+        tileBrush.AlignmentY = AlignmentY.Top;
         // With absolute units the tile is exactly one grid cell in device-independent pixels,
         // anchored at the area's top-left corner.
-        brush2.Viewport = new Rect(area.Left + x, area.Top + y, gridSize.Width, gridSize.Height);
-        brush2.ViewportUnits = BrushMappingMode.Absolute;
-        brush2.TileMode = TileMode.Tile;
+        tileBrush.Viewport = new Rect(area.Left + x, area.Top + y, gridSize.Width, gridSize.Height);
+        tileBrush.ViewportUnits = BrushMappingMode.Absolute;
+        tileBrush.TileMode = TileMode.Tile;
         // Stretch.None with left/top alignment keeps the drawing unscaled at the tile's corner, so
         // the brush does not stretch the tiny content to fill the cell.
-        brush2.Stretch = Stretch.None;
-        brush2.Drawing = s;
-        dc.DrawRectangle(brush2, null, area);
+        tileBrush.Stretch = Stretch.None;
+        tileBrush.Drawing = s;
+        dc.DrawRectangle(tileBrush, null, area);
       }
     }
 
@@ -120,24 +120,24 @@ namespace BRASANO.MiviTia.GraphicsDrawing
 
         // One horizontal and one vertical segment per cell form its top and left edges. Tiling
         // them gives the full line grid.
-        var s1 = new GeometryDrawing(null, pen, new LineGeometry(new Point(0, 0), new Point(gridSize.Width, 0)));
-        var s2 = new GeometryDrawing(null, pen, new LineGeometry(new Point(0, 0), new Point(0, gridSize.Height)));
+        var topEdge = new GeometryDrawing(null, pen, new LineGeometry(new Point(0, 0), new Point(gridSize.Width, 0)));
+        var leftEdge = new GeometryDrawing(null, pen, new LineGeometry(new Point(0, 0), new Point(0, gridSize.Height)));
 
         var group = new DrawingGroup();
-        group.Children.Add(s1);
-        group.Children.Add(s2);
+        group.Children.Add(topEdge);
+        group.Children.Add(leftEdge);
 
-        var brush2 = new DrawingBrush();
-        brush2.SetValue(RenderOptions.EdgeModeProperty, EdgeMode.Aliased);
-        brush2.AlignmentX = AlignmentX.Left;
-        brush2.AlignmentY = AlignmentY.Top;
-        brush2.Viewport = new Rect(area.Left + x, area.Top + y, gridSize.Width, gridSize.Height);
-        brush2.ViewportUnits = BrushMappingMode.Absolute;
-        brush2.TileMode = TileMode.Tile;
-        brush2.Stretch = Stretch.None;
-        brush2.Drawing = group;
+        var tileBrush = new DrawingBrush();
+        tileBrush.SetValue(RenderOptions.EdgeModeProperty, EdgeMode.Aliased);
+        tileBrush.AlignmentX = AlignmentX.Left;
+        tileBrush.AlignmentY = AlignmentY.Top;
+        tileBrush.Viewport = new Rect(area.Left + x, area.Top + y, gridSize.Width, gridSize.Height);
+        tileBrush.ViewportUnits = BrushMappingMode.Absolute;
+        tileBrush.TileMode = TileMode.Tile;
+        tileBrush.Stretch = Stretch.None;
+        tileBrush.Drawing = group;
 
-        dc.DrawRectangle(brush2, null, area);
+        dc.DrawRectangle(tileBrush, null, area);
       }
     }
 
