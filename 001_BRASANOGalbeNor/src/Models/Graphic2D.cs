@@ -159,14 +159,14 @@ namespace BRASANO.GalbeNor.Models
             int h = height;
             if (w < 0) { w *= -1; x -= w; }
             if (h < 0) { h *= -1; y -= h; }
-            var points2 = points as IList<Point>;
-            if (points2 == null || !points2.Any()) return;
+            var pointList = points as IList<Point>;
+            if (pointList == null || !pointList.Any()) return;
             // Polygon points are relative to (x, y). This transform is popped at the end of the
             // method, so every branch must fall through to that Pop.
             context.PushTransform(new TranslateTransform(x, y));
             UpdateBySize(0, 0, w, h);
-            var path = new PathFigure { StartPoint = points2.First(), IsClosed = true };
-            foreach (var p in points2.Skip(1)) SGM.DrawingUtilities.GeometryHelper.LineTo(path, p);
+            var path = new PathFigure { StartPoint = pointList.First(), IsClosed = true };
+            foreach (var p in pointList.Skip(1)) SGM.DrawingUtilities.GeometryHelper.LineTo(path, p);
             var geometry = new PathGeometry();
             geometry.Figures.Add(path);
             if (!useFillLevel)

@@ -126,16 +126,16 @@ namespace BRASANO.GalbeNor.Models
         {
             // An offset of (0,0) gives a NaN angle, but the depth is then 0. A vertical offset
             // with x = 0 gives a ±90 degree angle.
-            var val = Math.Atan(positionY / (double)positionX) * 180.0 / Math.PI;
+            var angle = Math.Atan(positionY / (double)positionX) * 180.0 / Math.PI;
             if (positionX < 0)
             {
                 // Atan only covers ±90 degrees, so offsets to the left are reflected about 180
                 // degrees. For example, (-3, -3) gives 135.
-                shadow.Direction = 180.0 - val;
+                shadow.Direction = 180.0 - angle;
             }
             else
             {
-                shadow.Direction = -val;
+                shadow.Direction = -angle;
             }
             shadow.Direction += offsetAngle % 360;
             // The depth is the offset length. For example, (3, 4) gives 5.

@@ -271,8 +271,8 @@ namespace BRASANO.GalbeNor.ViewModels
                     return true;
                 }
 
-                var val = this["Visibility"] as int?;
-                return val != null && val == (int)EVisibility.Collapsed;
+                var visibility = this["Visibility"] as int?;
+                return visibility != null && visibility == (int)EVisibility.Collapsed;
             }
         }
 

@@ -130,11 +130,11 @@ namespace BRASANO.GalbeNor.ViewModels
 
         public override void ArrangeLayout(string propName)
         {
-            var val = Script as IScriptTable;
+            var script = Script as IScriptTable;
 
-            if (val != null && val.ContainsKey("Relayout"))
+            if (script != null && script.ContainsKey("Relayout"))
             {
-                var result = val.Invoke("Relayout", propName) as IScriptTable;
+                var result = script.Invoke("Relayout", propName) as IScriptTable;
 
                 // "Relayout" returns a function rather than doing the layout; that function is
                 // then called with this container.
@@ -172,11 +172,11 @@ namespace BRASANO.GalbeNor.ViewModels
 
         public IGraphicObjectViewModel CreateChildObject(IPropertyObject model, int index)
         {
-            var obj = graphicObjectViewModelFactory.GetObject(model);
-            obj.Parent = this;
+            var child = graphicObjectViewModelFactory.GetObject(model);
+            child.Parent = this;
             // The index is used as given, so it must lie within 0..Children.Count.
-            Children.Insert(index, obj as System.Windows.Media.Visual);
-            return obj;
+            Children.Insert(index, child as System.Windows.Media.Visual);
+            return child;
         }
     }
 }

@@ -154,13 +154,13 @@ namespace BRASANO.GalbeNor.ViewModels
                 } else 
                 {
                     var binding = property.Value as IBinding;
-                    var val = item.Value as Bellero.DomainLayer.Models.ScreenDesign.PropertyValues.IntValue;
+                    var intValue = item.Value as Bellero.DomainLayer.Models.ScreenDesign.PropertyValues.IntValue;
                     // Only integer values whose property holds a binding are replaced, with a
                     // cloned binding carrying that value. The original binding is left unchanged.
-                    if (binding != null && val != null) 
+                    if (binding != null && intValue != null) 
                     {
                         var bindingClone = binding.Clone();
-                        (bindingClone as IBinding).Data = (int) val;
+                        (bindingClone as IBinding).Data = (int) intValue;
                         intProps.Add(new KeyValuePair<string, object>(item.Key, bindingClone));
                     }
                 }

@@ -211,8 +211,8 @@ namespace BRASANO.GalbeNor.ViewModels
 				{
 					return;
 				}
-				var child3 = GraphicObjectViewModels[0] as IGraphicObjectViewModel;
-				script.Invoke("arrangeObject", new object[] { this, child3 });
+				var firstChild = GraphicObjectViewModels[0] as IGraphicObjectViewModel;
+				script.Invoke("arrangeObject", new object[] { this, firstChild });
 			}
 		}
 

@@ -50,7 +50,7 @@ namespace BRASANO.GalbeNor.ViewModels
 
 		protected override int GetCurrentContentId()
 		{
-			var list = Model.Properties["ContentIdList"] as IListProperty;
+			var contentIds = Model.Properties["ContentIdList"] as IListProperty;
 			var slideNumber = Model.Properties["SlideNumber"];
 			if (slideNumber == null)
 			{
@@ -58,9 +58,9 @@ namespace BRASANO.GalbeNor.ViewModels
 			}
 			// SlideNumber is 1-based, so slide 1 uses ContentIdList[0].
 			var idx = (int)slideNumber - 1;
-			if ((list != null) && (0 <= idx) && (idx < list.Count) && (list[idx]["ContentId"] != null))
+			if ((contentIds != null) && (0 <= idx) && (idx < contentIds.Count) && (contentIds[idx]["ContentId"] != null))
 			{
-				var objectIdList = list[idx]["ContentId"].ToString();
+				var objectIdList = contentIds[idx]["ContentId"].ToString();
 				int id;
 				// A content id that cannot be parsed gives 0, the same value as when no content is
 				// chosen.

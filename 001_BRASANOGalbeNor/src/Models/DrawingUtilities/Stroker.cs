@@ -72,11 +72,11 @@ namespace BRASANO.GalbeNor.Models.DrawingUtilities
 			for (int i = 0; i < 4; i++)
 			{
 				var circarcBezier = beziers.ElementAt(i);
-				var list = new List<Tuple<double, double>>();
-				Bezier.findIntersections(lineBezier, circarcBezier, list);
-				if (list.Count > 0)
+				var intersections = new List<Tuple<double, double>>();
+				Bezier.findIntersections(lineBezier, circarcBezier, intersections);
+				if (intersections.Count > 0)
 				{
-					var v1 = list.ElementAt(0).Item1;
+					var v1 = intersections.ElementAt(0).Item1;
 					var pt3 = lineBezier.pointAt(v1);
 
 					var dist = Math.Sqrt(Math.Pow(ccX - pt3.X, 2) + Math.Pow(ccY - pt3.Y, 2));
@@ -297,16 +297,16 @@ namespace BRASANO.GalbeNor.Models.DrawingUtilities
 				var cx = res.Item3;
 				var dx = res.Item4;
 
-				var tmp = new Point(a + bx + cx * bezierArcMagic, dx + cx + bx * bezierArcMagic);
+				var unitPoint = new Point(a + bx + cx * bezierArcMagic, dx + cx + bx * bezierArcMagic);
 				if (quadrant == 1 || quadrant == 2)
-					tmp.X = -tmp.X;
+					unitPoint.X = -unitPoint.X;
 				if (quadrant == 0 || quadrant == 1)
-					tmp.Y = -tmp.Y;
+					unitPoint.Y = -unitPoint.Y;
 
 				Point rpt = StrokerExtensions.Center(r);
-				Point tmpPt = new Point(xRadius * tmp.X, yRadius * tmp.Y);
-				values[i].X = rpt.X + tmpPt.X;
-				values[i].Y = rpt.Y + tmpPt.Y;
+				Point scaledPoint = new Point(xRadius * unitPoint.X, yRadius * unitPoint.Y);
+				values[i].X = rpt.X + scaledPoint.X;
+				values[i].Y = rpt.Y + scaledPoint.Y;
 			}
 			return new Tuple<Point, Point>(values[0], values[1]);
 		}

@@ -101,20 +101,20 @@ namespace BRASANO.GalbeNor.Models.DrawingUtilities
         /// </summary>
         private string adjustDigits(string text)
         {
-            string num;
+            string integerPart;
             string sign;
             string dec;
 
-            removeUnit(text, out num, out sign, out dec);
+            removeUnit(text, out integerPart, out sign, out dec);
 
             // The fraction length includes the leading '.', so "1.5" counts as 3.
-            int cut = num.Length + dec.Length;
+            int cut = integerPart.Length + dec.Length;
 
             if (_integerDigits > cut)
             {
                 if (dec.Length == 0)
                 {
-                    num += ".0";
+                    integerPart += ".0";
                     cut++;
                 }
 
@@ -125,7 +125,7 @@ namespace BRASANO.GalbeNor.Models.DrawingUtilities
                 }
             }
 
-            return sign + num + dec;
+            return sign + integerPart + dec;
         }
 
         /// <summary>
@@ -135,26 +135,26 @@ namespace BRASANO.GalbeNor.Models.DrawingUtilities
         /// </summary>
         private string digitGrouping(string text)
         {
-            string num;
+            string integerPart;
             string sign;
             string dec;
 
-            removeUnit(text, out num, out sign, out dec);
+            removeUnit(text, out integerPart, out sign, out dec);
 
-            text = num;
-            num = "";
+            text = integerPart;
+            integerPart = "";
 
             // The loop stops when at most one group is left, so no separator is placed before the
             // first digit.
             int i = text.Length;
             for (; i > _separatorDistance; i -= _separatorDistance)
             {
-                num = _separator + text.Substring(i - _separatorDistance, _separatorDistance) + num;
+                integerPart = _separator + text.Substring(i - _separatorDistance, _separatorDistance) + integerPart;
             }
 
-            num = text.Substring(0, i) + num;
+            integerPart = text.Substring(0, i) + integerPart;
 
-            return sign + num + dec;
+            return sign + integerPart + dec;
         }
 
         private string displayTextAsAsterisk(string text)
@@ -222,11 +222,11 @@ namespace BRASANO.GalbeNor.Models.DrawingUtilities
         /// </summary>
         private string hideZero(string text)
         {
-            string num;
+            string integerPart;
             string sign;
             string dec;
 
-            removeUnit(text, out num, out sign, out dec);
+            removeUnit(text, out integerPart, out sign, out dec);
 
             if (dec.Length > 1)
             {
@@ -240,17 +240,17 @@ namespace BRASANO.GalbeNor.Models.DrawingUtilities
             int result;
             // An integer part outside int, such as hex letters, a large value or scientific text,
             // is checked separately. An empty part counts as zero.
-            if (!int.TryParse(num, out result))
+            if (!int.TryParse(integerPart, out result))
             {
                 double value;
                 if (_format != NumericDisplayFormat.NumericDisplayFormat_Hex &&
-                    double.TryParse(num, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+                    double.TryParse(integerPart, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
                 {
                     result = value == 0 ? 0 : 1;
                 }
                 else
                 {
-                    result = num.Any(c => c != '0') ? 1 : 0;
+                    result = integerPart.Any(c => c != '0') ? 1 : 0;
                 }
             }
 
@@ -320,19 +320,19 @@ namespace BRASANO.GalbeNor.Models.DrawingUtilities
         /// </summary>
         private string zeroPadding(string text)
         {
-            string num;
+            string integerPart;
             string sign;
             string dec;
 
-            removeUnit(text, out num, out sign, out dec);
+            removeUnit(text, out integerPart, out sign, out dec);
 
-            if (_integerDigits > num.Length)
+            if (_integerDigits > integerPart.Length)
             {
-                string fill = string.Concat(Enumerable.Repeat("0", _integerDigits - num.Length));
-                num = fill + num;
+                string fill = string.Concat(Enumerable.Repeat("0", _integerDigits - integerPart.Length));
+                integerPart = fill + integerPart;
             }
 
-            return sign + num + dec;
+            return sign + integerPart + dec;
         }
     }
 }
