@@ -94,12 +94,12 @@ namespace Bellero.ThemesShared
       }
 
       var values = new List<string>();
-      foreach (var val in properFormat)
+      foreach (var octet in properFormat)
       {
-        int tmp;
-        if (int.TryParse(val, out tmp))
+        int octetValue;
+        if (int.TryParse(octet, out octetValue))
         {
-          values.Add(tmp.ToString());
+          values.Add(octetValue.ToString());
         }
         else
         {
@@ -199,9 +199,9 @@ namespace Bellero.ThemesShared
 
     protected override void OnTextInput(TextCompositionEventArgs e)
     {
-      int tmp;
+      int number;
       // Any input that is not a number is dropped, which includes '.' and letters.
-      e.Handled = !int.TryParse(e.Text, out tmp);
+      e.Handled = !int.TryParse(e.Text, out number);
 
       // See if we simply don't have anything selected and are at an invalid octet
       if (e.Handled == false)
@@ -390,16 +390,16 @@ namespace Bellero.ThemesShared
         return 3;
       }
 
-      var tmp = new StringBuilder();
-      tmp.Append(address);
+      var padded = new StringBuilder();
+      padded.Append(address);
       for (var i = 0; i < (3 - octetCount); i ++)
       {
-        tmp.Append(".");
+        padded.Append(".");
       }
 
-      if (!string.IsNullOrEmpty(tmp?.ToString()))
+      if (!string.IsNullOrEmpty(padded?.ToString()))
       {
-        address = tmp?.ToString();
+        address = padded?.ToString();
       }
 
       // After padding there are always at least four parts, so octets[0..3] is safe; any part past

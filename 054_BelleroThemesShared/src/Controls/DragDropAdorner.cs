@@ -100,19 +100,19 @@ namespace Bellero.ThemesShared.Controls
             }
 
             drawPosition = indicatorRect.TopLeft;
-            var path1 = new PathFigure { StartPoint = drawPosition, IsClosed = true };
+            var leftTriangle = new PathFigure { StartPoint = drawPosition, IsClosed = true };
             // Left triangle: from the top-left corner to a point 7 units right at mid-height, then
             // down to the bottom-left corner.
-            path1.Segments.Add(CreatePolyLineSegment(drawPosition.X + IndicatorSize, drawPosition.Y + indicatorRect.Height / 2, drawPosition.X, indicatorRect.Bottom));
+            leftTriangle.Segments.Add(CreatePolyLineSegment(drawPosition.X + IndicatorSize, drawPosition.Y + indicatorRect.Height / 2, drawPosition.X, indicatorRect.Bottom));
 
             drawPosition = indicatorRect.TopRight;
-            var path2 = new PathFigure { StartPoint = drawPosition, IsClosed = true };
+            var rightTriangle = new PathFigure { StartPoint = drawPosition, IsClosed = true };
             // Right triangle mirrors the left one, pointing inward from the right edge.
-            path2.Segments.Add(CreatePolyLineSegment(drawPosition.X - IndicatorSize, drawPosition.Y + indicatorRect.Height / 2, drawPosition.X, indicatorRect.Bottom));
+            rightTriangle.Segments.Add(CreatePolyLineSegment(drawPosition.X - IndicatorSize, drawPosition.Y + indicatorRect.Height / 2, drawPosition.X, indicatorRect.Bottom));
 
             // A 2-unit bar centred on the edge line: top = rect top + 3.5 - 1.
             var border = new Rect(indicatorRect.Left, indicatorRect.Top - 1 + halfIndicatorSize, indicatorRect.Width, 2);
-            var geometry = new PathGeometry(new[] { path1, path2 });
+            var geometry = new PathGeometry(new[] { leftTriangle, rightTriangle });
 
             drawingContext.DrawRectangle(currentIndicatorBrush, null, border);
             drawingContext.DrawGeometry(currentIndicatorBrush, null, geometry);

@@ -53,15 +53,15 @@ namespace Bellero.ThemesShared.Controls
         this._day.ValueChanged -= new RoutedPropertyChangedEventHandler<object>(this.OnDayValueChanged);
       if (this._time != null)
         this._time.ValueChanged -= new RoutedPropertyChangedEventHandler<object>(this.OnTimeValueChanged);
-      TextBlock templateChild1 = this.GetTemplateChild("unit") as TextBlock;
+      TextBlock unitText = this.GetTemplateChild("unit") as TextBlock;
       this._day = this.GetTemplateChild("day") as IntegerUpDown;
       this._time = this.GetTemplateChild("time") as DateTimeUpDown;
       if (this.Type == DurationTimeUpDown.DurationType.TimeOfDay)
       {
         if (this._day != null)
           this._day.Visibility = Visibility.Collapsed;
-        if (templateChild1 != null)
-          templateChild1.Visibility = Visibility.Collapsed;
+        if (unitText != null)
+          unitText.Visibility = Visibility.Collapsed;
       }
       this.ApplyDurationTime();
     }

@@ -477,11 +477,11 @@ namespace Bellero.ThemesShared.Controls
                 }
             }
 
-            var temp = FiltersChanged;
-            if (temp != null)
+            var handler = FiltersChanged;
+            if (handler != null)
             {
                 FiltersChangedEventArgs args = new FiltersChangedEventArgs();
-                temp(this, args);
+                handler(this, args);
                 // A handler that sets Handled takes over filtering, and Items.Filter is left
                 // untouched.
                 if (args.Handled)
