@@ -423,10 +423,10 @@ namespace Bellero.CommonControls.ColorControls.Gradient
 			sp.Orientation = Orientation.Vertical;
 			sp.HorizontalAlignment = HorizontalAlignment.Center;
 
-			var tb = new TextBlock();
-			tb.Text = string.Format("{0}%", (thumb.Offset * 100).ToString("F0", CultureInfo.InvariantCulture),
+			var offsetText = new TextBlock();
+			offsetText.Text = string.Format("{0}%", (thumb.Offset * 100).ToString("F0", CultureInfo.InvariantCulture),
 				CultureInfo.InvariantCulture);
-			sp.Children.Add(tb);
+			sp.Children.Add(offsetText);
 
 			string colorString;
 			// The first colour entry decides the text: a positive ColorIndex shows as an ID,
@@ -440,9 +440,9 @@ namespace Bellero.CommonControls.ColorControls.Gradient
 				colorString = string.Format("#" + c.R.ToString("X2", CultureInfo.InvariantCulture) + c.G.ToString("X2", CultureInfo.InvariantCulture) + c.B.ToString("X2", CultureInfo.InvariantCulture));
 			}
 
-			var tb2 = new TextBlock();
-			tb2.Text = colorString;
-			sp.Children.Add(tb2);
+			var colorText = new TextBlock();
+			colorText.Text = colorString;
+			sp.Children.Add(colorText);
 
 			thumb.ToolTip = sp;
 		}
@@ -455,21 +455,21 @@ namespace Bellero.CommonControls.ColorControls.Gradient
 		{
 			if (ThumbItems != null)
 			{
-				var list = new List<IThumbCompObject>();
+				var sortedThumbs = new List<IThumbCompObject>();
 				foreach (var thumb in ThumbItems)
-					list.Add(new IThumbCompObject(thumb));
+					sortedThumbs.Add(new IThumbCompObject(thumb));
 
 				// Equal offsets compare as 0, and List.Sort is not stable, so thumbs at the same
 				// offset can swap places.
-				list.Sort();
+				sortedThumbs.Sort();
 
 				ThumbGrid.Children.Clear();
 				ThumbItems.Clear();
-				foreach (var obj in list)
+				foreach (var sortedThumb in sortedThumbs)
 				{
-					SetThumbPosition(obj.ThumbCtrl);
-					ThumbGrid.Children.Add(obj.ThumbCtrl);
-					ThumbItems.Add(obj.ThumbCtrl);
+					SetThumbPosition(sortedThumb.ThumbCtrl);
+					ThumbGrid.Children.Add(sortedThumb.ThumbCtrl);
+					ThumbItems.Add(sortedThumb.ThumbCtrl);
 				}
 			}
 		}

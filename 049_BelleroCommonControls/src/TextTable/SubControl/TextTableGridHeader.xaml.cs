@@ -101,18 +101,18 @@ namespace Bellero.CommonControls.TextTable.SubControl
         /// </summary>
         private bool NameValidation()
         {
-            var text = HeaderTextTextBox.Text;
+            var headerText = HeaderTextTextBox.Text;
 
-            if (!string.IsNullOrWhiteSpace(text))
+            if (!string.IsNullOrWhiteSpace(headerText))
             {
                 // The pattern allows no spaces, so a title like "Chinese Simplified" fails this
                 // check.
                 Regex regex = new Regex(@"^[a-zA-Z0-9\-'_]+$");
-                if (!regex.IsMatch(text))
+                if (!regex.IsMatch(headerText))
                 {
                     return false;
                 }
-                else if (text.Length <= 200)
+                else if (headerText.Length <= 200)
                 {
                     return true;
                 }
