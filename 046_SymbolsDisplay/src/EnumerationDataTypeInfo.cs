@@ -396,38 +396,38 @@ namespace SymbolsDisplay
         /// </summary>
         private void WhenAccessChanged( DataTypeListItem TheItem )
         {
-            String text;
+            String accessText;
             switch ( _DisplayedItem.Access )
             {
                 case AccessMode.NoAccess:
                     {
-                        text = "No Access";
+                        accessText = "No Access";
                         break;
                     }
                 case AccessMode.ReadOnly:
                     {
-                        text = "Read Only";
+                        accessText = "Read Only";
                         break;
                     }
                 case AccessMode.ReadWrite:
                     {
-                        text = "Read Write";
+                        accessText = "Read Write";
                         break;
                     }
                 case AccessMode.WriteOnly:
                     {
-                        text = "Write Only";
+                        accessText = "Write Only";
                         break;
                     }
                 // Any AccessMode value not listed above, including values added later, is shown as
                 // Not Specified.
                 default:
                     {
-                        text = "Not Specified";
+                        accessText = "Not Specified";
                         break;
                     }
             }
-            UIAccess.Text = text;
+            UIAccess.Text = accessText;
         }
         #endregion
         #endregion

@@ -265,17 +265,17 @@ namespace SymbolsDisplay
 
 		void WhenAccessChanged(IItemCommonProperties TheItem)
 		{
-			string text;
+			string accessText;
 			// Any AccessMode value not listed here is shown as "Not Specified".
 			switch (_DisplayedItem.Access)
 			{
-				case AccessMode.NoAccess: text = "No Access"; break;
-				case AccessMode.ReadOnly: text = "Read Only"; break;
-				case AccessMode.ReadWrite: text = "Read Write"; break;
-				case AccessMode.WriteOnly: text = "Write Only"; break;
-				default: text = "Not Specified"; break;
+				case AccessMode.NoAccess: accessText = "No Access"; break;
+				case AccessMode.ReadOnly: accessText = "Read Only"; break;
+				case AccessMode.ReadWrite: accessText = "Read Write"; break;
+				case AccessMode.WriteOnly: accessText = "Write Only"; break;
+				default: accessText = "Not Specified"; break;
 			}
-			UIAccess.Text = text;
+			UIAccess.Text = accessText;
 		}
 
 		void WhenBlockModeChanged(DataTypeBase TheDataType)

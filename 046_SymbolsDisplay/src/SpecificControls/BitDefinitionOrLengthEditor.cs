@@ -336,11 +336,11 @@ namespace SymbolsDisplay.SpecificControls
       {
         // Text that is not an unsigned 16-bit number, such as "-1" or "70000", is ignored and the
         // previous StartBit stays.
-        var isDone = UInt16.TryParse(_StartBitEditor.Text, out var tmp);
+        var isDone = UInt16.TryParse(_StartBitEditor.Text, out var startBit);
 
         if (isDone)
         {
-            _BitsDefinition.StartBit = tmp;
+            _BitsDefinition.StartBit = startBit;
         }
       }
       return;
@@ -350,11 +350,11 @@ namespace SymbolsDisplay.SpecificControls
     {
       if (_BitsDefinition != null)
       {
-        var isDone = UInt16.TryParse(_LengthEditor.Text, out var tmp);
+        var isDone = UInt16.TryParse(_LengthEditor.Text, out var length);
 
         if (isDone)
         {
-            _BitsDefinition.Length = tmp;
+            _BitsDefinition.Length = length;
         }
       }
     }

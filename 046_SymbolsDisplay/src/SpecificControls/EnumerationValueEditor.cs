@@ -144,8 +144,8 @@ namespace SymbolsDisplay.SpecificControls
 				// Turns the typed text into a value of BaseOfType; if the conversion or the
 				// assignment throws, the user gets a message box and the text box keeps the
 				// rejected text.
-				object obj = Utilities.MakeValueForType(UIValue.Text, BaseOfType);
-				_Value.Value = obj;
+				object newValue = Utilities.MakeValueForType(UIValue.Text, BaseOfType);
+				_Value.Value = newValue;
 			}
 			catch(Exception exc)
 			{
