@@ -380,22 +380,22 @@ namespace JaldeMex.SymbolSharing
 				return SubscribeResult.BadProduct;
 			}
 			SubscribeResult result = SubscribeResult.BadProduct;
-			bool flag = true;
+			bool succeeded = true;
 			try
 			{
 				_ConnectionInfo.ConnectionEstablished();
 				_StopReadOnError = false;
 				_DataTypesToProcess = new Dictionary<string, SourceDataTypeElement>();
-				flag &= OnFillLinkInformationInfoFromSource(TheSourceDocument);
-				flag &= CollectSourceDataTypes(TheSourceDocument);
-				flag &= LoadSourceDataTypes(TheSourceDocument);
-				flag &= CollectSourceSymbolsToBeLoaded(TheSourceDocument);
-				flag &= LoadSourceSymbols(TheSourceDocument);
+				succeeded &= OnFillLinkInformationInfoFromSource(TheSourceDocument);
+				succeeded &= CollectSourceDataTypes(TheSourceDocument);
+				succeeded &= LoadSourceDataTypes(TheSourceDocument);
+				succeeded &= CollectSourceSymbolsToBeLoaded(TheSourceDocument);
+				succeeded &= LoadSourceSymbols(TheSourceDocument);
 				// The work dictionary is dropped here only on the normal path; after an exception
 				// it stays referenced until the next Read or Update replaces it.
 				_DataTypesToProcess.Clear();
 				_DataTypesToProcess = null;
-				if (flag)
+				if (succeeded)
 				{
 					result = SubscribeResult.Success;
 				}
@@ -411,10 +411,10 @@ namespace JaldeMex.SymbolSharing
 				{
 					throw new UserCodeException(ex);
 				}
-				string text = _ModuleName + " Format : invalid data";
-				LogHelper.Error(text, ex);
-				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataSyntaxError, text);
-				OnError(this, ErrorCodes.ModuleDataError, text);
+				string message = _ModuleName + " Format : invalid data";
+				LogHelper.Error(message, ex);
+				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataSyntaxError, message);
+				OnError(this, ErrorCodes.ModuleDataError, message);
 				return SubscribeResult.BadProduct;
 			}
 			finally
@@ -443,7 +443,7 @@ namespace JaldeMex.SymbolSharing
 			{
 				return PublishResult.BadProduct;
 			}
-			bool flag = false;
+			bool published = false;
 			Stream stream = null;
 			SimpleFileConnection simpleFileConnection = WithConnection as SimpleFileConnection;
 			if (simpleFileConnection == null)
@@ -466,10 +466,10 @@ namespace JaldeMex.SymbolSharing
 				}
 				stream = new FileStream(simpleFileConnection.IdentifierName, fileMode, FileAccess.Write, FileShare.None);
 				GetModuleSettings();
-				flag = OnPublish(stream);
+				published = OnPublish(stream);
 				// Modified flags are reset only after a successful publish, so a failed write
 				// keeps the pending changes marked.
-				if (flag)
+				if (published)
 				{
 					_AssociatedLink.ResetAllModifiedFlag();
 				}
@@ -522,7 +522,7 @@ namespace JaldeMex.SymbolSharing
 					stream.Close();
 				}
 			}
-			if (flag)
+			if (published)
 			{
 				return PublishResult.Success;
 			}
@@ -545,7 +545,7 @@ namespace JaldeMex.SymbolSharing
 			{
 				return false;
 			}
-			bool flag = false;
+			bool updated = false;
 			GetModuleSettings();
 			if (!OpenModuleNameDocument(out object TheSourceDocument, _ConnectionInfo.IdentifierName))
 			{
@@ -554,7 +554,7 @@ namespace JaldeMex.SymbolSharing
 			try
 			{
 				_ConnectionInfo.ConnectionEstablished();
-				flag = UpdateContent(TheSourceDocument);
+				updated = UpdateContent(TheSourceDocument);
 			}
 			catch (UserCodeException)
 			{
@@ -568,17 +568,17 @@ namespace JaldeMex.SymbolSharing
 				{
 					throw new UserCodeException(ex);
 				}
-				string text = _ModuleName + " Format : invalid data";
-				LogHelper.Error(text, ex);
-				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataSyntaxError, text);
-				OnError(this, ErrorCodes.ModuleDataError, text);
-				flag = false;
+				string message = _ModuleName + " Format : invalid data";
+				LogHelper.Error(message, ex);
+				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataSyntaxError, message);
+				OnError(this, ErrorCodes.ModuleDataError, message);
+				updated = false;
 			}
 			finally
 			{
 				OnCloseModuleNameDocument(TheSourceDocument);
 			}
-			return flag;
+			return updated;
 		}
 
 		/// <summary>
@@ -587,7 +587,7 @@ namespace JaldeMex.SymbolSharing
 		/// </summary>
 		public bool UpdateWithCachedFile(string FileName)
 		{
-			bool flag = false;
+			bool updated = false;
 			GetModuleSettings();
 			if (!OpenModuleNameDocument(out object TheSourceDocument, _ConnectionInfo.IdentifierName))
 			{
@@ -596,7 +596,7 @@ namespace JaldeMex.SymbolSharing
 			try
 			{
 				_ConnectionInfo.ConnectionEstablished();
-				flag = UpdateContent(TheSourceDocument);
+				updated = UpdateContent(TheSourceDocument);
 			}
 			catch (UserCodeException)
 			{
@@ -610,17 +610,17 @@ namespace JaldeMex.SymbolSharing
 				{
 					throw new UserCodeException(ex);
 				}
-				string text = _ModuleName + " Format : invalid data";
-				LogHelper.Error(text, ex);
-				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataSyntaxError, text);
-				OnError(this, ErrorCodes.ModuleDataError, text);
-				flag = false;
+				string message = _ModuleName + " Format : invalid data";
+				LogHelper.Error(message, ex);
+				_AssociatedLink.AddDataErrorInfo(DataExchangeErrorCode.DataSyntaxError, message);
+				OnError(this, ErrorCodes.ModuleDataError, message);
+				updated = false;
 			}
 			finally
 			{
 				OnCloseModuleNameDocument(TheSourceDocument);
 			}
-			return flag;
+			return updated;
 		}
 
 		public event ModuleStateEventHandler OnSourceModified;
