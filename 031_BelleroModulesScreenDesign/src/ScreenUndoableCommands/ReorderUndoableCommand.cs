@@ -64,12 +64,12 @@ namespace Bellero.Modules.ScreenDesign.ScreenUndoableCommands
                 string itemType = string.Empty;
                 if (model == null)
                 {
-                    var model2 = (IScreenFolderModel)x;
+                    var folderModel = (IScreenFolderModel)x;
                     // A folder is identified by the id of its master screen, not by a panel id.
                     // GetItems resolves it through GetPanelFolder for that reason.
-                    idValue = model2.MasterScreen.Id;
+                    idValue = folderModel.MasterScreen.Id;
                     isFolder = true;
-                    itemType = model2.Type;
+                    itemType = folderModel.Type;
                 }
                 else
                 {

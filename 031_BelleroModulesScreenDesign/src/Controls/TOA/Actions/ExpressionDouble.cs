@@ -138,9 +138,9 @@ public sealed class ExpressionDouble : AbstractBlock
     internal override void UpdateConnectorArea()
     {
         var node = BlockNodeExtensions.FindNodeFromBlock(RootNode, this);
-        var pos0 = GetRhsParamPositionX(node);
+        var rhsPositionX = GetRhsParamPositionX(node);
         var rightConnector = FindConnector(ConnectAreaId.RhsParameter);
-        rightConnector.UpdatePosition(new Point(pos0, 20));
+        rightConnector.UpdatePosition(new Point(rhsPositionX, 20));
     }
 
     internal override void UpdateLayout(BlockNode node)

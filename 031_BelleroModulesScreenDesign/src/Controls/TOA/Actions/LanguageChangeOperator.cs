@@ -21,12 +21,12 @@ namespace Bellero.Modules.ScreenDesign.Controls.TOA.Actions
         {
             FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(LanguageChangeOperator), new FrameworkPropertyMetadata(typeof(LanguageChangeOperator)));
 
-            var br2 = new SolidColorBrush(Color.FromRgb(0xc1, 0x9f, 0x03));
-            if (br2.CanFreeze)
+            var background = new SolidColorBrush(Color.FromRgb(0xc1, 0x9f, 0x03));
+            if (background.CanFreeze)
             {
-                br2.Freeze();
+                background.Freeze();
             }
-            backgroundBrush = br2;
+            backgroundBrush = background;
 
             var fg = new SolidColorBrush(Colors.White);
             if (fg.CanFreeze)

@@ -787,8 +787,8 @@ namespace Bellero.Modules.ScreenDesign.Controls.TOA.Panels
         {
             // Pushing RootBlockNode to its source lets the bound model react. When the source
             // assigns a new tree, OnRootBlockNodeChanged rebuilds the panel.
-            var bexp0 = GetBindingExpression(RootBlockNodeProperty);
-            bexp0?.UpdateSource();
+            var bindingExpression = GetBindingExpression(RootBlockNodeProperty);
+            bindingExpression?.UpdateSource();
         }
 
         private static double GetOwnerHeight(FrameworkElement element)
