@@ -290,18 +290,18 @@ namespace Bellero.Infrastructure.Controls
                     continue;
                 }
 
-                var text = (i + CountShift - countShift).ToString(CultureInfo.InvariantCulture);
+                var label = (i + CountShift - countShift).ToString(CultureInfo.InvariantCulture);
 
-                var g = new ushort[text.Length];
-                var w = new double[text.Length];
+                var g = new ushort[label.Length];
+                var w = new double[label.Length];
                 double width = 0;
                 var fontSize = 10d;
 
-                for (var c = 0; c < text.Length; c++)
+                for (var c = 0; c < label.Length; c++)
                 {
                     // AdvanceWidths are relative to the em size, so they are scaled by fontSize.
                     // The total width centres the label on its tick.
-                    var glyph = glyphTypeface.CharacterToGlyphMap[text[c]];
+                    var glyph = glyphTypeface.CharacterToGlyphMap[label[c]];
                     g[c] = glyph;
                     var advance = glyphTypeface.AdvanceWidths[glyph] * fontSize;
                     w[c] = advance;

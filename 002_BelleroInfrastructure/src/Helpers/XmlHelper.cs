@@ -417,8 +417,8 @@ namespace Bellero.Infrastructure.Helpers
             {
                 // Any failure is only written to the debug output, and an empty dictionary is
                 // returned for the whole file.
-                var e1 = e.Message;
-                Debug.WriteLine(e1);
+                var message = e.Message;
+                Debug.WriteLine(message);
                 return new Dictionary<string, IDictionary<string, object>>();
             }
         }
@@ -476,14 +476,14 @@ namespace Bellero.Infrastructure.Helpers
 
                         // Drivers are grouped by the text of their Manufacturer property, in order
                         // of first appearance.
-                        if (!dic.TryGetValue(prop.Value, out List<XElement> list))
+                        if (!dic.TryGetValue(prop.Value, out List<XElement> manufacturerDrivers))
                         {
-                            list = new List<XElement>();
-                            dic.Add(prop.Value, list);
+                            manufacturerDrivers = new List<XElement>();
+                            dic.Add(prop.Value, manufacturerDrivers);
                         }
 
                         xdoc.Root.Name = "Driver";
-                        list.Add(xdoc.Root);
+                        manufacturerDrivers.Add(xdoc.Root);
                         // The Manufacturer property is removed because it moves up to become the
                         // ManufacturerName of the group element.
                         prop.Remove();
@@ -1114,10 +1114,10 @@ namespace Bellero.Infrastructure.Helpers
 
                         if (values != null && values.Count() > 0)
                         {
-                            int val = 0;
+                            int choiceIndex = 0;
                             foreach (string vcc in values)
                             {
-                                EnumValueItem item = new EnumValueItem(val++, vcc);
+                                EnumValueItem item = new EnumValueItem(choiceIndex++, vcc);
                                 voltageChoiceList.Add(item);
                             }
                         }
@@ -2786,15 +2786,15 @@ namespace Bellero.Infrastructure.Helpers
                         string[] availableSpeed = elements.Element(DriverExNames.Speed).Value.Split('|');
                         if (availableSpeed != null)
                         {
-                            int val = 0;
+                            int choiceIndex = 0;
                             foreach (string baud in availableSpeed)
                             {
                                 if (defaultValue == baud)
                                 {
-                                    defaultValue = val.ToString(CultureInfo.InvariantCulture);
+                                    defaultValue = choiceIndex.ToString(CultureInfo.InvariantCulture);
                                 }
 
-                                EnumValueItem item = new EnumValueItem(val++, baud);
+                                EnumValueItem item = new EnumValueItem(choiceIndex++, baud);
                                 choiceList.Add(item);
                             }
                         }
@@ -2814,15 +2814,15 @@ namespace Bellero.Infrastructure.Helpers
                                 string[] flowValues = sType.Element(XmlConditionNames.Flow).Value.Split('|');
                                 if (flowValues != null)
                                 {
-                                    int val = 0;
+                                    int choiceIndex = 0;
                                     foreach (string flow in flowValues)
                                     {
                                         if (defaultValue == flow)
                                         {
-                                            defaultValue = val.ToString(CultureInfo.InvariantCulture);
+                                            defaultValue = choiceIndex.ToString(CultureInfo.InvariantCulture);
                                         }
 
-                                        EnumValueItem item = new EnumValueItem(val++, flow);
+                                        EnumValueItem item = new EnumValueItem(choiceIndex++, flow);
                                         choiceList.Add(item);
                                     }
                                 }
@@ -2850,10 +2850,10 @@ namespace Bellero.Infrastructure.Helpers
                                     // on '/', and they are offered only when the selected
                                     // interface has SupportsPower "true".
                                     string[] serialPower = serialPowerItems.Split('/');
-                                    int val = 0;
+                                    int choiceIndex = 0;
                                     foreach (string values in serialPower)
                                     {
-                                        EnumValueItem item = new EnumValueItem(val++, values);
+                                        EnumValueItem item = new EnumValueItem(choiceIndex++, values);
                                         choiceList.Add(item);
                                     }
                                 }
@@ -3217,13 +3217,13 @@ namespace Bellero.Infrastructure.Helpers
                     {
                         if (propertyNode["Type"]?.ToString()?.ToUpperInvariant() == "STRUCT")
                         {
-                            object val = propertyNode["Value"];
+                            object structValue = propertyNode["Value"];
 
                             var valueList = new List<object>();
 
                             Dictionary<int, object> ordervalueList = new Dictionary<int, object>();
 
-                            if (val is List<object> childProperties)
+                            if (structValue is List<object> childProperties)
                             {
                                 for (int j = 0; j < childProperties.Count; j++)
                                 {
@@ -3881,13 +3881,13 @@ namespace Bellero.Infrastructure.Helpers
                 foreach (XElement items in field.Element("Items").Elements("Item"))
                 {
                     string value = items.Attribute("Value")?.Value;
-                    int.TryParse(value, out int val);
+                    int.TryParse(value, out int choiceValue);
 
                     XElement itemString = items.Element("Identity").Element(Default.String);
                     string localisedKey = itemString?.Attribute("StringID")?.Value;
                     if (itemString != null)
                     {
-                        EnumValueItem item = new EnumValueItem(val, itemString.Value, localisedKey);
+                        EnumValueItem item = new EnumValueItem(choiceValue, itemString.Value, localisedKey);
                         choiceList.Add(item);
                     }
                 }

@@ -65,8 +65,8 @@ namespace Bellero.Infrastructure.SearchUtility
             {
                 lock (_queueLock)
                 {
-                    Dictionary<T, MessageHolder> dictionary = _messageQueue;
-                    if (dictionary != null && dictionary.Count > 0)
+                    Dictionary<T, MessageHolder> messageQueue = _messageQueue;
+                    if (messageQueue != null && messageQueue.Count > 0)
                     {
                         return true;
                     }
