@@ -161,15 +161,15 @@ namespace Bellero.Modules.DataLogging.UndoRedoCommands
                     case UndoableAction.AddRecord:
                         // The group must still exist here, since its name starts the description.
                         int id = _args.LoggingGroupIds.First<int>();
-                        ILoggingGroup loggingGroup1 = _args.LoggingService.FindLoggingGroupByID(id);
-                        this.Description = loggingGroup1.Name + " " + _args.LocalizationFactory.GetLocalizedValue<string>(Bellero.Infrastructure.Constants.Localization.DataLoggingLocalizationAssembly + StringConstants.TXT_UNDOREDO_ADDGROUP);
+                        ILoggingGroup parentGroup = _args.LoggingService.FindLoggingGroupByID(id);
+                        this.Description = parentGroup.Name + " " + _args.LocalizationFactory.GetLocalizedValue<string>(Bellero.Infrastructure.Constants.Localization.DataLoggingLocalizationAssembly + StringConstants.TXT_UNDOREDO_ADDGROUP);
                         break;
 
                     case UndoableAction.RemoveRecord:
                         if (_args.LoggingGroupIds.Count <= 1)
                         {
-                            int id2 = _args.LoggingGroupIds.First<int>();
-                            ILoggingGroup loggingGroup = _args.LoggingService.FindLoggingGroupByID(id2);
+                            int groupId = _args.LoggingGroupIds.First<int>();
+                            ILoggingGroup loggingGroup = _args.LoggingService.FindLoggingGroupByID(groupId);
                             this.Description = loggingGroup.Name + " " + _args.LocalizationFactory.GetLocalizedValue<string>(Bellero.Infrastructure.Constants.Localization.DataLoggingLocalizationAssembly + StringConstants.TXT_UNDOREDO_REMOVEGROUP);
                         }
                         else
@@ -181,9 +181,9 @@ namespace Bellero.Modules.DataLogging.UndoRedoCommands
                     case UndoableAction.PasteRecord:
                         if (_args.LoggingGroupIds.Count <= 1)
                         {
-                            int id4 = _args.LoggingGroupIds.First<int>();
-                            ILoggingGroup loggingGroup3 = _args.LoggingService.FindLoggingGroupByID(id4);
-                            Description = loggingGroup3.Name + " " + _args.LocalizationFactory.GetLocalizedValue<string>(Bellero.Infrastructure.Constants.Localization.DataLoggingLocalizationAssembly + StringConstants.TXT_UNDOREDO_PASTEGROUP);
+                            int groupId = _args.LoggingGroupIds.First<int>();
+                            ILoggingGroup loggingGroup = _args.LoggingService.FindLoggingGroupByID(groupId);
+                            Description = loggingGroup.Name + " " + _args.LocalizationFactory.GetLocalizedValue<string>(Bellero.Infrastructure.Constants.Localization.DataLoggingLocalizationAssembly + StringConstants.TXT_UNDOREDO_PASTEGROUP);
                         }
                         else
                         {

@@ -691,10 +691,10 @@ namespace Bellero.Modules.DataLogging.ViewModels
             }
 
             Dictionary<string, int> ids = new Dictionary<string, int>();
-            List<IDataLoggingItemViewModel> list = this.SelectedRows?.Cast<IDataLoggingItemViewModel>().ToList();
-            if (list != null && list.Any())
+            List<IDataLoggingItemViewModel> selectedRows = this.SelectedRows?.Cast<IDataLoggingItemViewModel>().ToList();
+            if (selectedRows != null && selectedRows.Any())
             {
-                foreach (var item in list)
+                foreach (var item in selectedRows)
                 {
                     // The key is "recordId:groupId", for example "12:3" for record 12 in group 3.
                     // The record id alone can repeat across groups, so both parts are needed to
@@ -790,17 +790,17 @@ namespace Bellero.Modules.DataLogging.ViewModels
             else
             {
                 // Narrowing to one group first keeps record ids from other groups from matching.
-                var list = this.Groups.Where(x => x.LoggingGroup.Id == groupID).ToList();
+                var groupRows = this.Groups.Where(x => x.LoggingGroup.Id == groupID).ToList();
 
                 foreach (var recordID in recordIds)
                 {
                     // In the group-specific path, ids are plain boxed ints rather than
                     // "recordId:groupId" strings. The cast throws if any other type is passed.
-                    var tempVar = list.FirstOrDefault(item => item.LoggingRecord.Id == (int)recordID);
-                    if (tempVar != null)
+                    var row = groupRows.FirstOrDefault(item => item.LoggingRecord.Id == (int)recordID);
+                    if (row != null)
                     {
-                        this.Groups.Remove(tempVar);
-                        tempVar?.Dispose();
+                        this.Groups.Remove(row);
+                        row?.Dispose();
                     }
                 }
             }

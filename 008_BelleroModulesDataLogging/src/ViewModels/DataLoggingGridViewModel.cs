@@ -668,18 +668,18 @@ namespace Bellero.Modules.DataLogging.ViewModels
         /// </summary>
         private List<LoggingRecordsItemsViewModel> OrderBasedOnCollection(IList selectedItems)
         {
-            var dictionary = new Dictionary<int, LoggingRecordsItemsViewModel>();
+            var recordsByIndex = new Dictionary<int, LoggingRecordsItemsViewModel>();
             // The cast in foreach throws InvalidCastException if the list holds anything other
             // than LoggingRecordsItemsViewModel.
             foreach (LoggingRecordsItemsViewModel recordVM in selectedItems)
             {
-                if (!dictionary.Keys.Contains(LoggingRecords.IndexOf(recordVM)))
+                if (!recordsByIndex.Keys.Contains(LoggingRecords.IndexOf(recordVM)))
                 {
-                    dictionary.Add(LoggingRecords.IndexOf(recordVM), recordVM);
+                    recordsByIndex.Add(LoggingRecords.IndexOf(recordVM), recordVM);
                 }
             }
 
-            return dictionary.OrderBy(recordVmKeyValue => recordVmKeyValue.Key).Select(recordVmKeyValue => recordVmKeyValue.Value).ToList();
+            return recordsByIndex.OrderBy(recordVmKeyValue => recordVmKeyValue.Key).Select(recordVmKeyValue => recordVmKeyValue.Value).ToList();
         }
 
         /// <summary>

@@ -221,11 +221,11 @@ namespace Bellero.Modules.DataLogging.ViewModels.Editors
         {
             // The clipboard file holds serialized records. All of them are read into memory before
             // any change is made.
-            var list = await _propertyObjectSerializer.DeserializeAllNonBlockingAsync<LoggingRecord>(clipboardInfo.ClipboardFilePath).ToListAsync(cancellationToken).ConfigureAwait(true);
+            var pastedRecords = await _propertyObjectSerializer.DeserializeAllNonBlockingAsync<LoggingRecord>(clipboardInfo.ClipboardFilePath).ToListAsync(cancellationToken).ConfigureAwait(true);
 
             // Every pasted record is re-homed into the current group. GroupDetails must be
             // non-null here, or this throws a NullReferenceException.
-            foreach (var loggingRecord in list)
+            foreach (var loggingRecord in pastedRecords)
             {
                 // Clearing the id makes each paste a new record rather than a clash with the
                 // source record.
@@ -236,7 +236,7 @@ namespace Bellero.Modules.DataLogging.ViewModels.Editors
 
             var progressMessage = LocalizationTextProvider.Default.GetLocalizedText("Bellero.Main.Localization", "PASTE");
 
-            var cmd = new AddLoggingRecordWithBackupCommand(LoggingService, list, GroupDetails.UniqueId,
+            var cmd = new AddLoggingRecordWithBackupCommand(LoggingService, pastedRecords, GroupDetails.UniqueId,
                                                        new LoggingBackupData(LoggingService, null, ObjectType.LoggingRecord), UndoableAction.ActionPaste);
 
             await ExecuteUndoableCommandAsync(cmd, true, progressMessage).ConfigureAwait(true);
@@ -302,7 +302,7 @@ namespace Bellero.Modules.DataLogging.ViewModels.Editors
 
         private async Task<IList<PropertyObject>> GetPropertyObjectsCoreAsync(IList<ObjectInfo> objectInfo, CancellationToken cancellationToken)
         {
-            var list = new List<PropertyObject>();
+            var propertyObjects = new List<PropertyObject>();
             // Objects are grouped by type so that each type costs one service call. For example,
             // three record ids lead to a single GetByIdsAsync call. Types other than the two
             // handled below are skipped silently.
@@ -315,15 +315,15 @@ namespace Bellero.Modules.DataLogging.ViewModels.Editors
                     case ObjectType.AllLoggingSetting:
                         // The all-logging settings object is fetched once, whatever ids were
                         // passed.
-                        list.Add(await LoggingService.GetAllLoggingAsync(cancellationToken).ConfigureAwait(true));
+                        propertyObjects.Add(await LoggingService.GetAllLoggingAsync(cancellationToken).ConfigureAwait(true));
                         break;
                     case ObjectType.LoggingRecord:
-                        await list.AddRangeAsync(LoggingService.GetByIdsAsync<LoggingRecord>(uniqueIds, cancellationToken: cancellationToken)).ConfigureAwait(true);
+                        await propertyObjects.AddRangeAsync(LoggingService.GetByIdsAsync<LoggingRecord>(uniqueIds, cancellationToken: cancellationToken)).ConfigureAwait(true);
                         break;
                 }
             }
 
-            return list;
+            return propertyObjects;
         }
 
 

@@ -189,24 +189,24 @@ namespace Bellero.Modules.DataLogging.ViewModels.Explorer
                 throw new ArgumentNullException(nameof(arg));
             }
 
-            IList<ExplorerItemBase> list = new List<ExplorerItemBase>();
+            IList<ExplorerItemBase> matchingItems = new List<ExplorerItemBase>();
             switch (arg.ViewKey)
             {
                 case "AllLoggingEditor":
                 case "AllLoggingExplorer":
                     // The all-logging node is always the first child, because LoadData adds it
                     // before anything else.
-                    list.Add(_children.First());
+                    matchingItems.Add(_children.First());
                     break;
                 case "LoggingGroupEditor":
                 case "LoggingGroupExplorer":
-                    list.AddRange(GetLoggingGroupExplorerItems(arg.ObjectsToNavigate));
+                    matchingItems.AddRange(GetLoggingGroupExplorerItems(arg.ObjectsToNavigate));
                     break;
                 default:
-                    return Task.FromResult(list);
+                    return Task.FromResult(matchingItems);
             }
 
-            return Task.FromResult(list);
+            return Task.FromResult(matchingItems);
         }
 
         private IEnumerable<ExplorerItemBase> GetLoggingGroupExplorerItems(IList<NavigationObjectIdentifier> navigationObjectIdentifiers)
