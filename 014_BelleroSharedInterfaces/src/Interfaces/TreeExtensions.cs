@@ -48,12 +48,12 @@ namespace Bellero.SharedInterfaces.Interfaces
                     continue;
                 }
 
-                var list = new List<T>(below);
-                for (var i = list.Count - 1; i >= 0; i--)
+                var nodesBelow = new List<T>(below);
+                for (var i = nodesBelow.Count - 1; i >= 0; i--)
                 {
-                    if (list[i] != null)
+                    if (nodesBelow[i] != null)
                     {
-                        stack.Push(list[i]);
+                        stack.Push(nodesBelow[i]);
                     }
                 }
             }
