@@ -544,9 +544,9 @@ namespace Bellero.DomainLayer.Helpers
                 }
                 else
                 {
-                    if (prop.Value is ListValue list)
+                    if (prop.Value is ListValue listValue)
                     {
-                        foreach (var item in list)
+                        foreach (var item in listValue)
                         {
                             if (token.IsCancellationRequested)
                             {

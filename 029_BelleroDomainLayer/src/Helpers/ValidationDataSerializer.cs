@@ -147,15 +147,15 @@ namespace Bellero.DomainLayer.Helpers
                 return new Dictionary<string, object>();
 
             var data = new Dictionary<string, object>();
-            var list = new List<object>();
+            var itemDictionaries = new List<object>();
 
             foreach (var item in items)
             {
                 if (item != null)
-                    list.Add(item.GetSaveDictionary());
+                    itemDictionaries.Add(item.GetSaveDictionary());
             }
 
-            data[FeedbakItemsKey] = list;
+            data[FeedbakItemsKey] = itemDictionaries;
 
             return data;
         }

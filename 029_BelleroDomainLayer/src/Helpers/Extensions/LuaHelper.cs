@@ -25,13 +25,13 @@ namespace Bellero.DomainLayer.Helpers.Extensions
             foreach (KeyValuePair<string, object> dic in bindingDict)
             {
                 string key = dic.Key;
-                object val = dic.Value;
+                object value = dic.Value;
 
                 IList<IDictionary<string, object>> obj_l;
 
                 // A list of dictionaries becomes a Lua array of tables, each element wrapped in
                 // its own braces.
-                if ((obj_l = val as IList<IDictionary<string, object>>) != null)
+                if ((obj_l = value as IList<IDictionary<string, object>>) != null)
                 {
                     DomainLayerUtilities.TabAndAppendLine(sb, key + " = {", indent);
                     foreach (IDictionary<string, object> p in obj_l)
@@ -43,21 +43,21 @@ namespace Bellero.DomainLayer.Helpers.Extensions
 
                     DomainLayerUtilities.TabAndAppendLine(sb, "},", indent);
                 }
-                else if (val is IDictionary<string, object>)
+                else if (value is IDictionary<string, object>)
                 {
                     DomainLayerUtilities.TabAndAppendLine(sb, key + " = {", nowindent);
-                    IDictionary<string, object> dir_obj = (IDictionary<string, object>)val;
+                    IDictionary<string, object> dir_obj = (IDictionary<string, object>)value;
                     DomainLayerUtilities.TabAndAppendLine(sb, GetLuaString(dir_obj, nowindent), 1);
                     DomainLayerUtilities.TabAndAppendLine(sb, "},", nowindent);
                 }
-                else if (val != null)
+                else if (value != null)
                 {
                     // Scalar values are written with their default ToString, so strings must
                     // already be quoted, e.g. through ConvertToStringForLuaCode. Null values are
                     // skipped entirely.
                     DomainLayerUtilities.TabAndAppendLine(
                         sb,
-                        key + " = " + val + ",",
+                        key + " = " + value + ",",
                         nowindent);
                 }
             }

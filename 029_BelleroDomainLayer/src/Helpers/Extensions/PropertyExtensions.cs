@@ -305,7 +305,7 @@ namespace Bellero.DomainLayer.Helpers.Extensions
             {
                 if (p.Children.Any())
                 {
-                    var contents = p.Value is IListProperty list ? list.Contents : new List<IPropertyCollectionValue> { p.Value as IPropertyCollectionValue };
+                    var contents = p.Value is IListProperty listProperty ? listProperty.Contents : new List<IPropertyCollectionValue> { p.Value as IPropertyCollectionValue };
                     var childProperties = defaults.FirstOrDefault(d => d.Name.Equals(p.Name))?.Children;
                     foreach (var content in contents)
                     {

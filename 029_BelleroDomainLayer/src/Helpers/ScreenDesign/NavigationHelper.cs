@@ -47,16 +47,16 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         {
             // Folders without a master screen get id -1 and a null type. No panel is expected to
             // match -1, so these entries are skipped during generation.
-            var tmp = new NavigationInfo(folder.MasterScreen != null ? folder.MasterScreen.Id : -1, folder.MasterScreen?.MasterScreenType);
+            var navigationInfo = new NavigationInfo(folder.MasterScreen != null ? folder.MasterScreen.Id : -1, folder.MasterScreen?.MasterScreenType);
 
             foreach (var item in folder.Children.OfType<IScreenFolderModel>())
             {
-                var tmpinfo = this.CreateNavigationInfo(item);
+                var childInfo = this.CreateNavigationInfo(item);
 
-                tmp.ChildrenInfo.Add(tmpinfo);
+                navigationInfo.ChildrenInfo.Add(childInfo);
             }
 
-            return tmp;
+            return navigationInfo;
         }
 
         /// <summary>
@@ -438,13 +438,13 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
             if (ids.Count > 0)
             {
                 // Create condition and operations for each menu item
-                var tmp = new Dictionary<string, object>
+                var menuItemStatement = new Dictionary<string, object>
                 {
                     ["Condition"] = this.GetCondition(ids.First()),
                     ["Operations"] = this.GetOperationsWithOutStatements(ids.First(), type)
                 };
 
-                (result["Statements"] as IList<object>)?.Add(tmp);
+                (result["Statements"] as IList<object>)?.Add(menuItemStatement);
 
                 // Create else statement if it is not last menu item
                 ids.Remove(ids.First());
@@ -591,18 +591,18 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         {
             return operations.FirstOrDefault(x =>
             {
-                if (x.TryGetValue("Operations", out IList<object> tmpo1))
+                if (x.TryGetValue("Operations", out IList<object> childOperations))
                 {
-                    foreach (var item in tmpo1)
+                    foreach (var item in childOperations)
                     {
-                        var tmpo2 = item as IDictionary<string, object>;
+                        var operation = item as IDictionary<string, object>;
 
                         // An operation matches only when it is a "ScreenChange" whose method is
                         // "setScreenId" with an int "Value" equal to the id. The first such
                         // operation in the list is returned.
-                        if (tmpo2 is IDictionary<string, object> && tmpo2.TryGetValue("OperationType", out string tmpo3) && tmpo3 == "ScreenChange" &&
-                            tmpo2.TryGetValue("Method", out IDictionary<string, object> tmpo4) && tmpo4.TryGetValue("Name", out string tmpo5) && tmpo5 == "setScreenId" &&
-                            tmpo4.TryGetValue("Value", out int tmpo6) && tmpo6 == id)
+                        if (operation is IDictionary<string, object> && operation.TryGetValue("OperationType", out string operationType) && operationType == "ScreenChange" &&
+                            operation.TryGetValue("Method", out IDictionary<string, object> method) && method.TryGetValue("Name", out string methodName) && methodName == "setScreenId" &&
+                            method.TryGetValue("Value", out int screenId) && screenId == id)
                         {
                             return true;
                         }

@@ -525,13 +525,13 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
             bool boolValue;
             // ElementAt throws when the index is past the children. Only null children or null
             // text fall back to "false".
-            string temp = arguments.Children?.OfType<ScriptNode>()?.ElementAt(elementNumber)?.ToString();
-            if (null == temp)
+            string argumentText = arguments.Children?.OfType<ScriptNode>()?.ElementAt(elementNumber)?.ToString();
+            if (null == argumentText)
             {
-                temp = "false";
+                argumentText = "false";
             }
 
-            bool.TryParse(temp, out boolValue);
+            bool.TryParse(argumentText, out boolValue);
             return boolValue;
         }
 
@@ -676,11 +676,11 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
                 leftExpression = string.Empty;
                 if (!onlyRight)
                 {
-                    var isMinusExpression2 = IsUnaryMinusExpressionNode(left);
+                    var isLeftMinusExpression = IsUnaryMinusExpressionNode(left);
 
                     leftExpression = CheckAndRegisterValues(GetTargetData(left), ref values);
 
-                    if (isMinusExpression2)
+                    if (isLeftMinusExpression)
                     {
                         leftExpression = "-" + leftExpression;
                     }
@@ -728,13 +728,13 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
             int intValue;
             // ElementAt throws when the index is out of range. A null child falls back to 0, and
             // text that does not parse also gives 0.
-            string temp = arguments.Children?.OfType<ScriptNode>()?.ElementAt(elementNumber)?.ToString();
-            if (null == temp)
+            string argumentText = arguments.Children?.OfType<ScriptNode>()?.ElementAt(elementNumber)?.ToString();
+            if (null == argumentText)
             {
-                temp = "0";
+                argumentText = "0";
             }
 
-            int.TryParse(temp, out intValue);
+            int.TryParse(argumentText, out intValue);
             return intValue;
         }
 
@@ -759,9 +759,9 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
             // becomes "A.B".
             if (name?.StartsWith("@", StringComparison.OrdinalIgnoreCase) == true)
             {
-                var temp = name.Split('.').ToList();
-                temp.RemoveAt(0);
-                name = string.Join(".", temp.ToArray());
+                var segments = name.Split('.').ToList();
+                segments.RemoveAt(0);
+                name = string.Join(".", segments.ToArray());
             }
 
             return name ?? string.Empty;
@@ -1020,34 +1020,34 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
                 return -1;
             }
 
-            string temp = string.Empty;
+            string variableName = string.Empty;
 
             if (isIndirect)
             {
-                temp = GetDefaultNameIndirect(node);
+                variableName = GetDefaultNameIndirect(node);
             }
             else
             {
-                temp = GetNameWithoutNamespace(node);
-                temp = temp.Replace(" ", string.Empty);
+                variableName = GetNameWithoutNamespace(node);
+                variableName = variableName.Replace(" ", string.Empty);
             }
 
             // When the whole name is not found, the first child is tried. This covers member
             // access like "var.Value".
-            IVariable variable = service.FindByName(temp);
+            IVariable variable = service.FindByName(variableName);
 
             if (variable == null && node.Children.Count > 0)
             {
                 if (isIndirect)
                 {
-                    temp = GetDefaultNameIndirect(node.Children[0] as ScriptNode);
+                    variableName = GetDefaultNameIndirect(node.Children[0] as ScriptNode);
                 }
                 else
                 {
-                    temp = GetNameWithoutNamespace(node.Children[0].ToString().Replace(" ", string.Empty));
+                    variableName = GetNameWithoutNamespace(node.Children[0].ToString().Replace(" ", string.Empty));
                 }
 
-                variable = service.FindByName(temp);
+                variable = service.FindByName(variableName);
             }
 
             if (variable != null)
@@ -1196,14 +1196,14 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
 
             // The first segment names any descendant object of the root, and the rest is checked
             // as that object's property path.
-            var obj = rootObject.DescendantsAndSelf().FirstOrDefault(x => x.Name == ps[0]);
+            var namedObject = rootObject.DescendantsAndSelf().FirstOrDefault(x => x.Name == ps[0]);
 
-            if (obj == null)
+            if (namedObject == null)
             {
                 return false;
             }
 
-            return IsValidMyPropertyPath(obj, propertyPath.RemoveIfStartsWith(ps[0] + ".", StringComparison.OrdinalIgnoreCase));
+            return IsValidMyPropertyPath(namedObject, propertyPath.RemoveIfStartsWith(ps[0] + ".", StringComparison.OrdinalIgnoreCase));
         }
 
         /// <summary>
@@ -1726,30 +1726,30 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         {
             // Dots and brackets all split the path, and empty pieces are dropped. For example
             // "Fill.Color" becomes ["Fill", "Color"].
-            string[] list = PropertyDelimiterExpression.Split(properties).Where(x => !string.IsNullOrEmpty(x)).ToArray();
-            if (list.Length == 0)
+            string[] pathSegments = PropertyDelimiterExpression.Split(properties).Where(x => !string.IsNullOrEmpty(x)).ToArray();
+            if (pathSegments.Length == 0)
             {
                 return null;
             }
 
-            IProperty prop = target?.Properties?.FirstOrDefault(x => x.Name == list[0]);
-            IPropertyValue val = prop?.Value;
+            IProperty prop = target?.Properties?.FirstOrDefault(x => x.Name == pathSegments[0]);
+            IPropertyValue currentValue = prop?.Value;
 
             // A segment that matches neither a list nor a collection leaves prop unchanged. An
             // unknown trailing segment therefore returns the last property that resolved.
-            foreach (var item in list.Skip(1))
+            foreach (var item in pathSegments.Skip(1))
             {
-                IListProperty arrVal = val as IListProperty;
+                IListProperty arrVal = currentValue as IListProperty;
                 IPropertyCollectionValue grpVal = null;
-                if (val is IPropertyCollectionValue)
+                if (currentValue is IPropertyCollectionValue)
                 {
-                    grpVal = val as IPropertyCollectionValue;
+                    grpVal = currentValue as IPropertyCollectionValue;
                 }
-                else if (val is IBrushValue)
+                else if (currentValue is IBrushValue)
                 {
                     // Brush values are walked through their child collection, so a brush path can
                     // go down into its parts.
-                    grpVal = val.Children as IPropertyCollectionValue;
+                    grpVal = currentValue.Children as IPropertyCollectionValue;
                 }
 
                 if (arrVal != null)
@@ -1759,12 +1759,12 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
                     // Channels lists take a 1-based index from the path while every other list
                     // takes it as 0-based; a Channels index of 1 reads element 0. A non-numeric
                     // index parses to 0, so on Channels it reads element -1.
-                    val = prop.Name.Equals("Channels") ? arrVal[index - 1] : arrVal[index]; // 1 base in UI, but 0 base in model
+                    currentValue = prop.Name.Equals("Channels") ? arrVal[index - 1] : arrVal[index]; // 1 base in UI, but 0 base in model
                 }
                 else if (grpVal != null)
                 {
                     prop = grpVal?.FirstOrDefault(x => x.Name == item);
-                    val = prop?.Value;
+                    currentValue = prop?.Value;
                 }
             }
             
@@ -2862,9 +2862,9 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
                 dataList.AddRange(trigger);
             }
 
-            foreach (var obj in target.PropertyObjects)
+            foreach (var childObject in target.PropertyObjects)
             {
-                var child = GetTOAData(screen, obj, service);
+                var child = GetTOAData(screen, childObject, service);
                 // Child objects are walked depth-first, so a parent's entries always come before
                 // its descendants' entries.
                 dataList = dataList.Concat(child).ToList();
