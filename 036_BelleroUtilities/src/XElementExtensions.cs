@@ -16,7 +16,7 @@ namespace Bellero.Utilities
                 return 0;
             }
 
-            return int.TryParse(element.Value, out var val) ? val : 0;
+            return int.TryParse(element.Value, out var parsed) ? parsed : 0;
         }
     }
 }

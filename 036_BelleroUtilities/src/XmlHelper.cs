@@ -1015,12 +1015,12 @@ namespace Bellero.Utilities
             {
                 foreach (var prop in props)
                 {
-                    var temp = prop as Dictionary<string, object>;
-                    object tempName = string.Empty;
-                    if (temp != null)
+                    var propertyData = prop as Dictionary<string, object>;
+                    object name = string.Empty;
+                    if (propertyData != null)
                     {
-                        temp.TryGetValue("Name", out tempName);
-                        if (string.Equals(tempName.ToString(), propName, StringComparison.OrdinalIgnoreCase))
+                        propertyData.TryGetValue("Name", out name);
+                        if (string.Equals(name.ToString(), propName, StringComparison.OrdinalIgnoreCase))
                         {
                             return true;
                         }
@@ -1037,12 +1037,12 @@ namespace Bellero.Utilities
             {
                 foreach (var prop in XmlEquipmentGroupInfo.ChildItems)
                 {
-                    var temp = prop as Dictionary<string, object>;
-                    object tempName = string.Empty;
-                    if (temp != null)
+                    var propertyData = prop as Dictionary<string, object>;
+                    object name = string.Empty;
+                    if (propertyData != null)
                     {
-                        temp.TryGetValue("Name", out tempName);
-                        if (string.Equals(tempName.ToString(), childPropName, StringComparison.OrdinalIgnoreCase))
+                        propertyData.TryGetValue("Name", out name);
+                        if (string.Equals(name.ToString(), childPropName, StringComparison.OrdinalIgnoreCase))
                         {
                             return true;
                         }
@@ -1458,12 +1458,12 @@ namespace Bellero.Utilities
                             childPropName = eleName;
                             if (childPropType == "Choice")
                             {
-                                var items1 = item.Element("Items").Elements("Item");
-                                foreach (var item1 in items1)
+                                var choiceElements = item.Element("Items").Elements("Item");
+                                foreach (var choiceElement in choiceElements)
                                 {
-                                    string value = item1.Attribute("Value")?.Value;
+                                    string value = choiceElement.Attribute("Value")?.Value;
                                     int.TryParse(value, out int valueIndex);
-                                    var identiyItem = item1.Element("Identity").Element("String");
+                                    var identiyItem = choiceElement.Element("Identity").Element("String");
                                     string id = identiyItem.Attribute("StringID")?.Value;
                                     if (identiyItem != null)
                                     {
@@ -1535,8 +1535,8 @@ namespace Bellero.Utilities
 
         private static string GetLinkInterfaces(XPathNavigator seriesNode)
         {
-            var temp = seriesNode.SelectSingleNode("Info/LinkInterfaces");
-            return temp?.Value;
+            var linkInterfacesNode = seriesNode.SelectSingleNode("Info/LinkInterfaces");
+            return linkInterfacesNode?.Value;
         }
 
         private static Dictionary<string, object> GetMatchingProperty(XElement condition, IEnumerable<Dictionary<string, object>> properties)
@@ -1720,8 +1720,8 @@ namespace Bellero.Utilities
 
                     break;
                 case "SerialPower":
-                    var commonPropertyNodes1 = comPort.Element("InterfaceList").Elements();
-                    foreach (var node in commonPropertyNodes1)
+                    var interfaceNodes = comPort.Element("InterfaceList").Elements();
+                    foreach (var node in interfaceNodes)
                     {
                         if (node.Attribute("Type").Value != sioDefaultValue)
                         {
@@ -1741,9 +1741,9 @@ namespace Bellero.Utilities
 
                         if (valueIsPower == "true")
                         {
-                            var items2 = serialPowerItems.Split('/');
+                            var powerItems = serialPowerItems.Split('/');
                             int itemIndex = 0;
-                            foreach (var item in items2)
+                            foreach (var item in powerItems)
                             {
                                 var choice = new EnumValueItem(itemIndex++, item, null);
                                 choiceList.Add(choice);
@@ -1758,8 +1758,8 @@ namespace Bellero.Utilities
 
             // The default always ends up as an integer string; a value that matched no item and
             // does not parse becomes "0".
-            int.TryParse(defaultValue, out int value1);
-            defaultValue = value1.ToString(CultureInfo.InvariantCulture);
+            int.TryParse(defaultValue, out int defaultIndex);
+            defaultValue = defaultIndex.ToString(CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -1943,19 +1943,19 @@ namespace Bellero.Utilities
         private static bool IsConditionMatched(XElement condtions, object data)
         {
             var op = condtions.Attribute("Operator").Value;
-            var val = condtions.Attribute("Value").Value;
+            var conditionValue = condtions.Attribute("Value").Value;
             var controlValue = ConvertData(data);
             bool result = false;
             switch (op)
             {
                 case "Equal":
-                    result = val == controlValue;
+                    result = conditionValue == controlValue;
                     break;
                 case "NotEqual":
-                    result = val != controlValue;
+                    result = conditionValue != controlValue;
                     break;
                 case "Set":
-                    result = val.Split(',').Contains(controlValue);
+                    result = conditionValue.Split(',').Contains(controlValue);
                     break;
             }
 
@@ -2234,8 +2234,8 @@ namespace Bellero.Utilities
 
             if (lastProperty != null)
             {
-                object temp;
-                if (lastProperty.TryGetValue("XPathValue", out temp))
+                object existingXPath;
+                if (lastProperty.TryGetValue("XPathValue", out existingXPath))
                 {
                     if (isConditionSatisfied)
                     {
@@ -2269,8 +2269,8 @@ namespace Bellero.Utilities
 
             if (lastProperty != null)
             {
-                object temp;
-                if (lastProperty.TryGetValue("XPathValue", out temp))
+                object existingXPath;
+                if (lastProperty.TryGetValue("XPathValue", out existingXPath))
                 {
                     if (isConditionSatisfied)
                     {
@@ -2295,14 +2295,14 @@ namespace Bellero.Utilities
             const string path = "PropertyInfo/Property[@Name=\"{0}\"]";
             ParentXpathValue = FormattableString.Invariant($"{string.Format(CultureInfo.InvariantCulture, path, propertyName)}");
 
-            var props1 = GetLastPropertyNode(props);
+            var lastProperty = GetLastPropertyNode(props);
 
-            object temp;
+            object existingXPath;
             // Stores the path only on entries that have none yet, so a path set earlier by a
             // condition is kept.
-            if (props1 != null && !props1.TryGetValue("XPathValue", out temp))
+            if (lastProperty != null && !lastProperty.TryGetValue("XPathValue", out existingXPath))
             {
-                props1.Add("XPathValue", ParentXpathValue);
+                lastProperty.Add("XPathValue", ParentXpathValue);
             }
         }
 
