@@ -117,11 +117,11 @@ namespace Bellero.LanreLix.Classes.V24
         /// <returns>Returns the name of the series.</returns>
         public string GetSeriesName()
         {
-            var val = ServiceXmlNavigator?.SelectSingleNode("/SoImagine/Targets/Target/Property[@ID='RuntimeSeries']")?.Value;
-            if (val == null)
+            var seriesName = ServiceXmlNavigator?.SelectSingleNode("/SoImagine/Targets/Target/Property[@ID='RuntimeSeries']")?.Value;
+            if (seriesName == null)
                 return string.Empty;
             // The series HMIDT is reported as HMIGTU; every other value passes through unchanged.
-            return val == "HMIDT" ? "HMIGTU" : val;
+            return seriesName == "HMIDT" ? "HMIGTU" : seriesName;
         }
 
         /// <summary>

@@ -137,12 +137,12 @@ namespace Bellero.LanreLix.Classes.V30
                                 {
                                     if (driverPropertyObject.Type == "Enum")
                                     {
-                                        int val = 0;
+                                        int enumIndex = 0;
                                         // A numeric value is stored directly as the enum index.
                                         // Otherwise the value is matched to an item by its display
                                         // text.
-                                        if (int.TryParse(driverProperty.Value, out val))
-                                            driver.Properties[propertyId] = val;
+                                        if (int.TryParse(driverProperty.Value, out enumIndex))
+                                            driver.Properties[propertyId] = enumIndex;
                                         else
                                         {
                                             var enumValue = driverPropertyObject.Value as EnumValue;

@@ -253,14 +253,14 @@ namespace Bellero.LanreLix.Classes.V30
         {
             // The ObjectType under the binding source decides the kind of binding. A missing or
             // blank type, or one not handled below, means the property is not bound.
-            XPathNavigator node2 = navigator.SelectNode(xmlPath + "/Binding/{Source}/PropertyBinding/{ObjectType}");
-            var value2 = node2?.Value;
-            if (string.IsNullOrWhiteSpace(value2))
+            XPathNavigator objectTypeNode = navigator.SelectNode(xmlPath + "/Binding/{Source}/PropertyBinding/{ObjectType}");
+            var objectType = objectTypeNode?.Value;
+            if (string.IsNullOrWhiteSpace(objectType))
             {
                 return null;
             }
 
-            switch (value2)
+            switch (objectType)
             {
                 case "Variable":
                     return Utility.CreateVariableBinding(navigator, xmlPath, "", false);

@@ -85,27 +85,27 @@ namespace Bellero.LanreLix.Classes.V30
                 // third are not looked at.
                 if (i == 1)
                 {
-                    var rowHeight1 = 0;
+                    var headerHeight = 0;
                     // A height that is not an integer, such as "*" or "Auto", fails TryParse and
                     // means no header. So does a height of 0 or 1; for example, "1" gives no
                     // header and "40" gives HeaderHeight 40.
-                    addedHeader = int.TryParse(rowData.Value, out rowHeight1) && rowHeight1 > 1;
+                    addedHeader = int.TryParse(rowData.Value, out headerHeight) && headerHeight > 1;
                     //Header is not present if row-height is <= 1
                     if (addedHeader)
                     {
                         screen.Properties["EnableHeader"] = true;
-                        screen.Properties["HeaderHeight"] = rowHeight1;
+                        screen.Properties["HeaderHeight"] = headerHeight;
                     }
                 }
                 else if (i == 3)
                 {
-                    var rowHeight3 = 0;
-                    addedFooter = int.TryParse(rowData.Value, out rowHeight3) && rowHeight3 > 1;
+                    var footerHeight = 0;
+                    addedFooter = int.TryParse(rowData.Value, out footerHeight) && footerHeight > 1;
                     //Footer is no present if row-height is <= 1
                     if (addedFooter)
                     {
                         screen.Properties["EnableFooter"] = true;
-                        screen.Properties["FooterHeight"] = rowHeight3;
+                        screen.Properties["FooterHeight"] = footerHeight;
                     }
                 }
             }

@@ -137,13 +137,13 @@ namespace Bellero.LanreLix.Classes.V30
 
             // Each child element of the root is one object type, named after the element, and
             // every one of its children must be an element carrying an ID attribute.
-            foreach (XmlElement element1 in root)
+            foreach (XmlElement objectTypeElement in root)
             {
-                var propertyMapObj = new PropertyMapper { ObjectType = element1.Name };
-                foreach (XmlElement element2 in element1.ChildNodes)
+                var propertyMapObj = new PropertyMapper { ObjectType = objectTypeElement.Name };
+                foreach (XmlElement mappingElement in objectTypeElement.ChildNodes)
                 {
                     // ID is the old property name and the inner text the new one.
-                    propertyMapObj.AddMapping(element2.Attributes["ID"].InnerText, element2.InnerText);
+                    propertyMapObj.AddMapping(mappingElement.Attributes["ID"].InnerText, mappingElement.InnerText);
                 }
                 _propertyMapList.Add(propertyMapObj);
             }

@@ -189,7 +189,7 @@ namespace Bellero.LanreLix.Classes.V30
                 expressionId = 1;
             }
 
-            var source1 = new Dictionary<string, object>
+            var languageTableSource = new Dictionary<string, object>
                           {
                               {"Type", "IdentifierName"},
                               {"ObjectType", V24ExpressionConst.LanguageTable},
@@ -201,7 +201,7 @@ namespace Bellero.LanreLix.Classes.V30
                               {
                                   { "Type", "Binding" }, 
                                   { "BindingType", V24ExpressionConst.LanguageTable }, 
-                                  { "Source", source1 }, 
+                                  { "Source", languageTableSource }, 
                                   { "Mode", mode }
                               };
 
@@ -502,12 +502,12 @@ namespace Bellero.LanreLix.Classes.V30
             }
 
             // In V30 all media contents are in .png extension
-            var imageFlePath2 = Path.ChangeExtension(imageFlePath, "png");
+            var pngFilePath = Path.ChangeExtension(imageFlePath, "png");
 
             // link / point to new file
-            File.Move(imageFlePath, imageFlePath2);
+            File.Move(imageFlePath, pngFilePath);
 
-            var image = DomainLayer.ResourceService.SetResource(new Property(String.Empty), imageFlePath2, "Image");
+            var image = DomainLayer.ResourceService.SetResource(new Property(String.Empty), pngFilePath, "Image");
 
             // The displayed file name comes from the resource whose Name equals imageId. When
             // there is none, the given imageName or the id plus ".png" is used instead.
@@ -763,10 +763,9 @@ namespace Bellero.LanreLix.Classes.V30
             var navigator = ServiceLocator.Resolve<IPanelServiceReader>()[objectPanelName].ServiceXmlNavigator;
             // The object is searched first under any Canvas and then under any Grid of the panel.
             // If neither holds it, the next call runs on a null node.
-            var obj = navigator.SelectSingleNode("/SoImagine/Services/Panel//Canvas/*[Property[@ID='Name']='" + objectName + "']") ??
+            var objectNode = navigator.SelectSingleNode("/SoImagine/Services/Panel//Canvas/*[Property[@ID='Name']='" + objectName + "']") ??
                       navigator.SelectSingleNode("/SoImagine/Services/Panel//Grid/*[Property[@ID='Name']='" + objectName + "']");
-            var type = obj.GetStringValueFromProperty("Type");
-            return type;
+            return objectNode.GetStringValueFromProperty("Type");
         }
 
         /// <summary>

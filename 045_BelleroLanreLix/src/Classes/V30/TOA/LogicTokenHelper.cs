@@ -92,7 +92,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA
             // Else
             if (elseOperationNode != null && logicToken.Children.Count > 3)
             {
-                var thenTokens2 = logicToken.Children[3];
+                var elseTokens = logicToken.Children[3];
 
                 var operationNodes = elseOperationNode.Select("Operation|ConditionalOperation");
                 // This loop has no null check on the selection, unlike the then-branch.
@@ -106,11 +106,11 @@ namespace Bellero.LanreLix.Classes.V30.TOA
                         {
                             // ConditionalOperationの結果をインタロックしていたことに対応したIfTokenの生成（Ifのbodyにはアイテムコピーしかなく何もせず、Endの前に挿入する）
                             interlockConditionalToken.Children[2].AddChild(operationBody);
-                            thenTokens2.AddChild(interlockConditionalToken);
+                            elseTokens.AddChild(interlockConditionalToken);
                         }
                         else
                         {
-                            thenTokens2.AddChild(operationBody);
+                            elseTokens.AddChild(operationBody);
                         }
                     }
                 }

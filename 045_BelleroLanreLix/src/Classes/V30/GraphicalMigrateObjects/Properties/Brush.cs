@@ -231,8 +231,8 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
                 return null;
             else if (values.Any(x =>
             {
-                var dictionary = x as Dictionary<string, object>;
-                if (dictionary.ContainsKey("Name") && dictionary["Name"].ToString() == "Color1")
+                var colorEntry = x as Dictionary<string, object>;
+                if (colorEntry.ContainsKey("Name") && colorEntry["Name"].ToString() == "Color1")
                 {
                     return true;
                 }
@@ -390,11 +390,11 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
         /// </summary>
         private List<object> GetColorDictionary(dynamic colorValue, dynamic transparency, bool colorIndexEnabled = true)
         {
-            var dictionary = new List<object>();
-            dictionary.Add(Utility.GetDictionary("ColorIndexEnabled", PropertyValueType.Bool, colorIndexEnabled));
-            dictionary.Add(Utility.GetDictionary("Value", PropertyValueType.Int, colorValue));
-            dictionary.Add(Utility.GetDictionary("Transparency", PropertyValueType.Int, transparency));
-            return dictionary;
+            var colorProperties = new List<object>();
+            colorProperties.Add(Utility.GetDictionary("ColorIndexEnabled", PropertyValueType.Bool, colorIndexEnabled));
+            colorProperties.Add(Utility.GetDictionary("Value", PropertyValueType.Int, colorValue));
+            colorProperties.Add(Utility.GetDictionary("Transparency", PropertyValueType.Int, transparency));
+            return colorProperties;
         }
 
         /// <summary>

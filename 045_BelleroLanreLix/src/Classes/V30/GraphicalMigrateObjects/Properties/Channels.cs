@@ -44,11 +44,11 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
                     channelList.AddIfNotNull(MigrateMax(channelNavigator));
                 }
 
-                var dictionary = new Dictionary<string, object>
+                var channelEntry = new Dictionary<string, object>
                 {
                     { "Value", channelList }
                 };
-                channelsList.Add(dictionary);
+                channelsList.Add(channelEntry);
             }
 
             return Utility.GetDictionary("Channels", PropertyValueType.StructList, PropertyValueType.List, channelsList);

@@ -76,11 +76,11 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
                     columnList.AddIfNotNull(Utility.GetDictionary("Converter", PropertyValueType.String, "SeverityToImageConverter"));
                 }
 
-                var dictionary = new Dictionary<string, object>
+                var columnEntry = new Dictionary<string, object>
                 {
                     { "Value", columnList }
                 };
-                columnsList.Add(dictionary);
+                columnsList.Add(columnEntry);
             }
 
             return Utility.GetDictionary("Columns", PropertyValueType.StructList, PropertyValueType.List, columnsList);
@@ -109,11 +109,10 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
             // The default width is stored as the string "100", matching the string form that
             // MigrateWidth emits.
             columnList.Add(Utility.GetDictionary("Width", PropertyValueType.String, "100"));
-            var dictionary = new Dictionary<string, object>
+            return new Dictionary<string, object>
                 {
                     { "Value", columnList }
                 };
-            return dictionary;
         }
 
         private List<object> GetMapDictionary()

@@ -32,43 +32,43 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
             if (!AssignNavigator("{ScaleLabel}/ScaleLabel"))
                 return null;
 
-            var list = new List<object>();
-            list.AddIfNotNull(MigrateProperty("{Min}", "Min", PropertyValueType.Int));
-            list.AddIfNotNull(MigrateProperty("{Max}", "Max", PropertyValueType.Int));
+            var labelProperties = new List<object>();
+            labelProperties.AddIfNotNull(MigrateProperty("{Min}", "Min", PropertyValueType.Int));
+            labelProperties.AddIfNotNull(MigrateProperty("{Max}", "Max", PropertyValueType.Int));
 
-            string text;
+            string positionPropertyName;
             // The target position enum depends on the scale type: 1 maps to the V type, 2 to the
             // plain position, and any other value to the H type.
             switch (scaleType)
             {
                 case 1:
-                    text = "LabelPositionVtype";
+                    positionPropertyName = "LabelPositionVtype";
                     break;
 
                 case 2:
-                    text = "LabelPosition";
+                    positionPropertyName = "LabelPosition";
                     break;
 
                 default:
-                    text = "LabelPositionHtype";
+                    positionPropertyName = "LabelPositionHtype";
                     break;
             }
 
-            list.AddIfNotNull(MigrateProperty("{LabelPosition}", text, PropertyValueType.Enum));
-            list.AddIfNotNull(MigrateHorizontalAlignment());
-            list.AddIfNotNull(MigrateFormat());
+            labelProperties.AddIfNotNull(MigrateProperty("{LabelPosition}", positionPropertyName, PropertyValueType.Enum));
+            labelProperties.AddIfNotNull(MigrateHorizontalAlignment());
+            labelProperties.AddIfNotNull(MigrateFormat());
 
             // The factory uses the already moved navigator, so these sub-properties are read from
             // inside ScaleLabel.
             var propertyFactory = new MigratePropertyFactory(PropertyNavigator, CurrentScreen);
-            list.AddIfNotNull(propertyFactory.GetProperty("TextColor").Migrate());
-            list.AddIfNotNull(propertyFactory.GetProperty("IntegerDigits").Migrate());
-            list.AddIfNotNull(propertyFactory.GetProperty("FloatDigits").Migrate());
-            list.AddIfNotNull(propertyFactory.GetProperty("DigitGrouping").Migrate());
-            list.AddIfNotNull(propertyFactory.GetProperty("Font").Migrate());
-            list.AddIfNotNull(propertyFactory.GetProperty("ZeroSuppress").Migrate());
+            labelProperties.AddIfNotNull(propertyFactory.GetProperty("TextColor").Migrate());
+            labelProperties.AddIfNotNull(propertyFactory.GetProperty("IntegerDigits").Migrate());
+            labelProperties.AddIfNotNull(propertyFactory.GetProperty("FloatDigits").Migrate());
+            labelProperties.AddIfNotNull(propertyFactory.GetProperty("DigitGrouping").Migrate());
+            labelProperties.AddIfNotNull(propertyFactory.GetProperty("Font").Migrate());
+            labelProperties.AddIfNotNull(propertyFactory.GetProperty("ZeroSuppress").Migrate());
 
-            return Utility.GetDictionary("LabelAttribute", PropertyValueType.Struct, list);
+            return Utility.GetDictionary("LabelAttribute", PropertyValueType.Struct, labelProperties);
         }
 
         private IDictionary<string, object> MigrateFormat()

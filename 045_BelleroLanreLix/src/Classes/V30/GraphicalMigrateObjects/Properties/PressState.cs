@@ -22,11 +22,11 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties
             var pressState = PropertyNavigator.GetNullableIntValueFromProperty("{PressState}");
             if (pressState.HasValue)
             {
-                var list = new List<object>
+                var pressStateProperties = new List<object>
                 {
                     Utility.GetDictionary("Shift", PropertyValueType.Bool, pressState.Value == 1)
                 };
-                return Utility.GetDictionary("PressState", PropertyValueType.Struct, list);
+                return Utility.GetDictionary("PressState", PropertyValueType.Struct, pressStateProperties);
             }
 
             // A missing PressState gives null, so no entry is produced.

@@ -33,9 +33,9 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
             //Checks whether the duration is bound to a variable
             if (durationValueNode.InnerXml.Contains("<Binding>"))
             {
-                var obj = operationNavigator.SelectNode("{Duration}/Binding/{Source}/PropertyBinding/{Object}").Value;
+                var bindingObject = operationNavigator.SelectNode("{Duration}/Binding/{Source}/PropertyBinding/{Object}").Value;
                 var field = operationNavigator.SelectNode("{Duration}/Binding/{Source}/PropertyBinding/{Field}").Value;
-                return ValueTokenHelper.CreateVariableValueToken(new ValueTokenHelper.BindingValues { Object = obj, Field = field }, tokenCreateInformation);
+                return ValueTokenHelper.CreateVariableValueToken(new ValueTokenHelper.BindingValues { Object = bindingObject, Field = field }, tokenCreateInformation);
             }
             var durationValue = operationNavigator.GetStringValueFromProperty("Duration");
             if (int.TryParse(durationValue, out var durationValueNumber))

@@ -34,9 +34,9 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Operations
             if (targetType == "Variable")
             {
                 var dataType = operationNavigator.GetStringValueFromProperty("BindingDataType");
-                var obj = operationNavigator.SelectNode("{Value}/Binding/{Source}/PropertyBinding/{Object}").Value;
+                var bindingObject = operationNavigator.SelectNode("{Value}/Binding/{Source}/PropertyBinding/{Object}").Value;
                 var field = operationNavigator.SelectNode("{Value}/Binding/{Source}/PropertyBinding/{Field}").Value;
-                return ValueTokenHelper.CreateVariableValueToken(new ValueTokenHelper.BindingValues { Object = obj, Field = field }, tokenCreateInformation);
+                return ValueTokenHelper.CreateVariableValueToken(new ValueTokenHelper.BindingValues { Object = bindingObject, Field = field }, tokenCreateInformation);
             }
 
             var staticValue = operationNavigator.GetStringValueFromProperty("Value");
