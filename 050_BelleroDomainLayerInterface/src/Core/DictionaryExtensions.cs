@@ -77,7 +77,7 @@ namespace Bellero.DomainLayer.Interface
                 && typeof(T).IsInterface && typeof(T).IsGenericType && typeof(T).GetGenericTypeDefinition() == typeof(IEnumerable<>))
             {
                 var elementType = typeof(T).GetGenericArguments()[0];
-                var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(elementType));
+                var elements = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(elementType));
                 foreach (var item in items)
                 {
                     if (item != null && !elementType.IsInstanceOfType(item))
@@ -85,10 +85,10 @@ namespace Bellero.DomainLayer.Interface
                         return defaultValue;
                     }
 
-                    list.Add(item);
+                    elements.Add(item);
                 }
 
-                return (T)list;
+                return (T)elements;
             }
 
             return defaultValue;

@@ -204,14 +204,14 @@ namespace Bellero.DomainLayer.Interface.Helpers
                             {
                                 var subType = propertyDefinition.ContainsKey("SubType") ? propertyDefinition["SubType"].ToValue().ToString() : "String";
                                 propertyValuesModel.Add("SubType", subType);
-                                var list = new List<object>();
-                                foreach (var dictionary in propertyValueDefinition.ToList())
+                                var listItems = new List<object>();
+                                foreach (var entry in propertyValueDefinition.ToList())
                                 {
-                                    var valuePair = dictionary.ToDictionary().First();
-                                    list.Add(new Dictionary<string, object> { { valuePair.Key, valuePair.Value.ToValue() } });
+                                    var valuePair = entry.ToDictionary().First();
+                                    listItems.Add(new Dictionary<string, object> { { valuePair.Key, valuePair.Value.ToValue() } });
                                 }
 
-                                propertyValuesModel.Add("Default", list);
+                                propertyValuesModel.Add("Default", listItems);
                             }
                             else if (propertyType == "StructList")
                             {

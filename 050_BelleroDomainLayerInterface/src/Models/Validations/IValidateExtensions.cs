@@ -37,13 +37,13 @@ namespace Bellero.DomainLayer.Interface.Models.Validations
             {
                 // Only models that are also property objects are validated; any other model is
                 // silently skipped.
-                var obj = modelValidate as IPropertyObject;
+                var propertyObject = modelValidate as IPropertyObject;
 
-                if (obj != null)
+                if (propertyObject != null)
                 {
                     // "Name" is validated on its own before the property collection.
                     modelValidate.Validate("Name");
-                    modelValidate.ValidatePropertiesCollection(obj.Properties);
+                    modelValidate.ValidatePropertiesCollection(propertyObject.Properties);
                 }
             }
         }
