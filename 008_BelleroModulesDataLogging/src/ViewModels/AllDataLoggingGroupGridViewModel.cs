@@ -775,9 +775,9 @@ namespace Bellero.Modules.DataLogging.ViewModels
                         // Matching on both group id and record id is needed because record ids
                         // alone are not unique in this all-groups grid. If nothing matches,
                         // Remove(null) simply returns false.
-                        var tempVar = this.Groups.FirstOrDefault(item => item.LoggingGroup.Id == int.Parse(groupId, CultureInfo.InvariantCulture) && item.LoggingRecord.Id == int.Parse(recordId, CultureInfo.InvariantCulture));
-                        this.Groups.Remove(tempVar);
-                        tempVar?.Dispose();
+                        var row = this.Groups.FirstOrDefault(item => item.LoggingGroup.Id == int.Parse(groupId, CultureInfo.InvariantCulture) && item.LoggingRecord.Id == int.Parse(recordId, CultureInfo.InvariantCulture));
+                        this.Groups.Remove(row);
+                        row?.Dispose();
                     }
                 }
 
