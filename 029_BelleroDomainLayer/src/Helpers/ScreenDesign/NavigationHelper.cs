@@ -31,8 +31,8 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
             // ChildrenInfo through recursion.
             foreach (var item in screens.Children.OfType<IScreenFolderModel>())
             {
-                var tmpinfo = this.CreateNavigationInfo(item);
-                infolist.Add(tmpinfo);
+                var folderInfo = this.CreateNavigationInfo(item);
+                infolist.Add(folderInfo);
             }
 
             return infolist;
@@ -69,13 +69,13 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         private static void CreateOperation(IDictionary<string, object> trigger, IDictionary<string, object> parentOperation, IDictionary<string, object> childOperation, IList<IDictionary<string, object>> operations)
         {
             // The parent operation runs before the child operation in the "Operations" list.
-            var tmpobj = new Dictionary<string, object>
+            var operation = new Dictionary<string, object>
             {
                 ["Trigger"] = trigger,
                 ["Operations"] = new List<object> { parentOperation, childOperation },
             };
 
-            operations.Add(tmpobj);
+            operations.Add(operation);
         }
 
         /// <summary>

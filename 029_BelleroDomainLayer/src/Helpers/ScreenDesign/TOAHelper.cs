@@ -274,7 +274,7 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
                 return;
             }
 
-            object tempObject = null;
+            object storedValue = null;
             string objType = GetObjectType(target);
             var name = string.Empty;
             string id = string.Empty;
@@ -295,22 +295,22 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
                 return;
             }
 
-            if (!isHideObjectName && target.TryGetValue("SelectedObjectName", out tempObject) && tempObject != null)
+            if (!isHideObjectName && target.TryGetValue("SelectedObjectName", out storedValue) && storedValue != null)
             {
-                name = tempObject.ToString();
+                name = storedValue.ToString();
             }
 
             var property = "Value";
-            if (target.TryGetValue("Property", out tempObject) && tempObject != null)
+            if (target.TryGetValue("Property", out storedValue) && storedValue != null)
             {
                 // A missing or empty Property falls back to "Value".
-                property = string.IsNullOrEmpty(tempObject.ToString()) ? "Value" : tempObject.ToString();
+                property = string.IsNullOrEmpty(storedValue.ToString()) ? "Value" : storedValue.ToString();
             }
 
-            if (target.TryGetValue("Id", out tempObject) && tempObject != null)
+            if (target.TryGetValue("Id", out storedValue) && storedValue != null)
             {
                 // An empty Id becomes "0". A missing Id leaves an empty string.
-                id = string.IsNullOrEmpty(tempObject.ToString()) ? "0" : tempObject.ToString();
+                id = string.IsNullOrEmpty(storedValue.ToString()) ? "0" : storedValue.ToString();
             }
 
             bool isCurrentScreen;
@@ -500,13 +500,13 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         public static bool GetBoolPropertiesFromDictionary(string key, IDictionary<string, object> data, out bool boolValue)
         {
             boolValue = false;
-            object tempObject = null;
-            if (data.TryGetValue(key, out tempObject))
+            object storedValue = null;
+            if (data.TryGetValue(key, out storedValue))
             {
-                bool tempBool;
-                if (bool.TryParse(tempObject?.ToString(), out tempBool))
+                bool parsed;
+                if (bool.TryParse(storedValue?.ToString(), out parsed))
                 {
-                    boolValue = tempBool;
+                    boolValue = parsed;
                     return true;
                 }
             }
@@ -703,13 +703,13 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         public static bool GetIntPropertiesFromDictionary(string key, IDictionary<string, object> data, out int intValue)
         {
             intValue = 0;
-            object tempObject = null;
-            if (data.TryGetValue(key, out tempObject))
+            object storedValue = null;
+            if (data.TryGetValue(key, out storedValue))
             {
-                int tempInt;
-                if (int.TryParse(tempObject?.ToString(), out tempInt))
+                int parsed;
+                if (int.TryParse(storedValue?.ToString(), out parsed))
                 {
-                    intValue = tempInt;
+                    intValue = parsed;
                     return true;
                 }
             }
@@ -838,13 +838,13 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         public static bool GetStringPropertiesFromDictionary(string key, IDictionary<string, object> data, out string stringValue)
         {
             stringValue = string.Empty;
-            object tempObject = null;
-            if (data.TryGetValue(key, out tempObject))
+            object storedValue = null;
+            if (data.TryGetValue(key, out storedValue))
             {
-                string tempString = tempObject as string;
-                if (tempString != null)
+                string storedString = storedValue as string;
+                if (storedString != null)
                 {
-                    stringValue = tempString;
+                    stringValue = storedString;
                     return true;
                 }
             }
@@ -876,10 +876,10 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
                 return null;
             }
 
-            object tempObject;
+            object targetData;
             if (source.ContainsKey("ConstantValue"))
             {
-                tempObject = source.GetValue<object>("ConstantValue", null);
+                targetData = source.GetValue<object>("ConstantValue", null);
             }
             else if (source.ContainsKey("Object"))
             {
@@ -887,20 +887,20 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
             }
             else
             {
-                List<object> tempProperties = source.GetValue<IEnumerable<object>>("TargetProperty", new List<object>()).ToList();
-                var tempElementAccess = source.GetValue<IEnumerable<object>>("ElementAccess", new List<object>());
-                tempProperties?.AddRange(tempElementAccess);
+                List<object> propertyPath = source.GetValue<IEnumerable<object>>("TargetProperty", new List<object>()).ToList();
+                var elementAccess = source.GetValue<IEnumerable<object>>("ElementAccess", new List<object>());
+                propertyPath?.AddRange(elementAccess);
                 
                 // An empty path, or a single empty segment, defaults to Value.
-                if (tempProperties.Count == 0)
+                if (propertyPath.Count == 0)
                 {
-                    tempProperties.Add("Value");
+                    propertyPath.Add("Value");
                 }
-                else if (tempProperties.Count == 1)
+                else if (propertyPath.Count == 1)
                 {
-                    if(string.IsNullOrEmpty(tempProperties[0]?.ToString()))
+                    if(string.IsNullOrEmpty(propertyPath[0]?.ToString()))
                     {
-                        tempProperties[0] = "Value";
+                        propertyPath[0] = "Value";
                     }
                 }
                 
@@ -908,25 +908,25 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
                 if (string.IsNullOrEmpty(objectName))
                 {
                     string objType = source.GetString("ObjectType", "");
-                    tempObject = 
+                    targetData = 
                         new Dictionary<string, object>()
                         {
                             {"Object", new List<object>() { objType }},
-                            {"Property", GetScreenProperty(tempProperties, objType == "Parent")}
+                            {"Property", GetScreenProperty(propertyPath, objType == "Parent")}
                         };
                 }
                 else
                 {
-                    tempObject = 
+                    targetData = 
                         new Dictionary<string, object>()
                         {
                             {"Object", new List<object>() { source.GetString("ObjectType", "") , objectName }},
-                            {"Property", tempProperties}
+                            {"Property", propertyPath}
                         };
                 }
             }
 
-            return tempObject;
+            return targetData;
         }
 
         /// <summary>
@@ -1115,11 +1115,11 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         public static bool IsUnaryMinusExpressionNode(IDictionary<string, object> sourceDictionary)
         {
             bool result = false;
-            bool tempBool;
+            bool isUnaryMinus;
 
-            if ((sourceDictionary != null) && sourceDictionary.ContainsKey("IsUnaryMinus") && bool.TryParse(sourceDictionary["IsUnaryMinus"].ToString(), out tempBool))
+            if ((sourceDictionary != null) && sourceDictionary.ContainsKey("IsUnaryMinus") && bool.TryParse(sourceDictionary["IsUnaryMinus"].ToString(), out isUnaryMinus))
             {
-                result = tempBool;
+                result = isUnaryMinus;
                 // The flag is consumed on read, which changes the caller's dictionary.
                 sourceDictionary.Remove("IsUnaryMinus");
             }
@@ -1430,11 +1430,11 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
 
             bool isIndirect = false;
             string selectedObjectName = string.Empty;
-            string tempExpression = string.Empty;
+            string expressionText = string.Empty;
 
             data.TryGetValue("Indirect", out isIndirect);
             data.TryGetValue("SelectedObjectName", out selectedObjectName);
-            data.TryGetValue(TOAProperty.Expression.Keys.Expression, out tempExpression);
+            data.TryGetValue(TOAProperty.Expression.Keys.Expression, out expressionText);
 
             string formula = string.Empty;
             // An indirect name takes priority over a separate expression string.
@@ -1442,9 +1442,9 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
             {
                 formula = selectedObjectName;
             }
-            else if (!string.IsNullOrEmpty(tempExpression))
+            else if (!string.IsNullOrEmpty(expressionText))
             {
-                formula = tempExpression;
+                formula = expressionText;
             }
             else
             {
@@ -1503,13 +1503,13 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
         /// <returns>System.String.</returns>
         private static string GetObjectType(IDictionary<string, object> target)
         {
-            object tempObject = null;
+            object targetType = null;
             string objectType = string.Empty;
-            if (target != null && target.TryGetValue("TargetType", out tempObject))
+            if (target != null && target.TryGetValue("TargetType", out targetType))
             {
                 // TargetType names are mapped to the object group names used in the script. An
                 // unknown type gives an empty string.
-                switch (tempObject.ToString())
+                switch (targetType.ToString())
                 {
                     case "ScreenObject":
                         objectType = "Container";
@@ -1877,10 +1877,10 @@ namespace Bellero.DomainLayer.Helpers.ScreenDesign
             var source = (property?.Value as IBinding)?.Source?.SourceValue;
             if (source != null && source.ContainsKey("Expression"))
             {
-                object tempObject = source["Expression"];
+                object expressionValue = source["Expression"];
                 int expression = -1;
                 // An Expression that does not parse leaves -1.
-                int.TryParse(tempObject.ToString(), NumberStyles.Integer, CultureInfo.InvariantCulture, out expression);
+                int.TryParse(expressionValue.ToString(), NumberStyles.Integer, CultureInfo.InvariantCulture, out expression);
                 return service?.FindById(expression)?.VariableType.ToString() ?? VariableTypes.INT.ToString();
             }
             
