@@ -643,8 +643,8 @@ namespace Bellero.LanreLix.Classes.V30
                     continue;
                 }
 
-                int tempId;
-                if (statementToCheck.StartsWith("DBConfig") || int.TryParse(statementToCheck, out tempId))
+                int numericOperand;
+                if (statementToCheck.StartsWith("DBConfig") || int.TryParse(statementToCheck, out numericOperand))
                 {
                     continue;
                 }
