@@ -114,13 +114,13 @@ namespace Bellero.Modules.Recipe.RecipeUndoableCommands
         {
             // The file holds one dictionary whose single key names the object type, as written by
             // the matching save method.
-            var dictionary = JsonHelper.Deserialize(File.ReadAllText(fileName)) as Dictionary<string,object>;
-            if (dictionary == null)
+            var fileContent = JsonHelper.Deserialize(File.ReadAllText(fileName)) as Dictionary<string,object>;
+            if (fileContent == null)
                 return;
 
             object familiesObject;
 
-            if(!dictionary.TryGetValue("Families", out familiesObject))
+            if(!fileContent.TryGetValue("Families", out familiesObject))
                 return;
 
             var familiesList = familiesObject as IList<object>;
@@ -150,13 +150,13 @@ namespace Bellero.Modules.Recipe.RecipeUndoableCommands
 
         private void AddGroups()
         {
-            var dictionary = JsonHelper.Deserialize(File.ReadAllText(fileName)) as Dictionary<string, object>;
-            if (dictionary == null)
+            var fileContent = JsonHelper.Deserialize(File.ReadAllText(fileName)) as Dictionary<string, object>;
+            if (fileContent == null)
                 return;
 
             object groupsObject;
 
-            if (!dictionary.TryGetValue("Groups", out groupsObject))
+            if (!fileContent.TryGetValue("Groups", out groupsObject))
                 return;
 
             var groupsList = groupsObject as IList<object>;
@@ -184,13 +184,13 @@ namespace Bellero.Modules.Recipe.RecipeUndoableCommands
 
         private void AddIngredients()
         {
-            var dictionary = JsonHelper.Deserialize(File.ReadAllText(fileName)) as Dictionary<string, object>;
-            if (dictionary == null)
+            var fileContent = JsonHelper.Deserialize(File.ReadAllText(fileName)) as Dictionary<string, object>;
+            if (fileContent == null)
                 return;
 
             object ingredientsObject;
 
-            if (!dictionary.TryGetValue("Ingredients", out ingredientsObject))
+            if (!fileContent.TryGetValue("Ingredients", out ingredientsObject))
                 return;
 
             var ingredientsList = ingredientsObject as IList<object>;
@@ -221,13 +221,13 @@ namespace Bellero.Modules.Recipe.RecipeUndoableCommands
         /// </summary>
         private void AddRecipes()
         {
-            var dictionary = JsonHelper.Deserialize(File.ReadAllText(fileName)) as Dictionary<string, object>;
-            if (dictionary == null)
+            var fileContent = JsonHelper.Deserialize(File.ReadAllText(fileName)) as Dictionary<string, object>;
+            if (fileContent == null)
                 return;
 
             object recipesObject;
 
-            if (!dictionary.TryGetValue("Recipes", out recipesObject))
+            if (!fileContent.TryGetValue("Recipes", out recipesObject))
                 return;
 
             var recipeList = recipesObject as IList<object>;

@@ -293,8 +293,8 @@ namespace Bellero.Modules.Recipe.ViewModels
         /// </summary>
         private void SetVariable(string value)
         {
-            var val = Model.Properties.FirstOrDefault(x => x.Name.Equals("Value"));
-            if(val == null)
+            var valueProperty = Model.Properties.FirstOrDefault(x => x.Name.Equals("Value"));
+            if(valueProperty == null)
                 return;
 
             var variable = resService.VariableService.FindByName(value);
@@ -311,9 +311,9 @@ namespace Bellero.Modules.Recipe.ViewModels
             // current state.
             binding.Synchronize();
             RecipeUndoableCommand recipeUndoableCommand;
-            // The push happens before the property is replaced, so val.Value is still the old
+            // The push happens before the property is replaced, so valueProperty.Value is still the old
             // binding or value and can be restored by undo.
-            recipeUndoableCommand = PushPropertyChangedUndoableCommand(nameof(Value), val.Value, binding);
+            recipeUndoableCommand = PushPropertyChangedUndoableCommand(nameof(Value), valueProperty.Value, binding);
             Model.Properties["Value"] = binding;
 
             // The description and the dependent new values are set after the assignment, so they

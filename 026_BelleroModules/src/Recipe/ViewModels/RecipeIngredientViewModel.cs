@@ -279,15 +279,15 @@ namespace Bellero.Modules.Recipe.ViewModels
                         // real position. For example, in a group of 4 ingredients the new one is
                         // created at index 4, and 4 becomes the key.
                         ingredient.Order = GetIngredientIndex(ingredient);
-                        var obj = new Dictionary<int, RecipeRemoveIds>();
+                        var ids = new Dictionary<int, RecipeRemoveIds>();
                         RecipeRemoveIds agr = new RecipeRemoveIds()
                             {FamilyID = ingredient.FamilyID, GroupID = ingredient.GroupID};
-                        obj.Add(ingredient.Order, agr);
+                        ids.Add(ingredient.Order, agr);
                         var cmd = new RecipeUndoableCommand(new
                             RecipeUndoableCommandArgs(UndoableAction.Add,
                             mRecipeService, mEventAggregator,
                             GetUndoRedoModel(new List<IIngredient> {ingredient}),
-                            RecipeObjectTypes.Ingredient, obj));
+                            RecipeObjectTypes.Ingredient, ids));
 
                         cmd.Description = GetDescriptionHelper
                             .GetDescription(
@@ -467,15 +467,15 @@ namespace Bellero.Modules.Recipe.ViewModels
                 if (ingredient != null)
                 {
                     ingredient.Order = selectedIndex + 1;
-                    var obj = new Dictionary<int, RecipeRemoveIds>();
+                    var ids = new Dictionary<int, RecipeRemoveIds>();
                     RecipeRemoveIds agr = new RecipeRemoveIds()
                         {FamilyID = ingredient.FamilyID, GroupID = ingredient.GroupID};
-                    obj.Add(selectedIndex + 1, agr);
+                    ids.Add(selectedIndex + 1, agr);
                     var cmd = new RecipeUndoableCommand(new
                         RecipeUndoableCommandArgs(UndoableAction.Add,
                         mRecipeService, mEventAggregator,
                         GetUndoRedoModel(new List<IIngredient> {ingredient}),
-                        RecipeObjectTypes.Ingredient, obj));
+                        RecipeObjectTypes.Ingredient, ids));
 
                     cmd.Description = GetDescriptionHelper
                         .GetDescription(
@@ -506,7 +506,7 @@ namespace Bellero.Modules.Recipe.ViewModels
 
             // The keys 0, -1, -2 and so on only keep the dictionary keys distinct. Dictionary.Add
             // throws on a duplicate key, and every entry carries the same family and group.
-            var obj = new Dictionary<int, RecipeRemoveIds>();
+            var ids = new Dictionary<int, RecipeRemoveIds>();
             var count = 0;
 
             foreach (var ingredient in insertedIngredients)
@@ -515,12 +515,12 @@ namespace Bellero.Modules.Recipe.ViewModels
                 index++;
                 RecipeRemoveIds agr = new RecipeRemoveIds()
                     {FamilyID = ingredient.FamilyID, GroupID = ingredient.GroupID};
-                obj.Add(count--, agr);
+                ids.Add(count--, agr);
             }
 
             var cmd = new RecipeUndoableCommand(new
                 RecipeUndoableCommandArgs(UndoableAction.Add, mRecipeService, mEventAggregator,
-                GetUndoRedoModel(insertedIngredients), RecipeObjectTypes.Ingredient, obj));
+                GetUndoRedoModel(insertedIngredients), RecipeObjectTypes.Ingredient, ids));
 
             if (insertedIngredients.Count == 1)
             {
@@ -562,7 +562,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 return;
             }
 
-            var obj = new Dictionary<int, RecipeRemoveIds>();
+            var ids = new Dictionary<int, RecipeRemoveIds>();
             var count = 0;
 
             foreach (var ingredient in insertedIngredients)
@@ -571,12 +571,12 @@ namespace Bellero.Modules.Recipe.ViewModels
                 index++;
                 RecipeRemoveIds agr = new RecipeRemoveIds()
                     {FamilyID = ingredient.FamilyID, GroupID = ingredient.GroupID};
-                obj.Add(count--, agr);
+                ids.Add(count--, agr);
             }
 
             var cmd = new RecipeUndoableCommand(new
                 RecipeUndoableCommandArgs(UndoableAction.Add, mRecipeService, mEventAggregator,
-                GetUndoRedoModel(insertedIngredients), RecipeObjectTypes.Ingredient, obj));
+                GetUndoRedoModel(insertedIngredients), RecipeObjectTypes.Ingredient, ids));
 
             if (insertedIngredients.Count == 1)
             {
@@ -625,16 +625,16 @@ namespace Bellero.Modules.Recipe.ViewModels
                 {
                     ingredient.Order = selectedIndex;
 
-                    var obj = new Dictionary<int, RecipeRemoveIds>();
+                    var ids = new Dictionary<int, RecipeRemoveIds>();
                     RecipeRemoveIds agr = new RecipeRemoveIds()
                         {FamilyID = ingredient.FamilyID, GroupID = ingredient.GroupID};
-                    obj.Add(selectedIndex, agr);
+                    ids.Add(selectedIndex, agr);
 
                     var cmd = new RecipeUndoableCommand(new
                         RecipeUndoableCommandArgs(UndoableAction.Add,
                         mRecipeService, mEventAggregator,
                         GetUndoRedoModel(new List<IIngredient> {ingredient}),
-                        RecipeObjectTypes.Ingredient, obj));
+                        RecipeObjectTypes.Ingredient, ids));
 
                     cmd.Description = GetDescriptionHelper
                         .GetDescription(
@@ -731,19 +731,19 @@ namespace Bellero.Modules.Recipe.ViewModels
                         return;
                     }
 
-                    var obj = new Dictionary<int, RecipeRemoveIds>();
+                    var ids = new Dictionary<int, RecipeRemoveIds>();
                     var count = 0;
 
                     foreach (var ingredient in insertedIngredients)
                     {
                         RecipeRemoveIds agr = new RecipeRemoveIds()
                             {FamilyID = ingredient.FamilyID, GroupID = ingredient.GroupID};
-                        obj.Add(count--, agr);
+                        ids.Add(count--, agr);
                     }
 
                     var cmd = new RecipeUndoableCommand(new RecipeUndoableCommandArgs(UndoableAction.Add,
                         mRecipeService, mEventAggregator, GetUndoRedoModel(insertedIngredients),
-                        RecipeObjectTypes.Ingredient, obj));
+                        RecipeObjectTypes.Ingredient, ids));
 
                     if (insertedIngredients.Count == 1)
                     {
@@ -942,7 +942,7 @@ namespace Bellero.Modules.Recipe.ViewModels
             {
                 var index = eventArgs.Item1;
                 var newIndex = 0;
-                var obj = RecipeIngredients[index];
+                var movedItem = RecipeIngredients[index];
                 if (eventArgs.Item2)
                 {
                     newIndex = index - 1;
@@ -1177,9 +1177,9 @@ namespace Bellero.Modules.Recipe.ViewModels
                         return null;
                     }
 
-                    foreach (var obj in clipBoardData)
+                    foreach (var clipboardEntry in clipBoardData)
                     {
-                        if (obj is IDictionary<string, object> ingredient)
+                        if (clipboardEntry is IDictionary<string, object> ingredient)
                         {
                             ingredientsData.Add(ingredient);
                         }
@@ -1202,14 +1202,14 @@ namespace Bellero.Modules.Recipe.ViewModels
             var firstItem = SelectedItems.First();
             if (firstItem != null)
             {
-                var obj = new Dictionary<int, RecipeRemoveIds>();
+                var ids = new Dictionary<int, RecipeRemoveIds>();
                 RecipeRemoveIds agr = new RecipeRemoveIds()
                     {FamilyID = firstItem.Model.FamilyID, GroupID = firstItem.Model.GroupID};
-                obj.Add(firstItem.Order, agr);
+                ids.Add(firstItem.Order, agr);
 
                 UndoRedoStack.Push(new ReorderUndoableCommand(SelectedRecipeGroup.FamilyID,
                     SelectedRecipeGroup.ID, currentOrder, nextOrder,
-                    firstItem.Name, mRecipeService, isMoveUp, obj));
+                    firstItem.Name, mRecipeService, isMoveUp, ids));
             }
         }
 
@@ -1298,8 +1298,8 @@ namespace Bellero.Modules.Recipe.ViewModels
             if (value != null)
             {
                 var agr = new Dictionary<int, RecipeRemoveIds>();
-                RecipeRemoveIds value2 = new RecipeRemoveIds() {GroupID = obj.GroupID, FamilyID = obj.FamilyID};
-                agr.Add(ingredient.Order, value2);
+                RecipeRemoveIds removeIds = new RecipeRemoveIds() {GroupID = obj.GroupID, FamilyID = obj.FamilyID};
+                agr.Add(ingredient.Order, removeIds);
                 var cmd = new RecipeValueUndoableCommand(obj.FamilyID, obj.GroupID, obj.RecipeID, obj.IngredientName,
                     obj.RecipeValue, value.RecipeValueText, mRecipeService, agr);
 
@@ -1502,7 +1502,7 @@ namespace Bellero.Modules.Recipe.ViewModels
         private void
             UndoRedoOnDelete(IOrderedEnumerable<IIngredient> _ingredients)
         {
-            var obj = new Dictionary<int, RecipeRemoveIds>();
+            var ids = new Dictionary<int, RecipeRemoveIds>();
             var count = 0;
             var ingredients = _ingredients?.ToList();
             if (ingredients == null)
@@ -1514,12 +1514,12 @@ namespace Bellero.Modules.Recipe.ViewModels
             {
                 RecipeRemoveIds agr = new RecipeRemoveIds()
                     {FamilyID = ingredient.FamilyID, GroupID = ingredient.GroupID};
-                obj.Add(count--, agr);
+                ids.Add(count--, agr);
             }
 
             var cmd = new RecipeUndoableCommand(new
                 RecipeUndoableCommandArgs(UndoableAction.Remove, mRecipeService,
-                mEventAggregator, GetUndoRedoModel(ingredients), RecipeObjectTypes.Ingredient, obj));
+                mEventAggregator, GetUndoRedoModel(ingredients), RecipeObjectTypes.Ingredient, ids));
 
             if (ingredients.Count == 1)
             {
@@ -1652,19 +1652,19 @@ namespace Bellero.Modules.Recipe.ViewModels
         private void UpdateUndoStack(string propertyName, object oldValue, object newValue,
             IIngredient ingredientDuringUndoableCommandCreation)
         {
-            var obj = new Dictionary<int, RecipeRemoveIds>();
+            var ids = new Dictionary<int, RecipeRemoveIds>();
             RecipeRemoveIds agr = new RecipeRemoveIds()
             {
                 FamilyID = ingredientDuringUndoableCommandCreation.FamilyID,
                 GroupID = ingredientDuringUndoableCommandCreation.GroupID
             };
             // The key is the ingredient order at the moment the command is created.
-            obj.Add(ingredientDuringUndoableCommandCreation.Order, agr);
+            ids.Add(ingredientDuringUndoableCommandCreation.Order, agr);
 
             var recipeUndoableCommandArgs = new RecipeUndoableCommandArgs(UndoableAction.Set, mRecipeService,
                 mEventAggregator,
                 GetUndoRedoModel(new List<IIngredient> {ingredientDuringUndoableCommandCreation}),
-                RecipeObjectTypes.Ingredient, obj);
+                RecipeObjectTypes.Ingredient, ids);
 
             recipeUndoableCommandArgs.PropertyName = propertyName;
 

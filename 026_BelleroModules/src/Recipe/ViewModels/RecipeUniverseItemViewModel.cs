@@ -126,12 +126,12 @@ namespace Bellero.Modules.Recipe.ViewModels
         {
             {
                 // Selected items are disposed before the tree nodes they may refer to are cleared.
-                var withBlock = selectedItems;
-                if (withBlock is object)
+                var selection = selectedItems;
+                if (selection is object)
                 {
-                    foreach (var item in withBlock)
+                    foreach (var item in selection)
                         (item as IDisposable)?.Dispose();
-                    withBlock.Clear();
+                    selection.Clear();
                 }
             }
             if (moduleData is object)
@@ -303,12 +303,12 @@ namespace Bellero.Modules.Recipe.ViewModels
             if (newrecipeFamily is object)
             {
                 {
-                    var withBlock = new Dictionary<int, RecipeUndoableCommands.RecipeRemoveIds>();
+                    var ids = new Dictionary<int, RecipeUndoableCommands.RecipeRemoveIds>();
                     // A single new family needs only one entry, so it is keyed by InvalidID rather
                     // than by a running index.
-                    withBlock.Add(InvalidID, new RecipeRemoveIds { FamilyID = newrecipeFamily.ID });
+                    ids.Add(InvalidID, new RecipeRemoveIds { FamilyID = newrecipeFamily.ID });
 
-                    var undo = new RecipeUndoableCommand(new RecipeUndoableCommandArgs(UndoableAction.Add, recipeService, eventAggregator, GetUndoRedoModel(new List<IRecipeFamily> { newrecipeFamily }), RecipeEnums.RecipeObjectTypes.RecipeFamily, withBlock));
+                    var undo = new RecipeUndoableCommand(new RecipeUndoableCommandArgs(UndoableAction.Add, recipeService, eventAggregator, GetUndoRedoModel(new List<IRecipeFamily> { newrecipeFamily }), RecipeEnums.RecipeObjectTypes.RecipeFamily, ids));
 
                     undo.Description = GetDescriptionHelper.GetDescription(LocExtension.GetLocalizedValue<string>(Bellero.Infrastructure.Constants.Localization.MainLocalizationAssembly + Bellero.Infrastructure.Constants.Localization.Button_AddLabel), newrecipeFamily.Name, false).ToString();
                     UndoRedoStack.Push(undo, false, false);
@@ -327,12 +327,12 @@ namespace Bellero.Modules.Recipe.ViewModels
             if (newrecipeGroup is object)
             {
                 {
-                    var withBlock = new Dictionary<int, RecipeUndoableCommands.RecipeRemoveIds>();
+                    var ids = new Dictionary<int, RecipeUndoableCommands.RecipeRemoveIds>();
                     // The group's family id is stored with it, because a group can only be found
                     // and removed inside its family.
-                    withBlock.Add(InvalidID, new RecipeRemoveIds { GroupID = newrecipeGroup.ID, FamilyID = newrecipeGroup.FamilyID });
+                    ids.Add(InvalidID, new RecipeRemoveIds { GroupID = newrecipeGroup.ID, FamilyID = newrecipeGroup.FamilyID });
 
-                    var undo = new RecipeUndoableCommand(new RecipeUndoableCommandArgs(UndoableAction.Add, recipeService, eventAggregator, GetUndoRedoModel(new List<IRecipeGroup> { newrecipeGroup }), RecipeEnums.RecipeObjectTypes.RecipeGroup, withBlock));
+                    var undo = new RecipeUndoableCommand(new RecipeUndoableCommandArgs(UndoableAction.Add, recipeService, eventAggregator, GetUndoRedoModel(new List<IRecipeGroup> { newrecipeGroup }), RecipeEnums.RecipeObjectTypes.RecipeGroup, ids));
 
                     undo.Description = GetDescriptionHelper.GetDescription(LocExtension.GetLocalizedValue<string>(Bellero.Infrastructure.Constants.Localization.MainLocalizationAssembly + Bellero.Infrastructure.Constants.Localization.Button_AddLabel), newrecipeGroup.Name, false).ToString();
                     UndoRedoStack.Push(undo, false, false);
@@ -456,8 +456,8 @@ namespace Bellero.Modules.Recipe.ViewModels
             {
                 IRecipeFamily recipeFamily;
                 {
-                    var withBlock = item as RecipeUniverseItem;
-                    recipeFamily = (withBlock is object) && withBlock.ItemType == RecipeUniverseItems.RECIPEFAMILY ? withBlock.Model : null;
+                    var recipeItem = item as RecipeUniverseItem;
+                    recipeFamily = (recipeItem is object) && recipeItem.ItemType == RecipeUniverseItems.RECIPEFAMILY ? recipeItem.Model : null;
                 }
 
                 if (recipeFamily is object)
@@ -511,8 +511,8 @@ namespace Bellero.Modules.Recipe.ViewModels
             foreach (var item in selectedItems)
             {
                 {
-                    var withBlock = item as RecipeUniverseItem;
-                    recipeGroup = (withBlock is object) && withBlock.ItemType == RecipeUniverseItems.RECIPEGROUP ? withBlock.GroupModel : null;
+                    var recipeItem = item as RecipeUniverseItem;
+                    recipeGroup = (recipeItem is object) && recipeItem.ItemType == RecipeUniverseItems.RECIPEGROUP ? recipeItem.GroupModel : null;
                 }
 
                 if (recipeGroup is object)
@@ -695,10 +695,10 @@ namespace Bellero.Modules.Recipe.ViewModels
                     foreach (var item in selectedItems)
                     {
                         {
-                            var withBlock = item as RecipeUniverseItem;
+                            var recipeItem = item as RecipeUniverseItem;
                             // Items that are not RecipeUniverseItem are ignored. Any other recipe
                             // item type blocks family removal.
-                            if ((withBlock is object) && withBlock.ItemType != RecipeUniverseItems.RECIPEFAMILY)
+                            if ((recipeItem is object) && recipeItem.ItemType != RecipeUniverseItems.RECIPEFAMILY)
                             {
                                 return false;
                             }
@@ -1284,8 +1284,8 @@ namespace Bellero.Modules.Recipe.ViewModels
                 {
                     // The family node is found by matching its stripped label against the
                     // service's name for familyid, since tree items are matched by name here.
-                    var withBlock = moduleData.Where(x => x.DisplayLabel != null && GetActualFamilyName(x.DisplayLabel) == recipeService.FindRecipeFamilyByID(familyid).Name).FirstOrDefault();
-                    actualGroup = (withBlock is object) ? withBlock.Children.Where(x => x.DisplayLabel == group?.DisplayLabel).FirstOrDefault() : null;
+                    var family = moduleData.Where(x => x.DisplayLabel != null && GetActualFamilyName(x.DisplayLabel) == recipeService.FindRecipeFamilyByID(familyid).Name).FirstOrDefault();
+                    actualGroup = (family is object) ? family.Children.Where(x => x.DisplayLabel == group?.DisplayLabel).FirstOrDefault() : null;
                 }
 
                 int index = -1;
@@ -1295,16 +1295,16 @@ namespace Bellero.Modules.Recipe.ViewModels
                 }
 
                 {
-                    var withBlock1 = moduleData.Where(x => x.DisplayLabel != null && GetActualFamilyName(x.DisplayLabel) == recipeService.FindRecipeFamilyByID(familyid).Name).FirstOrDefault();
-                    if (withBlock1 is object)
+                    var family = moduleData.Where(x => x.DisplayLabel != null && GetActualFamilyName(x.DisplayLabel) == recipeService.FindRecipeFamilyByID(familyid).Name).FirstOrDefault();
+                    if (family is object)
                     {
-                        if (withBlock1.Children?.ElementAtOrDefault(index + 1) is null || !(withBlock1.Children?.ElementAtOrDefault(index + 1) is RecipeUniverseItem))
+                        if (family.Children?.ElementAtOrDefault(index + 1) is null || !(family.Children?.ElementAtOrDefault(index + 1) is RecipeUniverseItem))
                         {
-                            GetNextRecipeGroupIfNextItemIsNull(ref nextItem, index, familyid, withBlock1);
+                            GetNextRecipeGroupIfNextItemIsNull(ref nextItem, index, familyid, family);
                         }
                         else
                         {
-                            GetNextRecipeGroupIfNextItemIsNotNull(ref nextItem, index, familyid, withBlock1);
+                            GetNextRecipeGroupIfNextItemIsNotNull(ref nextItem, index, familyid, family);
                         }
                     }
                 }

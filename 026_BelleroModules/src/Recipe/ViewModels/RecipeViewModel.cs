@@ -876,19 +876,19 @@ namespace Bellero.Modules.Recipe.ViewModels
 
                 var recipeUC = new RecipeUndoableCommand(concreteCommand);
 
-                var str = recipe.Name;
+                var recipeName = recipe.Name;
                 // For a rename, the old name is shown in the description, so the entry still names
                 // the recipe as it was before the change.
                 if (propertyName == "Name")
                 {
-                    str = oldVal.ToString();
+                    recipeName = oldVal.ToString();
                 }
 
                 recipeUC.Description = string.Format(
                     CultureInfo.InvariantCulture,
                     LocExtension.GetLocalizedValue<string>(Constants.Localization.MainLocalizationAssembly
                     + "UNDO_REDO_MSGFORMAT", null, null) ?? "Change Value {0} [{1}]",
-                    str,
+                    recipeName,
                     propertyName);
                 UndoRedoStack.Push(recipeUC, false, false);
             }

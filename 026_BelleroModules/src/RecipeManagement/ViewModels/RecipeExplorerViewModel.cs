@@ -334,9 +334,9 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
         {
             // The insert needs the recipe-specific service, so any other service type is rejected
             // here rather than when the command is first undone or redone.
-            if (serviceBase is IRecipeService serviceBase1)
+            if (serviceBase is IRecipeService recipeService)
             {
-                _service = serviceBase1;
+                _service = recipeService;
             }
             else
             {

@@ -85,7 +85,7 @@ namespace Bellero.Modules.Recipes.ExportImportDialog
 
             using (var customOpenSaveDialogControl = new CustomOpenFileDialogControl())
             {
-                using (var saveFileDialog1 = new OpenFileDialog())
+                using (var openFileDialog = new OpenFileDialog())
                 {
 
                     // A previously chosen folder overrides the project folder as the starting
@@ -100,17 +100,17 @@ namespace Bellero.Modules.Recipes.ExportImportDialog
 
                     customOpenSaveDialogControl.FileDlgCaption = fileCaption;
 
-                    saveFileDialog1.InitialDirectory = ExportFolderPath;
-                    saveFileDialog1.Title = fileCaption;
+                    openFileDialog.InitialDirectory = ExportFolderPath;
+                    openFileDialog.Title = fileCaption;
 
-                    saveFileDialog1.AddExtension = true;
-                    saveFileDialog1.Filter = "CSV Files(*.csv)|*.csv|Text Files(*.txt)|*.txt| All Files (*.*) |*.*";
-                    saveFileDialog1.FilterIndex = 1;
+                    openFileDialog.AddExtension = true;
+                    openFileDialog.Filter = "CSV Files(*.csv)|*.csv|Text Files(*.txt)|*.txt| All Files (*.*) |*.*";
+                    openFileDialog.FilterIndex = 1;
                     // Filter index 1 selects CSV, matching the default extension.
-                    saveFileDialog1.DefaultExt = "csv";
-                    saveFileDialog1.FileName = string.Empty;
-                    saveFileDialog1.DereferenceLinks = false;
-                    saveFileDialog1.RestoreDirectory = true;
+                    openFileDialog.DefaultExt = "csv";
+                    openFileDialog.FileName = string.Empty;
+                    openFileDialog.DereferenceLinks = false;
+                    openFileDialog.RestoreDirectory = true;
 
 
 
@@ -119,12 +119,12 @@ namespace Bellero.Modules.Recipes.ExportImportDialog
                     if (Environment.OSVersion.Version.Major < 6)
                     {
                         //XP
-                        saveFileDialog1.SetPlaces(@"c:\", Places.MyComputer, Places.Favorites, Places.Printers, Places.Fonts, Places.ControlPanel);
+                        openFileDialog.SetPlaces(@"c:\", Places.MyComputer, Places.Favorites, Places.Printers, Places.Fonts, Places.ControlPanel);
                     }
 
                     // Parented to the WPF main window so the dialog is modal to it;
                     // Application.Current.MainWindow must exist.
-                    if (saveFileDialog1.ShowDialogEx(customOpenSaveDialogControl, new Wpf32Window(System.Windows.Application.Current.MainWindow)) == System.Windows.Forms.DialogResult.OK)
+                    if (openFileDialog.ShowDialogEx(customOpenSaveDialogControl, new Wpf32Window(System.Windows.Application.Current.MainWindow)) == System.Windows.Forms.DialogResult.OK)
                     {
                         // Delimiter is cleared on a successful pick, so the tab set in the
                         // constructor applies only when nothing was chosen.
