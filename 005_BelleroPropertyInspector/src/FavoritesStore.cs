@@ -134,10 +134,10 @@ namespace Bellero.PropertyInspector
         /// <returns>Returns true for valid Input</returns>
         private bool Deserialize(ref Dictionary<string, object> list, string input)
         {
-            var obj = JsonHelper.Deserialize(input);
-            if (obj is Dictionary<string, object>)
+            var deserialized = JsonHelper.Deserialize(input);
+            if (deserialized is Dictionary<string, object>)
             {
-                list = obj as Dictionary<string, object>;
+                list = deserialized as Dictionary<string, object>;
                 return true;
             }
 

@@ -591,8 +591,7 @@ namespace Bellero.PropertyInspector.ViewModels
         {
             get
             {
-                string text = GetPropertyText();
-                return text;
+                return GetPropertyText();
             }
             set
             {

@@ -349,7 +349,7 @@ namespace Bellero.PropertyInspector.ViewModels
 
         private string GetPropertyTitle(IPropertyValue value)
         {
-            string str = string.Empty;
+            string title = string.Empty;
 
             var children = (value as PropertyCollectionCore)?.Children?.ToList();
             if (children != null && children.Any())
@@ -360,16 +360,16 @@ namespace Bellero.PropertyInspector.ViewModels
                     string comboBoxString;
                     if ((comboBoxString = (prop.Value as StringValue)?.Data as string) != null)
                     {
-                        str = this.GetLocalizedString(comboBoxString);
+                        title = this.GetLocalizedString(comboBoxString);
                         // Registers the name and its display text for the reverse lookup. A
                         // duplicate column name throws, because Dictionary.Add rejects repeated
                         // keys.
-                        stringValueDict.Add(comboBoxString, str ?? comboBoxString);
+                        stringValueDict.Add(comboBoxString, title ?? comboBoxString);
                     }
                 }
             }
 
-            return str;
+            return title;
         }
 
         private int GetSelectedAlarmMode()

@@ -829,9 +829,9 @@ namespace Bellero.PropertyInspector.ViewModels
 
                 var radialBrushOptionVisible = false;
 
-                using (var enumerator = childs.GetEnumerator())
+                using (var childEnumerator = childs.GetEnumerator())
                 {
-                    while (enumerator?.MoveNext() ?? false)
+                    while (childEnumerator?.MoveNext() ?? false)
                     {
                         // A child is skipped only when metadata is present, it lists
                         // "SkipBrushType", and the child is "Type". In every other case the child
@@ -840,9 +840,9 @@ namespace Bellero.PropertyInspector.ViewModels
                             (brushControllerParser.ParsedControllers.Where(
                                  x => string.Compare(x, "SkipBrushType", StringComparison.Ordinal) == 0)
                                  .Count() == 0 ||
-                             string.Compare(enumerator.Current.Name, PropertyNames.Type, StringComparison.Ordinal) != 0))
+                             string.Compare(childEnumerator.Current.Name, PropertyNames.Type, StringComparison.Ordinal) != 0))
                         {
-                            var item = BuildChildItemsForBrush(enumerator.Current,
+                            var item = BuildChildItemsForBrush(childEnumerator.Current,
                                 rootMetadata);
 
                             // A disabled-input default from the root is passed down to each child.
@@ -860,9 +860,9 @@ namespace Bellero.PropertyInspector.ViewModels
 
                         // This check runs even for a skipped "Type" child, so radial detection
                         // still works when the type editor is hidden.
-                        if (string.Compare(enumerator.Current.Name, PropertyNames.Type, StringComparison.Ordinal) == 0)
+                        if (string.Compare(childEnumerator.Current.Name, PropertyNames.Type, StringComparison.Ordinal) == 0)
                         {
-                            radialBrushOptionVisible = (int)((IValueContainer)enumerator.Current.Value)?.Data ==
+                            radialBrushOptionVisible = (int)((IValueContainer)childEnumerator.Current.Value)?.Data ==
                                                        (int)BrushType.RadialGradient;
                         }
                     }
@@ -1054,11 +1054,11 @@ namespace Bellero.PropertyInspector.ViewModels
         private void ExtractDisplayItems(IEnumerable<AbstractPropertyViewModel> source,
             IDictionary<string, object> condition, IList<AbstractPropertyViewModel> dest)
         {
-            using (var enumerator = condition.GetEnumerator())
+            using (var conditionEnumerator = condition.GetEnumerator())
             {
-                while (enumerator.MoveNext())
+                while (conditionEnumerator.MoveNext())
                 {
-                    var keyVal = enumerator.Current;
+                    var keyVal = conditionEnumerator.Current;
                     // Only the first child with a matching name is used. A name that is missing is
                     // skipped without error.
                     var item = source.FirstOrDefault(x => x.Name.Equals(keyVal.Key));

@@ -124,7 +124,7 @@ namespace Bellero.PropertyInspector.ViewModels
             }
             else if (BrushHelper.BrushItemDefaultValues.ContainsKey("ColorStops"))
             {
-                var list = new List<object>();
+                var stops = new List<object>();
 
                 // The table's stops are rebuilt into the nested Name/Type/Value dictionaries that
                 // PropertyHelper.GetProperty expects. Each stop becomes a struct whose name is its
@@ -158,7 +158,7 @@ namespace Bellero.PropertyInspector.ViewModels
                         }
                     };
 
-                    list.Add(new List<object> { offsetProp, color });
+                    stops.Add(new List<object> { offsetProp, color });
                 }
 
                 var cs = new List<object>();
@@ -170,7 +170,7 @@ namespace Bellero.PropertyInspector.ViewModels
                     { "Value", cs }
                 };
 
-                foreach (var pair in list.Select((v, i) => new { Index = i, Value = v }))
+                foreach (var pair in stops.Select((v, i) => new { Index = i, Value = v }))
                 {
                     cs.Add(new Dictionary<string, object>
                     {

@@ -608,11 +608,11 @@ namespace Bellero.PropertyInspector.ViewModels
             // The collection is not used. The returned property always starts as true, which is
             // the checked state.
             var customItems = new PropertyCollectionCore(false);
-            var boolValue1 = new BoolValue(true);
+            var isEnabledValue = new BoolValue(true);
             IProperty contentProp = new Property(ColumnSelectionConstants.IsEnabled)
             {
                 Type = ColumnSelectionConstants.Bool,
-                Value = boolValue1,
+                Value = isEnabledValue,
                 IsDefault = true,
                 Parent = property
             };
@@ -659,9 +659,9 @@ namespace Bellero.PropertyInspector.ViewModels
             Property prp = new Property(name) { Type = "Struct", Value = data, Parent = this.Property };
             // Each child is re-parented to the new struct, including the IsEnabled flag that was
             // created without a parent.
-            foreach (var child2 in (IEnumerable<IProperty>)prp.Value)
+            foreach (var structChild in (IEnumerable<IProperty>)prp.Value)
             {
-                child2.Parent = prp;
+                structChild.Parent = prp;
             }
 
             return prp;

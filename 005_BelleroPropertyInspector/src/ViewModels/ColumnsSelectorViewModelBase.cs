@@ -141,11 +141,11 @@ namespace Bellero.PropertyInspector.ViewModels
                     var item = defaultColumnsNames[i];
                     // An entry matching several names, or one name matching several entries, is
                     // added each time, so duplicates are possible.
-                    foreach (IPropertyCollectionValue val in defaultColumns)
+                    foreach (IPropertyCollectionValue defaultColumn in defaultColumns)
                     {
-                        if (val.Children.FirstOrDefault(x => (x.Value as StringValue)?.Value == item) != null)
+                        if (defaultColumn.Children.FirstOrDefault(x => (x.Value as StringValue)?.Value == item) != null)
                         {
-                            columnValues.Add(val);
+                            columnValues.Add(defaultColumn);
                         }
                     }
                 }

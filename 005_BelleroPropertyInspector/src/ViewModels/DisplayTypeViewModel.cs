@@ -68,32 +68,32 @@ namespace Bellero.PropertyInspector.ViewModels
                 {
                     // Items is passed so that the value is built as an enum value over the current
                     // item list.
-                    var value2 = PropertyHelper.GetPropertyValue(Data, Type, Items);
-                    var value3 = PropertyHelper.GetPropertyValue(value, Type, Items);
+                    var oldValue = PropertyHelper.GetPropertyValue(Data, Type, Items);
+                    var newValue = PropertyHelper.GetPropertyValue(value, Type, Items);
 
-                    UpdatePropertyAndValue(value3);
+                    UpdatePropertyAndValue(newValue);
 
                     if (UndoGroup != null)
                     {
                         if (FocusManager?.UpdateUndoStack != null)
                         {
-                            Property.Value = value3;
-                            FocusManager.UpdateUndoStack(GraphicObject, Property?.GetFullName(), value2, value3);
+                            Property.Value = newValue;
+                            FocusManager.UpdateUndoStack(GraphicObject, Property?.GetFullName(), oldValue, newValue);
                         }
                         else
                         {
                             var command = new CommonUpdatePropertyCommand(GraphicObject, Property,
-                                Property.GetFullName(), value2.GetValueData(), value3.GetValueData(), FocusManager);
+                                Property.GetFullName(), oldValue.GetValueData(), newValue.GetValueData(), FocusManager);
 
                             // Switching a screen to the canvas type pushes one composite command
                             // that also resets size. Every other change pushes the plain command.
-                            if(!TryResetSize(command, value3))
+                            if(!TryResetSize(command, newValue))
                                 UndoGroup.Push(command, false, true);
                         }
                     }
                     else
                     {
-                        Property.Value = value3;
+                        Property.Value = newValue;
                     }
 
                     OnPropertyModified(new PropertyChangedEventArgs(this.Property.Name));

@@ -53,8 +53,8 @@ namespace Bellero.PropertyInspector.ViewModels
             {
                 if (!Equals(Data, value))
                 {
-                    var value2 = PropertyHelper.GetPropertyValue(Data, Type);
-                    var value3 = PropertyHelper.GetPropertyValue(value, Type);
+                    var oldValue = PropertyHelper.GetPropertyValue(Data, Type);
+                    var newValue = PropertyHelper.GetPropertyValue(value, Type);
                     // This flag stays true while the value is written, so handlers can tell the
                     // change came from the inspector. It is cleared only on the normal exit path
                     // at the end.
@@ -62,18 +62,18 @@ namespace Bellero.PropertyInspector.ViewModels
                     // The value is applied to the view model and the object before any undo entry
                     // is made. Because of this, the command is pushed with its third argument
                     // false, unlike the other editors.
-                    UpdatePropertyAndValue(value3);
-                    GraphicObject.SetPropertyValue(Property, value3);
+                    UpdatePropertyAndValue(newValue);
+                    GraphicObject.SetPropertyValue(Property, newValue);
                     if (UndoGroup != null)
                     {
                         if (FocusManager?.UpdateUndoStack != null)
                         {
-                            FocusManager.UpdateUndoStack(GraphicObject, Property?.GetFullName(), value2, value3);
+                            FocusManager.UpdateUndoStack(GraphicObject, Property?.GetFullName(), oldValue, newValue);
                         }
                         else
                         {
                             var command = new CommonUpdatePropertyCommand(GraphicObject, Property,
-                                Property.GetFullName(), value2.GetValueData(), value3.GetValueData(), FocusManager);
+                                Property.GetFullName(), oldValue.GetValueData(), newValue.GetValueData(), FocusManager);
                             UndoGroup.Push(command, false, false);
                         }
                     }
@@ -81,7 +81,7 @@ namespace Bellero.PropertyInspector.ViewModels
                     // cannot stop the writes before it.
                     if (Property == null)
                         return;
-                    Property.Value = value3;
+                    Property.Value = newValue;
                     if (Property.Parent != null)
                     {
                         var propertyName = "P_" + Property.Parent.Name;

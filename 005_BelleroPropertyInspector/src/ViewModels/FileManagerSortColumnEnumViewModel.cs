@@ -44,7 +44,7 @@ namespace Bellero.PropertyInspector.ViewModels
             // values.
             var property = graphicObject?.Properties?.Defaults?.FirstOrDefault(s => s.Name == Columns);
 
-            var list = new List<EnumValueModel<string>>();
+            var sortColumns = new List<EnumValueModel<string>>();
 
             if (property?.Value is ListValue values)
             {
@@ -54,7 +54,7 @@ namespace Bellero.PropertyInspector.ViewModels
                 {
                     // An empty first entry, so "no sort column" can be chosen; it is added only
                     // when the column list has contents.
-                    list.Add(new EnumValueModel<string>(string.Empty, string.Empty));
+                    sortColumns.Add(new EnumValueModel<string>(string.Empty, string.Empty));
 
                     foreach (var value in contents)
                     {
@@ -70,13 +70,13 @@ namespace Bellero.PropertyInspector.ViewModels
                         {
                             EnumValueLocalizationDictionary.TryGetValue(name, out string localization);
 
-                            list.Add(new EnumValueModel<string>(name, localization));
+                            sortColumns.Add(new EnumValueModel<string>(name, localization));
                         }
                     }
                 }
             }
 
-            return list;
+            return sortColumns;
         }
 
         protected override void Dispose(bool disposing)

@@ -164,9 +164,9 @@ namespace Bellero.PropertyInspector.ViewModels
         {
             UpdatePropertyAndValue();
 
-            var list = Property.Value as ListValue;
+            var columnList = Property.Value as ListValue;
 
-            var listContents = list?.Contents;
+            var listContents = columnList?.Contents;
 
             // A column whose Name already appears in the list is not added again, keeping the add
             // idempotent.
@@ -257,7 +257,7 @@ namespace Bellero.PropertyInspector.ViewModels
 
                 CreateAndAddChildPropertyViewModel(item, item.Value);
 
-                list?.Add(item);
+                columnList?.Add(item);
                 this.OnPropertyChanged(nameof(this.Property));
                 this.OnPropertyChanged(nameof(this.Value));
                 this.UpdateItems();

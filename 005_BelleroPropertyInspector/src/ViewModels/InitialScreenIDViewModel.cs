@@ -92,10 +92,10 @@ namespace Bellero.PropertyInspector.ViewModels
             _targetService = targetService;
             // The "ScreenID" value is cast straight to int. A null value leaves InitialScreensIds
             // null, so the list stays empty.
-            object obj = ((IPropertyCollectionCore)graphicObj.Properties)["ScreenID"];
-            if (obj != null)
+            object screenIdValue = ((IPropertyCollectionCore)graphicObj.Properties)["ScreenID"];
+            if (screenIdValue != null)
             {
-                var id = (int)obj;
+                var id = (int)screenIdValue;
                 LoadInitialScreenIds(id);
             }
         }

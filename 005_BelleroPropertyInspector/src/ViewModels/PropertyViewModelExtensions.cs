@@ -107,8 +107,8 @@ namespace Bellero.PropertyInspector.ViewModels
                 // This branch is reached only when no "FramesEnum" presentation hint was given.
                 // With the hint, the presentation-type lookup builds the same editor first.
                 case "FramesEnum":
-                    IEnumerable<IEnumValueItem> enumValueList4 = EnumHelper.GetEnumValueBasedOnProperty(property);
-                    return new EnumFramesPropertyViewModel(property, undoGroup, graphicObj, focusManager, factoryAggregator, targetService,propertyMarkerContainer, unityContainer, enumValueList4);
+                    IEnumerable<IEnumValueItem> framesValueList = EnumHelper.GetEnumValueBasedOnProperty(property);
+                    return new EnumFramesPropertyViewModel(property, undoGroup, graphicObj, focusManager, factoryAggregator, targetService,propertyMarkerContainer, unityContainer, framesValueList);
                 case "Struct":
 				// A click trigger is edited like a struct, with its members as nested editors
 				// built from the metadata.
@@ -301,8 +301,8 @@ namespace Bellero.PropertyInspector.ViewModels
             {
                 // Same construction as the "FramesEnum" type case. Values are read from the
                 // property, not from the metadata.
-                IEnumerable<IEnumValueItem> enumValueList4 = EnumHelper.GetEnumValueBasedOnProperty(property);
-                return new EnumFramesPropertyViewModel(property, undoGroup, graphicObj, focusManager, factoryAggregator, targetService, propertyMarkerContainer, unityContainer, enumValueList4);
+                IEnumerable<IEnumValueItem> framesValueList = EnumHelper.GetEnumValueBasedOnProperty(property);
+                return new EnumFramesPropertyViewModel(property, undoGroup, graphicObj, focusManager, factoryAggregator, targetService, propertyMarkerContainer, unityContainer, framesValueList);
             }
 			//Create Viewmodel based on Root PresentationType
 			if (rootMetadata.PresentationType == "DisplayType")
@@ -709,8 +709,8 @@ namespace Bellero.PropertyInspector.ViewModels
 				IDictionary<string, object> ScriptTable = propDef.Mapping();
 				// Each value is one property definition. Values that are not dictionaries are
 				// skipped.
-				var prop1 = ScriptTable.Values;
-				foreach (var p in prop1)
+				var propertyDefinitions = ScriptTable.Values;
+				foreach (var p in propertyDefinitions)
 				{
 					var prop = p as IDictionary<string, object>;
 					if (prop != null)

@@ -100,9 +100,9 @@ namespace Bellero.PropertyInspector.ViewModels
         {
             get
             {
-                var val = Property.Value as IValueContainer;
+                var container = Property.Value as IValueContainer;
 
-                return val != null ? val.Data : null;
+                return container != null ? container.Data : null;
             }
 
             set
@@ -199,13 +199,13 @@ namespace Bellero.PropertyInspector.ViewModels
 
             // Only the first row is re-raised here, so after a row is removed the remaining one
             // re-reads its value. Unlike the full refresh, this needs just one row to be present.
-            if (storageCollectionViewModel.Items[0] is StructPropertyViewModel sPropertyViewModel1)
+            if (storageCollectionViewModel.Items[0] is StructPropertyViewModel firstRow)
             {
-                if (sPropertyViewModel1.Items.FirstOrDefault(i => i.Name == Storage) is
-                        StorageTypeToEnumViewModel storageTypeViewModel1)
+                if (firstRow.Items.FirstOrDefault(i => i.Name == Storage) is
+                        StorageTypeToEnumViewModel firstStorage)
                 {
-                    storageTypeViewModel1.OnPropertyChanged(nameof(Data));
-                    storageTypeViewModel1.OnPropertyChanged(nameof(ComboBoxSelectedItem));
+                    firstStorage.OnPropertyChanged(nameof(Data));
+                    firstStorage.OnPropertyChanged(nameof(ComboBoxSelectedItem));
                 }
             }
         }
@@ -232,27 +232,27 @@ namespace Bellero.PropertyInspector.ViewModels
             // only one has it, neither is refreshed.
             if (storageCollectionViewModel.Items[0] != null && storageCollectionViewModel.Items[1] != null)
             {
-                var sPropertyViewModel1 = storageCollectionViewModel.Items[0] as StructPropertyViewModel;
-                var sPropertyViewModel2 = storageCollectionViewModel.Items[1] as StructPropertyViewModel;
+                var firstRow = storageCollectionViewModel.Items[0] as StructPropertyViewModel;
+                var secondRow = storageCollectionViewModel.Items[1] as StructPropertyViewModel;
 
-                if (sPropertyViewModel1 == null || sPropertyViewModel2 == null ||
-                    sPropertyViewModel1.Items.Count <= 0 || sPropertyViewModel2.Items.Count <= 0)
+                if (firstRow == null || secondRow == null ||
+                    firstRow.Items.Count <= 0 || secondRow.Items.Count <= 0)
                 {
                     return;
                 }
 
-                if (sPropertyViewModel1.Items.FirstOrDefault(i => i.Name == Storage) is
-                    StorageTypeToEnumViewModel storageTypeViewModel1)
+                if (firstRow.Items.FirstOrDefault(i => i.Name == Storage) is
+                    StorageTypeToEnumViewModel firstStorage)
                 {
 
-                    if (sPropertyViewModel2.Items.FirstOrDefault(i => i.Name == Storage) is
-                        StorageTypeToEnumViewModel storageTypeViewModel2)
+                    if (secondRow.Items.FirstOrDefault(i => i.Name == Storage) is
+                        StorageTypeToEnumViewModel secondStorage)
                     {
-                        storageTypeViewModel1.OnPropertyChanged(nameof(Data));
-                        storageTypeViewModel1.OnPropertyChanged(nameof(ComboBoxSelectedItem));
+                        firstStorage.OnPropertyChanged(nameof(Data));
+                        firstStorage.OnPropertyChanged(nameof(ComboBoxSelectedItem));
 
-                        storageTypeViewModel2.OnPropertyChanged(nameof(Data));
-                        storageTypeViewModel2.OnPropertyChanged(nameof(ComboBoxSelectedItem));
+                        secondStorage.OnPropertyChanged(nameof(Data));
+                        secondStorage.OnPropertyChanged(nameof(ComboBoxSelectedItem));
                     }
 
                 }

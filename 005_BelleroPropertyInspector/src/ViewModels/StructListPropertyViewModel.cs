@@ -467,9 +467,9 @@ namespace Bellero.PropertyInspector.ViewModels
 
 		protected virtual void UpdateDisplayText(AbstractPropertyViewModel propertyViewModel)
 		{
-			var text = DisplayText(propertyViewModel);
+			var displayText = DisplayText(propertyViewModel);
 
-			propertyViewModel.SetDisplayText(text);
+			propertyViewModel.SetDisplayText(displayText);
 		}
 		protected virtual PropertyInspectorMetadata GetChildMetadata(IPropertyValue propertyValue)
 		{
@@ -479,8 +479,8 @@ namespace Bellero.PropertyInspector.ViewModels
 		{
 			// Children are named by position, defaulting to the next index, e.g. the fourth item
 			// is "3"; this name also appears in its display text.
-			var num = number ?? Items.Count;
-			var name = num.ToString(CultureInfo.InvariantCulture);
+			var index = number ?? Items.Count;
+			var name = index.ToString(CultureInfo.InvariantCulture);
 
 			return new Property(name)
 			{

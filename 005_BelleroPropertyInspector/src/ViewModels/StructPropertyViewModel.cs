@@ -216,11 +216,11 @@ namespace Bellero.PropertyInspector.ViewModels
             var collection = Property.Value as IPropertyCollectionCore;
             if (collection != null)
             {
-                var enumerator = collection.GetEnumerator();
-                while (enumerator?.MoveNext() == true)
+                var propertyEnumerator = collection.GetEnumerator();
+                while (propertyEnumerator?.MoveNext() == true)
                 {
                     PropertyInspectorMetadata metadata;
-                    var enumeratedProperty = enumerator.Current;
+                    var enumeratedProperty = propertyEnumerator.Current;
                     // Metadata lookup order: the child entry matched by name when the root has
                     // children, otherwise the root itself when it declares binding types,
                     // otherwise none.
@@ -237,7 +237,7 @@ namespace Bellero.PropertyInspector.ViewModels
                         metadata = null;
                     }
 
-                    var item = BuildChildItems(enumerator.Current, UndoGroup, GraphicObject, FocusManager, Factories,
+                    var item = BuildChildItems(propertyEnumerator.Current, UndoGroup, GraphicObject, FocusManager, Factories,
                     TargetService, PropertyMarkerContainer, _unityContainer, metadata);
                     item.ParentViewModel = this;
 
@@ -309,10 +309,10 @@ namespace Bellero.PropertyInspector.ViewModels
                 return;
             }
 
-            var list = new List<IProperty>(Items.Count);
-            list.AddRange(Items.Select(x => x.TargetProperty));
+            var memberProperties = new List<IProperty>(Items.Count);
+            memberProperties.AddRange(Items.Select(x => x.TargetProperty));
 
-            var value = PropertyHelper.GetStructValue(list);
+            var value = PropertyHelper.GetStructValue(memberProperties);
 
             // Set before the comparison and cleared at the end so that the model change raised
             // while writing back is not treated as an outside change; UpdateItems checks this flag

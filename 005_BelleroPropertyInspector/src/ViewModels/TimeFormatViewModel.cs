@@ -37,9 +37,9 @@ namespace Bellero.PropertyInspector.ViewModels
                 // default-language text for that key instead of the binding itself. The cast
                 // throws if the binding data is not an int.
                 var binding = Property.Value as IBinding;
-                var text = TargetService?.LanguageService;
-                if (binding != null && binding.Type == "LanguageTable" && text != null)
-                    return text.GetLanguageTextFromDefault((int)binding.Data);
+                var languageService = TargetService?.LanguageService;
+                if (binding != null && binding.Type == "LanguageTable" && languageService != null)
+                    return languageService.GetLanguageTextFromDefault((int)binding.Data);
                 var container = Property.Value as IValueContainer;
                 return container?.Data;
             }
@@ -49,8 +49,8 @@ namespace Bellero.PropertyInspector.ViewModels
                 // recorded.
                 if (!Equals(Data, value))
                 {
-                    var value2 = Property.Value is IBinding ? Property.Value.Clone() : PropertyHelper.GetPropertyValue(Data, Type);
-                    var value3 = PropertyHelper.GetPropertyValue(value, Type);
+                    var oldValue = Property.Value is IBinding ? Property.Value.Clone() : PropertyHelper.GetPropertyValue(Data, Type);
+                    var newValue = PropertyHelper.GetPropertyValue(value, Type);
                     if (UndoGroup != null)
                     {
                         // The focus manager records the undo entry itself but does not apply the
@@ -58,19 +58,19 @@ namespace Bellero.PropertyInspector.ViewModels
                         // when the command is pushed.
                         if (FocusManager?.UpdateUndoStack != null)
                         {
-                            Property.Value = value3;
-                            FocusManager.UpdateUndoStack(GraphicObject, Property?.GetFullName(), value2, value3);
+                            Property.Value = newValue;
+                            FocusManager.UpdateUndoStack(GraphicObject, Property?.GetFullName(), oldValue, newValue);
                         }
                         else
                         {
                             var command = new CommonUpdatePropertyCommand(GraphicObject, Property,
-                                Property.GetFullName(), value2.GetValueData(), value3.GetValueData(), FocusManager);
+                                Property.GetFullName(), oldValue.GetValueData(), newValue.GetValueData(), FocusManager);
                             UndoGroup.Push(command, false, true);
                         }
                     }
                     else
                     {
-                        Property.Value = value3;
+                        Property.Value = newValue;
                     }
 
                     // A nested property reports the change under "P_" plus the parent's name so

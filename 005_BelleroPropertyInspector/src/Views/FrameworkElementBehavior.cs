@@ -69,11 +69,11 @@ namespace Bellero.PropertyInspector.Views
             // handled, so Enter still reaches other handlers.
             if (e.Key == Key.Return)
             {
-                DependencyObject obj = e.Source as DependencyObject;
-                if (obj == null)
+                DependencyObject source = e.Source as DependencyObject;
+                if (source == null)
                     return;
 
-                DependencyProperty prop = GetTargetProperty(obj);
+                DependencyProperty prop = GetTargetProperty(source);
                 if (prop != null)
                 {
                     BindingExpression binding = BindingOperations.GetBindingExpression(element, prop);

@@ -344,10 +344,10 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
 				var allItems = string.Join(".", items);
 				var boolAlarm = alarmObjects.First().ChildObjects[0].ChildObjects;
 				var levelAlarm = alarmObjects.First().ChildObjects[1].ChildObjects;
-				var list = new ObservableCollection<TargetObjectModel>();
-				Bellero.Shared.Extensions.CollectionExtensions.AddRange(list, boolAlarm);
-				Bellero.Shared.Extensions.CollectionExtensions.AddRange(list, levelAlarm);
-				return list.FirstOrDefault(x => x.Name == allItems);
+				var alarms = new ObservableCollection<TargetObjectModel>();
+				Bellero.Shared.Extensions.CollectionExtensions.AddRange(alarms, boolAlarm);
+				Bellero.Shared.Extensions.CollectionExtensions.AddRange(alarms, levelAlarm);
+				return alarms.FirstOrDefault(x => x.Name == allItems);
 			}
 
 			// Walks one path segment per level. It matches only the first segment against each

@@ -110,12 +110,12 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
 
         private void InitializeScreenContent()
         {
-            List<ScreenOrContent> list = new List<ScreenOrContent> { };
+            List<ScreenOrContent> screenOrContents = new List<ScreenOrContent> { };
             foreach (var v in Enum.GetValues(typeof(ScreenContentEnum)))
             {
-                list.Add(new ScreenOrContent(v.ToString()));
+                screenOrContents.Add(new ScreenOrContent(v.ToString()));
             }
-            ScreenOrContentList = list;
+            ScreenOrContentList = screenOrContents;
         }
 
         public int ScreenContentId
@@ -349,12 +349,12 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
 
             IPropertyObject findObject = null;
 
-            foreach (var obj in TargetObjects)
+            foreach (var targetObject in TargetObjects)
             {
                 // Only the first object whose own name or descendant name starts with Filter,
                 // ignoring case, is taken. An empty Filter matches any named object, so the first
                 // named object wins.
-                findObject = obj.DescendantsAndSelf().FirstOrDefault(r => r.Name != null && r.Name.StartsWith(Filter, StringComparison.OrdinalIgnoreCase));
+                findObject = targetObject.DescendantsAndSelf().FirstOrDefault(r => r.Name != null && r.Name.StartsWith(Filter, StringComparison.OrdinalIgnoreCase));
                 if (findObject != null)
                 {
                     // Every root in TargetObjects is added to the binding tree, not only the one

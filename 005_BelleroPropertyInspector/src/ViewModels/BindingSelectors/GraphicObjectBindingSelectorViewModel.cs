@@ -282,7 +282,7 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
 
             // The result nests one level: a single Source entry holding the binding description,
             // which itself holds the path dictionary under Source.
-            var root2 = new Dictionary<string, object>();
+            var bindingDictionary = new Dictionary<string, object>();
             var sourceDictionary = new Dictionary<string, object>
             {
                 [Constants.BrasanoBindingConstants.Type] = Constants.BrasanoBindingConstants.Binding,
@@ -294,9 +294,9 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
                 [Constants.BrasanoBindingConstants.FallbackValue] = fallbackValue
             };
 
-            root2.Add(Constants.BrasanoBindingConstants.Source, sourceDictionary);
+            bindingDictionary.Add(Constants.BrasanoBindingConstants.Source, sourceDictionary);
 
-            return root2;
+            return bindingDictionary;
         }
 
         /// <summary>

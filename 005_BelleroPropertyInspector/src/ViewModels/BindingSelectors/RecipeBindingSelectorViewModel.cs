@@ -293,25 +293,25 @@ namespace Bellero.PropertyInspector.ViewModels.BindingSelectors
             {
                 recipeTreePath = CrossReferenceSearchText;
             }
-            var list = recipeTreePath?.Split('.')?.ToList();
+            var pathParts = recipeTreePath?.Split('.')?.ToList();
             TargetObjectModel foreignRecipeObject = null;
-            if (list != null && list.Count > 0)
+            if (pathParts != null && pathParts.Count > 0)
             {
                 // GetRecipeObject shortens a copy of this list, so the property name stays its
                 // last element.
-                foreignRecipeObject = GetRecipeObject(RecipeObjects, list.ToList());
+                foreignRecipeObject = GetRecipeObject(RecipeObjects, pathParts.ToList());
             }
             if (foreignRecipeObject != null)
             {
                 SelectedRecipeObject = foreignRecipeObject;//selecting the object
-                SelecteProperty(list.Last()); // selecting the property
+                SelecteProperty(pathParts.Last()); // selecting the property
             }
             else
             {
                 SelectedRecipeObject = RecipeObjects.FirstOrDefault();// default object is the recipe control
-                if (list != null && list.Count > 0)
+                if (pathParts != null && pathParts.Count > 0)
                 {
-                    SelecteProperty(list.Last()); // selecting the property
+                    SelecteProperty(pathParts.Last()); // selecting the property
                 }
 
             }

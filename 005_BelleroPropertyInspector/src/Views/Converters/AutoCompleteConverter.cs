@@ -106,9 +106,9 @@ namespace Bellero.PropertyInspector.Views.Converters
                 {
                     case "Name":
                     {
-                        if (value is IProperty val)
+                        if (value is IProperty property)
                         {
-                            return val.Name;
+                            return property.Name;
                         }
 
                         break;
@@ -116,9 +116,9 @@ namespace Bellero.PropertyInspector.Views.Converters
 
                     case "Type":
                     {
-                        if (value is IProperty val)
+                        if (value is IProperty property)
                         {
-                            return val.Type;
+                            return property.Type;
                         }
 
                         break;
@@ -148,9 +148,9 @@ namespace Bellero.PropertyInspector.Views.Converters
                 {
                     case "Name":
                     {
-                        if (value is IPropertyObject val)
+                        if (value is IPropertyObject propertyObject)
                         {
-                            return val.Name;
+                            return propertyObject.Name;
                         }
 
                         break;
@@ -158,9 +158,9 @@ namespace Bellero.PropertyInspector.Views.Converters
 
                     case "Type":
                     {
-                        if (value is IPropertyObject val)
+                        if (value is IPropertyObject propertyObject)
                         {
-                            return val.Type;
+                            return propertyObject.Type;
                         }
 
                         break;

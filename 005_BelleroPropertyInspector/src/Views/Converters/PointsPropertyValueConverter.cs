@@ -43,14 +43,14 @@ namespace Bellero.PropertyInspector.Views.Converters
         /// <param name="culture">The culture.</param>
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            var val = value as string;
-            if (val == null)
+            var pointsText = value as string;
+            if (pointsText == null)
             {
                 return null;
             }
 
             // Parses the edited text back into a points property value.
-            return PropertyHelper.GetPointsValue(val);
+            return PropertyHelper.GetPointsValue(pointsText);
         }
     }
 }

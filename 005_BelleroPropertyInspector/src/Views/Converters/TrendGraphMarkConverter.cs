@@ -214,8 +214,8 @@ namespace Bellero.PropertyInspector.Views.Converters
             switch (_selectedTrendGraphMark)
             {
                 case "None":
-                    var text = GetNoneText();
-                    grid.Children.Add(text);
+                    var noneText = GetNoneText();
+                    grid.Children.Add(noneText);
                     break;
                 case "FilledCircle":
                     var circle = GetFilledCircle();
