@@ -51,9 +51,9 @@ namespace Bellero.Modules.Variables.Helper
                     udtTypesList = null;
                 }
 
-                if (cutCopyInfo.TryGetValue(UDTs, out var obj))
+                if (cutCopyInfo.TryGetValue(UDTs, out var udts))
                 {
-                    if (obj is List<object> results)
+                    if (udts is List<object> results)
                     {
                         // Entries that are not dictionaries are added as null, so
                         // deserializedProperties may hold nulls.

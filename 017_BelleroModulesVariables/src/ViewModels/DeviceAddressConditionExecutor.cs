@@ -141,31 +141,31 @@ namespace Bellero.Modules.Variables.ViewModels
                         // value counts as 0.
                         int oldValue = 0;
 
-                        EnumValue val = absProp.Value as EnumValue;
-                        if (val == null)
+                        EnumValue enumValue = absProp.Value as EnumValue;
+                        if (enumValue == null)
                         {
                             if (absProp.Value is IntValue ival)
                                 oldValue = ival.Value;
                         }
                         else
                         {
-                            oldValue = val.Value;
+                            oldValue = enumValue.Value;
                         }
 
-                        var list = propertyEntry["Value"] as IEnumerable<IEnumValueItem>;
+                        var allowedItems = propertyEntry["Value"] as IEnumerable<IEnumValueItem>;
                         // If the current value is not among the allowed items, the smallest
                         // allowed value is taken, and the rules are run again with it because
                         // other fields may depend on this one. For example, with allowed values 2,
                         // 4, 8 and a current value of 5, the field becomes 2.
-                        if (!list.Any(e => e.Value == oldValue))
+                        if (!allowedItems.Any(e => e.Value == oldValue))
                         {
-                            oldValue = list.Min(x => x.Value);
-                            var conditionImpactedlist2 = ExecuteXmlPropertyConditions(absProp.Name, oldValue, conditionImpactedProperties);
+                            oldValue = allowedItems.Min(x => x.Value);
+                            var impactedByMinimum = ExecuteXmlPropertyConditions(absProp.Name, oldValue, conditionImpactedProperties);
                             // This recursion ends once every enum value is valid, since the chosen
                             // minimum is always in its own list.
-                            SetAffectedPropertiesValues(conditionImpactedProperties, conditionImpactedlist2);
+                            SetAffectedPropertiesValues(conditionImpactedProperties, impactedByMinimum);
                         }
-                        absProp.Value = PropertyHelper.GetPropertyValue(oldValue, type, list);
+                        absProp.Value = PropertyHelper.GetPropertyValue(oldValue, type, allowedItems);
 
                     }
                     else if (absProp is IntPropertyViewModel intProp)

@@ -641,9 +641,9 @@ namespace Bellero.Modules.Variables.ViewModels
             var folderId = SelectedSymbolVariableFolder != null ? SelectedSymbolVariableFolder.ID : 0;
             if (clipData != null)
             {
-                var str = clipData.ClipboardData as string;
+                var clipboardText = clipData.ClipboardData as string;
                 List<string> failedVariableList = new List<string>();
-                mVariableService.Paste(str, folderId, ref failedVariableList);
+                mVariableService.Paste(clipboardText, folderId, ref failedVariableList);
                 if (failedVariableList.Any())
                 {
                     mVariableService.CreateImportVariableFailureInformation("INFO_VARIABLES_NOTPASTED", failedVariableList);
@@ -785,11 +785,11 @@ namespace Bellero.Modules.Variables.ViewModels
                         IsDetailsButtonVisible = true,
                     };
                     SymbolViewModels.Add(symbolViewModel);
-                    IList<IVariable> list = variables as IList<IVariable> ?? variables.ToList();
-                    if (list.Any())
+                    IList<IVariable> variableList = variables as IList<IVariable> ?? variables.ToList();
+                    if (variableList.Any())
                     {
-                        totalFolderNames = list.Count;
-                        foreach (var varib in list)
+                        totalFolderNames = variableList.Count;
+                        foreach (var varib in variableList)
                         {
                             percent = ((double)count / totalFolderNames) * 100;
                             count++;

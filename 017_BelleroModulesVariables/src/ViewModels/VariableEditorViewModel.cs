@@ -1235,9 +1235,9 @@ namespace Bellero.Modules.Variables.ViewModels
             var selectedId = SelectedObjectId;
             // Every row that has children gets expanded; the selection is restored only after the
             // rows are loaded.
-            var list = await Service.GetByFilterAsync<Variable, Guid>(v => v.ParentId != null, v => v.ParentId.Value).ToListAsync().ConfigureAwait(true);
+            var parentIds = await Service.GetByFilterAsync<Variable, Guid>(v => v.ParentId != null, v => v.ParentId.Value).ToListAsync().ConfigureAwait(true);
 
-            PageSource.MarkItemsExpanded(list, async () =>
+            PageSource.MarkItemsExpanded(parentIds, async () =>
             {
                 if (selectedId.HasValue)
                 {

@@ -1092,17 +1092,17 @@ namespace Bellero.Modules.Variables.ViewModels
             if (Type != VariableTypes.DATE_AND_TIME.ToString())
                 return true;
 
-            DateTime time1;
-            DateTime time2;
+            DateTime newTime;
+            DateTime initialTime;
             // If either text fails to parse, the edit is let through, so the comparison only
             // suppresses edits between two valid dates.
-            if (!DateTime.TryParse(value, out time1) || !DateTime.TryParse(InitialValue, out time2))
+            if (!DateTime.TryParse(value, out newTime) || !DateTime.TryParse(InitialValue, out initialTime))
                 return true;
 
             // The short "g" pattern drops seconds, so two values that differ only in their seconds
             // compare equal and the edit is ignored.
-            return time1.ToString("g", System.Globalization.CultureInfo.CurrentCulture) !=
-                   time2.ToString("g", System.Globalization.CultureInfo.CurrentCulture);
+            return newTime.ToString("g", System.Globalization.CultureInfo.CurrentCulture) !=
+                   initialTime.ToString("g", System.Globalization.CultureInfo.CurrentCulture);
         }
 
         /// <summary>

@@ -1061,7 +1061,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 selectedVariables.Clear();
             }
 
-            Dictionary<int, List<string>> dictionary = new Dictionary<int, List<string>>();
+            Dictionary<int, List<string>> namesByFolder = new Dictionary<int, List<string>>();
             List<VariableItemViewModel> variablesList = new List<VariableItemViewModel>();
 
             VariableItemViewModel newVariable = null;
@@ -1082,13 +1082,13 @@ namespace Bellero.Modules.Variables.ViewModels
                 {
                     // New names are grouped by folder ID so a single paste or duplicate undo
                     // command can remove them again per folder.
-                    if (!dictionary.ContainsKey(variable.FolderId))
+                    if (!namesByFolder.ContainsKey(variable.FolderId))
                     {
-                        dictionary.Add(variable.FolderId, new List<string> { variable.FullName });
+                        namesByFolder.Add(variable.FolderId, new List<string> { variable.FullName });
                     }
                     else
                     {
-                        dictionary[variable.FolderId].Add(variable.FullName);
+                        namesByFolder[variable.FolderId].Add(variable.FullName);
                     }
 
 
@@ -1141,7 +1141,7 @@ namespace Bellero.Modules.Variables.ViewModels
             //Push the Paste/duplicate operation onto the Undo Redo Stack
             if (args.VariableType == AddedVariableType.PastedVariables || args.VariableType == AddedVariableType.DuplicateVariable)
             {
-                VariableUndoableCommand undoableCommandValue = new VariableUndoableCommand(new VariableUndoableCommandArgs(UndoableAction.Add, _variableService, dictionary, container, false)) { Description = this.CreateDescription(args) };
+                VariableUndoableCommand undoableCommandValue = new VariableUndoableCommand(new VariableUndoableCommandArgs(UndoableAction.Add, _variableService, namesByFolder, container, false)) { Description = this.CreateDescription(args) };
                 this.UndoRedoStack.Push(undoableCommandValue);
             }
 
@@ -1628,7 +1628,7 @@ namespace Bellero.Modules.Variables.ViewModels
         /// </summary>
         private Dictionary<string, object> GetVariablesTobeCopied(CopyPasteActionType type)
         {
-            var dictionary = new Dictionary<string, object>();
+            var copyData = new Dictionary<string, object>();
             var variablesList = new List<IDictionary<string, object>>();
             var variableTypesList = new Dictionary<string, object>();
 
@@ -1653,10 +1653,10 @@ namespace Bellero.Modules.Variables.ViewModels
                 }
             });
 
-            dictionary.Add("Variables", variablesList);
-            dictionary.Add("VariableTypeList", variableTypesList);
+            copyData.Add("Variables", variablesList);
+            copyData.Add("VariableTypeList", variableTypesList);
 
-            return dictionary;
+            return copyData;
         }
 
         private void ShowCopyProgress(CopyPasteActionType type, ref int current, int total)
@@ -1940,9 +1940,9 @@ namespace Bellero.Modules.Variables.ViewModels
             {
                 if (!folderIDAndVariableName.ContainsKey(selectedItem.FolderId))
                 {
-                    List<string> temp = new List<string>();
-                    temp.Add(selectedItem.FullName);
-                    folderIDAndVariableName.Add(selectedItem.FolderId, temp);
+                    List<string> variableNames = new List<string>();
+                    variableNames.Add(selectedItem.FullName);
+                    folderIDAndVariableName.Add(selectedItem.FolderId, variableNames);
                 }
                 else
                 {
@@ -2089,8 +2089,8 @@ namespace Bellero.Modules.Variables.ViewModels
             // The models are set to null before the new list, so a change is raised even when the
             // new list holds an equal object.
             selectedObjectViewModel.SelectedObjectModels = null;
-            var list = new ObservableCollection<IPropertyObject> { selectedModel };
-            selectedObjectViewModel.SelectedObjectModels = list;
+            var selectedModels = new ObservableCollection<IPropertyObject> { selectedModel };
+            selectedObjectViewModel.SelectedObjectModels = selectedModels;
             // Edits made in the inspector are routed back here to create the undo commands.
             selectedObjectViewModel.UpdateUndoStack = this.UpdateUndoStackFromPropertyInspector;
         }

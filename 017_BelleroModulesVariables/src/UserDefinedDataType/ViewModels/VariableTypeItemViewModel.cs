@@ -282,7 +282,7 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                     // The old value is captured before any change so the undo entry can restore
                     // it.
                     var currentValue = Model.Dimensions;
-                    var flag = true;
+                    var canChange = true;
 
                     try
                     {
@@ -292,15 +292,15 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
 
                         // The limit check sees the current Dimensions and the proposed value; if
                         // it fails, the max-limit info is produced and no change is made.
-                        flag = _variableApplicationLimit.CanUpdateDimensions(Name, Dimensions, value);
-                        if (!flag)
+                        canChange = _variableApplicationLimit.CanUpdateDimensions(Name, Dimensions, value);
+                        if (!canChange)
                         {
                             _variableApplicationLimit.CreateVariableMaxLimitInfo();
                         }
 
-                        if (!_variableTypeService.CanShowVariableType(Model) && flag)
+                        if (!_variableTypeService.CanShowVariableType(Model) && canChange)
                         {
-                            flag = false;
+                            canChange = false;
                         }
 
                         // GetValue returns null for input it cannot use, which rejects the change;
@@ -308,10 +308,10 @@ namespace Bellero.Modules.Variables.UserDefinedDataType.ViewModels
                         var index = Model.GetValue(value);
                         if (index == null)
                         {
-                            flag = false;
+                            canChange = false;
                         }
 
-                        if (flag)
+                        if (canChange)
                         {
                             Model.Dimensions = index;
 

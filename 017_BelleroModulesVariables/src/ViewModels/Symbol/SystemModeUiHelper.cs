@@ -56,13 +56,11 @@ namespace Bellero.Modules.Variables.ViewModels.Symbol
 
 			// A missing dialog service leaves the result null, so the method falls through to
 			// three empty strings instead of throwing.
-			var dialogService1 = dialogService?.ShowDialog(viewInfo, System.Windows.Application.Current.MainWindow);
+			var dialog = dialogService?.ShowDialog(viewInfo, System.Windows.Application.Current.MainWindow);
 
 			// Any outcome other than an explicit true, including cancel or a null result, yields
 			// three empty strings, which callers read as "nothing chosen".
-			var result = dialogService1 is {DialogResult: true} ? (dataContext.SymbolPath, dataContext.SelectedScanRate, dataContext.SystemModeInfo) : (string.Empty, string.Empty, string.Empty);
-
-			return result;
+			return dialog is {DialogResult: true} ? (dataContext.SymbolPath, dataContext.SelectedScanRate, dataContext.SystemModeInfo) : (string.Empty, string.Empty, string.Empty);
 
 			
 		}
@@ -99,10 +97,10 @@ namespace Bellero.Modules.Variables.ViewModels.Symbol
 				}
 
 				//collect the list of all tree list items
-				var list = view.FindVisualChildren<TreeListItem>().ToList();
+				var treeListItems = view.FindVisualChildren<TreeListItem>().ToList();
 
 				//find the root node for the currently selected device
-				var itemsource = list.FirstOrDefault(t => t.Content is SystemDevice device && device.Name == systemInfoSplit.First() && device.Children.Count > 0)?.Content as SystemDevice;
+				var itemsource = treeListItems.FirstOrDefault(t => t.Content is SystemDevice device && device.Name == systemInfoSplit.First() && device.Children.Count > 0)?.Content as SystemDevice;
 
 				//find child node we need according to system mode info
 				var childNode = itemsource?.Children.FirstOrDefault(c => c is SystemDevice device && device.Name == systemInfoSplit.Last());
@@ -113,7 +111,7 @@ namespace Bellero.Modules.Variables.ViewModels.Symbol
 				}
 
 				//select the node
-				var lbi = list.FirstOrDefault(t => t.Content is SystemDevice device && device.Device != null && device.Device.Id == childDevice.Device.Id);
+				var lbi = treeListItems.FirstOrDefault(t => t.Content is SystemDevice device && device.Device != null && device.Device.Id == childDevice.Device.Id);
 				if (lbi != null)
 				{
 					lbi.IsSelected = true;
@@ -148,10 +146,10 @@ namespace Bellero.Modules.Variables.ViewModels.Symbol
 				ResizeMode = ResizeMode.NoResize
 			});
 
-			var dialogService1 = dialogService?.ShowDialog(viewInfo, System.Windows.Application.Current.MainWindow);
+			var dialog = dialogService?.ShowDialog(viewInfo, System.Windows.Application.Current.MainWindow);
 			// Cancel, a missing dialog service or any non-true result gives an empty string rather
 			// than null.
-			return dialogService1 is { DialogResult: true } ? dataContext.SymbolPath : string.Empty;
+			return dialog is { DialogResult: true } ? dataContext.SymbolPath : string.Empty;
 		}
 
 		/// <summary>
