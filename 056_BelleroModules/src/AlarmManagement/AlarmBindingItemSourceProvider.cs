@@ -138,19 +138,19 @@ namespace Bellero.Modules.AlarmManagement
 
             var items = await base.GetItemsOverrideAsync(pageRequest, cancellationToken).ConfigureAwait(true);
 
-            var array = new object[items.Count + alarmStartIndex];
+            var rows = new object[items.Count + alarmStartIndex];
 
             // Slot 0 gets the group row even on later pages, where alarmStartIndex is 0 and the
             // copy below overwrites it with the first alarm whenever items exist.
-            if (array.Length > 0)
-                array[0] = group;
+            if (rows.Length > 0)
+                rows[0] = group;
 
             if (items.Count > 0)
             {
-                items.CopyTo(array, alarmStartIndex);
+                items.CopyTo(rows, alarmStartIndex);
             }
 
-            return array;
+            return rows;
         }
 
         /// <summary>

@@ -123,17 +123,17 @@ namespace Bellero.Modules.Alarm.UndoableCommands
         /// </summary>
         private IList<IAlarmGroup> GetGroups()
         {
-            List<IAlarmGroup> list = new List<IAlarmGroup>();
+            List<IAlarmGroup> groups = new List<IAlarmGroup>();
             foreach (var groupId in alarmGroupIds)
             {
                 var group = alarmService.FindGroupById(groupId);
                 if (group != null)
                 {
-                    list.Add(group);
+                    groups.Add(group);
                 }
             }
 
-            return list;
+            return groups;
         }
 
         private void Remove()

@@ -630,10 +630,10 @@ namespace Bellero.Modules.Alarm.ViewModels
                     if (result)
                     {
                         var propertyResult = (propertySelectorViewModel as PropertySelectorViewModel)?.SelectedDisplayText;
-                        var list = propertyResult?.Split('.');
+                        var pathParts = propertyResult?.Split('.');
                         // Split always returns at least one element, so this test holds whenever a
                         // text was selected.
-                        if (list != null && list.Length != 0)
+                        if (pathParts != null && pathParts.Length != 0)
                         {
                             // The value suffix is trimmed so the name matches the entries in
                             // Triggers, which the VariableName setter checks.

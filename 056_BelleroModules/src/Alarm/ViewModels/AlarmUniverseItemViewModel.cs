@@ -595,14 +595,14 @@ namespace Bellero.Modules.Alarm.ViewModels
 
                         foreach (var item in clipboardData)
                         {
-                            var dictionary = item as IDictionary<string, object>;
+                            var groupData = item as IDictionary<string, object>;
                             // The percentage is computed before the increment, so for 4 groups the
                             // published values are 25, 50, 75 and 100.
                             double value = (((double)totalCount) / totalGroupCount) * 100;
 
                             totalCount++;
 
-                            lastAlarmGroup = alarm.CreateAlarmGroupFromData(dictionary, true);
+                            lastAlarmGroup = alarm.CreateAlarmGroupFromData(groupData, true);
 
                             if (lastAlarmGroup != null)
                             {
@@ -661,7 +661,7 @@ namespace Bellero.Modules.Alarm.ViewModels
             // below. UpdateAlarmUniverseItem raises ModuleData change so the view picks up that
             // new instance.
             this.Clear();
-            var list = new ObservableCollection<IUniverseItem>();
+            var children = new ObservableCollection<IUniverseItem>();
             int count = 0;
             if (this.moduleData != null)
             {
@@ -690,14 +690,14 @@ namespace Bellero.Modules.Alarm.ViewModels
 
                 if (sysErrorGroupItem != null)
                 {
-                    list.Add(this.CreateSysErrorGroup(sysErrorGroupItem));
+                    children.Add(this.CreateSysErrorGroup(sysErrorGroupItem));
                 }
 
                 // Create alarm groups from the alarm manager.
                 foreach (IAlarmGroup item in manager.AlarmGroups)
                 {
                     count += item.AlarmCount;
-                    list.Add(this.CreateAlarmGroup(item));
+                    children.Add(this.CreateAlarmGroup(item));
 
                     // The running total is passed, not the group's own count. For example, groups
                     // holding 3 and 5 alarms are validated with 3 and then 8.
@@ -707,7 +707,7 @@ namespace Bellero.Modules.Alarm.ViewModels
 
             if (this.moduleData != null)
             {
-                AlarmUniverseItem allAlarmItems = new AlarmUniverseItem(LocExtension.GetLocalizedValue<string>(Localization.AlarmLocalizationAssembly + "TXT_ALARM_ALLALARMS"), AlarmConditionType.AllAlarms, list)
+                AlarmUniverseItem allAlarmItems = new AlarmUniverseItem(LocExtension.GetLocalizedValue<string>(Localization.AlarmLocalizationAssembly + "TXT_ALARM_ALLALARMS"), AlarmConditionType.AllAlarms, children)
                 {
                     Count = count,
                     UniverseParent = null
@@ -904,8 +904,8 @@ namespace Bellero.Modules.Alarm.ViewModels
             boolAlarmItem.Parent = alarm;
             levelAlarmItem.Parent = alarm;
 
-            ObservableCollection<IUniverseItem> list = new ObservableCollection<IUniverseItem> { boolAlarmItem, levelAlarmItem };
-            AlarmUniverseItem alarmGroup = new AlarmUniverseItem(alarm.Name, AlarmConditionType.Multiple, list)
+            ObservableCollection<IUniverseItem> children = new ObservableCollection<IUniverseItem> { boolAlarmItem, levelAlarmItem };
+            AlarmUniverseItem alarmGroup = new AlarmUniverseItem(alarm.Name, AlarmConditionType.Multiple, children)
             {
                 Count = alarm.AlarmCount,
                 Parent = alarm
@@ -980,9 +980,9 @@ namespace Bellero.Modules.Alarm.ViewModels
                 return null;
             }
 
-            var list = new ObservableCollection<IUniverseItem>();
+            var children = new ObservableCollection<IUniverseItem>();
 
-            AlarmUniverseItem item = new AlarmUniverseItem(diagnosticLog.GroupName, AlarmConditionType.OperationLog, list)
+            AlarmUniverseItem item = new AlarmUniverseItem(diagnosticLog.GroupName, AlarmConditionType.OperationLog, children)
             {
                 Parent = diagnosticLog
             };
@@ -991,9 +991,9 @@ namespace Bellero.Modules.Alarm.ViewModels
 
         private IUniverseItem CreateSysErrorGroup(IAlarmGroup alarm)
         {
-            var list = new ObservableCollection<IUniverseItem>();
+            var children = new ObservableCollection<IUniverseItem>();
 
-            AlarmUniverseItem item = new AlarmUniverseItem(alarm.Name, AlarmConditionType.SystemError, list)
+            AlarmUniverseItem item = new AlarmUniverseItem(alarm.Name, AlarmConditionType.SystemError, children)
             {
                 Count = alarm.AlarmCount,
                 Parent = alarm

@@ -32,15 +32,15 @@ namespace Bellero.Modules.Alarm.Views
         {
             get
             {
-                var dictionary = new Dictionary<int, int>();
+                var countsBySeverity = new Dictionary<int, int>();
                 foreach (var item in SeverityList)
                 {
                     int count;
-                    dictionary.TryGetValue(item, out count);
-                    dictionary[item] = ++count;
+                    countsBySeverity.TryGetValue(item, out count);
+                    countsBySeverity[item] = ++count;
                 }
 
-                return dictionary;
+                return countsBySeverity;
             }
         }
 
@@ -104,21 +104,21 @@ namespace Bellero.Modules.Alarm.Views
                 var backgroundBrush = new SolidColorBrush(Color.FromArgb(0x1E, 0x00, 0x00, InsideColor(keyValuePair)));
                 var pen = new Pen(Brushes.Blue, 1.0);
                 var rect = new Rect(start, 0.0, PresentTopRight(keyValuePair), ActualHeight);
-                var text = new FormattedText(TextContent(keyValuePair),
+                var labelText = new FormattedText(TextContent(keyValuePair),
                     CultureInfo.GetCultureInfo("en-us"),
                     FlowDirection.LeftToRight,
                     new Typeface("Verdana"),
                     10, Brushes.Black);
-                displayAreas.Add(new DisplayArea(rect, text.Text));
+                displayAreas.Add(new DisplayArea(rect, labelText.Text));
                 drawingContext.DrawRectangle(backgroundBrush, pen, rect);
                 
                 // The label is drawn only where it fits inside its segment, while the tooltip
                 // always carries it.
-                if (IsWithinFrame(keyValuePair, text.Width))
+                if (IsWithinFrame(keyValuePair, labelText.Width))
                 {
-                    drawingContext.DrawText(text,
-                        new Point(start + PresentFrameCenter(PresentTopRight(keyValuePair), text.Width),
-                            PresentFrameCenter(ActualHeight, text.Height)));
+                    drawingContext.DrawText(labelText,
+                        new Point(start + PresentFrameCenter(PresentTopRight(keyValuePair), labelText.Width),
+                            PresentFrameCenter(ActualHeight, labelText.Height)));
                 }
 
                 // Advancing by the segment width makes each segment start where the previous one

@@ -71,10 +71,10 @@ namespace Bellero.Modules.AlarmManagement.Undo
         {
             if( Count == 1 )
             {
-                var text = UndoActionType == UndoableAction.Paste
+                var actionKey = UndoActionType == UndoableAction.Paste
                                ? "BTN_PASTE_LABEL" : "BTN_ADD_LABEL";
 
-                var localizedText = LocalizationTextProvider.Default.GetLocalizedText( "Bellero.Main.Localization", text );
+                var localizedText = LocalizationTextProvider.Default.GetLocalizedText( "Bellero.Main.Localization", actionKey );
                 
                 return $"{localizedText} {ModuleDescriptionSingular} {ObjectName}";
             }

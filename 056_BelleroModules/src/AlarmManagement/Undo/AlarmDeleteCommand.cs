@@ -65,11 +65,11 @@ namespace Bellero.Modules.AlarmManagement.Undo
         {
             if( PropertyObjectBackupData.Ids.Count == 1 )
             {
-                var text = UndoActionType == UndoableAction.Cut
+                var actionKey = UndoActionType == UndoableAction.Cut
                     ? "BTN_CUT_LABEL"
                     : "BTN_REMOVE_LABEL";
 
-                var localizedText = LocalizationTextProvider.Default.GetLocalizedText( "Bellero.Main.Localization", text );
+                var localizedText = LocalizationTextProvider.Default.GetLocalizedText( "Bellero.Main.Localization", actionKey );
 
                 return $"{localizedText} {ModuleDescriptionSingular} {_objectName}";
             }

@@ -120,9 +120,9 @@ public class AlarmBindingSelectorViewModel : BindingSourceAndPropertySelectorVie
         // 2.
         var alarmGroups = new List<PropertyObject> { allAlarm, operationLog };
 
-        await foreach (var obj in alarmService.GetByIdsAsync<AlarmGroup>(null, null, default).ConfigureAwait(true))
+        await foreach (var alarmGroup in alarmService.GetByIdsAsync<AlarmGroup>(null, null, default).ConfigureAwait(true))
         {
-            alarmGroups.Add(obj);
+            alarmGroups.Add(alarmGroup);
         }
 
         RootItems = alarmGroups;

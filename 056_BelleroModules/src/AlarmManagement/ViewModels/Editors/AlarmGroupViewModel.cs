@@ -179,8 +179,8 @@ namespace Bellero.Modules.AlarmManagement.ViewModels.Editors
                     return await SetValueAsync(patchObject, propertyName, value, ObjectType.Alarm).ConfigureAwait(true);
                 case AlarmGroup _:
 
-                    var propertyInfos1 = new List<PatchPropertyInfo> { PatchPropertyInfo.Create(patchObject, propertyName, value) };
-                    var patchInfos = new List<PatchInfo> { PatchInfo.Create(patchObject, propertyInfos1) };
+                    var propertyInfos = new List<PatchPropertyInfo> { PatchPropertyInfo.Create(patchObject, propertyName, value) };
+                    var patchInfos = new List<PatchInfo> { PatchInfo.Create(patchObject, propertyInfos) };
                     return new AlarmGroupUpdateByPatchUndoCommand(patchObject, _service, propertyName, patchInfos, _patchFactory, UndoableAction.Design);
             }
 
