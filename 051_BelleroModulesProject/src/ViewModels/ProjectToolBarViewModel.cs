@@ -753,10 +753,10 @@ namespace Bellero.Modules.Project.ViewModels
                     this.rebuiltAllToken.Dispose();
                 }
 
-                var obj = this.projectInformation as IDisposable;
-                if (obj != null)
+                var disposableInformation = this.projectInformation as IDisposable;
+                if (disposableInformation != null)
                 {
-                    obj.Dispose();
+                    disposableInformation.Dispose();
                 }
             }
         }
@@ -1991,8 +1991,8 @@ namespace Bellero.Modules.Project.ViewModels
         {
             if (this.canParticipateInSystem)
             {
-                var obj = Application.Current.MainWindow;
-                if (obj != null)
+                var mainWindow = Application.Current.MainWindow;
+                if (mainWindow != null)
                 {
                     if (this.systemProjectExplorerInvokeContext == null)
                     {
@@ -2027,7 +2027,7 @@ namespace Bellero.Modules.Project.ViewModels
                     if (userControl != null)
                     {
                         userControl.SetDialogParameter(new DialogParameters() { CurrentParticipantProjectReference = this.ptn.ParticipantProjectReference });
-                        userControl.Initialize(obj, false, isSystemMode: true);
+                        userControl.Initialize(mainWindow, false, isSystemMode: true);
                         var toolOperations = userControl.Show();
                         if (toolOperations != null)
                         {

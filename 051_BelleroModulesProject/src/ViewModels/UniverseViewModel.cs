@@ -439,24 +439,24 @@ namespace Bellero.Modules.Project.ViewModels
 
         internal void RegisterRegion(object control, string regionName)
         {
-            DependencyObject obj = control as DependencyObject;
+            DependencyObject element = control as DependencyObject;
 
-            if (obj != null)
+            if (element != null)
             {
-                RegionManager.SetRegionName(obj, regionName);
-                RegionManager.SetRegionManager(obj, this.regionManager);
+                RegionManager.SetRegionName(element, regionName);
+                RegionManager.SetRegionManager(element, this.regionManager);
             }
         }
 
         internal void UnregisterRegion(object control)
         {
-            DependencyObject obj = control as DependencyObject;
+            DependencyObject element = control as DependencyObject;
 
-            if (obj != null)
+            if (element != null)
             {
                 // Only the region manager is detached; the region name set in RegisterRegion stays
                 // on the control.
-                RegionManager.SetRegionManager(obj, null);
+                RegionManager.SetRegionManager(element, null);
             }
         }
 

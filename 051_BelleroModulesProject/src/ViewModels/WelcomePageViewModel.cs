@@ -560,8 +560,8 @@ namespace Bellero.Modules.Project.ViewModels
             // suffix "MyTool". A missing AppName setting throws NullReferenceException here.
             currentA = currentA.Replace(" ", string.Empty);
             string localize = Localization.ProjectLocalizationAssembly + "PRODUCT_DESCRIPTION_PARAGRAPH2_" + currentA;
-            var getPara2 = LocExtension.GetLocalizedValue<string>(localize);
-            this.ProductDescription = getPara2;
+            var productDescription = LocExtension.GetLocalizedValue<string>(localize);
+            this.ProductDescription = productDescription;
         }
 
         /// <summary>

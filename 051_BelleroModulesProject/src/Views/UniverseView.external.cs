@@ -164,12 +164,12 @@ namespace Bellero.Modules.Project.Views
 
                         if (dropTarget != null)
                         {
-                            var target2 = target as IDragDropUniverseItem;
-                            if (dropTarget.IsDropAllowed(mDraggedItem, target2))
+                            var dropItem = target as IDragDropUniverseItem;
+                            if (dropTarget.IsDropAllowed(mDraggedItem, dropItem))
                             {
-                                if (target2 != null)
+                                if (dropItem != null)
                                 {
-                                    dropTarget.DragDrop(mDraggedItem, target2);
+                                    dropTarget.DragDrop(mDraggedItem, dropItem);
                                 }
                             }
                         }
