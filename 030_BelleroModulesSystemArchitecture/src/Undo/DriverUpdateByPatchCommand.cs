@@ -122,9 +122,9 @@ namespace Bellero.Modules.SystemArchitecture.Undo
                 return;
             }
 
-            Driver obj = await this
+            Driver driver = await this
                 .ServiceBase.GetByIdAsync<Driver>(this.UniqueId).ConfigureAwait(true);
-            List<IProperty> objAsProperties = obj.EnumerateLeafProperties().ToList();
+            List<IProperty> objAsProperties = driver.EnumerateLeafProperties().ToList();
             foreach (IProperty objectProperty in objAsProperties)
             {
                 var objectPropertyName = objectProperty.FullName;
@@ -180,10 +180,10 @@ namespace Bellero.Modules.SystemArchitecture.Undo
                 return;
             }
 
-            Driver obj = await this
+            Driver driver = await this
                 .ServiceBase.GetByIdAsync<Driver>(this.UniqueId).ConfigureAwait(true);
             this._additionalBackup = new Dictionary<string, object>();
-            List<IProperty> objAsProperties = obj.EnumerateLeafProperties().ToList();
+            List<IProperty> objAsProperties = driver.EnumerateLeafProperties().ToList();
             foreach (IProperty objectProperty in objAsProperties)
             {
                 var objectPropertyName = objectProperty.FullName;

@@ -86,7 +86,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                 return null;
             }
 
-            var dictionary = new Dictionary<string, PropertyInspectorMetadata>();
+            var categoryMetadata = new Dictionary<string, PropertyInspectorMetadata>();
 
             if (propertyObject.Type == "Target")
             {
@@ -95,7 +95,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                     CategoryDefinition);
 
                 this.SetConditionalExecutorForTarget(targetProperties);
-                this.SetCategorizationMetadata(targetProperties, dictionary);
+                this.SetCategorizationMetadata(targetProperties, categoryMetadata);
             }
             else if (propertyObject.Type == "Driver" || propertyObject.Type == "Equipment")
             {
@@ -133,9 +133,9 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
 
                             // For duplicate top-level names, the first entry wins and later ones
                             // are ignored.
-                            if (!dictionary.ContainsKey(Item.Name))
+                            if (!categoryMetadata.ContainsKey(Item.Name))
                             {
-                                dictionary.Add(Item.Name, this.CreatePropertyInspectorMetadata(Item, childDictionary, propertyObject, resourceKey, xmlDirectoryPath));
+                                categoryMetadata.Add(Item.Name, this.CreatePropertyInspectorMetadata(Item, childDictionary, propertyObject, resourceKey, xmlDirectoryPath));
                             }
                         }
                     }
@@ -144,11 +144,11 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                 // conditionImpactedProperties collects names while the metadata is built above. It
                 // must be applied before it is cleared, and clearing it stops names leaking into
                 // the next object handled by this shared instance.
-                this.SetCondtionImpactedProperties(dictionary);
+                this.SetCondtionImpactedProperties(categoryMetadata);
                 this.conditionImpactedProperties.Clear();
                 // For devices this overwrites every binding type down to three levels with
                 // ResetAndConstant, whatever was set before.
-                this.GetBindingTypesForDevices(dictionary);
+                this.GetBindingTypesForDevices(categoryMetadata);
             }
             else
             {
@@ -156,9 +156,9 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             }
 
             // This runs for targets too, and it only ever removes the top-level OPCSettings entry.
-            this.HideOpcSettings(dictionary);
+            this.HideOpcSettings(categoryMetadata);
 
-            return dictionary;
+            return categoryMetadata;
         }
 
         public void GetBindingTypesForDevices(Dictionary<string, PropertyInspectorMetadata> dictionary)

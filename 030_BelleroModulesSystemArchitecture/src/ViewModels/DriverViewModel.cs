@@ -209,11 +209,11 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
         {
             // Only the first object of the patch is used; anything other than Equipment yields no
             // command.
-            var obj = setValueParams.Objects[0];
+            var patchedObject = setValueParams.Objects[0];
             var fullName = setValueParams.PropertyFullName;
-            var value = setValueParams.GetValue(obj.UniqueId);
+            var value = setValueParams.GetValue(patchedObject.UniqueId);
 
-            if (!(obj is Equipment model))
+            if (!(patchedObject is Equipment model))
             {
                 return null;
             }

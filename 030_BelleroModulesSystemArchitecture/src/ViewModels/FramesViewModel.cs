@@ -340,9 +340,9 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
 			// 40.
 			if (end > newEnd)
 			{
-				var newStart2 = newEnd + 1;
-				var range = end - newStart2 + 1;
-				var newFrame = CreateFunctionCodeFrame(frame, GetAddress(frameChanged, newStart2), range);
+				var tailStart = newEnd + 1;
+				var range = end - tailStart + 1;
+				var newFrame = CreateFunctionCodeFrame(frame, GetAddress(frameChanged, tailStart), range);
 
 				frames.Add(newFrame);
 			}

@@ -597,7 +597,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
 
         private async Task<IList<PropertyObject>> GetPropertyObjectsCoreAsync(IList<ObjectInfo> objectInfo, CancellationToken cancellationToken)
         {
-            var list = new List<PropertyObject>();
+            var propertyObjects = new List<PropertyObject>();
             // Objects are grouped by type so each service is queried once per type. A Target group
             // always loads the current target, whatever ids it holds.
             foreach (var grp in objectInfo.GroupBy(o => o.Type))
@@ -606,20 +606,20 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
                 switch (grp.Key)
                 {
                     case ObjectType.Equipment:
-                        await list.AddRangeAsync(_driverService.GetByIdsAsync<Equipment>(objectIds, null, cancellationToken)).ConfigureAwait(true);
+                        await propertyObjects.AddRangeAsync(_driverService.GetByIdsAsync<Equipment>(objectIds, null, cancellationToken)).ConfigureAwait(true);
                         break;
                     case ObjectType.Driver:
-                        await list.AddRangeAsync(_driverService.GetByIdsAsync<Driver>(objectIds, null, cancellationToken)).ConfigureAwait(true);
+                        await propertyObjects.AddRangeAsync(_driverService.GetByIdsAsync<Driver>(objectIds, null, cancellationToken)).ConfigureAwait(true);
                         break;
                     case ObjectType.Target:
-                        list.Add(await _targetService.GetCurrentTargetAsync().ConfigureAwait(true));
+                        propertyObjects.Add(await _targetService.GetCurrentTargetAsync().ConfigureAwait(true));
                         break;
                     default:
                         break;
                 }
             }
 
-            return list;
+            return propertyObjects;
         }
 
         public override async Task<SelectedObjectArgs> PrepareSelectedObjectArgs(IList<ExplorerItemBase> selectedItems)

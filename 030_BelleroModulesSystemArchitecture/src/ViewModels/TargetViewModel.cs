@@ -516,10 +516,10 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
         {
             // The storage and topology refreshes are started together and awaited as a pair. A
             // failure in either one surfaces from WhenAll.
-            var t1 = RefreshStorageAsync(objectToSelect);
-            var t2 = TopologyViewModel.RefreshViewAsync(StoreInfo);
+            var storageRefresh = RefreshStorageAsync(objectToSelect);
+            var topologyRefresh = TopologyViewModel.RefreshViewAsync(StoreInfo);
 
-            await Task.WhenAll(t1, t2).ConfigureAwait(true);
+            await Task.WhenAll(storageRefresh, topologyRefresh).ConfigureAwait(true);
         }
 
         /// <summary>
