@@ -41,10 +41,10 @@ namespace Bellero.Modules.LanguageTable
 						newInd = tb.CaretIndex + 1;
 						// Setting Text replaces the whole string and resets the caret, which is
 						// why SelectionStart is restored afterwards.
-						string b=tb.Text.Substring(0,tb.CaretIndex);
-						b += cad;
-						string e1 = tb.Text.Substring(tb.CaretIndex,tb.Text.Length-tb.CaretIndex);
-						tb.Text = b+e1;
+						string head=tb.Text.Substring(0,tb.CaretIndex);
+						head += cad;
+						string tail = tb.Text.Substring(tb.CaretIndex,tb.Text.Length-tb.CaretIndex);
+						tb.Text = head+tail;
 						tb.SelectionStart = newInd;
 					}
 					else

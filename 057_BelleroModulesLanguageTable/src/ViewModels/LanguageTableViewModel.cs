@@ -866,13 +866,13 @@ namespace Bellero.Modules.LanguageTable.ViewModels
         {
             if (model is LanguageTextItem item)
             {
-                string text = null;
+                string oldText = null;
                 var languageId = default(Guid);
                 // propertyFullName is the table GUID of the edited cell and is used to read the
                 // old text. If it does not parse, the old value recorded for undo is null.
                 if (StringExtensions.TryParseToGuidFromDbString(propertyFullName, out languageId))
                 {
-                    text = item.GetTextById(languageId);
+                    oldText = item.GetTextById(languageId);
                 }
 
                 return Task.FromResult<UndoCommand>(
@@ -880,7 +880,7 @@ namespace Bellero.Modules.LanguageTable.ViewModels
                         ObjectType.LanguageText,
                         _service,
                         item.UniqueId,
-                        new PropertyValueChangedEventArgs(propertyFullName, text, value),
+                        new PropertyValueChangedEventArgs(propertyFullName, oldText, value),
                         _patchFactory,
                         GetLocalizationText(LanguageLocalizationKeys.AddText),
                         item.Id.ToString(CultureInfo.InvariantCulture)));
