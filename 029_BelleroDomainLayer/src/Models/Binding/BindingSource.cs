@@ -75,9 +75,9 @@ namespace Bellero.DomainLayer.Models.Binding
         /// </summary>
         public virtual Dictionary<string, object> GetSaveDictionary(string newBindingValue)
         {
-            var dictionary = SourceValue.ToDictionary();
-            dictionary["Source"] = newBindingValue;
-            return dictionary;
+            var saveDictionary = SourceValue.ToDictionary();
+            saveDictionary["Source"] = newBindingValue;
+            return saveDictionary;
         }
 
         public virtual TSource GetSourceClass<TSource>() where TSource: class

@@ -158,17 +158,17 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
                 // re-keyed map.
                 _alarmGroupDictionary.Remove(alarmKeyPair);
 
-                var alarmKeyPair2 = new BindingSourceKeyValuePair { Id = alarmGroupId };
-                if (_alarmGroupDictionary.ContainsKey(alarmKeyPair2) && _alarmGroupDictionary[alarmKeyPair2] != null)
+                var idKeyPair = new BindingSourceKeyValuePair { Id = alarmGroupId };
+                if (_alarmGroupDictionary.ContainsKey(idKeyPair) && _alarmGroupDictionary[idKeyPair] != null)
                 {
                     foreach (var bindingSource in bindingSources)
                     {
-                        _alarmGroupDictionary[alarmKeyPair2].Add(bindingSource);
+                        _alarmGroupDictionary[idKeyPair].Add(bindingSource);
                     }
                 }
                 else
                 {
-                    _alarmGroupDictionary[alarmKeyPair2] = bindingSources;
+                    _alarmGroupDictionary[idKeyPair] = bindingSources;
                 }
 
                 // update screen id
@@ -182,8 +182,8 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
             {
                 // No pending objects were found by name, but objects already keyed by this id
                 // still need their screen ids refreshed.
-                var alarmKeyPair2 = new BindingSourceKeyValuePair { Id = alarmGroupId };
-                if (_alarmGroupDictionary.ContainsKey(alarmKeyPair2))
+                var idKeyPair = new BindingSourceKeyValuePair { Id = alarmGroupId };
+                if (_alarmGroupDictionary.ContainsKey(idKeyPair))
                 {
                     // update screen id
                     ScreenGeneratorHelper.Instance.UpdateScreenIdFromAlarmGroup(
@@ -220,14 +220,14 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
 
                 _alarmGroupAndRecordMap.Remove(alarmKeyPair);
 
-                var alarmKeyPair2 = new BindingSourceKeyValuePair { Id = alarmGroupId };
-                if (_alarmGroupAndRecordMap.ContainsKey(alarmKeyPair2))
+                var idKeyPair = new BindingSourceKeyValuePair { Id = alarmGroupId };
+                if (_alarmGroupAndRecordMap.ContainsKey(idKeyPair))
                 {
-                    _alarmGroupAndRecordMap[alarmKeyPair2] = alarmRecordBindingStore;
+                    _alarmGroupAndRecordMap[idKeyPair] = alarmRecordBindingStore;
                 }
                 else
                 {
-                    _alarmGroupAndRecordMap.Add(alarmKeyPair2, alarmRecordBindingStore);
+                    _alarmGroupAndRecordMap.Add(idKeyPair, alarmRecordBindingStore);
                 }
             }
         }
@@ -309,8 +309,8 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
                 // group with that name is added later.
                 _alarmGroupDictionary.Remove(alarmKeyPair);
 
-                var alarmKeyPair2 = new BindingSourceKeyValuePair { Id = -1, Name = latestAlarmGroupName };
-                _alarmGroupDictionary[alarmKeyPair2] = bindingSources;
+                var nameKeyPair = new BindingSourceKeyValuePair { Id = -1, Name = latestAlarmGroupName };
+                _alarmGroupDictionary[nameKeyPair] = bindingSources;
 
 
                 // update screen id
@@ -334,8 +334,8 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
                 // find it by name.
                 _alarmGroupAndRecordMap.Remove(alarmKeyPair);
 
-                var alarmKeyPair2 = new BindingSourceKeyValuePair { Id = -1, Name = latestAlarmGroupName };
-                _alarmGroupAndRecordMap[alarmKeyPair2] = alarmRecordBindingStore;
+                var nameKeyPair = new BindingSourceKeyValuePair { Id = -1, Name = latestAlarmGroupName };
+                _alarmGroupAndRecordMap[nameKeyPair] = alarmRecordBindingStore;
             }
         }
 

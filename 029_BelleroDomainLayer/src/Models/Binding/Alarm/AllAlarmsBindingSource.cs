@@ -120,12 +120,12 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
 		{
 			// If the base dictionary already holds a bind type, that value is kept and is not
 			// replaced with AllAlarms.
-			var dictionary = base.GetSaveDictionary();
-			if (!dictionary.ContainsKey("AlarmBindObjectType")) {
-				dictionary.Add("AlarmBindObjectType", AlarmBindObjectType.Alarm.ToString());
+			var saveDictionary = base.GetSaveDictionary();
+			if (!saveDictionary.ContainsKey("AlarmBindObjectType")) {
+				saveDictionary.Add("AlarmBindObjectType", AlarmBindObjectType.Alarm.ToString());
 			}
 
-			return dictionary;
+			return saveDictionary;
 		}
 
 		public bool IsAlarmPropertyValid()

@@ -75,20 +75,20 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
 		{
 			// The caller gets a copy, so replacing "Expression" here leaves the live SourceValue
 			// holding the real group id.
-			var dictionary = this.SourceValue.ToDictionary();
+			var saveDictionary = this.SourceValue.ToDictionary();
 			//為了共用相同的值，所以不方便使用Expression存放OperationLogGroup的OID，改存-1來做識別
 			int log = 0;
 			// Only an integer expression other than -1 is rewritten. A non-numeric value is saved
 			// unchanged, and if the value is null, ToString throws.
-			if (dictionary.ContainsKey("Expression") && int.TryParse(dictionary["Expression"].ToString(), out log) && log != -1)
+			if (saveDictionary.ContainsKey("Expression") && int.TryParse(saveDictionary["Expression"].ToString(), out log) && log != -1)
 			{
-                dictionary["Expression"] = -1;
+                saveDictionary["Expression"] = -1;
             }
-            if (!dictionary.ContainsKey("AlarmBindObjectType")) {
-				dictionary.Add("AlarmBindObjectType", AlarmBindObjectType.OperationLog.ToString());
+            if (!saveDictionary.ContainsKey("AlarmBindObjectType")) {
+				saveDictionary.Add("AlarmBindObjectType", AlarmBindObjectType.OperationLog.ToString());
 			}
 
-			return dictionary;
+			return saveDictionary;
 		}
 
 		/// <summary>執行同步化</summary>

@@ -136,8 +136,8 @@ namespace Bellero.DomainLayer.Models.Binding.Converter
                     {
                         // The cast assumes the property under rangeType holds a boxed int that
                         // maps to a RangeToFields value.
-                        var num = (int)this.Converter.Properties[rangeType];
-                        type = this.GetRangeConverterType(num);
+                        var rangeToField = (int)this.Converter.Properties[rangeType];
+                        type = this.GetRangeConverterType(rangeToField);
                     }
                     else
                     {
@@ -219,9 +219,9 @@ namespace Bellero.DomainLayer.Models.Binding.Converter
                     .FindByName(this.SourceValue["ConverterName"].ToString());
                 if (converterData != null)
                 {
-                    var dictionary = this.SourceValue.ToDictionary();
-                    dictionary["Expression"] = converterData.Id;
-                    this.SetSourceValue(dictionary);
+                    var sourceValue = this.SourceValue.ToDictionary();
+                    sourceValue["Expression"] = converterData.Id;
+                    this.SetSourceValue(sourceValue);
                 }
             }
             else
@@ -257,11 +257,11 @@ namespace Bellero.DomainLayer.Models.Binding.Converter
         private string GetExpressionType(ExpressionBindingSource expressionBindingSource)
         {
             var type = string.Empty;
-            var list = expressionBindingSource?.Sources?.ToList();
-            if (list != null && list.Any())
+            var sources = expressionBindingSource?.Sources?.ToList();
+            if (sources != null && sources.Any())
             {
-                type = BindingMapper.GetNumericType(list.ElementAt(0).Source.SourcePropertyType);
-                foreach (var binding in list)
+                type = BindingMapper.GetNumericType(sources.ElementAt(0).Source.SourcePropertyType);
+                foreach (var binding in sources)
                 {
                     if (!string.IsNullOrEmpty(binding.Source.SourcePropertyType))
                     {

@@ -205,15 +205,15 @@ namespace Bellero.DomainLayer.Models.Binding.Expression
         /// </summary>
         public override IDictionary<string, object> GetSaveDictionary()
         {
-            var dictionary = SourceValue.ToDictionary();
-            if (dictionary.ContainsKey("Expression"))
+            var saveDictionary = SourceValue.ToDictionary();
+            if (saveDictionary.ContainsKey("Expression"))
             {
                 // The stored expression is saved without the "[undefined]" marker, so reloading or
                 // cloning does not add the marker a second time.
-                dictionary["Expression"] = SourceExpressionString();
+                saveDictionary["Expression"] = SourceExpressionString();
             }
 
-            return dictionary;
+            return saveDictionary;
         }
 
         /// <summary>

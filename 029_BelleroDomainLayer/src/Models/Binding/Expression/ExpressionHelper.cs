@@ -92,7 +92,7 @@ namespace Bellero.DomainLayer.Models.Binding.Expression
         public static Dictionary<string, object> GetLuaDictionaryforBindSource(IBinding binding,
             ITargetService targetService)
         {
-            var dictionary = new Dictionary<string, object>();
+            var luaDictionary = new Dictionary<string, object>();
             var sourceClassName = string.Empty;
             var sourceName = string.Empty;
             var sourceProperty = new List<object>();
@@ -140,8 +140,8 @@ namespace Bellero.DomainLayer.Models.Binding.Expression
                         // Alarm group bindings fill the result directly, listing only the class
                         // name as object, so the later branches that add the source name are
                         // skipped.
-                        dictionary["Object"] = new List<string> { (sourceClassName) };
-                        dictionary["Property"] = sourceProperty;
+                        luaDictionary["Object"] = new List<string> { (sourceClassName) };
+                        luaDictionary["Property"] = sourceProperty;
                         break;
 
                     case AlarmBindObjectType.AlarmRecord:
@@ -165,9 +165,9 @@ namespace Bellero.DomainLayer.Models.Binding.Expression
 
             // Without a source name, for example for alarm info, operation log or an unknown type,
             // the object list holds only the class name.
-            if (dictionary.Count > 0)
+            if (luaDictionary.Count > 0)
             {
-                return dictionary;
+                return luaDictionary;
             }
             else if (!string.IsNullOrWhiteSpace(sourceName))
             {

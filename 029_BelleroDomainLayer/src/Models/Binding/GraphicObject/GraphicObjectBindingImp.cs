@@ -182,17 +182,17 @@ namespace Bellero.DomainLayer.Models.Binding.GraphicObject
 
                     // Object names are matched without regard to letter case, using the current
                     // culture.
-                    var dictionary = new BindingSourceDictionary<string, IBindingSource>(StringComparer.CurrentCultureIgnoreCase);
+                    var sourcesByName = new BindingSourceDictionary<string, IBindingSource>(StringComparer.CurrentCultureIgnoreCase);
                     if (sourceData.ContainsKey("Name") &&
-                        !dictionary.ContainsKey(sourceData["Name"].ToString()))
+                        !sourcesByName.ContainsKey(sourceData["Name"].ToString()))
                     {
-                        dictionary.Add(sourceData["Name"].ToString(),
+                        sourcesByName.Add(sourceData["Name"].ToString(),
                             new WeakCollection<IBindingSource>
                             {
                                 graphicObject?.Source
                             });
                     }
-                    GraphicObjectSourceCollection.Add(key, dictionary);
+                    GraphicObjectSourceCollection.Add(key, sourcesByName);
                 }
             }
 

@@ -69,7 +69,7 @@ namespace Bellero.DomainLayer.Models.Binding.LanguageTable
                 {
                     if (LanguageTableSourceCollection[key] != null)
                     {
-                        var list = LanguageTableSourceCollection[key];
+                        var boundSources = LanguageTableSourceCollection[key];
 
                         // The entry is removed before the key object is mutated, because changing
                         // a stored key's fields would leave it in the wrong hash slot.
@@ -80,7 +80,7 @@ namespace Bellero.DomainLayer.Models.Binding.LanguageTable
                         key.Name = id.ToString(CultureInfo.InvariantCulture);
                         key.Id = -1;
 
-                        foreach (var item in list)
+                        foreach (var item in boundSources)
                         {
                             if (item.SourceValue != null)
                             {
@@ -97,7 +97,7 @@ namespace Bellero.DomainLayer.Models.Binding.LanguageTable
 
                         // The indexer is used rather than Add so an existing placeholder entry for
                         // the same number is replaced instead of throwing.
-                        LanguageTableSourceCollection[key] = list;
+                        LanguageTableSourceCollection[key] = boundSources;
 
                         Debug.WriteLine(string.Format("이미 존재하는 {0} : {1} 바인딩 갯수 : {2}", key.Id, key.Name, LanguageTableSourceCollection[key].Count));
                         
@@ -133,9 +133,9 @@ namespace Bellero.DomainLayer.Models.Binding.LanguageTable
                     {
                         if (LanguageTableSourceCollection[key] != null)
                         {
-                            var list = LanguageTableSourceCollection[key];
+                            var boundSources = LanguageTableSourceCollection[key];
 
-                            foreach (var item in list)
+                            foreach (var item in boundSources)
                             {
                                 if (item.SourceValue != null)
                                 {
@@ -157,11 +157,11 @@ namespace Bellero.DomainLayer.Models.Binding.LanguageTable
 
                             if (LanguageTableSourceCollection.ContainsKey(newKey))
                             {
-                                LanguageTableSourceCollection[newKey] = list;
+                                LanguageTableSourceCollection[newKey] = boundSources;
                             }
                             else
                             {
-                                LanguageTableSourceCollection.Add(newKey, list);
+                                LanguageTableSourceCollection.Add(newKey, boundSources);
                             }
                         }
                     }

@@ -65,34 +65,34 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
 
         public IDictionary<string, Dictionary<string, IBindingSource>> GetBindingSource(int targetId, string bindingTargetType)
         {
-            Dictionary<string, Dictionary<string, IBindingSource>> dictionary = null;
+            Dictionary<string, Dictionary<string, IBindingSource>> bindingSources = null;
             // Only the "Recipe" target type is looked up here; any other type returns null even
             // when entries are loaded.
             if (bindingTargetType.Equals("Recipe") && RecipeControlLoadDictionary.Count > 0)
             {
                 if (RecipeControlLoadDictionary.ContainsKey(targetId))
                 {
-                    dictionary = RecipeControlLoadDictionary[targetId];
+                    bindingSources = RecipeControlLoadDictionary[targetId];
                     // Each entry is handed out once: it is removed on first read, so a second call
                     // for the same target returns null until LoadProperties runs again.
                     RecipeControlLoadDictionary.Remove(targetId);
                 }
             }
-            return dictionary;
+            return bindingSources;
         }
 
         public IDictionary<string, Dictionary<string, IBindingSource>> GetBindingSource(DomainLayer.Interface.Helpers.RecipeIngredientInfo targetId)
         {
-            Dictionary<string, Dictionary<string, IBindingSource>> dictionary = null;
+            Dictionary<string, Dictionary<string, IBindingSource>> bindingSources = null;
             if (RecipeIngredientLoadDictionary.Count > 0 && RecipeIngredientLoadDictionary.ContainsKey(targetId))
             {
-                dictionary = RecipeIngredientLoadDictionary[targetId];
+                bindingSources = RecipeIngredientLoadDictionary[targetId];
                 // Removed after retrieval, so each loaded ingredient binding set is consumed by
                 // exactly one lookup.
                 RecipeIngredientLoadDictionary.Remove(targetId);
             }
 
-            return dictionary;
+            return bindingSources;
         }
 
         /// <summary>
@@ -108,21 +108,21 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
             {
                 if (deserializedProperties.Count > 0)
                 {
-                    foreach (var temp in deserializedProperties)
+                    foreach (var deserializedProperty in deserializedProperties)
                     {
-                        if (temp.Key.Equals("RecipeControl"))
+                        if (deserializedProperty.Key.Equals("RecipeControl"))
                         {
-                            Dictionary<string, object> retrieveRecipeControls = temp.Value as Dictionary<string, object>;
-                            Dictionary<string, Dictionary<string, IBindingSource>> list = this.CreateProperties(retrieveRecipeControls);
+                            Dictionary<string, object> retrieveRecipeControls = deserializedProperty.Value as Dictionary<string, object>;
+                            Dictionary<string, Dictionary<string, IBindingSource>> recipeControlBindings = this.CreateProperties(retrieveRecipeControls);
                             // Recipe control bindings are always stored under key 1, whatever
                             // target asks for them. A second "RecipeControl" entry without an
                             // intervening ClearElements throws, because Dictionary.Add rejects the
                             // duplicate key.
-                            this.RecipeControlLoadDictionary.Add(1, list);
+                            this.RecipeControlLoadDictionary.Add(1, recipeControlBindings);
                         }
-                        else if (temp.Key.Equals("RecipeFamily"))
+                        else if (deserializedProperty.Key.Equals("RecipeFamily"))
                         {
-                            List<object> lstRecipeFamily = temp.Value as List<object>;
+                            List<object> lstRecipeFamily = deserializedProperty.Value as List<object>;
                             if (lstRecipeFamily != null)
                             {
                                 foreach (var dr in lstRecipeFamily)
@@ -214,9 +214,9 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
         private Dictionary<string, Dictionary<string, IBindingSource>> CreateProperties(Dictionary<string, object> list)
         {
             Dictionary<string, Dictionary<string, IBindingSource>> propertiesLists = new Dictionary<string, Dictionary<string, IBindingSource>>();
-            foreach (var temp in list)
+            foreach (var propertyEntry in list)
             {
-                var tempDict = temp.Value as Dictionary<string, object>;
+                var tempDict = propertyEntry.Value as Dictionary<string, object>;
                 // Saved property data is either wrapped in a "Value" entry or stored directly.
                 // Both layouts are accepted.
                 Dictionary<string, object> tempDictData = tempDict != null && tempDict.ContainsKey("Value") ? tempDict["Value"] as Dictionary<string, object> : tempDict;
@@ -268,7 +268,7 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
                             }
                     }
                 }
-                propertiesLists.Add(temp.Key, listSource);
+                propertiesLists.Add(propertyEntry.Key, listSource);
             }
             return propertiesLists;
         }

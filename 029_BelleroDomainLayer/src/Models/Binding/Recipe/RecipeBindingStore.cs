@@ -122,7 +122,7 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
 
             foreach (var updatedFamily in families)
             {
-                bool flag = false;
+                bool movedFromPlaceholder = false;
 
                 // First looks for bindings parked under -1 plus name, from an unresolved or
                 // deleted family, and moves them to the family's id.
@@ -135,11 +135,11 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
                     recipeBindingSource.UpdateRecipeFamily(updatedFamily,true);
                  
                     _familyDictionary.Add(new BindingSourceKeyValuePair() { Id = updatedFamily.ID }, recipeBindingSource);
-                    flag = true;
+                    movedFromPlaceholder = true;
                 }
 
 
-                if (!flag)
+                if (!movedFromPlaceholder)
                 {
                     bindingSourceKeyValuePair = new BindingSourceKeyValuePair() { Id = updatedFamily.ID };
                 }
@@ -147,8 +147,8 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
                 // receives the non-moving update call.
                 if (_familyDictionary.ContainsKey(bindingSourceKeyValuePair) && _familyDictionary[bindingSourceKeyValuePair] != null)
                 {
-                    var recipeBindingSource2 = _familyDictionary[bindingSourceKeyValuePair];
-                    recipeBindingSource2.UpdateRecipeFamily(updatedFamily,false);
+                    var familyBindingSource = _familyDictionary[bindingSourceKeyValuePair];
+                    familyBindingSource.UpdateRecipeFamily(updatedFamily,false);
                 }
 
             }
@@ -216,9 +216,9 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
         {
             if (_recipeControlDictionary != null && _recipeControlDictionary.Count > 0)
             {
-                foreach (var dictionary in _recipeControlDictionary)
+                foreach (var recipeControlEntry in _recipeControlDictionary)
                 {
-                    foreach (var bindingSource in dictionary.Value)
+                    foreach (var bindingSource in recipeControlEntry.Value)
                     {
                         bindingSource.Synchronize();
                     }

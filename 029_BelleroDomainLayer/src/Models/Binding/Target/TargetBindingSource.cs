@@ -214,12 +214,12 @@ namespace Bellero.DomainLayer.Models.Binding.Target
       {
         return;
       }
-      int val = 0;
+      int targetId = 0;
 
-      var result = int.TryParse(SourceValue["Expression"].ToString(), out val);
+      var result = int.TryParse(SourceValue["Expression"].ToString(), out targetId);
       string name = SourceValue["Name"].ToString();
 
-      if (val == -1)
+      if (targetId == -1)
       {
         if (TargetService.Target.Name.Equals(name, StringComparison.OrdinalIgnoreCase))
         {

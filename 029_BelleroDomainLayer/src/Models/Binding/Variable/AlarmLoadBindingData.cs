@@ -121,24 +121,24 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
                                         {
                                             // Each sub-alarm is required to carry "Properties" and
                                             // "Id"; an absent key throws.
-                                            var value1 = CreateProperties(itemDicts["Properties"] as List<object>);
+                                            var alarmBindings = CreateProperties(itemDicts["Properties"] as List<object>);
 
                                             AlarmTargetBindSource.Add(
                                            Convert.ToInt32(itemDicts["Id"],
-                                                System.Globalization.CultureInfo.InvariantCulture), value1);
+                                                System.Globalization.CultureInfo.InvariantCulture), alarmBindings);
                                         }
                                     }
                                 }
                             }
                             if (dictValue.ContainsKey("OperationLog"))
                             {
-                                var value2 = dictValue["OperationLog"] as Dictionary<string, object>;
-                                if (value2 != null && value2.ContainsKey("Properties"))
+                                var operationLogData = dictValue["OperationLog"] as Dictionary<string, object>;
+                                if (operationLogData != null && operationLogData.ContainsKey("Properties"))
                                 {
-                                    var valueDict = CreateProperties(value2["Properties"] as List<object>);
+                                    var valueDict = CreateProperties(operationLogData["Properties"] as List<object>);
 
                                     OperationLogTargetBindSource.Add(
-                                      Convert.ToInt32(value2["Id"],
+                                      Convert.ToInt32(operationLogData["Id"],
                                            System.Globalization.CultureInfo.InvariantCulture), valueDict);
                                 }
                             }
@@ -177,63 +177,58 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
         {
             Dictionary<string, Dictionary<string, IBindingSource>> propietieslist =
                 new Dictionary<string, Dictionary<string, IBindingSource>>();
-            foreach (var item1 in properties)
+            foreach (var item in properties)
             {
-                var dict1 = item1 as Dictionary<string, object>;
-                if (dict1 != null)
+                var property = item as Dictionary<string, object>;
+                if (property != null)
                 {
-                    var dict2 = dict1["Value"] as Dictionary<string, object>;
-                    if (dict2 != null)
+                    var propertyValue = property["Value"] as Dictionary<string, object>;
+                    if (propertyValue != null)
                     {
-                        var dict3 = dict2["Value"] as Dictionary<string, object>;
+                        var bindingData = propertyValue["Value"] as Dictionary<string, object>;
                         var listSource = new Dictionary<string, IBindingSource>();
-                        if (dict3 != null)
+                        if (bindingData != null)
                         {
-                            if (dict3.Count > 0)
+                            if (bindingData.Count > 0)
                             {
-                                var type = dict3["BindingType"].ToString();
+                                var type = bindingData["BindingType"].ToString();
                                 switch (type)
                                 {
                                     case "Variable":
-                                        var pisstart =
-                                            _targetService?.BindingService.CreateBindingSource("Variable", dict3);
-                                        var veriablestart = pisstart;
-                                        listSource.Add("Source", veriablestart);
-                                        CreateConverterProperties(dict3, ref listSource);
+                                        var variableSource =
+                                            _targetService?.BindingService.CreateBindingSource("Variable", bindingData);
+                                        listSource.Add("Source", variableSource);
+                                        CreateConverterProperties(bindingData, ref listSource);
                                         break;
                                     case "Target":
-                                        var pisstart1 =
-                                            _targetService?.BindingService.CreateBindingSource("Target", dict3);
-                                        var veriablestart1 = pisstart1;
-                                        listSource.Add("Source", veriablestart1);
-                                        CreateConverterProperties(dict3, ref listSource);
+                                        var targetSource =
+                                            _targetService?.BindingService.CreateBindingSource("Target", bindingData);
+                                        listSource.Add("Source", targetSource);
+                                        CreateConverterProperties(bindingData, ref listSource);
                                         break;
                                     case "Alarm":
-                                        var pisstart2 =
-                                            _targetService?.BindingService.CreateBindingSource("Alarm", dict3);
-                                        var veriablestart2 = pisstart2;
-                                        listSource.Add("Source", veriablestart2);
-                                        CreateConverterProperties(dict3, ref listSource);
+                                        var alarmSource =
+                                            _targetService?.BindingService.CreateBindingSource("Alarm", bindingData);
+                                        listSource.Add("Source", alarmSource);
+                                        CreateConverterProperties(bindingData, ref listSource);
                                         break;
                                     case "LanguageTable":
-                                        var pisstart3 =
-                                              _targetService?.BindingService.CreateBindingSource("LanguageTable", dict3);
-                                        var veriablestart3 = pisstart3;
-                                        listSource.Add("Source", veriablestart3);
-                                        CreateConverterProperties(dict3, ref listSource);
+                                        var languageTableSource =
+                                              _targetService?.BindingService.CreateBindingSource("LanguageTable", bindingData);
+                                        listSource.Add("Source", languageTableSource);
+                                        CreateConverterProperties(bindingData, ref listSource);
                                         break;
                                     case "Recipe":
-                                        var pisstart4 =
-                                              _targetService?.BindingService.CreateBindingSource("Recipe", dict3);
-                                        var veriablestart4 = pisstart4;
-                                        listSource.Add("Source", veriablestart4);
-                                        CreateConverterProperties(dict3, ref listSource);
+                                        var recipeSource =
+                                              _targetService?.BindingService.CreateBindingSource("Recipe", bindingData);
+                                        listSource.Add("Source", recipeSource);
+                                        CreateConverterProperties(bindingData, ref listSource);
                                         break;
                                 }
                             }
                         }
                         // A repeated property name throws, because Add does not overwrite.
-                        propietieslist.Add(dict1["Name"].ToString(), listSource);
+                        propietieslist.Add(property["Name"].ToString(), listSource);
                     }
                 }
             }

@@ -90,12 +90,12 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
             {
                 if (value is int data)
                 {
-                    var value2 = new IntValue(data);
+                    var newValue = new IntValue(data);
                     var oldValue = FallbackValue;
-                    if (!Equals(oldValue, value2))
+                    if (!Equals(oldValue, newValue))
                     {
-                        FallbackValue = value2;
-                        OnPropertyChanged("Value", oldValue, value2);
+                        FallbackValue = newValue;
+                        OnPropertyChanged("Value", oldValue, newValue);
                     }
                 }
             }

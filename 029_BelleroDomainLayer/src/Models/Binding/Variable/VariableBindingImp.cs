@@ -339,27 +339,27 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
             int.TryParse(bindData["Expression"].ToString(), out int value);
             string name = bindData["VariableName"].ToString();
             var kvp = new DomainLayer.Interface.Services.Binding.BindingSourceKeyValuePair();
-            IVariable obj;
+            IVariable variable;
 
             if (value == -1)
-                obj = targetService.VariableService.FindByName(name);
+                variable = targetService.VariableService.FindByName(name);
             else
-                obj = targetService.VariableService.FindById(value);
+                variable = targetService.VariableService.FindById(value);
 
             // An unresolved source is parked by name so a later rename, import or id change can
             // pick it up.
-            if (obj == null)
+            if (variable == null)
             {
                 kvp.Id = -1;
                 kvp.Name = name;
             }
             else
             {
-                kvp.Id = obj.Id;
+                kvp.Id = variable.Id;
             }
 
-            bool bl = VariableObjectSourceCollection.ContainsKey(kvp);
-            if (bl)
+            bool isCollected = VariableObjectSourceCollection.ContainsKey(kvp);
+            if (isCollected)
                 VariableObjectSourceCollection[kvp].Add(bindingSource);
             else
             {

@@ -125,15 +125,15 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
             // "Property" take the first and last dot-separated parts, e.g. "Motor.Speed" gives
             // "Motor" and "Speed".
             var columns = newBindingValue.Split('.');
-            var dictionary = SourceValue.ToDictionary();
-            dictionary["Expression"] = -1;
+            var saveDictionary = SourceValue.ToDictionary();
+            saveDictionary["Expression"] = -1;
 
-            if (dictionary.Count > 1)
+            if (saveDictionary.Count > 1)
             {
-                dictionary["VariableName"] = columns.FirstOrDefault();
-                dictionary["Property"] = columns.LastOrDefault();
+                saveDictionary["VariableName"] = columns.FirstOrDefault();
+                saveDictionary["Property"] = columns.LastOrDefault();
             }
-            return dictionary;
+            return saveDictionary;
         }
 
         /// <inheritdoc/>
@@ -141,22 +141,22 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
         {
             // Saves by name rather than id: a resolved id is turned into the variable's full name
             // and "Expression" is reset to -1. If the id no longer resolves, the old name is kept.
-            var dictionary = SourceValue.ToDictionary();
+            var saveDictionary = SourceValue.ToDictionary();
             int variableId;
-            if (dictionary.ContainsKey("Expression"))
+            if (saveDictionary.ContainsKey("Expression"))
             {
-                if (int.TryParse(dictionary["Expression"].ToString(), out variableId) && variableId != -1)
+                if (int.TryParse(saveDictionary["Expression"].ToString(), out variableId) && variableId != -1)
                 {
                     var variable = TargetService.VariableService.FindById(variableId);
                     if (variable != null)
                     {
-                        dictionary["VariableName"] = variable.FullName;
+                        saveDictionary["VariableName"] = variable.FullName;
                     }
-                    dictionary["Expression"] = -1;
+                    saveDictionary["Expression"] = -1;
                 }
             }
 
-            return dictionary;
+            return saveDictionary;
         }
         /// <inheritdoc/>
         public override TSource GetSourceClass<TSource>()

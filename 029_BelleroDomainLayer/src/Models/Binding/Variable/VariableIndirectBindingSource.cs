@@ -485,17 +485,17 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
                             {
                                 var error = new ErrorIdentifier(errorLevel, "ERROR_MESSAGE_TYPE_MISMATCH", TargetProperty.Name);
 
-                                var errorlevel2 = ValidateIndirectTypeMismatch(ExpressionNode, true);
+                                var indexErrorLevel = ValidateIndirectTypeMismatch(ExpressionNode, true);
 
                                 // Keeps the more severe of the two levels. Undefined from the
                                 // index check wins over the binding-map level.
-                                if (error.Level < errorlevel2)
+                                if (error.Level < indexErrorLevel)
                                 {
                                     targetBindableProperty.AddError(error);
                                 }
                                 else
                                 {
-                                    targetBindableProperty.AddError(new ErrorIdentifier(errorlevel2, "ERROR_MESSAGE_TYPE_MISMATCH", TargetProperty.Name));
+                                    targetBindableProperty.AddError(new ErrorIdentifier(indexErrorLevel, "ERROR_MESSAGE_TYPE_MISMATCH", TargetProperty.Name));
                                 }
                             }
 

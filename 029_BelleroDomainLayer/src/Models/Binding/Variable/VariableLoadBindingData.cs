@@ -65,9 +65,9 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
             {
                 if (deserializedProperties.Count > 0)
                 {
-                    foreach (var obj in deserializedProperties)
+                    foreach (var deserializedProperty in deserializedProperties)
                     {
-                        var variableBinding = obj as Dictionary<string, object>;
+                        var variableBinding = deserializedProperty as Dictionary<string, object>;
 
                         if (variableBinding != null && variableBinding.Count > 0)
                         {
