@@ -97,10 +97,10 @@ namespace Bellero.DomainLayer.Models.CrossReference
             var languageTablePair = new BindingSourceKeyValuePair { Id = languageTable.Key };
             // The source collection is copied into a dictionary that uses the variable-pair
             // comparer, so lookup by ID alone matches the stored keys.
-            var dictionary = new Dictionary<BindingSourceKeyValuePair, WeakCollection<IBindingSource>>(languageBindingImplementation.LanguageTableSourceCollection, new Binding.Variable.VariablePairCollectionComparer());
+            var languageTableSources = new Dictionary<BindingSourceKeyValuePair, WeakCollection<IBindingSource>>(languageBindingImplementation.LanguageTableSourceCollection, new Binding.Variable.VariablePairCollectionComparer());
 
             // Find the exact binding source that matches language text language 
-            if (!dictionary.TryGetValue(languageTablePair, out var bindingCollection))
+            if (!languageTableSources.TryGetValue(languageTablePair, out var bindingCollection))
             {
                 return;
             }

@@ -640,21 +640,21 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
         private static bool MatchAlarmGroupBindingSource(AlarmGroupBindingSource alarmGroupBindingSource, IDictionary<string, object> bindingData,
             bool doPropertyMatch)
         {
-            alarmGroupBindingSource.SourceValue.TryGetValue("Name", out object val1);
-            alarmGroupBindingSource.SourceValue.TryGetValue("Property", out object val2);
+            alarmGroupBindingSource.SourceValue.TryGetValue("Name", out object sourceName);
+            alarmGroupBindingSource.SourceValue.TryGetValue("Property", out object sourceProperty);
 
             bindingData.TryGetValue("Name", out object bindingDataName);
             bindingData.TryGetValue("Property", out object bindingDataProperty);
 
             List<string> propList = new List<string>();
-            SearchHelper.GetProperties(val2 as IDictionary<string, object>, propList);
+            SearchHelper.GetProperties(sourceProperty as IDictionary<string, object>, propList);
 
             List<string> searchPropList = new List<string>();
             SearchHelper.GetProperties(bindingDataProperty as IDictionary<string, object>, searchPropList);
 
             // Names are compared as strings, and either side being null means no match. The
             // property lists are compared in order, element by element.
-            return SafeCompare<string>(val1, bindingDataName) && (!doPropertyMatch || SafeCompare<string>(propList, searchPropList));
+            return SafeCompare<string>(sourceName, bindingDataName) && (!doPropertyMatch || SafeCompare<string>(propList, searchPropList));
         }
 
         /// <summary>
@@ -667,10 +667,10 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
         private static bool MatchAlarmGroupObjectsBindingSource(AlarmGroupObjectsBindingSource alarmGroupObjectsBindingSource, IDictionary<string, object> bindingData,
             bool doPropertyMatch)
         {
-            alarmGroupObjectsBindingSource.SourceValue.TryGetValue("AlarmGroupId", out object val1);
-            alarmGroupObjectsBindingSource.SourceValue.TryGetValue("Property", out object val2);
-            alarmGroupObjectsBindingSource.SourceValue.TryGetValue("Level", out object val3);
-            alarmGroupObjectsBindingSource.SourceValue.TryGetValue("AlarmGroupName", out object val4);
+            alarmGroupObjectsBindingSource.SourceValue.TryGetValue("AlarmGroupId", out object sourceAlarmGroupId);
+            alarmGroupObjectsBindingSource.SourceValue.TryGetValue("Property", out object sourceProperty);
+            alarmGroupObjectsBindingSource.SourceValue.TryGetValue("Level", out object sourceLevel);
+            alarmGroupObjectsBindingSource.SourceValue.TryGetValue("AlarmGroupName", out object sourceAlarmGroupName);
 
             bindingData.TryGetValue("AlarmGroupId", out object bindingDataAlarmGroupId);
             bindingData.TryGetValue("Property", out object bindingDataProperty);
@@ -678,15 +678,15 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
             bindingData.TryGetValue("AlarmGroupName", out object bindingDataAlarmGroupName);
 
             List<string> propList = new List<string>();
-            SearchHelper.GetProperties(val2 as IDictionary<string, object>, propList);
+            SearchHelper.GetProperties(sourceProperty as IDictionary<string, object>, propList);
 
             List<string> searchPropList = new List<string>();
             SearchHelper.GetProperties(bindingDataProperty as IDictionary<string, object>, searchPropList);
 
             // A group id stored as a long or a string never equals an int here, because
             // SafeCompare<int> requires both sides to be boxed ints.
-            return SafeCompare<int>(val1, bindingDataAlarmGroupId) && SafeCompare<string>(val4, bindingDataAlarmGroupName) && (!doPropertyMatch ||
-                    (SafeCompare<string>(val3, bindingDataLevel) && SafeCompare<string>(propList, searchPropList)));
+            return SafeCompare<int>(sourceAlarmGroupId, bindingDataAlarmGroupId) && SafeCompare<string>(sourceAlarmGroupName, bindingDataAlarmGroupName) && (!doPropertyMatch ||
+                    (SafeCompare<string>(sourceLevel, bindingDataLevel) && SafeCompare<string>(propList, searchPropList)));
         }
 
         /// <summary>
@@ -700,15 +700,15 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
         private static bool MatchAlarmRecordBindingSource(AlarmRecordBindingSource alarmRecordBindingSource, IDictionary<string, object> bindingData, bool doPropertyMatch,
             bool isTokenSearch = false)
         {
-            alarmRecordBindingSource.SourceValue.TryGetValue("AlarmGroupId", out object val1);
-            alarmRecordBindingSource.SourceValue.TryGetValue("AlarmGroupName", out object val2);
-            alarmRecordBindingSource.SourceValue.TryGetValue("Level", out string val3);
-            alarmRecordBindingSource.SourceValue.TryGetValue("Name", out object val4);
-            alarmRecordBindingSource.SourceValue.TryGetValue("VariableName", out string val5);
-            alarmRecordBindingSource.SourceValue.TryGetValue("Property", out object val6);
+            alarmRecordBindingSource.SourceValue.TryGetValue("AlarmGroupId", out object sourceAlarmGroupId);
+            alarmRecordBindingSource.SourceValue.TryGetValue("AlarmGroupName", out object sourceAlarmGroupName);
+            alarmRecordBindingSource.SourceValue.TryGetValue("Level", out string sourceLevel);
+            alarmRecordBindingSource.SourceValue.TryGetValue("Name", out object sourceName);
+            alarmRecordBindingSource.SourceValue.TryGetValue("VariableName", out string sourceVariableName);
+            alarmRecordBindingSource.SourceValue.TryGetValue("Property", out object sourceProperty);
 
             List<string> propList = new List<string>();
-            SearchHelper.GetProperties(val6 as IDictionary<string, object>, propList);
+            SearchHelper.GetProperties(sourceProperty as IDictionary<string, object>, propList);
 
             bindingData.TryGetValue("AlarmGroupId", out int searchAlarmGroupId);
             bindingData.TryGetValue("AlarmGroupName", out object searchAlarmGroupName);
@@ -723,24 +723,24 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
             // For a token search with no group id (-1), the match goes by group name alone. The
             // search VariableName must then equal "variable.level". For example, "Var1" and level
             // "High" give "Var1.High".
-            if (isTokenSearch && searchAlarmGroupId == -1 && SafeCompare<string>(val2, searchAlarmGroupName))
+            if (isTokenSearch && searchAlarmGroupId == -1 && SafeCompare<string>(sourceAlarmGroupName, searchAlarmGroupName))
             {
-                return !doPropertyMatch || (searchVariableName == val5 + "." + val3 && searchPropList.SequenceEqual(propList));
+                return !doPropertyMatch || (searchVariableName == sourceVariableName + "." + sourceLevel && searchPropList.SequenceEqual(propList));
             }
             else
             {
-                if (SafeCompare<int>(val1, searchAlarmGroupId) && SafeCompare<string>(val2, searchAlarmGroupName))
+                if (SafeCompare<int>(sourceAlarmGroupId, searchAlarmGroupId) && SafeCompare<string>(sourceAlarmGroupName, searchAlarmGroupName))
                 {
                     if (doPropertyMatch)
                     {
                         if (isTokenSearch)
                         {
-                            if (SafeCompare<string>(val3, searchLevel))
+                            if (SafeCompare<string>(sourceLevel, searchLevel))
                             {
                                 // In this branch the tag has the form "variable-level", with a
                                 // missing variable read as empty. For example, a null variable
                                 // with level "High" gives "-High".
-                                if (SafeCompare<string>((val5 ?? string.Empty) + "-" + (val3), searchVariableTag))
+                                if (SafeCompare<string>((sourceVariableName ?? string.Empty) + "-" + (sourceLevel), searchVariableTag))
                                 {
                                     return searchPropList.SequenceEqual(propList);
                                 }
@@ -750,8 +750,8 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
                         }
                         else
                         {
-                            return SafeCompare<string>(val3, searchLevel) &&
-                                SafeCompare<string>(val4, searchVariableTag) && searchPropList.SequenceEqual(propList);
+                            return SafeCompare<string>(sourceLevel, searchLevel) &&
+                                SafeCompare<string>(sourceName, searchVariableTag) && searchPropList.SequenceEqual(propList);
                         }
                     }
 
@@ -779,22 +779,22 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
                 return false;
             }
 
-            allAlarmsBindingSource.SourceValue.TryGetValue("Property", out object val1);
-            allAlarmsBindingSource.SourceValue.TryGetValue("Name", out object val2);
+            allAlarmsBindingSource.SourceValue.TryGetValue("Property", out object sourceProperty);
+            allAlarmsBindingSource.SourceValue.TryGetValue("Name", out object sourceName);
 
             bindingData.TryGetValue("Property", out object bindingDataProperty);
             bindingData.TryGetValue("Name", out object bindingDataName);
             bindingData.TryGetValue("AlarmGroupName", out object bindingDataAlarmGroupName);
 
             List<string> propList = new List<string>();
-            SearchHelper.GetProperties(val1 as IDictionary<string, object>, propList);
+            SearchHelper.GetProperties(sourceProperty as IDictionary<string, object>, propList);
 
             List<string> searchPropList = new List<string>();
             SearchHelper.GetProperties(bindingDataProperty as IDictionary<string, object>, searchPropList);
 
             if (doPropertyMatch)
             {
-                if (SafeCompare<string>(val2, bindingDataName) && SafeCompare<string>(propList, searchPropList))
+                if (SafeCompare<string>(sourceName, bindingDataName) && SafeCompare<string>(propList, searchPropList))
                 {
                     return true;
                 }
@@ -805,7 +805,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
                 // Without a property match, the binding's Name is compared with the search's
                 // AlarmGroupName, which is the text before the first dot. So searching "Alarm"
                 // matches all-alarm bindings named "Alarm".
-                if (SafeCompare<string>(val2, bindingDataAlarmGroupName))
+                if (SafeCompare<string>(sourceName, bindingDataAlarmGroupName))
                 {
                     return true;
                 }
@@ -823,19 +823,19 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
         /// <returns>true if matchinng else false.</returns>
         private static bool MatchOperationLogBindingSource(OperationLogBindingSource operationLogBindingSource, IDictionary<string, object> bindingData, bool doPropertyMatch)
         {
-            operationLogBindingSource.SourceValue.TryGetValue("Name", out object val1);
-            operationLogBindingSource.SourceValue.TryGetValue("Property", out object val2);
+            operationLogBindingSource.SourceValue.TryGetValue("Name", out object sourceName);
+            operationLogBindingSource.SourceValue.TryGetValue("Property", out object sourceProperty);
 
             bindingData.TryGetValue("Name", out object bindingDataName);
             bindingData.TryGetValue("Property", out object bindingDataProperty);
 
             List<string> propList = new List<string>();
-            SearchHelper.GetProperties(val2 as IDictionary<string, object>, propList);
+            SearchHelper.GetProperties(sourceProperty as IDictionary<string, object>, propList);
 
             List<string> searchPropList = new List<string>();
             SearchHelper.GetProperties(bindingDataProperty as IDictionary<string, object>, searchPropList);
 
-            return SafeCompare<string>(val1, bindingDataName) &&
+            return SafeCompare<string>(sourceName, bindingDataName) &&
                     (!doPropertyMatch || propList.SequenceEqual(searchPropList));
         }
 

@@ -123,13 +123,13 @@ namespace Bellero.DomainLayer.Models.CrossReference.ExpressionExtractionLogic
                                 var groupName = new BindingSourceKeyValuePair() { Id = (int)objectGroupId };
                                 var ingredientNames = groupNames._groupDictionary;
 
-                                if (ingredientNames.TryGetValue(groupName, out var val)
+                                if (ingredientNames.TryGetValue(groupName, out var groupIngredients)
                                   && bindingSource.TryGetValue("IngredientName", out var objectIngredientName))
                                 {
                                     // The ingredient name is the key within the group. A miss
                                     // leaves rbs null, and the method falls through to return
                                     // null.
-                                    val.TryGetValue((string)objectIngredientName, out var rbs);
+                                    groupIngredients.TryGetValue((string)objectIngredientName, out var rbs);
 
                                     if (rbs != null)
                                     {

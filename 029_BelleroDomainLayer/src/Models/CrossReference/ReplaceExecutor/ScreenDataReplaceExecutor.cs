@@ -134,10 +134,10 @@ namespace Bellero.DomainLayer.Models.CrossReference.ReplaceExecutor
                 IPropertyObject model = null;
                 // Searches the first top-level property object and all its descendants; the first
                 // model with a matching name wins.
-                var list = _screen.PropertyObjects?.First()?.DescendantsAndSelf(x => x.PropertyObjects)?.ToList();
-                if (list != null && list.Any()) 
+                var descendantModels = _screen.PropertyObjects?.First()?.DescendantsAndSelf(x => x.PropertyObjects)?.ToList();
+                if (descendantModels != null && descendantModels.Any()) 
                 {
-                    foreach (var innerModel in list)
+                    foreach (var innerModel in descendantModels)
                     {
                         if (innerModel != null && innerModel.Name == modelName)
                         {

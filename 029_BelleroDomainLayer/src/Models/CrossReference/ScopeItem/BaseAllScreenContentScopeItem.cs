@@ -65,13 +65,13 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScopeItem
             // check applies to them.
             if (root != null && root.Root() is IScreenFolderModel)
             {
-                var root1 = root.Root() as IScreenFolderModel;
-                if (root1.Type != ScreenDesignItemType.SystemFolder.ToString() &&
-                    root1.Type != ScreenDesignItemType.UserFolder.ToString() &&
-                    root1.Type != ScreenDesignItemType.Root.ToString())
+                var rootFolder = root.Root() as IScreenFolderModel;
+                if (rootFolder.Type != ScreenDesignItemType.SystemFolder.ToString() &&
+                    rootFolder.Type != ScreenDesignItemType.UserFolder.ToString() &&
+                    rootFolder.Type != ScreenDesignItemType.Root.ToString())
                     return null;
 
-                return bindingSource is IConverterBindingSource ? _referenceItemFactory.GetReferenceItem<AbstractGraphicObjectModel>(root as AbstractGraphicObjectModel, property.GetFullName(), property.Binding.ConverterSource.ElementName) : _referenceItemFactory.GetReferenceItem(root1, property);
+                return bindingSource is IConverterBindingSource ? _referenceItemFactory.GetReferenceItem<AbstractGraphicObjectModel>(root as AbstractGraphicObjectModel, property.GetFullName(), property.Binding.ConverterSource.ElementName) : _referenceItemFactory.GetReferenceItem(rootFolder, property);
             }
 
             return null;

@@ -93,23 +93,23 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScriptSourceFinder
                 // Only the three token kinds this finder knows are examined; every other token in
                 // the flattened tree is skipped.
                 var matches = root.Flatten().Select(x => x.Token).Where(item => item is AlarmVariableToken || item is AlarmGroupVariableToken || item is OperationLogVariableToken);
-                foreach (var token1 in matches)
+                foreach (var matchedToken in matches)
                 {
                     // The three checks are independent ifs rather than else-ifs, but a token is
                     // only ever one of these types, so at most one branch runs per token.
-                    if (token1 is AlarmVariableToken alarmVariableToken && IsAlarmTokenMatched(alarmVariableToken, _bindingData))
+                    if (matchedToken is AlarmVariableToken alarmVariableToken && IsAlarmTokenMatched(alarmVariableToken, _bindingData))
                     {
                         // Reads _bindingData, which IsElementsMatched must already have filled for
                         // this search; Find is only reached after it returned true.
                         FindSearchItemsWithScope<AlarmGroupChangedArgs, AlarmRemoveBindingEvent>(alarmVariableToken.Property, alarmVariableToken, allowedScopeItems);
                     }
 
-                    if (token1 is AlarmGroupVariableToken alarmGroupVariableToken && IsAlarmGroupTokenMatched(alarmGroupVariableToken, _bindingData))
+                    if (matchedToken is AlarmGroupVariableToken alarmGroupVariableToken && IsAlarmGroupTokenMatched(alarmGroupVariableToken, _bindingData))
                     {
                         FindSearchItemsWithScope<AlarmGroupChangedArgs, AlarmRemoveBindingEvent>(alarmGroupVariableToken.Property, alarmGroupVariableToken, allowedScopeItems);
                     }
 
-                    if (token1 is OperationLogVariableToken operationLogVariableToken && IsOperationLogTokenTokenMatched(operationLogVariableToken, _bindingData))
+                    if (matchedToken is OperationLogVariableToken operationLogVariableToken && IsOperationLogTokenTokenMatched(operationLogVariableToken, _bindingData))
                     {
                         // Operation log tokens use different event types from the alarm tokens, so
                         // the generic arguments must match the token's own declaration.

@@ -113,12 +113,12 @@ namespace Bellero.DomainLayer.Models.CrossReference.ScriptSourceFinder
                     var propertyValueFromToken = splitTargetName?.Skip(string.IsNullOrEmpty(splitTargetName[0]) ? 0 : 1).ToArray();
                     var propertyValue = propertyValueFromToken.Any() ? string.Join(".", propertyValueFromToken) : string.Empty;
 
-                    if (!TargetInScriptSourceFinder.IsPropertyMatch(propertyValue, baseToken, out string text))
+                    if (!TargetInScriptSourceFinder.IsPropertyMatch(propertyValue, baseToken, out string matchedProperty))
                     {
                         continue;
                     }
 
-                    this.FindSearchItemsWithScope<TargetRenamedEvent, TargetRemoveBindingEvent>(text, baseToken, items);
+                    this.FindSearchItemsWithScope<TargetRenamedEvent, TargetRemoveBindingEvent>(matchedProperty, baseToken, items);
                 }
             }
         }
