@@ -295,16 +295,16 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
 		public IDictionary<string, object> GetCloneDictionary(bool needValidationID = true)
 		{
-			var dictionary = new Dictionary<string, object>();
+			var cloneDictionary = new Dictionary<string, object>();
 			// This call also overwrites ValidationID on the token itself, not just in the returned
 			// dictionary.
 			ValidationID = needValidationID ? GetValidationID() : string.Empty;
-			dictionary.Add("ValidationID", ValidationID);
-			dictionary.Add("X", Left);
-			dictionary.Add("Y", Top);
-			dictionary.Add("TokenId", TokenId);
-			GetSaveDictionaryInternal(dictionary, needValidationID);
-			return dictionary;
+			cloneDictionary.Add("ValidationID", ValidationID);
+			cloneDictionary.Add("X", Left);
+			cloneDictionary.Add("Y", Top);
+			cloneDictionary.Add("TokenId", TokenId);
+			GetSaveDictionaryInternal(cloneDictionary, needValidationID);
+			return cloneDictionary;
 		}
 
 		public IDictionary<string, object> GetSaveDictionary()

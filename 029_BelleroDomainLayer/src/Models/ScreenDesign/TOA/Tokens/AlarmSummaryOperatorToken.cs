@@ -79,8 +79,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             {
                 // The hide flag is the second argument and is read only for SetHideFlag; text that
                 // is not an integer leaves the flag at its default.
-                var flag = args?.OfType<ScriptNode>()?.ElementAtOrDefault(1)?.ToString() ?? "0";
-                if (int.TryParse(flag, out int value))
+                var hideFlagText = args?.OfType<ScriptNode>()?.ElementAtOrDefault(1)?.ToString() ?? "0";
+                if (int.TryParse(hideFlagText, out int value))
                 {
                     SelectedSetHideFlagType = (AlarmSetHideFlagType)value;
                 }

@@ -63,15 +63,15 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
         protected override IDictionary<string, object> GetBindingDictionary()
         {
-            var dictionary = GetBindingSourceDictionary();
+            var sourceDictionary = GetBindingSourceDictionary();
             // An empty source yields an empty dictionary, which callers see as no binding at all.
-            if (dictionary.Count > 0)
+            if (sourceDictionary.Count > 0)
             {
                 return new Dictionary<string, object>
                        {
                            {"Type", "Binding"},
                            {"BindingType", GetBindingTypeName()},
-                           {"Source", dictionary},
+                           {"Source", sourceDictionary},
                            {"FallbackValue", new IntValue()},
                            {"Mode", BindingMode.TwoWay},
                            {"AlarmBindObjectType", AlarmBindObjectType.Alarm.ToString()}
@@ -107,16 +107,16 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
         private IDictionary<string, object> GetBindingSourceDictionaryInternal()
         {
-            var dictionary = new Dictionary<string,object>();
-            dictionary.Add("Name", "Alarm");
-            dictionary.Add("AlarmGroupName", string.Empty);
-            dictionary.Add("Level", string.Empty);
-            dictionary.Add("VariableName", string.Empty);
-            dictionary.Add("AlarmGroupId", -1);
-            dictionary.Add("Expression", -1);
+            var sourceDictionary = new Dictionary<string,object>();
+            sourceDictionary.Add("Name", "Alarm");
+            sourceDictionary.Add("AlarmGroupName", string.Empty);
+            sourceDictionary.Add("Level", string.Empty);
+            sourceDictionary.Add("VariableName", string.Empty);
+            sourceDictionary.Add("AlarmGroupId", -1);
+            sourceDictionary.Add("Expression", -1);
             // A null Property gives an empty nested dictionary rather than failing.
-            dictionary.Add("Property", GetProperty(Property?.Split('.')));
-            return dictionary;
+            sourceDictionary.Add("Property", GetProperty(Property?.Split('.')));
+            return sourceDictionary;
         }
 
         /// <summary>
@@ -136,11 +136,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 }
                 else
                 {
-                    var temp = property;
+                    var innerProperty = property;
                     property = new Dictionary<string, object>
                     {
                         {"Name", properties[i]},
-                        {"Property", temp}
+                        {"Property", innerProperty}
                     };
                 }
             }

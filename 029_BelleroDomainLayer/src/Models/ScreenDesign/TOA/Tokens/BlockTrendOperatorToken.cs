@@ -93,13 +93,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 // "All Channels" always comes first, then one entry per channel of the selected
                 // trend, e.g. three channels give "All Channels", "Channel1", "Channel2",
                 // "Channel3".
-                var list = new List<string>() {"All Channels"};
+                var channelNames = new List<string>() {"All Channels"};
                 for (int i = 1; i <= NumOfChannels; i++)
                 {
                     var channelStr = "Channel" + i.ToString(CultureInfo.InvariantCulture);
-                    list.Add(channelStr);
+                    channelNames.Add(channelStr);
                 }
-                return list;
+                return channelNames;
             }
         }
 

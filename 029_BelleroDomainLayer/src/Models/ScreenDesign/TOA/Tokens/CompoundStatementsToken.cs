@@ -208,11 +208,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                         syntaxTree.GetRoot().DescendantNodes().OfType<Microsoft.CodeAnalysis.CSharp.Syntax.BlockSyntax>().First().
                         NormalizeWhitespace().ToFullString();
 
-                    var temp = statements.Replace("\r\n", "\n").Split("\n".ToCharArray());
+                    var formattedLines = statements.Replace("\r\n", "\n").Split("\n".ToCharArray());
                     StringBuilder builder = new StringBuilder();
                     // Skips the opening and closing brace lines of the formatted block and strips
                     // the four-space indent from each inner line.
-                    foreach (var line in temp.Skip(1).Take(temp.Length - 2))
+                    foreach (var line in formattedLines.Skip(1).Take(formattedLines.Length - 2))
                     {
                         builder.Append(new string(line.Skip(4).ToArray()));
                         builder.Append("\n");

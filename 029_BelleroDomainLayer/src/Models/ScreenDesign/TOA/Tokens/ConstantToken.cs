@@ -36,16 +36,16 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             : base(parentNode, node)
         {
             Type = TokenTypes.Constant;
-            var text = node?.ToString() ?? string.Empty;
+            var nodeText = node?.ToString() ?? string.Empty;
             if (node is TrueLiteralExpressionNode || node is FalseLiteralExpressionNode)
             {
                 selectedConstantType = "Bool";
-                value = text;
+                value = nodeText;
             }
             else if (node is StringLiteralExpressionNode || node is CharacterLiteralExpressionNode)
             {
                 selectedConstantType = "String";
-                value = text.Length > 1 ? text.Substring(1, text.Length - 2) : text;
+                value = nodeText.Length > 1 ? nodeText.Substring(1, nodeText.Length - 2) : nodeText;
             }
             else if (node is InvocationExpressionNode && node.Children.Count > 1)
             {
@@ -55,8 +55,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             }
             else
             {
-                selectedConstantType = long.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out _) ? "Long" : "Double";
-                value = text;
+                selectedConstantType = long.TryParse(nodeText, NumberStyles.Integer, CultureInfo.InvariantCulture, out _) ? "Long" : "Double";
+                value = nodeText;
             }
         }
 

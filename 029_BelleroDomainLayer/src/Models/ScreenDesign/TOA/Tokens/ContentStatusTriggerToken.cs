@@ -26,11 +26,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         {
             // Only the three known condition strings change SelectedCondition; a missing, unknown
             // or non-string value leaves the enum default.
-            object obj = string.Empty;
+            object condition = string.Empty;
 
-            if (data.TryGetValue("Condition", out obj))
+            if (data.TryGetValue("Condition", out condition))
             {
-                switch (obj as string)
+                switch (condition as string)
                 {
                     case "Active":
                         this.SelectedCondition = PanelConditionTypes.Active;

@@ -100,8 +100,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         /// <returns>The new DataLoggingVariableToken object.</returns>
         public static DataLoggingVariableToken CreateDefault(ITargetService service, TokenNode parentNode, IPropertyObject rootObject)
         {
-            var dictionary = TOAHelper.CreateDefaultDictionary();
-            return new DataLoggingVariableToken(service, parentNode, dictionary, rootObject);
+            var defaultData = TOAHelper.CreateDefaultDictionary();
+            return new DataLoggingVariableToken(service, parentNode, defaultData, rootObject);
         }
 
         /// <summary>

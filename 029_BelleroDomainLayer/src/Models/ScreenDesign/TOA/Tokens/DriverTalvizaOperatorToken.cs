@@ -29,15 +29,15 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             // Only the first child of an expression statement is read; a null node, a
             // non-expression node or a first child that is not a script node all end in the
             // exception below.
-            var parentNode1 = expressionNode?.Children.FirstOrDefault().As<ScriptNode>();
-            if (parentNode1 == null)
+            var callNode = expressionNode?.Children.FirstOrDefault().As<ScriptNode>();
+            if (callNode == null)
             {
                 throw new ArgumentOutOfRangeException("node", "The value of node is either not expression node or does not have any child with type script node");
             }
 
             // Properties are read before Type is set, so SelectedOperation and SelectedEthernet
             // keep their defaults when the call has fewer than two children.
-            this.UpdatePropertiesFromNode(parentNode1);
+            this.UpdatePropertiesFromNode(callNode);
             this.Type = TokenTypes.DriverTalvizaOperator;
         }
 

@@ -58,17 +58,17 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             if (data.TryGetValue("IsLatest", out value))
             {
-                if (bool.TryParse(value?.ToString(), out var temp))
+                if (bool.TryParse(value?.ToString(), out var latestValue))
                 {
-                    this.IsLatest = temp;
+                    this.IsLatest = latestValue;
                 }
             }
 
             if (data.TryGetValue("EnableAppend", out value))
             {
-                if (bool.TryParse(value?.ToString(), out var temp))
+                if (bool.TryParse(value?.ToString(), out var appendValue))
                 {
-                    this.EnableAppend = temp;
+                    this.EnableAppend = appendValue;
                 }
             }
 

@@ -41,9 +41,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             {
                 // Operation and storage are both read from the first child, which holds the call
                 // name at child 0 and the argument list at child 1.
-                var parentNode1 = node.Children?.First().As<ScriptNode>();
-                this.UpdateSelectedOperationFromNode(parentNode1);
-                this.UpdateSelectedStorageFromNode(parentNode1);
+                var callNode = node.Children?.First().As<ScriptNode>();
+                this.UpdateSelectedOperationFromNode(callNode);
+                this.UpdateSelectedStorageFromNode(callNode);
             }
 
             this.Type = TokenTypes.ExternalDeviceOperator;

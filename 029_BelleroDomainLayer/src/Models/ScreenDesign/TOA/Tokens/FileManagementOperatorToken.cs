@@ -384,11 +384,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             }
             // An argument that does not parse falls back to the same defaults that CreateDefault
             // uses.
-            SelectedOperation = Enum.TryParse(TOAHelper.ReturnFromParserString(TOAHelper.GetStringPropertiesFromNode(secondNode, 0)), out FileManagementOperations temp) ? temp : FileManagementOperations.Copy;
-            SourceStorage = Enum.TryParse(TOAHelper.ReturnFromParserString(TOAHelper.GetStringPropertiesFromNode(secondNode, 1)), out FileManagementStorageTypes temp1) ? temp1 : FileManagementStorageTypes.Local;
+            SelectedOperation = Enum.TryParse(TOAHelper.ReturnFromParserString(TOAHelper.GetStringPropertiesFromNode(secondNode, 0)), out FileManagementOperations operation) ? operation : FileManagementOperations.Copy;
+            SourceStorage = Enum.TryParse(TOAHelper.ReturnFromParserString(TOAHelper.GetStringPropertiesFromNode(secondNode, 1)), out FileManagementStorageTypes storageType) ? storageType : FileManagementStorageTypes.Local;
             SourcePath = TOAHelper.ReturnFromParserString(TOAHelper.GetStringPropertiesFromNode(secondNode, 2));
-            DestinationStorage = Enum.TryParse(TOAHelper.ReturnFromParserString(TOAHelper.GetStringPropertiesFromNode(secondNode, 3)), out temp1) ? temp1 : FileManagementStorageTypes.External;
-            WhenConflict = secondNode.Children.OfType<ScriptNode>().Count() > 7 && Enum.TryParse(TOAHelper.ReturnFromParserString(TOAHelper.GetStringPropertiesFromNode(secondNode, 7)), out FileManagementActionsOnConflict temp2) ? temp2 : FileManagementActionsOnConflict.Ignore;
+            DestinationStorage = Enum.TryParse(TOAHelper.ReturnFromParserString(TOAHelper.GetStringPropertiesFromNode(secondNode, 3)), out storageType) ? storageType : FileManagementStorageTypes.External;
+            WhenConflict = secondNode.Children.OfType<ScriptNode>().Count() > 7 && Enum.TryParse(TOAHelper.ReturnFromParserString(TOAHelper.GetStringPropertiesFromNode(secondNode, 7)), out FileManagementActionsOnConflict conflictAction) ? conflictAction : FileManagementActionsOnConflict.Ignore;
             // Index 7 is read as the conflict policy and index 4 as the destination path, matching
             // the order ToScript writes.
             DestinationPath = TOAHelper.ReturnFromParserString(TOAHelper.GetStringPropertiesFromNode(secondNode, 4));

@@ -28,14 +28,14 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             : base(parentNode, data)
         {
             // 情報ディクショナリから、残りの情報を抜き出して、プロパティにセットする。
-            object obj = string.Empty;
+            object storedValue = string.Empty;
 
             // A non-string EventType leaves the gesture unchanged, while an unknown string falls
             // back to Click.
             var eventType = string.Empty;
-            if (data.TryGetValue("EventType", out obj))
+            if (data.TryGetValue("EventType", out storedValue))
             {
-                eventType = obj as string;
+                eventType = storedValue as string;
 
                 if (eventType != null)
                 {
@@ -62,16 +62,16 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             // HoldTime is read through its string form, so both int and numeric string values
             // load; an unparsable value keeps the current value.
-            if (data.TryGetValue("HoldTime", out obj) && int.TryParse(obj != null ? obj.ToString() : null, out int holdTime))
+            if (data.TryGetValue("HoldTime", out storedValue) && int.TryParse(storedValue != null ? storedValue.ToString() : null, out int holdTime))
             {
                 this.HoldTime = holdTime;
             }
 
             // A present, parsable DelayTime also turns the delay on; when the key is absent, the
             // delay stays off and the time defaults to 10.
-            if (data.TryGetValue("DelayTime", out obj))
+            if (data.TryGetValue("DelayTime", out storedValue))
             {
-                if (int.TryParse(obj != null ? obj.ToString() : null, out int delayTime))
+                if (int.TryParse(storedValue != null ? storedValue.ToString() : null, out int delayTime))
                 {
                     this.EnableDelay = true;
                     this.DelayTime = delayTime;

@@ -78,11 +78,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
             if (data.TryGetValue("HoldTime", out value))
             {
-                int temp = 0;
+                int parsedHoldTime = 0;
                 // A missing or non-numeric HoldTime leaves it at 0 with no error.
-                if (int.TryParse(value != null ? value.ToString() : null, out temp))
+                if (int.TryParse(value != null ? value.ToString() : null, out parsedHoldTime))
                 {
-                    this.HoldTime = temp;
+                    this.HoldTime = parsedHoldTime;
                 }
             }
 

@@ -28,12 +28,12 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             this.Type = TokenTypes.GlobalAction;
             // Kept so clones share the same service instance.
             this.Service = service;
-            object obj;
+            object storedScript;
 
             // A non-string BTScript value becomes null.
-            if (data.TryGetValue("BTScript", out obj))
+            if (data.TryGetValue("BTScript", out storedScript))
             {
-                this.BTScript = obj as string;
+                this.BTScript = storedScript as string;
             }
         }
 

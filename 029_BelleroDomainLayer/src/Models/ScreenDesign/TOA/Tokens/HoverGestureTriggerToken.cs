@@ -55,13 +55,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         {
             // An unknown or empty name falls back to MouseEnter. Every name in the map is
             // accepted, including click gestures.
-            GestureTypes temp = GestureTypes.MouseEnter;
+            GestureTypes mappedGesture = GestureTypes.MouseEnter;
             if (this.GestureTypeMap.ContainsKey(gestureName))
             {
-                temp = this.GestureTypeMap[gestureName];
+                mappedGesture = this.GestureTypeMap[gestureName];
             }
 
-            return temp;
+            return mappedGesture;
         }
 
         /// <summary>
@@ -119,11 +119,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             var objctToken = this.ParentNode.Children.FirstOrDefault()?.ToTokenNode().Token as ScreenObjectVariableToken;
             // Looks up the screen object whose name matches the selection. No match, or a first
             // child that is not an object variable, skips the hover check.
-            var obj = objctToken?.Objects.FirstOrDefault(x => x.Name.Equals(objctToken.SelectedObjectName));
+            var selectedObject = objctToken?.Objects.FirstOrDefault(x => x.Name.Equals(objctToken.SelectedObjectName));
             // Only a boxed false fails the check; a null or non-bool value is not reported.
-            if (obj != null && obj.Properties["Hover"] is false)
+            if (selectedObject != null && selectedObject.Properties["Hover"] is false)
             {
-                errors.Add(new ErrorIdentifier(ErrorLevels.Error, "BUILD_ERROR_MESSAGE_NOTALLOWHOVER", new object[] { obj.Name }));
+                errors.Add(new ErrorIdentifier(ErrorLevels.Error, "BUILD_ERROR_MESSAGE_NOTALLOWHOVER", new object[] { selectedObject.Name }));
             }
         }
         #endregion

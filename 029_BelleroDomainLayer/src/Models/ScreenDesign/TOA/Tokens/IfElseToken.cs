@@ -195,15 +195,15 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         {
             bool result = true;
 
-            var if1 = this.ParentNode.Children.Count > 2 ? this.ParentNode.Children[2] : null;
-            if (if1 == null || !if1.Children.Any())
+            var ifBranch = this.ParentNode.Children.Count > 2 ? this.ParentNode.Children[2] : null;
+            if (ifBranch == null || !ifBranch.Children.Any())
             {
                 errors.Add(new ErrorIdentifier(ErrorLevels.Error, "BUILD_ERROR_MESSAGE_NOIFSTATEMENT"));
                 result = false;
             }
 
-            var if2 = this.ParentNode.Children.Count > 3 ? this.ParentNode.Children[3] : null;
-            if (if2 == null || !if2.Children.Any())
+            var elseBranch = this.ParentNode.Children.Count > 3 ? this.ParentNode.Children[3] : null;
+            if (elseBranch == null || !elseBranch.Children.Any())
             {
                 errors.Add(new ErrorIdentifier(ErrorLevels.Error, "BUILD_ERROR_MESSAGE_NOELSESTATEMENT"));
                 result = false;

@@ -15,13 +15,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         {
             // Starts non-null so the out parameter has a value, though TryGetValue overwrites it
             // either way.
-            object obj = string.Empty;
+            object eventType = string.Empty;
             // A missing or non-string "EventType" leaves SelectedCondition at the enum default;
             // any string other than "Hidden" maps to Show.
-            if (data.TryGetValue("EventType", out obj) && obj is string)
+            if (data.TryGetValue("EventType", out eventType) && eventType is string)
             {
                 this.SelectedCondition = KeypadTypes.Show;
-                if (string.Equals((string)obj, "Hidden"))
+                if (string.Equals((string)eventType, "Hidden"))
                 {
                     this.SelectedCondition = KeypadTypes.Hidden;
                 }
@@ -81,14 +81,14 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         protected override void GetSaveDictionaryInternal(IDictionary<string, object> dictionary, bool needValidationID)
         {
             base.GetSaveDictionaryInternal(dictionary, needValidationID);
-            string text = "Show";
+            string eventType = "Show";
             KeypadTypes keypadTypes = this.SelectedCondition;
             if (keypadTypes == KeypadTypes.Hidden)
             {
-                text = "Hidden";
+                eventType = "Hidden";
             }
             dictionary.Add("Event", "Keypad");
-            dictionary.Add("EventType", text);
+            dictionary.Add("EventType", eventType);
         }
 
         private KeypadTypes selectedCondition;

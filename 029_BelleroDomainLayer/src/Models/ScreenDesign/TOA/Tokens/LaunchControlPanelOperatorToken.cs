@@ -275,24 +275,24 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         /// </returns>
         public override string ToScript()
         {
-            var str = new StringBuilder();
-            str.Append("Launch.ControlPanel");
-            str.Append("(");
+            var scriptBuilder = new StringBuilder();
+            scriptBuilder.Append("Launch.ControlPanel");
+            scriptBuilder.Append("(");
             // bool appends as "True"/"False" and int as a plain decimal, for example
             // "Launch.ControlPanel(True, False, 0, 0, 640, 480);\n".
-            str.Append(this.AlwaysOnTop);
-            str.Append(", ");
-            str.Append(this.LocationOnDesktop);
-            str.Append(", ");
-            str.Append(this.XCoordinate);
-            str.Append(", ");
-            str.Append(this.YCoordinate);
-            str.Append(", ");
-            str.Append(this.WindowWidth);
-            str.Append(", ");
-            str.Append(this.WindowHeight);
-            str.Append(");\n");
-            return str.ToString();
+            scriptBuilder.Append(this.AlwaysOnTop);
+            scriptBuilder.Append(", ");
+            scriptBuilder.Append(this.LocationOnDesktop);
+            scriptBuilder.Append(", ");
+            scriptBuilder.Append(this.XCoordinate);
+            scriptBuilder.Append(", ");
+            scriptBuilder.Append(this.YCoordinate);
+            scriptBuilder.Append(", ");
+            scriptBuilder.Append(this.WindowWidth);
+            scriptBuilder.Append(", ");
+            scriptBuilder.Append(this.WindowHeight);
+            scriptBuilder.Append(");\n");
+            return scriptBuilder.ToString();
         }
 
         /// <summary>

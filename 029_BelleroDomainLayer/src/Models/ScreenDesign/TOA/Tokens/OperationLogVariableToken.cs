@@ -69,8 +69,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
         public static OperationLogVariableToken CreateDefault(ITargetService service, TokenNode parentNode, IPropertyObject rootObject)
         {
-            var dictionary = TOAHelper.CreateDefaultDictionary();
-            return new OperationLogVariableToken(service, parentNode, dictionary, rootObject);
+            var defaultData = TOAHelper.CreateDefaultDictionary();
+            return new OperationLogVariableToken(service, parentNode, defaultData, rootObject);
         }
 
         public override string ToScript()

@@ -70,13 +70,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public PictureDisplayChangeOperatorToken(TokenNode parentNode, IDictionary<string, object> data, IPropertyObject root)
             : base(parentNode, data, root)
         {
-            object obj;
+            object operationValue;
 
             // A missing or non-string "Operation" entry leaves SelectedOperation at the enum
             // default.
-            if (data.TryGetValue("Operation", out obj))
+            if (data.TryGetValue("Operation", out operationValue))
             {
-                var operation = obj as string;
+                var operation = operationValue as string;
                 if (operation != null)
                 {
                     this.UpdateSelectedOperation(operation);

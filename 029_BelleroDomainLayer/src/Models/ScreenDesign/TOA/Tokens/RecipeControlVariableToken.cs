@@ -44,8 +44,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 		#region Public Methods		
 		public static RecipeControlVariableToken CreateDefault(ITargetService service, TokenNode parentNode, IPropertyObject rootObject)
 		{
-			var dictionary = TOAHelper.CreateDefaultDictionary();
-			return new RecipeControlVariableToken(service, parentNode, dictionary, rootObject);
+			var defaultData = TOAHelper.CreateDefaultDictionary();
+			return new RecipeControlVariableToken(service, parentNode, defaultData, rootObject);
 		}		
 		#endregion	
 		

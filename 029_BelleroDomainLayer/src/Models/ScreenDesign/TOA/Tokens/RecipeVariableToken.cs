@@ -252,10 +252,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 		protected override void GetSaveDictionaryInternal(IDictionary<string, object> dictionary, bool needValidationID)
 		{
 			base.GetSaveDictionaryInternal(dictionary, needValidationID);
-			string text = default(string);
-			if (TOAHelper.GetStringPropertiesFromDictionary("SelectedObjectName", dictionary, out text))
+			string selectedObjectName = default(string);
+			if (TOAHelper.GetStringPropertiesFromDictionary("SelectedObjectName", dictionary, out selectedObjectName))
 			{
-				string recipeTargetCodeGenerateName = ObjectTypeHelper.GetRecipeTargetCodeGenerateName(text);
+				string recipeTargetCodeGenerateName = ObjectTypeHelper.GetRecipeTargetCodeGenerateName(selectedObjectName);
 				// If the name has no code-generation form, the dictionary is left as the base
 				// class wrote it and no recipe keys are added.
 				if (string.IsNullOrEmpty(recipeTargetCodeGenerateName))
@@ -268,7 +268,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 				IIngredient ingredient = GetSelectedObject() as IIngredient;
 				if (ingredient == null)
 				{
-					GetRecipeBindingSourceValues(ref dictionary, text);
+					GetRecipeBindingSourceValues(ref dictionary, selectedObjectName);
 					return;
 				}
 				dictionary.Add("FamilyId", ingredient.FamilyID);
@@ -294,14 +294,14 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 				IDictionary<string, object> bindingSource = base.Service?.BindingService?.GetBindingSource(id, identifier, GetBindingID(), TypeString);
 				if (bindingSource?.Count > 0 && bindingSource.ContainsKey("Source"))
 				{
-					IBindingSource bindingSource2 = base.Service.BindingService.CreateBindingSource(GetBindingTypeName(), bindingSource["Source"] as IDictionary<string, object>);
-					bindingSource2?.Synchronize();
-					List<string> list = bindingSource2?.ElementName?.Split('.')?.ToList();
+					IBindingSource createdSource = base.Service.BindingService.CreateBindingSource(GetBindingTypeName(), bindingSource["Source"] as IDictionary<string, object>);
+					createdSource?.Synchronize();
+					List<string> nameSegments = createdSource?.ElementName?.Split('.')?.ToList();
 					// Drops the last segment of the bound element name, so "F.G.I.Value" becomes
 					// "F.G.I". LastIndexOf finds the final position even when an earlier segment
 					// has the same text.
-					list?.RemoveAt(list?.LastIndexOf(list?.LastOrDefault() ?? string.Empty) ?? 0);
-					return string.Join(".", list ?? new List<string>());
+					nameSegments?.RemoveAt(nameSegments?.LastIndexOf(nameSegments?.LastOrDefault() ?? string.Empty) ?? 0);
+					return string.Join(".", nameSegments ?? new List<string>());
 				}
 			}
 			return string.Empty;
@@ -327,7 +327,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 		protected override bool IsInvalidSelectedObjectName(string objectName)
 		{
 			bool result = true;
-			string[] array = objectName?.Split('.') ?? new string[0];
+			string[] nameSegments = objectName?.Split('.') ?? new string[0];
 			string recipeTargetName = default(string);
 			RecipeObjectType recipeObjectType = GetRecipeObjectType(ObjectTypeHelper.GetRecipeTargetObject(objectName, base.Service, out recipeTargetName));
 			if (recipeObjectType != RecipeObjectType.Unknown)
@@ -335,7 +335,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 				// The enum value doubles as a path depth: family = 0 needs one segment, group = 1
 				// needs two, ingredient = 2 needs three. "F.G" resolving to a group is valid;
 				// "F.G.I" resolving to a group is invalid.
-				result = (array.Length != (int)(recipeObjectType + 1));
+				result = (nameSegments.Length != (int)(recipeObjectType + 1));
 			}
 			return result;
 		}
@@ -345,10 +345,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 			IngredientRemovedBindingEvent ingredientRemovedBindingEvent = args as IngredientRemovedBindingEvent;
 			if (ingredientRemovedBindingEvent != null)
 			{
-				string[] array = base.ActualName?.Split('.') ?? new string[0];
+				string[] nameSegments = base.ActualName?.Split('.') ?? new string[0];
 				// A three-part name matches when either the family or the group name equals the
 				// event's and the ingredient is among the removed ones.
-				if (array.Count() == 3 && (string.CompareOrdinal(ingredientRemovedBindingEvent.FamilyName, array[0]) == 0 || string.CompareOrdinal(ingredientRemovedBindingEvent.GroupName, array[1]) == 0) && ingredientRemovedBindingEvent.Ingredients.Select((IIngredient ing) => ing.Name).Contains(array[2]))
+				if (nameSegments.Count() == 3 && (string.CompareOrdinal(ingredientRemovedBindingEvent.FamilyName, nameSegments[0]) == 0 || string.CompareOrdinal(ingredientRemovedBindingEvent.GroupName, nameSegments[1]) == 0) && ingredientRemovedBindingEvent.Ingredients.Select((IIngredient ing) => ing.Name).Contains(nameSegments[2]))
 				{
 					UpdateModifiedScreen();
 				}
@@ -398,13 +398,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
 		private void CheckModifiedScreen(RecipeObjectType recipeObjectType, string oldName, IPropertyObject propertyObject)
 		{
-			string[] array = base.ActualName?.Split('.') ?? new string[0];
+			string[] nameSegments = base.ActualName?.Split('.') ?? new string[0];
 			switch (recipeObjectType)
 			{
 			case RecipeObjectType.Ingredient:
 			{
 				IIngredient ingredient = propertyObject as IIngredient;
-				UpdateModifiedIngredient(oldName, array, ingredient);
+				UpdateModifiedIngredient(oldName, nameSegments, ingredient);
 				break;
 			}
 			case RecipeObjectType.RecipeFamily:
@@ -412,7 +412,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 				IRecipeFamily recipeFamily = propertyObject as IRecipeFamily;
 				// A match on either the old or the new name counts, so the screen is marked
 				// modified whether this runs before or after the rename takes effect on the name.
-				if (array.Length >= 1 && recipeFamily != null && (string.CompareOrdinal(oldName, array[0]) == 0 || string.CompareOrdinal(recipeFamily.Name, array[0]) == 0))
+				if (nameSegments.Length >= 1 && recipeFamily != null && (string.CompareOrdinal(oldName, nameSegments[0]) == 0 || string.CompareOrdinal(recipeFamily.Name, nameSegments[0]) == 0))
 				{
 					UpdateModifiedScreen();
 				}
@@ -429,11 +429,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 				// A group only matches when the target has at least two segments, the group
 				// segment equals the old or new name, and the family segment equals the group's
 				// owning family.
-				if (array.Count() < 2 || (string.CompareOrdinal(oldName, array[1]) != 0 && string.CompareOrdinal(recipeGroup.Name, array[1]) != 0))
+				if (nameSegments.Count() < 2 || (string.CompareOrdinal(oldName, nameSegments[1]) != 0 && string.CompareOrdinal(recipeGroup.Name, nameSegments[1]) != 0))
 				{
 					break;
 				}
-				if (string.CompareOrdinal(recipeFamily?.Name, array[0]) == 0)
+				if (string.CompareOrdinal(recipeFamily?.Name, nameSegments[0]) == 0)
 				{
 					UpdateModifiedScreen();
 				}
@@ -446,24 +446,24 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 		{
 			// Removes the undefined marker before the lookup, so ids and names still resolve for
 			// an undefined target.
-			string text = new StringBuilder(objectValue).Replace("[undefined]", string.Empty).ToString();
-			IList<int> recipeTargetObjectIds = ObjectTypeHelper.GetRecipeTargetObjectIds(text, base.Service);
-			string[] array = text.Split('.');
+			string targetPath = new StringBuilder(objectValue).Replace("[undefined]", string.Empty).ToString();
+			IList<int> recipeTargetObjectIds = ObjectTypeHelper.GetRecipeTargetObjectIds(targetPath, base.Service);
+			string[] nameSegments = targetPath.Split('.');
 			// recipeTargetObjectIds must hold at least as many entries as there are path segments
 			// up to group. Fewer entries make the indexer throw.
 			dictionary["FamilyId"] = recipeTargetObjectIds[0];
-			dictionary["FamilyName"] = array[0];
+			dictionary["FamilyName"] = nameSegments[0];
 			dictionary["GroupId"] = -1;
 			dictionary["GroupName"] = string.Empty;
 			dictionary["IngredientName"] = string.Empty;
-			if (array.Length > 1)
+			if (nameSegments.Length > 1)
 			{
 				dictionary["GroupId"] = recipeTargetObjectIds[1];
-				dictionary["GroupName"] = array[1];
+				dictionary["GroupName"] = nameSegments[1];
 			}
-			if (array.Length > 2)
+			if (nameSegments.Length > 2)
 			{
-				dictionary["IngredientName"] = array[2];
+				dictionary["IngredientName"] = nameSegments[2];
 			}
 		}
 
@@ -486,13 +486,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
 		private void UpdateFamiliesSourceOnRemove(object args)
 		{
-			List<IRecipeFamily> list = (args as RecipeFamiliesBindingRemovedEvent)?.EventArgs?.ToList();
-			if (list != null)
+			List<IRecipeFamily> removedFamilies = (args as RecipeFamiliesBindingRemovedEvent)?.EventArgs?.ToList();
+			if (removedFamilies != null)
 			{
-				IEnumerable<string> values = from family in list
+				IEnumerable<string> values = from family in removedFamilies
 				select family.Name;
-				string[] array = base.ActualName?.Split('.') ?? new string[0];
-				if (array.Length >= 1 && values.Contains(array[0]))
+				string[] nameSegments = base.ActualName?.Split('.') ?? new string[0];
+				if (nameSegments.Length >= 1 && values.Contains(nameSegments[0]))
 				{
 					UpdateModifiedScreen();
 				}
@@ -504,12 +504,12 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 			RecipeGroupsBindingRemovedEvent recipeGroupsBindingRemovedEvent = args as RecipeGroupsBindingRemovedEvent;
 			if (recipeGroupsBindingRemovedEvent != null)
 			{
-				string[] array = base.ActualName?.Split('.') ?? new string[0];
-				if (array.Length >= 2)
+				string[] nameSegments = base.ActualName?.Split('.') ?? new string[0];
+				if (nameSegments.Length >= 2)
 				{
 					IEnumerable<string> values = from x in recipeGroupsBindingRemovedEvent.Groups
 					select x.Name;
-					if (string.CompareOrdinal(recipeGroupsBindingRemovedEvent.FamilyName, array[0]) == 0 && values.Contains(array[1]))
+					if (string.CompareOrdinal(recipeGroupsBindingRemovedEvent.FamilyName, nameSegments[0]) == 0 && values.Contains(nameSegments[1]))
 					{
 						UpdateModifiedScreen();
 					}
@@ -526,10 +526,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 				IRecipeGroup recipeGroup = base.Service?.RecipeService?.FindRecipeGroupByID(ingredient.GroupID, ingredient.FamilyID);
 				if (recipeFamily != null && recipeGroup != null)
 				{
-					string[] array = base.ActualName?.Split('.') ?? new string[0];
+					string[] nameSegments = base.ActualName?.Split('.') ?? new string[0];
 					// Only a three-part target that equals the added ingredient's full
 					// family.group.ingredient path marks the screen modified.
-					if (array.Count() == 3 && string.CompareOrdinal(recipeFamily.Name, array[0]) == 0 && string.CompareOrdinal(recipeGroup.Name, array[1]) == 0 && string.CompareOrdinal(ingredient.Name, array[2]) == 0)
+					if (nameSegments.Count() == 3 && string.CompareOrdinal(recipeFamily.Name, nameSegments[0]) == 0 && string.CompareOrdinal(recipeGroup.Name, nameSegments[1]) == 0 && string.CompareOrdinal(ingredient.Name, nameSegments[2]) == 0)
 					{
 						UpdateModifiedScreen();
 					}

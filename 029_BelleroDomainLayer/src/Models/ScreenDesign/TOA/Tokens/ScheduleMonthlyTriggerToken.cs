@@ -37,10 +37,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             if (data.TryGetValue("Dates", out valueObj) == true)
             {
                 // A non-string value is ignored, leaving SelectedDates null.
-                string temp = valueObj as string;
-                if (temp != null)
+                string dates = valueObj as string;
+                if (dates != null)
                 {
-                    this.SelectedDates = temp;
+                    this.SelectedDates = dates;
                 }
             }
 

@@ -37,10 +37,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             if (data.TryGetValue("Weeks", out valueObj) == true)
             {
                 // Any non-string value is ignored and SelectedWeeks stays null.
-                string temp = valueObj as string;
-                if (temp != null)
+                string weeks = valueObj as string;
+                if (weeks != null)
                 {
-                    this.SelectedWeeks = temp;
+                    this.SelectedWeeks = weeks;
                 }
             }
 

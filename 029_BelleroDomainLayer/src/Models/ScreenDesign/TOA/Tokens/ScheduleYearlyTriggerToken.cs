@@ -38,10 +38,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             if (data.TryGetValue("Months", out valueObj) == true)
             {
                 // A non-string value is dropped, leaving SelectedMonths null.
-                string temp = valueObj as string;
-                if (temp != null)
+                string months = valueObj as string;
+                if (months != null)
                 {
-                    this.SelectedMonths = temp;
+                    this.SelectedMonths = months;
                 }
             }
 
@@ -49,10 +49,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             // results do not leak.
             if (data.TryGetValue("Dates", out valueObj) == true)
             {
-                string temp = valueObj as string;
-                if (temp != null)
+                string dates = valueObj as string;
+                if (dates != null)
                 {
-                    this.SelectedDates = temp;
+                    this.SelectedDates = dates;
                 }
             }
 

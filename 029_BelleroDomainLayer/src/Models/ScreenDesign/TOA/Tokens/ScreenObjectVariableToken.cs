@@ -73,10 +73,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             // if the old path does not exist on the new target.
             if (TOAHelper.GetBoolPropertiesFromDictionary("TargetIsCurrentScreen", data, out var result) && TOAHelper.IsScreenObject(PropertyObject))
             {
-                string text = PropertyObject?.Name ?? string.Empty;
-                if (result && string.CompareOrdinal(Target, text) != 0)
+                string screenName = PropertyObject?.Name ?? string.Empty;
+                if (result && string.CompareOrdinal(Target, screenName) != 0)
                 {
-                    Target = text;
+                    Target = screenName;
                     if (!TOAHelper.IsValidPropertyPath(PropertyObject, GetTargetAndPropertyString()))
                     {
                         Property = string.Empty;
@@ -128,9 +128,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         protected override IDictionary<string, object> GetBindingDictionary()
         {
             var bindingSourceDictionary = GetBindingSourceDictionary();
-            bool flag = bindingSourceDictionary.Count > 0;
+            bool hasSource = bindingSourceDictionary.Count > 0;
             IDictionary<string, object> result;
-            if (flag)
+            if (hasSource)
             {
                 result = new Dictionary<string, object>
                 {
@@ -188,33 +188,33 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         /// </summary>
         protected override void UpdateSourceOnRemove(object args)
         {
-            var args2 = args as ScreenServiceObjectDeletedArgs;
+            var deletedArgs = args as ScreenServiceObjectDeletedArgs;
             var screen = Screen;
-            if (args2 == null || screen == null)
+            if (deletedArgs == null || screen == null)
             {
                 return;
             }
 
-            if (screen.Id != args2.ScreenId || screen.Type != args2.PanelType)
+            if (screen.Id != deletedArgs.ScreenId || screen.Type != deletedArgs.PanelType)
             {
                 return;
             }
 
-            UpdateSourceOnRemoveInternal(args2.OldName);
-            IterateAndUpdateSource(args2.Source?.PropertyObjects, PropertyObjectSelectToken<PropertyObjectNameChanged, ScreenServiceObjectDeletedArgs>.ActionTypeEnum.Remove);
+            UpdateSourceOnRemoveInternal(deletedArgs.OldName);
+            IterateAndUpdateSource(deletedArgs.Source?.PropertyObjects, PropertyObjectSelectToken<PropertyObjectNameChanged, ScreenServiceObjectDeletedArgs>.ActionTypeEnum.Remove);
         }
 
         protected override void UpdateSourceOnRename(object args)
         {
-            var args2 = args as PropertyObjectNameChanged;
-            if (args2 == null)
+            var nameChangedArgs = args as PropertyObjectNameChanged;
+            if (nameChangedArgs == null)
             {
                 return;
             }
 
-            if (CheckScreen(args2.EventArgs?.Source))
+            if (CheckScreen(nameChangedArgs.EventArgs?.Source))
             {
-                UpdateSourceOnRenameInternal(args2.EventArgs?.Source?.Name, args2.EventArgs?.OldName);
+                UpdateSourceOnRenameInternal(nameChangedArgs.EventArgs?.Source?.Name, nameChangedArgs.EventArgs?.OldName);
             }
         }
 
@@ -242,40 +242,40 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
         private IDictionary<string, object> GetBindingSourceDictionaryInternal()
         {
-            var dictionary = new Dictionary<string, object>();
-            dictionary.Add("Type", "Screen");
-            dictionary.Add("PanelId", Screen.Id);
-            dictionary.Add("PanelName", Screen.Name);
-            dictionary.Add("IsExpression", true);
-            dictionary.Add("Name", SelectedObjectName ?? string.Empty);
+            var sourceDictionary = new Dictionary<string, object>();
+            sourceDictionary.Add("Type", "Screen");
+            sourceDictionary.Add("PanelId", Screen.Id);
+            sourceDictionary.Add("PanelName", Screen.Name);
+            sourceDictionary.Add("IsExpression", true);
+            sourceDictionary.Add("Name", SelectedObjectName ?? string.Empty);
             // Turns a dotted path into nested dictionaries. For example, "A.B.C" becomes {Name:A,
             // Property:{Name:B, Property:{Name:C}}}. A null Property gives an empty dictionary.
             string[] source = Property?.Split('.');
-            dictionary.Add("Property", GetProperty(source?.ToList<string>()));
-            return dictionary;
+            sourceDictionary.Add("Property", GetProperty(source?.ToList<string>()));
+            return sourceDictionary;
         }
 
         private IDictionary<string, object> GetProperty(IList<string> properties)
         {
-            var dictionary = new Dictionary<string, object>();
+            var property = new Dictionary<string, object>();
             if (properties == null)
             {
-                return dictionary;
+                return property;
             }
 
             // Builds from the last segment outward, so each earlier segment wraps the dictionary
             // built so far.
             for (int i = properties.Count - 1; i >= 0; i--)
             {
-                bool flag = dictionary.Count == 0;
-                if (flag)
+                bool isInnermost = property.Count == 0;
+                if (isInnermost)
                 {
-                    dictionary.Add("Name", properties[i]);
+                    property.Add("Name", properties[i]);
                 }
                 else
                 {
-                    var dictionary2 = dictionary;
-                    dictionary = new Dictionary<string, object>
+                    var innerProperty = property;
+                    property = new Dictionary<string, object>
                     {
                         {
                             "Name",
@@ -283,13 +283,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                         },
                         {
                             "Property",
-                            dictionary2
+                            innerProperty
                         }
                     };
                 }
             }
 
-            return dictionary;
+            return property;
         }
 
         /// <summary>

@@ -30,8 +30,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             {
                 // A non-string or unknown value matches no case, so SelectedCondition keeps its
                 // default enum value.
-                string temp = valueObj as string;
-                switch (temp)
+                string condition = valueObj as string;
+                switch (condition)
                 {
                     case "Active":
                         this.SelectedCondition = PanelConditionTypes.Active;

@@ -16,14 +16,14 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public UserInputTriggerToken(TokenNode parentNode, IDictionary<string, object> data)
             : base(parentNode, data)
         {
-            object obj = string.Empty;
+            object conditionValue = string.Empty;
             // Any value present under "Condition" sets Enter; a missing key leaves the enum
             // default.
-            if (data.TryGetValue("Condition", out obj))
+            if (data.TryGetValue("Condition", out conditionValue))
             {
-                string text = obj as string;
+                string condition = conditionValue as string;
                 this.SelectedCondition = UserInputTypes.Enter;
-                if (text != null && text == "Enter")
+                if (condition != null && condition == "Enter")
                 {
                     this.SelectedCondition = UserInputTypes.Enter;
                 }
@@ -61,15 +61,15 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         protected override void GetSaveDictionaryInternal(IDictionary<string, object> dictionary, bool needValidationID)
         {
             base.GetSaveDictionaryInternal(dictionary, needValidationID);
-            string text = "Enter";
+            string eventType = "Enter";
             UserInputTypes userInputTypes = this.SelectedCondition;
             if (userInputTypes == UserInputTypes.Enter)
             {
-                text = "Enter";
+                eventType = "Enter";
             }
 
             dictionary.Add("Event", "UserInput");
-            dictionary.Add("EventType", text);
+            dictionary.Add("EventType", eventType);
         }
     }
 }

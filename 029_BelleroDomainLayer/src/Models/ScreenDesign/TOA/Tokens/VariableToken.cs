@@ -123,9 +123,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             }
 
             var builder = new StringBuilder();
-            foreach (var val in expressionSplit.Skip(1))
+            foreach (var segment in expressionSplit.Skip(1))
             {
-                builder.Append(val);
+                builder.Append(segment);
                 builder.Append(".");
             }
 

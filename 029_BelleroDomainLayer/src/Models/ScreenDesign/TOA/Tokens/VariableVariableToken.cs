@@ -223,7 +223,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
         public IList<string> GetIndividualVariables(string expression)
         {
-            var list = new List<string>();
+            var variableNames = new List<string>();
             var parser = ExpressionParser.CreateParser(false);
             var rootNode = parser.Parse(this.Service, this.rootObject, expression);
 
@@ -248,16 +248,16 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 if (node is IdentifierNameNode identifierNameNode && 
                     identifierNameNode.IdentifierType == ObjectTypeHelper.ObjectType.Variable)
                 {
-                    list.Add(identifierNameNode.Expression);
+                    variableNames.Add(identifierNameNode.Expression);
                 }
                 else if (node is VariableSimpleMemberAccessExpressionNode variableSimpleMember &&
                          variableSimpleMember.Expression.Contains('.'))
                 {
-                    list.AddRange(variableSimpleMember.Expression.Split('.'));
+                    variableNames.AddRange(variableSimpleMember.Expression.Split('.'));
                 }
             }
 
-            return list;
+            return variableNames;
         }
 
         /// <summary>
