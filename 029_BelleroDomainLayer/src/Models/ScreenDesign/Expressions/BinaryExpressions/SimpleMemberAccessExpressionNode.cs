@@ -251,13 +251,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryExpressions
                 // an index expression such as [a[1]] counts once.
                 BracketedArgumentListNode[] argumentListNodeArray = this.Flatten<ScriptNode>().OfType<BracketedArgumentListNode>().Where<BracketedArgumentListNode>(x =>
                 {
-                    bool flag = true;
+                    bool isTopLevel = true;
                     for (ScriptNode parent = x.As<ScriptNode>(); !(parent.Parent == this) && parent.Parent != null; parent = parent.Parent.As<ScriptNode>())
                     {
                         if (parent.Parent is BracketedArgumentListNode)
                             return false;
                     }
-                    return flag;
+                    return isTopLevel;
                 }).ToArray<BracketedArgumentListNode>();
                 // A family ingredient reference needs at least three identifiers from "Ingredient"
                 // on and two top-level argument lists; otherwise an empty string is returned.

@@ -22,18 +22,18 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions {
         public override IDictionary<string, object> GetArrayIndirectSourceDictionary() {
             // Makes one dictionary per ScriptNode child, in child order, under "BracketedArgs".
             // With no children the list is empty but the key is still present.
-            var list = Children.OfType<ScriptNode>().Select(x => x.GetArrayIndirectSourceDictionary()).ToList();
-            return new Dictionary<string, object> { { "BracketedArgs", list } };
+            var argumentDictionaries = Children.OfType<ScriptNode>().Select(x => x.GetArrayIndirectSourceDictionary()).ToList();
+            return new Dictionary<string, object> { { "BracketedArgs", argumentDictionaries } };
         }
 
         public override IDictionary<string, object> GetExpressionSourceDictionary() {
-            var list = Children.OfType<ScriptNode>().Select(x => x.GetExpressionSourceDictionary()).ToList();
-            return new Dictionary<string, object> { { "BracketedArgs", list } };
+            var argumentDictionaries = Children.OfType<ScriptNode>().Select(x => x.GetExpressionSourceDictionary()).ToList();
+            return new Dictionary<string, object> { { "BracketedArgs", argumentDictionaries } };
         }
 
         public override IDictionary<string, object> GetSourceDictionary() {
-            var list = Children.OfType<ScriptNode>().Select(x => x.GetSourceDictionary()).ToList();
-            return new Dictionary<string, object> {{"BracketedArgs", list}};
+            var argumentDictionaries = Children.OfType<ScriptNode>().Select(x => x.GetSourceDictionary()).ToList();
+            return new Dictionary<string, object> {{"BracketedArgs", argumentDictionaries}};
         }
 
         public override string ToArrayString() {
@@ -71,10 +71,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions {
         /// optionally negative integer.
         /// </summary>
         private string GetDefaultString(string target) {
-            int num;
+            int literalIndex;
             // TryParse uses the current culture and the int range, so an out-of-range number such
             // as "99999999999" also falls back to the pattern.
-            if (int.TryParse(target, out num))
+            if (int.TryParse(target, out literalIndex))
                 return target;
             return @"-?\d+";
 

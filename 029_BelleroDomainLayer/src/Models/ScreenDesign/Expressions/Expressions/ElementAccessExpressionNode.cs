@@ -99,7 +99,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
 
             var dic = child.GetArrayIndirectSourceDictionary();
 
-            var array = elems
+            var subscripts = elems
                 .Select(x => x.GetArrayIndirectSourceDictionary().GetValue<IList<IDictionary<string, object>>>("BracketedArgs", new List<IDictionary<string, object>>()))
                 .Select(
                     x =>
@@ -134,7 +134,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
 
             if (indirect)
             {
-                this.UpdateIndirectDictionary(dic, leftest, array);
+                this.UpdateIndirectDictionary(dic, leftest, subscripts);
             }
             else
             {
@@ -168,7 +168,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                 var indirect = false;
                 var dic = child.GetExpressionSourceDictionary();
 
-                var array = elems.Select(x => x.GetExpressionSourceDictionary().GetValue<IList<IDictionary<string, object>>>("BracketedArgs", new List<IDictionary<string, object>>())).Select(
+                var subscripts = elems.Select(x => x.GetExpressionSourceDictionary().GetValue<IList<IDictionary<string, object>>>("BracketedArgs", new List<IDictionary<string, object>>())).Select(
                     x =>
                         {
                             if (x.Count == 1)
@@ -199,7 +199,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                 {
                     if (indirect)
                     {
-                        this.UpdateIndirectDictionary(dic, leftest, array);
+                        this.UpdateIndirectDictionary(dic, leftest, subscripts);
                     }
                     else
                     {
@@ -217,7 +217,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                     {
                         dic.Add(
                             "ElementAccess",
-                            array.Select(
+                            subscripts.Select(
                                 x =>
                                     {
                                         // Numeric subscripts are shifted by one, so a source index
@@ -232,7 +232,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                     }
                     else
                     {
-                        dic.Add("ElementAccess", array);
+                        dic.Add("ElementAccess", subscripts);
                     }
                 }
 
@@ -259,7 +259,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                 var indirect = false;
                 var dic = child.GetSourceDictionary();
 
-                var array = elems.Select(x => x.GetSourceDictionary().GetValue<IList<IDictionary<string, object>>>("BracketedArgs", new List<IDictionary<string, object>>()))
+                var subscripts = elems.Select(x => x.GetSourceDictionary().GetValue<IList<IDictionary<string, object>>>("BracketedArgs", new List<IDictionary<string, object>>()))
                     .Select(
                         x =>
                             {
@@ -294,7 +294,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                     {
                         if (indirect)
                         {
-                            this.UpdateIndirectDictionary(dic, leftest, array);
+                            this.UpdateIndirectDictionary(dic, leftest, subscripts);
                         }
                         else
                         {
@@ -312,11 +312,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                         {
                             dic.Add(
                                 "ElementAccess",
-                                array.Select(x => GetIndexNumber(x, dic)));
+                                subscripts.Select(x => GetIndexNumber(x, dic)));
                         }
                         else
                         {
-                            dic.Add("ElementAccess", array);
+                            dic.Add("ElementAccess", subscripts);
                         }
                     }
                 }
@@ -544,11 +544,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                 index += dimension * 2;
             }
 
-            var id0 = GetOffsetVariable(service, index, argsInfo, 1)?.Id;
-            var id1 = baseVariable?.Id;
+            var offsetVariableId = GetOffsetVariable(service, index, argsInfo, 1)?.Id;
+            var baseVariableId = baseVariable?.Id;
             // The boundary is the Id distance between the base variable and the variable one step
             // up in this dimension; e.g. Ids 100 and 104 give a stride of 4.
-            var boundary = id0 - id1;
+            var boundary = offsetVariableId - baseVariableId;
             // If either variable is missing the subtraction is null and a stride of 1 is assumed.
             if (!boundary.HasValue)
             {
@@ -644,10 +644,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
 
             // The separators kept by the split in GetArgsInfo are concatenated back, so the
             // rebuilt name matches the defined variable name character for character.
-            var val = tmpArray.Aggregate(string.Empty, (acc, x) => acc += x.ToString());
+            var probeName = tmpArray.Aggregate(string.Empty, (acc, x) => acc += x.ToString());
 
-            var ov = service.FindByName(val);
-            return ov;
+            return service.FindByName(probeName);
         }
 
         /// <summary>
@@ -835,20 +834,20 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
         {
             // Handles only a single numeric literal subscript on a directly named variable;
             // anything else returns empty so ToArrayString uses the runtime form.
-            var temp = this.Children.Skip(1).First().Children.First() as ArgumentNode;
+            var argument = this.Children.Skip(1).First().Children.First() as ArgumentNode;
 
-            if (temp == null)
+            if (argument == null)
             {
                 return string.Empty;
             }
 
-            var num = temp.Children.OfType<NumericLiteralExpressionNode>().ToArray();
-            if (num.Length != 1)
+            var numericLiterals = argument.Children.OfType<NumericLiteralExpressionNode>().ToArray();
+            if (numericLiterals.Length != 1)
             {
                 return string.Empty;
             }
 
-            if (!int.TryParse(num.First().ToString(), out var no))
+            if (!int.TryParse(numericLiterals.First().ToString(), out var no))
             {
                 return string.Empty;
             }
@@ -889,10 +888,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
 
                 if (base.ExternalResource.VariableService.FindByName(name) != null)
                 {
-                    var innerObj = leftest.GetArrayIndirectSourceDictionary().GetString("ObjectType", string.Empty);
-                    var obj = name;
-                    dic["ObjectType"] = innerObj;
-                    dic["ObjectName"] = obj;
+                    var objectType = leftest.GetArrayIndirectSourceDictionary().GetString("ObjectType", string.Empty);
+                    var objectName = name;
+                    dic["ObjectType"] = objectType;
+                    dic["ObjectName"] = objectName;
                 }
             }
         }
@@ -952,9 +951,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
 
                     varId = data;
                 }
-                else if (item.Item1 is IList<IDictionary<string, object>> elements1)
+                else if (item.Item1 is IList<IDictionary<string, object>> multiDimensionElements)
                 {
-                    data = this.GetMultiDimensionIndirectDictionary(varId, baseVariable, item.Item2, argsInfo, elements1);
+                    data = this.GetMultiDimensionIndirectDictionary(varId, baseVariable, item.Item2, argsInfo, multiDimensionElements);
                     varId = data;
                 }
             }
@@ -984,10 +983,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
             name = TOAHelper.GetNameWithoutNamespace(name);
             if (base.ExternalResource.VariableService.FindByName(name) != null)
             {
-                var innerObj = leftest.GetSourceDictionary().GetString("ObjectType", string.Empty);
-                var obj = name;
-                dic["ObjectType"] = innerObj;
-                dic["ObjectName"] = obj;
+                var objectType = leftest.GetSourceDictionary().GetString("ObjectType", string.Empty);
+                var objectName = name;
+                dic["ObjectType"] = objectType;
+                dic["ObjectName"] = objectName;
             }
         }
     }

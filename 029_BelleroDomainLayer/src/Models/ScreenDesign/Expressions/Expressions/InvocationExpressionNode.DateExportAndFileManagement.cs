@@ -25,11 +25,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
             // is returned and no expression is registered.
             if (node.Children.Count > 1 && node.Children[1].Children.Count > 1)
             {
-                var sourceDictionary1 = node.Children[1].Children[0].As<ScriptNode>()?.GetSourceDictionary();
-                var sourceDictionary2 = node.Children[1].Children[1].As<ScriptNode>()?.GetSourceDictionary();
+                var firstOperand = node.Children[1].Children[0].As<ScriptNode>()?.GetSourceDictionary();
+                var secondOperand = node.Children[1].Children[1].As<ScriptNode>()?.GetSourceDictionary();
                 // Joins the two operands into one expression with "..": operands x and y give
                 // "x..y".
-                var expressionData = TOAHelper.GetExpressionData(sourceDictionary1, sourceDictionary2, (x, y) => $"{x}..{y}");
+                var expressionData = TOAHelper.GetExpressionData(firstOperand, secondOperand, (x, y) => $"{x}..{y}");
                 // When expressionService is null the id stays null, yet the dictionary below still
                 // points at it.
                 var expressionId = (node as InvocationExpressionNode)?.expressionService?.RegisterExpression(expressionData);

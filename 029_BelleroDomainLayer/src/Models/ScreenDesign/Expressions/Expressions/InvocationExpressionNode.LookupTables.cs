@@ -104,18 +104,18 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
             functions["ArrayCopy"] = (dummy, node) =>
             {
                 var arrayVariable = node.Children[0].ToString();
-                var arrayVariable2 = node.Children[1].ToString();
+                var sourceArrayVariable = node.Children[1].ToString();
                 // A copy source ending in ".Value", in any letter case, is wrapped in double
                 // quotes so it goes to the action as text rather than as a Lua expression. For
                 // example, Var1.VALUE becomes "Var1.VALUE". Any other source name is written
                 // without quotes.
-                if(arrayVariable2.EndsWith(".Value", StringComparison.OrdinalIgnoreCase)) {
-                    arrayVariable2 = "\"" + arrayVariable2 + "\"";
+                if(sourceArrayVariable.EndsWith(".Value", StringComparison.OrdinalIgnoreCase)) {
+                    sourceArrayVariable = "\"" + sourceArrayVariable + "\"";
                 }
                 var numberOfElements = node.Children[2].ToString();
                 // IsExpression is always false for a copy. The quoting above is the only way a
                 // source is marked as text.
-                return @"ArrayVariableAction{Target = '" + arrayVariable + @"', Operation = 'Copy', AllElements = false, NumberOfElements = " + numberOfElements + ", Source = " + arrayVariable2 + @", IsExpression = false}";
+                return @"ArrayVariableAction{Target = '" + arrayVariable + @"', Operation = 'Copy', AllElements = false, NumberOfElements = " + numberOfElements + ", Source = " + sourceArrayVariable + @", IsExpression = false}";
             };
             
             functions["Print"] = (dummy, node) =>

@@ -334,11 +334,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
 
         private static IDictionary<string, object> GetTrendGraphOperatorDownloadSourceDictionaryForMoveCursor(string target, int direction, ScriptNode node)
         {
-            object num = null;
+            object stepCount = null;
             // The step count is the optional third argument; without it Value is null.
             if (node.Children[1].Children.Count > 2)
             {
-                num = (node.Children[1].Children[2].As<ScriptNode>()?.Children[0].As<ScriptNode>()?.GetSourceDictionary()).GetTargetData();
+                stepCount = (node.Children[1].Children[2].As<ScriptNode>()?.Children[0].As<ScriptNode>()?.GetSourceDictionary()).GetTargetData();
             }
 
             return new Dictionary<string, object>
@@ -356,7 +356,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                     {
                         { "Name", "moveCursor" },
                         { "Direction", direction },
-                        { "Value", num }
+                        { "Value", stepCount }
                     }
                 }
             };
@@ -422,11 +422,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
         {
             if (node.Children.Count > 1 && node.Children[1].Children.Count > 1)
             {
-                var val = node.Children[1].Children[0].As<ScriptNode>()?.GetSourceDictionary();
+                var shiftedValue = node.Children[1].Children[0].As<ScriptNode>()?.GetSourceDictionary();
                 var shiftCount = node.Children[1].Children[1].As<ScriptNode>()?.GetSourceDictionary();
                 // Both operands go into one expression calling ExpLib.blrshift, e.g. operands a
                 // and 3 give "ExpLib.blrshift(a, 3)".
-                var expressionDict = val.GetExpressionData(shiftCount, (x, y) => string.Format(CultureInfo.InvariantCulture, "{0}({1}, {2})", "ExpLib.blrshift", x, y));
+                var expressionDict = shiftedValue.GetExpressionData(shiftCount, (x, y) => string.Format(CultureInfo.InvariantCulture, "{0}({1}, {2})", "ExpLib.blrshift", x, y));
                 // The expression is registered so the result can be read from its ResultValue
                 // property; with no expression service the id is null.
                 var expressionId = (node as InvocationExpressionNode)?.expressionService?.RegisterExpression(expressionDict);

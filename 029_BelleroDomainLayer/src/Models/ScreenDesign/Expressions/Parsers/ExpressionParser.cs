@@ -327,13 +327,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parsers
             var arrays = new List<string>();
 
             // 변수 배열 참조 체크
-            foreach (var array in node.Flatten().OfType<ElementAccessExpressionNode>())
+            foreach (var elementAccess in node.Flatten().OfType<ElementAccessExpressionNode>())
             {
-                var identifier = array?.Children?.OfType<IdentifierNameNode>()?.FirstOrDefault();
+                var identifier = elementAccess?.Children?.OfType<IdentifierNameNode>()?.FirstOrDefault();
                 if (identifier != null)
                 {
                     if (identifier.IdentifierType == ObjectTypeHelper.ObjectType.Variable)
-                        arrays.Add(array.ToString());
+                        arrays.Add(elementAccess.ToString());
                 }
             }
 

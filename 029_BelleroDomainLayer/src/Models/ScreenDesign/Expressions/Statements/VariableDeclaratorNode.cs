@@ -17,12 +17,12 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Statements
     {
         public VariableDeclaratorNode(ITargetService service, IPropertyObject rootNode, IDictionary<string, object> data, IExpressionParser parser) : base(service, rootNode, data, parser)
         {
-            object val;
+            object storedName;
             // Saved data without "LocalVariableName" leaves the name null, so every text form then
             // begins with the initializer alone.
-            if ((data.TryGetValue("LocalVariableName", out val)))
+            if ((data.TryGetValue("LocalVariableName", out storedName)))
             {
-                this.localVarName = val.ToString();
+                this.localVarName = storedName.ToString();
             }
         }
 

@@ -156,8 +156,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.UnaryExpressions
         /// </summary>
         private static void SetConstantValueInDictionary(IDictionary<string, object> dic)
         {
-            var val = dic["ConstantValue"];
-            switch (val)
+            var constantValue = dic["ConstantValue"];
+            switch (constantValue)
             {
                 case long longValue:
                     dic["ConstantValue"] = -longValue;
