@@ -44,12 +44,12 @@ public static class BrushHelper {
         // only when data has no Speed key.
         AddListProperty(PropertyNames.Speed, PropertyNames.TypeInt, 0, dicData, ref ret);
         if (dicData.ContainsKey(PropertyNames.Color1)) {
-            var dic = new Dictionary<string, object> {
+            var color1Property = new Dictionary<string, object> {
                     { PropertyNames.Name, PropertyNames.Color1 },
                     { PropertyNames.Type, PropertyNames.TypeColor },
                     { PropertyNames.Default, ConvertColorData(dicData[PropertyNames.Color1]) }
                 };
-            ret.Add(dic);
+            ret.Add(color1Property);
         }
         else {
             // A colour that is missing gets a BrushValue as its default, not a nested colour list
@@ -58,12 +58,12 @@ public static class BrushHelper {
         }
 
         if (dicData.ContainsKey(PropertyNames.Color2)) {
-            var dic1 = new Dictionary<string, object> {
+            var color2Property = new Dictionary<string, object> {
                     { PropertyNames.Name, PropertyNames.Color2 },
                     { PropertyNames.Type, PropertyNames.TypeColor },
                     { PropertyNames.Default, ConvertColorData(dicData[PropertyNames.Color2]) }
                 };
-            ret.Add(dic1);
+            ret.Add(color2Property);
         }
         else {
             AddListProperty(PropertyNames.Color2, PropertyNames.TypeColor, new BrushValue(), null, ref ret);
@@ -154,24 +154,24 @@ public static class BrushHelper {
         }
         AddListProperty(PropertyNames.Pattern, PropertyNames.TypeInt, BrushValue.DefaultPattern, dicData, ref ret);
         if (dicData.ContainsKey(PropertyNames.ForeColor)) {
-            var dic = new Dictionary<string, object> {
+            var foreColorProperty = new Dictionary<string, object> {
                     { PropertyNames.Name, PropertyNames.ForeColor },
                     { PropertyNames.Type, PropertyNames.TypeColor },
                     { PropertyNames.Default, ConvertColorData(dicData[PropertyNames.ForeColor]) }
                 };
-            ret.Add(dic);
+            ret.Add(foreColorProperty);
         }
         else {
             AddListProperty(PropertyNames.ForeColor, PropertyNames.TypeColor, new BrushValue(), null, ref ret);
         }
 
         if (dicData.ContainsKey(PropertyNames.BackColor)) {
-            var dic1 = new Dictionary<string, object> {
+            var backColorProperty = new Dictionary<string, object> {
                     { PropertyNames.Name, PropertyNames.BackColor },
                     { PropertyNames.Type, PropertyNames.TypeColor },
                     { PropertyNames.Default, ConvertColorData(dicData[PropertyNames.BackColor]) }
                 };
-            ret.Add(dic1);
+            ret.Add(backColorProperty);
         }
         else {
             AddListProperty(PropertyNames.BackColor, PropertyNames.TypeColor, new BrushValue(), null, ref ret);
@@ -426,13 +426,13 @@ public static class BrushHelper {
         var brushData = NeoLuaHelper.CreateTable();
         brushData.SetMemberValue(PropertyNames.Speed, (int)BrushItemDefaultValues[PropertyNames.Speed]);
 
-        var pp1 = GetFirstAndSecondColorProperty(currentType, sourceValue, defaultValue, out var pp2);
+        var firstColorProp = GetFirstAndSecondColorProperty(currentType, sourceValue, defaultValue, out var secondColorProp);
         var dic = BrushItemDefaultValues[PropertyNames.Color1] as IDictionary<string, object>;
-        var colorTable = CreateColorTalbe(pp1, (bool)dic[PropertyNames.ColorIndexEnabled], (int)dic[PropertyNames.Value], (int)dic[PropertyNames.Transparency]);
+        var colorTable = CreateColorTalbe(firstColorProp, (bool)dic[PropertyNames.ColorIndexEnabled], (int)dic[PropertyNames.Value], (int)dic[PropertyNames.Transparency]);
         brushData.SetMemberValue(PropertyNames.Color1, colorTable.GetWrappedTable());
 
         dic = BrushItemDefaultValues[PropertyNames.Color2] as IDictionary<string, object>;
-        colorTable = CreateColorTalbe(pp2, (bool)dic[PropertyNames.ColorIndexEnabled], (int)dic[PropertyNames.Value], (int)dic[PropertyNames.Transparency]);
+        colorTable = CreateColorTalbe(secondColorProp, (bool)dic[PropertyNames.ColorIndexEnabled], (int)dic[PropertyNames.Value], (int)dic[PropertyNames.Transparency]);
         brushData.SetMemberValue(PropertyNames.Color2, colorTable.GetWrappedTable());
 
         return PropertyHelper.GetStructElementValue(ConvertBlinkBrushData(brushData, false)) as IPropertyCollectionValue;
@@ -496,18 +496,18 @@ public static class BrushHelper {
             // When no stops can be reused, the first and second colours are taken from the current
             // brush type and each falls back to defaultValue. If both lookups give null, the
             // values from BrushItemDefaultValues are used instead.
-            var colorProp1 = GetFirstAndSecondColorProperty(currentType, sourceValue, defaultValue, out var colorProp2);
+            var firstColorProp = GetFirstAndSecondColorProperty(currentType, sourceValue, defaultValue, out var secondColorProp);
             var colorStopList = ((List<object>)BrushItemDefaultValues[PropertyNames.ColorStops]);
             // The default stop list holds exactly two entries, so First and Last are the
             // offset-DefaultOffset stop and the offset-10000 stop. Any entry placed between them
             // is ignored here.
             var firstColorStop = colorStopList.OfType<IDictionary<string, object>>().First();
             var dic = (IDictionary<string, object>)firstColorStop[PropertyNames.Color];
-            var colorTable = CreateColorTalbe(colorProp1, (bool)dic[PropertyNames.ColorIndexEnabled], (int)dic[PropertyNames.Value], (int)dic[PropertyNames.Transparency]);
+            var colorTable = CreateColorTalbe(firstColorProp, (bool)dic[PropertyNames.ColorIndexEnabled], (int)dic[PropertyNames.Value], (int)dic[PropertyNames.Transparency]);
             UpdateColorStopTable((int)firstColorStop[PropertyNames.Offset], colorTable, colorStops);
             var lastColorStop = colorStopList.OfType<IDictionary<string, object>>().Last();
             dic = (IDictionary<string, object>)lastColorStop[PropertyNames.Color];
-            colorTable = CreateColorTalbe(colorProp2, (bool)dic[PropertyNames.ColorIndexEnabled], (int)dic[PropertyNames.Value], (int)dic[PropertyNames.Transparency]);
+            colorTable = CreateColorTalbe(secondColorProp, (bool)dic[PropertyNames.ColorIndexEnabled], (int)dic[PropertyNames.Value], (int)dic[PropertyNames.Transparency]);
             UpdateColorStopTable((int)lastColorStop[PropertyNames.Offset], colorTable, colorStops);
         }
 
@@ -527,25 +527,25 @@ public static class BrushHelper {
     private static IPropertyCollectionValue CreatePatternContents(int currentType, BrushValue sourceValue, BrushValue defaultValue) {
         var brushData = NeoLuaHelper.CreateTable();
         brushData.SetMemberValue(PropertyNames.Pattern, BrushValue.DefaultPattern);
-        var pp1 = GetFirstAndSecondColorProperty(currentType, sourceValue, defaultValue, out var pp2);
+        var firstColorProp = GetFirstAndSecondColorProperty(currentType, sourceValue, defaultValue, out var secondColorProp);
         var dic = (IDictionary<string, object>)BrushItemDefaultValues[PropertyNames.ForeColor];
-        var colorTable = CreateColorTalbe(pp1, (bool)dic[PropertyNames.ColorIndexEnabled], (int)dic[PropertyNames.Value], (int)dic[PropertyNames.Transparency]);
+        var colorTable = CreateColorTalbe(firstColorProp, (bool)dic[PropertyNames.ColorIndexEnabled], (int)dic[PropertyNames.Value], (int)dic[PropertyNames.Transparency]);
         brushData.SetMemberValue(PropertyNames.ForeColor, colorTable.GetWrappedTable());
 
         dic = (IDictionary<string, object>)BrushItemDefaultValues[PropertyNames.BackColor];
-        colorTable = CreateColorTalbe(pp2, (bool)dic[PropertyNames.ColorIndexEnabled], (int)dic[PropertyNames.Value], (int)dic[PropertyNames.Transparency]);
+        colorTable = CreateColorTalbe(secondColorProp, (bool)dic[PropertyNames.ColorIndexEnabled], (int)dic[PropertyNames.Value], (int)dic[PropertyNames.Transparency]);
         brushData.SetMemberValue(PropertyNames.BackColor, colorTable.GetWrappedTable());
 
         return PropertyHelper.GetStructElementValue(ConvertPatternBrushData(brushData, false)) as IPropertyCollectionValue;
     }
 
     private static IPropertyCollectionValue CreateSolidContents(int currentType, BrushValue sourceValue, BrushValue defaultValue) {
-        var colorProps1 = GetColorProperty(currentType, sourceValue);
-        var colorProps2 = GetColorProperty(currentType, defaultValue);
-        var colorProp = colorProps1.Item1;
+        var sourceColorProps = GetColorProperty(currentType, sourceValue);
+        var defaultColorProps = GetColorProperty(currentType, defaultValue);
+        var colorProp = sourceColorProps.Item1;
         // Falling back to defaultValue keeps an existing colour when switching from a type with no
         // matching property.
-        colorProp ??= colorProps2.Item1;
+        colorProp ??= defaultColorProps.Item1;
         var brushData = NeoLuaHelper.CreateTable();
         var colorData = CreateColorTalbe(colorProp, true, BrushValue.DefaultSolidColorValue, 0);
         brushData.SetMemberValue(PropertyNames.Color, colorData.GetWrappedTable());
@@ -609,13 +609,13 @@ public static class BrushHelper {
         out IProperty secondColorProp) {
         var colorProp = GetColorProperty(currentType, sourceValue);
         var extraColorProps = GetColorProperty(currentType, defaultValue);
-        var props1 = colorProp.Item1;
-        var props2 = extraColorProps.Item1;
-        props1 ??= props2;
+        var firstColorProp = colorProp.Item1;
+        var defaultFirstColorProp = extraColorProps.Item1;
+        firstColorProp ??= defaultFirstColorProp;
         // Each colour falls back to defaultValue independently, so the result can mix the source's
         // first colour with the default's second.
         secondColorProp = colorProp.Item2 ?? extraColorProps.Item2;
-        return props1;
+        return firstColorProp;
     }
 
     private static IScriptTable GetWrapperData(object data) {

@@ -302,16 +302,16 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
                 var children = childrenObj as IEnumerable<object>;
                 if (children != null)
                 {
-                    var list = new List<int>();
+                    var groupIds = new List<int>();
                     foreach (var item in children.OfType<IDictionary<string, object>>())
-                        list.Add((int)(long)item["Data"]);
+                        groupIds.Add((int)(long)item["Data"]);
 
                     // Id -1 in the list means the system error group; it is moved into the flag
                     // and kept out of the group ids.
-                    ShowSystemError = list.Contains(-1);
-                    list.Remove(-1);
+                    ShowSystemError = groupIds.Contains(-1);
+                    groupIds.Remove(-1);
 
-                    ShownAlarmGroups = list;
+                    ShownAlarmGroups = groupIds;
                 }
             }
         }
@@ -492,12 +492,12 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
                 or["Type"] = "OrCriteria"; // Do not change case
                 or["Children"] = children;
 
-                var list = new List<IDictionary<string, object>>();
+                var andChildren = new List<IDictionary<string, object>>();
                 // Same order as OneWithExceptReturn: Status first, then the OR of the groups.
-                list.Add(ExceptReturnDictionary);
-                list.Add(or);
+                andChildren.Add(ExceptReturnDictionary);
+                andChildren.Add(or);
 
-                dict["Children"] = list;
+                dict["Children"] = andChildren;
 
                 return new Dictionary<string, object>
                 {

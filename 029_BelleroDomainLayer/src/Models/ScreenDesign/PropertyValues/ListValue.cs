@@ -424,10 +424,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
                 var collection = this._contents
                                     .Select(x => 
                                     {
-                                        var str = x.Children.First().Parent.Name; //전체 입력이면 순서인덱스로 들어가므로 원본 index순서가 맞는다.
-                                        int num = 0;
-                                        int.TryParse(str, out num);
-                                        return (object)num;
+                                        var itemName = x.Children.First().Parent.Name; //전체 입력이면 순서인덱스로 들어가므로 원본 index순서가 맞는다.
+                                        int sortIndex = 0;
+                                        int.TryParse(itemName, out sortIndex);
+                                        return (object)sortIndex;
                                     });
                 dict.Add("Sort", collection.ToList());
             }

@@ -45,8 +45,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 					return;
 				// A positive difference grows the list and a negative one shrinks it; for example
 				// 5 items set to 3 gives -2.
-				int num = value - this._contents.Count;
-				this.ChangeCount(num);
+				int countChange = value - this._contents.Count;
+				this.ChangeCount(countChange);
 			}
 		}
 		
@@ -75,14 +75,14 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 
 		public override IPropertyValue Clone()
 		{
-			var list = new List<IPropertyCollectionValue>(Count);
+			var clonedContents = new List<IPropertyCollectionValue>(Count);
 			foreach (var pval in Contents)
 			{
-				list.Add((pval as IPropertyValue).Clone() as IPropertyCollectionValue);
+				clonedContents.Add((pval as IPropertyValue).Clone() as IPropertyCollectionValue);
 			}
 			// The clone keeps both selected types but gets an empty subtype instead of this
 			// instance's subtype.
-			return new RangeListValue(list, SelectedFromType, SelectedToType, "");
+			return new RangeListValue(clonedContents, SelectedFromType, SelectedToType, "");
 		}
 
 		public override bool Equals(object obj)

@@ -82,9 +82,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 		public IPropertyValue Clone()
 		{
 			var valueCopy = new List<int>();
-			foreach (var val in Points)
+			foreach (var point in Points)
 			{
-				valueCopy.Add(val);
+				valueCopy.Add(point);
 			}
 			return new PointsValue(valueCopy);
 		}
@@ -131,9 +131,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 			var intList = obj as IList<int>;
 			if (intList != null)
 				return ToPoints(intList);
-			var str = obj as string;
-			if (str != null)
-				return ToPoints(str);
+			var pointsText = obj as string;
+			if (pointsText != null)
+				return ToPoints(pointsText);
 			return new List<int>();
 		}
 
@@ -155,9 +155,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 			// Each part that cannot be parsed becomes 0; for example "3,x,5" gives 3, 0, 5.
 			return obj.ToString().Split(',').Select(parts =>
 			{
-				int num = 0;
-				Int32.TryParse(parts, out num);
-				return num;
+				int point = 0;
+				Int32.TryParse(parts, out point);
+				return point;
 			}).ToList();
 		}
 
@@ -168,11 +168,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 				return String.Empty;
 			}
 			var builder = new StringBuilder();
-			foreach (int val in collection)
+			foreach (int point in collection)
 			{
 				// Invariant culture keeps negative numbers in a form that parses back the same
 				// way; "1,2,3" comes out for 1, 2 and 3.
-				builder.Append(val.ToString(CultureInfo.InvariantCulture) + ",");
+				builder.Append(point.ToString(CultureInfo.InvariantCulture) + ",");
 			}
 			var result = builder.ToString();
 			// Drops the trailing comma; the empty case has already returned, so the length is at
@@ -255,13 +255,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 
 		public NullableValueProperty(IDictionary<string, object> data)
 		{
-			object val;
-			if(data.TryGetValue("Value", out val))
+			object storedValue;
+			if(data.TryGetValue("Value", out storedValue))
 			{
 				// A missing key or a value of another type leaves the value null.
-				if (val is T)
+				if (storedValue is T)
 				{
-					T pval = (T)val;
+					T pval = (T)storedValue;
 					this.propValue = new Nullable<T>(pval);
 				}
 
@@ -367,13 +367,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 
 		public ValueProperty(IDictionary<string, object> data)
 		{
-			object val;
-			if(data.TryGetValue("Value", out val))
+			object storedValue;
+			if(data.TryGetValue("Value", out storedValue))
 			{
 				// A missing key or a wrong type leaves the type's default value.
-				if (val is T)
+				if (storedValue is T)
 				{
-					T pval = (T)val;
+					T pval = (T)storedValue;
 					this.propValue = pval;
 				}
 
