@@ -36,11 +36,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
                 var theList = result == null ? null : result.ToList();
                 if (theList != null && theList.Count > 0)
                 {
-                    foreach (var temp in theList)
+                    foreach (var item in theList)
                     {
                         // Entries that are not IPropertyObject are skipped rather than failing the
                         // whole call.
-                        IPropertyObject container = temp.ToValue() as IPropertyObject;
+                        IPropertyObject container = item.ToValue() as IPropertyObject;
                         if (container != null)
                         {
                             containerList.Add(container);

@@ -250,10 +250,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
             {
                 // Items that are not dictionaries convert to null and are skipped, so only keyed
                 // rows survive.
-                var dictionary = CreateDictionary(item as IDictionary<string, object>);
-                if (dictionary != null)
+                var row = CreateDictionary(item as IDictionary<string, object>);
+                if (row != null)
                 {
-                    result.Add(dictionary);
+                    result.Add(row);
                 }
             }
             return result;

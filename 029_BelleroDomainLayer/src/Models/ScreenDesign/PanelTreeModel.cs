@@ -354,10 +354,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
             Dispose(true);
             // This cast always succeeds because the class implements IPanelTreeModel, so
             // SuppressFinalize is always called.
-            var obj = this as IPanelTreeModel;
-            if (obj != null)
+            var panelTreeModel = this as IPanelTreeModel;
+            if (panelTreeModel != null)
                 // コードアナリシスによる警告 CA1816 対応
-                System.GC.SuppressFinalize(obj);
+                System.GC.SuppressFinalize(panelTreeModel);
         }
 
         /// <summary>
@@ -459,7 +459,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
         {
             // The keys mirror those read by SetTreeDictionary, plus "Folder" (always false for
             // this model) and "Type".
-            var dictionary =
+            return
                 new Dictionary<string, object> 
                 {
                      { "Folder", false },
@@ -468,7 +468,6 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
                      { "Type", this.Type },
                      { "Name", this.PanelName }
                 };
-            return dictionary;
         }
 
         /// <summary>

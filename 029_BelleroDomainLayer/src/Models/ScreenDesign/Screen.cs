@@ -466,18 +466,18 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
 
         public virtual IDictionary<string, object> GetSaveDictionary()
         {
-            var dictionary = new Dictionary<string, object>();
-            dictionary["Type"] = Type;
-            dictionary["Name"] = Name;
+            var saveDictionary = new Dictionary<string, object>();
+            saveDictionary["Type"] = Type;
+            saveDictionary["Name"] = Name;
 
             // Written only once a token id has been handed out, so unused screens leave the key
             // out of the saved data.
             if (availableTokenId > 0)
             {
-                dictionary["AvailableTokenId"] = availableTokenId;
+                saveDictionary["AvailableTokenId"] = availableTokenId;
             }
 
-            dictionary["Description"] = string.IsNullOrEmpty(Description) ? string.Empty : Description;
+            saveDictionary["Description"] = string.IsNullOrEmpty(Description) ? string.Empty : Description;
 
             if (Properties != null)
             {
@@ -490,7 +490,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
                 }
                 if (propertyList.Count > 0)
                 {
-                    dictionary["Properties"] = propertyList;
+                    saveDictionary["Properties"] = propertyList;
                 }
             }
             if (PropertyObjects != null)
@@ -499,7 +499,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
                 IPropertyObject propertyObject = PropertyObjects.FirstOrDefault();
                 if (propertyObject != null)
                 {
-                    dictionary.Add("GraphicalObjects", propertyObject.GetSaveDictionary());
+                    saveDictionary.Add("GraphicalObjects", propertyObject.GetSaveDictionary());
                 }
 
             }
@@ -509,11 +509,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
                 var tokens = ToaSerializer.GetOperations(RootOperations, DomainServiceLocator.Default.Resolve<ITargetService>(), this);
                 if (tokens != null)
                 {
-                    dictionary.Add("ListOperations", tokens);
+                    saveDictionary.Add("ListOperations", tokens);
                 }
             }
 
-            return dictionary;
+            return saveDictionary;
         }
 
         public string GetSuggestedName(string suggestedName, CopyModelType copyModelType)
@@ -655,13 +655,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
 
             // Merge with all possible properties and their values (properties from the panel that were picked up from a newer version (and thus) do not contain explicit value data
             // or are
-            var list = new List<object>();
+            var propertyList = new List<object>();
             var defaultList = new List<object>();
             if (Properties?.Any() == true)
             {
                 foreach (IProperty property in Properties.Where(x => x.Value != null))
                 {
-                    list.Add(property.GetSaveDictionary());
+                    propertyList.Add(property.GetSaveDictionary());
                 }
             }
 
@@ -673,16 +673,16 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
                 }
             }
 
-            Common.MergeData(list, defaultList);
+            Common.MergeData(propertyList, defaultList);
 
             if (data.ContainsKey("Properties"))
             {
-                Common.MergeData(list, data["Properties"] as IList<object>);
+                Common.MergeData(propertyList, data["Properties"] as IList<object>);
             }
 
             var propertyData = new Dictionary<string, object>
             {
-                { "Properties", list },
+                { "Properties", propertyList },
                 { "PanelId", id },
             };
             if (data.ContainsKey("Name"))
@@ -1027,8 +1027,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
             {
                 // Pairs each child property with the first script child that has the same "Name".
                 // Properties with no match are dropped.
-                var list = property.Children.Where(x => item.Children.Any(s => isSameName(s, x))).Select(x => Tuple.Create(item.Children.First(s => isSameName(s, x)), x)).ToList();
-                result.AddRange(list);
+                var matchedPairs = property.Children.Where(x => item.Children.Any(s => isSameName(s, x))).Select(x => Tuple.Create(item.Children.First(s => isSameName(s, x)), x)).ToList();
+                result.AddRange(matchedPairs);
             }
             return result;
         }

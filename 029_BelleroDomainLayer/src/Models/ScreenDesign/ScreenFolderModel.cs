@@ -574,18 +574,18 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
             data.Add("FolderName", Name);
             data.Add("Description", Description);
             data.Add("Type", Type);
-            var list = new List<object>();
+            var properties = new List<object>();
             if (Properties != null)
             {
                 // Only values that differ from the defaults are saved; loading merges them back
                 // over the defaults.
                 foreach (var item in Properties.Where(x => x.IsDefault != true && x.Value != null))
                 {
-                    list.Add(item.GetSaveDictionary());
+                    properties.Add(item.GetSaveDictionary());
                 }
             }
 
-            data.Add("Properties", list);
+            data.Add("Properties", properties);
             var children = new List<object>();
             foreach (var item in Children.OfType<ITreeModel>())
             {

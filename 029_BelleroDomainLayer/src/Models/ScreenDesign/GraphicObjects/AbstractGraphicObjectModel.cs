@@ -518,19 +518,19 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
 
         public IDictionary<string, object> GetSaveDictionary()
         {
-            var list = new Dictionary<string, object>();
-            list["Type"] = this.Type;
-            list["Name"] = this.Name;
+            var saveDictionary = new Dictionary<string, object>();
+            saveDictionary["Type"] = this.Type;
+            saveDictionary["Name"] = this.Name;
             // A null description is stored and saved as an empty string.
             if (string.IsNullOrEmpty(this.Description))
             {
                 this.Description = string.Empty;
             }
 
-            list["Description"] = this.Description;
-            list["IsMovable"] = this.IsMovable;
-            list["IsRemovable"] = this.IsRemovable;
-            list["IsSystem"] = this.IsSystem;
+            saveDictionary["Description"] = this.Description;
+            saveDictionary["IsMovable"] = this.IsMovable;
+            saveDictionary["IsRemovable"] = this.IsRemovable;
+            saveDictionary["IsSystem"] = this.IsSystem;
             var props = new List<object>();
             if (this.Properties != null)
             {
@@ -543,7 +543,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
                 }
             }
 
-            list.Add("Properties", props);
+            saveDictionary.Add("Properties", props);
 
             // "Children" is written only when the object has children.
             if (this.PropertyObjects != null && this.PropertyObjects.Count > 0)
@@ -554,10 +554,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
                     childs.Add(c.GetSaveDictionary());
                 }
 
-                list.Add("Children", childs);
+                saveDictionary.Add("Children", childs);
             }
 
-            return list;
+            return saveDictionary;
         }
 
         public void Dispose()
@@ -750,9 +750,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
             {
                 var validateGroupError = this.ValidateProperty("GroupName");
                 this.UpdateValidationResults("GroupName", validateGroupError);
-                var tmp = allErrors.ToList();
-                tmp.AddRange(validateGroupError);
-                allErrors = tmp;
+                var errorList = allErrors.ToList();
+                errorList.AddRange(validateGroupError);
+                allErrors = errorList;
                 const string propName = "Name";
                 this.UpdateValidationResults(propName, this.ValidateProperty(propName));
             }
@@ -945,9 +945,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
                 IValidator validator;
                 // A built-in validation function registered under the property's name takes
                 // precedence over the script validator.
-                if (GraphicObjectValidator.GetAllValidationFunctions().TryGetValue(validateProperty.Name, out var val))
+                if (GraphicObjectValidator.GetAllValidationFunctions().TryGetValue(validateProperty.Name, out var validationFunction))
                 {
-                    validator = this.Validator.CreateValidator(val);
+                    validator = this.Validator.CreateValidator(validationFunction);
                 }
                 else
                 {
@@ -1079,7 +1079,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
         {
             foreach (var key in this.errors)
             {
-                var tmp = new List<IFeedbackItem>();
+                var renamedErrors = new List<IFeedbackItem>();
                 foreach (var error in this.errors[key.Key].Cast<ScreenFeedbackItem>())
                 {
                     var validationError = error.Clone() as ScreenFeedbackItem;
@@ -1088,13 +1088,13 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
                         // Stored errors are cloned with the current name, so renamed objects keep
                         // their errors. Keys with no screen items keep their old list.
                         validationError.ModelName = this.Name;
-                        tmp.Add(validationError);
+                        renamedErrors.Add(validationError);
                     }
                 }
 
-                if (tmp.Any())
+                if (renamedErrors.Any())
                 {
-                    this.errors[key.Key] = tmp;
+                    this.errors[key.Key] = renamedErrors;
                 }
             }
         }
@@ -1432,9 +1432,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
                         else
                         {
                             destProperty[dstValueName] = src[valueName];
-                            if (src.TryGetValue<bool>("Hidden", out var val))
+                            if (src.TryGetValue<bool>("Hidden", out var isHidden))
                             {
-                                destProperty["Hidden"] = val;
+                                destProperty["Hidden"] = isHidden;
                             }
                         }
                     }
@@ -1500,9 +1500,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
                     // Scalar values are overwritten outright. "Hidden" is copied as well when the
                     // saved entry has it as a bool.
                     hasSamePropertyName[dstValueName] = s[valueName];
-                    if (s.TryGetValue<bool>("Hidden", out var val))
+                    if (s.TryGetValue<bool>("Hidden", out var isHidden))
                     {
-                        hasSamePropertyName["Hidden"] = val;
+                        hasSamePropertyName["Hidden"] = isHidden;
                     }
                 }
             }
@@ -1542,7 +1542,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
                     continue;
                 }
 
-                var src2 = item["Value"] as IList<object>;
+                var srcChildren = item["Value"] as IList<object>;
 
                 // 要素数が足りない場合
                 if (upper < i + 1)
@@ -1551,14 +1551,14 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
                     // that have no counterpart in dst.
                     var dstCache = (dst.FirstOrDefault() as IDictionary<string, object>)?.DeepClone();
 
-                    if (src2 != null)
+                    if (srcChildren != null)
                     {
                         // The template is used only when the saved entry has fewer children than
                         // the template. Its missing children then keep their default values.
                         // Otherwise the saved entry is inserted as it is.
-                        if (dstCache?["Value"] is IList<object> mergedList && src2.Count < mergedList.Count)
+                        if (dstCache?["Value"] is IList<object> mergedList && srcChildren.Count < mergedList.Count)
                         {
-                            this.MergeChildElements(mergedList, src2);
+                            this.MergeChildElements(mergedList, srcChildren);
                             dst.Insert(upper, dstCache);
                             continue;
                         }
@@ -1568,15 +1568,15 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
                     continue;
                 }
 
-                if (!(dst[i] is IDictionary<string, object> tmp2))
+                if (!(dst[i] is IDictionary<string, object> dstItem))
                 {
                     continue;
                 }
 
-                var dst2 = tmp2["Value"] as IList<object>;
+                var dstChildren = dstItem["Value"] as IList<object>;
                 // Entries that exist on both sides are merged child by child by name. Saved values
                 // win over defaults.
-                this.MergeData(dst2, src2);
+                this.MergeData(dstChildren, srcChildren);
             }
         }
 

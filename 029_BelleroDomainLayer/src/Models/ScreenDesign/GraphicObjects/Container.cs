@@ -724,11 +724,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.GraphicObjects
             // Only the direct children of a group are checked, not nested groups.
             if (graphicObject.Type is StringConstants.GroupObjectType)
             {
-                foreach (var obj in graphicObject.PropertyObjects)
+                foreach (var childObject in graphicObject.PropertyObjects)
                 {
-                    if (obj.Type == StringConstants.PictureDisplay)
+                    if (childObject.Type == StringConstants.PictureDisplay)
                     {
-                        UpdateFolderReferenceForPictureDisplay(obj, isAddObject);
+                        UpdateFolderReferenceForPictureDisplay(childObject, isAddObject);
                     }
                 }
             }

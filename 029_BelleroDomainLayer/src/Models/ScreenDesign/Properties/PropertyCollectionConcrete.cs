@@ -459,9 +459,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Properties
 				}
 				else
 				{
-					if (value is IPropertyValue val)
+					if (value is IPropertyValue propertyValue)
 					{
-						updateContents = prop.Value?.IsSame(val) == false;
+						updateContents = prop.Value?.IsSame(propertyValue) == false;
 					}
 
 					prop.Value = value as IPropertyValue;
@@ -508,7 +508,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Properties
 					{
 						// When the current parent's name parses as an integer, that parent is
 						// re-pointed to the given parent and the property keeps it.
-						if (property.Parent != null && int.TryParse(property.Parent.Name, out var val))
+						if (property.Parent != null && int.TryParse(property.Parent.Name, out var itemIndex))
 						{
 							property.Parent.Parent = parent;
 						}
