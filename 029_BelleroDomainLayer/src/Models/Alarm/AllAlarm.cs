@@ -350,19 +350,19 @@ namespace Bellero.DomainLayer.Models.Alarm
 
         protected override List<string> GetDependentProperties(string propertyName)
         {
-            var list = new List<string>();
+            var dependentProperties = new List<string>();
             // Turning export on or off can change whether WriteDataTo is valid, so WriteDataTo is
             // re-validated in place of the toggle itself.
             if (propertyName == "ExportData.Enabled")
             {
-                list.Add("ExportData.WriteDataTo");
+                dependentProperties.Add("ExportData.WriteDataTo");
             }
             else
             {
-                list.Add(propertyName);
+                dependentProperties.Add(propertyName);
             }
 
-            return list;
+            return dependentProperties;
         }
 
         /// <summary>

@@ -239,20 +239,20 @@ namespace Bellero.DomainLayer.Models.Alarm
         /// <returns>A enumeration of full name of the properties.</returns>
         protected override List<string> GetDependentProperties(string propertyName)
         {
-            var list = new List<string>();
+            var dependentProperties = new List<string>();
 
             // Turning export on or off affects WriteDataTo validation, so WriteDataTo is
             // re-validated in place of the toggle itself.
             if (propertyName == "ExportData.Enabled")
             {
-                list.Add("ExportData.WriteDataTo");
+                dependentProperties.Add("ExportData.WriteDataTo");
             }
             else
             {
-                list.Add(propertyName);
+                dependentProperties.Add(propertyName);
             }
 
-            return list;
+            return dependentProperties;
         }
 
         /// <summary>

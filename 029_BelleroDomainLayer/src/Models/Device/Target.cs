@@ -254,9 +254,9 @@ namespace Bellero.DomainLayer.Models.Device
 
                         // Only list-valued entries yield choices. Each one kept needs a "Value"
                         // key holding a dictionary, so an entry like { "Value": 3 } is skipped.
-                        if (input.Value is List<object> obj)
+                        if (input.Value is List<object> choiceList)
                         {
-                            foreach (var choiceDic in obj)
+                            foreach (var choiceDic in choiceList)
                             {
                                 var tempDic = choiceDic as Dictionary<string, object>;
                                 if (tempDic != null && (tempDic.ContainsKey("Value") &&

@@ -402,17 +402,17 @@ namespace Bellero.DomainLayer.Models.Recipe
                 // name that matches the recipe name of one of this ingredient's recipe values is
                 // filed under the shared RecipeValue key rather than its own key. All recipe-value
                 // errors therefore stay in one bucket.
-                var item = errors.TryGetValue(propertyName, out var items);
+                var found = errors.TryGetValue(propertyName, out var items);
 
-                if (!item)
+                if (!found)
                 {
                     if (RecipeValues.Any(x => x.Recipe.Name == propertyName))
                     {
-                        item = errors.TryGetValue(RecipeValue, out var item1);
+                        found = errors.TryGetValue(RecipeValue, out var recipeValueItems);
 
-                        if (item)
+                        if (found)
                         {
-                            item1.AddRange(feedItems);
+                            recipeValueItems.AddRange(feedItems);
                         }
                         else
                         {

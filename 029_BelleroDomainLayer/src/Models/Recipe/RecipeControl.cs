@@ -202,10 +202,10 @@ namespace Bellero.DomainLayer.Models.Recipe
                     UpdateValidationResults(recipeControlId, errorsList, true);
                     if (errors.ContainsKey(recipeControlId))
                     {
-                        var list = errors[recipeControlId];
-                        if (list != null)
+                        var storedErrors = errors[recipeControlId];
+                        if (storedErrors != null)
                         {
-                            errs.AddRange(list);
+                            errs.AddRange(storedErrors);
                         }
                     }
                 }
@@ -234,21 +234,21 @@ namespace Bellero.DomainLayer.Models.Recipe
         public override IDictionary<string, object> GetSaveDictionary()
         {
             var saveDict = new Dictionary<string, object>();
-            var temp = new Dictionary<string, object>();
-            temp.Add("Name", Name);
-            temp.Add("ID", ID);
-            temp.Add("FamilyID", FamilyID);
-            temp.Add("GroupID", GroupID);
-            temp.Add("RecipeID", RecipeID);
-            temp.Add("ExportImportDataLocation", ExportImportDataLocation.ToString());
-            temp.Add("ExportImportFolderName", ExportImportFolderName);
-            temp.Add("RecipeDataDirection", RecipeDataDirection.ToString());
-            temp.Add("DataLocation", DataLocation.ToString());
-            temp.Add("EncryptDatabase", EncryptDatabase.ToString());
+            var recipeControlData = new Dictionary<string, object>();
+            recipeControlData.Add("Name", Name);
+            recipeControlData.Add("ID", ID);
+            recipeControlData.Add("FamilyID", FamilyID);
+            recipeControlData.Add("GroupID", GroupID);
+            recipeControlData.Add("RecipeID", RecipeID);
+            recipeControlData.Add("ExportImportDataLocation", ExportImportDataLocation.ToString());
+            recipeControlData.Add("ExportImportFolderName", ExportImportFolderName);
+            recipeControlData.Add("RecipeDataDirection", RecipeDataDirection.ToString());
+            recipeControlData.Add("DataLocation", DataLocation.ToString());
+            recipeControlData.Add("EncryptDatabase", EncryptDatabase.ToString());
             // Every value is nested under the single key "RecipeControls". Enums are written by
             // member name and EncryptDatabase as "True" or "False", which the enum getters can
             // parse back.
-            saveDict["RecipeControls"] = temp;
+            saveDict["RecipeControls"] = recipeControlData;
             return saveDict;
         }
 

@@ -226,10 +226,10 @@ namespace Bellero.DomainLayer.Models.Recipe
                 {
                     // The recipe and its property set are passed as context so that validators can
                     // check one property against the others.
-                    var dictionary = new Dictionary<string, object>();
-                    dictionary.Add("Recipe", this);
-                    dictionary.Add(nameof(this.Properties), this.Properties);
-                    UpdatePropertyErrors(this, returnList, property, dictionary);
+                    var validationParameter = new Dictionary<string, object>();
+                    validationParameter.Add("Recipe", this);
+                    validationParameter.Add(nameof(this.Properties), this.Properties);
+                    UpdatePropertyErrors(this, returnList, property, validationParameter);
                 }
             }
             // The name is marked as skipped after every call, including the Name branch and when

@@ -688,10 +688,10 @@ namespace Bellero.DomainLayer.Models.UserDefinedType
             }
 
             IEnumerable<IFeedbackItem> items = TargetService?.GetFeedbackItemsByType(FeedbackItemType.VariableType);
-            IEnumerable<VariableTypeFeedbackItem> list = items?.OfType<VariableTypeFeedbackItem>();
+            IEnumerable<VariableTypeFeedbackItem> variableTypeItems = items?.OfType<VariableTypeFeedbackItem>();
             // Errors match only when the Id, the property name and the current VarTypeName text
             // all agree. If the target service is missing, the base lookup is used instead.
-            IEnumerable<IFeedbackItem> feedbackItems = list?.Where(item => item.VariableID == Id && item.PropertyName == propertyName && item.Type == Convert.ToString(VarTypeName, CultureInfo.InvariantCulture));
+            IEnumerable<IFeedbackItem> feedbackItems = variableTypeItems?.Where(item => item.VariableID == Id && item.PropertyName == propertyName && item.Type == Convert.ToString(VarTypeName, CultureInfo.InvariantCulture));
             return feedbackItems ?? base.GetExistingErrors(propertyName);
         }
 

@@ -87,14 +87,14 @@ namespace Bellero.DomainLayer.Models.UserManagement
 
         protected override List<string> GetDependentProperties(string propertyName)
         {
-            var list = new List<string>();
+            var dependentProperties = new List<string>();
 
             // The changed property itself always comes first in the list of properties to
             // revalidate.
             var currentPropertyFullName = GetPropertyFullName(propertyName);
             if (!string.IsNullOrEmpty(currentPropertyFullName))
             {
-                list.Add(currentPropertyFullName);
+                dependentProperties.Add(currentPropertyFullName);
             }
 
             switch (propertyName)
@@ -102,17 +102,17 @@ namespace Bellero.DomainLayer.Models.UserManagement
                 // Turning security on or off revalidates auto logout, password expiry and lockout
                 // settings.
                 case "Enable":
-                    list.AddRange(GetEnableDependentProperties());
+                    dependentProperties.AddRange(GetEnableDependentProperties());
                     break;
                 case "EnablePasswordExpiration":
-                    list.AddRange(GetEnablePasswordExpirationDependentProperties());
+                    dependentProperties.AddRange(GetEnablePasswordExpirationDependentProperties());
                     break;
                 case "EnableLockout":
-                    list.AddRange(GetEnableLockoutDependentProperties());
+                    dependentProperties.AddRange(GetEnableLockoutDependentProperties());
                     break;
             }
 
-            return list;
+            return dependentProperties;
         }
 
         protected override IEnumerable<IFeedbackItem> GetExistingErrors(string propertyName)
@@ -157,62 +157,62 @@ namespace Bellero.DomainLayer.Models.UserManagement
 
         private IList<string> GetEnableDependentProperties()
         {
-            var list = new List<string>();
+            var dependentProperties = new List<string>();
 
             var propertyName = GetPropertyFullName("AutoLogoutTime");
             if (!string.IsNullOrEmpty(propertyName))
             {
-                list.Add(propertyName);
+                dependentProperties.Add(propertyName);
             }
 
             propertyName = GetPropertyFullName("AutoLogoutNavigationID");
             if (!string.IsNullOrEmpty(propertyName))
             {
-                list.Add(propertyName);
+                dependentProperties.Add(propertyName);
             }
 
             // Enable covers everything that password expiry and lockout depend on too.
-            list.AddRange(GetEnablePasswordExpirationDependentProperties());
-            list.AddRange(GetEnableLockoutDependentProperties());
-            return list;
+            dependentProperties.AddRange(GetEnablePasswordExpirationDependentProperties());
+            dependentProperties.AddRange(GetEnableLockoutDependentProperties());
+            return dependentProperties;
         }
 
         private IList<string> GetEnableLockoutDependentProperties()
         {
-            var list = new List<string>();
+            var dependentProperties = new List<string>();
 
             var propertyName = GetPropertyFullName("LockoutNumber");
             if (!string.IsNullOrEmpty(propertyName))
             {
-                list.Add(propertyName);
+                dependentProperties.Add(propertyName);
             }
 
             propertyName = GetPropertyFullName("UnlockLevel");
             if (!string.IsNullOrEmpty(propertyName))
             {
-                list.Add(propertyName);
+                dependentProperties.Add(propertyName);
             }
 
             propertyName = GetPropertyFullName("UnlockTime");
             if (!string.IsNullOrEmpty(propertyName))
             {
-                list.Add(propertyName);
+                dependentProperties.Add(propertyName);
             }
 
-            return list;
+            return dependentProperties;
         }
 
         private IList<string> GetEnablePasswordExpirationDependentProperties()
         {
-            var list = new List<string>();
+            var dependentProperties = new List<string>();
 
             var propertyName = GetPropertyFullName("PasswordExpirationPeriod");
             if (!string.IsNullOrEmpty(propertyName))
             {
-                list.Add(propertyName);
+                dependentProperties.Add(propertyName);
             }
 
-            return list;
+            return dependentProperties;
         }
 
         /// <summary>

@@ -437,12 +437,12 @@ namespace Bellero.DomainLayer.Models.Variable
             this.Name = folderName;
             var feedbackErrors = ValidationHelper.ValidateName(validateName, this.Name, x => this.CreateFeedbackItem("Name", x));
             // Materialized once so the feedback sequence is not enumerated twice.
-            var array = feedbackErrors as IFeedbackItem[] ?? feedbackErrors.ToArray();
-            if (array.Any())
+            var feedbackItems = feedbackErrors as IFeedbackItem[] ?? feedbackErrors.ToArray();
+            if (feedbackItems.Any())
             {
                 // The flag is true when any item is not Ok, which is the reverse of a plain "name
                 // is valid" reading. With no feedback items at all, the previous value is kept.
-                this.isValidName = array.Any(x => x.Identifier.Level != ErrorLevels.NoError);
+                this.isValidName = feedbackItems.Any(x => x.Identifier.Level != ErrorLevels.NoError);
             }
         }
 
