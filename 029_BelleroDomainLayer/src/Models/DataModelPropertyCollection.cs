@@ -75,8 +75,8 @@ namespace Bellero.DomainLayer.Models
             {
                 // Names missing from the defaults are ignored, so the collection never holds a
                 // property without a default.
-                var defaultProp1 = _defaults.FirstOrDefault(x => x.Name == lookup);
-                if (defaultProp1 == null) return;
+                var defaultProp = _defaults.FirstOrDefault(x => x.Name == lookup);
+                if (defaultProp == null) return;
 
                 var collectionProp = _contents.FirstOrDefault(x => x.Name == lookup);
                 if (collectionProp != null)
@@ -85,23 +85,23 @@ namespace Bellero.DomainLayer.Models
                     // property still carries the final value when it is announced.
                     collectionProp.SetData(value);
 
-                    if (defaultProp1.IsSame(value))
+                    if (defaultProp.IsSame(value))
                     {
                         // Setting a value equal to the default drops the edit, and lookups then
                         // fall back to the default property.
                         _contents.Remove(collectionProp);
-                        collectionProp.RaiseDefaultUpdated(defaultProp1);
+                        collectionProp.RaiseDefaultUpdated(defaultProp);
                     }
                 }
-                else if (!defaultProp1.IsSame(value))
+                else if (!defaultProp.IsSame(value))
                 {
                     // The edit is a clone so that changing it never changes the shared default
                     // instance.
-                    var newProperty = defaultProp1.Clone();
+                    var newProperty = defaultProp.Clone();
                     _contents.Add(newProperty);
                     // The event fires after the clone is added but before it gets the value, so
                     // listeners see it while it still holds the default data.
-                    defaultProp1.RaiseDefaultUpdated(newProperty);
+                    defaultProp.RaiseDefaultUpdated(newProperty);
                     newProperty.SetData(value);
                     // Marked after SetData; only stored edits ever have IsDefault false.
                     newProperty.IsDefault = false;

@@ -34,9 +34,9 @@ namespace Bellero.DomainLayer.Models
                 return;
             }
             // A full value object replaces the current one instead of being copied into it.
-            if (value is IPropertyValue val)
+            if (value is IPropertyValue propertyValue)
             {
-                property.Value = val;
+                property.Value = propertyValue;
                 return;
             }
 
@@ -80,7 +80,7 @@ namespace Bellero.DomainLayer.Models
             {
                 return object.Equals(property.Value, value);
             }
-            return (property.Value is IValueContainer val) ? object.Equals(val.Data, value) : object.Equals(property.Value, value);
+            return (property.Value is IValueContainer container) ? object.Equals(container.Data, value) : object.Equals(property.Value, value);
         }
 
         /// <summary>

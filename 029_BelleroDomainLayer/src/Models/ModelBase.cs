@@ -151,11 +151,11 @@ namespace Bellero.DomainLayer.Models
                         var errs = this.GetPropertyErrors(key);
 
                         this.UpdateValidationResults(key, errs ?? new List<IFeedbackItem>());
-                        if (this.errors.TryGetValue(key, out List<IFeedbackItem> list))
+                        if (this.errors.TryGetValue(key, out List<IFeedbackItem> keyErrors))
                         {
-                            if (list != null)
+                            if (keyErrors != null)
                             {
-                                total.AddRange(list);
+                                total.AddRange(keyErrors);
                             }
                         }
 

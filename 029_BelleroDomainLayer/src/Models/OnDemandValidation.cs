@@ -39,11 +39,11 @@ namespace Bellero.DomainLayer.Models
             var PropertyList = new List<IProperty> { property };
             GetHierarchy(property, PropertyList);
 
-            var enumerator = PropertyList.GetEnumerator();
+            var hierarchyEnumerator = PropertyList.GetEnumerator();
             var table = definitionsTable;
-            while (enumerator.MoveNext())
+            while (hierarchyEnumerator.MoveNext())
             {
-                if (table != null && enumerator.Current != null)
+                if (table != null && hierarchyEnumerator.Current != null)
                 {
                     foreach (var child in table.Children)
                     {
@@ -52,23 +52,23 @@ namespace Bellero.DomainLayer.Models
                             // Validation is returned only for the target property itself (the last
                             // list entry). Matching ancestors just move the search one table
                             // deeper.
-                            if (Object.Equals(property, enumerator.Current) == true && child["Name"].ToValue<string>() == enumerator.Current.Name && child.ContainsKey("Validation") == true)
+                            if (Object.Equals(property, hierarchyEnumerator.Current) == true && child["Name"].ToValue<string>() == hierarchyEnumerator.Current.Name && child.ContainsKey("Validation") == true)
                             {
                                 return child["Validation"].Mapping();
                             }
-                            else if (child["Name"].ToValue<string>() == enumerator.Current.Name)
+                            else if (child["Name"].ToValue<string>() == hierarchyEnumerator.Current.Name)
                             {
                                 table = child;
 
                                 // Struct-like types keep their member definitions under "Default",
                                 // so the search descends into it before matching the next level.
-                                if ((enumerator.Current.Type == "Struct" || enumerator.Current.Type == "StructList" || enumerator.Current.Type == "ClickTrigger") && table.ContainsKey("Default"))
+                                if ((hierarchyEnumerator.Current.Type == "Struct" || hierarchyEnumerator.Current.Type == "StructList" || hierarchyEnumerator.Current.Type == "ClickTrigger") && table.ContainsKey("Default"))
                                 {
                                     table = table["Default"];
                                 }
                                 // A List's member definitions are looked up under
                                 // "ValidationDefinition" when it is present.
-                                if (enumerator.Current.Type == "List" && table.ContainsKey("ValidationDefinition"))
+                                if (hierarchyEnumerator.Current.Type == "List" && table.ContainsKey("ValidationDefinition"))
                                 {
                                     table = table["ValidationDefinition"];
                                 }
@@ -77,7 +77,7 @@ namespace Bellero.DomainLayer.Models
                                 // Leaving the foreach moves to the next hierarchy entry with the
                                 // narrowed table. If no child matches, the table stays the same
                                 // for the next entry.
-                                if (enumerator.Current.Type != "StructList")
+                                if (hierarchyEnumerator.Current.Type != "StructList")
                                 {
                                     break;
                                 }
@@ -87,7 +87,7 @@ namespace Bellero.DomainLayer.Models
                                 // A StructList's element struct has no name of its own, so this
                                 // consumes that hierarchy entry instead of matching it by name;
                                 // the search resumes at the level below the struct.
-                                enumerator.MoveNext();
+                                hierarchyEnumerator.MoveNext();
                                 break;
                             }
                         }
