@@ -198,17 +198,17 @@ namespace Bellero.DomainLayer.Models.Binding.DataLogging
                         }
                     }
                     DataLoggingSourceCollection.Remove(keyValuePair);
-                    BindingSourceKeyValuePair keyValuePair2 = new BindingSourceKeyValuePair() { Id = group.Id };
-                    if (DataLoggingSourceCollection.ContainsKey(keyValuePair2))
+                    BindingSourceKeyValuePair idKeyPair = new BindingSourceKeyValuePair() { Id = group.Id };
+                    if (DataLoggingSourceCollection.ContainsKey(idKeyPair))
                     {
                         foreach (IBindingSource bindingSource in bindingSources)
                         {
-                            DataLoggingSourceCollection[keyValuePair2].Add(bindingSource);
+                            DataLoggingSourceCollection[idKeyPair].Add(bindingSource);
                         }
                     }
                     else
                     {
-                        DataLoggingSourceCollection.Add(keyValuePair2, bindingSources);
+                        DataLoggingSourceCollection.Add(idKeyPair, bindingSources);
                     }
                 }
                 // Screen ids are refreshed for every group given, even if no source was re-linked.

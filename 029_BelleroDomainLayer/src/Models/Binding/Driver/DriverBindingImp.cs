@@ -198,19 +198,19 @@ namespace Bellero.DomainLayer.Models.Binding.Driver
                         }
                     }
                     DeviceSourceCollection.Remove(keyValuePair);
-                    BindingSourceKeyValuePair keyValuePair2 = new BindingSourceKeyValuePair() { Id = equipmentItem.ID };
+                    BindingSourceKeyValuePair idKeyPair = new BindingSourceKeyValuePair() { Id = equipmentItem.ID };
                     // An existing id entry keeps its sources and gains those from the name-keyed
                     // collection.
-                    if (DeviceSourceCollection.ContainsKey(keyValuePair2))
+                    if (DeviceSourceCollection.ContainsKey(idKeyPair))
                     {
                         foreach (IBindingSource bindingSource in bindingSources)
                         {
-                            DeviceSourceCollection[keyValuePair2].Add(bindingSource);
+                            DeviceSourceCollection[idKeyPair].Add(bindingSource);
                         }
                     }
                     else
                     {
-                        DeviceSourceCollection.Add(keyValuePair2, bindingSources);
+                        DeviceSourceCollection.Add(idKeyPair, bindingSources);
                     }
                 }
             }

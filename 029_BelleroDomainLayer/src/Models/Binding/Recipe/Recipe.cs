@@ -200,8 +200,8 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
                 // added.
                 if (dictValue["Converter"] != null)
                 {
-                    IBindingSource ds08 = targetService?.BindingService.CreateConverterBindingSource(dictValue["Converter"] as Dictionary<string, object>);
-                    listSource.Add("Converter", ds08);
+                    IBindingSource converterSource = targetService?.BindingService.CreateConverterBindingSource(dictValue["Converter"] as Dictionary<string, object>);
+                    listSource.Add("Converter", converterSource);
                 }
             }
         }
@@ -233,36 +233,36 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
                             {
                                 // With no target service the null-conditional yields a null
                                 // source, but the "Source" key is still added.
-                                IBindingSource ds = targetService?.BindingService.CreateBindingSource("Variable", tempDictData);
-                                listSource.Add("Source", ds);
+                                IBindingSource variableSource = targetService?.BindingService.CreateBindingSource("Variable", tempDictData);
+                                listSource.Add("Source", variableSource);
                                 CreateConverterProperties(tempDictData, ref listSource);
                                 break;
                             }
                         case "Target":
                             {
-                                IBindingSource ds01 = targetService?.BindingService.CreateBindingSource("Target", tempDictData);
-                                listSource.Add("Source", ds01);
+                                IBindingSource targetSource = targetService?.BindingService.CreateBindingSource("Target", tempDictData);
+                                listSource.Add("Source", targetSource);
                                 CreateConverterProperties(tempDictData, ref listSource);
                                 break;
                             }
                         case "LanguageTable":
                             {
-                                IBindingSource ds02 = targetService?.BindingService.CreateBindingSource("LanguageTable", tempDictData);
-                                listSource.Add("Source", ds02);
+                                IBindingSource languageTableSource = targetService?.BindingService.CreateBindingSource("LanguageTable", tempDictData);
+                                listSource.Add("Source", languageTableSource);
                                 CreateConverterProperties(tempDictData, ref listSource);
                                 break;
                             }
                         case "Recipe":
                             {
-                                IBindingSource ds03 = targetService?.BindingService.CreateBindingSource("Recipe", tempDictData);
-                                listSource.Add("Source", ds03);
+                                IBindingSource recipeSource = targetService?.BindingService.CreateBindingSource("Recipe", tempDictData);
+                                listSource.Add("Source", recipeSource);
                                 CreateConverterProperties(tempDictData, ref listSource);
                                 break;
                             }
                         case "Alarm":
                             {
-                                IBindingSource ds04 = targetService?.BindingService.CreateBindingSource("Alarm", tempDictData);
-                                listSource.Add("Source", ds04);
+                                IBindingSource alarmSource = targetService?.BindingService.CreateBindingSource("Alarm", tempDictData);
+                                listSource.Add("Source", alarmSource);
                                 CreateConverterProperties(tempDictData, ref listSource);
                                 break;
                             }
