@@ -357,19 +357,19 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
 		protected override void UpdateSourceOnRename(object args)
 		{
-			PropertyObjectNameChangedArgs args2 = (args as PropertyObjectNameChanged)?.EventArgs;
-			if (args2 == null)
+			PropertyObjectNameChangedArgs renameArgs = (args as PropertyObjectNameChanged)?.EventArgs;
+			if (renameArgs == null)
 			{
 				return;
 			}
-			RecipeObjectType recipeObjectType = GetRecipeObjectType(args2.Source);
+			RecipeObjectType recipeObjectType = GetRecipeObjectType(renameArgs.Source);
 			if (recipeObjectType != RecipeObjectType.Unknown)
 			{
-				CheckModifiedScreen(recipeObjectType, args2.OldName, args2.Source);
+				CheckModifiedScreen(recipeObjectType, renameArgs.OldName, renameArgs.Source);
 				string[] strings = base.ActualName?.Split('.') ?? new string[0];
 				// The enum value is also the index of the path segment that a rename of that
 				// object type replaces: 0 for family, 1 for group, 2 for ingredient.
-				switch (UpdateSourceOnRenameSub(args2, (int)recipeObjectType, ref strings))
+				switch (UpdateSourceOnRenameSub(renameArgs, (int)recipeObjectType, ref strings))
 				{
 				case UpdateSourceOnRenameResult.RemoveUndefined:
 					// A created object (empty old name) matching an undefined target makes it
