@@ -154,8 +154,7 @@ namespace Bellero.Infrastructure.Helpers
                     }
 
                     gzip.Close();
-                    var retValue = sb.ToString();
-                    return retValue;
+                    return sb.ToString();
                 }
             }
         }
