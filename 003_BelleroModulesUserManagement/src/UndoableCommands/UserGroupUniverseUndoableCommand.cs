@@ -97,9 +97,7 @@ namespace Bellero.Modules.UserManagement.UndoableCommands
             // An IValueContainer is shown by its Data; other values fall back to ToString, and
             // null yields null.
             string localizedValue = (newValue as IValueContainer)?.Data?.ToString();
-            string value = localizedValue ?? newValue?.ToString();
-
-            return value;
+            return localizedValue ?? newValue?.ToString();
         }
 
         private string GetResourceValue(string key)
