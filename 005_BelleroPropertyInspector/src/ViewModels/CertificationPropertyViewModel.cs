@@ -78,8 +78,7 @@ namespace Bellero.PropertyInspector.ViewModels
             get
             {
                 ListValue listValue = Property.Value as ListValue;
-                int result = listValue?.Count ?? 0;
-                return result;
+                return listValue?.Count ?? 0;
             }
             set
             {

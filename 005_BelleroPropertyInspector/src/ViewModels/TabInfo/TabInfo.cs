@@ -26,8 +26,7 @@ namespace Bellero.PropertyInspector.ViewModels.TabInfo
                 var localizedValue = Localization.PropertyInspectorLocalizationAssembly + LocalizationKey;
                 // Falls back to the enum's Description attribute, or its name, when the resource
                 // has no entry.
-                var res = LocExtension.GetLocalizedValue<string>( localizedValue ) ?? GetEnumDescription( enm );
-                return res;
+                return LocExtension.GetLocalizedValue<string>( localizedValue ) ?? GetEnumDescription( enm );
             }
         }
 

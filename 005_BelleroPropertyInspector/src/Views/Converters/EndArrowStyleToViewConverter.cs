@@ -134,7 +134,7 @@ namespace Bellero.PropertyInspector.Views.Converters
         private Rectangle CreateSquare()
         {
             // Same size and placement as the circle, but square.
-            var rec = new Rectangle
+            return new Rectangle
             {
                 Height = 7,
                 Width = 7,
@@ -144,8 +144,6 @@ namespace Bellero.PropertyInspector.Views.Converters
                 HorizontalAlignment = HorizontalAlignment.Right,
                 VerticalAlignment = VerticalAlignment.Top
             };
-
-            return rec;
         }
 
         /// <summary>

@@ -121,7 +121,7 @@ namespace Bellero.PropertyInspector.Views.Converters
         /// <returns>Rectangle to be part of start arrow style item in grid</returns>
         private Rectangle CreateSquare()
         {
-            var rec = new Rectangle
+            return new Rectangle
             {
                 Height = 7,
                 Width = 7,
@@ -131,8 +131,6 @@ namespace Bellero.PropertyInspector.Views.Converters
                 HorizontalAlignment = HorizontalAlignment.Left,
                 VerticalAlignment = VerticalAlignment.Top
             };
-
-            return rec;
         }
 
         /// <summary>
