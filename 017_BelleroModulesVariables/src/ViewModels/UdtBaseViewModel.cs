@@ -115,8 +115,7 @@ namespace Bellero.Modules.Variables.ViewModels
             // Selected row ranges are turned into type ids by the service, so copying works on
             // rows that are not loaded in the virtualized grid.
             IList<Guid> selectedVariableTypes = await GetService().GetIdsByRangeAsync<VariableType>(PageSource.GetPageRequest(), ConvertToDomainObject(SelectedRanges), true, cancellationToken).ConfigureAwait(true);
-            var data = new VariableTypeBackupData(GetService() as IVariableService, selectedVariableTypes, UdtSubType);
-            return data;
+            return new VariableTypeBackupData(GetService() as IVariableService, selectedVariableTypes, UdtSubType);
         }
 
         public override bool CanPaste(ClipboardInfo clipboardInfo)

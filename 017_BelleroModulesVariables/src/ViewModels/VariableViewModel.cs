@@ -1018,8 +1018,7 @@ namespace Bellero.Modules.Variables.ViewModels
         /// </summary>
         public IList<object> GetToolboxViewModels()
         {
-            var result = new List<object>();
-            return result;
+            return new List<object>();
         }
 
         /// <summary>
