@@ -83,9 +83,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
         {
             // Returns null when no navigation type in the script global has the given value; if
             // several match, the first one wins.
-            string result = scriptAccessService.GetGlobal("NavigationTypes").ToDictionary()
+            return scriptAccessService.GetGlobal("NavigationTypes").ToDictionary()
                 .FirstOrDefault(x => (int)(x.Value.ToValue()) == enumValue).Key;
-            return result;
         }
 
         /// <summary>

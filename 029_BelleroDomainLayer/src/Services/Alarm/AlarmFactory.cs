@@ -134,14 +134,12 @@ namespace Bellero.DomainLayer.Services.Alarm
         /// </summary>
         public IAlarmGroup CreateAlarmGroup(int id, string name)
         {
-            var ret = new AlarmGroup(_propertyFactory.SharedAlarmGroupDefaults(), _scriptService, _eventPublisher)
+            return new AlarmGroup(_propertyFactory.SharedAlarmGroupDefaults(), _scriptService, _eventPublisher)
             {
                 Id = id,
                 Name = name,
                 Type = "AlarmGroup"
             };
-
-            return ret;
         }
 
         public IAlarmGroup CreateAlarmGroup(int id, string name, IGrouping<int, IStateLabelRecord> stateLabelRecords, IGrouping<int, ITypeLabelRecord> typeLabelRecords)
@@ -384,14 +382,12 @@ namespace Bellero.DomainLayer.Services.Alarm
         /// </summary>
         public IAlarmGroup CreateSystemAlarmGroup(int id, string name)
         {
-            var ret = new AlarmGroup(_propertyFactory.SharedSystemAlarmDefaults(), _scriptService, _eventPublisher)
+            return new AlarmGroup(_propertyFactory.SharedSystemAlarmDefaults(), _scriptService, _eventPublisher)
             {
                  Id = id,
                  Name = name,
                  Type = "SystemErrorGroup"
              };
-
-            return ret;
         }
 
         #region Private Methods

@@ -99,7 +99,7 @@ namespace Bellero.DomainLayer.Services.Alarm
         /// </summary>
         public IList<IProperty> GetAlarmGroupDefaultProperties()
         {
-            var result = new List<IProperty>()
+            return new List<IProperty>()
                              {
                                  this.propertyFactory.GetProperty("Parameter", Infrastructure.PropertyDataType.Int, 0),
                                  this.propertyFactory.GetProperty("ActiveLabel", Infrastructure.PropertyDataType.String, AlarmState.Active.ToString(), Bindable.Workarea),
@@ -116,7 +116,6 @@ namespace Bellero.DomainLayer.Services.Alarm
                                  this.propertyFactory.GetProperty("CurrentLogCount", Infrastructure.PropertyDataType.Int, 0, Bindable.Display, true),
                                  this.propertyFactory.GetProperty("CumulativeActiveCount", Infrastructure.PropertyDataType.Int, 0, Bindable.Display, true)
                              };
-            return result;
         }
 
         /// <summary>
@@ -271,7 +270,7 @@ namespace Bellero.DomainLayer.Services.Alarm
         /// </summary>
         public IPropertyCollection GetProperties(IAlarmRecord alarmRecord, IBoolAlarmRecord boolAlarmRecord)
         {
-            var result = new PropertyCollection
+            return new PropertyCollection
                              {
                                  this.propertyFactory.GetProperty("VariableName", Infrastructure.PropertyDataType.String, alarmRecord.variable),
                                  this.propertyFactory.GetProperty("Type", Infrastructure.PropertyDataType.Enum, alarmRecord.type_id, this.GetAlarmTypeList()),
@@ -280,7 +279,6 @@ namespace Bellero.DomainLayer.Services.Alarm
                                  this.propertyFactory.GetProperty("Parameter", Infrastructure.PropertyDataType.Int, alarmRecord.parameter),
                                  this.propertyFactory.GetProperty("Message", Infrastructure.PropertyDataType.String, alarmRecord.msg)
                              };
-            return result;
         }
 
         /// <summary>
@@ -327,7 +325,7 @@ namespace Bellero.DomainLayer.Services.Alarm
         /// </summary>
         public IPropertyCollection GetProperties(IAlarmRecord alarmRecord, ILevelAlarmRecord levelAlarmRecord)
         {
-            var result = new PropertyCollection
+            return new PropertyCollection
                              {
                                  this.propertyFactory.GetProperty("VariableName", Infrastructure.PropertyDataType.String, alarmRecord.variable),
                                  this.propertyFactory.GetProperty("Type", Infrastructure.PropertyDataType.Enum, alarmRecord.type_id, this.GetAlarmTypeList()),
@@ -337,7 +335,6 @@ namespace Bellero.DomainLayer.Services.Alarm
                                  this.propertyFactory.GetProperty("Parameter", Infrastructure.PropertyDataType.Int, alarmRecord.parameter),
                                  this.propertyFactory.GetProperty("Message", Infrastructure.PropertyDataType.String, alarmRecord.msg)
                              };
-            return result;
         }
 
         /// <summary>
@@ -346,7 +343,7 @@ namespace Bellero.DomainLayer.Services.Alarm
         /// </summary>
         public IPropertyCollection GetProperties(IBoolAlarm target)
         {
-            var result = new PropertyCollection
+            return new PropertyCollection
                              {
                                  this.propertyFactory.GetProperty("VariableName", Infrastructure.PropertyDataType.String, target.VariableName),
                                  this.propertyFactory.GetProperty("Type", Infrastructure.PropertyDataType.Enum, (int)target.AlarmType, this.GetAlarmTypeList()),
@@ -354,8 +351,6 @@ namespace Bellero.DomainLayer.Services.Alarm
                                  this.propertyFactory.GetProperty("Severity", Infrastructure.PropertyDataType.Int, target.Severity),
                                  this.propertyFactory.GetProperty("Parameter", Infrastructure.PropertyDataType.Int, target.Parameter)
                              };
-
-            return result;
         }
 
         /// <summary>
@@ -364,7 +359,7 @@ namespace Bellero.DomainLayer.Services.Alarm
         /// </summary>
         public IPropertyCollection GetProperties(ILevelAlarm target)
         {
-            var result = new PropertyCollection
+            return new PropertyCollection
                              {
                                  this.propertyFactory.GetProperty("VariableName", Infrastructure.PropertyDataType.String, target.VariableName),
                                  this.propertyFactory.GetProperty("Type", Infrastructure.PropertyDataType.Enum, (int)target.AlarmType, this.GetAlarmTypeList()),
@@ -373,8 +368,6 @@ namespace Bellero.DomainLayer.Services.Alarm
                                  this.propertyFactory.GetProperty("Severity", Infrastructure.PropertyDataType.Int, target.Severity),
                                  this.propertyFactory.GetProperty("Parameter", Infrastructure.PropertyDataType.Int, target.Parameter)
                              };
-
-            return result;
         }
 
         /// <summary>
@@ -757,7 +750,7 @@ namespace Bellero.DomainLayer.Services.Alarm
         /// </summary>
         private IList<IProperty> GetCommonDefaultProperties()
         {
-            var result = new List<IProperty>()
+            return new List<IProperty>()
                              {
                                  this.propertyFactory.GetProperty(
                                      "VariableName",
@@ -775,8 +768,6 @@ namespace Bellero.DomainLayer.Services.Alarm
                                      AlarmPropertyFactory.DefaultValue["Message"].ToString(),
                                      Bindable.Export)
                              };
-
-            return result;
         }
 
         private IEnumerable<IEnumValueItem> GetDataLocationList()

@@ -17,12 +17,11 @@ namespace Bellero.DomainLayer.Services.Binding
         /// </summary>
         public static IDictionary<string, object> DictionaryFrom(IPropertyObject propObject, IProperty property)
         {
-            var result = new Dictionary<string, object>
+            return new Dictionary<string, object>
             {
                     { "Name", propObject.Name },
                     { "Property", DictionaryFrom(property.AncestorsAndSelf().Reverse().ToArray()) },
             };
-            return result;
         }
 
         public static IDictionary<string, object> DictionaryFrom(params IProperty[] properties)

@@ -971,8 +971,7 @@ namespace Bellero.DomainLayer.Services.Device
         /// <param name="equipment">The equipment.</param>
         public int UpdateEquipmentProperties(IDriver driver, IEquipment equipment)
         {
-            var result = _driverManagerInterface.UpdateEquipmentProperties(driver, equipment);
-            return result;
+            return _driverManagerInterface.UpdateEquipmentProperties(driver, equipment);
         }
 
         /// <summary>

@@ -1767,8 +1767,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 			{
 				if (visualToTupleMap.ContainsKey(resultVisual))
 				{
-					var result = visualToTupleMap[resultVisual];
-					return result;
+					return visualToTupleMap[resultVisual];
 				}
 			}
 

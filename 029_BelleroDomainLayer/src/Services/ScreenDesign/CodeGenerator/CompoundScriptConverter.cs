@@ -26,9 +26,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator
 
             // The compound result is built from the filtered operations, not from
             // screen.RootOperations directly.
-            var result = ToaSerializer.LoadOperationsAsCompound(screen, scriptOperations, targetService);
-
-            return result;
+            return ToaSerializer.LoadOperationsAsCompound(screen, scriptOperations, targetService);
         }
     }
 }

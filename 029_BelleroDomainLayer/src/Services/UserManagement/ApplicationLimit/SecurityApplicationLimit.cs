@@ -28,15 +28,12 @@ namespace Bellero.DomainLayer.Services.UserManagement.ApplicationLimit
         {
             var group = _service.FindUserGroupById(groupId);
 
-            var result = group.Users.Count() + count <= _applicationLimits.UserPerGroup;
-
-            return result;
+            return group.Users.Count() + count <= _applicationLimits.UserPerGroup;
         }
 
         public bool CanAddUserGroup(int count)
         {
-            var result = _service.UserGroup.Count() + count <= _applicationLimits.UserGroup;
-            return result;
+            return _service.UserGroup.Count() + count <= _applicationLimits.UserGroup;
         }
 
         /// <summary>

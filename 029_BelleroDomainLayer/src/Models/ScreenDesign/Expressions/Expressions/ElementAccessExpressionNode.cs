@@ -354,9 +354,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
         /// </returns>
         public override string ToExpressionString()
         {
-            var result = this.Children.OfType<ScriptNode>().Aggregate(string.Empty, (acc, x) => acc += x.ToExpressionString());
-
-            return result;
+            return this.Children.OfType<ScriptNode>().Aggregate(string.Empty, (acc, x) => acc += x.ToExpressionString());
         }
 
         /// <summary>

@@ -48,13 +48,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
             if (wrapstatus != null)
                 method.Add("Wrap", wrapstatus);
 
-            var dict = new Dictionary<string, object>()
+            return new Dictionary<string, object>()
             {
                 {Constants.OBJECT, objects},
                 {Constants.METHOD, method }
             };
-
-            return dict;
         }
         private static IDictionary<string, object> GetTalvizaSourceDictionary(ScriptNode node)
         {
@@ -157,7 +155,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
             ((target as IDictionary<string, object>)?.GetValue<object>("Property", null) as List<object>)?.Add(Constants.COLOR);
             ((target as IDictionary<string, object>)?.GetValue<object>("Property", null) as List<object>)?.Add(Constants.VALUE);
 
-            var dict = new Dictionary<string, object>
+            return new Dictionary<string, object>
             {
                 {Constants.OBJECT, new List<object> {Constants.SCRIPTS, Constants.BLINK} },
                 {
@@ -167,8 +165,6 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                     }
                 },
             };
-
-            return dict;
         }
         private static IDictionary<string, object> GetBlockTrendOperatorDownloadSourceDictionary(ScriptNode node)
         {
@@ -296,13 +292,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
             if (value != null)
                 method.Add(Constants.VALUE, value);
 
-            var dict = new Dictionary<string, object>
+            return new Dictionary<string, object>
             {
                 {Constants.OBJECT, objects},
                 {Constants.METHOD, method }
             };
-
-            return dict;
         }
         /// <summary>
         /// Maps the function name to the value it assigns: true for set, false for reset, null for
@@ -332,7 +326,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
             ((target as IDictionary<string, object>)?.GetValue<object>("Property", null) as List<object>)?.Add(Constants.COLOR);
             ((target as IDictionary<string, object>)?.GetValue<object>("Property", null) as List<object>)?.Add(Constants.VALUE);
 
-            var dict = new Dictionary<string, object>
+            return new Dictionary<string, object>
             {
                 {Constants.OBJECT, new List<object> { Constants.SCRIPTS, Constants.BLINK } },
                 {
@@ -342,8 +336,6 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                     }
                 },
             };
-
-            return dict;
         }
         private static IDictionary<string, object> GetClearOperationLogOperatorDownloadSourceDictionary(ScriptNode node)
         {

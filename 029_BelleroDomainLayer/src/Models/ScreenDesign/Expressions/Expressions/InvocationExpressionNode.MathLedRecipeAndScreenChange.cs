@@ -69,12 +69,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
                 value = TOAHelper.GetTargetData(node.Children[1].Children[0].As<ScriptNode>()?.Children[0].As<ScriptNode>()?.GetSourceDictionary());
             }
 
-            var result = new Dictionary<string, object>()
+            return new Dictionary<string, object>()
             {
                 { "Object", new List<object>{"Scripts", "OperationLog" } },
                 { "Method", new Dictionary<string, object> { { "Name", "addCustomLog" }, { "Value", value } } }
             };
-            return result;
         }
 
         /// <summary>

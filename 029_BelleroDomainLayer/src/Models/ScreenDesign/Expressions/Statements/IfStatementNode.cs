@@ -152,11 +152,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Statements
     {
       // Throws KeyNotFoundException if the branch dictionary has no "Operations" key.
       statementDict["Operations"] = data["Operations"];
-      var dict = new Dictionary<string, object>
+      return new Dictionary<string, object>
                    {
                      { "Statements", new List<object> { statementDict } }
                    };
-      return dict;
     }
 
     private static bool IsAsyncAction(ScriptNode node)

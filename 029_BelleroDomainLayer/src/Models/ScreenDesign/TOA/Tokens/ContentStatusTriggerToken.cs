@@ -94,8 +94,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 { "ScreenId", 1 }
             };
 
-            var result = new ContentStatusTriggerToken(parentNode, conditions);
-            return result;
+            return new ContentStatusTriggerToken(parentNode, conditions);
         }
 
         /// <summary>

@@ -83,8 +83,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         protected override Interface.Models.ScreenDesign.TOA.IToken CloneInternal()
         {
             this.UnsubscribeEvents();
-            var rt = new DataDisplayInputModeChangeOperatorToken(this.ParentNode, this.GetCloneDictionary(false), this.rootObject);
-            return rt;
+            return new DataDisplayInputModeChangeOperatorToken(this.ParentNode, this.GetCloneDictionary(false), this.rootObject);
         }
 
         protected override void GetSaveDictionaryInternal(IDictionary<string, object> dictionary, bool needValidationID)

@@ -142,8 +142,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             // Detaches this token's event handlers before the copy is built from its clone
             // dictionary.
             this.UnsubscribeEvents();
-            var rt = new ExportLogDataOperatorToken(this.Service, this.ParentNode, this.GetCloneDictionary(false), this.rootObject);
-            return rt;
+            return new ExportLogDataOperatorToken(this.Service, this.ParentNode, this.GetCloneDictionary(false), this.rootObject);
         }
 
         protected override void GetSaveDictionaryInternal(IDictionary<string, object> dictionary, bool needValidationID)

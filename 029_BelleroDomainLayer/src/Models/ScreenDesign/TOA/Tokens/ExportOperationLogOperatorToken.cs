@@ -57,11 +57,10 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
     public static IToken CreateDefault(TokenNode node)
     {
-      var result = new ExportOperationLogOperatorToken(node, new Dictionary<string, object>())
+      return new ExportOperationLogOperatorToken(node, new Dictionary<string, object>())
       {
         SelectedOperationType = ExportOperationLogOperationType.New,
       };
-      return result;
     }
 
     public override string ToScript()

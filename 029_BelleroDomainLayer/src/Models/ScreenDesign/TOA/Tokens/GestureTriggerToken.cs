@@ -142,8 +142,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
                 { "HoldTime", 1000 }
             };
 
-            var result = new GestureTriggerToken(parentNode, conditions);
-            return result;
+            return new GestureTriggerToken(parentNode, conditions);
         }
 
 

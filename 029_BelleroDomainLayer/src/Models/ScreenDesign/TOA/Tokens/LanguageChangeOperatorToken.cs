@@ -36,8 +36,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
     public static IToken CreateDefault(TokenNode node)
     {
-      var result = new LanguageChangeOperatorToken(node, new Dictionary<string, object>());
-      return result;
+      return new LanguageChangeOperatorToken(node, new Dictionary<string, object>());
     }
 
     public override string ToScript()

@@ -38,8 +38,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
 
     public static IToken CreateDefault(TokenNode node)
     {
-      var result = new LogCustomMessageOperatorToken(node, new Dictionary<string, object>());
-      return result;
+      return new LogCustomMessageOperatorToken(node, new Dictionary<string, object>());
     }
 
     public override string ToScript()

@@ -92,9 +92,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public override string ToScript()
         {
             var type = this.SecurityOperationTypeToString(this.currentOperationType);
-            var txt = FormattableString.Invariant(
+            return FormattableString.Invariant(
                 $"{TOAProperty.SecurityOperator.Func}.{type}();\n");
-            return txt;
         }
 
         /// <summary>

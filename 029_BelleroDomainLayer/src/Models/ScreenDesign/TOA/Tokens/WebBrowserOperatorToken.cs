@@ -79,9 +79,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         public override string ToScript()
         {
             var type = WebBrowserTypeToString(this.selectedOperation);
-            var txt = FormattableString.Invariant(
+            return FormattableString.Invariant(
                 $"{"WebBrowser"}.{type}({this.SelectedObjectName});\n");
-            return txt;
         }
 
         protected override IToken CloneInternal()

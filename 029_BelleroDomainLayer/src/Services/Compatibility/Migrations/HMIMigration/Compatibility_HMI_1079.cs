@@ -257,12 +257,10 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
             isDefault = GetBoolValue(element, "IsDefault");
 
             // IsPortraitSupported is stored but not used by the lookup in GetResolution.
-            var res = new TargetResolution(width, height, name, false)
+            return new TargetResolution(width, height, name, false)
             {
                 IsPortraitSupported = supportPortrait,
             };
-
-            return res;
         }
     }
 }

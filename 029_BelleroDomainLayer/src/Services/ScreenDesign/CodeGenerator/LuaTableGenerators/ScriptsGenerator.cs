@@ -907,8 +907,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
         private IDictionary<string, object> GenerateTokenRuntimeAppTrigger(IToken token)
         {
             IDictionary<string, object> data = token.GetSaveDictionary();
-            IDictionary<string, object> result = GenerateBase(data.GetString("ScriptName"), "RuntimeApp");
-            return result;
+            return GenerateBase(data.GetString("ScriptName"), "RuntimeApp");
         }
 
         private IDictionary<string, object> GenerateTokenScheduleTrigger(IToken token)
@@ -959,8 +958,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.LuaTableGenera
         private IDictionary<string, object> GenerateTriggerBaseData(IToken token, string type)
         {
             IDictionary<string, object> data = token.GetSaveDictionary();
-            IDictionary<string, object> result = GenerateBase(data.GetString("ScriptName"), type);
-            return result;
+            return GenerateBase(data.GetString("ScriptName"), type);
         }
     }
 };
