@@ -482,9 +482,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
 			// A stored frame with no read code falls back to "01"; an unknown code yields null and
 			// later fails validation.
 			var value = frameProperty.GetValueOrDefault<string>("ReadFunctionCode", "01");
-			var result = ReadFunctionCodes.FirstOrDefault(fc => fc.Text == value);
-
-			return result;
+			return ReadFunctionCodes.FirstOrDefault(fc => fc.Text == value);
 		}
 
 		private static FunctionCodeValue GetWriteFunctionCodeValue(FunctionCodeFrame functionCodeFrame, IStructProperty frameProperty)
@@ -501,9 +499,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
 				return null;
 			}
 
-			var result = functionCodeFrame.SupportedWriteFunctionCodes.FirstOrDefault(fc => fc.Text == value);
-
-			return result;
+			return functionCodeFrame.SupportedWriteFunctionCodes.FirstOrDefault(fc => fc.Text == value);
 		}
 
 		private void Initialize()
