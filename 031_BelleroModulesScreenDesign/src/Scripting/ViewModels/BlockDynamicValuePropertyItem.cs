@@ -118,20 +118,17 @@ namespace Bellero.Modules.ScreenDesign.Scripting.ViewModels
 
         private PrimitiveType GetPrimitiveDataType()
         {
-            var result = TypeMap.TryGetValue(GetDataType(), out var resultValue) ? resultValue.Item1 : PrimitiveType.String;
-            return result;
+            return TypeMap.TryGetValue(GetDataType(), out var resultValue) ? resultValue.Item1 : PrimitiveType.String;
         }
 
         private object GetMin()
         {
-            var result = TypeMap.TryGetValue(GetDataType(), out var resultValue) ? resultValue.Item2 : null;
-            return result;
+            return TypeMap.TryGetValue(GetDataType(), out var resultValue) ? resultValue.Item2 : null;
         }
 
         private object GetMax()
         {
-            var result = TypeMap.TryGetValue(GetDataType(), out var resultValue) ? resultValue.Item3 : null;
-            return result;
+            return TypeMap.TryGetValue(GetDataType(), out var resultValue) ? resultValue.Item3 : null;
         }
     }
 }

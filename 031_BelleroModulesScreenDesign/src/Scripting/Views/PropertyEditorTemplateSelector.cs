@@ -98,8 +98,7 @@ namespace Bellero.Modules.ScreenDesign.Scripting.Views
         {
             // A custom template takes priority. The default for the editor kind or the primitive
             // type is used only when there is no custom one.
-            var d = GetCustomTemplate(editor) ?? GetDefaultTemplate(editor);
-            return d;
+            return GetCustomTemplate(editor) ?? GetDefaultTemplate(editor);
         }
 
         private static DataTemplate GetCustomTemplate(BlockPropertyItem editor)
@@ -126,15 +125,13 @@ namespace Bellero.Modules.ScreenDesign.Scripting.Views
                 return null;
             }
 
-            var d = editor switch
+            return editor switch
             {
                 BlockEnumPropertyItem _ => DefaultTypeEditors.EnumEditor,
                 BlockBindingPropertyItem _ => GetTemplate("BlockBindingEditor"),
                 BlockTextBlockEditorPropertyItem _ => GetTemplate("TextBlockEditor"),
                 _ => Enum.TryParse<PrimitiveType>(editor.Property.Type, out var type) ? _defaultTemplateMap.GetValueOrDefault(type) : null,
             };
-
-            return d;
         }
 
         private static string GetKey(BlockPropertyItem editor)
