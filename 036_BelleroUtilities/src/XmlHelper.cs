@@ -455,7 +455,7 @@ namespace Bellero.Utilities
             const string cpuName = "CpuName";
             const string linkInterfaces = "LinkInterfaces";
 
-            var result = new Dictionary<string, object>
+            return new Dictionary<string, object>
             {
                 [driverInternalName] = GetDriverInternalName(model),
                 [equipmentInternalName] = GetEquipmentInternalName(model),
@@ -465,8 +465,6 @@ namespace Bellero.Utilities
                 [cpuName] = GetCpusDetails(model),
                 [linkInterfaces] = GetLinkInterfaces(model),
             };
-
-            return result;
         }
         public static IDictionary<string, object> GetPlcDeviceInfoFromInternalName(string driverInternalName, string equipmentInternalName, string lang)
         {
