@@ -563,9 +563,7 @@ namespace Bellero.Modules.Download.Controllers
             // A missing key or a value of another type reads as false.
             bool? prop = properties[propertyName] as bool?;
 
-            bool value = prop ?? false;
-
-            return value;
+            return prop ?? false;
         }
 
         /// <summary>
@@ -642,9 +640,7 @@ namespace Bellero.Modules.Download.Controllers
             // A missing key or a non-int value reads as 0.
             int? prop = properties[propertyName] as int?;
 
-            int value = prop ?? 0;
-
-            return value;
+            return prop ?? 0;
         }
 
         /// <summary>
@@ -692,9 +688,7 @@ namespace Bellero.Modules.Download.Controllers
 
             if (prop != null)
             {
-                string value = prop.ToString().Replace(" ", "");
-
-                return value;
+                return prop.ToString().Replace(" ", "");
             }
             return string.Empty;
         }
