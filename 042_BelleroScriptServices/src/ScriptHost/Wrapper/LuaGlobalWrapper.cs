@@ -157,15 +157,13 @@ namespace Bellero.ScriptServices.ScriptHost.Wrapper
                     // LoadScript or a compile error throws here out of Require; only run errors
                     // are caught in DoChunk.
                     var chunk = engine.CompileChunk(LoadScript(path), path, compileOptions);
-                    var res = DoChunk(path, chunk, useCache);
-                    return res;
+                    return DoChunk(path, chunk, useCache);
 
                 }
                 else
                 {
                     var chunk = engine.CompileChunk(LoadScript(path), path, compileOptions);
-                    var res = DoChunk(path, chunk, useCache);
-                    return res;
+                    return DoChunk(path, chunk, useCache);
                 }
             }
         }
