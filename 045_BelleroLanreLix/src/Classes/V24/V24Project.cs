@@ -88,7 +88,7 @@ namespace Bellero.LanreLix.Classes.V24
             // Non-short-circuit & is used on purpose. Every reader runs, registers itself and logs
             // its own failure even after an earlier one fails, and the result is true only if all
             // of them succeed.
-            var results = InitializeTargetServiceReader()
+            return InitializeTargetServiceReader()
                           & InitializeGraphicalServiceReader()
                           & InitializePanelServiceReader()
                           & InitializeNavigationServiceReader()
@@ -104,7 +104,6 @@ namespace Bellero.LanreLix.Classes.V24
                           & InitializeResourceServiceReader()
                           & InitializeRecipeServiceReader()
                           & InitializeGlobalActionServiceReader();
-            return results;
         }
 
         /// <summary>

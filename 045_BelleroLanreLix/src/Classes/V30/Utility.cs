@@ -861,8 +861,7 @@ namespace Bellero.LanreLix.Classes.V30
         /// <returns></returns>
         private static string GetV30RecipeControlExpression(string statement)
         {
-            var result = statement.Replace(V24ExpressionConst.RecipeControlPlaceholder, "@recipe");
-            return result;
+            return statement.Replace(V24ExpressionConst.RecipeControlPlaceholder, "@recipe");
         }
 
         /// <summary>
