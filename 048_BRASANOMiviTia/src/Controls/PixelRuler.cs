@@ -634,9 +634,7 @@ namespace BRASANO.MiviTia.Controls
         {
             var lt = SnapPoint(rect.TopLeft);
             var rb = SnapPoint(rect.BottomRight);
-            var ret = new Rect(lt, rb);
-
-            return ret;
+            return new Rect(lt, rb);
         }
 
         /// <summary>
@@ -644,13 +642,11 @@ namespace BRASANO.MiviTia.Controls
         /// </summary>
         private Point SnapPoint(Point point)
         {
-            var ret = new Point
+            return new Point
             {
                 X = Math.Ceiling(point.X) + 0.5,
                 Y = Math.Ceiling(point.Y) + 0.5
             };
-
-            return ret;
         }
 
         /// <summary>
