@@ -14,9 +14,7 @@ namespace Bellero.ThemesShared.Controls
       {
         var c = base.ConvertTextToValue(text);
         // A null parse result keeps the current Value.
-        var d = c.HasValue ? c : base.Value;
-
-        return d;
+        return c.HasValue ? c : base.Value;
       }
       catch (Exception)
       {
