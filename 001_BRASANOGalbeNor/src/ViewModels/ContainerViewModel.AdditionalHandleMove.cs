@@ -36,7 +36,7 @@ namespace BRASANO.GalbeNor.ViewModels
                 // The two zero arguments are passed ahead of the drag deltas; only deltaX and
                 // deltaY carry the mouse movement.
                 IMoveParams value = PreMoveHandle(obj, location, handle, 0, 0, deltaX, deltaY, firstTime, stateParameter);
-                IScriptTable result = ((IScriptTable)obj.Script).Invoke("MoveHandle", obj, handle, value) as IScriptTable;
+                IScriptTable result = ((IScriptTable)obj.Script).Invoke("MoveHandle", obj, handle, value);
                 if (result != null)
                 {
                     // The flag stays set while the interrupter and UpdateProperties run, so both

@@ -134,7 +134,7 @@ namespace BRASANO.GalbeNor.ViewModels
 
             if (script != null && script.ContainsKey("Relayout"))
             {
-                var result = script.Invoke("Relayout", propName) as IScriptTable;
+                var result = script.Invoke("Relayout", propName);
 
                 // "Relayout" returns a function rather than doing the layout; that function is
                 // then called with this container.

@@ -355,7 +355,7 @@ namespace BRASANO.GalbeNor.ViewModels
 
                 if (filterData is IScriptTable scriptTable)
                 {
-                    filter = scriptTable.Mapping() as IDictionary<string, object>;
+                    filter = scriptTable.Mapping();
                     result = true;
                 }
             }

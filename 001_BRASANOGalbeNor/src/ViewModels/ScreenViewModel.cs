@@ -211,7 +211,7 @@ namespace BRASANO.GalbeNor.ViewModels
 				{
 					return;
 				}
-				var firstChild = GraphicObjectViewModels[0] as IGraphicObjectViewModel;
+				var firstChild = GraphicObjectViewModels[0];
 				script.Invoke("arrangeObject", new object[] { this, firstChild });
 			}
 		}
