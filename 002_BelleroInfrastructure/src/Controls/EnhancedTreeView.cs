@@ -272,7 +272,7 @@ namespace Bellero.Infrastructure.Controls
             DeSelectAllItems(treeView, null);
 
             var parentTreeViewItem = 
-                FindTreeViewItem(VisualTreeHelper.GetParent(treeViewItem)) as EnhancedTreeViewItem;
+                FindTreeViewItem(VisualTreeHelper.GetParent(treeViewItem));
 
             var parent = 
                 parentTreeViewItem == null || FindTreeViewItem(VisualTreeHelper.GetParent(parentTreeViewItem)) == null
