@@ -128,7 +128,7 @@ namespace Bellero.PropertyInspector.ViewModels
 
                         if (Property?.Children.ElementAt(1) != null)
                         {
-                            Property.Children.ElementAt(1).Value = newProp as IPropertyValue;
+                            Property.Children.ElementAt(1).Value = newProp;
                         }
 
                         // Remembers the folder so the next browse starts there, even if this
@@ -208,7 +208,7 @@ namespace Bellero.PropertyInspector.ViewModels
 
                 if (Property?.Children.ElementAt(0) != null)
                 {
-                    Property.Children.ElementAt(0).Value = iconPathCheckBoxValue as IPropertyValue;
+                    Property.Children.ElementAt(0).Value = iconPathCheckBoxValue;
                 }
                 OnPropertyChanged("IsIconPathCheckBoxChecked");
             }

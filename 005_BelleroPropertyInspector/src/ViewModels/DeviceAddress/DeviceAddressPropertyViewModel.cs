@@ -149,7 +149,7 @@ namespace Bellero.PropertyInspector.ViewModels.DeviceAddress
                     // receive fewer participants or an empty list.
                     if (this.conditionImpacted.ContainsKey(propertyKeyIndex))
                     {
-                        conditionImpactedPropertyViewModels.Add(this.conditionImpacted[propertyKeyIndex] as IConditionParticipant);
+                        conditionImpactedPropertyViewModels.Add(this.conditionImpacted[propertyKeyIndex]);
                     }
                 }
 
@@ -175,7 +175,7 @@ namespace Bellero.PropertyInspector.ViewModels.DeviceAddress
             {
                 if (currentViewModel is IListPropertyInfo)
                 {
-                    IListPropertyInfo listPropertyControl = currentViewModel as IListPropertyInfo;
+                    IListPropertyInfo listPropertyControl = currentViewModel;
 
                     // Containers that implement the interface but are not lists add nothing to the
                     // suffix.
