@@ -1237,7 +1237,7 @@ namespace Bellero.Modules.DataLogging.ViewModels
                     // before the new object arrives.
                     selectedObject.SelectedObjectModels = null;
                     selectedObject.CategoryInfo = propertyInspectorMetadataFactory.CreateCategorizationMetadata(Infrastructure.Defines.LoggingObjectTypes.LoggingGroupItem);
-                    selectedObject.SelectedObjectModels = new ObservableCollection<IPropertyObject>() { param.EventArgs as IPropertyObject };
+                    selectedObject.SelectedObjectModels = new ObservableCollection<IPropertyObject>() { param.EventArgs };
                 }));
             }
         }
