@@ -510,7 +510,7 @@ namespace Bellero.Modules.Variables.VariableUndoableCommands
                 // converts it from its string form before reflection assigns it.
                 if (property?.Name == "Dimensions")
                 {
-                    value = (model as IVariableType).GetValue(value.ToString());
+                    value = model.GetValue(value.ToString());
                 }
                 property?.SetValue(model, value);
             }

@@ -77,7 +77,7 @@ namespace Bellero.Modules.Variables.ViewModels
         /// </summary>
         protected override string ItemDescription { get; }
 
-        private PropertyObjectBackupData PropertyObjectBackup => this.BackupData as PropertyObjectBackupData;
+        private PropertyObjectBackupData PropertyObjectBackup => this.BackupData;
 
         /// <summary>
         /// Gets the module description.
