@@ -402,7 +402,7 @@ namespace Bellero.Modules.Recipe.ViewModels
                 selectedUniverseItem = value;
                 // Any universe item that is not a RecipeUniverseItem with a group model clears the
                 // shown group.
-                SelectedRecipeGroup =(value as RecipeUniverseItem)?.GroupModel as IRecipeGroup;
+                SelectedRecipeGroup =(value as RecipeUniverseItem)?.GroupModel;
             }
         }
 
