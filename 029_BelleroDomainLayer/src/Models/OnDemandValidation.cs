@@ -83,7 +83,7 @@ namespace Bellero.DomainLayer.Models
                                 }
 
                                 // the next value has the format of a "List" (with logical name "Default") instead of a struct as the struct has no name
-                                table = table.Children?.FirstOrDefault() as IScriptTable;   // StructList should have only one struct as subtype
+                                table = table.Children?.FirstOrDefault();   // StructList should have only one struct as subtype
                                 // A StructList's element struct has no name of its own, so this
                                 // consumes that hierarchy entry instead of matching it by name;
                                 // the search resumes at the level below the struct.

@@ -464,7 +464,7 @@ namespace Bellero.DomainLayer.Models.Device
                 // Properties with a null value are left out of the save, so they load back as
                 // absent rather than null.
                 foreach (var prop in Properties.Where(x => x.Value is not null))
-                    propertyList.Add((prop as IDictionarySerializer).GetSaveDictionary());
+                    propertyList.Add(prop.GetSaveDictionary());
             }
             driverDict.Add("Properties", propertyList);
 
@@ -475,7 +475,7 @@ namespace Bellero.DomainLayer.Models.Device
             {
                 List<object> equipSaves = new List<object>();
                 foreach (var equip in Equipments)
-                    equipSaves.Add((equip as IDictionarySerializer).GetSaveDictionary());
+                    equipSaves.Add(equip.GetSaveDictionary());
                 driverDict.Add("Children", equipSaves);
 
             }

@@ -132,7 +132,7 @@ namespace Bellero.DomainLayer.Services.Converter
             IList<IProperty> defaultProperties = propertyFactory.GetDefaultRangeConverterProperties();
             model.SetDefaults( defaultProperties );
 
-            var properties = model.Properties as IPropertyCollection;
+            var properties = model.Properties;
             if ( properties == null ) { return model; }
 
             properties.GetProperty( ConverterPropertyNames.Range );

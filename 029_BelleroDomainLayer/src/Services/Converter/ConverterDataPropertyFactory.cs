@@ -301,7 +301,7 @@ namespace Bellero.DomainLayer.Services.Converter
         public IPropertyCollection GetProperties(IConverterData target)
         {
             var properties = new PropertyCollection();
-            var converterProperties = target?.Properties as IPropertyCollection;
+            var converterProperties = target?.Properties;
             // A null target or an empty collection gives an empty result; each property is cloned,
             // so edits do not reach the model.
             if (converterProperties?.Count > 0)
@@ -943,7 +943,7 @@ namespace Bellero.DomainLayer.Services.Converter
                         // entry is dropped.
                         if (property["Value"] is IDictionary<string, object> sourceObject)
                         {
-                            var expressionObject = (sourceObject as IDictionary<string, object>)["Source"] as IDictionary<string, object>;
+                            var expressionObject = sourceObject["Source"] as IDictionary<string, object>;
                             var bindable = Bindable.None;
                             if (property.ContainsKey("Bindable"))
                             {

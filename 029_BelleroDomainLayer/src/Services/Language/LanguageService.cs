@@ -1655,7 +1655,7 @@ namespace Bellero.DomainLayer.Services.Language
 
         private void RemoveErrors(TextDefine textdefine)
         {
-            this.EventPublisher.Publish(ModelErrorStateChangedEvent.CreateOld((textdefine as IValidate).GetErrors()));
+            this.EventPublisher.Publish(ModelErrorStateChangedEvent.CreateOld(textdefine.GetErrors()));
         }
 
         /// <summary>

@@ -127,7 +127,7 @@ namespace Bellero.DomainLayer.Services.Resource
                         {
                             {"Type", "Resource"},
                             { "ResourceType", Type },
-                            { "Source", (this.Source as IDictionarySerializer).GetSaveDictionary()
+                            { "Source", this.Source.GetSaveDictionary()
                         }}
                 }
             };

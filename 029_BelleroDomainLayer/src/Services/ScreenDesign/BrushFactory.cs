@@ -390,10 +390,10 @@ namespace Bellero.DomainLayer.Services.ScreenDesign
             
             foreach (var child in patternGeometry.Children)
             {
-                geometry = Geometry.Combine(geometry, child, GeometryCombineMode.Exclude, null) as PathGeometry;
+                geometry = Geometry.Combine(geometry, child, GeometryCombineMode.Exclude, null);
             }
 
-            var foreDrawing = new GeometryDrawing(backBrush, null, geometry as Geometry);
+            var foreDrawing = new GeometryDrawing(backBrush, null, geometry);
             var backDrawing = new GeometryDrawing(foreBrush, null, patternGeometry);
             var drawingGroup = new DrawingGroup();
 

@@ -242,7 +242,7 @@ namespace Bellero.DomainLayer.Services.Symbol
 
             var parent = variable.Parent as IVariable;
 
-            if (parent as IVariable != null && parent.UdtType != null && parent.IsUdtStructure)
+            if (parent != null && parent.UdtType != null && parent.IsUdtStructure)
             {
                 parent = parent.Parent as IVariable;
 

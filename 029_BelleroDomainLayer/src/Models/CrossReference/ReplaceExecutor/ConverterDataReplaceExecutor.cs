@@ -27,7 +27,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ReplaceExecutor
             if ( referenceItem?.TargetItem?.ItemType == FeedbackItemType.Converter
                 && referenceItem.TargetItem is ConverterFeedbackItem converterFeedbackItem)
             {
-                var converter = _targetService.ConverterService?.QueryProvider.FindById(converterFeedbackItem.ConverterID) as IConverterData;
+                var converter = _targetService.ConverterService?.QueryProvider.FindById(converterFeedbackItem.ConverterID);
                 if (converter != null
                     && converter.Name.Equals(referenceItem.TargetName, StringComparison.Ordinal))
                 {

@@ -27,7 +27,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ReplaceExecutor
             if ( referenceItem?.TargetItem?.ItemType == FeedbackItemType.Sav
                 && referenceItem.TargetItem is SystemArchitectureFeedbackItem systemArchitectureFeedbackItem)
             {
-                var target = _targetService.Target as ITarget;
+                var target = _targetService.Target;
                 // The name is compared with the default string equality, which is ordinal and case
                 // sensitive.
                 if (target != null && target.Name.Equals(referenceItem.TargetName))

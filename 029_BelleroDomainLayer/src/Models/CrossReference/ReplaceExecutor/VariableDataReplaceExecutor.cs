@@ -29,7 +29,7 @@ namespace Bellero.DomainLayer.Models.CrossReference.ReplaceExecutor
             {
                 // A missing variable service, an unknown ID or an object that is not a variable
                 // all give null and a non-replace record.
-                var v = _targetService.VariableService?.QueryProvider.FindById(vfi.VariableID) as IVariable;
+                var v = _targetService.VariableService?.QueryProvider.FindById(vfi.VariableID);
                 if (v != null
                     && v.FullName.Equals(referenceItem.TargetName))
                 {

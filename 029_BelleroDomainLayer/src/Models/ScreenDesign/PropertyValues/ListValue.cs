@@ -407,7 +407,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
                     valueList.Add(new Dictionary<string, object>());
                     continue;
                 }
-                valueList.Add((component as IDictionarySerializer).GetSaveDictionary() as IDictionary<string, object>);
+                valueList.Add(component.GetSaveDictionary() as IDictionary<string, object>);
             }
 
             var dict = new Dictionary<string, object>()
@@ -480,9 +480,9 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
                 var property = new Property(root != null && root.Name.Equals("Channels") ? (index + 1).ToString(System.Globalization.CultureInfo.InvariantCulture) : index.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 property.Type = "Struct";
                 property.Parent = root;
-                property.Value = clone as IPropertyValue;
+                property.Value = clone;
 
-                foreach (var prop in (clone as IPropertyValue).Children)
+                foreach (var prop in clone.Children)
                 {
                     prop.Parent = property;
                 }

@@ -78,7 +78,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 			var clonedContents = new List<IPropertyCollectionValue>(Count);
 			foreach (var pval in Contents)
 			{
-				clonedContents.Add((pval as IPropertyValue).Clone() as IPropertyCollectionValue);
+				clonedContents.Add(pval.Clone() as IPropertyCollectionValue);
 			}
 			// The clone keeps both selected types but gets an empty subtype instead of this
 			// instance's subtype.
@@ -167,7 +167,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 
 			foreach (var current in elements)
 			{
-				(current as INotifyPropertyChanged).PropertyChanged += this.OnItemPropertyChanged;
+				current.PropertyChanged += this.OnItemPropertyChanged;
 				foreach (var subprovider in current)
 				{
 					var prop = subprovider as IBindableProperty;

@@ -84,7 +84,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
         {
             // Takes the first flattened node that is not another element access, so nested a[i][j]
             // resolves to the underlying target node.
-            var child = this.Children.First().Flatten().FirstOrDefault(x => !(x is ElementAccessExpressionNode)) as ScriptNode;
+            var child = this.Children.First().Flatten().FirstOrDefault(x => !(x is ElementAccessExpressionNode));
 
             if (child == null)
             {
@@ -159,7 +159,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
         /// </returns>
         public override IDictionary<string, object> GetExpressionSourceDictionary()
         {
-            var child = this.Children.First().Flatten().FirstOrDefault(x => !(x is ElementAccessExpressionNode)) as ScriptNode;
+            var child = this.Children.First().Flatten().FirstOrDefault(x => !(x is ElementAccessExpressionNode));
 
             if (child != null)
             {
@@ -250,7 +250,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
         /// </returns>
         public override IDictionary<string, object> GetSourceDictionary()
         {
-            var child = this.Children.First().Flatten().FirstOrDefault(x => !(x is ElementAccessExpressionNode)) as ScriptNode;
+            var child = this.Children.First().Flatten().FirstOrDefault(x => !(x is ElementAccessExpressionNode));
 
             if (child != null)
             {

@@ -69,7 +69,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                 // remaining text is not an integer, Convert.ToInt32 throws and the migration stops
                 // at this file.
                 var panelIdStart = fileName.IndexOf("panel", StringComparison.OrdinalIgnoreCase) + "panel".Length;
-                var panelId = Convert.ToInt32(fileName.Substring(panelIdStart), CultureInfo.InvariantCulture as IFormatProvider);
+                var panelId = Convert.ToInt32(fileName.Substring(panelIdStart), CultureInfo.InvariantCulture);
                 // The binding file name is rebuilt from the parsed id, so "Panel012.dat" maps to
                 // "panel12.binding.dat" in the same directory.
                 string bindingfilePath = $@"{directory}\panel{panelId}.binding.dat";

@@ -28,7 +28,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
     {
       const string systemArchitectureFeedbackItem = "SystemArchitectureFeedbackItem";
       var validationDictionary =
-        this.ScreenMigrator.Read(ValidationFileName) as System.Collections.Generic.IDictionary<string, object>;
+        this.ScreenMigrator.Read(ValidationFileName);
       // A missing or unreadable validation file, or one that is not a dictionary, leaves nothing
       // to do.
       if (validationDictionary == null)

@@ -155,7 +155,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration.HMI
                     // default instance is never shared between groups. The file values are then
                     // applied to that copy.
                     loggingGroupWithExportDataStruct.Properties.Remove(loggingGroupExportDataPropertyAlreadyUpdate);
-                    loggingGroupWithExportDataStruct.Properties.Add(propertyExportData.Clone() as IProperty);
+                    loggingGroupWithExportDataStruct.Properties.Add(propertyExportData.Clone());
 
                     // This must run before the folder and file name step, because both steps fill
                     // the new struct that was just added.
