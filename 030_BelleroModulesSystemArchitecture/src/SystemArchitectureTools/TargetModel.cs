@@ -26,7 +26,7 @@ namespace Bellero.Modules.SystemArchitecture.SystemArchitectureTools
         /// </summary>
         public TargetModel(ITarget targetInfo)
         {
-            INotifyPropertyChanged model = targetInfo as INotifyPropertyChanged;
+            INotifyPropertyChanged model = targetInfo;
 
             if (model != null)
             {
@@ -63,7 +63,7 @@ namespace Bellero.Modules.SystemArchitecture.SystemArchitectureTools
         {
             if (this._targetInfo != null)
             {
-                (this._targetInfo as INotifyPropertyChanged).PropertyChanged -= this.Target_PropertyChanged;
+                this._targetInfo.PropertyChanged -= this.Target_PropertyChanged;
                 // Clearing the reference turns a second Dispose into a no-op.
                 this._targetInfo = null;
             }

@@ -390,7 +390,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             }
 
             var propertyList = new List<IProperty>();
-            CommonHelper.PropertiesDescendantsAndSelf(properties as IPropertyCollectionCore, propertyList);
+            CommonHelper.PropertiesDescendantsAndSelf(properties, propertyList);
 
             var property = propertyList.FirstOrDefault(x => x.Name == propertyName);
 
@@ -404,7 +404,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
         private IList<IDictionary<string, object>> GetTargetSupportedFlowvalues(IList<IDictionary<string, object>> conditionImpactedlist)
         {
             IDictionary<string, object> stringObjmap;
-            var list = conditionImpactedlist as IList<IDictionary<string, object>>;
+            var list = conditionImpactedlist;
             if (this.propertyObject.Type == "Driver")
             {
                 var driver = this.propertyObject as IDriver;
@@ -574,7 +574,7 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
             }
 
             var propertyList = new List<IProperty>();
-            CommonHelper.PropertiesDescendantsAndSelf(properties as IPropertyCollectionCore, propertyList);
+            CommonHelper.PropertiesDescendantsAndSelf(properties, propertyList);
 
             var isSucess = false;
             var property = propertyList.FirstOrDefault(x => x.Name == propertyName);
