@@ -638,7 +638,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             // The names offered in the bindings dialog are the union of local variable names,
             // variables placed in folders and global variable names, so duplicates appear only
             // once.
-            var names = localVariablesInfo.Names.Union(folderPostMappingInfo.VariablesNamesToAdd) as IEnumerable<string> ?? new List<string>();
+            var names = localVariablesInfo.Names.Union(folderPostMappingInfo.VariablesNamesToAdd) ?? new List<string>();
             names = names.Union(variableCopyPasteInfo.Names);
             var bindingDialog = false;
             // The bindings dialog appears only when the clipboard holds related objects to create.

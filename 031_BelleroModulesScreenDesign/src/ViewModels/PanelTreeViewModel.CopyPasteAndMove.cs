@@ -198,7 +198,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
       {
         // With source at -1 this asks for index -2 and throws if a folder exists, so callers must
         // pass an item that sits in its folder.
-        var parentModel = sourceFolder?.Children.ElementAt(source - 1) as ITreeModel;
+        var parentModel = sourceFolder?.Children.ElementAt(source - 1);
 
         if (parentModel is IScreenFolderModel parentScreenModel)
         {

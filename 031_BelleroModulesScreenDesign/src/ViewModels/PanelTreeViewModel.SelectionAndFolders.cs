@@ -183,7 +183,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
                     var item = selectedItems.Last() as ITreeModel;
                     if (item != null)
                     {
-                        return item as ITreeModel;
+                        return item;
                     }
                 }
 

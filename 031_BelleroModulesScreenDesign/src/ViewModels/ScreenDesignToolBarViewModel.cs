@@ -821,7 +821,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
             // the root and new folder joined by a comma.
             eventAggregator.GetEvent<ExecAddFolder>().Subscribe(e =>
                 {
-                    AddFolderParameter param = e as AddFolderParameter;
+                    AddFolderParameter param = e;
                     if (param != null)
                     {
                         AddFolder(param);

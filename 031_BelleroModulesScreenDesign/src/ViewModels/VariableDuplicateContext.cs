@@ -1259,7 +1259,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels
 
             var missingVariableList = await missing.ToListAsync().ConfigureAwait(true);
             missingVariables =
-               missingVariableList.ToDictionary(x => x.FullName, x => x as Variable);
+               missingVariableList.ToDictionary(x => x.FullName, x => x);
          }
 
          return missingVariables;

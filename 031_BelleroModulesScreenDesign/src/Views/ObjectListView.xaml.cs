@@ -115,7 +115,7 @@ namespace Bellero.Modules.ScreenDesign.Views {
 				return;
 			}
 
-			DependencyObject rootItem = (Tree.ItemsSource as IEnumerable)?.OfType<DependencyObject>().FirstOrDefault();
+			DependencyObject rootItem = Tree.ItemsSource?.OfType<DependencyObject>().FirstOrDefault();
 			bool canvasHasSelection = _screenCanvas.SelectedItems.Count == 1;
 			object currentItem = canvasHasSelection ? _screenCanvas.SelectedItems[0] : rootItem;
 			

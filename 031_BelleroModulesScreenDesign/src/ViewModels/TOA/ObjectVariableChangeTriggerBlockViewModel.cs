@@ -73,7 +73,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
         /// </summary>
         public IEnumerable<string> SourceCandidates
         {
-            get { return AutoCompleteCandidateHelper.GetScreenObjectSourceCandidate(Value, this.CurrentScreen as IPropertyObject); }
+            get { return AutoCompleteCandidateHelper.GetScreenObjectSourceCandidate(Value, this.CurrentScreen); }
         }
         /// <summary>
         /// Value which I link to text of AutoCompleteControl.
