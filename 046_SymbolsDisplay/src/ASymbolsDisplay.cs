@@ -163,7 +163,7 @@ namespace SymbolsDisplay
         SuspendLayout();
         if (e.Node != null)
           { // Get the associated link Symbols tree mother class from the associated object
-          TheInfoPanel.InformationToView = LinkContent.SelectedNode.Tag as object;
+          TheInfoPanel.InformationToView = LinkContent.SelectedNode.Tag;
           }
         else
           {

@@ -299,7 +299,7 @@ namespace SymbolsDisplay
               {
                 case DataTypeKind.Structure:
                   StructureDataType FoundStruct =
-                    (CurrentDimensionLevel.BelongsTo as DataTypeListItem).AttachedToLink.DataTypes.GetByID(
+                    CurrentDimensionLevel.BelongsTo.AttachedToLink.DataTypes.GetByID(
                       CurrentDimensionLevel.BelongsTo.AttachedType.ID) as StructureDataType;
                   if (FoundStruct != null)
                   {
@@ -310,7 +310,7 @@ namespace SymbolsDisplay
                   break;
                 case DataTypeKind.FunctionBlock:
                   FunctionBlockDataType FoundFB =
-                    (CurrentDimensionLevel.BelongsTo as DataTypeListItem).AttachedToLink.DataTypes.GetByID(
+                    CurrentDimensionLevel.BelongsTo.AttachedToLink.DataTypes.GetByID(
                       CurrentDimensionLevel.BelongsTo.AttachedType.ID) as FunctionBlockDataType;
                   if (FoundFB != null)
                   {
@@ -321,7 +321,7 @@ namespace SymbolsDisplay
                   break;
                 case DataTypeKind.Array:
                   ArrayDataType FoundArray =
-                    (CurrentDimensionLevel.BelongsTo as DataTypeListItem).AttachedToLink.DataTypes.GetByID(
+                    CurrentDimensionLevel.BelongsTo.AttachedToLink.DataTypes.GetByID(
                       CurrentDimensionLevel.BelongsTo.AttachedType.ID) as ArrayDataType;
                   if (FoundArray != null)
                   {

@@ -37,7 +37,7 @@ namespace SymbolsDisplay
             if (AutoVisible)
                 {
                 EnsureVisible();
-                TreeView.SelectedNode = this as TreeNode;
+                TreeView.SelectedNode = this;
                 }
             // Read-only arrays get no context menu, so menu handlers never run for them.
             if (! TheDimension.BelongsTo.AttachedToLink.ReadOnly)

@@ -70,7 +70,7 @@ namespace SymbolsDisplay.SpecificControls
 			{
 				// Each item needs a non-empty language; with InitialLanguage null or empty, the
 				// RangeValueItem constructor throws on the first entry.
-				foreach (AllowedValues allowedV in (_Ranges as RangeDefinition))
+				foreach (AllowedValues allowedV in (_Ranges))
 					UIRangeListBox.Items.Add(new RangeValueItem(allowedV, _InitialLanguage));
 			}
 			UIRangeListBox.EndUpdate();
