@@ -2253,7 +2253,7 @@ namespace BRASANO.MiviTia.GraphicsDrawing
         /// <param name="obj"></param>
         private void AddListenersTo(IGraphicObjectViewModel obj)
         {
-            var container = obj as IGraphicObjectViewModel;
+            var container = obj;
             ((INotifyPropertyChanged)container).PropertyChanged += this.PropertyChangedHandler;
 
             foreach (var i in container.GraphicObjectViewModels)
