@@ -35,7 +35,7 @@ namespace Bellero.ThemesShared {
             // ReSharper disable once PossibleNullReferenceException
             // ReSharper disable once SuspiciousTypeConversion.Global
             if (rectBackground.Parent is Grid backgroundGrid) {
-                backgroundGrid.Effect = null as Effect;
+                backgroundGrid.Effect = null;
             }
         }
     }

@@ -164,7 +164,7 @@ namespace Bellero.ThemesShared.Helpers
       }
 
       // Only the first detail configuration is sized on a details click.
-      var childDetailConfiguration = dataGridContext.DetailConfigurations[0] as DetailConfiguration;
+      var childDetailConfiguration = dataGridContext.DetailConfigurations[0];
       if (childDetailConfiguration == null)
       {
         return;
