@@ -529,14 +529,14 @@ namespace Bellero.Modules.Alarm.ViewModels
             OnPropertyChanged(() => SeverityList);
             // The first refreshed item is selected at once so the property inspector follows the
             // new or pasted alarm.
-            SelectedItemViewModel = result.FirstOrDefault() as IAlarmGridItemViewModel;
+            SelectedItemViewModel = result.FirstOrDefault();
             // For a single item, the selection is cleared and set again so the grid moves its
             // selection into the refreshed list even when the same view model was already
             // selected; for several items the grid's multi-selection is replaced as well.
             if (result.Count == 1) //move selection to updated list
             {
                 SelectedItemViewModel = null;
-                SelectedItemViewModel = result.FirstOrDefault() as IAlarmGridItemViewModel;
+                SelectedItemViewModel = result.FirstOrDefault();
             }
             else
             {
