@@ -389,7 +389,7 @@ namespace Bellero.Main.ViewModels
             // The keys are copied to a list first because the loop removes entries from the
             // dictionary it reads.
             var relatedRegionViewCompositionKeys = _viewsInRegion.Where(
-                x => x.Key is RegionViewCompositionKey && ((x.Key as RegionViewCompositionKey).RegionName == regionName)).Select(
+                x => x.Key is RegionViewCompositionKey && (x.Key.RegionName == regionName)).Select(
                 x => x.Key as RegionViewCompositionKey).ToList();
 
             foreach (var key in relatedRegionViewCompositionKeys)
