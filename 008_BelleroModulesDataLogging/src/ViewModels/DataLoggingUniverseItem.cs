@@ -208,9 +208,9 @@ public class DataLoggingUniverseItem : BindableBase, IUniverseItem, IDisposable
 
     #region Private methods
 
-    private void Dispose(bool flag)
+    private void Dispose(bool disposing)
     {
-        if (!flag)
+        if (!disposing)
         {
             return;
         }

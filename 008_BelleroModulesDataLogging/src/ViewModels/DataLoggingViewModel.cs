@@ -419,9 +419,9 @@ namespace Bellero.Modules.DataLogging.ViewModels
         /// Teardown runs only when a grid exists. Without a grid, the language handler and the
         /// tokens stay as they are.
         /// </summary>
-        private void Dispose(bool flag)
+        private void Dispose(bool disposing)
         {
-            if (flag)
+            if (disposing)
             {
                 if (CurrentGridViewModel != null)
                 {

@@ -330,12 +330,12 @@ namespace Bellero.Modules.Variables.ViewModels
         /// <summary>
         /// Dispose for the given flag.
         /// </summary>
-        /// <param name="flag">if set to <c>true</c> [flag].</param>
-        private void Dispose(bool flag)
+        /// <param name="disposing">if set to <c>true</c> [disposing].</param>
+        private void Dispose(bool disposing)
         {
             // The flag is false only on a finalizer path. This type defines no finalizer, so the
             // public Dispose is the only caller, and it always passes true.
-            if (flag)
+            if (disposing)
             {
                 // Only Parent is dropped. UniverseParent and the children's links back to this
                 // item stay in place.

@@ -164,10 +164,10 @@ namespace Bellero.Modules.LanguageTable.ViewModels
         /// <summary>
         /// Disposes children once universe item is deleted.
         /// </summary>
-        /// <param name="flag">The flag for releasing unmanaged resource.</param>
-        private void Dispose(bool flag)
+        /// <param name="disposing">The flag for releasing unmanaged resource.</param>
+        private void Dispose(bool disposing)
         {
-            if (flag)
+            if (disposing)
             {
                 // Disposing children before clearing the list makes sure each child is released
                 // while it can still be reached.

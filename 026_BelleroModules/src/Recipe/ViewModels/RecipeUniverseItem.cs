@@ -262,9 +262,9 @@ namespace Bellero.Modules.Recipe.ViewModels
 			}
 		}
 
-		private void Dispose(bool flag)
+		private void Dispose(bool disposing)
 		{
-			if (!flag)
+			if (!disposing)
 			{
 				return;
 			}

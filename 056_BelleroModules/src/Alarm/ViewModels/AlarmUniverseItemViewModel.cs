@@ -1004,10 +1004,10 @@ namespace Bellero.Modules.Alarm.ViewModels
         /// <summary>
         /// Dispose method to cleanup the IUniverseItemViewModel object
         /// </summary>
-        private void Dispose(bool flag)
+        private void Dispose(bool disposing)
         {
             // Tree rows are disposed before the target service subscriptions are removed.
-            if (flag)
+            if (disposing)
             {
                 // Clear all items in the universe.
                 this.Clear();

@@ -277,9 +277,9 @@ namespace Bellero.DomainLayer.Models.Binding.Recipe
         /// Nulls the dictionaries after clearing them. Later calls to ClearElements or
         /// GetBindingSource on this instance then throw NullReferenceException.
         /// </summary>
-        private void Dispose(bool flag)
+        private void Dispose(bool disposing)
         {
-            if (flag)
+            if (disposing)
             {
                 this.ClearElements();
                 this.RecipeControlLoadDictionary = null;

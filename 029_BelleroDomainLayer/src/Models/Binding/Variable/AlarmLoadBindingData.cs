@@ -238,9 +238,9 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
         /// <summary>
         /// After this the maps are null, so any further call except Dispose throws.
         /// </summary>
-        private void Dispose(bool flag)
+        private void Dispose(bool disposing)
         {
-            if (flag)
+            if (disposing)
             {
                 ClearElements();
                 AlarmTargetBindSource = null;

@@ -151,9 +151,9 @@ namespace Bellero.DomainLayer.Models.Binding.Variable
             return returnBindSource;
         }
 
-        private void Dispose(bool flag)
+        private void Dispose(bool disposing)
         {
-            if (flag == true)
+            if (disposing == true)
             {
                 ClearElements();
                 // Set to null after clearing, so any later load or lookup on a disposed instance
