@@ -436,12 +436,12 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
             };
             SetPositionBinding(block, dm);
             // The width is two-way so the view model keeps the width laid out by the block.
-            var binding1 = new Binding("CanvasWidth") { Mode = BindingMode.TwoWay };
-            block.SetBinding(AssignmentOperator.CanvasWidthProperty, binding1);
-            var binding2 = new Binding("SelectedOperatorName") { Mode = BindingMode.TwoWay };
-            block.SetBinding(AssignmentOperator.SelectedOperatorNameProperty, binding2);
-            var binding3 = new Binding("OperatorNames") { Mode = BindingMode.OneWay };
-            block.SetBinding(AssignmentOperator.OperatorNamesProperty, binding3);
+            var canvasWidthBinding = new Binding("CanvasWidth") { Mode = BindingMode.TwoWay };
+            block.SetBinding(AssignmentOperator.CanvasWidthProperty, canvasWidthBinding);
+            var selectedOperatorNameBinding = new Binding("SelectedOperatorName") { Mode = BindingMode.TwoWay };
+            block.SetBinding(AssignmentOperator.SelectedOperatorNameProperty, selectedOperatorNameBinding);
+            var operatorNamesBinding = new Binding("OperatorNames") { Mode = BindingMode.OneWay };
+            block.SetBinding(AssignmentOperator.OperatorNamesProperty, operatorNamesBinding);
 
             return block;
         }
@@ -454,10 +454,10 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
                 DataContext = dm,
             };
             SetPositionBinding(block, dm);
-            var binding1 = new Binding("CanvasWidth") { Mode = BindingMode.TwoWay };
+            var canvasWidthBinding = new Binding("CanvasWidth") { Mode = BindingMode.TwoWay };
             // The CanvasWidth property of AssignmentOperator is used on a BoolAssignmentOperator
             // block; the binding resolves against whatever that property is registered on.
-            block.SetBinding(AssignmentOperator.CanvasWidthProperty, binding1);
+            block.SetBinding(AssignmentOperator.CanvasWidthProperty, canvasWidthBinding);
 
             return block;
         }
@@ -470,8 +470,8 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
                 DataContext = dm,
             };
             SetPositionBinding(block, dm);
-            var binding1 = new Binding("CanvasWidth") { Mode = BindingMode.TwoWay };
-            block.SetBinding(AssignmentOperator.CanvasWidthProperty, binding1);
+            var canvasWidthBinding = new Binding("CanvasWidth") { Mode = BindingMode.TwoWay };
+            block.SetBinding(AssignmentOperator.CanvasWidthProperty, canvasWidthBinding);
 
             return block;
         }
@@ -494,12 +494,12 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
             SetPositionBinding(block, dm);
             // Length and both side widths are two-way, so sizes set by the block persist in the
             // view model.
-            var binding1 = new Binding("Length") { Mode = BindingMode.TwoWay };
-            block.SetBinding(ArrayCopyOperator.LengthProperty, binding1);
-            var binding2 = new Binding("LeftBlockWidth") { Mode = BindingMode.TwoWay };
-            block.SetBinding(ArrayCopyOperator.LeftBlockWidthProperty, binding2);
-            var binding3 = new Binding("RightBlockWidth") { Mode = BindingMode.TwoWay };
-            block.SetBinding(ArrayCopyOperator.RightBlockWidthProperty, binding3);
+            var lengthBinding = new Binding("Length") { Mode = BindingMode.TwoWay };
+            block.SetBinding(ArrayCopyOperator.LengthProperty, lengthBinding);
+            var leftBlockWidthBinding = new Binding("LeftBlockWidth") { Mode = BindingMode.TwoWay };
+            block.SetBinding(ArrayCopyOperator.LeftBlockWidthProperty, leftBlockWidthBinding);
+            var rightBlockWidthBinding = new Binding("RightBlockWidth") { Mode = BindingMode.TwoWay };
+            block.SetBinding(ArrayCopyOperator.RightBlockWidthProperty, rightBlockWidthBinding);
 
             return block;
         }
@@ -513,12 +513,12 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
                 DataContext = dm,
             };
             SetPositionBinding(block, dm);
-            var binding1 = new Binding("Length") { Mode = BindingMode.TwoWay };
-            block.SetBinding(ArraySetOperator.LengthProperty, binding1);
-            var binding2 = new Binding("LeftBlockWidth") { Mode = BindingMode.TwoWay };
-            block.SetBinding(ArraySetOperator.LeftBlockWidthProperty, binding2);
-            var binding3 = new Binding("RightBlockWidth") { Mode = BindingMode.TwoWay };
-            block.SetBinding(ArraySetOperator.RightBlockWidthProperty, binding3);
+            var lengthBinding = new Binding("Length") { Mode = BindingMode.TwoWay };
+            block.SetBinding(ArraySetOperator.LengthProperty, lengthBinding);
+            var leftBlockWidthBinding = new Binding("LeftBlockWidth") { Mode = BindingMode.TwoWay };
+            block.SetBinding(ArraySetOperator.LeftBlockWidthProperty, leftBlockWidthBinding);
+            var rightBlockWidthBinding = new Binding("RightBlockWidth") { Mode = BindingMode.TwoWay };
+            block.SetBinding(ArraySetOperator.RightBlockWidthProperty, rightBlockWidthBinding);
 
             return block;
         }
@@ -532,8 +532,8 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
                 DataContext = dm
             };
             SetPositionBinding(block, dm);
-            var binding1 = new Binding("CanvasWidth") { Mode = BindingMode.TwoWay };
-            block.SetBinding(ToggleOperator.CanvasWidthProperty, binding1);
+            var canvasWidthBinding = new Binding("CanvasWidth") { Mode = BindingMode.TwoWay };
+            block.SetBinding(ToggleOperator.CanvasWidthProperty, canvasWidthBinding);
 
             return block;
         }
@@ -561,10 +561,10 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
             };
             SetPositionBinding(block, dm);
             // Type and value are both two-way, so edits in the block reach the token directly.
-            var binding1 = new Binding("SelectedConstantType") { Mode = BindingMode.TwoWay };
-            block.SetBinding(Constant.SelectedConstantTypeProperty, binding1);
-            var binding2 = new Binding("Value") { Mode = BindingMode.TwoWay };
-            block.SetBinding(Constant.ValueProperty, binding2);
+            var selectedConstantTypeBinding = new Binding("SelectedConstantType") { Mode = BindingMode.TwoWay };
+            block.SetBinding(Constant.SelectedConstantTypeProperty, selectedConstantTypeBinding);
+            var valueBinding = new Binding("Value") { Mode = BindingMode.TwoWay };
+            block.SetBinding(Constant.ValueProperty, valueBinding);
 
             return block;
         }
@@ -659,12 +659,12 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
             SetPositionBinding(block, dm);
             // Value updates its source on every change rather than on focus loss, so the view
             // model sees each edit as it is made.
-            var binding1 = new Binding("Value") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            block.SetBinding(Variable.ValueProperty, binding1);
-            var binding2 = new Binding("SourceCandidates") { Mode = BindingMode.OneWay };
-            block.SetBinding(Variable.ItemsSourceProperty, binding2);
-            var binding3 = new Binding("FilterFunc") { Mode = BindingMode.OneWay };
-            block.SetBinding(Variable.FilterFunctionProperty, binding3);
+            var valueBinding = new Binding("Value") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            block.SetBinding(Variable.ValueProperty, valueBinding);
+            var sourceCandidatesBinding = new Binding("SourceCandidates") { Mode = BindingMode.OneWay };
+            block.SetBinding(Variable.ItemsSourceProperty, sourceCandidatesBinding);
+            var filterFuncBinding = new Binding("FilterFunc") { Mode = BindingMode.OneWay };
+            block.SetBinding(Variable.FilterFunctionProperty, filterFuncBinding);
 
             return block;
         }
@@ -686,10 +686,10 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
                 DataContext = dm
             };
             SetPositionBinding(block, dm);
-            var binding1 = new Binding("Value") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            block.SetBinding(GlobalAction.ValueProperty, binding1);
-            var binding2 = new Binding("IsValid") { Mode = BindingMode.OneWay };
-            block.SetBinding(AbstractBlock.IsValidProperty, binding2);
+            var valueBinding = new Binding("Value") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            block.SetBinding(GlobalAction.ValueProperty, valueBinding);
+            var isValidBinding = new Binding("IsValid") { Mode = BindingMode.OneWay };
+            block.SetBinding(AbstractBlock.IsValidProperty, isValidBinding);
 
             return block;
         }
@@ -710,10 +710,10 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
             };
             SetPositionBinding(block, dm);
             DoBaseBindingForTriggerBlock(block);
-            var binding1 = new Binding("Conditions") { Mode = BindingMode.OneWay };
-            block.SetBinding(ContentStatusTrigger.ConditionsProperty, binding1);
-            var binding2 = new Binding("SelectedCondition") { Mode = BindingMode.TwoWay };
-            block.SetBinding(ContentStatusTrigger.SelectedConditionProperty, binding2);
+            var conditionsBinding = new Binding("Conditions") { Mode = BindingMode.OneWay };
+            block.SetBinding(ContentStatusTrigger.ConditionsProperty, conditionsBinding);
+            var selectedConditionBinding = new Binding("SelectedCondition") { Mode = BindingMode.TwoWay };
+            block.SetBinding(ContentStatusTrigger.SelectedConditionProperty, selectedConditionBinding);
 
             return block;
         }
@@ -736,12 +736,12 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
 
             SetPositionBinding(block, dm);
             DoBaseBindingForTriggerBlock(block);
-            var binding1 = new Binding("Value") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            block.SetBinding(ObjectVariableChangeTrigger.ValueProperty, binding1);
-            var binding2 = new Binding("SourceCandidates") { Mode = BindingMode.OneWay };
-            block.SetBinding(ObjectVariableChangeTrigger.TargetItemsSourceProperty, binding2);
-            var binding3 = new Binding("FilterFunc") { Mode = BindingMode.OneWay };
-            block.SetBinding(ObjectVariableChangeTrigger.TargetFilterFunctionProperty, binding3);
+            var valueBinding = new Binding("Value") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            block.SetBinding(ObjectVariableChangeTrigger.ValueProperty, valueBinding);
+            var sourceCandidatesBinding = new Binding("SourceCandidates") { Mode = BindingMode.OneWay };
+            block.SetBinding(ObjectVariableChangeTrigger.TargetItemsSourceProperty, sourceCandidatesBinding);
+            var filterFuncBinding = new Binding("FilterFunc") { Mode = BindingMode.OneWay };
+            block.SetBinding(ObjectVariableChangeTrigger.TargetFilterFunctionProperty, filterFuncBinding);
 
             return block;
         }
@@ -759,12 +759,12 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
 
             SetPositionBinding(block, dm);
             DoBaseBindingForTriggerBlock(block);
-            var binding1 = new Binding("Value") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            block.SetBinding(VariableVariableChangeTrigger.ValueProperty, binding1);
-            var binding2 = new Binding("SourceCandidates") { Mode = BindingMode.OneWay };
-            block.SetBinding(VariableVariableChangeTrigger.TargetItemsSourceProperty, binding2);
-            var binding3 = new Binding("FilterFunc") { Mode = BindingMode.OneWay };
-            block.SetBinding(VariableVariableChangeTrigger.TargetFilterFunctionProperty, binding3);
+            var valueBinding = new Binding("Value") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            block.SetBinding(VariableVariableChangeTrigger.ValueProperty, valueBinding);
+            var sourceCandidatesBinding = new Binding("SourceCandidates") { Mode = BindingMode.OneWay };
+            block.SetBinding(VariableVariableChangeTrigger.TargetItemsSourceProperty, sourceCandidatesBinding);
+            var filterFuncBinding = new Binding("FilterFunc") { Mode = BindingMode.OneWay };
+            block.SetBinding(VariableVariableChangeTrigger.TargetFilterFunctionProperty, filterFuncBinding);
 
             return block;
         }
@@ -973,10 +973,10 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
                 {
                     DataContext = token
                 };
-            var binding1 = new Binding("SelectedBlink1Color") { Mode = BindingMode.TwoWay };
-            block.SetBinding(BlinkOperator.Color1Property, binding1);
-            var binding2 = new Binding("SelectedBlink2Color") { Mode = BindingMode.TwoWay };
-            block.SetBinding(BlinkOperator.Color2Property, binding2);
+            var selectedBlink1ColorBinding = new Binding("SelectedBlink1Color") { Mode = BindingMode.TwoWay };
+            block.SetBinding(BlinkOperator.Color1Property, selectedBlink1ColorBinding);
+            var selectedBlink2ColorBinding = new Binding("SelectedBlink2Color") { Mode = BindingMode.TwoWay };
+            block.SetBinding(BlinkOperator.Color2Property, selectedBlink2ColorBinding);
             block.UpdateService(ExternalResourceAccessor);
             // Unlike most factories, the position is bound after UpdateService and uses the raw
             // token, whatever its concrete type.
@@ -1022,10 +1022,10 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
                 dm.DataContext = vm;
                 SetPositionBinding(dm, vm);
                 DoBaseBindingForTriggerBlock(dm);
-                var binding1 = new Binding("Conditions") { Mode = BindingMode.OneWay };
-                dm.SetBinding(UserInputTrigger.ConditionsProperty, binding1);
-                var binding2 = new Binding("SelectedCondition") { Mode = BindingMode.TwoWay };
-                dm.SetBinding(UserInputTrigger.SelectedConditionProperty, binding2);
+                var conditionsBinding = new Binding("Conditions") { Mode = BindingMode.OneWay };
+                dm.SetBinding(UserInputTrigger.ConditionsProperty, conditionsBinding);
+                var selectedConditionBinding = new Binding("SelectedCondition") { Mode = BindingMode.TwoWay };
+                dm.SetBinding(UserInputTrigger.SelectedConditionProperty, selectedConditionBinding);
             }
 
             return dm;
@@ -1041,10 +1041,10 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
             };
             SetPositionBinding(block, dm);
             DoBaseBindingForTriggerBlock(block);
-            var binding1 = new Binding("Conditions") { Mode = BindingMode.OneWay };
-            block.SetBinding(KeypadTrigger.ConditionsProperty, binding1);
-            var binding2 = new Binding("SelectedCondition") { Mode = BindingMode.TwoWay };
-            block.SetBinding(KeypadTrigger.SelectedConditionProperty, binding2);
+            var conditionsBinding = new Binding("Conditions") { Mode = BindingMode.OneWay };
+            block.SetBinding(KeypadTrigger.ConditionsProperty, conditionsBinding);
+            var selectedConditionBinding = new Binding("SelectedCondition") { Mode = BindingMode.TwoWay };
+            block.SetBinding(KeypadTrigger.SelectedConditionProperty, selectedConditionBinding);
 
             return block;
         }
@@ -1059,24 +1059,24 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
             };
             SetPositionBinding(block, dm);
             DoBaseBindingForTriggerBlock(block);
-            var binding1 = new Binding("Gestures") { Mode = BindingMode.OneWay };
-            block.SetBinding(GestureTrigger.GesturesProperty, binding1);
-            var binding2 = new Binding("SelectedGesture") { Mode = BindingMode.TwoWay };
-            block.SetBinding(GestureTrigger.SelectedGestureProperty, binding2);
-            var binding3 = new Binding("HoldTime") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            block.SetBinding(GestureTrigger.HoldTimeProperty, binding3);
+            var gesturesBinding = new Binding("Gestures") { Mode = BindingMode.OneWay };
+            block.SetBinding(GestureTrigger.GesturesProperty, gesturesBinding);
+            var selectedGestureBinding = new Binding("SelectedGesture") { Mode = BindingMode.TwoWay };
+            block.SetBinding(GestureTrigger.SelectedGestureProperty, selectedGestureBinding);
+            var holdTimeBinding = new Binding("HoldTime") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            block.SetBinding(GestureTrigger.HoldTimeProperty, holdTimeBinding);
             // UpdateSourceTrigger has no effect on a OneWay binding; visibility follows the view
             // model's flag through BoolToVisibilityConverter.
-            var binding4 = new Binding("IsHoldTimeVisible") { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            binding4.Converter = new BoolToVisibilityConverter();
-            block.SetBinding(GestureTrigger.HoldTimeVisibilityProperty, binding4);
-            var binding5 = new Binding("DelayTime") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            block.SetBinding(GestureTrigger.DelayTimeProperty, binding5);
-            var binding6 = new Binding("IsDelayTimeVisible") { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            binding6.Converter = new BoolToVisibilityConverter();
-            block.SetBinding(GestureTrigger.DelayTimeVisibilityProperty, binding6);
-            var binding7 = new Binding("EnableDelay") {  Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged};
-            block.SetBinding(GestureTrigger.IsEnableDelayProperty, binding7);
+            var isHoldTimeVisibleBinding = new Binding("IsHoldTimeVisible") { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            isHoldTimeVisibleBinding.Converter = new BoolToVisibilityConverter();
+            block.SetBinding(GestureTrigger.HoldTimeVisibilityProperty, isHoldTimeVisibleBinding);
+            var delayTimeBinding = new Binding("DelayTime") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            block.SetBinding(GestureTrigger.DelayTimeProperty, delayTimeBinding);
+            var isDelayTimeVisibleBinding = new Binding("IsDelayTimeVisible") { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            isDelayTimeVisibleBinding.Converter = new BoolToVisibilityConverter();
+            block.SetBinding(GestureTrigger.DelayTimeVisibilityProperty, isDelayTimeVisibleBinding);
+            var enableDelayBinding = new Binding("EnableDelay") {  Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged};
+            block.SetBinding(GestureTrigger.IsEnableDelayProperty, enableDelayBinding);
 
             return block;
         }
@@ -1095,22 +1095,22 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
             };
             SetPositionBinding(block, dm);
             DoBaseBindingForTriggerBlock(block);
-            var binding1 = new Binding("Gestures") { Mode = BindingMode.OneWay };
-            block.SetBinding(GestureTrigger.GesturesProperty, binding1);
-            var binding2 = new Binding("SelectedGesture") { Mode = BindingMode.TwoWay };
-            block.SetBinding(GestureTrigger.SelectedGestureProperty, binding2);
-            var binding3 = new Binding("HoldTime") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            block.SetBinding(GestureTrigger.HoldTimeProperty, binding3);
-            var binding4 = new Binding("IsHoldTimeVisible") { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            binding4.Converter = new BoolToVisibilityConverter();
-            block.SetBinding(GestureTrigger.HoldTimeVisibilityProperty, binding4);
-            var binding5 = new Binding("DelayTime") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            block.SetBinding(GestureTrigger.DelayTimeProperty, binding5);
-            var binding6 = new Binding("IsDelayTimeVisible") { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            binding6.Converter = new BoolToVisibilityConverter();
-            block.SetBinding(GestureTrigger.DelayTimeVisibilityProperty, binding6);
-            var binding7 = new Binding("EnableDelay") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            block.SetBinding(GestureTrigger.IsEnableDelayProperty, binding7);
+            var gesturesBinding = new Binding("Gestures") { Mode = BindingMode.OneWay };
+            block.SetBinding(GestureTrigger.GesturesProperty, gesturesBinding);
+            var selectedGestureBinding = new Binding("SelectedGesture") { Mode = BindingMode.TwoWay };
+            block.SetBinding(GestureTrigger.SelectedGestureProperty, selectedGestureBinding);
+            var holdTimeBinding = new Binding("HoldTime") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            block.SetBinding(GestureTrigger.HoldTimeProperty, holdTimeBinding);
+            var isHoldTimeVisibleBinding = new Binding("IsHoldTimeVisible") { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            isHoldTimeVisibleBinding.Converter = new BoolToVisibilityConverter();
+            block.SetBinding(GestureTrigger.HoldTimeVisibilityProperty, isHoldTimeVisibleBinding);
+            var delayTimeBinding = new Binding("DelayTime") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            block.SetBinding(GestureTrigger.DelayTimeProperty, delayTimeBinding);
+            var isDelayTimeVisibleBinding = new Binding("IsDelayTimeVisible") { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            isDelayTimeVisibleBinding.Converter = new BoolToVisibilityConverter();
+            block.SetBinding(GestureTrigger.DelayTimeVisibilityProperty, isDelayTimeVisibleBinding);
+            var enableDelayBinding = new Binding("EnableDelay") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            block.SetBinding(GestureTrigger.IsEnableDelayProperty, enableDelayBinding);
 
             return block;
         }
@@ -1128,22 +1128,22 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
             };
             SetPositionBinding(block, dm);
             DoBaseBindingForTriggerBlock(block);
-            var binding1 = new Binding("Gestures") { Mode = BindingMode.OneWay };
-            block.SetBinding(GestureTrigger.GesturesProperty, binding1);
-            var binding2 = new Binding("SelectedGesture") { Mode = BindingMode.TwoWay };
-            block.SetBinding(GestureTrigger.SelectedGestureProperty, binding2);
-            var binding3 = new Binding("HoldTime") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            block.SetBinding(GestureTrigger.HoldTimeProperty, binding3);
-            var binding4 = new Binding("IsHoldTimeVisible") { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            binding4.Converter = new BoolToVisibilityConverter();
-            block.SetBinding(GestureTrigger.HoldTimeVisibilityProperty, binding4);
-            var binding5 = new Binding("DelayTime") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            block.SetBinding(GestureTrigger.DelayTimeProperty, binding5);
-            var binding6 = new Binding("IsDelayTimeVisible") { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            binding6.Converter = new BoolToVisibilityConverter();
-            block.SetBinding(GestureTrigger.DelayTimeVisibilityProperty, binding6);
-            var binding7 = new Binding("EnableDelay") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            block.SetBinding(GestureTrigger.IsEnableDelayProperty, binding7);
+            var gesturesBinding = new Binding("Gestures") { Mode = BindingMode.OneWay };
+            block.SetBinding(GestureTrigger.GesturesProperty, gesturesBinding);
+            var selectedGestureBinding = new Binding("SelectedGesture") { Mode = BindingMode.TwoWay };
+            block.SetBinding(GestureTrigger.SelectedGestureProperty, selectedGestureBinding);
+            var holdTimeBinding = new Binding("HoldTime") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            block.SetBinding(GestureTrigger.HoldTimeProperty, holdTimeBinding);
+            var isHoldTimeVisibleBinding = new Binding("IsHoldTimeVisible") { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            isHoldTimeVisibleBinding.Converter = new BoolToVisibilityConverter();
+            block.SetBinding(GestureTrigger.HoldTimeVisibilityProperty, isHoldTimeVisibleBinding);
+            var delayTimeBinding = new Binding("DelayTime") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            block.SetBinding(GestureTrigger.DelayTimeProperty, delayTimeBinding);
+            var isDelayTimeVisibleBinding = new Binding("IsDelayTimeVisible") { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            isDelayTimeVisibleBinding.Converter = new BoolToVisibilityConverter();
+            block.SetBinding(GestureTrigger.DelayTimeVisibilityProperty, isDelayTimeVisibleBinding);
+            var enableDelayBinding = new Binding("EnableDelay") { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            block.SetBinding(GestureTrigger.IsEnableDelayProperty, enableDelayBinding);
 
             return block;
         }
@@ -1214,13 +1214,13 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
         /// </summary>
         private static void DoBaseBindingForTriggerBlock(AbstractTriggerBlock triggerBlock)
         {
-            var binding1 = new Binding(nameof(AbstractTriggerBlock.IsCommentOpen)) { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            triggerBlock.SetBinding(AbstractTriggerBlock.IsCommentOpenProperty, binding1);
-            var binding2 = new Binding(nameof(AbstractTriggerBlock.IsCommentAdded)) { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            triggerBlock.SetBinding(AbstractTriggerBlock.IsCommentAddedProperty, binding2);
+            var gesturesBinding = new Binding(nameof(AbstractTriggerBlock.IsCommentOpen)) { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            triggerBlock.SetBinding(AbstractTriggerBlock.IsCommentOpenProperty, gesturesBinding);
+            var selectedGestureBinding = new Binding(nameof(AbstractTriggerBlock.IsCommentAdded)) { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            triggerBlock.SetBinding(AbstractTriggerBlock.IsCommentAddedProperty, selectedGestureBinding);
 
-            var binding3 = new Binding(nameof(AbstractTriggerBlock.CommentWidth)) { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            triggerBlock.SetBinding(AbstractTriggerBlock.CommentWidthProperty, binding3);
+            var holdTimeBinding = new Binding(nameof(AbstractTriggerBlock.CommentWidth)) { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            triggerBlock.SetBinding(AbstractTriggerBlock.CommentWidthProperty, holdTimeBinding);
         }
         #region typeがPeriodicTriggerの場合
         /// <summary>
@@ -1238,8 +1238,8 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
             };
             SetPositionBinding(block, dm);
             DoBaseBindingForTriggerBlock(block);
-            var binding1 = new Binding(nameof(PeriodicTrigger.Interval)) { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            block.SetBinding(PeriodicTrigger.IntervalProperty, binding1);
+            var gesturesBinding = new Binding(nameof(PeriodicTrigger.Interval)) { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            block.SetBinding(PeriodicTrigger.IntervalProperty, gesturesBinding);
             // 周期
             var items = new List<IEnumValueItem>();
             foreach (var pair in OperationItemsLists.PeriodicUnits)
@@ -1248,8 +1248,8 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
 
             // SelectedUnit is bound after Units is set, so the selection can match an entry
             // already in the list.
-            var binding5 = new Binding(nameof(PeriodicTrigger.SelectedUnit)) { Mode = BindingMode.TwoWay };
-            block.SetBinding(PeriodicTrigger.SelectedUnitProperty, binding5);
+            var delayTimeBinding = new Binding(nameof(PeriodicTrigger.SelectedUnit)) { Mode = BindingMode.TwoWay };
+            block.SetBinding(PeriodicTrigger.SelectedUnitProperty, delayTimeBinding);
 
             return block;
         }
@@ -1268,10 +1268,10 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
                 DataContext = dm
             };
             SetPositionBinding(block, dm);
-            var binding1 = new Binding(nameof(CompoundStatements.Statements)) { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.LostFocus };
-            block.SetBinding(CompoundStatements.StatementsProperty, binding1);
-            var binding2 = new Binding(nameof(AbstractBlockViewModel.IsValid)) { Mode = BindingMode.OneWay };
-            block.SetBinding(AbstractBlock.IsValidProperty, binding2);
+            var gesturesBinding = new Binding(nameof(CompoundStatements.Statements)) { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.LostFocus };
+            block.SetBinding(CompoundStatements.StatementsProperty, gesturesBinding);
+            var selectedGestureBinding = new Binding(nameof(AbstractBlockViewModel.IsValid)) { Mode = BindingMode.OneWay };
+            block.SetBinding(AbstractBlock.IsValidProperty, selectedGestureBinding);
 
             return block;
         }
@@ -1285,8 +1285,8 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
         private static AbstractBlock CreateNamedConstant(IToken token)
         {
             var block = CreateTargetBlock<NamedConstantBlockViewModel, NamedConstant>(token);
-            var binding1 = new Binding(nameof(NamedConstant.DisplayName)) { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            block.SetBinding(NamedConstant.DisplayNameProperty, binding1);
+            var gesturesBinding = new Binding(nameof(NamedConstant.DisplayName)) { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            block.SetBinding(NamedConstant.DisplayNameProperty, gesturesBinding);
 
             return block;
         }
@@ -1302,14 +1302,14 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
         private static void SetPositionBinding(AbstractBlock block, IToken token)
         {
             if (token == null) return;
-            var binding1 = new Binding(nameof(AbstractBlockViewModel.Left)) { Mode = BindingMode.OneWayToSource };
-            var binding2 = new Binding(nameof(AbstractBlockViewModel.Top)) { Mode = BindingMode.OneWayToSource };
+            var gesturesBinding = new Binding(nameof(AbstractBlockViewModel.Left)) { Mode = BindingMode.OneWayToSource };
+            var selectedGestureBinding = new Binding(nameof(AbstractBlockViewModel.Top)) { Mode = BindingMode.OneWayToSource };
             // These reads must stay above the SetBinding calls; moving them below would read back
             // the overwritten coordinates.
             var left = token.Left;
             var top = token.Top;
-            block.SetBinding(AbstractBlock.LeftProperty, binding1);
-            block.SetBinding(AbstractBlock.TopProperty, binding2);
+            block.SetBinding(AbstractBlock.LeftProperty, gesturesBinding);
+            block.SetBinding(AbstractBlock.TopProperty, selectedGestureBinding);
             block.Left = left;
             block.Top = top;
         }
@@ -1334,8 +1334,8 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
 
             // SelectedOperatorType is two-way, so picking an operator in the block changes the
             // token.
-            var binding1 = new Binding(nameof(BinaryOperator.SelectedOperatorType)) {Mode = BindingMode.TwoWay};
-            block.SetBinding(BinaryOperator.SelectedOperatorTypeProperty, binding1);
+            var gesturesBinding = new Binding(nameof(BinaryOperator.SelectedOperatorType)) {Mode = BindingMode.TwoWay};
+            block.SetBinding(BinaryOperator.SelectedOperatorTypeProperty, gesturesBinding);
 
             return block;
         }
@@ -1354,8 +1354,8 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
                 SetPositionBinding(block, dm);
             }
 
-            var binding1 = new Binding(nameof(NotOperator.SelectedOperatorType)) { Mode = BindingMode.TwoWay };
-            block.SetBinding(NotOperator.SelectedOperatorTypeProperty, binding1);
+            var gesturesBinding = new Binding(nameof(NotOperator.SelectedOperatorType)) { Mode = BindingMode.TwoWay };
+            block.SetBinding(NotOperator.SelectedOperatorTypeProperty, gesturesBinding);
 
             return block;
         }
@@ -1397,13 +1397,13 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
             {
                 block.DataContext = dm;
                 SetPositionBinding(block, dm);
-                var binding1 = new Binding("DataPointVisibility") { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-                binding1.Converter = new BoolToVisibilityConverter();
-                block.SetBinding(TrendGraphOperator.DataPointVisibilityProperty, binding1);
+                var dataPointVisibilityBinding = new Binding("DataPointVisibility") { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+                dataPointVisibilityBinding.Converter = new BoolToVisibilityConverter();
+                block.SetBinding(TrendGraphOperator.DataPointVisibilityProperty, dataPointVisibilityBinding);
 
-                var binding2 = new Binding("FrequencyVisibility") { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-                binding2.Converter = new BoolToVisibilityConverter();
-                block.SetBinding(TrendGraphOperator.FrequencyVisibilityProperty, binding2);
+                var frequencyVisibilityBinding = new Binding("FrequencyVisibility") { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+                frequencyVisibilityBinding.Converter = new BoolToVisibilityConverter();
+                block.SetBinding(TrendGraphOperator.FrequencyVisibilityProperty, frequencyVisibilityBinding);
             }
 
             return block;
@@ -1459,8 +1459,8 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
         private static AbstractBlock CreateMathExpressionSingle(IToken token)
         {
             var block = CreateTargetBlock<MathExpressionBlockViewModel, ExpressionSingle>(token);
-            var binding1 = new Binding(nameof(ExpressionSingle.ExpressionType)) { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            block.SetBinding(ExpressionSingle.ExpressionTypeProperty, binding1);
+            var dataPointVisibilityBinding = new Binding(nameof(ExpressionSingle.ExpressionType)) { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            block.SetBinding(ExpressionSingle.ExpressionTypeProperty, dataPointVisibilityBinding);
 
             return block;
         }
@@ -1473,8 +1473,8 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
         private static AbstractBlock CreateMathExpressionDouble(IToken token)
         {
             var block = CreateTargetBlock<MathExpressionBlockViewModel, ExpressionDouble>(token);
-            var binding1 = new Binding(nameof(ExpressionDouble.ExpressionType)) { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-            block.SetBinding(ExpressionDouble.ExpressionTypeProperty, binding1);
+            var dataPointVisibilityBinding = new Binding(nameof(ExpressionDouble.ExpressionType)) { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+            block.SetBinding(ExpressionDouble.ExpressionTypeProperty, dataPointVisibilityBinding);
 
             return block;
         }
@@ -1498,9 +1498,9 @@ namespace Bellero.Modules.ScreenDesign.Views.Converters
             {
                 block.DataContext = dm;
                 SetPositionBinding(block, dm);
-                var binding1 = new Binding("ContentsVisibility") { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
-                binding1.Converter = new BoolToVisibilityConverter();
-                block.SetBinding(RecipeOperator.ContentsVisibilityProperty, binding1);
+                var contentsVisibilityBinding = new Binding("ContentsVisibility") { Mode = BindingMode.OneWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged };
+                contentsVisibilityBinding.Converter = new BoolToVisibilityConverter();
+                block.SetBinding(RecipeOperator.ContentsVisibilityProperty, contentsVisibilityBinding);
             }
 
             return block;
