@@ -31,19 +31,19 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
         protected override void GetSaveDictionaryInternal(IDictionary<string, object> dictionary, bool needValidationID)
         {
             dictionary.Add("Type", this.TypeString);
-            TokenNode tokenNode = base.ParentNode.Children[0].ToTokenNode();
-            TokenNode tokenNode2 = base.ParentNode.Children[1].ToTokenNode();
-            if (tokenNode.Token != null)
+            TokenNode destinationNode = base.ParentNode.Children[0].ToTokenNode();
+            TokenNode sourceNode = base.ParentNode.Children[1].ToTokenNode();
+            if (destinationNode.Token != null)
             {
-                dictionary.Add("Destination", (tokenNode.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? tokenNode.Token.GetSaveDictionary());
+                dictionary.Add("Destination", (destinationNode.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? destinationNode.Token.GetSaveDictionary());
             }
 
-            if (tokenNode2.Token == null)
+            if (sourceNode.Token == null)
             {
                 return;
             }
 
-            dictionary.Add("Source", (tokenNode2.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? tokenNode2.Token.GetSaveDictionary());
+            dictionary.Add("Source", (sourceNode.Token as AbstractToken)?.GetCloneDictionary(needValidationID) ?? sourceNode.Token.GetSaveDictionary());
         }
     }
 }

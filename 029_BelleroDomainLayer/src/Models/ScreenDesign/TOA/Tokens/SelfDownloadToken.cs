@@ -111,22 +111,22 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             // argument list keeps its six positions.
             string target = first?.ToScript() ?? Expressions.Names.IdentifierNameNode.DummyString;
             
-            var seconde    = this.ParentNode
+            var second    = this.ParentNode
                              .Children[1].ToTokenNode()?.Token as AbstractToken;
 
-            string object1 = seconde?.ToScript() ?? Expressions.Names.IdentifierNameNode.DummyString;
+            string folder = second?.ToScript() ?? Expressions.Names.IdentifierNameNode.DummyString;
            
-            var thrid = this.ParentNode
+            var third = this.ParentNode
                             .Children[2].ToTokenNode()?.Token as AbstractToken;
 
 
-            string object2 = thrid?.ToScript() ?? Expressions.Names.IdentifierNameNode.DummyString;
+            string user = third?.ToScript() ?? Expressions.Names.IdentifierNameNode.DummyString;
             
             var fourth = this.ParentNode.
                               Children[3]
                               .ToTokenNode()?.Token as AbstractToken;
 
-            string object3 = fourth?.ToScript() ?? Expressions.Names.IdentifierNameNode.DummyString;
+            string password = fourth?.ToScript() ?? Expressions.Names.IdentifierNameNode.DummyString;
 
             // Example: address, folder, user and password blocks with mode 0 and port 21 give
             // "SelfDownload(a, d, u, p, 0, 21);". Mode is written as its number.
@@ -135,11 +135,11 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens
             builder.Append("(");
             builder.Append(target);
             builder.Append(", ");
-            builder.Append(object1);
+            builder.Append(folder);
             builder.Append(", ");
-            builder.Append(object2);
+            builder.Append(user);
             builder.Append(", ");
-            builder.Append(object3);
+            builder.Append(password);
             builder.Append(", ");
             builder.Append((int)this.Mode);
             builder.Append(", ");
