@@ -17,7 +17,7 @@ using Bellero.SharedInterfaces.Extensions;
     /// </summary>
     internal class Compatibility_HMI_43730 : ICompatibilityMigrator
     {
-        // CORE-23630: Ensures that screens that failed to load due to DLL referencing issue creating correct Graphical Object instances are loaded/validated properly.
+        // Ensures that screens that failed to load due to DLL referencing issue creating correct Graphical Object instances are loaded/validated properly.
         // These screen are not migrated in earlier migration (Compatibility_HMI_43333)
         [NonSerialized]
         private IPropertyValidationManager validator;

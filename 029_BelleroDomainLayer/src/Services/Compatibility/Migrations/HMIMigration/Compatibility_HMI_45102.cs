@@ -9,7 +9,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
 
     /// <summary>
     /// Revert the max variable check changes for level 1.
-    /// CORE-23463: Validation: Project validation does not report invalid tag props.
+    /// Validation: Project validation does not report invalid tag props.
     /// </summary>
     internal class Compatibility_HMI_45102 : BaseCompatibilityMigrator, ICompatibilityMigrator
     {

@@ -32,7 +32,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
         /// </summary>
         public void Migrate()
         {
-            /* CORE-23138 : Removal of indirect reference to models in Target.json due to inconsistent handling of invalid chars
+            /* Removal of indirect reference to models in Target.json due to inconsistent handling of invalid chars
              * Addressed by removing the ERROR_INVALIDCHARACTERS feedbackitem created by HMI.
              * And the migration code forces the validation and moves the unhandled characters to the message and invokes validation.
              */
