@@ -142,7 +142,7 @@ namespace Bellero.DomainLayer.Services.CrossReference
                                     NextItems = new List<IFilterItem> {new PropertyFilterItem()}
                                 });
 
-            // #24705: screen is discard candidate to prevent memory increment.
+            // The screen is a discard candidate to prevent memory increment.
             if (!isAnyLoaded)
             {
                 _targetService?.ScreenService?.RegisterCandidateUnload(screen);

@@ -21,7 +21,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
 {
     /// <summary>
     /// Class created to resolve the type mitchmatch errors.
-    /// In Task #47245 introduced a new logic of finding the mitchmatch errors for the 
+    /// A newer logic finds the mitchmatch errors for the 
     /// properties in the popups. 
     /// </summary>
     internal class Compatibility_HMI_47245 : HMIMigrations.BaseCompatibilityMigrator, ICompatibilityMigrator
