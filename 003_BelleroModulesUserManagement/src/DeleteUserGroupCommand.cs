@@ -125,7 +125,7 @@ namespace Bellero.Modules.UserManagement
       // limit.
       return ServiceBase.AddRangeAsync(
         models,
-        new AddOperationOptions(AddOperationOption.None) { IgnoreLimits = true },
+        new AddOperationOptions(AddOperationOption.BackupAndKeepIds) { IgnoreLimits = true },
         cancellationToken);
     }
   }
