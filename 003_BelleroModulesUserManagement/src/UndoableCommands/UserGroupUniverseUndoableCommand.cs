@@ -28,8 +28,8 @@ namespace Bellero.Modules.UserManagement.UndoableCommands
         public IEnumerable<int> UserGroups;
         /// <summary>
         /// Static, so the counter is shared by every instance and temp file names stay distinct
-        /// across commands; it is decremented when a file is consumed, so a later save can reuse
-        /// that number.
+        /// across commands; it is decremented when the file of the latest number is consumed, so a
+        /// later save can reuse that number.
         /// </summary>
         private static int _tempFileId;
         private readonly IDictionary<UndoableAction, Action> _redoActionDictionary;
@@ -262,7 +262,10 @@ namespace Bellero.Modules.UserManagement.UndoableCommands
                 if (this._undoableAction == UndoableAction.Add || this._undoableAction == UndoableAction.Paste)
                 {
                     File.Delete(this._fileName);
-                    _tempFileId -= 1;
+                    if (this._fileName == this.BasePath + "\\" + _tempFileId + "UserGroup.dat")
+                    {
+                        _tempFileId -= 1;
+                    }
                 }
             }
         }
