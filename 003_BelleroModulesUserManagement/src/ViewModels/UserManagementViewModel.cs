@@ -226,6 +226,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
             {
                 _currentGridViewModel = value;
                 NotifyOfPropertyChange(() => CurrentGridViewModel);
+                ShowPasswordCommand.RaiseCanExecuteChanged();
             }
         }
         /// <summary>
@@ -343,7 +344,7 @@ namespace Bellero.Modules.UserManagement.ViewModels
         /// <summary>
         /// Gets whether the given action may be executed.
         /// </summary>
-        public bool CanShowPassword => true;
+        public bool CanShowPassword => CurrentGridViewModel != null;
 
         /// <summary>
         /// Act on the show password button.
