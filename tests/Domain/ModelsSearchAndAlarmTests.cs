@@ -121,5 +121,17 @@ namespace Bellero.Tests.DomainLayer
             Assert.Equal(ErrorLevels.BuildError, Check("ExportData.OutputFileName", "Alarm/Data"));
             Assert.Equal(ErrorLevels.NoError, Check("ExportData.FolderName", "Logs/Alarms"));
         }
+
+        [Fact]
+        public void TheAlarmExportScriptKeepsTheBackslashOfItsFileName()
+        {
+            var allAlarm = GlobalActionParserTests.Answers.Create<IAllAlarm>(new Dictionary<string, object>
+            {
+                ["Enabled"] = false, ["SelectedWriteOption"] = default(WriteDataTo), ["AppendDateTime"] = false, ["DetectModification"] = false,
+                ["FolderName"] = "Logs", ["OutputFileName"] = "Line1\\Alarms", ["SaveStatus"] = 0, ["ErrorStatus"] = 0,
+            });
+
+            Assert.Contains("OutputFileName = \"Line1\\\\Alarms\",", new AlarmExportLuaGenerator().GenerateAlarmExportLua(allAlarm));
+        }
     }
 }
