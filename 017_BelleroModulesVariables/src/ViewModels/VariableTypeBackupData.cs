@@ -19,7 +19,7 @@ namespace Bellero.Modules.Variables.ViewModels
         {
             _service = service;
             Ids = ids;
-            ObjectType = ObjectType.Variable;
+            ObjectType = ObjectType.VariableType;
             Metadata = new Dictionary<string, string>
             {
                 {"UdtSubTypes", udtSubType}
