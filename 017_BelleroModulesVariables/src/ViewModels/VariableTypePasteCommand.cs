@@ -52,7 +52,7 @@ namespace Bellero.Modules.Variables.ViewModels
         }
 
         /// <summary>
-        /// Reported as Variable, matching the ObjectType set in VariableTypeBackupData.
+        /// Reported as Variable.
         /// </summary>
         protected override ObjectType ObjectType => ObjectType.Variable;
 
