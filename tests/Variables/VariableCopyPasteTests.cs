@@ -52,5 +52,34 @@ namespace Bellero.Tests.Variables
             Assert.Equal(new[] { "DINT", "DINT" }, variables.Select(v => v.DataType));
             Assert.Equal(2, variables.Select(v => v.UniqueId).Distinct().Count());
         }
+
+        [Fact]
+        public async Task ACopiedArrayIsPastedInTheArraysAndNotInTheVariables()
+        {
+            var events = new EventManagerImpl(new Prism.Events.EventAggregator());
+            var provider = DomainServicesTests.StartDesigner(events);
+            provider.RegisterSingleton<IBindingSelectorDialogManager, BindingSelectorDialogManager>();
+            provider.RegisterSingleton<IApplicationService, ApplicationService>();
+            provider.Register<IProgressService>(() => null);
+            var project = DomainServicesTests.OpenProject(provider);
+            var context = new ApplicationContext(events);
+            context.SetCurrentEditor(new CurrentEditorTests.Editor(project));
+            var service = provider.Resolve<IServiceClientFactory>().GetInstance<IVariableService>(project);
+            var arrays = new ArrayEditorViewModel(provider, provider.Resolve<IDomainServiceProvider>(), new VariableTypeProvider(provider));
+            arrays.Activate(project);
+            arrays.AddCommand.Execute("INT");
+            Assert.True(SpinWait.SpinUntil(() => service.GetByFilterAsync<VariableType>().ToListAsync().Result.Count == 1, 5000));
+
+            await arrays.PageSource.RefreshAsync();
+            arrays.SelectedRanges = new Bellero.ThemesShared.Controls.RangeCollection { new Bellero.ThemesShared.Controls.Range(0, 0) };
+            var clipboard = new ClipboardService(provider);
+            await clipboard.Copy(await arrays.Copy(UndoableAction.Copy));
+            var variables = new VariableEditorViewModel(provider, provider.Resolve<IDomainServiceProvider>(), new VariableTypeProvider(provider));
+            Assert.False(variables.CanPaste(clipboard.GetClipboardInfo()));
+            Assert.True(arrays.CanPaste(clipboard.GetClipboardInfo()));
+            await arrays.Paste(clipboard.GetClipboardInfo());
+
+            Assert.Equal(2, (await service.GetByFilterAsync<VariableType>().ToListAsync()).Count);
+        }
     }
 }
