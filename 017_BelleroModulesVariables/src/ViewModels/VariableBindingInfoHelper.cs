@@ -22,13 +22,14 @@ internal class VariableBindingInfoHelper
 
     /// <summary>
     /// Everything before the last dot of the binding text, so "Motor1.Speed" gives "Motor1". Text
-    /// with no dot makes LastIndexOf return -1 and Substring throws.
+    /// with no dot is the variable's name itself.
     /// </summary>
     public string NewBindingSourceVarFullName
     {
         get
         {
-            return this.NewBindingText.Substring(0, this.NewBindingText.LastIndexOf('.'));
+            var index = this.NewBindingText.LastIndexOf('.');
+            return index < 0 ? this.NewBindingText : this.NewBindingText.Substring(0, index);
         }
     }
 }
