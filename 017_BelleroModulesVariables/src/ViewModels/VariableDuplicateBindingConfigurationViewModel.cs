@@ -455,7 +455,7 @@ namespace Bellero.Modules.Variables.ViewModels
                 bindingInfo.UndefinedBindingSources.Add(new UndefinedSourceInfo(
                     new BindingSource
                     {
-                        ObjectFullName = valBindingVal.BindingText.Substring(0, valBindingVal.BindingText.LastIndexOf('.')),
+                        ObjectFullName = valBindingVal.BindingText.LastIndexOf('.') < 0 ? valBindingVal.BindingText : valBindingVal.BindingText.Substring(0, valBindingVal.BindingText.LastIndexOf('.')),
                         PropertyFullName = valProp.FullName
                     },
                     // we should make the list to grow and not change the size on the go
@@ -472,9 +472,10 @@ namespace Bellero.Modules.Variables.ViewModels
         {
             var varName = bindingText.Replace(UndefinedBindingPrefix, string.Empty).Replace(LocalVariableBindingPrefix, string.Empty);
             // This strips the undefined and local-variable prefixes and drops the last member. For
-            // example, "@Var.Motor1.Speed" gives "Motor1". A text with no dot makes LastIndexOf
-            // return -1, and Substring then throws.
-            return varName.Substring(0, varName.LastIndexOf('.'));
+            // example, "@Var.Motor1.Speed" gives "Motor1". A text with no dot is the variable's
+            // name itself.
+            var index = varName.LastIndexOf('.');
+            return index < 0 ? varName : varName.Substring(0, index);
         }
         protected async Task<bool> ValidateBindings(bool canCalculateAddress = false)
         {
