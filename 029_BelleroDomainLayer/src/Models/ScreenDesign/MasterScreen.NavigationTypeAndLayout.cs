@@ -31,8 +31,8 @@ namespace Bellero.DomainLayer.Models.ScreenDesign
 
             // Switches and screens are captured before the children are removed, so they survive
             // the change and are handed back to the new layout afterwards.
-            RemoveChildrenForNavigationTypeChange ();
             IPropertyObject screens = GetScreens();
+            RemoveChildrenForNavigationTypeChange ();
 
             MasterScreenType = newNavigationTypeString;
             // Clearing the cached script makes the next Script access resolve against the new
