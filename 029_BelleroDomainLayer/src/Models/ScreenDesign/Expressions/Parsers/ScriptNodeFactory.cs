@@ -334,7 +334,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Parsers
                                     CreateRightShiftExpressionFromDictionary)
                     },
                     {
-                        Microsoft.CodeAnalysis.CSharp.SyntaxKind.CoalesceExpression,
+                        Microsoft.CodeAnalysis.CSharp.SyntaxKind.UnsignedRightShiftExpression,
                         new Tuple<Func<ITargetService, IPropertyObject, SyntaxNode, IExpressionParser, ScriptNode>,
                             Func<ITargetService, IPropertyObject, IDictionary<string, object>, IExpressionParser,
                                 ScriptNode>>(CreateUnsignedRightShiftExpressionFromSyntaxNode,
