@@ -327,7 +327,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
         private static IDictionary<string, object> GetLanguageChangeOperatorDownloadSourceDictionary(ScriptNode node)
         {
             object valueObject = null;
-            if (node.Children.Count > 1)
+            if (node.Children.Count > 1 && node.Children[1].Children.Count > 0)
             {
                 // The language value is the first child of the first argument, converted to target
                 // data. It stays null when the call has no arguments.
