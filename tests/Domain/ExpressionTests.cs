@@ -74,6 +74,21 @@ namespace Bellero.Tests.DomainLayer
         }
 
         [Fact]
+        public void ALanguageChangeWithoutArgumentsLeavesTheLanguageUnset()
+        {
+            var method = (IDictionary<string, object>)ParseWithoutVariables("LanguageChange()").GetSourceDictionary()["Method"];
+
+            Assert.Null(method["Value"]);
+        }
+
+        [Fact]
+        public void AnUnsignedRightShiftIsKeptAndANullCoalescingIsNotTakenForOne()
+        {
+            Assert.Equal("8>>>1", ParseWithoutVariables("8 >>> 1").ToString());
+            Assert.Equal(string.Empty, ParseWithoutVariables("8 ?? 1").ToString());
+        }
+
+        [Fact]
         public void AUnaryPlusIsComputedInLua()
         {
             var node = ExpressionParser.CreateSingleLineParser(true).Parse(null, null, "2 * +3");
