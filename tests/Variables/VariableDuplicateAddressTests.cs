@@ -86,6 +86,39 @@ namespace Bellero.Tests.Variables
             Assert.Equal("D101, D102, D103", Assert.Single(page.AvailableBindings).NextValue);
         }
 
+        [Fact]
+        public async Task CopiesOfAVariableBoundToAnotherByItsNameAloneAreBoundToTheNextNames()
+        {
+            var (wizard, duplicate, _, _) = await OpenWizardAsync(new WordPlc(1000), factory =>
+            {
+                var source = VariableAddAction.CreateNewItemToAdd(factory, "R0", "INT");
+                source.FullName = source.Name;
+                var bound = BoundTo(factory, "U", source);
+                ((BindingValue)bound.Value).BindingText = source.Name;
+                return new[] { source, bound };
+            }, new Range(1, 1));
+            await wizard.NextAsync();
+
+            await wizard.NextAsync();
+            Assert.IsNotType<VariableDuplicateBindingConfigurationViewModel>(wizard.CurrentPage);
+            Assert.Equal(new[] { "R1", "R2" }, duplicate.VariablesToCreate.Select(v => v.Value).OfType<BindingValue>().Select(b => b.BindingText).OrderBy(t => t));
+        }
+
+        [Fact]
+        public async Task CopiesOfAVariableBoundToAMissingVariableByItsNameAloneAreBoundToTheNextNames()
+        {
+            var (wizard, duplicate, _, _) = await OpenWizardAsync(new WordPlc(1000), factory =>
+            {
+                var bound = VariableAddAction.CreateNewItemToAdd(factory, "U", "INT");
+                bound.Value = new BindingValue(BindingType.Variable, "P0", bindingSources: new[] { new BindingSource { ObjectType = ObjectType.Variable, ObjectFullName = "P0" } });
+                return new[] { bound };
+            });
+            await wizard.NextAsync();
+
+            await wizard.NextAsync();
+            Assert.Equal(new[] { "P1", "P2" }, duplicate.VariablesToCreate.Select(v => v.Value).OfType<BindingValue>().Select(b => b.BindingText).OrderBy(t => t));
+        }
+
         private static Variable BoundTo(IPropertyObjectFactory factory, string name, Variable source)
         {
             var variable = VariableAddAction.CreateNewItemToAdd(factory, name, "INT");
