@@ -230,9 +230,11 @@ namespace Bellero.Modules.DataLogging.UndoRedoCommands
 
         private bool SaveTempLocation()
         {
-            // Each call takes a new name; with counter 3 this gives
+            // Each call takes a new name whose file is not there yet; with counter 3 this gives
             // "<temp>\3DataLoggingRecord.dat".
-            _fileName = ProjectPaths.TempDirectoryName + "\\" + _tempFileId++ + "DataLoggingRecord.dat";
+            do
+                _fileName = ProjectPaths.TempDirectoryName + "\\" + _tempFileId++ + "DataLoggingRecord.dat";
+            while (File.Exists(_fileName));
             string data = GetjsonData();
             if (!string.IsNullOrEmpty(data))
             {
