@@ -84,13 +84,13 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
                 return;
             }
 
-            var levelError = ErrorLevels.Error;
+            var levelError = ErrorLevels.None;
             var sources = (this.SourceValue["Contents"] as IList<object>).OfType<IDictionary<string, object>>();
-            // The level is Unapproved when any entry fails to resolve and Error otherwise, and an
-            // error entry is added in both cases.
+            // The level is Error when any entry fails to resolve and None otherwise, which clears
+            // an earlier error.
             if (sources.Any(x => this.SynchronizeSourceObject(x) == null))
             {
-                levelError = ErrorLevels.Unapproved;
+                levelError = ErrorLevels.Error;
             }
 
             (this.TargetProperty as IBindableProperty)?.AddError(new ErrorIdentifier(levelError, "ERROR_MESSAGE_UNDEFINED", this.TargetProperty.Name));
