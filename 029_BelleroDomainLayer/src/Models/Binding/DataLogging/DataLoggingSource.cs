@@ -114,13 +114,13 @@ namespace Bellero.DomainLayer.Models.Binding.DataLogging
             // SourceObject.
             SynchronizeSourceObject();
             SynchronizeSourceProperty();
-            // An error is added whenever a target property exists, even after a successful
-            // resolve; only its level differs, Undefined when no group was found.
+            // An entry is added whenever a target property exists: Error when no group was found,
+            // None after a successful resolve, which clears an earlier error.
             if (TargetProperty != null)
             {
-                ErrorLevels errorLevel = ErrorLevels.Error;
+                ErrorLevels errorLevel = ErrorLevels.None;
                 if (SourceObject == null)
-                    errorLevel = ErrorLevels.Undefined;
+                    errorLevel = ErrorLevels.Error;
                 (TargetProperty as IBindableProperty)
                     ?.AddError(
                         new Bellero.DomainLayer.Interface.Models.Validations.ErrorIdentifier(errorLevel, "ERROR_MESSAGE_UNDEFINED", TargetProperty.Name));
