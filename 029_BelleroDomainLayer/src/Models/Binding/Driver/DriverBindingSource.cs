@@ -121,12 +121,11 @@ namespace Bellero.DomainLayer.Models.Binding.Driver
                 return;
             }
 
-            // Starts at ERROR and drops to NO_ERROR when the source object is null, the reverse of
-            // what the message key suggests; callers depend on this mapping as it stands.
-            ErrorLevels level = ErrorLevels.ERROR;
+            // Error when the equipment is not found; None otherwise, which clears an earlier error.
+            ErrorLevels level = ErrorLevels.None;
             if (SourceObject == null)
             {
-                level = ErrorLevels.NoError;
+                level = ErrorLevels.ERROR;
             }
             (TargetProperty as IBindableProperty)?.AddError(new ErrorIdentifier(level, "ERROR_MESSAGE_UNDEFINED", TargetProperty.Name));
         }
