@@ -420,11 +420,11 @@ namespace Bellero.DomainLayer.Models.Alarm
 
         public override bool SetPropertyValue(IProperty property, IPropertyValue value)
         {
-            // Every Enable write publishes the value currently held by the property before the new
-            // one is compared or applied, even when the value is unchanged.
+            // Every Enable write publishes the new value before it is compared or applied, even
+            // when the value is unchanged.
             if (property.Name.Equals("Enable"))
             {
-                EventPublisher.Publish(new SystemErrorGroupEvent(((ValueProperty<bool>)property.Value).Value));
+                EventPublisher.Publish(new SystemErrorGroupEvent(((ValueProperty<bool>)value).Value));
             }
             if (Equals(property.Value, value))
             {
