@@ -133,17 +133,14 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryAssingmentEx
             }
         }
         /// <summary>
-        /// Cached after the first read, so any change to the first child afterwards is not
-        /// reflected here.
+        /// Rebuilt on each read, because the source builders change the TargetProperty list they
+        /// take from it.
         /// </summary>
         protected virtual IDictionary<string, object> LeftNode
         {
             get
             {
-                if (leftNode == null)
-                {
-                    leftNode = this.Children.First().As<ScriptNode>().GetSourceDictionary();
-                }
+                leftNode = this.Children.First().As<ScriptNode>().GetSourceDictionary();
 
                 return leftNode;
             }
@@ -182,8 +179,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.BinaryAssingmentEx
                 leftNode.GetString("ObjectName", string.Empty)
             };
 
-            // The ElementAccess entries are added to the list stored in the cached left
-            // dictionary, so calling this again appends them a second time.
+            // The ElementAccess entries are added to the list of this read's left dictionary.
             var targetProperties = leftNode.GetValue<IList<object>>("TargetProperty")?? new List<object>();
             var elementAccess = leftNode.GetValue<IEnumerable<object>>("ElementAccess", new List<object>());
             (targetProperties as List<object>)?.AddRange(elementAccess);
