@@ -1,6 +1,25 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using Bellero.DomainLayer.Interface;
+using Bellero.DomainLayer.Interface.Models.Alarm;
+using Bellero.DomainLayer.Interface.Models.DataLogging;
+using Bellero.DomainLayer.Interface.Models.Device;
+using Bellero.DomainLayer.Interface.Models.Validations;
+using Bellero.DomainLayer.Interface.Services;
+using Bellero.DomainLayer.Interface.Services.Alarm;
+using Bellero.DomainLayer.Interface.Services.DataLogging;
+using Bellero.DomainLayer.Interface.Services.Device;
+using Bellero.DomainLayer.Models.Binding.Alarm;
+using Bellero.DomainLayer.Models.Binding.DataLogging;
+using Bellero.DomainLayer.Models.Binding.Driver;
+using Bellero.DomainLayer.Models.ScreenDesign.Properties;
+using Bellero.DomainLayer.Services;
 using Bellero.DomainLayer.Services.Binding;
 using Xunit;
+using Answers = Bellero.Tests.ScreenDesignToa.GlobalActionParserTests.Answers;
 
 namespace Bellero.Tests.DomainLayer
 {
@@ -27,6 +46,79 @@ namespace Bellero.Tests.DomainLayer
 
             Assert.Null(source.SourceObject);
             Assert.Equal(true, source.SourceValue["IsUndefined"]);
+        }
+
+        [Fact]
+        public void ABindingToAlarmGroupsIsAnErrorOnlyWhenOneOfThemIsMissing()
+        {
+            var group = Answers.Create<IAlarmGroup>(new Dictionary<string, object> { ["ModelId"] = 4 });
+            var alarms = Answers.Create<IAlarmService>(new Dictionary<string, object> { ["AlarmGroups"] = new[] { group } });
+            IDictionary<string, object> Groups(int id) => new Dictionary<string, object> { ["Contents"] = new List<object> { new Dictionary<string, object> { ["Expression"] = id } } };
+
+            var levels = WithService(Answers.Create<ITargetService>(new Dictionary<string, object> { ["AlarmService"] = alarms }),
+                () => new[] { UndefinedLevel(new AlarmGroupObjectsBindingSource(Groups(4), AlarmBindObjectType.AlarmGroupObjects), s => s.Synchronize()),
+                              UndefinedLevel(new AlarmGroupObjectsBindingSource(Groups(9), AlarmBindObjectType.AlarmGroupObjects), s => s.Synchronize()) });
+
+            Assert.Equal(new[] { ErrorLevels.None, ErrorLevels.Error }, levels);
+        }
+
+        [Fact]
+        public void ABindingToADataLoggingGroupIsAnErrorOnlyWhenTheGroupIsMissing()
+        {
+            var logging = Answers.Create<ILoggingService>(new Dictionary<string, object>
+            {
+                ["FindLoggingGroupByID"] = Answers.Create<ILoggingGroup>(new Dictionary<string, object>()), ["FindLoggingGroupByName"] = null,
+            });
+
+            var levels = WithService(Answers.Create<ITargetService>(new Dictionary<string, object> { ["DataLoggingService"] = logging }),
+                () => new[] { UndefinedLevel(new DataLoggingSource(new Dictionary<string, object> { ["Expression"] = 3, ["Name"] = "Log1" }), s => s.Synchronize()),
+                              UndefinedLevel(new DataLoggingSource(new Dictionary<string, object> { ["Expression"] = -1, ["Name"] = "Gone" }), s => s.Synchronize()) });
+
+            Assert.Equal(new[] { ErrorLevels.None, ErrorLevels.Error }, levels);
+        }
+
+        [Fact]
+        public void ABindingToEquipmentIsAnErrorOnlyWhenTheEquipmentIsMissing()
+        {
+            var drivers = Answers.Create<IDriverService>(new Dictionary<string, object>
+            {
+                ["GetEquipment"] = Answers.Create<IEquipment>(new Dictionary<string, object>()), ["GetEquipmentBasedOnName"] = null,
+            });
+
+            var levels = WithService(drivers,
+                () => new[] { UndefinedLevel(new DriverBindingSource(new Dictionary<string, object> { ["Expression"] = 0, ["DriverId"] = 1, ["Name"] = "PLC1" }), s => s.Synchronize()),
+                              UndefinedLevel(new DriverBindingSource(new Dictionary<string, object> { ["Expression"] = -1, ["DriverId"] = 1, ["Name"] = "Gone" }), s => s.Synchronize()) });
+
+            Assert.Equal(new[] { ErrorLevels.None, ErrorLevels.Error }, levels);
+        }
+
+        /// <summary>The level of the undefined-source entry that synchronizing the source puts on the property it is bound to.</summary>
+        private static ErrorLevels UndefinedLevel<TSource>(TSource source, Action<TSource> synchronize)
+            where TSource : Bellero.DomainLayer.Models.Binding.BindingSource
+        {
+            var property = new Property("Value");
+            var levels = new List<ErrorLevels>();
+            property.NotifyError += (sender, e) => levels.Add(((ErrorIdentifier)e.errorIdentifier).Level);
+            source.SetTargetProperty(property, false);
+
+            synchronize(source);
+
+            return levels.Single();
+        }
+
+        /// <summary>Runs with the service registered where the binding sources look it up, and takes it away again.</summary>
+        private static TResult WithService<TService, TResult>(TService service, Func<TResult> run) where TService : class
+        {
+            DomainServiceLocator.Default.RegisterInstance(service);
+            try
+            {
+                return run();
+            }
+            finally
+            {
+                var services = (ConcurrentDictionary<Type, object>)typeof(DomainServiceLocator).GetField("_instantiatedServices", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(DomainServiceLocator.Default);
+                services.TryRemove(typeof(TService), out _);
+            }
         }
     }
 }
