@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using Bellero.DomainLayer.EventHandlers;
 using Bellero.DomainLayer.Interface;
+using Bellero.DomainLayer.Interface.EventHandlers;
 using Bellero.DomainLayer.Interface.Models.Alarm;
 using Bellero.DomainLayer.Interface.Services.Alarm;
 using Bellero.DomainLayer.Interface.Services.Binding;
@@ -13,6 +15,8 @@ using Bellero.DomainLayer.Models.ScreenDesign.Properties;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
 using Bellero.DomainLayer.Services.Alarm;
 using Bellero.DomainLayer.Services.Alarm.Intellisense;
+using Bellero.DomainLayer.Services.ScreenDesign;
+using Bellero.SharedInterfaces.Extensions;
 using Bellero.SharedInterfaces.Interfaces;
 using Bellero.Tests.ScreenDesignToa;
 using Xunit;
@@ -132,6 +136,22 @@ namespace Bellero.Tests.DomainLayer
             });
 
             Assert.Contains("OutputFileName = \"Line1\\\\Alarms\",", new AlarmExportLuaGenerator().GenerateAlarmExportLua(allAlarm));
+        }
+
+        [Fact]
+        public void SwitchingTheSystemErrorGroupOffTellsItsListenersItIsOff()
+        {
+            var handler = ServiceEventHandler.GetDefaultEventHandler();
+            var group = new AlarmFactory(new AlarmPropertyFactory(new PropertyFactory(null, null)), null, handler, null).CreateSystemAlarmGroup(1, "SystemError");
+            var published = new List<bool>();
+
+            // The alarm screen's undo command writes the value through SetPropertyValue on the group's own property.
+            using (handler.Subscribe<SystemErrorGroupEvent>(e => published.Add(e.EventArgs)))
+            {
+                group.SetPropertyValue(group.Properties.GetProperty(new[] { "Enable" }), new BoolValue(false));
+            }
+
+            Assert.Equal(new[] { false }, published);
         }
     }
 }
