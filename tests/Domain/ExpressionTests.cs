@@ -58,6 +58,16 @@ namespace Bellero.Tests.DomainLayer
         }
 
         [Fact]
+        public void AnAssignmentToAnArrayElementKeepsItsPathWhenSavedAgain()
+        {
+            var node = ParseWithoutVariables("a.b[2] += 3");
+            node.GetSourceDictionary();
+
+            // The element index is saved counted from 1.
+            Assert.Equal(new object[] { "b", 3 }, ((IDictionary<string, object>)node.GetSourceDictionary()["Method"])["Property"]);
+        }
+
+        [Fact]
         public void ExportingTheOperationLogWithAppendAppendsToTheFile()
         {
             var method = (IDictionary<string, object>)ParseWithoutVariables("ExportOperationLog.Append()").GetSourceDictionary()["Method"];
