@@ -14,12 +14,10 @@ namespace Bellero.Infrastructure.Defines
         AddRecord,
         Create,
         New,
-        UserGroupCreated,
         Paste,
         Pasted,
         PasteItem,
         PasteRecord,
-        UserGroupPasted,
         Copy,
         Cut,
         Delete,
@@ -28,7 +26,6 @@ namespace Bellero.Infrastructure.Defines
         Remove,
         REMOVED,
         RemoveRecord,
-        UserGroupRemoved,
         VariableRemoved,
         Update,
         UPDATE,
@@ -48,9 +45,14 @@ namespace Bellero.Infrastructure.Defines
         PropertyChangedUpdateModel,
         IngredientPropertyChanged,
         MemberValueChanged,
-        UserGroupChanged,
         VariableModification,
         VariablePropertyChanged,
-        Redo
+        Redo,
+        // The user group screens' words are the same actions as the plain ones that their undo
+        // command keys on.
+        UserGroupCreated = Add,
+        UserGroupPasted = Paste,
+        UserGroupRemoved = Remove,
+        UserGroupChanged = Update
     }
 }
