@@ -707,7 +707,7 @@ namespace Bellero.Modules.DataLogging.ViewModels
 
             var undoRedoAction = new AllLoggingRecordUndoRedoCommand(
                 new AllUndoRedoRecordArgs(
-                    UndoableAction.Remove,
+                    UndoableAction.Delete,
                     this._unityContainer,
                     recordModelIds: ids,
                     groupName: null,
