@@ -30,11 +30,11 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects
             var properties = entries["Properties"] as List<object>;
             properties.AddIfNotNull(PropertyFactory.GetProperty("Fill").Migrate());
 
-            // Shallow copy: the copy shares its Value list with the original Location, so adding
-            // Width and Height to it also changes the Location entry.
+            // The copy gets its own Value list, so adding Width and Height to it leaves the
+            // Location entry as it is.
             var location = GetDictionary(properties, "Location");
             var groupLocation = location != null
-                ? new Dictionary<string, object> (location)
+                ? new Dictionary<string, object> (location) { ["Value"] = new List<object> (location["Value"] as List<object>) }
                 : null;
             if (groupLocation != null)
             {
@@ -63,9 +63,9 @@ namespace Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects
                     var position = GetDictionary(innerProperties as List<object>, "Location");
                     if (position != null)
                     {
-                        // Same shallow copy as the group position; Width and Height end up in the
-                        // child's Location value list as well.
-                        var innerPosition = new Dictionary<string, object> (position);
+                        // Copied with its own Value list, as the group position is; Width and Height
+                        // stay out of the child's Location.
+                        var innerPosition = new Dictionary<string, object> (position) { ["Value"] = new List<object> (position["Value"] as List<object>) };
                         innerPosition["Name"] = "_OriginalPosition";
                         var innerPositionProperty = innerPosition["Value"] as List<object>;
                         innerPositionProperty.AddIfNotNull(GetDictionary(innerProperties as List<object>, "Width"));
