@@ -627,11 +627,10 @@ namespace Bellero.Modules.Download
             var blockSize = TargetMemoryBlockSizes[TargetOS.WIN];
             if (TargetModelOs.ContainsKey(targetModel))
             {
-                // Throws KeyNotFoundException when the model maps to KANPAI, because
-                // TargetMemoryBlockSizes has no KANPAI entry; the same holds for any OS value
-                // missing from that table. Models 1001 to 1008 and 2001 to 2015 all map to KANPAI,
-                // so they reach this. Models missing from TargetModelOs never get here and keep
-                // the WIN size of 4096.
+                // Every OS value used in TargetModelOs has an entry in TargetMemoryBlockSizes;
+                // models 1001 to 1008 and 2001 to 2015 map to KANPAI and get 1024. An OS value
+                // missing from that table (LT4000, KABUTO) would throw KeyNotFoundException here.
+                // Models missing from TargetModelOs never get here and keep the WIN size of 4096.
                 blockSize = TargetMemoryBlockSizes[TargetModelOs[targetModel]];
             }
             return blockSize;
