@@ -8,6 +8,7 @@ using Bellero.LanreLix.Classes.V30;
 using Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties;
 using Bellero.LanreLix.Common;
 using Xunit;
+using Canvas = Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Canvas;
 
 namespace Bellero.Tests.Migration
 {
@@ -85,6 +86,25 @@ namespace Bellero.Tests.Migration
             Assert.Equal(2, conditions.Count);
             var second = (IDictionary<string, object>)((List<object>)((IDictionary<string, object>)conditions[1])["Value"]).Single();
             Assert.Equal(100, ValueOf(second, "LhsValue"));
+        }
+
+        [Fact]
+        public void ACanvasKeepsOnlyLeftAndTopInTheLocationOfItselfAndOfItsChild()
+        {
+            Utility.Init(null, new ServiceLocator());
+            var canvas = new XElement("Canvas", new XElement("Property", new XAttribute("ID", "Canvas.Left"), "20"),
+                new XElement("Property", new XAttribute("ID", "Width"), "200"),
+                new XElement("Rectangle", new XElement("Property", new XAttribute("ID", "Type"), "Rectangle"),
+                    new XElement("Property", new XAttribute("ID", "Canvas.Left"), "5"), new XElement("Property", new XAttribute("ID", "Width"), "50")));
+
+            var group = new Canvas(new XDocument(canvas).CreateNavigator().SelectSingleNode("Canvas"), new GraphicObjectFactory(), null).Migrate();
+
+            var child = (IDictionary<string, object>)((List<object>)group["Children"]).Single();
+            foreach (var properties in new[] { (List<object>)group["Properties"], (List<object>)child["Properties"] })
+            {
+                var location = properties.Cast<IDictionary<string, object>>().Single(x => (string)x["Name"] == "Location");
+                Assert.Equal(new[] { "Left", "Top" }, ((List<object>)location["Value"]).Cast<IDictionary<string, object>>().Select(x => (string)x["Name"]));
+            }
         }
 
         [Fact]
