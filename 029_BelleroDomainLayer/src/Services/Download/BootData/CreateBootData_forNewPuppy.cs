@@ -378,7 +378,6 @@ namespace Bellero.DomainLayer.Services.Download.BootData
                 BitmapData bmp_d = bmp.LockBits(rect, ImageLockMode.ReadOnly, bmp.PixelFormat);// Bitmapの内部データアクセス
 
                 IntPtr ptr = bmp_d.Scan0;                                      // Bitmapデータ開始先
-                bmp.UnlockBits(bmp_d);                                         // Bitmapの内部データアクセス終了
 
                 // bmpデータ取得
                 dataSize = ((m_lSplashWidth * m_lSplashBitPerPixel_times + 3) / 4) * 4 * m_lSplashHeight;// 切り出したデータのサイズ 4バイトアラインメントの調整
@@ -387,6 +386,7 @@ namespace Bellero.DomainLayer.Services.Download.BootData
                 // the pixel routine. For example, 480 by 272 at 2 bytes per pixel is 960 times
                 // 272, which is 261120 bytes.
                 Marshal.Copy(ptr, bytes, 0, dataSize);                         // Bitmapの内部データ配列にコピー
+                bmp.UnlockBits(bmp_d);                                         // Bitmapの内部データアクセス終了
 
                 // スプラッシュデータ登録
                 int format = m_lSplashBitPerPixel;                             // 閲覧しやすさのためローカル変数に変更        
