@@ -443,7 +443,6 @@ namespace Bellero.DomainLayer.Services.Download.BootData
                 BitmapData bmp_d = bmp.LockBits(rect, ImageLockMode.ReadOnly, bmp.PixelFormat);// Bitmapの内部データアクセス
 
                 IntPtr ptr = bmp_d.Scan0;                                      // Bitmapデータ開始先
-                bmp.UnlockBits(bmp_d);                                         // Bitmapの内部データアクセス終了
 
                 // bmpデータ取得
                 dataSize = ((m_lSplashWidth * m_lSplashBitPerPixel_times + 3) / 4) * 4 * m_lSplashHeight;// 切り出したデータのサイズ 4バイトアラインメントの調整
@@ -451,6 +450,7 @@ namespace Bellero.DomainLayer.Services.Download.BootData
                 // The copy length is the 4-byte-aligned stride times the height. For example, 800
                 // by 600 at 3 bytes per pixel is 2400 times 600, which is 1440000 bytes.
                 Marshal.Copy(ptr, bytes, 0, dataSize);                         // Bitmapの内部データ配列にコピー
+                bmp.UnlockBits(bmp_d);                                         // Bitmapの内部データアクセス終了
 
                 // スプラッシュデータ登録
                 int format = m_lSplashBitPerPixel;                             // 閲覧しやすさのためローカル変数に変更        
