@@ -201,6 +201,11 @@ namespace Bellero.DomainLayer.Services.Recipe.RecipeImportHelper
             bool isStarted = false;
             int startIndex = 0;
 
+            // No delimiter comes before the first field, so its opening quote is looked for from
+            // the start of the row, as if a delimiter stood at index -1.
+            int firstFieldQuotesCount = 0;
+            if (str.Length > 0) SearchForward(-1, str, ref isStarted, ref firstFieldQuotesCount, ref startIndex, delimiter);
+
             foreach (char currentChar in str)
             {
                 index++;
