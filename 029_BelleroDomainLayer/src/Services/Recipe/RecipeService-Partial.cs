@@ -458,10 +458,13 @@ namespace Bellero.DomainLayer.Services.Recipe
                 foreach (var group in items.Groups)
                 {
                     recipeGroupBinding = BindingProperty(group as RecipeGroup);
+                    recipesBinding = new Dictionary<string, object>();
 
+                    // Each recipe's bindings are kept under its name, so one recipe does not
+                    // replace another's and a group without recipes writes an empty entry.
                     foreach (var recipe in group.Recipes)
                     {
-                        recipesBinding = BindingProperty(group as RecipeGroup);
+                        recipesBinding[recipe.Name] = BindingProperty(recipe as Models.Recipe.Recipe);
                     }
 
                     List<Dictionary<string, object>> recipeIngredientData = new List<Dictionary<string, object>>();
