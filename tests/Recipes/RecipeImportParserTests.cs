@@ -1,0 +1,15 @@
+namespace Bellero.Tests.Recipes
+{
+    using Bellero.DomainLayer.Services.Recipe.RecipeImportHelper;
+    using Xunit;
+
+    /// <summary>The rows of a recipe import file split into their values.</summary>
+    public class RecipeImportParserTests
+    {
+        [Fact]
+        public void AQuotedFirstValueKeepsTheDelimiterItHolds()
+        {
+            Assert.Equal(new[] { "a,b", "1" }, RecipeImportParser.ParseRecipeValueRow("\"a,b\",1", ','));
+        }
+    }
+}
