@@ -200,7 +200,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator
 
         protected override string GenerateExpressionConverter(IDictionary<string, object> data)
         {
-            string expressionConverter = string.Empty;
+            string expressionConverter = "ExpressionConverter { ";
             string forwardExpression = string.Empty;
             string reverseExpression = string.Empty;
             if(data["Properties"] is IList<object> properties)
@@ -237,7 +237,7 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator
                 // Names are resolved against the first property object of the cached compound
                 // object, otherwise of the screen; First throws if that collection is empty.
                 var node = expParser.Parse(externalAccessor, this.cachedCompoundObject != null ? this.cachedCompoundObject.CompoundPropertyObjects.First() : cachedScreen.PropertyObjects.First(), forwardExpression);
-                expressionConverter += "ExpressionConverter { Forward = ExpressionWrapperEX { Expression = \"";
+                expressionConverter += "Forward = ExpressionWrapperEX { Expression = \"";
                 expressionConverter += node.ToExpressionString();
                 expressionConverter += "\" }, ";
             }
@@ -249,8 +249,8 @@ namespace Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator
                 expressionConverter += "\" }, ";
             }
 
-            // The closing brace and trailing comma close the table opened in the Forward branch;
-            // with only Reverse set the output has no opening "ExpressionConverter {".
+            // The closing brace and trailing comma close the table opened at the start, whichever
+            // of the two expressions is set.
             return expressionConverter + "},\n";
         }
     }
