@@ -135,6 +135,46 @@ namespace Bellero.Tests.DomainLayer
             Assert.Equal("it's", ScriptService.CreateGlobal(ScriptLanguages.Lua).Execute("return " + formulas.Formula).ToValue());
         }
 
+        [Fact]
+        public void AConverterWithOnlyAReverseExpressionIsWrittenAsLuaThatLoads()
+        {
+            var converter = new Dictionary<string, object>
+            {
+                ["Properties"] = new List<object> { new Dictionary<string, object> { ["Name"] = "Reverse", ["Value"] = "2 * 3" } }
+            };
+            var property = new Dictionary<string, object> { ["Name"] = "Value", ["FullName"] = "Value", ["Value"] = 1, ["Converter"] = converter };
+            var root = new Dictionary<string, object> { ["Type"] = "Label", ["Name"] = "Label1", ["Properties"] = new List<object> { property } };
+            var screen = Answers.Create<Bellero.DomainLayer.Interface.Models.ScreenDesign.IScreenModel>(new Dictionary<string, object>
+            {
+                ["Id"] = 1,
+                ["GetSaveDictionary"] = new Dictionary<string, object> { ["Type"] = "Screen", ["Name"] = "Screen1", ["GraphicalObjects"] = root },
+                ["PropertyObjects"] = new System.Collections.ObjectModel.ObservableCollection<Bellero.SharedInterfaces.Interfaces.IPropertyObject>
+                {
+                    Answers.Create<Bellero.SharedInterfaces.Interfaces.IPropertyObject>(new Dictionary<string, object>())
+                }
+            });
+            var scripts = Answers.Create<Bellero.ScriptServices.Interfaces.IScriptAccessService>(new Dictionary<string, object> { ["ContainerTypes"] = new string[0] });
+            var compounds = Answers.Create<ICompoundAccessService>(new Dictionary<string, object> { ["CompoundObjectTypes"] = new List<string>() });
+            var target = Answers.Create<ITargetService>(new Dictionary<string, object>
+            {
+                ["ScriptAccessor"] = scripts, ["CompoundAccessor"] = compounds, ["VariableService"] = null, ["ScreenService"] = null
+            });
+            var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "conv-" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(folder);
+            try
+            {
+                new Bellero.DomainLayer.Services.ScreenDesign.CodeGenerator.CodeGenerator(target).Generate(screen, folder);
+                var lua = System.IO.File.ReadAllText(System.IO.Path.Combine(folder, "Panel1.lua"));
+                var loads = ScriptService.CreateGlobal(ScriptLanguages.Lua).Execute("return load(code) ~= nil", new KeyValuePair<string, object>("code", lua));
+
+                Assert.Equal(true, loads.ToValue());
+            }
+            finally
+            {
+                System.IO.Directory.Delete(folder, true);
+            }
+        }
+
         /// <summary>Keeps the formula of the expression registered last, as the screen's expression generator receives it.</summary>
         private sealed class FormulaRecorder : IExpressionGeneratorService
         {
