@@ -838,7 +838,7 @@ namespace Bellero.DomainLayer.Services.Target
                     {
                         // The warning is replaced with an Ignore-level entry rather than removed,
                         // which the error-state handler filters out of the shared set.
-                        dataLocationBinding.AddError(new ErrorIdentifier(ErrorLevels.Skiped, "ERROR_INVALID_STORAGE", string.Empty));
+                        dataLocationBinding?.AddError(new ErrorIdentifier(ErrorLevels.Skiped, "ERROR_INVALID_STORAGE", string.Empty));
                     }
                 }
             }
