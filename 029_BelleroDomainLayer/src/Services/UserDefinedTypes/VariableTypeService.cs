@@ -1163,21 +1163,20 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
                             if (folderToBeDeleted != null)
                             {
                                 this.ClearErrorFromFeedbackZone(folderToBeDeleted as IValidate);
+                                _varTypeDbConnector.VariableTypeCollection.RemoveVariableTypeFolder(folderToBeDeleted);
+                                folderToBeDeleted?.Dispose();
                             }
-
-                            _varTypeDbConnector.VariableTypeCollection.RemoveVariableTypeFolder(folderToBeDeleted);
-                            folderToBeDeleted?.Dispose();
-                        }
-                        else
-                        {
-                            element = this._varTypeDbConnector.VariableTypeCollection.FindVariableTypeInFolder(currentfolder.ID, name);
-                            if (element != null)
+                            else
                             {
-                                this.ClearErrorFromFeedbackZone(element as IValidate);
-                            }
+                                element = this._varTypeDbConnector.VariableTypeCollection.FindVariableTypeInFolder(currentfolder.ID, name);
+                                if (element != null)
+                                {
+                                    this.ClearErrorFromFeedbackZone(element as IValidate);
+                                }
 
-                            _varTypeDbConnector.VariableTypeCollection.RemoveVariableType(element);
-                            element?.Dispose();
+                                _varTypeDbConnector.VariableTypeCollection.RemoveVariableType(element);
+                                element?.Dispose();
+                            }
                         }
 
                         return true;
