@@ -394,10 +394,10 @@ namespace Bellero.Modules.SystemArchitecture.ViewModels
         #region Private Methods
         private string GetPortName(IDriver driver)
         {
-            // Any driver whose name starts with "Ethernet", in any letter case, shows as plain
-            // "Ethernet", so "ETHERNET_2" and "ethernet1" both give "Ethernet"; other names are
-            // returned as they are.
-            return driver.Name.StartsWith("Ethernet", StringComparison.OrdinalIgnoreCase) ? "Ethernet" : driver.Name;
+            // Any driver whose port name starts with "Ethernet", in any letter case, shows as plain
+            // "Ethernet", so "ETHERNET_2" and "ethernet1" both give "Ethernet"; other port names
+            // are returned as they are.
+            return driver.PortName.StartsWith("Ethernet", StringComparison.OrdinalIgnoreCase) ? "Ethernet" : driver.PortName;
         }
 
         #endregion
