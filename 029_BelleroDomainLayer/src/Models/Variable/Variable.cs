@@ -1749,10 +1749,10 @@ namespace Bellero.DomainLayer.Models.Variable
 
                     if (errors.Any())
                     {
-                        // The flag is updated only when errors exist. It is then true only if at
-                        // least one error has a level other than None. Zero errors leave the
-                        // earlier value unchanged.
-                        this.isValidName = errors.Any(x => x.Identifier.Level != ErrorLevels.NoError);
+                        // The flag is updated only when errors exist. It is then true only if
+                        // every item has the NoError level. Zero errors leave the earlier value
+                        // unchanged.
+                        this.isValidName = !errors.Any(x => x.Identifier.Level != ErrorLevels.NoError);
                     }
                 }
                 else
