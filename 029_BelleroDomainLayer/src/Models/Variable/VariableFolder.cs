@@ -440,9 +440,9 @@ namespace Bellero.DomainLayer.Models.Variable
             var feedbackItems = feedbackErrors as IFeedbackItem[] ?? feedbackErrors.ToArray();
             if (feedbackItems.Any())
             {
-                // The flag is true when any item is not Ok, which is the reverse of a plain "name
-                // is valid" reading. With no feedback items at all, the previous value is kept.
-                this.isValidName = feedbackItems.Any(x => x.Identifier.Level != ErrorLevels.NoError);
+                // The flag is true only when every item is Ok. With no feedback items at all, the
+                // previous value is kept.
+                this.isValidName = !feedbackItems.Any(x => x.Identifier.Level != ErrorLevels.NoError);
             }
         }
 
@@ -521,9 +521,9 @@ namespace Bellero.DomainLayer.Models.Variable
                 allFeedbackItems.AddRange(ValidationHelper.ValidateName(validateName, this.Name, x => this.CreateFeedbackItem(propertyName, x)));
                 if (allFeedbackItems.Any())
                 {
-                    // The same inverted-looking rule as in SetNameWithValidation, kept consistent
-                    // between the two paths.
-                    isValidName = allFeedbackItems.Any(x => x.Identifier.Level != ErrorLevels.NoError);
+                    // The same rule as in SetNameWithValidation, kept consistent between the two
+                    // paths.
+                    isValidName = !allFeedbackItems.Any(x => x.Identifier.Level != ErrorLevels.NoError);
                 }
             }
 
