@@ -120,9 +120,9 @@ namespace Bellero.DomainLayer.Models.Variable
 
         public void ChangeId(int oldId, int id)
         {
-            // This overload indexes by the new id, so it expects a folder key equal to that id and
-            // throws if none exists.
-            _folderVariables[id]?.ChangeId(oldId, id);
+            // This overload looks for the folder whose collection holds oldId. When none holds it,
+            // only the id set is updated.
+            _folderVariables.Values.FirstOrDefault(x => x.ContainsId(oldId))?.ChangeId(oldId, id);
             _variableIds.Remove(oldId);
             _variableIds.Add(id);
         }
