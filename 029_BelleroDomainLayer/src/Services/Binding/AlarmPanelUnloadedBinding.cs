@@ -108,7 +108,7 @@ namespace Bellero.DomainLayer.Services.Binding
             if (objectType == AlarmBindObjectType.OperationLog)
             {
                 var operationLogSource =
-                    new OperationLogBindingSource(sourceList, AlarmBindObjectType.Alarm);
+                    new OperationLogBindingSource(sourceList, AlarmBindObjectType.OperationLog);
                 this.LoadAlarmAndOperationLogSource(graphicTarget, bindingKeyValuePair, operationLogSource, "OperationLog");
                 return true;
             }
