@@ -84,11 +84,8 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                         continue;
                     }
 
-                    // The value entry is looked up among the sibling properties of the same
-                    // variable, not inside the Source entry itself.
-                    IDictionary<string, object> valuePropObj = (from x in properties.OfType<IDictionary<string, object>>()
-                                                            where x.TryGetValue(DataLoggingConstants.Properties.NameKey, out string name1) && name1.Equals(DataLoggingConstants.Properties.ValueKey)
-                                                            select x).FirstOrDefault();
+                    // The value entry is read from the Source entry itself.
+                    IDictionary<string, object> valuePropObj = prop;
 
                     // Read out the value prop.
                     if (valuePropObj == null ||
