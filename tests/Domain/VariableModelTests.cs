@@ -45,5 +45,18 @@ namespace Bellero.Tests.DomainLayer
 
             Assert.False(folder.IsValidName);
         }
+
+        [Fact]
+        public void AVariableTakesItsNewIdInTheFolderThatHoldsIt()
+        {
+            var folders = new VariableFolderDataModelObservableCollection();
+            // A duplicate's copy is held under its model id, which it leaves at 0.
+            var variable = new ClonedDuplicateVariable("INT", VariableTypes.INT, null) { Name = "Speed" };
+            folders.AddVariable(variable);
+
+            folders.ChangeId(0, 9);
+
+            Assert.Same(variable, folders.FindVariableById(9));
+        }
     }
 }
