@@ -10,11 +10,13 @@ using Bellero.DomainLayer.Interface.Models.Device;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Alarm;
+using Bellero.DomainLayer.Interface.Services.Binding;
 using Bellero.DomainLayer.Interface.Services.DataLogging;
 using Bellero.DomainLayer.Interface.Services.Device;
 using Bellero.DomainLayer.Models.Binding.Alarm;
 using Bellero.DomainLayer.Models.Binding.DataLogging;
 using Bellero.DomainLayer.Models.Binding.Driver;
+using Bellero.DomainLayer.Models.Binding.GraphicObject;
 using Bellero.DomainLayer.Models.ScreenDesign.Properties;
 using Bellero.DomainLayer.Services;
 using Bellero.DomainLayer.Services.Binding;
@@ -90,6 +92,20 @@ namespace Bellero.Tests.DomainLayer
                               UndefinedLevel(new DriverBindingSource(new Dictionary<string, object> { ["Expression"] = -1, ["DriverId"] = 1, ["Name"] = "Gone" }), s => s.Synchronize()) });
 
             Assert.Equal(new[] { ErrorLevels.None, ErrorLevels.Error }, levels);
+        }
+
+        [Fact]
+        public void AnOperationLogBindingLoadedFromAPanelStaysAnOperationLogBinding()
+        {
+            var panels = new PanelUnloadedBindingData(null);
+            var key = new BindingSourceKeyValuePair { Id = 1, Name = "Screen" };
+            var source = new Dictionary<string, object> { ["AlarmBindObjectType"] = "OperationLog", ["Name"] = "OperationLog" };
+
+            Assert.True(new AlarmPanelUnloadedBinding(panels).LoadAlarmGroupSourceFromPanel(
+                new GraphicObjectBindingTarget { SourceGuids = new Dictionary<string, Guid>() }, key, new Dictionary<string, object> { ["Source"] = source }));
+
+            var loaded = (AlarmBindingSource)panels.BindingSourceMapper[key].Values.Single();
+            Assert.Equal(AlarmBindObjectType.OperationLog, loaded.AlarmBindType);
         }
 
         /// <summary>The level of the undefined-source entry that synchronizing the source puts on the property it is bound to.</summary>
