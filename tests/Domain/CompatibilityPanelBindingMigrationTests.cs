@@ -51,6 +51,22 @@ namespace Bellero.Tests.DomainLayer
         }
 
         [Fact]
+        public void ABindingHeldByTheSourceOfAVariableIsClearedSoItIsBoundAgain()
+        {
+            Directory.CreateDirectory(cache);
+            var variableFile = Path.Combine(cache, "Variable.binding.dat");
+            File.WriteAllText(variableFile,
+                "[{\"Id\":1,\"Properties\":[{\"Name\":\"Source\",\"Value\":{\"Value\":" +
+                "{\"Type\":\"Binding\",\"BindingType\":\"Target\",\"Source\":{\"Name\":\"PLC1\"}}}}]}]");
+
+            new Compatibility_HMIIMG_2348(cache).Migrate();
+
+            var saved = (IList<object>)JsonHelper.Deserialize(File.ReadAllText(variableFile));
+            var source = (IDictionary<string, object>)((IList<object>)((IDictionary<string, object>)saved[0])["Properties"])[0];
+            Assert.Equal(string.Empty, source["Value"]);
+        }
+
+        [Fact]
         public void TheFontOfAScreenWithoutBindingFileIsConvertedToAFontResource()
         {
             Directory.CreateDirectory(Screens);
