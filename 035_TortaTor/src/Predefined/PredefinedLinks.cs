@@ -100,12 +100,12 @@ namespace TortaTor.Predefined
          {
             ISymbolsLink TheLink = SymbolsSharingManager.CreatesInternalSourceLink(null);
             TheLink.Name = "JSON Publish" + SymbolsSharingManager.LinkList.Count.ToString();
+            PopulateLinkInformation(TheLink, TheFormat);
             TheLink.Manufacturer = "Melrivel Electric";
             TheLink.EngineeringTool = "SymbolsSEditor";
             TheLink.ApplicativeID = TheFormat.Version;
             TheLink.ApplicativeVersion = "1.0";
             TheLink.SymbolsLinkSourceApplicativeStatus = SymbolsLinkSourceApplicativeStatus.Professional;
-            PopulateLinkInformation(TheLink, TheFormat);
 
             IConnectionTo TheDocument = TheLink.GetVirginConnection(TheFormat, SymbolsFormatAccess.Write);
             TheDocument.IdentifierName = FileDialog.FileName;
@@ -130,12 +130,12 @@ namespace TortaTor.Predefined
          {
             ISymbolsLink TheLink = SymbolsSharingManager.CreatesInternalSourceLink(null);
             TheLink.Name = "DSD Publish" + SymbolsSharingManager.LinkList.Count.ToString();
+            PopulateLinkInformation(TheLink, TheFormat);
             TheLink.Manufacturer = "Melrivel Electric";
             TheLink.EngineeringTool = "DSD Builder";
             TheLink.ApplicativeID = TheFormat.Version;
             TheLink.ApplicativeVersion = "1.0";
             TheLink.SymbolsLinkSourceApplicativeStatus = SymbolsLinkSourceApplicativeStatus.Professional;
-            PopulateLinkInformation(TheLink, TheFormat);
 
             IConnectionTo TheDocument = TheLink.GetVirginConnection(TheFormat, SymbolsFormatAccess.Write);
             TheDocument.IdentifierName = FileDialog.FileName;
@@ -147,7 +147,7 @@ namespace TortaTor.Predefined
 
       /// <summary>
       /// Fills the descriptive details shared by every predefined link: the format's manufacturer,
-      /// a fixed tool name and version, and Test status.
+      /// a fixed tool name and version, and Test status. The JSON and DSD links then set their own.
       /// </summary>
       private void PopulateLinkInformation(ISymbolsLink TheLink, LinkFormat TheFormat)
       {
