@@ -124,14 +124,14 @@ namespace JaldeMex.SymbolSharing.SoMachineFormat
                 {
                     if (int.TryParse(MinVersionAttribute.Value, out _MinimunCODESYSVersionSupported) == false)
                     {
-                        // Default minimum when MinVersion is not a number: 30500 * 10 + 3 =
-                        // 305003.
-                        _MinimunCODESYSVersionSupported = 30500 * 10 + 3;
+                        // Default minimum when MinVersion is not a number: 30500 + 3 = 30503
+                        // (3.5.3).
+                        _MinimunCODESYSVersionSupported = 30500 + 3;
                     }
                 }
                 else
                 {
-                    _MinimunCODESYSVersionSupported = 30500 * 10 + 3;
+                    _MinimunCODESYSVersionSupported = 30500 + 3;
 
                 }
                 XmlAttribute MaxVersionAttribute = CompatibilityNode.Attributes["MaxVersion"];
