@@ -58,6 +58,20 @@ namespace Bellero.Tests.SymbolSharing
         }
 
         [Fact]
+        public void AConfigurationIsReadWhenTheSettingsGiveNoMinimumVersion()
+        {
+            string Formats = System.IO.Path.Combine(Folder, SymbolsSharingManager.FormatsFileName);
+            System.IO.File.WriteAllText(Formats, System.IO.File.ReadAllText(Formats).Replace("MinVersion='30503' ", ""));
+            SymbolsSharingManager.ModuleFolder = Folder;
+
+            bool Ready;
+            ISymbolsLink Link = CreateLink("SOM", WriteFile("packer.xml", Source), out Ready);
+
+            Assert.Empty(Link.DataErrors);
+            Assert.Equal("M262", Link.Name);
+        }
+
+        [Fact]
         public void AConfigurationOlderThanTheSupportedVersionIsReported()
         {
             System.Collections.Generic.List<string> Errors = new System.Collections.Generic.List<string>();
