@@ -147,7 +147,7 @@ namespace Bellero.Modules.ScreenDesign.TextScripting.ViewModels
             }
 
             // The editor context is published only on the first activation. OnDeactivate clears it
-            // on every deactivation.
+            // only when the editor closes, as the block editor does.
             if (IsActivatedAtleastOnce) return;
 
             ScreenDesignContext.Instance.SetCurrentTextScriptEditor(new TextScriptEditorContext(this));
@@ -156,7 +156,7 @@ namespace Bellero.Modules.ScreenDesign.TextScripting.ViewModels
         protected override void OnDeactivate(bool close)
         {
             base.OnDeactivate(close);
-            ScreenDesignContext.Instance.SetCurrentTextScriptEditor(null);
+            if (close) ScreenDesignContext.Instance.SetCurrentTextScriptEditor(null);
         }
 
         public override bool SupportsPropertyUpdateThroughPi => false;
