@@ -195,10 +195,15 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
             };
 
         /// <summary>
-        /// Disposes only the currently selected child; other composed children are not disposed
-        /// here.
+        /// Disposes the currently selected child, leaves the mediator, and lets the base dispose
+        /// every composed child.
         /// </summary>
-        protected override void Dispose(bool disposing) => (SelectedViewInfo?.ViewModel as EditableDocumentViewModelBase)?.Dispose();
+        protected override void Dispose(bool disposing)
+        {
+            (SelectedViewInfo?.ViewModel as EditableDocumentViewModelBase)?.Dispose();
+            RecipeConcreteMediator.UnRegisterAsMediatorComponent(this);
+            base.Dispose(disposing);
+        }
 
 
         /// <summary>
