@@ -93,9 +93,8 @@ namespace Bellero.PropertyInspector.ViewModels
                 var fontStyle = this.FontItems[0];
                 if (fontStyle != null)
                 {
-                    // Uses metadata without a null check, so a four-item struct needs non-null
-                    // metadata.
-                    fontStyle.UIMetadata = new Bellero.SharedInterfaces.Interfaces.PropertyInspectorMetadata() { PresentationType = "FontAttributes", IsBindingSource = metadata.IsBindingSource, IsBindingTarget = metadata.IsBindingTarget, SupportedBindingTypes = BindSupportedMarkerHelper.ResetAndConstant };
+                    // Without metadata the font style is neither a binding source nor a target.
+                    fontStyle.UIMetadata = new Bellero.SharedInterfaces.Interfaces.PropertyInspectorMetadata() { PresentationType = "FontAttributes", IsBindingSource = metadata?.IsBindingSource == true, IsBindingTarget = metadata?.IsBindingTarget == true, SupportedBindingTypes = BindSupportedMarkerHelper.ResetAndConstant };
                     fontStyle.UIMetadata.PropertyChanged += fontStyle.UIMetadata_PropertyChanged;
                     var fontStyleAttribute = fontStyle as FontAttributeViewModel;
                     // Single throws unless each name occurs exactly once among the items.
