@@ -299,7 +299,7 @@ namespace Bellero.Modules.RecipeManagement.ViewModels
                 // A missing delimiter fails through CheckNotNull before the service call starts;
                 // the import runs with CancellationToken.None, so it cannot be cancelled from
                 // here.
-                var importRecipeAssemblyOperation = _service.ImportRecipeAssemblyAsync(new ImportRecipeAssemblyInfo(context.Destination, context.Delimiter.CheckNotNull(nameof(context.Delimiter)), reporter), CancellationToken.None).ConfigureAwait(false);
+                var importRecipeAssemblyOperation = _service.ImportRecipeAssemblyAsync(new ImportRecipeAssemblyInfo(context.Destination, context.Delimiter.CheckNotNull(nameof(context.Delimiter)), reporter), CancellationToken.None).ConfigureAwait(true);
                 var result = await importRecipeAssemblyOperation;
                 string errorKey;
                 // For a failed import the service's information key is shown; any other status
