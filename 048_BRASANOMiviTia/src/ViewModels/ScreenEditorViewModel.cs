@@ -1525,8 +1525,6 @@ namespace BRASANO.MiviTia.ViewModels
         /// <param name="obj">obj</param>
         public void SelectObject(IGraphicObjectViewModel obj)
         {
-            this.SelectObject(new IGraphicObjectViewModel[] { obj });
-
             if (this.SelectedObjectsChanging != null)
             {
                 var args = new SelectedObjectsChangingEventArgs
@@ -1541,6 +1539,8 @@ namespace BRASANO.MiviTia.ViewModels
                     return;
                 }
             }
+
+            this.SelectObject(new IGraphicObjectViewModel[] { obj });
         }
 
         /// <summary>
