@@ -337,8 +337,9 @@ namespace Bellero.Main
 			if (windowPlacement.State != null)
 			{
 				windowPlacement.SetPlacement(this);
-				PropertyChangeCommitHelper.HookGlobalMouseDown();
 			}
+
+			PropertyChangeCommitHelper.HookGlobalMouseDown();
 		}
 
 		private IntPtr WndProc(IntPtr handle, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
