@@ -8,7 +8,7 @@ namespace Bellero.Main.ViewModels
 {
     public class HelpViewModel: IStartPageItem
     {
-        public string NameKey => "MENU_HOME_ITEM_TOOLTIP";
+        public string NameKey => "MNU_HELP_LABEL";
 
         public string DescriptionKey => "HELP_PROJECT_ITEM_TOOLTIP";
 
