@@ -107,6 +107,12 @@ namespace Bellero.Modules.Variables.ViewModels
             _selectedVariableType = null;
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            _variableTypeProvider.VariableTypesModified -= InitVariableTypes;
+            base.Dispose(disposing);
+        }
+
         /// <summary>
         /// Used to Copy Variables
         /// </summary>
