@@ -240,8 +240,8 @@ namespace SymbolsDisplay
             else
                 ChildNode = new SymbolNode(this, Element as Symbol, AutoSelect);
 
-            // Selection happens for every later addition, whatever the auto-select setting.
-            if (!_InitialBuild)
+            // Selection happens for later additions only when the AutoSelectOnAddElement setting is on.
+            if (AutoSelect)
                 TreeView.SelectedNode = ChildNode;
         }
 
