@@ -32,10 +32,10 @@ namespace SymbolsDisplay.SpecificControls
 				}
 			}
 
+			_Combo.SelectedIndexChanged += new EventHandler(_Combo_SelectedIndexChanged);
 			_Combo.SelectedIndex = 0;
 			_Combo.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
 			_Combo.FlatStyle = System.Windows.Forms.FlatStyle.Flat;
-			_Combo.SelectedIndexChanged += new EventHandler(_Combo_SelectedIndexChanged);
 
 			Text = _Combo.SelectedItem.ToString();
 		}
