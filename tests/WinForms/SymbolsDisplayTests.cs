@@ -34,6 +34,30 @@ namespace Bellero.Tests.WinForms
         }
 
         [Fact]
+        public void ASymbolAddedWithAutoSelectOffLeavesTheSelectionAlone()
+        {
+            LinkFactory Factory = SymbolsSharingManager.GetNewLinkFactory(SymbolsFormatAccess.ToSubscriber, FormatVisibility.HOST_APPLICATION);
+            Assert.True(Factory.SelectLinkFormat("EM060"));
+            Factory.Connection.IdentifierName = WriteSymbolFile();
+            ISymbolsLink Link = Factory.CreatesTheLink(null, null);
+
+            using (Form Host = new Form())
+            {
+                SymbolsTreeView Tree = new SymbolsTreeView();
+                Host.Controls.Add(Tree);
+                Host.Show();
+                Tree.TheLink = Link;
+                Tree.AutoSelectOnAddElement = false;
+                TreeNode Counter = Tree.Nodes.OfType<MainSymbolsNode>().Single().Nodes.Cast<TreeNode>().Single(n => n.Text == "Counter");
+                Tree.SelectedNode = Counter;
+
+                new Symbol(Link, null, DataTypeKind.INT);
+
+                Assert.Same(Counter, Tree.SelectedNode);
+            }
+        }
+
+        [Fact]
         public void TheSymbolsViewerWindowHoldsItsTree()
         {
             using (ASymbolsDisplay Display = new ASymbolsDisplay())
