@@ -217,6 +217,18 @@ namespace Bellero.Tests.WinForms
         }
 
         [Fact]
+        public void ANewBaseTypeBoxGivesTheKindItShows()
+        {
+            using (Form Host = new Form())
+            {
+                BasicDataTypeComboBox Box = new BasicDataTypeComboBox();
+                Host.Controls.Add(Box);
+
+                Assert.Equal(Box.Controls.OfType<SEComboBox>().Single().SelectedItem, Box.Kind.ToString());
+            }
+        }
+
+        [Fact]
         public void TheCommentEditorShowsTheCommentItIsGiven()
         {
             MultiLanguageString Comment = new MultiLanguageString();
