@@ -254,8 +254,8 @@ namespace SymbolsDisplay
                 _node = new SymbolsGroupNode(this , Element as SymbolsGroup , _makeVisible);
             else 
                 _node = new SymbolNode(this , Element as Symbol , _makeVisible);
-            // Selection after the initial build happens whatever AutoSelectOnAddElement says.
-            if(!_InitialBuild)
+            // Selection after the initial build happens only when AutoSelectOnAddElement is on.
+            if(_makeVisible)
                 TreeView.SelectedNode = _node;
         }
 
