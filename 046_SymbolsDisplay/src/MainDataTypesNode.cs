@@ -314,7 +314,7 @@ namespace SymbolsDisplay
         }
         /// <summary>
         /// Also used by BuildNode with a null list for existing elements. Enumerations have no case
-        /// in the switch, so NewlyCreated stays null for them and, after the initial build, the
+        /// in the switch, so NewlyCreated stays null for them and, when a later addition is auto-selected, the
         /// selection is cleared.
         /// </summary>
         private void AttachedDataTypeList_OnElementAdded(DataTypeList TheList, IItemCommonProperties Element)
@@ -344,9 +344,9 @@ namespace SymbolsDisplay
                         break;
                 }
             }
-            if (!_InitialBuild)
+            if (AutoSelect)
             {
-                // After the initial build the new node is selected even when AutoSelect is false.
+                // After the initial build the new node is selected when AutoSelectOnAddElement is on.
                 TreeView.SelectedNode = NewlyCreated;
             }
         }
