@@ -765,7 +765,7 @@ namespace Bellero.DomainLayer.Models.UserDefinedType
                 {
                     // The name stays valid when every reported item is below ERROR level. When no
                     // items are reported, the previous flag is kept unchanged.
-                    IsValidName = items.Any(x => x.Identifier.Level != ErrorLevels.Error);
+                    IsValidName = items.All(x => x.Identifier.Level != ErrorLevels.Error);
                 }
             }
             else
