@@ -247,7 +247,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration
                 ["Source"] = sourceDict,
                 ["FallbackValue"] = tokenInfo.FallbackValue,
                 ["Mode"] = tokenInfo.Mode,
-                ["Converter"] = tokenInfo.FallbackValue,
+                ["Converter"] = tokenInfo.Converter,
                 ["AlarmBindObjectType"] = AlarmBindObjectType.OperationLog.ToString()
             };
 
