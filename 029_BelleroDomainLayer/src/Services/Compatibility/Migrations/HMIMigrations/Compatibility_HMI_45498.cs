@@ -292,7 +292,6 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigrations
                   }
 
                   AddFolderIdColumIfNotExists();
-                }
 
             // Gives each specific row the folder id of the table that holds its Id; rows found in
             // no folder table keep their FolderId.
@@ -304,6 +303,7 @@ namespace Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigrations
                                         " (SELECT Id FROM '{1}' WHERE Id = BT_SPECIFIC_TABLE_VARIABLES.Id)", item.Key, EscapeSql(item.Value)));
 
             }
+                }
         }
     }
 }
