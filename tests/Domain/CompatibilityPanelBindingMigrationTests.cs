@@ -51,6 +51,23 @@ namespace Bellero.Tests.DomainLayer
         }
 
         [Fact]
+        public void AnOperationLogTokenBecomesABindingWithoutConverter()
+        {
+            Directory.CreateDirectory(Screens);
+            File.WriteAllText(Path.Combine(Screens, "Panel1.dat"),
+                "{\"Type\":\"Screen\",\"Name\":\"Main\",\"ListOperations\":[{\"Children\":[{\"Actions\":{\"Children\":[" +
+                "{\"Block\":{\"ValidationID\":\"OperationLogVariable_1_2\",\"SelectedObjectName\":\"Log1\",\"Property\":\"Count\",\"TokenId\":7}}]}}]}]}");
+
+            new Compatibility_HMIIMG_121(cache).Migrate();
+
+            var saved = (IDictionary<string, object>)JsonHelper.Deserialize(File.ReadAllText(BindingFile));
+            var binding = (IDictionary<string, object>)((IList<object>)((IDictionary<string, object>)saved["Screen"])["Bindings"])[0];
+            var value = (IDictionary<string, object>)((IDictionary<string, object>)((IList<object>)binding["Properties"])[0])["Value"];
+            Assert.Equal("0.0", value["FallbackValue"]);
+            Assert.Null(value["Converter"]);
+        }
+
+        [Fact]
         public void ABindingHeldByTheSourceOfAVariableIsClearedSoItIsBoundAgain()
         {
             Directory.CreateDirectory(cache);
