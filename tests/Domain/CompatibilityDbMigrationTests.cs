@@ -3,6 +3,7 @@ using System.Data.SQLite;
 using System.IO;
 using System.Transactions;
 using Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigration;
+using Bellero.DomainLayer.Services.Compatibility.Migrations.HMIMigrations;
 using Xunit;
 
 namespace Bellero.Tests.DomainLayer
@@ -77,6 +78,25 @@ namespace Bellero.Tests.DomainLayer
                 new Compatibility_HMI_45496(cache).Migrate();
 
                 Assert.Equal("Pump1A", Sql("DriverConfig.db", "SELECT value FROM Drv1_Equipment_1 WHERE name = 'Name'"));
+            }
+        }
+
+        [Fact]
+        public void FolderIdMigrationOfAProjectWithoutSpecificTableVariablesGoesOnToTheTypeNames()
+        {
+            using (NoAmbientTransaction())
+            {
+                Sql("Variables.db", "CREATE TABLE BT_SPECIFIC_VARIABLETYPES (Name TEXT, FolderName TEXT)");
+                Sql("Variables.db", "CREATE TABLE folder_root (FolderId INTEGER)");
+                Sql("Variables.db", "CREATE TABLE VariableFolderList (ID INTEGER, Name TEXT, TableName TEXT)");
+                Sql("Variables.db", "INSERT INTO VariableFolderList VALUES (1, 'Drives', 'Folder1')");
+                Sql("Variables.db", "CREATE TABLE Folder1 (Id INTEGER, TypeName TEXT)");
+                Sql("Variables.db", "CREATE TABLE variable_root (Id INTEGER, TypeName TEXT)");
+                Sql("Variables.db", "INSERT INTO variable_root VALUES (1, '.Motor')");
+
+                new Compatibility_HMI_45498(cache).Migrate();
+
+                Assert.Equal("Motor", Sql("Variables.db", "SELECT TypeName FROM variable_root WHERE Id = 1"));
             }
         }
 
