@@ -94,10 +94,10 @@ namespace Bellero.DomainLayer.Models.Binding.Alarm
         {
             unchecked
             {
-                // Multiplying by 397 before the XOR spreads the Id bits, so Id 1 with name "A" and
-                // Id 2 with name "A" are unlikely to collide.
+                // The name is mixed in only for Id -1, as Equals compares names only then, so keys
+                // that are equal always hash alike.
                 int result = obj.Id;
-                result = (result * 397) ^ (obj.Name != null ? obj.Name.GetHashCode() : 0);
+                result = (result * 397) ^ (obj.Id == -1 && obj.Name != null ? obj.Name.GetHashCode() : 0);
                 return result;
             }
         }
