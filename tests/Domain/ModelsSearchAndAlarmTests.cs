@@ -8,6 +8,7 @@ using Bellero.DomainLayer.Interface.Services.Alarm;
 using Bellero.DomainLayer.Interface.Services.Binding;
 using Bellero.DomainLayer.Models;
 using Bellero.DomainLayer.Models.Alarm;
+using Bellero.DomainLayer.Models.Binding.Alarm;
 using Bellero.DomainLayer.Models.Binding.Recipe;
 using Bellero.DomainLayer.Models.Binding.Variable;
 using Bellero.DomainLayer.Models.ScreenDesign;
@@ -93,6 +94,17 @@ namespace Bellero.Tests.DomainLayer
                 [new RecipeBindingSourceKeyValuePair { FamilyId = 1, FamilyName = "F", GroupId = 2, GroupName = "Old", IngredientName = "I" }] = 1,
             };
             Assert.True(recipes.ContainsKey(new RecipeBindingSourceKeyValuePair { FamilyId = 1, FamilyName = "F", GroupId = 2, GroupName = "New", IngredientName = "I" }));
+        }
+
+        [Fact]
+        public void AnAlarmGroupKeyStoredWithItsNameIsFoundByItsIdAlone()
+        {
+            var groups = new Dictionary<BindingSourceKeyValuePair, int>(new AlarmBindingSourceKeyComparer())
+            {
+                [new BindingSourceKeyValuePair { Id = 3, Name = "Boiler" }] = 1,
+            };
+
+            Assert.True(groups.ContainsKey(new BindingSourceKeyValuePair { Id = 3 }));
         }
 
         [Fact]
