@@ -380,7 +380,7 @@ namespace Bellero.DomainLayer.Models.Binding
             {
                 if (bindingEnded != null)
                 {
-                    bindingEnded.AddError(new ErrorIdentifier(ErrorLevels.Error, "ERROR_MESSAGE_CONVERTER_UNDEFINED", TargetProperty.Name));
+                    bindingEnded.AddError(new ErrorIdentifier(ErrorLevels.Error, "ERROR_MESSAGE_CONVERTER_UNDEFINED", targetProperty.Name));
                 }
 
                 return true;
@@ -390,7 +390,7 @@ namespace Bellero.DomainLayer.Models.Binding
             {
                 if (bindingEnded != null)
                 {
-                    bindingEnded.AddError(new ErrorIdentifier(ErrorLevels.None, "ERROR_MESSAGE_CONVERTER_UNDEFINED", TargetProperty.Name));
+                    bindingEnded.AddError(new ErrorIdentifier(ErrorLevels.None, "ERROR_MESSAGE_CONVERTER_UNDEFINED", targetProperty.Name));
                 }
 
                 if (converterBindingSource.ConverterTypeChangeValidator(converterBindingSource.Converter?.Type))
