@@ -88,8 +88,8 @@ namespace Bellero.DomainLayer.Models.Binding.Converter
         }
 
         /// <summary>
-        /// Both branches use the same message key: NONE when the converter is unresolved and INFO
-        /// when it is resolved. Which one is added tracks resolution state.
+        /// Both branches use the same message key: ERROR when the converter is unresolved and NONE
+        /// when it is resolved, which clears it. Which one is added tracks resolution state.
         /// </summary>
         public void ConverterUndefinedValidation()
         {
@@ -102,7 +102,7 @@ namespace Bellero.DomainLayer.Models.Binding.Converter
             {
                 target.AddError(
                     new ErrorIdentifier(
-                        ErrorLevels.None,
+                        ErrorLevels.Error,
                         "ERROR_MESSAGE_CONVERTER_UNDEFINED",
                         this.TargetProperty.Name));
             }
@@ -110,7 +110,7 @@ namespace Bellero.DomainLayer.Models.Binding.Converter
             {
                 target.AddError(
                     new ErrorIdentifier(
-                        ErrorLevels.INFO,
+                        ErrorLevels.None,
                         "ERROR_MESSAGE_CONVERTER_UNDEFINED",
                         this.TargetProperty.Name));
             }
