@@ -5,15 +5,18 @@ using System.Linq;
 using System.Reflection;
 using Bellero.DomainLayer.Interface;
 using Bellero.DomainLayer.Interface.Models.Alarm;
+using Bellero.DomainLayer.Interface.Models.Converter;
 using Bellero.DomainLayer.Interface.Models.DataLogging;
 using Bellero.DomainLayer.Interface.Models.Device;
 using Bellero.DomainLayer.Interface.Models.Validations;
 using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Interface.Services.Alarm;
 using Bellero.DomainLayer.Interface.Services.Binding;
+using Bellero.DomainLayer.Interface.Services.Converter;
 using Bellero.DomainLayer.Interface.Services.DataLogging;
 using Bellero.DomainLayer.Interface.Services.Device;
 using Bellero.DomainLayer.Models.Binding.Alarm;
+using Bellero.DomainLayer.Models.Binding.Converter;
 using Bellero.DomainLayer.Models.Binding.DataLogging;
 using Bellero.DomainLayer.Models.Binding.Driver;
 using Bellero.DomainLayer.Models.Binding.GraphicObject;
@@ -75,6 +78,24 @@ namespace Bellero.Tests.DomainLayer
             var levels = WithService(Answers.Create<ITargetService>(new Dictionary<string, object> { ["DataLoggingService"] = logging }),
                 () => new[] { UndefinedLevel(new DataLoggingSource(new Dictionary<string, object> { ["Expression"] = 3, ["Name"] = "Log1" }), s => s.Synchronize()),
                               UndefinedLevel(new DataLoggingSource(new Dictionary<string, object> { ["Expression"] = -1, ["Name"] = "Gone" }), s => s.Synchronize()) });
+
+            Assert.Equal(new[] { ErrorLevels.None, ErrorLevels.Error }, levels);
+        }
+
+        [Fact]
+        public void ABindingsConverterIsReportedUndefinedOnlyWhenTheConverterIsMissing()
+        {
+            var converters = Answers.Create<IConverterService>(new Dictionary<string, object>
+            {
+                ["QueryProvider"] = Answers.Create<IConverterQueryProvider>(new Dictionary<string, object>
+                {
+                    ["FindById"] = Answers.Create<IConverterData>(new Dictionary<string, object>()), ["FindByName"] = null,
+                }),
+            });
+
+            var levels = WithService(Answers.Create<ITargetService>(new Dictionary<string, object> { ["ConverterService"] = converters }),
+                () => new[] { UndefinedLevel(new ConverterBindingSource(new Dictionary<string, object> { ["Expression"] = 3, ["ConverterName"] = "Scale1" }), s => s.Synchronize()),
+                              UndefinedLevel(new ConverterBindingSource(new Dictionary<string, object> { ["Expression"] = -1, ["ConverterName"] = "Gone" }), s => s.Synchronize()) });
 
             Assert.Equal(new[] { ErrorLevels.None, ErrorLevels.Error }, levels);
         }
