@@ -242,7 +242,7 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.Expressions.Expressions
             // position in the argument list.
             var i = 1;
 
-            foreach (var astNode in node.Children[1].Children.Skip(1))
+            foreach (var astNode in node.Children.Count > 1 ? node.Children[1].Children.Skip(1) : Enumerable.Empty<TreeNodeBase<ScriptNode>>())
             {
                 object valueObject1 = null;
                 valueObject1 = TOAHelper.GetTargetData(node.Children[1].Children?[i].As<ScriptNode>()
