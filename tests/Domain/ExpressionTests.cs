@@ -92,6 +92,21 @@ namespace Bellero.Tests.DomainLayer
         }
 
         [Fact]
+        public void ATemplateCallSavedWithoutItsArgumentListGivesNoArguments()
+        {
+            IDictionary<string, object> Name(string name) => new Dictionary<string, object> { ["Type"] = "IdentifierName", ["ObjectType"] = "Property", ["Expression"] = name };
+            var call = new Dictionary<string, object>
+            {
+                ["Type"] = "InvocationExpression",
+                ["Expression"] = new List<object> { new Dictionary<string, object> { ["Type"] = "SimpleMemberAccessExpression", ["Expression"] = new List<object> { Name("KEApi"), Name("TemplateFunc") } } },
+            };
+
+            var method = (IDictionary<string, object>)ExpressionParser.CreateSingleLineParser(true).Parse(null, null, call).GetSourceDictionary()["Method"];
+
+            Assert.Equal(0, method["Count"]);
+        }
+
+        [Fact]
         public void AnUnsignedRightShiftIsKeptAndANullCoalescingIsNotTakenForOne()
         {
             Assert.Equal("8>>>1", ParseWithoutVariables("8 >>> 1").ToString());
