@@ -229,17 +229,21 @@ namespace Bellero.DomainLayer.Models.ScreenDesign.PropertyValues
 
                 return _contents[index];
             }
-            // An index inside the range replaces the entry; an index at or past the end goes to
-            // Insert; a negative index is ignored.
+            // An index inside the range replaces the entry; an index at or past the end adds it at
+            // the end; a negative index is ignored. The new entry is wired like an added one.
             set
             {
                 if (0 <= index && index < _contents.Count)
                 {
                     _contents[index] = value;
+                    value.PropertyChanged += this.OnItemPropertyChanged;
+                    SubscribePropertyValidationMethods(value);
                 }
                 else if(index >= _contents.Count)
                 {
-                    _contents.Insert(index, value);
+                    _contents.Add(value);
+                    value.PropertyChanged += this.OnItemPropertyChanged;
+                    SubscribePropertyValidationMethods(value);
                 }
             }
         }
