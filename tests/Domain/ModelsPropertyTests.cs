@@ -67,6 +67,21 @@ namespace Bellero.Tests.DomainLayer
         }
 
         [Fact]
+        public void AnEntrySetPastTheEndOfAListIsAddedAndItsChangesReachTheList()
+        {
+            var list = new ListValue(new List<IPropertyCollectionValue>());
+            var speed = IntProperty("Speed", 1);
+            var changed = new List<string>();
+            list.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+
+            list[3] = new PropertyCollectionCore(new IProperty[] { speed });
+            speed.Value = new IntValue(2);
+
+            Assert.Equal(1, list.Count);
+            Assert.Contains("Value", changed);
+        }
+
+        [Fact]
         public void AlarmMessageSavesBindableOnlyWhenItIsNotNone()
         {
             Assert.Empty(AlarmMessage.CreateDefault() is AlarmMessage m ? m.GetSaveDictionary() : null);
