@@ -238,16 +238,13 @@ namespace Bellero.Main.ViewModels
                 double tabItemWidth = GetTabItemWidth();
                 remainingDisplayArea -= tabItemWidth;
 
-                // A slot is counted only for a tab that is not Visible and whose width still fits
-                // after its own width is taken off the remaining area; the width is subtracted
-                // twice for such a tab, so each shown tab costs two slots. Example: with 1000
-                // available and 200 per tab, the first candidate leaves 800, fits, then leaves
-                // 600.
-                if (tabItem?.Visibility != Visibility.Visible && tabItemWidth < remainingDisplayArea)
+                // Every tab takes its width off the remaining area once; a tab that is not Visible
+                // is counted when the area does not run out with its own width taken off.
+                // Example: with 1000 available and 200 per tab, five hidden tabs all fit, the
+                // fifth leaving 0.
+                if (tabItem?.Visibility != Visibility.Visible && remainingDisplayArea >= 0)
                 {
                     allVisibleTabItems.Add(tabItem);
-
-                    remainingDisplayArea -= tabItemWidth;
                 }
             }
 
