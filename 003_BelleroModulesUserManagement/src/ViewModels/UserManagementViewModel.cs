@@ -504,11 +504,11 @@ namespace Bellero.Modules.UserManagement.ViewModels
             else
             {
                 // A new user takes the group id of the matched or newly created group. It is added
-                // to the service and to the current grid.
+                // to the service and to the current grid, if one is shown yet.
                 user.GroupId = dbUserGroup.GroupId;
                 user.IsHashedPassword = !string.IsNullOrWhiteSpace(user.Password);
                 _resService.UserManagementService.AddUser(user, true);
-                CurrentGridViewModel.Add(user);
+                CurrentGridViewModel?.Add(user);
             }
         }
 
