@@ -91,11 +91,11 @@ namespace Bellero.ThemesShared.Controls
         protected override void MoveItem(int oldIndex, int newIndex)
         {
             // Columns before AllowReorderFromIndex are fixed. Only a move caused by visibility may
-            // take such a column out of that range; the destination must still lie inside it.
+            // take such a column out of that range, and bring it back to its slot when shown.
             var firstCanMove = Owner.AllowReorderFromIndex;
 
             // just in case
-            if (newIndex < firstCanMove || (oldIndex < firstCanMove && !_rearrangeByVisibility))
+            if ((newIndex < firstCanMove || oldIndex < firstCanMove) && !_rearrangeByVisibility)
             {
                 return;
             }
