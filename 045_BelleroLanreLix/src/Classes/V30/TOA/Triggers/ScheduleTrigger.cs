@@ -106,7 +106,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Triggers
             var avaliableDates = new List<string>();
 
             // Day numbers are kept in input order and keep their duplicates. Any value not listed
-            // gets "th", so "11" becomes "11th" and "23" becomes "23th".
+            // gets "th", so "11" becomes "11th".
             avaliableDates.AddRange(dates.Select(x =>
             {
                 if (new[] { "1", "21", "31" }.Contains(x))
@@ -119,7 +119,7 @@ namespace Bellero.LanreLix.Classes.V30.TOA.Triggers
                     return x + "nd";
                 }
 
-                if (Equals(x,"3"))
+                if (new[] { "3", "23" }.Contains(x))
                 {
                     return x + "rd";
                 }
