@@ -2,12 +2,16 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using System.Xml.XPath;
+using Bellero.DomainLayer.Interface.Services;
 using Bellero.DomainLayer.Models.ScreenDesign.PropertyValues;
+using Bellero.DomainLayer.Models.ScreenDesign.TOA.Tokens;
 using Bellero.DomainLayer.Services.ScreenDesign.Property;
 using Bellero.LanreLix.Classes.V30;
 using Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Properties;
+using Bellero.LanreLix.Classes.V30.TOA.Triggers;
 using Bellero.LanreLix.Common;
 using Xunit;
+using Answers = Bellero.Tests.ScreenDesignToa.GlobalActionParserTests.Answers;
 using Canvas = Bellero.LanreLix.Classes.V30.GraphicalMigrateObjects.Canvas;
 
 namespace Bellero.Tests.Migration
@@ -105,6 +109,17 @@ namespace Bellero.Tests.Migration
                 var location = properties.Cast<IDictionary<string, object>>().Single(x => (string)x["Name"] == "Location");
                 Assert.Equal(new[] { "Left", "Top" }, ((List<object>)location["Value"]).Cast<IDictionary<string, object>>().Select(x => (string)x["Name"]));
             }
+        }
+
+        [Fact]
+        public void AMonthlyTriggerOnTheThirdAndTheTwentyThirdGivesTheirOrdinalsWithRd()
+        {
+            var projectService = Answers.Create<IProjectService>(new Dictionary<string, object> { ["TargetService"] = null });
+            var trigger = new ScheduleTrigger(Answers.Create<IDomainLayer>(new Dictionary<string, object> { ["ProjectService"] = projectService }));
+
+            var node = trigger.Migrate(V24Object("Trigger", ("Frequency", "Monthly"), ("Time", "08:30:00"), ("Day", "3|23")), null);
+
+            Assert.Equal("3rd,23rd", ((ScheduleMonthlyTriggerToken)node.Token).SelectedDates);
         }
 
         [Fact]
