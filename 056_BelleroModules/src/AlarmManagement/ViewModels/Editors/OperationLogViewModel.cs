@@ -104,13 +104,20 @@ namespace Bellero.Modules.AlarmManagement.ViewModels.Editors
         }
 
         /// <summary>
-        /// async void: an exception from the service is not returned to the caller. Overlapping
-        /// calls can finish out of order, and the last one to finish sets the rows.
+        /// async void: a failed service call leaves the rows as they are. Overlapping calls can
+        /// finish out of order, and the last one to finish sets the rows.
         /// </summary>
         private async void RefreshView()
         {
-            var result = await _service.GetOperationLogAsync().ConfigureAwait(true);
-            OperationLogItems = GetOperationLogData(result);
+            try
+            {
+                var result = await _service.GetOperationLogAsync().ConfigureAwait(true);
+                OperationLogItems = GetOperationLogData(result);
+            }
+            catch (Exception)
+            {
+                // The rows stay as they are when the operation log cannot be loaded.
+            }
         }
 
         private static ObservableCollection<OperationLogItem> GetOperationLogData(OperationLog model)
@@ -319,7 +326,16 @@ namespace Bellero.Modules.AlarmManagement.ViewModels.Editors
                 return;
             }
 
-            var operationLog = await _service.GetOperationLogAsync().ConfigureAwait(true);
+            OperationLog operationLog;
+            try
+            {
+                operationLog = await _service.GetOperationLogAsync().ConfigureAwait(true);
+            }
+            catch (Exception)
+            {
+                // The selection stays as it is when the operation log cannot be loaded.
+                return;
+            }
 
             // The name is not editable and the description is hidden for this object in the
             // property grid.
