@@ -1233,13 +1233,12 @@ namespace Bellero.LanreLix.Classes.V30
                         && element.Type == ScreenDesignItemType.Screen.ToString()
                         && element.Name != navIdText)
                     {
-                        // navId is a new screen id but is matched here against source navigation
-                        // ids. FirstOrDefault may return null, and the next line then throws into
-                        // the catch.
-                        NavigationItem navigationItem =
-                            _navigationService.NavigationItems.FirstOrDefault(x => x.Id == navId);
+                        // navId is a new screen id: the screen's mapping (not a content's, whose
+                        // ids are counted apart) gives the source navigation item it came from.
                         PanelIdMapping mapping =
-                            _panelIdMappings.FirstOrDefault(x => x.OldNavigationId == navigationItem.Id);
+                            _panelIdMappings.FirstOrDefault(x => x.NewPanelId == navId && x.PanelFolderPath != "Contents");
+                        NavigationItem navigationItem =
+                            _navigationService.NavigationItems.FirstOrDefault(x => x.Id == mapping?.OldNavigationId);
 
                         if (mapping != null)
                         {
