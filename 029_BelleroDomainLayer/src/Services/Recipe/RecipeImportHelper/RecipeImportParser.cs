@@ -164,9 +164,9 @@ namespace Bellero.DomainLayer.Services.Recipe.RecipeImportHelper
                 char variable = content[slitDelimiterIndex + 1];
                 if (variable.Equals(CharDoubleQuotes))
                 {
-                    // The search starts at the delimiter, so the end found is the first
-                    // quote-plus-delimiter after the opening quote.
-                    int index = content.IndexOf(DoubleQuotes + delimiter, slitDelimiterIndex, System.StringComparison.OrdinalIgnoreCase);
+                    // The search starts after the opening quote, so the end found is the first
+                    // quote-plus-delimiter after it, even when the name begins with the delimiter.
+                    int index = content.IndexOf(DoubleQuotes + delimiter, slitDelimiterIndex + 2, System.StringComparison.OrdinalIgnoreCase);
 
                     if (slitDelimiterIndex < index)
                     {
@@ -340,7 +340,7 @@ namespace Bellero.DomainLayer.Services.Recipe.RecipeImportHelper
         /// <returns>Indicate whether the it is delimiter.</returns>
         private static bool SearchForward(int index, string str, ref bool isStarted, ref int frontDoubleQuotesCount, ref int startIndex, char delimiter)
         {
-            int firstForeword = 0;
+            int firstForeword = str.Length;
             for (int i = index + 1; i < str.Length; i++)
             {
                 if (str[i].Equals(CharDoubleQuotes))
@@ -363,9 +363,9 @@ namespace Bellero.DomainLayer.Services.Recipe.RecipeImportHelper
                 return true;
             }
 
-            // When the delimiter is the last character, firstForeword stays 0, so the first
-            // character of the string is tested.
-            if (str[firstForeword].Equals(delimiter))
+            // When only quotes follow up to the end of the row, firstForeword stays at the row
+            // length: the last value is empty or an empty quoted one, so the delimiter counts.
+            if (firstForeword == str.Length || str[firstForeword].Equals(delimiter))
             {
                 return true;
             }
