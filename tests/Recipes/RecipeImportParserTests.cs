@@ -11,5 +11,11 @@ namespace Bellero.Tests.Recipes
         {
             Assert.Equal(new[] { "a,b", "1" }, RecipeImportParser.ParseRecipeValueRow("\"a,b\",1", ','));
         }
+
+        [Fact]
+        public void AnEmptyQuotedLastValueIsReadAsAnEmptyValue()
+        {
+            Assert.Equal(new[] { "a", "" }, RecipeImportParser.ParseRecipeValueRow("a,\"\"", ','));
+        }
     }
 }
