@@ -17,5 +17,14 @@ namespace Bellero.Tests.Recipes
         {
             Assert.Equal(new[] { "a", "" }, RecipeImportParser.ParseRecipeValueRow("a,\"\"", ','));
         }
+
+        [Fact]
+        public void AQuotedVariableNameBeginningWithTheDelimiterIsReadWhole()
+        {
+            var row = "1,\",abc\",5";
+
+            Assert.Equal(",abc", RecipeImportParser.ParseVariable(ref row, ",", 1));
+            Assert.Equal("1,,5", row);
+        }
     }
 }
