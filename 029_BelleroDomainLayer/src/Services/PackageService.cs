@@ -225,9 +225,8 @@ namespace Bellero.DomainLayer.Services
             }
             catch (Exception ex)
             {
-                // The exception text is used as the message body; formatting with no arguments
-                // leaves it unchanged.
-                string message = string.Format(CultureInfo.InvariantCulture, ex.Message);
+                // The exception text is used as the message body as it is, braces and all.
+                string message = ex.Message;
                 string caption = LocExtension.GetLocalizedValue<string>(Constants.Localization.ProjectLocalizationAssembly + "TITLE_SAVE_PROJECT_ERROR", null, null);
 
                 var container = ResourceHelper.GetResource("IocContainer") as IUnityContainer;
@@ -281,9 +280,10 @@ namespace Bellero.DomainLayer.Services
 
         private void ExtractFile(ZipPackagePart contentFile)
         {
-            // The leading slash is trimmed so Path.Combine does not treat the part path as rooted;
-            // colons are removed so a part name cannot carry a drive letter.
-            string destinationPath = Path.Combine(ProjectLocalPath, contentFile.Uri.OriginalString.TrimStart(new char[1] { '/' }).Replace(":", string.Empty));
+            // The part name is unescaped back to the file's own name (/Pages/a%20b.xml gives
+            // Pages/a b.xml); the leading slash is trimmed so Path.Combine does not treat the part
+            // path as rooted; colons are removed so a part name cannot carry a drive letter.
+            string destinationPath = Path.Combine(ProjectLocalPath, Uri.UnescapeDataString(contentFile.Uri.OriginalString).TrimStart(new char[1] { '/' }).Replace(":", string.Empty));
             if (!Directory.Exists(Path.GetDirectoryName(destinationPath)))
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(destinationPath));
