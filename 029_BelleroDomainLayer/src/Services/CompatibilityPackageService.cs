@@ -189,7 +189,8 @@ namespace Bellero.DomainLayer.Services
         /// <param name="contentFile">The package part to extract.</param>
         private void ExtractFile(ZipPackagePart contentFile)
         {
-            var fullFilePath = Path.Combine(ProjectLocalPath, contentFile.Uri.OriginalString.TrimStart('/').Replace(":", string.Empty));
+            // The part name is unescaped back to the file's own name (/Pages/a%20b.xml gives Pages/a b.xml).
+            var fullFilePath = Path.Combine(ProjectLocalPath, Uri.UnescapeDataString(contentFile.Uri.OriginalString).TrimStart('/').Replace(":", string.Empty));
             if (!IsInsideFolder(ProjectLocalPath, fullFilePath))
             {
                 throw new InvalidOperationException("Corrupted file");
