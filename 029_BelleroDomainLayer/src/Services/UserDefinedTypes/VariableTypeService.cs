@@ -784,9 +784,10 @@ namespace Bellero.DomainLayer.Services.UserDefinedTypes
                 {
                     if (this.GetFolderById(varTypeFolder.ParentId) != null)
                     {
-                        if (!string.IsNullOrEmpty(this.GetFullName(varTypeFolder.ParentId, appendDot)))
+                        string parentName = this.GetFullName(varTypeFolder.ParentId);
+                        if (!string.IsNullOrEmpty(parentName))
                         {
-                            fullName = fullName + "." + this.GetFullName(varTypeFolder.ParentId, appendDot);
+                            fullName = fullName + "." + parentName;
                         }
                     }
                 }
