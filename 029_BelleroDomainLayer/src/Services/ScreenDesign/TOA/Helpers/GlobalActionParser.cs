@@ -368,12 +368,8 @@ namespace DummyUser
 				if (token.Parent.Kind() == Microsoft.CodeAnalysis.CSharp.SyntaxKind.SimpleMemberAccessExpression)
 				{
 					// A dot before a call becomes ':' so that obj.Method() turns into Lua
-					// method-call syntax, obj:Method().
-					if (token.Parent.Parent.Kind() == Microsoft.CodeAnalysis.CSharp.SyntaxKind.InvocationExpression)
-					{
-						this.lualized.Add(":");
-						return;
-					}
+					// method-call syntax, obj:Method(); the receiver is rewritten as before any dot.
+					var dot = token.Parent.Parent.Kind() == Microsoft.CodeAnalysis.CSharp.SyntaxKind.InvocationExpression ? ":" : token.ToFullString();
 
 					var prev = token.GetPreviousToken();
 					var variable = this.resAccessService.VariableService.FindByName(prev.Text);
@@ -382,7 +378,7 @@ namespace DummyUser
 
 					if ((variable == null) && (name == null))
 					{
-						this.lualized.Add(token.ToFullString());
+						this.lualized.Add(dot);
 						return;
 					}
 
@@ -393,7 +389,7 @@ namespace DummyUser
 						// overwritten in place: with a variable named Speed and id 7, "Speed."
 						// becomes "Variable(7).".
 						this.lualized[this.lualized.Count - 1] = larg;
-						this.lualized.Add(token.ToFullString());
+						this.lualized.Add(dot);
 						return;
 					}
 
@@ -403,7 +399,7 @@ namespace DummyUser
 						// on the identifier is carried along.
 						var larg = "names." + this.lualized.Last();
 						this.lualized[this.lualized.Count - 1] = larg;
-						this.lualized.Add(token.ToFullString());
+						this.lualized.Add(dot);
 						return;
 					}
 				}
