@@ -96,7 +96,7 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
 
             // Column layout: two fixed columns, then min/max (two columns), then compared value,
             // then compared result. The index is where the toggled column begins; it moves down by
-            // one when min/max is hidden, since the compared columns then sit one place earlier.
+            // two when min/max is hidden, since the compared columns then sit two places earlier.
             var index = 0;
             var showComparedValue = element.GetValueOrDefault<bool>(nameof(IngredientViewer.ShowComparedValue));
             var showComparedResult = element.GetValueOrDefault<bool>(nameof(IngredientViewer.ShowComparedResult));
@@ -110,10 +110,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             }
             else if (PropertyName == nameof(IngredientViewer.ShowComparedValue))
             {
-                index = 3; 
+                index = 4; 
                 if (!showMinMaxValue)
                 {
-                    index--;
+                    index -= 2;
                 }
                 showComparedValue = value;
                 // Turning off compared value also turns off compared result, because the result
@@ -124,10 +124,10 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.Commands
             }
             else
             {
-                index = 4;
+                index = 5;
                 if (!showMinMaxValue)
                 {
-                    index--;
+                    index -= 2;
                 }
                 // Compared result can only be on while compared value is on; asking for it
                 // otherwise leaves it off.
