@@ -265,9 +265,12 @@ namespace Bellero.Modules.ScreenDesign.ViewModels.TOA
         /// </summary>
         public IToken Clone()
         {
-            // Returns this same instance, not a copy, so any change made through the result also
-            // changes this block.
-            return this;
+            // The copy is a new block of the same kind over a clone of the token, at this block's
+            // place, so a change made through it leaves this block as it is.
+            var clone = BlockViewModelFactory.Create(this.Token.Clone());
+            clone.Left = this.Left;
+            clone.Top = this.Top;
+            return clone;
         }
 
         /// <summary>
