@@ -40,5 +40,18 @@ namespace Bellero.Tests.DomainLayer
             Assert.Empty(types.GetVariableTypesOfFolder(5));
             Assert.Single(types.GetVariableTypesOfFolder(0));
         }
+
+        [Fact]
+        public void AFolderInsideAnotherFolderGetsOneDotAfterItsFullName()
+        {
+            var publisher = ServiceEventHandler.GetDefaultEventHandler();
+            DomainServiceLocator.Default.RegisterInstance<IEventPublisher>(publisher);
+            var types = new VariableTypeDataModelObservableCollection();
+            types.AddVariableTypeFolder(new VarTypeFolder(null, publisher) { ID = 5, Name = "Motors" });
+            types.AddVariableTypeFolder(new VarTypeFolder(null, publisher) { ID = 6, Name = "Pumps", ParentId = 5 });
+            var connector = GlobalActionParserTests.Answers.Create<IVariableTypeDbConnector>(new Dictionary<string, object> { ["VariableTypeCollection"] = types });
+
+            Assert.Equal("Pumps.Motors.", new VariableTypeService(null, connector).GetFullName(6, true));
+        }
     }
 }
