@@ -74,5 +74,23 @@ namespace Bellero.Tests.ScreenDesignToa
             Assert.True(parser.ParseText("Flag.Value = true"));
             Assert.False(parser.ParseText("Flag.Value = \"on\""));
         }
+
+        [Fact]
+        public void AMethodCalledOnAVariableIsCalledOnThatVariableInLua()
+        {
+            var speed = Answers.Create<IVariable>(new Dictionary<string, object>
+            {
+                ["Name"] = "Speed", ["Id"] = 7, ["VariableParent"] = null, ["ArrayEnabled"] = false, ["VariableType"] = VariableTypes.DINT
+            });
+            var variables = Answers.Create<IVariableService>(new Dictionary<string, object> { ["Variables"] = new[] { speed }, ["FindByName"] = speed });
+            var scripts = Answers.Create<IScriptAccessService>(new Dictionary<string, object> { ["GlobalActionsMetadata"] = VariableDataMetadata() });
+            var target = Answers.Create<ITargetService>(new Dictionary<string, object> { ["VariableService"] = variables, ["ScriptAccessor"] = scripts });
+            var screen = Answers.Create<IScreen>(new Dictionary<string, object>
+            {
+                ["PropertyObjects"] = new ObservableCollection<IPropertyObject>(), ["Type"] = "Screen", ["Name"] = "Screen1"
+            });
+
+            Assert.Equal("Variable(7):Reset()", new GlobalActionParser(target, screen).ToLua("Speed.Reset()"));
+        }
     }
 }
