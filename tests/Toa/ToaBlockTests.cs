@@ -78,6 +78,20 @@ namespace Bellero.Tests.Toa
         }
 
         [Fact]
+        public void ACopyOfABlockCanBeChangedWithoutChangingTheBlock()
+        {
+            var node = Node();
+            var token = new ConstantToken(node, new Dictionary<string, object> { { "Type", "Long" }, { "Value", "42" } });
+            node.Token = token;
+            var block = new ConstantBlockViewModel(token);
+
+            var copy = (ConstantBlockViewModel)block.Clone();
+            copy.Value = "7";
+
+            Assert.Equal("42", block.Value);
+        }
+
+        [Fact]
         public void TheObjectNameOfAnObjectChangeTriggerCanBeCleared()
         {
             var node = Node();
