@@ -3066,7 +3066,7 @@ namespace JaldeMex.SymbolSharing.SoMachineFormat
         {
             if (TheDataTypeNewDefinition.Kind != DataTypeBase.ConvertAsDataTypeKind(TheExistingDataType.TheDataType.Kind))
             {
-                TheExistingDataType.TheDataType = TheExistingDataType.TheDataType.ReplaceThisTypeByNewKind(ComplexDataTypeKind.ENUMERATION) as EnumerationDataType;
+                TheExistingDataType.TheDataType = TheExistingDataType.TheDataType.ReplaceThisTypeByNewKind(ComplexDataTypeKind.NamedBasicType) as NamedBasicDataType;
             }
             NamedBasicDataType TheResolvedType = TheExistingDataType.TheDataType as NamedBasicDataType;
             // A plain alias copies the target kind and the string length, with STRING keeping the
