@@ -58,6 +58,20 @@ namespace Bellero.Tests.SymbolSharing
         }
 
         [Fact]
+        public void AnAliasTypeStaysANamedBasicTypeWhenTheLinkIsUpdated()
+        {
+            // SPEED is an alias of INT (a TypeSimple with aliasedtype).
+            string AliasSource = Source.Replace("<TypeSimple name='T_BOOL'",
+                "<TypeSimple name='T_SPEED' iecname='SPEED' typeclass='Int' aliasedtype='T_INT' aliasediecname='INT' size='2' /><TypeSimple name='T_BOOL'");
+            bool Ready;
+            SymbolsLink Link = (SymbolsLink)CreateLink("SOM", WriteFile("packer.xml", AliasSource), out Ready);
+
+            Assert.True(Link.UpdateNow());
+            NamedBasicDataType Speed = Assert.IsType<NamedBasicDataType>(Link.DataTypes.AllDataTypes().Single(t => t.Name == "SPEED"));
+            Assert.Equal(DataTypeKind.INT, Speed.OverridenType);
+        }
+
+        [Fact]
         public void AConfigurationIsReadWhenTheSettingsGiveNoMinimumVersion()
         {
             string Formats = System.IO.Path.Combine(Folder, SymbolsSharingManager.FormatsFileName);
