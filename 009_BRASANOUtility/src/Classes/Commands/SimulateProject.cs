@@ -22,6 +22,12 @@ namespace BRASANOUtility.Classes.Commands
 
 		public CommandLineErrorCodes Execute(params string[] paramStrings)
 		{
+			if (Program.BrasanoMigrate == null)
+			{
+				ConsoleLogger.Log(EventLogEntryType.Error, "No project loaded. Please load a project first using \"load\" command.");
+				return CommandLineErrorCodes.ErrorOpenFailed;
+			}
+
 			var simulationFolderPath = string.Empty;
 			var runtimeFolderPath = string.Empty;
 			var launchSimulation = false;
@@ -63,7 +69,6 @@ namespace BRASANOUtility.Classes.Commands
 				simulationFolderPath = Program.DomainLayer.ProjectService.ApplicationEnvService.CurrentSimulationPath;
 			}
 
-			// Throws if no project was loaded, because nothing above checks for one.
 			Program.BrasanoMigrate.GenerateSimulationFiles(runtimeFolderPath);
 
 			var result = CommandLineErrorCodes.ErrorSuccess;
