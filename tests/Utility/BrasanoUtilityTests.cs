@@ -88,6 +88,16 @@ namespace Bellero.Tests.BrasanoUtility
         }
 
         [Fact]
+        public void SimulateBeforeAnyLoadSaysThatNoProjectIsLoaded()
+        {
+            var simulate = Run("simulate");
+
+            // CommandLineErrorCodes.ErrorOpenFailed (272), as save gives without a project; Linux keeps its low byte.
+            Assert.Equal(272 & 0xFF, simulate.Code & 0xFF);
+            Assert.Contains("No project loaded.", simulate.Output);
+        }
+
+        [Fact]
         public void TheInteractivePromptEndsAtTheEndOfItsInput()
         {
             var mono = Type.GetType("Mono.Runtime") != null;
