@@ -16,7 +16,7 @@ namespace Bellero.ScriptServices.ScriptHost.Wrapper
         /// <summary>
         /// class cache
         /// </summary>
-        protected static Dictionary<string, LuaTableWrapper> luaTableWrapperCache;
+        protected Dictionary<string, LuaTableWrapper> luaTableWrapperCache = new Dictionary<string, LuaTableWrapper>();
         /// <summary>
         /// compile option
         /// </summary>
@@ -25,11 +25,6 @@ namespace Bellero.ScriptServices.ScriptHost.Wrapper
         /// engine instance
         /// </summary>
         protected Lua engine;
-
-        static LuaGlobalWrapper()
-        {
-            luaTableWrapperCache = new Dictionary<string, LuaTableWrapper>();
-        }
 
         /// <summary>
         /// constructor
@@ -67,7 +62,7 @@ namespace Bellero.ScriptServices.ScriptHost.Wrapper
         /// <inheritdoc/>
         public virtual IScriptTable Execute(string script, params KeyValuePair<string, object>[] args)
         {
-            // The lock is per instance, while executeCount and the module cache are static and
+            // The lock and the module cache are per instance, while executeCount is static and
             // shared by every wrapper.
             lock (lockObject)
             {
@@ -196,8 +191,8 @@ namespace Bellero.ScriptServices.ScriptHost.Wrapper
                 LuaTableWrapper wrapped = res != null ? new LuaTableWrapper(res) : null;
                 if (cache && res != null)
                 {
-                    // The cache is shared by all wrappers; a concurrent load of the same path
-                    // replaces the earlier entry.
+                    // Each wrapper caches the modules run in its own global; a concurrent load of
+                    // the same path replaces the earlier entry.
                     lock (luaTableWrapperCache)
                     {
                         luaTableWrapperCache[path] = wrapped;
