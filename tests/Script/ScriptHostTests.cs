@@ -59,6 +59,19 @@ namespace Bellero.Tests.Script
         }
 
         [Fact]
+        public void AScriptThatOneGlobalRequiredRunsAgainInTheNextGlobalThatRequiresIt()
+        {
+            var path = WriteScript("Owner.lua", "return { Name = Owner }");
+            var first = ScriptService.CreateGlobal(ScriptLanguages.Lua);
+            var second = ScriptService.CreateGlobal(ScriptLanguages.Lua);
+            first.SetMemberValue("Owner", "first");
+            second.SetMemberValue("Owner", "second");
+
+            Assert.Equal("first", first.Require(path)["Name"].ToValue<string>());
+            Assert.Equal("second", second.Require(path)["Name"].ToValue<string>());
+        }
+
+        [Fact]
         public void TheDesignersScriptProviderRunsAResource()
         {
             var path = WriteScript("Lamp.lua", "return { Name = 'Lamp' }");
