@@ -434,9 +434,9 @@ namespace TortaTor
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Controls.Add(this.UIErrorLogInfo);
             this.Controls.Add(this.splitter1);
             this.Controls.Add(this.UIConfigurationManagement);
-            this.Controls.Add(this.UIErrorLogInfo);
             this.Name = "ProjectManagementTabContent";
             this.Size = new System.Drawing.Size(798, 483);
             this.UIConfigurationManagement.ResumeLayout(false);
