@@ -15,6 +15,12 @@ namespace Bellero.ScriptServices.ScriptHost.Wrapper
         private static bool addCacheFromAllFilesComplete;
         private static DecryptionAndExpansion decryptionAndExpansion;
 
+        /// <summary>
+        /// Shared by every wrapper of this kind: the expanded scripts are cached once per process,
+        /// before their temporary copies are deleted.
+        /// </summary>
+        private static readonly Dictionary<string, LuaTableWrapper> sharedCache = new Dictionary<string, LuaTableWrapper>();
+
         static LuaeGlobalWrapper()
         {
             decryptionAndExpansion = new DecryptionAndExpansion();
@@ -23,6 +29,7 @@ namespace Bellero.ScriptServices.ScriptHost.Wrapper
         public LuaeGlobalWrapper(object luaTable, Lua luaEngine, LuaCompileOptions luaCompileOptions)
             : base(luaTable, luaEngine, luaCompileOptions)
         {
+            luaTableWrapperCache = sharedCache;
             decryptionAndExpansion.SetTempPath(luaEngine);
         }
 
